@@ -1,0 +1,5 @@
+using Drabezo.TorveNo.BusinessLayer;
+
+namespace Drabezo.TorveNo.BusinessLayer
+{
+}

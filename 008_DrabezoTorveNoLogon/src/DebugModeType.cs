@@ -1,0 +1,12 @@
+namespace Drabezo.TorveNo.Logon
+{
+    /// <summary>
+    /// Values follow declaration order: Off 0, On 1, LogMode 2.
+    /// </summary>
+    public enum DebugModeType
+    {
+        Off,
+        On,
+        LogMode
+    }
+}

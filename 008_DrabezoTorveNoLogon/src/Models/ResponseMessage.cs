@@ -1,0 +1,7 @@
+namespace Drabezo.TorveNo.Logon.Models
+{
+    public class ResponseMessage
+    {
+        public string Message { get; set; }
+    }
+}

@@ -1,0 +1,58 @@
+using Drabezo.TorveNo.BusinessLayer;
+using System;
+using ClubBarTender.My;
+using Microsoft.VisualBasic;
+using Microsoft.VisualBasic.CompilerServices;
+
+namespace ClubBarTender
+{
+	public class TestConnection
+	{
+      public TestConnection()
+      {
+      }
+		/// <summary>
+		/// Runs a trivial query to prove the connection works; on any failure logs it, shows the
+		/// connection-lost dialog modally and returns false.
+		/// </summary>
+		internal static bool TestSqlConnection()
+		{
+			bool result;
+			try
+			{
+				string parm = "select @@SERVERNAME";
+				var conn = (Microsoft.Data.SqlClient.SqlConnection)MyProject.Application.ConnectedUser.GetConnection();
+				try
+				{
+					using (var cmd = new Microsoft.Data.SqlClient.SqlCommand(parm, conn))
+					{
+						cmd.ExecuteScalar();
+						result = true;
+						return result;
+					}
+				}
+				finally
+				{
+					// The connection obtained here is disposed after the check, whether the query
+					// succeeded or not.
+					if (conn != null)
+					{
+						((IDisposable)conn).Dispose();
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				ProjectData.SetProjectError(ex);
+				Exception ex2 = ex;
+				MyProject.Application.AddDebugLog(ex2);
+				ConnectionLostForm connectionLostForm = new ConnectionLostForm();
+				connectionLostForm.ShowDialog();
+				connectionLostForm.Dispose();
+				result = false;
+				ProjectData.ClearProjectError();
+			}
+			return result;
+		}
+	}
+}

@@ -1,0 +1,41 @@
+using System;
+using System.Net.Sockets;
+using System.Windows.Forms;
+using ClubBarTender.My;
+using Microsoft.VisualBasic.CompilerServices;
+
+namespace ClubBarTender
+{
+    public class UDPListener
+    {
+    
+        public UDPListener()
+        {
+        }
+
+        /// <summary>
+        /// Binds a UdpClient to the given local port; the caller owns and must close it.
+        /// </summary>
+        public UdpClient StartListening(int aSocketNo)
+        {
+            UdpClient result;
+            try
+            {
+                int port = aSocketNo;
+                UdpClient listener = new UdpClient(port);
+                result = listener;
+            }
+            catch (Exception ex)
+            {
+                ProjectData.SetProjectError(ex);
+                Exception ex2 = ex;
+                MessageBox.Show(ex2.Message, "Error *");
+                MyProject.Application.ConnectedUser.InsertLoggingError(ex2.Message, "StartListening");
+                ProjectData.ClearProjectError();
+                result = null;
+            }
+
+            return result;
+        }
+    }
+}

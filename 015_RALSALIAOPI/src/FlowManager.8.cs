@@ -1,0 +1,7 @@
+namespace RALSALIA.OPI
+{
+	/// <summary>
+	/// Handler signature for FlowManager events.
+	/// </summary>
+	public delegate void FlowManagerEventHandler(object sender, FlowManagerEventArgs e);
+}

@@ -1,0 +1,26 @@
+using System;
+using System.Net.Sockets;
+
+namespace Club_BarTender_Wpf.Customs
+{
+    /// <summary>
+    /// Opens a UDP socket bound to the given local port.
+    /// </summary>
+    public class UDPListener
+    {
+        public UdpClient StartListening(int aSocketNo)
+        {
+            try
+            {
+                UdpClient lClient = new UdpClient(aSocketNo);
+                return lClient;
+            }
+            catch (Exception ex)
+            {
+                ((App)App.Current).ConnectedUser.InsertLoggingError(ex.Message, "StartListening");
+            }
+            // A failure is logged and null returned, so callers must check for null.
+            return null;
+        }
+    }
+}
