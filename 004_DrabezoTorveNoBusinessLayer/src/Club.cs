@@ -5,7 +5,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Text;
-using Drabezo.TorveNo.BusinessLayer.BusinessObject;
+using static Drabezo.TorveNo.BusinessLayer.BusinessObject;
 using System.Threading.Tasks;
 using Drabezo.TorveNo.DataLayer;
 using Microsoft.Data.SqlClient;

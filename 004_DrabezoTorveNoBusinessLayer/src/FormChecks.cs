@@ -6,7 +6,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Data.SqlClient;
 using Drabezo.TorveNo.BusinessLayer.BlobStorage;
-using Drabezo.TorveNo.BusinessLayer.Notifications;
+using static Drabezo.TorveNo.BusinessLayer.Notifications;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {

@@ -2,7 +2,7 @@ using System;
 using Microsoft.Data.SqlClient;
 using Ibanity.Apis.Client;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.BusinessLayer.Notifications;
+using static Drabezo.TorveNo.BusinessLayer.Notifications;
 using Drabezo.TorveNo.BusinessLayer.Automation;
 using Drabezo.TorveNo.BusinessLayer.Engagement;
 using Newtonsoft.Json;

@@ -1,4 +1,4 @@
-using Drabezo.TorveNo.BusinessLayer.BusinessModels;
+using static Drabezo.TorveNo.BusinessLayer.BusinessModels;
 using Drabezo.TorveNo.DataLayer.DLMember;
 using System;
 using System.Collections.Generic;

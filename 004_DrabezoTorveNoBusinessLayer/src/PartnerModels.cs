@@ -1,4 +1,4 @@
-using Drabezo.TorveNo.BusinessLayer.BusinessModels;
+using static Drabezo.TorveNo.BusinessLayer.BusinessModels;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {

@@ -4,7 +4,7 @@ using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.BusinessLayer.ExceptionHandling;
 using System.Data;
 using Microsoft.Data.SqlClient;
-using Drabezo.TorveNo.BusinessLayer.Notifications;
+using static Drabezo.TorveNo.BusinessLayer.Notifications;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Data.SqlClient;
 using Drabezo.TorveNo.BusinessLayer.Coach.Domain;
-using Drabezo.TorveNo.BusinessLayer.Exercise;
+using static Drabezo.TorveNo.BusinessLayer.Exercise;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Drabezo.TorveNo.BusinessLayer.Common;

@@ -1,5 +1,5 @@
-using Drabezo.TorveNo.BusinessLayer.Notifications;
-using Drabezo.TorveNo.BusinessLayer.Parameters;
+using static Drabezo.TorveNo.BusinessLayer.Notifications;
+using static Drabezo.TorveNo.BusinessLayer.Parameters;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

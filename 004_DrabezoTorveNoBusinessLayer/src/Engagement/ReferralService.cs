@@ -1,6 +1,6 @@
 using Drabezo.TorveNo.BusinessLayer.Automation;
 using Drabezo.TorveNo.BusinessLayer.Checkout;
-using Drabezo.TorveNo.BusinessLayer.Member;
+using static Drabezo.TorveNo.BusinessLayer.Member;
 using Drabezo.TorveNo.BusinessLayer.Sales;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json;

@@ -9,7 +9,7 @@ using System.Data;
 using Drabezo.TorveNo.BusinessLayer.API.Helpers;
 using System.Net.Http;
 using Drabezo.TorveNo.BusinessLayer.API.Models.Spryng;
-using Drabezo.TorveNo.BusinessLayer.Clubs;
+using static Drabezo.TorveNo.BusinessLayer.Clubs;
 namespace Drabezo.TorveNo.BusinessLayer.Integrations.SMS
 {
    public class SMSFactory
