@@ -8,7 +8,7 @@ using System.Windows;
 using ClubTablet.Helpers;
 using static Drabezo.TorveNo.BusinessLayer.TimeTypes;
 using System.Windows.Media.Animation;
-using ClubTablet.Views.MemberChoice;
+using static ClubTablet.Views.MemberChoice;
 
 namespace ClubTablet.Utilities
 {

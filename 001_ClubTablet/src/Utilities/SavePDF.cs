@@ -11,7 +11,7 @@ using Spire.Pdf.Graphics;
 using Spire.Pdf;
 using System.IO;
 using Ghostscript.NET.Processor;
-using ClubTablet.Views.MemberChoice;
+using static ClubTablet.Views.MemberChoice;
 using static ClubTablet.Utilities.SavePDF;
 using Spire.Pdf.Exporting;
 namespace ClubTablet.Utilities

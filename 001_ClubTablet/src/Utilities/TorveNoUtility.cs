@@ -1,5 +1,5 @@
 using ClubTablet.Helpers;
-using ClubTablet.Views.MemberChoice;
+using static ClubTablet.Views.MemberChoice;
 using System;
 using System.Collections.Generic;
 using System.Data;

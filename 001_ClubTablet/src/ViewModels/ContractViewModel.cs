@@ -3,7 +3,7 @@ using ClubTablet.Customs;
 using ClubTablet.Helpers;
 using ClubTablet.Utilities;
 using ClubTablet.Views;
-using ClubTablet.Views.MemberChoice;
+using static ClubTablet.Views.MemberChoice;
 using Drabezo.TorveNo.BusinessLayer;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;

@@ -5,7 +5,7 @@ using ClubTablet.Helpers;
 using ClubTablet.Utilities;
 using ClubTablet.Utilities.Validation;
 using ClubTablet.Views;
-using ClubTablet.Views.MemberChoice;
+using static ClubTablet.Views.MemberChoice;
 using ClubTablet.Views.MemberChoice.Options.Subscriptions;
 using OpenIbanSharp.Models;
 using System;
