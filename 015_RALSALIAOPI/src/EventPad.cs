@@ -12,6 +12,20 @@ namespace RALSALIA.OPI
 	{
 		public enum EventType { Info, Warning, Error};
 
+		// Event levels passed to WriteEvent: 0 is traffic detail, 2 is flow start, end and errors.
+		public static class Classify
+		{
+			public const int NotRelatedToIntegration = 0;
+			public const int RelatedToIntegration = 2;
+		}
+
+		public static class Severity
+		{
+			public const int Rx0 = 0;
+			public const int il3 = 2;
+			public const int Error = 2;
+		}
+
 		private string m_FileName;
 		private bool m_Append;
 		private string m_TimeStampFormat;
@@ -170,5 +184,12 @@ namespace RALSALIA.OPI
 				}
 			}
 		}
+	}
+
+	// Event level of a message by its direction: incoming traffic is detail, None is a flow event.
+	internal enum MessageDirection
+	{
+		Incoming = 0,
+		None = 2
 	}
 }

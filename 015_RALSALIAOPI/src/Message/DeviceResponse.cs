@@ -51,6 +51,12 @@ namespace RALSALIA.OPI.Message
 			BuildXML();
 		}
 
+		// Output-only response: no input part is sent.
+		public DeviceResponse(string WorkstationID, string RequestID, string RequestType, string OverallResult, string OutDeviceTarget, string OutResult)
+			: this(WorkstationID, RequestID, RequestType, OverallResult, OutDeviceTarget, OutResult, null, null, null, null, null)
+		{
+		}
+
 		public string XMLData
 		{
 			get
