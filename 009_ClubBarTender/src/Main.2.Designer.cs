@@ -619,7 +619,7 @@ namespace ClubBarTender
             }
         }
 
-        private BuildString BS
+        private BuildStringType BS
         {
             get
             {
@@ -628,7 +628,7 @@ namespace ClubBarTender
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                var eventDelegate = new BuildString.StringOKEventHandler(SB_StringOK);
+                var eventDelegate = new BuildStringType.StringOKEventHandler(SB_StringOK);
                 var h = _BS;
                 if (h is object)
                     h.StringOK -= eventDelegate;
@@ -646,7 +646,7 @@ namespace ClubBarTender
                 // A new barcode scanned, Reset stringBuilder
                 case 1024:
                     {
-                        BS.d(msg.LParam);
+                        BS.BuildString(msg.LParam);
                         break;
                     }
 

@@ -54,7 +54,7 @@ namespace ClubBarTender
             mCoupon = null;
 
             RemoteIpEndPoint = new IPEndPoint(IPAddress.Any, 0);
-            BS = new BuildString();
+            BS = new BuildStringType();
 
             bytCommand = Array.Empty<byte>();
 

@@ -105,7 +105,7 @@ namespace ClubBarTender
         /// back, for example with Invoke, before it touches any control.
         /// </summary>
         public Thread ThreadReceive;
-        private BuildString _BS;
+        private BuildStringType _BS;
 
         byte[] bytCommand;
         UdpClient udpClient;

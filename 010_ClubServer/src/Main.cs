@@ -64,7 +64,7 @@ namespace ClubServer
 
         public SmtpClient MailClient;
 
-        private readonly BuildString BS;
+        private readonly BuildStringType BS;
         private IPAddress GLOIP;
         private int GLOINTPORT;
         private UdpClient udpClient;
@@ -135,7 +135,7 @@ namespace ClubServer
             Load += Main_Load;
             FormClosing += Main_FormClosing;
             objSMS.NewMessageReceived += objSMS_NewMessageReceived;
-            BS = new BuildString();
+            BS = new BuildStringType();
             BS.StringOK += SB_StringOK;
             Hide();
 
@@ -2443,7 +2443,7 @@ namespace ClubServer
                     // Message 1024 carries one byte in LParam. BuildString collects the bytes and
                     // raises StringOK once a complete string has arrived, and clients post their
                     // notifications this way.
-                    BS.AppendByte(m.LParam);
+                    BS.BuildString(m.LParam);
                     break;
                 default:
                     {
