@@ -14,7 +14,6 @@ using MessageBoxExceptionLib;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using Microsoft.Win32;
-using PayWorldControler;
 using SecuGen.FDxSDKPro.Windows;
 using Application = System.Windows.Forms.Application;
 using MessageBox = System.Windows.Forms.MessageBox;

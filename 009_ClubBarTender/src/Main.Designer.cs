@@ -13,11 +13,6 @@ using CTEPDotNetLib;
 using ClubBarTender.Properties;
 using ConsoleApp2;
 using ExceptionMessageBox;
-using PayWorld.API.Standard2;
-using PayWorld.API.Standard2.CardCapture_models;
-using PayWorld.API.Standard2.ClubpassDB_models;
-using PayWorld.API.Standard2.Connection_models;
-using PayWorld.API.Standard2.TerminalAPI_models;
 using SecuGen.FDxSDKPro.Windows;
 
 namespace ClubBarTender;

@@ -1,4 +1,3 @@
-using mCoreLib.mUtilities;
 using System;
 using System.Net;
 using System.Net.Mail;

@@ -20,7 +20,6 @@ using Drabezo.Utilities.Beid;
 using Drabezo.Utilities.Camera;
 using Drabezo.Utilities.General;
 using Drabezo.Utilities.SmartCard;
-using Krypton.Toolkit;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using Newtonsoft.Json;

@@ -17,7 +17,6 @@ using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.Logon;
 using Drabezo.Utilities.Camera;
 using Drabezo.Utilities.SmartCard;
-using Krypton.Toolkit;
 using Newtonsoft.Json;
 using Pabo.Calendar;
 using SecuGen.FDxSDKPro.Windows;

@@ -10,7 +10,6 @@ using System.Threading;
 using Club_BarTender_Wpf.Views;
 using Club_BarTender_Wpf.ViewsModel;
 using System.Threading.Tasks;
-using MahApps.Metro.Controls.Dialogs;
 using System.IO;
 using System.Text;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using CTEPDotNetLib.Strings;
 using System;
 using System.IO.Ports;
 

@@ -2,7 +2,6 @@ using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.Logon;
 using Club_BarTender_Wpf.Customs;
 using Club_BarTender_Wpf.ViewsModel;
-using MahApps.Metro.Controls.Dialogs;
 using System;
 using System.Globalization;
 using System.Runtime.CompilerServices;

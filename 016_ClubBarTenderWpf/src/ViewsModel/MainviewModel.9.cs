@@ -2,7 +2,6 @@ using Drabezo.TorveNo.BusinessLayer;
 using Club_BarTender_Wpf.Helpers;
 using Club_BarTender_Wpf.Views;
 using MahApps.Metro.Controls;
-using MahApps.Metro.Controls.Dialogs;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
