@@ -28,7 +28,7 @@ namespace ClubUpgrader
         // The WPF client is NOT on the FTP server - it is downloaded over HTTP
         // and the tag of its upgrade button is cWpfFile instead of the classic
         // "FullClient*.zip" archives.
-        const string cWpfUrl = "https://downloads.example/torvenowpf/TorveNoWpf.zip";
+        static readonly string cWpfUrl = System.Configuration.ConfigurationManager.AppSettings["WpfUrl"] ?? "https://downloads.example/torvenowpf/TorveNoWpf.zip";
         const string cWpfFile = "TorveNoWpf.zip";
         // Marker files that identify an installation of the WPF client.
         const string cWpfMarker = "TorveNoWpf.edition";
@@ -312,7 +312,7 @@ namespace ClubUpgrader
         private void Form1_Load(object sender, EventArgs e)
         {
             NotifyIcon1.Text = "Club Upgrader started...";
-            mFtp = new FTPclient("ftp.downloads.example", "ftpuser", "FTP_PASSWORD");
+            mFtp = new FTPclient(System.Configuration.ConfigurationManager.AppSettings["FtpServer"] ?? "ftp.downloads.example", "ftpuser", "FTP_PASSWORD");
             if (My.MyProject.Application.mPath != string.Empty)
             {
                 // activated in another folder using arguments as installation folder
