@@ -30,6 +30,7 @@ namespace TorveNo.Tests
             finally
             {
                 ProgramRun.KillRunning(Path.Combine(lVersion, "ClubAssist.exe"));
+                ProgramRun.Remove(lBase);
             }
         }
     }

@@ -29,6 +29,16 @@ namespace TorveNo.Tests
             return lFolder;
         }
 
+        /// <summary>Removes a folder made by <see cref="NewFolder"/> (best effort).</summary>
+        public static void Remove(string aFolder)
+        {
+            try
+            {
+                Directory.Delete(aFolder, true);
+            }
+            catch { }
+        }
+
         /// <summary>Copies a project's build output (same configuration as the tests) into a folder.</summary>
         public static void CopyBuild(string aProjectFolder, string aTarget)
         {

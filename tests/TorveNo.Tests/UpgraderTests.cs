@@ -26,6 +26,7 @@ namespace TorveNo.Tests
                 Assert.True(lFtp.Download("FullClient-7.1.zip", lLocal, true));
                 Assert.Equal(lZip, File.ReadAllBytes(lLocal));
             }
+            ProgramRun.Remove(lRoot);
         }
 
         [Fact]
@@ -88,6 +89,7 @@ namespace TorveNo.Tests
             }
             Assert.Equal("new", File.ReadAllText(Path.Combine(lInstall, "version.txt")));
             Assert.True(File.Exists(Path.Combine(lInstall, "Upgrader", "ClubUpgrader.exe")));
+            ProgramRun.Remove(lRoot);
         }
     }
 }
