@@ -7,7 +7,6 @@ namespace ClubBarTender
     using System.Drawing.Printing;
     using System.Windows.Forms;
 
-    [global::Microsoft.VisualBasic.CompilerServices.DesignerGenerated()]
     public partial class BarLayoutCtrl : ClubBarTender.BaseCtrl
     {
 

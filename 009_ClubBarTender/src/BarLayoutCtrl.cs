@@ -96,11 +96,6 @@ namespace ClubBarTender
 
         private System.Windows.Forms.ToolStripButton _btnMember;
 
-        /// <summary>
-        /// Readonly and set to true here, so unless a constructor assigns it, it keeps that value.
-        /// </summary>
-        private readonly bool mButtonsEnabled = true;
-
         private System.Windows.Forms.ToolStripButton _btnTables;
 
         private System.Windows.Forms.DataGridView _DataGridViewMemberTables;
@@ -179,18 +174,6 @@ namespace ClubBarTender
         private System.Windows.Forms.DataGridViewTextBoxColumn _lblStock2;
 
         private System.Windows.Forms.DataGridViewTextBoxColumn _lblMinStock2;
-
-        private System.Windows.Forms.Panel _PanelTablesMembersGrid;
-
-        private System.Windows.Forms.DataGridViewTextBoxColumn _member_id;
-
-        private System.Windows.Forms.DataGridViewImageColumn _picture;
-
-        private System.Windows.Forms.DataGridViewTextBoxColumn _fullname;
-
-        private System.Windows.Forms.DataGridViewTextBoxColumn _lblamount2;
-
-        private WaterMarkTextBox _txtFilterMemberTables;
 
         /// <summary>
         /// Set while table buttons may be repositioned instead of acting on a click.

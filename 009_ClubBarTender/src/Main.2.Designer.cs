@@ -8,6 +8,7 @@ using IO = System.IO;
 using Collections = System.Collections;
 using Threading = System.Threading;
 using Diagnostics = System.Diagnostics;
+using Club_BarTender_Wpf.Models;
 
 namespace ClubBarTender
 {

@@ -1,5 +1,5 @@
 using Drabezo.TorveNo.BusinessLayer;
-using Drabezo.TorveNo.BusinessLayer.Balance;
+using static Drabezo.TorveNo.BusinessLayer.Balance;
 using Drabezo.TorveNo.DataLayer.DLPos;
 using Drabezo.TorveNo.Logon;
 using Drabezo.TorveNo.Logon.Models;
@@ -22,6 +22,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
+using Club_BarTender_Wpf.Models;
 
 namespace ClubBarTender
 {

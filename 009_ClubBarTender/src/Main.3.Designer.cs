@@ -12,6 +12,7 @@ using ClubBarTender.My;
 using CTEPDotNetLib;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
+using Club_BarTender_Wpf.Helpers;
 
 namespace ClubBarTender;
 

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Drabezo.TorveNo.BusinessLayer;
 using CTEPDotNetLib;
 using ClubBarTender.My;
+using TorveNo;
 
 namespace ClubBarTender
 {

@@ -9,6 +9,7 @@ namespace ClubBarTender
     using System.Drawing;
     using System.Threading;
     using System.Windows.Forms;
+    using Club_BarTender_Wpf.Models;
 
     public partial class Main : BaseForm, CTEPDotNetLib.IServiceListener
     {

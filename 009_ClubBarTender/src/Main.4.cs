@@ -13,6 +13,7 @@ namespace ClubBarTender
   using Drabezo.TorveNo.DataLayer;
   using System.Drawing.Imaging;
   using System.Windows.Forms;
+  using Club_BarTender_Wpf.Models;
 
   partial class Main : BaseForm, CTEPDotNetLib.IServiceListener
   {

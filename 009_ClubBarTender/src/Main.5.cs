@@ -11,10 +11,10 @@ using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.Logon;
 using CTEPDotNetLib;
 using Microsoft.AspNet.SignalR.Client.Hubs;
-using Microsoft.ExceptionMessageBox;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using Label = System.Windows.Forms.Label;
+using Club_BarTender_Wpf.Models;
 
 namespace ClubBarTender
 {

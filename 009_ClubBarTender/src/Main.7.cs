@@ -10,7 +10,6 @@ using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.Logon;
 using Drabezo.Utilities.SmartCard;
 using CTEPDotNetLib;
-using MessageBoxExceptionLib;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using Microsoft.Win32;

@@ -5,7 +5,6 @@ using Microsoft.VisualBasic.CompilerServices;
 
 namespace ClubBarTender
 {
-    [Microsoft.VisualBasic.CompilerServices.DesignerGenerated()]
     public partial class Main : BaseForm, CTEPDotNetLib.IServiceListener
     {
         /// <summary>

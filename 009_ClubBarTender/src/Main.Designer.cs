@@ -10,9 +10,6 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using Drabezo.TorveNo.BusinessLayer;
 using CTEPDotNetLib;
-using ClubBarTender.Properties;
-using ConsoleApp2;
-using ExceptionMessageBox;
 using SecuGen.FDxSDKPro.Windows;
 
 namespace ClubBarTender;

@@ -15,14 +15,13 @@ using System.Windows;
 using System.Windows.Forms;
 using CTEPDotNetLib;
 using Microsoft.AspNet.SignalR.Client;
-using Microsoft.ExceptionMessageBox;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using static System.Net.Mime.MediaTypeNames;
+using Club_BarTender_Wpf.Models;
 
 namespace ClubBarTender
 {
-    [DesignerGenerated()]
     public partial class Main : BaseForm, IServiceListener
     {
         internal Drabezo.TorveNo.BusinessLayer.Member mMember;

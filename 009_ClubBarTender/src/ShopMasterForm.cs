@@ -8,7 +8,6 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
-using Microsoft.ExceptionMessageBox;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 

@@ -1,5 +1,6 @@
 using Microsoft.VisualBasic.CompilerServices;
 using System.Runtime.InteropServices;
+using Club_BarTender_Wpf.Helpers;
 
 namespace ClubBarTender
 {
@@ -37,6 +38,6 @@ namespace ClubBarTender
         public static extern uint SCardStatus(uint hCard, [MarshalAs(UnmanagedType.VBByRefStr)] ref string szReaderName, ref uint pcchReaderLen, ref uint pdwState, ref uint pdwProtocol, ref byte pbAtr, ref uint pcbAtrLen);
 
         [DllImport("winscard.dll", CharSet = CharSet.Ansi, SetLastError = true, ExactSpelling = true)]
-        public static extern uint SCardTransmit(uint hCard, ref Main.SCARD_IO_REQUEST pioSendRequest, ref byte SendBuff, uint SendBuffLen, ref Main.SCARD_IO_REQUEST pioRecvRequest, ref byte RecvBuff, ref uint RecvBuffLen);
+        public static extern uint SCardTransmit(uint hCard, ref SCARD_IO_REQUEST pioSendRequest, ref byte SendBuff, uint SendBuffLen, ref SCARD_IO_REQUEST pioRecvRequest, ref byte RecvBuff, ref uint RecvBuffLen);
     }
 }
