@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using static ClubBarTender.ModMain;
 
 namespace ClubBarTender
 {

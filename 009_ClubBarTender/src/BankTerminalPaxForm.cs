@@ -5,7 +5,6 @@ using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using PayWorld.API;
 using PayWorld.API.Messages.Pos;
-using static ClubBarTender.ModuleControls;
 
 namespace ClubBarTender
 {

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
-using static ClubBarTender.ModuleControls;
 
 namespace ClubBarTender
 {
