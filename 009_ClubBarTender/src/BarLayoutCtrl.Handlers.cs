@@ -228,11 +228,11 @@ namespace ClubBarTender
                 ConnectedUser.TableAdapters.PayTableAdapter.Fill(DLGeneral1.STPAY);
             var lFilters = new List<FilterKeyValueOperator>
             {
-                new FilterKeyValueOperator("OWNERID", Club.Id, FilterOperatorType.Equal),
-                new FilterKeyValueOperator("CREATEDONFROM", DateTime.Today, FilterOperatorType.Equal),
-                new FilterKeyValueOperator("POSPOINTID", mPosPoint.Id, FilterOperatorType.Equal)
+                new FilterKeyValueOperator("OWNERID", Club.Id, FilterOperatorType.Equals),
+                new FilterKeyValueOperator("CREATEDONFROM", DateTime.Today, FilterOperatorType.Equals),
+                new FilterKeyValueOperator("POSPOINTID", mPosPoint.Id, FilterOperatorType.Equals)
             };
-            var lData = new MemberPaymentFactory(ConnectedUser).GetDataByQuery(SearchPosMode.Detail, lFilters);
+            var lData = new MemberPaymentFactory(ConnectedUser).GetDataByQuery(SearchPosMode.SalesAndCreditAndCashInOut, lFilters);
             DlMember1.EnforceConstraints = false;
             DlMember1.STMEMBERPOS.Clear();
             DlMember1.STMEMBERPOS.Merge(lData);

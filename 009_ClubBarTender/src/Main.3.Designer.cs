@@ -626,11 +626,11 @@ public partial class Main : BaseForm, IServiceListener
         else if (keyData == (Keys.D | Keys.Shift | Keys.Control))
         {
             // Debug mode on/off
-            if (ClientSettings.DebugMode == DebugModeType.Allways)
-                ClientSettings.DebugMode = DebugModeType.Never;
-            else if (ClientSettings.DebugMode == DebugModeType.Never)
-                ClientSettings.DebugMode = DebugModeType.Allways;
-            if (ClientSettings.DebugMode == DebugModeType.Allways)
+            if (ClientSettings.DebugMode == DebugModeType.On)
+                ClientSettings.DebugMode = DebugModeType.Off;
+            else if (ClientSettings.DebugMode == DebugModeType.Off)
+                ClientSettings.DebugMode = DebugModeType.On;
+            if (ClientSettings.DebugMode == DebugModeType.On)
             {
                 AddDebugLog("", Color.Empty);
             }

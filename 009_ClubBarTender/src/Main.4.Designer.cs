@@ -1,6 +1,7 @@
 namespace ClubBarTender
 {
     using ClubBarTender.My;
+    using Microsoft.AspNet.SignalR.Client;
     using Microsoft.VisualBasic;
     using Microsoft.VisualBasic.CompilerServices;
     using System;

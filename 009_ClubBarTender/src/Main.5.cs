@@ -690,7 +690,7 @@ namespace ClubBarTender
 
                 if (mPosPoint.AutoCloseTask == AutoCloseTask.CloseApplication)
                     Close();
-                else if (mPosPoint.AutoCloseTask == AutoCloseTask.Shutdown)
+                else if (mPosPoint.AutoCloseTask == AutoCloseTask.ShutdownPC)
                 {
                     // "/s" shuts the machine down and "/r" restarts it. The application closes
                     // itself right after issuing the command.
@@ -698,7 +698,7 @@ namespace ClubBarTender
 
                     Close();
                 }
-                else if (mPosPoint.AutoCloseTask == AutoCloseTask.Restart)
+                else if (mPosPoint.AutoCloseTask == AutoCloseTask.RestartPC)
                 {
                     Process.Start("Shutdown", "/r");
                     Close();

@@ -513,7 +513,7 @@ namespace ClubBarTender
         /// </summary>
         private void btnAddCredit_Click(object sender, System.EventArgs e)
         {
-            if (!this.TestConnection.TestSqlConnection())
+            if (!TestConnection.TestSqlConnection())
                 return;
             this.mLastActionTimeStamp = DateAndTime.Now;
             if (this.mMember == null || this.CurrentEmployee == null)
@@ -577,7 +577,7 @@ namespace ClubBarTender
 
         private void BtnShowCheckInToday_Click(object sender, System.EventArgs e)
         {
-            if (!this.TestConnection.TestSqlConnection())
+            if (!TestConnection.TestSqlConnection())
                 return;
             this.CloseChooseSubItemsForms();
             CheckInTodayListForm xForm = new CheckInTodayListForm();
@@ -889,7 +889,7 @@ namespace ClubBarTender
         {
             if (this.mMember != null)
             {
-                if (!this.TestConnection.TestSqlConnection())
+                if (!TestConnection.TestSqlConnection())
                     return;
                 this.CloseChooseSubItemsForms();
                 var lMemberDetailsForm = new MemberDetailsForm(this.mMember);
@@ -899,7 +899,7 @@ namespace ClubBarTender
         }
         public void SetSalesToday()
         {
-            if (!this.TestConnection.TestSqlConnection())
+            if (!TestConnection.TestSqlConnection())
                 return;
             AddDebugLog("SetSalesToday");
             // In multi-club mode the header names the club. Otherwise it names this computer.

@@ -109,7 +109,7 @@ public partial class Main : BaseForm, IServiceListener
                 double cardValue = 0d;
                 if (useBarcode | !IsNum(cardNumber, ref cardValue))
                 {
-                    mMember = new Member(ConnectedUser, aId, IdType.BarCode);
+                    mMember = new Member(ConnectedUser, aId, IdType.Barcode);
                 }
                 else
                 {
@@ -327,7 +327,7 @@ public partial class Main : BaseForm, IServiceListener
         IEnumerator enumerator = default;
         try
         {
-            enumerator = DataGridViewSale.Rows.GetEnumerator();
+            enumerator = ((IEnumerable)DataGridViewSale.Rows).GetEnumerator();
             while (enumerator.MoveNext())
             {
                 DataGridViewRow dataGridViewRow = (DataGridViewRow)enumerator.Current;
@@ -368,7 +368,7 @@ public partial class Main : BaseForm, IServiceListener
             ClientCheckInWindow.BackgroundImage = null;
             try
             {
-                enumerator = DataGridViewSale.Rows.GetEnumerator();
+                enumerator = ((IEnumerable)DataGridViewSale.Rows).GetEnumerator();
                 while (enumerator.MoveNext())
                 {
                     DataGridViewRow saleRow = (DataGridViewRow)enumerator.Current;
@@ -539,7 +539,7 @@ public partial class Main : BaseForm, IServiceListener
         }
         try
         {
-            enumerator = DataGridViewSale.Rows.GetEnumerator();
+            enumerator = ((IEnumerable)DataGridViewSale.Rows).GetEnumerator();
             while (enumerator.MoveNext())
             {
                 DataGridViewRow dataGridViewRow = (DataGridViewRow)enumerator.Current;
@@ -605,7 +605,7 @@ public partial class Main : BaseForm, IServiceListener
         IEnumerator enumerator = default;
         try
         {
-            enumerator = DataGridViewSale.Rows.GetEnumerator();
+            enumerator = ((IEnumerable)DataGridViewSale.Rows).GetEnumerator();
             while (enumerator.MoveNext())
             {
                 if (Operators.ConditionalCompareObjectEqual(((DataGridViewRow)enumerator.Current).Cells[pay_sequence_no.Name].Value, aPaySequenceNo, false))

@@ -1,6 +1,6 @@
 namespace ClubBarTender.My.Resources
 {
-    /// <summary>The images of My/Resources.resx.</summary>
+    /// <summary>The images and icons of My/Resources.resx (blank placeholders).</summary>
     internal static class Resources
     {
         private static global::System.Resources.ResourceManager resourceMan;
@@ -27,9 +27,9 @@ namespace ClubBarTender.My.Resources
             get { return (global::System.Drawing.Bitmap)ResourceManager.GetObject("Arrowhead_Up"); }
         }
 
-        internal static global::System.Drawing.Bitmap Burn
+        internal static global::System.Drawing.Icon Burn
         {
-            get { return (global::System.Drawing.Bitmap)ResourceManager.GetObject("Burn"); }
+            get { return (global::System.Drawing.Icon)ResourceManager.GetObject("Burn"); }
         }
 
         internal static global::System.Drawing.Bitmap Cashier
@@ -42,14 +42,19 @@ namespace ClubBarTender.My.Resources
             get { return (global::System.Drawing.Bitmap)ResourceManager.GetObject("Check"); }
         }
 
+        internal static global::System.Drawing.Bitmap Clean
+        {
+            get { return (global::System.Drawing.Bitmap)ResourceManager.GetObject("Clean"); }
+        }
+
         internal static global::System.Drawing.Bitmap Credit_Card
         {
             get { return (global::System.Drawing.Bitmap)ResourceManager.GetObject("Credit_Card"); }
         }
 
-        internal static global::System.Drawing.Bitmap Date_And_Time
+        internal static global::System.Drawing.Icon Date_And_Time
         {
-            get { return (global::System.Drawing.Bitmap)ResourceManager.GetObject("Date_And_Time"); }
+            get { return (global::System.Drawing.Icon)ResourceManager.GetObject("Date_And_Time"); }
         }
 
         internal static global::System.Drawing.Bitmap Delete
@@ -87,6 +92,11 @@ namespace ClubBarTender.My.Resources
             get { return (global::System.Drawing.Bitmap)ResourceManager.GetObject("Inventory"); }
         }
 
+        internal static global::System.Drawing.Bitmap Message_Information
+        {
+            get { return (global::System.Drawing.Bitmap)ResourceManager.GetObject("Message_Information"); }
+        }
+
         internal static global::System.Drawing.Bitmap Plant
         {
             get { return (global::System.Drawing.Bitmap)ResourceManager.GetObject("Plant"); }
@@ -107,9 +117,14 @@ namespace ClubBarTender.My.Resources
             get { return (global::System.Drawing.Bitmap)ResourceManager.GetObject("Shopping_Cart_01"); }
         }
 
-        internal static global::System.Drawing.Bitmap Star
+        internal static global::System.Drawing.Icon Star
         {
-            get { return (global::System.Drawing.Bitmap)ResourceManager.GetObject("Star"); }
+            get { return (global::System.Drawing.Icon)ResourceManager.GetObject("Star"); }
+        }
+
+        internal static global::System.Drawing.Bitmap TextEdit
+        {
+            get { return (global::System.Drawing.Bitmap)ResourceManager.GetObject("TextEdit"); }
         }
 
         internal static global::System.Drawing.Bitmap bankterminal
