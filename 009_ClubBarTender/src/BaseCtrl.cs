@@ -8,6 +8,7 @@ using Microsoft.VisualBasic.CompilerServices;
 
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.Logon;
+using ClientSettings = Drabezo.TorveNo.Logon.ClientSettings;
 using ClubBarTender;
 using ClubBarTender.My;
 

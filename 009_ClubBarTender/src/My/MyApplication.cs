@@ -32,7 +32,7 @@ namespace ClubBarTender.My
 		internal List<Member> mMembers = new List<Member>();
 		internal string CultureId = null;
 		internal Color mRowSelectionColor = Color.LightBlue;
-		private ClientSettings mClientSettings;
+		private Drabezo.TorveNo.Logon.ClientSettings mClientSettings;
 
 		internal Font FontTahoma8Regular;
 		internal Font FontTahoma10Regular;
@@ -96,12 +96,12 @@ namespace ClubBarTender.My
 		}
 
 		/// <summary>This till's settings (ini file), read once.</summary>
-		internal ClientSettings ClientSettings
+		internal Drabezo.TorveNo.Logon.ClientSettings ClientSettings
 		{
 			get
 			{
 				if (mClientSettings is null)
-					mClientSettings = new ClientSettings(true);
+					mClientSettings = new Drabezo.TorveNo.Logon.ClientSettings(true);
 				return mClientSettings;
 			}
 		}
