@@ -187,7 +187,7 @@ namespace ClubBarTender
                 // A multi-line message gets 50 pixels per line in place of the single-line 63.
                 // Splitting on '\r' counts CRLF lines, so "a\r\nb" gives 2 parts and a height of
                 // 100.
-                if (aMember.CheckInMessage.Contains(Constants.vbCrLf))
+                if (aMember.CheckInMessage.Contains(Microsoft.VisualBasic.Constants.vbCrLf))
                 {
                     lblBottom.Height = 0;
                     foreach (string lLine in aMember.CheckInMessage.Split('\r'))

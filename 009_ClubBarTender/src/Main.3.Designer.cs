@@ -461,7 +461,7 @@ public partial class Main : BaseForm, IServiceListener
         if (SerialNo == string.Empty)
             return false;
 
-        MemberId = ConnectedUser.TableAdapters.EmployeeTableAdapter.GetEmpIdByBarcode(SerialNo);
+        MemberId = (int?)ConnectedUser.TableAdapters.EmployeeTableAdapter.GetEmpIdByBarcode(SerialNo);
         if (MemberId != null)
         {
             CheckInEmployee(Conversions.ToString(MemberId.Value));

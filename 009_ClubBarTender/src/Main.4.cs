@@ -182,9 +182,9 @@ namespace ClubBarTender
           int mPos;
           // A name with a CRLF holds extra info after the first line break; the first line stays
           // the item name and the rest becomes the extra info.
-          if (mName.Contains(Constants.vbCrLf))
+          if (mName.Contains(Microsoft.VisualBasic.Constants.vbCrLf))
           {
-            mPos = mName.IndexOf(Constants.vbCrLf);
+            mPos = mName.IndexOf(Microsoft.VisualBasic.Constants.vbCrLf);
 
             mExtraInfo = mName.Substring(mPos).Trim();
             mName = mName.Substring(0, mPos).Trim();

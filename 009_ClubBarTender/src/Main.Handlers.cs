@@ -175,9 +175,9 @@ namespace ClubBarTender
                     lReduction = (decimal)lDiscount;
                 string lPopup = Conversions.ToString(lRow.Cells[popup_default.Name].Value) ?? string.Empty;
                 // A name with a line break carries its extra info after the first break.
-                if (lName.Contains(Constants.vbCrLf))
+                if (lName.Contains("\r\n"))
                 {
-                    int lPos = lName.IndexOf(Constants.vbCrLf, StringComparison.Ordinal);
+                    int lPos = lName.IndexOf("\r\n", StringComparison.Ordinal);
                     lExtraInfo = lName.Substring(lPos).Trim();
                     lName = lName.Substring(0, lPos).Trim();
                 }
