@@ -543,7 +543,7 @@ namespace ClubBarTender
             // 
             // ToolStripSeparatorBtnPay1
             // 
-            ToolStripSeparatorBtnPay1.Name = "ToolStripSeparatorBtnPay1";
+            ToolStripSeparatorBtnPay1.Name = "ToolStripSeparatorbtnPay1"; // the name Main looks it up by
             ToolStripSeparatorBtnPay1.Size = new Size(6, 48);
             // 
             // btnPay1
@@ -555,7 +555,7 @@ namespace ClubBarTender
             // 
             // ToolStripSeparatorBtnPay2
             // 
-            ToolStripSeparatorBtnPay2.Name = "ToolStripSeparatorBtnPay2";
+            ToolStripSeparatorBtnPay2.Name = "ToolStripSeparatorbtnPay2"; // the name Main looks it up by
             ToolStripSeparatorBtnPay2.Size = new Size(6, 48);
             // 
             // btnPay2
@@ -567,7 +567,7 @@ namespace ClubBarTender
             // 
             // ToolStripSeparatorBtnPay3
             // 
-            ToolStripSeparatorBtnPay3.Name = "ToolStripSeparatorBtnPay3";
+            ToolStripSeparatorBtnPay3.Name = "ToolStripSeparatorbtnPay3"; // the name Main looks it up by
             ToolStripSeparatorBtnPay3.Size = new Size(6, 48);
             // 
             // btnPay3
@@ -579,7 +579,7 @@ namespace ClubBarTender
             // 
             // ToolStripSeparatorBtnPay4
             // 
-            ToolStripSeparatorBtnPay4.Name = "ToolStripSeparatorBtnPay4";
+            ToolStripSeparatorBtnPay4.Name = "ToolStripSeparatorbtnPay4"; // the name Main looks it up by
             ToolStripSeparatorBtnPay4.Size = new Size(6, 48);
             // 
             // btnPay4
@@ -591,7 +591,7 @@ namespace ClubBarTender
             // 
             // ToolStripSeparatorBtnPay5
             // 
-            ToolStripSeparatorBtnPay5.Name = "ToolStripSeparatorBtnPay5";
+            ToolStripSeparatorBtnPay5.Name = "ToolStripSeparatorbtnPay5"; // the name Main looks it up by
             ToolStripSeparatorBtnPay5.Size = new Size(6, 48);
             // 
             // btnPay5
@@ -603,7 +603,7 @@ namespace ClubBarTender
             // 
             // ToolStripSeparatorBtnPay6
             // 
-            ToolStripSeparatorBtnPay6.Name = "ToolStripSeparatorBtnPay6";
+            ToolStripSeparatorBtnPay6.Name = "ToolStripSeparatorbtnPay6"; // the name Main looks it up by
             ToolStripSeparatorBtnPay6.Size = new Size(6, 48);
             // 
             // btnPay6
