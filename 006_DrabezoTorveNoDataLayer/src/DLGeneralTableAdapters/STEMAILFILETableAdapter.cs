@@ -1,0 +1,350 @@
+using System;
+using System.Data;
+using Microsoft.Data.SqlClient;
+using System.Data.Common;
+using System.Diagnostics;
+using System.CodeDom.Compiler;
+using System.ComponentModel.Design;
+
+namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
+    
+    
+    /// <summary>
+    ///Represents the connection and commands used to retrieve and save data.
+    ///</summary>
+    [global::System.ComponentModel.DesignerCategoryAttribute("code")]
+    [global::System.ComponentModel.ToolboxItem(true)]
+    [global::System.ComponentModel.DataObjectAttribute(true)]
+    [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+    public partial class STEMAILFILETableAdapter : global::System.ComponentModel.Component {
+        
+        private SqlDataAdapter _adapter;
+        
+        private SqlConnection _connection;
+
+        private SqlTransaction _transaction;
+        
+        private SqlCommand[] _commandCollection;
+        
+        private bool _clearBeforeFill;
+
+        public STEMAILFILETableAdapter(string aConnectionString)
+        {
+            ClearBeforeFill = true;
+            Connection.ConnectionString = aConnectionString;
+        }
+
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public STEMAILFILETableAdapter() {
+            this.ClearBeforeFill = true;
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        protected internal SqlDataAdapter Adapter {
+            get {
+                if ((this._adapter == null)) {
+                    this.InitAdapter();
+                }
+                return this._adapter;
+            }
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        internal SqlConnection Connection {
+            get {
+                if ((this._connection == null)) {
+                    this.InitConnection();
+                }
+                return this._connection;
+            }
+            set {
+                this._connection = value;
+                if ((this.Adapter.InsertCommand != null)) {
+                    this.Adapter.InsertCommand.Connection = value;
+                }
+                if ((this.Adapter.DeleteCommand != null)) {
+                    this.Adapter.DeleteCommand.Connection = value;
+                }
+                if ((this.Adapter.UpdateCommand != null)) {
+                    this.Adapter.UpdateCommand.Connection = value;
+                }
+                for (int i = 0; (i < this.CommandCollection.Length); i = (i + 1)) {
+                    if ((this.CommandCollection[i] != null)) {
+                        ((SqlCommand)(this.CommandCollection[i])).Connection = value;
+                    }
+                }
+            }
+        }
+
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        internal SqlTransaction Transaction
+        {
+            get
+            {
+                return this._transaction;
+            }
+            set
+            {
+                this._transaction = value;
+                for (int i = 0; (i < this.CommandCollection.Length); i = (i + 1))
+                {
+                    this.CommandCollection[i].Transaction = this._transaction;
+                }
+                if ((this.Adapter != null) && (this.Adapter.DeleteCommand != null))
+                {
+                    this.Adapter.DeleteCommand.Transaction = this._transaction;
+                }
+                if ((this.Adapter != null) && (this.Adapter.InsertCommand != null))
+                {
+                    this.Adapter.InsertCommand.Transaction = this._transaction;
+                }
+                if ((this.Adapter != null) && (this.Adapter.UpdateCommand != null))
+                {
+                    this.Adapter.UpdateCommand.Transaction = this._transaction;
+                }
+            }
+        }
+
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        protected SqlCommand[] CommandCollection {
+            get {
+                if ((this._commandCollection == null)) {
+                    this.InitCommandCollection();
+                }
+                return this._commandCollection;
+            }
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public bool ClearBeforeFill {
+            get {
+                return this._clearBeforeFill;
+            }
+            set {
+                this._clearBeforeFill = value;
+            }
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        private void InitAdapter() {
+            this._adapter = new SqlDataAdapter();
+            DataTableMapping tableMapping = new DataTableMapping();
+            tableMapping.SourceTable = "Table";
+            tableMapping.DataSetTable = "STEMAILFILE";
+            tableMapping.ColumnMappings.Add("file_id", "file_id");
+            tableMapping.ColumnMappings.Add("sequence_no", "sequence_no");
+            tableMapping.ColumnMappings.Add("file_name", "file_name");
+            tableMapping.ColumnMappings.Add("file_hash", "file_hash");
+            tableMapping.ColumnMappings.Add("file_data", "file_data");
+            this._adapter.TableMappings.Add(tableMapping);
+            this._adapter.DeleteCommand = new SqlCommand();
+            this._adapter.DeleteCommand.Connection = this.Connection;
+            this._adapter.DeleteCommand.CommandText = "DELETE FROM [General].[STEMAILFILE] WHERE (([file_id] = @Original_file_id) AND ([sequence_no] = @Original_sequence_no))";
+            this._adapter.DeleteCommand.CommandType = global::System.Data.CommandType.Text;
+            this._adapter.DeleteCommand.Parameters.Add(new SqlParameter("@Original_file_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "file_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
+            this._adapter.DeleteCommand.Parameters.Add(new SqlParameter("@Original_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sequence_no", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
+            this._adapter.InsertCommand = new SqlCommand();
+            this._adapter.InsertCommand.Connection = this.Connection;
+            this._adapter.InsertCommand.CommandText = "INSERT INTO [General].[STEMAILFILE] ([file_id], [sequence_no], [file_name], [file_hash], [file_data]) VALUES (@file_id, @sequence_no, @file_name, @file_hash, @file_data)";
+            this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
+            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@file_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "file_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sequence_no", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@file_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "file_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@file_hash", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "file_hash", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@file_data", global::System.Data.SqlDbType.VarBinary, 0, global::System.Data.ParameterDirection.Input, 0, 0, "file_data", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand = new SqlCommand();
+            this._adapter.UpdateCommand.Connection = this.Connection;
+            this._adapter.UpdateCommand.CommandText = "UPDATE [General].[STEMAILFILE] SET [file_name] = @file_name, [file_hash] = @file_hash, [file_data] = @file_data WHERE (([file_id] = @Original_file_id) AND ([sequence_no] = @Original_sequence_no))";
+            this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@file_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "file_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@file_hash", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "file_hash", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@file_data", global::System.Data.SqlDbType.VarBinary, 0, global::System.Data.ParameterDirection.Input, 0, 0, "file_data", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@Original_file_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "file_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@Original_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sequence_no", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
+        }
+
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        private void InitConnection() {
+            this._connection = new SqlConnection();
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        private void InitCommandCollection() {
+            this._commandCollection = new SqlCommand[3];
+            this._commandCollection[0] = new SqlCommand();
+            this._commandCollection[0].Connection = this.Connection;
+            this._commandCollection[0].CommandText = @"SELECT [file_id], [sequence_no], [file_name], [file_hash], [file_data] FROM [General].[STEMAILFILE]";
+            this._commandCollection[0].CommandType = global::System.Data.CommandType.Text;
+            this._commandCollection[1] = new SqlCommand();
+            this._commandCollection[1].Connection = this.Connection;
+            this._commandCollection[1].CommandText = @"SELECT [file_id], [sequence_no], [file_name], [file_hash], [file_data] FROM [General].[STEMAILFILE] WHERE (file_id = @file_id) ORDER BY sequence_no";
+            this._commandCollection[1].CommandType = global::System.Data.CommandType.Text;
+            this._commandCollection[1].Parameters.Add(new SqlParameter("@file_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "file_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._commandCollection[2] = new SqlCommand();
+            this._commandCollection[2].Connection = this.Connection;
+            this._commandCollection[2].CommandText = @"SELECT [file_id], [sequence_no], [file_name], [file_hash], [file_data] FROM [General].[STEMAILFILE] WHERE (file_id = @file_id) AND (sequence_no = @sequence_no)";
+            this._commandCollection[2].CommandType = global::System.Data.CommandType.Text;
+            this._commandCollection[2].Parameters.Add(new SqlParameter("@file_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "file_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._commandCollection[2].Parameters.Add(new SqlParameter("@sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sequence_no", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [HelpKeyword("vs.data.TableAdapter")]
+        public virtual int Fill(DLGeneral.STEMAILFILEDataTable dataTable) {
+            this.Adapter.SelectCommand = this.CommandCollection[0];
+            if ((this.ClearBeforeFill == true)) {
+                dataTable.Clear();
+            }
+            int returnValue = this.Adapter.Fill(dataTable);
+            return returnValue;
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [HelpKeyword("vs.data.TableAdapter")]
+        public virtual DLGeneral.STEMAILFILEDataTable GetData() {
+            this.Adapter.SelectCommand = this.CommandCollection[0];
+            DLGeneral.STEMAILFILEDataTable dataTable = new DLGeneral.STEMAILFILEDataTable();
+            this.Adapter.Fill(dataTable);
+            return dataTable;
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [HelpKeyword("vs.data.TableAdapter")]
+        public virtual int FillByFileId(DLGeneral.STEMAILFILEDataTable dataTable, int file_id) {
+            this.Adapter.SelectCommand = this.CommandCollection[1];
+            this.Adapter.SelectCommand.Parameters[0].Value = ((int)(file_id));
+            if ((this.ClearBeforeFill == true)) {
+                dataTable.Clear();
+            }
+            int returnValue = this.Adapter.Fill(dataTable);
+            return returnValue;
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [HelpKeyword("vs.data.TableAdapter")]
+        public virtual DLGeneral.STEMAILFILEDataTable GetDataByFileId(int file_id) {
+            this.Adapter.SelectCommand = this.CommandCollection[1];
+            this.Adapter.SelectCommand.Parameters[0].Value = ((int)(file_id));
+            DLGeneral.STEMAILFILEDataTable dataTable = new DLGeneral.STEMAILFILEDataTable();
+            this.Adapter.Fill(dataTable);
+            return dataTable;
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [HelpKeyword("vs.data.TableAdapter")]
+        public virtual DLGeneral.STEMAILFILEDataTable GetDataByFileIdSeqNo(int file_id, int sequence_no) {
+            this.Adapter.SelectCommand = this.CommandCollection[2];
+            this.Adapter.SelectCommand.Parameters[0].Value = ((int)(file_id));
+            this.Adapter.SelectCommand.Parameters[1].Value = ((int)(sequence_no));
+            DLGeneral.STEMAILFILEDataTable dataTable = new DLGeneral.STEMAILFILEDataTable();
+            this.Adapter.Fill(dataTable);
+            return dataTable;
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [HelpKeyword("vs.data.TableAdapter")]
+        public virtual int Update(DLGeneral.STEMAILFILEDataTable dataTable) {
+            return this.Adapter.Update(dataTable);
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [HelpKeyword("vs.data.TableAdapter")]
+        public virtual int Update(DLGeneral dataSet) {
+            return this.Adapter.Update(dataSet, "STEMAILFILE");
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [HelpKeyword("vs.data.TableAdapter")]
+        public virtual int Update(global::System.Data.DataRow dataRow) {
+            return this.Adapter.Update(new global::System.Data.DataRow[] {
+                        dataRow});
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [HelpKeyword("vs.data.TableAdapter")]
+        public virtual int Update(global::System.Data.DataRow[] dataRows) {
+            return this.Adapter.Update(dataRows);
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [HelpKeyword("vs.data.TableAdapter")]
+        public virtual int Delete(int Original_file_id, int Original_sequence_no) {
+            this.Adapter.DeleteCommand.Parameters[0].Value = ((int)(Original_file_id));
+            this.Adapter.DeleteCommand.Parameters[1].Value = ((int)(Original_sequence_no));
+            global::System.Data.ConnectionState previousConnectionState = this.Adapter.DeleteCommand.Connection.State;
+            if (((this.Adapter.DeleteCommand.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                this.Adapter.DeleteCommand.Connection.Open();
+            }
+            try {
+                int returnValue = this.Adapter.DeleteCommand.ExecuteNonQuery();
+                return returnValue;
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    this.Adapter.DeleteCommand.Connection.Close();
+                }
+            }
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [HelpKeyword("vs.data.TableAdapter")]
+        public virtual int Insert(int file_id, int sequence_no, string file_name, string file_hash, byte[] file_data) {
+            this.Adapter.InsertCommand.Parameters[0].Value = ((int)(file_id));
+            this.Adapter.InsertCommand.Parameters[1].Value = ((int)(sequence_no));
+            if ((file_name == null)) {
+                this.Adapter.InsertCommand.Parameters[2].Value = global::System.DBNull.Value;
+            }
+            else {
+                this.Adapter.InsertCommand.Parameters[2].Value = ((string)(file_name));
+            }
+            if ((file_hash == null)) {
+                this.Adapter.InsertCommand.Parameters[3].Value = global::System.DBNull.Value;
+            }
+            else {
+                this.Adapter.InsertCommand.Parameters[3].Value = ((string)(file_hash));
+            }
+            if ((file_data == null)) {
+                this.Adapter.InsertCommand.Parameters[4].Value = global::System.DBNull.Value;
+            }
+            else {
+                this.Adapter.InsertCommand.Parameters[4].Value = ((byte[])(file_data));
+            }
+            global::System.Data.ConnectionState previousConnectionState = this.Adapter.InsertCommand.Connection.State;
+            if (((this.Adapter.InsertCommand.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                this.Adapter.InsertCommand.Connection.Open();
+            }
+            try {
+                int returnValue = this.Adapter.InsertCommand.ExecuteNonQuery();
+                return returnValue;
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    this.Adapter.InsertCommand.Connection.Close();
+                }
+            }
+        }
+        
+    }
+}

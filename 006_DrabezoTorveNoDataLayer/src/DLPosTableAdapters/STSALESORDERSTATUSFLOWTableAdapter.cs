@@ -1,0 +1,282 @@
+using System;
+using System.Data;
+using Microsoft.Data.SqlClient;
+using System.Data.Common;
+using System.Diagnostics;
+using System.CodeDom.Compiler;
+using System.ComponentModel.Design;
+
+namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
+    
+    
+    /// <summary>
+    ///Represents the connection and commands used to retrieve and save data.
+    ///</summary>
+    [global::System.ComponentModel.DesignerCategoryAttribute("code")]
+    [global::System.ComponentModel.ToolboxItem(true)]
+    [global::System.ComponentModel.DataObjectAttribute(true)]
+    [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+    public partial class STSALESORDERSTATUSFLOWTableAdapter : global::System.ComponentModel.Component {
+        
+        private SqlDataAdapter _adapter;
+        
+        private SqlConnection _connection;
+
+        private SqlTransaction _transaction;
+        
+        private SqlCommand[] _commandCollection;
+        
+        private bool _clearBeforeFill;
+
+        public STSALESORDERSTATUSFLOWTableAdapter(string aConnectionString)
+        {
+            ClearBeforeFill = true;
+            Connection.ConnectionString = aConnectionString;
+        }
+
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public STSALESORDERSTATUSFLOWTableAdapter() {
+            this.ClearBeforeFill = true;
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        protected internal SqlDataAdapter Adapter {
+            get {
+                if ((this._adapter == null)) {
+                    this.InitAdapter();
+                }
+                return this._adapter;
+            }
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        internal SqlConnection Connection {
+            get {
+                if ((this._connection == null)) {
+                    this.InitConnection();
+                }
+                return this._connection;
+            }
+            set {
+                this._connection = value;
+                if ((this.Adapter.InsertCommand != null)) {
+                    this.Adapter.InsertCommand.Connection = value;
+                }
+                if ((this.Adapter.DeleteCommand != null)) {
+                    this.Adapter.DeleteCommand.Connection = value;
+                }
+                if ((this.Adapter.UpdateCommand != null)) {
+                    this.Adapter.UpdateCommand.Connection = value;
+                }
+                for (int i = 0; (i < this.CommandCollection.Length); i = (i + 1)) {
+                    if ((this.CommandCollection[i] != null)) {
+                        ((SqlCommand)(this.CommandCollection[i])).Connection = value;
+                    }
+                }
+            }
+        }
+
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        internal SqlTransaction Transaction
+        {
+            get
+            {
+                return this._transaction;
+            }
+            set
+            {
+                this._transaction = value;
+                for (int i = 0; (i < this.CommandCollection.Length); i = (i + 1))
+                {
+                    this.CommandCollection[i].Transaction = this._transaction;
+                }
+                if ((this.Adapter != null) && (this.Adapter.DeleteCommand != null))
+                {
+                    this.Adapter.DeleteCommand.Transaction = this._transaction;
+                }
+                if ((this.Adapter != null) && (this.Adapter.InsertCommand != null))
+                {
+                    this.Adapter.InsertCommand.Transaction = this._transaction;
+                }
+                if ((this.Adapter != null) && (this.Adapter.UpdateCommand != null))
+                {
+                    this.Adapter.UpdateCommand.Transaction = this._transaction;
+                }
+            }
+        }
+
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        protected SqlCommand[] CommandCollection {
+            get {
+                if ((this._commandCollection == null)) {
+                    this.InitCommandCollection();
+                }
+                return this._commandCollection;
+            }
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public bool ClearBeforeFill {
+            get {
+                return this._clearBeforeFill;
+            }
+            set {
+                this._clearBeforeFill = value;
+            }
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        private void InitAdapter() {
+            this._adapter = new SqlDataAdapter();
+            DataTableMapping tableMapping = new DataTableMapping();
+            tableMapping.SourceTable = "Table";
+            tableMapping.DataSetTable = "STSALESORDERSTATUSFLOW";
+            tableMapping.ColumnMappings.Add("status_id", "status_id");
+            tableMapping.ColumnMappings.Add("next_status_id", "next_status_id");
+            tableMapping.ColumnMappings.Add("status_name", "status_name");
+            tableMapping.ColumnMappings.Add("active", "active");
+            tableMapping.ColumnMappings.Add("initial", "initial");
+            tableMapping.ColumnMappings.Add("create_invoice", "create_invoice");
+            this._adapter.TableMappings.Add(tableMapping);
+            this._adapter.DeleteCommand = new SqlCommand();
+            this._adapter.DeleteCommand.Connection = this.Connection;
+            this._adapter.DeleteCommand.CommandText = "DELETE FROM [Pos].[STSALESORDERSTATUSFLOW] WHERE (([status_id] = @Original_status_id) AND ([next_status_id] = @Original_next_status_id))";
+            this._adapter.DeleteCommand.CommandType = global::System.Data.CommandType.Text;
+            this._adapter.DeleteCommand.Parameters.Add(new SqlParameter("@Original_status_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "status_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
+            this._adapter.DeleteCommand.Parameters.Add(new SqlParameter("@Original_next_status_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "next_status_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
+            this._adapter.InsertCommand = new SqlCommand();
+            this._adapter.InsertCommand.Connection = this.Connection;
+            this._adapter.InsertCommand.CommandText = "INSERT INTO [Pos].[STSALESORDERSTATUSFLOW] ([status_id], [next_status_id]) VALUES (@status_id, @next_status_id)";
+            this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
+            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@status_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "status_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@next_status_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "next_status_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand = new SqlCommand();
+            this._adapter.UpdateCommand.Connection = this.Connection;
+            this._adapter.UpdateCommand.CommandText = "UPDATE [Pos].[STSALESORDERSTATUSFLOW] SET [status_id] = @status_id, [next_status_id] = @next_status_id WHERE (([status_id] = @Original_status_id) AND ([next_status_id] = @Original_next_status_id))";
+            this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@status_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "status_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@next_status_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "next_status_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@Original_status_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "status_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@Original_next_status_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "next_status_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
+        }
+
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        private void InitConnection() {
+            this._connection = new SqlConnection();
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        private void InitCommandCollection() {
+            this._commandCollection = new SqlCommand[1];
+            this._commandCollection[0] = new SqlCommand();
+            this._commandCollection[0].Connection = this.Connection;
+            this._commandCollection[0].CommandText = @"SELECT [status_id], [next_status_id], (SELECT s.status_name FROM Pos.STSALESORDERSTATUS s WHERE s.status_id = Pos.STSALESORDERSTATUSFLOW.next_status_id) AS [status_name], (SELECT s.active FROM Pos.STSALESORDERSTATUS s WHERE s.status_id = Pos.STSALESORDERSTATUSFLOW.next_status_id) AS [active], (SELECT s.initial FROM Pos.STSALESORDERSTATUS s WHERE s.status_id = Pos.STSALESORDERSTATUSFLOW.next_status_id) AS [initial], (SELECT s.create_invoice FROM Pos.STSALESORDERSTATUS s WHERE s.status_id = Pos.STSALESORDERSTATUSFLOW.next_status_id) AS [create_invoice] FROM [Pos].[STSALESORDERSTATUSFLOW]";
+            this._commandCollection[0].CommandType = global::System.Data.CommandType.Text;
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [HelpKeyword("vs.data.TableAdapter")]
+        public virtual int Fill(DLPos.STSALESORDERSTATUSFLOWDataTable dataTable) {
+            this.Adapter.SelectCommand = this.CommandCollection[0];
+            if ((this.ClearBeforeFill == true)) {
+                dataTable.Clear();
+            }
+            int returnValue = this.Adapter.Fill(dataTable);
+            return returnValue;
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [HelpKeyword("vs.data.TableAdapter")]
+        public virtual DLPos.STSALESORDERSTATUSFLOWDataTable GetData() {
+            this.Adapter.SelectCommand = this.CommandCollection[0];
+            DLPos.STSALESORDERSTATUSFLOWDataTable dataTable = new DLPos.STSALESORDERSTATUSFLOWDataTable();
+            this.Adapter.Fill(dataTable);
+            return dataTable;
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [HelpKeyword("vs.data.TableAdapter")]
+        public virtual int Update(DLPos.STSALESORDERSTATUSFLOWDataTable dataTable) {
+            return this.Adapter.Update(dataTable);
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [HelpKeyword("vs.data.TableAdapter")]
+        public virtual int Update(DLPos dataSet) {
+            return this.Adapter.Update(dataSet, "STSALESORDERSTATUSFLOW");
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [HelpKeyword("vs.data.TableAdapter")]
+        public virtual int Update(global::System.Data.DataRow dataRow) {
+            return this.Adapter.Update(new global::System.Data.DataRow[] {
+                        dataRow});
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [HelpKeyword("vs.data.TableAdapter")]
+        public virtual int Update(global::System.Data.DataRow[] dataRows) {
+            return this.Adapter.Update(dataRows);
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [HelpKeyword("vs.data.TableAdapter")]
+        public virtual int Delete(int Original_status_id, int Original_next_status_id) {
+            this.Adapter.DeleteCommand.Parameters[0].Value = ((int)(Original_status_id));
+            this.Adapter.DeleteCommand.Parameters[1].Value = ((int)(Original_next_status_id));
+            global::System.Data.ConnectionState previousConnectionState = this.Adapter.DeleteCommand.Connection.State;
+            if (((this.Adapter.DeleteCommand.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                this.Adapter.DeleteCommand.Connection.Open();
+            }
+            try {
+                int returnValue = this.Adapter.DeleteCommand.ExecuteNonQuery();
+                return returnValue;
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    this.Adapter.DeleteCommand.Connection.Close();
+                }
+            }
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [HelpKeyword("vs.data.TableAdapter")]
+        public virtual int Insert(int status_id, int next_status_id) {
+            this.Adapter.InsertCommand.Parameters[0].Value = ((int)(status_id));
+            this.Adapter.InsertCommand.Parameters[1].Value = ((int)(next_status_id));
+            global::System.Data.ConnectionState previousConnectionState = this.Adapter.InsertCommand.Connection.State;
+            if (((this.Adapter.InsertCommand.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                this.Adapter.InsertCommand.Connection.Open();
+            }
+            try {
+                int returnValue = this.Adapter.InsertCommand.ExecuteNonQuery();
+                return returnValue;
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    this.Adapter.InsertCommand.Connection.Close();
+                }
+            }
+        }
+        
+    }
+}
