@@ -1,9 +1,6 @@
 using System;
 using System.Data;
 using Dapper;
-using Drabezo.TorveNo.DataLayerInterface;
-using Drabezo.TorveNo.Entity.Exceptions;
-using Drabezo.TorveNo.Entity.ClientDisplayHelpItems;
 
 namespace Drabezo.TorveNo.DataLayer
 {

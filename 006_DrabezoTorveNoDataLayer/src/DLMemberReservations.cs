@@ -1,4 +1,3 @@
-using Drabezo.DataBase;
 using Dapper;
 using Microsoft.Data.SqlClient;
 using System;
