@@ -9,7 +9,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Drabezo.TorveNo.BusinessLayer;
-using Drabezo.TorveNo.DataLayer.DLPos;
+using static Drabezo.TorveNo.DataLayer.DLPos;
 
 namespace TorveNo
 {

@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 using System.Windows.Media;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.BusinessLayer.Codabox;
-using Drabezo.TorveNo.DataLayer.DLPos;
+using static Drabezo.TorveNo.DataLayer.DLPos;
 using Newtonsoft.Json;
 
 namespace TorveNo

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLPos;
+using static Drabezo.TorveNo.DataLayer.DLPos;
 using Drabezo.TorveNo.Logon;
 
 namespace TorveNo

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 
-using Drabezo.TorveNo.DataLayer.DLPos;
+using static Drabezo.TorveNo.DataLayer.DLPos;
 
 namespace TorveNo
 {

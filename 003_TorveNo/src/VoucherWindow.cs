@@ -14,7 +14,7 @@ using System.Windows.Shapes;
 using System.Windows.Threading;
 
 using Drabezo.TorveNo.BusinessLayer;
-using Drabezo.TorveNo.DataLayer.DLPos;
+using static Drabezo.TorveNo.DataLayer.DLPos;
 
 namespace TorveNo
 {

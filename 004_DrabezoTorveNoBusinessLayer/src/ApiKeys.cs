@@ -6,7 +6,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Data;
 using System.Threading.Tasks;
-using Drabezo.TorveNo.DataLayer.DLGeneral;
+using static Drabezo.TorveNo.DataLayer.DLGeneral;
 using Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters;
 
 namespace Drabezo.TorveNo.BusinessLayer

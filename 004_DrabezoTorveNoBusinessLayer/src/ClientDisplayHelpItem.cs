@@ -1,6 +1,6 @@
 using System.Drawing;
 using System.Drawing.Imaging;
-using Drabezo.TorveNo.DataLayer.DLGeneral;
+using static Drabezo.TorveNo.DataLayer.DLGeneral;
 using Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters;
 using Microsoft.Data.SqlClient;
 

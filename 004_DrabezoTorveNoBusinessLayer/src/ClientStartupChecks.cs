@@ -1,7 +1,7 @@
 using System;
 using Drabezo.TorveNo.DataLayer.DLMemberTableAdapters;
 using Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters;
-using Drabezo.TorveNo.DataLayer.DLGeneral;
+using static Drabezo.TorveNo.DataLayer.DLGeneral;
 using Drabezo.TorveNo.DataLayer.DLMember;
 
 

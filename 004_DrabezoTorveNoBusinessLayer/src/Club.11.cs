@@ -10,7 +10,7 @@ namespace Drabezo.TorveNo.BusinessLayer
     using System.Linq;
     using Drabezo.TorveNo.DataLayer;
     using Drabezo.TorveNo.DataLayer.DLBase;
-    using Drabezo.TorveNo.DataLayer.DLGeneral;
+    using static Drabezo.TorveNo.DataLayer.DLGeneral;
     using Drabezo.TorveNo.DataLayer.DLTools;
     using Drabezo.TorveNo.DataLayer.DLShared;
     using Drabezo.TorveNo.DataLayer.DLDocuments;

@@ -3,7 +3,7 @@ using System.Data;
 
 using Microsoft.Data.SqlClient;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLGeneral;
+using static Drabezo.TorveNo.DataLayer.DLGeneral;
 using Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters;
 using Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters;
 using Drabezo.TorveNo.DataLayer.DLPlanner;

@@ -14,7 +14,7 @@ using DnsClient;
 using Mollie.Api.Models.Invoice;
 using Microsoft.WindowsAzure.Storage;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLGeneral;
+using static Drabezo.TorveNo.DataLayer.DLGeneral;
 using Drabezo.TorveNo.DataLayer.DLGetSet;
 using Drabezo.TorveNo.DataLayer.DLProcedures;
 using Drabezo.TorveNo.DataLayer.MessageProcessor;

@@ -6,7 +6,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using Drabezo.TorveNo.BusinessLayer.API.Models.General;
 using Drabezo.TorveNo.BusinessLayer.General.Models;
-using Drabezo.TorveNo.DataLayer.DLGeneral;
+using static Drabezo.TorveNo.DataLayer.DLGeneral;
 using Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

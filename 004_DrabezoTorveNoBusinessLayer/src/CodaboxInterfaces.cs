@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Drabezo.TorveNo.DataLayer.DLGeneral;
+using static Drabezo.TorveNo.DataLayer.DLGeneral;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {

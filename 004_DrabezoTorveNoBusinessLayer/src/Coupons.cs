@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLPos;
+using static Drabezo.TorveNo.DataLayer.DLPos;
 using Drabezo.TorveNo.DataLayer.DLPosTableAdapters;
 
 namespace Drabezo.TorveNo.BusinessLayer

@@ -1,7 +1,7 @@
 using Drabezo.TorveNo.DataLayer.DLPosTableAdapters;
 using System;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLPos;
+using static Drabezo.TorveNo.DataLayer.DLPos;
 using System.Drawing.Imaging;
 
 namespace Drabezo.TorveNo.BusinessLayer

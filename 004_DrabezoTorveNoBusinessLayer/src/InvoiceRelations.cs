@@ -1,6 +1,6 @@
 using System.Data;
 using System.Linq;
-using Drabezo.TorveNo.DataLayer.DLPos;
+using static Drabezo.TorveNo.DataLayer.DLPos;
 using Drabezo.TorveNo.DataLayer.DLPosTableAdapters;
 
 // ReSharper disable once CheckNamespace

@@ -1,6 +1,6 @@
 using Drabezo.TorveNo.DataLayer.DLPosTableAdapters;
 using System;
-using Drabezo.TorveNo.DataLayer.DLPos;
+using static Drabezo.TorveNo.DataLayer.DLPos;
 using Microsoft.Data.SqlClient;
 using Drabezo.TorveNo.DataLayer;
 

@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using System.Linq;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLPos;
+using static Drabezo.TorveNo.DataLayer.DLPos;
 using Drabezo.TorveNo.DataLayer.DLPosTableAdapters;
 using Drabezo.TorveNo.DataLayer.DLRapportTableAdapters;
 using Microsoft.Data.SqlClient;

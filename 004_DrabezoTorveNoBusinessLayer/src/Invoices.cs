@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using Drabezo.TorveNo.DataLayer.DLPos;
+using static Drabezo.TorveNo.DataLayer.DLPos;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {

@@ -6,7 +6,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLGeneral;
+using static Drabezo.TorveNo.DataLayer.DLGeneral;
 using Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters;
 
 namespace Drabezo.TorveNo.BusinessLayer

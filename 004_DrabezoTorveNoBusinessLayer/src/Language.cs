@@ -1,5 +1,5 @@
 using System.Linq;
-using Drabezo.TorveNo.DataLayer.DLGeneral;
+using static Drabezo.TorveNo.DataLayer.DLGeneral;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {

@@ -7,7 +7,7 @@ using Drabezo.TorveNo.BusinessLayer.API.Models.CheckIOApp;
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.DataLayer.DLPlanner;
 using Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters;
-using Drabezo.TorveNo.DataLayer.DLPos;
+using static Drabezo.TorveNo.DataLayer.DLPos;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {

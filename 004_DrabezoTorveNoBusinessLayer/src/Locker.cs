@@ -1,5 +1,5 @@
 using System;
-using Drabezo.TorveNo.DataLayer.DLLocker;
+using static Drabezo.TorveNo.DataLayer.DLLocker;
 using Drabezo.TorveNo.DataLayer.DLLockerTableAdapters;
 
 namespace Drabezo.TorveNo.BusinessLayer

@@ -1,4 +1,4 @@
-using Drabezo.TorveNo.DataLayer.DLGeneral;
+using static Drabezo.TorveNo.DataLayer.DLGeneral;
 using System.Collections.Generic;
 
 namespace Drabezo.TorveNo.BusinessLayer

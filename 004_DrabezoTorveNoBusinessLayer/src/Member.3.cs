@@ -8,7 +8,7 @@ using Drabezo.TorveNo.DataLayer.DLMember;
 using Drabezo.TorveNo.DataLayer.DLMemberTableAdapters;
 using DataTable = System.Data.DataTable;
 using Microsoft.Data.SqlClient;
-using Drabezo.TorveNo.DataLayer.DLPos;
+using static Drabezo.TorveNo.DataLayer.DLPos;
 using Drabezo.TorveNo.DataLayer.DLPosTableAdapters;
 using Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters;
 

@@ -1,4 +1,4 @@
-using Drabezo.TorveNo.DataLayer.DLGeneral;
+using static Drabezo.TorveNo.DataLayer.DLGeneral;
 using Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters;
 using Drabezo.TorveNo.DataLayer.DLMember;
 using Drabezo.TorveNo.DataLayer.DLMemberTableAdapters;

@@ -1,5 +1,5 @@
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLPos;
+using static Drabezo.TorveNo.DataLayer.DLPos;
 using Drabezo.TorveNo.DataLayer.DLPosTableAdapters;
 using System.Collections.Generic;
 using System.Data;

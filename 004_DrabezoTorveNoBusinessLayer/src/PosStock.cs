@@ -1,4 +1,4 @@
-using Drabezo.TorveNo.DataLayer.DLPos;
+using static Drabezo.TorveNo.DataLayer.DLPos;
 using Drabezo.TorveNo.DataLayer.DLPosTableAdapters;
 
 namespace Drabezo.TorveNo.BusinessLayer

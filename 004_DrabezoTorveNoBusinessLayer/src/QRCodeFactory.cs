@@ -1,6 +1,6 @@
 using Drabezo.TorveNo.DataLayer.DLBase;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLGeneral;
+using static Drabezo.TorveNo.DataLayer.DLGeneral;
 using Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters;
 using Microsoft.Data.SqlClient;
 using System;

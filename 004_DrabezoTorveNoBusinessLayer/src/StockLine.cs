@@ -1,4 +1,4 @@
-using Drabezo.TorveNo.DataLayer.DLPos;
+using static Drabezo.TorveNo.DataLayer.DLPos;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Drabezo.TorveNo.DataLayer.DLPos;
+using static Drabezo.TorveNo.DataLayer.DLPos;
 using Drabezo.TorveNo.DataLayer.DLPosTableAdapters;
 
 namespace Drabezo.TorveNo.BusinessLayer

@@ -1,6 +1,6 @@
 using Drabezo.TorveNo.BusinessLayer.General.Mail;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLGeneral;
+using static Drabezo.TorveNo.DataLayer.DLGeneral;
 using Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-using Drabezo.TorveNo.DataLayer.DLGeneral;
+using static Drabezo.TorveNo.DataLayer.DLGeneral;
 using System;
 
 namespace Drabezo.TorveNo.BusinessLayer

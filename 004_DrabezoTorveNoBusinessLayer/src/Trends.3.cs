@@ -4,7 +4,7 @@ using System.Linq;
 using System.Globalization;
 using System.Data;
 using System.Dynamic;
-using Drabezo.TorveNo.DataLayer.DLGeneral;
+using static Drabezo.TorveNo.DataLayer.DLGeneral;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {

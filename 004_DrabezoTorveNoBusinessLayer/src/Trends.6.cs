@@ -1,6 +1,6 @@
 using Drabezo.TorveNo.BusinessLayer.BLProduct;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLGeneral;
+using static Drabezo.TorveNo.DataLayer.DLGeneral;
 using System;
 using System.Collections.Generic;
 using System.Data;

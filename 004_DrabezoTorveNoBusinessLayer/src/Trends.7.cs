@@ -1,5 +1,5 @@
 using ClassLibrary.BaseEntity;
-using Drabezo.TorveNo.DataLayer.DLGeneral;
+using static Drabezo.TorveNo.DataLayer.DLGeneral;
 using Microsoft.Data.SqlClient;
 using System;
 using System.Collections;

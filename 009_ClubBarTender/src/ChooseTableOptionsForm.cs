@@ -1,7 +1,7 @@
 using System;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLPos;
+using static Drabezo.TorveNo.DataLayer.DLPos;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using ClubBarTender.My;

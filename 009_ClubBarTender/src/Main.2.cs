@@ -1,6 +1,6 @@
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.BusinessLayer.Balance;
-using Drabezo.TorveNo.DataLayer.DLPos;
+using static Drabezo.TorveNo.DataLayer.DLPos;
 using Drabezo.TorveNo.Logon;
 using Drabezo.TorveNo.Logon.Models;
 using Drabezo.Utilities.SmartCard;

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.DataLayer.DLMember;
 using Drabezo.TorveNo.DataLayer.DLPlanner;
-using Drabezo.TorveNo.DataLayer.DLPos;
+using static Drabezo.TorveNo.DataLayer.DLPos;
 using ClubCheckIn.My;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;

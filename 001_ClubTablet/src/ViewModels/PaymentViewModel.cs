@@ -1,5 +1,5 @@
 using Drabezo.TorveNo.BusinessLayer;
-using Drabezo.TorveNo.DataLayer.DLPos;
+using static Drabezo.TorveNo.DataLayer.DLPos;
 using ClubTablet.Base;
 using ClubTablet.Customs;
 using ClubTablet.Helpers;

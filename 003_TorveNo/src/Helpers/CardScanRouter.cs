@@ -7,7 +7,7 @@ using System.Windows.Controls;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.BusinessLayer.BusinessModels;
 using Drabezo.TorveNo.Ctep;
-using Drabezo.TorveNo.DataLayer.DLGeneral;
+using static Drabezo.TorveNo.DataLayer.DLGeneral;
 using Drabezo.TorveNo.Logon;
 using ClosedXML;
 using Newtonsoft.Json;

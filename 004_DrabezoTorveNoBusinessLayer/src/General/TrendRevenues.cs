@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Dynamic;
 using System.Linq;
-using Drabezo.TorveNo.DataLayer.DLGeneral;
+using static Drabezo.TorveNo.DataLayer.DLGeneral;
 
 namespace Drabezo.TorveNo.BusinessLayer.General
 {

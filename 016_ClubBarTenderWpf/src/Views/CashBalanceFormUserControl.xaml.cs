@@ -5,7 +5,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Club_BarTender_Wpf.ViewsModel;
 using Club_BarTender_Wpf.Utilities;
-using Drabezo.TorveNo.DataLayer.DLPos;
+using static Drabezo.TorveNo.DataLayer.DLPos;
 
 namespace Club_BarTender_Wpf.Views
 {

@@ -1,7 +1,7 @@
 using Club_BarTender_Wpf.Customs;
 using Club_BarTender_Wpf.Helpers;
 using Club_BarTender_Wpf.Views;
-using Drabezo.TorveNo.DataLayer.DLPos;
+using static Drabezo.TorveNo.DataLayer.DLPos;
 using System;
 using System.Windows;
 using System.Windows.Input;

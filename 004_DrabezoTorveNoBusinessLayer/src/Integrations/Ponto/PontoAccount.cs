@@ -11,7 +11,7 @@ using Drabezo.TorveNo.BusinessLayer.EmailTypes.Administration;
 using System.Collections.Generic;
 using Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters;
 using Ibanity.Apis.Client.Utils;
-using Drabezo.TorveNo.DataLayer.DLGeneral;
+using static Drabezo.TorveNo.DataLayer.DLGeneral;
 
 namespace Drabezo.TorveNo.BusinessLayer.Integrations.Ponto
 {

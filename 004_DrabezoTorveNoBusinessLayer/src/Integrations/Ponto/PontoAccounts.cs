@@ -1,6 +1,6 @@
 using System;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLGeneral;
+using static Drabezo.TorveNo.DataLayer.DLGeneral;
 using Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters;
 
 namespace Drabezo.TorveNo.BusinessLayer.Integrations.Ponto

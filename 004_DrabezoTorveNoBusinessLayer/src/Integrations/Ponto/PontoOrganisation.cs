@@ -5,7 +5,7 @@ using Ibanity.Apis.Client.Http;
 using Ibanity.Apis.Client.Products.PontoConnect.Models;
 using Ibanity.Apis.Client.Utils;
 
-using Drabezo.TorveNo.DataLayer.DLGeneral;
+using static Drabezo.TorveNo.DataLayer.DLGeneral;
 using Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters;
 
 namespace Drabezo.TorveNo.BusinessLayer.Integrations.Ponto;

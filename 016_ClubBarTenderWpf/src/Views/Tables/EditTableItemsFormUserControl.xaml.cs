@@ -1,7 +1,7 @@
 using Club_BarTender_Wpf.Customs;
 using Club_BarTender_Wpf.ViewsModel.Tables;
 using Drabezo.TorveNo.BusinessLayer;
-using Drabezo.TorveNo.DataLayer.DLPos;
+using static Drabezo.TorveNo.DataLayer.DLPos;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;
