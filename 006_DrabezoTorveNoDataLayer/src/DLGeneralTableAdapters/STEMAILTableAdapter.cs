@@ -319,7 +319,7 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
         [DebuggerNonUserCode()]
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [HelpKeyword("vs.data.TableAdapter")]
-        public virtual int Insert(string subject, string message, global::System.Nullable<int> file_id, string attachment_name, global::System.Nullable<int> message_type, global::System.Nullable<int> parent_message_id, global::System.Nullable<int> sequence_no, string description, global::System.Nullable<bool> system_used, string blocks_json, global::System.Nullable<int> owner_id, string preview_text, string lang_id, byte[] attachment) {
+        public virtual int Insert(string subject, string message, global::System.Nullable<int> file_id, string attachment_name, global::System.Nullable<int> message_type, global::System.Nullable<int> parent_message_id, global::System.Nullable<int> sequence_no, string description, global::System.Nullable<bool> system_used, string blocks_json, global::System.Nullable<int> owner_id, string preview_text, string lang_id) {
             if ((subject == null)) {
                 this.Adapter.InsertCommand.Parameters[0].Value = global::System.DBNull.Value;
             }
@@ -398,12 +398,7 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
             else {
                 this.Adapter.InsertCommand.Parameters[12].Value = ((string)(lang_id));
             }
-            if ((attachment == null)) {
-                this.Adapter.InsertCommand.Parameters[13].Value = global::System.DBNull.Value;
-            }
-            else {
-                this.Adapter.InsertCommand.Parameters[13].Value = ((byte[])(attachment));
-            }
+            this.Adapter.InsertCommand.Parameters[13].Value = global::System.DBNull.Value;
             global::System.Data.ConnectionState previousConnectionState = this.Adapter.InsertCommand.Connection.State;
             if (((this.Adapter.InsertCommand.Connection.State & global::System.Data.ConnectionState.Open) 
                         != global::System.Data.ConnectionState.Open)) {

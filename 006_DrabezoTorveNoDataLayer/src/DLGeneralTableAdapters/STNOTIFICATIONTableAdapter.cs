@@ -264,7 +264,7 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
         [DebuggerNonUserCode()]
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [HelpKeyword("vs.data.TableAdapter")]
-        public virtual int FillGetNotificationById(DLGeneral.STNOTIFICATIONDataTable dataTable, int notification_id) {
+        public virtual int GetNotificationById(DLGeneral.STNOTIFICATIONDataTable dataTable, int notification_id) {
             this.Adapter.SelectCommand = this.CommandCollection[3];
             this.Adapter.SelectCommand.Parameters[0].Value = ((int)(notification_id));
             if ((this.ClearBeforeFill == true)) {

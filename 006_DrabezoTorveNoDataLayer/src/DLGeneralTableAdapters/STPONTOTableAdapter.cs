@@ -271,7 +271,7 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
         [DebuggerNonUserCode()]
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [HelpKeyword("vs.data.TableAdapter")]
-        public virtual int Insert(string org_id, string org_name, string access_token, string refresh_token, global::System.Nullable<global::System.DateTime> token_valid_until, global::System.Nullable<global::System.DateTime> created_on, global::System.Nullable<global::System.DateTime> last_reminder_timestamp) {
+        public virtual int Insert(string org_id, string org_name, string access_token, string refresh_token, global::System.Nullable<global::System.DateTime> token_valid_until, global::System.Nullable<global::System.DateTime> created_on) {
             if ((org_id == null)) {
                 this.Adapter.InsertCommand.Parameters[0].Value = global::System.DBNull.Value;
             }
@@ -308,12 +308,7 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
             else {
                 this.Adapter.InsertCommand.Parameters[5].Value = global::System.DBNull.Value;
             }
-            if ((last_reminder_timestamp.HasValue == true)) {
-                this.Adapter.InsertCommand.Parameters[6].Value = ((global::System.DateTime)(last_reminder_timestamp.Value));
-            }
-            else {
-                this.Adapter.InsertCommand.Parameters[6].Value = global::System.DBNull.Value;
-            }
+            this.Adapter.InsertCommand.Parameters[6].Value = global::System.DBNull.Value;
             global::System.Data.ConnectionState previousConnectionState = this.Adapter.InsertCommand.Connection.State;
             if (((this.Adapter.InsertCommand.Connection.State & global::System.Data.ConnectionState.Open) 
                         != global::System.Data.ConnectionState.Open)) {

@@ -208,41 +208,48 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
         [DebuggerNonUserCode()]
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         private void InitCommandCollection() {
-            this._commandCollection = new SqlCommand[7];
+            this._commandCollection = new SqlCommand[8];
             this._commandCollection[0] = new SqlCommand();
             this._commandCollection[0].Connection = this.Connection;
             this._commandCollection[0].CommandText = @"SELECT [order_id], [member_id], [total_amount], [created_on], [created_by], [order_status], [payment_id], [payment_method], [paid_on], [memo], [source], [table_id], [printed], [owner_id], (SELECT TOP (1) m.name + ' ' + m.surname FROM Member.STMEMBER m WHERE m.member_id = Pos.STORDER.member_id) AS [fullname], [Guid] FROM [Pos].[STORDER] ORDER BY order_id DESC";
             this._commandCollection[0].CommandType = global::System.Data.CommandType.Text;
             this._commandCollection[1] = new SqlCommand();
             this._commandCollection[1].Connection = this.Connection;
-            this._commandCollection[1].CommandText = @"SELECT [order_id], [member_id], [total_amount], [created_on], [created_by], [order_status], [payment_id], [payment_method], [paid_on], [memo], [source], [table_id], [printed], [owner_id], (SELECT TOP (1) m.name + ' ' + m.surname FROM Member.STMEMBER m WHERE m.member_id = Pos.STORDER.member_id) AS [fullname], [Guid] FROM [Pos].[STORDER] WHERE (created_on >= @order_date) AND (created_on < DATEADD(day, 1, @order_date)) ORDER BY order_id DESC";
+            this._commandCollection[1].CommandText = @"SELECT [order_id], [member_id], [total_amount], [created_on], [created_by], [order_status], [payment_id], [payment_method], [paid_on], [memo], [source], [table_id], [printed], [owner_id], (SELECT TOP (1) m.name + ' ' + m.surname FROM Member.STMEMBER m WHERE m.member_id = Pos.STORDER.member_id) AS [fullname], [Guid] FROM [Pos].[STORDER] WHERE (owner_id = @owner_id) AND (created_on >= @created_on) AND (created_by = @created_by) ORDER BY order_id DESC";
             this._commandCollection[1].CommandType = global::System.Data.CommandType.Text;
-            this._commandCollection[1].Parameters.Add(new SqlParameter("@order_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._commandCollection[1].Parameters.Add(new SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._commandCollection[1].Parameters.Add(new SqlParameter("@created_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._commandCollection[1].Parameters.Add(new SqlParameter("@created_by", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_by", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._commandCollection[2] = new SqlCommand();
             this._commandCollection[2].Connection = this.Connection;
-            this._commandCollection[2].CommandText = @"SELECT [order_id], [member_id], [total_amount], [created_on], [created_by], [order_status], [payment_id], [payment_method], [paid_on], [memo], [source], [table_id], [printed], [owner_id], (SELECT TOP (1) m.name + ' ' + m.surname FROM Member.STMEMBER m WHERE m.member_id = Pos.STORDER.member_id) AS [fullname], [Guid] FROM [Pos].[STORDER] WHERE (created_on >= @date_from) AND (created_on < DATEADD(day, 1, @date_to)) ORDER BY order_id DESC";
+            this._commandCollection[2].CommandText = @"SELECT [order_id], [member_id], [total_amount], [created_on], [created_by], [order_status], [payment_id], [payment_method], [paid_on], [memo], [source], [table_id], [printed], [owner_id], (SELECT TOP (1) m.name + ' ' + m.surname FROM Member.STMEMBER m WHERE m.member_id = Pos.STORDER.member_id) AS [fullname], [Guid] FROM [Pos].[STORDER] WHERE (created_on >= @order_date) AND (created_on < DATEADD(day, 1, @order_date)) ORDER BY order_id DESC";
             this._commandCollection[2].CommandType = global::System.Data.CommandType.Text;
-            this._commandCollection[2].Parameters.Add(new SqlParameter("@date_from", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._commandCollection[2].Parameters.Add(new SqlParameter("@date_to", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._commandCollection[2].Parameters.Add(new SqlParameter("@order_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._commandCollection[3] = new SqlCommand();
             this._commandCollection[3].Connection = this.Connection;
-            this._commandCollection[3].CommandText = @"SELECT [order_id], [member_id], [total_amount], [created_on], [created_by], [order_status], [payment_id], [payment_method], [paid_on], [memo], [source], [table_id], [printed], [owner_id], (SELECT TOP (1) m.name + ' ' + m.surname FROM Member.STMEMBER m WHERE m.member_id = Pos.STORDER.member_id) AS [fullname], [Guid] FROM [Pos].[STORDER] WHERE (paid_on IS NULL) AND (payment_method = 'mollie') AND (order_status = 'open') AND (created_on < DATEADD(hour, -1, GETDATE()))";
+            this._commandCollection[3].CommandText = @"SELECT [order_id], [member_id], [total_amount], [created_on], [created_by], [order_status], [payment_id], [payment_method], [paid_on], [memo], [source], [table_id], [printed], [owner_id], (SELECT TOP (1) m.name + ' ' + m.surname FROM Member.STMEMBER m WHERE m.member_id = Pos.STORDER.member_id) AS [fullname], [Guid] FROM [Pos].[STORDER] WHERE (created_on >= @date_from) AND (created_on < DATEADD(day, 1, @date_to)) ORDER BY order_id DESC";
             this._commandCollection[3].CommandType = global::System.Data.CommandType.Text;
+            this._commandCollection[3].Parameters.Add(new SqlParameter("@date_from", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._commandCollection[3].Parameters.Add(new SqlParameter("@date_to", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._commandCollection[4] = new SqlCommand();
             this._commandCollection[4].Connection = this.Connection;
-            this._commandCollection[4].CommandText = @"SELECT [order_id], [member_id], [total_amount], [created_on], [created_by], [order_status], [payment_id], [payment_method], [paid_on], [memo], [source], [table_id], [printed], [owner_id], (SELECT TOP (1) m.name + ' ' + m.surname FROM Member.STMEMBER m WHERE m.member_id = Pos.STORDER.member_id) AS [fullname], [Guid] FROM [Pos].[STORDER] WHERE (order_id = @order_id)";
+            this._commandCollection[4].CommandText = @"SELECT [order_id], [member_id], [total_amount], [created_on], [created_by], [order_status], [payment_id], [payment_method], [paid_on], [memo], [source], [table_id], [printed], [owner_id], (SELECT TOP (1) m.name + ' ' + m.surname FROM Member.STMEMBER m WHERE m.member_id = Pos.STORDER.member_id) AS [fullname], [Guid] FROM [Pos].[STORDER] WHERE (paid_on IS NULL) AND (payment_method = 'mollie') AND (order_status = 'open') AND (created_on < DATEADD(hour, -1, GETDATE()))";
             this._commandCollection[4].CommandType = global::System.Data.CommandType.Text;
-            this._commandCollection[4].Parameters.Add(new SqlParameter("@order_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "order_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._commandCollection[5] = new SqlCommand();
             this._commandCollection[5].Connection = this.Connection;
-            this._commandCollection[5].CommandText = @"SELECT [order_id], [member_id], [total_amount], [created_on], [created_by], [order_status], [payment_id], [payment_method], [paid_on], [memo], [source], [table_id], [printed], [owner_id], (SELECT TOP (1) m.name + ' ' + m.surname FROM Member.STMEMBER m WHERE m.member_id = Pos.STORDER.member_id) AS [fullname], [Guid] FROM [Pos].[STORDER] WHERE ([Guid] = @Guid)";
+            this._commandCollection[5].CommandText = @"SELECT [order_id], [member_id], [total_amount], [created_on], [created_by], [order_status], [payment_id], [payment_method], [paid_on], [memo], [source], [table_id], [printed], [owner_id], (SELECT TOP (1) m.name + ' ' + m.surname FROM Member.STMEMBER m WHERE m.member_id = Pos.STORDER.member_id) AS [fullname], [Guid] FROM [Pos].[STORDER] WHERE (order_id = @order_id)";
             this._commandCollection[5].CommandType = global::System.Data.CommandType.Text;
-            this._commandCollection[5].Parameters.Add(new SqlParameter("@Guid", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "Guid", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._commandCollection[5].Parameters.Add(new SqlParameter("@order_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "order_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._commandCollection[6] = new SqlCommand();
             this._commandCollection[6].Connection = this.Connection;
-            this._commandCollection[6].CommandText = @"SELECT [order_id], [member_id], [total_amount], [created_on], [created_by], [order_status], [payment_id], [payment_method], [paid_on], [memo], [source], [table_id], [printed], [owner_id], (SELECT TOP (1) m.name + ' ' + m.surname FROM Member.STMEMBER m WHERE m.member_id = Pos.STORDER.member_id) AS [fullname], [Guid] FROM [Pos].[STORDER] WHERE (payment_id = @payment_id)";
+            this._commandCollection[6].CommandText = @"SELECT [order_id], [member_id], [total_amount], [created_on], [created_by], [order_status], [payment_id], [payment_method], [paid_on], [memo], [source], [table_id], [printed], [owner_id], (SELECT TOP (1) m.name + ' ' + m.surname FROM Member.STMEMBER m WHERE m.member_id = Pos.STORDER.member_id) AS [fullname], [Guid] FROM [Pos].[STORDER] WHERE ([Guid] = @Guid)";
             this._commandCollection[6].CommandType = global::System.Data.CommandType.Text;
-            this._commandCollection[6].Parameters.Add(new SqlParameter("@payment_id", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "payment_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._commandCollection[6].Parameters.Add(new SqlParameter("@Guid", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "Guid", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._commandCollection[7] = new SqlCommand();
+            this._commandCollection[7].Connection = this.Connection;
+            this._commandCollection[7].CommandText = @"SELECT [order_id], [member_id], [total_amount], [created_on], [created_by], [order_status], [payment_id], [payment_method], [paid_on], [memo], [source], [table_id], [printed], [owner_id], (SELECT TOP (1) m.name + ' ' + m.surname FROM Member.STMEMBER m WHERE m.member_id = Pos.STORDER.member_id) AS [fullname], [Guid] FROM [Pos].[STORDER] WHERE (payment_id = @payment_id)";
+            this._commandCollection[7].CommandType = global::System.Data.CommandType.Text;
+            this._commandCollection[7].Parameters.Add(new SqlParameter("@payment_id", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "payment_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
         }
         
         [DebuggerNonUserCode()]
@@ -270,8 +277,28 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
         [DebuggerNonUserCode()]
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [HelpKeyword("vs.data.TableAdapter")]
-        public virtual int FillByDate(DLPos.STORDERDataTable dataTable, global::System.DateTime order_date) {
+        public virtual int FillByParms(DLPos.STORDERDataTable dataTable, int owner_id, global::System.DateTime created_on, string created_by) {
             this.Adapter.SelectCommand = this.CommandCollection[1];
+            this.Adapter.SelectCommand.Parameters[0].Value = ((int)(owner_id));
+            this.Adapter.SelectCommand.Parameters[1].Value = ((global::System.DateTime)(created_on));
+            if ((created_by == null)) {
+                this.Adapter.SelectCommand.Parameters[2].Value = global::System.DBNull.Value;
+            }
+            else {
+                this.Adapter.SelectCommand.Parameters[2].Value = ((string)(created_by));
+            }
+            if ((this.ClearBeforeFill == true)) {
+                dataTable.Clear();
+            }
+            int returnValue = this.Adapter.Fill(dataTable);
+            return returnValue;
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [HelpKeyword("vs.data.TableAdapter")]
+        public virtual int FillByDate(DLPos.STORDERDataTable dataTable, global::System.DateTime order_date) {
+            this.Adapter.SelectCommand = this.CommandCollection[2];
             this.Adapter.SelectCommand.Parameters[0].Value = ((global::System.DateTime)(order_date));
             if ((this.ClearBeforeFill == true)) {
                 dataTable.Clear();
@@ -284,7 +311,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [HelpKeyword("vs.data.TableAdapter")]
         public virtual int FillByDates(DLPos.STORDERDataTable dataTable, global::System.DateTime date_from, global::System.DateTime date_to) {
-            this.Adapter.SelectCommand = this.CommandCollection[2];
+            this.Adapter.SelectCommand = this.CommandCollection[3];
             this.Adapter.SelectCommand.Parameters[0].Value = ((global::System.DateTime)(date_from));
             this.Adapter.SelectCommand.Parameters[1].Value = ((global::System.DateTime)(date_to));
             if ((this.ClearBeforeFill == true)) {
@@ -298,7 +325,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [HelpKeyword("vs.data.TableAdapter")]
         public virtual int FillByToBeCancelledMollieOrders(DLPos.STORDERDataTable dataTable) {
-            this.Adapter.SelectCommand = this.CommandCollection[3];
+            this.Adapter.SelectCommand = this.CommandCollection[4];
             if ((this.ClearBeforeFill == true)) {
                 dataTable.Clear();
             }
@@ -310,7 +337,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [HelpKeyword("vs.data.TableAdapter")]
         public virtual DLPos.STORDERDataTable GetDataBy1(int order_id) {
-            this.Adapter.SelectCommand = this.CommandCollection[4];
+            this.Adapter.SelectCommand = this.CommandCollection[5];
             this.Adapter.SelectCommand.Parameters[0].Value = ((int)(order_id));
             DLPos.STORDERDataTable dataTable = new DLPos.STORDERDataTable();
             this.Adapter.Fill(dataTable);
@@ -321,7 +348,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [HelpKeyword("vs.data.TableAdapter")]
         public virtual DLPos.STORDERDataTable GetDataByGuid(string Guid) {
-            this.Adapter.SelectCommand = this.CommandCollection[5];
+            this.Adapter.SelectCommand = this.CommandCollection[6];
             if ((Guid == null)) {
                 this.Adapter.SelectCommand.Parameters[0].Value = global::System.DBNull.Value;
             }
@@ -337,7 +364,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [HelpKeyword("vs.data.TableAdapter")]
         public virtual DLPos.STORDERDataTable GetDataByPaymentId(string payment_id) {
-            this.Adapter.SelectCommand = this.CommandCollection[6];
+            this.Adapter.SelectCommand = this.CommandCollection[7];
             if ((payment_id == null)) {
                 this.Adapter.SelectCommand.Parameters[0].Value = global::System.DBNull.Value;
             }
