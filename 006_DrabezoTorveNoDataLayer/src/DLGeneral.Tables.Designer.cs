@@ -7828,7 +7828,7 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STDBPROFILERow AddSTDBPROFILERow(int owner, int sequence_no, string name, string address, string zip, string city, string country, string telephone_nbr, string fax_nbr, string email_address, string email_display_name, string url, string vat, string fin_code, string bank_account_nbr, string bank_bic, string bank_creditor_id, string sepa_prefix, string sepa_pmtinfid, int company_id, string company_name, int club_member_id, long member_id_start, long member_id_end, int club_type, int club_class, string _region, bool active, bool allow_add_members, bool allow_remove_members, bool allow_members, bool allow_subs, bool allow_member_pays, bool allow_planner, bool allow_pos, bool allow_checkin, bool allow_invoices, bool allow_sales, bool allow_chatbot, bool allow_ticketdesk, string license_key, string picture_hash, string ticket_header, string ticket_footer, string social_media_tag_1, string social_media_tag_2, string social_media_tag_3, string social_media_tag_4, byte[] logo, byte[] logo_non_trans, int color, string country_code) {
+            public STDBPROFILERow AddSTDBPROFILERow(int owner, int sequence_no, string name, string address, string zip, string city, string country, string telephone_nbr, string fax_nbr, string email_address, string email_display_name, string url, string vat, string fin_code, string bank_account_nbr, string bank_bic, string bank_creditor_id, string sepa_prefix, string sepa_pmtinfid, int company_id, string company_name, int club_member_id, long member_id_start, long member_id_end, string club_type, string club_class, string _region, bool active, bool allow_add_members, bool allow_remove_members, bool allow_members, bool allow_subs, bool allow_member_pays, bool allow_planner, bool allow_pos, bool allow_checkin, bool allow_invoices, bool allow_sales, bool allow_chatbot, bool allow_ticketdesk, string license_key, string picture_hash, string ticket_header, string ticket_footer, string social_media_tag_1, string social_media_tag_2, string social_media_tag_3, string social_media_tag_4, byte[] logo, byte[] logo_non_trans, int color, string country_code) {
                 STDBPROFILERow rowSTDBPROFILE = ((STDBPROFILERow)(this.NewRow()));
                 object[] columnValuesArray = new object[] {
                         owner,
@@ -8017,9 +8017,9 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnmember_id_start);
                 this.columnmember_id_end = new global::System.Data.DataColumn("member_id_end", typeof(long), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnmember_id_end);
-                this.columnclub_type = new global::System.Data.DataColumn("club_type", typeof(int), null, global::System.Data.MappingType.Element);
+                this.columnclub_type = new global::System.Data.DataColumn("club_type", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnclub_type);
-                this.columnclub_class = new global::System.Data.DataColumn("club_class", typeof(int), null, global::System.Data.MappingType.Element);
+                this.columnclub_class = new global::System.Data.DataColumn("club_class", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnclub_class);
                 this.column_region = new global::System.Data.DataColumn("_region", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.column_region);
@@ -8535,10 +8535,10 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int club_type {
+            public string club_type {
                 get {
                     try {
-                        return ((int)(this[this.tableSTDBPROFILE.club_typeColumn]));
+                        return ((string)(this[this.tableSTDBPROFILE.club_typeColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'club_type\' in table \'STDBPROFILE\' is DBNull.", e);
@@ -8551,10 +8551,10 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int club_class {
+            public string club_class {
                 get {
                     try {
-                        return ((int)(this[this.tableSTDBPROFILE.club_classColumn]));
+                        return ((string)(this[this.tableSTDBPROFILE.club_classColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'club_class\' in table \'STDBPROFILE\' is DBNull.", e);

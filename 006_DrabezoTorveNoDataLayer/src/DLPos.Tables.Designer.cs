@@ -6821,7 +6821,7 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STPOSTABLERow AddSTPOSTABLERow(string table_name, int width, int length, int pos_x, int pos_y, int room_id, bool active, int color, byte[] picture, int layout_type, string Guid, int rotation, int seats) {
+            public STPOSTABLERow AddSTPOSTABLERow(string table_name, int width, int length, int pos_x, int pos_y, int room_id, bool active, int color, byte[] picture, int layout_type, global::System.Guid Guid, int rotation, int seats) {
                 STPOSTABLERow rowSTPOSTABLE = ((STPOSTABLERow)(this.NewRow()));
                 object[] columnValuesArray = new object[] {
                         null,
@@ -6908,7 +6908,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnpicture);
                 this.columnlayout_type = new global::System.Data.DataColumn("layout_type", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnlayout_type);
-                this.columnGuid = new global::System.Data.DataColumn("Guid", typeof(string), null, global::System.Data.MappingType.Element);
+                this.columnGuid = new global::System.Data.DataColumn("Guid", typeof(global::System.Guid), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnGuid);
                 this.columnrotation = new global::System.Data.DataColumn("rotation", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnrotation);
@@ -7172,10 +7172,10 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string Guid {
+            public global::System.Guid Guid {
                 get {
                     try {
-                        return ((string)(this[this.tableSTPOSTABLE.GuidColumn]));
+                        return ((global::System.Guid)(this[this.tableSTPOSTABLE.GuidColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'Guid\' in table \'STPOSTABLE\' is DBNull.", e);
@@ -18718,7 +18718,7 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STORDERRow AddSTORDERRow(int member_id, decimal total_amount, global::System.DateTime created_on, string created_by, string order_status, string payment_id, string payment_method, global::System.DateTime paid_on, string memo, string source, int table_id, bool printed, int owner_id, string fullname, string Guid) {
+            public STORDERRow AddSTORDERRow(int member_id, decimal total_amount, global::System.DateTime created_on, string created_by, string order_status, string payment_id, string payment_method, global::System.DateTime paid_on, string memo, string source, int table_id, bool printed, int owner_id, string fullname, global::System.Guid Guid) {
                 STORDERRow rowSTORDER = ((STORDERRow)(this.NewRow()));
                 object[] columnValuesArray = new object[] {
                         null,
@@ -18817,7 +18817,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnowner_id);
                 this.columnfullname = new global::System.Data.DataColumn("fullname", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnfullname);
-                this.columnGuid = new global::System.Data.DataColumn("Guid", typeof(string), null, global::System.Data.MappingType.Element);
+                this.columnGuid = new global::System.Data.DataColumn("Guid", typeof(global::System.Guid), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnGuid);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                                 this.columnorder_id}, true));
@@ -19141,10 +19141,10 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string Guid {
+            public global::System.Guid Guid {
                 get {
                     try {
-                        return ((string)(this[this.tableSTORDER.GuidColumn]));
+                        return ((global::System.Guid)(this[this.tableSTORDER.GuidColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'Guid\' in table \'STORDER\' is DBNull.", e);
@@ -19567,7 +19567,7 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STORDERITEMRow AddSTORDERITEMRow(int order_id, string item_type, string item_description, int item_id, int quantity, decimal amount, bool pro_rata, global::System.DateTime start_date, string extra_data, int child_member_id, global::System.DateTime created_on) {
+            public STORDERITEMRow AddSTORDERITEMRow(int order_id, string item_type, string item_description, int item_id, int quantity, decimal amount, decimal pro_rata, global::System.DateTime start_date, string extra_data, int child_member_id, global::System.DateTime created_on) {
                 STORDERITEMRow rowSTORDERITEM = ((STORDERITEMRow)(this.NewRow()));
                 object[] columnValuesArray = new object[] {
                         null,
@@ -19642,7 +19642,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnquantity);
                 this.columnamount = new global::System.Data.DataColumn("amount", typeof(decimal), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnamount);
-                this.columnpro_rata = new global::System.Data.DataColumn("pro_rata", typeof(bool), null, global::System.Data.MappingType.Element);
+                this.columnpro_rata = new global::System.Data.DataColumn("pro_rata", typeof(decimal), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnpro_rata);
                 this.columnstart_date = new global::System.Data.DataColumn("start_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnstart_date);
@@ -19846,10 +19846,10 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool pro_rata {
+            public decimal pro_rata {
                 get {
                     try {
-                        return ((bool)(this[this.tableSTORDERITEM.pro_rataColumn]));
+                        return ((decimal)(this[this.tableSTORDERITEM.pro_rataColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'pro_rata\' in table \'STORDERITEM\' is DBNull.", e);
@@ -27227,7 +27227,7 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSALESORDERITEMRow AddSTSALESORDERITEMRow(int salesorder_id, int line_seq_no, int pos_item_id, string item_description, decimal unit_price, decimal reduction_perc, decimal line_total, string shortcode, decimal quantity) {
+            public STSALESORDERITEMRow AddSTSALESORDERITEMRow(int salesorder_id, int line_seq_no, int pos_item_id, string item_description, decimal unit_price, int reduction_perc, decimal line_total, string shortcode, decimal quantity) {
                 STSALESORDERITEMRow rowSTSALESORDERITEM = ((STSALESORDERITEMRow)(this.NewRow()));
                 object[] columnValuesArray = new object[] {
                         salesorder_id,
@@ -27293,7 +27293,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnitem_description);
                 this.columnunit_price = new global::System.Data.DataColumn("unit_price", typeof(decimal), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnunit_price);
-                this.columnreduction_perc = new global::System.Data.DataColumn("reduction_perc", typeof(decimal), null, global::System.Data.MappingType.Element);
+                this.columnreduction_perc = new global::System.Data.DataColumn("reduction_perc", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnreduction_perc);
                 this.columnline_total = new global::System.Data.DataColumn("line_total", typeof(decimal), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnline_total);
@@ -27455,10 +27455,10 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal reduction_perc {
+            public int reduction_perc {
                 get {
                     try {
-                        return ((decimal)(this[this.tableSTSALESORDERITEM.reduction_percColumn]));
+                        return ((int)(this[this.tableSTSALESORDERITEM.reduction_percColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'reduction_perc\' in table \'STSALESORDERITEM\' is DBNull.", e);

@@ -224,8 +224,8 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@club_member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "club_member_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@member_id_start", global::System.Data.SqlDbType.BigInt, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id_start", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@member_id_end", global::System.Data.SqlDbType.BigInt, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id_end", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@club_type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "club_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@club_class", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "club_class", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@club_type", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "club_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@club_class", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "club_class", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@_region", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "_region", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@active", global::System.Data.SqlDbType.Bit, 0, global::System.Data.ParameterDirection.Input, 0, 0, "active", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@allow_add_members", global::System.Data.SqlDbType.Bit, 0, global::System.Data.ParameterDirection.Input, 0, 0, "allow_add_members", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -279,8 +279,8 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@club_member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "club_member_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@member_id_start", global::System.Data.SqlDbType.BigInt, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id_start", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@member_id_end", global::System.Data.SqlDbType.BigInt, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id_end", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@club_type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "club_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@club_class", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "club_class", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@club_type", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "club_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@club_class", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "club_class", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@_region", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "_region", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@active", global::System.Data.SqlDbType.Bit, 0, global::System.Data.ParameterDirection.Input, 0, 0, "active", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@allow_add_members", global::System.Data.SqlDbType.Bit, 0, global::System.Data.ParameterDirection.Input, 0, 0, "allow_add_members", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -417,7 +417,7 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
         [DebuggerNonUserCode()]
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [HelpKeyword("vs.data.TableAdapter")]
-        public virtual int Insert(int owner, global::System.Nullable<int> sequence_no, string name, string address, string zip, string city, string country, string telephone_nbr, string fax_nbr, string email_address, string email_display_name, string url, string vat, string fin_code, string bank_account_nbr, string bank_bic, string bank_creditor_id, string sepa_prefix, string sepa_pmtinfid, global::System.Nullable<int> company_id, string company_name, global::System.Nullable<int> club_member_id, global::System.Nullable<long> member_id_start, global::System.Nullable<long> member_id_end, global::System.Nullable<int> club_type, global::System.Nullable<int> club_class, string _region, global::System.Nullable<bool> active, global::System.Nullable<bool> allow_add_members, global::System.Nullable<bool> allow_remove_members, global::System.Nullable<bool> allow_members, global::System.Nullable<bool> allow_subs, global::System.Nullable<bool> allow_member_pays, global::System.Nullable<bool> allow_planner, global::System.Nullable<bool> allow_pos, global::System.Nullable<bool> allow_checkin, global::System.Nullable<bool> allow_invoices, global::System.Nullable<bool> allow_sales, global::System.Nullable<bool> allow_chatbot, global::System.Nullable<bool> allow_ticketdesk, string license_key, string picture_hash, string ticket_header, string ticket_footer, string social_media_tag_1, string social_media_tag_2, string social_media_tag_3, string social_media_tag_4, byte[] logo, byte[] logo_non_trans, global::System.Nullable<int> color, string country_code) {
+        public virtual int Insert(int owner, global::System.Nullable<int> sequence_no, string name, string address, string zip, string city, string country, string telephone_nbr, string fax_nbr, string email_address, string email_display_name, string url, string vat, string fin_code, string bank_account_nbr, string bank_bic, string bank_creditor_id, string sepa_prefix, string sepa_pmtinfid, global::System.Nullable<int> company_id, string company_name, global::System.Nullable<int> club_member_id, global::System.Nullable<long> member_id_start, global::System.Nullable<long> member_id_end, string club_type, string club_class, string _region, global::System.Nullable<bool> active, global::System.Nullable<bool> allow_add_members, global::System.Nullable<bool> allow_remove_members, global::System.Nullable<bool> allow_members, global::System.Nullable<bool> allow_subs, global::System.Nullable<bool> allow_member_pays, global::System.Nullable<bool> allow_planner, global::System.Nullable<bool> allow_pos, global::System.Nullable<bool> allow_checkin, global::System.Nullable<bool> allow_invoices, global::System.Nullable<bool> allow_sales, global::System.Nullable<bool> allow_chatbot, global::System.Nullable<bool> allow_ticketdesk, string license_key, string picture_hash, string ticket_header, string ticket_footer, string social_media_tag_1, string social_media_tag_2, string social_media_tag_3, string social_media_tag_4, byte[] logo, byte[] logo_non_trans, global::System.Nullable<int> color, string country_code) {
             this.Adapter.InsertCommand.Parameters[0].Value = ((int)(owner));
             if ((sequence_no.HasValue == true)) {
                 this.Adapter.InsertCommand.Parameters[1].Value = ((int)(sequence_no.Value));
@@ -557,17 +557,17 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
             else {
                 this.Adapter.InsertCommand.Parameters[23].Value = global::System.DBNull.Value;
             }
-            if ((club_type.HasValue == true)) {
-                this.Adapter.InsertCommand.Parameters[24].Value = ((int)(club_type.Value));
-            }
-            else {
+            if ((club_type == null)) {
                 this.Adapter.InsertCommand.Parameters[24].Value = global::System.DBNull.Value;
             }
-            if ((club_class.HasValue == true)) {
-                this.Adapter.InsertCommand.Parameters[25].Value = ((int)(club_class.Value));
+            else {
+                this.Adapter.InsertCommand.Parameters[24].Value = ((string)(club_type));
+            }
+            if ((club_class == null)) {
+                this.Adapter.InsertCommand.Parameters[25].Value = global::System.DBNull.Value;
             }
             else {
-                this.Adapter.InsertCommand.Parameters[25].Value = global::System.DBNull.Value;
+                this.Adapter.InsertCommand.Parameters[25].Value = ((string)(club_class));
             }
             if ((_region == null)) {
                 this.Adapter.InsertCommand.Parameters[26].Value = global::System.DBNull.Value;

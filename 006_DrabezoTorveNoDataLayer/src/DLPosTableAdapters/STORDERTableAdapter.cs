@@ -177,7 +177,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@table_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "table_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@printed", global::System.Data.SqlDbType.Bit, 0, global::System.Data.ParameterDirection.Input, 0, 0, "printed", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@Guid", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "Guid", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@Guid", global::System.Data.SqlDbType.UniqueIdentifier, 0, global::System.Data.ParameterDirection.Input, 0, 0, "Guid", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
             this._adapter.UpdateCommand.CommandText = "UPDATE [Pos].[STORDER] SET [member_id] = @member_id, [total_amount] = @total_amount, [created_on] = @created_on, [created_by] = @created_by, [order_status] = @order_status, [payment_id] = @payment_id, [payment_method] = @payment_method, [paid_on] = @paid_on, [memo] = @memo, [source] = @source, [table_id] = @table_id, [printed] = @printed, [owner_id] = @owner_id, [Guid] = @Guid WHERE (([order_id] = @Original_order_id))";
@@ -195,7 +195,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@table_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "table_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@printed", global::System.Data.SqlDbType.Bit, 0, global::System.Data.ParameterDirection.Input, 0, 0, "printed", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@Guid", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "Guid", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@Guid", global::System.Data.SqlDbType.UniqueIdentifier, 0, global::System.Data.ParameterDirection.Input, 0, 0, "Guid", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@Original_order_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "order_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
@@ -244,7 +244,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
             this._commandCollection[6].Connection = this.Connection;
             this._commandCollection[6].CommandText = @"SELECT [order_id], [member_id], [total_amount], [created_on], [created_by], [order_status], [payment_id], [payment_method], [paid_on], [memo], [source], [table_id], [printed], [owner_id], (SELECT TOP (1) m.name + ' ' + m.surname FROM Member.STMEMBER m WHERE m.member_id = Pos.STORDER.member_id) AS [fullname], [Guid] FROM [Pos].[STORDER] WHERE ([Guid] = @Guid)";
             this._commandCollection[6].CommandType = global::System.Data.CommandType.Text;
-            this._commandCollection[6].Parameters.Add(new SqlParameter("@Guid", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "Guid", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._commandCollection[6].Parameters.Add(new SqlParameter("@Guid", global::System.Data.SqlDbType.UniqueIdentifier, 0, global::System.Data.ParameterDirection.Input, 0, 0, "Guid", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._commandCollection[7] = new SqlCommand();
             this._commandCollection[7].Connection = this.Connection;
             this._commandCollection[7].CommandText = @"SELECT [order_id], [member_id], [total_amount], [created_on], [created_by], [order_status], [payment_id], [payment_method], [paid_on], [memo], [source], [table_id], [printed], [owner_id], (SELECT TOP (1) m.name + ' ' + m.surname FROM Member.STMEMBER m WHERE m.member_id = Pos.STORDER.member_id) AS [fullname], [Guid] FROM [Pos].[STORDER] WHERE (payment_id = @payment_id)";
@@ -347,14 +347,9 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
         [DebuggerNonUserCode()]
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [HelpKeyword("vs.data.TableAdapter")]
-        public virtual DLPos.STORDERDataTable GetDataByGuid(string Guid) {
+        public virtual DLPos.STORDERDataTable GetDataByGuid(global::System.Guid Guid) {
             this.Adapter.SelectCommand = this.CommandCollection[6];
-            if ((Guid == null)) {
-                this.Adapter.SelectCommand.Parameters[0].Value = global::System.DBNull.Value;
-            }
-            else {
-                this.Adapter.SelectCommand.Parameters[0].Value = ((string)(Guid));
-            }
+            this.Adapter.SelectCommand.Parameters[0].Value = ((global::System.Guid)(Guid));
             DLPos.STORDERDataTable dataTable = new DLPos.STORDERDataTable();
             this.Adapter.Fill(dataTable);
             return dataTable;
@@ -429,7 +424,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
         [DebuggerNonUserCode()]
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [HelpKeyword("vs.data.TableAdapter")]
-        public virtual int Insert(global::System.Nullable<int> member_id, global::System.Nullable<decimal> total_amount, global::System.Nullable<global::System.DateTime> created_on, string created_by, string order_status, string payment_id, string payment_method, global::System.Nullable<global::System.DateTime> paid_on, string memo, string source, global::System.Nullable<int> table_id, global::System.Nullable<bool> printed, global::System.Nullable<int> owner_id, string Guid) {
+        public virtual int Insert(global::System.Nullable<int> member_id, global::System.Nullable<decimal> total_amount, global::System.Nullable<global::System.DateTime> created_on, string created_by, string order_status, string payment_id, string payment_method, global::System.Nullable<global::System.DateTime> paid_on, string memo, string source, global::System.Nullable<int> table_id, global::System.Nullable<bool> printed, global::System.Nullable<int> owner_id, global::System.Nullable<global::System.Guid> Guid) {
             if ((member_id.HasValue == true)) {
                 this.Adapter.InsertCommand.Parameters[0].Value = ((int)(member_id.Value));
             }
@@ -508,11 +503,11 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
             else {
                 this.Adapter.InsertCommand.Parameters[12].Value = global::System.DBNull.Value;
             }
-            if ((Guid == null)) {
-                this.Adapter.InsertCommand.Parameters[13].Value = global::System.DBNull.Value;
+            if ((Guid.HasValue == true)) {
+                this.Adapter.InsertCommand.Parameters[13].Value = ((global::System.Guid)(Guid.Value));
             }
             else {
-                this.Adapter.InsertCommand.Parameters[13].Value = ((string)(Guid));
+                this.Adapter.InsertCommand.Parameters[13].Value = global::System.DBNull.Value;
             }
             global::System.Data.ConnectionState previousConnectionState = this.Adapter.InsertCommand.Connection.State;
             if (((this.Adapter.InsertCommand.Connection.State & global::System.Data.ConnectionState.Open) 

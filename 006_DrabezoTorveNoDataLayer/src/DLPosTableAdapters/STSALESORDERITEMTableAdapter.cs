@@ -163,7 +163,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@pos_item_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "pos_item_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@item_description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "item_description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@unit_price", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "unit_price", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@reduction_perc", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "reduction_perc", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@reduction_perc", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "reduction_perc", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@line_total", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "line_total", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@shortcode", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "shortcode", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@quantity", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "quantity", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -174,7 +174,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@pos_item_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "pos_item_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@item_description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "item_description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@unit_price", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "unit_price", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@reduction_perc", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "reduction_perc", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@reduction_perc", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "reduction_perc", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@line_total", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "line_total", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@shortcode", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "shortcode", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@quantity", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "quantity", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -292,7 +292,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
         [DebuggerNonUserCode()]
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [HelpKeyword("vs.data.TableAdapter")]
-        public virtual int Insert(int salesorder_id, int line_seq_no, global::System.Nullable<int> pos_item_id, string item_description, global::System.Nullable<decimal> unit_price, global::System.Nullable<decimal> reduction_perc, global::System.Nullable<decimal> line_total, string shortcode, global::System.Nullable<decimal> quantity) {
+        public virtual int Insert(int salesorder_id, int line_seq_no, global::System.Nullable<int> pos_item_id, string item_description, global::System.Nullable<decimal> unit_price, global::System.Nullable<int> reduction_perc, global::System.Nullable<decimal> line_total, string shortcode, global::System.Nullable<decimal> quantity) {
             this.Adapter.InsertCommand.Parameters[0].Value = ((int)(salesorder_id));
             this.Adapter.InsertCommand.Parameters[1].Value = ((int)(line_seq_no));
             if ((pos_item_id.HasValue == true)) {
@@ -314,7 +314,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
                 this.Adapter.InsertCommand.Parameters[4].Value = global::System.DBNull.Value;
             }
             if ((reduction_perc.HasValue == true)) {
-                this.Adapter.InsertCommand.Parameters[5].Value = ((decimal)(reduction_perc.Value));
+                this.Adapter.InsertCommand.Parameters[5].Value = ((int)(reduction_perc.Value));
             }
             else {
                 this.Adapter.InsertCommand.Parameters[5].Value = global::System.DBNull.Value;
