@@ -63,7 +63,7 @@ CREATE TABLE [General].[STAPP] (
 
 CREATE TABLE [General].[STCHANGELOG] (
     [logging_seq_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [entity_type] int NULL,
+    [entity_type] nvarchar(250) NULL,
     [entity_id] int NULL,
     [logged_on] datetime NULL,
     [emp_name] nvarchar(250) NULL,

@@ -16180,7 +16180,7 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STCHANGELOGRow AddSTCHANGELOGRow(int entity_type, int entity_id, global::System.DateTime logged_on, string emp_name, string value_type, string old_value, string new_value, int owner_id) {
+            public STCHANGELOGRow AddSTCHANGELOGRow(string entity_type, int entity_id, global::System.DateTime logged_on, string emp_name, string value_type, string old_value, string new_value, int owner_id) {
                 STCHANGELOGRow rowSTCHANGELOG = ((STCHANGELOGRow)(this.NewRow()));
                 object[] columnValuesArray = new object[] {
                         null,
@@ -16237,7 +16237,7 @@ namespace Drabezo.TorveNo.DataLayer {
             private void InitClass() {
                 this.columnlogging_seq_no = new global::System.Data.DataColumn("logging_seq_no", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnlogging_seq_no);
-                this.columnentity_type = new global::System.Data.DataColumn("entity_type", typeof(int), null, global::System.Data.MappingType.Element);
+                this.columnentity_type = new global::System.Data.DataColumn("entity_type", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnentity_type);
                 this.columnentity_id = new global::System.Data.DataColumn("entity_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnentity_id);
@@ -16351,10 +16351,10 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int entity_type {
+            public string entity_type {
                 get {
                     try {
-                        return ((int)(this[this.tableSTCHANGELOG.entity_typeColumn]));
+                        return ((string)(this[this.tableSTCHANGELOG.entity_typeColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'entity_type\' in table \'STCHANGELOG\' is DBNull.", e);

@@ -157,7 +157,7 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
             this._adapter.InsertCommand.Connection = this.Connection;
             this._adapter.InsertCommand.CommandText = "INSERT INTO [General].[STCHANGELOG] ([entity_type], [entity_id], [logged_on], [emp_name], [value_type], [old_value], [new_value], [owner_id]) VALUES (@entity_type, @entity_id, @logged_on, @emp_name, @value_type, @old_value, @new_value, @owner_id);\r\nSELECT [logging_seq_no], [entity_type], [entity_id], [logged_on], [emp_name], [value_type], [old_value], [new_value], [owner_id] FROM [General].[STCHANGELOG] WHERE ([logging_seq_no] = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
-            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@entity_type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "entity_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@entity_type", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "entity_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@entity_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "entity_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@logged_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "logged_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@emp_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "emp_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -169,7 +169,7 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
             this._adapter.UpdateCommand.Connection = this.Connection;
             this._adapter.UpdateCommand.CommandText = "UPDATE [General].[STCHANGELOG] SET [entity_type] = @entity_type, [entity_id] = @entity_id, [logged_on] = @logged_on, [emp_name] = @emp_name, [value_type] = @value_type, [old_value] = @old_value, [new_value] = @new_value, [owner_id] = @owner_id WHERE (([logging_seq_no] = @Original_logging_seq_no))";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
-            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@entity_type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "entity_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@entity_type", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "entity_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@entity_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "entity_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@logged_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "logged_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@emp_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "emp_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -194,16 +194,21 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
             this._commandCollection[0].Connection = this.Connection;
             this._commandCollection[0].CommandText = @"SELECT [logging_seq_no], [entity_type], [entity_id], [logged_on], [emp_name], [value_type], [old_value], [new_value], [owner_id] FROM [General].[STCHANGELOG] WHERE (entity_type = @entity_type) AND (entity_id = @entity_id) ORDER BY logged_on DESC";
             this._commandCollection[0].CommandType = global::System.Data.CommandType.Text;
-            this._commandCollection[0].Parameters.Add(new SqlParameter("@entity_type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "entity_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._commandCollection[0].Parameters.Add(new SqlParameter("@entity_type", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "entity_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._commandCollection[0].Parameters.Add(new SqlParameter("@entity_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "entity_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
         }
         
         [DebuggerNonUserCode()]
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [HelpKeyword("vs.data.TableAdapter")]
-        public virtual int Fill(DLGeneral.STCHANGELOGDataTable dataTable, int entity_type, int entity_id) {
+        public virtual int Fill(DLGeneral.STCHANGELOGDataTable dataTable, string entity_type, int entity_id) {
             this.Adapter.SelectCommand = this.CommandCollection[0];
-            this.Adapter.SelectCommand.Parameters[0].Value = ((int)(entity_type));
+            if ((entity_type == null)) {
+                this.Adapter.SelectCommand.Parameters[0].Value = global::System.DBNull.Value;
+            }
+            else {
+                this.Adapter.SelectCommand.Parameters[0].Value = ((string)(entity_type));
+            }
             this.Adapter.SelectCommand.Parameters[1].Value = ((int)(entity_id));
             if ((this.ClearBeforeFill == true)) {
                 dataTable.Clear();
@@ -215,9 +220,14 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
         [DebuggerNonUserCode()]
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [HelpKeyword("vs.data.TableAdapter")]
-        public virtual DLGeneral.STCHANGELOGDataTable GetData(int entity_type, int entity_id) {
+        public virtual DLGeneral.STCHANGELOGDataTable GetData(string entity_type, int entity_id) {
             this.Adapter.SelectCommand = this.CommandCollection[0];
-            this.Adapter.SelectCommand.Parameters[0].Value = ((int)(entity_type));
+            if ((entity_type == null)) {
+                this.Adapter.SelectCommand.Parameters[0].Value = global::System.DBNull.Value;
+            }
+            else {
+                this.Adapter.SelectCommand.Parameters[0].Value = ((string)(entity_type));
+            }
             this.Adapter.SelectCommand.Parameters[1].Value = ((int)(entity_id));
             DLGeneral.STCHANGELOGDataTable dataTable = new DLGeneral.STCHANGELOGDataTable();
             this.Adapter.Fill(dataTable);
@@ -277,12 +287,12 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
         [DebuggerNonUserCode()]
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [HelpKeyword("vs.data.TableAdapter")]
-        public virtual int Insert(global::System.Nullable<int> entity_type, global::System.Nullable<int> entity_id, global::System.Nullable<global::System.DateTime> logged_on, string emp_name, string value_type, string old_value, string new_value, global::System.Nullable<int> owner_id) {
-            if ((entity_type.HasValue == true)) {
-                this.Adapter.InsertCommand.Parameters[0].Value = ((int)(entity_type.Value));
+        public virtual int Insert(string entity_type, global::System.Nullable<int> entity_id, global::System.Nullable<global::System.DateTime> logged_on, string emp_name, string value_type, string old_value, string new_value, global::System.Nullable<int> owner_id) {
+            if ((entity_type == null)) {
+                this.Adapter.InsertCommand.Parameters[0].Value = global::System.DBNull.Value;
             }
             else {
-                this.Adapter.InsertCommand.Parameters[0].Value = global::System.DBNull.Value;
+                this.Adapter.InsertCommand.Parameters[0].Value = ((string)(entity_type));
             }
             if ((entity_id.HasValue == true)) {
                 this.Adapter.InsertCommand.Parameters[1].Value = ((int)(entity_id.Value));
