@@ -339,16 +339,11 @@ CREATE TABLE [Pos].[STPOSITEM] (
     [holiday9_max] int NULL,
     [holiday10] bit NULL DEFAULT (0),
     [holiday10_max] int NULL,
-    [invoice_extra] nvarchar(250) NULL,
+    [invoice_extra] nvarchar(max) NULL,
     [is_advance] bit NULL DEFAULT (0),
     [item_type] int NULL,
     [membership_sub_id] int NULL,
-    [picture] varbinary(max) NULL,
-    picture varbinary(max) NULL,
-    item_type int NULL,
-    invoice_extra nvarchar(250) NULL,
-    is_advance bit NULL,
-    membership_sub_id int NULL
+    [picture] varbinary(max) NULL
 );
 
 CREATE TABLE [Pos].[STPOSITEMINFO] (
