@@ -161,7 +161,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
             this._commandCollection[0].CommandType = global::System.Data.CommandType.Text;
             this._commandCollection[1] = new SqlCommand();
             this._commandCollection[1].Connection = this.Connection;
-            this._commandCollection[1].CommandText = @"SELECT r.revenue_id, r.description, r.revenue_type, ISNULL((SELECT SUM(p.amount) FROM Member.STMEMBERPOS p WHERE p.revenue_id = r.revenue_id AND (@owner_id = 0 OR p.owner_id = @owner_id) AND p.book_date >= @date_from AND p.book_date < @date_to AND (@show_credit = '1' OR ISNULL(p.pay_id, 0) <> -1)), 0) AS total
+            this._commandCollection[1].CommandText = @"SELECT r.revenue_id, r.description, r.revenue_type, ISNULL((SELECT SUM(p.amount) FROM Member.STMEMBERPOS p WHERE p.revenue_id = r.revenue_id AND (@owner_id = 0 OR p.owner_id = @owner_id) AND (p.created_on BETWEEN @date_from AND @date_to) AND (@show_credit = '1' OR ISNULL(p.pay_id, 0) <> -1)), 0) AS total
 FROM Pos.STREVENUE r WHERE (@owner_id = 0 OR r.owner_id = 0 OR r.owner_id = @owner_id) ORDER BY r.sequence_no, r.description";
             this._commandCollection[1].CommandType = global::System.Data.CommandType.Text;
             this._commandCollection[1].Parameters.Add(new SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
