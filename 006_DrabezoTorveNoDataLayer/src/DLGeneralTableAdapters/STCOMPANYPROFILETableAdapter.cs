@@ -228,11 +228,16 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
         [DebuggerNonUserCode()]
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         private void InitCommandCollection() {
-            this._commandCollection = new SqlCommand[1];
+            this._commandCollection = new SqlCommand[2];
             this._commandCollection[0] = new SqlCommand();
             this._commandCollection[0].Connection = this.Connection;
             this._commandCollection[0].CommandText = @"SELECT [company_id], [company_name], [address], [street_nbr], [zip], [city], [country], [vat_number], [enterprise_nbr], [email], [contact_email], [phone_nbr], [homepage], [bank_account_nbr], [bank_bic], [bank_creditor_id], [sepa_prefix], [responsible_fullname], [signature], [signature_hash], [peppol_id], [peppol_created_on] FROM [General].[STCOMPANYPROFILE]";
             this._commandCollection[0].CommandType = global::System.Data.CommandType.Text;
+            this._commandCollection[1] = new SqlCommand();
+            this._commandCollection[1].Connection = this.Connection;
+            this._commandCollection[1].CommandText = @"SELECT [company_id], [company_name], [address], [street_nbr], [zip], [city], [country], [vat_number], [enterprise_nbr], [email], [contact_email], [phone_nbr], [homepage], [bank_account_nbr], [bank_bic], [bank_creditor_id], [sepa_prefix], [responsible_fullname], [signature], [signature_hash], [peppol_id], [peppol_created_on] FROM [General].[STCOMPANYPROFILE] WHERE (company_id = @company_id)";
+            this._commandCollection[1].CommandType = global::System.Data.CommandType.Text;
+            this._commandCollection[1].Parameters.Add(new SqlParameter("@company_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "company_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
         }
         
         [DebuggerNonUserCode()]
@@ -252,6 +257,17 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
         [HelpKeyword("vs.data.TableAdapter")]
         public virtual DLGeneral.STCOMPANYPROFILEDataTable GetData() {
             this.Adapter.SelectCommand = this.CommandCollection[0];
+            DLGeneral.STCOMPANYPROFILEDataTable dataTable = new DLGeneral.STCOMPANYPROFILEDataTable();
+            this.Adapter.Fill(dataTable);
+            return dataTable;
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [HelpKeyword("vs.data.TableAdapter")]
+        public virtual DLGeneral.STCOMPANYPROFILEDataTable GetDataById(int company_id) {
+            this.Adapter.SelectCommand = this.CommandCollection[1];
+            this.Adapter.SelectCommand.Parameters[0].Value = ((int)(company_id));
             DLGeneral.STCOMPANYPROFILEDataTable dataTable = new DLGeneral.STCOMPANYPROFILEDataTable();
             this.Adapter.Fill(dataTable);
             return dataTable;

@@ -177,11 +177,16 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
         [DebuggerNonUserCode()]
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         private void InitCommandCollection() {
-            this._commandCollection = new SqlCommand[1];
+            this._commandCollection = new SqlCommand[2];
             this._commandCollection[0] = new SqlCommand();
             this._commandCollection[0].Connection = this.Connection;
             this._commandCollection[0].CommandText = @"SELECT [job_type_id], [description], [long_description], [group], [json_config] FROM [General].[STJOBTYPE]";
             this._commandCollection[0].CommandType = global::System.Data.CommandType.Text;
+            this._commandCollection[1] = new SqlCommand();
+            this._commandCollection[1].Connection = this.Connection;
+            this._commandCollection[1].CommandText = @"SELECT [job_type_id], [description], [long_description], [group], [json_config] FROM [General].[STJOBTYPE] WHERE (job_type_id = @job_type_id)";
+            this._commandCollection[1].CommandType = global::System.Data.CommandType.Text;
+            this._commandCollection[1].Parameters.Add(new SqlParameter("@job_type_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "job_type_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
         }
         
         [DebuggerNonUserCode()]
@@ -201,6 +206,17 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
         [HelpKeyword("vs.data.TableAdapter")]
         public virtual DLGeneral.STJOBTYPEDataTable GetData() {
             this.Adapter.SelectCommand = this.CommandCollection[0];
+            DLGeneral.STJOBTYPEDataTable dataTable = new DLGeneral.STJOBTYPEDataTable();
+            this.Adapter.Fill(dataTable);
+            return dataTable;
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [HelpKeyword("vs.data.TableAdapter")]
+        public virtual DLGeneral.STJOBTYPEDataTable GetDataById(int job_type_id) {
+            this.Adapter.SelectCommand = this.CommandCollection[1];
+            this.Adapter.SelectCommand.Parameters[0].Value = ((int)(job_type_id));
             DLGeneral.STJOBTYPEDataTable dataTable = new DLGeneral.STJOBTYPEDataTable();
             this.Adapter.Fill(dataTable);
             return dataTable;

@@ -159,24 +159,35 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
         [DebuggerNonUserCode()]
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         private void InitCommandCollection() {
-            this._commandCollection = new SqlCommand[2];
+            this._commandCollection = new SqlCommand[4];
             this._commandCollection[0] = new SqlCommand();
             this._commandCollection[0].Connection = this.Connection;
-            this._commandCollection[0].CommandText = @"SELECT member_id, last_visit, barcode, block, name + ' ' + surname AS fullname, name AS firstname FROM Member.STMEMBER WHERE (last_visit >= CAST(GETDATE() AS date)) ORDER BY last_visit DESC";
+            this._commandCollection[0].CommandText = @"SELECT member_id, last_visit, barcode, block, name + ' ' + surname AS fullname, name AS firstname FROM Member.STMEMBER m WHERE (m.owner = @owner_id) ORDER BY fullname";
             this._commandCollection[0].CommandType = global::System.Data.CommandType.Text;
+            this._commandCollection[0].Parameters.Add(new SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._commandCollection[1] = new SqlCommand();
             this._commandCollection[1].Connection = this.Connection;
             this._commandCollection[1].CommandText = @"SELECT member_id, last_visit, barcode, block, name + ' ' + surname AS fullname, name AS firstname FROM Member.STMEMBER WHERE (@owner_id = 0 OR owner = @owner_id) AND (@filter = 'NOFILTER' AND last_visit >= CAST(GETDATE() AS date) OR @filter <> 'NOFILTER' AND (name + ' ' + surname LIKE @filter OR surname + ' ' + name LIKE @filter OR barcode LIKE @filter)) ORDER BY last_visit DESC";
             this._commandCollection[1].CommandType = global::System.Data.CommandType.Text;
             this._commandCollection[1].Parameters.Add(new SqlParameter("@filter", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._commandCollection[1].Parameters.Add(new SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._commandCollection[2] = new SqlCommand();
+            this._commandCollection[2].Connection = this.Connection;
+            this._commandCollection[2].CommandText = @"SELECT member_id, last_visit, barcode, block, name + ' ' + surname AS fullname, name AS firstname FROM Member.STMEMBER m WHERE (m.owner = @owner_id) AND EXISTS (SELECT 1 FROM Member.STMEMBERPAY p WHERE p.member_id = m.member_id AND p.sub_type = 1 AND p.deleted IS NULL AND (p.sub_end IS NULL OR p.sub_end >= CAST(GETDATE() AS date))) ORDER BY fullname";
+            this._commandCollection[2].CommandType = global::System.Data.CommandType.Text;
+            this._commandCollection[2].Parameters.Add(new SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._commandCollection[3] = new SqlCommand();
+            this._commandCollection[3].Connection = this.Connection;
+            this._commandCollection[3].CommandText = @"SELECT member_id, last_visit, barcode, block, name + ' ' + surname AS fullname, name AS firstname FROM Member.STMEMBER m WHERE EXISTS (SELECT 1 FROM Member.STMEMBERPAY p WHERE p.member_id = m.member_id AND p.sub_type = 1 AND p.deleted IS NULL AND (p.sub_end IS NULL OR p.sub_end >= CAST(GETDATE() AS date))) ORDER BY fullname";
+            this._commandCollection[3].CommandType = global::System.Data.CommandType.Text;
         }
         
         [DebuggerNonUserCode()]
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [HelpKeyword("vs.data.TableAdapter")]
-        public virtual int Fill(DLGeneral.STMEMBERQUICKPICKDataTable dataTable) {
+        public virtual int Fill(DLGeneral.STMEMBERQUICKPICKDataTable dataTable, int owner_id) {
             this.Adapter.SelectCommand = this.CommandCollection[0];
+            this.Adapter.SelectCommand.Parameters[0].Value = ((int)(owner_id));
             if ((this.ClearBeforeFill == true)) {
                 dataTable.Clear();
             }
@@ -187,8 +198,9 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
         [DebuggerNonUserCode()]
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [HelpKeyword("vs.data.TableAdapter")]
-        public virtual DLGeneral.STMEMBERQUICKPICKDataTable GetData() {
+        public virtual DLGeneral.STMEMBERQUICKPICKDataTable GetData(int owner_id) {
             this.Adapter.SelectCommand = this.CommandCollection[0];
+            this.Adapter.SelectCommand.Parameters[0].Value = ((int)(owner_id));
             DLGeneral.STMEMBERQUICKPICKDataTable dataTable = new DLGeneral.STMEMBERQUICKPICKDataTable();
             this.Adapter.Fill(dataTable);
             return dataTable;
@@ -206,6 +218,31 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
                 this.Adapter.SelectCommand.Parameters[0].Value = ((string)(filter));
             }
             this.Adapter.SelectCommand.Parameters[1].Value = ((int)(owner_id));
+            if ((this.ClearBeforeFill == true)) {
+                dataTable.Clear();
+            }
+            int returnValue = this.Adapter.Fill(dataTable);
+            return returnValue;
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [HelpKeyword("vs.data.TableAdapter")]
+        public virtual int FillByActive(DLGeneral.STMEMBERQUICKPICKDataTable dataTable, int owner_id) {
+            this.Adapter.SelectCommand = this.CommandCollection[2];
+            this.Adapter.SelectCommand.Parameters[0].Value = ((int)(owner_id));
+            if ((this.ClearBeforeFill == true)) {
+                dataTable.Clear();
+            }
+            int returnValue = this.Adapter.Fill(dataTable);
+            return returnValue;
+        }
+        
+        [DebuggerNonUserCode()]
+        [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [HelpKeyword("vs.data.TableAdapter")]
+        public virtual int FillByActiveMultiClub(DLGeneral.STMEMBERQUICKPICKDataTable dataTable) {
+            this.Adapter.SelectCommand = this.CommandCollection[3];
             if ((this.ClearBeforeFill == true)) {
                 dataTable.Clear();
             }
