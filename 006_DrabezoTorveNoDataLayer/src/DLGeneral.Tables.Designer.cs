@@ -12030,12 +12030,6 @@ namespace Drabezo.TorveNo.DataLayer {
             
             private global::System.Data.DataColumn columnfirstname;
             
-            private global::System.Data.DataColumn columnmax_visits_left;
-            
-            private global::System.Data.DataColumn columnsub_id;
-            
-            private global::System.Data.DataColumn columnsub_type;
-            
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STMEMBERQUICKPICKDataTable() {
@@ -12119,30 +12113,6 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn max_visits_leftColumn {
-                get {
-                    return this.columnmax_visits_left;
-                }
-            }
-            
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sub_idColumn {
-                get {
-                    return this.columnsub_id;
-                }
-            }
-            
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sub_typeColumn {
-                get {
-                    return this.columnsub_type;
-                }
-            }
-            
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -12178,7 +12148,7 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STMEMBERQUICKPICKRow AddSTMEMBERQUICKPICKRow(int member_id, global::System.DateTime last_visit, string barcode, bool block, string fullname, string firstname, string max_visits_left, int sub_id, int sub_type) {
+            public STMEMBERQUICKPICKRow AddSTMEMBERQUICKPICKRow(int member_id, global::System.DateTime last_visit, string barcode, bool block, string fullname, string firstname) {
                 STMEMBERQUICKPICKRow rowSTMEMBERQUICKPICK = ((STMEMBERQUICKPICKRow)(this.NewRow()));
                 object[] columnValuesArray = new object[] {
                         member_id,
@@ -12186,10 +12156,7 @@ namespace Drabezo.TorveNo.DataLayer {
                         barcode,
                         block,
                         fullname,
-                        firstname,
-                        max_visits_left,
-                        sub_id,
-                        sub_type};
+                        firstname};
                 rowSTMEMBERQUICKPICK.ItemArray = columnValuesArray;
                 this.Rows.Add(rowSTMEMBERQUICKPICK);
                 return rowSTMEMBERQUICKPICK;
@@ -12225,9 +12192,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnblock = base.Columns["block"];
                 this.columnfullname = base.Columns["fullname"];
                 this.columnfirstname = base.Columns["firstname"];
-                this.columnmax_visits_left = base.Columns["max_visits_left"];
-                this.columnsub_id = base.Columns["sub_id"];
-                this.columnsub_type = base.Columns["sub_type"];
             }
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -12245,12 +12209,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnfullname);
                 this.columnfirstname = new global::System.Data.DataColumn("firstname", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnfirstname);
-                this.columnmax_visits_left = new global::System.Data.DataColumn("max_visits_left", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmax_visits_left);
-                this.columnsub_id = new global::System.Data.DataColumn("sub_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsub_id);
-                this.columnsub_type = new global::System.Data.DataColumn("sub_type", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsub_type);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                                 this.columnmember_id}, true));
                 this.columnmember_id.AllowDBNull = false;
@@ -12425,54 +12383,6 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string max_visits_left {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERQUICKPICK.max_visits_leftColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'max_visits_left\' in table \'STMEMBERQUICKPICK\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERQUICKPICK.max_visits_leftColumn] = value;
-                }
-            }
-            
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sub_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERQUICKPICK.sub_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sub_id\' in table \'STMEMBERQUICKPICK\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERQUICKPICK.sub_idColumn] = value;
-                }
-            }
-            
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sub_type {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERQUICKPICK.sub_typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sub_type\' in table \'STMEMBERQUICKPICK\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERQUICKPICK.sub_typeColumn] = value;
-                }
-            }
-            
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Islast_visitNull() {
                 return this.IsNull(this.tableSTMEMBERQUICKPICK.last_visitColumn);
             }
@@ -12529,42 +12439,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetfirstnameNull() {
                 this[this.tableSTMEMBERQUICKPICK.firstnameColumn] = global::System.Convert.DBNull;
-            }
-            
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismax_visits_leftNull() {
-                return this.IsNull(this.tableSTMEMBERQUICKPICK.max_visits_leftColumn);
-            }
-            
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmax_visits_leftNull() {
-                this[this.tableSTMEMBERQUICKPICK.max_visits_leftColumn] = global::System.Convert.DBNull;
-            }
-            
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issub_idNull() {
-                return this.IsNull(this.tableSTMEMBERQUICKPICK.sub_idColumn);
-            }
-            
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsub_idNull() {
-                this[this.tableSTMEMBERQUICKPICK.sub_idColumn] = global::System.Convert.DBNull;
-            }
-            
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issub_typeNull() {
-                return this.IsNull(this.tableSTMEMBERQUICKPICK.sub_typeColumn);
-            }
-            
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsub_typeNull() {
-                this[this.tableSTMEMBERQUICKPICK.sub_typeColumn] = global::System.Convert.DBNull;
             }
         }
         

@@ -144,9 +144,6 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
             tableMapping.ColumnMappings.Add("block", "block");
             tableMapping.ColumnMappings.Add("fullname", "fullname");
             tableMapping.ColumnMappings.Add("firstname", "firstname");
-            tableMapping.ColumnMappings.Add("max_visits_left", "max_visits_left");
-            tableMapping.ColumnMappings.Add("sub_id", "sub_id");
-            tableMapping.ColumnMappings.Add("sub_type", "sub_type");
             this._adapter.TableMappings.Add(tableMapping);
         }
 
