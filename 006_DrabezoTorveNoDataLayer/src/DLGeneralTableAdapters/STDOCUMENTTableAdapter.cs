@@ -260,7 +260,7 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
         [DebuggerNonUserCode()]
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [HelpKeyword("vs.data.TableAdapter")]
-        public virtual object SelectDocument(int doc_id) {
+        public virtual byte[] SelectDocument(int doc_id) {
             SqlCommand command = this.CommandCollection[2];
             command.Parameters[0].Value = ((int)(doc_id));
             global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
@@ -282,7 +282,7 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
                 return null;
             }
             else {
-                return ((object)(returnValue));
+                return ((byte[])(returnValue));
             }
         }
         

@@ -382,7 +382,7 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
         [DebuggerNonUserCode()]
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [HelpKeyword("vs.data.TableAdapter")]
-        public virtual object SelectReport(int rep_id) {
+        public virtual byte[] SelectReport(int rep_id) {
             SqlCommand command = this.CommandCollection[5];
             command.Parameters[0].Value = ((int)(rep_id));
             global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
@@ -404,7 +404,7 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
                 return null;
             }
             else {
-                return ((object)(returnValue));
+                return ((byte[])(returnValue));
             }
         }
         
