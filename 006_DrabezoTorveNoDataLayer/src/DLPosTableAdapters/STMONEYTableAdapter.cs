@@ -198,9 +198,9 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
             this._commandCollection[1].Parameters.Add(new SqlParameter("@money_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "money_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._commandCollection[2] = new SqlCommand();
             this._commandCollection[2].Connection = this.Connection;
-            this._commandCollection[2].CommandText = @"DELETE FROM [Pos].[STMONEY] WHERE (pos_sequence_id = @pos_sequence_id) OR (money_id = -@pos_sequence_id)";
+            this._commandCollection[2].CommandText = @"DELETE FROM [Pos].[STMONEY] WHERE (money_id = @money_id)";
             this._commandCollection[2].CommandType = global::System.Data.CommandType.Text;
-            this._commandCollection[2].Parameters.Add(new SqlParameter("@pos_sequence_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "pos_sequence_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._commandCollection[2].Parameters.Add(new SqlParameter("@money_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "money_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._commandCollection[3] = new SqlCommand();
             this._commandCollection[3].Connection = this.Connection;
             this._commandCollection[3].CommandText = @"SELECT SUM(amount) FROM [Pos].[STMONEY] WHERE (amount > 0) AND (created_on >= @date_from) AND (created_on < @date_to) AND (@owner_id = 0 OR owner_id = @owner_id)";
@@ -253,9 +253,9 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
         [DebuggerNonUserCode()]
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [HelpKeyword("vs.data.TableAdapter")]
-        public virtual int DeleteMoney(int pos_sequence_id) {
+        public virtual int DeleteMoney(int money_id) {
             SqlCommand command = this.CommandCollection[2];
-            command.Parameters[0].Value = ((int)(pos_sequence_id));
+            command.Parameters[0].Value = ((int)(money_id));
             global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
             if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
                         != global::System.Data.ConnectionState.Open)) {
@@ -388,7 +388,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
         [DebuggerNonUserCode()]
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [HelpKeyword("vs.data.TableAdapter")]
-        public virtual int Insert(global::System.Nullable<decimal> amount, global::System.Nullable<int> pos_point_id, global::System.Nullable<global::System.DateTime> created_on, string created_by, string money_note, global::System.Nullable<int> owner_id) {
+        public virtual int Insert(global::System.Nullable<decimal> amount, global::System.Nullable<int> pos_point_id, global::System.Nullable<global::System.DateTime> created_on, string created_by, string money_note, global::System.Nullable<int> owner_id, global::System.Nullable<int> pos_sequence_id) {
             if ((amount.HasValue == true)) {
                 this.Adapter.InsertCommand.Parameters[0].Value = ((decimal)(amount.Value));
             }
@@ -425,7 +425,12 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
             else {
                 this.Adapter.InsertCommand.Parameters[5].Value = global::System.DBNull.Value;
             }
-            this.Adapter.InsertCommand.Parameters[6].Value = global::System.DBNull.Value;
+            if ((pos_sequence_id.HasValue == true)) {
+                this.Adapter.InsertCommand.Parameters[6].Value = ((int)(pos_sequence_id.Value));
+            }
+            else {
+                this.Adapter.InsertCommand.Parameters[6].Value = global::System.DBNull.Value;
+            }
             global::System.Data.ConnectionState previousConnectionState = this.Adapter.InsertCommand.Connection.State;
             if (((this.Adapter.InsertCommand.Connection.State & global::System.Data.ConnectionState.Open) 
                         != global::System.Data.ConnectionState.Open)) {
