@@ -296,7 +296,7 @@ CREATE TABLE [General].[STDBPROFILE] (
     [company_name] nvarchar(250) NULL,
     [club_member_id] int NULL,
     [member_id_start] bigint NULL,
-    [member_id_end] bigint NULL,
+    [member_id_end] int NULL,
     [club_type] nvarchar(250) NULL,
     [club_class] nvarchar(250) NULL,
     [_region] nvarchar(250) NULL,
@@ -722,7 +722,14 @@ CREATE TABLE [General].[STTRENDS] (
     [exjoiners] int NULL,
     [leavers] int NULL,
     [nbr_checkins] int NULL,
-    [debt_open] decimal(18, 2) NULL
+    [debt_open] int NULL,
+    [debt_open_total] decimal(18, 2) NULL,
+    [retention_low_risk] int NULL,
+    [retention_medium_risk] int NULL,
+    [retention_high_risk] int NULL,
+    [retention_sleeping] int NULL,
+    [suspended] int NULL,
+    [retention_visitor] int NULL
 );
 
 CREATE TABLE [General].[STTRENDSUB] (

@@ -7828,7 +7828,7 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STDBPROFILERow AddSTDBPROFILERow(int owner, int sequence_no, string name, string address, string zip, string city, string country, string telephone_nbr, string fax_nbr, string email_address, string email_display_name, string url, string vat, string fin_code, string bank_account_nbr, string bank_bic, string bank_creditor_id, string sepa_prefix, string sepa_pmtinfid, int company_id, string company_name, int club_member_id, long member_id_start, long member_id_end, string club_type, string club_class, string _region, bool active, bool allow_add_members, bool allow_remove_members, bool allow_members, bool allow_subs, bool allow_member_pays, bool allow_planner, bool allow_pos, bool allow_checkin, bool allow_invoices, bool allow_sales, bool allow_chatbot, bool allow_ticketdesk, string license_key, string picture_hash, string ticket_header, string ticket_footer, string social_media_tag_1, string social_media_tag_2, string social_media_tag_3, string social_media_tag_4, byte[] logo, byte[] logo_non_trans, int color, string country_code) {
+            public STDBPROFILERow AddSTDBPROFILERow(int owner, int sequence_no, string name, string address, string zip, string city, string country, string telephone_nbr, string fax_nbr, string email_address, string email_display_name, string url, string vat, string fin_code, string bank_account_nbr, string bank_bic, string bank_creditor_id, string sepa_prefix, string sepa_pmtinfid, int company_id, string company_name, int club_member_id, long member_id_start, int member_id_end, string club_type, string club_class, string _region, bool active, bool allow_add_members, bool allow_remove_members, bool allow_members, bool allow_subs, bool allow_member_pays, bool allow_planner, bool allow_pos, bool allow_checkin, bool allow_invoices, bool allow_sales, bool allow_chatbot, bool allow_ticketdesk, string license_key, string picture_hash, string ticket_header, string ticket_footer, string social_media_tag_1, string social_media_tag_2, string social_media_tag_3, string social_media_tag_4, byte[] logo, byte[] logo_non_trans, int color, string country_code) {
                 STDBPROFILERow rowSTDBPROFILE = ((STDBPROFILERow)(this.NewRow()));
                 object[] columnValuesArray = new object[] {
                         owner,
@@ -8015,7 +8015,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnclub_member_id);
                 this.columnmember_id_start = new global::System.Data.DataColumn("member_id_start", typeof(long), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnmember_id_start);
-                this.columnmember_id_end = new global::System.Data.DataColumn("member_id_end", typeof(long), null, global::System.Data.MappingType.Element);
+                this.columnmember_id_end = new global::System.Data.DataColumn("member_id_end", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnmember_id_end);
                 this.columnclub_type = new global::System.Data.DataColumn("club_type", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnclub_type);
@@ -8519,10 +8519,10 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public long member_id_end {
+            public int member_id_end {
                 get {
                     try {
-                        return ((long)(this[this.tableSTDBPROFILE.member_id_endColumn]));
+                        return ((int)(this[this.tableSTDBPROFILE.member_id_endColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'member_id_end\' in table \'STDBPROFILE\' is DBNull.", e);
@@ -12509,6 +12509,20 @@ namespace Drabezo.TorveNo.DataLayer {
             
             private global::System.Data.DataColumn columndebt_open;
             
+            private global::System.Data.DataColumn columndebt_open_total;
+            
+            private global::System.Data.DataColumn columnretention_low_risk;
+            
+            private global::System.Data.DataColumn columnretention_medium_risk;
+            
+            private global::System.Data.DataColumn columnretention_high_risk;
+            
+            private global::System.Data.DataColumn columnretention_sleeping;
+            
+            private global::System.Data.DataColumn columnsuspended;
+            
+            private global::System.Data.DataColumn columnretention_visitor;
+            
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STTRENDSDataTable() {
@@ -12648,6 +12662,62 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn debt_open_totalColumn {
+                get {
+                    return this.columndebt_open_total;
+                }
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn retention_low_riskColumn {
+                get {
+                    return this.columnretention_low_risk;
+                }
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn retention_medium_riskColumn {
+                get {
+                    return this.columnretention_medium_risk;
+                }
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn retention_high_riskColumn {
+                get {
+                    return this.columnretention_high_risk;
+                }
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn retention_sleepingColumn {
+                get {
+                    return this.columnretention_sleeping;
+                }
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn suspendedColumn {
+                get {
+                    return this.columnsuspended;
+                }
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn retention_visitorColumn {
+                get {
+                    return this.columnretention_visitor;
+                }
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -12683,7 +12753,7 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STTRENDSRow AddSTTRENDSRow(global::System.DateTime created_on, int owner_id, int total_members, int active_members, int active_members_turncard, int joiners, int newjoiners, int rejoiners, int exjoiners, int leavers, int nbr_checkins, decimal debt_open) {
+            public STTRENDSRow AddSTTRENDSRow(global::System.DateTime created_on, int owner_id, int total_members, int active_members, int active_members_turncard, int joiners, int newjoiners, int rejoiners, int exjoiners, int leavers, int nbr_checkins, int debt_open, decimal debt_open_total, int retention_low_risk, int retention_medium_risk, int retention_high_risk, int retention_sleeping, int suspended, int retention_visitor) {
                 STTRENDSRow rowSTTRENDS = ((STTRENDSRow)(this.NewRow()));
                 object[] columnValuesArray = new object[] {
                         null,
@@ -12698,7 +12768,14 @@ namespace Drabezo.TorveNo.DataLayer {
                         exjoiners,
                         leavers,
                         nbr_checkins,
-                        debt_open};
+                        debt_open,
+                        debt_open_total,
+                        retention_low_risk,
+                        retention_medium_risk,
+                        retention_high_risk,
+                        retention_sleeping,
+                        suspended,
+                        retention_visitor};
                 rowSTTRENDS.ItemArray = columnValuesArray;
                 this.Rows.Add(rowSTTRENDS);
                 return rowSTTRENDS;
@@ -12741,6 +12818,13 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnleavers = base.Columns["leavers"];
                 this.columnnbr_checkins = base.Columns["nbr_checkins"];
                 this.columndebt_open = base.Columns["debt_open"];
+                this.columndebt_open_total = base.Columns["debt_open_total"];
+                this.columnretention_low_risk = base.Columns["retention_low_risk"];
+                this.columnretention_medium_risk = base.Columns["retention_medium_risk"];
+                this.columnretention_high_risk = base.Columns["retention_high_risk"];
+                this.columnretention_sleeping = base.Columns["retention_sleeping"];
+                this.columnsuspended = base.Columns["suspended"];
+                this.columnretention_visitor = base.Columns["retention_visitor"];
             }
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -12770,8 +12854,22 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnleavers);
                 this.columnnbr_checkins = new global::System.Data.DataColumn("nbr_checkins", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnnbr_checkins);
-                this.columndebt_open = new global::System.Data.DataColumn("debt_open", typeof(decimal), null, global::System.Data.MappingType.Element);
+                this.columndebt_open = new global::System.Data.DataColumn("debt_open", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columndebt_open);
+                this.columndebt_open_total = new global::System.Data.DataColumn("debt_open_total", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columndebt_open_total);
+                this.columnretention_low_risk = new global::System.Data.DataColumn("retention_low_risk", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnretention_low_risk);
+                this.columnretention_medium_risk = new global::System.Data.DataColumn("retention_medium_risk", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnretention_medium_risk);
+                this.columnretention_high_risk = new global::System.Data.DataColumn("retention_high_risk", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnretention_high_risk);
+                this.columnretention_sleeping = new global::System.Data.DataColumn("retention_sleeping", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnretention_sleeping);
+                this.columnsuspended = new global::System.Data.DataColumn("suspended", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsuspended);
+                this.columnretention_visitor = new global::System.Data.DataColumn("retention_visitor", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnretention_visitor);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                                 this.columnsequence_no}, true));
                 this.columnsequence_no.AutoIncrement = true;
@@ -13046,10 +13144,10 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal debt_open {
+            public int debt_open {
                 get {
                     try {
-                        return ((decimal)(this[this.tableSTTRENDS.debt_openColumn]));
+                        return ((int)(this[this.tableSTTRENDS.debt_openColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'debt_open\' in table \'STTRENDS\' is DBNull.", e);
@@ -13057,6 +13155,118 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTTRENDS.debt_openColumn] = value;
+                }
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal debt_open_total {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTTRENDS.debt_open_totalColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'debt_open_total\' in table \'STTRENDS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTRENDS.debt_open_totalColumn] = value;
+                }
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int retention_low_risk {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTTRENDS.retention_low_riskColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'retention_low_risk\' in table \'STTRENDS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTRENDS.retention_low_riskColumn] = value;
+                }
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int retention_medium_risk {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTTRENDS.retention_medium_riskColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'retention_medium_risk\' in table \'STTRENDS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTRENDS.retention_medium_riskColumn] = value;
+                }
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int retention_high_risk {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTTRENDS.retention_high_riskColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'retention_high_risk\' in table \'STTRENDS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTRENDS.retention_high_riskColumn] = value;
+                }
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int retention_sleeping {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTTRENDS.retention_sleepingColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'retention_sleeping\' in table \'STTRENDS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTRENDS.retention_sleepingColumn] = value;
+                }
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int suspended {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTTRENDS.suspendedColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'suspended\' in table \'STTRENDS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTRENDS.suspendedColumn] = value;
+                }
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int retention_visitor {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTTRENDS.retention_visitorColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'retention_visitor\' in table \'STTRENDS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTRENDS.retention_visitorColumn] = value;
                 }
             }
             
@@ -13202,6 +13412,90 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setdebt_openNull() {
                 this[this.tableSTTRENDS.debt_openColumn] = global::System.Convert.DBNull;
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isdebt_open_totalNull() {
+                return this.IsNull(this.tableSTTRENDS.debt_open_totalColumn);
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setdebt_open_totalNull() {
+                this[this.tableSTTRENDS.debt_open_totalColumn] = global::System.Convert.DBNull;
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isretention_low_riskNull() {
+                return this.IsNull(this.tableSTTRENDS.retention_low_riskColumn);
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setretention_low_riskNull() {
+                this[this.tableSTTRENDS.retention_low_riskColumn] = global::System.Convert.DBNull;
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isretention_medium_riskNull() {
+                return this.IsNull(this.tableSTTRENDS.retention_medium_riskColumn);
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setretention_medium_riskNull() {
+                this[this.tableSTTRENDS.retention_medium_riskColumn] = global::System.Convert.DBNull;
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isretention_high_riskNull() {
+                return this.IsNull(this.tableSTTRENDS.retention_high_riskColumn);
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setretention_high_riskNull() {
+                this[this.tableSTTRENDS.retention_high_riskColumn] = global::System.Convert.DBNull;
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isretention_sleepingNull() {
+                return this.IsNull(this.tableSTTRENDS.retention_sleepingColumn);
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setretention_sleepingNull() {
+                this[this.tableSTTRENDS.retention_sleepingColumn] = global::System.Convert.DBNull;
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IssuspendedNull() {
+                return this.IsNull(this.tableSTTRENDS.suspendedColumn);
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetsuspendedNull() {
+                this[this.tableSTTRENDS.suspendedColumn] = global::System.Convert.DBNull;
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isretention_visitorNull() {
+                return this.IsNull(this.tableSTTRENDS.retention_visitorColumn);
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setretention_visitorNull() {
+                this[this.tableSTTRENDS.retention_visitorColumn] = global::System.Convert.DBNull;
             }
         }
         

@@ -13534,7 +13534,7 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STINVOICELINERow AddSTINVOICELINERow(int invoice_id, int line_seq_no, int pos_sequence_id, string description, decimal quantity, decimal unit_price, decimal reduction_perc, decimal vat, decimal line_total, string SHORTCODE, string gl_account, string extra_description, int advance_invoice_id) {
+            public STINVOICELINERow AddSTINVOICELINERow(int invoice_id, int line_seq_no, int pos_sequence_id, string description, decimal quantity, decimal unit_price, int reduction_perc, decimal vat, decimal line_total, string SHORTCODE, string gl_account, string extra_description, int advance_invoice_id) {
                 STINVOICELINERow rowSTINVOICELINE = ((STINVOICELINERow)(this.NewRow()));
                 object[] columnValuesArray = new object[] {
                         invoice_id,
@@ -13610,7 +13610,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnquantity);
                 this.columnunit_price = new global::System.Data.DataColumn("unit_price", typeof(decimal), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnunit_price);
-                this.columnreduction_perc = new global::System.Data.DataColumn("reduction_perc", typeof(decimal), null, global::System.Data.MappingType.Element);
+                this.columnreduction_perc = new global::System.Data.DataColumn("reduction_perc", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnreduction_perc);
                 this.columnvat = new global::System.Data.DataColumn("vat", typeof(decimal), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvat);
@@ -13794,10 +13794,10 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal reduction_perc {
+            public int reduction_perc {
                 get {
                     try {
-                        return ((decimal)(this[this.tableSTINVOICELINE.reduction_percColumn]));
+                        return ((int)(this[this.tableSTINVOICELINE.reduction_percColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'reduction_perc\' in table \'STINVOICELINE\' is DBNull.", e);
@@ -20820,7 +20820,7 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STCOUPONRow AddSTCOUPONRow(global::System.DateTime created_on, string created_by, decimal amount, decimal remainder, string note, global::System.DateTime expiry_date, long bill_id, int order_id, int owner_id, string check_key, string personal_msg, int member_id, long coupon_nbr, int pos_item_id, string member_name) {
+            public STCOUPONRow AddSTCOUPONRow(global::System.DateTime created_on, string created_by, decimal amount, decimal remainder, string note, global::System.DateTime expiry_date, int bill_id, int order_id, int owner_id, string check_key, string personal_msg, int member_id, long coupon_nbr, int pos_item_id, string member_name) {
                 STCOUPONRow rowSTCOUPON = ((STCOUPONRow)(this.NewRow()));
                 object[] columnValuesArray = new object[] {
                         null,
@@ -20903,7 +20903,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnnote);
                 this.columnexpiry_date = new global::System.Data.DataColumn("expiry_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnexpiry_date);
-                this.columnbill_id = new global::System.Data.DataColumn("bill_id", typeof(long), null, global::System.Data.MappingType.Element);
+                this.columnbill_id = new global::System.Data.DataColumn("bill_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnbill_id);
                 this.columnorder_id = new global::System.Data.DataColumn("order_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnorder_id);
@@ -21115,10 +21115,10 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public long bill_id {
+            public int bill_id {
                 get {
                     try {
-                        return ((long)(this[this.tableSTCOUPON.bill_idColumn]));
+                        return ((int)(this[this.tableSTCOUPON.bill_idColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'bill_id\' in table \'STCOUPON\' is DBNull.", e);

@@ -151,6 +151,13 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
             tableMapping.ColumnMappings.Add("leavers", "leavers");
             tableMapping.ColumnMappings.Add("nbr_checkins", "nbr_checkins");
             tableMapping.ColumnMappings.Add("debt_open", "debt_open");
+            tableMapping.ColumnMappings.Add("debt_open_total", "debt_open_total");
+            tableMapping.ColumnMappings.Add("retention_low_risk", "retention_low_risk");
+            tableMapping.ColumnMappings.Add("retention_medium_risk", "retention_medium_risk");
+            tableMapping.ColumnMappings.Add("retention_high_risk", "retention_high_risk");
+            tableMapping.ColumnMappings.Add("retention_sleeping", "retention_sleeping");
+            tableMapping.ColumnMappings.Add("suspended", "suspended");
+            tableMapping.ColumnMappings.Add("retention_visitor", "retention_visitor");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
@@ -159,7 +166,7 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new SqlParameter("@Original_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sequence_no", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO [General].[STTRENDS] ([created_on], [owner_id], [total_members], [active_members], [active_members_turncard], [joiners], [newjoiners], [rejoiners], [exjoiners], [leavers], [nbr_checkins], [debt_open]) VALUES (@created_on, @owner_id, @total_members, @active_members, @active_members_turncard, @joiners, @newjoiners, @rejoiners, @exjoiners, @leavers, @nbr_checkins, @debt_open);\r\nSELECT [sequence_no], [created_on], [owner_id], [total_members], [active_members], [active_members_turncard], [joiners], [newjoiners], [rejoiners], [exjoiners], [leavers], [nbr_checkins], [debt_open] FROM [General].[STTRENDS] WHERE ([sequence_no] = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO [General].[STTRENDS] ([created_on], [owner_id], [total_members], [active_members], [active_members_turncard], [joiners], [newjoiners], [rejoiners], [exjoiners], [leavers], [nbr_checkins], [debt_open], [debt_open_total], [retention_low_risk], [retention_medium_risk], [retention_high_risk], [retention_sleeping], [suspended], [retention_visitor]) VALUES (@created_on, @owner_id, @total_members, @active_members, @active_members_turncard, @joiners, @newjoiners, @rejoiners, @exjoiners, @leavers, @nbr_checkins, @debt_open, @debt_open_total, @retention_low_risk, @retention_medium_risk, @retention_high_risk, @retention_sleeping, @suspended, @retention_visitor);\r\nSELECT [sequence_no], [created_on], [owner_id], [total_members], [active_members], [active_members_turncard], [joiners], [newjoiners], [rejoiners], [exjoiners], [leavers], [nbr_checkins], [debt_open], [debt_open_total], [retention_low_risk], [retention_medium_risk], [retention_high_risk], [retention_sleeping], [suspended], [retention_visitor] FROM [General].[STTRENDS] WHERE ([sequence_no] = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@created_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -172,10 +179,17 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@exjoiners", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "exjoiners", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@leavers", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "leavers", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@nbr_checkins", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "nbr_checkins", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@debt_open", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "debt_open", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@debt_open", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "debt_open", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@debt_open_total", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "debt_open_total", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@retention_low_risk", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "retention_low_risk", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@retention_medium_risk", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "retention_medium_risk", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@retention_high_risk", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "retention_high_risk", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@retention_sleeping", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "retention_sleeping", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@suspended", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "suspended", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@retention_visitor", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "retention_visitor", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE [General].[STTRENDS] SET [created_on] = @created_on, [owner_id] = @owner_id, [total_members] = @total_members, [active_members] = @active_members, [active_members_turncard] = @active_members_turncard, [joiners] = @joiners, [newjoiners] = @newjoiners, [rejoiners] = @rejoiners, [exjoiners] = @exjoiners, [leavers] = @leavers, [nbr_checkins] = @nbr_checkins, [debt_open] = @debt_open WHERE (([sequence_no] = @Original_sequence_no))";
+            this._adapter.UpdateCommand.CommandText = "UPDATE [General].[STTRENDS] SET [created_on] = @created_on, [owner_id] = @owner_id, [total_members] = @total_members, [active_members] = @active_members, [active_members_turncard] = @active_members_turncard, [joiners] = @joiners, [newjoiners] = @newjoiners, [rejoiners] = @rejoiners, [exjoiners] = @exjoiners, [leavers] = @leavers, [nbr_checkins] = @nbr_checkins, [debt_open] = @debt_open, [debt_open_total] = @debt_open_total, [retention_low_risk] = @retention_low_risk, [retention_medium_risk] = @retention_medium_risk, [retention_high_risk] = @retention_high_risk, [retention_sleeping] = @retention_sleeping, [suspended] = @suspended, [retention_visitor] = @retention_visitor WHERE (([sequence_no] = @Original_sequence_no))";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@created_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -188,7 +202,14 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@exjoiners", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "exjoiners", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@leavers", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "leavers", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@nbr_checkins", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "nbr_checkins", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@debt_open", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "debt_open", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@debt_open", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "debt_open", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@debt_open_total", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "debt_open_total", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@retention_low_risk", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "retention_low_risk", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@retention_medium_risk", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "retention_medium_risk", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@retention_high_risk", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "retention_high_risk", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@retention_sleeping", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "retention_sleeping", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@suspended", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "suspended", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@retention_visitor", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "retention_visitor", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@Original_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sequence_no", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
@@ -204,11 +225,11 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
             this._commandCollection = new SqlCommand[2];
             this._commandCollection[0] = new SqlCommand();
             this._commandCollection[0].Connection = this.Connection;
-            this._commandCollection[0].CommandText = @"SELECT [sequence_no], [created_on], [owner_id], [total_members], [active_members], [active_members_turncard], [joiners], [newjoiners], [rejoiners], [exjoiners], [leavers], [nbr_checkins], [debt_open] FROM [General].[STTRENDS]";
+            this._commandCollection[0].CommandText = @"SELECT [sequence_no], [created_on], [owner_id], [total_members], [active_members], [active_members_turncard], [joiners], [newjoiners], [rejoiners], [exjoiners], [leavers], [nbr_checkins], [debt_open], [debt_open_total], [retention_low_risk], [retention_medium_risk], [retention_high_risk], [retention_sleeping], [suspended], [retention_visitor] FROM [General].[STTRENDS]";
             this._commandCollection[0].CommandType = global::System.Data.CommandType.Text;
             this._commandCollection[1] = new SqlCommand();
             this._commandCollection[1].Connection = this.Connection;
-            this._commandCollection[1].CommandText = @"SELECT [sequence_no], [created_on], [owner_id], [total_members], [active_members], [active_members_turncard], [joiners], [newjoiners], [rejoiners], [exjoiners], [leavers], [nbr_checkins], [debt_open] FROM [General].[STTRENDS] WHERE (created_on >= @date_from) AND (created_on <= @date_to) AND (owner_id = @owner_id) ORDER BY created_on";
+            this._commandCollection[1].CommandText = @"SELECT [sequence_no], [created_on], [owner_id], [total_members], [active_members], [active_members_turncard], [joiners], [newjoiners], [rejoiners], [exjoiners], [leavers], [nbr_checkins], [debt_open], [debt_open_total], [retention_low_risk], [retention_medium_risk], [retention_high_risk], [retention_sleeping], [suspended], [retention_visitor] FROM [General].[STTRENDS] WHERE (created_on >= @date_from) AND (created_on <= @date_to) AND (owner_id = @owner_id) ORDER BY created_on";
             this._commandCollection[1].CommandType = global::System.Data.CommandType.Text;
             this._commandCollection[1].Parameters.Add(new SqlParameter("@date_from", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._commandCollection[1].Parameters.Add(new SqlParameter("@date_to", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -303,7 +324,7 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
         [DebuggerNonUserCode()]
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [HelpKeyword("vs.data.TableAdapter")]
-        public virtual int Insert(global::System.Nullable<global::System.DateTime> created_on, global::System.Nullable<int> owner_id, global::System.Nullable<int> total_members, global::System.Nullable<int> active_members, global::System.Nullable<int> active_members_turncard, global::System.Nullable<int> joiners, global::System.Nullable<int> newjoiners, global::System.Nullable<int> rejoiners, global::System.Nullable<int> exjoiners, global::System.Nullable<int> leavers, global::System.Nullable<int> nbr_checkins, global::System.Nullable<decimal> debt_open) {
+        public virtual int Insert(global::System.Nullable<global::System.DateTime> created_on, global::System.Nullable<int> owner_id, global::System.Nullable<int> total_members, global::System.Nullable<int> active_members, global::System.Nullable<int> active_members_turncard, global::System.Nullable<int> joiners, global::System.Nullable<int> newjoiners, global::System.Nullable<int> rejoiners, global::System.Nullable<int> exjoiners, global::System.Nullable<int> leavers, global::System.Nullable<int> nbr_checkins, global::System.Nullable<int> debt_open, global::System.Nullable<decimal> debt_open_total, global::System.Nullable<int> retention_low_risk, global::System.Nullable<int> retention_medium_risk, global::System.Nullable<int> retention_high_risk, global::System.Nullable<int> retention_sleeping, global::System.Nullable<int> suspended, global::System.Nullable<int> retention_visitor) {
             if ((created_on.HasValue == true)) {
                 this.Adapter.InsertCommand.Parameters[0].Value = ((global::System.DateTime)(created_on.Value));
             }
@@ -371,10 +392,52 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
                 this.Adapter.InsertCommand.Parameters[10].Value = global::System.DBNull.Value;
             }
             if ((debt_open.HasValue == true)) {
-                this.Adapter.InsertCommand.Parameters[11].Value = ((decimal)(debt_open.Value));
+                this.Adapter.InsertCommand.Parameters[11].Value = ((int)(debt_open.Value));
             }
             else {
                 this.Adapter.InsertCommand.Parameters[11].Value = global::System.DBNull.Value;
+            }
+            if ((debt_open_total.HasValue == true)) {
+                this.Adapter.InsertCommand.Parameters[12].Value = ((decimal)(debt_open_total.Value));
+            }
+            else {
+                this.Adapter.InsertCommand.Parameters[12].Value = global::System.DBNull.Value;
+            }
+            if ((retention_low_risk.HasValue == true)) {
+                this.Adapter.InsertCommand.Parameters[13].Value = ((int)(retention_low_risk.Value));
+            }
+            else {
+                this.Adapter.InsertCommand.Parameters[13].Value = global::System.DBNull.Value;
+            }
+            if ((retention_medium_risk.HasValue == true)) {
+                this.Adapter.InsertCommand.Parameters[14].Value = ((int)(retention_medium_risk.Value));
+            }
+            else {
+                this.Adapter.InsertCommand.Parameters[14].Value = global::System.DBNull.Value;
+            }
+            if ((retention_high_risk.HasValue == true)) {
+                this.Adapter.InsertCommand.Parameters[15].Value = ((int)(retention_high_risk.Value));
+            }
+            else {
+                this.Adapter.InsertCommand.Parameters[15].Value = global::System.DBNull.Value;
+            }
+            if ((retention_sleeping.HasValue == true)) {
+                this.Adapter.InsertCommand.Parameters[16].Value = ((int)(retention_sleeping.Value));
+            }
+            else {
+                this.Adapter.InsertCommand.Parameters[16].Value = global::System.DBNull.Value;
+            }
+            if ((suspended.HasValue == true)) {
+                this.Adapter.InsertCommand.Parameters[17].Value = ((int)(suspended.Value));
+            }
+            else {
+                this.Adapter.InsertCommand.Parameters[17].Value = global::System.DBNull.Value;
+            }
+            if ((retention_visitor.HasValue == true)) {
+                this.Adapter.InsertCommand.Parameters[18].Value = ((int)(retention_visitor.Value));
+            }
+            else {
+                this.Adapter.InsertCommand.Parameters[18].Value = global::System.DBNull.Value;
             }
             global::System.Data.ConnectionState previousConnectionState = this.Adapter.InsertCommand.Connection.State;
             if (((this.Adapter.InsertCommand.Connection.State & global::System.Data.ConnectionState.Open) 

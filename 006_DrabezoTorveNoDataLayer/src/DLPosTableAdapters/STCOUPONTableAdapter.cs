@@ -170,7 +170,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@remainder", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "remainder", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@note", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "note", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@expiry_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "expiry_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@bill_id", global::System.Data.SqlDbType.BigInt, 0, global::System.Data.ParameterDirection.Input, 0, 0, "bill_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@bill_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "bill_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@order_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "order_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@check_key", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "check_key", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -188,7 +188,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@remainder", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "remainder", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@note", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "note", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@expiry_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "expiry_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@bill_id", global::System.Data.SqlDbType.BigInt, 0, global::System.Data.ParameterDirection.Input, 0, 0, "bill_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@bill_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "bill_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@order_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "order_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@check_key", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "check_key", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -373,7 +373,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
         [DebuggerNonUserCode()]
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [HelpKeyword("vs.data.TableAdapter")]
-        public virtual int Insert(global::System.Nullable<global::System.DateTime> created_on, string created_by, global::System.Nullable<decimal> amount, global::System.Nullable<decimal> remainder, string note, global::System.Nullable<global::System.DateTime> expiry_date, global::System.Nullable<long> bill_id, global::System.Nullable<int> order_id, global::System.Nullable<int> owner_id, string check_key, string personal_msg, global::System.Nullable<int> member_id) {
+        public virtual int Insert(global::System.Nullable<global::System.DateTime> created_on, string created_by, global::System.Nullable<decimal> amount, global::System.Nullable<decimal> remainder, string note, global::System.Nullable<global::System.DateTime> expiry_date, global::System.Nullable<long> coupon_nbr, global::System.Nullable<int> order_id, global::System.Nullable<int> owner_id, string check_key, string personal_msg, global::System.Nullable<int> member_id) {
             if ((created_on.HasValue == true)) {
                 this.Adapter.InsertCommand.Parameters[0].Value = ((global::System.DateTime)(created_on.Value));
             }
@@ -410,12 +410,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
             else {
                 this.Adapter.InsertCommand.Parameters[5].Value = global::System.DBNull.Value;
             }
-            if ((bill_id.HasValue == true)) {
-                this.Adapter.InsertCommand.Parameters[6].Value = ((long)(bill_id.Value));
-            }
-            else {
-                this.Adapter.InsertCommand.Parameters[6].Value = global::System.DBNull.Value;
-            }
+            this.Adapter.InsertCommand.Parameters[6].Value = global::System.DBNull.Value;
             if ((order_id.HasValue == true)) {
                 this.Adapter.InsertCommand.Parameters[7].Value = ((int)(order_id.Value));
             }
@@ -446,7 +441,12 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
             else {
                 this.Adapter.InsertCommand.Parameters[11].Value = global::System.DBNull.Value;
             }
-            this.Adapter.InsertCommand.Parameters[12].Value = global::System.DBNull.Value;
+            if ((coupon_nbr.HasValue == true)) {
+                this.Adapter.InsertCommand.Parameters[12].Value = ((long)(coupon_nbr.Value));
+            }
+            else {
+                this.Adapter.InsertCommand.Parameters[12].Value = global::System.DBNull.Value;
+            }
             this.Adapter.InsertCommand.Parameters[13].Value = global::System.DBNull.Value;
             global::System.Data.ConnectionState previousConnectionState = this.Adapter.InsertCommand.Connection.State;
             if (((this.Adapter.InsertCommand.Connection.State & global::System.Data.ConnectionState.Open) 

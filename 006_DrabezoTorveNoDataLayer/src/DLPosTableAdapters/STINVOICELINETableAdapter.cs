@@ -168,7 +168,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@quantity", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "quantity", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@unit_price", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "unit_price", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@reduction_perc", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "reduction_perc", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@reduction_perc", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "reduction_perc", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@vat", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "vat", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@line_total", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "line_total", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@SHORTCODE", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "SHORTCODE", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -183,7 +183,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@quantity", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "quantity", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@unit_price", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "unit_price", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@reduction_perc", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "reduction_perc", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@reduction_perc", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "reduction_perc", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@vat", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "vat", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@line_total", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "line_total", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@SHORTCODE", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "SHORTCODE", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -343,7 +343,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
         [DebuggerNonUserCode()]
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [HelpKeyword("vs.data.TableAdapter")]
-        public virtual int Insert(int invoice_id, int line_seq_no, global::System.Nullable<int> pos_sequence_id, string description, global::System.Nullable<decimal> quantity, global::System.Nullable<decimal> unit_price, global::System.Nullable<decimal> reduction_perc, global::System.Nullable<decimal> vat, global::System.Nullable<decimal> line_total, string SHORTCODE, string gl_account) {
+        public virtual int Insert(int invoice_id, int line_seq_no, global::System.Nullable<int> pos_sequence_id, string description, global::System.Nullable<decimal> quantity, global::System.Nullable<decimal> unit_price, global::System.Nullable<int> reduction_perc, global::System.Nullable<decimal> vat, global::System.Nullable<decimal> line_total, string SHORTCODE, string gl_account) {
             this.Adapter.InsertCommand.Parameters[0].Value = ((int)(invoice_id));
             this.Adapter.InsertCommand.Parameters[1].Value = ((int)(line_seq_no));
             if ((pos_sequence_id.HasValue == true)) {
@@ -371,7 +371,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
                 this.Adapter.InsertCommand.Parameters[5].Value = global::System.DBNull.Value;
             }
             if ((reduction_perc.HasValue == true)) {
-                this.Adapter.InsertCommand.Parameters[6].Value = ((decimal)(reduction_perc.Value));
+                this.Adapter.InsertCommand.Parameters[6].Value = ((int)(reduction_perc.Value));
             }
             else {
                 this.Adapter.InsertCommand.Parameters[6].Value = global::System.DBNull.Value;
