@@ -450,7 +450,7 @@ CREATE TABLE [Pos].[STPOSTABLEITEM] (
     [item_id] int NULL,
     [amount] decimal(18, 2) NULL,
     [item_name] nvarchar(250) NULL,
-    [quantity] decimal(18, 2) NULL,
+    [quantity] int NULL,
     [member_id] int NULL,
     [created_by] nvarchar(250) NULL,
     [vat] decimal(18, 2) NULL,

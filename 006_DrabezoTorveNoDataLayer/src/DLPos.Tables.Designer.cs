@@ -7856,7 +7856,7 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STPOSTABLEITEMRow AddSTPOSTABLEITEMRow(int table_id, int item_id, decimal amount, string item_name, decimal quantity, int member_id, string created_by, decimal vat, int revenue_id, string set_id, int cal_id, string popup, string printer, bool printed, bool print_wait, int ticket_no, string extra_info, decimal reduction_perc, decimal cost1, decimal cost2, decimal vat2, decimal cost3, decimal vat3, long coupon_id, int coupon_invoice_id, int pay_sequence_no, string pos_source, int owner_id, int emp_id, string full_name, global::System.DateTime created_on, int bill_id, int sub_id, int sub_type, global::System.DateTime valid_date, int action_id) {
+            public STPOSTABLEITEMRow AddSTPOSTABLEITEMRow(int table_id, int item_id, decimal amount, string item_name, int quantity, int member_id, string created_by, decimal vat, int revenue_id, string set_id, int cal_id, string popup, string printer, bool printed, bool print_wait, int ticket_no, string extra_info, decimal reduction_perc, decimal cost1, decimal cost2, decimal vat2, decimal cost3, decimal vat3, long coupon_id, int coupon_invoice_id, int pay_sequence_no, string pos_source, int owner_id, int emp_id, string full_name, global::System.DateTime created_on, int bill_id, int sub_id, int sub_type, global::System.DateTime valid_date, int action_id) {
                 STPOSTABLEITEMRow rowSTPOSTABLEITEM = ((STPOSTABLEITEMRow)(this.NewRow()));
                 object[] columnValuesArray = new object[] {
                         null,
@@ -7977,7 +7977,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnamount);
                 this.columnitem_name = new global::System.Data.DataColumn("item_name", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnitem_name);
-                this.columnquantity = new global::System.Data.DataColumn("quantity", typeof(decimal), null, global::System.Data.MappingType.Element);
+                this.columnquantity = new global::System.Data.DataColumn("quantity", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnquantity);
                 this.columnmember_id = new global::System.Data.DataColumn("member_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnmember_id);
@@ -8203,10 +8203,10 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal quantity {
+            public int quantity {
                 get {
                     try {
-                        return ((decimal)(this[this.tableSTPOSTABLEITEM.quantityColumn]));
+                        return ((int)(this[this.tableSTPOSTABLEITEM.quantityColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'quantity\' in table \'STPOSTABLEITEM\' is DBNull.", e);
