@@ -96,7 +96,7 @@ public class WebView : BaseEntity, IEntity
             if (value is > 0 or -1)
                 mRow.message_id = (int)value;
             else
-                mRow.SetNull(nameof(mRow.message_id));
+                mRow.Setmessage_idNull();
         }
     }
 
