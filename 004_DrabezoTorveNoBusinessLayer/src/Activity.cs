@@ -5,7 +5,6 @@ using System.Drawing.Imaging;
 using System.Linq;
 using Microsoft.Data.SqlClient;
 using System.Data;
-using Drabezo.TorveNo.BusinessLayer.Translation;
 using Drabezo.TorveNo.BusinessLayer.Planner;
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters;

@@ -1,7 +1,6 @@
 using System;
 
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.BusinessLayer.ExceptionHandling;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {

@@ -18,7 +18,6 @@ using Drabezo.TorveNo.DataLayer.DLGeneral;
 using Drabezo.TorveNo.DataLayer.DLGetSet;
 using Drabezo.TorveNo.DataLayer.DLProcedures;
 using Drabezo.TorveNo.DataLayer.MessageProcessor;
-using Drabezo.TorveNo.BusinessLayer.Mails;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {

@@ -3,7 +3,6 @@ using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
 using Microsoft.Data.SqlClient;
-using Drabezo.TorveNo.AccesLayer;
 using Newtonsoft.Json;
 
 namespace Drabezo.TorveNo.BusinessLayer

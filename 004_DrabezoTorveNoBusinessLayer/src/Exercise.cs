@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Drabezo.TorveNo.BusinessLayer.Module;
 using Drabezo.TorveNo.DataLayer;
 using Microsoft.Data.SqlClient;
 

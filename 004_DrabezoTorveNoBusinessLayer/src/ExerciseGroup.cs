@@ -1,4 +1,3 @@
-using Drabezo.TorveNo.BusinessLayer.Module;
 using Drabezo.TorveNo.DataLayer;
 using Microsoft.Data.SqlClient;
 

@@ -5,8 +5,6 @@ using System.Data;
 using System.Globalization;
 using System.Linq;
 using Microsoft.Data.SqlClient;
-using Drabezo.TorveNo.BusinessLayer.MemberService;
-using DataAccessLayer;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
-using DataAccessLayer;
 using Microsoft.Data.SqlClient;
 using System.Data.Common;
 

@@ -20,8 +20,6 @@ using Microsoft.Graph.Models;
 
 using Drabezo.TorveNo.DataLayer;
 
-using ExceptionLibrary;
-using BasicFunctions;
 using System.Web;
 using Microsoft.AspNetCore.WebUtilities;
 

@@ -1,6 +1,4 @@
-using Drabezo.TorveNo.BusinessLayer.General.Enums;
 using Drabezo.TorveNo.BusinessLayer.General.Mail;
-using Drabezo.TorveNo.BusinessLayer.General.Return;
 using Microsoft.Data.SqlClient;
 using System;
 using System.Collections.Generic;

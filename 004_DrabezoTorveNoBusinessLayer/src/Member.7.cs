@@ -1,8 +1,5 @@
 using Drabezo.TorveNo.BusinessLayer.API.Models;
 using Drabezo.TorveNo.BusinessLayer.API.Models.NotificationController;
-using Drabezo.TorveNo.BusinessLayer.GSuiteService;
-using Drabezo.TorveNo.BusinessLayer.Journeys;
-using Drabezo.TorveNo.BusinessLayer.UsefulClasses.WhatsApp;
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.DataLayer.DLMemberTableAdapters;
 using Newtonsoft.Json;

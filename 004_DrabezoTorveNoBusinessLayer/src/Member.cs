@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Linq;
 using Microsoft.Data.SqlClient;
-using Drabezo.CodeGen;
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.DataLayer.DLMemberTableAdapters;
 using Drabezo.TorveNo.DataLayer.DLSchemeTableAdapters;

@@ -7,7 +7,6 @@ namespace Drabezo.TorveNo.BusinessLayer
     using System.Text.RegularExpressions;
     using Drabezo.TorveNo.DataLayer;
     using Microsoft.Data.SqlClient;
-    using Enums;
 
     public class MemberPaymentFactory : BusinessObject
     {

@@ -6,8 +6,6 @@ using Drabezo.TorveNo.DataLayer.Members;
 using Drabezo.TorveNo.DataLayer.Subscriptions;
 using Drabezo.TorveNo.DataLayer.UserManagement;
 using Drabezo.Generic.DataLayer;
-using Drabezo.Generic.PaymentBasic;
-using Drabezo.Generic.Tools;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {

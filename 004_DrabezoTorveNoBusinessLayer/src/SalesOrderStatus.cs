@@ -1,7 +1,6 @@
 using static Drabezo.TorveNo.DataLayer.DLPos;
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.DataLayer.DLPosTableAdapters;
-using Utilities;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {

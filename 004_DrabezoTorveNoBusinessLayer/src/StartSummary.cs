@@ -2,7 +2,6 @@ using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.DataLayer.DLWeb;
 using Drabezo.TorveNo.DataLayer.DLMemberTableAdapters;
 using Microsoft.Data.SqlClient;
-using Drabezo.TorveNo.ExtensionMethods;
 using System;
 using System.Collections.Generic;
 using System.Data;

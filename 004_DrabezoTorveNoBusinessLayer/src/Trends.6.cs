@@ -1,4 +1,3 @@
-using Drabezo.TorveNo.BusinessLayer.BLProduct;
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.DataLayer.DLGeneral;
 using System;

@@ -1,4 +1,3 @@
-using ClassLibrary.BaseEntity;
 using Drabezo.TorveNo.DataLayer.DLGeneral;
 using Microsoft.Data.SqlClient;
 using System;

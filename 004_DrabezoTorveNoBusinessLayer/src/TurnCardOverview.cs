@@ -1,5 +1,4 @@
 // Kaartenregister: beurtenkaarten met resterende beurten (max_visits_left) per lid.
-using Drabezo.TorveNo.AccesLayer;
 using System;
 using System.Collections.Generic;
 using System.Data;

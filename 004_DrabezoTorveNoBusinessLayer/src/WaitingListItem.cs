@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.BusinessLayer.ExceptionHandling;
 using System.Data;
 using Microsoft.Data.SqlClient;
 using static Drabezo.TorveNo.BusinessLayer.Notifications;

@@ -6,7 +6,6 @@ using Drabezo.TorveNo.BusinessLayer.Coach.Domain;
 using static Drabezo.TorveNo.BusinessLayer.Exercise;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Drabezo.TorveNo.BusinessLayer.Common;
 using Drabezo.TorveNo.DataLayer;
 using System.Text.RegularExpressions;
 

@@ -1,4 +1,3 @@
-using Drabezo.TorveNo.BusinessLayer.Integrations.AI;
 using System;
 
 namespace Drabezo.TorveNo.BusinessLayer.Automation

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Drabezo.TorveNo.BusinessLayer.Security;
 
 namespace Drabezo.TorveNo.BusinessLayer.Automation
 {

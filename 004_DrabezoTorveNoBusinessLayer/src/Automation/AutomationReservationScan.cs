@@ -4,7 +4,6 @@ using System.Data;
 using System.Net.Mail;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json.Linq;
-using Drabezo.TorveNo.BusinessLayer.Security;
 
 namespace Drabezo.TorveNo.BusinessLayer.Automation
 {

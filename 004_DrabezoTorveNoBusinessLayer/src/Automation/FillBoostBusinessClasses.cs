@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Drabezo.TorveNo.BusinessLayer.Automation;
-using Drabezo.TorveNo.BusinessLayer.Planning;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
-using Drabezo.TorveNo.BusinessLayer.Models;
 using Newtonsoft.Json;
 
 namespace Drabezo.TorveNo.BusinessLayer.Codabox

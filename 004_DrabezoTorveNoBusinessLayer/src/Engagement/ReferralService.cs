@@ -1,5 +1,4 @@
 using Drabezo.TorveNo.BusinessLayer.Automation;
-using Drabezo.TorveNo.BusinessLayer.Checkout;
 using static Drabezo.TorveNo.BusinessLayer.Member;
 using Drabezo.TorveNo.BusinessLayer.Sales;
 using Microsoft.Data.SqlClient;

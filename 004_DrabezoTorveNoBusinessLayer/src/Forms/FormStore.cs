@@ -6,7 +6,6 @@ using System.Security.Cryptography;
 using System.Text;
 using Microsoft.Data.SqlClient;
 using Drabezo.TorveNo.BusinessLayer.BlobStorage;
-using Drabezo.TorveNo.CommonLayer;
 
 namespace Drabezo.TorveNo.BusinessLayer.Forms
 {

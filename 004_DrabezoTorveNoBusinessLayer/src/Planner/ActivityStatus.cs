@@ -3,12 +3,6 @@ using System.Resources;
 using Drabezo.TorveNo.DataLayer;
 using Microsoft.Data.SqlClient;
 using Drabezo.TorveNo.BusinessLayer.Automation;
-using Drabezo.TorveNo.BusinessLayer.Composer;
-using Drabezo.TorveNo.BusinessLayer.Fields;
-using Drabezo.TorveNo.BusinessLayer.Integrations.Brevo;
-using Drabezo.TorveNo.BusinessLayer.Mail;
-using Drabezo.TorveNo.BusinessLayer.Magazine;
-using Drabezo.TorveNo.BusinessLayer.Context;
 
 namespace Drabezo.TorveNo.BusinessLayer.Planner
 {

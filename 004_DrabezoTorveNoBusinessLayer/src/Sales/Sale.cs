@@ -8,7 +8,6 @@ using Drabezo.TorveNo.DataLayer;
 using System.Data;
 using Drabezo.TorveNo.DataLayer.DLSalesTableAdapters;
 using Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters;
-using Drabezo.TorveNo.BusinessLayer.email.templates;
 using Drabezo.TorveNo.BusinessLayer.General.Mail;
 using Drabezo.TorveNo.BusinessLayer.Integrations.Outlook;
 using Newtonsoft.Json;

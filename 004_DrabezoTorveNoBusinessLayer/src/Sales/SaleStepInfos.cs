@@ -1,8 +1,5 @@
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.DataLayer.DLCfgTableAdapters;
-using Drabezo.TorveNo.BusinessLayer.Configuration.Configs;
-using Drabezo.TorveNo.BusinessLayer.Members;
-using Drabezo.TorveNo.BusinessLayer.Organization.Offices;
 using Drabezo.TorveNo.BusinessLayer.Sales;
 using System;
 using System.Data;

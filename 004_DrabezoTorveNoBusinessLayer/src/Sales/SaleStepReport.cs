@@ -1,7 +1,5 @@
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.DataLayer.DLSalesTableAdapters;
-using Drabezo.TorveNo.BusinessLayer.Members;
-using Drabezo.TorveNo.BusinessLayer.Organization.Employees;
 using Drabezo.TorveNo.BusinessLayer.Sales;
 using System;
 

@@ -1,7 +1,6 @@
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.DataLayer.DLMembersTableAdapters;
 using Drabezo.TorveNo.DataLayer.DLSalesTableAdapters;
-using Drabezo.TorveNo.BusinessLayer.Members;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,5 +1,4 @@
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-using DrabeZo.Data;
 using System;
 using System.Collections.Generic;
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Drabezo.TorveNo.BusinessLayer.Acceptations;
 using Drabezo.TorveNo.BusinessLayer.Forms;
-using Drabezo.TorveNo.BusinessLayer.Mappings;
 
 
 namespace Drabezo.TorveNo.BusinessLayer.API.Models

@@ -1,4 +1,3 @@
-using Drabezo.TorveNo.BusinessLayer.Config;
 using Drabezo.TorveNo.BusinessLayer.API.Models.TableBooker;
 using TableBookerTeeTimeModelDTO = Drabezo.TorveNo.BusinessLayer.API.Models.ModelDTOs.Config.TableBookerTeeTimeModelDTO;
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Drabezo.TorveNo.BusinessLayer.Mappings;
-using Drabezo.TorveNo.BusinessLayer.TableBooker;
 using Type = Drabezo.TorveNo.BusinessLayer.Mappings.Type;
 
 namespace Drabezo.TorveNo.BusinessLayer.API.Models

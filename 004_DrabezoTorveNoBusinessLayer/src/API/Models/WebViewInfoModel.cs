@@ -1,4 +1,3 @@
-using Drabezo.TorveNo.BusinessLayer.Members;
 
 
 namespace Drabezo.TorveNo.BusinessLayer.API.Models

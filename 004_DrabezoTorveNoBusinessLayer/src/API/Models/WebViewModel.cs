@@ -1,4 +1,3 @@
-using Drabezo.TorveNo.BusinessLayer.Config;
 using Drabezo.TorveNo.BusinessLayer.Update.Db1366;
 using Drabezo.TorveNo.BusinessLayer.Update.Db1377;
 using Drabezo.TorveNo.BusinessLayer.Update.Db1469;

@@ -1,4 +1,3 @@
-using Drabezo.TorveNo.BusinessLayer.Mail;
 using Drabezo.TorveNo.BusinessLayer.Sales;
 using Drabezo.TorveNo.DataLayer;
 using Newtonsoft.Json;

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using Microsoft.Data.SqlClient;
 using Drabezo.TorveNo.BusinessLayer.API.Models.Spryng;
-using Drabezo.TorveNo.BusinessLayer.Global;
 using Drabezo.TorveNo.BusinessLayer.Integrations.SMS;
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.DataLayer.DLMember;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Drabezo.TorveNo.BusinessLayer.Global;
 using Drabezo.TorveNo.DataLayer.DLMember;
 
 namespace Drabezo.TorveNo.BusinessLayer.General.MonthlyClosing

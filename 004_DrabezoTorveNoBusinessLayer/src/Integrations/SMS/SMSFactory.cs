@@ -1,5 +1,4 @@
 using Drabezo.TorveNo.BusinessLayer.API.Models.RingRing;
-using Drabezo.TorveNo.BusinessLayer.API.Helpers.RingRing;
 using System.Text;
 using System;
 using System.Collections.Generic;
