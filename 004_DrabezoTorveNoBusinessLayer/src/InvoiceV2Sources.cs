@@ -241,7 +241,7 @@ namespace Drabezo.TorveNo.BusinessLayer
     {
       InvoiceDraftModel lDraft = new InvoiceDraftModel
       {
-        DocType = InvoiceType.Invoice,
+        DocType = (int)InvoiceType.Invoice,
         OwnerId = aOwnerId,
         RelationId = mDrafts.DefaultRelationId(InvoiceType.Invoice, aOwnerId, aEmployee),
         Date = Now.Date,
