@@ -11,7 +11,6 @@ using System.Runtime.CompilerServices;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json;
 using DnsClient;
-using Mollie.Api.Models.Invoice;
 using Microsoft.WindowsAzure.Storage;
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.DataLayer.DLGeneral;

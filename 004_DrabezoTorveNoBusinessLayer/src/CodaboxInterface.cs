@@ -1,6 +1,6 @@
 using System;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLGeneral;
+using static Drabezo.TorveNo.DataLayer.DLGeneral;
 using Microsoft.Data.SqlClient;
 
 namespace Drabezo.TorveNo.BusinessLayer

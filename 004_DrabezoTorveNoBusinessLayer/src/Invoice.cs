@@ -22,7 +22,6 @@ using Newtonsoft.Json;
 using Drabezo.TorveNo.BusinessLayer.General.Mail;
 using iTextSharp.text.pdf.qrcode;
 using Drabezo.TorveNo.BusinessLayer.Integrations.Peppol;
-using Ibanity.Apis.Client.Products.eInvoicing.Models;
 using Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters;
 using Drabezo.TorveNo.DataLayer.DLPosTableAdapters;
 using Microsoft.Data.SqlClient;

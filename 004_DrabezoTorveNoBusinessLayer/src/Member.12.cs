@@ -16,7 +16,6 @@ using static Drabezo.TorveNo.BusinessLayer.PostcodeNLData.PostcodeNLFunctions;
 using static Drabezo.TorveNo.DataLayer.cDBConnection;
 using System.CodeDom;
 using Azure.Storage.Blobs.Models;
-using Ibanity.Apis.Client.Models;
 using iText.IO.Image;
 using iText.Kernel.Pdf.Canvas.Draw;
 using Microsoft.WindowsAzure.Storage.Blob;

@@ -1,6 +1,5 @@
 using System;
 using Microsoft.Data.SqlClient;
-using Ibanity.Apis.Client;
 using Drabezo.TorveNo.DataLayer;
 using static Drabezo.TorveNo.BusinessLayer.Notifications;
 using Drabezo.TorveNo.BusinessLayer.Automation;

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Ibanity.Apis.Client.Http;
-using Ibanity.Apis.Client.Products.EInvoicing.Models;
 using Ibanity.Apis.Client.Products.PontoConnect.Models;
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.BusinessLayer.General.Mail;
@@ -13,6 +11,7 @@ using Drabezo.TorveNo.DataLayer.DLGeneral;
 
 namespace Drabezo.TorveNo.BusinessLayer.Integrations.Ponto
 {
+    using Token = Ibanity.Apis.Client.Products.PontoConnect.Models.Token;
     /// <summary>
     /// Wraps one STPONTOACCOUNT row, which is keyed by organisation id plus account id. Property
     /// setters change only the in-memory row, and nothing is written until Update is called.

@@ -3,22 +3,19 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Ibanity.Apis.Client;
 using System.IO;
-using Ibanity.Apis.Client.Http;
 using Ibanity.Apis.Client.Products.PontoConnect.Models;
 using System.Threading;
 using Newtonsoft.Json;
-using Ibanity.Apis.Client.Products;
 using Ibanity.Apis.Client.Products.PontoConnect.Services;
-using Ibanity.Apis.Client.Products.EInvoicing.Models;
 using Drabezo.TorveNo.DataLayer;
 using Ibanity.Apis.Client.Utils.Logging;
 using System.Net.Http;
 using Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters;
-using Ibanity.Apis.Client.Products.EInvoicing.Services;
 using Ibanity.Apis.Client.Utils;
 
 namespace Drabezo.TorveNo.BusinessLayer.Integrations.Ponto
 {
+    using Token = Ibanity.Apis.Client.Products.PontoConnect.Models.Token;
     /// <summary>
     /// Builds the Ibanity client for the connected user and issues access tokens for each
     /// organisation.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Ibanity.Apis.Client.Http;
 using Ibanity.Apis.Client.Products.PontoConnect.Models;
 using Ibanity.Apis.Client.Utils;
 
@@ -9,6 +8,8 @@ using Drabezo.TorveNo.DataLayer.DLGeneral;
 using Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters;
 
 namespace Drabezo.TorveNo.BusinessLayer.Integrations.Ponto;
+
+using Token = Ibanity.Apis.Client.Products.PontoConnect.Models.Token;
 
 /// <summary>
 /// BL class for the (one) Ponto organisation of the association 
