@@ -16,15 +16,12 @@ using static Drabezo.TorveNo.BusinessLayer.PostcodeNLData.PostcodeNLFunctions;
 using static Drabezo.TorveNo.DataLayer.cDBConnection;
 using System.CodeDom;
 using Azure.Storage.Blobs.Models;
-using iText.IO.Image;
-using iText.Kernel.Pdf.Canvas.Draw;
 using Microsoft.WindowsAzure.Storage.Blob;
 using System.Runtime.InteropServices.ComTypes;
 using System.Reflection.Emit;
 using static Drabezo.TorveNo.BusinessLayer.AppTranslations.Translates;
 using DocumentFormat.OpenXml.Office2010.Excel;
 using Drabezo.TorveNo.BusinessLayer.Retention;
-using iText.Html2pdf;
 using OfficeOpenXml.Attributes;
 
 namespace Drabezo.TorveNo.BusinessLayer

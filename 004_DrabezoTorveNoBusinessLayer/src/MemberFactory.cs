@@ -1,0 +1,273 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Drabezo.TorveNo.DataLayer;
+using Microsoft.Data.SqlClient;
+
+namespace Drabezo.TorveNo.BusinessLayer
+{
+    /// <summary>
+    /// A member as a search or pick list shows it.
+    /// </summary>
+    public class MemberSmallModel
+    {
+        public int Id { get; set; }
+        public string FullName { get; set; } = string.Empty;
+        public int OwnerId { get; set; }
+        public bool Blocked { get; set; }
+        public decimal Credit { get; set; }
+    }
+
+    /// <summary>
+    /// Finds members: by id, national id, card, name or e-mail address, the ids before and after
+    /// one, and plain filtered lists.
+    /// </summary>
+    public class MemberFactory : BusinessObject
+    {
+        public MemberFactory(ConnectedUser aConnectedUser)
+        {
+            ConnectedUser = aConnectedUser;
+        }
+
+        #region queries
+        private T Scalar<T>(string aSql, params (string Name, object Value)[] aParameters)
+        {
+            using (SqlConnection lConnection = ConnectedUser.GetConnection())
+            using (var lCommand = new SqlCommand(aSql, lConnection))
+            {
+                foreach (var p in aParameters) lCommand.Parameters.AddWithValue(p.Name, p.Value ?? DBNull.Value);
+                object lValue = lCommand.ExecuteScalar();
+                if (lValue == null || lValue == DBNull.Value) return default(T);
+                Type lType = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+                return (T)Convert.ChangeType(lValue, lType);
+            }
+        }
+
+        private List<T> List<T>(string aSql, Func<SqlDataReader, T> aRead, params (string Name, object Value)[] aParameters)
+        {
+            var lResult = new List<T>();
+            using (SqlConnection lConnection = ConnectedUser.GetConnection())
+            using (var lCommand = new SqlCommand(aSql, lConnection))
+            {
+                foreach (var p in aParameters) lCommand.Parameters.AddWithValue(p.Name, p.Value ?? DBNull.Value);
+                using (SqlDataReader lReader = lCommand.ExecuteReader())
+                {
+                    while (lReader.Read()) lResult.Add(aRead(lReader));
+                }
+            }
+            return lResult;
+        }
+
+        /// <summary>
+        /// The owner filter of the navigation: 0 is every club.
+        /// </summary>
+        private static string OwnerFilter(int aOwnerId) => aOwnerId > 0 ? " AND owner = @owner" : string.Empty;
+        #endregion
+
+        public bool ExistsId(int aMemberId)
+        {
+            return Scalar<int>("SELECT COUNT(*) FROM Member.STMEMBER WHERE member_id = @id", ("@id", aMemberId)) > 0;
+        }
+
+        public int? GetMemberIdByNationalId(string aNationalId)
+        {
+            if (string.IsNullOrWhiteSpace(aNationalId)) return null;
+            string lDigits = ClubUtilities.GetNumericPart(aNationalId);
+            return Scalar<int?>(@"SELECT TOP 1 member_id FROM Member.STMEMBER
+WHERE national_id = @id OR REPLACE(REPLACE(REPLACE(national_id, '.', ''), '-', ''), ' ', '') = @digits ORDER BY member_id",
+                ("@id", aNationalId.Trim()), ("@digits", lDigits));
+        }
+
+        /// <summary>
+        /// The member whose card number is the given one, on the member or among the member's cards.
+        /// </summary>
+        public int? GetMemberIdBarcode(string aBarcode)
+        {
+            if (string.IsNullOrWhiteSpace(aBarcode)) return null;
+            return Scalar<int?>(@"SELECT TOP 1 member_id FROM (
+    SELECT member_id FROM Member.STMEMBER WHERE barcode = @code
+    UNION ALL SELECT member_id FROM Member.STMEMBERBARCODE WHERE barcode = @code) x ORDER BY member_id", ("@code", aBarcode.Trim()));
+        }
+
+        /// <summary>
+        /// A member with the same name and first name (in the club, when given).
+        /// </summary>
+        public int? GetMemberIdBySameName(string aName, string aFirstName, int aOwnerId = 0)
+        {
+            if (string.IsNullOrWhiteSpace(aName)) return null;
+            return Scalar<int?>("SELECT TOP 1 member_id FROM Member.STMEMBER WHERE LTRIM(RTRIM(name)) = @name AND LTRIM(RTRIM(ISNULL(firstname, ''))) = @firstname" + OwnerFilter(aOwnerId) + " ORDER BY member_id",
+                ("@name", aName.Trim()), ("@firstname", (aFirstName ?? string.Empty).Trim()), ("@owner", aOwnerId));
+        }
+
+        public int? GetMemberIdByEmailId(string aEmail)
+        {
+            if (string.IsNullOrWhiteSpace(aEmail)) return null;
+            return Scalar<int?>("SELECT TOP 1 member_id FROM Member.STMEMBER WHERE email_address = @email ORDER BY member_id", ("@email", aEmail.Trim()));
+        }
+
+        /// <summary>
+        /// Every member with the address among its e-mail addresses.
+        /// </summary>
+        public List<Member> GetAllMembersBySameEmail(string aEmail)
+        {
+            if (string.IsNullOrWhiteSpace(aEmail)) return new List<Member>();
+            List<int> lIds = List("SELECT member_id FROM Member.STMEMBER WHERE ';' + REPLACE(email_address, ' ', '') + ';' LIKE '%;' + @email + ';%' ORDER BY member_id",
+                r => r.GetInt32(0), ("@email", aEmail.Trim()));
+            return lIds.Select(id => new Member(ConnectedUser, id, false)).ToList();
+        }
+
+        /// <summary>
+        /// Member rows matching a filter on Member.STMEMBER, in the given order, at most aTop (0: all).
+        /// </summary>
+        public DLMember.STMEMBERRow[] GetMembers(string aWhere, string aOrderBy, int aTop)
+        {
+            var lTable = new DLMember.STMEMBERDataTable();
+            string lSql = "SELECT " + (aTop > 0 ? "TOP " + aTop + " " : string.Empty) + "* FROM Member.STMEMBER"
+                + (string.IsNullOrWhiteSpace(aWhere) ? string.Empty : " WHERE " + aWhere)
+                + " ORDER BY " + (string.IsNullOrWhiteSpace(aOrderBy) ? "member_id" : aOrderBy);
+            using (SqlConnection lConnection = ConnectedUser.GetConnection())
+            using (var lAdapter = new SqlDataAdapter(lSql, lConnection))
+            {
+                lAdapter.Fill(lTable);
+            }
+            return lTable.Cast<DLMember.STMEMBERRow>().ToArray();
+        }
+
+        /// <summary>
+        /// Computes the retention status of a member again and gives it.
+        /// </summary>
+        public RetentionStatusType SetRetentionStatus(int aMemberId)
+        {
+            using (SqlConnection lConnection = ConnectedUser.GetConnection())
+            {
+                using (var lCommand = new SqlCommand("dbo.sp_set_retention", lConnection) { CommandType = CommandType.StoredProcedure })
+                {
+                    lCommand.Parameters.AddWithValue("@member_id", aMemberId);
+                    lCommand.ExecuteNonQuery();
+                }
+                using (var lCommand = new SqlCommand("SELECT ISNULL(retention_status_id, 0) FROM Member.STMEMBER WHERE member_id = @id", lConnection))
+                {
+                    lCommand.Parameters.AddWithValue("@id", aMemberId);
+                    object lValue = lCommand.ExecuteScalar();
+                    return lValue == null || lValue == DBNull.Value ? RetentionStatusType.Inactive : (RetentionStatusType)Convert.ToInt32(lValue);
+                }
+            }
+        }
+
+        #region navigation
+        public int SelectFirstMemberId(int aOwnerId = 0)
+        {
+            return Scalar<int>("SELECT ISNULL(MIN(member_id), 0) FROM Member.STMEMBER WHERE member_id > 0" + OwnerFilter(aOwnerId), ("@owner", aOwnerId));
+        }
+
+        public int SelectLastMemberId(int aOwnerId = 0)
+        {
+            return Scalar<int>("SELECT ISNULL(MAX(member_id), 0) FROM Member.STMEMBER WHERE member_id > 0" + OwnerFilter(aOwnerId), ("@owner", aOwnerId));
+        }
+
+        public int SelectNextMemberId(int aMemberId, int aOwnerId = 0)
+        {
+            return Scalar<int>("SELECT ISNULL(MIN(member_id), 0) FROM Member.STMEMBER WHERE member_id > @id" + OwnerFilter(aOwnerId), ("@id", aMemberId), ("@owner", aOwnerId));
+        }
+
+        public int SelectPreviousMemberId(int aMemberId, int aOwnerId = 0)
+        {
+            return Scalar<int>("SELECT ISNULL(MAX(member_id), 0) FROM Member.STMEMBER WHERE member_id > 0 AND member_id < @id" + OwnerFilter(aOwnerId), ("@id", aMemberId), ("@owner", aOwnerId));
+        }
+        #endregion
+
+        /// <summary>
+        /// Who holds a card number already, other than the given member: the text id to show and
+        /// the holder's name; null when it is free.
+        /// </summary>
+        public (string, string)? BarcodeInUse(int aMemberId, string aBarcode)
+        {
+            if (string.IsNullOrWhiteSpace(aBarcode)) return null;
+            string lCode = aBarcode.Trim();
+            string lMember = Scalar<string>(@"SELECT TOP 1 LTRIM(RTRIM(ISNULL(firstname, '') + ' ' + ISNULL(name, ''))) FROM (
+    SELECT member_id FROM Member.STMEMBER WHERE barcode = @code
+    UNION ALL SELECT member_id FROM Member.STMEMBERBARCODE WHERE barcode = @code) x
+JOIN Member.STMEMBER m ON m.member_id = x.member_id WHERE x.member_id <> @id", ("@code", lCode), ("@id", aMemberId));
+            if (lMember != null) return ("msgBarcodeInUseMember", lMember);
+            string lEmployee = Scalar<string>("SELECT TOP 1 ISNULL(fullname, name) FROM Employee.STEMP WHERE barcode = @code", ("@code", lCode));
+            if (lEmployee != null) return ("msgBarcodeInUseEmployee", lEmployee);
+            return null;
+        }
+
+        public Dictionary<int, string> GetNamesByIds(IEnumerable<int> aMemberIds)
+        {
+            var lResult = new Dictionary<int, string>();
+            List<int> lIds = (aMemberIds ?? Enumerable.Empty<int>()).Distinct().ToList();
+            if (lIds.Count == 0) return lResult;
+            foreach (var lRow in List("SELECT member_id, LTRIM(RTRIM(ISNULL(firstname, '') + ' ' + ISNULL(name, ''))) FROM Member.STMEMBER WHERE member_id IN (" + string.Join(",", lIds) + ")",
+                r => (r.GetInt32(0), r.GetString(1))))
+            {
+                lResult[lRow.Item1] = lRow.Item2;
+            }
+            return lResult;
+        }
+
+        public Dictionary<int, int> GetOwnerIdsByIds(IEnumerable<int> aMemberIds)
+        {
+            var lResult = new Dictionary<int, int>();
+            List<int> lIds = (aMemberIds ?? Enumerable.Empty<int>()).Distinct().ToList();
+            if (lIds.Count == 0) return lResult;
+            foreach (var lRow in List("SELECT member_id, ISNULL(owner, 0) FROM Member.STMEMBER WHERE member_id IN (" + string.Join(",", lIds) + ")",
+                r => (r.GetInt32(0), Convert.ToInt32(r.GetValue(1)))))
+            {
+                lResult[lRow.Item1] = lRow.Item2;
+            }
+            return lResult;
+        }
+
+        private static MemberSmallModel ReadSmall(SqlDataReader aReader)
+        {
+            return new MemberSmallModel
+            {
+                Id = aReader.GetInt32(0),
+                FullName = aReader.GetString(1),
+                OwnerId = Convert.ToInt32(aReader.GetValue(2)),
+                Blocked = Convert.ToBoolean(aReader.GetValue(3)),
+                Credit = Convert.ToDecimal(aReader.GetValue(4))
+            };
+        }
+
+        private const string SmallColumns = "member_id, LTRIM(RTRIM(ISNULL(firstname, '') + ' ' + ISNULL(name, ''))), ISNULL(owner, 0), ISNULL(block, 0), ISNULL(credit, 0)";
+
+        /// <summary>
+        /// Members whose name holds the text (in the club, when given).
+        /// </summary>
+        public List<MemberSmallModel> GetMembersByName(string aText, int aOwnerId)
+        {
+            if (string.IsNullOrWhiteSpace(aText)) return new List<MemberSmallModel>();
+            return List("SELECT TOP 50 " + SmallColumns + " FROM Member.STMEMBER WHERE (ISNULL(firstname, '') + ' ' + ISNULL(name, '') LIKE @like OR ISNULL(name, '') + ' ' + ISNULL(firstname, '') LIKE @like)"
+                + OwnerFilter(aOwnerId) + " ORDER BY name, firstname", ReadSmall, ("@like", "%" + aText.Trim() + "%"), ("@owner", aOwnerId));
+        }
+
+        /// <summary>
+        /// Members found by id, card, name, e-mail or phone; with aIdOnly only an exact id or card counts.
+        /// </summary>
+        public List<MemberSmallModel> Search(string aQuery, int aOwnerId, int aTop, bool aIdOnly)
+        {
+            if (string.IsNullOrWhiteSpace(aQuery)) return new List<MemberSmallModel>();
+            string lQuery = aQuery.Trim();
+            int lId;
+            bool lIsId = int.TryParse(lQuery, out lId);
+            string lWhere = aIdOnly
+                ? "(member_id = @id OR barcode = @text)"
+                : "(member_id = @id OR barcode = @text OR ISNULL(firstname, '') + ' ' + ISNULL(name, '') LIKE @like OR ISNULL(name, '') + ' ' + ISNULL(firstname, '') LIKE @like OR email_address LIKE @like OR mobile_nbr LIKE @like)";
+            return List("SELECT TOP " + Math.Max(1, aTop) + " " + SmallColumns + " FROM Member.STMEMBER WHERE " + lWhere + OwnerFilter(aOwnerId) + " ORDER BY name, firstname",
+                ReadSmall, ("@id", lIsId ? lId : -1), ("@text", lQuery), ("@like", "%" + lQuery + "%"), ("@owner", aOwnerId));
+        }
+
+        /// <summary>
+        /// A condition on a created_by column that is true for members registered by staff, not
+        /// through the web shop, the app or the sign-up tablet.
+        /// </summary>
+        public static string StaffRegistrationSql(string aCreatedByColumn)
+        {
+            return "(ISNULL(" + aCreatedByColumn + ", '') <> '' AND " + aCreatedByColumn + " NOT IN ('WEB', 'WEBSHOP', 'APP', 'API', 'TABLET', 'Club Tablet', 'Club Kiosk'))";
+        }
+    }
+}
