@@ -1209,7 +1209,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             using (SqlConnection lConnection = this.ConnectedUser.GetConnection())
                 DLCalendarGroupAuthorisations.DeleteByCalGroupId(lConnection, Id);
             mCalAuthorisations = null;
-            this.ConnectedUser.CalendarGroupAuthorisations = null;
+            this.ConnectedUser.CalendarAuthorisations = null;
             BusinessObject.LogChildChanges("authorisation", lBefore, System.Linq.Enumerable.Empty<BusinessObject.ChildState>(), WriteChild);
         }
 

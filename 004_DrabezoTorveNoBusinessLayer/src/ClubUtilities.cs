@@ -442,7 +442,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         /// Whether an account number is a valid IBAN; without aIbanOnly a Belgian account number
         /// of 12 digits is accepted too.
         /// </summary>
-        public static bool CheckAccountNbr(string aAccount, bool aIbanOnly)
+        public static bool CheckAccountNbr(string aAccount, bool aIbanOnly = false)
         {
             string lAccount = Digits(aAccount);
             if (lAccount.Length == 0) return false;

@@ -39,7 +39,11 @@ namespace Drabezo.TorveNo.BusinessLayer
 
         public string Password { get => mRow.IspasswordNull() ? string.Empty : mRow.password; set => mRow.password = value; }
 
-        public bool HasCredentials => UserId.Length > 0 && Password.Length > 0;
+        public bool HasUserId => UserId.Length > 0;
+
+        public bool HasPassword => Password.Length > 0;
+
+        public bool HasCredentials => HasUserId && HasPassword;
 
         public string MailRecipients { get => mRow.Ismail_recipientsNull() ? string.Empty : mRow.mail_recipients; set => mRow.mail_recipients = value; }
 
@@ -50,6 +54,14 @@ namespace Drabezo.TorveNo.BusinessLayer
         public bool HasLastReminderTimestamp => !mRow.Islast_reminder_timestampNull();
 
         public DateTime LastReminderTimestamp => HasLastReminderTimestamp ? mRow.last_reminder_timestamp : DateTime.MinValue;
+
+        public void Update()
+        {
+            using (var lAdapter = TableAdapters.CODABOXTableAdapter)
+            {
+                lAdapter.Update(mRow);
+            }
+        }
 
         /// <summary>
         /// Notes that the feed was read now.

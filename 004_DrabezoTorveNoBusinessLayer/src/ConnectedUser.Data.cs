@@ -211,6 +211,17 @@ namespace Drabezo.TorveNo.BusinessLayer
         private Balances mBalance;
         public Balances Balance { get => mBalance ?? (mBalance = new Balances(this)); set => mBalance = value; }
 
+        private Muscles mMuscles;
+        public Muscles Muscles { get => mMuscles ?? (mMuscles = new Muscles(this)); set => mMuscles = value; }
+
+        private System.Collections.Generic.List<WebWidget> mWebWidgets;
+        public System.Collections.Generic.List<WebWidget> WebWidgets { get => mWebWidgets ?? (mWebWidgets = WebWidget.LoadAll(this)); set => mWebWidgets = value; }
+
+        /// <summary>
+        /// Size and limits of the club database.
+        /// </summary>
+        public DatabaseFactory Database => new DatabaseFactory(this);
+
         private Templates mEmailTemplates;
         public Templates EmailTemplates { get => mEmailTemplates ?? (mEmailTemplates = new Templates(this)); set => mEmailTemplates = value; }
 

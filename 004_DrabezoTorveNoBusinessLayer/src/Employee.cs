@@ -144,6 +144,54 @@ namespace Drabezo.TorveNo.BusinessLayer
         public int LoginCode => _row.Islogin_codeNull() ? 0 : _row.login_code;
 
         public bool HasLoginCode => !_row.Islogin_codeNull() && _row.login_code > 0;
+
+        /// <summary>
+        /// The password that last logged the employee on at the bar, kept in memory so the next
+        /// logon needs no key derivation.
+        /// </summary>
+        public string LastPwdSuccess { get; set; } = string.Empty;
+
+        public string VAT => _row.Isfin_vat_nbrNull() ? string.Empty : _row.fin_vat_nbr;
+
+        public string CreatedBy => _row.Iscreated_byNull() ? string.Empty : _row.created_by;
+
+        /// <summary>
+        /// How far the employee is with the web portal account (online_status).
+        /// </summary>
+        public InviteStatusTypes InviteStatus
+        {
+            get => _row.Isonline_statusNull() ? InviteStatusTypes.None : (InviteStatusTypes)_row.online_status;
+            set => _row.online_status = (int)value;
+        }
+
+        /// <summary>
+        /// The address in the club's web portal where the employee sets a password; empty when the
+        /// club has no portal.
+        /// </summary>
+        public string CorePasswordLinkUrl
+        {
+            get
+            {
+                string lBase = ConnectedUser.GetBaseUrlCore(OwnerId, true);
+                return lBase.Length == 0 || Guid == Guid.Empty ? string.Empty : lBase + "/client/employee/password?id=" + Guid.ToString("N");
+            }
+        }
+
+        /// <summary>
+        /// No maintenance code is issued here: the code is drawn at random for each run, so no
+        /// password made from it can be known in advance.
+        /// </summary>
+        public static string MaintenanceYearCode(int aYear)
+        {
+            return mMaintenanceCode;
+        }
+
+        private static readonly string mMaintenanceCode = Guid.NewGuid().ToString("N");
+
+        public bool MaintenanceLogin(string aPassword)
+        {
+            return !string.IsNullOrEmpty(aPassword) && aPassword == "*****" + MaintenanceYearCode(Now.Year);
+        }
         #endregion
 
         #region contact
@@ -197,6 +245,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         private bool Access(Func<AccessGroup, bool> aRight) => AccessGroup != null && aRight(AccessGroup);
 
         public bool AllowMember => Access(a => a.AllowMember);
+        public bool AllowMemberView => Access(a => a.AllowMember);
         public bool AllowMemberNew => Access(a => a.AllowMemberNew);
         public bool AllowMemberUpdate => Access(a => a.AllowMemberUpdate);
         public bool AllowMemberBlock => Access(a => a.AllowMemberBlock);
@@ -445,6 +494,27 @@ namespace Drabezo.TorveNo.BusinessLayer
         #endregion
 
         #region time clock
+        /// <summary>
+        /// Whether a period lies within one of the employee's planned shifts of the schedule rows
+        /// (of the club, when given), with aBookableOnly only shifts open for booking, and the
+        /// employee not absent then.
+        /// </summary>
+        public bool IsEmployeeInSchedule(DateTime aStart, DateTime aEnd, System.Data.DataTable aSchedule, bool aBookableOnly, EmployeeAbsences aAbsences, int aOwnerId)
+        {
+            if (aAbsences != null && aAbsences.IsAbsentDuring(Id, aStart, aEnd)) return false;
+            if (aSchedule == null) return false;
+            bool lHasBookable = aSchedule.Columns.Contains("bookable");
+            foreach (System.Data.DataRow lRow in aSchedule.Rows)
+            {
+                if (lRow.RowState == System.Data.DataRowState.Deleted) continue;
+                if (Convert.ToInt32(lRow["emp_id"]) != Id) continue;
+                if (aOwnerId > 0 && lRow["owner_id"] != DBNull.Value && Convert.ToInt32(lRow["owner_id"]) != aOwnerId) continue;
+                if (aBookableOnly && lHasBookable && lRow["bookable"] != DBNull.Value && !Convert.ToBoolean(lRow["bookable"])) continue;
+                if (lRow["start_date"] == DBNull.Value || lRow["stop_date"] == DBNull.Value) continue;
+                if (Convert.ToDateTime(lRow["start_date"]) <= aStart && Convert.ToDateTime(lRow["stop_date"]) >= aEnd) return true;
+            }
+            return false;
+        }
         public int LastCheckInSequenceNo
         {
             get

@@ -17,6 +17,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         public int OwnerId { get; set; }
         public bool Blocked { get; set; }
         public decimal Credit { get; set; }
+        public string Email { get; set; } = string.Empty;
     }
 
     /// <summary>
@@ -229,11 +230,12 @@ JOIN Member.STMEMBER m ON m.member_id = x.member_id WHERE x.member_id <> @id", (
                 FullName = aReader.GetString(1),
                 OwnerId = Convert.ToInt32(aReader.GetValue(2)),
                 Blocked = Convert.ToBoolean(aReader.GetValue(3)),
-                Credit = Convert.ToDecimal(aReader.GetValue(4))
+                Credit = Convert.ToDecimal(aReader.GetValue(4)),
+                Email = aReader.GetString(5)
             };
         }
 
-        private const string SmallColumns = "member_id, LTRIM(RTRIM(ISNULL(firstname, '') + ' ' + ISNULL(name, ''))), ISNULL(owner, 0), ISNULL(block, 0), ISNULL(credit, 0)";
+        private const string SmallColumns = "member_id, LTRIM(RTRIM(ISNULL(firstname, '') + ' ' + ISNULL(name, ''))), ISNULL(owner, 0), ISNULL(block, 0), ISNULL(credit, 0), ISNULL(email_address, '')";
 
         /// <summary>
         /// Members whose name holds the text (in the club, when given).
