@@ -1,0 +1,17 @@
+namespace Drabezo.TorveNo.BusinessLayer.Automation
+{
+    /// <summary>
+    /// What one fill-boost run did: State is "off", "quiet", "busy", "enough" or what the class
+    /// run reported.
+    /// </summary>
+    public class FillBoostRunResult
+    {
+        public long RunId { get; set; }
+        public string State { get; set; } = string.Empty;
+        public int ClassesEvaluated { get; set; }
+        public int ClassesSelected { get; set; }
+        public int MembersEvaluated { get; set; }
+        public int InvitesSent { get; set; }
+        public int Skipped { get; set; }
+    }
+}
