@@ -193,7 +193,7 @@ public static class PdfCompressor
             bool vIsGray = vSource.ColorType == SKColorType.Gray8;
             // Opaque alpha is used because JPEG holds no transparency.
             SKImageInfo vInfo = new SKImageInfo(aWidth, aHeight, vIsGray ? SKColorType.Gray8 : SKImageInfo.PlatformColorType, SKAlphaType.Opaque);
-            using (SKBitmap vTarget = vSource.Resize(vInfo, SKFilterQuality.High))
+            using (SKBitmap vTarget = vSource.Resize(vInfo, new SKSamplingOptions(SKCubicResampler.Mitchell)))
             {
                 if (vTarget == null)
                     return false;

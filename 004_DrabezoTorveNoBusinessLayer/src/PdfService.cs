@@ -1,4 +1,3 @@
-using Drabezo.TorveNo.DataLayer.DLBase;
 using Drabezo.TorveNo.DataLayer;
 using iText.Html2pdf;
 using iText.Html2pdf.Attach;
@@ -185,7 +184,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 using (PdfWriter lWriter = new PdfWriter(lOutputStream))
                 using (PdfDocument lPdfDocument = new PdfDocument(lWriter))
                 {
-                    Document lDocument = new Document(lPdfDocument, PageSize.A4);
+                    iText.Layout.Document lDocument = new iText.Layout.Document(lPdfDocument, PageSize.A4);
                     // Margins in PDF points, in order top, right, bottom, left: 10 top and bottom,
                     // 15 left and right.
                     lDocument.SetMargins(10, 15, 10, 15);
