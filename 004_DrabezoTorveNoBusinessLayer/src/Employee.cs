@@ -36,6 +36,18 @@ namespace Drabezo.TorveNo.BusinessLayer
         }
 
         /// <summary>
+        /// A new employee, stored by the first Update.
+        /// </summary>
+        public Employee(ConnectedUser aConnectedUser)
+        {
+            ConnectedUser = aConnectedUser;
+            DLEmployee.STEMPDataTable lTable = new DLEmployee.STEMPDataTable();
+            _row = lTable.NewSTEMPRow();
+            _row.active = true;
+            _row.created_on = aConnectedUser.Now;
+        }
+
+        /// <summary>
         /// Loads the employee from the database; an unknown id raises BLException(EmployeeNotFound).
         /// </summary>
         public Employee(ConnectedUser aConnectedUser, int aEmployeeId)
@@ -55,7 +67,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         #region identity
         public override int Id => _row.emp_id;
 
-        public int EmployeeId => _row.emp_id;
+        public int EmployeeId { get => _row.emp_id; set => _row.emp_id = value; }
 
         public Guid Guid => _row.IsGuidNull() ? Guid.Empty : _row.Guid;
 
@@ -96,10 +108,10 @@ namespace Drabezo.TorveNo.BusinessLayer
 
         public int GroupId { get => _row.Isgroup_idNull() ? 0 : _row.group_id; set => _row.group_id = value; }
 
-        public int AccessGroupId
+        public int? AccessGroupId
         {
-            get => _row.Isaccess_idNull() ? 0 : _row.access_id;
-            set { _row.access_id = value; mAccessGroup = null; }
+            get => _row.Isaccess_idNull() ? (int?)null : _row.access_id;
+            set { if (value.HasValue) _row.access_id = value.Value; else _row.Setaccess_idNull(); mAccessGroup = null; }
         }
 
         /// <summary>
@@ -111,7 +123,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             {
                 if (mAccessGroup == null && AccessGroupId > 0)
                 {
-                    mAccessGroup = new AccessGroup(ConnectedUser, AccessGroupId);
+                    mAccessGroup = new AccessGroup(ConnectedUser, AccessGroupId.Value);
                 }
                 return mAccessGroup;
             }
@@ -151,9 +163,9 @@ namespace Drabezo.TorveNo.BusinessLayer
         /// </summary>
         public string LastPwdSuccess { get; set; } = string.Empty;
 
-        public string VAT => _row.Isfin_vat_nbrNull() ? string.Empty : _row.fin_vat_nbr;
+        public string VAT { get => _row.Isfin_vat_nbrNull() ? string.Empty : _row.fin_vat_nbr; set => _row.fin_vat_nbr = value; }
 
-        public string CreatedBy => _row.Iscreated_byNull() ? string.Empty : _row.created_by;
+        public string CreatedBy { get => _row.Iscreated_byNull() ? string.Empty : _row.created_by; set => _row.created_by = value; }
 
         /// <summary>
         /// How far the employee is with the web portal account (online_status).
@@ -206,7 +218,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         public string Note { get => _row.IsnoteNull() ? string.Empty : _row.note; set => _row.note = value; }
         public DateTime? BirthDate { get => _row.IsbirthdayNull() ? (DateTime?)null : _row.birthday; set { if (value.HasValue) _row.birthday = value.Value; else _row.SetbirthdayNull(); } }
         public int Male { get => _row.IsmaleNull() ? 0 : _row.male; set => _row.male = value; }
-        public int Gender { get => Male; set => Male = value; }
+        public GenderType Gender { get => (GenderType)Male; set => Male = (int)value; }
         public DateTime? CreatedOn => _row.Iscreated_onNull() ? (DateTime?)null : _row.created_on;
         public DateTime? LastVisit => _row.Islast_visitNull() ? (DateTime?)null : _row.last_visit;
         public string AccountNbr { get => _row.Isfin_account_nbrNull() ? string.Empty : _row.fin_account_nbr; set => _row.fin_account_nbr = value; }
@@ -807,6 +819,11 @@ namespace Drabezo.TorveNo.BusinessLayer
             using (var lAdapter = TableAdapters.EmployeeTableAdapter)
             {
                 _row.last_modified = Now;
+                if (_row.RowState == System.Data.DataRowState.Detached)
+                {
+                    // A new employee joins its table first, so the adapter inserts it.
+                    ((DLEmployee.STEMPDataTable)_row.Table).AddSTEMPRow(_row);
+                }
                 lAdapter.Update(_row);
             }
             ConnectedUser.Employees = null;
