@@ -417,6 +417,10 @@ namespace Drabezo.TorveNo.BusinessLayer
     {
         Error = -1,
         Success = 0,                          // 0 
+        // Callers also name success Ok, OK or NoError.
+        Ok = Success,
+        OK = Success,
+        NoError = Success,
         NoAccessEmployee = 1,
         Yes = 2,
         No = 3,

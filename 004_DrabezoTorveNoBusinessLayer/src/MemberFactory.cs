@@ -66,6 +66,116 @@ namespace Drabezo.TorveNo.BusinessLayer
         private static string OwnerFilter(int aOwnerId) => aOwnerId > 0 ? " AND owner = @owner" : string.Empty;
         #endregion
 
+        #region registration
+        private static readonly object NewMemberLock = new object();
+
+        /// <summary>
+        /// Whether someone may register as new: Success, or Error with the reason when a member
+        /// with that e-mail address or that name is known already (in the club, when given).
+        /// </summary>
+        public ReturnModel CheckRegistration(string aFirstName, string aName, string aEmail, int aOwnerId)
+        {
+            if (!string.IsNullOrWhiteSpace(aEmail) && GetMemberIdByEmailId(aEmail) != null)
+            {
+                return new ReturnModel(Translate("msgEmailAlreadyRegistered"), ReturnCodes.Error);
+            }
+            if (!string.IsNullOrWhiteSpace(aName) && GetMemberIdBySameName(aName, aFirstName, aOwnerId) != null)
+            {
+                return new ReturnModel(Translate("msgMemberAlreadyExists"), ReturnCodes.Error);
+            }
+            return new ReturnModel(string.Empty, ReturnCodes.Success);
+        }
+
+        /// <summary>
+        /// Registers a new member. Without an id the next free number is taken; the id used comes
+        /// back in aMemberId. A birthday of 1900 or earlier is stored as unknown.
+        /// </summary>
+        public ReturnModel<Member> AddMember(ref int? aMemberId, string aBarcode, string aFirstName, string aName, string aStreet, string aZip, string aCity,
+            DateTime aBirthday, string aTelephone, string aMobile, string aEmail, string aNote, string aLanguageId, GenderType aGender,
+            string aCreatedBy, int aOwnerId, string[] aInfo = null, DateTime? aCreatedOn = null, int? aStatusId = null, int? aParentId = null,
+            string aNationalId = "", string aCountryCode = "", bool aNewsletter = false, System.Drawing.Image aPicture = null, bool aCheckDuplicate = false)
+        {
+            try
+            {
+                if (string.IsNullOrWhiteSpace(aName) && string.IsNullOrWhiteSpace(aFirstName))
+                {
+                    return new ReturnModel<Member>(Translate("msgNotAllFieldsFilledIn") + ": " + Translate("LBLname"), ReturnCodes.Error);
+                }
+                if (aMemberId.HasValue && (aMemberId.Value <= 0 || aMemberId.Value >= 100000000))
+                {
+                    return new ReturnModel<Member>("MemberId must be empty or between 1 and 99999999", ReturnCodes.Error);
+                }
+                if (!string.IsNullOrWhiteSpace(aBarcode) && BarcodeInUse(0, aBarcode) != null)
+                {
+                    return new ReturnModel<Member>(Translate("msgBarcodeInUse", "", aBarcode.Trim()), ReturnCodes.Error);
+                }
+                if (aCheckDuplicate && GetMemberIdBySameName(aName ?? string.Empty, aFirstName, aOwnerId) != null)
+                {
+                    return new ReturnModel<Member>(Translate("msgMemberAlreadyExists"), ReturnCodes.Error);
+                }
+
+                int lId;
+                lock (NewMemberLock)
+                {
+                    if (aMemberId.HasValue)
+                    {
+                        if (ExistsId(aMemberId.Value))
+                        {
+                            return new ReturnModel<Member>("MemberId already exists.", ReturnCodes.Error);
+                        }
+                        lId = aMemberId.Value;
+                    }
+                    else
+                    {
+                        lId = Scalar<int>("SELECT ISNULL(MAX(member_id), 0) + 1 FROM Member.STMEMBER");
+                    }
+
+                    var lColumns = new List<string> { "member_id", "barcode", "firstname", "name", "street", "zip", "city", "birthday", "telephone_nbr", "mobile_nbr",
+                        "email_address", "note", "lang_id", "male", "created_by", "created_on", "owner", "status_id", "parent_member_id", "national_id",
+                        "country_code", "newsletter", "active", "Guid" };
+                    var lValues = new List<object> { lId, string.IsNullOrWhiteSpace(aBarcode) ? (object)DBNull.Value : aBarcode.Trim(), aFirstName ?? string.Empty, aName ?? string.Empty,
+                        aStreet ?? string.Empty, aZip ?? string.Empty, aCity ?? string.Empty, aBirthday.Year <= 1900 ? (object)DBNull.Value : aBirthday.Date,
+                        aTelephone ?? string.Empty, aMobile ?? string.Empty, aEmail ?? string.Empty, aNote ?? string.Empty,
+                        string.IsNullOrEmpty(aLanguageId) ? ConnectedUser.CultureId : aLanguageId, (int)aGender, Truncate(aCreatedBy ?? string.Empty, 50),
+                        aCreatedOn ?? Now, aOwnerId, (object)aStatusId ?? DBNull.Value, (object)aParentId ?? DBNull.Value, aNationalId ?? string.Empty,
+                        aCountryCode ?? string.Empty, aNewsletter, true, Guid.NewGuid() };
+                    for (int i = 0; aInfo != null && i < aInfo.Length && i < 30; i++)
+                    {
+                        if (string.IsNullOrEmpty(aInfo[i])) continue;
+                        lColumns.Add("info_" + (i + 1));
+                        lValues.Add(aInfo[i]);
+                    }
+                    using (SqlConnection lConnection = ConnectedUser.GetConnection())
+                    using (var lCommand = new SqlCommand("INSERT INTO Member.STMEMBER (" + string.Join(", ", lColumns) + ") VALUES ("
+                        + string.Join(", ", lColumns.Select((c, i) => "@p" + i)) + ")", lConnection))
+                    {
+                        for (int i = 0; i < lValues.Count; i++) lCommand.Parameters.AddWithValue("@p" + i, lValues[i] ?? DBNull.Value);
+                        lCommand.ExecuteNonQuery();
+                    }
+                }
+                aMemberId = lId;
+
+                Member lMember = new Member(ConnectedUser, lId, false);
+                if (aPicture != null)
+                {
+                    lMember.Image = aPicture;
+                    lMember.UpdateImage();
+                }
+                InsertLoggingInformation("Member " + lId + " added by " + aCreatedBy, "AddMember");
+                return new ReturnModel<Member>(Translate("msgadded", ConnectedUser.CultureId, lMember.FullName), ReturnCodes.Success)
+                {
+                    IdCreated = lId,
+                    BusinessObjectCreated = lMember
+                };
+            }
+            catch (Exception ex)
+            {
+                InsertLoggingError(ex, false, "AddMember", aName);
+                return new ReturnModel<Member>(ex);
+            }
+        }
+        #endregion
+
         public bool ExistsId(int aMemberId)
         {
             return Scalar<int>("SELECT COUNT(*) FROM Member.STMEMBER WHERE member_id = @id", ("@id", aMemberId)) > 0;

@@ -301,7 +301,7 @@ WHERE c.code = @code", lConnection) { CommandTimeout = 30 })
 
             /* Not an existing member; a sale that already exists for the same contacts is reused
                instead of opening a second one. */
-            if (ConnectedUser.MemberFactory.CheckRegistration(lFirst, lLast, lEmail, aOwnerId).ReturnCode != CheckRegistrationReturnCode.Available || new BuddyPassService(ConnectedUser).IsExistingMember(lEmail, lPhone))
+            if (ConnectedUser.MemberFactory.CheckRegistration(lFirst, lLast, lEmail, aOwnerId).ReturnCode != ReturnCodes.Success || new BuddyPassService(ConnectedUser).IsExistingMember(lEmail, lPhone))
             {
                 return EngagementActionResult.Fail(Translate("msgEngAlreadyMember", aLanguageId));
             }
