@@ -17,7 +17,6 @@ using System.Threading.Tasks;
 using Drabezo.TorveNo.BusinessLayer.Automation;
 using Drabezo.TorveNo.BusinessLayer.Codabox;
 using Drabezo.TorveNo.BusinessLayer.General.Models;
-using static Drabezo.TorveNo.BusinessLayer.General.Constants;
 using Newtonsoft.Json;
 using Drabezo.TorveNo.BusinessLayer.General.Mail;
 using iTextSharp.text.pdf.qrcode;
