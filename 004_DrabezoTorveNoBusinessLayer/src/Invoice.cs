@@ -3145,8 +3145,8 @@ namespace Drabezo.TorveNo.BusinessLayer
             PdfPCell DetailCell(string label, string value)
             {
                 PdfPCell cell = new PdfPCell { Border = 0, Padding = 0f };
-                cell.AddElement(new Paragraph(label, new Font(baseFont, 7, Font.NORMAL, BaseColor.GRAY)) { Alignment = Element.ALIGN_LEFT });
-                cell.AddElement(new Paragraph(value, new Font(baseFont, 9, Font.NORMAL, BaseColor.BLACK)) { Alignment = Element.ALIGN_LEFT });
+                cell.AddElement(new Paragraph(label, new Font(baseFont, 7, Font.NORMAL, BaseColor.Gray)) { Alignment = Element.ALIGN_LEFT });
+                cell.AddElement(new Paragraph(value, new Font(baseFont, 9, Font.NORMAL, BaseColor.Black)) { Alignment = Element.ALIGN_LEFT });
 
                 return cell;
             }
@@ -3287,7 +3287,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             // Column 1: Sender details
             PdfPTable lTblSenderDetails = new PdfPTable(1) { WidthPercentage = 100 };
             lTblSenderDetails.DefaultCell.Border = PdfPCell.NO_BORDER;
-            lTblSenderDetails.AddCell(new Phrase(" ", new Font(baseFont, 5, Font.NORMAL, BaseColor.GRAY)));
+            lTblSenderDetails.AddCell(new Phrase(" ", new Font(baseFont, 5, Font.NORMAL, BaseColor.Gray)));
             lTblSenderDetails.AddCell(new Phrase(TranslateInternal("LBLFROM"), new Font(baseFont, 9, Font.NORMAL, FromHex("#999999"))));
             lTblSenderDetails.AddCell(new Phrase(" ", new Font(baseFont, 5, Font.NORMAL, FromHex("#999999"))));
             lTblSenderDetails.AddCell(new Phrase(lClub.CompanyName, new Font(baseFont, 14, Font.BOLD, FromHex("#000000"))));
@@ -3315,14 +3315,14 @@ namespace Drabezo.TorveNo.BusinessLayer
             // Column 2: Receiver details
             PdfPTable lTblReceiverDetails = new PdfPTable(1) { WidthPercentage = 100 };
             lTblReceiverDetails.DefaultCell.Border = PdfPCell.NO_BORDER;
-            lTblReceiverDetails.AddCell(new Phrase(" ", new Font(baseFont, 5, Font.NORMAL, BaseColor.GRAY)));
+            lTblReceiverDetails.AddCell(new Phrase(" ", new Font(baseFont, 5, Font.NORMAL, BaseColor.Gray)));
             lTblReceiverDetails.AddCell(new Phrase(TranslateInternal("lbladdressed"), new Font(baseFont, 9, Font.NORMAL, FromHex("#999999"))));
             lTblReceiverDetails.AddCell(new Phrase(" ", new Font(baseFont, 5, Font.NORMAL, FromHex("#999999"))));
             lTblReceiverDetails.AddCell(new Phrase(Customer, new Font(baseFont, 14, Font.BOLD, FromHex("#000000"))));
             if (MemberId >= 0)
             {
                 lTblReceiverDetails.AddCell(new Phrase($"{TranslateInternal("lblcustomerid")}: {MemberId}", new Font(baseFont, 9, Font.NORMAL, FromHex("#686868"))));
-                lTblReceiverDetails.AddCell(new Phrase(" ", new Font(baseFont, 5, Font.NORMAL, BaseColor.GRAY)));
+                lTblReceiverDetails.AddCell(new Phrase(" ", new Font(baseFont, 5, Font.NORMAL, BaseColor.Gray)));
             }
             lTblReceiverDetails.AddCell(new Phrase(Street, new Font(baseFont, 9, Font.NORMAL, FromHex("#999999"))));
             lTblReceiverDetails.AddCell(new Phrase(CountryCodeFirstCharacter + "-" + Zip.Replace("L-", "").Replace("B-", "").Replace("NL-", "") + " " + City, new Font(baseFont, 9, Font.NORMAL, FromHex("#999999"))));
@@ -3710,7 +3710,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     string lLblScan = TranslateInternal("lblScanBankingApp");
                     if (!string.IsNullOrWhiteSpace(lLblScan))
                     {
-                        PdfPCell lCellLblScan = new PdfPCell(new Phrase(lLblScan, new Font(baseFont, 8, Font.NORMAL, BaseColor.GRAY)))
+                        PdfPCell lCellLblScan = new PdfPCell(new Phrase(lLblScan, new Font(baseFont, 8, Font.NORMAL, BaseColor.Gray)))
                         {
                             Border = 0,
                             HorizontalAlignment = Element.ALIGN_LEFT,
@@ -3733,8 +3733,8 @@ namespace Drabezo.TorveNo.BusinessLayer
                 BaseColor lHeaderBg = FromHex("#F5F7FA");
                 PdfPTable trans = new PdfPTable(3) { WidthPercentage = 100, HorizontalAlignment = Element.ALIGN_RIGHT };
                 trans.SetWidths(new float[] { 40, 30, 30 });
-                Font h1 = new Font(baseFont, 9, Font.NORMAL, BaseColor.GRAY);
-                Font h2 = new Font(baseFont, 8, Font.NORMAL, BaseColor.DARK_GRAY);
+                Font h1 = new Font(baseFont, 9, Font.NORMAL, BaseColor.Gray);
+                Font h2 = new Font(baseFont, 8, Font.NORMAL, BaseColor.DarkGray);
                 trans.AddCell(new PdfPCell(new Phrase(TranslateInternal("LBLPAYWAY"), h1)) { Border = 0, BackgroundColor = lHeaderBg, Padding = 5 });
                 trans.AddCell(new PdfPCell(new Phrase(TranslateInternal("LBLDATE"), h1)) { Border = 0, BackgroundColor = lHeaderBg, Padding = 5 });
                 trans.AddCell(new PdfPCell(new Phrase(TranslateInternal("LBLAMOUNT"), h1)) { Border = 0, BackgroundColor = lHeaderBg, Padding = 5, HorizontalAlignment = Element.ALIGN_RIGHT });

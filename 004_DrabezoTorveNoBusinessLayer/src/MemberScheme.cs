@@ -502,16 +502,16 @@ namespace Drabezo.TorveNo.BusinessLayer
 
                     var programDescriptionFont = new iTextSharp.text.Font(baseFont, 12f, iTextSharp.text.Font.BOLD, new iTextSharp.text.BaseColor(0, 70, 130));
                     var descFont = new iTextSharp.text.Font(baseFont, 9f, iTextSharp.text.Font.NORMAL, new iTextSharp.text.BaseColor(90, 90, 90));
-                    var headerFont = new iTextSharp.text.Font(baseFont, 9f, iTextSharp.text.Font.BOLD, iTextSharp.text.BaseColor.BLACK);
+                    var headerFont = new iTextSharp.text.Font(baseFont, 9f, iTextSharp.text.Font.BOLD, iTextSharp.text.BaseColor.Black);
                     var smallFont = new iTextSharp.text.Font(baseFont, 9f, iTextSharp.text.Font.NORMAL, new iTextSharp.text.BaseColor(80, 80, 80));
                     iTextSharp.text.BaseColor colorBlue = new iTextSharp.text.BaseColor(33, 37, 41);
                     iTextSharp.text.BaseColor colorGray = new iTextSharp.text.BaseColor(108, 117, 125);
                     // Scheme header (title + meta line)
-                    var schemeTitleFont = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 14f, iTextSharp.text.Font.BOLD, colorBlue);
-                    var schemeMetaFont = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 9.5f, iTextSharp.text.Font.NORMAL, colorGray);
-                    var schemeMetaDotFont = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 9.5f, iTextSharp.text.Font.NORMAL, new iTextSharp.text.BaseColor(200, 204, 210));
-                    var clubTitleFont = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 12.5f, iTextSharp.text.Font.BOLD, colorBlue);
-                    var clubMetaFont = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 11f, iTextSharp.text.Font.NORMAL, colorBlue);
+                    var schemeTitleFont = new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 14f, iTextSharp.text.Font.BOLD, colorBlue);
+                    var schemeMetaFont = new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 9.5f, iTextSharp.text.Font.NORMAL, colorGray);
+                    var schemeMetaDotFont = new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 9.5f, iTextSharp.text.Font.NORMAL, new iTextSharp.text.BaseColor(200, 204, 210));
+                    var clubTitleFont = new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 12.5f, iTextSharp.text.Font.BOLD, colorBlue);
+                    var clubMetaFont = new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 11f, iTextSharp.text.Font.NORMAL, colorBlue);
 
                     // ==== Header (title + description, valid from..until) ====
                     string lProgramDescription = string.Empty;
@@ -749,7 +749,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
                                         PdfPCell supersetHeaderCell = new PdfPCell(new Phrase(
                                             string.Format("{0} {1}", PdfLabel(lPdfMember, "lblSuperset"), ex.Superset),
-                                            new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 13, iTextSharp.text.Font.BOLD, new iTextSharp.text.BaseColor(70, 80, 100))))
+                                            new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 13, iTextSharp.text.Font.BOLD, new iTextSharp.text.BaseColor(70, 80, 100))))
                                         {
                                             Border = iTextSharp.text.Rectangle.NO_BORDER,
                                             Padding = 10f,
@@ -778,7 +778,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                                             rightInner.DefaultCell.Border = iTextSharp.text.Rectangle.NO_BORDER;
 
                                             PdfPCell titleCell = new PdfPCell(new Phrase(supersetPdfExerciseTitle,
-                                                new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 15, iTextSharp.text.Font.BOLD, new iTextSharp.text.BaseColor(32, 32, 32))))
+                                                new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 15, iTextSharp.text.Font.BOLD, new iTextSharp.text.BaseColor(32, 32, 32))))
                                             {
                                                 Border = iTextSharp.text.Rectangle.NO_BORDER,
                                                 PaddingTop = 3f,
@@ -813,7 +813,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                                             }
 
                                             PdfPCell materialCell = new PdfPCell(new Phrase(supersetMaterialTranslation + "  " + supersetMaterial,
-                                                new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 12, iTextSharp.text.Font.BOLD, new iTextSharp.text.BaseColor(85, 89, 93))))
+                                                new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 12, iTextSharp.text.Font.BOLD, new iTextSharp.text.BaseColor(85, 89, 93))))
                                             {
                                                 Border = iTextSharp.text.Rectangle.NO_BORDER,
                                                 HorizontalAlignment = iTextSharp.text.Element.ALIGN_LEFT,
@@ -842,8 +842,8 @@ namespace Drabezo.TorveNo.BusinessLayer
                                                     descriptionTable.DefaultCell.Border = iTextSharp.text.Rectangle.NO_BORDER;
                                                     PdfPCell cell = new PdfPCell();
                                                     Phrase phrase = new Phrase();
-                                                    phrase.Add(new iTextSharp.text.Chunk(lDesc.Label + "\n", new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 12, iTextSharp.text.Font.NORMAL, FromHex("#000000"))));
-                                                    phrase.Add(new iTextSharp.text.Chunk(lDesc.Value, new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 10, iTextSharp.text.Font.NORMAL, FromHex("#686868"))));
+                                                    phrase.Add(new iTextSharp.text.Chunk(lDesc.Label + "\n", new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 12, iTextSharp.text.Font.NORMAL, FromHex("#000000"))));
+                                                    phrase.Add(new iTextSharp.text.Chunk(lDesc.Value, new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 10, iTextSharp.text.Font.NORMAL, FromHex("#686868"))));
                                                     cell.AddElement(phrase);
                                                     cell.CellEvent = new RoundedBorderEvent(2f, FromHex("#F5F7FA"));
                                                     cell.Border = iTextSharp.text.Rectangle.NO_BORDER;
@@ -875,7 +875,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                                             supersetHeaderTable.AddCell(outerCell);
 
                                             //spacer line
-                                            PdfPCell spacerCell = new PdfPCell() { Border = PdfPCell.NO_BORDER, BorderColorBottom = BaseColor.GRAY, FixedHeight = 0.5f, PaddingTop = 10f, PaddingBottom = 0f };
+                                            PdfPCell spacerCell = new PdfPCell() { Border = PdfPCell.NO_BORDER, BorderColorBottom = BaseColor.Gray, FixedHeight = 0.5f, PaddingTop = 10f, PaddingBottom = 0f };
                                             supersetHeaderTable.AddCell(spacerCell);
 
                                             // Table for separation line
@@ -970,7 +970,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
                                     PdfPCell supersetHeaderCell = new PdfPCell(new Phrase(
                                         string.Format("{0} {1}", PdfLabel(lPdfMember, "lblSuperset"), ex.Superset),
-                                        new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 12, iTextSharp.text.Font.BOLD, new iTextSharp.text.BaseColor(70, 80, 100))))
+                                        new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 12, iTextSharp.text.Font.BOLD, new iTextSharp.text.BaseColor(70, 80, 100))))
                                     {
                                         Border = iTextSharp.text.Rectangle.NO_BORDER,
                                         Padding = 10f,
@@ -1073,7 +1073,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                                         rightInner.DefaultCell.Border = iTextSharp.text.Rectangle.NO_BORDER;
 
                                         PdfPCell titleCell = new PdfPCell(new Phrase(supersetPdfExerciseTitle,
-                                                       new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 11.5f, iTextSharp.text.Font.BOLD, new iTextSharp.text.BaseColor(32, 32, 32))))
+                                                       new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 11.5f, iTextSharp.text.Font.BOLD, new iTextSharp.text.BaseColor(32, 32, 32))))
                                         {
                                             Border = iTextSharp.text.Rectangle.NO_BORDER,
                                                 PaddingTop = 3f,
@@ -1107,7 +1107,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                                         }
 
                                         PdfPCell materialCell = new PdfPCell(new Phrase(supersetMaterialTranslation + "  " + supersetMaterial,
-                                                        new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 7.5f, iTextSharp.text.Font.BOLD, new iTextSharp.text.BaseColor(85, 89, 93))))
+                                                        new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 7.5f, iTextSharp.text.Font.BOLD, new iTextSharp.text.BaseColor(85, 89, 93))))
                                         {
                                             Border = iTextSharp.text.Rectangle.NO_BORDER,
                                             HorizontalAlignment = iTextSharp.text.Element.ALIGN_LEFT,
@@ -1137,8 +1137,8 @@ namespace Drabezo.TorveNo.BusinessLayer
                                                 descriptionTable.DefaultCell.Border = iTextSharp.text.Rectangle.NO_BORDER;
                                                 PdfPCell cell = new PdfPCell();
                                                 Phrase phrase = new Phrase();
-                                                phrase.Add(new iTextSharp.text.Chunk(lDesc.Label + "\n", new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 12, iTextSharp.text.Font.NORMAL, FromHex("#000000"))));
-                                                phrase.Add(new iTextSharp.text.Chunk(lDesc.Value, new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 10, iTextSharp.text.Font.NORMAL, FromHex("#686868"))));
+                                                phrase.Add(new iTextSharp.text.Chunk(lDesc.Label + "\n", new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 12, iTextSharp.text.Font.NORMAL, FromHex("#000000"))));
+                                                phrase.Add(new iTextSharp.text.Chunk(lDesc.Value, new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 10, iTextSharp.text.Font.NORMAL, FromHex("#686868"))));
                                                 cell.AddElement(phrase);
                                                 cell.CellEvent = new RoundedBorderEvent(2f, FromHex("#F5F7FA"));
                                                 cell.Border = iTextSharp.text.Rectangle.NO_BORDER;
@@ -1233,7 +1233,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                             iTextSharp.text.Element.ALIGN_CENTER,
                             new iTextSharp.text.Phrase(
                                 noExercisesFoundText,
-                                new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 15, iTextSharp.text.Font.BOLD, new iTextSharp.text.BaseColor(32, 32, 32))
+                                new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 15, iTextSharp.text.Font.BOLD, new iTextSharp.text.BaseColor(32, 32, 32))
                             ),
                             document.PageSize.Width / 2,
                             (document.PageSize.Height / 2) + 56, //+56 because of footer space
@@ -1398,14 +1398,14 @@ namespace Drabezo.TorveNo.BusinessLayer
             var colorSurface = new iTextSharp.text.BaseColor(245, 247, 250); // #F5F7FA
             var colorLine = new iTextSharp.text.BaseColor(226, 230, 234); // #E2E6EA
 
-            var titleFont = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 14f, iTextSharp.text.Font.BOLD, colorText);
-            var chipFont = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 10f, iTextSharp.text.Font.BOLD, colorDim);
-            var tinyFont = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 9f, iTextSharp.text.Font.NORMAL, colorMuted);
-            var bodyFont = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 9.5f, iTextSharp.text.Font.NORMAL, colorDim);
-            var blockTitleFont = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 10f, iTextSharp.text.Font.BOLD, colorText);
-            var blockTextFont = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 9.5f, iTextSharp.text.Font.NORMAL, colorDim);
-            var metricLabelFont = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 8.5f, iTextSharp.text.Font.BOLD, colorMuted);
-            var metricValueFont = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 10.5f, iTextSharp.text.Font.BOLD, colorText);
+            var titleFont = new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 14f, iTextSharp.text.Font.BOLD, colorText);
+            var chipFont = new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 10f, iTextSharp.text.Font.BOLD, colorDim);
+            var tinyFont = new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 9f, iTextSharp.text.Font.NORMAL, colorMuted);
+            var bodyFont = new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 9.5f, iTextSharp.text.Font.NORMAL, colorDim);
+            var blockTitleFont = new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 10f, iTextSharp.text.Font.BOLD, colorText);
+            var blockTextFont = new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 9.5f, iTextSharp.text.Font.NORMAL, colorDim);
+            var metricLabelFont = new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 8.5f, iTextSharp.text.Font.BOLD, colorMuted);
+            var metricValueFont = new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 10.5f, iTextSharp.text.Font.BOLD, colorText);
 
             // Full text width of this card's column: page width minus margins minus the image column.
             float lTextWidth = (doc.PageSize.Width - doc.LeftMargin - doc.RightMargin) * 0.66f - 14f;
@@ -1840,14 +1840,14 @@ namespace Drabezo.TorveNo.BusinessLayer
             var colorSurface = new iTextSharp.text.BaseColor(247, 248, 250); // #F7F8FA
             var colorLine = new iTextSharp.text.BaseColor(226, 230, 234); // #E2E6EA
 
-            var titleFont = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 11.5f, iTextSharp.text.Font.BOLD, colorText);
-            var chipFont = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 8.5f, iTextSharp.text.Font.BOLD, colorDim);
-            var tinyFont = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 7.5f, iTextSharp.text.Font.NORMAL, colorMuted);
-            var bodyFont = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 8.5f, iTextSharp.text.Font.NORMAL, colorDim);
-            var blockTitleFont = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 8.5f, iTextSharp.text.Font.BOLD, colorText);
-            var blockTextFont = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 8.5f, iTextSharp.text.Font.NORMAL, colorDim);
-            var metricLabelFont = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 7.5f, iTextSharp.text.Font.BOLD, colorMuted);
-            var metricValueFont = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 9f, iTextSharp.text.Font.BOLD, colorText);
+            var titleFont = new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 11.5f, iTextSharp.text.Font.BOLD, colorText);
+            var chipFont = new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 8.5f, iTextSharp.text.Font.BOLD, colorDim);
+            var tinyFont = new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 7.5f, iTextSharp.text.Font.NORMAL, colorMuted);
+            var bodyFont = new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 8.5f, iTextSharp.text.Font.NORMAL, colorDim);
+            var blockTitleFont = new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 8.5f, iTextSharp.text.Font.BOLD, colorText);
+            var blockTextFont = new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 8.5f, iTextSharp.text.Font.NORMAL, colorDim);
+            var metricLabelFont = new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 7.5f, iTextSharp.text.Font.BOLD, colorMuted);
+            var metricValueFont = new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 9f, iTextSharp.text.Font.BOLD, colorText);
 
             // Full text width of a compact column: half page width minus column gap, outer padding and image column.
             float lPageWidth = iTextSharp.text.PageSize.A4.Width - 50f;

@@ -53,7 +53,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             float nameSize = _imageHeight * 0.44f; // ≈ 7 pt
             float addressSize = _imageHeight * 0.36f; // ≈ 6 pt
             float dateSize = _imageHeight * 0.28f; // ≈ 4.5 pt
-            Font nameFont = new Font(bf, nameSize, Font.NORMAL, BaseColor.DARK_GRAY);
+            Font nameFont = new Font(bf, nameSize, Font.NORMAL, BaseColor.DarkGray);
             Font addressFont = new Font(bf, addressSize, Font.NORMAL, new BaseColor(97, 97, 97));
             Font dateFont = new Font(bf, dateSize, Font.NORMAL, new BaseColor(153, 153, 153));
             // Logo and the two-line address share one band near the page bottom.

@@ -82,7 +82,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1252, false),
                 FooterFontSize,
                 Font.NORMAL,
-                BaseColor.GRAY);
+                BaseColor.Gray);
         }
         /// <summary>
         /// Footer text uses only the left half up to half the right edge, leaving room for the

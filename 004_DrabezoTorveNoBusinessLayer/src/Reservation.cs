@@ -2643,7 +2643,7 @@ WHERE member_id = @member", lConnection))
                     lTotalTable.SpacingAfter = 10;
                     lDocument.Add(lTotalTable);
 
-                    LineSeparator lLineSeparator2 = new LineSeparator(1f, 100f, BaseColor.BLACK, Element.ALIGN_LEFT, 1);
+                    LineSeparator lLineSeparator2 = new LineSeparator(1f, 100f, BaseColor.Black, Element.ALIGN_LEFT, 1);
                     lDocument.Add(lLineSeparator2);
 
 
@@ -2723,14 +2723,14 @@ WHERE member_id = @member", lConnection))
 
                     lDocument.Open();
                     var lFontTahoma = BaseFont.CreateFont("Helvetica", "Cp1252", false);
-                    Font lBoldFontTitle = new Font(lFontTahoma, 18f, Font.BOLD, BaseColor.BLACK);
-                    Font lBoldFont = new Font(lFontTahoma, 13f, Font.NORMAL, BaseColor.BLACK);
-                    Font lFontText = new Font(lFontTahoma, 11f, Font.NORMAL, BaseColor.BLACK);
-                    Font lFontSmall = new Font(lFontTahoma, 10f, Font.NORMAL, BaseColor.BLACK);
+                    Font lBoldFontTitle = new Font(lFontTahoma, 18f, Font.BOLD, BaseColor.Black);
+                    Font lBoldFont = new Font(lFontTahoma, 13f, Font.NORMAL, BaseColor.Black);
+                    Font lFontText = new Font(lFontTahoma, 11f, Font.NORMAL, BaseColor.Black);
+                    Font lFontSmall = new Font(lFontTahoma, 10f, Font.NORMAL, BaseColor.Black);
 
                     // Footer pagina
                     var lTahoma = BaseFont.CreateFont("Helvetica", "Cp1252", false);
-                    Font lFontFoot = new Font(lTahoma, 9f, Font.NORMAL, BaseColor.GRAY);
+                    Font lFontFoot = new Font(lTahoma, 9f, Font.NORMAL, BaseColor.Gray);
 
                     // logo
                     byte[] lLogo = null;

@@ -604,7 +604,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
                 foreach (DLPos.STSALESORDERITEMRow row in Lines.STSALESORDERITEM)
                 {
-                    var bg = shade ? rowShade : iTextSharp.text.BaseColor.WHITE;
+                    var bg = shade ? rowShade : iTextSharp.text.BaseColor.White;
 
                     // A null quantity prints and counts as 0. The quantity is converted to int, so
                     // fractional quantities are truncated both in the row and in the total.
@@ -650,7 +650,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 nameTable.DefaultCell.HorizontalAlignment = iTextSharp.text.Element.ALIGN_LEFT;
                 nameTable.DefaultCell.PaddingTop = 10f;
 
-                var lineSpaceFont = iTextSharp.text.FontFactory.GetFont("Helvetica", 10, iTextSharp.text.Font.ITALIC, iTextSharp.text.BaseColor.BLACK);
+                var lineSpaceFont = iTextSharp.text.FontFactory.GetFont("Helvetica", 10, iTextSharp.text.Font.ITALIC, iTextSharp.text.BaseColor.Black);
                 nameTable.AddCell(new iTextSharp.text.Phrase("\n\n\n\nName: ____________________", lineSpaceFont));
                 // Written at 160 points above the bottom margin. The signature line goes 40 points
                 // lower, and the address block sits on the margin itself.
@@ -672,9 +672,9 @@ namespace Drabezo.TorveNo.BusinessLayer
                 deliveryTable.DefaultCell.PaddingTop = 0f;
 
                 var addressFont = iTextSharp.text.FontFactory.GetFont(
-                    iTextSharp.text.FontFactory.HELVETICA_BOLD, 10, iTextSharp.text.BaseColor.BLACK);
+                    iTextSharp.text.FontFactory.HELVETICA_BOLD, 10, iTextSharp.text.BaseColor.Black);
                 var contactFont = iTextSharp.text.FontFactory.GetFont(
-                    iTextSharp.text.FontFactory.HELVETICA, 9, iTextSharp.text.BaseColor.BLACK);
+                    iTextSharp.text.FontFactory.HELVETICA, 9, iTextSharp.text.BaseColor.Black);
 
                 deliveryTable.AddCell(new iTextSharp.text.Phrase(Owner.Description + " - " + Owner.FullAddress, addressFont));
                 deliveryTable.AddCell(new iTextSharp.text.Phrase( 

@@ -969,7 +969,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
                     lMemGrid.SpacingAfter = 10f;
                     lDocument.Add(lMemGrid);
 
-                    var line = new LineSeparator(1f, 100, BaseColor.BLACK, Element.ALIGN_LEFT, 1);
+                    var line = new LineSeparator(1f, 100, BaseColor.Black, Element.ALIGN_LEFT, 1);
                     lDocument.Add(line);
 
                     var lGrid = new PdfPTable(1);

@@ -737,7 +737,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
                     // bold, children italic.
                     Font lFont = lRow.Unit == "percent" ? lPct : (lRow.IsChild == 0 ? lBold : lLine);
                     BaseColor lBg = lRow.Unit == "percent" ? new BaseColor(255, 245, 220)
-                        : (lRow.IsChild == 0 ? BaseColor.WHITE : new BaseColor(250, 250, 250));
+                        : (lRow.IsChild == 0 ? BaseColor.White : new BaseColor(250, 250, 250));
                     // Indentation shows the hierarchy level: level 1 children get three spaces,
                     // level 2 six.
                     string lPrefix = lRow.IsChild == 2 ? "      " : (lRow.IsChild == 1 ? "   " : "");
