@@ -345,7 +345,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 			using (System.IO.MemoryStream lStream = new System.IO.MemoryStream()) {
 				// The larger bottom margin leaves room for the club footer drawn directly on the
 				// page.
-				Document lDocument = new Document(PageSize.A4, 50f, 50f, 50f, 90f);
+				iTextSharp.text.Document lDocument = new iTextSharp.text.Document(PageSize.A4, 50f, 50f, 50f, 90f);
 				BaseColor lGrey = new BaseColor(110, 110, 110);
 				BaseColor lLine = new BaseColor(210, 210, 210);
 				Font lSmall = FontFactory.GetFont(FontFactory.HELVETICA, 8f, lGrey);

@@ -41,7 +41,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             }
         }
 
-        public override void OnEndPage(PdfWriter writer, Document document)
+        public override void OnEndPage(PdfWriter writer, iTextSharp.text.Document document)
         {
             PdfContentByte cb = writer.DirectContent;
             float left = document.LeftMargin + 2;

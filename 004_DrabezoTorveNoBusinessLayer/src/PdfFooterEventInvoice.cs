@@ -218,7 +218,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         /// <see cref="CalculateRequiredBottomMargin"/> so the page content never overlaps
         /// the footer.
         /// </summary>
-        public override void OnEndPage(PdfWriter writer, Document document)
+        public override void OnEndPage(PdfWriter writer, iTextSharp.text.Document document)
         {
             PdfContentByte cb = writer.DirectContent;
             float left = document.LeftMargin;

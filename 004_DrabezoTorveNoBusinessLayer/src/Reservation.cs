@@ -2610,7 +2610,7 @@ WHERE member_id = @member", lConnection))
 
             using (MemoryStream lMs = new MemoryStream())
             {
-                Document lDocument = new Document(PageSize.A4, 40f, 40f, 40f, 30f);
+                iTextSharp.text.Document lDocument = new iTextSharp.text.Document(PageSize.A4, 40f, 40f, 40f, 30f);
                 try
                 {
                     Font lBoldFont      = FontFactory.GetFont("Helvetica-Bold", 10);
@@ -2718,7 +2718,7 @@ WHERE member_id = @member", lConnection))
             {
                 try
                 {
-                    Document lDocument = new Document(PageSize.A4, 40f, 40f, 40f, 40f);
+                    iTextSharp.text.Document lDocument = new iTextSharp.text.Document(PageSize.A4, 40f, 40f, 40f, 40f);
                     PdfWriter lWriter = PdfWriter.GetInstance(lDocument, lMs);
 
                     lDocument.Open();

@@ -919,7 +919,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
 
             using (MemoryStream lMemoryStream = new MemoryStream())
             {
-                Document lDocument = new Document(PageSize.A4, 40f // page margin left
+                iTextSharp.text.Document lDocument = new iTextSharp.text.Document(PageSize.A4, 40f // page margin left
                     , 40f // page margin right
                     , 40f // page margin top
                     , 30f // page margin bottom

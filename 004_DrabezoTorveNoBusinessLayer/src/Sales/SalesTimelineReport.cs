@@ -669,7 +669,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
             try
             {
                 // Liggend A4
-                Document lDoc = new Document(new Rectangle(PageSize.A4.Rotate()), 24f, 24f, 36f, 28f);
+                iTextSharp.text.Document lDoc = new iTextSharp.text.Document(new Rectangle(PageSize.A4.Rotate()), 24f, 24f, 36f, 28f);
                 PdfWriter lWriter = PdfWriter.GetInstance(lDoc, lMs);
                 // Keeps the memory stream open after the document is closed so ToArray can still
                 // read it.
