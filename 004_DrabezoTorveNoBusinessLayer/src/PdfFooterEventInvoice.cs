@@ -82,7 +82,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1252, false),
                 FooterFontSize,
                 Font.NORMAL,
-                BaseColor.GRAY);
+                BaseColor.Gray);
         }
         /// <summary>
         /// Footer text uses only the left half up to half the right edge, leaving room for the
@@ -218,7 +218,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         /// <see cref="CalculateRequiredBottomMargin"/> so the page content never overlaps
         /// the footer.
         /// </summary>
-        public override void OnEndPage(PdfWriter writer, Document document)
+        public override void OnEndPage(PdfWriter writer, iTextSharp.text.Document document)
         {
             PdfContentByte cb = writer.DirectContent;
             float left = document.LeftMargin;
