@@ -1,20 +1,17 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Ibanity.Apis.Client.Http;
-using Ibanity.Apis.Client.Products.EInvoicing.Models;
 using Ibanity.Apis.Client.Products.PontoConnect.Models;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.BusinessLayer.Outgoing;
 using Drabezo.TorveNo.BusinessLayer.General.Mail;
-using Drabezo.TorveNo.BusinessLayer.EmailTypes.Administration;
 using System.Collections.Generic;
 using Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters;
 using Ibanity.Apis.Client.Utils;
-using Drabezo.TorveNo.DataLayer.DLGeneral;
+using static Drabezo.TorveNo.DataLayer.DLGeneral;
 
 namespace Drabezo.TorveNo.BusinessLayer.Integrations.Ponto
 {
+    using Token = Ibanity.Apis.Client.Products.PontoConnect.Models.Token;
     /// <summary>
     /// Wraps one STPONTOACCOUNT row, which is keyed by organisation id plus account id. Property
     /// setters change only the in-memory row, and nothing is written until Update is called.
