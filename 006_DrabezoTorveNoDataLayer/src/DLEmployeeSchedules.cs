@@ -3,7 +3,6 @@ namespace Drabezo.TorveNo.DataLayer
     using System;
     using System.Data;
     using System.Data.SqlTypes;
-    using Drabezo.TorveNo.ClasslibDapper;
     using Dapper;
     using Microsoft.Data.SqlClient;
 

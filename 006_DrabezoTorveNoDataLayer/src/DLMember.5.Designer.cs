@@ -67,7 +67,7 @@ namespace Drabezo.TorveNo.DataLayer {
             }
         }
 
-        public class STINFOFIELDSRow : System.Data.DataRow {
+        public partial class STINFOFIELDSRow : System.Data.DataRow {
             private DLMember.STINFOFIELDSDataTable tableSTINFOFIELDS;
             [System.Diagnostics.DebuggerNonUserCode]
             [System.CodeDom.Compiler.GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
@@ -106,7 +106,7 @@ namespace Drabezo.TorveNo.DataLayer {
             }
         }
 
-        public class STSTATUSRow : System.Data.DataRow {
+        public partial class STSTATUSRow : System.Data.DataRow {
             private DLMember.STSTATUSDataTable tableSTSTATUS;
             [System.Diagnostics.DebuggerNonUserCode]
             [System.CodeDom.Compiler.GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
@@ -163,7 +163,7 @@ namespace Drabezo.TorveNo.DataLayer {
             }
         }
 
-        public class STSUBSTATUSRow : System.Data.DataRow {
+        public partial class STSUBSTATUSRow : System.Data.DataRow {
             private DLMember.STSUBSTATUSDataTable tableSTSUBSTATUS;
             [System.Diagnostics.DebuggerNonUserCode]
             [System.CodeDom.Compiler.GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
@@ -260,7 +260,7 @@ namespace Drabezo.TorveNo.DataLayer {
             }
         }
 
-        public class STMEMBERLINKRow : System.Data.DataRow {
+        public partial class STMEMBERLINKRow : System.Data.DataRow {
             private DLMember.STMEMBERLINKDataTable tableSTMEMBERLINK;
             [System.Diagnostics.DebuggerNonUserCode]
             [System.CodeDom.Compiler.GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
@@ -349,7 +349,7 @@ namespace Drabezo.TorveNo.DataLayer {
             }
         }
 
-        public class STBANKBATCHRow : System.Data.DataRow {
+        public partial class STBANKBATCHRow : System.Data.DataRow {
             private DLMember.STBANKBATCHDataTable tableSTBANKBATCH;
             [System.Diagnostics.DebuggerNonUserCode]
             [System.CodeDom.Compiler.GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]

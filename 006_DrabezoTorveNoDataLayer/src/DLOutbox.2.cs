@@ -3,7 +3,6 @@ using System.Data;
 using Microsoft.Data.SqlClient;
 using Dapper;
 using Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters;
-using CyreLio.Tools.dapper;
 
 namespace Drabezo.TorveNo.DataLayer
 {

@@ -174,7 +174,7 @@ namespace Drabezo.TorveNo.DataLayer {
         /// <summary>
         ///Represents strongly named DataRow class.
         ///</summary>
-        public class STROOMRow : DataRow {
+        public partial class STROOMRow : DataRow {
             
             private STROOMDataTable tableSTROOM;
             
@@ -434,7 +434,7 @@ namespace Drabezo.TorveNo.DataLayer {
         /// <summary>
         ///Represents strongly named DataRow class.
         ///</summary>
-        public class STCALENDARGROUPROOMRow : DataRow {
+        public partial class STCALENDARGROUPROOMRow : DataRow {
             
             private STCALENDARGROUPROOMDataTable tableSTCALENDARGROUPROOM;
             
@@ -504,7 +504,7 @@ namespace Drabezo.TorveNo.DataLayer {
         /// <summary>
         ///Represents strongly named DataRow class.
         ///</summary>
-        public class STSETROOMRow : DataRow {
+        public partial class STSETROOMRow : DataRow {
             
             private STSETROOMDataTable tableSTSETROOM;
             
@@ -563,7 +563,7 @@ namespace Drabezo.TorveNo.DataLayer {
         /// <summary>
         ///Represents strongly named DataRow class.
         ///</summary>
-        public class STSETEMPRow : DataRow {
+        public partial class STSETEMPRow : DataRow {
             
             private STSETEMPDataTable tableSTSETEMP;
             
@@ -611,7 +611,7 @@ namespace Drabezo.TorveNo.DataLayer {
         /// <summary>
         ///Represents strongly named DataRow class.
         ///</summary>
-        public class STEQUIPMENTRow : DataRow {
+        public partial class STEQUIPMENTRow : DataRow {
             
             private STEQUIPMENTDataTable tableSTEQUIPMENT;
             

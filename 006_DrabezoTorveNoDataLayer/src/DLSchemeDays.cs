@@ -2,9 +2,6 @@ using System.Data;
 
 using Dapper;
 
-using Drabezo.TorveNo.DataLayerInterface;
-using Drabezo.TorveNo.Entity.Exceptions;
-using Drabezo.TorveNo.Entity.SchemeDays;
 
 namespace Drabezo.TorveNo.DataLayer
 {

@@ -3,9 +3,6 @@ using System.Data;
 
 using Dapper;
 
-using Drabezo.TorveNo.DataLayerInterface;
-using Drabezo.TorveNo.Entity.Exceptions;
-using Drabezo.TorveNo.Entity.Schemes;
 
 namespace Drabezo.TorveNo.DataLayer
 {

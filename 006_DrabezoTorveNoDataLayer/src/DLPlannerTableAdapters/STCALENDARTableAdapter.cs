@@ -1,0 +1,496 @@
+namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
+
+    [global::System.ComponentModel.DesignerCategoryAttribute("code")]
+    [global::System.ComponentModel.ToolboxItem(true)]
+    [global::System.ComponentModel.DataObjectAttribute(true)]
+    [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+    public partial class STCALENDARTableAdapter : global::System.ComponentModel.Component {
+
+        private global::Microsoft.Data.SqlClient.SqlDataAdapter _adapter;
+
+        private global::Microsoft.Data.SqlClient.SqlConnection _connection;
+
+        private global::Microsoft.Data.SqlClient.SqlTransaction _transaction;
+
+        private global::Microsoft.Data.SqlClient.SqlCommand[] _commandCollection;
+
+        private bool _clearBeforeFill;
+
+        public STCALENDARTableAdapter(string aConnectionString) {
+            this.ClearBeforeFill = true;
+            ((global::System.Data.Common.DbConnection)(Connection)).ConnectionString = aConnectionString;
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public STCALENDARTableAdapter() {
+            this.ClearBeforeFill = true;
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        protected internal global::Microsoft.Data.SqlClient.SqlDataAdapter Adapter {
+            get {
+                if ((this._adapter == null)) {
+                    this.InitAdapter();
+                }
+                return this._adapter;
+            }
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        internal global::Microsoft.Data.SqlClient.SqlConnection Connection {
+            get {
+                if ((this._connection == null)) {
+                    this.InitConnection();
+                }
+                return this._connection;
+            }
+            set {
+                this._connection = value;
+                if ((this.Adapter.InsertCommand != null)) {
+                    this.Adapter.InsertCommand.Connection = value;
+                }
+                if ((this.Adapter.DeleteCommand != null)) {
+                    this.Adapter.DeleteCommand.Connection = value;
+                }
+                if ((this.Adapter.UpdateCommand != null)) {
+                    this.Adapter.UpdateCommand.Connection = value;
+                }
+                for (int i = 0; (i < this.CommandCollection.Length); i = (i + 1)) {
+                    if ((this.CommandCollection[i] != null)) {
+                        ((global::Microsoft.Data.SqlClient.SqlCommand)(this.CommandCollection[i])).Connection = value;
+                    }
+                }
+            }
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        internal global::Microsoft.Data.SqlClient.SqlTransaction Transaction {
+            get {
+                return this._transaction;
+            }
+            set {
+                this._transaction = value;
+                for (int i = 0; (i < this.CommandCollection.Length); i = (i + 1)) {
+                    this.CommandCollection[i].Transaction = this._transaction;
+                }
+                if (((this.Adapter != null) && (this.Adapter.DeleteCommand != null))) {
+                    this.Adapter.DeleteCommand.Transaction = this._transaction;
+                }
+                if (((this.Adapter != null) && (this.Adapter.InsertCommand != null))) {
+                    this.Adapter.InsertCommand.Transaction = this._transaction;
+                }
+                if (((this.Adapter != null) && (this.Adapter.UpdateCommand != null))) {
+                    this.Adapter.UpdateCommand.Transaction = this._transaction;
+                }
+            }
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        protected global::Microsoft.Data.SqlClient.SqlCommand[] CommandCollection {
+            get {
+                if ((this._commandCollection == null)) {
+                    this.InitCommandCollection();
+                }
+                return this._commandCollection;
+            }
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public bool ClearBeforeFill {
+            get {
+                return this._clearBeforeFill;
+            }
+            set {
+                this._clearBeforeFill = value;
+            }
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        private void InitAdapter() {
+            this._adapter = new global::Microsoft.Data.SqlClient.SqlDataAdapter();
+            global::System.Data.Common.DataTableMapping tableMapping = new global::System.Data.Common.DataTableMapping();
+            tableMapping.SourceTable = "Table";
+            tableMapping.DataSetTable = "STCALENDAR";
+            tableMapping.ColumnMappings.Add("_private", "_private");
+            tableMapping.ColumnMappings.Add("cal_description", "cal_description");
+            tableMapping.ColumnMappings.Add("cal_emp_id", "cal_emp_id");
+            tableMapping.ColumnMappings.Add("cal_group_id", "cal_group_id");
+            tableMapping.ColumnMappings.Add("cal_id", "cal_id");
+            tableMapping.ColumnMappings.Add("cal_note", "cal_note");
+            tableMapping.ColumnMappings.Add("calendar_view", "calendar_view");
+            tableMapping.ColumnMappings.Add("cancelled", "cancelled");
+            tableMapping.ColumnMappings.Add("description", "description");
+            tableMapping.ColumnMappings.Add("owner_id", "owner_id");
+            tableMapping.ColumnMappings.Add("private_until", "private_until");
+            tableMapping.ColumnMappings.Add("room_id", "room_id");
+            tableMapping.ColumnMappings.Add("sale_cal_id", "sale_cal_id");
+            tableMapping.ColumnMappings.Add("start_date", "start_date");
+            tableMapping.ColumnMappings.Add("start_hour", "start_hour");
+            tableMapping.ColumnMappings.Add("start_minute", "start_minute");
+            tableMapping.ColumnMappings.Add("stop_date", "stop_date");
+            tableMapping.ColumnMappings.Add("stop_hour", "stop_hour");
+            tableMapping.ColumnMappings.Add("stop_minute", "stop_minute");
+            tableMapping.ColumnMappings.Add("timespan", "timespan");
+            tableMapping.ColumnMappings.Add("ar_id", "ar_id");
+            tableMapping.ColumnMappings.Add("booked_items", "booked_items");
+            tableMapping.ColumnMappings.Add("color", "color");
+            tableMapping.ColumnMappings.Add("cost", "cost");
+            tableMapping.ColumnMappings.Add("created_by", "created_by");
+            tableMapping.ColumnMappings.Add("max_items", "max_items");
+            tableMapping.ColumnMappings.Add("plan_set_id", "plan_set_id");
+            tableMapping.ColumnMappings.Add("racket_status", "racket_status");
+            tableMapping.ColumnMappings.Add("series_id", "series_id");
+            tableMapping.ColumnMappings.Add("from", "from");
+            tableMapping.ColumnMappings.Add("to", "to");
+            tableMapping.ColumnMappings.Add("activity_series", "activity_series");
+            tableMapping.ColumnMappings.Add("auto_cancel", "auto_cancel");
+            tableMapping.ColumnMappings.Add("start", "start");
+            tableMapping.ColumnMappings.Add("stop", "stop");
+            tableMapping.ColumnMappings.Add("calendar_group_id", "calendar_group_id");
+            tableMapping.ColumnMappings.Add("day", "day");
+            tableMapping.ColumnMappings.Add("member_id", "member_id");
+            tableMapping.ColumnMappings.Add("filter", "filter");
+            tableMapping.ColumnMappings.Add("date_from", "date_from");
+            tableMapping.ColumnMappings.Add("date_to", "date_to");
+            tableMapping.ColumnMappings.Add("sales_cal_id", "sales_cal_id");
+            tableMapping.ColumnMappings.Add("view", "view");
+            tableMapping.ColumnMappings.Add("linked_cal_group_id", "linked_cal_group_id");
+            tableMapping.ColumnMappings.Add("note", "note");
+            tableMapping.ColumnMappings.Add("set_id", "set_id");
+            tableMapping.ColumnMappings.Add("max_reservations", "max_reservations");
+            tableMapping.ColumnMappings.Add("group", "group");
+            tableMapping.ColumnMappings.Add("color_id", "color_id");
+            tableMapping.ColumnMappings.Add("level_id", "level_id");
+            tableMapping.ColumnMappings.Add("employee", "employee");
+            tableMapping.ColumnMappings.Add("racketsport_status", "racketsport_status");
+            tableMapping.ColumnMappings.Add("private_item", "private_item");
+            tableMapping.ColumnMappings.Add("employee_id", "employee_id");
+            tableMapping.ColumnMappings.Add("full_name", "full_name");
+            tableMapping.ColumnMappings.Add("maximum", "maximum");
+            tableMapping.ColumnMappings.Add("cost1", "cost1");
+            tableMapping.ColumnMappings.Add("set_id2", "set_id2");
+            tableMapping.ColumnMappings.Add("previous_description", "previous_description");
+            tableMapping.ColumnMappings.Add("start_time", "start_time");
+            tableMapping.ColumnMappings.Add("stop_time", "stop_time");
+            tableMapping.ColumnMappings.Add("calendar_group", "calendar_group");
+            tableMapping.ColumnMappings.Add("item", "item");
+            tableMapping.ColumnMappings.Add("auto_planner_room_id", "auto_planner_room_id");
+            tableMapping.ColumnMappings.Add("add_hours", "add_hours");
+            tableMapping.ColumnMappings.Add("join", "join");
+            tableMapping.ColumnMappings.Add("minimum_time", "minimum_time");
+            tableMapping.ColumnMappings.Add("group_id", "group_id");
+            this._adapter.TableMappings.Add(tableMapping);
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        private void InitConnection() {
+            this._connection = new global::Microsoft.Data.SqlClient.SqlConnection();
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        private void InitCommandCollection() {
+            this._commandCollection = new global::Microsoft.Data.SqlClient.SqlCommand[1];
+            this._commandCollection[0] = new global::Microsoft.Data.SqlClient.SqlCommand();
+            this._commandCollection[0].Connection = this.Connection;
+            this._commandCollection[0].CommandText = "SELECT * FROM Planner.STCALENDAR";
+            this._commandCollection[0].CommandType = global::System.Data.CommandType.Text;
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        private global::Microsoft.Data.SqlClient.SqlCommand NewQueryCommand(string commandText, params object[] nameValues) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = new global::Microsoft.Data.SqlClient.SqlCommand(commandText, this.Connection);
+            command.CommandType = global::System.Data.CommandType.Text;
+            command.Transaction = this._transaction;
+            for (int i = 0; (i < nameValues.Length); i = (i + 2)) {
+                command.Parameters.AddWithValue(((string)(nameValues[i])), (nameValues[(i + 1)] ?? global::System.DBNull.Value));
+            }
+            return command;
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        private object RunQuery(global::Microsoft.Data.SqlClient.SqlCommand command, bool scalar) {
+            global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
+            if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                command.Connection.Open();
+            }
+            try {
+                if (scalar) {
+                    return command.ExecuteScalar();
+                }
+                return command.ExecuteNonQuery();
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    command.Connection.Close();
+                }
+            }
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        private int RunNonQuery(global::Microsoft.Data.SqlClient.SqlCommand command) {
+            return ((int)(this.RunQuery(command, false)));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        private int FillWith(global::System.Data.DataTable dataTable, global::Microsoft.Data.SqlClient.SqlCommand command) {
+            this.Adapter.SelectCommand = command;
+            if ((this.ClearBeforeFill == true)) {
+                dataTable.Clear();
+            }
+            return this.Adapter.Fill(dataTable);
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int Fill(DLPlanner.STCALENDARDataTable dataTable) {
+            this.Adapter.SelectCommand = this.CommandCollection[0];
+            if ((this.ClearBeforeFill == true)) {
+                dataTable.Clear();
+            }
+            int returnValue = this.Adapter.Fill(dataTable);
+            return returnValue;
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual DLPlanner.STCALENDARDataTable GetData() {
+            this.Adapter.SelectCommand = this.CommandCollection[0];
+            DLPlanner.STCALENDARDataTable dataTable = new DLPlanner.STCALENDARDataTable();
+            this.Adapter.Fill(dataTable);
+            return dataTable;
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int Update(DLPlanner.STCALENDARDataTable dataTable) {
+            return this.Adapter.Update(dataTable);
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int Update(DLPlanner dataSet) {
+            return this.Adapter.Update(dataSet, "STCALENDAR");
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int Update(global::System.Data.DataRow dataRow) {
+            return this.Adapter.Update(new global::System.Data.DataRow[] {
+                        dataRow});
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int Update(global::System.Data.DataRow[] dataRows) {
+            return this.Adapter.Update(dataRows);
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int DeleteCalId(int cal_id) {
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STCALENDAR WHERE (cal_id = @cal_id)", "@cal_id", cal_id));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int FillBy(DLPlanner.STCALENDARDataTable dataTable, global::System.DateTime @from, global::System.DateTime to, int id) {
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE (from = @from) AND (to = @to) AND (id = @id)", "@from", @from, "@to", to, "@id", id));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int FillByActivitySeries(DLPlanner.STCALENDARDataTable dataTable, string set_id) {
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE (activity_series = @set_id)", "@set_id", set_id));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int FillByAutoCancel(DLPlanner.STCALENDARDataTable dataTable, global::System.DateTime p1) {
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE (auto_cancel = @p1)", "@p1", p1));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int FillByBetweenLightsPresent(DLPlanner.STCALENDARDataTable dataTable, int p1, global::System.DateTime start, global::System.DateTime stop) {
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE (p1 = @p1) AND (start = @start) AND (stop = @stop)", "@p1", p1, "@start", start, "@stop", stop));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int FillByCalGroupDateWithAccess(DLPlanner.STCALENDARDataTable dataTable, int calendar_group_id, global::System.DateTime day, int member_id) {
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE (calendar_group_id = @calendar_group_id) AND (day = @day) AND (member_id = @member_id)", "@calendar_group_id", calendar_group_id, "@day", day, "@member_id", member_id));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int FillByFilter(DLPlanner.STCALENDARDataTable dataTable, string filter, global::System.DateTime date_from, global::System.DateTime date_to, int calendar_group_id) {
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE (filter = @filter) AND (date_from = @date_from) AND (date_to = @date_to) AND (calendar_group_id = @calendar_group_id)", "@filter", filter, "@date_from", date_from, "@date_to", date_to, "@calendar_group_id", calendar_group_id));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int FillBySendRating(DLPlanner.STCALENDARDataTable dataTable) {
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR"));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int FillBySeriesId(DLPlanner.STCALENDARDataTable dataTable, int series_id) {
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE (series_id = @series_id)", "@series_id", series_id));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual DLPlanner.STCALENDARDataTable GetDataBy(int sales_cal_id) {
+            DLPlanner.STCALENDARDataTable dataTable = new DLPlanner.STCALENDARDataTable();
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE (sales_cal_id = @sales_cal_id)", "@sales_cal_id", sales_cal_id));
+            return dataTable;
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int Insert(string description, int view, int owner_id, int linked_cal_group_id, int start_hour, int start_minute, int stop_hour, int stop_minute, int timespan) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDAR (description, view, owner_id, linked_cal_group_id, start_hour, start_minute, stop_hour, stop_minute, timespan) VALUES (@description, @view, @owner_id, @linked_cal_group_id, @start_hour, @start_minute, @stop_hour, @stop_minute, @timespan)", "@description", description, "@view", view, "@owner_id", owner_id, "@linked_cal_group_id", linked_cal_group_id, "@start_hour", start_hour, "@start_minute", start_minute, "@stop_hour", stop_hour, "@stop_minute", stop_minute, "@timespan", timespan));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int Insert(global::System.DateTime start, global::System.DateTime stop, string description, string note, string set_id, int max_reservations, bool cancelled, int @group, int p8, int color_id, int room_id, int level_id, decimal cost, string employee, int racketsport_status, bool private_item, global::System.DateTime private_until, int series_id) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDAR (start, stop, description, note, set_id, max_reservations, cancelled, group, p8, color_id, room_id, level_id, cost, employee, racketsport_status, private_item, private_until, series_id) VALUES (@start, @stop, @description, @note, @set_id, @max_reservations, @cancelled, @group, @p8, @color_id, @room_id, @level_id, @cost, @employee, @racketsport_status, @private_item, @private_until, @series_id)", "@start", start, "@stop", stop, "@description", description, "@note", note, "@set_id", set_id, "@max_reservations", max_reservations, "@cancelled", cancelled, "@group", @group, "@p8", p8, "@color_id", color_id, "@room_id", room_id, "@level_id", level_id, "@cost", cost, "@employee", employee, "@racketsport_status", racketsport_status, "@private_item", private_item, "@private_until", private_until, "@series_id", series_id));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int InsertCalendarReturnId(global::System.DateTime start_date, global::System.DateTime stop_date, string description, string note, string set_id, int max_reservations, bool p6, int calendar_group_id, int employee_id, int color_id, int room_id, string p11, decimal cost, string full_name, int p14, bool private_item, global::System.DateTime private_until, int series_id) {
+            object returnValue = this.RunQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDAR (start_date, stop_date, description, note, set_id, max_reservations, p6, calendar_group_id, employee_id, color_id, room_id, p11, cost, full_name, p14, private_item, private_until, series_id) VALUES (@start_date, @stop_date, @description, @note, @set_id, @max_reservations, @p6, @calendar_group_id, @employee_id, @color_id, @room_id, @p11, @cost, @full_name, @p14, @private_item, @private_until, @series_id); SELECT CAST(SCOPE_IDENTITY() AS int)", "@start_date", start_date, "@stop_date", stop_date, "@description", description, "@note", note, "@set_id", set_id, "@max_reservations", max_reservations, "@p6", p6, "@calendar_group_id", calendar_group_id, "@employee_id", employee_id, "@color_id", color_id, "@room_id", room_id, "@p11", p11, "@cost", cost, "@full_name", full_name, "@p14", p14, "@private_item", private_item, "@private_until", private_until, "@series_id", series_id), true);
+            if (((returnValue == null) 
+                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
+                return default(int);
+            }
+            return ((int)(global::System.Convert.ChangeType(returnValue, typeof(int))));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int Update(string description, int view, int owner_id, int linked_cal_group_id, int start_hour, int start_minute, int stop_hour, int stop_minute, int timespan, int id) {
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STCALENDAR SET description = @description, view = @view, owner_id = @owner_id, linked_cal_group_id = @linked_cal_group_id, start_hour = @start_hour, start_minute = @start_minute, stop_hour = @stop_hour, stop_minute = @stop_minute, timespan = @timespan WHERE (id = @id)", "@description", description, "@view", view, "@owner_id", owner_id, "@linked_cal_group_id", linked_cal_group_id, "@start_hour", start_hour, "@start_minute", start_minute, "@stop_hour", stop_hour, "@stop_minute", stop_minute, "@timespan", timespan, "@id", id));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int UpdateFutureColor(int color_id, string set_id) {
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STCALENDAR SET color_id = @color_id WHERE (set_id = @set_id)", "@color_id", color_id, "@set_id", set_id));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int UpdateFutureMaxItems(int maximum, string set_id) {
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STCALENDAR SET maximum = @maximum WHERE (set_id = @set_id)", "@maximum", maximum, "@set_id", set_id));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int UpdateNewCost(decimal cost1, string set_id) {
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STCALENDAR SET cost1 = @cost1 WHERE (set_id = @set_id)", "@cost1", cost1, "@set_id", set_id));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int UpdateNewDescription(string set_id, string set_id2, string previous_description) {
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STCALENDAR SET set_id = @set_id, set_id2 = @set_id2 WHERE (previous_description = @previous_description)", "@set_id", set_id, "@set_id2", set_id2, "@previous_description", previous_description));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int DeleteRacketsportEmptyBlocks(global::System.DateTime start_time, global::System.DateTime stop_time, int calendar_group, int item, int room_id) {
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STCALENDAR WHERE (start_time = @start_time) AND (stop_time = @stop_time) AND (calendar_group = @calendar_group) AND (item = @item) AND (room_id = @room_id)", "@start_time", start_time, "@stop_time", stop_time, "@calendar_group", calendar_group, "@item", item, "@room_id", room_id));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int FillByRoomIdNextActivity(DLPlanner.STCALENDARDataTable dataTable, int auto_planner_room_id, global::System.DateTime p2) {
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE (auto_planner_room_id = @auto_planner_room_id) AND (p2 = @p2)", "@auto_planner_room_id", auto_planner_room_id, "@p2", p2));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int FillByStartDate(DLPlanner.STCALENDARDataTable dataTable, global::System.DateTime add_hours, int calendar_group) {
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE (add_hours = @add_hours) AND (calendar_group = @calendar_group)", "@add_hours", add_hours, "@calendar_group", calendar_group));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual DLPlanner.STCALENDARDataTable GetDataByCalGroupIds(global::System.DateTime @from, global::System.DateTime to, string join) {
+            DLPlanner.STCALENDARDataTable dataTable = new DLPlanner.STCALENDARDataTable();
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE (from = @from) AND (to = @to) AND (join = @join)", "@from", @from, "@to", to, "@join", join));
+            return dataTable;
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual DLPlanner.STCALENDARDataTable GetDataById(int calendar_id) {
+            DLPlanner.STCALENDARDataTable dataTable = new DLPlanner.STCALENDARDataTable();
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE (id = @calendar_id)", "@calendar_id", calendar_id));
+            return dataTable;
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual object SelectFirstStartDate(global::System.DateTime minimum_time, int id) {
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MIN(start_date) FROM Planner.STCALENDAR WHERE (minimum_time = @minimum_time) AND (id = @id)", "@minimum_time", minimum_time, "@id", id), true);
+            if (((returnValue == null) 
+                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
+                return null;
+            }
+            return returnValue;
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual object SelectLastCalId(int @group) {
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MAX(cal_id) FROM Planner.STCALENDAR WHERE (group = @group)", "@group", @group), true);
+            if (((returnValue == null) 
+                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
+                return null;
+            }
+            return returnValue;
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual object SelectLastModifiedOn(int group_id) {
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MAX(*) FROM Planner.STCALENDAR WHERE (group_id = @group_id)", "@group_id", group_id), true);
+            if (((returnValue == null) 
+                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
+                return null;
+            }
+            return returnValue;
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual object SelectLastModifiedOnCalId(int id) {
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MAX(*) FROM Planner.STCALENDAR WHERE (id = @id)", "@id", id), true);
+            if (((returnValue == null) 
+                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
+                return null;
+            }
+            return returnValue;
+        }
+
+    }
+}
