@@ -11,7 +11,7 @@ using System.Windows.Threading;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.BusinessLayer.Automation;
 using Drabezo.TorveNo.BusinessLayer.Sales;
-using Drabezo.TorveNo.DataLayer.DLMember;
+using static Drabezo.TorveNo.DataLayer.DLMember;
 using MahApps.Metro.IconPacks;
 
 namespace TorveNo

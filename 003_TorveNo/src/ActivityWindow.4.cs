@@ -1,6 +1,6 @@
 using Drabezo.TorveNo.BusinessLayer;
-using Drabezo.TorveNo.DataLayer.DLEmployee;
-using Drabezo.TorveNo.DataLayer.DLPlanner;
+using static Drabezo.TorveNo.DataLayer.DLEmployee;
+using static Drabezo.TorveNo.DataLayer.DLPlanner;
 using Drabezo.TorveNo.DataLayer.DLRoom;
 using Drabezo.TorveNo.Logon;
 using MahApps.Metro.IconPacks;

@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 using System.Windows.Data;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.BusinessLayer.General.Mail;
-using Drabezo.TorveNo.DataLayer.DLPlanner;
+using static Drabezo.TorveNo.DataLayer.DLPlanner;
 using Drabezo.TorveNo.Logon;
 using MahApps.Metro.IconPacks;
 using Microsoft.Data.SqlClient;

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using TorveNo.Properties;
 using Drabezo.TorveNo.BusinessLayer;
-using Drabezo.TorveNo.DataLayer.DLMember;
+using static Drabezo.TorveNo.DataLayer.DLMember;
 
 namespace TorveNo;
 

@@ -9,7 +9,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.BusinessLayer.Sales;
-using Drabezo.TorveNo.DataLayer.DLSales;
+using static Drabezo.TorveNo.DataLayer.DLSales;
 using Drabezo.TorveNo.Logon;
 
 namespace TorveNo

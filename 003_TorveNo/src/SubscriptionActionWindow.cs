@@ -14,7 +14,7 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLMember;
+using static Drabezo.TorveNo.DataLayer.DLMember;
 using ConfigForm = TorveNo.ConfigControls.ConfigForm;
 
 namespace TorveNo

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Drabezo.TorveNo.DataLayer.DLEmployee;
+using static Drabezo.TorveNo.DataLayer.DLEmployee;
 using Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters;
 
 namespace Drabezo.TorveNo.BusinessLayer

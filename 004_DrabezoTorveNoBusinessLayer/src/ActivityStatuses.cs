@@ -1,7 +1,7 @@
 using System.Linq;
 using Drabezo.TorveNo.BusinessLayer.Planner;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLPlanner;
+using static Drabezo.TorveNo.DataLayer.DLPlanner;
 using Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters;
 
 namespace Drabezo.TorveNo.BusinessLayer

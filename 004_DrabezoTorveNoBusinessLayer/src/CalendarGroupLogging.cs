@@ -1,6 +1,6 @@
 using System;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLPlanner;
+using static Drabezo.TorveNo.DataLayer.DLPlanner;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {

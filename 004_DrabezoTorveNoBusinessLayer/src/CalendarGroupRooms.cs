@@ -1,6 +1,6 @@
 using System.Data;
 using System.Data.Common;
-using Drabezo.TorveNo.DataLayer.DLPlanner;
+using static Drabezo.TorveNo.DataLayer.DLPlanner;
 using Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters;
 
 namespace Drabezo.TorveNo.BusinessLayer

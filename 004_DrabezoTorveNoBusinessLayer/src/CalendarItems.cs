@@ -1,6 +1,6 @@
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.DataLayer.DLFlow;
-using Drabezo.TorveNo.DataLayer.DLPlanner;
+using static Drabezo.TorveNo.DataLayer.DLPlanner;
 using Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters;
 using System;
 using System.Collections.Generic;

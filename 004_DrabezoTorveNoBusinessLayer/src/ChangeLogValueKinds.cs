@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Drabezo.TorveNo.DataLayer.DLGeneral;
-using Drabezo.TorveNo.DataLayer.DLMember;
-using Drabezo.TorveNo.DataLayer.DLPlanner;
+using static Drabezo.TorveNo.DataLayer.DLMember;
+using static Drabezo.TorveNo.DataLayer.DLPlanner;
 using Drabezo.TorveNo.DataLayer.DLPos;
 
 namespace Drabezo.TorveNo.BusinessLayer

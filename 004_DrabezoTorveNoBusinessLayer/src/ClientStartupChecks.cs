@@ -2,7 +2,7 @@ using System;
 using Drabezo.TorveNo.DataLayer.DLMemberTableAdapters;
 using Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters;
 using Drabezo.TorveNo.DataLayer.DLGeneral;
-using Drabezo.TorveNo.DataLayer.DLMember;
+using static Drabezo.TorveNo.DataLayer.DLMember;
 
 
 namespace Drabezo.TorveNo.BusinessLayer

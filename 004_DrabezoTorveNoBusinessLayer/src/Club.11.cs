@@ -14,7 +14,7 @@ namespace Drabezo.TorveNo.BusinessLayer
     using Drabezo.TorveNo.DataLayer.DLTools;
     using Drabezo.TorveNo.DataLayer.DLShared;
     using Drabezo.TorveNo.DataLayer.DLDocuments;
-    using Drabezo.TorveNo.DataLayer.DLSales;
+    using static Drabezo.TorveNo.DataLayer.DLSales;
     using Drabezo.TorveNo.DataLayer.DLKpi;
     using Drabezo.TorveNo.DataLayer.DLCalendar;
     using Drabezo.TorveNo.DataLayer.DLInvoice;

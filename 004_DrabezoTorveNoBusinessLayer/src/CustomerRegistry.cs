@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Drabezo.TorveNo.DataLayer.DLMember;
+using static Drabezo.TorveNo.DataLayer.DLMember;
 using Microsoft.Data.SqlClient;
 
 namespace Drabezo.TorveNo.BusinessLayer

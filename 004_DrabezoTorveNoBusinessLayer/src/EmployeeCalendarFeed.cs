@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLSales;
+using static Drabezo.TorveNo.DataLayer.DLSales;
 using Drabezo.TorveNo.DataLayer.DLSalesTableAdapters;
 using Drabezo.TorveNo.BusinessLayer.Sales;
 using System.Text;
 using System.Globalization;
 using System.Security.Cryptography;
-using Drabezo.TorveNo.DataLayer.DLPlanner;
+using static Drabezo.TorveNo.DataLayer.DLPlanner;
 using Microsoft.Data.SqlClient;
 
 

@@ -3,7 +3,7 @@ using SkiaSharp;
 using System;
 using System.Linq;
 using System.Runtime.InteropServices.ComTypes;
-using Drabezo.TorveNo.DataLayer.DLFitness;
+using static Drabezo.TorveNo.DataLayer.DLFitness;
 using Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;

@@ -3,7 +3,7 @@ using System.Data;
 using System.Linq;
 using System.Net;
 using System.Threading;
-using Drabezo.TorveNo.DataLayer.DLFitness;
+using static Drabezo.TorveNo.DataLayer.DLFitness;
 using Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters;
 using System.Drawing;
 using System.IO;

@@ -1,4 +1,4 @@
-using Drabezo.TorveNo.DataLayer.DLFitness;
+using static Drabezo.TorveNo.DataLayer.DLFitness;
 using Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters;
 using System;
 using System.Collections.Generic;

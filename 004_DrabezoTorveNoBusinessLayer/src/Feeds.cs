@@ -6,7 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Threading;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLMember;
+using static Drabezo.TorveNo.DataLayer.DLMember;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {

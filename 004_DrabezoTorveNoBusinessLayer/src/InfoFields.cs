@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLMember;
+using static Drabezo.TorveNo.DataLayer.DLMember;
 using Drabezo.TorveNo.DataLayer.DLMemberTableAdapters;
 using Drabezo.TorveNo.BusinessLayer.General;
 

@@ -5,7 +5,7 @@ using System.Data;
 using System.Linq;
 using Drabezo.TorveNo.BusinessLayer.API.Models.CheckIOApp;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLPlanner;
+using static Drabezo.TorveNo.DataLayer.DLPlanner;
 using Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters;
 using Drabezo.TorveNo.DataLayer.DLPos;
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Text;
-using Drabezo.TorveNo.DataLayer.DLMember;
+using static Drabezo.TorveNo.DataLayer.DLMember;
 namespace Drabezo.TorveNo.BusinessLayer {
     //find where a person has access, and mail them the links that get them in.
     //a staff link opens the club's back-office - the account works for every club it applies to;

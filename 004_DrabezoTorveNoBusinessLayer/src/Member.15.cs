@@ -4,7 +4,6 @@ using System.Linq;
 using System.Security.Cryptography;
 using Drabezo.TorveNo.DataLayer;
 using Newtonsoft.Json;
-using Drabezo.TorveNo.DataLayer.DLSearchTableAdapters;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {

@@ -9,8 +9,6 @@ using Microsoft.Data.SqlClient;
 using Drabezo.CodeGen;
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.DataLayer.DLMemberTableAdapters;
-using Drabezo.TorveNo.DataLayer.DLSchemeTableAdapters;
-using Drabezo.TorveNo.DataLayer.DLSecurityTableAdapters;
 
 
 namespace Drabezo.TorveNo.BusinessLayer

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLMember;
+using static Drabezo.TorveNo.DataLayer.DLMember;
 using Drabezo.TorveNo.DataLayer.DLMemberTableAdapters;
 
 namespace Drabezo.TorveNo.BusinessLayer;

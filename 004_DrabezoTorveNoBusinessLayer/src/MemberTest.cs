@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Drabezo.TorveNo.BusinessLayer.Integrations.Tanita;
-using Drabezo.TorveNo.DataLayer.DLMember;
+using static Drabezo.TorveNo.DataLayer.DLMember;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {

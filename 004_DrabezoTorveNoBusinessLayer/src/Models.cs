@@ -1,5 +1,5 @@
 using static Drabezo.TorveNo.BusinessLayer.BusinessModels;
-using Drabezo.TorveNo.DataLayer.DLMember;
+using static Drabezo.TorveNo.DataLayer.DLMember;
 using System;
 using System.Collections.Generic;
 

@@ -1,5 +1,5 @@
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLFitness;
+using static Drabezo.TorveNo.DataLayer.DLFitness;
 using Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters;
 using System.Drawing;
 using System.Drawing.Imaging;

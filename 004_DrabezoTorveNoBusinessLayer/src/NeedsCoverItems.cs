@@ -1,5 +1,5 @@
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLEmployee;
+using static Drabezo.TorveNo.DataLayer.DLEmployee;
 using Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters;
 
 using System.Collections.Generic;

@@ -1,8 +1,7 @@
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLEmployee;
+using static Drabezo.TorveNo.DataLayer.DLEmployee;
 using Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters;
 using Drabezo.TorveNo.DataLayer.Schedule;
-using Drabezo.TorveNo.DataLayer.Schedule.DLScheduleTableAdapters;
 
 using System;
 

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Transactions;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLMemberExtTableAdapters;
 using Drabezo.TorveNo.DataLayer.DLMemberTableAdapters;
 using Microsoft.Data.SqlClient;
 

@@ -4,7 +4,7 @@ using System.Data;
 using System.Linq;
 using Drabezo.TorveNo.BusinessLayer.Automation;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLPlanner;
+using static Drabezo.TorveNo.DataLayer.DLPlanner;
 using Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters;
 
 namespace Drabezo.TorveNo.BusinessLayer

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLBaseDataPrimaryTableAdapters;
 using Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters;
 
 namespace Drabezo.TorveNo.BusinessLayer; 

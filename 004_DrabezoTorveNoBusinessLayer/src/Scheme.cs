@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Drabezo.TorveNo.DataLayer.DLFitness;
+using static Drabezo.TorveNo.DataLayer.DLFitness;
 using Drabezo.TorveNo.DataLayer;
 using Microsoft.Data.SqlClient;
 using Drabezo.TorveNo.BusinessLayer;

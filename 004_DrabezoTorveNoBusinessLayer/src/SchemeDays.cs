@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Drabezo.TorveNo.DataLayer.DLFitness;
+using static Drabezo.TorveNo.DataLayer.DLFitness;
 using Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters;
 using Drabezo.TorveNo.DataLayer;
 using Microsoft.Data.SqlClient;

@@ -6,7 +6,7 @@ using System.Globalization;
 using System.Linq;
 using Microsoft.Data.SqlClient;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLFitness;
+using static Drabezo.TorveNo.DataLayer.DLFitness;
 using Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters;
 
 namespace Drabezo.TorveNo.BusinessLayer

@@ -5,8 +5,8 @@ using System.Data;
 using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Drabezo.TorveNo.DataLayer.DLMember;
-using Drabezo.TorveNo.DataLayer.DLPlanner;
+using static Drabezo.TorveNo.DataLayer.DLMember;
+using static Drabezo.TorveNo.DataLayer.DLPlanner;
 using Microsoft.Data.SqlClient;
 
 namespace Drabezo.TorveNo.BusinessLayer

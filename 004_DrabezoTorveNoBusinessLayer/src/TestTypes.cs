@@ -1,4 +1,4 @@
-using Drabezo.TorveNo.DataLayer.DLMember;
+using static Drabezo.TorveNo.DataLayer.DLMember;
 using Drabezo.TorveNo.DataLayer.DLMemberTableAdapters;
 using Microsoft.Data.SqlClient;
 using System;

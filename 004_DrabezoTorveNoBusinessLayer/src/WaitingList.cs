@@ -1,6 +1,6 @@
 using System.Linq;
 using Drabezo.TorveNo.BusinessLayer.Automation;
-using Drabezo.TorveNo.DataLayer.DLMember;
+using static Drabezo.TorveNo.DataLayer.DLMember;
 using Drabezo.TorveNo.DataLayer.DLMemberTableAdapters;
 
 namespace Drabezo.TorveNo.BusinessLayer

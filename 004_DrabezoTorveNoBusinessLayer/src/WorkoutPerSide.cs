@@ -4,7 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLFitness;
+using static Drabezo.TorveNo.DataLayer.DLFitness;
 using Microsoft.Data.SqlClient;
 
 namespace Drabezo.TorveNo.BusinessLayer

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLFitness;
+using static Drabezo.TorveNo.DataLayer.DLFitness;
 using Microsoft.Data.SqlClient;
 
 namespace Drabezo.TorveNo.BusinessLayer

@@ -614,6 +614,12 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnhourly_wage;
 
+            private global::System.Data.DataColumn columncal_group_id;
+
+            private global::System.Data.DataColumn columnsale_calid;
+
+            private global::System.Data.DataColumn columnset_id;
+
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STEMPRowChangeEventHandler STEMPRowChanging;
 
@@ -632,6 +638,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.TableName = "STEMP";
                 this.BeginInit();
                 this.InitClass();
+                this.InitExtraColumns();
                 this.EndInit();
             }
 
@@ -1566,6 +1573,30 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn cal_group_idColumn {
+                get {
+                    return this.columncal_group_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sale_calidColumn {
+                get {
+                    return this.columnsale_calid;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn set_idColumn {
+                get {
+                    return this.columnset_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -1600,6 +1631,17 @@ namespace Drabezo.TorveNo.DataLayer {
                 STEMPDataTable cln = ((STEMPDataTable)(base.Clone()));
                 cln.InitVars();
                 return cln;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            private void InitExtraColumns() {
+                this.columncal_group_id = new global::System.Data.DataColumn("cal_group_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncal_group_id);
+                this.columnsale_calid = new global::System.Data.DataColumn("sale_calid", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsale_calid);
+                this.columnset_id = new global::System.Data.DataColumn("set_id", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnset_id);
             }
 
         }
@@ -3444,6 +3486,54 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int cal_group_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTEMP.cal_group_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'cal_group_id\' in table \'STEMP\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTEMP.cal_group_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string sale_calid {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTEMP.sale_calidColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sale_calid\' in table \'STEMP\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTEMP.sale_calidColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string set_id {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTEMP.set_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'set_id\' in table \'STEMP\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTEMP.set_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isemp_idNull() {
                 return this.IsNull(this.tableSTEMP.emp_idColumn);
             }
@@ -4808,6 +4898,42 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Sethourly_wageNull() {
                 this[this.tableSTEMP.hourly_wageColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Iscal_group_idNull() {
+                return this.IsNull(this.tableSTEMP.cal_group_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setcal_group_idNull() {
+                this[this.tableSTEMP.cal_group_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issale_calidNull() {
+                return this.IsNull(this.tableSTEMP.sale_calidColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsale_calidNull() {
+                this[this.tableSTEMP.sale_calidColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isset_idNull() {
+                return this.IsNull(this.tableSTEMP.set_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setset_idNull() {
+                this[this.tableSTEMP.set_idColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -8685,6 +8811,13 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STEMPSETTINGSRow FindByemp_idsetting_type(int emp_id, int setting_type) {
+                return ((STEMPSETTINGSRow)(this.Rows.Find(new object[] {
+                            emp_id, setting_type})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public override global::System.Data.DataTable Clone() {
                 STEMPSETTINGSDataTable cln = ((STEMPSETTINGSDataTable)(base.Clone()));
                 cln.InitVars();
@@ -8741,6 +8874,9 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnplanner_settings);
                 this.columnserialize_object = new global::System.Data.DataColumn("serialize_object", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnserialize_object);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnemp_id,
+                            this.columnsetting_type}, true));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -9551,12 +9687,8 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STEMPTASKRow FindBytask_id(int task_id) {
-                foreach (STEMPTASKRow row in this.Rows) {
-                    if ((row.RowState != global::System.Data.DataRowState.Deleted) && object.Equals(row[this.columntask_id], task_id)) {
-                        return row;
-                    }
-                }
-                return null;
+                return ((STEMPTASKRow)(this.Rows.Find(new object[] {
+                            task_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -9668,6 +9800,13 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columncreator);
                 this.columnadd_days = new global::System.Data.DataColumn("add_days", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnadd_days);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columntask_id}, true));
+                this.columntask_id.AutoIncrement = true;
+                this.columntask_id.AutoIncrementSeed = -1;
+                this.columntask_id.AutoIncrementStep = -1;
+                this.columntask_id.AllowDBNull = false;
+                this.columntask_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -10600,6 +10739,10 @@ namespace Drabezo.TorveNo.DataLayer {
         [global::System.Serializable()]
         public partial class STNEEDSCOVERDataTable : global::System.Data.TypedTableBase<STNEEDSCOVERRow> {
 
+            private global::System.Data.DataColumn columnabsence_id;
+
+            private global::System.Data.DataColumn columnitem_type;
+
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STNEEDSCOVERRowChangeEventHandler STNEEDSCOVERRowChanging;
 
@@ -10640,6 +10783,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn absence_idColumn {
+                get {
+                    return this.columnabsence_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn item_typeColumn {
+                get {
+                    return this.columnitem_type;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -10663,6 +10822,13 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STNEEDSCOVERRow FindByabsence_id(int absence_id) {
+                return ((STNEEDSCOVERRow)(this.Rows.Find(new object[] {
+                            absence_id})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public override global::System.Data.DataTable Clone() {
                 STNEEDSCOVERDataTable cln = ((STNEEDSCOVERDataTable)(base.Clone()));
                 cln.InitVars();
@@ -10678,11 +10844,24 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             internal void InitVars() {
+                this.columnabsence_id = base.Columns["absence_id"];
+                this.columnitem_type = base.Columns["item_type"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             private void InitClass() {
+                this.columnabsence_id = new global::System.Data.DataColumn("absence_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnabsence_id);
+                this.columnitem_type = new global::System.Data.DataColumn("item_type", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnitem_type);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnabsence_id}, true));
+                this.columnabsence_id.AutoIncrement = true;
+                this.columnabsence_id.AutoIncrementSeed = -1;
+                this.columnabsence_id.AutoIncrementStep = -1;
+                this.columnabsence_id.AllowDBNull = false;
+                this.columnabsence_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -10759,6 +10938,62 @@ namespace Drabezo.TorveNo.DataLayer {
             internal STNEEDSCOVERRow(global::System.Data.DataRowBuilder rb) : 
                     base(rb) {
                 this.tableSTNEEDSCOVER = ((STNEEDSCOVERDataTable)(this.Table));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int absence_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTNEEDSCOVER.absence_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'absence_id\' in table \'STNEEDSCOVER\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTNEEDSCOVER.absence_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int item_type {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTNEEDSCOVER.item_typeColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'item_type\' in table \'STNEEDSCOVER\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTNEEDSCOVER.item_typeColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isabsence_idNull() {
+                return this.IsNull(this.tableSTNEEDSCOVER.absence_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setabsence_idNull() {
+                this[this.tableSTNEEDSCOVER.absence_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isitem_typeNull() {
+                return this.IsNull(this.tableSTNEEDSCOVER.item_typeColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setitem_typeNull() {
+                this[this.tableSTNEEDSCOVER.item_typeColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -12725,6 +12960,8 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnowner_id;
 
+            private global::System.Data.DataColumn columnemp;
+
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STEMPNOTERowChangeEventHandler STEMPNOTERowChanging;
 
@@ -12821,6 +13058,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn empColumn {
+                get {
+                    return this.columnemp;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -12844,20 +13089,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STEMPNOTERow FindByauthor_id(int author_id) {
-                return ((STEMPNOTERow)(this.Rows.Find(new object[] {
-                            author_id})));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STEMPNOTERow FindBynote_id(int note_id) {
-                foreach (STEMPNOTERow row in this.Rows) {
-                    if ((row.RowState != global::System.Data.DataRowState.Deleted) && object.Equals(row[this.columnnote_id], note_id)) {
-                        return row;
-                    }
-                }
-                return null;
+                return ((STEMPNOTERow)(this.Rows.Find(new object[] {
+                            note_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -12884,6 +13118,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnis_popup = base.Columns["is_popup"];
                 this.columnnote_id = base.Columns["note_id"];
                 this.columnowner_id = base.Columns["owner_id"];
+                this.columnemp = base.Columns["emp"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -12903,13 +13138,15 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnnote_id);
                 this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnowner_id);
+                this.columnemp = new global::System.Data.DataColumn("emp", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnemp);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnauthor_id}, true));
-                this.columnauthor_id.AutoIncrement = true;
-                this.columnauthor_id.AutoIncrementSeed = -1;
-                this.columnauthor_id.AutoIncrementStep = -1;
-                this.columnauthor_id.AllowDBNull = false;
-                this.columnauthor_id.Unique = true;
+                            this.columnnote_id}, true));
+                this.columnnote_id.AutoIncrement = true;
+                this.columnnote_id.AutoIncrementSeed = -1;
+                this.columnnote_id.AutoIncrementStep = -1;
+                this.columnnote_id.AllowDBNull = false;
+                this.columnnote_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -13102,6 +13339,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string emp {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTEMPNOTE.empColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'emp\' in table \'STEMPNOTE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTEMPNOTE.empColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isauthor_idNull() {
                 return this.IsNull(this.tableSTEMPNOTE.author_idColumn);
             }
@@ -13182,6 +13435,18 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setowner_idNull() {
                 this[this.tableSTEMPNOTE.owner_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsempNull() {
+                return this.IsNull(this.tableSTEMPNOTE.empColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetempNull() {
+                this[this.tableSTEMPNOTE.empColumn] = global::System.Convert.DBNull;
             }
 
         }

@@ -19,17 +19,17 @@ namespace Drabezo.TorveNo.DataLayer {
 
         private STMATERIALDataTable tableSTMATERIAL;
 
-        private STMEMBERSCHEMEDataTable tableSTMEMBERSCHEME;
-
         private STMEMBERSCHEMEDAYDataTable tableSTMEMBERSCHEMEDAY;
+
+        private STMEMBERSCHEMEDataTable tableSTMEMBERSCHEME;
 
         private STMEMBERSCHEMEEXERCISEDataTable tableSTMEMBERSCHEMEEXERCISE;
 
         private STMUSCLEDataTable tableSTMUSCLE;
 
-        private STSCHEMEDataTable tableSTSCHEME;
-
         private STSCHEMEDAYDataTable tableSTSCHEMEDAY;
+
+        private STSCHEMEDataTable tableSTSCHEME;
 
         private STSCHEMEEXERCISEDataTable tableSTSCHEMEEXERCISE;
 
@@ -115,9 +115,9 @@ namespace Drabezo.TorveNo.DataLayer {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [global::System.ComponentModel.Browsable(false)]
         [global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Content)]
-        public STMEMBERSCHEMEDataTable STMEMBERSCHEME {
+        public STMEMBERSCHEMEDAYDataTable STMEMBERSCHEMEDAY {
             get {
-                return this.tableSTMEMBERSCHEME;
+                return this.tableSTMEMBERSCHEMEDAY;
             }
         }
 
@@ -125,9 +125,9 @@ namespace Drabezo.TorveNo.DataLayer {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [global::System.ComponentModel.Browsable(false)]
         [global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Content)]
-        public STMEMBERSCHEMEDAYDataTable STMEMBERSCHEMEDAY {
+        public STMEMBERSCHEMEDataTable STMEMBERSCHEME {
             get {
-                return this.tableSTMEMBERSCHEMEDAY;
+                return this.tableSTMEMBERSCHEME;
             }
         }
 
@@ -155,9 +155,9 @@ namespace Drabezo.TorveNo.DataLayer {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [global::System.ComponentModel.Browsable(false)]
         [global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Content)]
-        public STSCHEMEDataTable STSCHEME {
+        public STSCHEMEDAYDataTable STSCHEMEDAY {
             get {
-                return this.tableSTSCHEME;
+                return this.tableSTSCHEMEDAY;
             }
         }
 
@@ -165,9 +165,9 @@ namespace Drabezo.TorveNo.DataLayer {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [global::System.ComponentModel.Browsable(false)]
         [global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Content)]
-        public STSCHEMEDAYDataTable STSCHEMEDAY {
+        public STSCHEMEDataTable STSCHEME {
             get {
-                return this.tableSTSCHEMEDAY;
+                return this.tableSTSCHEME;
             }
         }
 
@@ -284,16 +284,16 @@ namespace Drabezo.TorveNo.DataLayer {
                     this.tableSTMATERIAL.InitVars();
                 }
             }
-            this.tableSTMEMBERSCHEME = ((STMEMBERSCHEMEDataTable)(base.Tables["STMEMBERSCHEME"]));
-            if ((initTable == true)) {
-                if ((this.tableSTMEMBERSCHEME != null)) {
-                    this.tableSTMEMBERSCHEME.InitVars();
-                }
-            }
             this.tableSTMEMBERSCHEMEDAY = ((STMEMBERSCHEMEDAYDataTable)(base.Tables["STMEMBERSCHEMEDAY"]));
             if ((initTable == true)) {
                 if ((this.tableSTMEMBERSCHEMEDAY != null)) {
                     this.tableSTMEMBERSCHEMEDAY.InitVars();
+                }
+            }
+            this.tableSTMEMBERSCHEME = ((STMEMBERSCHEMEDataTable)(base.Tables["STMEMBERSCHEME"]));
+            if ((initTable == true)) {
+                if ((this.tableSTMEMBERSCHEME != null)) {
+                    this.tableSTMEMBERSCHEME.InitVars();
                 }
             }
             this.tableSTMEMBERSCHEMEEXERCISE = ((STMEMBERSCHEMEEXERCISEDataTable)(base.Tables["STMEMBERSCHEMEEXERCISE"]));
@@ -308,16 +308,16 @@ namespace Drabezo.TorveNo.DataLayer {
                     this.tableSTMUSCLE.InitVars();
                 }
             }
-            this.tableSTSCHEME = ((STSCHEMEDataTable)(base.Tables["STSCHEME"]));
-            if ((initTable == true)) {
-                if ((this.tableSTSCHEME != null)) {
-                    this.tableSTSCHEME.InitVars();
-                }
-            }
             this.tableSTSCHEMEDAY = ((STSCHEMEDAYDataTable)(base.Tables["STSCHEMEDAY"]));
             if ((initTable == true)) {
                 if ((this.tableSTSCHEMEDAY != null)) {
                     this.tableSTSCHEMEDAY.InitVars();
+                }
+            }
+            this.tableSTSCHEME = ((STSCHEMEDataTable)(base.Tables["STSCHEME"]));
+            if ((initTable == true)) {
+                if ((this.tableSTSCHEME != null)) {
+                    this.tableSTSCHEME.InitVars();
                 }
             }
             this.tableSTSCHEMEEXERCISE = ((STSCHEMEEXERCISEDataTable)(base.Tables["STSCHEMEEXERCISE"]));
@@ -378,18 +378,18 @@ namespace Drabezo.TorveNo.DataLayer {
             base.Tables.Add(this.tableSTEXERCISEPICTURE);
             this.tableSTMATERIAL = new STMATERIALDataTable();
             base.Tables.Add(this.tableSTMATERIAL);
-            this.tableSTMEMBERSCHEME = new STMEMBERSCHEMEDataTable();
-            base.Tables.Add(this.tableSTMEMBERSCHEME);
             this.tableSTMEMBERSCHEMEDAY = new STMEMBERSCHEMEDAYDataTable();
             base.Tables.Add(this.tableSTMEMBERSCHEMEDAY);
+            this.tableSTMEMBERSCHEME = new STMEMBERSCHEMEDataTable();
+            base.Tables.Add(this.tableSTMEMBERSCHEME);
             this.tableSTMEMBERSCHEMEEXERCISE = new STMEMBERSCHEMEEXERCISEDataTable();
             base.Tables.Add(this.tableSTMEMBERSCHEMEEXERCISE);
             this.tableSTMUSCLE = new STMUSCLEDataTable();
             base.Tables.Add(this.tableSTMUSCLE);
-            this.tableSTSCHEME = new STSCHEMEDataTable();
-            base.Tables.Add(this.tableSTSCHEME);
             this.tableSTSCHEMEDAY = new STSCHEMEDAYDataTable();
             base.Tables.Add(this.tableSTSCHEMEDAY);
+            this.tableSTSCHEME = new STSCHEMEDataTable();
+            base.Tables.Add(this.tableSTSCHEME);
             this.tableSTSCHEMEEXERCISE = new STSCHEMEEXERCISEDataTable();
             base.Tables.Add(this.tableSTSCHEMEEXERCISE);
             this.tableSTSCHEMEGROUP = new STSCHEMEGROUPDataTable();
@@ -423,10 +423,10 @@ namespace Drabezo.TorveNo.DataLayer {
         public delegate void STMATERIALRowChangeEventHandler(object sender, STMATERIALRowChangeEvent e);
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public delegate void STMEMBERSCHEMERowChangeEventHandler(object sender, STMEMBERSCHEMERowChangeEvent e);
+        public delegate void STMEMBERSCHEMEDAYRowChangeEventHandler(object sender, STMEMBERSCHEMEDAYRowChangeEvent e);
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public delegate void STMEMBERSCHEMEDAYRowChangeEventHandler(object sender, STMEMBERSCHEMEDAYRowChangeEvent e);
+        public delegate void STMEMBERSCHEMERowChangeEventHandler(object sender, STMEMBERSCHEMERowChangeEvent e);
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public delegate void STMEMBERSCHEMEEXERCISERowChangeEventHandler(object sender, STMEMBERSCHEMEEXERCISERowChangeEvent e);
@@ -435,10 +435,10 @@ namespace Drabezo.TorveNo.DataLayer {
         public delegate void STMUSCLERowChangeEventHandler(object sender, STMUSCLERowChangeEvent e);
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public delegate void STSCHEMERowChangeEventHandler(object sender, STSCHEMERowChangeEvent e);
+        public delegate void STSCHEMEDAYRowChangeEventHandler(object sender, STSCHEMEDAYRowChangeEvent e);
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public delegate void STSCHEMEDAYRowChangeEventHandler(object sender, STSCHEMEDAYRowChangeEvent e);
+        public delegate void STSCHEMERowChangeEventHandler(object sender, STSCHEMERowChangeEvent e);
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public delegate void STSCHEMEEXERCISERowChangeEventHandler(object sender, STSCHEMEEXERCISERowChangeEvent e);
@@ -1216,6 +1216,8 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columngroup_id;
 
+            private global::System.Data.DataColumn columnexercise_id;
+
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STEXERCISEGROUPRowChangeEventHandler STEXERCISEGROUPRowChanging;
 
@@ -1264,6 +1266,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn exercise_idColumn {
+                get {
+                    return this.columnexercise_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -1283,6 +1293,13 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void AddSTEXERCISEGROUPRow(STEXERCISEGROUPRow row) {
                 this.Rows.Add(row);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STEXERCISEGROUPRow FindBygroup_idexercise_id(int group_id, int exercise_id) {
+                return ((STEXERCISEGROUPRow)(this.Rows.Find(new object[] {
+                            group_id, exercise_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -1310,6 +1327,7 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             internal void InitVars() {
                 this.columngroup_id = base.Columns["group_id"];
+                this.columnexercise_id = base.Columns["exercise_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -1317,13 +1335,11 @@ namespace Drabezo.TorveNo.DataLayer {
             private void InitClass() {
                 this.columngroup_id = new global::System.Data.DataColumn("group_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columngroup_id);
+                this.columnexercise_id = new global::System.Data.DataColumn("exercise_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnexercise_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columngroup_id}, true));
-                this.columngroup_id.AutoIncrement = true;
-                this.columngroup_id.AutoIncrementSeed = -1;
-                this.columngroup_id.AutoIncrementStep = -1;
-                this.columngroup_id.AllowDBNull = false;
-                this.columngroup_id.Unique = true;
+                            this.columngroup_id,
+                            this.columnexercise_id}, true));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -1420,6 +1436,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int exercise_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTEXERCISEGROUP.exercise_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'exercise_id\' in table \'STEXERCISEGROUP\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTEXERCISEGROUP.exercise_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isgroup_idNull() {
                 return this.IsNull(this.tableSTEXERCISEGROUP.group_idColumn);
             }
@@ -1428,6 +1460,18 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setgroup_idNull() {
                 this[this.tableSTEXERCISEGROUP.group_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isexercise_idNull() {
+                return this.IsNull(this.tableSTEXERCISEGROUP.exercise_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setexercise_idNull() {
+                this[this.tableSTEXERCISEGROUP.exercise_idColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -1555,6 +1599,13 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STEXERCISEMATERIALRow FindBymaterial_idexercise_id(int material_id, int exercise_id) {
+                return ((STEXERCISEMATERIALRow)(this.Rows.Find(new object[] {
+                            material_id, exercise_id})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STEXERCISEMATERIALRow FindByexercise_id(int exercise_id) {
                 return ((STEXERCISEMATERIALRow)(this.Rows.Find(new object[] {
                             exercise_id})));
@@ -1589,12 +1640,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnmaterial_id = new global::System.Data.DataColumn("material_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnmaterial_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnmaterial_id,
                             this.columnexercise_id}, true));
-                this.columnexercise_id.AutoIncrement = true;
-                this.columnexercise_id.AutoIncrementSeed = -1;
-                this.columnexercise_id.AutoIncrementStep = -1;
-                this.columnexercise_id.AllowDBNull = false;
-                this.columnexercise_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -1773,6 +1820,8 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnmuscle_id;
 
+            private global::System.Data.DataColumn columnexercise_id;
+
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STEXERCISEMUSCLERowChangeEventHandler STEXERCISEMUSCLERowChanging;
 
@@ -1821,6 +1870,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn exercise_idColumn {
+                get {
+                    return this.columnexercise_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -1840,6 +1897,13 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void AddSTEXERCISEMUSCLERow(STEXERCISEMUSCLERow row) {
                 this.Rows.Add(row);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STEXERCISEMUSCLERow FindBymuscle_idexercise_id(int muscle_id, int exercise_id) {
+                return ((STEXERCISEMUSCLERow)(this.Rows.Find(new object[] {
+                            muscle_id, exercise_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -1867,6 +1931,7 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             internal void InitVars() {
                 this.columnmuscle_id = base.Columns["muscle_id"];
+                this.columnexercise_id = base.Columns["exercise_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -1874,13 +1939,11 @@ namespace Drabezo.TorveNo.DataLayer {
             private void InitClass() {
                 this.columnmuscle_id = new global::System.Data.DataColumn("muscle_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnmuscle_id);
+                this.columnexercise_id = new global::System.Data.DataColumn("exercise_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnexercise_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnmuscle_id}, true));
-                this.columnmuscle_id.AutoIncrement = true;
-                this.columnmuscle_id.AutoIncrementSeed = -1;
-                this.columnmuscle_id.AutoIncrementStep = -1;
-                this.columnmuscle_id.AllowDBNull = false;
-                this.columnmuscle_id.Unique = true;
+                            this.columnmuscle_id,
+                            this.columnexercise_id}, true));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -1977,6 +2040,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int exercise_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTEXERCISEMUSCLE.exercise_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'exercise_id\' in table \'STEXERCISEMUSCLE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTEXERCISEMUSCLE.exercise_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Ismuscle_idNull() {
                 return this.IsNull(this.tableSTEXERCISEMUSCLE.muscle_idColumn);
             }
@@ -1985,6 +2064,18 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setmuscle_idNull() {
                 this[this.tableSTEXERCISEMUSCLE.muscle_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isexercise_idNull() {
+                return this.IsNull(this.tableSTEXERCISEMUSCLE.exercise_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setexercise_idNull() {
+                this[this.tableSTEXERCISEMUSCLE.exercise_idColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -2152,6 +2243,13 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STEXERCISEPICTURERow FindByexercise_idsequence_no(int exercise_id, int sequence_no) {
+                return ((STEXERCISEPICTURERow)(this.Rows.Find(new object[] {
+                            exercise_id, sequence_no})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STEXERCISEPICTURERow FindBysequence_no(int sequence_no) {
                 return ((STEXERCISEPICTURERow)(this.Rows.Find(new object[] {
                             sequence_no})));
@@ -2198,12 +2296,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnsequence = new global::System.Data.DataColumn("sequence", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsequence);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnexercise_id,
                             this.columnsequence_no}, true));
-                this.columnsequence_no.AutoIncrement = true;
-                this.columnsequence_no.AutoIncrementSeed = -1;
-                this.columnsequence_no.AutoIncrementStep = -1;
-                this.columnsequence_no.AllowDBNull = false;
-                this.columnsequence_no.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -2912,1248 +3006,6 @@ namespace Drabezo.TorveNo.DataLayer {
         ///Represents the strongly named DataTable class.
         ///</summary>
         [global::System.Serializable()]
-        public partial class STMEMBERSCHEMEDataTable : global::System.Data.TypedTableBase<STMEMBERSCHEMERow> {
-
-            private global::System.Data.DataColumn columncreated_by;
-
-            private global::System.Data.DataColumn columncreated_on;
-
-            private global::System.Data.DataColumn columndescription;
-
-            private global::System.Data.DataColumn columnmember_id;
-
-            private global::System.Data.DataColumn columnvalid_from;
-
-            private global::System.Data.DataColumn columnduration_minutes;
-
-            private global::System.Data.DataColumn columnfriday;
-
-            private global::System.Data.DataColumn columngroup_id;
-
-            private global::System.Data.DataColumn columnlevel;
-
-            private global::System.Data.DataColumn columnmemberscheme_id;
-
-            private global::System.Data.DataColumn columnmonday;
-
-            private global::System.Data.DataColumn columnnote;
-
-            private global::System.Data.DataColumn columnsaturday;
-
-            private global::System.Data.DataColumn columnsunday;
-
-            private global::System.Data.DataColumn columntemplate_id;
-
-            private global::System.Data.DataColumn columnthursday;
-
-            private global::System.Data.DataColumn columntuesday;
-
-            private global::System.Data.DataColumn columnwednesday;
-
-            private global::System.Data.DataColumn columndate;
-
-            private global::System.Data.DataColumn columnvalid_until;
-
-            private global::System.Data.DataColumn columnscheme_layout_type;
-
-            private global::System.Data.DataColumn columnemp_id;
-
-            private global::System.Data.DataColumn columnisweeks_null;
-
-            private global::System.Data.DataColumn columnisprogression_null;
-
-            private global::System.Data.DataColumn columnissource_scheme_id_null;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STMEMBERSCHEMERowChangeEventHandler STMEMBERSCHEMERowChanging;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STMEMBERSCHEMERowChangeEventHandler STMEMBERSCHEMERowChanged;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STMEMBERSCHEMERowChangeEventHandler STMEMBERSCHEMERowDeleting;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STMEMBERSCHEMERowChangeEventHandler STMEMBERSCHEMERowDeleted;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STMEMBERSCHEMEDataTable() {
-                this.TableName = "STMEMBERSCHEME";
-                this.BeginInit();
-                this.InitClass();
-                this.EndInit();
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal STMEMBERSCHEMEDataTable(global::System.Data.DataTable table) {
-                this.TableName = table.TableName;
-                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
-                    this.CaseSensitive = table.CaseSensitive;
-                }
-                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
-                    this.Locale = table.Locale;
-                }
-                if ((table.Namespace != table.DataSet.Namespace)) {
-                    this.Namespace = table.Namespace;
-                }
-                this.Prefix = table.Prefix;
-                this.MinimumCapacity = table.MinimumCapacity;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn created_byColumn {
-                get {
-                    return this.columncreated_by;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn created_onColumn {
-                get {
-                    return this.columncreated_on;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn descriptionColumn {
-                get {
-                    return this.columndescription;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn member_idColumn {
-                get {
-                    return this.columnmember_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn valid_fromColumn {
-                get {
-                    return this.columnvalid_from;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn duration_minutesColumn {
-                get {
-                    return this.columnduration_minutes;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn fridayColumn {
-                get {
-                    return this.columnfriday;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn group_idColumn {
-                get {
-                    return this.columngroup_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn levelColumn {
-                get {
-                    return this.columnlevel;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn memberscheme_idColumn {
-                get {
-                    return this.columnmemberscheme_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn mondayColumn {
-                get {
-                    return this.columnmonday;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn noteColumn {
-                get {
-                    return this.columnnote;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn saturdayColumn {
-                get {
-                    return this.columnsaturday;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sundayColumn {
-                get {
-                    return this.columnsunday;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn template_idColumn {
-                get {
-                    return this.columntemplate_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn thursdayColumn {
-                get {
-                    return this.columnthursday;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn tuesdayColumn {
-                get {
-                    return this.columntuesday;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn wednesdayColumn {
-                get {
-                    return this.columnwednesday;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn dateColumn {
-                get {
-                    return this.columndate;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn valid_untilColumn {
-                get {
-                    return this.columnvalid_until;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn scheme_layout_typeColumn {
-                get {
-                    return this.columnscheme_layout_type;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn emp_idColumn {
-                get {
-                    return this.columnemp_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn isweeks_nullColumn {
-                get {
-                    return this.columnisweeks_null;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn isprogression_nullColumn {
-                get {
-                    return this.columnisprogression_null;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn issource_scheme_id_nullColumn {
-                get {
-                    return this.columnissource_scheme_id_null;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            [global::System.ComponentModel.Browsable(false)]
-            public int Count {
-                get {
-                    return this.Rows.Count;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STMEMBERSCHEMERow this[int index] {
-                get {
-                    return ((STMEMBERSCHEMERow)(this.Rows[index]));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void AddSTMEMBERSCHEMERow(STMEMBERSCHEMERow row) {
-                this.Rows.Add(row);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STMEMBERSCHEMERow FindBymemberscheme_id(int memberscheme_id) {
-                return ((STMEMBERSCHEMERow)(this.Rows.Find(new object[] {
-                            memberscheme_id})));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public override global::System.Data.DataTable Clone() {
-                STMEMBERSCHEMEDataTable cln = ((STMEMBERSCHEMEDataTable)(base.Clone()));
-                cln.InitVars();
-                return cln;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Data.DataTable CreateInstance() {
-                return new STMEMBERSCHEMEDataTable();
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal void InitVars() {
-                this.columncreated_by = base.Columns["created_by"];
-                this.columncreated_on = base.Columns["created_on"];
-                this.columndescription = base.Columns["description"];
-                this.columnmember_id = base.Columns["member_id"];
-                this.columnvalid_from = base.Columns["valid_from"];
-                this.columnduration_minutes = base.Columns["duration_minutes"];
-                this.columnfriday = base.Columns["friday"];
-                this.columngroup_id = base.Columns["group_id"];
-                this.columnlevel = base.Columns["level"];
-                this.columnmemberscheme_id = base.Columns["memberscheme_id"];
-                this.columnmonday = base.Columns["monday"];
-                this.columnnote = base.Columns["note"];
-                this.columnsaturday = base.Columns["saturday"];
-                this.columnsunday = base.Columns["sunday"];
-                this.columntemplate_id = base.Columns["template_id"];
-                this.columnthursday = base.Columns["thursday"];
-                this.columntuesday = base.Columns["tuesday"];
-                this.columnwednesday = base.Columns["wednesday"];
-                this.columndate = base.Columns["date"];
-                this.columnvalid_until = base.Columns["valid_until"];
-                this.columnscheme_layout_type = base.Columns["scheme_layout_type"];
-                this.columnemp_id = base.Columns["emp_id"];
-                this.columnisweeks_null = base.Columns["isweeks_null"];
-                this.columnisprogression_null = base.Columns["isprogression_null"];
-                this.columnissource_scheme_id_null = base.Columns["issource_scheme_id_null"];
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            private void InitClass() {
-                this.columncreated_by = new global::System.Data.DataColumn("created_by", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncreated_by);
-                this.columncreated_on = new global::System.Data.DataColumn("created_on", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncreated_on);
-                this.columndescription = new global::System.Data.DataColumn("description", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columndescription);
-                this.columnmember_id = new global::System.Data.DataColumn("member_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmember_id);
-                this.columnvalid_from = new global::System.Data.DataColumn("valid_from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnvalid_from);
-                this.columnduration_minutes = new global::System.Data.DataColumn("duration_minutes", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnduration_minutes);
-                this.columnfriday = new global::System.Data.DataColumn("friday", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfriday);
-                this.columngroup_id = new global::System.Data.DataColumn("group_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columngroup_id);
-                this.columnlevel = new global::System.Data.DataColumn("level", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnlevel);
-                this.columnmemberscheme_id = new global::System.Data.DataColumn("memberscheme_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmemberscheme_id);
-                this.columnmonday = new global::System.Data.DataColumn("monday", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmonday);
-                this.columnnote = new global::System.Data.DataColumn("note", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnote);
-                this.columnsaturday = new global::System.Data.DataColumn("saturday", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsaturday);
-                this.columnsunday = new global::System.Data.DataColumn("sunday", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsunday);
-                this.columntemplate_id = new global::System.Data.DataColumn("template_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntemplate_id);
-                this.columnthursday = new global::System.Data.DataColumn("thursday", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnthursday);
-                this.columntuesday = new global::System.Data.DataColumn("tuesday", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntuesday);
-                this.columnwednesday = new global::System.Data.DataColumn("wednesday", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnwednesday);
-                this.columndate = new global::System.Data.DataColumn("date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columndate);
-                this.columnvalid_until = new global::System.Data.DataColumn("valid_until", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnvalid_until);
-                this.columnscheme_layout_type = new global::System.Data.DataColumn("scheme_layout_type", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnscheme_layout_type);
-                this.columnemp_id = new global::System.Data.DataColumn("emp_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemp_id);
-                this.columnisweeks_null = new global::System.Data.DataColumn("isweeks_null", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnisweeks_null);
-                this.columnisprogression_null = new global::System.Data.DataColumn("isprogression_null", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnisprogression_null);
-                this.columnissource_scheme_id_null = new global::System.Data.DataColumn("issource_scheme_id_null", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnissource_scheme_id_null);
-                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnmemberscheme_id}, true));
-                this.columnmemberscheme_id.AutoIncrement = true;
-                this.columnmemberscheme_id.AutoIncrementSeed = -1;
-                this.columnmemberscheme_id.AutoIncrementStep = -1;
-                this.columnmemberscheme_id.AllowDBNull = false;
-                this.columnmemberscheme_id.Unique = true;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STMEMBERSCHEMERow NewSTMEMBERSCHEMERow() {
-                return ((STMEMBERSCHEMERow)(this.NewRow()));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Data.DataRow NewRowFromBuilder(global::System.Data.DataRowBuilder builder) {
-                return new STMEMBERSCHEMERow(builder);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Type GetRowType() {
-                return typeof(STMEMBERSCHEMERow);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowChanged(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanged(e);
-                if ((this.STMEMBERSCHEMERowChanged != null)) {
-                    this.STMEMBERSCHEMERowChanged(this, new STMEMBERSCHEMERowChangeEvent(((STMEMBERSCHEMERow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowChanging(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanging(e);
-                if ((this.STMEMBERSCHEMERowChanging != null)) {
-                    this.STMEMBERSCHEMERowChanging(this, new STMEMBERSCHEMERowChangeEvent(((STMEMBERSCHEMERow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowDeleted(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleted(e);
-                if ((this.STMEMBERSCHEMERowDeleted != null)) {
-                    this.STMEMBERSCHEMERowDeleted(this, new STMEMBERSCHEMERowChangeEvent(((STMEMBERSCHEMERow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowDeleting(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleting(e);
-                if ((this.STMEMBERSCHEMERowDeleting != null)) {
-                    this.STMEMBERSCHEMERowDeleting(this, new STMEMBERSCHEMERowChangeEvent(((STMEMBERSCHEMERow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void RemoveSTMEMBERSCHEMERow(STMEMBERSCHEMERow row) {
-                this.Rows.Remove(row);
-            }
-
-        }
-
-        /// <summary>
-        ///Represents strongly named DataRow class.
-        ///</summary>
-        public partial class STMEMBERSCHEMERow : global::System.Data.DataRow {
-
-            private STMEMBERSCHEMEDataTable tableSTMEMBERSCHEME;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal STMEMBERSCHEMERow(global::System.Data.DataRowBuilder rb) : 
-                    base(rb) {
-                this.tableSTMEMBERSCHEME = ((STMEMBERSCHEMEDataTable)(this.Table));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string created_by {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEME.created_byColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'created_by\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.created_byColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime created_on {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSCHEME.created_onColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'created_on\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.created_onColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string description {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEME.descriptionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'description\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.descriptionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int member_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEME.member_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'member_id\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.member_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime valid_from {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSCHEME.valid_fromColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'valid_from\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.valid_fromColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int duration_minutes {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEME.duration_minutesColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'duration_minutes\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.duration_minutesColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool friday {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTMEMBERSCHEME.fridayColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'friday\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.fridayColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int group_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEME.group_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'group_id\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.group_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int level {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEME.levelColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'level\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.levelColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int memberscheme_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEME.memberscheme_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'memberscheme_id\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.memberscheme_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool monday {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTMEMBERSCHEME.mondayColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'monday\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.mondayColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string note {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEME.noteColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'note\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.noteColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool saturday {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTMEMBERSCHEME.saturdayColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'saturday\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.saturdayColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool sunday {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTMEMBERSCHEME.sundayColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sunday\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.sundayColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int template_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEME.template_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'template_id\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.template_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool thursday {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTMEMBERSCHEME.thursdayColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'thursday\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.thursdayColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool tuesday {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTMEMBERSCHEME.tuesdayColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'tuesday\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.tuesdayColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool wednesday {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTMEMBERSCHEME.wednesdayColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'wednesday\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.wednesdayColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSCHEME.dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'date\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime valid_until {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSCHEME.valid_untilColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'valid_until\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.valid_untilColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int scheme_layout_type {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEME.scheme_layout_typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'scheme_layout_type\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.scheme_layout_typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int emp_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEME.emp_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'emp_id\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.emp_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int isweeks_null {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEME.isweeks_nullColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'isweeks_null\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.isweeks_nullColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string isprogression_null {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEME.isprogression_nullColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'isprogression_null\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.isprogression_nullColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int issource_scheme_id_null {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEME.issource_scheme_id_nullColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'issource_scheme_id_null\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.issource_scheme_id_nullColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_byNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.created_byColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_byNull() {
-                this[this.tableSTMEMBERSCHEME.created_byColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_onNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.created_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_onNull() {
-                this[this.tableSTMEMBERSCHEME.created_onColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdescriptionNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.descriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdescriptionNull() {
-                this[this.tableSTMEMBERSCHEME.descriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_idNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_idNull() {
-                this[this.tableSTMEMBERSCHEME.member_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isvalid_fromNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.valid_fromColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setvalid_fromNull() {
-                this[this.tableSTMEMBERSCHEME.valid_fromColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isduration_minutesNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.duration_minutesColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setduration_minutesNull() {
-                this[this.tableSTMEMBERSCHEME.duration_minutesColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsfridayNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.fridayColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetfridayNull() {
-                this[this.tableSTMEMBERSCHEME.fridayColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isgroup_idNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.group_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setgroup_idNull() {
-                this[this.tableSTMEMBERSCHEME.group_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IslevelNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.levelColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetlevelNull() {
-                this[this.tableSTMEMBERSCHEME.levelColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismemberscheme_idNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.memberscheme_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmemberscheme_idNull() {
-                this[this.tableSTMEMBERSCHEME.memberscheme_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsmondayNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.mondayColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetmondayNull() {
-                this[this.tableSTMEMBERSCHEME.mondayColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsnoteNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.noteColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetnoteNull() {
-                this[this.tableSTMEMBERSCHEME.noteColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IssaturdayNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.saturdayColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetsaturdayNull() {
-                this[this.tableSTMEMBERSCHEME.saturdayColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IssundayNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.sundayColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetsundayNull() {
-                this[this.tableSTMEMBERSCHEME.sundayColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istemplate_idNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.template_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settemplate_idNull() {
-                this[this.tableSTMEMBERSCHEME.template_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsthursdayNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.thursdayColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetthursdayNull() {
-                this[this.tableSTMEMBERSCHEME.thursdayColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstuesdayNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.tuesdayColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettuesdayNull() {
-                this[this.tableSTMEMBERSCHEME.tuesdayColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IswednesdayNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.wednesdayColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetwednesdayNull() {
-                this[this.tableSTMEMBERSCHEME.wednesdayColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdateNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdateNull() {
-                this[this.tableSTMEMBERSCHEME.dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isvalid_untilNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.valid_untilColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setvalid_untilNull() {
-                this[this.tableSTMEMBERSCHEME.valid_untilColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isscheme_layout_typeNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.scheme_layout_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setscheme_layout_typeNull() {
-                this[this.tableSTMEMBERSCHEME.scheme_layout_typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isemp_idNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.emp_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setemp_idNull() {
-                this[this.tableSTMEMBERSCHEME.emp_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isisweeks_nullNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.isweeks_nullColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setisweeks_nullNull() {
-                this[this.tableSTMEMBERSCHEME.isweeks_nullColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isisprogression_nullNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.isprogression_nullColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setisprogression_nullNull() {
-                this[this.tableSTMEMBERSCHEME.isprogression_nullColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isissource_scheme_id_nullNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.issource_scheme_id_nullColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setissource_scheme_id_nullNull() {
-                this[this.tableSTMEMBERSCHEME.issource_scheme_id_nullColumn] = global::System.Convert.DBNull;
-            }
-
-        }
-
-        /// <summary>
-        ///Row event argument class
-        ///</summary>
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public class STMEMBERSCHEMERowChangeEvent : global::System.EventArgs {
-
-            private STMEMBERSCHEMERow eventRow;
-
-            private global::System.Data.DataRowAction eventAction;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STMEMBERSCHEMERowChangeEvent(STMEMBERSCHEMERow row, global::System.Data.DataRowAction action) {
-                this.eventRow = row;
-                this.eventAction = action;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STMEMBERSCHEMERow Row {
-                get {
-                    return this.eventRow;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataRowAction Action {
-                get {
-                    return this.eventAction;
-                }
-            }
-        }
-
-        /// <summary>
-        ///Represents the strongly named DataTable class.
-        ///</summary>
-        [global::System.Serializable()]
         public partial class STMEMBERSCHEMEDAYDataTable : global::System.Data.TypedTableBase<STMEMBERSCHEMEDAYRow> {
 
             private global::System.Data.DataColumn columndescription;
@@ -4599,6 +3451,1699 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STMEMBERSCHEMEDAYRow Row {
+                get {
+                    return this.eventRow;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataRowAction Action {
+                get {
+                    return this.eventAction;
+                }
+            }
+        }
+
+        /// <summary>
+        ///Represents the strongly named DataTable class.
+        ///</summary>
+        [global::System.Serializable()]
+        public partial class STMEMBERSCHEMEDataTable : global::System.Data.TypedTableBase<STMEMBERSCHEMERow> {
+
+            private global::System.Data.DataColumn columncreated_by;
+
+            private global::System.Data.DataColumn columncreated_on;
+
+            private global::System.Data.DataColumn columndescription;
+
+            private global::System.Data.DataColumn columnmember_id;
+
+            private global::System.Data.DataColumn columnvalid_from;
+
+            private global::System.Data.DataColumn columnduration_minutes;
+
+            private global::System.Data.DataColumn columnfriday;
+
+            private global::System.Data.DataColumn columngroup_id;
+
+            private global::System.Data.DataColumn columnlevel;
+
+            private global::System.Data.DataColumn columnmemberscheme_id;
+
+            private global::System.Data.DataColumn columnmonday;
+
+            private global::System.Data.DataColumn columnnote;
+
+            private global::System.Data.DataColumn columnsaturday;
+
+            private global::System.Data.DataColumn columnsunday;
+
+            private global::System.Data.DataColumn columntemplate_id;
+
+            private global::System.Data.DataColumn columnthursday;
+
+            private global::System.Data.DataColumn columntuesday;
+
+            private global::System.Data.DataColumn columnwednesday;
+
+            private global::System.Data.DataColumn columnarchived;
+
+            private global::System.Data.DataColumn columnlast_modified_on;
+
+            private global::System.Data.DataColumn columnlock_emp_id;
+
+            private global::System.Data.DataColumn columnlock_expires_on;
+
+            private global::System.Data.DataColumn columnprogression;
+
+            private global::System.Data.DataColumn columnprogression_applied_on;
+
+            private global::System.Data.DataColumn columnprogression_week_applied;
+
+            private global::System.Data.DataColumn columnsource_scheme_id;
+
+            private global::System.Data.DataColumn columnversion;
+
+            private global::System.Data.DataColumn columnweeks;
+
+            private global::System.Data.DataColumn columndate;
+
+            private global::System.Data.DataColumn columnvalid_until;
+
+            private global::System.Data.DataColumn columnscheme_layout_type;
+
+            private global::System.Data.DataColumn columnemp_id;
+
+            private global::System.Data.DataColumn columnisweeks_null;
+
+            private global::System.Data.DataColumn columnisprogression_null;
+
+            private global::System.Data.DataColumn columnissource_scheme_id_null;
+
+            private global::System.Data.DataColumn columnmember_id_active;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STMEMBERSCHEMERowChangeEventHandler STMEMBERSCHEMERowChanging;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STMEMBERSCHEMERowChangeEventHandler STMEMBERSCHEMERowChanged;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STMEMBERSCHEMERowChangeEventHandler STMEMBERSCHEMERowDeleting;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STMEMBERSCHEMERowChangeEventHandler STMEMBERSCHEMERowDeleted;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STMEMBERSCHEMEDataTable() {
+                this.TableName = "STMEMBERSCHEME";
+                this.BeginInit();
+                this.InitClass();
+                this.EndInit();
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal STMEMBERSCHEMEDataTable(global::System.Data.DataTable table) {
+                this.TableName = table.TableName;
+                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
+                    this.CaseSensitive = table.CaseSensitive;
+                }
+                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
+                    this.Locale = table.Locale;
+                }
+                if ((table.Namespace != table.DataSet.Namespace)) {
+                    this.Namespace = table.Namespace;
+                }
+                this.Prefix = table.Prefix;
+                this.MinimumCapacity = table.MinimumCapacity;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn created_byColumn {
+                get {
+                    return this.columncreated_by;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn created_onColumn {
+                get {
+                    return this.columncreated_on;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn descriptionColumn {
+                get {
+                    return this.columndescription;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn member_idColumn {
+                get {
+                    return this.columnmember_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn valid_fromColumn {
+                get {
+                    return this.columnvalid_from;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn duration_minutesColumn {
+                get {
+                    return this.columnduration_minutes;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn fridayColumn {
+                get {
+                    return this.columnfriday;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn group_idColumn {
+                get {
+                    return this.columngroup_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn levelColumn {
+                get {
+                    return this.columnlevel;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn memberscheme_idColumn {
+                get {
+                    return this.columnmemberscheme_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn mondayColumn {
+                get {
+                    return this.columnmonday;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn noteColumn {
+                get {
+                    return this.columnnote;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn saturdayColumn {
+                get {
+                    return this.columnsaturday;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sundayColumn {
+                get {
+                    return this.columnsunday;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn template_idColumn {
+                get {
+                    return this.columntemplate_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn thursdayColumn {
+                get {
+                    return this.columnthursday;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn tuesdayColumn {
+                get {
+                    return this.columntuesday;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn wednesdayColumn {
+                get {
+                    return this.columnwednesday;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn archivedColumn {
+                get {
+                    return this.columnarchived;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn last_modified_onColumn {
+                get {
+                    return this.columnlast_modified_on;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn lock_emp_idColumn {
+                get {
+                    return this.columnlock_emp_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn lock_expires_onColumn {
+                get {
+                    return this.columnlock_expires_on;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn progressionColumn {
+                get {
+                    return this.columnprogression;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn progression_applied_onColumn {
+                get {
+                    return this.columnprogression_applied_on;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn progression_week_appliedColumn {
+                get {
+                    return this.columnprogression_week_applied;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn source_scheme_idColumn {
+                get {
+                    return this.columnsource_scheme_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn versionColumn {
+                get {
+                    return this.columnversion;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weeksColumn {
+                get {
+                    return this.columnweeks;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn dateColumn {
+                get {
+                    return this.columndate;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn valid_untilColumn {
+                get {
+                    return this.columnvalid_until;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn scheme_layout_typeColumn {
+                get {
+                    return this.columnscheme_layout_type;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn emp_idColumn {
+                get {
+                    return this.columnemp_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn isweeks_nullColumn {
+                get {
+                    return this.columnisweeks_null;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn isprogression_nullColumn {
+                get {
+                    return this.columnisprogression_null;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn issource_scheme_id_nullColumn {
+                get {
+                    return this.columnissource_scheme_id_null;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn member_id_activeColumn {
+                get {
+                    return this.columnmember_id_active;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            [global::System.ComponentModel.Browsable(false)]
+            public int Count {
+                get {
+                    return this.Rows.Count;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STMEMBERSCHEMERow this[int index] {
+                get {
+                    return ((STMEMBERSCHEMERow)(this.Rows[index]));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void AddSTMEMBERSCHEMERow(STMEMBERSCHEMERow row) {
+                this.Rows.Add(row);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STMEMBERSCHEMERow FindBymemberscheme_id(int memberscheme_id) {
+                return ((STMEMBERSCHEMERow)(this.Rows.Find(new object[] {
+                            memberscheme_id})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public override global::System.Data.DataTable Clone() {
+                STMEMBERSCHEMEDataTable cln = ((STMEMBERSCHEMEDataTable)(base.Clone()));
+                cln.InitVars();
+                return cln;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Data.DataTable CreateInstance() {
+                return new STMEMBERSCHEMEDataTable();
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal void InitVars() {
+                this.columncreated_by = base.Columns["created_by"];
+                this.columncreated_on = base.Columns["created_on"];
+                this.columndescription = base.Columns["description"];
+                this.columnmember_id = base.Columns["member_id"];
+                this.columnvalid_from = base.Columns["valid_from"];
+                this.columnduration_minutes = base.Columns["duration_minutes"];
+                this.columnfriday = base.Columns["friday"];
+                this.columngroup_id = base.Columns["group_id"];
+                this.columnlevel = base.Columns["level"];
+                this.columnmemberscheme_id = base.Columns["memberscheme_id"];
+                this.columnmonday = base.Columns["monday"];
+                this.columnnote = base.Columns["note"];
+                this.columnsaturday = base.Columns["saturday"];
+                this.columnsunday = base.Columns["sunday"];
+                this.columntemplate_id = base.Columns["template_id"];
+                this.columnthursday = base.Columns["thursday"];
+                this.columntuesday = base.Columns["tuesday"];
+                this.columnwednesday = base.Columns["wednesday"];
+                this.columnarchived = base.Columns["archived"];
+                this.columnlast_modified_on = base.Columns["last_modified_on"];
+                this.columnlock_emp_id = base.Columns["lock_emp_id"];
+                this.columnlock_expires_on = base.Columns["lock_expires_on"];
+                this.columnprogression = base.Columns["progression"];
+                this.columnprogression_applied_on = base.Columns["progression_applied_on"];
+                this.columnprogression_week_applied = base.Columns["progression_week_applied"];
+                this.columnsource_scheme_id = base.Columns["source_scheme_id"];
+                this.columnversion = base.Columns["version"];
+                this.columnweeks = base.Columns["weeks"];
+                this.columndate = base.Columns["date"];
+                this.columnvalid_until = base.Columns["valid_until"];
+                this.columnscheme_layout_type = base.Columns["scheme_layout_type"];
+                this.columnemp_id = base.Columns["emp_id"];
+                this.columnisweeks_null = base.Columns["isweeks_null"];
+                this.columnisprogression_null = base.Columns["isprogression_null"];
+                this.columnissource_scheme_id_null = base.Columns["issource_scheme_id_null"];
+                this.columnmember_id_active = base.Columns["member_id_active"];
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            private void InitClass() {
+                this.columncreated_by = new global::System.Data.DataColumn("created_by", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncreated_by);
+                this.columncreated_on = new global::System.Data.DataColumn("created_on", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncreated_on);
+                this.columndescription = new global::System.Data.DataColumn("description", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columndescription);
+                this.columnmember_id = new global::System.Data.DataColumn("member_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmember_id);
+                this.columnvalid_from = new global::System.Data.DataColumn("valid_from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnvalid_from);
+                this.columnduration_minutes = new global::System.Data.DataColumn("duration_minutes", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnduration_minutes);
+                this.columnfriday = new global::System.Data.DataColumn("friday", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnfriday);
+                this.columngroup_id = new global::System.Data.DataColumn("group_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columngroup_id);
+                this.columnlevel = new global::System.Data.DataColumn("level", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnlevel);
+                this.columnmemberscheme_id = new global::System.Data.DataColumn("memberscheme_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmemberscheme_id);
+                this.columnmonday = new global::System.Data.DataColumn("monday", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmonday);
+                this.columnnote = new global::System.Data.DataColumn("note", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnote);
+                this.columnsaturday = new global::System.Data.DataColumn("saturday", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsaturday);
+                this.columnsunday = new global::System.Data.DataColumn("sunday", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsunday);
+                this.columntemplate_id = new global::System.Data.DataColumn("template_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntemplate_id);
+                this.columnthursday = new global::System.Data.DataColumn("thursday", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnthursday);
+                this.columntuesday = new global::System.Data.DataColumn("tuesday", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntuesday);
+                this.columnwednesday = new global::System.Data.DataColumn("wednesday", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnwednesday);
+                this.columnarchived = new global::System.Data.DataColumn("archived", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnarchived);
+                this.columnlast_modified_on = new global::System.Data.DataColumn("last_modified_on", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnlast_modified_on);
+                this.columnlock_emp_id = new global::System.Data.DataColumn("lock_emp_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnlock_emp_id);
+                this.columnlock_expires_on = new global::System.Data.DataColumn("lock_expires_on", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnlock_expires_on);
+                this.columnprogression = new global::System.Data.DataColumn("progression", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnprogression);
+                this.columnprogression_applied_on = new global::System.Data.DataColumn("progression_applied_on", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnprogression_applied_on);
+                this.columnprogression_week_applied = new global::System.Data.DataColumn("progression_week_applied", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnprogression_week_applied);
+                this.columnsource_scheme_id = new global::System.Data.DataColumn("source_scheme_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsource_scheme_id);
+                this.columnversion = new global::System.Data.DataColumn("version", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnversion);
+                this.columnweeks = new global::System.Data.DataColumn("weeks", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweeks);
+                this.columndate = new global::System.Data.DataColumn("date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columndate);
+                this.columnvalid_until = new global::System.Data.DataColumn("valid_until", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnvalid_until);
+                this.columnscheme_layout_type = new global::System.Data.DataColumn("scheme_layout_type", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnscheme_layout_type);
+                this.columnemp_id = new global::System.Data.DataColumn("emp_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnemp_id);
+                this.columnisweeks_null = new global::System.Data.DataColumn("isweeks_null", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnisweeks_null);
+                this.columnisprogression_null = new global::System.Data.DataColumn("isprogression_null", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnisprogression_null);
+                this.columnissource_scheme_id_null = new global::System.Data.DataColumn("issource_scheme_id_null", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnissource_scheme_id_null);
+                this.columnmember_id_active = new global::System.Data.DataColumn("member_id_active", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmember_id_active);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnmemberscheme_id}, true));
+                this.columnmemberscheme_id.AutoIncrement = true;
+                this.columnmemberscheme_id.AutoIncrementSeed = -1;
+                this.columnmemberscheme_id.AutoIncrementStep = -1;
+                this.columnmemberscheme_id.AllowDBNull = false;
+                this.columnmemberscheme_id.Unique = true;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STMEMBERSCHEMERow NewSTMEMBERSCHEMERow() {
+                return ((STMEMBERSCHEMERow)(this.NewRow()));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Data.DataRow NewRowFromBuilder(global::System.Data.DataRowBuilder builder) {
+                return new STMEMBERSCHEMERow(builder);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Type GetRowType() {
+                return typeof(STMEMBERSCHEMERow);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowChanged(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowChanged(e);
+                if ((this.STMEMBERSCHEMERowChanged != null)) {
+                    this.STMEMBERSCHEMERowChanged(this, new STMEMBERSCHEMERowChangeEvent(((STMEMBERSCHEMERow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowChanging(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowChanging(e);
+                if ((this.STMEMBERSCHEMERowChanging != null)) {
+                    this.STMEMBERSCHEMERowChanging(this, new STMEMBERSCHEMERowChangeEvent(((STMEMBERSCHEMERow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowDeleted(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowDeleted(e);
+                if ((this.STMEMBERSCHEMERowDeleted != null)) {
+                    this.STMEMBERSCHEMERowDeleted(this, new STMEMBERSCHEMERowChangeEvent(((STMEMBERSCHEMERow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowDeleting(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowDeleting(e);
+                if ((this.STMEMBERSCHEMERowDeleting != null)) {
+                    this.STMEMBERSCHEMERowDeleting(this, new STMEMBERSCHEMERowChangeEvent(((STMEMBERSCHEMERow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void RemoveSTMEMBERSCHEMERow(STMEMBERSCHEMERow row) {
+                this.Rows.Remove(row);
+            }
+
+        }
+
+        /// <summary>
+        ///Represents strongly named DataRow class.
+        ///</summary>
+        public partial class STMEMBERSCHEMERow : global::System.Data.DataRow {
+
+            private STMEMBERSCHEMEDataTable tableSTMEMBERSCHEME;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal STMEMBERSCHEMERow(global::System.Data.DataRowBuilder rb) : 
+                    base(rb) {
+                this.tableSTMEMBERSCHEME = ((STMEMBERSCHEMEDataTable)(this.Table));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string created_by {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEME.created_byColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'created_by\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.created_byColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.DateTime created_on {
+                get {
+                    try {
+                        return ((System.DateTime)(this[this.tableSTMEMBERSCHEME.created_onColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'created_on\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.created_onColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string description {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEME.descriptionColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'description\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.descriptionColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int member_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEME.member_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'member_id\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.member_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.DateTime valid_from {
+                get {
+                    try {
+                        return ((System.DateTime)(this[this.tableSTMEMBERSCHEME.valid_fromColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'valid_from\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.valid_fromColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int duration_minutes {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEME.duration_minutesColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'duration_minutes\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.duration_minutesColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool friday {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTMEMBERSCHEME.fridayColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'friday\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.fridayColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int group_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEME.group_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'group_id\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.group_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int level {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEME.levelColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'level\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.levelColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int memberscheme_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEME.memberscheme_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'memberscheme_id\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.memberscheme_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool monday {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTMEMBERSCHEME.mondayColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'monday\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.mondayColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string note {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEME.noteColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'note\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.noteColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool saturday {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTMEMBERSCHEME.saturdayColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'saturday\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.saturdayColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool sunday {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTMEMBERSCHEME.sundayColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sunday\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.sundayColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int template_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEME.template_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'template_id\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.template_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool thursday {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTMEMBERSCHEME.thursdayColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'thursday\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.thursdayColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool tuesday {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTMEMBERSCHEME.tuesdayColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'tuesday\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.tuesdayColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool wednesday {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTMEMBERSCHEME.wednesdayColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'wednesday\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.wednesdayColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool archived {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTMEMBERSCHEME.archivedColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'archived\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.archivedColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.DateTime last_modified_on {
+                get {
+                    try {
+                        return ((System.DateTime)(this[this.tableSTMEMBERSCHEME.last_modified_onColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'last_modified_on\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.last_modified_onColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int lock_emp_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEME.lock_emp_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'lock_emp_id\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.lock_emp_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.DateTime lock_expires_on {
+                get {
+                    try {
+                        return ((System.DateTime)(this[this.tableSTMEMBERSCHEME.lock_expires_onColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'lock_expires_on\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.lock_expires_onColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string progression {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEME.progressionColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'progression\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.progressionColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.DateTime progression_applied_on {
+                get {
+                    try {
+                        return ((System.DateTime)(this[this.tableSTMEMBERSCHEME.progression_applied_onColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'progression_applied_on\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.progression_applied_onColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int progression_week_applied {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEME.progression_week_appliedColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'progression_week_applied\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.progression_week_appliedColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int source_scheme_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEME.source_scheme_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'source_scheme_id\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.source_scheme_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int version {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEME.versionColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'version\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.versionColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int weeks {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEME.weeksColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weeks\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.weeksColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.DateTime date {
+                get {
+                    try {
+                        return ((System.DateTime)(this[this.tableSTMEMBERSCHEME.dateColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'date\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.dateColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.DateTime valid_until {
+                get {
+                    try {
+                        return ((System.DateTime)(this[this.tableSTMEMBERSCHEME.valid_untilColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'valid_until\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.valid_untilColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int scheme_layout_type {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEME.scheme_layout_typeColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'scheme_layout_type\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.scheme_layout_typeColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int emp_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEME.emp_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'emp_id\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.emp_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int isweeks_null {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEME.isweeks_nullColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'isweeks_null\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.isweeks_nullColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string isprogression_null {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEME.isprogression_nullColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'isprogression_null\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.isprogression_nullColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int issource_scheme_id_null {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEME.issource_scheme_id_nullColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'issource_scheme_id_null\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.issource_scheme_id_nullColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool member_id_active {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTMEMBERSCHEME.member_id_activeColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'member_id_active\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.member_id_activeColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Iscreated_byNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.created_byColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setcreated_byNull() {
+                this[this.tableSTMEMBERSCHEME.created_byColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Iscreated_onNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.created_onColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setcreated_onNull() {
+                this[this.tableSTMEMBERSCHEME.created_onColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsdescriptionNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.descriptionColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetdescriptionNull() {
+                this[this.tableSTMEMBERSCHEME.descriptionColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ismember_idNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.member_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setmember_idNull() {
+                this[this.tableSTMEMBERSCHEME.member_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isvalid_fromNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.valid_fromColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setvalid_fromNull() {
+                this[this.tableSTMEMBERSCHEME.valid_fromColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isduration_minutesNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.duration_minutesColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setduration_minutesNull() {
+                this[this.tableSTMEMBERSCHEME.duration_minutesColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsfridayNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.fridayColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetfridayNull() {
+                this[this.tableSTMEMBERSCHEME.fridayColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isgroup_idNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.group_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setgroup_idNull() {
+                this[this.tableSTMEMBERSCHEME.group_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IslevelNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.levelColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetlevelNull() {
+                this[this.tableSTMEMBERSCHEME.levelColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ismemberscheme_idNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.memberscheme_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setmemberscheme_idNull() {
+                this[this.tableSTMEMBERSCHEME.memberscheme_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsmondayNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.mondayColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetmondayNull() {
+                this[this.tableSTMEMBERSCHEME.mondayColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsnoteNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.noteColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetnoteNull() {
+                this[this.tableSTMEMBERSCHEME.noteColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IssaturdayNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.saturdayColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetsaturdayNull() {
+                this[this.tableSTMEMBERSCHEME.saturdayColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IssundayNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.sundayColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetsundayNull() {
+                this[this.tableSTMEMBERSCHEME.sundayColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istemplate_idNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.template_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settemplate_idNull() {
+                this[this.tableSTMEMBERSCHEME.template_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsthursdayNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.thursdayColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetthursdayNull() {
+                this[this.tableSTMEMBERSCHEME.thursdayColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IstuesdayNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.tuesdayColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SettuesdayNull() {
+                this[this.tableSTMEMBERSCHEME.tuesdayColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IswednesdayNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.wednesdayColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetwednesdayNull() {
+                this[this.tableSTMEMBERSCHEME.wednesdayColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsarchivedNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.archivedColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetarchivedNull() {
+                this[this.tableSTMEMBERSCHEME.archivedColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Islast_modified_onNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.last_modified_onColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setlast_modified_onNull() {
+                this[this.tableSTMEMBERSCHEME.last_modified_onColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Islock_emp_idNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.lock_emp_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setlock_emp_idNull() {
+                this[this.tableSTMEMBERSCHEME.lock_emp_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Islock_expires_onNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.lock_expires_onColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setlock_expires_onNull() {
+                this[this.tableSTMEMBERSCHEME.lock_expires_onColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsprogressionNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.progressionColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetprogressionNull() {
+                this[this.tableSTMEMBERSCHEME.progressionColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isprogression_applied_onNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.progression_applied_onColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setprogression_applied_onNull() {
+                this[this.tableSTMEMBERSCHEME.progression_applied_onColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isprogression_week_appliedNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.progression_week_appliedColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setprogression_week_appliedNull() {
+                this[this.tableSTMEMBERSCHEME.progression_week_appliedColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issource_scheme_idNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.source_scheme_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsource_scheme_idNull() {
+                this[this.tableSTMEMBERSCHEME.source_scheme_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsversionNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.versionColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetversionNull() {
+                this[this.tableSTMEMBERSCHEME.versionColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsweeksNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.weeksColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetweeksNull() {
+                this[this.tableSTMEMBERSCHEME.weeksColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsdateNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.dateColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetdateNull() {
+                this[this.tableSTMEMBERSCHEME.dateColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isvalid_untilNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.valid_untilColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setvalid_untilNull() {
+                this[this.tableSTMEMBERSCHEME.valid_untilColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isscheme_layout_typeNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.scheme_layout_typeColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setscheme_layout_typeNull() {
+                this[this.tableSTMEMBERSCHEME.scheme_layout_typeColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isemp_idNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.emp_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setemp_idNull() {
+                this[this.tableSTMEMBERSCHEME.emp_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isisweeks_nullNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.isweeks_nullColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setisweeks_nullNull() {
+                this[this.tableSTMEMBERSCHEME.isweeks_nullColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isisprogression_nullNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.isprogression_nullColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setisprogression_nullNull() {
+                this[this.tableSTMEMBERSCHEME.isprogression_nullColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isissource_scheme_id_nullNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.issource_scheme_id_nullColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setissource_scheme_id_nullNull() {
+                this[this.tableSTMEMBERSCHEME.issource_scheme_id_nullColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ismember_id_activeNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.member_id_activeColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setmember_id_activeNull() {
+                this[this.tableSTMEMBERSCHEME.member_id_activeColumn] = global::System.Convert.DBNull;
+            }
+
+        }
+
+        /// <summary>
+        ///Row event argument class
+        ///</summary>
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public class STMEMBERSCHEMERowChangeEvent : global::System.EventArgs {
+
+            private STMEMBERSCHEMERow eventRow;
+
+            private global::System.Data.DataRowAction eventAction;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STMEMBERSCHEMERowChangeEvent(STMEMBERSCHEMERow row, global::System.Data.DataRowAction action) {
+                this.eventRow = row;
+                this.eventAction = action;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STMEMBERSCHEMERow Row {
                 get {
                     return this.eventRow;
                 }
@@ -5212,6 +5757,13 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STMEMBERSCHEMEEXERCISERow FindBymemberscheme_idexercise_sequence_noprogram_sequence_no(int memberscheme_id, int exercise_sequence_no, int program_sequence_no) {
+                return ((STMEMBERSCHEMEEXERCISERow)(this.Rows.Find(new object[] {
+                            memberscheme_id, exercise_sequence_no, program_sequence_no})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STMEMBERSCHEMEEXERCISERow FindByexercise_sequence_no(int exercise_sequence_no) {
                 return ((STMEMBERSCHEMEEXERCISERow)(this.Rows.Find(new object[] {
                             exercise_sequence_no})));
@@ -5399,12 +5951,9 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnweight_unit = new global::System.Data.DataColumn("weight_unit", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnweight_unit);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnexercise_sequence_no}, true));
-                this.columnexercise_sequence_no.AutoIncrement = true;
-                this.columnexercise_sequence_no.AutoIncrementSeed = -1;
-                this.columnexercise_sequence_no.AutoIncrementStep = -1;
-                this.columnexercise_sequence_no.AllowDBNull = false;
-                this.columnexercise_sequence_no.Unique = true;
+                            this.columnmemberscheme_id,
+                            this.columnexercise_sequence_no,
+                            this.columnprogram_sequence_no}, true));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -7470,6 +8019,428 @@ namespace Drabezo.TorveNo.DataLayer {
         ///Represents the strongly named DataTable class.
         ///</summary>
         [global::System.Serializable()]
+        public partial class STSCHEMEDAYDataTable : global::System.Data.TypedTableBase<STSCHEMEDAYRow> {
+
+            private global::System.Data.DataColumn columndescription;
+
+            private global::System.Data.DataColumn columnprogram_sequence_no;
+
+            private global::System.Data.DataColumn columnscheme_id;
+
+            private global::System.Data.DataColumn columnprogram_id;
+
+            private global::System.Data.DataColumn columnis_null_or_empty;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STSCHEMEDAYRowChangeEventHandler STSCHEMEDAYRowChanging;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STSCHEMEDAYRowChangeEventHandler STSCHEMEDAYRowChanged;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STSCHEMEDAYRowChangeEventHandler STSCHEMEDAYRowDeleting;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STSCHEMEDAYRowChangeEventHandler STSCHEMEDAYRowDeleted;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSCHEMEDAYDataTable() {
+                this.TableName = "STSCHEMEDAY";
+                this.BeginInit();
+                this.InitClass();
+                this.EndInit();
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal STSCHEMEDAYDataTable(global::System.Data.DataTable table) {
+                this.TableName = table.TableName;
+                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
+                    this.CaseSensitive = table.CaseSensitive;
+                }
+                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
+                    this.Locale = table.Locale;
+                }
+                if ((table.Namespace != table.DataSet.Namespace)) {
+                    this.Namespace = table.Namespace;
+                }
+                this.Prefix = table.Prefix;
+                this.MinimumCapacity = table.MinimumCapacity;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn descriptionColumn {
+                get {
+                    return this.columndescription;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn program_sequence_noColumn {
+                get {
+                    return this.columnprogram_sequence_no;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn scheme_idColumn {
+                get {
+                    return this.columnscheme_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn program_idColumn {
+                get {
+                    return this.columnprogram_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn is_null_or_emptyColumn {
+                get {
+                    return this.columnis_null_or_empty;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            [global::System.ComponentModel.Browsable(false)]
+            public int Count {
+                get {
+                    return this.Rows.Count;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSCHEMEDAYRow this[int index] {
+                get {
+                    return ((STSCHEMEDAYRow)(this.Rows[index]));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void AddSTSCHEMEDAYRow(STSCHEMEDAYRow row) {
+                this.Rows.Add(row);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSCHEMEDAYRow FindByprogram_sequence_no(int program_sequence_no) {
+                return ((STSCHEMEDAYRow)(this.Rows.Find(new object[] {
+                            program_sequence_no})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public override global::System.Data.DataTable Clone() {
+                STSCHEMEDAYDataTable cln = ((STSCHEMEDAYDataTable)(base.Clone()));
+                cln.InitVars();
+                return cln;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Data.DataTable CreateInstance() {
+                return new STSCHEMEDAYDataTable();
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal void InitVars() {
+                this.columndescription = base.Columns["description"];
+                this.columnprogram_sequence_no = base.Columns["program_sequence_no"];
+                this.columnscheme_id = base.Columns["scheme_id"];
+                this.columnprogram_id = base.Columns["program_id"];
+                this.columnis_null_or_empty = base.Columns["is_null_or_empty"];
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            private void InitClass() {
+                this.columndescription = new global::System.Data.DataColumn("description", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columndescription);
+                this.columnprogram_sequence_no = new global::System.Data.DataColumn("program_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnprogram_sequence_no);
+                this.columnscheme_id = new global::System.Data.DataColumn("scheme_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnscheme_id);
+                this.columnprogram_id = new global::System.Data.DataColumn("program_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnprogram_id);
+                this.columnis_null_or_empty = new global::System.Data.DataColumn("is_null_or_empty", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnis_null_or_empty);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnprogram_sequence_no}, true));
+                this.columnprogram_sequence_no.AutoIncrement = true;
+                this.columnprogram_sequence_no.AutoIncrementSeed = -1;
+                this.columnprogram_sequence_no.AutoIncrementStep = -1;
+                this.columnprogram_sequence_no.AllowDBNull = false;
+                this.columnprogram_sequence_no.Unique = true;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSCHEMEDAYRow NewSTSCHEMEDAYRow() {
+                return ((STSCHEMEDAYRow)(this.NewRow()));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Data.DataRow NewRowFromBuilder(global::System.Data.DataRowBuilder builder) {
+                return new STSCHEMEDAYRow(builder);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Type GetRowType() {
+                return typeof(STSCHEMEDAYRow);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowChanged(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowChanged(e);
+                if ((this.STSCHEMEDAYRowChanged != null)) {
+                    this.STSCHEMEDAYRowChanged(this, new STSCHEMEDAYRowChangeEvent(((STSCHEMEDAYRow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowChanging(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowChanging(e);
+                if ((this.STSCHEMEDAYRowChanging != null)) {
+                    this.STSCHEMEDAYRowChanging(this, new STSCHEMEDAYRowChangeEvent(((STSCHEMEDAYRow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowDeleted(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowDeleted(e);
+                if ((this.STSCHEMEDAYRowDeleted != null)) {
+                    this.STSCHEMEDAYRowDeleted(this, new STSCHEMEDAYRowChangeEvent(((STSCHEMEDAYRow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowDeleting(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowDeleting(e);
+                if ((this.STSCHEMEDAYRowDeleting != null)) {
+                    this.STSCHEMEDAYRowDeleting(this, new STSCHEMEDAYRowChangeEvent(((STSCHEMEDAYRow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void RemoveSTSCHEMEDAYRow(STSCHEMEDAYRow row) {
+                this.Rows.Remove(row);
+            }
+
+        }
+
+        /// <summary>
+        ///Represents strongly named DataRow class.
+        ///</summary>
+        public partial class STSCHEMEDAYRow : global::System.Data.DataRow {
+
+            private STSCHEMEDAYDataTable tableSTSCHEMEDAY;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal STSCHEMEDAYRow(global::System.Data.DataRowBuilder rb) : 
+                    base(rb) {
+                this.tableSTSCHEMEDAY = ((STSCHEMEDAYDataTable)(this.Table));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string description {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEDAY.descriptionColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'description\' in table \'STSCHEMEDAY\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEDAY.descriptionColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int program_sequence_no {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEDAY.program_sequence_noColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'program_sequence_no\' in table \'STSCHEMEDAY\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEDAY.program_sequence_noColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int scheme_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEDAY.scheme_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'scheme_id\' in table \'STSCHEMEDAY\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEDAY.scheme_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int program_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEDAY.program_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'program_id\' in table \'STSCHEMEDAY\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEDAY.program_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string is_null_or_empty {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEDAY.is_null_or_emptyColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'is_null_or_empty\' in table \'STSCHEMEDAY\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEDAY.is_null_or_emptyColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsdescriptionNull() {
+                return this.IsNull(this.tableSTSCHEMEDAY.descriptionColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetdescriptionNull() {
+                this[this.tableSTSCHEMEDAY.descriptionColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isprogram_sequence_noNull() {
+                return this.IsNull(this.tableSTSCHEMEDAY.program_sequence_noColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setprogram_sequence_noNull() {
+                this[this.tableSTSCHEMEDAY.program_sequence_noColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isscheme_idNull() {
+                return this.IsNull(this.tableSTSCHEMEDAY.scheme_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setscheme_idNull() {
+                this[this.tableSTSCHEMEDAY.scheme_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isprogram_idNull() {
+                return this.IsNull(this.tableSTSCHEMEDAY.program_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setprogram_idNull() {
+                this[this.tableSTSCHEMEDAY.program_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isis_null_or_emptyNull() {
+                return this.IsNull(this.tableSTSCHEMEDAY.is_null_or_emptyColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setis_null_or_emptyNull() {
+                this[this.tableSTSCHEMEDAY.is_null_or_emptyColumn] = global::System.Convert.DBNull;
+            }
+
+        }
+
+        /// <summary>
+        ///Row event argument class
+        ///</summary>
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public class STSCHEMEDAYRowChangeEvent : global::System.EventArgs {
+
+            private STSCHEMEDAYRow eventRow;
+
+            private global::System.Data.DataRowAction eventAction;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSCHEMEDAYRowChangeEvent(STSCHEMEDAYRow row, global::System.Data.DataRowAction action) {
+                this.eventRow = row;
+                this.eventAction = action;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSCHEMEDAYRow Row {
+                get {
+                    return this.eventRow;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataRowAction Action {
+                get {
+                    return this.eventAction;
+                }
+            }
+        }
+
+        /// <summary>
+        ///Represents the strongly named DataTable class.
+        ///</summary>
+        [global::System.Serializable()]
         public partial class STSCHEMEDataTable : global::System.Data.TypedTableBase<STSCHEMERow> {
 
             private global::System.Data.DataColumn columndescription;
@@ -8548,428 +9519,6 @@ namespace Drabezo.TorveNo.DataLayer {
         ///Represents the strongly named DataTable class.
         ///</summary>
         [global::System.Serializable()]
-        public partial class STSCHEMEDAYDataTable : global::System.Data.TypedTableBase<STSCHEMEDAYRow> {
-
-            private global::System.Data.DataColumn columndescription;
-
-            private global::System.Data.DataColumn columnprogram_sequence_no;
-
-            private global::System.Data.DataColumn columnscheme_id;
-
-            private global::System.Data.DataColumn columnprogram_id;
-
-            private global::System.Data.DataColumn columnis_null_or_empty;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STSCHEMEDAYRowChangeEventHandler STSCHEMEDAYRowChanging;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STSCHEMEDAYRowChangeEventHandler STSCHEMEDAYRowChanged;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STSCHEMEDAYRowChangeEventHandler STSCHEMEDAYRowDeleting;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STSCHEMEDAYRowChangeEventHandler STSCHEMEDAYRowDeleted;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSCHEMEDAYDataTable() {
-                this.TableName = "STSCHEMEDAY";
-                this.BeginInit();
-                this.InitClass();
-                this.EndInit();
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal STSCHEMEDAYDataTable(global::System.Data.DataTable table) {
-                this.TableName = table.TableName;
-                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
-                    this.CaseSensitive = table.CaseSensitive;
-                }
-                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
-                    this.Locale = table.Locale;
-                }
-                if ((table.Namespace != table.DataSet.Namespace)) {
-                    this.Namespace = table.Namespace;
-                }
-                this.Prefix = table.Prefix;
-                this.MinimumCapacity = table.MinimumCapacity;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn descriptionColumn {
-                get {
-                    return this.columndescription;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn program_sequence_noColumn {
-                get {
-                    return this.columnprogram_sequence_no;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn scheme_idColumn {
-                get {
-                    return this.columnscheme_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn program_idColumn {
-                get {
-                    return this.columnprogram_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn is_null_or_emptyColumn {
-                get {
-                    return this.columnis_null_or_empty;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            [global::System.ComponentModel.Browsable(false)]
-            public int Count {
-                get {
-                    return this.Rows.Count;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSCHEMEDAYRow this[int index] {
-                get {
-                    return ((STSCHEMEDAYRow)(this.Rows[index]));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void AddSTSCHEMEDAYRow(STSCHEMEDAYRow row) {
-                this.Rows.Add(row);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSCHEMEDAYRow FindByprogram_sequence_no(int program_sequence_no) {
-                return ((STSCHEMEDAYRow)(this.Rows.Find(new object[] {
-                            program_sequence_no})));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public override global::System.Data.DataTable Clone() {
-                STSCHEMEDAYDataTable cln = ((STSCHEMEDAYDataTable)(base.Clone()));
-                cln.InitVars();
-                return cln;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Data.DataTable CreateInstance() {
-                return new STSCHEMEDAYDataTable();
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal void InitVars() {
-                this.columndescription = base.Columns["description"];
-                this.columnprogram_sequence_no = base.Columns["program_sequence_no"];
-                this.columnscheme_id = base.Columns["scheme_id"];
-                this.columnprogram_id = base.Columns["program_id"];
-                this.columnis_null_or_empty = base.Columns["is_null_or_empty"];
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            private void InitClass() {
-                this.columndescription = new global::System.Data.DataColumn("description", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columndescription);
-                this.columnprogram_sequence_no = new global::System.Data.DataColumn("program_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnprogram_sequence_no);
-                this.columnscheme_id = new global::System.Data.DataColumn("scheme_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnscheme_id);
-                this.columnprogram_id = new global::System.Data.DataColumn("program_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnprogram_id);
-                this.columnis_null_or_empty = new global::System.Data.DataColumn("is_null_or_empty", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnis_null_or_empty);
-                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnprogram_sequence_no}, true));
-                this.columnprogram_sequence_no.AutoIncrement = true;
-                this.columnprogram_sequence_no.AutoIncrementSeed = -1;
-                this.columnprogram_sequence_no.AutoIncrementStep = -1;
-                this.columnprogram_sequence_no.AllowDBNull = false;
-                this.columnprogram_sequence_no.Unique = true;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSCHEMEDAYRow NewSTSCHEMEDAYRow() {
-                return ((STSCHEMEDAYRow)(this.NewRow()));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Data.DataRow NewRowFromBuilder(global::System.Data.DataRowBuilder builder) {
-                return new STSCHEMEDAYRow(builder);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Type GetRowType() {
-                return typeof(STSCHEMEDAYRow);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowChanged(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanged(e);
-                if ((this.STSCHEMEDAYRowChanged != null)) {
-                    this.STSCHEMEDAYRowChanged(this, new STSCHEMEDAYRowChangeEvent(((STSCHEMEDAYRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowChanging(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanging(e);
-                if ((this.STSCHEMEDAYRowChanging != null)) {
-                    this.STSCHEMEDAYRowChanging(this, new STSCHEMEDAYRowChangeEvent(((STSCHEMEDAYRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowDeleted(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleted(e);
-                if ((this.STSCHEMEDAYRowDeleted != null)) {
-                    this.STSCHEMEDAYRowDeleted(this, new STSCHEMEDAYRowChangeEvent(((STSCHEMEDAYRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowDeleting(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleting(e);
-                if ((this.STSCHEMEDAYRowDeleting != null)) {
-                    this.STSCHEMEDAYRowDeleting(this, new STSCHEMEDAYRowChangeEvent(((STSCHEMEDAYRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void RemoveSTSCHEMEDAYRow(STSCHEMEDAYRow row) {
-                this.Rows.Remove(row);
-            }
-
-        }
-
-        /// <summary>
-        ///Represents strongly named DataRow class.
-        ///</summary>
-        public partial class STSCHEMEDAYRow : global::System.Data.DataRow {
-
-            private STSCHEMEDAYDataTable tableSTSCHEMEDAY;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal STSCHEMEDAYRow(global::System.Data.DataRowBuilder rb) : 
-                    base(rb) {
-                this.tableSTSCHEMEDAY = ((STSCHEMEDAYDataTable)(this.Table));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string description {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEDAY.descriptionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'description\' in table \'STSCHEMEDAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEDAY.descriptionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int program_sequence_no {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEDAY.program_sequence_noColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'program_sequence_no\' in table \'STSCHEMEDAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEDAY.program_sequence_noColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int scheme_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEDAY.scheme_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'scheme_id\' in table \'STSCHEMEDAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEDAY.scheme_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int program_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEDAY.program_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'program_id\' in table \'STSCHEMEDAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEDAY.program_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string is_null_or_empty {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEDAY.is_null_or_emptyColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'is_null_or_empty\' in table \'STSCHEMEDAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEDAY.is_null_or_emptyColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdescriptionNull() {
-                return this.IsNull(this.tableSTSCHEMEDAY.descriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdescriptionNull() {
-                this[this.tableSTSCHEMEDAY.descriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isprogram_sequence_noNull() {
-                return this.IsNull(this.tableSTSCHEMEDAY.program_sequence_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setprogram_sequence_noNull() {
-                this[this.tableSTSCHEMEDAY.program_sequence_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isscheme_idNull() {
-                return this.IsNull(this.tableSTSCHEMEDAY.scheme_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setscheme_idNull() {
-                this[this.tableSTSCHEMEDAY.scheme_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isprogram_idNull() {
-                return this.IsNull(this.tableSTSCHEMEDAY.program_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setprogram_idNull() {
-                this[this.tableSTSCHEMEDAY.program_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isis_null_or_emptyNull() {
-                return this.IsNull(this.tableSTSCHEMEDAY.is_null_or_emptyColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setis_null_or_emptyNull() {
-                this[this.tableSTSCHEMEDAY.is_null_or_emptyColumn] = global::System.Convert.DBNull;
-            }
-
-        }
-
-        /// <summary>
-        ///Row event argument class
-        ///</summary>
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public class STSCHEMEDAYRowChangeEvent : global::System.EventArgs {
-
-            private STSCHEMEDAYRow eventRow;
-
-            private global::System.Data.DataRowAction eventAction;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSCHEMEDAYRowChangeEvent(STSCHEMEDAYRow row, global::System.Data.DataRowAction action) {
-                this.eventRow = row;
-                this.eventAction = action;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSCHEMEDAYRow Row {
-                get {
-                    return this.eventRow;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataRowAction Action {
-                get {
-                    return this.eventAction;
-                }
-            }
-        }
-
-        /// <summary>
-        ///Represents the strongly named DataTable class.
-        ///</summary>
-        [global::System.Serializable()]
         public partial class STSCHEMEEXERCISEDataTable : global::System.Data.TypedTableBase<STSCHEMEEXERCISERow> {
 
             private global::System.Data.DataColumn columncardio_zone;
@@ -9565,6 +10114,13 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSCHEMEEXERCISERow FindByscheme_idsequence_noprogram_sequence_no(int scheme_id, int sequence_no, int program_sequence_no) {
+                return ((STSCHEMEEXERCISERow)(this.Rows.Find(new object[] {
+                            scheme_id, sequence_no, program_sequence_no})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STSCHEMEEXERCISERow FindBysequence_no(int sequence_no) {
                 return ((STSCHEMEEXERCISERow)(this.Rows.Find(new object[] {
                             sequence_no})));
@@ -9752,12 +10308,9 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnweight_unit = new global::System.Data.DataColumn("weight_unit", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnweight_unit);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnsequence_no}, true));
-                this.columnsequence_no.AutoIncrement = true;
-                this.columnsequence_no.AutoIncrementSeed = -1;
-                this.columnsequence_no.AutoIncrementStep = -1;
-                this.columnsequence_no.AllowDBNull = false;
-                this.columnsequence_no.Unique = true;
+                            this.columnscheme_id,
+                            this.columnsequence_no,
+                            this.columnprogram_sequence_no}, true));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -11456,12 +12009,8 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STSCHEMEGROUPRow FindBygroup_id(int group_id) {
-                foreach (STSCHEMEGROUPRow row in this.Rows) {
-                    if ((row.RowState != global::System.Data.DataRowState.Deleted) && object.Equals(row[this.columngroup_id], group_id)) {
-                        return row;
-                    }
-                }
-                return null;
+                return ((STSCHEMEGROUPRow)(this.Rows.Find(new object[] {
+                            group_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -11495,6 +12044,13 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columngroup_id);
                 this.columnimage_url = new global::System.Data.DataColumn("image_url", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnimage_url);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columngroup_id}, true));
+                this.columngroup_id.AutoIncrement = true;
+                this.columngroup_id.AutoIncrementSeed = -1;
+                this.columngroup_id.AutoIncrementStep = -1;
+                this.columngroup_id.AllowDBNull = false;
+                this.columngroup_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

@@ -104,12 +104,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
         private STMEMBERSEARCHDataTable tableSTMEMBERSEARCH;
 
-        private STCALENDARHISTORYDataTable tableSTCALENDARHISTORY;
-
-        private STCALENDARDataTable tableSTCALENDAR;
-
-        private STEMPHISTORYDataTable tableSTEMPHISTORY;
-
         private global::System.Data.DataRelation _relationSTMEMBERCREDIT_STMEMBERSTMEMBERCREDIT;
 
         private global::System.Data.DataRelation _relationSTMEMBERCREDIT_STMEMBERSTMEMBERCREDIT1;
@@ -722,36 +716,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        [global::System.ComponentModel.Browsable(false)]
-        [global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Content)]
-        public STCALENDARHISTORYDataTable STCALENDARHISTORY {
-            get {
-                return this.tableSTCALENDARHISTORY;
-            }
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        [global::System.ComponentModel.Browsable(false)]
-        [global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Content)]
-        public STCALENDARDataTable STCALENDAR {
-            get {
-                return this.tableSTCALENDAR;
-            }
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        [global::System.ComponentModel.Browsable(false)]
-        [global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Content)]
-        public STEMPHISTORYDataTable STEMPHISTORY {
-            get {
-                return this.tableSTEMPHISTORY;
-            }
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public override global::System.Data.DataSet Clone() {
             DLMember cln = ((DLMember)(base.Clone()));
             cln.InitVars();
@@ -910,15 +874,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public delegate void STMEMBERSEARCHRowChangeEventHandler(object sender, STMEMBERSEARCHRowChangeEvent e);
-
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public delegate void STCALENDARHISTORYRowChangeEventHandler(object sender, STCALENDARHISTORYRowChangeEvent e);
-
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public delegate void STCALENDARRowChangeEventHandler(object sender, STCALENDARRowChangeEvent e);
-
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public delegate void STEMPHISTORYRowChangeEventHandler(object sender, STEMPHISTORYRowChangeEvent e);
 
         /// <summary>
         ///Represents the strongly named DataTable class.
@@ -1825,6 +1780,13 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STINFOFIELDSRow FindBydescriptioninfo_field_id(string description, int info_field_id) {
+                return ((STINFOFIELDSRow)(this.Rows.Find(new object[] {
+                            description, info_field_id})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public override global::System.Data.DataTable Clone() {
                 STINFOFIELDSDataTable cln = ((STINFOFIELDSDataTable)(base.Clone()));
                 cln.InitVars();
@@ -1854,6 +1816,9 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columninfo_field_id);
                 this.columnactive = new global::System.Data.DataColumn("active", typeof(bool), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnactive);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columndescription,
+                            this.columninfo_field_id}, true));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -2596,6 +2561,8 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnreduction;
 
+            private global::System.Data.DataColumn columnas_child;
+
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERLINKRowChangeEventHandler STMEMBERLINKRowChanging;
 
@@ -2684,6 +2651,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn as_childColumn {
+                get {
+                    return this.columnas_child;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -2703,6 +2678,13 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void AddSTMEMBERLINKRow(STMEMBERLINKRow row) {
                 this.Rows.Add(row);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STMEMBERLINKRow FindBymember_idlinked_member_id(int member_id, int linked_member_id) {
+                return ((STMEMBERLINKRow)(this.Rows.Find(new object[] {
+                            member_id, linked_member_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -2735,6 +2717,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columncreated_on = base.Columns["created_on"];
                 this.columncreated_by = base.Columns["created_by"];
                 this.columnreduction = base.Columns["reduction"];
+                this.columnas_child = base.Columns["as_child"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -2752,13 +2735,11 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columncreated_by);
                 this.columnreduction = new global::System.Data.DataColumn("reduction", typeof(bool), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnreduction);
+                this.columnas_child = new global::System.Data.DataColumn("as_child", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnas_child);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnmember_id}, true));
-                this.columnmember_id.AutoIncrement = true;
-                this.columnmember_id.AutoIncrementSeed = -1;
-                this.columnmember_id.AutoIncrementStep = -1;
-                this.columnmember_id.AllowDBNull = false;
-                this.columnmember_id.Unique = true;
+                            this.columnmember_id,
+                            this.columnlinked_member_id}, true));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -2824,6 +2805,22 @@ namespace Drabezo.TorveNo.DataLayer {
         }
 
         public partial class STMEMBERLINKRow : global::System.Data.DataRow {
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string as_child {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERLINK.as_childColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'as_child\' in table \'STMEMBERLINK\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERLINK.as_childColumn] = value;
+                }
+            }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
@@ -2895,6 +2892,18 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetreductionNull() {
                 this[this.tableSTMEMBERLINK.reductionColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isas_childNull() {
+                return this.IsNull(this.tableSTMEMBERLINK.as_childColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setas_childNull() {
+                this[this.tableSTMEMBERLINK.as_childColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -2980,6 +2989,8 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnzero;
 
             private global::System.Data.DataColumn columncreated;
+
+            private global::System.Data.DataColumn columntype;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STBANKBATCHRowChangeEventHandler STBANKBATCHRowChanging;
@@ -3189,6 +3200,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn typeColumn {
+                get {
+                    return this.columntype;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -3255,6 +3274,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnbic = base.Columns["bic"];
                 this.columnzero = base.Columns["zero"];
                 this.columncreated = base.Columns["created"];
+                this.columntype = base.Columns["type"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -3302,6 +3322,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnzero);
                 this.columncreated = new global::System.Data.DataColumn("created", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncreated);
+                this.columntype = new global::System.Data.DataColumn("type", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnbatch_id}, true));
                 this.columnbatch_id.AutoIncrement = true;
@@ -3484,6 +3506,22 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTBANKBATCH.createdColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int type {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTBANKBATCH.typeColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type\' in table \'STBANKBATCH\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTBANKBATCH.typeColumn] = value;
                 }
             }
 
@@ -3677,6 +3715,18 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetcreatedNull() {
                 this[this.tableSTBANKBATCH.createdColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IstypeNull() {
+                return this.IsNull(this.tableSTBANKBATCH.typeColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SettypeNull() {
+                this[this.tableSTBANKBATCH.typeColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -4704,6 +4754,16 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnfull_name;
 
+            private global::System.Data.DataColumn columntype;
+
+            private global::System.Data.DataColumn columnmove_visits_used;
+
+            private global::System.Data.DataColumn columnorder_id;
+
+            private global::System.Data.DataColumn columnmessage;
+
+            private global::System.Data.DataColumn columnamount2;
+
             private global::System.Data.DataColumn columncalendar_item;
 
             private global::System.Data.DataColumn columnmanual;
@@ -4712,17 +4772,7 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnfull_name2;
 
-            private global::System.Data.DataColumn columnmessage;
-
-            private global::System.Data.DataColumn columnamount2;
-
             private global::System.Data.DataColumn columnactivity_price;
-
-            private global::System.Data.DataColumn columntype;
-
-            private global::System.Data.DataColumn columnmove_visits_used;
-
-            private global::System.Data.DataColumn columnorder_id;
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
@@ -5417,6 +5467,46 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn typeColumn {
+                get {
+                    return this.columntype;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn move_visits_usedColumn {
+                get {
+                    return this.columnmove_visits_used;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn order_idColumn {
+                get {
+                    return this.columnorder_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn messageColumn {
+                get {
+                    return this.columnmessage;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn amount2Column {
+                get {
+                    return this.columnamount2;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn calendar_itemColumn {
                 get {
                     return this.columncalendar_item;
@@ -5449,49 +5539,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn messageColumn {
-                get {
-                    return this.columnmessage;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn amount2Column {
-                get {
-                    return this.columnamount2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn activity_priceColumn {
                 get {
                     return this.columnactivity_price;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn typeColumn {
-                get {
-                    return this.columntype;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn move_visits_usedColumn {
-                get {
-                    return this.columnmove_visits_used;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn order_idColumn {
-                get {
-                    return this.columnorder_id;
                 }
             }
 
@@ -5532,6 +5582,16 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columndate);
                 this.columnfull_name = new global::System.Data.DataColumn("full_name", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnfull_name);
+                this.columntype = new global::System.Data.DataColumn("type", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype);
+                this.columnmove_visits_used = new global::System.Data.DataColumn("move_visits_used", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmove_visits_used);
+                this.columnorder_id = new global::System.Data.DataColumn("order_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnorder_id);
+                this.columnmessage = new global::System.Data.DataColumn("message", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmessage);
+                this.columnamount2 = new global::System.Data.DataColumn("amount2", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnamount2);
                 this.columncalendar_item = new global::System.Data.DataColumn("calendar_item", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncalendar_item);
                 this.columnmanual = new global::System.Data.DataColumn("manual", typeof(int), null, global::System.Data.MappingType.Element);
@@ -5540,18 +5600,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnsubscription_sequence);
                 this.columnfull_name2 = new global::System.Data.DataColumn("full_name2", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnfull_name2);
-                this.columnmessage = new global::System.Data.DataColumn("message", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmessage);
-                this.columnamount2 = new global::System.Data.DataColumn("amount2", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnamount2);
                 this.columnactivity_price = new global::System.Data.DataColumn("activity_price", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnactivity_price);
-                this.columntype = new global::System.Data.DataColumn("type", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype);
-                this.columnmove_visits_used = new global::System.Data.DataColumn("move_visits_used", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmove_visits_used);
-                this.columnorder_id = new global::System.Data.DataColumn("order_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnorder_id);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -7125,6 +7175,86 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int type {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSET.typeColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type\' in table \'STMEMBERSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSET.typeColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int move_visits_used {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSET.move_visits_usedColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'move_visits_used\' in table \'STMEMBERSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSET.move_visits_usedColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int order_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSET.order_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'order_id\' in table \'STMEMBERSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSET.order_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string message {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSET.messageColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'message\' in table \'STMEMBERSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSET.messageColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal amount2 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTMEMBERSET.amount2Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'amount2\' in table \'STMEMBERSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSET.amount2Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int calendar_item {
                 get {
                     try {
@@ -7189,38 +7319,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string message {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSET.messageColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'message\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.messageColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal amount2 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERSET.amount2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'amount2\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.amount2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int activity_price {
                 get {
                     try {
@@ -7232,54 +7330,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTMEMBERSET.activity_priceColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int type {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSET.typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int move_visits_used {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSET.move_visits_usedColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'move_visits_used\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.move_visits_usedColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int order_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSET.order_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'order_id\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.order_idColumn] = value;
                 }
             }
 
@@ -8425,6 +8475,66 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IstypeNull() {
+                return this.IsNull(this.tableSTMEMBERSET.typeColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SettypeNull() {
+                this[this.tableSTMEMBERSET.typeColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ismove_visits_usedNull() {
+                return this.IsNull(this.tableSTMEMBERSET.move_visits_usedColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setmove_visits_usedNull() {
+                this[this.tableSTMEMBERSET.move_visits_usedColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isorder_idNull() {
+                return this.IsNull(this.tableSTMEMBERSET.order_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setorder_idNull() {
+                this[this.tableSTMEMBERSET.order_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsmessageNull() {
+                return this.IsNull(this.tableSTMEMBERSET.messageColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetmessageNull() {
+                this[this.tableSTMEMBERSET.messageColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isamount2Null() {
+                return this.IsNull(this.tableSTMEMBERSET.amount2Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setamount2Null() {
+                this[this.tableSTMEMBERSET.amount2Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Iscalendar_itemNull() {
                 return this.IsNull(this.tableSTMEMBERSET.calendar_itemColumn);
             }
@@ -8473,30 +8583,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsmessageNull() {
-                return this.IsNull(this.tableSTMEMBERSET.messageColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetmessageNull() {
-                this[this.tableSTMEMBERSET.messageColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isamount2Null() {
-                return this.IsNull(this.tableSTMEMBERSET.amount2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setamount2Null() {
-                this[this.tableSTMEMBERSET.amount2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isactivity_priceNull() {
                 return this.IsNull(this.tableSTMEMBERSET.activity_priceColumn);
             }
@@ -8505,42 +8591,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setactivity_priceNull() {
                 this[this.tableSTMEMBERSET.activity_priceColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstypeNull() {
-                return this.IsNull(this.tableSTMEMBERSET.typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettypeNull() {
-                this[this.tableSTMEMBERSET.typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismove_visits_usedNull() {
-                return this.IsNull(this.tableSTMEMBERSET.move_visits_usedColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmove_visits_usedNull() {
-                this[this.tableSTMEMBERSET.move_visits_usedColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isorder_idNull() {
-                return this.IsNull(this.tableSTMEMBERSET.order_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setorder_idNull() {
-                this[this.tableSTMEMBERSET.order_idColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -14338,6 +14388,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnwebshop_sequence_no;
 
+            private global::System.Data.DataColumn columnowner_id;
+
+            private global::System.Data.DataColumn columntype;
+
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STSUBDataTable() {
@@ -14799,6 +14853,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn owner_idColumn {
+                get {
+                    return this.columnowner_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn typeColumn {
+                get {
+                    return this.columntype;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             private void InitExtraColumns() {
                 this.columncost1 = new global::System.Data.DataColumn("cost1", typeof(decimal), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncost1);
@@ -14824,6 +14894,10 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnegymjsonconfig);
                 this.columnwebshop_sequence_no = new global::System.Data.DataColumn("webshop_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnwebshop_sequence_no);
+                this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnowner_id);
+                this.columntype = new global::System.Data.DataColumn("type", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -16152,6 +16226,38 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string owner_id {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSUB.owner_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'owner_id\' in table \'STSUB\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSUB.owner_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int type {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSUB.typeColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type\' in table \'STSUB\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSUB.typeColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Issub_idNull() {
                 return this.IsNull(this.tableSTSUB.sub_idColumn);
             }
@@ -17086,6 +17192,30 @@ namespace Drabezo.TorveNo.DataLayer {
                 this[this.tableSTSUB.webshop_sequence_noColumn] = global::System.Convert.DBNull;
             }
 
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isowner_idNull() {
+                return this.IsNull(this.tableSTSUB.owner_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setowner_idNull() {
+                this[this.tableSTSUB.owner_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IstypeNull() {
+                return this.IsNull(this.tableSTSUB.typeColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SettypeNull() {
+                this[this.tableSTSUB.typeColumn] = global::System.Convert.DBNull;
+            }
+
         }
 
         /// <summary>
@@ -17129,6 +17259,10 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnfrom;
 
             private global::System.Data.DataColumn columnto;
+
+            private global::System.Data.DataColumn columncredit;
+
+            private global::System.Data.DataColumn columnorder_id;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERCREDITRowChangeEventHandler STMEMBERCREDITRowChanging;
@@ -17248,6 +17382,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn creditColumn {
+                get {
+                    return this.columncredit;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn order_idColumn {
+                get {
+                    return this.columnorder_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -17308,6 +17458,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columncredit_sequence_no = base.Columns["credit_sequence_no"];
                 this.columnfrom = base.Columns["from"];
                 this.columnto = base.Columns["to"];
+                this.columncredit = base.Columns["credit"];
+                this.columnorder_id = base.Columns["order_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -17343,6 +17495,10 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnfrom);
                 this.columnto = new global::System.Data.DataColumn("to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnto);
+                this.columncredit = new global::System.Data.DataColumn("credit", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncredit);
+                this.columnorder_id = new global::System.Data.DataColumn("order_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnorder_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columncredit_sequence_id}, true));
                 this.columncredit_sequence_id.AutoIncrement = true;
@@ -17670,6 +17826,38 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal credit {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTMEMBERCREDIT.creditColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'credit\' in table \'STMEMBERCREDIT\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERCREDIT.creditColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int order_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERCREDIT.order_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'order_id\' in table \'STMEMBERCREDIT\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERCREDIT.order_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Ismember_idNull() {
                 return this.IsNull(this.tableSTMEMBERCREDIT.member_idColumn);
             }
@@ -17846,6 +18034,30 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SettoNull() {
                 this[this.tableSTMEMBERCREDIT.toColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IscreditNull() {
+                return this.IsNull(this.tableSTMEMBERCREDIT.creditColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetcreditNull() {
+                this[this.tableSTMEMBERCREDIT.creditColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isorder_idNull() {
+                return this.IsNull(this.tableSTMEMBERCREDIT.order_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setorder_idNull() {
+                this[this.tableSTMEMBERCREDIT.order_idColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -19662,6 +19874,8 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columndiscount_action_id;
 
+            private global::System.Data.DataColumn columnoption_values;
+
             private global::System.Data.DataColumn columnrestored;
 
             private global::System.Data.DataColumn columnpayway_id;
@@ -20208,6 +20422,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn option_valuesColumn {
+                get {
+                    return this.columnoption_values;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn restoredColumn {
                 get {
                     return this.columnrestored;
@@ -20417,6 +20639,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnoptions = base.Columns["options"];
                 this.columndiscount_amount = base.Columns["discount_amount"];
                 this.columndiscount_action_id = base.Columns["discount_action_id"];
+                this.columnoption_values = base.Columns["option_values"];
                 this.columnrestored = base.Columns["restored"];
                 this.columnpayway_id = base.Columns["payway_id"];
                 this.columncurrent_costs = base.Columns["current_costs"];
@@ -20555,6 +20778,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columndiscount_amount);
                 this.columndiscount_action_id = new global::System.Data.DataColumn("discount_action_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columndiscount_action_id);
+                this.columnoption_values = new global::System.Data.DataColumn("option_values", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnoption_values);
                 this.columnrestored = new global::System.Data.DataColumn("restored", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnrestored);
                 this.columnpayway_id = new global::System.Data.DataColumn("payway_id", typeof(int), null, global::System.Data.MappingType.Element);
@@ -21628,6 +21853,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal option_values {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTMEMBERPAY.option_valuesColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'option_values\' in table \'STMEMBERPAY\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPAY.option_valuesColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public System.DateTime restored {
                 get {
                     try {
@@ -22556,6 +22797,18 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isoption_valuesNull() {
+                return this.IsNull(this.tableSTMEMBERPAY.option_valuesColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setoption_valuesNull() {
+                this[this.tableSTMEMBERPAY.option_valuesColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsrestoredNull() {
                 return this.IsNull(this.tableSTMEMBERPAY.restoredColumn);
             }
@@ -22858,15 +23111,15 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columndescription_with_price_category;
 
+            private global::System.Data.DataColumn columncalendar_id;
+
+            private global::System.Data.DataColumn columnweb_order;
+
             private global::System.Data.DataColumn columnpos_amount;
 
             private global::System.Data.DataColumn columnclub_id;
 
-            private global::System.Data.DataColumn columncalendar_id;
-
             private global::System.Data.DataColumn columnbill;
-
-            private global::System.Data.DataColumn columnweb_order;
 
             private global::System.Data.DataColumn columnfrom;
 
@@ -23344,6 +23597,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn calendar_idColumn {
+                get {
+                    return this.columncalendar_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn web_orderColumn {
+                get {
+                    return this.columnweb_order;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn pos_amountColumn {
                 get {
                     return this.columnpos_amount;
@@ -23360,25 +23629,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn calendar_idColumn {
-                get {
-                    return this.columncalendar_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn billColumn {
                 get {
                     return this.columnbill;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn web_orderColumn {
-                get {
-                    return this.columnweb_order;
                 }
             }
 
@@ -23530,11 +23783,11 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnsubstring = base.Columns["substring"];
                 this.columnreduction_perc = base.Columns["reduction_perc"];
                 this.columndescription_with_price_category = base.Columns["description_with_price_category"];
+                this.columncalendar_id = base.Columns["calendar_id"];
+                this.columnweb_order = base.Columns["web_order"];
                 this.columnpos_amount = base.Columns["pos_amount"];
                 this.columnclub_id = base.Columns["club_id"];
-                this.columncalendar_id = base.Columns["calendar_id"];
                 this.columnbill = base.Columns["bill"];
-                this.columnweb_order = base.Columns["web_order"];
                 this.columnfrom = base.Columns["from"];
                 this.columnto = base.Columns["to"];
                 this.columnitem = base.Columns["item"];
@@ -23652,16 +23905,16 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnreduction_perc);
                 this.columndescription_with_price_category = new global::System.Data.DataColumn("description_with_price_category", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columndescription_with_price_category);
+                this.columncalendar_id = new global::System.Data.DataColumn("calendar_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncalendar_id);
+                this.columnweb_order = new global::System.Data.DataColumn("web_order", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweb_order);
                 this.columnpos_amount = new global::System.Data.DataColumn("pos_amount", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnpos_amount);
                 this.columnclub_id = new global::System.Data.DataColumn("club_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnclub_id);
-                this.columncalendar_id = new global::System.Data.DataColumn("calendar_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncalendar_id);
                 this.columnbill = new global::System.Data.DataColumn("bill", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnbill);
-                this.columnweb_order = new global::System.Data.DataColumn("web_order", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweb_order);
                 this.columnfrom = new global::System.Data.DataColumn("from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnfrom);
                 this.columnto = new global::System.Data.DataColumn("to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
@@ -24609,6 +24862,38 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int calendar_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERPOS.calendar_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'calendar_id\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.calendar_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int web_order {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERPOS.web_orderColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'web_order\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.web_orderColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int pos_amount {
                 get {
                     try {
@@ -24641,22 +24926,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int calendar_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPOS.calendar_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'calendar_id\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.calendar_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int bill {
                 get {
                     try {
@@ -24668,22 +24937,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTMEMBERPOS.billColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int web_order {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPOS.web_orderColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'web_order\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.web_orderColumn] = value;
                 }
             }
 
@@ -25421,6 +25674,30 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Iscalendar_idNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.calendar_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setcalendar_idNull() {
+                this[this.tableSTMEMBERPOS.calendar_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweb_orderNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.web_orderColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweb_orderNull() {
+                this[this.tableSTMEMBERPOS.web_orderColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Ispos_amountNull() {
                 return this.IsNull(this.tableSTMEMBERPOS.pos_amountColumn);
             }
@@ -25445,18 +25722,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscalendar_idNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.calendar_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcalendar_idNull() {
-                this[this.tableSTMEMBERPOS.calendar_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsbillNull() {
                 return this.IsNull(this.tableSTMEMBERPOS.billColumn);
             }
@@ -25465,18 +25730,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetbillNull() {
                 this[this.tableSTMEMBERPOS.billColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweb_orderNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.web_orderColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweb_orderNull() {
-                this[this.tableSTMEMBERPOS.web_orderColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -25618,6 +25871,14 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columndate_to;
 
             private global::System.Data.DataColumn columncurrent_or_future;
+
+            private global::System.Data.DataColumn columnbegin_date;
+
+            private global::System.Data.DataColumn columnend_date;
+
+            private global::System.Data.DataColumn columnnote;
+
+            private global::System.Data.DataColumn columncurrent_employee;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERSUSPENDRowChangeEventHandler STMEMBERSUSPENDRowChanging;
@@ -25763,6 +26024,38 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn begin_dateColumn {
+                get {
+                    return this.columnbegin_date;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn end_dateColumn {
+                get {
+                    return this.columnend_date;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn noteColumn {
+                get {
+                    return this.columnnote;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn current_employeeColumn {
+                get {
+                    return this.columncurrent_employee;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -25821,6 +26114,10 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columndate_from = base.Columns["date_from"];
                 this.columndate_to = base.Columns["date_to"];
                 this.columncurrent_or_future = base.Columns["current_or_future"];
+                this.columnbegin_date = base.Columns["begin_date"];
+                this.columnend_date = base.Columns["end_date"];
+                this.columnnote = base.Columns["note"];
+                this.columncurrent_employee = base.Columns["current_employee"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -25852,6 +26149,14 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columndate_to);
                 this.columncurrent_or_future = new global::System.Data.DataColumn("current_or_future", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncurrent_or_future);
+                this.columnbegin_date = new global::System.Data.DataColumn("begin_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnbegin_date);
+                this.columnend_date = new global::System.Data.DataColumn("end_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnend_date);
+                this.columnnote = new global::System.Data.DataColumn("note", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnote);
+                this.columncurrent_employee = new global::System.Data.DataColumn("current_employee", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncurrent_employee);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnsuspend_sequence}, true));
                 this.columnsuspend_sequence.AutoIncrement = true;
@@ -26147,6 +26452,70 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.DateTime begin_date {
+                get {
+                    try {
+                        return ((System.DateTime)(this[this.tableSTMEMBERSUSPEND.begin_dateColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'begin_date\' in table \'STMEMBERSUSPEND\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSUSPEND.begin_dateColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.DateTime end_date {
+                get {
+                    try {
+                        return ((System.DateTime)(this[this.tableSTMEMBERSUSPEND.end_dateColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'end_date\' in table \'STMEMBERSUSPEND\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSUSPEND.end_dateColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string note {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSUSPEND.noteColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'note\' in table \'STMEMBERSUSPEND\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSUSPEND.noteColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string current_employee {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSUSPEND.current_employeeColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'current_employee\' in table \'STMEMBERSUSPEND\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSUSPEND.current_employeeColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Ismember_idNull() {
                 return this.IsNull(this.tableSTMEMBERSUSPEND.member_idColumn);
             }
@@ -26299,6 +26668,54 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setcurrent_or_futureNull() {
                 this[this.tableSTMEMBERSUSPEND.current_or_futureColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isbegin_dateNull() {
+                return this.IsNull(this.tableSTMEMBERSUSPEND.begin_dateColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setbegin_dateNull() {
+                this[this.tableSTMEMBERSUSPEND.begin_dateColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isend_dateNull() {
+                return this.IsNull(this.tableSTMEMBERSUSPEND.end_dateColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setend_dateNull() {
+                this[this.tableSTMEMBERSUSPEND.end_dateColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsnoteNull() {
+                return this.IsNull(this.tableSTMEMBERSUSPEND.noteColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetnoteNull() {
+                this[this.tableSTMEMBERSUSPEND.noteColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Iscurrent_employeeNull() {
+                return this.IsNull(this.tableSTMEMBERSUSPEND.current_employeeColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setcurrent_employeeNull() {
+                this[this.tableSTMEMBERSUSPEND.current_employeeColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -30000,20 +30417,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STMEMBERTESTRow FindBymember_id(int member_id) {
-                return ((STMEMBERTESTRow)(this.Rows.Find(new object[] {
-                            member_id})));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STMEMBERTESTRow FindBytest_id(int test_id) {
-                foreach (STMEMBERTESTRow row in this.Rows) {
-                    if ((row.RowState != global::System.Data.DataRowState.Deleted) && object.Equals(row[this.columntest_id], test_id)) {
-                        return row;
-                    }
-                }
-                return null;
+                return ((STMEMBERTESTRow)(this.Rows.Find(new object[] {
+                            test_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -30186,12 +30592,12 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnemployee_id = new global::System.Data.DataColumn("employee_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnemployee_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnmember_id}, true));
-                this.columnmember_id.AutoIncrement = true;
-                this.columnmember_id.AutoIncrementSeed = -1;
-                this.columnmember_id.AutoIncrementStep = -1;
-                this.columnmember_id.AllowDBNull = false;
-                this.columnmember_id.Unique = true;
+                            this.columntest_id}, true));
+                this.columntest_id.AutoIncrement = true;
+                this.columntest_id.AutoIncrementSeed = -1;
+                this.columntest_id.AutoIncrementStep = -1;
+                this.columntest_id.AllowDBNull = false;
+                this.columntest_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -31722,8 +32128,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnnote;
 
-            private global::System.Data.DataColumn columnnum_1_caption;
-
             private global::System.Data.DataColumn columnnum_10_caption;
 
             private global::System.Data.DataColumn columnnum_11_caption;
@@ -31744,9 +32148,11 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnnum_19_caption;
 
-            private global::System.Data.DataColumn columnnum_2_caption;
+            private global::System.Data.DataColumn columnnum_1_caption;
 
             private global::System.Data.DataColumn columnnum_20_caption;
+
+            private global::System.Data.DataColumn columnnum_2_caption;
 
             private global::System.Data.DataColumn columnnum_3_caption;
 
@@ -31966,14 +32372,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn num_1_captionColumn {
-                get {
-                    return this.columnnum_1_caption;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn num_10_captionColumn {
                 get {
                     return this.columnnum_10_caption;
@@ -32054,9 +32452,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn num_2_captionColumn {
+            public global::System.Data.DataColumn num_1_captionColumn {
                 get {
-                    return this.columnnum_2_caption;
+                    return this.columnnum_1_caption;
                 }
             }
 
@@ -32065,6 +32463,14 @@ namespace Drabezo.TorveNo.DataLayer {
             public global::System.Data.DataColumn num_20_captionColumn {
                 get {
                     return this.columnnum_20_caption;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_2_captionColumn {
+                get {
+                    return this.columnnum_2_caption;
                 }
             }
 
@@ -32198,12 +32604,8 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STTESTTYPERow FindBytest_type_id(int test_type_id) {
-                foreach (STTESTTYPERow row in this.Rows) {
-                    if ((row.RowState != global::System.Data.DataRowState.Deleted) && object.Equals(row[this.columntest_type_id], test_type_id)) {
-                        return row;
-                    }
-                }
-                return null;
+                return ((STTESTTYPERow)(this.Rows.Find(new object[] {
+                            test_type_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -32242,7 +32644,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnmetabolic_age = base.Columns["metabolic_age"];
                 this.columnmuscle = base.Columns["muscle"];
                 this.columnnote = base.Columns["note"];
-                this.columnnum_1_caption = base.Columns["num_1_caption"];
                 this.columnnum_10_caption = base.Columns["num_10_caption"];
                 this.columnnum_11_caption = base.Columns["num_11_caption"];
                 this.columnnum_12_caption = base.Columns["num_12_caption"];
@@ -32253,8 +32654,9 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnnum_17_caption = base.Columns["num_17_caption"];
                 this.columnnum_18_caption = base.Columns["num_18_caption"];
                 this.columnnum_19_caption = base.Columns["num_19_caption"];
-                this.columnnum_2_caption = base.Columns["num_2_caption"];
+                this.columnnum_1_caption = base.Columns["num_1_caption"];
                 this.columnnum_20_caption = base.Columns["num_20_caption"];
+                this.columnnum_2_caption = base.Columns["num_2_caption"];
                 this.columnnum_3_caption = base.Columns["num_3_caption"];
                 this.columnnum_4_caption = base.Columns["num_4_caption"];
                 this.columnnum_5_caption = base.Columns["num_5_caption"];
@@ -32311,8 +32713,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnmuscle);
                 this.columnnote = new global::System.Data.DataColumn("note", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnnote);
-                this.columnnum_1_caption = new global::System.Data.DataColumn("num_1_caption", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnum_1_caption);
                 this.columnnum_10_caption = new global::System.Data.DataColumn("num_10_caption", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnnum_10_caption);
                 this.columnnum_11_caption = new global::System.Data.DataColumn("num_11_caption", typeof(string), null, global::System.Data.MappingType.Element);
@@ -32333,10 +32733,12 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnnum_18_caption);
                 this.columnnum_19_caption = new global::System.Data.DataColumn("num_19_caption", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnnum_19_caption);
-                this.columnnum_2_caption = new global::System.Data.DataColumn("num_2_caption", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnum_2_caption);
+                this.columnnum_1_caption = new global::System.Data.DataColumn("num_1_caption", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_1_caption);
                 this.columnnum_20_caption = new global::System.Data.DataColumn("num_20_caption", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnnum_20_caption);
+                this.columnnum_2_caption = new global::System.Data.DataColumn("num_2_caption", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_2_caption);
                 this.columnnum_3_caption = new global::System.Data.DataColumn("num_3_caption", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnnum_3_caption);
                 this.columnnum_4_caption = new global::System.Data.DataColumn("num_4_caption", typeof(string), null, global::System.Data.MappingType.Element);
@@ -32363,6 +32765,13 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnvo2max);
                 this.columnweight = new global::System.Data.DataColumn("weight", typeof(bool), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnweight);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columntest_type_id}, true));
+                this.columntest_type_id.AutoIncrement = true;
+                this.columntest_type_id.AutoIncrementSeed = -1;
+                this.columntest_type_id.AutoIncrementStep = -1;
+                this.columntest_type_id.AllowDBNull = false;
+                this.columntest_type_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -32747,22 +33156,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string num_1_caption {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTTESTTYPE.num_1_captionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'num_1_caption\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.num_1_captionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public string num_10_caption {
                 get {
                     try {
@@ -32923,17 +33316,17 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string num_2_caption {
+            public string num_1_caption {
                 get {
                     try {
-                        return ((string)(this[this.tableSTTESTTYPE.num_2_captionColumn]));
+                        return ((string)(this[this.tableSTTESTTYPE.num_1_captionColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'num_2_caption\' in table \'STTESTTYPE\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_1_caption\' in table \'STTESTTYPE\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTTESTTYPE.num_2_captionColumn] = value;
+                    this[this.tableSTTESTTYPE.num_1_captionColumn] = value;
                 }
             }
 
@@ -32950,6 +33343,22 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTTESTTYPE.num_20_captionColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_2_caption {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_2_captionColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_2_caption\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_2_captionColumn] = value;
                 }
             }
 
@@ -33391,18 +33800,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_1_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_1_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_1_captionNull() {
-                this[this.tableSTTESTTYPE.num_1_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isnum_10_captionNull() {
                 return this.IsNull(this.tableSTTESTTYPE.num_10_captionColumn);
             }
@@ -33523,14 +33920,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_2_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_2_captionColumn);
+            public bool Isnum_1_captionNull() {
+                return this.IsNull(this.tableSTTESTTYPE.num_1_captionColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_2_captionNull() {
-                this[this.tableSTTESTTYPE.num_2_captionColumn] = global::System.Convert.DBNull;
+            public void Setnum_1_captionNull() {
+                this[this.tableSTTESTTYPE.num_1_captionColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -33543,6 +33940,18 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setnum_20_captionNull() {
                 this[this.tableSTTESTTYPE.num_20_captionColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnum_2_captionNull() {
+                return this.IsNull(this.tableSTTESTTYPE.num_2_captionColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnum_2_captionNull() {
+                this[this.tableSTTESTTYPE.num_2_captionColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -34442,6 +34851,13 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STMEMBERBARCODERow FindBymember_idbarcode(int member_id, string barcode) {
+                return ((STMEMBERBARCODERow)(this.Rows.Find(new object[] {
+                            member_id, barcode})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STMEMBERBARCODERow FindBymember_id(int member_id) {
                 return ((STMEMBERBARCODERow)(this.Rows.Find(new object[] {
                             member_id})));
@@ -34485,12 +34901,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columndescription = new global::System.Data.DataColumn("description", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columndescription);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnmember_id}, true));
-                this.columnmember_id.AutoIncrement = true;
-                this.columnmember_id.AutoIncrementSeed = -1;
-                this.columnmember_id.AutoIncrementStep = -1;
-                this.columnmember_id.AllowDBNull = false;
-                this.columnmember_id.Unique = true;
+                            this.columnmember_id,
+                            this.columnbarcode}, true));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -34854,6 +35266,13 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STMEMBERCHIPRow FindBymember_idchip_idchild_member_id(int member_id, int chip_id, int child_member_id) {
+                return ((STMEMBERCHIPRow)(this.Rows.Find(new object[] {
+                            member_id, chip_id, child_member_id})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STMEMBERCHIPRow FindBychild_member_id(int child_member_id) {
                 return ((STMEMBERCHIPRow)(this.Rows.Find(new object[] {
                             child_member_id})));
@@ -34894,12 +35313,9 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnmember_id = new global::System.Data.DataColumn("member_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnmember_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnmember_id,
+                            this.columnchip_id,
                             this.columnchild_member_id}, true));
-                this.columnchild_member_id.AutoIncrement = true;
-                this.columnchild_member_id.AutoIncrementSeed = -1;
-                this.columnchild_member_id.AutoIncrementStep = -1;
-                this.columnchild_member_id.AllowDBNull = false;
-                this.columnchild_member_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -35728,6 +36144,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnpicture_hash;
 
+            private global::System.Data.DataColumn columnpicture;
+
+            private global::System.Data.DataColumn columnhash;
+
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STOPTIONRowChangeEventHandler STOPTIONRowChanging;
 
@@ -35808,6 +36228,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn pictureColumn {
+                get {
+                    return this.columnpicture;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn hashColumn {
+                get {
+                    return this.columnhash;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -35858,6 +36294,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnnote = base.Columns["note"];
                 this.columnoption_name = base.Columns["option_name"];
                 this.columnpicture_hash = base.Columns["picture_hash"];
+                this.columnpicture = base.Columns["picture"];
+                this.columnhash = base.Columns["hash"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -35873,6 +36311,10 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnoption_name);
                 this.columnpicture_hash = new global::System.Data.DataColumn("picture_hash", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnpicture_hash);
+                this.columnpicture = new global::System.Data.DataColumn("picture", typeof(byte[]), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnpicture);
+                this.columnhash = new global::System.Data.DataColumn("hash", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnhash);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnoption_id}, true));
                 this.columnoption_id.AutoIncrement = true;
@@ -36040,6 +36482,38 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public byte[] picture {
+                get {
+                    try {
+                        return ((byte[])(this[this.tableSTOPTION.pictureColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'picture\' in table \'STOPTION\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTOPTION.pictureColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string hash {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTOPTION.hashColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'hash\' in table \'STOPTION\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTOPTION.hashColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isoption_idNull() {
                 return this.IsNull(this.tableSTOPTION.option_idColumn);
             }
@@ -36098,6 +36572,30 @@ namespace Drabezo.TorveNo.DataLayer {
                 this[this.tableSTOPTION.picture_hashColumn] = global::System.Convert.DBNull;
             }
 
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IspictureNull() {
+                return this.IsNull(this.tableSTOPTION.pictureColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetpictureNull() {
+                this[this.tableSTOPTION.pictureColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IshashNull() {
+                return this.IsNull(this.tableSTOPTION.hashColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SethashNull() {
+                this[this.tableSTOPTION.hashColumn] = global::System.Convert.DBNull;
+            }
+
         }
 
         /// <summary>
@@ -36149,6 +36647,8 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columncreated_by;
 
             private global::System.Data.DataColumn columnperc;
+
+            private global::System.Data.DataColumn columncreated_on;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERPAYOPTIONRowChangeEventHandler STMEMBERPAYOPTIONRowChanging;
@@ -36230,6 +36730,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn created_onColumn {
+                get {
+                    return this.columncreated_on;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -36249,6 +36757,13 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void AddSTMEMBERPAYOPTIONRow(STMEMBERPAYOPTIONRow row) {
                 this.Rows.Add(row);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STMEMBERPAYOPTIONRow FindBypay_sequence_nooption_id(int pay_sequence_no, int option_id) {
+                return ((STMEMBERPAYOPTIONRow)(this.Rows.Find(new object[] {
+                            pay_sequence_no, option_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -36280,6 +36795,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnoption_id = base.Columns["option_id"];
                 this.columncreated_by = base.Columns["created_by"];
                 this.columnperc = base.Columns["perc"];
+                this.columncreated_on = base.Columns["created_on"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -36295,13 +36811,11 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columncreated_by);
                 this.columnperc = new global::System.Data.DataColumn("perc", typeof(decimal), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnperc);
+                this.columncreated_on = new global::System.Data.DataColumn("created_on", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncreated_on);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnpay_sequence_no}, true));
-                this.columnpay_sequence_no.AutoIncrement = true;
-                this.columnpay_sequence_no.AutoIncrementSeed = -1;
-                this.columnpay_sequence_no.AutoIncrementStep = -1;
-                this.columnpay_sequence_no.AllowDBNull = false;
-                this.columnpay_sequence_no.Unique = true;
+                            this.columnpay_sequence_no,
+                            this.columnoption_id}, true));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -36462,6 +36976,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.DateTime created_on {
+                get {
+                    try {
+                        return ((System.DateTime)(this[this.tableSTMEMBERPAYOPTION.created_onColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'created_on\' in table \'STMEMBERPAYOPTION\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPAYOPTION.created_onColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Ispay_sequence_noNull() {
                 return this.IsNull(this.tableSTMEMBERPAYOPTION.pay_sequence_noColumn);
             }
@@ -36520,6 +37050,18 @@ namespace Drabezo.TorveNo.DataLayer {
                 this[this.tableSTMEMBERPAYOPTION.percColumn] = global::System.Convert.DBNull;
             }
 
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Iscreated_onNull() {
+                return this.IsNull(this.tableSTMEMBERPAYOPTION.created_onColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setcreated_onNull() {
+                this[this.tableSTMEMBERPAYOPTION.created_onColumn] = global::System.Convert.DBNull;
+            }
+
         }
 
         /// <summary>
@@ -36569,6 +37111,8 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnowner_id;
 
             private global::System.Data.DataColumn columnsales;
+
+            private global::System.Data.DataColumn columncheck_in;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STSUBOWNERRowChangeEventHandler STSUBOWNERRowChanging;
@@ -36642,6 +37186,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn check_inColumn {
+                get {
+                    return this.columncheck_in;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -36661,6 +37213,13 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void AddSTSUBOWNERRow(STSUBOWNERRow row) {
                 this.Rows.Add(row);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSUBOWNERRow FindBysub_idowner_id(int sub_id, int owner_id) {
+                return ((STSUBOWNERRow)(this.Rows.Find(new object[] {
+                            sub_id, owner_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -36691,6 +37250,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columncheckin = base.Columns["checkin"];
                 this.columnowner_id = base.Columns["owner_id"];
                 this.columnsales = base.Columns["sales"];
+                this.columncheck_in = base.Columns["check_in"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -36704,13 +37264,11 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnowner_id);
                 this.columnsales = new global::System.Data.DataColumn("sales", typeof(bool), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsales);
+                this.columncheck_in = new global::System.Data.DataColumn("check_in", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncheck_in);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnsub_id}, true));
-                this.columnsub_id.AutoIncrement = true;
-                this.columnsub_id.AutoIncrementSeed = -1;
-                this.columnsub_id.AutoIncrementStep = -1;
-                this.columnsub_id.AllowDBNull = false;
-                this.columnsub_id.Unique = true;
+                            this.columnsub_id,
+                            this.columnowner_id}, true));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -36855,6 +37413,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool check_in {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTSUBOWNER.check_inColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'check_in\' in table \'STSUBOWNER\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSUBOWNER.check_inColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Issub_idNull() {
                 return this.IsNull(this.tableSTSUBOWNER.sub_idColumn);
             }
@@ -36899,6 +37473,18 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetsalesNull() {
                 this[this.tableSTSUBOWNER.salesColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ischeck_inNull() {
+                return this.IsNull(this.tableSTSUBOWNER.check_inColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setcheck_inNull() {
+                this[this.tableSTSUBOWNER.check_inColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -37047,12 +37633,8 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STSUBGROUPRow FindBygroup_id(int group_id) {
-                foreach (STSUBGROUPRow row in this.Rows) {
-                    if ((row.RowState != global::System.Data.DataRowState.Deleted) && object.Equals(row[this.columngroup_id], group_id)) {
-                        return row;
-                    }
-                }
-                return null;
+                return ((STSUBGROUPRow)(this.Rows.Find(new object[] {
+                            group_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -37089,6 +37671,13 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnowner_id);
                 this.columnwebshop_seq_no = new global::System.Data.DataColumn("webshop_seq_no", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnwebshop_seq_no);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columngroup_id}, true));
+                this.columngroup_id.AutoIncrement = true;
+                this.columngroup_id.AutoIncrementSeed = -1;
+                this.columngroup_id.AutoIncrementStep = -1;
+                this.columngroup_id.AllowDBNull = false;
+                this.columngroup_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -43415,6 +44004,10 @@ namespace Drabezo.TorveNo.DataLayer {
         [global::System.Serializable()]
         public partial class STMEMBERAGEGROUPDataTable : global::System.Data.TypedTableBase<STMEMBERAGEGROUPRow> {
 
+            private global::System.Data.DataColumn columnage;
+
+            private global::System.Data.DataColumn columnmale;
+
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERAGEGROUPRowChangeEventHandler STMEMBERAGEGROUPRowChanging;
 
@@ -43451,6 +44044,22 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 this.Prefix = table.Prefix;
                 this.MinimumCapacity = table.MinimumCapacity;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn ageColumn {
+                get {
+                    return this.columnage;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn maleColumn {
+                get {
+                    return this.columnmale;
+                }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -43493,11 +44102,17 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             internal void InitVars() {
+                this.columnage = base.Columns["age"];
+                this.columnmale = base.Columns["male"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             private void InitClass() {
+                this.columnage = new global::System.Data.DataColumn("age", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnage);
+                this.columnmale = new global::System.Data.DataColumn("male", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmale);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -43574,6 +44189,62 @@ namespace Drabezo.TorveNo.DataLayer {
             internal STMEMBERAGEGROUPRow(global::System.Data.DataRowBuilder rb) : 
                     base(rb) {
                 this.tableSTMEMBERAGEGROUP = ((STMEMBERAGEGROUPDataTable)(this.Table));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string age {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERAGEGROUP.ageColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'age\' in table \'STMEMBERAGEGROUP\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERAGEGROUP.ageColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int male {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERAGEGROUP.maleColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'male\' in table \'STMEMBERAGEGROUP\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERAGEGROUP.maleColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsageNull() {
+                return this.IsNull(this.tableSTMEMBERAGEGROUP.ageColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetageNull() {
+                this[this.tableSTMEMBERAGEGROUP.ageColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsmaleNull() {
+                return this.IsNull(this.tableSTMEMBERAGEGROUP.maleColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetmaleNull() {
+                this[this.tableSTMEMBERAGEGROUP.maleColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -44451,20 +45122,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSUBACCESSDETAILRow FindByoption_id(int option_id) {
-                return ((STSUBACCESSDETAILRow)(this.Rows.Find(new object[] {
-                            option_id})));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STSUBACCESSDETAILRow FindByaccess_detail_id(int access_detail_id) {
-                foreach (STSUBACCESSDETAILRow row in this.Rows) {
-                    if ((row.RowState != global::System.Data.DataRowState.Deleted) && object.Equals(row[this.columnaccess_detail_id], access_detail_id)) {
-                        return row;
-                    }
-                }
-                return null;
+                return ((STSUBACCESSDETAILRow)(this.Rows.Find(new object[] {
+                            access_detail_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -44517,12 +45177,12 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnstart_time = new global::System.Data.DataColumn("start_time", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnstart_time);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnoption_id}, true));
-                this.columnoption_id.AutoIncrement = true;
-                this.columnoption_id.AutoIncrementSeed = -1;
-                this.columnoption_id.AutoIncrementStep = -1;
-                this.columnoption_id.AllowDBNull = false;
-                this.columnoption_id.Unique = true;
+                            this.columnaccess_detail_id}, true));
+                this.columnaccess_detail_id.AutoIncrement = true;
+                this.columnaccess_detail_id.AutoIncrementSeed = -1;
+                this.columnaccess_detail_id.AutoIncrementStep = -1;
+                this.columnaccess_detail_id.AllowDBNull = false;
+                this.columnaccess_detail_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -44899,6 +45559,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnpay_sequence;
 
+            private global::System.Data.DataColumn columnnew_amount;
+
+            private global::System.Data.DataColumn columnnew_enddate;
+
+            private global::System.Data.DataColumn columnnew_options_amount;
+
+            private global::System.Data.DataColumn columnnew_prorata_amount;
+
+            private global::System.Data.DataColumn columnoriginal_amount;
+
+            private global::System.Data.DataColumn columnoriginal_enddate;
+
+            private global::System.Data.DataColumn columnoriginal_options_amount;
+
+            private global::System.Data.DataColumn columnoriginal_prorata_amount;
+
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERSUSPENDPAYRowChangeEventHandler STMEMBERSUSPENDPAYRowChanging;
 
@@ -44955,6 +45631,70 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn new_amountColumn {
+                get {
+                    return this.columnnew_amount;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn new_enddateColumn {
+                get {
+                    return this.columnnew_enddate;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn new_options_amountColumn {
+                get {
+                    return this.columnnew_options_amount;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn new_prorata_amountColumn {
+                get {
+                    return this.columnnew_prorata_amount;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn original_amountColumn {
+                get {
+                    return this.columnoriginal_amount;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn original_enddateColumn {
+                get {
+                    return this.columnoriginal_enddate;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn original_options_amountColumn {
+                get {
+                    return this.columnoriginal_options_amount;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn original_prorata_amountColumn {
+                get {
+                    return this.columnoriginal_prorata_amount;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -45002,6 +45742,14 @@ namespace Drabezo.TorveNo.DataLayer {
             internal void InitVars() {
                 this.columnsuspend_sequence = base.Columns["suspend_sequence"];
                 this.columnpay_sequence = base.Columns["pay_sequence"];
+                this.columnnew_amount = base.Columns["new_amount"];
+                this.columnnew_enddate = base.Columns["new_enddate"];
+                this.columnnew_options_amount = base.Columns["new_options_amount"];
+                this.columnnew_prorata_amount = base.Columns["new_prorata_amount"];
+                this.columnoriginal_amount = base.Columns["original_amount"];
+                this.columnoriginal_enddate = base.Columns["original_enddate"];
+                this.columnoriginal_options_amount = base.Columns["original_options_amount"];
+                this.columnoriginal_prorata_amount = base.Columns["original_prorata_amount"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -45011,6 +45759,22 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnsuspend_sequence);
                 this.columnpay_sequence = new global::System.Data.DataColumn("pay_sequence", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnpay_sequence);
+                this.columnnew_amount = new global::System.Data.DataColumn("new_amount", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnew_amount);
+                this.columnnew_enddate = new global::System.Data.DataColumn("new_enddate", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnew_enddate);
+                this.columnnew_options_amount = new global::System.Data.DataColumn("new_options_amount", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnew_options_amount);
+                this.columnnew_prorata_amount = new global::System.Data.DataColumn("new_prorata_amount", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnew_prorata_amount);
+                this.columnoriginal_amount = new global::System.Data.DataColumn("original_amount", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnoriginal_amount);
+                this.columnoriginal_enddate = new global::System.Data.DataColumn("original_enddate", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnoriginal_enddate);
+                this.columnoriginal_options_amount = new global::System.Data.DataColumn("original_options_amount", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnoriginal_options_amount);
+                this.columnoriginal_prorata_amount = new global::System.Data.DataColumn("original_prorata_amount", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnoriginal_prorata_amount);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnsuspend_sequence}, true));
                 this.columnsuspend_sequence.AutoIncrement = true;
@@ -45130,6 +45894,134 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal new_amount {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTMEMBERSUSPENDPAY.new_amountColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'new_amount\' in table \'STMEMBERSUSPENDPAY\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSUSPENDPAY.new_amountColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.DateTime new_enddate {
+                get {
+                    try {
+                        return ((System.DateTime)(this[this.tableSTMEMBERSUSPENDPAY.new_enddateColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'new_enddate\' in table \'STMEMBERSUSPENDPAY\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSUSPENDPAY.new_enddateColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal new_options_amount {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTMEMBERSUSPENDPAY.new_options_amountColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'new_options_amount\' in table \'STMEMBERSUSPENDPAY\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSUSPENDPAY.new_options_amountColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal new_prorata_amount {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTMEMBERSUSPENDPAY.new_prorata_amountColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'new_prorata_amount\' in table \'STMEMBERSUSPENDPAY\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSUSPENDPAY.new_prorata_amountColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal original_amount {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTMEMBERSUSPENDPAY.original_amountColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'original_amount\' in table \'STMEMBERSUSPENDPAY\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSUSPENDPAY.original_amountColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.DateTime original_enddate {
+                get {
+                    try {
+                        return ((System.DateTime)(this[this.tableSTMEMBERSUSPENDPAY.original_enddateColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'original_enddate\' in table \'STMEMBERSUSPENDPAY\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSUSPENDPAY.original_enddateColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal original_options_amount {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTMEMBERSUSPENDPAY.original_options_amountColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'original_options_amount\' in table \'STMEMBERSUSPENDPAY\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSUSPENDPAY.original_options_amountColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal original_prorata_amount {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTMEMBERSUSPENDPAY.original_prorata_amountColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'original_prorata_amount\' in table \'STMEMBERSUSPENDPAY\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSUSPENDPAY.original_prorata_amountColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Issuspend_sequenceNull() {
                 return this.IsNull(this.tableSTMEMBERSUSPENDPAY.suspend_sequenceColumn);
             }
@@ -45150,6 +46042,102 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setpay_sequenceNull() {
                 this[this.tableSTMEMBERSUSPENDPAY.pay_sequenceColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnew_amountNull() {
+                return this.IsNull(this.tableSTMEMBERSUSPENDPAY.new_amountColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnew_amountNull() {
+                this[this.tableSTMEMBERSUSPENDPAY.new_amountColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnew_enddateNull() {
+                return this.IsNull(this.tableSTMEMBERSUSPENDPAY.new_enddateColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnew_enddateNull() {
+                this[this.tableSTMEMBERSUSPENDPAY.new_enddateColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnew_options_amountNull() {
+                return this.IsNull(this.tableSTMEMBERSUSPENDPAY.new_options_amountColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnew_options_amountNull() {
+                this[this.tableSTMEMBERSUSPENDPAY.new_options_amountColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnew_prorata_amountNull() {
+                return this.IsNull(this.tableSTMEMBERSUSPENDPAY.new_prorata_amountColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnew_prorata_amountNull() {
+                this[this.tableSTMEMBERSUSPENDPAY.new_prorata_amountColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isoriginal_amountNull() {
+                return this.IsNull(this.tableSTMEMBERSUSPENDPAY.original_amountColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setoriginal_amountNull() {
+                this[this.tableSTMEMBERSUSPENDPAY.original_amountColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isoriginal_enddateNull() {
+                return this.IsNull(this.tableSTMEMBERSUSPENDPAY.original_enddateColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setoriginal_enddateNull() {
+                this[this.tableSTMEMBERSUSPENDPAY.original_enddateColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isoriginal_options_amountNull() {
+                return this.IsNull(this.tableSTMEMBERSUSPENDPAY.original_options_amountColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setoriginal_options_amountNull() {
+                this[this.tableSTMEMBERSUSPENDPAY.original_options_amountColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isoriginal_prorata_amountNull() {
+                return this.IsNull(this.tableSTMEMBERSUSPENDPAY.original_prorata_amountColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setoriginal_prorata_amountNull() {
+                this[this.tableSTMEMBERSUSPENDPAY.original_prorata_amountColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -45661,6 +46649,8 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnsuspend_type_id;
 
+            private global::System.Data.DataColumn columnactive;
+
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STSUSPENDTYPERowChangeEventHandler STSUSPENDTYPERowChanging;
 
@@ -45717,6 +46707,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn activeColumn {
+                get {
+                    return this.columnactive;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -45741,12 +46739,8 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STSUSPENDTYPERow FindBysuspend_type_id(int suspend_type_id) {
-                foreach (STSUSPENDTYPERow row in this.Rows) {
-                    if ((row.RowState != global::System.Data.DataRowState.Deleted) && object.Equals(row[this.columnsuspend_type_id], suspend_type_id)) {
-                        return row;
-                    }
-                }
-                return null;
+                return ((STSUSPENDTYPERow)(this.Rows.Find(new object[] {
+                            suspend_type_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -45768,6 +46762,7 @@ namespace Drabezo.TorveNo.DataLayer {
             internal void InitVars() {
                 this.columndescription = base.Columns["description"];
                 this.columnsuspend_type_id = base.Columns["suspend_type_id"];
+                this.columnactive = base.Columns["active"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -45777,6 +46772,15 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columndescription);
                 this.columnsuspend_type_id = new global::System.Data.DataColumn("suspend_type_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsuspend_type_id);
+                this.columnactive = new global::System.Data.DataColumn("active", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnactive);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnsuspend_type_id}, true));
+                this.columnsuspend_type_id.AutoIncrement = true;
+                this.columnsuspend_type_id.AutoIncrementSeed = -1;
+                this.columnsuspend_type_id.AutoIncrementStep = -1;
+                this.columnsuspend_type_id.AllowDBNull = false;
+                this.columnsuspend_type_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -45889,6 +46893,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool active {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTSUSPENDTYPE.activeColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'active\' in table \'STSUSPENDTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSUSPENDTYPE.activeColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsdescriptionNull() {
                 return this.IsNull(this.tableSTSUSPENDTYPE.descriptionColumn);
             }
@@ -45909,6 +46929,18 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setsuspend_type_idNull() {
                 this[this.tableSTSUSPENDTYPE.suspend_type_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsactiveNull() {
+                return this.IsNull(this.tableSTSUSPENDTYPE.activeColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetactiveNull() {
+                this[this.tableSTSUSPENDTYPE.activeColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -45956,6 +46988,8 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnaction_id;
 
             private global::System.Data.DataColumn columnmember_id;
+
+            private global::System.Data.DataColumn columnused_on;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STACTIONUSERowChangeEventHandler STACTIONUSERowChanging;
@@ -46013,6 +47047,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn used_onColumn {
+                get {
+                    return this.columnused_on;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -46060,6 +47102,7 @@ namespace Drabezo.TorveNo.DataLayer {
             internal void InitVars() {
                 this.columnaction_id = base.Columns["action_id"];
                 this.columnmember_id = base.Columns["member_id"];
+                this.columnused_on = base.Columns["used_on"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -46069,6 +47112,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnaction_id);
                 this.columnmember_id = new global::System.Data.DataColumn("member_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnmember_id);
+                this.columnused_on = new global::System.Data.DataColumn("used_on", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnused_on);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnaction_id}, true));
                 this.columnaction_id.AutoIncrement = true;
@@ -46188,6 +47233,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.DateTime used_on {
+                get {
+                    try {
+                        return ((System.DateTime)(this[this.tableSTACTIONUSE.used_onColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'used_on\' in table \'STACTIONUSE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTACTIONUSE.used_onColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isaction_idNull() {
                 return this.IsNull(this.tableSTACTIONUSE.action_idColumn);
             }
@@ -46208,6 +47269,18 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setmember_idNull() {
                 this[this.tableSTACTIONUSE.member_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isused_onNull() {
+                return this.IsNull(this.tableSTACTIONUSE.used_onColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setused_onNull() {
+                this[this.tableSTACTIONUSE.used_onColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -46252,6 +47325,8 @@ namespace Drabezo.TorveNo.DataLayer {
         [global::System.Serializable()]
         public partial class GETMEMBERCOUNTSDataTable : global::System.Data.TypedTableBase<GETMEMBERCOUNTSRow> {
 
+            private global::System.Data.DataColumn columnid;
+
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event GETMEMBERCOUNTSRowChangeEventHandler GETMEMBERCOUNTSRowChanging;
 
@@ -46292,6 +47367,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn idColumn {
+                get {
+                    return this.columnid;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -46315,6 +47398,13 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public GETMEMBERCOUNTSRow FindByid(int id) {
+                return ((GETMEMBERCOUNTSRow)(this.Rows.Find(new object[] {
+                            id})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public override global::System.Data.DataTable Clone() {
                 GETMEMBERCOUNTSDataTable cln = ((GETMEMBERCOUNTSDataTable)(base.Clone()));
                 cln.InitVars();
@@ -46330,11 +47420,21 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             internal void InitVars() {
+                this.columnid = base.Columns["id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             private void InitClass() {
+                this.columnid = new global::System.Data.DataColumn("id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnid);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnid}, true));
+                this.columnid.AutoIncrement = true;
+                this.columnid.AutoIncrementSeed = -1;
+                this.columnid.AutoIncrementStep = -1;
+                this.columnid.AllowDBNull = false;
+                this.columnid.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -46411,6 +47511,34 @@ namespace Drabezo.TorveNo.DataLayer {
             internal GETMEMBERCOUNTSRow(global::System.Data.DataRowBuilder rb) : 
                     base(rb) {
                 this.tableGETMEMBERCOUNTS = ((GETMEMBERCOUNTSDataTable)(this.Table));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int id {
+                get {
+                    try {
+                        return ((int)(this[this.tableGETMEMBERCOUNTS.idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'id\' in table \'GETMEMBERCOUNTS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableGETMEMBERCOUNTS.idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsidNull() {
+                return this.IsNull(this.tableGETMEMBERCOUNTS.idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetidNull() {
+                this[this.tableGETMEMBERCOUNTS.idColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -46693,1135 +47821,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STMEMBERSEARCHRow Row {
-                get {
-                    return this.eventRow;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataRowAction Action {
-                get {
-                    return this.eventAction;
-                }
-            }
-        }
-
-        /// <summary>
-        ///Represents the strongly named DataTable class.
-        ///</summary>
-        [global::System.Serializable()]
-        public partial class STCALENDARHISTORYDataTable : global::System.Data.TypedTableBase<STCALENDARHISTORYRow> {
-
-            private global::System.Data.DataColumn columncal_id;
-
-            private global::System.Data.DataColumn columntranslate;
-
-            private global::System.Data.DataColumn columnfull_name;
-
-            private global::System.Data.DataColumn columnmember_id;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STCALENDARHISTORYRowChangeEventHandler STCALENDARHISTORYRowChanging;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STCALENDARHISTORYRowChangeEventHandler STCALENDARHISTORYRowChanged;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STCALENDARHISTORYRowChangeEventHandler STCALENDARHISTORYRowDeleting;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STCALENDARHISTORYRowChangeEventHandler STCALENDARHISTORYRowDeleted;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STCALENDARHISTORYDataTable() {
-                this.TableName = "STCALENDARHISTORY";
-                this.BeginInit();
-                this.InitClass();
-                this.EndInit();
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal STCALENDARHISTORYDataTable(global::System.Data.DataTable table) {
-                this.TableName = table.TableName;
-                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
-                    this.CaseSensitive = table.CaseSensitive;
-                }
-                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
-                    this.Locale = table.Locale;
-                }
-                if ((table.Namespace != table.DataSet.Namespace)) {
-                    this.Namespace = table.Namespace;
-                }
-                this.Prefix = table.Prefix;
-                this.MinimumCapacity = table.MinimumCapacity;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn cal_idColumn {
-                get {
-                    return this.columncal_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn translateColumn {
-                get {
-                    return this.columntranslate;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn full_nameColumn {
-                get {
-                    return this.columnfull_name;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn member_idColumn {
-                get {
-                    return this.columnmember_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            [global::System.ComponentModel.Browsable(false)]
-            public int Count {
-                get {
-                    return this.Rows.Count;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STCALENDARHISTORYRow this[int index] {
-                get {
-                    return ((STCALENDARHISTORYRow)(this.Rows[index]));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void AddSTCALENDARHISTORYRow(STCALENDARHISTORYRow row) {
-                this.Rows.Add(row);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STCALENDARHISTORYRow FindBycal_id(int cal_id) {
-                return ((STCALENDARHISTORYRow)(this.Rows.Find(new object[] {
-                            cal_id})));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public override global::System.Data.DataTable Clone() {
-                STCALENDARHISTORYDataTable cln = ((STCALENDARHISTORYDataTable)(base.Clone()));
-                cln.InitVars();
-                return cln;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Data.DataTable CreateInstance() {
-                return new STCALENDARHISTORYDataTable();
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal void InitVars() {
-                this.columncal_id = base.Columns["cal_id"];
-                this.columntranslate = base.Columns["translate"];
-                this.columnfull_name = base.Columns["full_name"];
-                this.columnmember_id = base.Columns["member_id"];
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            private void InitClass() {
-                this.columncal_id = new global::System.Data.DataColumn("cal_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncal_id);
-                this.columntranslate = new global::System.Data.DataColumn("translate", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntranslate);
-                this.columnfull_name = new global::System.Data.DataColumn("full_name", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfull_name);
-                this.columnmember_id = new global::System.Data.DataColumn("member_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmember_id);
-                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columncal_id}, true));
-                this.columncal_id.AutoIncrement = true;
-                this.columncal_id.AutoIncrementSeed = -1;
-                this.columncal_id.AutoIncrementStep = -1;
-                this.columncal_id.AllowDBNull = false;
-                this.columncal_id.Unique = true;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STCALENDARHISTORYRow NewSTCALENDARHISTORYRow() {
-                return ((STCALENDARHISTORYRow)(this.NewRow()));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Data.DataRow NewRowFromBuilder(global::System.Data.DataRowBuilder builder) {
-                return new STCALENDARHISTORYRow(builder);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Type GetRowType() {
-                return typeof(STCALENDARHISTORYRow);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowChanged(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanged(e);
-                if ((this.STCALENDARHISTORYRowChanged != null)) {
-                    this.STCALENDARHISTORYRowChanged(this, new STCALENDARHISTORYRowChangeEvent(((STCALENDARHISTORYRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowChanging(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanging(e);
-                if ((this.STCALENDARHISTORYRowChanging != null)) {
-                    this.STCALENDARHISTORYRowChanging(this, new STCALENDARHISTORYRowChangeEvent(((STCALENDARHISTORYRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowDeleted(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleted(e);
-                if ((this.STCALENDARHISTORYRowDeleted != null)) {
-                    this.STCALENDARHISTORYRowDeleted(this, new STCALENDARHISTORYRowChangeEvent(((STCALENDARHISTORYRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowDeleting(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleting(e);
-                if ((this.STCALENDARHISTORYRowDeleting != null)) {
-                    this.STCALENDARHISTORYRowDeleting(this, new STCALENDARHISTORYRowChangeEvent(((STCALENDARHISTORYRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void RemoveSTCALENDARHISTORYRow(STCALENDARHISTORYRow row) {
-                this.Rows.Remove(row);
-            }
-
-        }
-
-        /// <summary>
-        ///Represents strongly named DataRow class.
-        ///</summary>
-        public partial class STCALENDARHISTORYRow : global::System.Data.DataRow {
-
-            private STCALENDARHISTORYDataTable tableSTCALENDARHISTORY;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal STCALENDARHISTORYRow(global::System.Data.DataRowBuilder rb) : 
-                    base(rb) {
-                this.tableSTCALENDARHISTORY = ((STCALENDARHISTORYDataTable)(this.Table));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int cal_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARHISTORY.cal_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'cal_id\' in table \'STCALENDARHISTORY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARHISTORY.cal_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string translate {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTCALENDARHISTORY.translateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'translate\' in table \'STCALENDARHISTORY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARHISTORY.translateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string full_name {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTCALENDARHISTORY.full_nameColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'full_name\' in table \'STCALENDARHISTORY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARHISTORY.full_nameColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int member_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARHISTORY.member_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'member_id\' in table \'STCALENDARHISTORY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARHISTORY.member_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscal_idNull() {
-                return this.IsNull(this.tableSTCALENDARHISTORY.cal_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcal_idNull() {
-                this[this.tableSTCALENDARHISTORY.cal_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstranslateNull() {
-                return this.IsNull(this.tableSTCALENDARHISTORY.translateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettranslateNull() {
-                this[this.tableSTCALENDARHISTORY.translateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isfull_nameNull() {
-                return this.IsNull(this.tableSTCALENDARHISTORY.full_nameColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setfull_nameNull() {
-                this[this.tableSTCALENDARHISTORY.full_nameColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_idNull() {
-                return this.IsNull(this.tableSTCALENDARHISTORY.member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_idNull() {
-                this[this.tableSTCALENDARHISTORY.member_idColumn] = global::System.Convert.DBNull;
-            }
-
-        }
-
-        /// <summary>
-        ///Row event argument class
-        ///</summary>
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public class STCALENDARHISTORYRowChangeEvent : global::System.EventArgs {
-
-            private STCALENDARHISTORYRow eventRow;
-
-            private global::System.Data.DataRowAction eventAction;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STCALENDARHISTORYRowChangeEvent(STCALENDARHISTORYRow row, global::System.Data.DataRowAction action) {
-                this.eventRow = row;
-                this.eventAction = action;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STCALENDARHISTORYRow Row {
-                get {
-                    return this.eventRow;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataRowAction Action {
-                get {
-                    return this.eventAction;
-                }
-            }
-        }
-
-        /// <summary>
-        ///Represents the strongly named DataTable class.
-        ///</summary>
-        [global::System.Serializable()]
-        public partial class STCALENDARDataTable : global::System.Data.TypedTableBase<STCALENDARRow> {
-
-            private global::System.Data.DataColumn columncal_emp_id;
-
-            private global::System.Data.DataColumn columncancelled;
-
-            private global::System.Data.DataColumn columnroom_id;
-
-            private global::System.Data.DataColumn columnstart_date;
-
-            private global::System.Data.DataColumn columnstop_date;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STCALENDARRowChangeEventHandler STCALENDARRowChanging;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STCALENDARRowChangeEventHandler STCALENDARRowChanged;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STCALENDARRowChangeEventHandler STCALENDARRowDeleting;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STCALENDARRowChangeEventHandler STCALENDARRowDeleted;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STCALENDARDataTable() {
-                this.TableName = "STCALENDAR";
-                this.BeginInit();
-                this.InitClass();
-                this.EndInit();
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal STCALENDARDataTable(global::System.Data.DataTable table) {
-                this.TableName = table.TableName;
-                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
-                    this.CaseSensitive = table.CaseSensitive;
-                }
-                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
-                    this.Locale = table.Locale;
-                }
-                if ((table.Namespace != table.DataSet.Namespace)) {
-                    this.Namespace = table.Namespace;
-                }
-                this.Prefix = table.Prefix;
-                this.MinimumCapacity = table.MinimumCapacity;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn cal_emp_idColumn {
-                get {
-                    return this.columncal_emp_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn cancelledColumn {
-                get {
-                    return this.columncancelled;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn room_idColumn {
-                get {
-                    return this.columnroom_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn start_dateColumn {
-                get {
-                    return this.columnstart_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn stop_dateColumn {
-                get {
-                    return this.columnstop_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            [global::System.ComponentModel.Browsable(false)]
-            public int Count {
-                get {
-                    return this.Rows.Count;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STCALENDARRow this[int index] {
-                get {
-                    return ((STCALENDARRow)(this.Rows[index]));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void AddSTCALENDARRow(STCALENDARRow row) {
-                this.Rows.Add(row);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STCALENDARRow FindBycal_emp_id(int cal_emp_id) {
-                return ((STCALENDARRow)(this.Rows.Find(new object[] {
-                            cal_emp_id})));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public override global::System.Data.DataTable Clone() {
-                STCALENDARDataTable cln = ((STCALENDARDataTable)(base.Clone()));
-                cln.InitVars();
-                return cln;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Data.DataTable CreateInstance() {
-                return new STCALENDARDataTable();
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal void InitVars() {
-                this.columncal_emp_id = base.Columns["cal_emp_id"];
-                this.columncancelled = base.Columns["cancelled"];
-                this.columnroom_id = base.Columns["room_id"];
-                this.columnstart_date = base.Columns["start_date"];
-                this.columnstop_date = base.Columns["stop_date"];
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            private void InitClass() {
-                this.columncal_emp_id = new global::System.Data.DataColumn("cal_emp_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncal_emp_id);
-                this.columncancelled = new global::System.Data.DataColumn("cancelled", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncancelled);
-                this.columnroom_id = new global::System.Data.DataColumn("room_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnroom_id);
-                this.columnstart_date = new global::System.Data.DataColumn("start_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnstart_date);
-                this.columnstop_date = new global::System.Data.DataColumn("stop_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnstop_date);
-                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columncal_emp_id}, true));
-                this.columncal_emp_id.AutoIncrement = true;
-                this.columncal_emp_id.AutoIncrementSeed = -1;
-                this.columncal_emp_id.AutoIncrementStep = -1;
-                this.columncal_emp_id.AllowDBNull = false;
-                this.columncal_emp_id.Unique = true;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STCALENDARRow NewSTCALENDARRow() {
-                return ((STCALENDARRow)(this.NewRow()));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Data.DataRow NewRowFromBuilder(global::System.Data.DataRowBuilder builder) {
-                return new STCALENDARRow(builder);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Type GetRowType() {
-                return typeof(STCALENDARRow);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowChanged(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanged(e);
-                if ((this.STCALENDARRowChanged != null)) {
-                    this.STCALENDARRowChanged(this, new STCALENDARRowChangeEvent(((STCALENDARRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowChanging(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanging(e);
-                if ((this.STCALENDARRowChanging != null)) {
-                    this.STCALENDARRowChanging(this, new STCALENDARRowChangeEvent(((STCALENDARRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowDeleted(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleted(e);
-                if ((this.STCALENDARRowDeleted != null)) {
-                    this.STCALENDARRowDeleted(this, new STCALENDARRowChangeEvent(((STCALENDARRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowDeleting(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleting(e);
-                if ((this.STCALENDARRowDeleting != null)) {
-                    this.STCALENDARRowDeleting(this, new STCALENDARRowChangeEvent(((STCALENDARRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void RemoveSTCALENDARRow(STCALENDARRow row) {
-                this.Rows.Remove(row);
-            }
-
-        }
-
-        /// <summary>
-        ///Represents strongly named DataRow class.
-        ///</summary>
-        public partial class STCALENDARRow : global::System.Data.DataRow {
-
-            private STCALENDARDataTable tableSTCALENDAR;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal STCALENDARRow(global::System.Data.DataRowBuilder rb) : 
-                    base(rb) {
-                this.tableSTCALENDAR = ((STCALENDARDataTable)(this.Table));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int cal_emp_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDAR.cal_emp_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'cal_emp_id\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.cal_emp_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool cancelled {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTCALENDAR.cancelledColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'cancelled\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.cancelledColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int room_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDAR.room_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'room_id\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.room_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime start_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTCALENDAR.start_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'start_date\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.start_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime stop_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTCALENDAR.stop_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'stop_date\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.stop_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscal_emp_idNull() {
-                return this.IsNull(this.tableSTCALENDAR.cal_emp_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcal_emp_idNull() {
-                this[this.tableSTCALENDAR.cal_emp_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IscancelledNull() {
-                return this.IsNull(this.tableSTCALENDAR.cancelledColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetcancelledNull() {
-                this[this.tableSTCALENDAR.cancelledColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isroom_idNull() {
-                return this.IsNull(this.tableSTCALENDAR.room_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setroom_idNull() {
-                this[this.tableSTCALENDAR.room_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isstart_dateNull() {
-                return this.IsNull(this.tableSTCALENDAR.start_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setstart_dateNull() {
-                this[this.tableSTCALENDAR.start_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isstop_dateNull() {
-                return this.IsNull(this.tableSTCALENDAR.stop_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setstop_dateNull() {
-                this[this.tableSTCALENDAR.stop_dateColumn] = global::System.Convert.DBNull;
-            }
-
-        }
-
-        /// <summary>
-        ///Row event argument class
-        ///</summary>
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public class STCALENDARRowChangeEvent : global::System.EventArgs {
-
-            private STCALENDARRow eventRow;
-
-            private global::System.Data.DataRowAction eventAction;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STCALENDARRowChangeEvent(STCALENDARRow row, global::System.Data.DataRowAction action) {
-                this.eventRow = row;
-                this.eventAction = action;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STCALENDARRow Row {
-                get {
-                    return this.eventRow;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataRowAction Action {
-                get {
-                    return this.eventAction;
-                }
-            }
-        }
-
-        /// <summary>
-        ///Represents the strongly named DataTable class.
-        ///</summary>
-        [global::System.Serializable()]
-        public partial class STEMPHISTORYDataTable : global::System.Data.TypedTableBase<STEMPHISTORYRow> {
-
-            private global::System.Data.DataColumn columncreated_by;
-
-            private global::System.Data.DataColumn columnnote;
-
-            private global::System.Data.DataColumn columnold_value;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STEMPHISTORYRowChangeEventHandler STEMPHISTORYRowChanging;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STEMPHISTORYRowChangeEventHandler STEMPHISTORYRowChanged;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STEMPHISTORYRowChangeEventHandler STEMPHISTORYRowDeleting;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STEMPHISTORYRowChangeEventHandler STEMPHISTORYRowDeleted;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STEMPHISTORYDataTable() {
-                this.TableName = "STEMPHISTORY";
-                this.BeginInit();
-                this.InitClass();
-                this.EndInit();
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal STEMPHISTORYDataTable(global::System.Data.DataTable table) {
-                this.TableName = table.TableName;
-                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
-                    this.CaseSensitive = table.CaseSensitive;
-                }
-                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
-                    this.Locale = table.Locale;
-                }
-                if ((table.Namespace != table.DataSet.Namespace)) {
-                    this.Namespace = table.Namespace;
-                }
-                this.Prefix = table.Prefix;
-                this.MinimumCapacity = table.MinimumCapacity;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn created_byColumn {
-                get {
-                    return this.columncreated_by;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn noteColumn {
-                get {
-                    return this.columnnote;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn old_valueColumn {
-                get {
-                    return this.columnold_value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            [global::System.ComponentModel.Browsable(false)]
-            public int Count {
-                get {
-                    return this.Rows.Count;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STEMPHISTORYRow this[int index] {
-                get {
-                    return ((STEMPHISTORYRow)(this.Rows[index]));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void AddSTEMPHISTORYRow(STEMPHISTORYRow row) {
-                this.Rows.Add(row);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public override global::System.Data.DataTable Clone() {
-                STEMPHISTORYDataTable cln = ((STEMPHISTORYDataTable)(base.Clone()));
-                cln.InitVars();
-                return cln;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Data.DataTable CreateInstance() {
-                return new STEMPHISTORYDataTable();
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal void InitVars() {
-                this.columncreated_by = base.Columns["created_by"];
-                this.columnnote = base.Columns["note"];
-                this.columnold_value = base.Columns["old_value"];
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            private void InitClass() {
-                this.columncreated_by = new global::System.Data.DataColumn("created_by", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncreated_by);
-                this.columnnote = new global::System.Data.DataColumn("note", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnote);
-                this.columnold_value = new global::System.Data.DataColumn("old_value", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnold_value);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STEMPHISTORYRow NewSTEMPHISTORYRow() {
-                return ((STEMPHISTORYRow)(this.NewRow()));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Data.DataRow NewRowFromBuilder(global::System.Data.DataRowBuilder builder) {
-                return new STEMPHISTORYRow(builder);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Type GetRowType() {
-                return typeof(STEMPHISTORYRow);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowChanged(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanged(e);
-                if ((this.STEMPHISTORYRowChanged != null)) {
-                    this.STEMPHISTORYRowChanged(this, new STEMPHISTORYRowChangeEvent(((STEMPHISTORYRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowChanging(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanging(e);
-                if ((this.STEMPHISTORYRowChanging != null)) {
-                    this.STEMPHISTORYRowChanging(this, new STEMPHISTORYRowChangeEvent(((STEMPHISTORYRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowDeleted(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleted(e);
-                if ((this.STEMPHISTORYRowDeleted != null)) {
-                    this.STEMPHISTORYRowDeleted(this, new STEMPHISTORYRowChangeEvent(((STEMPHISTORYRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowDeleting(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleting(e);
-                if ((this.STEMPHISTORYRowDeleting != null)) {
-                    this.STEMPHISTORYRowDeleting(this, new STEMPHISTORYRowChangeEvent(((STEMPHISTORYRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void RemoveSTEMPHISTORYRow(STEMPHISTORYRow row) {
-                this.Rows.Remove(row);
-            }
-
-        }
-
-        /// <summary>
-        ///Represents strongly named DataRow class.
-        ///</summary>
-        public partial class STEMPHISTORYRow : global::System.Data.DataRow {
-
-            private STEMPHISTORYDataTable tableSTEMPHISTORY;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal STEMPHISTORYRow(global::System.Data.DataRowBuilder rb) : 
-                    base(rb) {
-                this.tableSTEMPHISTORY = ((STEMPHISTORYDataTable)(this.Table));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string created_by {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTEMPHISTORY.created_byColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'created_by\' in table \'STEMPHISTORY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPHISTORY.created_byColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string note {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTEMPHISTORY.noteColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'note\' in table \'STEMPHISTORY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPHISTORY.noteColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string old_value {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTEMPHISTORY.old_valueColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'old_value\' in table \'STEMPHISTORY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPHISTORY.old_valueColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_byNull() {
-                return this.IsNull(this.tableSTEMPHISTORY.created_byColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_byNull() {
-                this[this.tableSTEMPHISTORY.created_byColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsnoteNull() {
-                return this.IsNull(this.tableSTEMPHISTORY.noteColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetnoteNull() {
-                this[this.tableSTEMPHISTORY.noteColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isold_valueNull() {
-                return this.IsNull(this.tableSTEMPHISTORY.old_valueColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setold_valueNull() {
-                this[this.tableSTEMPHISTORY.old_valueColumn] = global::System.Convert.DBNull;
-            }
-
-        }
-
-        /// <summary>
-        ///Row event argument class
-        ///</summary>
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public class STEMPHISTORYRowChangeEvent : global::System.EventArgs {
-
-            private STEMPHISTORYRow eventRow;
-
-            private global::System.Data.DataRowAction eventAction;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STEMPHISTORYRowChangeEvent(STEMPHISTORYRow row, global::System.Data.DataRowAction action) {
-                this.eventRow = row;
-                this.eventAction = action;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STEMPHISTORYRow Row {
                 get {
                     return this.eventRow;
                 }

@@ -22,8 +22,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
         private STCALENDARDataTable tableSTCALENDAR;
 
-        private STCALENDAREMPLOYEEDataTable tableSTCALENDAREMPLOYEE;
-
         private STCALENDARGROUPAUTHORISATIONDataTable tableSTCALENDARGROUPAUTHORISATION;
 
         private STCALENDARGROUPEMPLOYEEDataTable tableSTCALENDARGROUPEMPLOYEE;
@@ -74,6 +72,8 @@ namespace Drabezo.TorveNo.DataLayer {
 
         private STTAGDataTable tableSTTAG;
 
+        private toDateDataTable tabletoDate;
+
         private FindHistoryDataTable tableFindHistory;
 
         private STCALENDARITEMSDataTable tableSTCALENDARITEMS;
@@ -81,8 +81,6 @@ namespace Drabezo.TorveNo.DataLayer {
         private STSETCALENDARITEMDataTable tableSTSETCALENDARITEM;
 
         private STSETEQUIPMENTDataTable tableSTSETEQUIPMENT;
-
-        private toDateDataTable tabletoDate;
 
         private STCANCELTYPEDataTable tableSTCANCELTYPE;
 
@@ -269,16 +267,6 @@ namespace Drabezo.TorveNo.DataLayer {
         public STCALENDARDataTable STCALENDAR {
             get {
                 return this.tableSTCALENDAR;
-            }
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        [global::System.ComponentModel.Browsable(false)]
-        [global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Content)]
-        public STCALENDAREMPLOYEEDataTable STCALENDAREMPLOYEE {
-            get {
-                return this.tableSTCALENDAREMPLOYEE;
             }
         }
 
@@ -536,6 +524,16 @@ namespace Drabezo.TorveNo.DataLayer {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [global::System.ComponentModel.Browsable(false)]
         [global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Content)]
+        public toDateDataTable toDate {
+            get {
+                return this.tabletoDate;
+            }
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Browsable(false)]
+        [global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Content)]
         public FindHistoryDataTable FindHistory {
             get {
                 return this.tableFindHistory;
@@ -569,16 +567,6 @@ namespace Drabezo.TorveNo.DataLayer {
         public STSETEQUIPMENTDataTable STSETEQUIPMENT {
             get {
                 return this.tableSTSETEQUIPMENT;
-            }
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        [global::System.ComponentModel.Browsable(false)]
-        [global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Content)]
-        public toDateDataTable toDate {
-            get {
-                return this.tabletoDate;
             }
         }
 
@@ -644,8 +632,6 @@ namespace Drabezo.TorveNo.DataLayer {
             base.Tables.Add(this.tableSTCALENDARGROUP);
             this.tableSTCALENDAR = new STCALENDARDataTable();
             base.Tables.Add(this.tableSTCALENDAR);
-            this.tableSTCALENDAREMPLOYEE = new STCALENDAREMPLOYEEDataTable();
-            base.Tables.Add(this.tableSTCALENDAREMPLOYEE);
             this.tableSTCALENDARGROUPAUTHORISATION = new STCALENDARGROUPAUTHORISATIONDataTable();
             base.Tables.Add(this.tableSTCALENDARGROUPAUTHORISATION);
             this.tableSTCALENDARGROUPEMPLOYEE = new STCALENDARGROUPEMPLOYEEDataTable();
@@ -696,6 +682,8 @@ namespace Drabezo.TorveNo.DataLayer {
             base.Tables.Add(this.tableSTSETSUB);
             this.tableSTTAG = new STTAGDataTable();
             base.Tables.Add(this.tableSTTAG);
+            this.tabletoDate = new toDateDataTable();
+            base.Tables.Add(this.tabletoDate);
             this.tableFindHistory = new FindHistoryDataTable();
             base.Tables.Add(this.tableFindHistory);
             this.tableSTCALENDARITEMS = new STCALENDARITEMSDataTable();
@@ -704,8 +692,6 @@ namespace Drabezo.TorveNo.DataLayer {
             base.Tables.Add(this.tableSTSETCALENDARITEM);
             this.tableSTSETEQUIPMENT = new STSETEQUIPMENTDataTable();
             base.Tables.Add(this.tableSTSETEQUIPMENT);
-            this.tabletoDate = new toDateDataTable();
-            base.Tables.Add(this.tabletoDate);
             this.tableSTCANCELTYPE = new STCANCELTYPEDataTable();
             base.Tables.Add(this.tableSTCANCELTYPE);
             this.tableSTSETRATING = new STSETRATINGDataTable();
@@ -750,6 +736,10 @@ namespace Drabezo.TorveNo.DataLayer {
                         this.tableSTROOM.room_idColumn}, new global::System.Data.DataColumn[] {
                         this.tableSTCALENDAR.room_idColumn}, false);
             this.Relations.Add(this.relationFK_STCALENDAR_STROOM);
+            this.relationFK_STMULTISETTAG_STTAG = new global::System.Data.DataRelation("FK_STMULTISETTAG_STTAG", new global::System.Data.DataColumn[] {
+                        this.tableSTTAG.tag_idColumn}, new global::System.Data.DataColumn[] {
+                        this.tableSTMULTISETTAG.tag_idColumn}, false);
+            this.Relations.Add(this.relationFK_STMULTISETTAG_STTAG);
             this.relationFK_STSETEMP_STSET = new global::System.Data.DataRelation("FK_STSETEMP_STSET", new global::System.Data.DataColumn[] {
                         this.tableSTSET.set_idColumn}, new global::System.Data.DataColumn[] {
                         this.tableSTSETEMP.set_idColumn}, false);
@@ -758,6 +748,10 @@ namespace Drabezo.TorveNo.DataLayer {
                         this.tableSTSET.set_idColumn}, new global::System.Data.DataColumn[] {
                         this.tableSTSETMULTISET.set_idColumn}, false);
             this.Relations.Add(this.relationFK_STSETMULTISET_STSET);
+            this.relationFK_STSETPOPUPVALUE_STPOPUPVALUE = new global::System.Data.DataRelation("FK_STSETPOPUPVALUE_STPOPUPVALUE", new global::System.Data.DataColumn[] {
+                        this.tableSTPOPUPVALUE.popup_idColumn}, new global::System.Data.DataColumn[] {
+                        this.tableSTSETPOPUPVALUE.popup_idColumn}, false);
+            this.Relations.Add(this.relationFK_STSETPOPUPVALUE_STPOPUPVALUE);
             this.relationFK_STSETPOPUPVALUE_STSET = new global::System.Data.DataRelation("FK_STSETPOPUPVALUE_STSET", new global::System.Data.DataColumn[] {
                         this.tableSTSET.set_idColumn}, new global::System.Data.DataColumn[] {
                         this.tableSTSETPOPUPVALUE.set_idColumn}, false);
@@ -805,9 +799,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public delegate void STCALENDARRowChangeEventHandler(object sender, STCALENDARRowChangeEvent e);
-
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public delegate void STCALENDAREMPLOYEERowChangeEventHandler(object sender, STCALENDAREMPLOYEERowChangeEvent e);
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public delegate void STCALENDARGROUPAUTHORISATIONRowChangeEventHandler(object sender, STCALENDARGROUPAUTHORISATIONRowChangeEvent e);
@@ -885,6 +876,9 @@ namespace Drabezo.TorveNo.DataLayer {
         public delegate void STTAGRowChangeEventHandler(object sender, STTAGRowChangeEvent e);
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public delegate void toDateRowChangeEventHandler(object sender, toDateRowChangeEvent e);
+
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public delegate void FindHistoryRowChangeEventHandler(object sender, FindHistoryRowChangeEvent e);
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
@@ -895,9 +889,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public delegate void STSETEQUIPMENTRowChangeEventHandler(object sender, STSETEQUIPMENTRowChangeEvent e);
-
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public delegate void toDateRowChangeEventHandler(object sender, toDateRowChangeEvent e);
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public delegate void STCANCELTYPERowChangeEventHandler(object sender, STCANCELTYPERowChangeEvent e);
@@ -1782,6 +1773,13 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STCALENDARGROUPROOMRow FindByroom_idcal_group_id(int room_id, int cal_group_id) {
+                return ((STCALENDARGROUPROOMRow)(this.Rows.Find(new object[] {
+                            room_id, cal_group_id})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STCALENDARGROUPROOMRow FindByroom_id(int room_id) {
                 return ((STCALENDARGROUPROOMRow)(this.Rows.Find(new object[] {
                             room_id})));
@@ -1822,12 +1820,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columncalendar_group_id = new global::System.Data.DataColumn("calendar_group_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncalendar_group_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnroom_id}, true));
-                this.columnroom_id.AutoIncrement = true;
-                this.columnroom_id.AutoIncrementSeed = -1;
-                this.columnroom_id.AutoIncrementStep = -1;
-                this.columnroom_id.AllowDBNull = false;
-                this.columnroom_id.Unique = true;
+                            this.columnroom_id,
+                            this.columncal_group_id}, true));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -2909,20 +2903,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSETGROUPRow FindBysequence_no(int sequence_no) {
-                return ((STSETGROUPRow)(this.Rows.Find(new object[] {
-                            sequence_no})));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STSETGROUPRow FindBygroup_id(int group_id) {
-                foreach (STSETGROUPRow row in this.Rows) {
-                    if ((row.RowState != global::System.Data.DataRowState.Deleted) && object.Equals(row[this.columngroup_id], group_id)) {
-                        return row;
-                    }
-                }
-                return null;
+                return ((STSETGROUPRow)(this.Rows.Find(new object[] {
+                            group_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -2963,12 +2946,12 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnlast_modified_on = new global::System.Data.DataColumn("last_modified_on", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnlast_modified_on);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnsequence_no}, true));
-                this.columnsequence_no.AutoIncrement = true;
-                this.columnsequence_no.AutoIncrementSeed = -1;
-                this.columnsequence_no.AutoIncrementStep = -1;
-                this.columnsequence_no.AllowDBNull = false;
-                this.columnsequence_no.Unique = true;
+                            this.columngroup_id}, true));
+                this.columngroup_id.AutoIncrement = true;
+                this.columngroup_id.AutoIncrementSeed = -1;
+                this.columngroup_id.AutoIncrementStep = -1;
+                this.columngroup_id.AllowDBNull = false;
+                this.columngroup_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -10015,8 +9998,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columncalendar_group;
 
-            private global::System.Data.DataColumn columnitem;
-
             private global::System.Data.DataColumn columnauto_planner_room_id;
 
             private global::System.Data.DataColumn columnadd_hours;
@@ -10563,14 +10544,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn itemColumn {
-                get {
-                    return this.columnitem;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn auto_planner_room_idColumn {
                 get {
                     return this.columnauto_planner_room_id;
@@ -10635,12 +10608,8 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STCALENDARRow FindBycal_id(int cal_id) {
-                foreach (STCALENDARRow row in this.Rows) {
-                    if ((row.RowState != global::System.Data.DataRowState.Deleted) && object.Equals(row[this.columncal_id], cal_id)) {
-                        return row;
-                    }
-                }
-                return null;
+                return ((STCALENDARRow)(this.Rows.Find(new object[] {
+                            cal_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -10722,7 +10691,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnstart_time = base.Columns["start_time"];
                 this.columnstop_time = base.Columns["stop_time"];
                 this.columncalendar_group = base.Columns["calendar_group"];
-                this.columnitem = base.Columns["item"];
                 this.columnauto_planner_room_id = base.Columns["auto_planner_room_id"];
                 this.columnadd_hours = base.Columns["add_hours"];
                 this.columnjoin = base.Columns["join"];
@@ -10857,8 +10825,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnstop_time);
                 this.columncalendar_group = new global::System.Data.DataColumn("calendar_group", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncalendar_group);
-                this.columnitem = new global::System.Data.DataColumn("item", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnitem);
                 this.columnauto_planner_room_id = new global::System.Data.DataColumn("auto_planner_room_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnauto_planner_room_id);
                 this.columnadd_hours = new global::System.Data.DataColumn("add_hours", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
@@ -10869,6 +10835,13 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnminimum_time);
                 this.columngroup_id = new global::System.Data.DataColumn("group_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columngroup_id);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columncal_id}, true));
+                this.columncal_id.AutoIncrement = true;
+                this.columncal_id.AutoIncrementSeed = -1;
+                this.columncal_id.AutoIncrementStep = -1;
+                this.columncal_id.AllowDBNull = false;
+                this.columncal_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -11941,22 +11914,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int item {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDAR.itemColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'item\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.itemColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int auto_planner_room_id {
                 get {
                     try {
@@ -12781,18 +12738,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsitemNull() {
-                return this.IsNull(this.tableSTCALENDAR.itemColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetitemNull() {
-                this[this.tableSTCALENDAR.itemColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isauto_planner_room_idNull() {
                 return this.IsNull(this.tableSTCALENDAR.auto_planner_room_idColumn);
             }
@@ -12891,264 +12836,6 @@ namespace Drabezo.TorveNo.DataLayer {
         ///Represents the strongly named DataTable class.
         ///</summary>
         [global::System.Serializable()]
-        public partial class STCALENDAREMPLOYEEDataTable : global::System.Data.TypedTableBase<STCALENDAREMPLOYEERow> {
-
-            private global::System.Data.DataColumn columnemp_id;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STCALENDAREMPLOYEERowChangeEventHandler STCALENDAREMPLOYEERowChanging;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STCALENDAREMPLOYEERowChangeEventHandler STCALENDAREMPLOYEERowChanged;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STCALENDAREMPLOYEERowChangeEventHandler STCALENDAREMPLOYEERowDeleting;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STCALENDAREMPLOYEERowChangeEventHandler STCALENDAREMPLOYEERowDeleted;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STCALENDAREMPLOYEEDataTable() {
-                this.TableName = "STCALENDAREMPLOYEE";
-                this.BeginInit();
-                this.InitClass();
-                this.EndInit();
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal STCALENDAREMPLOYEEDataTable(global::System.Data.DataTable table) {
-                this.TableName = table.TableName;
-                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
-                    this.CaseSensitive = table.CaseSensitive;
-                }
-                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
-                    this.Locale = table.Locale;
-                }
-                if ((table.Namespace != table.DataSet.Namespace)) {
-                    this.Namespace = table.Namespace;
-                }
-                this.Prefix = table.Prefix;
-                this.MinimumCapacity = table.MinimumCapacity;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn emp_idColumn {
-                get {
-                    return this.columnemp_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            [global::System.ComponentModel.Browsable(false)]
-            public int Count {
-                get {
-                    return this.Rows.Count;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STCALENDAREMPLOYEERow this[int index] {
-                get {
-                    return ((STCALENDAREMPLOYEERow)(this.Rows[index]));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void AddSTCALENDAREMPLOYEERow(STCALENDAREMPLOYEERow row) {
-                this.Rows.Add(row);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STCALENDAREMPLOYEERow FindByemp_id(int emp_id) {
-                return ((STCALENDAREMPLOYEERow)(this.Rows.Find(new object[] {
-                            emp_id})));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public override global::System.Data.DataTable Clone() {
-                STCALENDAREMPLOYEEDataTable cln = ((STCALENDAREMPLOYEEDataTable)(base.Clone()));
-                cln.InitVars();
-                return cln;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Data.DataTable CreateInstance() {
-                return new STCALENDAREMPLOYEEDataTable();
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal void InitVars() {
-                this.columnemp_id = base.Columns["emp_id"];
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            private void InitClass() {
-                this.columnemp_id = new global::System.Data.DataColumn("emp_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemp_id);
-                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnemp_id}, true));
-                this.columnemp_id.AutoIncrement = true;
-                this.columnemp_id.AutoIncrementSeed = -1;
-                this.columnemp_id.AutoIncrementStep = -1;
-                this.columnemp_id.AllowDBNull = false;
-                this.columnemp_id.Unique = true;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STCALENDAREMPLOYEERow NewSTCALENDAREMPLOYEERow() {
-                return ((STCALENDAREMPLOYEERow)(this.NewRow()));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Data.DataRow NewRowFromBuilder(global::System.Data.DataRowBuilder builder) {
-                return new STCALENDAREMPLOYEERow(builder);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Type GetRowType() {
-                return typeof(STCALENDAREMPLOYEERow);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowChanged(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanged(e);
-                if ((this.STCALENDAREMPLOYEERowChanged != null)) {
-                    this.STCALENDAREMPLOYEERowChanged(this, new STCALENDAREMPLOYEERowChangeEvent(((STCALENDAREMPLOYEERow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowChanging(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanging(e);
-                if ((this.STCALENDAREMPLOYEERowChanging != null)) {
-                    this.STCALENDAREMPLOYEERowChanging(this, new STCALENDAREMPLOYEERowChangeEvent(((STCALENDAREMPLOYEERow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowDeleted(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleted(e);
-                if ((this.STCALENDAREMPLOYEERowDeleted != null)) {
-                    this.STCALENDAREMPLOYEERowDeleted(this, new STCALENDAREMPLOYEERowChangeEvent(((STCALENDAREMPLOYEERow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowDeleting(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleting(e);
-                if ((this.STCALENDAREMPLOYEERowDeleting != null)) {
-                    this.STCALENDAREMPLOYEERowDeleting(this, new STCALENDAREMPLOYEERowChangeEvent(((STCALENDAREMPLOYEERow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void RemoveSTCALENDAREMPLOYEERow(STCALENDAREMPLOYEERow row) {
-                this.Rows.Remove(row);
-            }
-
-        }
-
-        /// <summary>
-        ///Represents strongly named DataRow class.
-        ///</summary>
-        public partial class STCALENDAREMPLOYEERow : global::System.Data.DataRow {
-
-            private STCALENDAREMPLOYEEDataTable tableSTCALENDAREMPLOYEE;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal STCALENDAREMPLOYEERow(global::System.Data.DataRowBuilder rb) : 
-                    base(rb) {
-                this.tableSTCALENDAREMPLOYEE = ((STCALENDAREMPLOYEEDataTable)(this.Table));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int emp_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDAREMPLOYEE.emp_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'emp_id\' in table \'STCALENDAREMPLOYEE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAREMPLOYEE.emp_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isemp_idNull() {
-                return this.IsNull(this.tableSTCALENDAREMPLOYEE.emp_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setemp_idNull() {
-                this[this.tableSTCALENDAREMPLOYEE.emp_idColumn] = global::System.Convert.DBNull;
-            }
-
-        }
-
-        /// <summary>
-        ///Row event argument class
-        ///</summary>
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public class STCALENDAREMPLOYEERowChangeEvent : global::System.EventArgs {
-
-            private STCALENDAREMPLOYEERow eventRow;
-
-            private global::System.Data.DataRowAction eventAction;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STCALENDAREMPLOYEERowChangeEvent(STCALENDAREMPLOYEERow row, global::System.Data.DataRowAction action) {
-                this.eventRow = row;
-                this.eventAction = action;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STCALENDAREMPLOYEERow Row {
-                get {
-                    return this.eventRow;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataRowAction Action {
-                get {
-                    return this.eventAction;
-                }
-            }
-        }
-
-        /// <summary>
-        ///Represents the strongly named DataTable class.
-        ///</summary>
-        [global::System.Serializable()]
         public partial class STCALENDARGROUPAUTHORISATIONDataTable : global::System.Data.TypedTableBase<STCALENDARGROUPAUTHORISATIONRow> {
 
             private global::System.Data.DataColumn columnaccess_id;
@@ -13156,8 +12843,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columncal_group_id;
 
             private global::System.Data.DataColumn columncalendar_group_id;
-
-            private global::System.Data.DataColumn columna;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STCALENDARGROUPAUTHORISATIONRowChangeEventHandler STCALENDARGROUPAUTHORISATIONRowChanging;
@@ -13223,14 +12908,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn aColumn {
-                get {
-                    return this.columna;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -13250,6 +12927,13 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void AddSTCALENDARGROUPAUTHORISATIONRow(STCALENDARGROUPAUTHORISATIONRow row) {
                 this.Rows.Add(row);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STCALENDARGROUPAUTHORISATIONRow FindByaccess_idcal_group_id(int access_id, int cal_group_id) {
+                return ((STCALENDARGROUPAUTHORISATIONRow)(this.Rows.Find(new object[] {
+                            access_id, cal_group_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -13279,7 +12963,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnaccess_id = base.Columns["access_id"];
                 this.columncal_group_id = base.Columns["cal_group_id"];
                 this.columncalendar_group_id = base.Columns["calendar_group_id"];
-                this.columna = base.Columns["a"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -13291,15 +12974,9 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columncal_group_id);
                 this.columncalendar_group_id = new global::System.Data.DataColumn("calendar_group_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncalendar_group_id);
-                this.columna = new global::System.Data.DataColumn("a", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columna);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnaccess_id}, true));
-                this.columnaccess_id.AutoIncrement = true;
-                this.columnaccess_id.AutoIncrementSeed = -1;
-                this.columnaccess_id.AutoIncrementStep = -1;
-                this.columnaccess_id.AllowDBNull = false;
-                this.columnaccess_id.Unique = true;
+                            this.columnaccess_id,
+                            this.columncal_group_id}, true));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -13428,22 +13105,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int a {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARGROUPAUTHORISATION.aColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'a\' in table \'STCALENDARGROUPAUTHORISATION\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUPAUTHORISATION.aColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isaccess_idNull() {
                 return this.IsNull(this.tableSTCALENDARGROUPAUTHORISATION.access_idColumn);
             }
@@ -13476,18 +13137,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setcalendar_group_idNull() {
                 this[this.tableSTCALENDARGROUPAUTHORISATION.calendar_group_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsaNull() {
-                return this.IsNull(this.tableSTCALENDARGROUPAUTHORISATION.aColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetaNull() {
-                this[this.tableSTCALENDARGROUPAUTHORISATION.aColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -13535,6 +13184,8 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columncal_group_id;
 
             private global::System.Data.DataColumn columnemp_id;
+
+            private global::System.Data.DataColumn columnvisible;
 
             private global::System.Data.DataColumn columncalendar_group_id;
 
@@ -13594,6 +13245,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn visibleColumn {
+                get {
+                    return this.columnvisible;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn calendar_group_idColumn {
                 get {
                     return this.columncalendar_group_id;
@@ -13625,6 +13284,13 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STCALENDARGROUPEMPLOYEERow FindByemp_idcal_group_id(int emp_id, int cal_group_id) {
+                return ((STCALENDARGROUPEMPLOYEERow)(this.Rows.Find(new object[] {
+                            emp_id, cal_group_id})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STCALENDARGROUPEMPLOYEERow FindBycal_group_id(int cal_group_id) {
                 return ((STCALENDARGROUPEMPLOYEERow)(this.Rows.Find(new object[] {
                             cal_group_id})));
@@ -13649,6 +13315,7 @@ namespace Drabezo.TorveNo.DataLayer {
             internal void InitVars() {
                 this.columncal_group_id = base.Columns["cal_group_id"];
                 this.columnemp_id = base.Columns["emp_id"];
+                this.columnvisible = base.Columns["visible"];
                 this.columncalendar_group_id = base.Columns["calendar_group_id"];
             }
 
@@ -13659,15 +13326,13 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columncal_group_id);
                 this.columnemp_id = new global::System.Data.DataColumn("emp_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnemp_id);
+                this.columnvisible = new global::System.Data.DataColumn("visible", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnvisible);
                 this.columncalendar_group_id = new global::System.Data.DataColumn("calendar_group_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncalendar_group_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnemp_id,
                             this.columncal_group_id}, true));
-                this.columncal_group_id.AutoIncrement = true;
-                this.columncal_group_id.AutoIncrementSeed = -1;
-                this.columncal_group_id.AutoIncrementStep = -1;
-                this.columncal_group_id.AllowDBNull = false;
-                this.columncal_group_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -13780,6 +13445,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool visible {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTCALENDARGROUPEMPLOYEE.visibleColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'visible\' in table \'STCALENDARGROUPEMPLOYEE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTCALENDARGROUPEMPLOYEE.visibleColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int calendar_group_id {
                 get {
                     try {
@@ -13816,6 +13497,18 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setemp_idNull() {
                 this[this.tableSTCALENDARGROUPEMPLOYEE.emp_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsvisibleNull() {
+                return this.IsNull(this.tableSTCALENDARGROUPEMPLOYEE.visibleColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetvisibleNull() {
+                this[this.tableSTCALENDARGROUPEMPLOYEE.visibleColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -15863,7 +15556,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columncalid;
 
-            private global::System.Data.DataColumn columntruncate;
+            private global::System.Data.DataColumn columncalendar_id;
+
+            private global::System.Data.DataColumn columnmodified_by;
 
             private global::System.Data.DataColumn columntranslate;
 
@@ -15981,9 +15676,17 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn truncateColumn {
+            public global::System.Data.DataColumn calendar_idColumn {
                 get {
-                    return this.columntruncate;
+                    return this.columncalendar_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn modified_byColumn {
+                get {
+                    return this.columnmodified_by;
                 }
             }
 
@@ -16059,7 +15762,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnold_value = base.Columns["old_value"];
                 this.columnvalue_type = base.Columns["value_type"];
                 this.columncalid = base.Columns["calid"];
-                this.columntruncate = base.Columns["truncate"];
+                this.columncalendar_id = base.Columns["calendar_id"];
+                this.columnmodified_by = base.Columns["modified_by"];
                 this.columntranslate = base.Columns["translate"];
                 this.columnfull_name = base.Columns["full_name"];
             }
@@ -16085,8 +15789,10 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnvalue_type);
                 this.columncalid = new global::System.Data.DataColumn("calid", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncalid);
-                this.columntruncate = new global::System.Data.DataColumn("truncate", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntruncate);
+                this.columncalendar_id = new global::System.Data.DataColumn("calendar_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncalendar_id);
+                this.columnmodified_by = new global::System.Data.DataColumn("modified_by", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmodified_by);
                 this.columntranslate = new global::System.Data.DataColumn("translate", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columntranslate);
                 this.columnfull_name = new global::System.Data.DataColumn("full_name", typeof(string), null, global::System.Data.MappingType.Element);
@@ -16322,17 +16028,33 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string truncate {
+            public int calendar_id {
                 get {
                     try {
-                        return ((string)(this[this.tableSTCALENDARHISTORY.truncateColumn]));
+                        return ((int)(this[this.tableSTCALENDARHISTORY.calendar_idColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'truncate\' in table \'STCALENDARHISTORY\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'calendar_id\' in table \'STCALENDARHISTORY\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTCALENDARHISTORY.truncateColumn] = value;
+                    this[this.tableSTCALENDARHISTORY.calendar_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string modified_by {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTCALENDARHISTORY.modified_byColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'modified_by\' in table \'STCALENDARHISTORY\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTCALENDARHISTORY.modified_byColumn] = value;
                 }
             }
 
@@ -16478,14 +16200,26 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstruncateNull() {
-                return this.IsNull(this.tableSTCALENDARHISTORY.truncateColumn);
+            public bool Iscalendar_idNull() {
+                return this.IsNull(this.tableSTCALENDARHISTORY.calendar_idColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettruncateNull() {
-                this[this.tableSTCALENDARHISTORY.truncateColumn] = global::System.Convert.DBNull;
+            public void Setcalendar_idNull() {
+                this[this.tableSTCALENDARHISTORY.calendar_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ismodified_byNull() {
+                return this.IsNull(this.tableSTCALENDARHISTORY.modified_byColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setmodified_byNull() {
+                this[this.tableSTCALENDARHISTORY.modified_byColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -17000,6 +16734,20 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnsubject;
 
+            private global::System.Data.DataColumn columnfrom_date;
+
+            private global::System.Data.DataColumn columnto_date;
+
+            private global::System.Data.DataColumn columnmin_value;
+
+            private global::System.Data.DataColumn columnmax_value;
+
+            private global::System.Data.DataColumn columnfrom;
+
+            private global::System.Data.DataColumn columnbody;
+
+            private global::System.Data.DataColumn columnfullname;
+
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STINBOXRowChangeEventHandler STINBOXRowChanging;
 
@@ -17136,6 +16884,62 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn from_dateColumn {
+                get {
+                    return this.columnfrom_date;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn to_dateColumn {
+                get {
+                    return this.columnto_date;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn min_valueColumn {
+                get {
+                    return this.columnmin_value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn max_valueColumn {
+                get {
+                    return this.columnmax_value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn fromColumn {
+                get {
+                    return this.columnfrom;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn bodyColumn {
+                get {
+                    return this.columnbody;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn fullnameColumn {
+                get {
+                    return this.columnfullname;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -17186,6 +16990,13 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnreceived_on = base.Columns["received_on"];
                 this.columnsale_id = base.Columns["sale_id"];
                 this.columnsubject = base.Columns["subject"];
+                this.columnfrom_date = base.Columns["from_date"];
+                this.columnto_date = base.Columns["to_date"];
+                this.columnmin_value = base.Columns["min_value"];
+                this.columnmax_value = base.Columns["max_value"];
+                this.columnfrom = base.Columns["from"];
+                this.columnbody = base.Columns["body"];
+                this.columnfullname = base.Columns["fullname"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -17215,6 +17026,20 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnsale_id);
                 this.columnsubject = new global::System.Data.DataColumn("subject", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsubject);
+                this.columnfrom_date = new global::System.Data.DataColumn("from_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnfrom_date);
+                this.columnto_date = new global::System.Data.DataColumn("to_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnto_date);
+                this.columnmin_value = new global::System.Data.DataColumn("min_value", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmin_value);
+                this.columnmax_value = new global::System.Data.DataColumn("max_value", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmax_value);
+                this.columnfrom = new global::System.Data.DataColumn("from", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnfrom);
+                this.columnbody = new global::System.Data.DataColumn("body", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnbody);
+                this.columnfullname = new global::System.Data.DataColumn("fullname", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnfullname);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -17487,6 +17312,118 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.DateTime from_date {
+                get {
+                    try {
+                        return ((System.DateTime)(this[this.tableSTINBOX.from_dateColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'from_date\' in table \'STINBOX\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTINBOX.from_dateColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.DateTime to_date {
+                get {
+                    try {
+                        return ((System.DateTime)(this[this.tableSTINBOX.to_dateColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'to_date\' in table \'STINBOX\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTINBOX.to_dateColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.DateTime min_value {
+                get {
+                    try {
+                        return ((System.DateTime)(this[this.tableSTINBOX.min_valueColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'min_value\' in table \'STINBOX\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTINBOX.min_valueColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.DateTime max_value {
+                get {
+                    try {
+                        return ((System.DateTime)(this[this.tableSTINBOX.max_valueColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'max_value\' in table \'STINBOX\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTINBOX.max_valueColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string @from {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTINBOX.fromColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'from\' in table \'STINBOX\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTINBOX.fromColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string body {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTINBOX.bodyColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'body\' in table \'STINBOX\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTINBOX.bodyColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string fullname {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTINBOX.fullnameColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'fullname\' in table \'STINBOX\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTINBOX.fullnameColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Iscurrent_nameNull() {
                 return this.IsNull(this.tableSTINBOX.current_nameColumn);
             }
@@ -17629,6 +17566,90 @@ namespace Drabezo.TorveNo.DataLayer {
                 this[this.tableSTINBOX.subjectColumn] = global::System.Convert.DBNull;
             }
 
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isfrom_dateNull() {
+                return this.IsNull(this.tableSTINBOX.from_dateColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setfrom_dateNull() {
+                this[this.tableSTINBOX.from_dateColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isto_dateNull() {
+                return this.IsNull(this.tableSTINBOX.to_dateColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setto_dateNull() {
+                this[this.tableSTINBOX.to_dateColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ismin_valueNull() {
+                return this.IsNull(this.tableSTINBOX.min_valueColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setmin_valueNull() {
+                this[this.tableSTINBOX.min_valueColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ismax_valueNull() {
+                return this.IsNull(this.tableSTINBOX.max_valueColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setmax_valueNull() {
+                this[this.tableSTINBOX.max_valueColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsfromNull() {
+                return this.IsNull(this.tableSTINBOX.fromColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetfromNull() {
+                this[this.tableSTINBOX.fromColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsbodyNull() {
+                return this.IsNull(this.tableSTINBOX.bodyColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetbodyNull() {
+                this[this.tableSTINBOX.bodyColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsfullnameNull() {
+                return this.IsNull(this.tableSTINBOX.fullnameColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetfullnameNull() {
+                this[this.tableSTINBOX.fullnameColumn] = global::System.Convert.DBNull;
+            }
+
         }
 
         /// <summary>
@@ -17684,6 +17705,10 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnread_on;
 
             private global::System.Data.DataColumn columnrecipient_address;
+
+            private global::System.Data.DataColumn columnmember_id;
+
+            private global::System.Data.DataColumn columnsale_id;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMAILOVERVIEWRowChangeEventHandler STMAILOVERVIEWRowChanging;
@@ -17781,6 +17806,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn member_idColumn {
+                get {
+                    return this.columnmember_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sale_idColumn {
+                get {
+                    return this.columnsale_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -17833,6 +17874,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnmtype = base.Columns["mtype"];
                 this.columnread_on = base.Columns["read_on"];
                 this.columnrecipient_address = base.Columns["recipient_address"];
+                this.columnmember_id = base.Columns["member_id"];
+                this.columnsale_id = base.Columns["sale_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -17852,6 +17895,10 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnread_on);
                 this.columnrecipient_address = new global::System.Data.DataColumn("recipient_address", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnrecipient_address);
+                this.columnmember_id = new global::System.Data.DataColumn("member_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmember_id);
+                this.columnsale_id = new global::System.Data.DataColumn("sale_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsale_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnid}, true));
                 this.columnid.AutoIncrement = true;
@@ -18051,6 +18098,38 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int member_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMAILOVERVIEW.member_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'member_id\' in table \'STMAILOVERVIEW\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMAILOVERVIEW.member_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sale_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMAILOVERVIEW.sale_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sale_id\' in table \'STMAILOVERVIEW\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMAILOVERVIEW.sale_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Issent_onNull() {
                 return this.IsNull(this.tableSTMAILOVERVIEW.sent_onColumn);
             }
@@ -18131,6 +18210,30 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setrecipient_addressNull() {
                 this[this.tableSTMAILOVERVIEW.recipient_addressColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ismember_idNull() {
+                return this.IsNull(this.tableSTMAILOVERVIEW.member_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setmember_idNull() {
+                this[this.tableSTMAILOVERVIEW.member_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issale_idNull() {
+                return this.IsNull(this.tableSTMAILOVERVIEW.sale_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsale_idNull() {
+                this[this.tableSTMAILOVERVIEW.sale_idColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -18501,6 +18604,8 @@ namespace Drabezo.TorveNo.DataLayer {
         [global::System.Serializable()]
         public partial class STMULTISETTAGDataTable : global::System.Data.TypedTableBase<STMULTISETTAGRow> {
 
+            private global::System.Data.DataColumn columntag_id;
+
             private global::System.Data.DataColumn columntag;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
@@ -18543,6 +18648,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn tag_idColumn {
+                get {
+                    return this.columntag_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn tagColumn {
                 get {
                     return this.columntag;
@@ -18574,6 +18687,13 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STMULTISETTAGRow FindBytag_id(int tag_id) {
+                return ((STMULTISETTAGRow)(this.Rows.Find(new object[] {
+                            tag_id})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public override global::System.Data.DataTable Clone() {
                 STMULTISETTAGDataTable cln = ((STMULTISETTAGDataTable)(base.Clone()));
                 cln.InitVars();
@@ -18589,14 +18709,24 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             internal void InitVars() {
+                this.columntag_id = base.Columns["tag_id"];
                 this.columntag = base.Columns["tag"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             private void InitClass() {
+                this.columntag_id = new global::System.Data.DataColumn("tag_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntag_id);
                 this.columntag = new global::System.Data.DataColumn("tag", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columntag);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columntag_id}, true));
+                this.columntag_id.AutoIncrement = true;
+                this.columntag_id.AutoIncrementSeed = -1;
+                this.columntag_id.AutoIncrementStep = -1;
+                this.columntag_id.AllowDBNull = false;
+                this.columntag_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -18677,6 +18807,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int tag_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMULTISETTAG.tag_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'tag_id\' in table \'STMULTISETTAG\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMULTISETTAG.tag_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int tag {
                 get {
                     try {
@@ -18689,6 +18835,18 @@ namespace Drabezo.TorveNo.DataLayer {
                 set {
                     this[this.tableSTMULTISETTAG.tagColumn] = value;
                 }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istag_idNull() {
+                return this.IsNull(this.tableSTMULTISETTAG.tag_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settag_idNull() {
+                this[this.tableSTMULTISETTAG.tag_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -18805,17 +18963,17 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnto_date;
 
-            private global::System.Data.DataColumn columntext;
+            private global::System.Data.DataColumn columnemployee_id;
 
-            private global::System.Data.DataColumn columnemail_address;
+            private global::System.Data.DataColumn columnpriority;
 
-            private global::System.Data.DataColumn columnsent_from;
+            private global::System.Data.DataColumn columncc;
 
-            private global::System.Data.DataColumn columnemail;
-
-            private global::System.Data.DataColumn columntemplate_email_id;
+            private global::System.Data.DataColumn columnbcc;
 
             private global::System.Data.DataColumn columnfull_name;
+
+            private global::System.Data.DataColumn columnemail_address;
 
             private global::System.Data.DataColumn columnfile_content;
 
@@ -19099,41 +19257,33 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn textColumn {
+            public global::System.Data.DataColumn employee_idColumn {
                 get {
-                    return this.columntext;
+                    return this.columnemployee_id;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn email_addressColumn {
+            public global::System.Data.DataColumn priorityColumn {
                 get {
-                    return this.columnemail_address;
+                    return this.columnpriority;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sent_fromColumn {
+            public global::System.Data.DataColumn ccColumn {
                 get {
-                    return this.columnsent_from;
+                    return this.columncc;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn emailColumn {
+            public global::System.Data.DataColumn bccColumn {
                 get {
-                    return this.columnemail;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn template_email_idColumn {
-                get {
-                    return this.columntemplate_email_id;
+                    return this.columnbcc;
                 }
             }
 
@@ -19142,6 +19292,14 @@ namespace Drabezo.TorveNo.DataLayer {
             public global::System.Data.DataColumn full_nameColumn {
                 get {
                     return this.columnfull_name;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn email_addressColumn {
+                get {
+                    return this.columnemail_address;
                 }
             }
 
@@ -19230,12 +19388,12 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnorginal_message_id = base.Columns["orginal_message_id"];
                 this.columnfrom_date = base.Columns["from_date"];
                 this.columnto_date = base.Columns["to_date"];
-                this.columntext = base.Columns["text"];
-                this.columnemail_address = base.Columns["email_address"];
-                this.columnsent_from = base.Columns["sent_from"];
-                this.columnemail = base.Columns["email"];
-                this.columntemplate_email_id = base.Columns["template_email_id"];
+                this.columnemployee_id = base.Columns["employee_id"];
+                this.columnpriority = base.Columns["priority"];
+                this.columncc = base.Columns["cc"];
+                this.columnbcc = base.Columns["bcc"];
                 this.columnfull_name = base.Columns["full_name"];
+                this.columnemail_address = base.Columns["email_address"];
                 this.columnfile_content = base.Columns["file_content"];
             }
 
@@ -19302,18 +19460,18 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnfrom_date);
                 this.columnto_date = new global::System.Data.DataColumn("to_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnto_date);
-                this.columntext = new global::System.Data.DataColumn("text", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntext);
-                this.columnemail_address = new global::System.Data.DataColumn("email_address", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemail_address);
-                this.columnsent_from = new global::System.Data.DataColumn("sent_from", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsent_from);
-                this.columnemail = new global::System.Data.DataColumn("email", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemail);
-                this.columntemplate_email_id = new global::System.Data.DataColumn("template_email_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntemplate_email_id);
+                this.columnemployee_id = new global::System.Data.DataColumn("employee_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnemployee_id);
+                this.columnpriority = new global::System.Data.DataColumn("priority", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnpriority);
+                this.columncc = new global::System.Data.DataColumn("cc", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncc);
+                this.columnbcc = new global::System.Data.DataColumn("bcc", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnbcc);
                 this.columnfull_name = new global::System.Data.DataColumn("full_name", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnfull_name);
+                this.columnemail_address = new global::System.Data.DataColumn("email_address", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnemail_address);
                 this.columnfile_content = new global::System.Data.DataColumn("file_content", typeof(byte[]), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnfile_content);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
@@ -19883,81 +20041,65 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string text {
+            public int employee_id {
                 get {
                     try {
-                        return ((string)(this[this.tableSTOUTBOX.textColumn]));
+                        return ((int)(this[this.tableSTOUTBOX.employee_idColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'text\' in table \'STOUTBOX\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'employee_id\' in table \'STOUTBOX\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTOUTBOX.textColumn] = value;
+                    this[this.tableSTOUTBOX.employee_idColumn] = value;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string email_address {
+            public bool priority {
                 get {
                     try {
-                        return ((string)(this[this.tableSTOUTBOX.email_addressColumn]));
+                        return ((bool)(this[this.tableSTOUTBOX.priorityColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'email_address\' in table \'STOUTBOX\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'priority\' in table \'STOUTBOX\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTOUTBOX.email_addressColumn] = value;
+                    this[this.tableSTOUTBOX.priorityColumn] = value;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string sent_from {
+            public string cc {
                 get {
                     try {
-                        return ((string)(this[this.tableSTOUTBOX.sent_fromColumn]));
+                        return ((string)(this[this.tableSTOUTBOX.ccColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sent_from\' in table \'STOUTBOX\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'cc\' in table \'STOUTBOX\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTOUTBOX.sent_fromColumn] = value;
+                    this[this.tableSTOUTBOX.ccColumn] = value;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string email {
+            public string bcc {
                 get {
                     try {
-                        return ((string)(this[this.tableSTOUTBOX.emailColumn]));
+                        return ((string)(this[this.tableSTOUTBOX.bccColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'email\' in table \'STOUTBOX\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'bcc\' in table \'STOUTBOX\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTOUTBOX.emailColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int template_email_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTOUTBOX.template_email_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'template_email_id\' in table \'STOUTBOX\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTOUTBOX.template_email_idColumn] = value;
+                    this[this.tableSTOUTBOX.bccColumn] = value;
                 }
             }
 
@@ -19974,6 +20116,22 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTOUTBOX.full_nameColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string email_address {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTOUTBOX.email_addressColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'email_address\' in table \'STOUTBOX\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTOUTBOX.email_addressColumn] = value;
                 }
             }
 
@@ -20355,62 +20513,50 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstextNull() {
-                return this.IsNull(this.tableSTOUTBOX.textColumn);
+            public bool Isemployee_idNull() {
+                return this.IsNull(this.tableSTOUTBOX.employee_idColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettextNull() {
-                this[this.tableSTOUTBOX.textColumn] = global::System.Convert.DBNull;
+            public void Setemployee_idNull() {
+                this[this.tableSTOUTBOX.employee_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isemail_addressNull() {
-                return this.IsNull(this.tableSTOUTBOX.email_addressColumn);
+            public bool IspriorityNull() {
+                return this.IsNull(this.tableSTOUTBOX.priorityColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setemail_addressNull() {
-                this[this.tableSTOUTBOX.email_addressColumn] = global::System.Convert.DBNull;
+            public void SetpriorityNull() {
+                this[this.tableSTOUTBOX.priorityColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issent_fromNull() {
-                return this.IsNull(this.tableSTOUTBOX.sent_fromColumn);
+            public bool IsccNull() {
+                return this.IsNull(this.tableSTOUTBOX.ccColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsent_fromNull() {
-                this[this.tableSTOUTBOX.sent_fromColumn] = global::System.Convert.DBNull;
+            public void SetccNull() {
+                this[this.tableSTOUTBOX.ccColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsemailNull() {
-                return this.IsNull(this.tableSTOUTBOX.emailColumn);
+            public bool IsbccNull() {
+                return this.IsNull(this.tableSTOUTBOX.bccColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetemailNull() {
-                this[this.tableSTOUTBOX.emailColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istemplate_email_idNull() {
-                return this.IsNull(this.tableSTOUTBOX.template_email_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settemplate_email_idNull() {
-                this[this.tableSTOUTBOX.template_email_idColumn] = global::System.Convert.DBNull;
+            public void SetbccNull() {
+                this[this.tableSTOUTBOX.bccColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -20423,6 +20569,18 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setfull_nameNull() {
                 this[this.tableSTOUTBOX.full_nameColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isemail_addressNull() {
+                return this.IsNull(this.tableSTOUTBOX.email_addressColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setemail_addressNull() {
+                this[this.tableSTOUTBOX.email_addressColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -20603,12 +20761,8 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STPOPUPVALUERow FindBypopup_id(int popup_id) {
-                foreach (STPOPUPVALUERow row in this.Rows) {
-                    if ((row.RowState != global::System.Data.DataRowState.Deleted) && object.Equals(row[this.columnpopup_id], popup_id)) {
-                        return row;
-                    }
-                }
-                return null;
+                return ((STPOPUPVALUERow)(this.Rows.Find(new object[] {
+                            popup_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -20651,6 +20805,13 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnpopup_id);
                 this.columnsub_description = new global::System.Data.DataColumn("sub_description", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsub_description);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnpopup_id}, true));
+                this.columnpopup_id.AutoIncrement = true;
+                this.columnpopup_id.AutoIncrementSeed = -1;
+                this.columnpopup_id.AutoIncrementStep = -1;
+                this.columnpopup_id.AllowDBNull = false;
+                this.columnpopup_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -20985,15 +21146,17 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnto_date;
 
-            private global::System.Data.DataColumn columnescaped_address;
+            private global::System.Data.DataColumn columnbody;
 
-            private global::System.Data.DataColumn columntrim_message;
+            private global::System.Data.DataColumn columnoutbox_email;
 
             private global::System.Data.DataColumn columnemployee_id;
 
+            private global::System.Data.DataColumn columntemplate_email_id;
+
             private global::System.Data.DataColumn columnorder_id;
 
-            private global::System.Data.DataColumn columnfull_name;
+            private global::System.Data.DataColumn columnreservation_id;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STSENTITEMSRowChangeEventHandler STSENTITEMSRowChanging;
@@ -21219,17 +21382,17 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn escaped_addressColumn {
+            public global::System.Data.DataColumn bodyColumn {
                 get {
-                    return this.columnescaped_address;
+                    return this.columnbody;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn trim_messageColumn {
+            public global::System.Data.DataColumn outbox_emailColumn {
                 get {
-                    return this.columntrim_message;
+                    return this.columnoutbox_email;
                 }
             }
 
@@ -21243,6 +21406,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn template_email_idColumn {
+                get {
+                    return this.columntemplate_email_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn order_idColumn {
                 get {
                     return this.columnorder_id;
@@ -21251,9 +21422,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn full_nameColumn {
+            public global::System.Data.DataColumn reservation_idColumn {
                 get {
-                    return this.columnfull_name;
+                    return this.columnreservation_id;
                 }
             }
 
@@ -21327,11 +21498,12 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnto = base.Columns["to"];
                 this.columnfrom_date = base.Columns["from_date"];
                 this.columnto_date = base.Columns["to_date"];
-                this.columnescaped_address = base.Columns["escaped_address"];
-                this.columntrim_message = base.Columns["trim_message"];
+                this.columnbody = base.Columns["body"];
+                this.columnoutbox_email = base.Columns["outbox_email"];
                 this.columnemployee_id = base.Columns["employee_id"];
+                this.columntemplate_email_id = base.Columns["template_email_id"];
                 this.columnorder_id = base.Columns["order_id"];
-                this.columnfull_name = base.Columns["full_name"];
+                this.columnreservation_id = base.Columns["reservation_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -21383,16 +21555,18 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnfrom_date);
                 this.columnto_date = new global::System.Data.DataColumn("to_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnto_date);
-                this.columnescaped_address = new global::System.Data.DataColumn("escaped_address", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnescaped_address);
-                this.columntrim_message = new global::System.Data.DataColumn("trim_message", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntrim_message);
+                this.columnbody = new global::System.Data.DataColumn("body", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnbody);
+                this.columnoutbox_email = new global::System.Data.DataColumn("outbox_email", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnoutbox_email);
                 this.columnemployee_id = new global::System.Data.DataColumn("employee_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnemployee_id);
+                this.columntemplate_email_id = new global::System.Data.DataColumn("template_email_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntemplate_email_id);
                 this.columnorder_id = new global::System.Data.DataColumn("order_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnorder_id);
-                this.columnfull_name = new global::System.Data.DataColumn("full_name", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfull_name);
+                this.columnreservation_id = new global::System.Data.DataColumn("reservation_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnreservation_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnset_sequence_no}, true));
                 this.columnset_sequence_no.AutoIncrement = true;
@@ -21848,33 +22022,33 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string escaped_address {
+            public string body {
                 get {
                     try {
-                        return ((string)(this[this.tableSTSENTITEMS.escaped_addressColumn]));
+                        return ((string)(this[this.tableSTSENTITEMS.bodyColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'escaped_address\' in table \'STSENTITEMS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'body\' in table \'STSENTITEMS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTSENTITEMS.escaped_addressColumn] = value;
+                    this[this.tableSTSENTITEMS.bodyColumn] = value;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string trim_message {
+            public int outbox_email {
                 get {
                     try {
-                        return ((string)(this[this.tableSTSENTITEMS.trim_messageColumn]));
+                        return ((int)(this[this.tableSTSENTITEMS.outbox_emailColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'trim_message\' in table \'STSENTITEMS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'outbox_email\' in table \'STSENTITEMS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTSENTITEMS.trim_messageColumn] = value;
+                    this[this.tableSTSENTITEMS.outbox_emailColumn] = value;
                 }
             }
 
@@ -21896,6 +22070,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int template_email_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSENTITEMS.template_email_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'template_email_id\' in table \'STSENTITEMS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSENTITEMS.template_email_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int order_id {
                 get {
                     try {
@@ -21912,17 +22102,17 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string full_name {
+            public int reservation_id {
                 get {
                     try {
-                        return ((string)(this[this.tableSTSENTITEMS.full_nameColumn]));
+                        return ((int)(this[this.tableSTSENTITEMS.reservation_idColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'full_name\' in table \'STSENTITEMS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'reservation_id\' in table \'STSENTITEMS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTSENTITEMS.full_nameColumn] = value;
+                    this[this.tableSTSENTITEMS.reservation_idColumn] = value;
                 }
             }
 
@@ -22204,26 +22394,26 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isescaped_addressNull() {
-                return this.IsNull(this.tableSTSENTITEMS.escaped_addressColumn);
+            public bool IsbodyNull() {
+                return this.IsNull(this.tableSTSENTITEMS.bodyColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setescaped_addressNull() {
-                this[this.tableSTSENTITEMS.escaped_addressColumn] = global::System.Convert.DBNull;
+            public void SetbodyNull() {
+                this[this.tableSTSENTITEMS.bodyColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istrim_messageNull() {
-                return this.IsNull(this.tableSTSENTITEMS.trim_messageColumn);
+            public bool Isoutbox_emailNull() {
+                return this.IsNull(this.tableSTSENTITEMS.outbox_emailColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settrim_messageNull() {
-                this[this.tableSTSENTITEMS.trim_messageColumn] = global::System.Convert.DBNull;
+            public void Setoutbox_emailNull() {
+                this[this.tableSTSENTITEMS.outbox_emailColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -22240,6 +22430,18 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istemplate_email_idNull() {
+                return this.IsNull(this.tableSTSENTITEMS.template_email_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settemplate_email_idNull() {
+                this[this.tableSTSENTITEMS.template_email_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isorder_idNull() {
                 return this.IsNull(this.tableSTSENTITEMS.order_idColumn);
             }
@@ -22252,14 +22454,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isfull_nameNull() {
-                return this.IsNull(this.tableSTSENTITEMS.full_nameColumn);
+            public bool Isreservation_idNull() {
+                return this.IsNull(this.tableSTSENTITEMS.reservation_idColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setfull_nameNull() {
-                this[this.tableSTSENTITEMS.full_nameColumn] = global::System.Convert.DBNull;
+            public void Setreservation_idNull() {
+                this[this.tableSTSENTITEMS.reservation_idColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -26013,6 +26215,13 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSETPOPUPVALUERow FindByset_idpopup_id(string set_id, int popup_id) {
+                return ((STSETPOPUPVALUERow)(this.Rows.Find(new object[] {
+                            set_id, popup_id})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public override global::System.Data.DataTable Clone() {
                 STSETPOPUPVALUEDataTable cln = ((STSETPOPUPVALUEDataTable)(base.Clone()));
                 cln.InitVars();
@@ -26048,6 +26257,9 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnset_id);
                 this.columnactivity_id = new global::System.Data.DataColumn("activity_id", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnactivity_id);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnset_id,
+                            this.columnpopup_id}, true));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -26432,12 +26644,8 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STSETPRICERow FindByset_price_id(int set_price_id) {
-                foreach (STSETPRICERow row in this.Rows) {
-                    if ((row.RowState != global::System.Data.DataRowState.Deleted) && object.Equals(row[this.columnset_price_id], set_price_id)) {
-                        return row;
-                    }
-                }
-                return null;
+                return ((STSETPRICERow)(this.Rows.Find(new object[] {
+                            set_price_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -26480,6 +26688,13 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnset_id);
                 this.columnset_price_id = new global::System.Data.DataColumn("set_price_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnset_price_id);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnset_price_id}, true));
+                this.columnset_price_id.AutoIncrement = true;
+                this.columnset_price_id.AutoIncrementSeed = -1;
+                this.columnset_price_id.AutoIncrementStep = -1;
+                this.columnset_price_id.AllowDBNull = false;
+                this.columnset_price_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -26768,13 +26983,13 @@ namespace Drabezo.TorveNo.DataLayer {
         [global::System.Serializable()]
         public partial class STSETSTATUSDataTable : global::System.Data.TypedTableBase<STSETSTATUSRow> {
 
+            private global::System.Data.DataColumn columnSTATUS_id;
+
             private global::System.Data.DataColumn columnreduction_amount;
 
             private global::System.Data.DataColumn columnreduction_perc;
 
             private global::System.Data.DataColumn columnset_id;
-
-            private global::System.Data.DataColumn columnSTATUS_id;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STSETSTATUSRowChangeEventHandler STSETSTATUSRowChanging;
@@ -26816,6 +27031,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn STATUS_idColumn {
+                get {
+                    return this.columnSTATUS_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn reduction_amountColumn {
                 get {
                     return this.columnreduction_amount;
@@ -26835,14 +27058,6 @@ namespace Drabezo.TorveNo.DataLayer {
             public global::System.Data.DataColumn set_idColumn {
                 get {
                     return this.columnset_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn STATUS_idColumn {
-                get {
-                    return this.columnSTATUS_id;
                 }
             }
 
@@ -26871,6 +27086,20 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSETSTATUSRow FindByset_idSTATUS_id(string set_id, int STATUS_id) {
+                return ((STSETSTATUSRow)(this.Rows.Find(new object[] {
+                            set_id, STATUS_id})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSETSTATUSRow FindBySTATUS_id(int STATUS_id) {
+                return ((STSETSTATUSRow)(this.Rows.Find(new object[] {
+                            STATUS_id})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public override global::System.Data.DataTable Clone() {
                 STSETSTATUSDataTable cln = ((STSETSTATUSDataTable)(base.Clone()));
                 cln.InitVars();
@@ -26886,23 +27115,26 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             internal void InitVars() {
+                this.columnSTATUS_id = base.Columns["STATUS_id"];
                 this.columnreduction_amount = base.Columns["reduction_amount"];
                 this.columnreduction_perc = base.Columns["reduction_perc"];
                 this.columnset_id = base.Columns["set_id"];
-                this.columnSTATUS_id = base.Columns["STATUS_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             private void InitClass() {
+                this.columnSTATUS_id = new global::System.Data.DataColumn("STATUS_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnSTATUS_id);
                 this.columnreduction_amount = new global::System.Data.DataColumn("reduction_amount", typeof(decimal), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnreduction_amount);
                 this.columnreduction_perc = new global::System.Data.DataColumn("reduction_perc", typeof(decimal), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnreduction_perc);
                 this.columnset_id = new global::System.Data.DataColumn("set_id", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnset_id);
-                this.columnSTATUS_id = new global::System.Data.DataColumn("STATUS_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnSTATUS_id);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnset_id,
+                            this.columnSTATUS_id}, true));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -26983,6 +27215,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int STATUS_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSETSTATUS.STATUS_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'STATUS_id\' in table \'STSETSTATUS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSETSTATUS.STATUS_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public decimal reduction_amount {
                 get {
                     try {
@@ -27031,18 +27279,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int STATUS_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSETSTATUS.STATUS_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'STATUS_id\' in table \'STSETSTATUS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSETSTATUS.STATUS_idColumn] = value;
-                }
+            public bool IsSTATUS_idNull() {
+                return this.IsNull(this.tableSTSETSTATUS.STATUS_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetSTATUS_idNull() {
+                this[this.tableSTSETSTATUS.STATUS_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -27079,18 +27323,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setset_idNull() {
                 this[this.tableSTSETSTATUS.set_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsSTATUS_idNull() {
-                return this.IsNull(this.tableSTSETSTATUS.STATUS_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetSTATUS_idNull() {
-                this[this.tableSTSETSTATUS.STATUS_idColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -27713,6 +27945,209 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STTAGRow Row {
+                get {
+                    return this.eventRow;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataRowAction Action {
+                get {
+                    return this.eventAction;
+                }
+            }
+        }
+
+        /// <summary>
+        ///Represents the strongly named DataTable class.
+        ///</summary>
+        [global::System.Serializable()]
+        public partial class toDateDataTable : global::System.Data.TypedTableBase<toDateRow> {
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event toDateRowChangeEventHandler toDateRowChanging;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event toDateRowChangeEventHandler toDateRowChanged;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event toDateRowChangeEventHandler toDateRowDeleting;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event toDateRowChangeEventHandler toDateRowDeleted;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public toDateDataTable() {
+                this.TableName = "toDate";
+                this.BeginInit();
+                this.InitClass();
+                this.EndInit();
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal toDateDataTable(global::System.Data.DataTable table) {
+                this.TableName = table.TableName;
+                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
+                    this.CaseSensitive = table.CaseSensitive;
+                }
+                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
+                    this.Locale = table.Locale;
+                }
+                if ((table.Namespace != table.DataSet.Namespace)) {
+                    this.Namespace = table.Namespace;
+                }
+                this.Prefix = table.Prefix;
+                this.MinimumCapacity = table.MinimumCapacity;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            [global::System.ComponentModel.Browsable(false)]
+            public int Count {
+                get {
+                    return this.Rows.Count;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public toDateRow this[int index] {
+                get {
+                    return ((toDateRow)(this.Rows[index]));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void AddtoDateRow(toDateRow row) {
+                this.Rows.Add(row);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public override global::System.Data.DataTable Clone() {
+                toDateDataTable cln = ((toDateDataTable)(base.Clone()));
+                cln.InitVars();
+                return cln;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Data.DataTable CreateInstance() {
+                return new toDateDataTable();
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal void InitVars() {
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            private void InitClass() {
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public toDateRow NewtoDateRow() {
+                return ((toDateRow)(this.NewRow()));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Data.DataRow NewRowFromBuilder(global::System.Data.DataRowBuilder builder) {
+                return new toDateRow(builder);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Type GetRowType() {
+                return typeof(toDateRow);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowChanged(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowChanged(e);
+                if ((this.toDateRowChanged != null)) {
+                    this.toDateRowChanged(this, new toDateRowChangeEvent(((toDateRow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowChanging(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowChanging(e);
+                if ((this.toDateRowChanging != null)) {
+                    this.toDateRowChanging(this, new toDateRowChangeEvent(((toDateRow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowDeleted(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowDeleted(e);
+                if ((this.toDateRowDeleted != null)) {
+                    this.toDateRowDeleted(this, new toDateRowChangeEvent(((toDateRow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowDeleting(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowDeleting(e);
+                if ((this.toDateRowDeleting != null)) {
+                    this.toDateRowDeleting(this, new toDateRowChangeEvent(((toDateRow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void RemovetoDateRow(toDateRow row) {
+                this.Rows.Remove(row);
+            }
+
+        }
+
+        /// <summary>
+        ///Represents strongly named DataRow class.
+        ///</summary>
+        public partial class toDateRow : global::System.Data.DataRow {
+
+            private toDateDataTable tabletoDate;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal toDateRow(global::System.Data.DataRowBuilder rb) : 
+                    base(rb) {
+                this.tabletoDate = ((toDateDataTable)(this.Table));
+            }
+
+        }
+
+        /// <summary>
+        ///Row event argument class
+        ///</summary>
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public class toDateRowChangeEvent : global::System.EventArgs {
+
+            private toDateRow eventRow;
+
+            private global::System.Data.DataRowAction eventAction;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public toDateRowChangeEvent(toDateRow row, global::System.Data.DataRowAction action) {
+                this.eventRow = row;
+                this.eventAction = action;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public toDateRow Row {
                 get {
                     return this.eventRow;
                 }
@@ -28525,209 +28960,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STSETEQUIPMENTRow Row {
-                get {
-                    return this.eventRow;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataRowAction Action {
-                get {
-                    return this.eventAction;
-                }
-            }
-        }
-
-        /// <summary>
-        ///Represents the strongly named DataTable class.
-        ///</summary>
-        [global::System.Serializable()]
-        public partial class toDateDataTable : global::System.Data.TypedTableBase<toDateRow> {
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event toDateRowChangeEventHandler toDateRowChanging;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event toDateRowChangeEventHandler toDateRowChanged;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event toDateRowChangeEventHandler toDateRowDeleting;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event toDateRowChangeEventHandler toDateRowDeleted;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public toDateDataTable() {
-                this.TableName = "toDate";
-                this.BeginInit();
-                this.InitClass();
-                this.EndInit();
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal toDateDataTable(global::System.Data.DataTable table) {
-                this.TableName = table.TableName;
-                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
-                    this.CaseSensitive = table.CaseSensitive;
-                }
-                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
-                    this.Locale = table.Locale;
-                }
-                if ((table.Namespace != table.DataSet.Namespace)) {
-                    this.Namespace = table.Namespace;
-                }
-                this.Prefix = table.Prefix;
-                this.MinimumCapacity = table.MinimumCapacity;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            [global::System.ComponentModel.Browsable(false)]
-            public int Count {
-                get {
-                    return this.Rows.Count;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public toDateRow this[int index] {
-                get {
-                    return ((toDateRow)(this.Rows[index]));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void AddtoDateRow(toDateRow row) {
-                this.Rows.Add(row);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public override global::System.Data.DataTable Clone() {
-                toDateDataTable cln = ((toDateDataTable)(base.Clone()));
-                cln.InitVars();
-                return cln;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Data.DataTable CreateInstance() {
-                return new toDateDataTable();
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal void InitVars() {
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            private void InitClass() {
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public toDateRow NewtoDateRow() {
-                return ((toDateRow)(this.NewRow()));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Data.DataRow NewRowFromBuilder(global::System.Data.DataRowBuilder builder) {
-                return new toDateRow(builder);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Type GetRowType() {
-                return typeof(toDateRow);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowChanged(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanged(e);
-                if ((this.toDateRowChanged != null)) {
-                    this.toDateRowChanged(this, new toDateRowChangeEvent(((toDateRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowChanging(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanging(e);
-                if ((this.toDateRowChanging != null)) {
-                    this.toDateRowChanging(this, new toDateRowChangeEvent(((toDateRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowDeleted(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleted(e);
-                if ((this.toDateRowDeleted != null)) {
-                    this.toDateRowDeleted(this, new toDateRowChangeEvent(((toDateRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowDeleting(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleting(e);
-                if ((this.toDateRowDeleting != null)) {
-                    this.toDateRowDeleting(this, new toDateRowChangeEvent(((toDateRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void RemovetoDateRow(toDateRow row) {
-                this.Rows.Remove(row);
-            }
-
-        }
-
-        /// <summary>
-        ///Represents strongly named DataRow class.
-        ///</summary>
-        public partial class toDateRow : global::System.Data.DataRow {
-
-            private toDateDataTable tabletoDate;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal toDateRow(global::System.Data.DataRowBuilder rb) : 
-                    base(rb) {
-                this.tabletoDate = ((toDateDataTable)(this.Table));
-            }
-
-        }
-
-        /// <summary>
-        ///Row event argument class
-        ///</summary>
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public class toDateRowChangeEvent : global::System.EventArgs {
-
-            private toDateRow eventRow;
-
-            private global::System.Data.DataRowAction eventAction;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public toDateRowChangeEvent(toDateRow row, global::System.Data.DataRowAction action) {
-                this.eventRow = row;
-                this.eventAction = action;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public toDateRow Row {
                 get {
                     return this.eventRow;
                 }

@@ -37,13 +37,13 @@ namespace Drabezo.TorveNo.DataLayer {
 
         private STSUBCONFIGDataTable tableSTSUBCONFIG;
 
-        private STSTEPRESULTTYPEREPORTDataTable tableSTSTEPRESULTTYPEREPORT;
-
-        private STSTEPRESULTTYPEREPORTDETAILDataTable tableSTSTEPRESULTTYPEREPORTDETAIL;
-
         private STSALEANALYTICSDataTable tableSTSALEANALYTICS;
 
         private STSALESTEPINFODataTable tableSTSALESTEPINFO;
+
+        private STSTEPRESULTTYPEREPORTDETAILDataTable tableSTSTEPRESULTTYPEREPORTDETAIL;
+
+        private STSTEPRESULTTYPEREPORTDataTable tableSTSTEPRESULTTYPEREPORT;
 
         private ToDataTable tableTo;
 
@@ -209,9 +209,19 @@ namespace Drabezo.TorveNo.DataLayer {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [global::System.ComponentModel.Browsable(false)]
         [global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Content)]
-        public STSTEPRESULTTYPEREPORTDataTable STSTEPRESULTTYPEREPORT {
+        public STSALEANALYTICSDataTable STSALEANALYTICS {
             get {
-                return this.tableSTSTEPRESULTTYPEREPORT;
+                return this.tableSTSALEANALYTICS;
+            }
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Browsable(false)]
+        [global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Content)]
+        public STSALESTEPINFODataTable STSALESTEPINFO {
+            get {
+                return this.tableSTSALESTEPINFO;
             }
         }
 
@@ -229,19 +239,9 @@ namespace Drabezo.TorveNo.DataLayer {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [global::System.ComponentModel.Browsable(false)]
         [global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Content)]
-        public STSALEANALYTICSDataTable STSALEANALYTICS {
+        public STSTEPRESULTTYPEREPORTDataTable STSTEPRESULTTYPEREPORT {
             get {
-                return this.tableSTSALEANALYTICS;
-            }
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        [global::System.ComponentModel.Browsable(false)]
-        [global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Content)]
-        public STSALESTEPINFODataTable STSALESTEPINFO {
-            get {
-                return this.tableSTSALESTEPINFO;
+                return this.tableSTSTEPRESULTTYPEREPORT;
             }
         }
 
@@ -362,18 +362,6 @@ namespace Drabezo.TorveNo.DataLayer {
                     this.tableSTSUBCONFIG.InitVars();
                 }
             }
-            this.tableSTSTEPRESULTTYPEREPORT = ((STSTEPRESULTTYPEREPORTDataTable)(base.Tables["STSTEPRESULTTYPEREPORT"]));
-            if ((initTable == true)) {
-                if ((this.tableSTSTEPRESULTTYPEREPORT != null)) {
-                    this.tableSTSTEPRESULTTYPEREPORT.InitVars();
-                }
-            }
-            this.tableSTSTEPRESULTTYPEREPORTDETAIL = ((STSTEPRESULTTYPEREPORTDETAILDataTable)(base.Tables["STSTEPRESULTTYPEREPORTDETAIL"]));
-            if ((initTable == true)) {
-                if ((this.tableSTSTEPRESULTTYPEREPORTDETAIL != null)) {
-                    this.tableSTSTEPRESULTTYPEREPORTDETAIL.InitVars();
-                }
-            }
             this.tableSTSALEANALYTICS = ((STSALEANALYTICSDataTable)(base.Tables["STSALEANALYTICS"]));
             if ((initTable == true)) {
                 if ((this.tableSTSALEANALYTICS != null)) {
@@ -384,6 +372,18 @@ namespace Drabezo.TorveNo.DataLayer {
             if ((initTable == true)) {
                 if ((this.tableSTSALESTEPINFO != null)) {
                     this.tableSTSALESTEPINFO.InitVars();
+                }
+            }
+            this.tableSTSTEPRESULTTYPEREPORTDETAIL = ((STSTEPRESULTTYPEREPORTDETAILDataTable)(base.Tables["STSTEPRESULTTYPEREPORTDETAIL"]));
+            if ((initTable == true)) {
+                if ((this.tableSTSTEPRESULTTYPEREPORTDETAIL != null)) {
+                    this.tableSTSTEPRESULTTYPEREPORTDETAIL.InitVars();
+                }
+            }
+            this.tableSTSTEPRESULTTYPEREPORT = ((STSTEPRESULTTYPEREPORTDataTable)(base.Tables["STSTEPRESULTTYPEREPORT"]));
+            if ((initTable == true)) {
+                if ((this.tableSTSTEPRESULTTYPEREPORT != null)) {
+                    this.tableSTSTEPRESULTTYPEREPORT.InitVars();
                 }
             }
             this.tableTo = ((ToDataTable)(base.Tables["To"]));
@@ -432,14 +432,14 @@ namespace Drabezo.TorveNo.DataLayer {
             base.Tables.Add(this.tableSTSTEPRESULTTYPE);
             this.tableSTSUBCONFIG = new STSUBCONFIGDataTable();
             base.Tables.Add(this.tableSTSUBCONFIG);
-            this.tableSTSTEPRESULTTYPEREPORT = new STSTEPRESULTTYPEREPORTDataTable();
-            base.Tables.Add(this.tableSTSTEPRESULTTYPEREPORT);
-            this.tableSTSTEPRESULTTYPEREPORTDETAIL = new STSTEPRESULTTYPEREPORTDETAILDataTable();
-            base.Tables.Add(this.tableSTSTEPRESULTTYPEREPORTDETAIL);
             this.tableSTSALEANALYTICS = new STSALEANALYTICSDataTable();
             base.Tables.Add(this.tableSTSALEANALYTICS);
             this.tableSTSALESTEPINFO = new STSALESTEPINFODataTable();
             base.Tables.Add(this.tableSTSALESTEPINFO);
+            this.tableSTSTEPRESULTTYPEREPORTDETAIL = new STSTEPRESULTTYPEREPORTDETAILDataTable();
+            base.Tables.Add(this.tableSTSTEPRESULTTYPEREPORTDETAIL);
+            this.tableSTSTEPRESULTTYPEREPORT = new STSTEPRESULTTYPEREPORTDataTable();
+            base.Tables.Add(this.tableSTSTEPRESULTTYPEREPORT);
             this.tableTo = new ToDataTable();
             base.Tables.Add(this.tableTo);
         }
@@ -490,16 +490,16 @@ namespace Drabezo.TorveNo.DataLayer {
         public delegate void STSUBCONFIGRowChangeEventHandler(object sender, STSUBCONFIGRowChangeEvent e);
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public delegate void STSTEPRESULTTYPEREPORTRowChangeEventHandler(object sender, STSTEPRESULTTYPEREPORTRowChangeEvent e);
+        public delegate void STSALEANALYTICSRowChangeEventHandler(object sender, STSALEANALYTICSRowChangeEvent e);
+
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public delegate void STSALESTEPINFORowChangeEventHandler(object sender, STSALESTEPINFORowChangeEvent e);
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public delegate void STSTEPRESULTTYPEREPORTDETAILRowChangeEventHandler(object sender, STSTEPRESULTTYPEREPORTDETAILRowChangeEvent e);
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public delegate void STSALEANALYTICSRowChangeEventHandler(object sender, STSALEANALYTICSRowChangeEvent e);
-
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public delegate void STSALESTEPINFORowChangeEventHandler(object sender, STSALESTEPINFORowChangeEvent e);
+        public delegate void STSTEPRESULTTYPEREPORTRowChangeEventHandler(object sender, STSTEPRESULTTYPEREPORTRowChangeEvent e);
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public delegate void ToRowChangeEventHandler(object sender, ToRowChangeEvent e);
@@ -10011,12 +10011,8 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STSTEPINFORow FindByinfo_id(int info_id) {
-                foreach (STSTEPINFORow row in this.Rows) {
-                    if ((row.RowState != global::System.Data.DataRowState.Deleted) && object.Equals(row[this.columninfo_id], info_id)) {
-                        return row;
-                    }
-                }
-                return null;
+                return ((STSTEPINFORow)(this.Rows.Find(new object[] {
+                            info_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -10053,6 +10049,13 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnmandatory);
                 this.columnstep_id = new global::System.Data.DataColumn("step_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnstep_id);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columninfo_id}, true));
+                this.columninfo_id.AutoIncrement = true;
+                this.columninfo_id.AutoIncrementSeed = -1;
+                this.columninfo_id.AutoIncrementStep = -1;
+                this.columninfo_id.AllowDBNull = false;
+                this.columninfo_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -10499,12 +10502,8 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STSTEPRESULTRow FindByresult_id(int result_id) {
-                foreach (STSTEPRESULTRow row in this.Rows) {
-                    if ((row.RowState != global::System.Data.DataRowState.Deleted) && object.Equals(row[this.columnresult_id], result_id)) {
-                        return row;
-                    }
-                }
-                return null;
+                return ((STSTEPRESULTRow)(this.Rows.Find(new object[] {
+                            result_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -10574,6 +10573,13 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnresult_type);
                 this.columnstep_id = new global::System.Data.DataColumn("step_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnstep_id);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnresult_id}, true));
+                this.columnresult_id.AutoIncrement = true;
+                this.columnresult_id.AutoIncrementSeed = -1;
+                this.columnresult_id.AutoIncrementStep = -1;
+                this.columnresult_id.AllowDBNull = false;
+                this.columnresult_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -11258,12 +11264,8 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STSTEPRESULTTYPERow FindByresult_type(int result_type) {
-                foreach (STSTEPRESULTTYPERow row in this.Rows) {
-                    if ((row.RowState != global::System.Data.DataRowState.Deleted) && object.Equals(row[this.columnresult_type], result_type)) {
-                        return row;
-                    }
-                }
-                return null;
+                return ((STSTEPRESULTTYPERow)(this.Rows.Find(new object[] {
+                            result_type})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -11312,6 +11314,13 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnreporting_seq_no);
                 this.columnresult_type = new global::System.Data.DataColumn("result_type", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnresult_type);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnresult_type}, true));
+                this.columnresult_type.AutoIncrement = true;
+                this.columnresult_type.AutoIncrementSeed = -1;
+                this.columnresult_type.AutoIncrementStep = -1;
+                this.columnresult_type.AllowDBNull = false;
+                this.columnresult_type.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -11780,12 +11789,8 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STSUBCONFIGRow FindBysub_config_id(int sub_config_id) {
-                foreach (STSUBCONFIGRow row in this.Rows) {
-                    if ((row.RowState != global::System.Data.DataRowState.Deleted) && object.Equals(row[this.columnsub_config_id], sub_config_id)) {
-                        return row;
-                    }
-                }
-                return null;
+                return ((STSUBCONFIGRow)(this.Rows.Find(new object[] {
+                            sub_config_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -11828,6 +11833,13 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columndescription);
                 this.columnsub_config_id = new global::System.Data.DataColumn("sub_config_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsub_config_id);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnsub_config_id}, true));
+                this.columnsub_config_id.AutoIncrement = true;
+                this.columnsub_config_id.AutoIncrementSeed = -1;
+                this.columnsub_config_id.AutoIncrementStep = -1;
+                this.columnsub_config_id.AllowDBNull = false;
+                this.columnsub_config_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -12096,781 +12108,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STSUBCONFIGRow Row {
-                get {
-                    return this.eventRow;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataRowAction Action {
-                get {
-                    return this.eventAction;
-                }
-            }
-        }
-
-        /// <summary>
-        ///Represents the strongly named DataTable class.
-        ///</summary>
-        [global::System.Serializable()]
-        public partial class STSTEPRESULTTYPEREPORTDataTable : global::System.Data.TypedTableBase<STSTEPRESULTTYPEREPORTRow> {
-
-            private global::System.Data.DataColumn columndescription;
-
-            private global::System.Data.DataColumn columnischild;
-
-            private global::System.Data.DataColumn columnresult_id;
-
-            private global::System.Data.DataColumn columnresult_type;
-
-            private global::System.Data.DataColumn columntotal;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STSTEPRESULTTYPEREPORTRowChangeEventHandler STSTEPRESULTTYPEREPORTRowChanging;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STSTEPRESULTTYPEREPORTRowChangeEventHandler STSTEPRESULTTYPEREPORTRowChanged;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STSTEPRESULTTYPEREPORTRowChangeEventHandler STSTEPRESULTTYPEREPORTRowDeleting;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STSTEPRESULTTYPEREPORTRowChangeEventHandler STSTEPRESULTTYPEREPORTRowDeleted;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSTEPRESULTTYPEREPORTDataTable() {
-                this.TableName = "STSTEPRESULTTYPEREPORT";
-                this.BeginInit();
-                this.InitClass();
-                this.EndInit();
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal STSTEPRESULTTYPEREPORTDataTable(global::System.Data.DataTable table) {
-                this.TableName = table.TableName;
-                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
-                    this.CaseSensitive = table.CaseSensitive;
-                }
-                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
-                    this.Locale = table.Locale;
-                }
-                if ((table.Namespace != table.DataSet.Namespace)) {
-                    this.Namespace = table.Namespace;
-                }
-                this.Prefix = table.Prefix;
-                this.MinimumCapacity = table.MinimumCapacity;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn descriptionColumn {
-                get {
-                    return this.columndescription;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn ischildColumn {
-                get {
-                    return this.columnischild;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn result_idColumn {
-                get {
-                    return this.columnresult_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn result_typeColumn {
-                get {
-                    return this.columnresult_type;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn totalColumn {
-                get {
-                    return this.columntotal;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            [global::System.ComponentModel.Browsable(false)]
-            public int Count {
-                get {
-                    return this.Rows.Count;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSTEPRESULTTYPEREPORTRow this[int index] {
-                get {
-                    return ((STSTEPRESULTTYPEREPORTRow)(this.Rows[index]));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void AddSTSTEPRESULTTYPEREPORTRow(STSTEPRESULTTYPEREPORTRow row) {
-                this.Rows.Add(row);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public override global::System.Data.DataTable Clone() {
-                STSTEPRESULTTYPEREPORTDataTable cln = ((STSTEPRESULTTYPEREPORTDataTable)(base.Clone()));
-                cln.InitVars();
-                return cln;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Data.DataTable CreateInstance() {
-                return new STSTEPRESULTTYPEREPORTDataTable();
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal void InitVars() {
-                this.columndescription = base.Columns["description"];
-                this.columnischild = base.Columns["ischild"];
-                this.columnresult_id = base.Columns["result_id"];
-                this.columnresult_type = base.Columns["result_type"];
-                this.columntotal = base.Columns["total"];
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            private void InitClass() {
-                this.columndescription = new global::System.Data.DataColumn("description", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columndescription);
-                this.columnischild = new global::System.Data.DataColumn("ischild", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnischild);
-                this.columnresult_id = new global::System.Data.DataColumn("result_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnresult_id);
-                this.columnresult_type = new global::System.Data.DataColumn("result_type", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnresult_type);
-                this.columntotal = new global::System.Data.DataColumn("total", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntotal);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSTEPRESULTTYPEREPORTRow NewSTSTEPRESULTTYPEREPORTRow() {
-                return ((STSTEPRESULTTYPEREPORTRow)(this.NewRow()));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Data.DataRow NewRowFromBuilder(global::System.Data.DataRowBuilder builder) {
-                return new STSTEPRESULTTYPEREPORTRow(builder);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Type GetRowType() {
-                return typeof(STSTEPRESULTTYPEREPORTRow);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowChanged(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanged(e);
-                if ((this.STSTEPRESULTTYPEREPORTRowChanged != null)) {
-                    this.STSTEPRESULTTYPEREPORTRowChanged(this, new STSTEPRESULTTYPEREPORTRowChangeEvent(((STSTEPRESULTTYPEREPORTRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowChanging(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanging(e);
-                if ((this.STSTEPRESULTTYPEREPORTRowChanging != null)) {
-                    this.STSTEPRESULTTYPEREPORTRowChanging(this, new STSTEPRESULTTYPEREPORTRowChangeEvent(((STSTEPRESULTTYPEREPORTRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowDeleted(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleted(e);
-                if ((this.STSTEPRESULTTYPEREPORTRowDeleted != null)) {
-                    this.STSTEPRESULTTYPEREPORTRowDeleted(this, new STSTEPRESULTTYPEREPORTRowChangeEvent(((STSTEPRESULTTYPEREPORTRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowDeleting(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleting(e);
-                if ((this.STSTEPRESULTTYPEREPORTRowDeleting != null)) {
-                    this.STSTEPRESULTTYPEREPORTRowDeleting(this, new STSTEPRESULTTYPEREPORTRowChangeEvent(((STSTEPRESULTTYPEREPORTRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void RemoveSTSTEPRESULTTYPEREPORTRow(STSTEPRESULTTYPEREPORTRow row) {
-                this.Rows.Remove(row);
-            }
-
-        }
-
-        /// <summary>
-        ///Represents strongly named DataRow class.
-        ///</summary>
-        public partial class STSTEPRESULTTYPEREPORTRow : global::System.Data.DataRow {
-
-            private STSTEPRESULTTYPEREPORTDataTable tableSTSTEPRESULTTYPEREPORT;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal STSTEPRESULTTYPEREPORTRow(global::System.Data.DataRowBuilder rb) : 
-                    base(rb) {
-                this.tableSTSTEPRESULTTYPEREPORT = ((STSTEPRESULTTYPEREPORTDataTable)(this.Table));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string description {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSTEPRESULTTYPEREPORT.descriptionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'description\' in table \'STSTEPRESULTTYPEREPORT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSTEPRESULTTYPEREPORT.descriptionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string ischild {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSTEPRESULTTYPEREPORT.ischildColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'ischild\' in table \'STSTEPRESULTTYPEREPORT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSTEPRESULTTYPEREPORT.ischildColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int result_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSTEPRESULTTYPEREPORT.result_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'result_id\' in table \'STSTEPRESULTTYPEREPORT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSTEPRESULTTYPEREPORT.result_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int result_type {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSTEPRESULTTYPEREPORT.result_typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'result_type\' in table \'STSTEPRESULTTYPEREPORT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSTEPRESULTTYPEREPORT.result_typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal total {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTSTEPRESULTTYPEREPORT.totalColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'total\' in table \'STSTEPRESULTTYPEREPORT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSTEPRESULTTYPEREPORT.totalColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdescriptionNull() {
-                return this.IsNull(this.tableSTSTEPRESULTTYPEREPORT.descriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdescriptionNull() {
-                this[this.tableSTSTEPRESULTTYPEREPORT.descriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsischildNull() {
-                return this.IsNull(this.tableSTSTEPRESULTTYPEREPORT.ischildColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetischildNull() {
-                this[this.tableSTSTEPRESULTTYPEREPORT.ischildColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isresult_idNull() {
-                return this.IsNull(this.tableSTSTEPRESULTTYPEREPORT.result_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setresult_idNull() {
-                this[this.tableSTSTEPRESULTTYPEREPORT.result_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isresult_typeNull() {
-                return this.IsNull(this.tableSTSTEPRESULTTYPEREPORT.result_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setresult_typeNull() {
-                this[this.tableSTSTEPRESULTTYPEREPORT.result_typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstotalNull() {
-                return this.IsNull(this.tableSTSTEPRESULTTYPEREPORT.totalColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettotalNull() {
-                this[this.tableSTSTEPRESULTTYPEREPORT.totalColumn] = global::System.Convert.DBNull;
-            }
-
-        }
-
-        /// <summary>
-        ///Row event argument class
-        ///</summary>
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public class STSTEPRESULTTYPEREPORTRowChangeEvent : global::System.EventArgs {
-
-            private STSTEPRESULTTYPEREPORTRow eventRow;
-
-            private global::System.Data.DataRowAction eventAction;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSTEPRESULTTYPEREPORTRowChangeEvent(STSTEPRESULTTYPEREPORTRow row, global::System.Data.DataRowAction action) {
-                this.eventRow = row;
-                this.eventAction = action;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSTEPRESULTTYPEREPORTRow Row {
-                get {
-                    return this.eventRow;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataRowAction Action {
-                get {
-                    return this.eventAction;
-                }
-            }
-        }
-
-        /// <summary>
-        ///Represents the strongly named DataTable class.
-        ///</summary>
-        [global::System.Serializable()]
-        public partial class STSTEPRESULTTYPEREPORTDETAILDataTable : global::System.Data.TypedTableBase<STSTEPRESULTTYPEREPORTDETAILRow> {
-
-            private global::System.Data.DataColumn columncnt;
-
-            private global::System.Data.DataColumn columnfinished_by_emp_id;
-
-            private global::System.Data.DataColumn columnresult_id;
-
-            private global::System.Data.DataColumn columnresult_type;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STSTEPRESULTTYPEREPORTDETAILRowChangeEventHandler STSTEPRESULTTYPEREPORTDETAILRowChanging;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STSTEPRESULTTYPEREPORTDETAILRowChangeEventHandler STSTEPRESULTTYPEREPORTDETAILRowChanged;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STSTEPRESULTTYPEREPORTDETAILRowChangeEventHandler STSTEPRESULTTYPEREPORTDETAILRowDeleting;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STSTEPRESULTTYPEREPORTDETAILRowChangeEventHandler STSTEPRESULTTYPEREPORTDETAILRowDeleted;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSTEPRESULTTYPEREPORTDETAILDataTable() {
-                this.TableName = "STSTEPRESULTTYPEREPORTDETAIL";
-                this.BeginInit();
-                this.InitClass();
-                this.EndInit();
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal STSTEPRESULTTYPEREPORTDETAILDataTable(global::System.Data.DataTable table) {
-                this.TableName = table.TableName;
-                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
-                    this.CaseSensitive = table.CaseSensitive;
-                }
-                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
-                    this.Locale = table.Locale;
-                }
-                if ((table.Namespace != table.DataSet.Namespace)) {
-                    this.Namespace = table.Namespace;
-                }
-                this.Prefix = table.Prefix;
-                this.MinimumCapacity = table.MinimumCapacity;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn cntColumn {
-                get {
-                    return this.columncnt;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn finished_by_emp_idColumn {
-                get {
-                    return this.columnfinished_by_emp_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn result_idColumn {
-                get {
-                    return this.columnresult_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn result_typeColumn {
-                get {
-                    return this.columnresult_type;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            [global::System.ComponentModel.Browsable(false)]
-            public int Count {
-                get {
-                    return this.Rows.Count;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSTEPRESULTTYPEREPORTDETAILRow this[int index] {
-                get {
-                    return ((STSTEPRESULTTYPEREPORTDETAILRow)(this.Rows[index]));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void AddSTSTEPRESULTTYPEREPORTDETAILRow(STSTEPRESULTTYPEREPORTDETAILRow row) {
-                this.Rows.Add(row);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public override global::System.Data.DataTable Clone() {
-                STSTEPRESULTTYPEREPORTDETAILDataTable cln = ((STSTEPRESULTTYPEREPORTDETAILDataTable)(base.Clone()));
-                cln.InitVars();
-                return cln;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Data.DataTable CreateInstance() {
-                return new STSTEPRESULTTYPEREPORTDETAILDataTable();
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal void InitVars() {
-                this.columncnt = base.Columns["cnt"];
-                this.columnfinished_by_emp_id = base.Columns["finished_by_emp_id"];
-                this.columnresult_id = base.Columns["result_id"];
-                this.columnresult_type = base.Columns["result_type"];
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            private void InitClass() {
-                this.columncnt = new global::System.Data.DataColumn("cnt", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncnt);
-                this.columnfinished_by_emp_id = new global::System.Data.DataColumn("finished_by_emp_id", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfinished_by_emp_id);
-                this.columnresult_id = new global::System.Data.DataColumn("result_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnresult_id);
-                this.columnresult_type = new global::System.Data.DataColumn("result_type", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnresult_type);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSTEPRESULTTYPEREPORTDETAILRow NewSTSTEPRESULTTYPEREPORTDETAILRow() {
-                return ((STSTEPRESULTTYPEREPORTDETAILRow)(this.NewRow()));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Data.DataRow NewRowFromBuilder(global::System.Data.DataRowBuilder builder) {
-                return new STSTEPRESULTTYPEREPORTDETAILRow(builder);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Type GetRowType() {
-                return typeof(STSTEPRESULTTYPEREPORTDETAILRow);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowChanged(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanged(e);
-                if ((this.STSTEPRESULTTYPEREPORTDETAILRowChanged != null)) {
-                    this.STSTEPRESULTTYPEREPORTDETAILRowChanged(this, new STSTEPRESULTTYPEREPORTDETAILRowChangeEvent(((STSTEPRESULTTYPEREPORTDETAILRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowChanging(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanging(e);
-                if ((this.STSTEPRESULTTYPEREPORTDETAILRowChanging != null)) {
-                    this.STSTEPRESULTTYPEREPORTDETAILRowChanging(this, new STSTEPRESULTTYPEREPORTDETAILRowChangeEvent(((STSTEPRESULTTYPEREPORTDETAILRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowDeleted(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleted(e);
-                if ((this.STSTEPRESULTTYPEREPORTDETAILRowDeleted != null)) {
-                    this.STSTEPRESULTTYPEREPORTDETAILRowDeleted(this, new STSTEPRESULTTYPEREPORTDETAILRowChangeEvent(((STSTEPRESULTTYPEREPORTDETAILRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowDeleting(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleting(e);
-                if ((this.STSTEPRESULTTYPEREPORTDETAILRowDeleting != null)) {
-                    this.STSTEPRESULTTYPEREPORTDETAILRowDeleting(this, new STSTEPRESULTTYPEREPORTDETAILRowChangeEvent(((STSTEPRESULTTYPEREPORTDETAILRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void RemoveSTSTEPRESULTTYPEREPORTDETAILRow(STSTEPRESULTTYPEREPORTDETAILRow row) {
-                this.Rows.Remove(row);
-            }
-
-        }
-
-        /// <summary>
-        ///Represents strongly named DataRow class.
-        ///</summary>
-        public partial class STSTEPRESULTTYPEREPORTDETAILRow : global::System.Data.DataRow {
-
-            private STSTEPRESULTTYPEREPORTDETAILDataTable tableSTSTEPRESULTTYPEREPORTDETAIL;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal STSTEPRESULTTYPEREPORTDETAILRow(global::System.Data.DataRowBuilder rb) : 
-                    base(rb) {
-                this.tableSTSTEPRESULTTYPEREPORTDETAIL = ((STSTEPRESULTTYPEREPORTDETAILDataTable)(this.Table));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int cnt {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.cntColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'cnt\' in table \'STSTEPRESULTTYPEREPORTDETAIL\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.cntColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string finished_by_emp_id {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.finished_by_emp_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'finished_by_emp_id\' in table \'STSTEPRESULTTYPEREPORTDETAIL\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.finished_by_emp_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int result_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.result_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'result_id\' in table \'STSTEPRESULTTYPEREPORTDETAIL\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.result_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int result_type {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.result_typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'result_type\' in table \'STSTEPRESULTTYPEREPORTDETAIL\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.result_typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IscntNull() {
-                return this.IsNull(this.tableSTSTEPRESULTTYPEREPORTDETAIL.cntColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetcntNull() {
-                this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.cntColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isfinished_by_emp_idNull() {
-                return this.IsNull(this.tableSTSTEPRESULTTYPEREPORTDETAIL.finished_by_emp_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setfinished_by_emp_idNull() {
-                this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.finished_by_emp_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isresult_idNull() {
-                return this.IsNull(this.tableSTSTEPRESULTTYPEREPORTDETAIL.result_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setresult_idNull() {
-                this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.result_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isresult_typeNull() {
-                return this.IsNull(this.tableSTSTEPRESULTTYPEREPORTDETAIL.result_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setresult_typeNull() {
-                this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.result_typeColumn] = global::System.Convert.DBNull;
-            }
-
-        }
-
-        /// <summary>
-        ///Row event argument class
-        ///</summary>
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public class STSTEPRESULTTYPEREPORTDETAILRowChangeEvent : global::System.EventArgs {
-
-            private STSTEPRESULTTYPEREPORTDETAILRow eventRow;
-
-            private global::System.Data.DataRowAction eventAction;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSTEPRESULTTYPEREPORTDETAILRowChangeEvent(STSTEPRESULTTYPEREPORTDETAILRow row, global::System.Data.DataRowAction action) {
-                this.eventRow = row;
-                this.eventAction = action;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSTEPRESULTTYPEREPORTDETAILRow Row {
                 get {
                     return this.eventRow;
                 }
@@ -13605,6 +12842,781 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STSALESTEPINFORow Row {
+                get {
+                    return this.eventRow;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataRowAction Action {
+                get {
+                    return this.eventAction;
+                }
+            }
+        }
+
+        /// <summary>
+        ///Represents the strongly named DataTable class.
+        ///</summary>
+        [global::System.Serializable()]
+        public partial class STSTEPRESULTTYPEREPORTDETAILDataTable : global::System.Data.TypedTableBase<STSTEPRESULTTYPEREPORTDETAILRow> {
+
+            private global::System.Data.DataColumn columncnt;
+
+            private global::System.Data.DataColumn columnfinished_by_emp_id;
+
+            private global::System.Data.DataColumn columnresult_id;
+
+            private global::System.Data.DataColumn columnresult_type;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STSTEPRESULTTYPEREPORTDETAILRowChangeEventHandler STSTEPRESULTTYPEREPORTDETAILRowChanging;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STSTEPRESULTTYPEREPORTDETAILRowChangeEventHandler STSTEPRESULTTYPEREPORTDETAILRowChanged;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STSTEPRESULTTYPEREPORTDETAILRowChangeEventHandler STSTEPRESULTTYPEREPORTDETAILRowDeleting;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STSTEPRESULTTYPEREPORTDETAILRowChangeEventHandler STSTEPRESULTTYPEREPORTDETAILRowDeleted;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSTEPRESULTTYPEREPORTDETAILDataTable() {
+                this.TableName = "STSTEPRESULTTYPEREPORTDETAIL";
+                this.BeginInit();
+                this.InitClass();
+                this.EndInit();
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal STSTEPRESULTTYPEREPORTDETAILDataTable(global::System.Data.DataTable table) {
+                this.TableName = table.TableName;
+                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
+                    this.CaseSensitive = table.CaseSensitive;
+                }
+                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
+                    this.Locale = table.Locale;
+                }
+                if ((table.Namespace != table.DataSet.Namespace)) {
+                    this.Namespace = table.Namespace;
+                }
+                this.Prefix = table.Prefix;
+                this.MinimumCapacity = table.MinimumCapacity;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn cntColumn {
+                get {
+                    return this.columncnt;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn finished_by_emp_idColumn {
+                get {
+                    return this.columnfinished_by_emp_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn result_idColumn {
+                get {
+                    return this.columnresult_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn result_typeColumn {
+                get {
+                    return this.columnresult_type;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            [global::System.ComponentModel.Browsable(false)]
+            public int Count {
+                get {
+                    return this.Rows.Count;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSTEPRESULTTYPEREPORTDETAILRow this[int index] {
+                get {
+                    return ((STSTEPRESULTTYPEREPORTDETAILRow)(this.Rows[index]));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void AddSTSTEPRESULTTYPEREPORTDETAILRow(STSTEPRESULTTYPEREPORTDETAILRow row) {
+                this.Rows.Add(row);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public override global::System.Data.DataTable Clone() {
+                STSTEPRESULTTYPEREPORTDETAILDataTable cln = ((STSTEPRESULTTYPEREPORTDETAILDataTable)(base.Clone()));
+                cln.InitVars();
+                return cln;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Data.DataTable CreateInstance() {
+                return new STSTEPRESULTTYPEREPORTDETAILDataTable();
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal void InitVars() {
+                this.columncnt = base.Columns["cnt"];
+                this.columnfinished_by_emp_id = base.Columns["finished_by_emp_id"];
+                this.columnresult_id = base.Columns["result_id"];
+                this.columnresult_type = base.Columns["result_type"];
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            private void InitClass() {
+                this.columncnt = new global::System.Data.DataColumn("cnt", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncnt);
+                this.columnfinished_by_emp_id = new global::System.Data.DataColumn("finished_by_emp_id", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnfinished_by_emp_id);
+                this.columnresult_id = new global::System.Data.DataColumn("result_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnresult_id);
+                this.columnresult_type = new global::System.Data.DataColumn("result_type", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnresult_type);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSTEPRESULTTYPEREPORTDETAILRow NewSTSTEPRESULTTYPEREPORTDETAILRow() {
+                return ((STSTEPRESULTTYPEREPORTDETAILRow)(this.NewRow()));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Data.DataRow NewRowFromBuilder(global::System.Data.DataRowBuilder builder) {
+                return new STSTEPRESULTTYPEREPORTDETAILRow(builder);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Type GetRowType() {
+                return typeof(STSTEPRESULTTYPEREPORTDETAILRow);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowChanged(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowChanged(e);
+                if ((this.STSTEPRESULTTYPEREPORTDETAILRowChanged != null)) {
+                    this.STSTEPRESULTTYPEREPORTDETAILRowChanged(this, new STSTEPRESULTTYPEREPORTDETAILRowChangeEvent(((STSTEPRESULTTYPEREPORTDETAILRow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowChanging(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowChanging(e);
+                if ((this.STSTEPRESULTTYPEREPORTDETAILRowChanging != null)) {
+                    this.STSTEPRESULTTYPEREPORTDETAILRowChanging(this, new STSTEPRESULTTYPEREPORTDETAILRowChangeEvent(((STSTEPRESULTTYPEREPORTDETAILRow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowDeleted(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowDeleted(e);
+                if ((this.STSTEPRESULTTYPEREPORTDETAILRowDeleted != null)) {
+                    this.STSTEPRESULTTYPEREPORTDETAILRowDeleted(this, new STSTEPRESULTTYPEREPORTDETAILRowChangeEvent(((STSTEPRESULTTYPEREPORTDETAILRow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowDeleting(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowDeleting(e);
+                if ((this.STSTEPRESULTTYPEREPORTDETAILRowDeleting != null)) {
+                    this.STSTEPRESULTTYPEREPORTDETAILRowDeleting(this, new STSTEPRESULTTYPEREPORTDETAILRowChangeEvent(((STSTEPRESULTTYPEREPORTDETAILRow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void RemoveSTSTEPRESULTTYPEREPORTDETAILRow(STSTEPRESULTTYPEREPORTDETAILRow row) {
+                this.Rows.Remove(row);
+            }
+
+        }
+
+        /// <summary>
+        ///Represents strongly named DataRow class.
+        ///</summary>
+        public partial class STSTEPRESULTTYPEREPORTDETAILRow : global::System.Data.DataRow {
+
+            private STSTEPRESULTTYPEREPORTDETAILDataTable tableSTSTEPRESULTTYPEREPORTDETAIL;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal STSTEPRESULTTYPEREPORTDETAILRow(global::System.Data.DataRowBuilder rb) : 
+                    base(rb) {
+                this.tableSTSTEPRESULTTYPEREPORTDETAIL = ((STSTEPRESULTTYPEREPORTDETAILDataTable)(this.Table));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int cnt {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.cntColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'cnt\' in table \'STSTEPRESULTTYPEREPORTDETAIL\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.cntColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string finished_by_emp_id {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.finished_by_emp_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'finished_by_emp_id\' in table \'STSTEPRESULTTYPEREPORTDETAIL\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.finished_by_emp_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int result_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.result_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'result_id\' in table \'STSTEPRESULTTYPEREPORTDETAIL\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.result_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int result_type {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.result_typeColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'result_type\' in table \'STSTEPRESULTTYPEREPORTDETAIL\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.result_typeColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IscntNull() {
+                return this.IsNull(this.tableSTSTEPRESULTTYPEREPORTDETAIL.cntColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetcntNull() {
+                this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.cntColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isfinished_by_emp_idNull() {
+                return this.IsNull(this.tableSTSTEPRESULTTYPEREPORTDETAIL.finished_by_emp_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setfinished_by_emp_idNull() {
+                this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.finished_by_emp_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isresult_idNull() {
+                return this.IsNull(this.tableSTSTEPRESULTTYPEREPORTDETAIL.result_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setresult_idNull() {
+                this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.result_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isresult_typeNull() {
+                return this.IsNull(this.tableSTSTEPRESULTTYPEREPORTDETAIL.result_typeColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setresult_typeNull() {
+                this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.result_typeColumn] = global::System.Convert.DBNull;
+            }
+
+        }
+
+        /// <summary>
+        ///Row event argument class
+        ///</summary>
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public class STSTEPRESULTTYPEREPORTDETAILRowChangeEvent : global::System.EventArgs {
+
+            private STSTEPRESULTTYPEREPORTDETAILRow eventRow;
+
+            private global::System.Data.DataRowAction eventAction;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSTEPRESULTTYPEREPORTDETAILRowChangeEvent(STSTEPRESULTTYPEREPORTDETAILRow row, global::System.Data.DataRowAction action) {
+                this.eventRow = row;
+                this.eventAction = action;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSTEPRESULTTYPEREPORTDETAILRow Row {
+                get {
+                    return this.eventRow;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataRowAction Action {
+                get {
+                    return this.eventAction;
+                }
+            }
+        }
+
+        /// <summary>
+        ///Represents the strongly named DataTable class.
+        ///</summary>
+        [global::System.Serializable()]
+        public partial class STSTEPRESULTTYPEREPORTDataTable : global::System.Data.TypedTableBase<STSTEPRESULTTYPEREPORTRow> {
+
+            private global::System.Data.DataColumn columndescription;
+
+            private global::System.Data.DataColumn columnischild;
+
+            private global::System.Data.DataColumn columnresult_id;
+
+            private global::System.Data.DataColumn columnresult_type;
+
+            private global::System.Data.DataColumn columntotal;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STSTEPRESULTTYPEREPORTRowChangeEventHandler STSTEPRESULTTYPEREPORTRowChanging;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STSTEPRESULTTYPEREPORTRowChangeEventHandler STSTEPRESULTTYPEREPORTRowChanged;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STSTEPRESULTTYPEREPORTRowChangeEventHandler STSTEPRESULTTYPEREPORTRowDeleting;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STSTEPRESULTTYPEREPORTRowChangeEventHandler STSTEPRESULTTYPEREPORTRowDeleted;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSTEPRESULTTYPEREPORTDataTable() {
+                this.TableName = "STSTEPRESULTTYPEREPORT";
+                this.BeginInit();
+                this.InitClass();
+                this.EndInit();
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal STSTEPRESULTTYPEREPORTDataTable(global::System.Data.DataTable table) {
+                this.TableName = table.TableName;
+                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
+                    this.CaseSensitive = table.CaseSensitive;
+                }
+                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
+                    this.Locale = table.Locale;
+                }
+                if ((table.Namespace != table.DataSet.Namespace)) {
+                    this.Namespace = table.Namespace;
+                }
+                this.Prefix = table.Prefix;
+                this.MinimumCapacity = table.MinimumCapacity;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn descriptionColumn {
+                get {
+                    return this.columndescription;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn ischildColumn {
+                get {
+                    return this.columnischild;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn result_idColumn {
+                get {
+                    return this.columnresult_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn result_typeColumn {
+                get {
+                    return this.columnresult_type;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn totalColumn {
+                get {
+                    return this.columntotal;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            [global::System.ComponentModel.Browsable(false)]
+            public int Count {
+                get {
+                    return this.Rows.Count;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSTEPRESULTTYPEREPORTRow this[int index] {
+                get {
+                    return ((STSTEPRESULTTYPEREPORTRow)(this.Rows[index]));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void AddSTSTEPRESULTTYPEREPORTRow(STSTEPRESULTTYPEREPORTRow row) {
+                this.Rows.Add(row);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public override global::System.Data.DataTable Clone() {
+                STSTEPRESULTTYPEREPORTDataTable cln = ((STSTEPRESULTTYPEREPORTDataTable)(base.Clone()));
+                cln.InitVars();
+                return cln;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Data.DataTable CreateInstance() {
+                return new STSTEPRESULTTYPEREPORTDataTable();
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal void InitVars() {
+                this.columndescription = base.Columns["description"];
+                this.columnischild = base.Columns["ischild"];
+                this.columnresult_id = base.Columns["result_id"];
+                this.columnresult_type = base.Columns["result_type"];
+                this.columntotal = base.Columns["total"];
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            private void InitClass() {
+                this.columndescription = new global::System.Data.DataColumn("description", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columndescription);
+                this.columnischild = new global::System.Data.DataColumn("ischild", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnischild);
+                this.columnresult_id = new global::System.Data.DataColumn("result_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnresult_id);
+                this.columnresult_type = new global::System.Data.DataColumn("result_type", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnresult_type);
+                this.columntotal = new global::System.Data.DataColumn("total", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntotal);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSTEPRESULTTYPEREPORTRow NewSTSTEPRESULTTYPEREPORTRow() {
+                return ((STSTEPRESULTTYPEREPORTRow)(this.NewRow()));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Data.DataRow NewRowFromBuilder(global::System.Data.DataRowBuilder builder) {
+                return new STSTEPRESULTTYPEREPORTRow(builder);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Type GetRowType() {
+                return typeof(STSTEPRESULTTYPEREPORTRow);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowChanged(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowChanged(e);
+                if ((this.STSTEPRESULTTYPEREPORTRowChanged != null)) {
+                    this.STSTEPRESULTTYPEREPORTRowChanged(this, new STSTEPRESULTTYPEREPORTRowChangeEvent(((STSTEPRESULTTYPEREPORTRow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowChanging(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowChanging(e);
+                if ((this.STSTEPRESULTTYPEREPORTRowChanging != null)) {
+                    this.STSTEPRESULTTYPEREPORTRowChanging(this, new STSTEPRESULTTYPEREPORTRowChangeEvent(((STSTEPRESULTTYPEREPORTRow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowDeleted(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowDeleted(e);
+                if ((this.STSTEPRESULTTYPEREPORTRowDeleted != null)) {
+                    this.STSTEPRESULTTYPEREPORTRowDeleted(this, new STSTEPRESULTTYPEREPORTRowChangeEvent(((STSTEPRESULTTYPEREPORTRow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowDeleting(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowDeleting(e);
+                if ((this.STSTEPRESULTTYPEREPORTRowDeleting != null)) {
+                    this.STSTEPRESULTTYPEREPORTRowDeleting(this, new STSTEPRESULTTYPEREPORTRowChangeEvent(((STSTEPRESULTTYPEREPORTRow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void RemoveSTSTEPRESULTTYPEREPORTRow(STSTEPRESULTTYPEREPORTRow row) {
+                this.Rows.Remove(row);
+            }
+
+        }
+
+        /// <summary>
+        ///Represents strongly named DataRow class.
+        ///</summary>
+        public partial class STSTEPRESULTTYPEREPORTRow : global::System.Data.DataRow {
+
+            private STSTEPRESULTTYPEREPORTDataTable tableSTSTEPRESULTTYPEREPORT;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal STSTEPRESULTTYPEREPORTRow(global::System.Data.DataRowBuilder rb) : 
+                    base(rb) {
+                this.tableSTSTEPRESULTTYPEREPORT = ((STSTEPRESULTTYPEREPORTDataTable)(this.Table));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string description {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSTEPRESULTTYPEREPORT.descriptionColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'description\' in table \'STSTEPRESULTTYPEREPORT\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSTEPRESULTTYPEREPORT.descriptionColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string ischild {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSTEPRESULTTYPEREPORT.ischildColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'ischild\' in table \'STSTEPRESULTTYPEREPORT\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSTEPRESULTTYPEREPORT.ischildColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int result_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSTEPRESULTTYPEREPORT.result_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'result_id\' in table \'STSTEPRESULTTYPEREPORT\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSTEPRESULTTYPEREPORT.result_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int result_type {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSTEPRESULTTYPEREPORT.result_typeColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'result_type\' in table \'STSTEPRESULTTYPEREPORT\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSTEPRESULTTYPEREPORT.result_typeColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal total {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTSTEPRESULTTYPEREPORT.totalColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'total\' in table \'STSTEPRESULTTYPEREPORT\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSTEPRESULTTYPEREPORT.totalColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsdescriptionNull() {
+                return this.IsNull(this.tableSTSTEPRESULTTYPEREPORT.descriptionColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetdescriptionNull() {
+                this[this.tableSTSTEPRESULTTYPEREPORT.descriptionColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsischildNull() {
+                return this.IsNull(this.tableSTSTEPRESULTTYPEREPORT.ischildColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetischildNull() {
+                this[this.tableSTSTEPRESULTTYPEREPORT.ischildColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isresult_idNull() {
+                return this.IsNull(this.tableSTSTEPRESULTTYPEREPORT.result_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setresult_idNull() {
+                this[this.tableSTSTEPRESULTTYPEREPORT.result_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isresult_typeNull() {
+                return this.IsNull(this.tableSTSTEPRESULTTYPEREPORT.result_typeColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setresult_typeNull() {
+                this[this.tableSTSTEPRESULTTYPEREPORT.result_typeColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IstotalNull() {
+                return this.IsNull(this.tableSTSTEPRESULTTYPEREPORT.totalColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SettotalNull() {
+                this[this.tableSTSTEPRESULTTYPEREPORT.totalColumn] = global::System.Convert.DBNull;
+            }
+
+        }
+
+        /// <summary>
+        ///Row event argument class
+        ///</summary>
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public class STSTEPRESULTTYPEREPORTRowChangeEvent : global::System.EventArgs {
+
+            private STSTEPRESULTTYPEREPORTRow eventRow;
+
+            private global::System.Data.DataRowAction eventAction;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSTEPRESULTTYPEREPORTRowChangeEvent(STSTEPRESULTTYPEREPORTRow row, global::System.Data.DataRowAction action) {
+                this.eventRow = row;
+                this.eventAction = action;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSTEPRESULTTYPEREPORTRow Row {
                 get {
                     return this.eventRow;
                 }

@@ -1,5 +1,5 @@
 using Drabezo.TorveNo.BusinessLayer;
-using Drabezo.TorveNo.DataLayer.DLPlanner;
+using static Drabezo.TorveNo.DataLayer.DLPlanner;
 using Drabezo.TorveNo.Logon;
 using Drabezo.TorveNo.Logon.Models;
 using Drabezo.Utilities.Camera;

@@ -3,13 +3,11 @@ using System.Globalization;
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.DataLayer.DLMemberTableAdapters;
 
-using Drabezo.TorveNo.DataLayer.DLMemberPlanningTableAdapters;
 
 using Drabezo.TorveNo.BusinessLayer;
 
 using Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters;
 
-using Drabezo.TorveNo.DataLayer.DLMembershipformTableAdapters;
 using System.Timers;
 using System.Runtime.CompilerServices;
 

@@ -2,7 +2,7 @@ using Drabezo.TorveNo.BusinessLayer.General;
 using Drabezo.TorveNo.BusinessLayer.General.Mail;
 using Drabezo.TorveNo.BusinessLayer.API.Models.Mollie;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLMember;
+using static Drabezo.TorveNo.DataLayer.DLMember;
 using Drabezo.TorveNo.BusinessLayer.Integrations.Mollie;
 using System;
 using System.Collections.Generic;

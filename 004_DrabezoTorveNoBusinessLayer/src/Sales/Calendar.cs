@@ -1,13 +1,13 @@
 using Microsoft.Data.SqlClient;
 using System;
 using System.Collections.Generic;
-using Drabezo.TorveNo.DataLayer.DLEmployee;
+using static Drabezo.TorveNo.DataLayer.DLEmployee;
 using Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLSales;
+using static Drabezo.TorveNo.DataLayer.DLSales;
 using Drabezo.TorveNo.DataLayer.DLSalesTableAdapters;
 using System.Linq;
-using Drabezo.TorveNo.DataLayer.DLPlanner;
+using static Drabezo.TorveNo.DataLayer.DLPlanner;
 using Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters;
 
 namespace Drabezo.TorveNo.BusinessLayer.Sales

@@ -1,6 +1,6 @@
 using System;
 using Microsoft.Data.SqlClient;
-using Drabezo.TorveNo.DataLayer.DLSales;
+using static Drabezo.TorveNo.DataLayer.DLSales;
 using Drabezo.TorveNo.DataLayer.DLSalesTableAdapters;
 
 namespace Drabezo.TorveNo.BusinessLayer.Sales

@@ -1,5 +1,5 @@
 using System;
-using Drabezo.TorveNo.DataLayer.DLSales;
+using static Drabezo.TorveNo.DataLayer.DLSales;
 
 namespace Drabezo.TorveNo.BusinessLayer.Sales
 {

@@ -1,4 +1,4 @@
-using Drabezo.TorveNo.DataLayer.DLSales;
+using static Drabezo.TorveNo.DataLayer.DLSales;
 using System.Data;
 
 namespace Drabezo.TorveNo.BusinessLayer.Sales

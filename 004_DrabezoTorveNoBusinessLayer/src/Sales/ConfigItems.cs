@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLSales;
+using static Drabezo.TorveNo.DataLayer.DLSales;
 using Microsoft.Data.SqlClient;
 using System.Data;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Drabezo.TorveNo.BusinessLayer.Forms;
-using Drabezo.TorveNo.DataLayer.DLSales;
+using static Drabezo.TorveNo.DataLayer.DLSales;
 
 namespace Drabezo.TorveNo.BusinessLayer.Sales
 {

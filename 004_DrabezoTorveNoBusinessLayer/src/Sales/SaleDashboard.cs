@@ -2,7 +2,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
 {
     using System;
     using Drabezo.TorveNo.BusinessLayer;
-    using Drabezo.TorveNo.DataLayer.DLSales;
+    using static Drabezo.TorveNo.DataLayer.DLSales;
 
     public class SaleDashboard : BusinessObject
     {

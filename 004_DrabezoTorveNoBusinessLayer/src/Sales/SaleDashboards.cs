@@ -4,7 +4,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
     using System.Collections.Generic;
     using System.Linq;
     using Drabezo.TorveNo.BusinessLayer.Sales;
-    using Drabezo.TorveNo.DataLayer.DLSales;
+    using static Drabezo.TorveNo.DataLayer.DLSales;
 
     /// <summary>
     /// SaleDashboards liste des données de business en RAM

@@ -1,14 +1,9 @@
-using Drabezo.TorveNo.DataLayer.DLCfgTableAdapters;
-using Drabezo.TorveNo.DataLayer.DLMembersTableAdapters;
 using Drabezo.TorveNo.DataLayer.DLSalesTableAdapters;
-using Drabezo.TorveNo.DataLayer.DLOrganizationTableAdapters;
 using Drabezo.TorveNo.BusinessLayer.Members;
 using Drabezo.TorveNo.BusinessLayer.Organization.Employees;
 using Drabezo.TorveNo.BusinessLayer.Sales;
 using Drabezo.TorveNo.DataLayer;
-using DLCfg = Drabezo.TorveNo.DataLayer.DLCfg;
 using DLMembers = Drabezo.TorveNo.DataLayer.DLMembers;
-using DLOrganization = Drabezo.TorveNo.DataLayer.DLOrganization;
 using DLSales = Drabezo.TorveNo.DataLayer.DLSales;
 
 

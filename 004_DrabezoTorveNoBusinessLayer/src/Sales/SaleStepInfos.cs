@@ -1,5 +1,4 @@
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLCfgTableAdapters;
 using Drabezo.TorveNo.BusinessLayer.Configuration.Configs;
 using Drabezo.TorveNo.BusinessLayer.Members;
 using Drabezo.TorveNo.BusinessLayer.Organization.Offices;

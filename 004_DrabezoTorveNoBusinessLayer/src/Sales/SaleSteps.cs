@@ -1,5 +1,4 @@
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLMembersTableAdapters;
 using Drabezo.TorveNo.DataLayer.DLSalesTableAdapters;
 using Drabezo.TorveNo.BusinessLayer.Members;
 using Drabezo.TorveNo.BusinessLayer.Sales;

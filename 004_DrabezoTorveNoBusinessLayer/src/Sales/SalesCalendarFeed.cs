@@ -7,7 +7,6 @@ using static Drabezo.TorveNo.DataLayer.DLSales;
 using Drabezo.TorveNo.DataLayer.DLSalesTableAdapters;
 using Microsoft.Data.SqlClient;
 using SSD = System.Data;
-using ST = Drabezo.TorveNo.DataLayer.TorveNoDBDataSetTableAdapters;
 
 
 namespace Drabezo.TorveNo.BusinessLayer.Sales

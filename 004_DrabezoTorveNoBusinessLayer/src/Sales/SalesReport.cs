@@ -1,7 +1,6 @@
 using Drabezo.TorveNo.DataLayer;
 using System;
 using SSD = System.Data;
-using ST = Drabezo.TorveNo.DataLayer.TorveNoDBDataSetTableAdapters;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Data.SqlClient;

@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using Drabezo.TorveNo.DataLayer.DLSales;
+using static Drabezo.TorveNo.DataLayer.DLSales;
 using Drabezo.TorveNo.DataLayer.DLSalesTableAdapters;
 
 namespace Drabezo.TorveNo.BusinessLayer.Sales

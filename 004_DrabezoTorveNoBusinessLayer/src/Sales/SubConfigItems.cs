@@ -3,7 +3,7 @@ using System.Data;
 using JetBrains.Annotations;
 using System.Linq;
 using System.Threading;
-using Drabezo.TorveNo.DataLayer.DLSales;
+using static Drabezo.TorveNo.DataLayer.DLSales;
 using Drabezo.TorveNo.DataLayer.DLSalesTableAdapters;
 
 namespace Drabezo.TorveNo.BusinessLayer.Sales

@@ -249,5 +249,11 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
             return this.Adapter.Update(dataRows);
         }
 
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int Delete(int id) {
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Employee.STEMPGROUP WHERE (emp_group_id = @id)", "@id", id));
+        }
+
     }
 }

@@ -355,5 +355,11 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
             return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STSCHEDULE WHERE (from = @from) AND (to = @to)", "@from", @from, "@to", to));
         }
 
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int FillByEmpId(DLEmployee.STSCHEDULEDataTable dataTable, int emp_id, global::System.DateTime @from, global::System.DateTime to) {
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STSCHEDULE WHERE (emp_id = @emp_id) AND (from = @from) AND (to = @to)", "@emp_id", emp_id, "@from", @from, "@to", to));
+        }
+
     }
 }

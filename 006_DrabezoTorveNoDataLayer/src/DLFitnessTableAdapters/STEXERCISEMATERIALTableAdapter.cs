@@ -249,5 +249,19 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
             return this.Adapter.Update(dataRows);
         }
 
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual DLFitness.STEXERCISEMATERIALDataTable GetDataByExerciseID(int id) {
+            DLFitness.STEXERCISEMATERIALDataTable dataTable = new DLFitness.STEXERCISEMATERIALDataTable();
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STEXERCISEMATERIAL WHERE (exercise_id = @id)", "@id", id));
+            return dataTable;
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int Insert(int id, int id2) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Fitness.STEXERCISEMATERIAL (id, id2) VALUES (@id, @id2)", "@id", id, "@id2", id2));
+        }
+
     }
 }

@@ -119,6 +119,7 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
             tableMapping.SourceTable = "Table";
             tableMapping.DataSetTable = "STEXERCISEMUSCLE";
             tableMapping.ColumnMappings.Add("muscle_id", "muscle_id");
+            tableMapping.ColumnMappings.Add("exercise_id", "exercise_id");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
@@ -127,12 +128,14 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_muscle_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "muscle_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Fitness.STEXERCISEMUSCLE () VALUES (); SELECT * FROM Fitness.STEXERCISEMUSCLE WHERE (muscle_id = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Fitness.STEXERCISEMUSCLE (exercise_id) VALUES (@exercise_id); SELECT * FROM Fitness.STEXERCISEMUSCLE WHERE (muscle_id = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
+            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@exercise_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "exercise_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Fitness.STEXERCISEMUSCLE SET  WHERE (muscle_id = @Original_muscle_id)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Fitness.STEXERCISEMUSCLE SET exercise_id = @exercise_id WHERE (muscle_id = @Original_muscle_id)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
+            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@exercise_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "exercise_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_muscle_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "muscle_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
@@ -244,6 +247,20 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Update(global::System.Data.DataRow[] dataRows) {
             return this.Adapter.Update(dataRows);
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual DLFitness.STEXERCISEMUSCLEDataTable GetDataByExerciseID(int id) {
+            DLFitness.STEXERCISEMUSCLEDataTable dataTable = new DLFitness.STEXERCISEMUSCLEDataTable();
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STEXERCISEMUSCLE WHERE (exercise_id = @id)", "@id", id));
+            return dataTable;
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int Insert(int id, int id2) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Fitness.STEXERCISEMUSCLE (id, id2) VALUES (@id, @id2)", "@id", id, "@id2", id2));
         }
 
     }

@@ -255,5 +255,13 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
             return this.Adapter.Update(dataRows);
         }
 
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual DLFitness.STGROUPDataTable GetDataByGroupID(int id) {
+            DLFitness.STGROUPDataTable dataTable = new DLFitness.STGROUPDataTable();
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STGROUP WHERE (group_id = @id)", "@id", id));
+            return dataTable;
+        }
+
     }
 }

@@ -139,6 +139,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             tableMapping.ColumnMappings.Add("bic", "bic");
             tableMapping.ColumnMappings.Add("zero", "zero");
             tableMapping.ColumnMappings.Add("created", "created");
+            tableMapping.ColumnMappings.Add("type", "type");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
@@ -147,7 +148,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_batch_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "batch_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STBANKBATCH (batch_name, incasso_nbr, fin_code, vat_nbr, created_on, executed_on, created_by, total_amount, owner_id, batch_type, status, last_status_change, tx_count, from, to, name, iban, bic, zero, created) VALUES (@batch_name, @incasso_nbr, @fin_code, @vat_nbr, @created_on, @executed_on, @created_by, @total_amount, @owner_id, @batch_type, @status, @last_status_change, @tx_count, @from, @to, @name, @iban, @bic, @zero, @created); SELECT * FROM Member.STBANKBATCH WHERE (batch_id = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STBANKBATCH (batch_name, incasso_nbr, fin_code, vat_nbr, created_on, executed_on, created_by, total_amount, owner_id, batch_type, status, last_status_change, tx_count, from, to, name, iban, bic, zero, created, type) VALUES (@batch_name, @incasso_nbr, @fin_code, @vat_nbr, @created_on, @executed_on, @created_by, @total_amount, @owner_id, @batch_type, @status, @last_status_change, @tx_count, @from, @to, @name, @iban, @bic, @zero, @created, @type); SELECT * FROM Member.STBANKBATCH WHERE (batch_id = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@batch_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "batch_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@incasso_nbr", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "incasso_nbr", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -169,9 +170,10 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@bic", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "bic", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@zero", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "zero", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@created", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STBANKBATCH SET batch_name = @batch_name, incasso_nbr = @incasso_nbr, fin_code = @fin_code, vat_nbr = @vat_nbr, created_on = @created_on, executed_on = @executed_on, created_by = @created_by, total_amount = @total_amount, owner_id = @owner_id, batch_type = @batch_type, status = @status, last_status_change = @last_status_change, tx_count = @tx_count, from = @from, to = @to, name = @name, iban = @iban, bic = @bic, zero = @zero, created = @created WHERE (batch_id = @Original_batch_id)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STBANKBATCH SET batch_name = @batch_name, incasso_nbr = @incasso_nbr, fin_code = @fin_code, vat_nbr = @vat_nbr, created_on = @created_on, executed_on = @executed_on, created_by = @created_by, total_amount = @total_amount, owner_id = @owner_id, batch_type = @batch_type, status = @status, last_status_change = @last_status_change, tx_count = @tx_count, from = @from, to = @to, name = @name, iban = @iban, bic = @bic, zero = @zero, created = @created, type = @type WHERE (batch_id = @Original_batch_id)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@batch_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "batch_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@incasso_nbr", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "incasso_nbr", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -193,6 +195,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@bic", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "bic", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@zero", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "zero", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@created", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_batch_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "batch_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
@@ -322,6 +325,14 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(string name, string iban, string bic, string vat_nbr, global::System.DateTime p4, global::System.DateTime p5, string created_by, decimal zero, int owner_id, int batch_type, string created, global::System.DateTime p11, int p12) {
             return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STBANKBATCH (name, iban, bic, vat_nbr, p4, p5, created_by, zero, owner_id, batch_type, created, p11, p12) VALUES (@name, @iban, @bic, @vat_nbr, @p4, @p5, @created_by, @zero, @owner_id, @batch_type, @created, @p11, @p12)", "@name", name, "@iban", iban, "@bic", bic, "@vat_nbr", vat_nbr, "@p4", p4, "@p5", p5, "@created_by", created_by, "@zero", zero, "@owner_id", owner_id, "@batch_type", batch_type, "@created", created, "@p11", p11, "@p12", p12));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual DLMember.STBANKBATCHDataTable GetDataByStatusAndType(string status, int type) {
+            DLMember.STBANKBATCHDataTable dataTable = new DLMember.STBANKBATCHDataTable();
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STBANKBATCH WHERE (status = @status) AND (type = @type)", "@status", status, "@type", type));
+            return dataTable;
         }
 
     }

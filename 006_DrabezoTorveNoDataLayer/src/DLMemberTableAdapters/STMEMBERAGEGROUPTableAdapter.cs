@@ -118,6 +118,8 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             global::System.Data.Common.DataTableMapping tableMapping = new global::System.Data.Common.DataTableMapping();
             tableMapping.SourceTable = "Table";
             tableMapping.DataSetTable = "STMEMBERAGEGROUP";
+            tableMapping.ColumnMappings.Add("age", "age");
+            tableMapping.ColumnMappings.Add("male", "male");
             this._adapter.TableMappings.Add(tableMapping);
         }
 

@@ -291,5 +291,11 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             return ((int)(global::System.Convert.ChangeType(returnValue, typeof(int))));
         }
 
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int Insert(int member_id, string barcode, int p2, string p3) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERBARCODE (member_id, barcode, p2, p3) VALUES (@member_id, @barcode, @p2, @p3)", "@member_id", member_id, "@barcode", barcode, "@p2", p2, "@p3", p3));
+        }
+
     }
 }

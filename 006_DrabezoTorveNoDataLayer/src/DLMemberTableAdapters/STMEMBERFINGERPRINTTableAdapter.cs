@@ -272,5 +272,22 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             return ((int)(global::System.Convert.ChangeType(returnValue, typeof(int))));
         }
 
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int CountPrintsByMemberId(int member_id) {
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Member.STMEMBERFINGERPRINT WHERE (member_id = @member_id)", "@member_id", member_id), true);
+            if (((returnValue == null) 
+                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
+                return default(int);
+            }
+            return ((int)(global::System.Convert.ChangeType(returnValue, typeof(int))));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int Insert(int member_id, byte[] template) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERFINGERPRINT (member_id, template) VALUES (@member_id, @template)", "@member_id", member_id, "@template", template));
+        }
+
     }
 }

@@ -263,8 +263,8 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Delete(int member_id, int type_id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERSETTINGS WHERE (member_id = @member_id) AND (type_id = @type_id)", "@member_id", member_id, "@type_id", type_id));
+        public virtual int Delete(int member_id, int id) {
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERSETTINGS WHERE (member_id = @member_id) AND (id = @id)", "@member_id", member_id, "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

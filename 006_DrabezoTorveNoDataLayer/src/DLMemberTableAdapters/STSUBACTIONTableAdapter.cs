@@ -272,5 +272,13 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STSUBACTION (id, sub_id, owner_id) VALUES (@id, @sub_id, @owner_id)", "@id", id, "@sub_id", sub_id, "@owner_id", owner_id));
         }
 
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual DLMember.STSUBACTIONDataTable GetDataBySubId(int id, int owner_id) {
+            DLMember.STSUBACTIONDataTable dataTable = new DLMember.STSUBACTIONDataTable();
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STSUBACTION WHERE (id = @id) AND (owner_id = @owner_id)", "@id", id, "@owner_id", owner_id));
+            return dataTable;
+        }
+
     }
 }

@@ -250,5 +250,13 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDARGROUPACCESS (days_upfront, max_reservations, max_places_time_quantity, max_places_time_unit, cancel_until_min, cal_group_id, sub_id) VALUES (@id, @sub_id, @max_days, @max_reservations, @max_places_quantity, @max_places_unit, @cancel_until_min)", "@id", id, "@sub_id", sub_id, "@max_days", max_days, "@max_reservations", max_reservations, "@max_places_quantity", max_places_quantity, "@max_places_unit", max_places_unit, "@cancel_until_min", cancel_until_min));
         }
 
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual DLPlanner.STCALENDARGROUPACCESSDataTable GetDataByCalGroupId(int cal_group_id) {
+            DLPlanner.STCALENDARGROUPACCESSDataTable dataTable = new DLPlanner.STCALENDARGROUPACCESSDataTable();
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARGROUPACCESS WHERE (cal_group_id = @cal_group_id)", "@cal_group_id", cal_group_id));
+            return dataTable;
+        }
+
     }
 }

@@ -588,9 +588,9 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual DLPlanner.STCALENDARGROUPDataTable GetDataById(int cal_group_id) {
+        public virtual DLPlanner.STCALENDARGROUPDataTable GetDataById(int id) {
             DLPlanner.STCALENDARGROUPDataTable dataTable = new DLPlanner.STCALENDARGROUPDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARGROUP WHERE (cal_group_id = @cal_group_id)", "@cal_group_id", cal_group_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARGROUP WHERE (cal_group_id = @id)", "@id", id));
             return dataTable;
         }
 

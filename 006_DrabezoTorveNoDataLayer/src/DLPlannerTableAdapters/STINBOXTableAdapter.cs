@@ -130,6 +130,13 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             tableMapping.ColumnMappings.Add("received_on", "received_on");
             tableMapping.ColumnMappings.Add("sale_id", "sale_id");
             tableMapping.ColumnMappings.Add("subject", "subject");
+            tableMapping.ColumnMappings.Add("from_date", "from_date");
+            tableMapping.ColumnMappings.Add("to_date", "to_date");
+            tableMapping.ColumnMappings.Add("min_value", "min_value");
+            tableMapping.ColumnMappings.Add("max_value", "max_value");
+            tableMapping.ColumnMappings.Add("from", "from");
+            tableMapping.ColumnMappings.Add("body", "body");
+            tableMapping.ColumnMappings.Add("fullname", "fullname");
             this._adapter.TableMappings.Add(tableMapping);
         }
 
@@ -241,6 +248,66 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Update(global::System.Data.DataRow[] dataRows) {
             return this.Adapter.Update(dataRows);
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int CountByDates(global::System.DateTime from_date, global::System.DateTime to_date, int owner_id) {
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Planner.STINBOX WHERE (from_date = @from_date) AND (to_date = @to_date) AND (owner_id = @owner_id)", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id), true);
+            if (((returnValue == null) 
+                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
+                return default(int);
+            }
+            return ((int)(global::System.Convert.ChangeType(returnValue, typeof(int))));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int DeleteAll(global::System.DateTime min_value, global::System.DateTime max_value, int owner_id) {
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STINBOX WHERE (min_value = @min_value) AND (max_value = @max_value) AND (owner_id = @owner_id)", "@min_value", min_value, "@max_value", max_value, "@owner_id", owner_id));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int DeleteMessage(int id) {
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STINBOX WHERE (id = @id)", "@id", id));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int FillByDates(DLPlanner.STINBOXDataTable dataTable, int p1, global::System.DateTime from_date, global::System.DateTime to_date, int owner_id) {
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STINBOX WHERE (p1 = @p1) AND (from_date = @from_date) AND (to_date = @to_date) AND (owner_id = @owner_id)", "@p1", p1, "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual DLPlanner.STINBOXDataTable GetDataById(int id) {
+            DLPlanner.STINBOXDataTable dataTable = new DLPlanner.STINBOXDataTable();
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STINBOX WHERE (id = @id)", "@id", id));
+            return dataTable;
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int Insert(string @from, string body, string subject, global::System.DateTime p3, bool p4, string fullname, bool p6, int owner_id, int member_id, int emp_id, int sale_id) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STINBOX (from, body, subject, p3, p4, fullname, p6, owner_id, member_id, emp_id, sale_id) VALUES (@from, @body, @subject, @p3, @p4, @fullname, @p6, @owner_id, @member_id, @emp_id, @sale_id)", "@from", @from, "@body", body, "@subject", subject, "@p3", p3, "@p4", p4, "@fullname", fullname, "@p6", p6, "@owner_id", owner_id, "@member_id", member_id, "@emp_id", emp_id, "@sale_id", sale_id));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int SelectMaxMessageId(string @from) {
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MAX(message_id) FROM Planner.STINBOX WHERE (from = @from)", "@from", @from), true);
+            if (((returnValue == null) 
+                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
+                return default(int);
+            }
+            return ((int)(global::System.Convert.ChangeType(returnValue, typeof(int))));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int UpdateProcessed(bool processed, int id) {
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STINBOX SET processed = @processed WHERE (id = @id)", "@processed", processed, "@id", id));
         }
 
     }

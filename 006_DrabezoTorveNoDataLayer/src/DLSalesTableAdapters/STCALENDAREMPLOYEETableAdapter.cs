@@ -260,5 +260,11 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
             return dataTable;
         }
 
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int Insert(int id, int emp_id, bool p2) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Sales.STCALENDAREMPLOYEE (id, emp_id, p2) VALUES (@id, @emp_id, @p2)", "@id", id, "@emp_id", emp_id, "@p2", p2));
+        }
+
     }
 }

@@ -234,5 +234,13 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
             return this.Adapter.Update(dataRows);
         }
 
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual DLSales.STSALESTEPINFODataTable GetDataBySaleId(int sale_id) {
+            DLSales.STSALESTEPINFODataTable dataTable = new DLSales.STSALESTEPINFODataTable();
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEPINFO WHERE (sale_id = @sale_id)", "@sale_id", sale_id));
+            return dataTable;
+        }
+
     }
 }

@@ -19,7 +19,7 @@ using Club_BarTender_Wpf.Views;
 using Cybevan.Utilities;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLMember;
+using static Drabezo.TorveNo.DataLayer.DLMember;
 using Microsoft.Xaml.Behaviors;
 
 namespace Club_BarTender_Wpf.ViewsModel

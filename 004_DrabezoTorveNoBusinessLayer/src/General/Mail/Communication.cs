@@ -1,4 +1,4 @@
-using Drabezo.TorveNo.DataLayer.DLPlanner;
+using static Drabezo.TorveNo.DataLayer.DLPlanner;
 using System;
 using System.Collections.Generic;
 using System.Data;

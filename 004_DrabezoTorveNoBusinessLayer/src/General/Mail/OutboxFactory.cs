@@ -1,6 +1,6 @@
 using Drabezo.TorveNo.BusinessLayer.Integrations.WhatsApp;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLMembers;
+using static Drabezo.TorveNo.DataLayer.DLMembers;
 using Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters;
 using System;
 using System.Collections.Generic;

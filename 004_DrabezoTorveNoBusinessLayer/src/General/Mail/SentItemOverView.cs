@@ -1,5 +1,5 @@
 using System;
-using Drabezo.TorveNo.DataLayer.DLPlanner;
+using static Drabezo.TorveNo.DataLayer.DLPlanner;
 
 namespace Drabezo.TorveNo.BusinessLayer.General.Mail
 {

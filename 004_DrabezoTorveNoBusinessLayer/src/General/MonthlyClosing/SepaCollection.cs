@@ -1,6 +1,6 @@
 using Drabezo.TorveNo.BusinessLayer.General;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLMember;
+using static Drabezo.TorveNo.DataLayer.DLMember;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -7,7 +7,7 @@ using Drabezo.TorveNo.BusinessLayer.API.Models.Spryng;
 using Drabezo.TorveNo.BusinessLayer.Global;
 using Drabezo.TorveNo.BusinessLayer.Integrations.SMS;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLMember;
+using static Drabezo.TorveNo.DataLayer.DLMember;
 
 namespace Drabezo.TorveNo.BusinessLayer.General.MonthlyClosing
 {

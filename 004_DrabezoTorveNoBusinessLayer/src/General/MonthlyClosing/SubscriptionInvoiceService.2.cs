@@ -1,6 +1,6 @@
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.DataLayer.DLInvoice;
-using Drabezo.TorveNo.DataLayer.DLMember;
+using static Drabezo.TorveNo.DataLayer.DLMember;
 using Microsoft.Data.SqlClient;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,7 @@ using Club_BarTender_Wpf.Models.Common;
 using Club_BarTender_Wpf.Views;
 using Club_BarTender_Wpf.Views.Tables;
 using Drabezo.TorveNo.BusinessLayer;
-using Drabezo.TorveNo.DataLayer.DLMember;
+using static Drabezo.TorveNo.DataLayer.DLMember;
 using Drabezo.TorveNo.DataLayer.DLPos;
 using System;
 using System.Collections.Generic;
