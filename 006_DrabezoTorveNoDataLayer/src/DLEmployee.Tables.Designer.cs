@@ -5852,8 +5852,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnto_date;
 
-            private global::System.Data.DataColumn columnemp;
-
             private global::System.Data.DataColumn columnto;
 
             private global::System.Data.DataColumn columnfrom;
@@ -6018,14 +6016,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn empColumn {
-                get {
-                    return this.columnemp;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn toColumn {
                 get {
                     return this.columnto;
@@ -6095,7 +6085,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnrequested_on = base.Columns["requested_on"];
                 this.columnrequested_via = base.Columns["requested_via"];
                 this.columnto_date = base.Columns["to_date"];
-                this.columnemp = base.Columns["emp"];
                 this.columnto = base.Columns["to"];
                 this.columnfrom = base.Columns["from"];
             }
@@ -6133,8 +6122,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnrequested_via);
                 this.columnto_date = new global::System.Data.DataColumn("to_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnto_date);
-                this.columnemp = new global::System.Data.DataColumn("emp", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemp);
                 this.columnto = new global::System.Data.DataColumn("to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnto);
                 this.columnfrom = new global::System.Data.DataColumn("from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
@@ -6459,22 +6446,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string emp {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTEMPABSENCE.empColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'emp\' in table \'STEMPABSENCE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPABSENCE.empColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public System.DateTime to {
                 get {
                     try {
@@ -6683,18 +6654,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setto_dateNull() {
                 this[this.tableSTEMPABSENCE.to_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsempNull() {
-                return this.IsNull(this.tableSTEMPABSENCE.empColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetempNull() {
-                this[this.tableSTEMPABSENCE.empColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -7525,8 +7484,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnowner_id;
 
-            private global::System.Data.DataColumn columnemp;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STEMPLEAVERowChangeEventHandler STEMPLEAVERowChanging;
 
@@ -7623,14 +7580,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn empColumn {
-                get {
-                    return this.columnemp;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -7676,7 +7625,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnleave_id = base.Columns["leave_id"];
                 this.columnleave_year = base.Columns["leave_year"];
                 this.columnowner_id = base.Columns["owner_id"];
-                this.columnemp = base.Columns["emp"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -7696,8 +7644,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnleave_year);
                 this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnowner_id);
-                this.columnemp = new global::System.Data.DataColumn("emp", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemp);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -7890,22 +7836,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string emp {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTEMPLEAVE.empColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'emp\' in table \'STEMPLEAVE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPLEAVE.empColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsallowanceNull() {
                 return this.IsNull(this.tableSTEMPLEAVE.allowanceColumn);
             }
@@ -7986,18 +7916,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setowner_idNull() {
                 this[this.tableSTEMPLEAVE.owner_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsempNull() {
-                return this.IsNull(this.tableSTEMPLEAVE.empColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetempNull() {
-                this[this.tableSTEMPLEAVE.empColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -8640,6 +8558,8 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnemployee_id;
 
+            private global::System.Data.DataColumn columnid;
+
             private global::System.Data.DataColumn columntype_id;
 
             private global::System.Data.DataColumn columnnow;
@@ -8740,6 +8660,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn idColumn {
+                get {
+                    return this.columnid;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn type_idColumn {
                 get {
                     return this.columntype_id;
@@ -8818,6 +8746,13 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STEMPSETTINGSRow FindByid(int id) {
+                return ((STEMPSETTINGSRow)(this.Rows.Find(new object[] {
+                            id})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public override global::System.Data.DataTable Clone() {
                 STEMPSETTINGSDataTable cln = ((STEMPSETTINGSDataTable)(base.Clone()));
                 cln.InitVars();
@@ -8839,6 +8774,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnsetting = base.Columns["setting"];
                 this.columnsetting_type = base.Columns["setting_type"];
                 this.columnemployee_id = base.Columns["employee_id"];
+                this.columnid = base.Columns["id"];
                 this.columntype_id = base.Columns["type_id"];
                 this.columnnow = base.Columns["now"];
                 this.columnemp_id2 = base.Columns["emp_id2"];
@@ -8862,6 +8798,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnsetting_type);
                 this.columnemployee_id = new global::System.Data.DataColumn("employee_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnemployee_id);
+                this.columnid = new global::System.Data.DataColumn("id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnid);
                 this.columntype_id = new global::System.Data.DataColumn("type_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columntype_id);
                 this.columnnow = new global::System.Data.DataColumn("now", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
@@ -9053,6 +8991,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTEMPSETTINGS.idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'id\' in table \'STEMPSETTINGS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTEMPSETTINGS.idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int type_id {
                 get {
                     try {
@@ -9221,6 +9175,18 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsidNull() {
+                return this.IsNull(this.tableSTEMPSETTINGS.idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetidNull() {
+                this[this.tableSTEMPSETTINGS.idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Istype_idNull() {
                 return this.IsNull(this.tableSTEMPSETTINGS.type_idColumn);
             }
@@ -9382,8 +9348,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnfrom;
 
             private global::System.Data.DataColumn columnto;
-
-            private global::System.Data.DataColumn columntoday;
 
             private global::System.Data.DataColumn columnfull_name;
 
@@ -9631,14 +9595,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn todayColumn {
-                get {
-                    return this.columntoday;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn full_nameColumn {
                 get {
                     return this.columnfull_name;
@@ -9733,7 +9689,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columntext = base.Columns["text"];
                 this.columnfrom = base.Columns["from"];
                 this.columnto = base.Columns["to"];
-                this.columntoday = base.Columns["today"];
                 this.columnfull_name = base.Columns["full_name"];
                 this.columncreator = base.Columns["creator"];
                 this.columnadd_days = base.Columns["add_days"];
@@ -9792,8 +9747,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnfrom);
                 this.columnto = new global::System.Data.DataColumn("to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnto);
-                this.columntoday = new global::System.Data.DataColumn("today", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntoday);
                 this.columnfull_name = new global::System.Data.DataColumn("full_name", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnfull_name);
                 this.columncreator = new global::System.Data.DataColumn("creator", typeof(string), null, global::System.Data.MappingType.Element);
@@ -10287,22 +10240,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime today {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTEMPTASK.todayColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'today\' in table \'STEMPTASK\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPTASK.todayColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public string full_name {
                 get {
                     try {
@@ -10647,18 +10584,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SettoNull() {
                 this[this.tableSTEMPTASK.toColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstodayNull() {
-                return this.IsNull(this.tableSTEMPTASK.todayColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettodayNull() {
-                this[this.tableSTEMPTASK.todayColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -12091,8 +12016,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnowner_id;
 
-            private global::System.Data.DataColumn columnemp;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STEMPCHANGELOGRowChangeEventHandler STEMPCHANGELOGRowChanging;
 
@@ -12197,14 +12120,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn empColumn {
-                get {
-                    return this.columnemp;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -12251,7 +12166,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnnew_value = base.Columns["new_value"];
                 this.columnold_value = base.Columns["old_value"];
                 this.columnowner_id = base.Columns["owner_id"];
-                this.columnemp = base.Columns["emp"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -12273,8 +12187,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnold_value);
                 this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnowner_id);
-                this.columnemp = new global::System.Data.DataColumn("emp", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemp);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -12483,22 +12395,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string emp {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTEMPCHANGELOG.empColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'emp\' in table \'STEMPCHANGELOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPCHANGELOG.empColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Ischanged_byNull() {
                 return this.IsNull(this.tableSTEMPCHANGELOG.changed_byColumn);
             }
@@ -12591,18 +12487,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setowner_idNull() {
                 this[this.tableSTEMPCHANGELOG.owner_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsempNull() {
-                return this.IsNull(this.tableSTEMPCHANGELOG.empColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetempNull() {
-                this[this.tableSTEMPCHANGELOG.empColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -12960,8 +12844,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnowner_id;
 
-            private global::System.Data.DataColumn columnemp;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STEMPNOTERowChangeEventHandler STEMPNOTERowChanging;
 
@@ -13058,14 +12940,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn empColumn {
-                get {
-                    return this.columnemp;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -13118,7 +12992,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnis_popup = base.Columns["is_popup"];
                 this.columnnote_id = base.Columns["note_id"];
                 this.columnowner_id = base.Columns["owner_id"];
-                this.columnemp = base.Columns["emp"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -13138,8 +13011,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnnote_id);
                 this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnowner_id);
-                this.columnemp = new global::System.Data.DataColumn("emp", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemp);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnnote_id}, true));
                 this.columnnote_id.AutoIncrement = true;
@@ -13339,22 +13210,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string emp {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTEMPNOTE.empColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'emp\' in table \'STEMPNOTE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPNOTE.empColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isauthor_idNull() {
                 return this.IsNull(this.tableSTEMPNOTE.author_idColumn);
             }
@@ -13435,18 +13290,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setowner_idNull() {
                 this[this.tableSTEMPNOTE.owner_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsempNull() {
-                return this.IsNull(this.tableSTEMPNOTE.empColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetempNull() {
-                this[this.tableSTEMPNOTE.empColumn] = global::System.Convert.DBNull;
             }
 
         }

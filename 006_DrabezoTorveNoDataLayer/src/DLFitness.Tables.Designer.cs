@@ -2130,8 +2130,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnsequence_no;
 
-            private global::System.Data.DataColumn columnsequence;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STEXERCISEPICTURERowChangeEventHandler STEXERCISEPICTURERowChanging;
 
@@ -2212,14 +2210,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sequenceColumn {
-                get {
-                    return this.columnsequence;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -2277,7 +2267,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnpicture = base.Columns["picture"];
                 this.columnpicture_hash = base.Columns["picture_hash"];
                 this.columnsequence_no = base.Columns["sequence_no"];
-                this.columnsequence = base.Columns["sequence"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -2293,8 +2282,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnpicture_hash);
                 this.columnsequence_no = new global::System.Data.DataColumn("sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsequence_no);
-                this.columnsequence = new global::System.Data.DataColumn("sequence", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsequence);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnexercise_id,
                             this.columnsequence_no}, true));
@@ -2458,22 +2445,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sequence {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTEXERCISEPICTURE.sequenceColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sequence\' in table \'STEXERCISEPICTURE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEXERCISEPICTURE.sequenceColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Iscreated_onNull() {
                 return this.IsNull(this.tableSTEXERCISEPICTURE.created_onColumn);
             }
@@ -2530,18 +2501,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setsequence_noNull() {
                 this[this.tableSTEXERCISEPICTURE.sequence_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IssequenceNull() {
-                return this.IsNull(this.tableSTEXERCISEPICTURE.sequenceColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetsequenceNull() {
-                this[this.tableSTEXERCISEPICTURE.sequenceColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -3541,8 +3500,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnissource_scheme_id_null;
 
-            private global::System.Data.DataColumn columnmember_id_active;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERSCHEMERowChangeEventHandler STMEMBERSCHEMERowChanging;
 
@@ -3863,14 +3820,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn member_id_activeColumn {
-                get {
-                    return this.columnmember_id_active;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -3951,7 +3900,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnisweeks_null = base.Columns["isweeks_null"];
                 this.columnisprogression_null = base.Columns["isprogression_null"];
                 this.columnissource_scheme_id_null = base.Columns["issource_scheme_id_null"];
-                this.columnmember_id_active = base.Columns["member_id_active"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -4027,8 +3975,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnisprogression_null);
                 this.columnissource_scheme_id_null = new global::System.Data.DataColumn("issource_scheme_id_null", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnissource_scheme_id_null);
-                this.columnmember_id_active = new global::System.Data.DataColumn("member_id_active", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmember_id_active);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnmemberscheme_id}, true));
                 this.columnmemberscheme_id.AutoIncrement = true;
@@ -4676,22 +4622,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool member_id_active {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTMEMBERSCHEME.member_id_activeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'member_id_active\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.member_id_activeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Iscreated_byNull() {
                 return this.IsNull(this.tableSTMEMBERSCHEME.created_byColumn);
             }
@@ -5108,18 +5038,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setissource_scheme_id_nullNull() {
                 this[this.tableSTMEMBERSCHEME.issource_scheme_id_nullColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_id_activeNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.member_id_activeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_id_activeNull() {
-                this[this.tableSTMEMBERSCHEME.member_id_activeColumn] = global::System.Convert.DBNull;
             }
 
         }

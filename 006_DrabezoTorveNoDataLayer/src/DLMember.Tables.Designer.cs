@@ -1693,6 +1693,8 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnactive;
 
+            private global::System.Data.DataColumn columnid;
+
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STINFOFIELDSRowChangeEventHandler STINFOFIELDSRowChanging;
 
@@ -1757,6 +1759,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn idColumn {
+                get {
+                    return this.columnid;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -1787,6 +1797,13 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STINFOFIELDSRow FindByid(int id) {
+                return ((STINFOFIELDSRow)(this.Rows.Find(new object[] {
+                            id})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public override global::System.Data.DataTable Clone() {
                 STINFOFIELDSDataTable cln = ((STINFOFIELDSDataTable)(base.Clone()));
                 cln.InitVars();
@@ -1805,6 +1822,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columndescription = base.Columns["description"];
                 this.columninfo_field_id = base.Columns["info_field_id"];
                 this.columnactive = base.Columns["active"];
+                this.columnid = base.Columns["id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -1816,6 +1834,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columninfo_field_id);
                 this.columnactive = new global::System.Data.DataColumn("active", typeof(bool), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnactive);
+                this.columnid = new global::System.Data.DataColumn("id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnid);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columndescription,
                             this.columninfo_field_id}, true));
@@ -1887,6 +1907,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTINFOFIELDS.idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'id\' in table \'STINFOFIELDS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTINFOFIELDS.idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsdescriptionNull() {
                 return this.IsNull(this.tableSTINFOFIELDS.descriptionColumn);
             }
@@ -1919,6 +1955,18 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetactiveNull() {
                 this[this.tableSTINFOFIELDS.activeColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsidNull() {
+                return this.IsNull(this.tableSTINFOFIELDS.idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetidNull() {
+                this[this.tableSTINFOFIELDS.idColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -2561,8 +2609,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnreduction;
 
-            private global::System.Data.DataColumn columnas_child;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERLINKRowChangeEventHandler STMEMBERLINKRowChanging;
 
@@ -2651,14 +2697,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn as_childColumn {
-                get {
-                    return this.columnas_child;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -2717,7 +2755,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columncreated_on = base.Columns["created_on"];
                 this.columncreated_by = base.Columns["created_by"];
                 this.columnreduction = base.Columns["reduction"];
-                this.columnas_child = base.Columns["as_child"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -2735,8 +2772,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columncreated_by);
                 this.columnreduction = new global::System.Data.DataColumn("reduction", typeof(bool), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnreduction);
-                this.columnas_child = new global::System.Data.DataColumn("as_child", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnas_child);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnmember_id,
                             this.columnlinked_member_id}, true));
@@ -2808,22 +2843,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string as_child {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERLINK.as_childColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'as_child\' in table \'STMEMBERLINK\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLINK.as_childColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Ismember_idNull() {
                 return this.IsNull(this.tableSTMEMBERLINK.member_idColumn);
             }
@@ -2892,18 +2911,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetreductionNull() {
                 this[this.tableSTMEMBERLINK.reductionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isas_childNull() {
-                return this.IsNull(this.tableSTMEMBERLINK.as_childColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setas_childNull() {
-                this[this.tableSTMEMBERLINK.as_childColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -4726,19 +4733,13 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columncalendar_group_id;
 
-            private global::System.Data.DataColumn columnpoints_to_be_substracted;
-
             private global::System.Data.DataColumn columnadd_hours;
 
             private global::System.Data.DataColumn columnbar_club_id;
 
             private global::System.Data.DataColumn columnuntil;
 
-            private global::System.Data.DataColumn columncalendar_group;
-
             private global::System.Data.DataColumn columnprint_ticket;
-
-            private global::System.Data.DataColumn columnmember;
 
             private global::System.Data.DataColumn columnfrom;
 
@@ -5355,14 +5356,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn points_to_be_substractedColumn {
-                get {
-                    return this.columnpoints_to_be_substracted;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn add_hoursColumn {
                 get {
                     return this.columnadd_hours;
@@ -5387,25 +5380,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn calendar_groupColumn {
-                get {
-                    return this.columncalendar_group;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn print_ticketColumn {
                 get {
                     return this.columnprint_ticket;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn memberColumn {
-                get {
-                    return this.columnmember;
                 }
             }
 
@@ -5554,20 +5531,14 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columncheckin_reservation_minutes_after);
                 this.columncalendar_group_id = new global::System.Data.DataColumn("calendar_group_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncalendar_group_id);
-                this.columnpoints_to_be_substracted = new global::System.Data.DataColumn("points_to_be_substracted", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpoints_to_be_substracted);
                 this.columnadd_hours = new global::System.Data.DataColumn("add_hours", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnadd_hours);
                 this.columnbar_club_id = new global::System.Data.DataColumn("bar_club_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnbar_club_id);
                 this.columnuntil = new global::System.Data.DataColumn("until", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnuntil);
-                this.columncalendar_group = new global::System.Data.DataColumn("calendar_group", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncalendar_group);
                 this.columnprint_ticket = new global::System.Data.DataColumn("print_ticket", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnprint_ticket);
-                this.columnmember = new global::System.Data.DataColumn("member", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmember);
                 this.columnfrom = new global::System.Data.DataColumn("from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnfrom);
                 this.columnto = new global::System.Data.DataColumn("to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
@@ -6951,22 +6922,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string points_to_be_substracted {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSET.points_to_be_substractedColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'points_to_be_substracted\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.points_to_be_substractedColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public System.DateTime add_hours {
                 get {
                     try {
@@ -7015,22 +6970,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int calendar_group {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSET.calendar_groupColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'calendar_group\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.calendar_groupColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public string print_ticket {
                 get {
                     try {
@@ -7042,22 +6981,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTMEMBERSET.print_ticketColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string member {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSET.memberColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'member\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.memberColumn] = value;
                 }
             }
 
@@ -8307,18 +8230,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ispoints_to_be_substractedNull() {
-                return this.IsNull(this.tableSTMEMBERSET.points_to_be_substractedColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setpoints_to_be_substractedNull() {
-                this[this.tableSTMEMBERSET.points_to_be_substractedColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isadd_hoursNull() {
                 return this.IsNull(this.tableSTMEMBERSET.add_hoursColumn);
             }
@@ -8355,18 +8266,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscalendar_groupNull() {
-                return this.IsNull(this.tableSTMEMBERSET.calendar_groupColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcalendar_groupNull() {
-                this[this.tableSTMEMBERSET.calendar_groupColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isprint_ticketNull() {
                 return this.IsNull(this.tableSTMEMBERSET.print_ticketColumn);
             }
@@ -8375,18 +8274,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setprint_ticketNull() {
                 this[this.tableSTMEMBERSET.print_ticketColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsmemberNull() {
-                return this.IsNull(this.tableSTMEMBERSET.memberColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetmemberNull() {
-                this[this.tableSTMEMBERSET.memberColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -8904,8 +8791,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columndays;
 
             private global::System.Data.DataColumn columnexists_id;
-
-            private global::System.Data.DataColumn columnbarcode_all;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERRowChangeEventHandler STMEMBERRowChanging;
@@ -10044,14 +9929,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn barcode_allColumn {
-                get {
-                    return this.columnbarcode_all;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -10234,7 +10111,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columntotal = base.Columns["total"];
                 this.columndays = base.Columns["days"];
                 this.columnexists_id = base.Columns["exists_id"];
-                this.columnbarcode_all = base.Columns["barcode_all"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -10310,8 +10186,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columndays);
                 this.columnexists_id = new global::System.Data.DataColumn("exists_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnexists_id);
-                this.columnbarcode_all = new global::System.Data.DataColumn("barcode_all", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnbarcode_all);
             }
 
         }
@@ -12524,22 +12398,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string barcode_all {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBER.barcode_allColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'barcode_all\' in table \'STMEMBER\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBER.barcode_allColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Ismember_idNull() {
                 return this.IsNull(this.tableSTMEMBER.member_idColumn);
             }
@@ -14180,18 +14038,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setexists_idNull() {
                 this[this.tableSTMEMBER.exists_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isbarcode_allNull() {
-                return this.IsNull(this.tableSTMEMBER.barcode_allColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setbarcode_allNull() {
-                this[this.tableSTMEMBER.barcode_allColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -19824,8 +19670,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnsub_type;
 
-            private global::System.Data.DataColumn columnmember_id_with_remainder;
-
             private global::System.Data.DataColumn columnadd_days;
 
             private global::System.Data.DataColumn columnsubscription_id;
@@ -19879,10 +19723,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnrestored;
 
             private global::System.Data.DataColumn columnpayway_id;
-
-            private global::System.Data.DataColumn columncurrent_costs;
-
-            private global::System.Data.DataColumn columnlast_sub;
 
             private global::System.Data.DataColumn columnsubscription;
 
@@ -20222,14 +20062,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn member_id_with_remainderColumn {
-                get {
-                    return this.columnmember_id_with_remainder;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn add_daysColumn {
                 get {
                     return this.columnadd_days;
@@ -20446,22 +20278,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn current_costsColumn {
-                get {
-                    return this.columncurrent_costs;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn last_subColumn {
-                get {
-                    return this.columnlast_sub;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn subscriptionColumn {
                 get {
                     return this.columnsubscription;
@@ -20614,7 +20430,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnremainder = base.Columns["remainder"];
                 this.columnsales_emp_id = base.Columns["sales_emp_id"];
                 this.columnsub_type = base.Columns["sub_type"];
-                this.columnmember_id_with_remainder = base.Columns["member_id_with_remainder"];
                 this.columnadd_days = base.Columns["add_days"];
                 this.columnsubscription_id = base.Columns["subscription_id"];
                 this.columnactive_period_start_date = base.Columns["active_period_start_date"];
@@ -20642,8 +20457,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnoption_values = base.Columns["option_values"];
                 this.columnrestored = base.Columns["restored"];
                 this.columnpayway_id = base.Columns["payway_id"];
-                this.columncurrent_costs = base.Columns["current_costs"];
-                this.columnlast_sub = base.Columns["last_sub"];
                 this.columnsubscription = base.Columns["subscription"];
                 this.columnm = base.Columns["m"];
                 this.columnstart = base.Columns["start"];
@@ -20728,8 +20541,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnsales_emp_id);
                 this.columnsub_type = new global::System.Data.DataColumn("sub_type", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsub_type);
-                this.columnmember_id_with_remainder = new global::System.Data.DataColumn("member_id_with_remainder", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmember_id_with_remainder);
                 this.columnadd_days = new global::System.Data.DataColumn("add_days", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnadd_days);
                 this.columnsubscription_id = new global::System.Data.DataColumn("subscription_id", typeof(int), null, global::System.Data.MappingType.Element);
@@ -20784,10 +20595,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnrestored);
                 this.columnpayway_id = new global::System.Data.DataColumn("payway_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnpayway_id);
-                this.columncurrent_costs = new global::System.Data.DataColumn("current_costs", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncurrent_costs);
-                this.columnlast_sub = new global::System.Data.DataColumn("last_sub", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnlast_sub);
                 this.columnsubscription = new global::System.Data.DataColumn("subscription", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsubscription);
                 this.columnm = new global::System.Data.DataColumn("m", typeof(decimal), null, global::System.Data.MappingType.Element);
@@ -21453,22 +21260,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string member_id_with_remainder {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERPAY.member_id_with_remainderColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'member_id_with_remainder\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.member_id_with_remainderColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public System.DateTime add_days {
                 get {
                     try {
@@ -21896,38 +21687,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTMEMBERPAY.payway_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string current_costs {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERPAY.current_costsColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'current_costs\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.current_costsColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string last_sub {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERPAY.last_subColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'last_sub\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.last_subColumn] = value;
                 }
             }
 
@@ -22497,18 +22256,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_id_with_remainderNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.member_id_with_remainderColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_id_with_remainderNull() {
-                this[this.tableSTMEMBERPAY.member_id_with_remainderColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isadd_daysNull() {
                 return this.IsNull(this.tableSTMEMBERPAY.add_daysColumn);
             }
@@ -22833,30 +22580,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscurrent_costsNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.current_costsColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcurrent_costsNull() {
-                this[this.tableSTMEMBERPAY.current_costsColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Islast_subNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.last_subColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setlast_subNull() {
-                this[this.tableSTMEMBERPAY.last_subColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IssubscriptionNull() {
                 return this.IsNull(this.tableSTMEMBERPAY.subscriptionColumn);
             }
@@ -23124,8 +22847,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnfrom;
 
             private global::System.Data.DataColumn columnto;
-
-            private global::System.Data.DataColumn columnitem;
 
             private global::System.Data.DataColumn columnorder_id;
 
@@ -23653,14 +23374,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn itemColumn {
-                get {
-                    return this.columnitem;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn order_idColumn {
                 get {
                     return this.columnorder_id;
@@ -23790,7 +23503,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnbill = base.Columns["bill"];
                 this.columnfrom = base.Columns["from"];
                 this.columnto = base.Columns["to"];
-                this.columnitem = base.Columns["item"];
                 this.columnorder_id = base.Columns["order_id"];
                 this.columnvats = base.Columns["vats"];
                 this.columnispay_id_null = base.Columns["ispay_id_null"];
@@ -23919,8 +23631,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnfrom);
                 this.columnto = new global::System.Data.DataColumn("to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnto);
-                this.columnitem = new global::System.Data.DataColumn("item", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnitem);
                 this.columnorder_id = new global::System.Data.DataColumn("order_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnorder_id);
                 this.columnvats = new global::System.Data.DataColumn("vats", typeof(string), null, global::System.Data.MappingType.Element);
@@ -24974,22 +24684,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int item {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPOS.itemColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'item\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.itemColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int order_id {
                 get {
                     try {
@@ -25758,18 +25452,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsitemNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.itemColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetitemNull() {
-                this[this.tableSTMEMBERPOS.itemColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isorder_idNull() {
                 return this.IsNull(this.tableSTMEMBERPOS.order_idColumn);
             }
@@ -25869,8 +25551,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columndate_from;
 
             private global::System.Data.DataColumn columndate_to;
-
-            private global::System.Data.DataColumn columncurrent_or_future;
 
             private global::System.Data.DataColumn columnbegin_date;
 
@@ -26016,14 +25696,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn current_or_futureColumn {
-                get {
-                    return this.columncurrent_or_future;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn begin_dateColumn {
                 get {
                     return this.columnbegin_date;
@@ -26113,7 +25785,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnsuspend_type = base.Columns["suspend_type"];
                 this.columndate_from = base.Columns["date_from"];
                 this.columndate_to = base.Columns["date_to"];
-                this.columncurrent_or_future = base.Columns["current_or_future"];
                 this.columnbegin_date = base.Columns["begin_date"];
                 this.columnend_date = base.Columns["end_date"];
                 this.columnnote = base.Columns["note"];
@@ -26147,8 +25818,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columndate_from);
                 this.columndate_to = new global::System.Data.DataColumn("date_to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columndate_to);
-                this.columncurrent_or_future = new global::System.Data.DataColumn("current_or_future", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncurrent_or_future);
                 this.columnbegin_date = new global::System.Data.DataColumn("begin_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnbegin_date);
                 this.columnend_date = new global::System.Data.DataColumn("end_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
@@ -26436,22 +26105,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string current_or_future {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSUSPEND.current_or_futureColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'current_or_future\' in table \'STMEMBERSUSPEND\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSUSPEND.current_or_futureColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public System.DateTime begin_date {
                 get {
                     try {
@@ -26656,18 +26309,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setdate_toNull() {
                 this[this.tableSTMEMBERSUSPEND.date_toColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscurrent_or_futureNull() {
-                return this.IsNull(this.tableSTMEMBERSUSPEND.current_or_futureColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcurrent_or_futureNull() {
-                this[this.tableSTMEMBERSUSPEND.current_or_futureColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -29956,10 +29597,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnhfmax;
 
-            private global::System.Data.DataColumn columnmember_id2;
-
-            private global::System.Data.DataColumn columnmember_id_online;
-
             private global::System.Data.DataColumn columnemployee_id;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
@@ -30370,22 +30007,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn member_id2Column {
-                get {
-                    return this.columnmember_id2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn member_id_onlineColumn {
-                get {
-                    return this.columnmember_id_online;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn employee_idColumn {
                 get {
                     return this.columnemployee_id;
@@ -30485,8 +30106,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnweight = base.Columns["weight"];
                 this.columncal = base.Columns["cal"];
                 this.columnhfmax = base.Columns["hfmax"];
-                this.columnmember_id2 = base.Columns["member_id2"];
-                this.columnmember_id_online = base.Columns["member_id_online"];
                 this.columnemployee_id = base.Columns["employee_id"];
             }
 
@@ -30585,10 +30204,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columncal);
                 this.columnhfmax = new global::System.Data.DataColumn("hfmax", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnhfmax);
-                this.columnmember_id2 = new global::System.Data.DataColumn("member_id2", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmember_id2);
-                this.columnmember_id_online = new global::System.Data.DataColumn("member_id_online", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmember_id_online);
                 this.columnemployee_id = new global::System.Data.DataColumn("employee_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnemployee_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
@@ -31414,38 +31029,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string member_id2 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERTEST.member_id2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'member_id2\' in table \'STMEMBERTEST\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERTEST.member_id2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string member_id_online {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERTEST.member_id_onlineColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'member_id_online\' in table \'STMEMBERTEST\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERTEST.member_id_onlineColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int employee_id {
                 get {
                     try {
@@ -32010,30 +31593,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SethfmaxNull() {
                 this[this.tableSTMEMBERTEST.hfmaxColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_id2Null() {
-                return this.IsNull(this.tableSTMEMBERTEST.member_id2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_id2Null() {
-                this[this.tableSTMEMBERTEST.member_id2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_id_onlineNull() {
-                return this.IsNull(this.tableSTMEMBERTEST.member_id_onlineColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_id_onlineNull() {
-                this[this.tableSTMEMBERTEST.member_id_onlineColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -44008,6 +43567,8 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnmale;
 
+            private global::System.Data.DataColumn columnid;
+
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERAGEGROUPRowChangeEventHandler STMEMBERAGEGROUPRowChanging;
 
@@ -44064,6 +43625,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn idColumn {
+                get {
+                    return this.columnid;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -44087,6 +43656,13 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STMEMBERAGEGROUPRow FindByid(int id) {
+                return ((STMEMBERAGEGROUPRow)(this.Rows.Find(new object[] {
+                            id})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public override global::System.Data.DataTable Clone() {
                 STMEMBERAGEGROUPDataTable cln = ((STMEMBERAGEGROUPDataTable)(base.Clone()));
                 cln.InitVars();
@@ -44104,6 +43680,7 @@ namespace Drabezo.TorveNo.DataLayer {
             internal void InitVars() {
                 this.columnage = base.Columns["age"];
                 this.columnmale = base.Columns["male"];
+                this.columnid = base.Columns["id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -44113,6 +43690,15 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnage);
                 this.columnmale = new global::System.Data.DataColumn("male", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnmale);
+                this.columnid = new global::System.Data.DataColumn("id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnid);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnid}, true));
+                this.columnid.AutoIncrement = true;
+                this.columnid.AutoIncrementSeed = -1;
+                this.columnid.AutoIncrementStep = -1;
+                this.columnid.AllowDBNull = false;
+                this.columnid.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -44225,6 +43811,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERAGEGROUP.idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'id\' in table \'STMEMBERAGEGROUP\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERAGEGROUP.idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsageNull() {
                 return this.IsNull(this.tableSTMEMBERAGEGROUP.ageColumn);
             }
@@ -44245,6 +43847,18 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetmaleNull() {
                 this[this.tableSTMEMBERAGEGROUP.maleColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsidNull() {
+                return this.IsNull(this.tableSTMEMBERAGEGROUP.idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetidNull() {
+                this[this.tableSTMEMBERAGEGROUP.idColumn] = global::System.Convert.DBNull;
             }
 
         }

@@ -898,6 +898,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
         public partial class STCALENDARGROUPACCESSDataTable : global::System.Data.TypedTableBase<STCALENDARGROUPACCESSRow> {
 
+            private global::System.Data.DataColumn columnid;
+
+            private global::System.Data.DataColumn columnmax_days;
+
+            private global::System.Data.DataColumn columnmax_places_quantity;
+
+            private global::System.Data.DataColumn columnmax_places_unit;
+
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STCALENDARGROUPACCESSRowChangeEventHandler STCALENDARGROUPACCESSRowChanging;
 
@@ -952,6 +960,38 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn idColumn {
+                get {
+                    return this.columnid;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn max_daysColumn {
+                get {
+                    return this.columnmax_days;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn max_places_quantityColumn {
+                get {
+                    return this.columnmax_places_quantity;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn max_places_unitColumn {
+                get {
+                    return this.columnmax_places_unit;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -971,6 +1011,13 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void AddSTCALENDARGROUPACCESSRow(STCALENDARGROUPACCESSRow row) {
                 this.Rows.Add(row);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STCALENDARGROUPACCESSRow FindByid(int id) {
+                return ((STCALENDARGROUPACCESSRow)(this.Rows.Find(new object[] {
+                            id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -997,6 +1044,10 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columncancel_until_min = base.Columns["cancel_until_min"];
                 this.columncal_group_id = base.Columns["cal_group_id"];
                 this.columnsub_id = base.Columns["sub_id"];
+                this.columnid = base.Columns["id"];
+                this.columnmax_days = base.Columns["max_days"];
+                this.columnmax_places_quantity = base.Columns["max_places_quantity"];
+                this.columnmax_places_unit = base.Columns["max_places_unit"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -1016,6 +1067,21 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columncal_group_id);
                 this.columnsub_id = new global::System.Data.DataColumn("sub_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsub_id);
+                this.columnid = new global::System.Data.DataColumn("id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnid);
+                this.columnmax_days = new global::System.Data.DataColumn("max_days", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmax_days);
+                this.columnmax_places_quantity = new global::System.Data.DataColumn("max_places_quantity", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmax_places_quantity);
+                this.columnmax_places_unit = new global::System.Data.DataColumn("max_places_unit", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmax_places_unit);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnid}, true));
+                this.columnid.AutoIncrement = true;
+                this.columnid.AutoIncrementSeed = -1;
+                this.columnid.AutoIncrementStep = -1;
+                this.columnid.AllowDBNull = false;
+                this.columnid.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -1125,6 +1191,70 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTCALENDARGROUPACCESS.idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'id\' in table \'STCALENDARGROUPACCESS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTCALENDARGROUPACCESS.idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int max_days {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTCALENDARGROUPACCESS.max_daysColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'max_days\' in table \'STCALENDARGROUPACCESS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTCALENDARGROUPACCESS.max_daysColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int max_places_quantity {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTCALENDARGROUPACCESS.max_places_quantityColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'max_places_quantity\' in table \'STCALENDARGROUPACCESS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTCALENDARGROUPACCESS.max_places_quantityColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int max_places_unit {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTCALENDARGROUPACCESS.max_places_unitColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'max_places_unit\' in table \'STCALENDARGROUPACCESS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTCALENDARGROUPACCESS.max_places_unitColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Iscal_group_idNull() {
                 return this.IsNull(this.tableSTCALENDARGROUPACCESS.cal_group_idColumn);
             }
@@ -1145,6 +1275,54 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setsub_idNull() {
                 this[this.tableSTCALENDARGROUPACCESS.sub_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsidNull() {
+                return this.IsNull(this.tableSTCALENDARGROUPACCESS.idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetidNull() {
+                this[this.tableSTCALENDARGROUPACCESS.idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ismax_daysNull() {
+                return this.IsNull(this.tableSTCALENDARGROUPACCESS.max_daysColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setmax_daysNull() {
+                this[this.tableSTCALENDARGROUPACCESS.max_daysColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ismax_places_quantityNull() {
+                return this.IsNull(this.tableSTCALENDARGROUPACCESS.max_places_quantityColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setmax_places_quantityNull() {
+                this[this.tableSTCALENDARGROUPACCESS.max_places_quantityColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ismax_places_unitNull() {
+                return this.IsNull(this.tableSTCALENDARGROUPACCESS.max_places_unitColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setmax_places_unitNull() {
+                this[this.tableSTCALENDARGROUPACCESS.max_places_unitColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -1208,8 +1386,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnpicture_hash;
 
             private global::System.Data.DataColumn columncalendar_group_id;
-
-            private global::System.Data.DataColumn columncal_group_id;
 
             private global::System.Data.DataColumn columnset_id;
 
@@ -1333,14 +1509,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn cal_group_idColumn {
-                get {
-                    return this.columncal_group_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn set_idColumn {
                 get {
                     return this.columnset_id;
@@ -1404,7 +1572,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnpicture = base.Columns["picture"];
                 this.columnpicture_hash = base.Columns["picture_hash"];
                 this.columncalendar_group_id = base.Columns["calendar_group_id"];
-                this.columncal_group_id = base.Columns["cal_group_id"];
                 this.columnset_id = base.Columns["set_id"];
             }
 
@@ -1431,8 +1598,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnpicture_hash);
                 this.columncalendar_group_id = new global::System.Data.DataColumn("calendar_group_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncalendar_group_id);
-                this.columncal_group_id = new global::System.Data.DataColumn("cal_group_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncal_group_id);
                 this.columnset_id = new global::System.Data.DataColumn("set_id", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnset_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
@@ -1526,22 +1691,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int cal_group_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTROOM.cal_group_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'cal_group_id\' in table \'STROOM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTROOM.cal_group_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public string set_id {
                 get {
                     try {
@@ -1602,18 +1751,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setcalendar_group_idNull() {
                 this[this.tableSTROOM.calendar_group_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscal_group_idNull() {
-                return this.IsNull(this.tableSTROOM.cal_group_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcal_group_idNull() {
-                this[this.tableSTROOM.cal_group_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -9996,8 +10133,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnstop_time;
 
-            private global::System.Data.DataColumn columncalendar_group;
-
             private global::System.Data.DataColumn columnauto_planner_room_id;
 
             private global::System.Data.DataColumn columnadd_hours;
@@ -10536,14 +10671,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn calendar_groupColumn {
-                get {
-                    return this.columncalendar_group;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn auto_planner_room_idColumn {
                 get {
                     return this.columnauto_planner_room_id;
@@ -10690,7 +10817,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnprevious_description = base.Columns["previous_description"];
                 this.columnstart_time = base.Columns["start_time"];
                 this.columnstop_time = base.Columns["stop_time"];
-                this.columncalendar_group = base.Columns["calendar_group"];
                 this.columnauto_planner_room_id = base.Columns["auto_planner_room_id"];
                 this.columnadd_hours = base.Columns["add_hours"];
                 this.columnjoin = base.Columns["join"];
@@ -10823,8 +10949,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnstart_time);
                 this.columnstop_time = new global::System.Data.DataColumn("stop_time", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnstop_time);
-                this.columncalendar_group = new global::System.Data.DataColumn("calendar_group", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncalendar_group);
                 this.columnauto_planner_room_id = new global::System.Data.DataColumn("auto_planner_room_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnauto_planner_room_id);
                 this.columnadd_hours = new global::System.Data.DataColumn("add_hours", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
@@ -11898,22 +12022,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int calendar_group {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDAR.calendar_groupColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'calendar_group\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.calendar_groupColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int auto_planner_room_id {
                 get {
                     try {
@@ -12722,18 +12830,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setstop_timeNull() {
                 this[this.tableSTCALENDAR.stop_timeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscalendar_groupNull() {
-                return this.IsNull(this.tableSTCALENDAR.calendar_groupColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcalendar_groupNull() {
-                this[this.tableSTCALENDAR.calendar_groupColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -15255,6 +15351,8 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnfrom;
 
+            private global::System.Data.DataColumn columnid;
+
             private global::System.Data.DataColumn columnto;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
@@ -15305,6 +15403,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn idColumn {
+                get {
+                    return this.columnid;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn toColumn {
                 get {
                     return this.columnto;
@@ -15336,6 +15442,13 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STCALENDARHASACTIVITIESRow FindByid(int id) {
+                return ((STCALENDARHASACTIVITIESRow)(this.Rows.Find(new object[] {
+                            id})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public override global::System.Data.DataTable Clone() {
                 STCALENDARHASACTIVITIESDataTable cln = ((STCALENDARHASACTIVITIESDataTable)(base.Clone()));
                 cln.InitVars();
@@ -15352,6 +15465,7 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             internal void InitVars() {
                 this.columnfrom = base.Columns["from"];
+                this.columnid = base.Columns["id"];
                 this.columnto = base.Columns["to"];
             }
 
@@ -15360,8 +15474,17 @@ namespace Drabezo.TorveNo.DataLayer {
             private void InitClass() {
                 this.columnfrom = new global::System.Data.DataColumn("from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnfrom);
+                this.columnid = new global::System.Data.DataColumn("id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnid);
                 this.columnto = new global::System.Data.DataColumn("to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnto);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnid}, true));
+                this.columnid.AutoIncrement = true;
+                this.columnid.AutoIncrementSeed = -1;
+                this.columnid.AutoIncrementStep = -1;
+                this.columnid.AllowDBNull = false;
+                this.columnid.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -15458,6 +15581,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTCALENDARHASACTIVITIES.idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'id\' in table \'STCALENDARHASACTIVITIES\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTCALENDARHASACTIVITIES.idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public System.DateTime to {
                 get {
                     try {
@@ -15482,6 +15621,18 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetfromNull() {
                 this[this.tableSTCALENDARHASACTIVITIES.fromColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsidNull() {
+                return this.IsNull(this.tableSTCALENDARHASACTIVITIES.idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetidNull() {
+                this[this.tableSTCALENDARHASACTIVITIES.idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -16742,6 +16893,8 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnmax_value;
 
+            private global::System.Data.DataColumn columnid;
+
             private global::System.Data.DataColumn columnfrom;
 
             private global::System.Data.DataColumn columnbody;
@@ -16916,6 +17069,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn idColumn {
+                get {
+                    return this.columnid;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn fromColumn {
                 get {
                     return this.columnfrom;
@@ -16963,6 +17124,13 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STINBOXRow FindByid(int id) {
+                return ((STINBOXRow)(this.Rows.Find(new object[] {
+                            id})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public override global::System.Data.DataTable Clone() {
                 STINBOXDataTable cln = ((STINBOXDataTable)(base.Clone()));
                 cln.InitVars();
@@ -16994,6 +17162,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnto_date = base.Columns["to_date"];
                 this.columnmin_value = base.Columns["min_value"];
                 this.columnmax_value = base.Columns["max_value"];
+                this.columnid = base.Columns["id"];
                 this.columnfrom = base.Columns["from"];
                 this.columnbody = base.Columns["body"];
                 this.columnfullname = base.Columns["fullname"];
@@ -17034,12 +17203,21 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnmin_value);
                 this.columnmax_value = new global::System.Data.DataColumn("max_value", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnmax_value);
+                this.columnid = new global::System.Data.DataColumn("id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnid);
                 this.columnfrom = new global::System.Data.DataColumn("from", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnfrom);
                 this.columnbody = new global::System.Data.DataColumn("body", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnbody);
                 this.columnfullname = new global::System.Data.DataColumn("fullname", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnfullname);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnid}, true));
+                this.columnid.AutoIncrement = true;
+                this.columnid.AutoIncrementSeed = -1;
+                this.columnid.AutoIncrementStep = -1;
+                this.columnid.AllowDBNull = false;
+                this.columnid.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -17376,6 +17554,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTINBOX.idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'id\' in table \'STINBOX\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTINBOX.idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public string @from {
                 get {
                     try {
@@ -17612,6 +17806,18 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setmax_valueNull() {
                 this[this.tableSTINBOX.max_valueColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsidNull() {
+                return this.IsNull(this.tableSTINBOX.idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetidNull() {
+                this[this.tableSTINBOX.idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -18284,6 +18490,8 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnitem_id;
 
+            private global::System.Data.DataColumn columnid;
+
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMULTISETPOSITEMRowChangeEventHandler STMULTISETPOSITEMRowChanging;
 
@@ -18348,6 +18556,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn idColumn {
+                get {
+                    return this.columnid;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -18371,6 +18587,13 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STMULTISETPOSITEMRow FindByid(int id) {
+                return ((STMULTISETPOSITEMRow)(this.Rows.Find(new object[] {
+                            id})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public override global::System.Data.DataTable Clone() {
                 STMULTISETPOSITEMDataTable cln = ((STMULTISETPOSITEMDataTable)(base.Clone()));
                 cln.InitVars();
@@ -18389,6 +18612,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnadd_separate = base.Columns["add_separate"];
                 this.columnamount = base.Columns["amount"];
                 this.columnitem_id = base.Columns["item_id"];
+                this.columnid = base.Columns["id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -18400,6 +18624,15 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnamount);
                 this.columnitem_id = new global::System.Data.DataColumn("item_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnitem_id);
+                this.columnid = new global::System.Data.DataColumn("id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnid);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnid}, true));
+                this.columnid.AutoIncrement = true;
+                this.columnid.AutoIncrementSeed = -1;
+                this.columnid.AutoIncrementStep = -1;
+                this.columnid.AllowDBNull = false;
+                this.columnid.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -18528,6 +18761,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMULTISETPOSITEM.idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'id\' in table \'STMULTISETPOSITEM\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMULTISETPOSITEM.idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isadd_separateNull() {
                 return this.IsNull(this.tableSTMULTISETPOSITEM.add_separateColumn);
             }
@@ -18560,6 +18809,18 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setitem_idNull() {
                 this[this.tableSTMULTISETPOSITEM.item_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsidNull() {
+                return this.IsNull(this.tableSTMULTISETPOSITEM.idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetidNull() {
+                this[this.tableSTMULTISETPOSITEM.idColumn] = global::System.Convert.DBNull;
             }
 
         }

@@ -265,14 +265,14 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLEmployee.STACCESSCLUBDataTable GetDataByAccessId(int access_id) {
             DLEmployee.STACCESSCLUBDataTable dataTable = new DLEmployee.STACCESSCLUBDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STACCESSCLUB WHERE (access_id = @access_id)", "@access_id", access_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STACCESSCLUB WHERE ([access_id] = @access_id)", "@access_id", access_id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Delete(int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Employee.STACCESSCLUB WHERE (accessclub_id = @id)", "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Employee.STACCESSCLUB WHERE ([accessclub_id] = @id)", "@id", id));
         }
 
     }

@@ -133,7 +133,6 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
             tableMapping.ColumnMappings.Add("requested_on", "requested_on");
             tableMapping.ColumnMappings.Add("requested_via", "requested_via");
             tableMapping.ColumnMappings.Add("to_date", "to_date");
-            tableMapping.ColumnMappings.Add("emp", "emp");
             tableMapping.ColumnMappings.Add("to", "to");
             tableMapping.ColumnMappings.Add("from", "from");
             this._adapter.TableMappings.Add(tableMapping);
@@ -252,13 +251,13 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByEmp(DLEmployee.STEMPABSENCEDataTable dataTable, int emp_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPABSENCE WHERE (emp = @emp_id)", "@emp_id", emp_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPABSENCE WHERE ([emp_id] = @emp_id)", "@emp_id", emp_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByDates(DLEmployee.STEMPABSENCEDataTable dataTable, global::System.DateTime to, global::System.DateTime @from) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPABSENCE WHERE (to = @to) AND (from = @from)", "@to", to, "@from", @from));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPABSENCE WHERE ([to] = @to) AND ([from] = @from)", "@to", to, "@from", @from));
         }
 
     }

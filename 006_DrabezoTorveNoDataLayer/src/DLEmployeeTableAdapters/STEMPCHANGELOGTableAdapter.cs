@@ -126,7 +126,6 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
             tableMapping.ColumnMappings.Add("new_value", "new_value");
             tableMapping.ColumnMappings.Add("old_value", "old_value");
             tableMapping.ColumnMappings.Add("owner_id", "owner_id");
-            tableMapping.ColumnMappings.Add("emp", "emp");
             this._adapter.TableMappings.Add(tableMapping);
         }
 
@@ -243,7 +242,7 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByEmp(DLEmployee.STEMPCHANGELOGDataTable dataTable, int emp_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPCHANGELOG WHERE (emp = @emp_id)", "@emp_id", emp_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPCHANGELOG WHERE ([emp_id] = @emp_id)", "@emp_id", emp_id));
         }
 
     }

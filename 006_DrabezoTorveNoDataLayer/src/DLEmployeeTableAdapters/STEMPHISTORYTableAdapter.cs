@@ -240,13 +240,13 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByDates(DLEmployee.STEMPHISTORYDataTable dataTable, string emp_pattern, global::System.DateTime @from, global::System.DateTime to) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPHISTORY WHERE (emp_pattern = @emp_pattern) AND (from = @from) AND (to = @to)", "@emp_pattern", emp_pattern, "@from", @from, "@to", to));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPHISTORY WHERE ([emp_pattern] = @emp_pattern) AND ([from] = @from) AND ([to] = @to)", "@emp_pattern", emp_pattern, "@from", @from, "@to", to));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(string full_name, string translate, string article, string p3, global::System.DateTime p4) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Employee.STEMPHISTORY (full_name, translate, article, p3, p4) VALUES (@full_name, @translate, @article, @p3, @p4)", "@full_name", full_name, "@translate", translate, "@article", article, "@p3", p3, "@p4", p4));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Employee.STEMPHISTORY ([full_name], [translate], [article]) VALUES (@full_name, @translate, @article)", "@full_name", full_name, "@translate", translate, "@article", article, "@p3", p3, "@p4", p4));
         }
 
     }

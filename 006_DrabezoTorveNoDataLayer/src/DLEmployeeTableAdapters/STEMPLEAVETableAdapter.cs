@@ -125,7 +125,6 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
             tableMapping.ColumnMappings.Add("leave_id", "leave_id");
             tableMapping.ColumnMappings.Add("leave_year", "leave_year");
             tableMapping.ColumnMappings.Add("owner_id", "owner_id");
-            tableMapping.ColumnMappings.Add("emp", "emp");
             this._adapter.TableMappings.Add(tableMapping);
         }
 
@@ -242,7 +241,7 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByEmp(DLEmployee.STEMPLEAVEDataTable dataTable, int emp_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPLEAVE WHERE (emp = @emp_id)", "@emp_id", emp_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPLEAVE WHERE ([emp_id] = @emp_id)", "@emp_id", emp_id));
         }
 
     }

@@ -273,7 +273,7 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual object CheckOutToday(string p0, int emp_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Employee.STEMPLOYEELOG WHERE (p0 = @p0) AND (emp_id = @emp_id)", "@p0", p0, "@emp_id", emp_id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Employee.STEMPLOYEELOG WHERE ([emp_id] = @emp_id)", "@p0", p0, "@emp_id", emp_id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
@@ -284,25 +284,25 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int DeleteLogging(int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Employee.STEMPLOYEELOG WHERE (id = @id)", "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Employee.STEMPLOYEELOG WHERE ([sequence_no] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByDateRange(DLEmployee.STEMPLOYEELOGDataTable dataTable, global::System.DateTime @from, global::System.DateTime to) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPLOYEELOG WHERE (from = @from) AND (to = @to)", "@from", @from, "@to", to));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPLOYEELOG WHERE ([from] = @from) AND ([to] = @to)", "@from", @from, "@to", to));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByEmpId(DLEmployee.STEMPLOYEELOGDataTable dataTable, int emp_id, global::System.DateTime @from, global::System.DateTime to) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPLOYEELOG WHERE (emp_id = @emp_id) AND (from = @from) AND (to = @to)", "@emp_id", emp_id, "@from", @from, "@to", to));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPLOYEELOG WHERE ([emp_id] = @emp_id) AND ([from] = @from) AND ([to] = @to)", "@emp_id", emp_id, "@from", @from, "@to", to));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int emp_id, global::System.DateTime checkin, global::System.DateTime checkout, string check_in_point_name, int check_in_point_id, int owner_id, string empty, string p7) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Employee.STEMPLOYEELOG (check_out, checkin_message, checkin_point_name, emp_id, owner_id, visit_date, from, to) VALUES (@emp_id, @checkin, @checkout, @check_in_point_name, @check_in_point_id, @owner_id, @empty, @p7)", "@emp_id", emp_id, "@checkin", checkin, "@checkout", checkout, "@check_in_point_name", check_in_point_name, "@check_in_point_id", check_in_point_id, "@owner_id", owner_id, "@empty", empty, "@p7", p7));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Employee.STEMPLOYEELOG ([check_out], [checkin_message], [checkin_point_name], [emp_id], [owner_id], [visit_date], [from], [to]) VALUES (@emp_id, @checkin, @checkout, @check_in_point_name, @check_in_point_id, @owner_id, @empty, @p7)", "@emp_id", emp_id, "@checkin", checkin, "@checkout", checkout, "@check_in_point_name", check_in_point_name, "@check_in_point_id", check_in_point_id, "@owner_id", owner_id, "@empty", empty, "@p7", p7));
         }
 
     }

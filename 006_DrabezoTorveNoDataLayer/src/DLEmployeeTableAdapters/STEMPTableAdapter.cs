@@ -597,7 +597,7 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual object GetEmpIdByBarcode(string barcode) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT TOP 1 emp_id FROM Employee.STEMP WHERE (barcode = @barcode)", "@barcode", barcode), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT TOP 1 emp_id FROM Employee.STEMP WHERE ([barcode] = @barcode)", "@barcode", barcode), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
@@ -609,7 +609,7 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLEmployee.STEMPDataTable GetDataByCalGroupId(int cal_group_id) {
             DLEmployee.STEMPDataTable dataTable = new DLEmployee.STEMPDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMP WHERE (cal_group_id = @cal_group_id)", "@cal_group_id", cal_group_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMP WHERE ([cal_group_id] = @cal_group_id)", "@cal_group_id", cal_group_id));
             return dataTable;
         }
 
@@ -617,7 +617,7 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLEmployee.STEMPDataTable GetDataByEmpId(int emp_id) {
             DLEmployee.STEMPDataTable dataTable = new DLEmployee.STEMPDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMP WHERE (emp_id = @emp_id)", "@emp_id", emp_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMP WHERE ([emp_id] = @emp_id)", "@emp_id", emp_id));
             return dataTable;
         }
 
@@ -625,7 +625,7 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLEmployee.STEMPDataTable GetDataBySaleCalid(int sale_cal_id) {
             DLEmployee.STEMPDataTable dataTable = new DLEmployee.STEMPDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMP WHERE (sale_calid = @sale_cal_id)", "@sale_cal_id", sale_cal_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMP WHERE ([sale_calid] = @sale_cal_id)", "@sale_cal_id", sale_cal_id));
             return dataTable;
         }
 
@@ -633,14 +633,14 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLEmployee.STEMPDataTable GetDataBySetId(string set_id, int cal_group_id) {
             DLEmployee.STEMPDataTable dataTable = new DLEmployee.STEMPDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMP WHERE (set_id = @set_id) AND (cal_group_id = @cal_group_id)", "@set_id", set_id, "@cal_group_id", cal_group_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMP WHERE ([set_id] = @set_id) AND ([cal_group_id] = @cal_group_id)", "@set_id", set_id, "@cal_group_id", cal_group_id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int SelectPreviousEmpId(int id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT TOP 1 emp_id FROM Employee.STEMP WHERE (id = @id)", "@id", id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT TOP 1 emp_id FROM Employee.STEMP WHERE ([emp_id] = @id)", "@id", id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return default(int);

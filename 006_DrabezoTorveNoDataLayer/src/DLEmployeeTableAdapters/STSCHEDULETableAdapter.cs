@@ -306,26 +306,26 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int DeleteByEmpIdFromDate(int employee_id, global::System.DateTime start_time) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Employee.STSCHEDULE WHERE (employee_id = @employee_id) AND (start_time = @start_time)", "@employee_id", employee_id, "@start_time", start_time));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Employee.STSCHEDULE WHERE ([employee_id] = @employee_id) AND ([start_time] = @start_time)", "@employee_id", employee_id, "@start_time", start_time));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int DeleteItem(int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Employee.STSCHEDULE WHERE (id = @id)", "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Employee.STSCHEDULE WHERE ([schedule_id] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillById(DLEmployee.STSCHEDULEDataTable dataTable, int id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STSCHEDULE WHERE (schedule_id = @id)", "@id", id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STSCHEDULE WHERE ([schedule_id] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLEmployee.STSCHEDULEDataTable GetDataByDates(global::System.DateTime d, global::System.DateTime add_days) {
             DLEmployee.STSCHEDULEDataTable dataTable = new DLEmployee.STSCHEDULEDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STSCHEDULE WHERE (d = @d) AND (add_days = @add_days)", "@d", d, "@add_days", add_days));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STSCHEDULE WHERE ([d] = @d) AND ([add_days] = @add_days)", "@d", d, "@add_days", add_days));
             return dataTable;
         }
 
@@ -333,32 +333,32 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLEmployee.STSCHEDULEDataTable GetDataByEmpId(int employee_id, global::System.DateTime start_time, global::System.DateTime end_time) {
             DLEmployee.STSCHEDULEDataTable dataTable = new DLEmployee.STSCHEDULEDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STSCHEDULE WHERE (employee_id = @employee_id) AND (start_time = @start_time) AND (end_time = @end_time)", "@employee_id", employee_id, "@start_time", start_time, "@end_time", end_time));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STSCHEDULE WHERE ([employee_id] = @employee_id) AND ([start_time] = @start_time) AND ([end_time] = @end_time)", "@employee_id", employee_id, "@start_time", start_time, "@end_time", end_time));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int InsertItem(global::System.DateTime start_time, global::System.DateTime stop_time, string p2, string note, string created_by, int employee_id, int type, int owner_id, bool bookable) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Employee.STSCHEDULE (start_time, stop_time, p2, note, created_by, employee_id, type, owner_id, bookable) VALUES (@start_time, @stop_time, @p2, @note, @created_by, @employee_id, @type, @owner_id, @bookable)", "@start_time", start_time, "@stop_time", stop_time, "@p2", p2, "@note", note, "@created_by", created_by, "@employee_id", employee_id, "@type", type, "@owner_id", owner_id, "@bookable", bookable));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Employee.STSCHEDULE ([start_time], [stop_time], [note], [created_by], [employee_id], [type], [owner_id], [bookable]) VALUES (@start_time, @stop_time, @note, @created_by, @employee_id, @type, @owner_id, @bookable)", "@start_time", start_time, "@stop_time", stop_time, "@p2", p2, "@note", note, "@created_by", created_by, "@employee_id", employee_id, "@type", type, "@owner_id", owner_id, "@bookable", bookable));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int UpdateItem(global::System.DateTime start_time, global::System.DateTime stop_time, string description, string note, string created_by, int employee_id, int type, bool bookable, int id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Employee.STSCHEDULE SET start_time = @start_time, stop_time = @stop_time, description = @description, note = @note, created_by = @created_by, employee_id = @employee_id, type = @type, bookable = @bookable WHERE (id = @id)", "@start_time", start_time, "@stop_time", stop_time, "@description", description, "@note", note, "@created_by", created_by, "@employee_id", employee_id, "@type", type, "@bookable", bookable, "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Employee.STSCHEDULE SET [start_time] = @start_time, [stop_time] = @stop_time, [description] = @description, [note] = @note, [created_by] = @created_by, [employee_id] = @employee_id, [type] = @type, [bookable] = @bookable WHERE ([schedule_id] = @id)", "@start_time", start_time, "@stop_time", stop_time, "@description", description, "@note", note, "@created_by", created_by, "@employee_id", employee_id, "@type", type, "@bookable", bookable, "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByDates(DLEmployee.STSCHEDULEDataTable dataTable, global::System.DateTime @from, global::System.DateTime to) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STSCHEDULE WHERE (from = @from) AND (to = @to)", "@from", @from, "@to", to));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STSCHEDULE WHERE ([from] = @from) AND ([to] = @to)", "@from", @from, "@to", to));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByEmpId(DLEmployee.STSCHEDULEDataTable dataTable, int emp_id, global::System.DateTime @from, global::System.DateTime to) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STSCHEDULE WHERE (emp_id = @emp_id) AND (from = @from) AND (to = @to)", "@emp_id", emp_id, "@from", @from, "@to", to));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STSCHEDULE WHERE ([emp_id] = @emp_id) AND ([from] = @from) AND ([to] = @to)", "@emp_id", emp_id, "@from", @from, "@to", to));
         }
 
     }

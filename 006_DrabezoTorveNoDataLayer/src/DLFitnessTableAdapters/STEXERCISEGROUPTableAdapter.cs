@@ -253,14 +253,14 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLFitness.STEXERCISEGROUPDataTable GetDataByExerciseID(int id) {
             DLFitness.STEXERCISEGROUPDataTable dataTable = new DLFitness.STEXERCISEGROUPDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STEXERCISEGROUP WHERE (exercise_id = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STEXERCISEGROUP WHERE ([exercise_id] = @id)", "@id", id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int id, int id2) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Fitness.STEXERCISEGROUP (id, id2) VALUES (@id, @id2)", "@id", id, "@id2", id2));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Fitness.STEXERCISEGROUP () VALUES ()", "@id", id, "@id2", id2));
         }
 
     }

@@ -123,7 +123,6 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
             tableMapping.ColumnMappings.Add("picture", "picture");
             tableMapping.ColumnMappings.Add("picture_hash", "picture_hash");
             tableMapping.ColumnMappings.Add("sequence_no", "sequence_no");
-            tableMapping.ColumnMappings.Add("sequence", "sequence");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
@@ -132,22 +131,20 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sequence_no", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Fitness.STEXERCISEPICTURE (created_on, exercise_id, picture, picture_hash, sequence) VALUES (@created_on, @exercise_id, @picture, @picture_hash, @sequence); SELECT * FROM Fitness.STEXERCISEPICTURE WHERE (sequence_no = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Fitness.STEXERCISEPICTURE (created_on, exercise_id, picture, picture_hash) VALUES (@created_on, @exercise_id, @picture, @picture_hash); SELECT * FROM Fitness.STEXERCISEPICTURE WHERE (sequence_no = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@created_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@exercise_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "exercise_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@picture", global::System.Data.SqlDbType.VarBinary, 0, global::System.Data.ParameterDirection.Input, 0, 0, "picture", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@picture_hash", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "picture_hash", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sequence", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sequence", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Fitness.STEXERCISEPICTURE SET created_on = @created_on, exercise_id = @exercise_id, picture = @picture, picture_hash = @picture_hash, sequence = @sequence WHERE (sequence_no = @Original_sequence_no)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Fitness.STEXERCISEPICTURE SET created_on = @created_on, exercise_id = @exercise_id, picture = @picture, picture_hash = @picture_hash WHERE (sequence_no = @Original_sequence_no)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@created_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@exercise_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "exercise_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@picture", global::System.Data.SqlDbType.VarBinary, 0, global::System.Data.ParameterDirection.Input, 0, 0, "picture", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@picture_hash", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "picture_hash", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sequence", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sequence", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sequence_no", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
@@ -265,7 +262,7 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLFitness.STEXERCISEPICTUREDataTable GetDataByExerciseId(int exercise_id) {
             DLFitness.STEXERCISEPICTUREDataTable dataTable = new DLFitness.STEXERCISEPICTUREDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STEXERCISEPICTURE WHERE (exercise_id = @exercise_id)", "@exercise_id", exercise_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STEXERCISEPICTURE WHERE ([exercise_id] = @exercise_id)", "@exercise_id", exercise_id));
             return dataTable;
         }
 
@@ -273,7 +270,7 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLFitness.STEXERCISEPICTUREDataTable GetDataByExerciseIdSeqNo(int exercise_id, int sequence) {
             DLFitness.STEXERCISEPICTUREDataTable dataTable = new DLFitness.STEXERCISEPICTUREDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STEXERCISEPICTURE WHERE (exercise_id = @exercise_id) AND (sequence = @sequence)", "@exercise_id", exercise_id, "@sequence", sequence));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STEXERCISEPICTURE WHERE ([exercise_id] = @exercise_id) AND ([sequence_no] = @sequence)", "@exercise_id", exercise_id, "@sequence", sequence));
             return dataTable;
         }
 

@@ -259,7 +259,7 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLFitness.STGROUPDataTable GetDataByGroupID(int id) {
             DLFitness.STGROUPDataTable dataTable = new DLFitness.STGROUPDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STGROUP WHERE (group_id = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STGROUP WHERE ([group_id] = @id)", "@id", id));
             return dataTable;
         }
 

@@ -247,7 +247,7 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLFitness.STMEMBERRECORDDataTable GetDataByMemberId(int member_id) {
             DLFitness.STMEMBERRECORDDataTable dataTable = new DLFitness.STMEMBERRECORDDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STMEMBERRECORD WHERE (member_id = @member_id)", "@member_id", member_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STMEMBERRECORD WHERE ([member_id] = @member_id)", "@member_id", member_id));
             return dataTable;
         }
 

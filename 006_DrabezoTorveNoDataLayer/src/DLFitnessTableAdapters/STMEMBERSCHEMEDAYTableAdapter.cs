@@ -264,19 +264,19 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Delete(int member_scheme_id, int program_id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Fitness.STMEMBERSCHEMEDAY WHERE (program_sequence_no = @member_scheme_id) AND (program_id = @program_id)", "@member_scheme_id", member_scheme_id, "@program_id", program_id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Fitness.STMEMBERSCHEMEDAY WHERE ([program_sequence_no] = @member_scheme_id) AND ([program_id] = @program_id)", "@member_scheme_id", member_scheme_id, "@program_id", program_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByMemberSchemeId(DLFitness.STMEMBERSCHEMEDAYDataTable dataTable, int member_scheme_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STMEMBERSCHEMEDAY WHERE (member_scheme_id = @member_scheme_id)", "@member_scheme_id", member_scheme_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STMEMBERSCHEMEDAY WHERE ([member_scheme_id] = @member_scheme_id)", "@member_scheme_id", member_scheme_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int member_scheme_id, int program_sequence_no, string is_null_or_empty) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Fitness.STMEMBERSCHEMEDAY (member_scheme_id, program_sequence_no, is_null_or_empty) VALUES (@member_scheme_id, @program_sequence_no, @is_null_or_empty)", "@member_scheme_id", member_scheme_id, "@program_sequence_no", program_sequence_no, "@is_null_or_empty", is_null_or_empty));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Fitness.STMEMBERSCHEMEDAY ([member_scheme_id], [program_sequence_no], [is_null_or_empty]) VALUES (@member_scheme_id, @program_sequence_no, @is_null_or_empty)", "@member_scheme_id", member_scheme_id, "@program_sequence_no", program_sequence_no, "@is_null_or_empty", is_null_or_empty));
         }
 
     }

@@ -264,7 +264,7 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByMuscleID(DLFitness.STMUSCLEDataTable dataTable, int id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STMUSCLE WHERE (muscle_id = @id)", "@id", id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STMUSCLE WHERE ([muscle_id] = @id)", "@id", id));
         }
 
     }

@@ -261,19 +261,19 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Delete(int scheme_id, int program_id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Fitness.STSCHEMEDAY WHERE (program_sequence_no = @scheme_id) AND (program_id = @program_id)", "@scheme_id", scheme_id, "@program_id", program_id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Fitness.STSCHEMEDAY WHERE ([program_sequence_no] = @scheme_id) AND ([program_id] = @program_id)", "@scheme_id", scheme_id, "@program_id", program_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillBySchemeId(DLFitness.STSCHEMEDAYDataTable dataTable, int scheme_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STSCHEMEDAY WHERE (scheme_id = @scheme_id)", "@scheme_id", scheme_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STSCHEMEDAY WHERE ([scheme_id] = @scheme_id)", "@scheme_id", scheme_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int scheme_id, int program_sequence_no, string is_null_or_empty) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Fitness.STSCHEMEDAY (scheme_id, program_sequence_no, is_null_or_empty) VALUES (@scheme_id, @program_sequence_no, @is_null_or_empty)", "@scheme_id", scheme_id, "@program_sequence_no", program_sequence_no, "@is_null_or_empty", is_null_or_empty));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Fitness.STSCHEMEDAY ([scheme_id], [program_sequence_no], [is_null_or_empty]) VALUES (@scheme_id, @program_sequence_no, @is_null_or_empty)", "@scheme_id", scheme_id, "@program_sequence_no", program_sequence_no, "@is_null_or_empty", is_null_or_empty));
         }
 
     }

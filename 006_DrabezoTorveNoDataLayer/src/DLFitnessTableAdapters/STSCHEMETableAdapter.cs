@@ -310,14 +310,14 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLFitness.STSCHEMEDataTable GetDataBySchemeID(int id) {
             DLFitness.STSCHEMEDataTable dataTable = new DLFitness.STSCHEMEDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STSCHEME WHERE (scheme_id = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STSCHEME WHERE ([scheme_id] = @id)", "@id", id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(string description, bool active, string note, int owner_id, int level, int group_id, string full_name, global::System.DateTime p7, int template_id, bool p9, int duration_minutes, string employee, int p12, bool p13, int isweeks_null, string isprogression_null, string p16, string p17, global::System.DateTime p18, string full_name2) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Fitness.STSCHEME (description, active, archived, created_by, created_on, duration_minutes, emp_id, favorite, group_id, last_modified_by, last_modified_on, level, lock_emp_id, lock_expires_on, note, owner_id, progression, template_id, version, weeks) VALUES (@description, @active, @note, @owner_id, @level, @group_id, @full_name, @p7, @template_id, @p9, @duration_minutes, @employee, @p12, @p13, @isweeks_null, @isprogression_null, @p16, @p17, @p18, @full_name2)", "@description", description, "@active", active, "@note", note, "@owner_id", owner_id, "@level", level, "@group_id", group_id, "@full_name", full_name, "@p7", p7, "@template_id", template_id, "@p9", p9, "@duration_minutes", duration_minutes, "@employee", employee, "@p12", p12, "@p13", p13, "@isweeks_null", isweeks_null, "@isprogression_null", isprogression_null, "@p16", p16, "@p17", p17, "@p18", p18, "@full_name2", full_name2));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Fitness.STSCHEME ([description], [active], [archived], [created_by], [created_on], [duration_minutes], [emp_id], [favorite], [group_id], [last_modified_by], [last_modified_on], [level], [lock_emp_id], [lock_expires_on], [note], [owner_id], [progression], [template_id], [version], [weeks]) VALUES (@description, @active, @note, @owner_id, @level, @group_id, @full_name, @p7, @template_id, @p9, @duration_minutes, @employee, @p12, @p13, @isweeks_null, @isprogression_null, @p16, @p17, @p18, @full_name2)", "@description", description, "@active", active, "@note", note, "@owner_id", owner_id, "@level", level, "@group_id", group_id, "@full_name", full_name, "@p7", p7, "@template_id", template_id, "@p9", p9, "@duration_minutes", duration_minutes, "@employee", employee, "@p12", p12, "@p13", p13, "@isweeks_null", isweeks_null, "@isprogression_null", isprogression_null, "@p16", p16, "@p17", p17, "@p18", p18, "@full_name2", full_name2));
         }
 
     }

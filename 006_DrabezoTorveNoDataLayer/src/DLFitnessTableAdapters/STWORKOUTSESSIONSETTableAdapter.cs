@@ -298,7 +298,7 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLFitness.STWORKOUTSESSIONSETDataTable GetDataBySessionId(int session_id) {
             DLFitness.STWORKOUTSESSIONSETDataTable dataTable = new DLFitness.STWORKOUTSESSIONSETDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STWORKOUTSESSIONSET WHERE (session_id = @session_id)", "@session_id", session_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STWORKOUTSESSIONSET WHERE ([session_id] = @session_id)", "@session_id", session_id));
             return dataTable;
         }
 

@@ -312,14 +312,14 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Delete(int session_id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Fitness.STWORKOUTSESSION WHERE (program_sequence_no = @session_id)", "@session_id", session_id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Fitness.STWORKOUTSESSION WHERE ([program_sequence_no] = @session_id)", "@session_id", session_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLFitness.STWORKOUTSESSIONDataTable GetDataByIdempotencyKey(int member_id, string idempotency_key) {
             DLFitness.STWORKOUTSESSIONDataTable dataTable = new DLFitness.STWORKOUTSESSIONDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STWORKOUTSESSION WHERE (member_id = @member_id) AND (idempotency_key = @idempotency_key)", "@member_id", member_id, "@idempotency_key", idempotency_key));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STWORKOUTSESSION WHERE ([member_id] = @member_id) AND ([idempotency_key] = @idempotency_key)", "@member_id", member_id, "@idempotency_key", idempotency_key));
             return dataTable;
         }
 
@@ -327,7 +327,7 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLFitness.STWORKOUTSESSIONDataTable GetDataByMemberId(int member_id) {
             DLFitness.STWORKOUTSESSIONDataTable dataTable = new DLFitness.STWORKOUTSESSIONDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STWORKOUTSESSION WHERE (member_id = @member_id)", "@member_id", member_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STWORKOUTSESSION WHERE ([member_id] = @member_id)", "@member_id", member_id));
             return dataTable;
         }
 
@@ -335,7 +335,7 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLFitness.STWORKOUTSESSIONDataTable GetDataByMemberSchemeId(int member_scheme_id) {
             DLFitness.STWORKOUTSESSIONDataTable dataTable = new DLFitness.STWORKOUTSESSIONDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STWORKOUTSESSION WHERE (member_scheme_id = @member_scheme_id)", "@member_scheme_id", member_scheme_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STWORKOUTSESSION WHERE ([member_scheme_id] = @member_scheme_id)", "@member_scheme_id", member_scheme_id));
             return dataTable;
         }
 
@@ -343,7 +343,7 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLFitness.STWORKOUTSESSIONDataTable GetDataCompletedByMemberIdSince(int member_id, global::System.DateTime since) {
             DLFitness.STWORKOUTSESSIONDataTable dataTable = new DLFitness.STWORKOUTSESSIONDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STWORKOUTSESSION WHERE (member_id = @member_id) AND (since = @since)", "@member_id", member_id, "@since", since));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STWORKOUTSESSION WHERE ([member_id] = @member_id) AND ([since] = @since)", "@member_id", member_id, "@since", since));
             return dataTable;
         }
 

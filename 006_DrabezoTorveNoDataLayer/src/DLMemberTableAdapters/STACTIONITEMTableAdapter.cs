@@ -258,14 +258,14 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Delete(int id, int id2, int type) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STACTIONITEM WHERE (item_id = @id) AND (id2 = @id2) AND (type = @type)", "@id", id, "@id2", id2, "@type", type));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STACTIONITEM WHERE ([item_id] = @id) AND ([item_id] = @id2) AND ([type] = @type)", "@id", id, "@id2", id2, "@type", type));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STACTIONITEMDataTable GetDataByActionId(int id) {
             DLMember.STACTIONITEMDataTable dataTable = new DLMember.STACTIONITEMDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STACTIONITEM WHERE (action_id = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STACTIONITEM WHERE ([action_id] = @id)", "@id", id));
             return dataTable;
         }
 
@@ -273,14 +273,14 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STACTIONITEMDataTable GetDataByIdType(int id, int type) {
             DLMember.STACTIONITEMDataTable dataTable = new DLMember.STACTIONITEMDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STACTIONITEM WHERE (id = @id) AND (type = @type)", "@id", id, "@type", type));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STACTIONITEM WHERE ([item_id] = @id) AND ([type] = @type)", "@id", id, "@type", type));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int id, int id2, int type) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STACTIONITEM (item_type, type, action_id) VALUES (@id, @id2, @type)", "@id", id, "@id2", id2, "@type", type));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STACTIONITEM ([item_type], [type], [action_id]) VALUES (@id, @id2, @type)", "@id", id, "@id2", id2, "@type", type));
         }
 
     }

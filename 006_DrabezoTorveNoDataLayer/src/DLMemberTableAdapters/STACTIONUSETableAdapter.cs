@@ -256,7 +256,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STACTIONUSEDataTable GetDataByActionId(int id) {
             DLMember.STACTIONUSEDataTable dataTable = new DLMember.STACTIONUSEDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STACTIONUSE WHERE (action_id = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STACTIONUSE WHERE ([action_id] = @id)", "@id", id));
             return dataTable;
         }
 
@@ -264,14 +264,14 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STACTIONUSEDataTable GetDataByActionIdMemberId(int id, int member_id) {
             DLMember.STACTIONUSEDataTable dataTable = new DLMember.STACTIONUSEDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STACTIONUSE WHERE (action_id = @id) AND (member_id = @member_id)", "@id", id, "@member_id", member_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STACTIONUSE WHERE ([action_id] = @id) AND ([member_id] = @member_id)", "@id", id, "@member_id", member_id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int id, int member_id, global::System.DateTime p2) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STACTIONUSE (id, member_id, p2) VALUES (@id, @member_id, @p2)", "@id", id, "@member_id", member_id, "@p2", p2));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STACTIONUSE ([member_id]) VALUES (@member_id)", "@id", id, "@member_id", member_id, "@p2", p2));
         }
 
     }

@@ -312,26 +312,26 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int DeleteById(int batch_id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STBANKBATCH WHERE (batch_id = @batch_id)", "@batch_id", batch_id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STBANKBATCH WHERE ([batch_id] = @batch_id)", "@batch_id", batch_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByDates(DLMember.STBANKBATCHDataTable dataTable, global::System.DateTime @from, global::System.DateTime to, int owner_id, int batch_type) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STBANKBATCH WHERE (from = @from) AND (to = @to) AND (owner_id = @owner_id) AND (batch_type = @batch_type)", "@from", @from, "@to", to, "@owner_id", owner_id, "@batch_type", batch_type));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STBANKBATCH WHERE ([from] = @from) AND ([to] = @to) AND ([owner_id] = @owner_id) AND ([batch_type] = @batch_type)", "@from", @from, "@to", to, "@owner_id", owner_id, "@batch_type", batch_type));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(string name, string iban, string bic, string vat_nbr, global::System.DateTime p4, global::System.DateTime p5, string created_by, decimal zero, int owner_id, int batch_type, string created, global::System.DateTime p11, int p12) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STBANKBATCH (name, iban, bic, vat_nbr, p4, p5, created_by, zero, owner_id, batch_type, created, p11, p12) VALUES (@name, @iban, @bic, @vat_nbr, @p4, @p5, @created_by, @zero, @owner_id, @batch_type, @created, @p11, @p12)", "@name", name, "@iban", iban, "@bic", bic, "@vat_nbr", vat_nbr, "@p4", p4, "@p5", p5, "@created_by", created_by, "@zero", zero, "@owner_id", owner_id, "@batch_type", batch_type, "@created", created, "@p11", p11, "@p12", p12));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STBANKBATCH ([name], [iban], [bic], [vat_nbr], [created_by], [zero], [owner_id], [batch_type], [created]) VALUES (@name, @iban, @bic, @vat_nbr, @created_by, @zero, @owner_id, @batch_type, @created)", "@name", name, "@iban", iban, "@bic", bic, "@vat_nbr", vat_nbr, "@p4", p4, "@p5", p5, "@created_by", created_by, "@zero", zero, "@owner_id", owner_id, "@batch_type", batch_type, "@created", created, "@p11", p11, "@p12", p12));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STBANKBATCHDataTable GetDataByStatusAndType(string status, int type) {
             DLMember.STBANKBATCHDataTable dataTable = new DLMember.STBANKBATCHDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STBANKBATCH WHERE (status = @status) AND (type = @type)", "@status", status, "@type", type));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STBANKBATCH WHERE ([status] = @status) AND ([type] = @type)", "@status", status, "@type", type));
             return dataTable;
         }
 

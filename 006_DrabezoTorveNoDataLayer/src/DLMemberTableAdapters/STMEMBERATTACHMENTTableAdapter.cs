@@ -270,14 +270,14 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Delete(int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERATTACHMENT WHERE (attachment_sequence_id = @id)", "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERATTACHMENT WHERE ([attachment_sequence_id] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERATTACHMENTDataTable GetDataByID(int id) {
             DLMember.STMEMBERATTACHMENTDataTable dataTable = new DLMember.STMEMBERATTACHMENTDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERATTACHMENT WHERE (attachment_sequence_id = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERATTACHMENT WHERE ([attachment_sequence_id] = @id)", "@id", id));
             return dataTable;
         }
 
@@ -285,7 +285,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERATTACHMENTDataTable GetDataByMemberId(int member_id) {
             DLMember.STMEMBERATTACHMENTDataTable dataTable = new DLMember.STMEMBERATTACHMENTDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERATTACHMENT WHERE (member_id = @member_id)", "@member_id", member_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERATTACHMENT WHERE ([member_id] = @member_id)", "@member_id", member_id));
             return dataTable;
         }
 

@@ -262,28 +262,28 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERBARCODEDataTable GetDataByBarcode(string id) {
             DLMember.STMEMBERBARCODEDataTable dataTable = new DLMember.STMEMBERBARCODEDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERBARCODE WHERE (barcode = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERBARCODE WHERE ([barcode] = @id)", "@id", id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Delete(int member_id, string description) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERBARCODE WHERE (member_id = @member_id) AND (description = @description)", "@member_id", member_id, "@description", description));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERBARCODE WHERE ([member_id] = @member_id) AND ([description] = @description)", "@member_id", member_id, "@description", description));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERBARCODEDataTable GetDataByMemberId(int member_id) {
             DLMember.STMEMBERBARCODEDataTable dataTable = new DLMember.STMEMBERBARCODEDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERBARCODE WHERE (member_id = @member_id)", "@member_id", member_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERBARCODE WHERE ([member_id] = @member_id)", "@member_id", member_id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int GetMemberIdByBarcode(string barcode) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT TOP 1 member_id FROM Member.STMEMBERBARCODE WHERE (barcode = @barcode)", "@barcode", barcode), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT TOP 1 member_id FROM Member.STMEMBERBARCODE WHERE ([barcode] = @barcode)", "@barcode", barcode), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return default(int);
@@ -294,7 +294,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int member_id, string barcode, int p2, string p3) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERBARCODE (member_id, barcode, p2, p3) VALUES (@member_id, @barcode, @p2, @p3)", "@member_id", member_id, "@barcode", barcode, "@p2", p2, "@p3", p3));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERBARCODE ([member_id], [barcode]) VALUES (@member_id, @barcode)", "@member_id", member_id, "@barcode", barcode, "@p2", p2, "@p3", p3));
         }
 
     }

@@ -282,21 +282,21 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillById(DLMember.STMEMBERCONTRACTDataTable dataTable, int contract_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERCONTRACT WHERE (member_id = @contract_id)", "@contract_id", contract_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERCONTRACT WHERE ([member_id] = @contract_id)", "@contract_id", contract_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERCONTRACTDataTable GetDataById(int id) {
             DLMember.STMEMBERCONTRACTDataTable dataTable = new DLMember.STMEMBERCONTRACTDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERCONTRACT WHERE (member_id = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERCONTRACT WHERE ([member_id] = @id)", "@id", id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int member_id, int owner_id, global::System.DateTime start_date, global::System.DateTime stop_date, global::System.DateTime p4, string created_by, byte[] contract_pdf, string filename) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERCONTRACT (member_id, owner_id, start_date, stop_date, p4, created_by, contract_pdf, filename) VALUES (@member_id, @owner_id, @start_date, @stop_date, @p4, @created_by, @contract_pdf, @filename)", "@member_id", member_id, "@owner_id", owner_id, "@start_date", start_date, "@stop_date", stop_date, "@p4", p4, "@created_by", created_by, "@contract_pdf", contract_pdf, "@filename", filename));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERCONTRACT ([member_id], [owner_id], [start_date], [stop_date], [created_by], [contract_pdf], [filename]) VALUES (@member_id, @owner_id, @start_date, @stop_date, @created_by, @contract_pdf, @filename)", "@member_id", member_id, "@owner_id", owner_id, "@start_date", start_date, "@stop_date", stop_date, "@p4", p4, "@created_by", created_by, "@contract_pdf", contract_pdf, "@filename", filename));
         }
 
     }

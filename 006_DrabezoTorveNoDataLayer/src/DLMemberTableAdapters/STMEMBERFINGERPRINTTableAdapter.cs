@@ -258,7 +258,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillFromSequenceNo(DLMember.STMEMBERFINGERPRINTDataTable dataTable, int max_finger_print_sequence_no) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERFINGERPRINT WHERE (max_finger_print_sequence_no = @max_finger_print_sequence_no)", "@max_finger_print_sequence_no", max_finger_print_sequence_no));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERFINGERPRINT WHERE ([max_finger_print_sequence_no] = @max_finger_print_sequence_no)", "@max_finger_print_sequence_no", max_finger_print_sequence_no));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -275,7 +275,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int CountPrintsByMemberId(int member_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Member.STMEMBERFINGERPRINT WHERE (member_id = @member_id)", "@member_id", member_id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Member.STMEMBERFINGERPRINT WHERE ([member_id] = @member_id)", "@member_id", member_id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return default(int);
@@ -286,7 +286,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int member_id, byte[] template) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERFINGERPRINT (member_id, template) VALUES (@member_id, @template)", "@member_id", member_id, "@template", template));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERFINGERPRINT ([member_id], [template]) VALUES (@member_id, @template)", "@member_id", member_id, "@template", template));
         }
 
     }

@@ -255,13 +255,13 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Fill30days(DLMember.STMEMBERLOGAnalyticsDataTable dataTable, int owner_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERLOGAnalytics WHERE (owner_id = @owner_id)", "@owner_id", owner_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERLOGAnalytics WHERE ([owner_id] = @owner_id)", "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Fill60days(DLMember.STMEMBERLOGAnalyticsDataTable dataTable, int owner_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERLOGAnalytics WHERE (owner_id = @owner_id)", "@owner_id", owner_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERLOGAnalytics WHERE ([owner_id] = @owner_id)", "@owner_id", owner_id));
         }
 
     }

@@ -351,32 +351,32 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int DeleteBySequenceNo(int check_in) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERLOG WHERE (sequence_no = @check_in)", "@check_in", check_in));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERLOG WHERE ([sequence_no] = @check_in)", "@check_in", check_in));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int DeleteCheckIn(int member_id, global::System.DateTime check_in_time) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERLOG WHERE (member_id = @member_id) AND (check_in_time = @check_in_time)", "@member_id", member_id, "@check_in_time", check_in_time));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERLOG WHERE ([member_id] = @member_id) AND ([check_in_time] = @check_in_time)", "@member_id", member_id, "@check_in_time", check_in_time));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByLastHours(DLMember.STMEMBERLOGDataTable dataTable, global::System.DateTime add_hours, int p2) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERLOG WHERE (add_hours = @add_hours) AND (p2 = @p2)", "@add_hours", add_hours, "@p2", p2));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERLOG WHERE ([add_hours] = @add_hours)", "@add_hours", add_hours, "@p2", p2));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillToday(DLMember.STMEMBERLOGDataTable dataTable, int owner_id, global::System.DateTime p2) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERLOG WHERE (owner_id = @owner_id) AND (p2 = @p2)", "@owner_id", owner_id, "@p2", p2));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERLOG WHERE ([owner_id] = @owner_id)", "@owner_id", owner_id, "@p2", p2));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERLOGDataTable GetDataByDateClub(global::System.DateTime visit_from, global::System.DateTime visit_to, int owner_id) {
             DLMember.STMEMBERLOGDataTable dataTable = new DLMember.STMEMBERLOGDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERLOG WHERE (visit_from = @visit_from) AND (visit_to = @visit_to) AND (owner_id = @owner_id)", "@visit_from", visit_from, "@visit_to", visit_to, "@owner_id", owner_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERLOG WHERE ([visit_from] = @visit_from) AND ([visit_to] = @visit_to) AND ([owner_id] = @owner_id)", "@visit_from", visit_from, "@visit_to", visit_to, "@owner_id", owner_id));
             return dataTable;
         }
 
@@ -384,14 +384,14 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERLOGDataTable GetDataByMemberId(global::System.DateTime visit_from, global::System.DateTime visit_to, int member_id) {
             DLMember.STMEMBERLOGDataTable dataTable = new DLMember.STMEMBERLOGDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERLOG WHERE (visit_from = @visit_from) AND (visit_to = @visit_to) AND (member_id = @member_id)", "@visit_from", visit_from, "@visit_to", visit_to, "@member_id", member_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERLOG WHERE ([visit_from] = @visit_from) AND ([visit_to] = @visit_to) AND ([member_id] = @member_id)", "@visit_from", visit_from, "@visit_to", visit_to, "@member_id", member_id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual object GetLastSequenceNo(int check_in_owner_id, int member_id, global::System.DateTime p2) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MAX(sequence_no) FROM Member.STMEMBERLOG WHERE (check_in_owner_id = @check_in_owner_id) AND (member_id = @member_id) AND (p2 = @p2)", "@check_in_owner_id", check_in_owner_id, "@member_id", member_id, "@p2", p2), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MAX(sequence_no) FROM Member.STMEMBERLOG WHERE ([check_in_owner_id] = @check_in_owner_id) AND ([member_id] = @member_id)", "@check_in_owner_id", check_in_owner_id, "@member_id", member_id, "@p2", p2), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
@@ -402,19 +402,19 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int member_id, global::System.DateTime start_time, string p2, string get_status_description, int p4, int member_payment, string translate, int p7, string empty, string p9, int club_id, string pass_name, int id, string employee, string empty2) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERLOG (member_id, start_time, p2, get_status_description, p4, member_payment, translate, p7, empty, p9, club_id, pass_name, id, employee, empty2) VALUES (@member_id, @start_time, @p2, @get_status_description, @p4, @member_payment, @translate, @p7, @empty, @p9, @club_id, @pass_name, @id, @employee, @empty2)", "@member_id", member_id, "@start_time", start_time, "@p2", p2, "@get_status_description", get_status_description, "@p4", p4, "@member_payment", member_payment, "@translate", translate, "@p7", p7, "@empty", empty, "@p9", p9, "@club_id", club_id, "@pass_name", pass_name, "@id", id, "@employee", employee, "@empty2", empty2));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERLOG ([member_id], [start_time], [member_payment], [translate], [club_id], [pass_name], [employee]) VALUES (@member_id, @start_time, @member_payment, @translate, @club_id, @pass_name, @employee)", "@member_id", member_id, "@start_time", start_time, "@p2", p2, "@get_status_description", get_status_description, "@p4", p4, "@member_payment", member_payment, "@translate", translate, "@p7", p7, "@empty", empty, "@p9", p9, "@club_id", club_id, "@pass_name", pass_name, "@id", id, "@employee", employee, "@empty2", empty2));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int p0, global::System.DateTime p1, string p2, string truncate, int status, string p5, string p6, int point_id, string truncate2, string p9, int id, string truncate3, string p12, string truncate4, string empty, string p15, string p16) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERLOG (p0, p1, p2, truncate, status, p5, p6, point_id, truncate2, p9, id, truncate3, p12, truncate4, empty, p15, p16) VALUES (@p0, @p1, @p2, @truncate, @status, @p5, @p6, @point_id, @truncate2, @p9, @id, @truncate3, @p12, @truncate4, @empty, @p15, @p16)", "@p0", p0, "@p1", p1, "@p2", p2, "@truncate", truncate, "@status", status, "@p5", p5, "@p6", p6, "@point_id", point_id, "@truncate2", truncate2, "@p9", p9, "@id", id, "@truncate3", truncate3, "@p12", p12, "@truncate4", truncate4, "@empty", empty, "@p15", p15, "@p16", p16));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERLOG ([truncate], [status], [point_id], [truncate2], [truncate3], [truncate4]) VALUES (@truncate, @status, @point_id, @truncate2, @truncate3, @truncate4)", "@p0", p0, "@p1", p1, "@p2", p2, "@truncate", truncate, "@status", status, "@p5", p5, "@p6", p6, "@point_id", point_id, "@truncate2", truncate2, "@p9", p9, "@id", id, "@truncate3", truncate3, "@p12", p12, "@truncate4", truncate4, "@empty", empty, "@p15", p15, "@p16", p16));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int IsCheckedIn(int id, global::System.DateTime p1, int check_in_owner_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Member.STMEMBERLOG WHERE (id = @id) AND (p1 = @p1) AND (check_in_owner_id = @check_in_owner_id)", "@id", id, "@p1", p1, "@check_in_owner_id", check_in_owner_id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Member.STMEMBERLOG WHERE ([sequence_no] = @id) AND ([check_in_owner_id] = @check_in_owner_id)", "@id", id, "@p1", p1, "@check_in_owner_id", check_in_owner_id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return default(int);
@@ -426,7 +426,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERLOGDataTable GetDataBySequenceNo(int id) {
             DLMember.STMEMBERLOGDataTable dataTable = new DLMember.STMEMBERLOGDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERLOG WHERE (sequence_no = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERLOG WHERE ([sequence_no] = @id)", "@id", id));
             return dataTable;
         }
 

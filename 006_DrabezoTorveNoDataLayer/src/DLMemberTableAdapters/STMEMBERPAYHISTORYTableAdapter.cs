@@ -282,7 +282,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int InsertLog(int member_id, string updated_by, int id, string history_description, string round_money_currency, string round_money_currency2, int owner_id, global::System.DateTime p7) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERPAYHISTORY (member_id, updated_by, id, history_description, round_money_currency, round_money_currency2, owner_id, p7) VALUES (@member_id, @updated_by, @id, @history_description, @round_money_currency, @round_money_currency2, @owner_id, @p7)", "@member_id", member_id, "@updated_by", updated_by, "@id", id, "@history_description", history_description, "@round_money_currency", round_money_currency, "@round_money_currency2", round_money_currency2, "@owner_id", owner_id, "@p7", p7));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERPAYHISTORY ([member_id], [updated_by], [history_description], [round_money_currency], [round_money_currency2], [owner_id]) VALUES (@member_id, @updated_by, @history_description, @round_money_currency, @round_money_currency2, @owner_id)", "@member_id", member_id, "@updated_by", updated_by, "@id", id, "@history_description", history_description, "@round_money_currency", round_money_currency, "@round_money_currency2", round_money_currency2, "@owner_id", owner_id, "@p7", p7));
         }
 
     }

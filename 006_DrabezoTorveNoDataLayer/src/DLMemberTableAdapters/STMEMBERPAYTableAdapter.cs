@@ -153,7 +153,6 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             tableMapping.ColumnMappings.Add("remainder", "remainder");
             tableMapping.ColumnMappings.Add("sales_emp_id", "sales_emp_id");
             tableMapping.ColumnMappings.Add("sub_type", "sub_type");
-            tableMapping.ColumnMappings.Add("member_id_with_remainder", "member_id_with_remainder");
             tableMapping.ColumnMappings.Add("add_days", "add_days");
             tableMapping.ColumnMappings.Add("subscription_id", "subscription_id");
             tableMapping.ColumnMappings.Add("active_period_start_date", "active_period_start_date");
@@ -181,8 +180,6 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             tableMapping.ColumnMappings.Add("option_values", "option_values");
             tableMapping.ColumnMappings.Add("restored", "restored");
             tableMapping.ColumnMappings.Add("payway_id", "payway_id");
-            tableMapping.ColumnMappings.Add("current_costs", "current_costs");
-            tableMapping.ColumnMappings.Add("last_sub", "last_sub");
             tableMapping.ColumnMappings.Add("subscription", "subscription");
             tableMapping.ColumnMappings.Add("m", "m");
             tableMapping.ColumnMappings.Add("start", "start");
@@ -200,7 +197,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_pay_sequence", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "pay_sequence", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STMEMBERPAY (member_id, sub_id, sub_begin, sub_end, action_discount, action_id, amount, auto_end, auto_extend, contract_id, created_by, created_on, deleted, fin_account_nbr, fin_company, fin_dom_nbr, fin_vat_nbr, full_name, invoice_id, last_modified_on, max_visits, max_visits_left, options_amount, options_remainder, owner_id, parent_member_id, pay_id, pay_note, pay_ref, pay_type, pro_rata, remainder, sales_emp_id, sub_type, member_id_with_remainder, add_days, subscription_id, active_period_start_date, active_period_end_date, ref, start_date, end_date, lpayid, max_visits2, total_amount, subscription_type, auto_end_date, total_amount2, total_amount3, v_now, name, v_pay_seq_id, begin_date, note, reference, pay_method_id, options, discount_amount, discount_action_id, option_values, restored, payway_id, current_costs, last_sub, subscription, m, start, end, is_count, is_count2, has_pay_period, pay_period_end, subs_part) VALUES (@member_id, @sub_id, @sub_begin, @sub_end, @action_discount, @action_id, @amount, @auto_end, @auto_extend, @contract_id, @created_by, @created_on, @deleted, @fin_account_nbr, @fin_company, @fin_dom_nbr, @fin_vat_nbr, @full_name, @invoice_id, @last_modified_on, @max_visits, @max_visits_left, @options_amount, @options_remainder, @owner_id, @parent_member_id, @pay_id, @pay_note, @pay_ref, @pay_type, @pro_rata, @remainder, @sales_emp_id, @sub_type, @member_id_with_remainder, @add_days, @subscription_id, @active_period_start_date, @active_period_end_date, @ref, @start_date, @end_date, @lpayid, @max_visits2, @total_amount, @subscription_type, @auto_end_date, @total_amount2, @total_amount3, @v_now, @name, @v_pay_seq_id, @begin_date, @note, @reference, @pay_method_id, @options, @discount_amount, @discount_action_id, @option_values, @restored, @payway_id, @current_costs, @last_sub, @subscription, @m, @start, @end, @is_count, @is_count2, @has_pay_period, @pay_period_end, @subs_part); SELECT * FROM Member.STMEMBERPAY WHERE (pay_sequence = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STMEMBERPAY (member_id, sub_id, sub_begin, sub_end, action_discount, action_id, amount, auto_end, auto_extend, contract_id, created_by, created_on, deleted, fin_account_nbr, fin_company, fin_dom_nbr, fin_vat_nbr, full_name, invoice_id, last_modified_on, max_visits, max_visits_left, options_amount, options_remainder, owner_id, parent_member_id, pay_id, pay_note, pay_ref, pay_type, pro_rata, remainder, sales_emp_id, sub_type, add_days, subscription_id, active_period_start_date, active_period_end_date, ref, start_date, end_date, lpayid, max_visits2, total_amount, subscription_type, auto_end_date, total_amount2, total_amount3, v_now, name, v_pay_seq_id, begin_date, note, reference, pay_method_id, options, discount_amount, discount_action_id, option_values, restored, payway_id, subscription, m, start, end, is_count, is_count2, has_pay_period, pay_period_end, subs_part) VALUES (@member_id, @sub_id, @sub_begin, @sub_end, @action_discount, @action_id, @amount, @auto_end, @auto_extend, @contract_id, @created_by, @created_on, @deleted, @fin_account_nbr, @fin_company, @fin_dom_nbr, @fin_vat_nbr, @full_name, @invoice_id, @last_modified_on, @max_visits, @max_visits_left, @options_amount, @options_remainder, @owner_id, @parent_member_id, @pay_id, @pay_note, @pay_ref, @pay_type, @pro_rata, @remainder, @sales_emp_id, @sub_type, @add_days, @subscription_id, @active_period_start_date, @active_period_end_date, @ref, @start_date, @end_date, @lpayid, @max_visits2, @total_amount, @subscription_type, @auto_end_date, @total_amount2, @total_amount3, @v_now, @name, @v_pay_seq_id, @begin_date, @note, @reference, @pay_method_id, @options, @discount_amount, @discount_action_id, @option_values, @restored, @payway_id, @subscription, @m, @start, @end, @is_count, @is_count2, @has_pay_period, @pay_period_end, @subs_part); SELECT * FROM Member.STMEMBERPAY WHERE (pay_sequence = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sub_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sub_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -236,7 +233,6 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@remainder", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "remainder", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sales_emp_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sales_emp_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sub_type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sub_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_id_with_remainder", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id_with_remainder", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@add_days", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "add_days", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@subscription_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "subscription_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@active_period_start_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "active_period_start_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -264,8 +260,6 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@option_values", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "option_values", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@restored", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "restored", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@payway_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "payway_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@current_costs", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "current_costs", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@last_sub", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "last_sub", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@subscription", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "subscription", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@m", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "m", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@start", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "start", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -277,7 +271,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@subs_part", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "subs_part", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STMEMBERPAY SET member_id = @member_id, sub_id = @sub_id, sub_begin = @sub_begin, sub_end = @sub_end, action_discount = @action_discount, action_id = @action_id, amount = @amount, auto_end = @auto_end, auto_extend = @auto_extend, contract_id = @contract_id, created_by = @created_by, created_on = @created_on, deleted = @deleted, fin_account_nbr = @fin_account_nbr, fin_company = @fin_company, fin_dom_nbr = @fin_dom_nbr, fin_vat_nbr = @fin_vat_nbr, full_name = @full_name, invoice_id = @invoice_id, last_modified_on = @last_modified_on, max_visits = @max_visits, max_visits_left = @max_visits_left, options_amount = @options_amount, options_remainder = @options_remainder, owner_id = @owner_id, parent_member_id = @parent_member_id, pay_id = @pay_id, pay_note = @pay_note, pay_ref = @pay_ref, pay_type = @pay_type, pro_rata = @pro_rata, remainder = @remainder, sales_emp_id = @sales_emp_id, sub_type = @sub_type, member_id_with_remainder = @member_id_with_remainder, add_days = @add_days, subscription_id = @subscription_id, active_period_start_date = @active_period_start_date, active_period_end_date = @active_period_end_date, ref = @ref, start_date = @start_date, end_date = @end_date, lpayid = @lpayid, max_visits2 = @max_visits2, total_amount = @total_amount, subscription_type = @subscription_type, auto_end_date = @auto_end_date, total_amount2 = @total_amount2, total_amount3 = @total_amount3, v_now = @v_now, name = @name, v_pay_seq_id = @v_pay_seq_id, begin_date = @begin_date, note = @note, reference = @reference, pay_method_id = @pay_method_id, options = @options, discount_amount = @discount_amount, discount_action_id = @discount_action_id, option_values = @option_values, restored = @restored, payway_id = @payway_id, current_costs = @current_costs, last_sub = @last_sub, subscription = @subscription, m = @m, start = @start, end = @end, is_count = @is_count, is_count2 = @is_count2, has_pay_period = @has_pay_period, pay_period_end = @pay_period_end, subs_part = @subs_part WHERE (pay_sequence = @Original_pay_sequence)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STMEMBERPAY SET member_id = @member_id, sub_id = @sub_id, sub_begin = @sub_begin, sub_end = @sub_end, action_discount = @action_discount, action_id = @action_id, amount = @amount, auto_end = @auto_end, auto_extend = @auto_extend, contract_id = @contract_id, created_by = @created_by, created_on = @created_on, deleted = @deleted, fin_account_nbr = @fin_account_nbr, fin_company = @fin_company, fin_dom_nbr = @fin_dom_nbr, fin_vat_nbr = @fin_vat_nbr, full_name = @full_name, invoice_id = @invoice_id, last_modified_on = @last_modified_on, max_visits = @max_visits, max_visits_left = @max_visits_left, options_amount = @options_amount, options_remainder = @options_remainder, owner_id = @owner_id, parent_member_id = @parent_member_id, pay_id = @pay_id, pay_note = @pay_note, pay_ref = @pay_ref, pay_type = @pay_type, pro_rata = @pro_rata, remainder = @remainder, sales_emp_id = @sales_emp_id, sub_type = @sub_type, add_days = @add_days, subscription_id = @subscription_id, active_period_start_date = @active_period_start_date, active_period_end_date = @active_period_end_date, ref = @ref, start_date = @start_date, end_date = @end_date, lpayid = @lpayid, max_visits2 = @max_visits2, total_amount = @total_amount, subscription_type = @subscription_type, auto_end_date = @auto_end_date, total_amount2 = @total_amount2, total_amount3 = @total_amount3, v_now = @v_now, name = @name, v_pay_seq_id = @v_pay_seq_id, begin_date = @begin_date, note = @note, reference = @reference, pay_method_id = @pay_method_id, options = @options, discount_amount = @discount_amount, discount_action_id = @discount_action_id, option_values = @option_values, restored = @restored, payway_id = @payway_id, subscription = @subscription, m = @m, start = @start, end = @end, is_count = @is_count, is_count2 = @is_count2, has_pay_period = @has_pay_period, pay_period_end = @pay_period_end, subs_part = @subs_part WHERE (pay_sequence = @Original_pay_sequence)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sub_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sub_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -313,7 +307,6 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@remainder", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "remainder", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sales_emp_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sales_emp_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sub_type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sub_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_id_with_remainder", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id_with_remainder", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@add_days", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "add_days", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@subscription_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "subscription_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@active_period_start_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "active_period_start_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -341,8 +334,6 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@option_values", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "option_values", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@restored", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "restored", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@payway_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "payway_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@current_costs", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "current_costs", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@last_sub", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "last_sub", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@subscription", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "subscription", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@m", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "m", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@start", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "start", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -468,20 +459,20 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByMemberIdWithRemainder(DLMember.STMEMBERPAYDataTable dataTable, int member_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPAY WHERE (member_id_with_remainder = @member_id)", "@member_id", member_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPAY WHERE ([member_id] = @member_id)", "@member_id", member_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByPaySequence(DLMember.STMEMBERPAYDataTable dataTable, int pay_sequence) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPAY WHERE (pay_sequence = @pay_sequence)", "@pay_sequence", pay_sequence));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPAY WHERE ([pay_sequence] = @pay_sequence)", "@pay_sequence", pay_sequence));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERPAYDataTable GetDataByCurrentSub(global::System.DateTime p0, int member_id) {
             DLMember.STMEMBERPAYDataTable dataTable = new DLMember.STMEMBERPAYDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPAY WHERE (p0 = @p0) AND (member_id = @member_id)", "@p0", p0, "@member_id", member_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPAY WHERE ([member_id] = @member_id)", "@p0", p0, "@member_id", member_id));
             return dataTable;
         }
 
@@ -489,7 +480,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERPAYDataTable GetDataByMemberIdStartSubId(int member_id, global::System.DateTime add_days, int subscription_id) {
             DLMember.STMEMBERPAYDataTable dataTable = new DLMember.STMEMBERPAYDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPAY WHERE (member_id = @member_id) AND (add_days = @add_days) AND (subscription_id = @subscription_id)", "@member_id", member_id, "@add_days", add_days, "@subscription_id", subscription_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPAY WHERE ([member_id] = @member_id) AND ([add_days] = @add_days) AND ([subscription_id] = @subscription_id)", "@member_id", member_id, "@add_days", add_days, "@subscription_id", subscription_id));
             return dataTable;
         }
 
@@ -497,7 +488,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERPAYDataTable GetDataByPayJob(global::System.DateTime active_period_start_date, global::System.DateTime active_period_end_date, int owner_id) {
             DLMember.STMEMBERPAYDataTable dataTable = new DLMember.STMEMBERPAYDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPAY WHERE (active_period_start_date = @active_period_start_date) AND (active_period_end_date = @active_period_end_date) AND (owner_id = @owner_id)", "@active_period_start_date", active_period_start_date, "@active_period_end_date", active_period_end_date, "@owner_id", owner_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPAY WHERE ([active_period_start_date] = @active_period_start_date) AND ([active_period_end_date] = @active_period_end_date) AND ([owner_id] = @owner_id)", "@active_period_start_date", active_period_start_date, "@active_period_end_date", active_period_end_date, "@owner_id", owner_id));
             return dataTable;
         }
 
@@ -505,7 +496,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERPAYDataTable GetDataByPayJobPayid(int pay_id, global::System.DateTime active_period_start_date, global::System.DateTime active_period_end_date, int owner_id) {
             DLMember.STMEMBERPAYDataTable dataTable = new DLMember.STMEMBERPAYDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPAY WHERE (pay_id = @pay_id) AND (active_period_start_date = @active_period_start_date) AND (active_period_end_date = @active_period_end_date) AND (owner_id = @owner_id)", "@pay_id", pay_id, "@active_period_start_date", active_period_start_date, "@active_period_end_date", active_period_end_date, "@owner_id", owner_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPAY WHERE ([pay_id] = @pay_id) AND ([active_period_start_date] = @active_period_start_date) AND ([active_period_end_date] = @active_period_end_date) AND ([owner_id] = @owner_id)", "@pay_id", pay_id, "@active_period_start_date", active_period_start_date, "@active_period_end_date", active_period_end_date, "@owner_id", owner_id));
             return dataTable;
         }
 
@@ -513,14 +504,14 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERPAYDataTable GetDataByRef(string reference) {
             DLMember.STMEMBERPAYDataTable dataTable = new DLMember.STMEMBERPAYDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPAY WHERE (ref = @reference)", "@reference", reference));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPAY WHERE ([ref] = @reference)", "@reference", reference));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual object GetVisistsLeftBySubId(int member_id, int sub_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT TOP 1 pay_sequence FROM Member.STMEMBERPAY WHERE (member_id = @member_id) AND (sub_id = @sub_id)", "@member_id", member_id, "@sub_id", sub_id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT TOP 1 pay_sequence FROM Member.STMEMBERPAY WHERE ([member_id] = @member_id) AND ([sub_id] = @sub_id)", "@member_id", member_id, "@sub_id", sub_id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
@@ -531,7 +522,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int InsertPayReturnId(int member_id, int subscription_id, decimal amount, int p3, global::System.DateTime start_date, global::System.DateTime end_date, string empty, global::System.DateTime p7, string empty2, int lpayid, global::System.DateTime p10, int max_visits, int max_visits2, string full_name, decimal total_amount, bool p15, int subscription_type, global::System.DateTime auto_end_date, int owner_id, decimal total_amount2, decimal total_amount3, string p21, string p22, string p23, string p24, int p25) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERPAY (member_id, subscription_id, amount, p3, start_date, end_date, empty, p7, empty2, lpayid, p10, max_visits, max_visits2, full_name, total_amount, p15, subscription_type, auto_end_date, owner_id, total_amount2, total_amount3, p21, p22, p23, p24, p25) VALUES (@member_id, @subscription_id, @amount, @p3, @start_date, @end_date, @empty, @p7, @empty2, @lpayid, @p10, @max_visits, @max_visits2, @full_name, @total_amount, @p15, @subscription_type, @auto_end_date, @owner_id, @total_amount2, @total_amount3, @p21, @p22, @p23, @p24, @p25); SELECT CAST(SCOPE_IDENTITY() AS int)", "@member_id", member_id, "@subscription_id", subscription_id, "@amount", amount, "@p3", p3, "@start_date", start_date, "@end_date", end_date, "@empty", empty, "@p7", p7, "@empty2", empty2, "@lpayid", lpayid, "@p10", p10, "@max_visits", max_visits, "@max_visits2", max_visits2, "@full_name", full_name, "@total_amount", total_amount, "@p15", p15, "@subscription_type", subscription_type, "@auto_end_date", auto_end_date, "@owner_id", owner_id, "@total_amount2", total_amount2, "@total_amount3", total_amount3, "@p21", p21, "@p22", p22, "@p23", p23, "@p24", p24, "@p25", p25), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERPAY ([member_id], [subscription_id], [amount], [start_date], [end_date], [lpayid], [max_visits], [max_visits2], [full_name], [total_amount], [subscription_type], [auto_end_date], [owner_id], [total_amount2], [total_amount3]) VALUES (@member_id, @subscription_id, @amount, @start_date, @end_date, @lpayid, @max_visits, @max_visits2, @full_name, @total_amount, @subscription_type, @auto_end_date, @owner_id, @total_amount2, @total_amount3); SELECT CAST(SCOPE_IDENTITY() AS int)", "@member_id", member_id, "@subscription_id", subscription_id, "@amount", amount, "@p3", p3, "@start_date", start_date, "@end_date", end_date, "@empty", empty, "@p7", p7, "@empty2", empty2, "@lpayid", lpayid, "@p10", p10, "@max_visits", max_visits, "@max_visits2", max_visits2, "@full_name", full_name, "@total_amount", total_amount, "@p15", p15, "@subscription_type", subscription_type, "@auto_end_date", auto_end_date, "@owner_id", owner_id, "@total_amount2", total_amount2, "@total_amount3", total_amount3, "@p21", p21, "@p22", p22, "@p23", p23, "@p24", p24, "@p25", p25), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return default(int);
@@ -542,68 +533,68 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int SetInvoiced(int invoice_id, int id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERPAY SET invoice_id = @invoice_id WHERE (id = @id)", "@invoice_id", invoice_id, "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERPAY SET [invoice_id] = @invoice_id WHERE ([pay_sequence] = @id)", "@invoice_id", invoice_id, "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int SetPayed(global::System.DateTime v_now, string name, int v_pay_seq_id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERPAY SET v_now = @v_now, name = @name WHERE (v_pay_seq_id = @v_pay_seq_id)", "@v_now", v_now, "@name", name, "@v_pay_seq_id", v_pay_seq_id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERPAY SET [v_now] = @v_now, [name] = @name WHERE ([v_pay_seq_id] = @v_pay_seq_id)", "@v_now", v_now, "@name", name, "@v_pay_seq_id", v_pay_seq_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int UpdateOptionsAmount(decimal options_amount, decimal new_options_remainder, int id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERPAY SET options_amount = @options_amount, new_options_remainder = @new_options_remainder WHERE (id = @id)", "@options_amount", options_amount, "@new_options_remainder", new_options_remainder, "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERPAY SET [options_amount] = @options_amount WHERE ([pay_sequence] = @id)", "@options_amount", options_amount, "@new_options_remainder", new_options_remainder, "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int UpdatePay(decimal amount, decimal pro_rata, global::System.DateTime begin_date, global::System.DateTime end_date, string note, string reference, int pay_method_id, global::System.DateTime p7, int max_visits_left, decimal remainder, bool auto_extend, global::System.DateTime auto_end_date, decimal options, decimal new_options_remainder, decimal discount_amount, int discount_action_id, int id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERPAY SET amount = @amount, pro_rata = @pro_rata, begin_date = @begin_date, end_date = @end_date, note = @note, reference = @reference, pay_method_id = @pay_method_id, p7 = @p7, max_visits_left = @max_visits_left, remainder = @remainder, auto_extend = @auto_extend, auto_end_date = @auto_end_date, options = @options, new_options_remainder = @new_options_remainder, discount_amount = @discount_amount, discount_action_id = @discount_action_id WHERE (id = @id)", "@amount", amount, "@pro_rata", pro_rata, "@begin_date", begin_date, "@end_date", end_date, "@note", note, "@reference", reference, "@pay_method_id", pay_method_id, "@p7", p7, "@max_visits_left", max_visits_left, "@remainder", remainder, "@auto_extend", auto_extend, "@auto_end_date", auto_end_date, "@options", options, "@new_options_remainder", new_options_remainder, "@discount_amount", discount_amount, "@discount_action_id", discount_action_id, "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERPAY SET [amount] = @amount, [pro_rata] = @pro_rata, [begin_date] = @begin_date, [end_date] = @end_date, [note] = @note, [reference] = @reference, [pay_method_id] = @pay_method_id, [max_visits_left] = @max_visits_left, [remainder] = @remainder, [auto_extend] = @auto_extend, [auto_end_date] = @auto_end_date, [options] = @options, [discount_amount] = @discount_amount, [discount_action_id] = @discount_action_id WHERE ([pay_sequence] = @id)", "@amount", amount, "@pro_rata", pro_rata, "@begin_date", begin_date, "@end_date", end_date, "@note", note, "@reference", reference, "@pay_method_id", pay_method_id, "@p7", p7, "@max_visits_left", max_visits_left, "@remainder", remainder, "@auto_extend", auto_extend, "@auto_end_date", auto_end_date, "@options", options, "@new_options_remainder", new_options_remainder, "@discount_amount", discount_amount, "@discount_action_id", discount_action_id, "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int UpdatePayId(int pay_method_id, int id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERPAY SET pay_method_id = @pay_method_id WHERE (id = @id)", "@pay_method_id", pay_method_id, "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERPAY SET [pay_method_id] = @pay_method_id WHERE ([pay_sequence] = @id)", "@pay_method_id", pay_method_id, "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int UpdateRemainder(decimal option_values, decimal options_remainder, global::System.DateTime p2, int id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERPAY SET option_values = @option_values, options_remainder = @options_remainder, p2 = @p2 WHERE (id = @id)", "@option_values", option_values, "@options_remainder", options_remainder, "@p2", p2, "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERPAY SET [option_values] = @option_values, [options_remainder] = @options_remainder WHERE ([pay_sequence] = @id)", "@option_values", option_values, "@options_remainder", options_remainder, "@p2", p2, "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int UpdateSubEnd(global::System.DateTime restored, global::System.DateTime p1, int id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERPAY SET restored = @restored, p1 = @p1 WHERE (id = @id)", "@restored", restored, "@p1", p1, "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERPAY SET [restored] = @restored WHERE ([pay_sequence] = @id)", "@restored", restored, "@p1", p1, "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int DeleteByMemberId(int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERPAY WHERE (member_id = @id)", "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERPAY WHERE ([member_id] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByMemberId(DLMember.STMEMBERPAYDataTable dataTable, int id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPAY WHERE (member_id = @id)", "@id", id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPAY WHERE ([member_id] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByOpenIncasso(DLMember.STMEMBERPAYDataTable dataTable, int member_id, int payway_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPAY WHERE (member_id = @member_id) AND (payway_id = @payway_id)", "@member_id", member_id, "@payway_id", payway_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPAY WHERE ([member_id] = @member_id) AND ([payway_id] = @payway_id)", "@member_id", member_id, "@payway_id", payway_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERPAYDataTable GetDataByCurrentCosts(int member_id) {
             DLMember.STMEMBERPAYDataTable dataTable = new DLMember.STMEMBERPAYDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPAY WHERE (current_costs = @member_id)", "@member_id", member_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPAY WHERE ([member_id] = @member_id)", "@member_id", member_id));
             return dataTable;
         }
 
@@ -611,7 +602,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERPAYDataTable GetDataByLastSub(int member_id) {
             DLMember.STMEMBERPAYDataTable dataTable = new DLMember.STMEMBERPAYDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPAY WHERE (last_sub = @member_id)", "@member_id", member_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPAY WHERE ([member_id] = @member_id)", "@member_id", member_id));
             return dataTable;
         }
 
@@ -619,7 +610,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERPAYDataTable GetDataByMemberId(int member_id) {
             DLMember.STMEMBERPAYDataTable dataTable = new DLMember.STMEMBERPAYDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPAY WHERE (member_id = @member_id)", "@member_id", member_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPAY WHERE ([member_id] = @member_id)", "@member_id", member_id));
             return dataTable;
         }
 
@@ -627,26 +618,26 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERPAYDataTable GetDataByMemberIdWithRemainder(int member_id) {
             DLMember.STMEMBERPAYDataTable dataTable = new DLMember.STMEMBERPAYDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPAY WHERE (member_id_with_remainder = @member_id)", "@member_id", member_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPAY WHERE ([member_id] = @member_id)", "@member_id", member_id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int InsertPay(int id, int subscription, decimal amount, decimal m, global::System.DateTime start, global::System.DateTime end, string empty, global::System.DateTime p7, string empty2, int pay_method_id, global::System.DateTime p10, int is_count, int is_count2, string created_by, decimal remainder, bool has_pay_period, int subscription_type, global::System.DateTime pay_period_end, int owner_id, decimal p19, string p20, string p21, int p22, int p23, int p24, int p25) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERPAY (id, subscription, amount, m, start, end, empty, p7, empty2, pay_method_id, p10, is_count, is_count2, created_by, remainder, has_pay_period, subscription_type, pay_period_end, owner_id, p19, p20, p21, p22, p23, p24, p25) VALUES (@id, @subscription, @amount, @m, @start, @end, @empty, @p7, @empty2, @pay_method_id, @p10, @is_count, @is_count2, @created_by, @remainder, @has_pay_period, @subscription_type, @pay_period_end, @owner_id, @p19, @p20, @p21, @p22, @p23, @p24, @p25)", "@id", id, "@subscription", subscription, "@amount", amount, "@m", m, "@start", start, "@end", end, "@empty", empty, "@p7", p7, "@empty2", empty2, "@pay_method_id", pay_method_id, "@p10", p10, "@is_count", is_count, "@is_count2", is_count2, "@created_by", created_by, "@remainder", remainder, "@has_pay_period", has_pay_period, "@subscription_type", subscription_type, "@pay_period_end", pay_period_end, "@owner_id", owner_id, "@p19", p19, "@p20", p20, "@p21", p21, "@p22", p22, "@p23", p23, "@p24", p24, "@p25", p25));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERPAY ([subscription], [amount], [m], [start], [end], [pay_method_id], [is_count], [is_count2], [created_by], [remainder], [has_pay_period], [subscription_type], [pay_period_end], [owner_id]) VALUES (@subscription, @amount, @m, @start, @end, @pay_method_id, @is_count, @is_count2, @created_by, @remainder, @has_pay_period, @subscription_type, @pay_period_end, @owner_id)", "@id", id, "@subscription", subscription, "@amount", amount, "@m", m, "@start", start, "@end", end, "@empty", empty, "@p7", p7, "@empty2", empty2, "@pay_method_id", pay_method_id, "@p10", p10, "@is_count", is_count, "@is_count2", is_count2, "@created_by", created_by, "@remainder", remainder, "@has_pay_period", has_pay_period, "@subscription_type", subscription_type, "@pay_period_end", pay_period_end, "@owner_id", owner_id, "@p19", p19, "@p20", p20, "@p21", p21, "@p22", p22, "@p23", p23, "@p24", p24, "@p25", p25));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int SubstractVisitsOnce(int subs_part, global::System.DateTime p1, int pay_sequence, int max_visits_left) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERPAY SET subs_part = @subs_part, p1 = @p1, pay_sequence = @pay_sequence WHERE (max_visits_left = @max_visits_left)", "@subs_part", subs_part, "@p1", p1, "@pay_sequence", pay_sequence, "@max_visits_left", max_visits_left));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERPAY SET [subs_part] = @subs_part, [pay_sequence] = @pay_sequence WHERE ([max_visits_left] = @max_visits_left)", "@subs_part", subs_part, "@p1", p1, "@pay_sequence", pay_sequence, "@max_visits_left", max_visits_left));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int WasCostAvailable(int member_id, int sub_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Member.STMEMBERPAY WHERE (member_id = @member_id) AND (sub_id = @sub_id)", "@member_id", member_id, "@sub_id", sub_id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Member.STMEMBERPAY WHERE ([member_id] = @member_id) AND ([sub_id] = @sub_id)", "@member_id", member_id, "@sub_id", sub_id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return default(int);

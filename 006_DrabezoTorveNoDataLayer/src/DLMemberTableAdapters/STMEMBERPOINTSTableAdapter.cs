@@ -274,7 +274,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERPOINTSDataTable GetDataByMemberId(int member_id) {
             DLMember.STMEMBERPOINTSDataTable dataTable = new DLMember.STMEMBERPOINTSDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPOINTS WHERE (member_id = @member_id)", "@member_id", member_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPOINTS WHERE ([member_id] = @member_id)", "@member_id", member_id));
             return dataTable;
         }
 

@@ -154,7 +154,6 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             tableMapping.ColumnMappings.Add("web_order_id", "web_order_id");
             tableMapping.ColumnMappings.Add("pospointid", "pospointid");
             tableMapping.ColumnMappings.Add("clubid", "clubid");
-            tableMapping.ColumnMappings.Add("sequence_no", "sequence_no");
             tableMapping.ColumnMappings.Add("credit_seq_no", "credit_seq_no");
             tableMapping.ColumnMappings.Add("pay_method", "pay_method");
             tableMapping.ColumnMappings.Add("pos_name", "pos_name");
@@ -175,26 +174,24 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             tableMapping.ColumnMappings.Add("bill", "bill");
             tableMapping.ColumnMappings.Add("from", "from");
             tableMapping.ColumnMappings.Add("to", "to");
-            tableMapping.ColumnMappings.Add("item", "item");
             tableMapping.ColumnMappings.Add("order_id", "order_id");
             tableMapping.ColumnMappings.Add("vats", "vats");
             tableMapping.ColumnMappings.Add("ispay_id_null", "ispay_id_null");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
-            this._adapter.DeleteCommand.CommandText = "DELETE FROM Member.STMEMBERPOS WHERE (sequence_no = @Original_sequence_no)";
+            this._adapter.DeleteCommand.CommandText = "DELETE FROM Member.STMEMBERPOS WHERE (credit_sequence_no = @Original_credit_sequence_no)";
             this._adapter.DeleteCommand.CommandType = global::System.Data.CommandType.Text;
-            this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sequence_no", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
+            this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_credit_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "credit_sequence_no", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STMEMBERPOS (member_id, amount, bill_id, created_by, created_on, credit_sequence_no, extra_info, full_name, item_id, item_name, owner_id, pay_id, pos_point_id, pos_sequence_id, quantity, revenue, revenue_id, set_sequence_no, sub_pay_sequence, vat, action_id, action_name, amount1, amount2, amount3, bank_date, batch_id, book_date, coupon_id, gl_account, invoice_id, note, planned_bank_date, pos_source, set_id, vat2, vat3, web_order_id, pospointid, clubid, credit_seq_no, pay_method, pos_name, transaction_id, credit_sequence, name, pay_sequence_no, vat1, cal_id, coupon_buy_id, substring, reduction_perc, description_with_price_category, calendar_id, web_order, pos_amount, club_id, bill, from, to, item, order_id, vats, ispay_id_null) VALUES (@member_id, @amount, @bill_id, @created_by, @created_on, @credit_sequence_no, @extra_info, @full_name, @item_id, @item_name, @owner_id, @pay_id, @pos_point_id, @pos_sequence_id, @quantity, @revenue, @revenue_id, @set_sequence_no, @sub_pay_sequence, @vat, @action_id, @action_name, @amount1, @amount2, @amount3, @bank_date, @batch_id, @book_date, @coupon_id, @gl_account, @invoice_id, @note, @planned_bank_date, @pos_source, @set_id, @vat2, @vat3, @web_order_id, @pospointid, @clubid, @credit_seq_no, @pay_method, @pos_name, @transaction_id, @credit_sequence, @name, @pay_sequence_no, @vat1, @cal_id, @coupon_buy_id, @substring, @reduction_perc, @description_with_price_category, @calendar_id, @web_order, @pos_amount, @club_id, @bill, @from, @to, @item, @order_id, @vats, @ispay_id_null); SELECT * FROM Member.STMEMBERPOS WHERE (sequence_no = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STMEMBERPOS (member_id, amount, bill_id, created_by, created_on, extra_info, full_name, item_id, item_name, owner_id, pay_id, pos_point_id, pos_sequence_id, quantity, revenue, revenue_id, set_sequence_no, sub_pay_sequence, vat, action_id, action_name, amount1, amount2, amount3, bank_date, batch_id, book_date, coupon_id, gl_account, invoice_id, note, planned_bank_date, pos_source, set_id, vat2, vat3, web_order_id, pospointid, clubid, credit_seq_no, pay_method, pos_name, transaction_id, credit_sequence, name, pay_sequence_no, vat1, cal_id, coupon_buy_id, substring, reduction_perc, description_with_price_category, calendar_id, web_order, pos_amount, club_id, bill, from, to, order_id, vats, ispay_id_null) VALUES (@member_id, @amount, @bill_id, @created_by, @created_on, @extra_info, @full_name, @item_id, @item_name, @owner_id, @pay_id, @pos_point_id, @pos_sequence_id, @quantity, @revenue, @revenue_id, @set_sequence_no, @sub_pay_sequence, @vat, @action_id, @action_name, @amount1, @amount2, @amount3, @bank_date, @batch_id, @book_date, @coupon_id, @gl_account, @invoice_id, @note, @planned_bank_date, @pos_source, @set_id, @vat2, @vat3, @web_order_id, @pospointid, @clubid, @credit_seq_no, @pay_method, @pos_name, @transaction_id, @credit_sequence, @name, @pay_sequence_no, @vat1, @cal_id, @coupon_buy_id, @substring, @reduction_perc, @description_with_price_category, @calendar_id, @web_order, @pos_amount, @club_id, @bill, @from, @to, @order_id, @vats, @ispay_id_null); SELECT * FROM Member.STMEMBERPOS WHERE (credit_sequence_no = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@amount", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "amount", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@bill_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "bill_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@created_by", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_by", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@created_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@credit_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "credit_sequence_no", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@extra_info", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "extra_info", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@full_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "full_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@item_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "item_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -249,20 +246,18 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@bill", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "bill", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@from", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "from", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@to", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "to", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@item", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "item", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@order_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "order_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@vats", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "vats", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@ispay_id_null", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "ispay_id_null", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STMEMBERPOS SET member_id = @member_id, amount = @amount, bill_id = @bill_id, created_by = @created_by, created_on = @created_on, credit_sequence_no = @credit_sequence_no, extra_info = @extra_info, full_name = @full_name, item_id = @item_id, item_name = @item_name, owner_id = @owner_id, pay_id = @pay_id, pos_point_id = @pos_point_id, pos_sequence_id = @pos_sequence_id, quantity = @quantity, revenue = @revenue, revenue_id = @revenue_id, set_sequence_no = @set_sequence_no, sub_pay_sequence = @sub_pay_sequence, vat = @vat, action_id = @action_id, action_name = @action_name, amount1 = @amount1, amount2 = @amount2, amount3 = @amount3, bank_date = @bank_date, batch_id = @batch_id, book_date = @book_date, coupon_id = @coupon_id, gl_account = @gl_account, invoice_id = @invoice_id, note = @note, planned_bank_date = @planned_bank_date, pos_source = @pos_source, set_id = @set_id, vat2 = @vat2, vat3 = @vat3, web_order_id = @web_order_id, pospointid = @pospointid, clubid = @clubid, credit_seq_no = @credit_seq_no, pay_method = @pay_method, pos_name = @pos_name, transaction_id = @transaction_id, credit_sequence = @credit_sequence, name = @name, pay_sequence_no = @pay_sequence_no, vat1 = @vat1, cal_id = @cal_id, coupon_buy_id = @coupon_buy_id, substring = @substring, reduction_perc = @reduction_perc, description_with_price_category = @description_with_price_category, calendar_id = @calendar_id, web_order = @web_order, pos_amount = @pos_amount, club_id = @club_id, bill = @bill, from = @from, to = @to, item = @item, order_id = @order_id, vats = @vats, ispay_id_null = @ispay_id_null WHERE (sequence_no = @Original_sequence_no)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STMEMBERPOS SET member_id = @member_id, amount = @amount, bill_id = @bill_id, created_by = @created_by, created_on = @created_on, extra_info = @extra_info, full_name = @full_name, item_id = @item_id, item_name = @item_name, owner_id = @owner_id, pay_id = @pay_id, pos_point_id = @pos_point_id, pos_sequence_id = @pos_sequence_id, quantity = @quantity, revenue = @revenue, revenue_id = @revenue_id, set_sequence_no = @set_sequence_no, sub_pay_sequence = @sub_pay_sequence, vat = @vat, action_id = @action_id, action_name = @action_name, amount1 = @amount1, amount2 = @amount2, amount3 = @amount3, bank_date = @bank_date, batch_id = @batch_id, book_date = @book_date, coupon_id = @coupon_id, gl_account = @gl_account, invoice_id = @invoice_id, note = @note, planned_bank_date = @planned_bank_date, pos_source = @pos_source, set_id = @set_id, vat2 = @vat2, vat3 = @vat3, web_order_id = @web_order_id, pospointid = @pospointid, clubid = @clubid, credit_seq_no = @credit_seq_no, pay_method = @pay_method, pos_name = @pos_name, transaction_id = @transaction_id, credit_sequence = @credit_sequence, name = @name, pay_sequence_no = @pay_sequence_no, vat1 = @vat1, cal_id = @cal_id, coupon_buy_id = @coupon_buy_id, substring = @substring, reduction_perc = @reduction_perc, description_with_price_category = @description_with_price_category, calendar_id = @calendar_id, web_order = @web_order, pos_amount = @pos_amount, club_id = @club_id, bill = @bill, from = @from, to = @to, order_id = @order_id, vats = @vats, ispay_id_null = @ispay_id_null WHERE (credit_sequence_no = @Original_credit_sequence_no)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@amount", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "amount", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@bill_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "bill_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@created_by", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_by", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@created_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@credit_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "credit_sequence_no", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@extra_info", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "extra_info", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@full_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "full_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@item_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "item_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -317,11 +312,10 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@bill", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "bill", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@from", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "from", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@to", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "to", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@item", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "item", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@order_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "order_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@vats", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "vats", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@ispay_id_null", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "ispay_id_null", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sequence_no", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_credit_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "credit_sequence_no", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -407,20 +401,20 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int DeletePositem(int pos_sequence_id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERPOS WHERE (pos_sequence_id = @pos_sequence_id)", "@pos_sequence_id", pos_sequence_id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERPOS WHERE ([pos_sequence_id] = @pos_sequence_id)", "@pos_sequence_id", pos_sequence_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByLastedTransactionToday(DLMember.STMEMBERPOSDataTable dataTable, int pospointid, int clubid) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPOS WHERE (pospointid = @pospointid) AND (clubid = @clubid)", "@pospointid", pospointid, "@clubid", clubid));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPOS WHERE ([pospointid] = @pospointid) AND ([clubid] = @clubid)", "@pospointid", pospointid, "@clubid", clubid));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERPOSDataTable GetDataByBillId(int bill_id) {
             DLMember.STMEMBERPOSDataTable dataTable = new DLMember.STMEMBERPOSDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPOS WHERE (bill_id = @bill_id)", "@bill_id", bill_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPOS WHERE ([bill_id] = @bill_id)", "@bill_id", bill_id));
             return dataTable;
         }
 
@@ -428,38 +422,38 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERPOSDataTable GetDataBySequenceNo(int pos_sequence_id) {
             DLMember.STMEMBERPOSDataTable dataTable = new DLMember.STMEMBERPOSDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPOS WHERE (sequence_no = @pos_sequence_id)", "@pos_sequence_id", pos_sequence_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPOS WHERE ([pos_sequence_id] = @pos_sequence_id)", "@pos_sequence_id", pos_sequence_id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int InsertItem(int member_id, decimal amount, global::System.DateTime created_on, int credit_seq_no, int pay_method, int pos_point_id, int p6, string pos_name, int quantity, string note, string created_by, bool p11, string p12, int revenue_id, decimal vat, string extra_info, int owner_id, string p17, string p18, string p19, string p20, decimal amount2, string p22, string p23, string p24, string p25, string p26, string p27, string p28, int transaction_id, int bill_id) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERPOS (member_id, amount, created_on, credit_seq_no, pay_method, pos_point_id, p6, pos_name, quantity, note, created_by, p11, p12, revenue_id, vat, extra_info, owner_id, p17, p18, p19, p20, amount2, p22, p23, p24, p25, p26, p27, p28, transaction_id, bill_id) VALUES (@member_id, @amount, @created_on, @credit_seq_no, @pay_method, @pos_point_id, @p6, @pos_name, @quantity, @note, @created_by, @p11, @p12, @revenue_id, @vat, @extra_info, @owner_id, @p17, @p18, @p19, @p20, @amount2, @p22, @p23, @p24, @p25, @p26, @p27, @p28, @transaction_id, @bill_id)", "@member_id", member_id, "@amount", amount, "@created_on", created_on, "@credit_seq_no", credit_seq_no, "@pay_method", pay_method, "@pos_point_id", pos_point_id, "@p6", p6, "@pos_name", pos_name, "@quantity", quantity, "@note", note, "@created_by", created_by, "@p11", p11, "@p12", p12, "@revenue_id", revenue_id, "@vat", vat, "@extra_info", extra_info, "@owner_id", owner_id, "@p17", p17, "@p18", p18, "@p19", p19, "@p20", p20, "@amount2", amount2, "@p22", p22, "@p23", p23, "@p24", p24, "@p25", p25, "@p26", p26, "@p27", p27, "@p28", p28, "@transaction_id", transaction_id, "@bill_id", bill_id));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERPOS ([member_id], [amount], [created_on], [credit_seq_no], [pay_method], [pos_point_id], [pos_name], [quantity], [note], [created_by], [revenue_id], [vat], [extra_info], [owner_id], [amount2], [transaction_id], [bill_id]) VALUES (@member_id, @amount, @created_on, @credit_seq_no, @pay_method, @pos_point_id, @pos_name, @quantity, @note, @created_by, @revenue_id, @vat, @extra_info, @owner_id, @amount2, @transaction_id, @bill_id)", "@member_id", member_id, "@amount", amount, "@created_on", created_on, "@credit_seq_no", credit_seq_no, "@pay_method", pay_method, "@pos_point_id", pos_point_id, "@p6", p6, "@pos_name", pos_name, "@quantity", quantity, "@note", note, "@created_by", created_by, "@p11", p11, "@p12", p12, "@revenue_id", revenue_id, "@vat", vat, "@extra_info", extra_info, "@owner_id", owner_id, "@p17", p17, "@p18", p18, "@p19", p19, "@p20", p20, "@amount2", amount2, "@p22", p22, "@p23", p23, "@p24", p24, "@p25", p25, "@p26", p26, "@p27", p27, "@p28", p28, "@transaction_id", transaction_id, "@bill_id", bill_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int InsertItem(int member_id, decimal amount, global::System.DateTime created_on, int credit_sequence, int pay_id, int pos_point_id, int item_id, string name, int quantity, string note, string created_by, bool revenue, int pay_sequence_no, int revenue_id, decimal vat1, string extra_info, int owner_id, string p17, int invoice_id, string p19, string p20, decimal amount1, decimal amount2, decimal vat2, string p24, int cal_id, int web_order_id, int coupon_id, int coupon_buy_id, int transaction_id, int bill_id, decimal amount3, decimal vat3, string pos_source, string p34, string p35, int action_id, string substring, string p38, decimal reduction_perc) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERPOS (member_id, amount, created_on, credit_sequence, pay_id, pos_point_id, item_id, name, quantity, note, created_by, revenue, pay_sequence_no, revenue_id, vat1, extra_info, owner_id, p17, invoice_id, p19, p20, amount1, amount2, vat2, p24, cal_id, web_order_id, coupon_id, coupon_buy_id, transaction_id, bill_id, amount3, vat3, pos_source, p34, p35, action_id, substring, p38, reduction_perc) VALUES (@member_id, @amount, @created_on, @credit_sequence, @pay_id, @pos_point_id, @item_id, @name, @quantity, @note, @created_by, @revenue, @pay_sequence_no, @revenue_id, @vat1, @extra_info, @owner_id, @p17, @invoice_id, @p19, @p20, @amount1, @amount2, @vat2, @p24, @cal_id, @web_order_id, @coupon_id, @coupon_buy_id, @transaction_id, @bill_id, @amount3, @vat3, @pos_source, @p34, @p35, @action_id, @substring, @p38, @reduction_perc)", "@member_id", member_id, "@amount", amount, "@created_on", created_on, "@credit_sequence", credit_sequence, "@pay_id", pay_id, "@pos_point_id", pos_point_id, "@item_id", item_id, "@name", name, "@quantity", quantity, "@note", note, "@created_by", created_by, "@revenue", revenue, "@pay_sequence_no", pay_sequence_no, "@revenue_id", revenue_id, "@vat1", vat1, "@extra_info", extra_info, "@owner_id", owner_id, "@p17", p17, "@invoice_id", invoice_id, "@p19", p19, "@p20", p20, "@amount1", amount1, "@amount2", amount2, "@vat2", vat2, "@p24", p24, "@cal_id", cal_id, "@web_order_id", web_order_id, "@coupon_id", coupon_id, "@coupon_buy_id", coupon_buy_id, "@transaction_id", transaction_id, "@bill_id", bill_id, "@amount3", amount3, "@vat3", vat3, "@pos_source", pos_source, "@p34", p34, "@p35", p35, "@action_id", action_id, "@substring", substring, "@p38", p38, "@reduction_perc", reduction_perc));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERPOS ([member_id], [amount], [created_on], [credit_sequence], [pay_id], [pos_point_id], [item_id], [name], [quantity], [note], [created_by], [revenue], [pay_sequence_no], [revenue_id], [vat1], [extra_info], [owner_id], [invoice_id], [amount1], [amount2], [vat2], [cal_id], [web_order_id], [coupon_id], [coupon_buy_id], [transaction_id], [bill_id], [amount3], [vat3], [pos_source], [action_id], [substring], [reduction_perc]) VALUES (@member_id, @amount, @created_on, @credit_sequence, @pay_id, @pos_point_id, @item_id, @name, @quantity, @note, @created_by, @revenue, @pay_sequence_no, @revenue_id, @vat1, @extra_info, @owner_id, @invoice_id, @amount1, @amount2, @vat2, @cal_id, @web_order_id, @coupon_id, @coupon_buy_id, @transaction_id, @bill_id, @amount3, @vat3, @pos_source, @action_id, @substring, @reduction_perc)", "@member_id", member_id, "@amount", amount, "@created_on", created_on, "@credit_sequence", credit_sequence, "@pay_id", pay_id, "@pos_point_id", pos_point_id, "@item_id", item_id, "@name", name, "@quantity", quantity, "@note", note, "@created_by", created_by, "@revenue", revenue, "@pay_sequence_no", pay_sequence_no, "@revenue_id", revenue_id, "@vat1", vat1, "@extra_info", extra_info, "@owner_id", owner_id, "@p17", p17, "@invoice_id", invoice_id, "@p19", p19, "@p20", p20, "@amount1", amount1, "@amount2", amount2, "@vat2", vat2, "@p24", p24, "@cal_id", cal_id, "@web_order_id", web_order_id, "@coupon_id", coupon_id, "@coupon_buy_id", coupon_buy_id, "@transaction_id", transaction_id, "@bill_id", bill_id, "@amount3", amount3, "@vat3", vat3, "@pos_source", pos_source, "@p34", p34, "@p35", p35, "@action_id", action_id, "@substring", substring, "@p38", p38, "@reduction_perc", reduction_perc));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int InsertItem(int member_id, decimal amount, global::System.DateTime p2, int credit_sequence_no, int pay_id, int pos_point_id, int p6, string description_with_price_category, int quantity, string note, string created_by, bool p11, string p12, int revenue_id, decimal vat, string p15, int owner_id, string p17, string p18, string p19, string p20, decimal amount2, string p22, string p23, int id, int calendar_id, int web_order, int coupon_id, string p28, string p29, int bill_id, string p31, string p32, string p33, string p34, string set_id) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERPOS (member_id, amount, p2, credit_sequence_no, pay_id, pos_point_id, p6, description_with_price_category, quantity, note, created_by, p11, p12, revenue_id, vat, p15, owner_id, p17, p18, p19, p20, amount2, p22, p23, id, calendar_id, web_order, coupon_id, p28, p29, bill_id, p31, p32, p33, p34, set_id) VALUES (@member_id, @amount, @p2, @credit_sequence_no, @pay_id, @pos_point_id, @p6, @description_with_price_category, @quantity, @note, @created_by, @p11, @p12, @revenue_id, @vat, @p15, @owner_id, @p17, @p18, @p19, @p20, @amount2, @p22, @p23, @id, @calendar_id, @web_order, @coupon_id, @p28, @p29, @bill_id, @p31, @p32, @p33, @p34, @set_id)", "@member_id", member_id, "@amount", amount, "@p2", p2, "@credit_sequence_no", credit_sequence_no, "@pay_id", pay_id, "@pos_point_id", pos_point_id, "@p6", p6, "@description_with_price_category", description_with_price_category, "@quantity", quantity, "@note", note, "@created_by", created_by, "@p11", p11, "@p12", p12, "@revenue_id", revenue_id, "@vat", vat, "@p15", p15, "@owner_id", owner_id, "@p17", p17, "@p18", p18, "@p19", p19, "@p20", p20, "@amount2", amount2, "@p22", p22, "@p23", p23, "@id", id, "@calendar_id", calendar_id, "@web_order", web_order, "@coupon_id", coupon_id, "@p28", p28, "@p29", p29, "@bill_id", bill_id, "@p31", p31, "@p32", p32, "@p33", p33, "@p34", p34, "@set_id", set_id));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERPOS ([member_id], [amount], [credit_sequence_no], [pay_id], [pos_point_id], [description_with_price_category], [quantity], [note], [created_by], [revenue_id], [vat], [owner_id], [amount2], [calendar_id], [web_order], [coupon_id], [bill_id], [set_id]) VALUES (@member_id, @amount, @credit_sequence_no, @pay_id, @pos_point_id, @description_with_price_category, @quantity, @note, @created_by, @revenue_id, @vat, @owner_id, @amount2, @calendar_id, @web_order, @coupon_id, @bill_id, @set_id)", "@member_id", member_id, "@amount", amount, "@p2", p2, "@credit_sequence_no", credit_sequence_no, "@pay_id", pay_id, "@pos_point_id", pos_point_id, "@p6", p6, "@description_with_price_category", description_with_price_category, "@quantity", quantity, "@note", note, "@created_by", created_by, "@p11", p11, "@p12", p12, "@revenue_id", revenue_id, "@vat", vat, "@p15", p15, "@owner_id", owner_id, "@p17", p17, "@p18", p18, "@p19", p19, "@p20", p20, "@amount2", amount2, "@p22", p22, "@p23", p23, "@id", id, "@calendar_id", calendar_id, "@web_order", web_order, "@coupon_id", coupon_id, "@p28", p28, "@p29", p29, "@bill_id", bill_id, "@p31", p31, "@p32", p32, "@p33", p33, "@p34", p34, "@set_id", set_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int InsertItem(int member_id, decimal amount, global::System.DateTime p2, int credit_sequence_no, int pay_id, int p5, int p6, string description_with_price_category, int pos_amount, string note, string created_by, bool p11, string p12, int revenue_id, decimal vat, string p15, int club_id, string p17, string p18, string p19, string p20, decimal amount2, string p22, string p23, int id, int calendar_id, int web_order_id, string p27, string p28, string p29, int bill, string p31, string p32, string p33, string p34, string set_id, string p36) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERPOS (member_id, amount, p2, credit_sequence_no, pay_id, p5, p6, description_with_price_category, pos_amount, note, created_by, p11, p12, revenue_id, vat, p15, club_id, p17, p18, p19, p20, amount2, p22, p23, id, calendar_id, web_order_id, p27, p28, p29, bill, p31, p32, p33, p34, set_id, p36) VALUES (@member_id, @amount, @p2, @credit_sequence_no, @pay_id, @p5, @p6, @description_with_price_category, @pos_amount, @note, @created_by, @p11, @p12, @revenue_id, @vat, @p15, @club_id, @p17, @p18, @p19, @p20, @amount2, @p22, @p23, @id, @calendar_id, @web_order_id, @p27, @p28, @p29, @bill, @p31, @p32, @p33, @p34, @set_id, @p36)", "@member_id", member_id, "@amount", amount, "@p2", p2, "@credit_sequence_no", credit_sequence_no, "@pay_id", pay_id, "@p5", p5, "@p6", p6, "@description_with_price_category", description_with_price_category, "@pos_amount", pos_amount, "@note", note, "@created_by", created_by, "@p11", p11, "@p12", p12, "@revenue_id", revenue_id, "@vat", vat, "@p15", p15, "@club_id", club_id, "@p17", p17, "@p18", p18, "@p19", p19, "@p20", p20, "@amount2", amount2, "@p22", p22, "@p23", p23, "@id", id, "@calendar_id", calendar_id, "@web_order_id", web_order_id, "@p27", p27, "@p28", p28, "@p29", p29, "@bill", bill, "@p31", p31, "@p32", p32, "@p33", p33, "@p34", p34, "@set_id", set_id, "@p36", p36));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERPOS ([member_id], [amount], [credit_sequence_no], [pay_id], [description_with_price_category], [pos_amount], [note], [created_by], [revenue_id], [vat], [club_id], [amount2], [calendar_id], [web_order_id], [bill], [set_id]) VALUES (@member_id, @amount, @credit_sequence_no, @pay_id, @description_with_price_category, @pos_amount, @note, @created_by, @revenue_id, @vat, @club_id, @amount2, @calendar_id, @web_order_id, @bill, @set_id)", "@member_id", member_id, "@amount", amount, "@p2", p2, "@credit_sequence_no", credit_sequence_no, "@pay_id", pay_id, "@p5", p5, "@p6", p6, "@description_with_price_category", description_with_price_category, "@pos_amount", pos_amount, "@note", note, "@created_by", created_by, "@p11", p11, "@p12", p12, "@revenue_id", revenue_id, "@vat", vat, "@p15", p15, "@club_id", club_id, "@p17", p17, "@p18", p18, "@p19", p19, "@p20", p20, "@amount2", amount2, "@p22", p22, "@p23", p23, "@id", id, "@calendar_id", calendar_id, "@web_order_id", web_order_id, "@p27", p27, "@p28", p28, "@p29", p29, "@bill", bill, "@p31", p31, "@p32", p32, "@p33", p33, "@p34", p34, "@set_id", set_id, "@p36", p36));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual object SumAmountByPayId(global::System.DateTime @from, global::System.DateTime to, int pay_method, int owner_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT ISNULL(SUM(amount), 0) FROM Member.STMEMBERPOS WHERE (from = @from) AND (to = @to) AND (pay_method = @pay_method) AND (owner_id = @owner_id)", "@from", @from, "@to", to, "@pay_method", pay_method, "@owner_id", owner_id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT ISNULL(SUM(amount), 0) FROM Member.STMEMBERPOS WHERE ([from] = @from) AND ([to] = @to) AND ([pay_method] = @pay_method) AND ([owner_id] = @owner_id)", "@from", @from, "@to", to, "@pay_method", pay_method, "@owner_id", owner_id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
@@ -470,7 +464,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual object SumAmountNoPayIdNoCredit(global::System.DateTime @from, global::System.DateTime to, int owner_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT ISNULL(SUM(amount), 0) FROM Member.STMEMBERPOS WHERE (from = @from) AND (to = @to) AND (owner_id = @owner_id)", "@from", @from, "@to", to, "@owner_id", owner_id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT ISNULL(SUM(amount), 0) FROM Member.STMEMBERPOS WHERE ([from] = @from) AND ([to] = @to) AND ([owner_id] = @owner_id)", "@from", @from, "@to", to, "@owner_id", owner_id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
@@ -481,26 +475,26 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int DeleteBillId(int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERPOS WHERE (id = @id)", "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERPOS WHERE ([credit_sequence_no] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int DeleteByCalItemId(int item) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERPOS WHERE (item = @item)", "@item", item));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERPOS WHERE ([item_id] = @item)", "@item", item));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByCalId(DLMember.STMEMBERPOSDataTable dataTable, int id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPOS WHERE (cal_id = @id)", "@id", id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPOS WHERE ([cal_id] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERPOSDataTable GetDataByCalId(int id) {
             DLMember.STMEMBERPOSDataTable dataTable = new DLMember.STMEMBERPOSDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPOS WHERE (cal_id = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPOS WHERE ([cal_id] = @id)", "@id", id));
             return dataTable;
         }
 
@@ -508,7 +502,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERPOSDataTable GetDataByMemberId(int member_id, global::System.DateTime @from, global::System.DateTime to) {
             DLMember.STMEMBERPOSDataTable dataTable = new DLMember.STMEMBERPOSDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPOS WHERE (member_id = @member_id) AND (from = @from) AND (to = @to)", "@member_id", member_id, "@from", @from, "@to", to));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPOS WHERE ([member_id] = @member_id) AND ([from] = @from) AND ([to] = @to)", "@member_id", member_id, "@from", @from, "@to", to));
             return dataTable;
         }
 
@@ -516,7 +510,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERPOSDataTable GetDataByOrderId(int id) {
             DLMember.STMEMBERPOSDataTable dataTable = new DLMember.STMEMBERPOSDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPOS WHERE (order_id = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPOS WHERE ([order_id] = @id)", "@id", id));
             return dataTable;
         }
 
@@ -524,14 +518,14 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERPOSDataTable GetDataBySubPaySequence(int id, bool p1, bool p2) {
             DLMember.STMEMBERPOSDataTable dataTable = new DLMember.STMEMBERPOSDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPOS WHERE (id = @id) AND (p1 = @p1) AND (p2 = @p2)", "@id", id, "@p1", p1, "@p2", p2));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPOS WHERE ([credit_sequence_no] = @id)", "@id", id, "@p1", p1, "@p2", p2));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual object GetVats(global::System.DateTime @from, global::System.DateTime to, int owner_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT TOP 1 vats FROM Member.STMEMBERPOS WHERE (from = @from) AND (to = @to) AND (owner_id = @owner_id)", "@from", @from, "@to", to, "@owner_id", owner_id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT TOP 1 vats FROM Member.STMEMBERPOS WHERE ([from] = @from) AND ([to] = @to) AND ([owner_id] = @owner_id)", "@from", @from, "@to", to, "@owner_id", owner_id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
@@ -542,7 +536,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual object SelectVATs(string vats, global::System.DateTime @from, global::System.DateTime to, int owner_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT TOP 1 sequence_no FROM Member.STMEMBERPOS WHERE (vats = @vats) AND (from = @from) AND (to = @to) AND (owner_id = @owner_id)", "@vats", vats, "@from", @from, "@to", to, "@owner_id", owner_id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT TOP 1 credit_sequence_no FROM Member.STMEMBERPOS WHERE ([vats] = @vats) AND ([from] = @from) AND ([to] = @to) AND ([owner_id] = @owner_id)", "@vats", vats, "@from", @from, "@to", to, "@owner_id", owner_id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
@@ -553,13 +547,13 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int SetInvoiced(string ispay_id_null, int invoice_id, int pos_sequence_id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERPOS SET ispay_id_null = @ispay_id_null, invoice_id = @invoice_id WHERE (pos_sequence_id = @pos_sequence_id)", "@ispay_id_null", ispay_id_null, "@invoice_id", invoice_id, "@pos_sequence_id", pos_sequence_id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERPOS SET [ispay_id_null] = @ispay_id_null, [invoice_id] = @invoice_id WHERE ([pos_sequence_id] = @pos_sequence_id)", "@ispay_id_null", ispay_id_null, "@invoice_id", invoice_id, "@pos_sequence_id", pos_sequence_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual object SumAmountByPayIdRevenueIdNoCredit(global::System.DateTime @from, global::System.DateTime to, int p2, int revenue_id, int owner_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT ISNULL(SUM(amount), 0) FROM Member.STMEMBERPOS WHERE (from = @from) AND (to = @to) AND (p2 = @p2) AND (revenue_id = @revenue_id) AND (owner_id = @owner_id)", "@from", @from, "@to", to, "@p2", p2, "@revenue_id", revenue_id, "@owner_id", owner_id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT ISNULL(SUM(amount), 0) FROM Member.STMEMBERPOS WHERE ([from] = @from) AND ([to] = @to) AND ([revenue_id] = @revenue_id) AND ([owner_id] = @owner_id)", "@from", @from, "@to", to, "@p2", p2, "@revenue_id", revenue_id, "@owner_id", owner_id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
@@ -570,7 +564,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual object SumAmountByRevenueIdCredit(global::System.DateTime @from, global::System.DateTime to, int revenue_id, int owner_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT ISNULL(SUM(amount), 0) FROM Member.STMEMBERPOS WHERE (from = @from) AND (to = @to) AND (revenue_id = @revenue_id) AND (owner_id = @owner_id)", "@from", @from, "@to", to, "@revenue_id", revenue_id, "@owner_id", owner_id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT ISNULL(SUM(amount), 0) FROM Member.STMEMBERPOS WHERE ([from] = @from) AND ([to] = @to) AND ([revenue_id] = @revenue_id) AND ([owner_id] = @owner_id)", "@from", @from, "@to", to, "@revenue_id", revenue_id, "@owner_id", owner_id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
@@ -581,7 +575,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual object SumAmountByVATRevenueId(global::System.DateTime @from, global::System.DateTime to, decimal vat, int revenue_id, int owner_id, string p5) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT ISNULL(SUM(amount), 0) FROM Member.STMEMBERPOS WHERE (from = @from) AND (to = @to) AND (vat = @vat) AND (revenue_id = @revenue_id) AND (owner_id = @owner_id) AND (p5 = @p5)", "@from", @from, "@to", to, "@vat", vat, "@revenue_id", revenue_id, "@owner_id", owner_id, "@p5", p5), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT ISNULL(SUM(amount), 0) FROM Member.STMEMBERPOS WHERE ([from] = @from) AND ([to] = @to) AND ([vat] = @vat) AND ([revenue_id] = @revenue_id) AND ([owner_id] = @owner_id)", "@from", @from, "@to", to, "@vat", vat, "@revenue_id", revenue_id, "@owner_id", owner_id, "@p5", p5), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
@@ -592,7 +586,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual object SumAmountPaidWithCredit(global::System.DateTime @from, global::System.DateTime to, int owner_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT ISNULL(SUM(amount), 0) FROM Member.STMEMBERPOS WHERE (from = @from) AND (to = @to) AND (owner_id = @owner_id)", "@from", @from, "@to", to, "@owner_id", owner_id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT ISNULL(SUM(amount), 0) FROM Member.STMEMBERPOS WHERE ([from] = @from) AND ([to] = @to) AND ([owner_id] = @owner_id)", "@from", @from, "@to", to, "@owner_id", owner_id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
@@ -603,7 +597,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual object SumExVATByPayId(global::System.DateTime @from, global::System.DateTime to, int owner_id, int p3) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT ISNULL(SUM(amount), 0) FROM Member.STMEMBERPOS WHERE (from = @from) AND (to = @to) AND (owner_id = @owner_id) AND (p3 = @p3)", "@from", @from, "@to", to, "@owner_id", owner_id, "@p3", p3), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT ISNULL(SUM(amount), 0) FROM Member.STMEMBERPOS WHERE ([from] = @from) AND ([to] = @to) AND ([owner_id] = @owner_id)", "@from", @from, "@to", to, "@owner_id", owner_id, "@p3", p3), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
@@ -614,7 +608,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual object SumExVatCredit(global::System.DateTime @from, global::System.DateTime to, int owner_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT ISNULL(SUM(amount), 0) FROM Member.STMEMBERPOS WHERE (from = @from) AND (to = @to) AND (owner_id = @owner_id)", "@from", @from, "@to", to, "@owner_id", owner_id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT ISNULL(SUM(amount), 0) FROM Member.STMEMBERPOS WHERE ([from] = @from) AND ([to] = @to) AND ([owner_id] = @owner_id)", "@from", @from, "@to", to, "@owner_id", owner_id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;

@@ -255,7 +255,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Fill30days(DLMember.STMEMBERSETAnalyticsDataTable dataTable, int owner_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSETAnalytics WHERE (owner_id = @owner_id)", "@owner_id", owner_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSETAnalytics WHERE ([owner_id] = @owner_id)", "@owner_id", owner_id));
         }
 
     }

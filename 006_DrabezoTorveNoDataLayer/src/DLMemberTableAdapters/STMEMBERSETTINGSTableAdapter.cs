@@ -264,21 +264,21 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Delete(int member_id, int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERSETTINGS WHERE (member_id = @member_id) AND (id = @id)", "@member_id", member_id, "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERSETTINGS WHERE ([member_id] = @member_id) AND ([member_id] = @id)", "@member_id", member_id, "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERSETTINGSDataTable GetDataByMemberId(int member_id) {
             DLMember.STMEMBERSETTINGSDataTable dataTable = new DLMember.STMEMBERSETTINGSDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSETTINGS WHERE (member_id = @member_id)", "@member_id", member_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSETTINGS WHERE ([member_id] = @member_id)", "@member_id", member_id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int member_id, int type_id, string setting, bool p3, bool p4, global::System.DateTime p5, string created_by) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERSETTINGS (member_id, type_id, setting, p3, p4, p5, created_by) VALUES (@member_id, @type_id, @setting, @p3, @p4, @p5, @created_by)", "@member_id", member_id, "@type_id", type_id, "@setting", setting, "@p3", p3, "@p4", p4, "@p5", p5, "@created_by", created_by));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERSETTINGS ([member_id], [type_id], [setting], [created_by]) VALUES (@member_id, @type_id, @setting, @created_by)", "@member_id", member_id, "@type_id", type_id, "@setting", setting, "@p3", p3, "@p4", p4, "@p5", p5, "@created_by", created_by));
         }
 
     }

@@ -199,13 +199,10 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             tableMapping.ColumnMappings.Add("checkin_reservation_minutes_before", "checkin_reservation_minutes_before");
             tableMapping.ColumnMappings.Add("checkin_reservation_minutes_after", "checkin_reservation_minutes_after");
             tableMapping.ColumnMappings.Add("calendar_group_id", "calendar_group_id");
-            tableMapping.ColumnMappings.Add("points_to_be_substracted", "points_to_be_substracted");
             tableMapping.ColumnMappings.Add("add_hours", "add_hours");
             tableMapping.ColumnMappings.Add("bar_club_id", "bar_club_id");
             tableMapping.ColumnMappings.Add("until", "until");
-            tableMapping.ColumnMappings.Add("calendar_group", "calendar_group");
             tableMapping.ColumnMappings.Add("print_ticket", "print_ticket");
-            tableMapping.ColumnMappings.Add("member", "member");
             tableMapping.ColumnMappings.Add("from", "from");
             tableMapping.ColumnMappings.Add("to", "to");
             tableMapping.ColumnMappings.Add("group", "group");
@@ -231,7 +228,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_set_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "set_sequence_no", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STMEMBERSET (booked_on, member_id, name, quantity, cal_id, cancelled, present, start_date, stop_date, cal_description, log_type, cancelled_on, cost, ticket_printed, amount_charged, refunded, points, visits_used, pay_sequence, room_id, cal_emp_id, web_order_id, created_by, reminder_sent, confirmation, cal_group_id, spot, booking_status, popup_answer, popup_id, invoice_id, pay_order_url, amount, note, amount_refunded, cancel_reason_id, cancel_reason, street, city, zip, birthday, telephone_nbr, mobile_nbr, email_address, info_1, info_2, info_3, info_4, info_5, info_6, info_7, info_8, info_9, info_10, info_11, info_12, info_13, info_14, info_15, info_16, info_17, info_18, info_19, info_20, info_21, info_22, info_23, info_24, info_25, info_26, info_27, info_28, info_29, info_30, sale_id, set_price_id, booking_group_id, checkin_reservation_minutes_before, checkin_reservation_minutes_after, calendar_group_id, points_to_be_substracted, add_hours, bar_club_id, until, calendar_group, print_ticket, member, from, to, group, from_date, to_date, date, full_name, type, move_visits_used, order_id, message, amount2, calendar_item, manual, subscription_sequence, full_name2, activity_price) VALUES (@booked_on, @member_id, @name, @quantity, @cal_id, @cancelled, @present, @start_date, @stop_date, @cal_description, @log_type, @cancelled_on, @cost, @ticket_printed, @amount_charged, @refunded, @points, @visits_used, @pay_sequence, @room_id, @cal_emp_id, @web_order_id, @created_by, @reminder_sent, @confirmation, @cal_group_id, @spot, @booking_status, @popup_answer, @popup_id, @invoice_id, @pay_order_url, @amount, @note, @amount_refunded, @cancel_reason_id, @cancel_reason, @street, @city, @zip, @birthday, @telephone_nbr, @mobile_nbr, @email_address, @info_1, @info_2, @info_3, @info_4, @info_5, @info_6, @info_7, @info_8, @info_9, @info_10, @info_11, @info_12, @info_13, @info_14, @info_15, @info_16, @info_17, @info_18, @info_19, @info_20, @info_21, @info_22, @info_23, @info_24, @info_25, @info_26, @info_27, @info_28, @info_29, @info_30, @sale_id, @set_price_id, @booking_group_id, @checkin_reservation_minutes_before, @checkin_reservation_minutes_after, @calendar_group_id, @points_to_be_substracted, @add_hours, @bar_club_id, @until, @calendar_group, @print_ticket, @member, @from, @to, @group, @from_date, @to_date, @date, @full_name, @type, @move_visits_used, @order_id, @message, @amount2, @calendar_item, @manual, @subscription_sequence, @full_name2, @activity_price); SELECT * FROM Member.STMEMBERSET WHERE (set_sequence_no = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STMEMBERSET (booked_on, member_id, name, quantity, cal_id, cancelled, present, start_date, stop_date, cal_description, log_type, cancelled_on, cost, ticket_printed, amount_charged, refunded, points, visits_used, pay_sequence, room_id, cal_emp_id, web_order_id, created_by, reminder_sent, confirmation, cal_group_id, spot, booking_status, popup_answer, popup_id, invoice_id, pay_order_url, amount, note, amount_refunded, cancel_reason_id, cancel_reason, street, city, zip, birthday, telephone_nbr, mobile_nbr, email_address, info_1, info_2, info_3, info_4, info_5, info_6, info_7, info_8, info_9, info_10, info_11, info_12, info_13, info_14, info_15, info_16, info_17, info_18, info_19, info_20, info_21, info_22, info_23, info_24, info_25, info_26, info_27, info_28, info_29, info_30, sale_id, set_price_id, booking_group_id, checkin_reservation_minutes_before, checkin_reservation_minutes_after, calendar_group_id, add_hours, bar_club_id, until, print_ticket, from, to, group, from_date, to_date, date, full_name, type, move_visits_used, order_id, message, amount2, calendar_item, manual, subscription_sequence, full_name2, activity_price) VALUES (@booked_on, @member_id, @name, @quantity, @cal_id, @cancelled, @present, @start_date, @stop_date, @cal_description, @log_type, @cancelled_on, @cost, @ticket_printed, @amount_charged, @refunded, @points, @visits_used, @pay_sequence, @room_id, @cal_emp_id, @web_order_id, @created_by, @reminder_sent, @confirmation, @cal_group_id, @spot, @booking_status, @popup_answer, @popup_id, @invoice_id, @pay_order_url, @amount, @note, @amount_refunded, @cancel_reason_id, @cancel_reason, @street, @city, @zip, @birthday, @telephone_nbr, @mobile_nbr, @email_address, @info_1, @info_2, @info_3, @info_4, @info_5, @info_6, @info_7, @info_8, @info_9, @info_10, @info_11, @info_12, @info_13, @info_14, @info_15, @info_16, @info_17, @info_18, @info_19, @info_20, @info_21, @info_22, @info_23, @info_24, @info_25, @info_26, @info_27, @info_28, @info_29, @info_30, @sale_id, @set_price_id, @booking_group_id, @checkin_reservation_minutes_before, @checkin_reservation_minutes_after, @calendar_group_id, @add_hours, @bar_club_id, @until, @print_ticket, @from, @to, @group, @from_date, @to_date, @date, @full_name, @type, @move_visits_used, @order_id, @message, @amount2, @calendar_item, @manual, @subscription_sequence, @full_name2, @activity_price); SELECT * FROM Member.STMEMBERSET WHERE (set_sequence_no = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@booked_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "booked_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -313,13 +310,10 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@checkin_reservation_minutes_before", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "checkin_reservation_minutes_before", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@checkin_reservation_minutes_after", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "checkin_reservation_minutes_after", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@calendar_group_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "calendar_group_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@points_to_be_substracted", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "points_to_be_substracted", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@add_hours", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "add_hours", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@bar_club_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "bar_club_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@until", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "until", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@calendar_group", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "calendar_group", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@print_ticket", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "print_ticket", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@from", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "from", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@to", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "to", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@group", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "group", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -339,7 +333,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@activity_price", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "activity_price", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STMEMBERSET SET booked_on = @booked_on, member_id = @member_id, name = @name, quantity = @quantity, cal_id = @cal_id, cancelled = @cancelled, present = @present, start_date = @start_date, stop_date = @stop_date, cal_description = @cal_description, log_type = @log_type, cancelled_on = @cancelled_on, cost = @cost, ticket_printed = @ticket_printed, amount_charged = @amount_charged, refunded = @refunded, points = @points, visits_used = @visits_used, pay_sequence = @pay_sequence, room_id = @room_id, cal_emp_id = @cal_emp_id, web_order_id = @web_order_id, created_by = @created_by, reminder_sent = @reminder_sent, confirmation = @confirmation, cal_group_id = @cal_group_id, spot = @spot, booking_status = @booking_status, popup_answer = @popup_answer, popup_id = @popup_id, invoice_id = @invoice_id, pay_order_url = @pay_order_url, amount = @amount, note = @note, amount_refunded = @amount_refunded, cancel_reason_id = @cancel_reason_id, cancel_reason = @cancel_reason, street = @street, city = @city, zip = @zip, birthday = @birthday, telephone_nbr = @telephone_nbr, mobile_nbr = @mobile_nbr, email_address = @email_address, info_1 = @info_1, info_2 = @info_2, info_3 = @info_3, info_4 = @info_4, info_5 = @info_5, info_6 = @info_6, info_7 = @info_7, info_8 = @info_8, info_9 = @info_9, info_10 = @info_10, info_11 = @info_11, info_12 = @info_12, info_13 = @info_13, info_14 = @info_14, info_15 = @info_15, info_16 = @info_16, info_17 = @info_17, info_18 = @info_18, info_19 = @info_19, info_20 = @info_20, info_21 = @info_21, info_22 = @info_22, info_23 = @info_23, info_24 = @info_24, info_25 = @info_25, info_26 = @info_26, info_27 = @info_27, info_28 = @info_28, info_29 = @info_29, info_30 = @info_30, sale_id = @sale_id, set_price_id = @set_price_id, booking_group_id = @booking_group_id, checkin_reservation_minutes_before = @checkin_reservation_minutes_before, checkin_reservation_minutes_after = @checkin_reservation_minutes_after, calendar_group_id = @calendar_group_id, points_to_be_substracted = @points_to_be_substracted, add_hours = @add_hours, bar_club_id = @bar_club_id, until = @until, calendar_group = @calendar_group, print_ticket = @print_ticket, member = @member, from = @from, to = @to, group = @group, from_date = @from_date, to_date = @to_date, date = @date, full_name = @full_name, type = @type, move_visits_used = @move_visits_used, order_id = @order_id, message = @message, amount2 = @amount2, calendar_item = @calendar_item, manual = @manual, subscription_sequence = @subscription_sequence, full_name2 = @full_name2, activity_price = @activity_price WHERE (set_sequence_no = @Original_set_sequence_no)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STMEMBERSET SET booked_on = @booked_on, member_id = @member_id, name = @name, quantity = @quantity, cal_id = @cal_id, cancelled = @cancelled, present = @present, start_date = @start_date, stop_date = @stop_date, cal_description = @cal_description, log_type = @log_type, cancelled_on = @cancelled_on, cost = @cost, ticket_printed = @ticket_printed, amount_charged = @amount_charged, refunded = @refunded, points = @points, visits_used = @visits_used, pay_sequence = @pay_sequence, room_id = @room_id, cal_emp_id = @cal_emp_id, web_order_id = @web_order_id, created_by = @created_by, reminder_sent = @reminder_sent, confirmation = @confirmation, cal_group_id = @cal_group_id, spot = @spot, booking_status = @booking_status, popup_answer = @popup_answer, popup_id = @popup_id, invoice_id = @invoice_id, pay_order_url = @pay_order_url, amount = @amount, note = @note, amount_refunded = @amount_refunded, cancel_reason_id = @cancel_reason_id, cancel_reason = @cancel_reason, street = @street, city = @city, zip = @zip, birthday = @birthday, telephone_nbr = @telephone_nbr, mobile_nbr = @mobile_nbr, email_address = @email_address, info_1 = @info_1, info_2 = @info_2, info_3 = @info_3, info_4 = @info_4, info_5 = @info_5, info_6 = @info_6, info_7 = @info_7, info_8 = @info_8, info_9 = @info_9, info_10 = @info_10, info_11 = @info_11, info_12 = @info_12, info_13 = @info_13, info_14 = @info_14, info_15 = @info_15, info_16 = @info_16, info_17 = @info_17, info_18 = @info_18, info_19 = @info_19, info_20 = @info_20, info_21 = @info_21, info_22 = @info_22, info_23 = @info_23, info_24 = @info_24, info_25 = @info_25, info_26 = @info_26, info_27 = @info_27, info_28 = @info_28, info_29 = @info_29, info_30 = @info_30, sale_id = @sale_id, set_price_id = @set_price_id, booking_group_id = @booking_group_id, checkin_reservation_minutes_before = @checkin_reservation_minutes_before, checkin_reservation_minutes_after = @checkin_reservation_minutes_after, calendar_group_id = @calendar_group_id, add_hours = @add_hours, bar_club_id = @bar_club_id, until = @until, print_ticket = @print_ticket, from = @from, to = @to, group = @group, from_date = @from_date, to_date = @to_date, date = @date, full_name = @full_name, type = @type, move_visits_used = @move_visits_used, order_id = @order_id, message = @message, amount2 = @amount2, calendar_item = @calendar_item, manual = @manual, subscription_sequence = @subscription_sequence, full_name2 = @full_name2, activity_price = @activity_price WHERE (set_sequence_no = @Original_set_sequence_no)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@booked_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "booked_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -421,13 +415,10 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@checkin_reservation_minutes_before", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "checkin_reservation_minutes_before", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@checkin_reservation_minutes_after", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "checkin_reservation_minutes_after", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@calendar_group_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "calendar_group_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@points_to_be_substracted", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "points_to_be_substracted", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@add_hours", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "add_hours", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@bar_club_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "bar_club_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@until", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "until", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@calendar_group", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "calendar_group", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@print_ticket", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "print_ticket", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@from", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "from", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@to", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "to", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@group", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "group", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -561,13 +552,13 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int CancelReservation(bool cancelled, global::System.DateTime cancelled_on, decimal amount_charged, global::System.DateTime p3, decimal new_amount_refunded, int cancel_reason_id, string empty, int id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERSET SET cancelled = @cancelled, cancelled_on = @cancelled_on, amount_charged = @amount_charged, p3 = @p3, new_amount_refunded = @new_amount_refunded, cancel_reason_id = @cancel_reason_id, empty = @empty WHERE (id = @id)", "@cancelled", cancelled, "@cancelled_on", cancelled_on, "@amount_charged", amount_charged, "@p3", p3, "@new_amount_refunded", new_amount_refunded, "@cancel_reason_id", cancel_reason_id, "@empty", empty, "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERSET SET [cancelled] = @cancelled, [cancelled_on] = @cancelled_on, [amount_charged] = @amount_charged, [cancel_reason_id] = @cancel_reason_id WHERE ([set_sequence_no] = @id)", "@cancelled", cancelled, "@cancelled_on", cancelled_on, "@amount_charged", amount_charged, "@p3", p3, "@new_amount_refunded", new_amount_refunded, "@cancel_reason_id", cancel_reason_id, "@empty", empty, "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual object CheckIn(int id, global::System.DateTime p1, int checkin_reservation_minutes_before, int checkin_reservation_minutes_after) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Member.STMEMBERSET WHERE (id = @id) AND (p1 = @p1) AND (checkin_reservation_minutes_before = @checkin_reservation_minutes_before) AND (checkin_reservation_minutes_after = @checkin_reservation_minutes_after)", "@id", id, "@p1", p1, "@checkin_reservation_minutes_before", checkin_reservation_minutes_before, "@checkin_reservation_minutes_after", checkin_reservation_minutes_after), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Member.STMEMBERSET WHERE ([set_sequence_no] = @id) AND ([checkin_reservation_minutes_before] = @checkin_reservation_minutes_before) AND ([checkin_reservation_minutes_after] = @checkin_reservation_minutes_after)", "@id", id, "@p1", p1, "@checkin_reservation_minutes_before", checkin_reservation_minutes_before, "@checkin_reservation_minutes_after", checkin_reservation_minutes_after), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
@@ -578,7 +569,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int CountReservations(string p0) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Member.STMEMBERSET WHERE (p0 = @p0)", "@p0", p0), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Member.STMEMBERSET", "@p0", p0), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return default(int);
@@ -589,26 +580,26 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByMemberIdAll(DLMember.STMEMBERSETDataTable dataTable, int member_id, int calendar_group_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE (member_id = @member_id) AND (calendar_group_id = @calendar_group_id)", "@member_id", member_id, "@calendar_group_id", calendar_group_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE ([member_id] = @member_id) AND ([calendar_group_id] = @calendar_group_id)", "@member_id", member_id, "@calendar_group_id", calendar_group_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByPointsToBeSubstracted(DLMember.STMEMBERSETDataTable dataTable, global::System.DateTime p1) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE (points_to_be_substracted = @p1)", "@p1", p1));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE ([points] = @p1)", "@p1", p1));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByReservationsForPoints(DLMember.STMEMBERSETDataTable dataTable, int id, global::System.DateTime p2, int checkin_reservation_minutes_before, int checkin_reservation_minutes_after) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE (id = @id) AND (p2 = @p2) AND (checkin_reservation_minutes_before = @checkin_reservation_minutes_before) AND (checkin_reservation_minutes_after = @checkin_reservation_minutes_after)", "@id", id, "@p2", p2, "@checkin_reservation_minutes_before", checkin_reservation_minutes_before, "@checkin_reservation_minutes_after", checkin_reservation_minutes_after));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE ([set_sequence_no] = @id) AND ([checkin_reservation_minutes_before] = @checkin_reservation_minutes_before) AND ([checkin_reservation_minutes_after] = @checkin_reservation_minutes_after)", "@id", id, "@p2", p2, "@checkin_reservation_minutes_before", checkin_reservation_minutes_before, "@checkin_reservation_minutes_after", checkin_reservation_minutes_after));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERSETDataTable GetDataByBartenderReservations(global::System.DateTime add_hours, int bar_club_id) {
             DLMember.STMEMBERSETDataTable dataTable = new DLMember.STMEMBERSETDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE (add_hours = @add_hours) AND (bar_club_id = @bar_club_id)", "@add_hours", add_hours, "@bar_club_id", bar_club_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE ([add_hours] = @add_hours) AND ([bar_club_id] = @bar_club_id)", "@add_hours", add_hours, "@bar_club_id", bar_club_id));
             return dataTable;
         }
 
@@ -616,7 +607,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERSETDataTable GetDataById(int id) {
             DLMember.STMEMBERSETDataTable dataTable = new DLMember.STMEMBERSETDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE (set_sequence_no = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE ([set_sequence_no] = @id)", "@id", id));
             return dataTable;
         }
 
@@ -624,32 +615,32 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERSETDataTable GetDataByMemberIdCalGroupId(global::System.DateTime start_date, global::System.DateTime until, int member_id, int calendar_group) {
             DLMember.STMEMBERSETDataTable dataTable = new DLMember.STMEMBERSETDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE (start_date = @start_date) AND (until = @until) AND (member_id = @member_id) AND (calendar_group = @calendar_group)", "@start_date", start_date, "@until", until, "@member_id", member_id, "@calendar_group", calendar_group));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE ([start_date] = @start_date) AND ([until] = @until) AND ([member_id] = @member_id) AND ([calendar_group_id] = @calendar_group)", "@start_date", start_date, "@until", until, "@member_id", member_id, "@calendar_group", calendar_group));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int PrintTicket(int id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERSET SET print_ticket = print_ticket WHERE (id = @id)", "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERSET SET print_ticket = print_ticket WHERE ([set_sequence_no] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int SetInvoiced(int invoice_id, int id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERSET SET invoice_id = @invoice_id WHERE (id = @id)", "@invoice_id", invoice_id, "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERSET SET [invoice_id] = @invoice_id WHERE ([set_sequence_no] = @id)", "@invoice_id", invoice_id, "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int SetPresent(bool present, int id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERSET SET present = @present WHERE (id = @id)", "@present", present, "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERSET SET [present] = @present WHERE ([set_sequence_no] = @id)", "@present", present, "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual object SumReservations(string member, int id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT ISNULL(SUM(amount), 0) FROM Member.STMEMBERSET WHERE (member = @member) AND (id = @id)", "@member", member, "@id", id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT ISNULL(SUM(amount), 0) FROM Member.STMEMBERSET WHERE ([member_id] = @member) AND ([set_sequence_no] = @id)", "@member", member, "@id", id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
@@ -660,32 +651,32 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int UpdateAmount(decimal amount, int id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERSET SET amount = @amount WHERE (id = @id)", "@amount", amount, "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERSET SET [amount] = @amount WHERE ([set_sequence_no] = @id)", "@amount", amount, "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int UpdateMemberId(int member_id, string empty, int quantity, bool present, decimal amount_charged, global::System.DateTime refunded, string empty2, string empty3, int id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERSET SET member_id = @member_id, empty = @empty, quantity = @quantity, present = @present, amount_charged = @amount_charged, refunded = @refunded, empty2 = @empty2, empty3 = @empty3 WHERE (id = @id)", "@member_id", member_id, "@empty", empty, "@quantity", quantity, "@present", present, "@amount_charged", amount_charged, "@refunded", refunded, "@empty2", empty2, "@empty3", empty3, "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERSET SET [member_id] = @member_id, [quantity] = @quantity, [present] = @present, [amount_charged] = @amount_charged, [refunded] = @refunded WHERE ([set_sequence_no] = @id)", "@member_id", member_id, "@empty", empty, "@quantity", quantity, "@present", present, "@amount_charged", amount_charged, "@refunded", refunded, "@empty2", empty2, "@empty3", empty3, "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByCalId(DLMember.STMEMBERSETDataTable dataTable, int calendar_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE (cal_id = @calendar_id)", "@calendar_id", calendar_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE ([cal_id] = @calendar_id)", "@calendar_id", calendar_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByStartCalGroup(DLMember.STMEMBERSETDataTable dataTable, global::System.DateTime @from, global::System.DateTime to, int @group) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE (from = @from) AND (to = @to) AND (group = @group)", "@from", @from, "@to", to, "@group", @group));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE ([from] = @from) AND ([to] = @to) AND ([group] = @group)", "@from", @from, "@to", to, "@group", @group));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERSETDataTable GetDataByMemberIdBetween(global::System.DateTime from_date, global::System.DateTime to_date, int member_id) {
             DLMember.STMEMBERSETDataTable dataTable = new DLMember.STMEMBERSETDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE (from_date = @from_date) AND (to_date = @to_date) AND (member_id = @member_id)", "@from_date", from_date, "@to_date", to_date, "@member_id", member_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE ([from_date] = @from_date) AND ([to_date] = @to_date) AND ([member_id] = @member_id)", "@from_date", from_date, "@to_date", to_date, "@member_id", member_id));
             return dataTable;
         }
 
@@ -693,27 +684,27 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERSETDataTable GetDataMemberId(global::System.DateTime date, int member_id) {
             DLMember.STMEMBERSETDataTable dataTable = new DLMember.STMEMBERSETDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE (date = @date) AND (member_id = @member_id)", "@date", date, "@member_id", member_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE ([date] = @date) AND ([member_id] = @member_id)", "@date", date, "@member_id", member_id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int InsertReservation(global::System.DateTime p0, int member_id, string full_name, int quantity, int cal_id, int type, bool present, decimal amount, string p8, string p9, int move_visits_used, int pay_sequence, int order_id, string created_by, string message, string popup_answer, int popup_id, decimal amount2, string note, int set_price_id, global::System.Guid booking_group_id) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERSET (p0, member_id, full_name, quantity, cal_id, type, present, amount, p8, p9, move_visits_used, pay_sequence, order_id, created_by, message, popup_answer, popup_id, amount2, note, set_price_id, booking_group_id) VALUES (@p0, @member_id, @full_name, @quantity, @cal_id, @type, @present, @amount, @p8, @p9, @move_visits_used, @pay_sequence, @order_id, @created_by, @message, @popup_answer, @popup_id, @amount2, @note, @set_price_id, @booking_group_id)", "@p0", p0, "@member_id", member_id, "@full_name", full_name, "@quantity", quantity, "@cal_id", cal_id, "@type", type, "@present", present, "@amount", amount, "@p8", p8, "@p9", p9, "@move_visits_used", move_visits_used, "@pay_sequence", pay_sequence, "@order_id", order_id, "@created_by", created_by, "@message", message, "@popup_answer", popup_answer, "@popup_id", popup_id, "@amount2", amount2, "@note", note, "@set_price_id", set_price_id, "@booking_group_id", booking_group_id));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERSET ([member_id], [full_name], [quantity], [cal_id], [type], [present], [amount], [move_visits_used], [pay_sequence], [order_id], [created_by], [message], [popup_answer], [popup_id], [amount2], [note], [set_price_id], [booking_group_id]) VALUES (@member_id, @full_name, @quantity, @cal_id, @type, @present, @amount, @move_visits_used, @pay_sequence, @order_id, @created_by, @message, @popup_answer, @popup_id, @amount2, @note, @set_price_id, @booking_group_id)", "@p0", p0, "@member_id", member_id, "@full_name", full_name, "@quantity", quantity, "@cal_id", cal_id, "@type", type, "@present", present, "@amount", amount, "@p8", p8, "@p9", p9, "@move_visits_used", move_visits_used, "@pay_sequence", pay_sequence, "@order_id", order_id, "@created_by", created_by, "@message", message, "@popup_answer", popup_answer, "@popup_id", popup_id, "@amount2", amount2, "@note", note, "@set_price_id", set_price_id, "@booking_group_id", booking_group_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int InsertReservation(global::System.DateTime p0, int member_id, string full_name, int quantity, int calendar_item, int manual, bool present, decimal amount, string p8, string p9, int visits_used, int subscription_sequence, string p12, string full_name2, string message, string popup_answer, int popup_id, decimal amount2, string note, int activity_price) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERSET (p0, member_id, full_name, quantity, calendar_item, manual, present, amount, p8, p9, visits_used, subscription_sequence, p12, full_name2, message, popup_answer, popup_id, amount2, note, activity_price) VALUES (@p0, @member_id, @full_name, @quantity, @calendar_item, @manual, @present, @amount, @p8, @p9, @visits_used, @subscription_sequence, @p12, @full_name2, @message, @popup_answer, @popup_id, @amount2, @note, @activity_price)", "@p0", p0, "@member_id", member_id, "@full_name", full_name, "@quantity", quantity, "@calendar_item", calendar_item, "@manual", manual, "@present", present, "@amount", amount, "@p8", p8, "@p9", p9, "@visits_used", visits_used, "@subscription_sequence", subscription_sequence, "@p12", p12, "@full_name2", full_name2, "@message", message, "@popup_answer", popup_answer, "@popup_id", popup_id, "@amount2", amount2, "@note", note, "@activity_price", activity_price));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERSET ([member_id], [full_name], [quantity], [calendar_item], [manual], [present], [amount], [visits_used], [subscription_sequence], [full_name2], [message], [popup_answer], [popup_id], [amount2], [note], [activity_price]) VALUES (@member_id, @full_name, @quantity, @calendar_item, @manual, @present, @amount, @visits_used, @subscription_sequence, @full_name2, @message, @popup_answer, @popup_id, @amount2, @note, @activity_price)", "@p0", p0, "@member_id", member_id, "@full_name", full_name, "@quantity", quantity, "@calendar_item", calendar_item, "@manual", manual, "@present", present, "@amount", amount, "@p8", p8, "@p9", p9, "@visits_used", visits_used, "@subscription_sequence", subscription_sequence, "@p12", p12, "@full_name2", full_name2, "@message", message, "@popup_answer", popup_answer, "@popup_id", popup_id, "@amount2", amount2, "@note", note, "@activity_price", activity_price));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERSETDataTable GetDataByCalId(int calendar_id) {
             DLMember.STMEMBERSETDataTable dataTable = new DLMember.STMEMBERSETDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE (cal_id = @calendar_id)", "@calendar_id", calendar_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE ([cal_id] = @calendar_id)", "@calendar_id", calendar_id));
             return dataTable;
         }
 
@@ -721,7 +712,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERSETDataTable GetDataByStartCalGroup(global::System.DateTime from_date, global::System.DateTime to_date, int calendar_group_id) {
             DLMember.STMEMBERSETDataTable dataTable = new DLMember.STMEMBERSETDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE (from_date = @from_date) AND (to_date = @to_date) AND (calendar_group_id = @calendar_group_id)", "@from_date", from_date, "@to_date", to_date, "@calendar_group_id", calendar_group_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE ([from_date] = @from_date) AND ([to_date] = @to_date) AND ([calendar_group_id] = @calendar_group_id)", "@from_date", from_date, "@to_date", to_date, "@calendar_group_id", calendar_group_id));
             return dataTable;
         }
 

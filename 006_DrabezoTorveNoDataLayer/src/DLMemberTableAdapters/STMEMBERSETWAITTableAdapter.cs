@@ -294,7 +294,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int CountByCalId(int id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Member.STMEMBERSETWAIT WHERE (cal_id = @id)", "@id", id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Member.STMEMBERSETWAIT WHERE ([cal_id] = @id)", "@id", id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return default(int);
@@ -305,32 +305,32 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByCalId(DLMember.STMEMBERSETWAITDataTable dataTable, int calendar_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSETWAIT WHERE (cal_id = @calendar_id)", "@calendar_id", calendar_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSETWAIT WHERE ([cal_id] = @calendar_id)", "@calendar_id", calendar_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByMemberId(DLMember.STMEMBERSETWAITDataTable dataTable, int member_id, global::System.DateTime date) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSETWAIT WHERE (member_id = @member_id) AND (date = @date)", "@member_id", member_id, "@date", date));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSETWAIT WHERE ([member_id] = @member_id) AND ([date] = @date)", "@member_id", member_id, "@date", date));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int InsertSet(string p0, int member_id, string fullname, int p3, int member_id2, int type, string popup_answer, int popup_id) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERSETWAIT (p0, member_id, fullname, p3, member_id2, type, popup_answer, popup_id) VALUES (@p0, @member_id, @fullname, @p3, @member_id2, @type, @popup_answer, @popup_id)", "@p0", p0, "@member_id", member_id, "@fullname", fullname, "@p3", p3, "@member_id2", member_id2, "@type", type, "@popup_answer", popup_answer, "@popup_id", popup_id));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERSETWAIT ([member_id], [fullname], [member_id2], [type], [popup_answer], [popup_id]) VALUES (@member_id, @fullname, @member_id2, @type, @popup_answer, @popup_id)", "@p0", p0, "@member_id", member_id, "@fullname", fullname, "@p3", p3, "@member_id2", member_id2, "@type", type, "@popup_answer", popup_answer, "@popup_id", popup_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByStartCalGroup(DLMember.STMEMBERSETWAITDataTable dataTable, global::System.DateTime @from, global::System.DateTime to, int @group) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSETWAIT WHERE (from = @from) AND (to = @to) AND (group = @group)", "@from", @from, "@to", to, "@group", @group));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSETWAIT WHERE ([from] = @from) AND ([to] = @to) AND ([group] = @group)", "@from", @from, "@to", to, "@group", @group));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERSETWAITDataTable GetDataById(int id) {
             DLMember.STMEMBERSETWAITDataTable dataTable = new DLMember.STMEMBERSETWAITDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSETWAIT WHERE (set_sequence_no = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSETWAIT WHERE ([set_sequence_no] = @id)", "@id", id));
             return dataTable;
         }
 
@@ -338,14 +338,14 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERSETWAITDataTable GetDataByMemberId(int member_id, global::System.DateTime p1) {
             DLMember.STMEMBERSETWAITDataTable dataTable = new DLMember.STMEMBERSETWAITDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSETWAIT WHERE (member_id = @member_id) AND (p1 = @p1)", "@member_id", member_id, "@p1", p1));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSETWAIT WHERE ([member_id] = @member_id)", "@member_id", member_id, "@p1", p1));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int UpdateSet(int member_id, string empty, int quantity, int id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERSETWAIT SET member_id = @member_id, empty = @empty, quantity = @quantity WHERE (id = @id)", "@member_id", member_id, "@empty", empty, "@quantity", quantity, "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERSETWAIT SET [member_id] = @member_id, [quantity] = @quantity WHERE ([set_sequence_no] = @id)", "@member_id", member_id, "@empty", empty, "@quantity", quantity, "@id", id));
         }
 
     }

@@ -274,7 +274,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERSUSPENDHISTORYDataTable GetDataByMemberId(int member_id) {
             DLMember.STMEMBERSUSPENDHISTORYDataTable dataTable = new DLMember.STMEMBERSUSPENDHISTORYDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSUSPENDHISTORY WHERE (member_id = @member_id)", "@member_id", member_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSUSPENDHISTORY WHERE ([member_id] = @member_id)", "@member_id", member_id));
             return dataTable;
         }
 
@@ -282,20 +282,20 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERSUSPENDHISTORYDataTable GetDataBySuspendSequence(int suspend_sequence_id) {
             DLMember.STMEMBERSUSPENDHISTORYDataTable dataTable = new DLMember.STMEMBERSUSPENDHISTORYDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSUSPENDHISTORY WHERE (suspend_sequence = @suspend_sequence_id)", "@suspend_sequence_id", suspend_sequence_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSUSPENDHISTORY WHERE ([suspend_sequence] = @suspend_sequence_id)", "@suspend_sequence_id", suspend_sequence_id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillBySuspendSequence(DLMember.STMEMBERSUSPENDHISTORYDataTable dataTable, int suspension_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSUSPENDHISTORY WHERE (suspend_sequence = @suspension_id)", "@suspension_id", suspension_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSUSPENDHISTORY WHERE ([suspend_sequence] = @suspension_id)", "@suspension_id", suspension_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int member_id, string full_name, int id, string translate, string detail, string empty, global::System.DateTime p6, int p7) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERSUSPENDHISTORY (member_id, emp_name, logged_on, new_value, old_value, owner_id, suspend_sequence, value_type) VALUES (@member_id, @full_name, @id, @translate, @detail, @empty, @p6, @p7)", "@member_id", member_id, "@full_name", full_name, "@id", id, "@translate", translate, "@detail", detail, "@empty", empty, "@p6", p6, "@p7", p7));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERSUSPENDHISTORY ([member_id], [emp_name], [logged_on], [new_value], [old_value], [owner_id], [suspend_sequence], [value_type]) VALUES (@member_id, @full_name, @id, @translate, @detail, @empty, @p6, @p7)", "@member_id", member_id, "@full_name", full_name, "@id", id, "@translate", translate, "@detail", detail, "@empty", empty, "@p6", p6, "@p7", p7));
         }
 
     }

@@ -277,7 +277,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERSUSPENDPAYDataTable GetDataByPaySequence(int id) {
             DLMember.STMEMBERSUSPENDPAYDataTable dataTable = new DLMember.STMEMBERSUSPENDPAYDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSUSPENDPAY WHERE (pay_sequence = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSUSPENDPAY WHERE ([pay_sequence] = @id)", "@id", id));
             return dataTable;
         }
 
@@ -285,7 +285,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERSUSPENDPAYDataTable GetDataBySuspendSequence(int id) {
             DLMember.STMEMBERSUSPENDPAYDataTable dataTable = new DLMember.STMEMBERSUSPENDPAYDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSUSPENDPAY WHERE (suspend_sequence = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSUSPENDPAY WHERE ([suspend_sequence] = @id)", "@id", id));
             return dataTable;
         }
 

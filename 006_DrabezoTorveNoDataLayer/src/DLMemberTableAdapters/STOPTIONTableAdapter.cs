@@ -267,25 +267,25 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Delete(int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STOPTION WHERE (option_id = @id)", "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STOPTION WHERE ([option_id] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillById(DLMember.STOPTIONDataTable dataTable, int option_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STOPTION WHERE (option_id = @option_id)", "@option_id", option_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STOPTION WHERE ([option_id] = @option_id)", "@option_id", option_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(string option_name, string note, string p2, string p3) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STOPTION (option_name, note, p2, p3) VALUES (@option_name, @note, @p2, @p3)", "@option_name", option_name, "@note", note, "@p2", p2, "@p3", p3));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STOPTION ([option_name], [note]) VALUES (@option_name, @note)", "@option_name", option_name, "@note", note, "@p2", p2, "@p3", p3));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int UpdateImage(byte[] picture, string hash, int id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STOPTION SET picture = @picture, hash = @hash WHERE (id = @id)", "@picture", picture, "@hash", hash, "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STOPTION SET [picture] = @picture, [hash] = @hash WHERE ([option_id] = @id)", "@picture", picture, "@hash", hash, "@id", id));
         }
 
     }

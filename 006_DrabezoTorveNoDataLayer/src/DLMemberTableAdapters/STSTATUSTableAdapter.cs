@@ -258,14 +258,14 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Delete(int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STSTATUS WHERE (status_id = @id)", "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STSTATUS WHERE ([status_id] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STSTATUSDataTable GetDataById(int id) {
             DLMember.STSTATUSDataTable dataTable = new DLMember.STSTATUSDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STSTATUS WHERE (status_id = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STSTATUS WHERE ([status_id] = @id)", "@id", id));
             return dataTable;
         }
 

@@ -255,13 +255,13 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillBySubId(DLMember.STSUBACCESSDataTable dataTable, int id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STSUBACCESS WHERE (sub_id = @id)", "@id", id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STSUBACCESS WHERE ([sub_id] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int id, int display_id, int p2) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STSUBACCESS (id, display_id, p2) VALUES (@id, @display_id, @p2)", "@id", id, "@display_id", display_id, "@p2", p2));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STSUBACCESS ([display_id]) VALUES (@display_id)", "@id", id, "@display_id", display_id, "@p2", p2));
         }
 
     }

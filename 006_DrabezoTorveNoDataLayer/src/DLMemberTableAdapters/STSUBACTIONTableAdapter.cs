@@ -255,28 +255,28 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Delete(int id, int sub_id, int owner_id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STSUBACTION WHERE (action_id = @id) AND (sub_id = @sub_id) AND (owner_id = @owner_id)", "@id", id, "@sub_id", sub_id, "@owner_id", owner_id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STSUBACTION WHERE ([action_id] = @id) AND ([sub_id] = @sub_id) AND ([owner_id] = @owner_id)", "@id", id, "@sub_id", sub_id, "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STSUBACTIONDataTable GetDataByActionId(int id) {
             DLMember.STSUBACTIONDataTable dataTable = new DLMember.STSUBACTIONDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STSUBACTION WHERE (action_id = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STSUBACTION WHERE ([action_id] = @id)", "@id", id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int id, int sub_id, int owner_id) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STSUBACTION (id, sub_id, owner_id) VALUES (@id, @sub_id, @owner_id)", "@id", id, "@sub_id", sub_id, "@owner_id", owner_id));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STSUBACTION ([sub_id], [owner_id]) VALUES (@sub_id, @owner_id)", "@id", id, "@sub_id", sub_id, "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STSUBACTIONDataTable GetDataBySubId(int id, int owner_id) {
             DLMember.STSUBACTIONDataTable dataTable = new DLMember.STSUBACTIONDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STSUBACTION WHERE (id = @id) AND (owner_id = @owner_id)", "@id", id, "@owner_id", owner_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STSUBACTION WHERE ([action_id] = @id) AND ([owner_id] = @owner_id)", "@id", id, "@owner_id", owner_id));
             return dataTable;
         }
 

@@ -261,13 +261,13 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillBySubId(DLMember.STSUBOWNERDataTable dataTable, int id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STSUBOWNER WHERE (sub_id = @id)", "@id", id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STSUBOWNER WHERE ([sub_id] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int id, int owner_id, bool check_in, bool sales) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STSUBOWNER (id, owner_id, check_in, sales) VALUES (@id, @owner_id, @check_in, @sales)", "@id", id, "@owner_id", owner_id, "@check_in", check_in, "@sales", sales));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STSUBOWNER ([owner_id], [check_in], [sales]) VALUES (@owner_id, @check_in, @sales)", "@id", id, "@owner_id", owner_id, "@check_in", check_in, "@sales", sales));
         }
 
     }

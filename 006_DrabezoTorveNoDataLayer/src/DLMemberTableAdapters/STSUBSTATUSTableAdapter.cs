@@ -258,14 +258,14 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillBySubStatus(DLMember.STSUBSTATUSDataTable dataTable, int id, int status_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STSUBSTATUS WHERE (id = @id) AND (status_id = @status_id)", "@id", id, "@status_id", status_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STSUBSTATUS WHERE ([sub_id] = @id) AND ([status_id] = @status_id)", "@id", id, "@status_id", status_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STSUBSTATUSDataTable GetDataById(int id) {
             DLMember.STSUBSTATUSDataTable dataTable = new DLMember.STSUBSTATUSDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STSUBSTATUS WHERE (sub_id = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STSUBSTATUS WHERE ([sub_id] = @id)", "@id", id));
             return dataTable;
         }
 

@@ -255,14 +255,14 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Delete(int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STSUSPENDTYPE WHERE (suspend_type_id = @id)", "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STSUSPENDTYPE WHERE ([suspend_type_id] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STSUSPENDTYPEDataTable GetDataById(int id) {
             DLMember.STSUSPENDTYPEDataTable dataTable = new DLMember.STSUSPENDTYPEDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STSUSPENDTYPE WHERE (suspend_type_id = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STSUSPENDTYPE WHERE ([suspend_type_id] = @id)", "@id", id));
             return dataTable;
         }
 

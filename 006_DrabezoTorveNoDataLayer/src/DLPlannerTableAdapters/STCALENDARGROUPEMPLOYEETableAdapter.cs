@@ -258,27 +258,27 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Delete(int e, int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STCALENDARGROUPEMPLOYEE WHERE (cal_group_id = @e) AND (id = @id)", "@e", e, "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STCALENDARGROUPEMPLOYEE WHERE ([cal_group_id] = @e) AND ([cal_group_id] = @id)", "@e", e, "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByCalGroupId(DLPlanner.STCALENDARGROUPEMPLOYEEDataTable dataTable, int id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARGROUPEMPLOYEE WHERE (id = @id)", "@id", id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARGROUPEMPLOYEE WHERE ([cal_group_id] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLPlanner.STCALENDARGROUPEMPLOYEEDataTable GetDataByCalGroupId(int calendar_group_id) {
             DLPlanner.STCALENDARGROUPEMPLOYEEDataTable dataTable = new DLPlanner.STCALENDARGROUPEMPLOYEEDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARGROUPEMPLOYEE WHERE (calendar_group_id = @calendar_group_id)", "@calendar_group_id", calendar_group_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARGROUPEMPLOYEE WHERE ([calendar_group_id] = @calendar_group_id)", "@calendar_group_id", calendar_group_id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int emp_id, int id, bool p2) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDARGROUPEMPLOYEE (emp_id, visible, calendar_group_id) VALUES (@emp_id, @id, @p2)", "@emp_id", emp_id, "@id", id, "@p2", p2));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDARGROUPEMPLOYEE ([emp_id], [visible], [calendar_group_id]) VALUES (@emp_id, @id, @p2)", "@emp_id", emp_id, "@id", id, "@p2", p2));
         }
 
     }

@@ -264,7 +264,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Delete(int mirror_id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STCALENDARGROUPMIRROR WHERE (cal_group_id = @mirror_id)", "@mirror_id", mirror_id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STCALENDARGROUPMIRROR WHERE ([cal_group_id] = @mirror_id)", "@mirror_id", mirror_id));
         }
 
     }

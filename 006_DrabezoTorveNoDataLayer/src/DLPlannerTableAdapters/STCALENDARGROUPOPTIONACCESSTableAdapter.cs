@@ -258,21 +258,21 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByCalGroupId(DLPlanner.STCALENDARGROUPOPTIONACCESSDataTable dataTable, int id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARGROUPOPTIONACCESS WHERE (id = @id)", "@id", id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARGROUPOPTIONACCESS WHERE ([cal_group_id] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLPlanner.STCALENDARGROUPOPTIONACCESSDataTable GetDataByCalGroupId(int cal_group_id) {
             DLPlanner.STCALENDARGROUPOPTIONACCESSDataTable dataTable = new DLPlanner.STCALENDARGROUPOPTIONACCESSDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARGROUPOPTIONACCESS WHERE (cal_group_id = @cal_group_id)", "@cal_group_id", cal_group_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARGROUPOPTIONACCESS WHERE ([cal_group_id] = @cal_group_id)", "@cal_group_id", cal_group_id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int id, int option_id, int max_days) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDARGROUPOPTIONACCESS (id, option_id, max_days) VALUES (@id, @option_id, @max_days)", "@id", id, "@option_id", option_id, "@max_days", max_days));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDARGROUPOPTIONACCESS ([option_id], [max_days]) VALUES (@option_id, @max_days)", "@id", id, "@option_id", option_id, "@max_days", max_days));
         }
 
     }

@@ -252,19 +252,19 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Delete(string set_id, int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STCALENDARGROUPSET WHERE (cal_group_id = @set_id) AND (id = @id)", "@set_id", set_id, "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STCALENDARGROUPSET WHERE ([cal_group_id] = @set_id) AND ([cal_group_id] = @id)", "@set_id", set_id, "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByCalGroupId(DLPlanner.STCALENDARGROUPSETDataTable dataTable, int id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARGROUPSET WHERE (id = @id)", "@id", id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARGROUPSET WHERE ([cal_group_id] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(string set_id, int id) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDARGROUPSET (set_id, id) VALUES (@set_id, @id)", "@set_id", set_id, "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDARGROUPSET ([set_id]) VALUES (@set_id)", "@set_id", set_id, "@id", id));
         }
 
     }

@@ -285,21 +285,21 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillBycalid(DLPlanner.STCALENDARHISTORYDataTable dataTable, int calendar_item_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARHISTORY WHERE (calid = @calendar_item_id)", "@calendar_item_id", calendar_item_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARHISTORY WHERE ([calid] = @calendar_item_id)", "@calendar_item_id", calendar_item_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLPlanner.STCALENDARHISTORYDataTable GetDataBycalid(int id) {
             DLPlanner.STCALENDARHISTORYDataTable dataTable = new DLPlanner.STCALENDARHISTORYDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARHISTORY WHERE (calid = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARHISTORY WHERE ([calid] = @id)", "@id", id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int calendar_id, string modified_by, string translate, string full_name, string empty, global::System.DateTime p5, int member_id) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDARHISTORY (calendar_id, modified_by, translate, full_name, empty, p5, member_id) VALUES (@calendar_id, @modified_by, @translate, @full_name, @empty, @p5, @member_id)", "@calendar_id", calendar_id, "@modified_by", modified_by, "@translate", translate, "@full_name", full_name, "@empty", empty, "@p5", p5, "@member_id", member_id));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDARHISTORY ([calendar_id], [modified_by], [translate], [full_name], [member_id]) VALUES (@calendar_id, @modified_by, @translate, @full_name, @member_id)", "@calendar_id", calendar_id, "@modified_by", modified_by, "@translate", translate, "@full_name", full_name, "@empty", empty, "@p5", p5, "@member_id", member_id));
         }
 
     }

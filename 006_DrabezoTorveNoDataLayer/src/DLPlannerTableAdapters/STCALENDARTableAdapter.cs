@@ -179,7 +179,6 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             tableMapping.ColumnMappings.Add("previous_description", "previous_description");
             tableMapping.ColumnMappings.Add("start_time", "start_time");
             tableMapping.ColumnMappings.Add("stop_time", "stop_time");
-            tableMapping.ColumnMappings.Add("calendar_group", "calendar_group");
             tableMapping.ColumnMappings.Add("auto_planner_room_id", "auto_planner_room_id");
             tableMapping.ColumnMappings.Add("add_hours", "add_hours");
             tableMapping.ColumnMappings.Add("join", "join");
@@ -193,7 +192,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_cal_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cal_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Planner.STCALENDAR (_private, cal_description, cal_emp_id, cal_group_id, cal_note, calendar_view, cancelled, description, owner_id, private_until, room_id, sale_cal_id, start_date, start_hour, start_minute, stop_date, stop_hour, stop_minute, timespan, ar_id, booked_items, color, cost, created_by, max_items, plan_set_id, racket_status, series_id, from, to, activity_series, auto_cancel, start, stop, calendar_group_id, day, member_id, filter, date_from, date_to, sales_cal_id, view, linked_cal_group_id, note, set_id, max_reservations, group, color_id, level_id, employee, racketsport_status, private_item, employee_id, full_name, maximum, cost1, set_id2, previous_description, start_time, stop_time, calendar_group, auto_planner_room_id, add_hours, join, minimum_time, group_id) VALUES (@_private, @cal_description, @cal_emp_id, @cal_group_id, @cal_note, @calendar_view, @cancelled, @description, @owner_id, @private_until, @room_id, @sale_cal_id, @start_date, @start_hour, @start_minute, @stop_date, @stop_hour, @stop_minute, @timespan, @ar_id, @booked_items, @color, @cost, @created_by, @max_items, @plan_set_id, @racket_status, @series_id, @from, @to, @activity_series, @auto_cancel, @start, @stop, @calendar_group_id, @day, @member_id, @filter, @date_from, @date_to, @sales_cal_id, @view, @linked_cal_group_id, @note, @set_id, @max_reservations, @group, @color_id, @level_id, @employee, @racketsport_status, @private_item, @employee_id, @full_name, @maximum, @cost1, @set_id2, @previous_description, @start_time, @stop_time, @calendar_group, @auto_planner_room_id, @add_hours, @join, @minimum_time, @group_id); SELECT * FROM Planner.STCALENDAR WHERE (cal_id = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Planner.STCALENDAR (_private, cal_description, cal_emp_id, cal_group_id, cal_note, calendar_view, cancelled, description, owner_id, private_until, room_id, sale_cal_id, start_date, start_hour, start_minute, stop_date, stop_hour, stop_minute, timespan, ar_id, booked_items, color, cost, created_by, max_items, plan_set_id, racket_status, series_id, from, to, activity_series, auto_cancel, start, stop, calendar_group_id, day, member_id, filter, date_from, date_to, sales_cal_id, view, linked_cal_group_id, note, set_id, max_reservations, group, color_id, level_id, employee, racketsport_status, private_item, employee_id, full_name, maximum, cost1, set_id2, previous_description, start_time, stop_time, auto_planner_room_id, add_hours, join, minimum_time, group_id) VALUES (@_private, @cal_description, @cal_emp_id, @cal_group_id, @cal_note, @calendar_view, @cancelled, @description, @owner_id, @private_until, @room_id, @sale_cal_id, @start_date, @start_hour, @start_minute, @stop_date, @stop_hour, @stop_minute, @timespan, @ar_id, @booked_items, @color, @cost, @created_by, @max_items, @plan_set_id, @racket_status, @series_id, @from, @to, @activity_series, @auto_cancel, @start, @stop, @calendar_group_id, @day, @member_id, @filter, @date_from, @date_to, @sales_cal_id, @view, @linked_cal_group_id, @note, @set_id, @max_reservations, @group, @color_id, @level_id, @employee, @racketsport_status, @private_item, @employee_id, @full_name, @maximum, @cost1, @set_id2, @previous_description, @start_time, @stop_time, @auto_planner_room_id, @add_hours, @join, @minimum_time, @group_id); SELECT * FROM Planner.STCALENDAR WHERE (cal_id = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@_private", global::System.Data.SqlDbType.Bit, 0, global::System.Data.ParameterDirection.Input, 0, 0, "_private", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@cal_description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cal_description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -255,7 +254,6 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@previous_description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "previous_description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@start_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "start_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@stop_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "stop_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@calendar_group", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "calendar_group", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@auto_planner_room_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "auto_planner_room_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@add_hours", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "add_hours", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@join", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "join", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -263,7 +261,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@group_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "group_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Planner.STCALENDAR SET _private = @_private, cal_description = @cal_description, cal_emp_id = @cal_emp_id, cal_group_id = @cal_group_id, cal_note = @cal_note, calendar_view = @calendar_view, cancelled = @cancelled, description = @description, owner_id = @owner_id, private_until = @private_until, room_id = @room_id, sale_cal_id = @sale_cal_id, start_date = @start_date, start_hour = @start_hour, start_minute = @start_minute, stop_date = @stop_date, stop_hour = @stop_hour, stop_minute = @stop_minute, timespan = @timespan, ar_id = @ar_id, booked_items = @booked_items, color = @color, cost = @cost, created_by = @created_by, max_items = @max_items, plan_set_id = @plan_set_id, racket_status = @racket_status, series_id = @series_id, from = @from, to = @to, activity_series = @activity_series, auto_cancel = @auto_cancel, start = @start, stop = @stop, calendar_group_id = @calendar_group_id, day = @day, member_id = @member_id, filter = @filter, date_from = @date_from, date_to = @date_to, sales_cal_id = @sales_cal_id, view = @view, linked_cal_group_id = @linked_cal_group_id, note = @note, set_id = @set_id, max_reservations = @max_reservations, group = @group, color_id = @color_id, level_id = @level_id, employee = @employee, racketsport_status = @racketsport_status, private_item = @private_item, employee_id = @employee_id, full_name = @full_name, maximum = @maximum, cost1 = @cost1, set_id2 = @set_id2, previous_description = @previous_description, start_time = @start_time, stop_time = @stop_time, calendar_group = @calendar_group, auto_planner_room_id = @auto_planner_room_id, add_hours = @add_hours, join = @join, minimum_time = @minimum_time, group_id = @group_id WHERE (cal_id = @Original_cal_id)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Planner.STCALENDAR SET _private = @_private, cal_description = @cal_description, cal_emp_id = @cal_emp_id, cal_group_id = @cal_group_id, cal_note = @cal_note, calendar_view = @calendar_view, cancelled = @cancelled, description = @description, owner_id = @owner_id, private_until = @private_until, room_id = @room_id, sale_cal_id = @sale_cal_id, start_date = @start_date, start_hour = @start_hour, start_minute = @start_minute, stop_date = @stop_date, stop_hour = @stop_hour, stop_minute = @stop_minute, timespan = @timespan, ar_id = @ar_id, booked_items = @booked_items, color = @color, cost = @cost, created_by = @created_by, max_items = @max_items, plan_set_id = @plan_set_id, racket_status = @racket_status, series_id = @series_id, from = @from, to = @to, activity_series = @activity_series, auto_cancel = @auto_cancel, start = @start, stop = @stop, calendar_group_id = @calendar_group_id, day = @day, member_id = @member_id, filter = @filter, date_from = @date_from, date_to = @date_to, sales_cal_id = @sales_cal_id, view = @view, linked_cal_group_id = @linked_cal_group_id, note = @note, set_id = @set_id, max_reservations = @max_reservations, group = @group, color_id = @color_id, level_id = @level_id, employee = @employee, racketsport_status = @racketsport_status, private_item = @private_item, employee_id = @employee_id, full_name = @full_name, maximum = @maximum, cost1 = @cost1, set_id2 = @set_id2, previous_description = @previous_description, start_time = @start_time, stop_time = @stop_time, auto_planner_room_id = @auto_planner_room_id, add_hours = @add_hours, join = @join, minimum_time = @minimum_time, group_id = @group_id WHERE (cal_id = @Original_cal_id)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@_private", global::System.Data.SqlDbType.Bit, 0, global::System.Data.ParameterDirection.Input, 0, 0, "_private", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@cal_description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cal_description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -325,7 +323,6 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@previous_description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "previous_description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@start_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "start_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@stop_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "stop_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@calendar_group", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "calendar_group", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@auto_planner_room_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "auto_planner_room_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@add_hours", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "add_hours", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@join", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "join", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -447,43 +444,43 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int DeleteCalId(int cal_id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STCALENDAR WHERE (cal_id = @cal_id)", "@cal_id", cal_id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STCALENDAR WHERE ([cal_id] = @cal_id)", "@cal_id", cal_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillBy(DLPlanner.STCALENDARDataTable dataTable, global::System.DateTime @from, global::System.DateTime to, int id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE (from = @from) AND (to = @to) AND (id = @id)", "@from", @from, "@to", to, "@id", id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE ([from] = @from) AND ([to] = @to) AND ([cal_id] = @id)", "@from", @from, "@to", to, "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByActivitySeries(DLPlanner.STCALENDARDataTable dataTable, string set_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE (activity_series = @set_id)", "@set_id", set_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE ([activity_series] = @set_id)", "@set_id", set_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByAutoCancel(DLPlanner.STCALENDARDataTable dataTable, global::System.DateTime p1) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE (auto_cancel = @p1)", "@p1", p1));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE ([auto_cancel] = @p1)", "@p1", p1));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByBetweenLightsPresent(DLPlanner.STCALENDARDataTable dataTable, int p1, global::System.DateTime start, global::System.DateTime stop) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE (p1 = @p1) AND (start = @start) AND (stop = @stop)", "@p1", p1, "@start", start, "@stop", stop));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE ([start] = @start) AND ([stop] = @stop)", "@p1", p1, "@start", start, "@stop", stop));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByCalGroupDateWithAccess(DLPlanner.STCALENDARDataTable dataTable, int calendar_group_id, global::System.DateTime day, int member_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE (calendar_group_id = @calendar_group_id) AND (day = @day) AND (member_id = @member_id)", "@calendar_group_id", calendar_group_id, "@day", day, "@member_id", member_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE ([calendar_group_id] = @calendar_group_id) AND ([day] = @day) AND ([member_id] = @member_id)", "@calendar_group_id", calendar_group_id, "@day", day, "@member_id", member_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByFilter(DLPlanner.STCALENDARDataTable dataTable, string filter, global::System.DateTime date_from, global::System.DateTime date_to, int calendar_group_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE (filter = @filter) AND (date_from = @date_from) AND (date_to = @date_to) AND (calendar_group_id = @calendar_group_id)", "@filter", filter, "@date_from", date_from, "@date_to", date_to, "@calendar_group_id", calendar_group_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE ([filter] = @filter) AND ([date_from] = @date_from) AND ([date_to] = @date_to) AND ([calendar_group_id] = @calendar_group_id)", "@filter", filter, "@date_from", date_from, "@date_to", date_to, "@calendar_group_id", calendar_group_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -495,33 +492,33 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillBySeriesId(DLPlanner.STCALENDARDataTable dataTable, int series_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE (series_id = @series_id)", "@series_id", series_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE ([series_id] = @series_id)", "@series_id", series_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLPlanner.STCALENDARDataTable GetDataBy(int sales_cal_id) {
             DLPlanner.STCALENDARDataTable dataTable = new DLPlanner.STCALENDARDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE (sales_cal_id = @sales_cal_id)", "@sales_cal_id", sales_cal_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE ([sales_cal_id] = @sales_cal_id)", "@sales_cal_id", sales_cal_id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(string description, int view, int owner_id, int linked_cal_group_id, int start_hour, int start_minute, int stop_hour, int stop_minute, int timespan) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDAR (description, view, owner_id, linked_cal_group_id, start_hour, start_minute, stop_hour, stop_minute, timespan) VALUES (@description, @view, @owner_id, @linked_cal_group_id, @start_hour, @start_minute, @stop_hour, @stop_minute, @timespan)", "@description", description, "@view", view, "@owner_id", owner_id, "@linked_cal_group_id", linked_cal_group_id, "@start_hour", start_hour, "@start_minute", start_minute, "@stop_hour", stop_hour, "@stop_minute", stop_minute, "@timespan", timespan));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDAR ([description], [view], [owner_id], [linked_cal_group_id], [start_hour], [start_minute], [stop_hour], [stop_minute], [timespan]) VALUES (@description, @view, @owner_id, @linked_cal_group_id, @start_hour, @start_minute, @stop_hour, @stop_minute, @timespan)", "@description", description, "@view", view, "@owner_id", owner_id, "@linked_cal_group_id", linked_cal_group_id, "@start_hour", start_hour, "@start_minute", start_minute, "@stop_hour", stop_hour, "@stop_minute", stop_minute, "@timespan", timespan));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(global::System.DateTime start, global::System.DateTime stop, string description, string note, string set_id, int max_reservations, bool cancelled, int @group, int p8, int color_id, int room_id, int level_id, decimal cost, string employee, int racketsport_status, bool private_item, global::System.DateTime private_until, int series_id) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDAR (start, stop, description, note, set_id, max_reservations, cancelled, group, p8, color_id, room_id, level_id, cost, employee, racketsport_status, private_item, private_until, series_id) VALUES (@start, @stop, @description, @note, @set_id, @max_reservations, @cancelled, @group, @p8, @color_id, @room_id, @level_id, @cost, @employee, @racketsport_status, @private_item, @private_until, @series_id)", "@start", start, "@stop", stop, "@description", description, "@note", note, "@set_id", set_id, "@max_reservations", max_reservations, "@cancelled", cancelled, "@group", @group, "@p8", p8, "@color_id", color_id, "@room_id", room_id, "@level_id", level_id, "@cost", cost, "@employee", employee, "@racketsport_status", racketsport_status, "@private_item", private_item, "@private_until", private_until, "@series_id", series_id));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDAR ([start], [stop], [description], [note], [set_id], [max_reservations], [cancelled], [group], [color_id], [room_id], [level_id], [cost], [employee], [racketsport_status], [private_item], [private_until], [series_id]) VALUES (@start, @stop, @description, @note, @set_id, @max_reservations, @cancelled, @group, @color_id, @room_id, @level_id, @cost, @employee, @racketsport_status, @private_item, @private_until, @series_id)", "@start", start, "@stop", stop, "@description", description, "@note", note, "@set_id", set_id, "@max_reservations", max_reservations, "@cancelled", cancelled, "@group", @group, "@p8", p8, "@color_id", color_id, "@room_id", room_id, "@level_id", level_id, "@cost", cost, "@employee", employee, "@racketsport_status", racketsport_status, "@private_item", private_item, "@private_until", private_until, "@series_id", series_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int InsertCalendarReturnId(global::System.DateTime start_date, global::System.DateTime stop_date, string description, string note, string set_id, int max_reservations, bool p6, int calendar_group_id, int employee_id, int color_id, int room_id, string p11, decimal cost, string full_name, int p14, bool private_item, global::System.DateTime private_until, int series_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDAR (start_date, stop_date, description, note, set_id, max_reservations, p6, calendar_group_id, employee_id, color_id, room_id, p11, cost, full_name, p14, private_item, private_until, series_id) VALUES (@start_date, @stop_date, @description, @note, @set_id, @max_reservations, @p6, @calendar_group_id, @employee_id, @color_id, @room_id, @p11, @cost, @full_name, @p14, @private_item, @private_until, @series_id); SELECT CAST(SCOPE_IDENTITY() AS int)", "@start_date", start_date, "@stop_date", stop_date, "@description", description, "@note", note, "@set_id", set_id, "@max_reservations", max_reservations, "@p6", p6, "@calendar_group_id", calendar_group_id, "@employee_id", employee_id, "@color_id", color_id, "@room_id", room_id, "@p11", p11, "@cost", cost, "@full_name", full_name, "@p14", p14, "@private_item", private_item, "@private_until", private_until, "@series_id", series_id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDAR ([start_date], [stop_date], [description], [note], [set_id], [max_reservations], [calendar_group_id], [employee_id], [color_id], [room_id], [cost], [full_name], [private_item], [private_until], [series_id]) VALUES (@start_date, @stop_date, @description, @note, @set_id, @max_reservations, @calendar_group_id, @employee_id, @color_id, @room_id, @cost, @full_name, @private_item, @private_until, @series_id); SELECT CAST(SCOPE_IDENTITY() AS int)", "@start_date", start_date, "@stop_date", stop_date, "@description", description, "@note", note, "@set_id", set_id, "@max_reservations", max_reservations, "@p6", p6, "@calendar_group_id", calendar_group_id, "@employee_id", employee_id, "@color_id", color_id, "@room_id", room_id, "@p11", p11, "@cost", cost, "@full_name", full_name, "@p14", p14, "@private_item", private_item, "@private_until", private_until, "@series_id", series_id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return default(int);
@@ -532,56 +529,56 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Update(string description, int view, int owner_id, int linked_cal_group_id, int start_hour, int start_minute, int stop_hour, int stop_minute, int timespan, int id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STCALENDAR SET description = @description, view = @view, owner_id = @owner_id, linked_cal_group_id = @linked_cal_group_id, start_hour = @start_hour, start_minute = @start_minute, stop_hour = @stop_hour, stop_minute = @stop_minute, timespan = @timespan WHERE (cal_id = @id)", "@description", description, "@view", view, "@owner_id", owner_id, "@linked_cal_group_id", linked_cal_group_id, "@start_hour", start_hour, "@start_minute", start_minute, "@stop_hour", stop_hour, "@stop_minute", stop_minute, "@timespan", timespan, "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STCALENDAR SET [description] = @description, [view] = @view, [owner_id] = @owner_id, [linked_cal_group_id] = @linked_cal_group_id, [start_hour] = @start_hour, [start_minute] = @start_minute, [stop_hour] = @stop_hour, [stop_minute] = @stop_minute, [timespan] = @timespan WHERE ([cal_id] = @id)", "@description", description, "@view", view, "@owner_id", owner_id, "@linked_cal_group_id", linked_cal_group_id, "@start_hour", start_hour, "@start_minute", start_minute, "@stop_hour", stop_hour, "@stop_minute", stop_minute, "@timespan", timespan, "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int UpdateFutureColor(int color_id, string set_id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STCALENDAR SET color_id = @color_id WHERE (set_id = @set_id)", "@color_id", color_id, "@set_id", set_id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STCALENDAR SET [color_id] = @color_id WHERE ([set_id] = @set_id)", "@color_id", color_id, "@set_id", set_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int UpdateFutureMaxItems(int maximum, string set_id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STCALENDAR SET maximum = @maximum WHERE (set_id = @set_id)", "@maximum", maximum, "@set_id", set_id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STCALENDAR SET [maximum] = @maximum WHERE ([set_id] = @set_id)", "@maximum", maximum, "@set_id", set_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int UpdateNewCost(decimal cost1, string set_id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STCALENDAR SET cost1 = @cost1 WHERE (set_id = @set_id)", "@cost1", cost1, "@set_id", set_id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STCALENDAR SET [cost1] = @cost1 WHERE ([set_id] = @set_id)", "@cost1", cost1, "@set_id", set_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int UpdateNewDescription(string set_id, string set_id2, string previous_description) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STCALENDAR SET set_id = @set_id, set_id2 = @set_id2 WHERE (previous_description = @previous_description)", "@set_id", set_id, "@set_id2", set_id2, "@previous_description", previous_description));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STCALENDAR SET [set_id] = @set_id, [set_id2] = @set_id2 WHERE ([previous_description] = @previous_description)", "@set_id", set_id, "@set_id2", set_id2, "@previous_description", previous_description));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int DeleteRacketsportEmptyBlocks(global::System.DateTime start_time, global::System.DateTime stop_time, int calendar_group, int id, int room_id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STCALENDAR WHERE (start_time = @start_time) AND (stop_time = @stop_time) AND (calendar_group = @calendar_group) AND (id = @id) AND (room_id = @room_id)", "@start_time", start_time, "@stop_time", stop_time, "@calendar_group", calendar_group, "@id", id, "@room_id", room_id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STCALENDAR WHERE ([start_time] = @start_time) AND ([stop_time] = @stop_time) AND ([calendar_group_id] = @calendar_group) AND ([cal_id] = @id) AND ([room_id] = @room_id)", "@start_time", start_time, "@stop_time", stop_time, "@calendar_group", calendar_group, "@id", id, "@room_id", room_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByRoomIdNextActivity(DLPlanner.STCALENDARDataTable dataTable, int auto_planner_room_id, global::System.DateTime p2) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE (auto_planner_room_id = @auto_planner_room_id) AND (p2 = @p2)", "@auto_planner_room_id", auto_planner_room_id, "@p2", p2));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE ([auto_planner_room_id] = @auto_planner_room_id)", "@auto_planner_room_id", auto_planner_room_id, "@p2", p2));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByStartDate(DLPlanner.STCALENDARDataTable dataTable, global::System.DateTime add_hours, int calendar_group) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE (add_hours = @add_hours) AND (calendar_group = @calendar_group)", "@add_hours", add_hours, "@calendar_group", calendar_group));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE ([add_hours] = @add_hours) AND ([calendar_group_id] = @calendar_group)", "@add_hours", add_hours, "@calendar_group", calendar_group));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLPlanner.STCALENDARDataTable GetDataByCalGroupIds(global::System.DateTime @from, global::System.DateTime to, string join) {
             DLPlanner.STCALENDARDataTable dataTable = new DLPlanner.STCALENDARDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE (from = @from) AND (to = @to) AND (join = @join)", "@from", @from, "@to", to, "@join", join));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE ([from] = @from) AND ([to] = @to) AND ([join] = @join)", "@from", @from, "@to", to, "@join", join));
             return dataTable;
         }
 
@@ -589,14 +586,14 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLPlanner.STCALENDARDataTable GetDataById(int calendar_id) {
             DLPlanner.STCALENDARDataTable dataTable = new DLPlanner.STCALENDARDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE (cal_id = @calendar_id)", "@calendar_id", calendar_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE ([cal_id] = @calendar_id)", "@calendar_id", calendar_id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual object SelectFirstStartDate(global::System.DateTime minimum_time, int id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MIN(start_date) FROM Planner.STCALENDAR WHERE (minimum_time = @minimum_time) AND (id = @id)", "@minimum_time", minimum_time, "@id", id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MIN(start_date) FROM Planner.STCALENDAR WHERE ([minimum_time] = @minimum_time) AND ([cal_id] = @id)", "@minimum_time", minimum_time, "@id", id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
@@ -607,7 +604,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual object SelectLastCalId(int @group) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MAX(cal_id) FROM Planner.STCALENDAR WHERE (group = @group)", "@group", @group), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MAX(cal_id) FROM Planner.STCALENDAR WHERE ([group] = @group)", "@group", @group), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
@@ -618,7 +615,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual object SelectLastModifiedOn(int group_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MAX(cal_id) FROM Planner.STCALENDAR WHERE (group_id = @group_id)", "@group_id", group_id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MAX(cal_id) FROM Planner.STCALENDAR WHERE ([group_id] = @group_id)", "@group_id", group_id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
@@ -629,7 +626,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual object SelectLastModifiedOnCalId(int id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MAX(cal_id) FROM Planner.STCALENDAR WHERE (id = @id)", "@id", id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MAX(cal_id) FROM Planner.STCALENDAR WHERE ([cal_id] = @id)", "@id", id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;

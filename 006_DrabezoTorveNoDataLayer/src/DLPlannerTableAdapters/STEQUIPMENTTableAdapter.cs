@@ -255,13 +255,13 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillById(DLPlanner.STEQUIPMENTDataTable dataTable, int equipment_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STEQUIPMENT WHERE (equipment_id = @equipment_id)", "@equipment_id", equipment_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STEQUIPMENT WHERE ([equipment_id] = @equipment_id)", "@equipment_id", equipment_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillBySetId(DLPlanner.STEQUIPMENTDataTable dataTable, string set_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STEQUIPMENT WHERE (set_id = @set_id)", "@set_id", set_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STEQUIPMENT WHERE ([set_id] = @set_id)", "@set_id", set_id));
         }
 
     }

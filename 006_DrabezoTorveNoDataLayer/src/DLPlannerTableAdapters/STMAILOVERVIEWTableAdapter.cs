@@ -273,7 +273,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByMemberId(DLPlanner.STMAILOVERVIEWDataTable dataTable, int member_id, int sale_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STMAILOVERVIEW WHERE (member_id = @member_id) AND (sale_id = @sale_id)", "@member_id", member_id, "@sale_id", sale_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STMAILOVERVIEW WHERE ([member_id] = @member_id) AND ([sale_id] = @sale_id)", "@member_id", member_id, "@sale_id", sale_id));
         }
 
     }

@@ -252,13 +252,13 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int DeleteByMultiSetId(int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STMULTISETTAG WHERE (id = @id)", "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STMULTISETTAG WHERE ([tag_id] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int id, int tag) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STMULTISETTAG (id, tag) VALUES (@id, @tag)", "@id", id, "@tag", tag));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STMULTISETTAG ([tag]) VALUES (@tag)", "@id", id, "@tag", tag));
         }
 
     }

@@ -357,7 +357,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int CountByAll(int owner_id, global::System.DateTime from_date, global::System.DateTime to_date) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Planner.STOUTBOX WHERE (owner_id = @owner_id) AND (from_date = @from_date) AND (to_date = @to_date)", "@owner_id", owner_id, "@from_date", from_date, "@to_date", to_date), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Planner.STOUTBOX WHERE ([owner_id] = @owner_id) AND ([from_date] = @from_date) AND ([to_date] = @to_date)", "@owner_id", owner_id, "@from_date", from_date, "@to_date", to_date), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return default(int);
@@ -368,37 +368,37 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int DeleteAll(int owner_id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STOUTBOX WHERE (owner_id = @owner_id)", "@owner_id", owner_id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STOUTBOX WHERE ([owner_id] = @owner_id)", "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Fill(DLPlanner.STOUTBOXDataTable dataTable, int owner_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STOUTBOX WHERE (owner_id = @owner_id)", "@owner_id", owner_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STOUTBOX WHERE ([owner_id] = @owner_id)", "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByAll(DLPlanner.STOUTBOXDataTable dataTable, int p1, int owner_id, global::System.DateTime from_date, global::System.DateTime to_date) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STOUTBOX WHERE (p1 = @p1) AND (owner_id = @owner_id) AND (from_date = @from_date) AND (to_date = @to_date)", "@p1", p1, "@owner_id", owner_id, "@from_date", from_date, "@to_date", to_date));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STOUTBOX WHERE ([owner_id] = @owner_id) AND ([from_date] = @from_date) AND ([to_date] = @to_date)", "@p1", p1, "@owner_id", owner_id, "@from_date", from_date, "@to_date", to_date));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillById(DLPlanner.STOUTBOXDataTable dataTable, int id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STOUTBOX WHERE (set_sequence_no = @id)", "@id", id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STOUTBOX WHERE ([set_sequence_no] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillBySending(DLPlanner.STOUTBOXDataTable dataTable, global::System.DateTime now) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STOUTBOX WHERE (sending = @now)", "@now", now));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STOUTBOX WHERE ([sending] = @now)", "@now", now));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual byte[] GetAttachmentByMessageId(int id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT TOP 1 set_sequence_no FROM Planner.STOUTBOX WHERE (message_id = @id)", "@id", id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT TOP 1 set_sequence_no FROM Planner.STOUTBOX WHERE ([message_id] = @id)", "@id", id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return default(byte[]);
@@ -409,19 +409,19 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int p0, string subject, string message, string p3, global::System.DateTime p4, string empty, string client_pc, bool save_copy, int member_id, string empty2, int owner_id, int invoice_id, string from_address, bool p13, int employee_id, global::System.DateTime send_on, bool priority, int sale_id, int file_id, string p19, int email_id, string cc, string bcc, int cal_id, int order_id, string p25, int set_sequence_no, string full_name) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STOUTBOX (p0, subject, message, p3, p4, empty, client_pc, save_copy, member_id, empty2, owner_id, invoice_id, from_address, p13, employee_id, send_on, priority, sale_id, file_id, p19, email_id, cc, bcc, cal_id, order_id, p25, set_sequence_no, full_name) VALUES (@p0, @subject, @message, @p3, @p4, @empty, @client_pc, @save_copy, @member_id, @empty2, @owner_id, @invoice_id, @from_address, @p13, @employee_id, @send_on, @priority, @sale_id, @file_id, @p19, @email_id, @cc, @bcc, @cal_id, @order_id, @p25, @set_sequence_no, @full_name)", "@p0", p0, "@subject", subject, "@message", message, "@p3", p3, "@p4", p4, "@empty", empty, "@client_pc", client_pc, "@save_copy", save_copy, "@member_id", member_id, "@empty2", empty2, "@owner_id", owner_id, "@invoice_id", invoice_id, "@from_address", from_address, "@p13", p13, "@employee_id", employee_id, "@send_on", send_on, "@priority", priority, "@sale_id", sale_id, "@file_id", file_id, "@p19", p19, "@email_id", email_id, "@cc", cc, "@bcc", bcc, "@cal_id", cal_id, "@order_id", order_id, "@p25", p25, "@set_sequence_no", set_sequence_no, "@full_name", full_name));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STOUTBOX ([subject], [message], [client_pc], [save_copy], [member_id], [owner_id], [invoice_id], [from_address], [employee_id], [send_on], [priority], [sale_id], [file_id], [email_id], [cc], [bcc], [cal_id], [order_id], [set_sequence_no], [full_name]) VALUES (@subject, @message, @client_pc, @save_copy, @member_id, @owner_id, @invoice_id, @from_address, @employee_id, @send_on, @priority, @sale_id, @file_id, @email_id, @cc, @bcc, @cal_id, @order_id, @set_sequence_no, @full_name)", "@p0", p0, "@subject", subject, "@message", message, "@p3", p3, "@p4", p4, "@empty", empty, "@client_pc", client_pc, "@save_copy", save_copy, "@member_id", member_id, "@empty2", empty2, "@owner_id", owner_id, "@invoice_id", invoice_id, "@from_address", from_address, "@p13", p13, "@employee_id", employee_id, "@send_on", send_on, "@priority", priority, "@sale_id", sale_id, "@file_id", file_id, "@p19", p19, "@email_id", email_id, "@cc", cc, "@bcc", bcc, "@cal_id", cal_id, "@order_id", order_id, "@p25", p25, "@set_sequence_no", set_sequence_no, "@full_name", full_name));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int UpdateFailedwithNewEmail(string email_address, int id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STOUTBOX SET email_address = @email_address WHERE (id = @id)", "@email_address", email_address, "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STOUTBOX SET [email_address] = @email_address WHERE ([set_sequence_no] = @id)", "@email_address", email_address, "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual object SelectMaxMessageId(string email_address, int id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MAX(message_id) FROM Planner.STOUTBOX WHERE (email_address = @email_address) AND (id = @id)", "@email_address", email_address, "@id", id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MAX(message_id) FROM Planner.STOUTBOX WHERE ([email_address] = @email_address) AND ([set_sequence_no] = @id)", "@email_address", email_address, "@id", id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
@@ -432,7 +432,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int UpdateAttachment(byte[] file_content, int new_message_id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STOUTBOX SET file_content = @file_content WHERE (new_message_id = @new_message_id)", "@file_content", file_content, "@new_message_id", new_message_id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STOUTBOX SET [file_content] = @file_content WHERE ([set_sequence_no] = @new_message_id)", "@file_content", file_content, "@new_message_id", new_message_id));
         }
 
     }

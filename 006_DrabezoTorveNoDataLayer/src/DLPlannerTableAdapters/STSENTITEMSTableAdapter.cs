@@ -333,7 +333,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int CountBySaleId(int id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Planner.STSENTITEMS WHERE (sale_id = @id)", "@id", id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Planner.STSENTITEMS WHERE ([sale_id] = @id)", "@id", id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return default(int);
@@ -344,7 +344,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int CountMessagesSince(global::System.DateTime add_hours, string message, int member_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Planner.STSENTITEMS WHERE (add_hours = @add_hours) AND (message = @message) AND (member_id = @member_id)", "@add_hours", add_hours, "@message", message, "@member_id", member_id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Planner.STSENTITEMS WHERE ([add_hours] = @add_hours) AND ([message] = @message) AND ([member_id] = @member_id)", "@add_hours", add_hours, "@message", message, "@member_id", member_id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return default(int);
@@ -355,31 +355,31 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int DeleteAll(global::System.DateTime @from, global::System.DateTime to, int owner_id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STSENTITEMS WHERE (from = @from) AND (to = @to) AND (owner_id = @owner_id)", "@from", @from, "@to", to, "@owner_id", owner_id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STSENTITEMS WHERE ([from] = @from) AND ([to] = @to) AND ([owner_id] = @owner_id)", "@from", @from, "@to", to, "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int DeleteMessage(int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STSENTITEMS WHERE (id = @id)", "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STSENTITEMS WHERE ([set_sequence_no] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillById(DLPlanner.STSENTITEMSDataTable dataTable, int id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSENTITEMS WHERE (set_sequence_no = @id)", "@id", id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSENTITEMS WHERE ([set_sequence_no] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByInvoiceId(DLPlanner.STSENTITEMSDataTable dataTable, int id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSENTITEMS WHERE (invoice_id = @id)", "@id", id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSENTITEMS WHERE ([invoice_id] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual byte[] GetAttachment(int id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT TOP 1 set_sequence_no FROM Planner.STSENTITEMS WHERE (id = @id)", "@id", id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT TOP 1 set_sequence_no FROM Planner.STSENTITEMS WHERE ([set_sequence_no] = @id)", "@id", id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return default(byte[]);
@@ -391,7 +391,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLPlanner.STSENTITEMSDataTable GetDataByDates(global::System.DateTime from_date, global::System.DateTime to_date, int owner_id) {
             DLPlanner.STSENTITEMSDataTable dataTable = new DLPlanner.STSENTITEMSDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSENTITEMS WHERE (from_date = @from_date) AND (to_date = @to_date) AND (owner_id = @owner_id)", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSENTITEMS WHERE ([from_date] = @from_date) AND ([to_date] = @to_date) AND ([owner_id] = @owner_id)", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
             return dataTable;
         }
 
@@ -399,32 +399,32 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLPlanner.STSENTITEMSDataTable GetDataByMemberId(int member_id) {
             DLPlanner.STSENTITEMSDataTable dataTable = new DLPlanner.STSENTITEMSDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSENTITEMS WHERE (member_id = @member_id)", "@member_id", member_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSENTITEMS WHERE ([member_id] = @member_id)", "@member_id", member_id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(string recipient_address, string body, string empty, global::System.DateTime p3, int outbox_email, string empty2, int member_id, int owner_id, string p8, int employee_id, int sale_id, string p11, string p12, int template_email_id, string p14, string p15, int order_id, string sender, int cal_id, int reservation_id) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STSENTITEMS (recipient_address, body, empty, p3, outbox_email, empty2, member_id, owner_id, p8, employee_id, sale_id, p11, p12, template_email_id, p14, p15, order_id, sender, cal_id, reservation_id) VALUES (@recipient_address, @body, @empty, @p3, @outbox_email, @empty2, @member_id, @owner_id, @p8, @employee_id, @sale_id, @p11, @p12, @template_email_id, @p14, @p15, @order_id, @sender, @cal_id, @reservation_id)", "@recipient_address", recipient_address, "@body", body, "@empty", empty, "@p3", p3, "@outbox_email", outbox_email, "@empty2", empty2, "@member_id", member_id, "@owner_id", owner_id, "@p8", p8, "@employee_id", employee_id, "@sale_id", sale_id, "@p11", p11, "@p12", p12, "@template_email_id", template_email_id, "@p14", p14, "@p15", p15, "@order_id", order_id, "@sender", sender, "@cal_id", cal_id, "@reservation_id", reservation_id));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STSENTITEMS ([recipient_address], [body], [outbox_email], [member_id], [owner_id], [employee_id], [sale_id], [template_email_id], [order_id], [sender], [cal_id], [reservation_id]) VALUES (@recipient_address, @body, @outbox_email, @member_id, @owner_id, @employee_id, @sale_id, @template_email_id, @order_id, @sender, @cal_id, @reservation_id)", "@recipient_address", recipient_address, "@body", body, "@empty", empty, "@p3", p3, "@outbox_email", outbox_email, "@empty2", empty2, "@member_id", member_id, "@owner_id", owner_id, "@p8", p8, "@employee_id", employee_id, "@sale_id", sale_id, "@p11", p11, "@p12", p12, "@template_email_id", template_email_id, "@p14", p14, "@p15", p15, "@order_id", order_id, "@sender", sender, "@cal_id", cal_id, "@reservation_id", reservation_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int UpdateReadOn(global::System.DateTime p0, int id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STSENTITEMS SET p0 = @p0 WHERE (id = @id)", "@p0", p0, "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STSENTITEMS SET set_sequence_no = set_sequence_no WHERE ([set_sequence_no] = @id)", "@p0", p0, "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int UpdateReadOnById(global::System.DateTime p0, int id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STSENTITEMS SET p0 = @p0 WHERE (id = @id)", "@p0", p0, "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STSENTITEMS SET set_sequence_no = set_sequence_no WHERE ([set_sequence_no] = @id)", "@p0", p0, "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int CountByMemberId(int member_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Planner.STSENTITEMS WHERE (member_id = @member_id)", "@member_id", member_id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Planner.STSENTITEMS WHERE ([member_id] = @member_id)", "@member_id", member_id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return default(int);

@@ -252,7 +252,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(string set_id, int emp_id) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STSETEMP (set_id, emp_id) VALUES (@set_id, @emp_id)", "@set_id", set_id, "@emp_id", emp_id));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STSETEMP ([set_id], [emp_id]) VALUES (@set_id, @emp_id)", "@set_id", set_id, "@emp_id", emp_id));
         }
 
     }

@@ -264,13 +264,13 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Delete(int set_price_id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STSETPRICE WHERE (set_price_id = @set_price_id)", "@set_price_id", set_price_id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STSETPRICE WHERE ([set_price_id] = @set_price_id)", "@set_price_id", set_price_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillBySetId(DLPlanner.STSETPRICEDataTable dataTable, string set_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSETPRICE WHERE (set_id = @set_id)", "@set_id", set_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSETPRICE WHERE ([set_id] = @set_id)", "@set_id", set_id));
         }
 
     }

@@ -252,14 +252,14 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Delete(int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STTAG WHERE (tag_id = @id)", "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STTAG WHERE ([tag_id] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLPlanner.STTAGDataTable GetDataById(int id) {
             DLPlanner.STTAGDataTable dataTable = new DLPlanner.STTAGDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STTAG WHERE (tag_id = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STTAG WHERE ([tag_id] = @id)", "@id", id));
             return dataTable;
         }
 

@@ -333,32 +333,32 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Delete(int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Sales.STCALENDARITEM WHERE (cal_item_id = @id)", "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Sales.STCALENDARITEM WHERE ([cal_item_id] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByDates(DLSales.STCALENDARITEMDataTable dataTable, global::System.DateTime @from, global::System.DateTime to, int employee_id, int calendar) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE (from = @from) AND (to = @to) AND (employee_id = @employee_id) AND (calendar = @calendar)", "@from", @from, "@to", to, "@employee_id", employee_id, "@calendar", calendar));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE ([from] = @from) AND ([to] = @to) AND ([employee_id] = @employee_id) AND ([calendar] = @calendar)", "@from", @from, "@to", to, "@employee_id", employee_id, "@calendar", calendar));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByDatesSaleCalIds(DLSales.STCALENDARITEMDataTable dataTable, global::System.DateTime @from, global::System.DateTime to, string join) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE (from = @from) AND (to = @to) AND (join = @join)", "@from", @from, "@to", to, "@join", join));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE ([from] = @from) AND ([to] = @to) AND ([join] = @join)", "@from", @from, "@to", to, "@join", join));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByPlannerCalGroupId(DLSales.STCALENDARITEMDataTable dataTable, int id, int owner_id, global::System.DateTime date, global::System.DateTime add_days) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE (id = @id) AND (owner_id = @owner_id) AND (date = @date) AND (add_days = @add_days)", "@id", id, "@owner_id", owner_id, "@date", date, "@add_days", add_days));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE ([cal_item_id] = @id) AND ([owner_id] = @owner_id) AND ([date] = @date) AND ([add_days] = @add_days)", "@id", id, "@owner_id", owner_id, "@date", date, "@add_days", add_days));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLSales.STCALENDARITEMDataTable GetDataByCalItemId(int cal_id) {
             DLSales.STCALENDARITEMDataTable dataTable = new DLSales.STCALENDARITEMDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE (cal_id = @cal_id)", "@cal_id", cal_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE ([cal_id] = @cal_id)", "@cal_id", cal_id));
             return dataTable;
         }
 
@@ -366,20 +366,20 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLSales.STCALENDARITEMDataTable GetDataByDatesSaleCalIds(global::System.DateTime @from, global::System.DateTime to, string join) {
             DLSales.STCALENDARITEMDataTable dataTable = new DLSales.STCALENDARITEMDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE (from = @from) AND (to = @to) AND (join = @join)", "@from", @from, "@to", to, "@join", join));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE ([from] = @from) AND ([to] = @to) AND ([join] = @join)", "@from", @from, "@to", to, "@join", join));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int calendar_id, global::System.DateTime start_time, global::System.DateTime stop_time, string description, string note, global::System.DateTime p5, string created_by, int employee_id, int sale_id, int member_id, int p10, int color_id, global::System.DateTime p12, string last_modified_by, bool p14, string p15, string full_name) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Sales.STCALENDARITEM (calendar_id, start_time, stop_time, description, note, p5, created_by, employee_id, sale_id, member_id, p10, color_id, p12, last_modified_by, p14, p15, full_name) VALUES (@calendar_id, @start_time, @stop_time, @description, @note, @p5, @created_by, @employee_id, @sale_id, @member_id, @p10, @color_id, @p12, @last_modified_by, @p14, @p15, @full_name)", "@calendar_id", calendar_id, "@start_time", start_time, "@stop_time", stop_time, "@description", description, "@note", note, "@p5", p5, "@created_by", created_by, "@employee_id", employee_id, "@sale_id", sale_id, "@member_id", member_id, "@p10", p10, "@color_id", color_id, "@p12", p12, "@last_modified_by", last_modified_by, "@p14", p14, "@p15", p15, "@full_name", full_name));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Sales.STCALENDARITEM ([calendar_id], [start_time], [stop_time], [description], [note], [created_by], [employee_id], [sale_id], [member_id], [color_id], [last_modified_by], [full_name]) VALUES (@calendar_id, @start_time, @stop_time, @description, @note, @created_by, @employee_id, @sale_id, @member_id, @color_id, @last_modified_by, @full_name)", "@calendar_id", calendar_id, "@start_time", start_time, "@stop_time", stop_time, "@description", description, "@note", note, "@p5", p5, "@created_by", created_by, "@employee_id", employee_id, "@sale_id", sale_id, "@member_id", member_id, "@p10", p10, "@color_id", color_id, "@p12", p12, "@last_modified_by", last_modified_by, "@p14", p14, "@p15", p15, "@full_name", full_name));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual object SelectLastCalId(int calendar_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MAX(cal_id) FROM Sales.STCALENDARITEM WHERE (calendar_id = @calendar_id)", "@calendar_id", calendar_id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MAX(cal_id) FROM Sales.STCALENDARITEM WHERE ([calendar_id] = @calendar_id)", "@calendar_id", calendar_id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
@@ -390,7 +390,7 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByCalItemId(DLSales.STCALENDARITEMDataTable dataTable, int cal_item_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE (cal_item_id = @cal_item_id)", "@cal_item_id", cal_item_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE ([cal_item_id] = @cal_item_id)", "@cal_item_id", cal_item_id));
         }
 
     }

@@ -258,14 +258,14 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillBy(DLSales.STCALENDARDataTable dataTable, int cal_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDAR WHERE (cal_id = @cal_id)", "@cal_id", cal_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDAR WHERE ([cal_id] = @cal_id)", "@cal_id", cal_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLSales.STCALENDARDataTable GetDataBy(int sale_id) {
             DLSales.STCALENDARDataTable dataTable = new DLSales.STCALENDARDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDAR WHERE (sale_id = @sale_id)", "@sale_id", sale_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDAR WHERE ([sale_id] = @sale_id)", "@sale_id", sale_id));
             return dataTable;
         }
 
@@ -273,14 +273,14 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLSales.STCALENDARDataTable GetDataByOwnerId(int owner_id) {
             DLSales.STCALENDARDataTable dataTable = new DLSales.STCALENDARDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDAR WHERE (owner_id = @owner_id)", "@owner_id", owner_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDAR WHERE ([owner_id] = @owner_id)", "@owner_id", owner_id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(string description, int p1, int owner_id, string p3, int p4, int p5, int p6, int p7, int p8) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Sales.STCALENDAR (description, p1, owner_id, p3, p4, p5, p6, p7, p8) VALUES (@description, @p1, @owner_id, @p3, @p4, @p5, @p6, @p7, @p8)", "@description", description, "@p1", p1, "@owner_id", owner_id, "@p3", p3, "@p4", p4, "@p5", p5, "@p6", p6, "@p7", p7, "@p8", p8));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Sales.STCALENDAR ([description], [owner_id]) VALUES (@description, @owner_id)", "@description", description, "@p1", p1, "@owner_id", owner_id, "@p3", p3, "@p4", p4, "@p5", p5, "@p6", p6, "@p7", p7, "@p8", p8));
         }
 
     }

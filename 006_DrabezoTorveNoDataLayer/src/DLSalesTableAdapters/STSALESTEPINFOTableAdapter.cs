@@ -238,7 +238,7 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLSales.STSALESTEPINFODataTable GetDataBySaleId(int sale_id) {
             DLSales.STSALESTEPINFODataTable dataTable = new DLSales.STSALESTEPINFODataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEPINFO WHERE (sale_id = @sale_id)", "@sale_id", sale_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEPINFO WHERE ([sale_id] = @sale_id)", "@sale_id", sale_id));
             return dataTable;
         }
 

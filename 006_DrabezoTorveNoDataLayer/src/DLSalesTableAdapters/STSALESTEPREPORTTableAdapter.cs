@@ -248,14 +248,14 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByCreatedOn(DLSales.STSALESTEPREPORTDataTable dataTable, global::System.DateTime @from, global::System.DateTime to, int result_type, int owner_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEPREPORT WHERE (from = @from) AND (to = @to) AND (result_type = @result_type) AND (owner_id = @owner_id)", "@from", @from, "@to", to, "@result_type", result_type, "@owner_id", owner_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEPREPORT WHERE ([from] = @from) AND ([to] = @to) AND ([result_type] = @result_type) AND ([owner_id] = @owner_id)", "@from", @from, "@to", to, "@result_type", result_type, "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLSales.STSALESTEPREPORTDataTable GetDataSaleid(int lead_id) {
             DLSales.STSALESTEPREPORTDataTable dataTable = new DLSales.STSALESTEPREPORTDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEPREPORT WHERE (lead_id = @lead_id)", "@lead_id", lead_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEPREPORT WHERE ([lead_id] = @lead_id)", "@lead_id", lead_id));
             return dataTable;
         }
 

@@ -333,44 +333,44 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int CloseOverduePlannedSteps(int id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Sales.STSALESTEP SET close_overdue_planned_steps = close_overdue_planned_steps WHERE (id = @id)", "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Sales.STSALESTEP SET close_overdue_planned_steps = close_overdue_planned_steps WHERE ([salestep_id] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Delete(int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Sales.STSALESTEP WHERE (salestep_id = @id)", "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Sales.STSALESTEP WHERE ([salestep_id] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByDates(DLSales.STSALESTEPDataTable dataTable, global::System.DateTime @from, global::System.DateTime to, string employee, int owner_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEP WHERE (from = @from) AND (to = @to) AND (employee = @employee) AND (owner_id = @owner_id)", "@from", @from, "@to", to, "@employee", employee, "@owner_id", owner_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEP WHERE ([from] = @from) AND ([to] = @to) AND ([employee] = @employee) AND ([owner_id] = @owner_id)", "@from", @from, "@to", to, "@employee", employee, "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByLastId(DLSales.STSALESTEPDataTable dataTable, int id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEP WHERE (last_id = @id)", "@id", id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEP WHERE ([last_id] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByPlannerCalGroupId(DLSales.STSALESTEPDataTable dataTable, int id, int owner_id, global::System.DateTime date, global::System.DateTime add_days) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEP WHERE (id = @id) AND (owner_id = @owner_id) AND (date = @date) AND (add_days = @add_days)", "@id", id, "@owner_id", owner_id, "@date", date, "@add_days", add_days));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEP WHERE ([salestep_id] = @id) AND ([owner_id] = @owner_id) AND ([date] = @date) AND ([add_days] = @add_days)", "@id", id, "@owner_id", owner_id, "@date", date, "@add_days", add_days));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillBySaleId(DLSales.STSALESTEPDataTable dataTable, int id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEP WHERE (sale_id = @id)", "@id", id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEP WHERE ([sale_id] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLSales.STSALESTEPDataTable GetDataByDates(global::System.DateTime from_date, global::System.DateTime to_date, int p2, int id) {
             DLSales.STSALESTEPDataTable dataTable = new DLSales.STSALESTEPDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEP WHERE (from_date = @from_date) AND (to_date = @to_date) AND (p2 = @p2) AND (id = @id)", "@from_date", from_date, "@to_date", to_date, "@p2", p2, "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEP WHERE ([from_date] = @from_date) AND ([to_date] = @to_date) AND ([salestep_id] = @id)", "@from_date", from_date, "@to_date", to_date, "@p2", p2, "@id", id));
             return dataTable;
         }
 
@@ -378,20 +378,20 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLSales.STSALESTEPDataTable GetDataBySaleId(int id) {
             DLSales.STSALESTEPDataTable dataTable = new DLSales.STSALESTEPDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEP WHERE (sale_id = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEP WHERE ([sale_id] = @id)", "@id", id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int id, int step, int result_id, int planned_for_emp_id, global::System.DateTime planned_date, string p5, string p6, string employee, string p8, global::System.DateTime planned_date_end, bool p10, int color_id, string note) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Sales.STSALESTEP (id, step, result_id, planned_for_emp_id, planned_date, p5, p6, employee, p8, planned_date_end, p10, color_id, note) VALUES (@id, @step, @result_id, @planned_for_emp_id, @planned_date, @p5, @p6, @employee, @p8, @planned_date_end, @p10, @color_id, @note)", "@id", id, "@step", step, "@result_id", result_id, "@planned_for_emp_id", planned_for_emp_id, "@planned_date", planned_date, "@p5", p5, "@p6", p6, "@employee", employee, "@p8", p8, "@planned_date_end", planned_date_end, "@p10", p10, "@color_id", color_id, "@note", note));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Sales.STSALESTEP ([step], [result_id], [planned_for_emp_id], [planned_date], [employee], [planned_date_end], [color_id], [note]) VALUES (@step, @result_id, @planned_for_emp_id, @planned_date, @employee, @planned_date_end, @color_id, @note)", "@id", id, "@step", step, "@result_id", result_id, "@planned_for_emp_id", planned_for_emp_id, "@planned_date", planned_date, "@p5", p5, "@p6", p6, "@employee", employee, "@p8", p8, "@planned_date_end", planned_date_end, "@p10", p10, "@color_id", color_id, "@note", note));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int UpdateResult(int result, int employee_id, global::System.DateTime p2, int sale_step_id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Sales.STSALESTEP SET result = @result, employee_id = @employee_id, p2 = @p2 WHERE (sale_step_id = @sale_step_id)", "@result", result, "@employee_id", employee_id, "@p2", p2, "@sale_step_id", sale_step_id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Sales.STSALESTEP SET [result] = @result, [employee_id] = @employee_id WHERE ([sale_step_id] = @sale_step_id)", "@result", result, "@employee_id", employee_id, "@p2", p2, "@sale_step_id", sale_step_id));
         }
 
     }

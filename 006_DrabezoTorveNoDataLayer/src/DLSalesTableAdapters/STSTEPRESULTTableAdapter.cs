@@ -291,14 +291,14 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Delete(int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Sales.STSTEPRESULT WHERE (result_id = @id)", "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Sales.STSTEPRESULT WHERE ([result_id] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLSales.STSTEPRESULTDataTable GetDataById(int id) {
             DLSales.STSTEPRESULTDataTable dataTable = new DLSales.STSTEPRESULTDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSTEPRESULT WHERE (result_id = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSTEPRESULT WHERE ([result_id] = @id)", "@id", id));
             return dataTable;
         }
 
@@ -306,7 +306,7 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLSales.STSTEPRESULTDataTable GetDataByStepId(int step_id) {
             DLSales.STSTEPRESULTDataTable dataTable = new DLSales.STSTEPRESULTDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSTEPRESULT WHERE (step_id = @step_id)", "@step_id", step_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSTEPRESULT WHERE ([step_id] = @step_id)", "@step_id", step_id));
             return dataTable;
         }
 

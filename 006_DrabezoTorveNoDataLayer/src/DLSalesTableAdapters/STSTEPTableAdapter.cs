@@ -291,14 +291,14 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Delete(int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Sales.STSTEP WHERE (step_id = @id)", "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Sales.STSTEP WHERE ([step_id] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLSales.STSTEPDataTable GetDataById(int id) {
             DLSales.STSTEPDataTable dataTable = new DLSales.STSTEPDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSTEP WHERE (step_id = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSTEP WHERE ([step_id] = @id)", "@id", id));
             return dataTable;
         }
 
@@ -306,7 +306,7 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLSales.STSTEPDataTable GetDataByType(int type) {
             DLSales.STSTEPDataTable dataTable = new DLSales.STSTEPDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSTEP WHERE (type = @type)", "@type", type));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSTEP WHERE ([type] = @type)", "@type", type));
             return dataTable;
         }
 

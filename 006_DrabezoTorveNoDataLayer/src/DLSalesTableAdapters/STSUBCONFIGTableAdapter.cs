@@ -264,7 +264,7 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByConfigId(DLSales.STSUBCONFIGDataTable dataTable, int config_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSUBCONFIG WHERE (config_id = @config_id)", "@config_id", config_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSUBCONFIG WHERE ([config_id] = @config_id)", "@config_id", config_id));
         }
 
     }

@@ -1,0 +1,301 @@
+-- Tables of the schema Sales: the columns the typed DataSets and the inline SQL of 004 and 006 use.
+
+CREATE TABLE [Sales].[STCALENDAR] (
+    [cal_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [sale_id] int NULL,
+    [owner_id] int NULL,
+    [description] nvarchar(max) NULL
+);
+GO
+
+CREATE TABLE [Sales].[STCALENDAREMPLOYEE] (
+    [emp_id] int NOT NULL,
+    [visible] bit NOT NULL DEFAULT ((1)),
+    [calendar_id] int NULL,
+    [sale_cal_id] int NOT NULL,
+    PRIMARY KEY ([sale_cal_id], [emp_id])
+);
+GO
+
+CREATE TABLE [Sales].[STCALENDARITEM] (
+    [cal_item_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [color] int NULL,
+    [created_by] nvarchar(250) NULL,
+    [description] nvarchar(max) NULL,
+    [emp_id] int NULL,
+    [last_modified_by] nvarchar(250) NULL,
+    [last_modified_on] datetime NULL,
+    [member_id] int NULL,
+    [name] nvarchar(250) NULL,
+    [note] nvarchar(max) NULL,
+    [present] bit NOT NULL DEFAULT ((0)),
+    [sale_cal_id] int NULL,
+    [sale_id] int NULL,
+    [start_date] datetime NULL,
+    [stop_date] datetime NULL,
+    [from] datetime NULL,
+    [to] datetime NULL,
+    [employee_id] int NULL,
+    [calendar] int NULL,
+    [join] nvarchar(250) NULL,
+    [owner_id] int NULL,
+    [date] datetime NULL,
+    [add_days] datetime NULL,
+    [cal_id] int NULL,
+    [calendar_id] int NULL,
+    [start_time] datetime NULL,
+    [stop_time] datetime NULL,
+    [color_id] int NULL,
+    [full_name] nvarchar(250) NULL,
+    [created_on] datetime NULL DEFAULT (getdate()),
+    [item_type] int NULL,
+    [reminder_sent] datetime NULL
+);
+GO
+
+CREATE TABLE [Sales].[STOUTLOOKEVENT] (
+    [item_type] int NULL,
+    [item_id] int NULL,
+    [mailbox] nvarchar(250) NULL,
+    [event_id] int NULL,
+    [join_url] nvarchar(max) NULL,
+    [invite_lead] nvarchar(250) NULL
+);
+GO
+
+CREATE TABLE [Sales].[STSALE] (
+    [firstname] nvarchar(250) NULL,
+    [lastname] nvarchar(250) NULL,
+    [sale_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [sale_result] int NULL,
+    [sale_status] int NULL,
+    [birthday] datetime NULL,
+    [campaign] nvarchar(250) NULL,
+    [city] nvarchar(250) NULL,
+    [country_code] nvarchar(250) NULL,
+    [created_by] nvarchar(250) NULL,
+    [created_on] datetime NULL DEFAULT (getdate()),
+    [email_address] nvarchar(max) NULL,
+    [emp_id] int NULL,
+    [lang_id] nvarchar(250) NULL,
+    [last_modified] datetime NULL DEFAULT (getdate()),
+    [leadgains_id] nvarchar(250) NULL,
+    [male] int NULL,
+    [member_id] int NULL,
+    [mobile_nbr] nvarchar(250) NULL,
+    [national_id] nvarchar(250) NULL,
+    [owner_id] int NULL,
+    [picture_hash] nvarchar(250) NULL,
+    [prospect_source] nvarchar(250) NULL,
+    [prospect_sub_source] nvarchar(250) NULL,
+    [reason] nvarchar(250) NULL,
+    [ref_sale_id] int NULL,
+    [remarks] nvarchar(max) NULL,
+    [sale_source] int NULL,
+    [street] nvarchar(250) NULL,
+    [sub_reason] nvarchar(250) NULL,
+    [telephone_nbr] nvarchar(250) NULL,
+    [zip] nvarchar(250) NULL,
+    [club_id] int NULL,
+    [updated] nvarchar(250) NULL,
+    [club] nvarchar(250) NULL,
+    [sale] nvarchar(250) NULL,
+    [member] nvarchar(250) NULL,
+    [since] nvarchar(250) NULL,
+    [conversation_id] int NULL,
+    [messages] nvarchar(max) NULL,
+    [cost] decimal(18, 4) NULL,
+    [created] nvarchar(250) NULL,
+    [referred_member_id] int NULL,
+    [status] nvarchar(250) NULL,
+    [registered_on] datetime NULL,
+    [picture] nvarchar(250) NULL,
+    [person_id] int NULL,
+    [ref_relation] nvarchar(250) NULL
+);
+GO
+
+CREATE TABLE [Sales].[STSALEANALYTICS] (
+    [count] int NULL,
+    [item_description] nvarchar(max) NULL,
+    [from_date] datetime NULL,
+    [to_date] datetime NULL,
+    [owner_id] int NULL
+);
+GO
+
+CREATE TABLE [Sales].[STSALEDASHBOARD] (
+    [birthday] datetime NULL,
+    [city] nvarchar(250) NULL,
+    [created_by] nvarchar(250) NULL,
+    [created_on] datetime NULL DEFAULT (getdate()),
+    [email_address] nvarchar(max) NULL,
+    [emp_id] int NULL,
+    [firstname] nvarchar(250) NULL,
+    [lang_id] nvarchar(250) NULL,
+    [last_step_id] int NULL,
+    [lastname] nvarchar(250) NULL,
+    [male] bit NOT NULL DEFAULT ((0)),
+    [male1] int NULL,
+    [member_id] int NULL,
+    [mobile_nbr] nvarchar(250) NULL,
+    [owner_id] int NULL,
+    [planned_date] datetime NULL,
+    [prospect_source] nvarchar(250) NULL,
+    [prospect_sub_source] nvarchar(250) NULL,
+    [reason] nvarchar(250) NULL,
+    [ref_sale_id] int NULL,
+    [remarks] nvarchar(max) NULL,
+    [sale_id] int NULL,
+    [sale_result] int NULL,
+    [sale_source] int NULL,
+    [sale_status] int NULL,
+    [street] nvarchar(250) NULL,
+    [sub_reason] nvarchar(250) NULL,
+    [telephone_nbr] nvarchar(250) NULL,
+    [zip] nvarchar(250) NULL,
+    [add_days] datetime NULL
+);
+GO
+
+CREATE TABLE [Sales].[STSALEHISTORY] (
+    [emp_name] nvarchar(250) NULL,
+    [history_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [logged_on] datetime NULL DEFAULT (getdate()),
+    [new_value] decimal(18, 4) NULL,
+    [old_value] decimal(18, 4) NULL,
+    [owner_id] int NULL,
+    [sale_id] int NULL,
+    [value_type] int NULL,
+    [updated_by] nvarchar(250) NULL
+);
+GO
+
+CREATE TABLE [Sales].[STSALESTEP] (
+    [finished_date] datetime NULL,
+    [planned_date] datetime NULL,
+    [planned_date_end] datetime NULL,
+    [planned_for_emp_id] int NULL,
+    [sale_id] int NULL,
+    [salestep_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [step_id] int NULL,
+    [cancelled] bit NOT NULL DEFAULT ((0)),
+    [color] int NULL,
+    [created_by] nvarchar(250) NULL,
+    [created_on] datetime NULL DEFAULT (getdate()),
+    [finished_by_emp_id] int NULL,
+    [note] nvarchar(max) NULL,
+    [result_id] int NULL,
+    [close_overdue_planned_steps] nvarchar(250) NULL,
+    [from] datetime NULL,
+    [to] datetime NULL,
+    [employee] nvarchar(250) NULL,
+    [owner_id] int NULL,
+    [last_id] int NULL,
+    [date] datetime NULL,
+    [add_days] datetime NULL,
+    [from_date] datetime NULL,
+    [to_date] datetime NULL,
+    [step] int NULL,
+    [color_id] int NULL,
+    [result] int NULL,
+    [employee_id] int NULL,
+    [sale_step_id] int NULL,
+    [callback_date] datetime NULL,
+    [attempts] nvarchar(250) NULL,
+    [preferred_from] datetime NULL
+);
+GO
+
+CREATE TABLE [Sales].[STSALESTEPINFO] (
+    [config_type] int NULL,
+    [sale_id] int NULL,
+    [value] nvarchar(250) NULL
+);
+GO
+
+CREATE TABLE [Sales].[STSALESTEPREPORT] (
+    [_step] nvarchar(250) NULL,
+    [cancelled] bit NOT NULL DEFAULT ((0)),
+    [created_on] datetime NULL DEFAULT (getdate()),
+    [finished_by_emp] nvarchar(250) NULL,
+    [finished_date] datetime NULL,
+    [planned_date] datetime NULL,
+    [planned_for_emp] nvarchar(250) NULL,
+    [result] nvarchar(250) NULL,
+    [sale_id] int NULL,
+    [from] datetime NULL,
+    [to] datetime NULL,
+    [result_type] int NULL,
+    [owner_id] int NULL,
+    [lead_id] int NULL
+);
+GO
+
+CREATE TABLE [Sales].[STSTEP] (
+    [call_script] nvarchar(250) NULL,
+    [description] nvarchar(max) NULL,
+    [duration] int NULL,
+    [invite_lead] int NULL,
+    [is_begin] bit NOT NULL DEFAULT ((0)),
+    [is_end] bit NOT NULL DEFAULT ((0)),
+    [is_planning] bit NOT NULL DEFAULT ((0)),
+    [is_referral] bit NOT NULL DEFAULT ((0)),
+    [is_tour_execution] bit NOT NULL DEFAULT ((0)),
+    [is_trial_lesson] bit NOT NULL DEFAULT ((0)),
+    [mail_id] int NULL,
+    [popup_text] nvarchar(max) NULL,
+    [step_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [step_type] int NULL,
+    [type] int NULL
+);
+GO
+
+CREATE TABLE [Sales].[STSTEPINFO] (
+    [config_type] int NULL,
+    [info_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [mandatory] nvarchar(250) NULL,
+    [step_id] int NULL
+);
+GO
+
+CREATE TABLE [Sales].[STSTEPRESULT] (
+    [active] bit NOT NULL DEFAULT ((1)),
+    [description] nvarchar(max) NULL,
+    [duration] int NULL,
+    [is_appointment] bit NOT NULL DEFAULT ((0)),
+    [is_call] bit NOT NULL DEFAULT ((0)),
+    [is_move] bit NOT NULL DEFAULT ((0)),
+    [is_reached] bit NOT NULL DEFAULT ((0)),
+    [is_show_up] bit NOT NULL DEFAULT ((0)),
+    [is_signup] bit NOT NULL DEFAULT ((0)),
+    [next_step_id] int NULL,
+    [popup_text] nvarchar(max) NULL,
+    [reporting_seq_no] int NULL,
+    [result_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [result_type] int NULL,
+    [step_id] int NULL
+);
+GO
+
+CREATE TABLE [Sales].[STSTEPRESULTTYPE] (
+    [dashboard] bit NOT NULL DEFAULT ((0)),
+    [description] nvarchar(max) NULL,
+    [duration] time NULL,
+    [goal] nvarchar(250) NULL,
+    [goal_unit] nvarchar(250) NULL,
+    [help_text] nvarchar(max) NULL,
+    [reporting_seq_no] int NULL,
+    [result_type] int IDENTITY(1,1) NOT NULL PRIMARY KEY
+);
+GO
+
+CREATE TABLE [Sales].[STSUBCONFIG] (
+    [active] bit NOT NULL DEFAULT ((1)),
+    [config_id] int NULL,
+    [created_by] nvarchar(250) NULL,
+    [created_on] datetime NULL DEFAULT (getdate()),
+    [description] nvarchar(max) NULL,
+    [sub_config_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY
+);
+GO
