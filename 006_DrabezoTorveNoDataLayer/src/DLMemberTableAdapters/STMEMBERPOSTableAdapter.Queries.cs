@@ -158,25 +158,12 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             tableMapping.ColumnMappings.Add("pay_method", "pay_method");
             tableMapping.ColumnMappings.Add("pos_name", "pos_name");
             tableMapping.ColumnMappings.Add("transaction_id", "transaction_id");
-            tableMapping.ColumnMappings.Add("credit_sequence", "credit_sequence");
-            tableMapping.ColumnMappings.Add("name", "name");
-            tableMapping.ColumnMappings.Add("pay_sequence_no", "pay_sequence_no");
-            tableMapping.ColumnMappings.Add("vat1", "vat1");
-            tableMapping.ColumnMappings.Add("cal_id", "cal_id");
-            tableMapping.ColumnMappings.Add("coupon_buy_id", "coupon_buy_id");
-            tableMapping.ColumnMappings.Add("substring", "substring");
-            tableMapping.ColumnMappings.Add("reduction_perc", "reduction_perc");
             tableMapping.ColumnMappings.Add("description_with_price_category", "description_with_price_category");
             tableMapping.ColumnMappings.Add("calendar_id", "calendar_id");
             tableMapping.ColumnMappings.Add("web_order", "web_order");
             tableMapping.ColumnMappings.Add("pos_amount", "pos_amount");
             tableMapping.ColumnMappings.Add("club_id", "club_id");
             tableMapping.ColumnMappings.Add("bill", "bill");
-            tableMapping.ColumnMappings.Add("from", "from");
-            tableMapping.ColumnMappings.Add("to", "to");
-            tableMapping.ColumnMappings.Add("order_id", "order_id");
-            tableMapping.ColumnMappings.Add("vats", "vats");
-            tableMapping.ColumnMappings.Add("ispay_id_null", "ispay_id_null");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
@@ -185,7 +172,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_credit_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "credit_sequence_no", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STMEMBERPOS (member_id, amount, bill_id, created_by, created_on, extra_info, full_name, item_id, item_name, owner_id, pay_id, pos_point_id, pos_sequence_id, quantity, revenue, revenue_id, set_sequence_no, sub_pay_sequence, vat, action_id, action_name, amount1, amount2, amount3, bank_date, batch_id, book_date, coupon_id, gl_account, invoice_id, note, planned_bank_date, pos_source, set_id, vat2, vat3, web_order_id, pospointid, clubid, credit_seq_no, pay_method, pos_name, transaction_id, credit_sequence, name, pay_sequence_no, vat1, cal_id, coupon_buy_id, substring, reduction_perc, description_with_price_category, calendar_id, web_order, pos_amount, club_id, bill, from, to, order_id, vats, ispay_id_null) VALUES (@member_id, @amount, @bill_id, @created_by, @created_on, @extra_info, @full_name, @item_id, @item_name, @owner_id, @pay_id, @pos_point_id, @pos_sequence_id, @quantity, @revenue, @revenue_id, @set_sequence_no, @sub_pay_sequence, @vat, @action_id, @action_name, @amount1, @amount2, @amount3, @bank_date, @batch_id, @book_date, @coupon_id, @gl_account, @invoice_id, @note, @planned_bank_date, @pos_source, @set_id, @vat2, @vat3, @web_order_id, @pospointid, @clubid, @credit_seq_no, @pay_method, @pos_name, @transaction_id, @credit_sequence, @name, @pay_sequence_no, @vat1, @cal_id, @coupon_buy_id, @substring, @reduction_perc, @description_with_price_category, @calendar_id, @web_order, @pos_amount, @club_id, @bill, @from, @to, @order_id, @vats, @ispay_id_null); SELECT * FROM Member.STMEMBERPOS WHERE (credit_sequence_no = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STMEMBERPOS (member_id, amount, bill_id, created_by, created_on, extra_info, full_name, item_id, item_name, owner_id, pay_id, pos_point_id, pos_sequence_id, quantity, revenue, revenue_id, set_sequence_no, sub_pay_sequence, vat, action_id, action_name, amount1, amount2, amount3, bank_date, batch_id, book_date, coupon_id, gl_account, invoice_id, note, planned_bank_date, pos_source, set_id, vat2, vat3, web_order_id, pospointid, clubid, credit_seq_no, pay_method, pos_name, transaction_id, description_with_price_category, calendar_id, web_order, pos_amount, club_id, bill) VALUES (@member_id, @amount, @bill_id, @created_by, @created_on, @extra_info, @full_name, @item_id, @item_name, @owner_id, @pay_id, @pos_point_id, @pos_sequence_id, @quantity, @revenue, @revenue_id, @set_sequence_no, @sub_pay_sequence, @vat, @action_id, @action_name, @amount1, @amount2, @amount3, @bank_date, @batch_id, @book_date, @coupon_id, @gl_account, @invoice_id, @note, @planned_bank_date, @pos_source, @set_id, @vat2, @vat3, @web_order_id, @pospointid, @clubid, @credit_seq_no, @pay_method, @pos_name, @transaction_id, @description_with_price_category, @calendar_id, @web_order, @pos_amount, @club_id, @bill); SELECT * FROM Member.STMEMBERPOS WHERE (credit_sequence_no = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@amount", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "amount", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -230,28 +217,15 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@pay_method", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "pay_method", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@pos_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "pos_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@transaction_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "transaction_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@credit_sequence", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "credit_sequence", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@pay_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "pay_sequence_no", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@vat1", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "vat1", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@cal_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cal_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@coupon_buy_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "coupon_buy_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@substring", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "substring", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@reduction_perc", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "reduction_perc", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@description_with_price_category", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "description_with_price_category", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@calendar_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "calendar_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@web_order", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "web_order", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@pos_amount", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "pos_amount", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@club_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "club_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@bill", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "bill", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@from", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "from", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@to", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "to", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@order_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "order_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@vats", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "vats", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@ispay_id_null", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "ispay_id_null", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STMEMBERPOS SET member_id = @member_id, amount = @amount, bill_id = @bill_id, created_by = @created_by, created_on = @created_on, extra_info = @extra_info, full_name = @full_name, item_id = @item_id, item_name = @item_name, owner_id = @owner_id, pay_id = @pay_id, pos_point_id = @pos_point_id, pos_sequence_id = @pos_sequence_id, quantity = @quantity, revenue = @revenue, revenue_id = @revenue_id, set_sequence_no = @set_sequence_no, sub_pay_sequence = @sub_pay_sequence, vat = @vat, action_id = @action_id, action_name = @action_name, amount1 = @amount1, amount2 = @amount2, amount3 = @amount3, bank_date = @bank_date, batch_id = @batch_id, book_date = @book_date, coupon_id = @coupon_id, gl_account = @gl_account, invoice_id = @invoice_id, note = @note, planned_bank_date = @planned_bank_date, pos_source = @pos_source, set_id = @set_id, vat2 = @vat2, vat3 = @vat3, web_order_id = @web_order_id, pospointid = @pospointid, clubid = @clubid, credit_seq_no = @credit_seq_no, pay_method = @pay_method, pos_name = @pos_name, transaction_id = @transaction_id, credit_sequence = @credit_sequence, name = @name, pay_sequence_no = @pay_sequence_no, vat1 = @vat1, cal_id = @cal_id, coupon_buy_id = @coupon_buy_id, substring = @substring, reduction_perc = @reduction_perc, description_with_price_category = @description_with_price_category, calendar_id = @calendar_id, web_order = @web_order, pos_amount = @pos_amount, club_id = @club_id, bill = @bill, from = @from, to = @to, order_id = @order_id, vats = @vats, ispay_id_null = @ispay_id_null WHERE (credit_sequence_no = @Original_credit_sequence_no)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STMEMBERPOS SET member_id = @member_id, amount = @amount, bill_id = @bill_id, created_by = @created_by, created_on = @created_on, extra_info = @extra_info, full_name = @full_name, item_id = @item_id, item_name = @item_name, owner_id = @owner_id, pay_id = @pay_id, pos_point_id = @pos_point_id, pos_sequence_id = @pos_sequence_id, quantity = @quantity, revenue = @revenue, revenue_id = @revenue_id, set_sequence_no = @set_sequence_no, sub_pay_sequence = @sub_pay_sequence, vat = @vat, action_id = @action_id, action_name = @action_name, amount1 = @amount1, amount2 = @amount2, amount3 = @amount3, bank_date = @bank_date, batch_id = @batch_id, book_date = @book_date, coupon_id = @coupon_id, gl_account = @gl_account, invoice_id = @invoice_id, note = @note, planned_bank_date = @planned_bank_date, pos_source = @pos_source, set_id = @set_id, vat2 = @vat2, vat3 = @vat3, web_order_id = @web_order_id, pospointid = @pospointid, clubid = @clubid, credit_seq_no = @credit_seq_no, pay_method = @pay_method, pos_name = @pos_name, transaction_id = @transaction_id, description_with_price_category = @description_with_price_category, calendar_id = @calendar_id, web_order = @web_order, pos_amount = @pos_amount, club_id = @club_id, bill = @bill WHERE (credit_sequence_no = @Original_credit_sequence_no)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@amount", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "amount", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -296,25 +270,12 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@pay_method", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "pay_method", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@pos_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "pos_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@transaction_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "transaction_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@credit_sequence", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "credit_sequence", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@pay_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "pay_sequence_no", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@vat1", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "vat1", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@cal_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cal_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@coupon_buy_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "coupon_buy_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@substring", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "substring", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@reduction_perc", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "reduction_perc", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@description_with_price_category", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "description_with_price_category", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@calendar_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "calendar_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@web_order", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "web_order", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@pos_amount", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "pos_amount", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@club_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "club_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@bill", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "bill", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@from", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "from", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@to", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "to", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@order_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "order_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@vats", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "vats", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@ispay_id_null", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "ispay_id_null", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_credit_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "credit_sequence_no", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
@@ -400,8 +361,567 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual object SumAmountByPayIdRevenueIdNoCredit(global::System.DateTime d1, global::System.DateTime d2, int pay_id, int revenue_id, int owner_id) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[18];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(d1)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[1])).Value = (((object)(d2)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[2])).Value = (((object)(pay_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[3])).Value = (((object)(revenue_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[4])).Value = (((object)(owner_id)) ?? global::System.DBNull.Value);
+            global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
+            if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                command.Connection.Open();
+            }
+            object returnValue;
+            try {
+                returnValue = command.ExecuteScalar();
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    command.Connection.Close();
+                }
+            }
+            if (((returnValue == null) 
+                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
+                return null;
+            }
+            else {
+                return ((object)(returnValue));
+            }
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual object SumAmountByVATRevenueId(global::System.DateTime d1, global::System.DateTime d2, decimal vat, int revenue_id, int owner_id, string credit) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[20];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(d1)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[1])).Value = (((object)(d2)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[2])).Value = (((object)(vat)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[3])).Value = (((object)(revenue_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[4])).Value = (((object)(owner_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[5])).Value = (((object)(credit)) ?? global::System.DBNull.Value);
+            global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
+            if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                command.Connection.Open();
+            }
+            object returnValue;
+            try {
+                returnValue = command.ExecuteScalar();
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    command.Connection.Close();
+                }
+            }
+            if (((returnValue == null) 
+                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
+                return null;
+            }
+            else {
+                return ((object)(returnValue));
+            }
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual DLMember.STMEMBERPOSDataTable GetDataBySubPaySequence(int sub_pay_sequence, bool revenue1, bool revenue2) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[10];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(sub_pay_sequence)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[1])).Value = (((object)(revenue1)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[2])).Value = (((object)(revenue2)) ?? global::System.DBNull.Value);
+            this.Adapter.SelectCommand = command;
+            DLMember.STMEMBERPOSDataTable dataTable = new DLMember.STMEMBERPOSDataTable();
+            this.Adapter.Fill(dataTable);
+            return dataTable;
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual object SumAmountByRevenueIdCredit(global::System.DateTime d1, global::System.DateTime d2, int revenue_id, int owner_id) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[19];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(d1)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[1])).Value = (((object)(d2)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[2])).Value = (((object)(revenue_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[3])).Value = (((object)(owner_id)) ?? global::System.DBNull.Value);
+            global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
+            if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                command.Connection.Open();
+            }
+            object returnValue;
+            try {
+                returnValue = command.ExecuteScalar();
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    command.Connection.Close();
+                }
+            }
+            if (((returnValue == null) 
+                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
+                return null;
+            }
+            else {
+                return ((object)(returnValue));
+            }
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual object SumAmountByPayId(global::System.DateTime d1, global::System.DateTime d2, int pay_id, int owner_id) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[16];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(d1)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[1])).Value = (((object)(d2)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[2])).Value = (((object)(pay_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[3])).Value = (((object)(owner_id)) ?? global::System.DBNull.Value);
+            global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
+            if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                command.Connection.Open();
+            }
+            object returnValue;
+            try {
+                returnValue = command.ExecuteScalar();
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    command.Connection.Close();
+                }
+            }
+            if (((returnValue == null) 
+                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
+                return null;
+            }
+            else {
+                return ((object)(returnValue));
+            }
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual object SumExVATByPayId(global::System.DateTime d1, global::System.DateTime d2, int owner_id, int pay_id) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[24];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(d1)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[1])).Value = (((object)(d2)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[2])).Value = (((object)(owner_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[3])).Value = (((object)(pay_id)) ?? global::System.DBNull.Value);
+            global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
+            if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                command.Connection.Open();
+            }
+            object returnValue;
+            try {
+                returnValue = command.ExecuteScalar();
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    command.Connection.Close();
+                }
+            }
+            if (((returnValue == null) 
+                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
+                return null;
+            }
+            else {
+                return ((object)(returnValue));
+            }
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual int DeleteByCalItemId(int cal_id) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[2];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(cal_id)) ?? global::System.DBNull.Value);
+            global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
+            if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                command.Connection.Open();
+            }
+            int returnValue;
+            try {
+                returnValue = command.ExecuteNonQuery();
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    command.Connection.Close();
+                }
+            }
+            return returnValue;
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual DLMember.STMEMBERPOSDataTable GetDataByCalId(int cal_id) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[4];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(cal_id)) ?? global::System.DBNull.Value);
+            this.Adapter.SelectCommand = command;
+            DLMember.STMEMBERPOSDataTable dataTable = new DLMember.STMEMBERPOSDataTable();
+            this.Adapter.Fill(dataTable);
+            return dataTable;
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual DLMember.STMEMBERPOSDataTable GetDataByOrderId(int order_id) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[8];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(order_id)) ?? global::System.DBNull.Value);
+            this.Adapter.SelectCommand = command;
+            DLMember.STMEMBERPOSDataTable dataTable = new DLMember.STMEMBERPOSDataTable();
+            this.Adapter.Fill(dataTable);
+            return dataTable;
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual DLMember.STMEMBERPOSDataTable GetDataByBillId(int bill_id) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[11];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(bill_id)) ?? global::System.DBNull.Value);
+            this.Adapter.SelectCommand = command;
+            DLMember.STMEMBERPOSDataTable dataTable = new DLMember.STMEMBERPOSDataTable();
+            this.Adapter.Fill(dataTable);
+            return dataTable;
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual DLMember.STMEMBERPOSDataTable GetDataByMemberId(int member_id, global::System.DateTime @from, global::System.DateTime to) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[7];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(member_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[1])).Value = (((object)(@from)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[2])).Value = (((object)(to)) ?? global::System.DBNull.Value);
+            this.Adapter.SelectCommand = command;
+            DLMember.STMEMBERPOSDataTable dataTable = new DLMember.STMEMBERPOSDataTable();
+            this.Adapter.Fill(dataTable);
+            return dataTable;
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual DLMember.STMEMBERPOSDataTable GetDataBySequenceNo(int sequence_no) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[9];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(sequence_no)) ?? global::System.DBNull.Value);
+            this.Adapter.SelectCommand = command;
+            DLMember.STMEMBERPOSDataTable dataTable = new DLMember.STMEMBERPOSDataTable();
+            this.Adapter.Fill(dataTable);
+            return dataTable;
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual int DeleteBillId(int bill_id) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[1];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(bill_id)) ?? global::System.DBNull.Value);
+            global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
+            if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                command.Connection.Open();
+            }
+            int returnValue;
+            try {
+                returnValue = command.ExecuteNonQuery();
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    command.Connection.Close();
+                }
+            }
+            return returnValue;
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
         public virtual int DeletePositem(int pos_sequence_id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERPOS WHERE ([pos_sequence_id] = @pos_sequence_id)", "@pos_sequence_id", pos_sequence_id));
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[3];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(pos_sequence_id)) ?? global::System.DBNull.Value);
+            global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
+            if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                command.Connection.Open();
+            }
+            int returnValue;
+            try {
+                returnValue = command.ExecuteNonQuery();
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    command.Connection.Close();
+                }
+            }
+            return returnValue;
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual object GetVats(global::System.DateTime d1, global::System.DateTime d2, int owner_id) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[15];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(d1)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[1])).Value = (((object)(d2)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[2])).Value = (((object)(owner_id)) ?? global::System.DBNull.Value);
+            global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
+            if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                command.Connection.Open();
+            }
+            object returnValue;
+            try {
+                returnValue = command.ExecuteScalar();
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    command.Connection.Close();
+                }
+            }
+            if (((returnValue == null) 
+                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
+                return null;
+            }
+            else {
+                return ((object)(returnValue));
+            }
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual int InsertItem(int member_id, decimal amount, global::System.DateTime created_on, global::System.Nullable<int> credit_sequence_no, global::System.Nullable<int> pay_id, int pos_point_id, int item_id, string item_name, int quantity, string note, string created_by, bool revenue, global::System.Nullable<int> sub_pay_sequence, int revenue_id, decimal vat, string extra_info, int owner_id, int batch_id, global::System.Nullable<int> invoice_id, global::System.DateTime planned_bank_date, global::System.DateTime bank_date, decimal amount1, global::System.Nullable<decimal> amount2, global::System.Nullable<decimal> vat2, int set_sequence_no, global::System.Nullable<int> cal_id, global::System.Nullable<int> web_order_id, global::System.Nullable<int> coupon_id, global::System.Nullable<int> coupon_buy_id, global::System.Nullable<int> transaction_id, int bill_id, global::System.Nullable<decimal> amount3, global::System.Nullable<decimal> vat3, string pos_source, global::System.DateTime book_date, string set_id, global::System.Nullable<int> action_id, string action_name, string gl_account, global::System.Nullable<decimal> reduction_perc) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[12];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(member_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[1])).Value = (((object)(amount)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[2])).Value = (((object)(created_on)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[3])).Value = (((object)(credit_sequence_no)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[4])).Value = (((object)(pay_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[5])).Value = (((object)(pos_point_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[6])).Value = (((object)(item_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[7])).Value = (((object)(item_name)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[8])).Value = (((object)(quantity)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[9])).Value = (((object)(note)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[10])).Value = (((object)(created_by)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[11])).Value = (((object)(revenue)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[12])).Value = (((object)(sub_pay_sequence)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[13])).Value = (((object)(revenue_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[14])).Value = (((object)(vat)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[15])).Value = (((object)(extra_info)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[16])).Value = (((object)(owner_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[17])).Value = (((object)(batch_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[18])).Value = (((object)(invoice_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[19])).Value = (((object)(planned_bank_date)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[20])).Value = (((object)(bank_date)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[21])).Value = (((object)(amount1)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[22])).Value = (((object)(amount2)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[23])).Value = (((object)(vat2)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[24])).Value = (((object)(set_sequence_no)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[25])).Value = (((object)(cal_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[26])).Value = (((object)(web_order_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[27])).Value = (((object)(coupon_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[28])).Value = (((object)(coupon_buy_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[29])).Value = (((object)(transaction_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[30])).Value = (((object)(bill_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[31])).Value = (((object)(amount3)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[32])).Value = (((object)(vat3)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[33])).Value = (((object)(pos_source)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[34])).Value = (((object)(book_date)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[35])).Value = (((object)(set_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[36])).Value = (((object)(action_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[37])).Value = (((object)(action_name)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[38])).Value = (((object)(gl_account)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[39])).Value = (((object)(reduction_perc)) ?? global::System.DBNull.Value);
+            global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
+            if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                command.Connection.Open();
+            }
+            int returnValue;
+            try {
+                returnValue = command.ExecuteNonQuery();
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    command.Connection.Close();
+                }
+            }
+            return returnValue;
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual object SelectVATs(global::System.DateTime d1, global::System.DateTime d2, int pay_id, int owner_id) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[17];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(d1)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[1])).Value = (((object)(d2)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[2])).Value = (((object)(pay_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[3])).Value = (((object)(owner_id)) ?? global::System.DBNull.Value);
+            global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
+            if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                command.Connection.Open();
+            }
+            object returnValue;
+            try {
+                returnValue = command.ExecuteScalar();
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    command.Connection.Close();
+                }
+            }
+            if (((returnValue == null) 
+                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
+                return null;
+            }
+            else {
+                return ((object)(returnValue));
+            }
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual int SetInvoiced(int pay_id, int invoice_id, int pos_sequence_id) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[14];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(pay_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[1])).Value = (((object)(invoice_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[2])).Value = (((object)(pos_sequence_id)) ?? global::System.DBNull.Value);
+            global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
+            if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                command.Connection.Open();
+            }
+            int returnValue;
+            try {
+                returnValue = command.ExecuteNonQuery();
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    command.Connection.Close();
+                }
+            }
+            return returnValue;
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual object SumAmountNoPayIdNoCredit(global::System.DateTime d1, global::System.DateTime d2, int owner_id) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[22];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(d1)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[1])).Value = (((object)(d2)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[2])).Value = (((object)(owner_id)) ?? global::System.DBNull.Value);
+            global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
+            if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                command.Connection.Open();
+            }
+            object returnValue;
+            try {
+                returnValue = command.ExecuteScalar();
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    command.Connection.Close();
+                }
+            }
+            if (((returnValue == null) 
+                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
+                return null;
+            }
+            else {
+                return ((object)(returnValue));
+            }
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual object SumAmountPaidWithCredit(global::System.DateTime d1, global::System.DateTime d2, int owner_id) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[23];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(d1)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[1])).Value = (((object)(d2)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[2])).Value = (((object)(owner_id)) ?? global::System.DBNull.Value);
+            global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
+            if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                command.Connection.Open();
+            }
+            object returnValue;
+            try {
+                returnValue = command.ExecuteScalar();
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    command.Connection.Close();
+                }
+            }
+            if (((returnValue == null) 
+                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
+                return null;
+            }
+            else {
+                return ((object)(returnValue));
+            }
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual object SumExVatCredit(global::System.DateTime d1, global::System.DateTime d2, int owner_id) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[25];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(d1)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[1])).Value = (((object)(d2)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[2])).Value = (((object)(owner_id)) ?? global::System.DBNull.Value);
+            global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
+            if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                command.Connection.Open();
+            }
+            object returnValue;
+            try {
+                returnValue = command.ExecuteScalar();
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    command.Connection.Close();
+                }
+            }
+            if (((returnValue == null) 
+                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
+                return null;
+            }
+            else {
+                return ((object)(returnValue));
+            }
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual int FillByCalId(DLMember.STMEMBERPOSDataTable dataTable, int cal_id) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[4];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(cal_id)) ?? global::System.DBNull.Value);
+            this.Adapter.SelectCommand = command;
+            if ((this.ClearBeforeFill == true)) {
+                dataTable.Clear();
+            }
+            int returnValue = this.Adapter.Fill(dataTable);
+            return returnValue;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -412,30 +932,8 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual DLMember.STMEMBERPOSDataTable GetDataByBillId(int bill_id) {
-            DLMember.STMEMBERPOSDataTable dataTable = new DLMember.STMEMBERPOSDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPOS WHERE ([bill_id] = @bill_id)", "@bill_id", bill_id));
-            return dataTable;
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual DLMember.STMEMBERPOSDataTable GetDataBySequenceNo(int pos_sequence_id) {
-            DLMember.STMEMBERPOSDataTable dataTable = new DLMember.STMEMBERPOSDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPOS WHERE ([pos_sequence_id] = @pos_sequence_id)", "@pos_sequence_id", pos_sequence_id));
-            return dataTable;
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int InsertItem(int member_id, decimal amount, global::System.DateTime created_on, int credit_seq_no, int pay_method, int pos_point_id, int p6, string pos_name, int quantity, string note, string created_by, bool p11, string p12, int revenue_id, decimal vat, string extra_info, int owner_id, string p17, string p18, string p19, string p20, decimal amount2, string p22, string p23, string p24, string p25, string p26, string p27, string p28, int transaction_id, int bill_id) {
             return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERPOS ([member_id], [amount], [created_on], [credit_seq_no], [pay_method], [pos_point_id], [pos_name], [quantity], [note], [created_by], [revenue_id], [vat], [extra_info], [owner_id], [amount2], [transaction_id], [bill_id]) VALUES (@member_id, @amount, @created_on, @credit_seq_no, @pay_method, @pos_point_id, @pos_name, @quantity, @note, @created_by, @revenue_id, @vat, @extra_info, @owner_id, @amount2, @transaction_id, @bill_id)", "@member_id", member_id, "@amount", amount, "@created_on", created_on, "@credit_seq_no", credit_seq_no, "@pay_method", pay_method, "@pos_point_id", pos_point_id, "@p6", p6, "@pos_name", pos_name, "@quantity", quantity, "@note", note, "@created_by", created_by, "@p11", p11, "@p12", p12, "@revenue_id", revenue_id, "@vat", vat, "@extra_info", extra_info, "@owner_id", owner_id, "@p17", p17, "@p18", p18, "@p19", p19, "@p20", p20, "@amount2", amount2, "@p22", p22, "@p23", p23, "@p24", p24, "@p25", p25, "@p26", p26, "@p27", p27, "@p28", p28, "@transaction_id", transaction_id, "@bill_id", bill_id));
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int InsertItem(int member_id, decimal amount, global::System.DateTime created_on, int credit_sequence, int pay_id, int pos_point_id, int item_id, string name, int quantity, string note, string created_by, bool revenue, int pay_sequence_no, int revenue_id, decimal vat1, string extra_info, int owner_id, string p17, int invoice_id, string p19, string p20, decimal amount1, decimal amount2, decimal vat2, string p24, int cal_id, int web_order_id, int coupon_id, int coupon_buy_id, int transaction_id, int bill_id, decimal amount3, decimal vat3, string pos_source, string p34, string p35, int action_id, string substring, string p38, decimal reduction_perc) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERPOS ([member_id], [amount], [created_on], [credit_sequence], [pay_id], [pos_point_id], [item_id], [name], [quantity], [note], [created_by], [revenue], [pay_sequence_no], [revenue_id], [vat1], [extra_info], [owner_id], [invoice_id], [amount1], [amount2], [vat2], [cal_id], [web_order_id], [coupon_id], [coupon_buy_id], [transaction_id], [bill_id], [amount3], [vat3], [pos_source], [action_id], [substring], [reduction_perc]) VALUES (@member_id, @amount, @created_on, @credit_sequence, @pay_id, @pos_point_id, @item_id, @name, @quantity, @note, @created_by, @revenue, @pay_sequence_no, @revenue_id, @vat1, @extra_info, @owner_id, @invoice_id, @amount1, @amount2, @vat2, @cal_id, @web_order_id, @coupon_id, @coupon_buy_id, @transaction_id, @bill_id, @amount3, @vat3, @pos_source, @action_id, @substring, @reduction_perc)", "@member_id", member_id, "@amount", amount, "@created_on", created_on, "@credit_sequence", credit_sequence, "@pay_id", pay_id, "@pos_point_id", pos_point_id, "@item_id", item_id, "@name", name, "@quantity", quantity, "@note", note, "@created_by", created_by, "@revenue", revenue, "@pay_sequence_no", pay_sequence_no, "@revenue_id", revenue_id, "@vat1", vat1, "@extra_info", extra_info, "@owner_id", owner_id, "@p17", p17, "@invoice_id", invoice_id, "@p19", p19, "@p20", p20, "@amount1", amount1, "@amount2", amount2, "@vat2", vat2, "@p24", p24, "@cal_id", cal_id, "@web_order_id", web_order_id, "@coupon_id", coupon_id, "@coupon_buy_id", coupon_buy_id, "@transaction_id", transaction_id, "@bill_id", bill_id, "@amount3", amount3, "@vat3", vat3, "@pos_source", pos_source, "@p34", p34, "@p35", p35, "@action_id", action_id, "@substring", substring, "@p38", p38, "@reduction_perc", reduction_perc));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -448,172 +946,6 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int InsertItem(int member_id, decimal amount, global::System.DateTime p2, int credit_sequence_no, int pay_id, int p5, int p6, string description_with_price_category, int pos_amount, string note, string created_by, bool p11, string p12, int revenue_id, decimal vat, string p15, int club_id, string p17, string p18, string p19, string p20, decimal amount2, string p22, string p23, int id, int calendar_id, int web_order_id, string p27, string p28, string p29, int bill, string p31, string p32, string p33, string p34, string set_id, string p36) {
             return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERPOS ([member_id], [amount], [credit_sequence_no], [pay_id], [description_with_price_category], [pos_amount], [note], [created_by], [revenue_id], [vat], [club_id], [amount2], [calendar_id], [web_order_id], [bill], [set_id]) VALUES (@member_id, @amount, @credit_sequence_no, @pay_id, @description_with_price_category, @pos_amount, @note, @created_by, @revenue_id, @vat, @club_id, @amount2, @calendar_id, @web_order_id, @bill, @set_id)", "@member_id", member_id, "@amount", amount, "@p2", p2, "@credit_sequence_no", credit_sequence_no, "@pay_id", pay_id, "@p5", p5, "@p6", p6, "@description_with_price_category", description_with_price_category, "@pos_amount", pos_amount, "@note", note, "@created_by", created_by, "@p11", p11, "@p12", p12, "@revenue_id", revenue_id, "@vat", vat, "@p15", p15, "@club_id", club_id, "@p17", p17, "@p18", p18, "@p19", p19, "@p20", p20, "@amount2", amount2, "@p22", p22, "@p23", p23, "@id", id, "@calendar_id", calendar_id, "@web_order_id", web_order_id, "@p27", p27, "@p28", p28, "@p29", p29, "@bill", bill, "@p31", p31, "@p32", p32, "@p33", p33, "@p34", p34, "@set_id", set_id, "@p36", p36));
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual object SumAmountByPayId(global::System.DateTime @from, global::System.DateTime to, int pay_method, int owner_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT ISNULL(SUM(amount), 0) FROM Member.STMEMBERPOS WHERE ([from] = @from) AND ([to] = @to) AND ([pay_method] = @pay_method) AND ([owner_id] = @owner_id)", "@from", @from, "@to", to, "@pay_method", pay_method, "@owner_id", owner_id), true);
-            if (((returnValue == null) 
-                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
-                return null;
-            }
-            return returnValue;
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual object SumAmountNoPayIdNoCredit(global::System.DateTime @from, global::System.DateTime to, int owner_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT ISNULL(SUM(amount), 0) FROM Member.STMEMBERPOS WHERE ([from] = @from) AND ([to] = @to) AND ([owner_id] = @owner_id)", "@from", @from, "@to", to, "@owner_id", owner_id), true);
-            if (((returnValue == null) 
-                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
-                return null;
-            }
-            return returnValue;
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int DeleteBillId(int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERPOS WHERE ([credit_sequence_no] = @id)", "@id", id));
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int DeleteByCalItemId(int item) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERPOS WHERE ([item_id] = @item)", "@item", item));
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int FillByCalId(DLMember.STMEMBERPOSDataTable dataTable, int id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPOS WHERE ([cal_id] = @id)", "@id", id));
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual DLMember.STMEMBERPOSDataTable GetDataByCalId(int id) {
-            DLMember.STMEMBERPOSDataTable dataTable = new DLMember.STMEMBERPOSDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPOS WHERE ([cal_id] = @id)", "@id", id));
-            return dataTable;
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual DLMember.STMEMBERPOSDataTable GetDataByMemberId(int member_id, global::System.DateTime @from, global::System.DateTime to) {
-            DLMember.STMEMBERPOSDataTable dataTable = new DLMember.STMEMBERPOSDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPOS WHERE ([member_id] = @member_id) AND ([from] = @from) AND ([to] = @to)", "@member_id", member_id, "@from", @from, "@to", to));
-            return dataTable;
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual DLMember.STMEMBERPOSDataTable GetDataByOrderId(int id) {
-            DLMember.STMEMBERPOSDataTable dataTable = new DLMember.STMEMBERPOSDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPOS WHERE ([order_id] = @id)", "@id", id));
-            return dataTable;
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual DLMember.STMEMBERPOSDataTable GetDataBySubPaySequence(int id, bool p1, bool p2) {
-            DLMember.STMEMBERPOSDataTable dataTable = new DLMember.STMEMBERPOSDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPOS WHERE ([credit_sequence_no] = @id)", "@id", id, "@p1", p1, "@p2", p2));
-            return dataTable;
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual object GetVats(global::System.DateTime @from, global::System.DateTime to, int owner_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT TOP 1 vats FROM Member.STMEMBERPOS WHERE ([from] = @from) AND ([to] = @to) AND ([owner_id] = @owner_id)", "@from", @from, "@to", to, "@owner_id", owner_id), true);
-            if (((returnValue == null) 
-                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
-                return null;
-            }
-            return returnValue;
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual object SelectVATs(string vats, global::System.DateTime @from, global::System.DateTime to, int owner_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT TOP 1 credit_sequence_no FROM Member.STMEMBERPOS WHERE ([vats] = @vats) AND ([from] = @from) AND ([to] = @to) AND ([owner_id] = @owner_id)", "@vats", vats, "@from", @from, "@to", to, "@owner_id", owner_id), true);
-            if (((returnValue == null) 
-                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
-                return null;
-            }
-            return returnValue;
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int SetInvoiced(string ispay_id_null, int invoice_id, int pos_sequence_id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERPOS SET [ispay_id_null] = @ispay_id_null, [invoice_id] = @invoice_id WHERE ([pos_sequence_id] = @pos_sequence_id)", "@ispay_id_null", ispay_id_null, "@invoice_id", invoice_id, "@pos_sequence_id", pos_sequence_id));
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual object SumAmountByPayIdRevenueIdNoCredit(global::System.DateTime @from, global::System.DateTime to, int p2, int revenue_id, int owner_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT ISNULL(SUM(amount), 0) FROM Member.STMEMBERPOS WHERE ([from] = @from) AND ([to] = @to) AND ([revenue_id] = @revenue_id) AND ([owner_id] = @owner_id)", "@from", @from, "@to", to, "@p2", p2, "@revenue_id", revenue_id, "@owner_id", owner_id), true);
-            if (((returnValue == null) 
-                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
-                return null;
-            }
-            return returnValue;
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual object SumAmountByRevenueIdCredit(global::System.DateTime @from, global::System.DateTime to, int revenue_id, int owner_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT ISNULL(SUM(amount), 0) FROM Member.STMEMBERPOS WHERE ([from] = @from) AND ([to] = @to) AND ([revenue_id] = @revenue_id) AND ([owner_id] = @owner_id)", "@from", @from, "@to", to, "@revenue_id", revenue_id, "@owner_id", owner_id), true);
-            if (((returnValue == null) 
-                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
-                return null;
-            }
-            return returnValue;
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual object SumAmountByVATRevenueId(global::System.DateTime @from, global::System.DateTime to, decimal vat, int revenue_id, int owner_id, string p5) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT ISNULL(SUM(amount), 0) FROM Member.STMEMBERPOS WHERE ([from] = @from) AND ([to] = @to) AND ([vat] = @vat) AND ([revenue_id] = @revenue_id) AND ([owner_id] = @owner_id)", "@from", @from, "@to", to, "@vat", vat, "@revenue_id", revenue_id, "@owner_id", owner_id, "@p5", p5), true);
-            if (((returnValue == null) 
-                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
-                return null;
-            }
-            return returnValue;
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual object SumAmountPaidWithCredit(global::System.DateTime @from, global::System.DateTime to, int owner_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT ISNULL(SUM(amount), 0) FROM Member.STMEMBERPOS WHERE ([from] = @from) AND ([to] = @to) AND ([owner_id] = @owner_id)", "@from", @from, "@to", to, "@owner_id", owner_id), true);
-            if (((returnValue == null) 
-                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
-                return null;
-            }
-            return returnValue;
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual object SumExVATByPayId(global::System.DateTime @from, global::System.DateTime to, int owner_id, int p3) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT ISNULL(SUM(amount), 0) FROM Member.STMEMBERPOS WHERE ([from] = @from) AND ([to] = @to) AND ([owner_id] = @owner_id)", "@from", @from, "@to", to, "@owner_id", owner_id, "@p3", p3), true);
-            if (((returnValue == null) 
-                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
-                return null;
-            }
-            return returnValue;
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual object SumExVatCredit(global::System.DateTime @from, global::System.DateTime to, int owner_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT ISNULL(SUM(amount), 0) FROM Member.STMEMBERPOS WHERE ([from] = @from) AND ([to] = @to) AND ([owner_id] = @owner_id)", "@from", @from, "@to", to, "@owner_id", owner_id), true);
-            if (((returnValue == null) 
-                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
-                return null;
-            }
-            return returnValue;
         }
 
     }

@@ -216,41 +216,6 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             tableMapping.ColumnMappings.Add("info_28", "info_28");
             tableMapping.ColumnMappings.Add("info_29", "info_29");
             tableMapping.ColumnMappings.Add("info_30", "info_30");
-            tableMapping.ColumnMappings.Add("o_sub", "o_sub");
-            tableMapping.ColumnMappings.Add("gcm", "gcm");
-            tableMapping.ColumnMappings.Add("existing_id", "existing_id");
-            tableMapping.ColumnMappings.Add("firstname", "firstname");
-            tableMapping.ColumnMappings.Add("birth", "birth");
-            tableMapping.ColumnMappings.Add("phone", "phone");
-            tableMapping.ColumnMappings.Add("mobile", "mobile");
-            tableMapping.ColumnMappings.Add("email", "email");
-            tableMapping.ColumnMappings.Add("is_male", "is_male");
-            tableMapping.ColumnMappings.Add("m", "m");
-            tableMapping.ColumnMappings.Add("number_of_visits", "number_of_visits");
-            tableMapping.ColumnMappings.Add("info", "info");
-            tableMapping.ColumnMappings.Add("info2", "info2");
-            tableMapping.ColumnMappings.Add("info3", "info3");
-            tableMapping.ColumnMappings.Add("info4", "info4");
-            tableMapping.ColumnMappings.Add("info5", "info5");
-            tableMapping.ColumnMappings.Add("owner_id", "owner_id");
-            tableMapping.ColumnMappings.Add("info6", "info6");
-            tableMapping.ColumnMappings.Add("info7", "info7");
-            tableMapping.ColumnMappings.Add("info8", "info8");
-            tableMapping.ColumnMappings.Add("info9", "info9");
-            tableMapping.ColumnMappings.Add("info10", "info10");
-            tableMapping.ColumnMappings.Add("info11", "info11");
-            tableMapping.ColumnMappings.Add("info12", "info12");
-            tableMapping.ColumnMappings.Add("info13", "info13");
-            tableMapping.ColumnMappings.Add("info14", "info14");
-            tableMapping.ColumnMappings.Add("info15", "info15");
-            tableMapping.ColumnMappings.Add("info16", "info16");
-            tableMapping.ColumnMappings.Add("info17", "info17");
-            tableMapping.ColumnMappings.Add("info18", "info18");
-            tableMapping.ColumnMappings.Add("info19", "info19");
-            tableMapping.ColumnMappings.Add("info20", "info20");
-            tableMapping.ColumnMappings.Add("total", "total");
-            tableMapping.ColumnMappings.Add("days", "days");
-            tableMapping.ColumnMappings.Add("exists_id", "exists_id");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
@@ -259,7 +224,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STMEMBER (name, surname, street, city, zip, birthday, created_on, telephone_nbr, mobile_nbr, email_address, note, barcode, male, last_visit, credit, fin_dom_nbr, fin_account_nbr, fin_company, fin_vat_nbr, owner, password, created_by, last_web_session, block_reservations_end, count_visits, info_1, info_2, info_3, info_4, info_5, status_id, block, block_message, lang_id, message, message_type, message_end, points, reminder, first_sepa, sepa_mandate_id, sepa_signature, national_id, newsletter, company_name, parent_member_id, interfaced_member_id, info_6, info_7, info_8, info_9, info_10, country_code, fb_id, last_app_session, app_os_info, salt, sepa_amendment, tgs_interface_status, sportmed_number, company_address, company_city, company_zip, Guid, info_11, info_12, info_13, info_14, info_15, info_16, info_17, info_18, info_19, info_20, online_status, online_activated, settings, length, last_modified, picture_hash, webshop_id, company_email, retention_status_id, mobile_validated, email_validated, sepa_mandate_status, sepa_mandate_code, sepa_mandate_status_timestamp, terms_agreement, tgs_user_id, company_info, info_21, info_22, info_23, info_24, info_25, info_26, info_27, info_28, info_29, info_30, o_sub, gcm, existing_id, firstname, birth, phone, mobile, email, is_male, m, number_of_visits, info, info2, info3, info4, info5, owner_id, info6, info7, info8, info9, info10, info11, info12, info13, info14, info15, info16, info17, info18, info19, info20, total, days, exists_id) VALUES (@name, @surname, @street, @city, @zip, @birthday, @created_on, @telephone_nbr, @mobile_nbr, @email_address, @note, @barcode, @male, @last_visit, @credit, @fin_dom_nbr, @fin_account_nbr, @fin_company, @fin_vat_nbr, @owner, @password, @created_by, @last_web_session, @block_reservations_end, @count_visits, @info_1, @info_2, @info_3, @info_4, @info_5, @status_id, @block, @block_message, @lang_id, @message, @message_type, @message_end, @points, @reminder, @first_sepa, @sepa_mandate_id, @sepa_signature, @national_id, @newsletter, @company_name, @parent_member_id, @interfaced_member_id, @info_6, @info_7, @info_8, @info_9, @info_10, @country_code, @fb_id, @last_app_session, @app_os_info, @salt, @sepa_amendment, @tgs_interface_status, @sportmed_number, @company_address, @company_city, @company_zip, @Guid, @info_11, @info_12, @info_13, @info_14, @info_15, @info_16, @info_17, @info_18, @info_19, @info_20, @online_status, @online_activated, @settings, @length, @last_modified, @picture_hash, @webshop_id, @company_email, @retention_status_id, @mobile_validated, @email_validated, @sepa_mandate_status, @sepa_mandate_code, @sepa_mandate_status_timestamp, @terms_agreement, @tgs_user_id, @company_info, @info_21, @info_22, @info_23, @info_24, @info_25, @info_26, @info_27, @info_28, @info_29, @info_30, @o_sub, @gcm, @existing_id, @firstname, @birth, @phone, @mobile, @email, @is_male, @m, @number_of_visits, @info, @info2, @info3, @info4, @info5, @owner_id, @info6, @info7, @info8, @info9, @info10, @info11, @info12, @info13, @info14, @info15, @info16, @info17, @info18, @info19, @info20, @total, @days, @exists_id); SELECT * FROM Member.STMEMBER WHERE (member_id = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STMEMBER (name, surname, street, city, zip, birthday, created_on, telephone_nbr, mobile_nbr, email_address, note, barcode, male, last_visit, credit, fin_dom_nbr, fin_account_nbr, fin_company, fin_vat_nbr, owner, password, created_by, last_web_session, block_reservations_end, count_visits, info_1, info_2, info_3, info_4, info_5, status_id, block, block_message, lang_id, message, message_type, message_end, points, reminder, first_sepa, sepa_mandate_id, sepa_signature, national_id, newsletter, company_name, parent_member_id, interfaced_member_id, info_6, info_7, info_8, info_9, info_10, country_code, fb_id, last_app_session, app_os_info, salt, sepa_amendment, tgs_interface_status, sportmed_number, company_address, company_city, company_zip, Guid, info_11, info_12, info_13, info_14, info_15, info_16, info_17, info_18, info_19, info_20, online_status, online_activated, settings, length, last_modified, picture_hash, webshop_id, company_email, retention_status_id, mobile_validated, email_validated, sepa_mandate_status, sepa_mandate_code, sepa_mandate_status_timestamp, terms_agreement, tgs_user_id, company_info, info_21, info_22, info_23, info_24, info_25, info_26, info_27, info_28, info_29, info_30) VALUES (@name, @surname, @street, @city, @zip, @birthday, @created_on, @telephone_nbr, @mobile_nbr, @email_address, @note, @barcode, @male, @last_visit, @credit, @fin_dom_nbr, @fin_account_nbr, @fin_company, @fin_vat_nbr, @owner, @password, @created_by, @last_web_session, @block_reservations_end, @count_visits, @info_1, @info_2, @info_3, @info_4, @info_5, @status_id, @block, @block_message, @lang_id, @message, @message_type, @message_end, @points, @reminder, @first_sepa, @sepa_mandate_id, @sepa_signature, @national_id, @newsletter, @company_name, @parent_member_id, @interfaced_member_id, @info_6, @info_7, @info_8, @info_9, @info_10, @country_code, @fb_id, @last_app_session, @app_os_info, @salt, @sepa_amendment, @tgs_interface_status, @sportmed_number, @company_address, @company_city, @company_zip, @Guid, @info_11, @info_12, @info_13, @info_14, @info_15, @info_16, @info_17, @info_18, @info_19, @info_20, @online_status, @online_activated, @settings, @length, @last_modified, @picture_hash, @webshop_id, @company_email, @retention_status_id, @mobile_validated, @email_validated, @sepa_mandate_status, @sepa_mandate_code, @sepa_mandate_status_timestamp, @terms_agreement, @tgs_user_id, @company_info, @info_21, @info_22, @info_23, @info_24, @info_25, @info_26, @info_27, @info_28, @info_29, @info_30); SELECT * FROM Member.STMEMBER WHERE (member_id = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@surname", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "surname", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -362,44 +327,9 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info_28", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info_28", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info_29", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info_29", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info_30", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info_30", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@o_sub", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "o_sub", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@gcm", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "gcm", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@existing_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "existing_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@firstname", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "firstname", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@birth", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "birth", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@phone", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "phone", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@mobile", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "mobile", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@email", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "email", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@is_male", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "is_male", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@m", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "m", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@number_of_visits", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "number_of_visits", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info2", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info2", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info3", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info3", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info4", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info4", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info5", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info5", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info6", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info6", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info7", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info7", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info8", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info8", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info9", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info9", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info10", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info10", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info11", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info11", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info12", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info12", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info13", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info13", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info14", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info14", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info15", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info15", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info16", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info16", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info17", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info17", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info18", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info18", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info19", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info19", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info20", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info20", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@total", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "total", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@days", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "days", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@exists_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "exists_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STMEMBER SET name = @name, surname = @surname, street = @street, city = @city, zip = @zip, birthday = @birthday, created_on = @created_on, telephone_nbr = @telephone_nbr, mobile_nbr = @mobile_nbr, email_address = @email_address, note = @note, barcode = @barcode, male = @male, last_visit = @last_visit, credit = @credit, fin_dom_nbr = @fin_dom_nbr, fin_account_nbr = @fin_account_nbr, fin_company = @fin_company, fin_vat_nbr = @fin_vat_nbr, owner = @owner, password = @password, created_by = @created_by, last_web_session = @last_web_session, block_reservations_end = @block_reservations_end, count_visits = @count_visits, info_1 = @info_1, info_2 = @info_2, info_3 = @info_3, info_4 = @info_4, info_5 = @info_5, status_id = @status_id, block = @block, block_message = @block_message, lang_id = @lang_id, message = @message, message_type = @message_type, message_end = @message_end, points = @points, reminder = @reminder, first_sepa = @first_sepa, sepa_mandate_id = @sepa_mandate_id, sepa_signature = @sepa_signature, national_id = @national_id, newsletter = @newsletter, company_name = @company_name, parent_member_id = @parent_member_id, interfaced_member_id = @interfaced_member_id, info_6 = @info_6, info_7 = @info_7, info_8 = @info_8, info_9 = @info_9, info_10 = @info_10, country_code = @country_code, fb_id = @fb_id, last_app_session = @last_app_session, app_os_info = @app_os_info, salt = @salt, sepa_amendment = @sepa_amendment, tgs_interface_status = @tgs_interface_status, sportmed_number = @sportmed_number, company_address = @company_address, company_city = @company_city, company_zip = @company_zip, Guid = @Guid, info_11 = @info_11, info_12 = @info_12, info_13 = @info_13, info_14 = @info_14, info_15 = @info_15, info_16 = @info_16, info_17 = @info_17, info_18 = @info_18, info_19 = @info_19, info_20 = @info_20, online_status = @online_status, online_activated = @online_activated, settings = @settings, length = @length, last_modified = @last_modified, picture_hash = @picture_hash, webshop_id = @webshop_id, company_email = @company_email, retention_status_id = @retention_status_id, mobile_validated = @mobile_validated, email_validated = @email_validated, sepa_mandate_status = @sepa_mandate_status, sepa_mandate_code = @sepa_mandate_code, sepa_mandate_status_timestamp = @sepa_mandate_status_timestamp, terms_agreement = @terms_agreement, tgs_user_id = @tgs_user_id, company_info = @company_info, info_21 = @info_21, info_22 = @info_22, info_23 = @info_23, info_24 = @info_24, info_25 = @info_25, info_26 = @info_26, info_27 = @info_27, info_28 = @info_28, info_29 = @info_29, info_30 = @info_30, o_sub = @o_sub, gcm = @gcm, existing_id = @existing_id, firstname = @firstname, birth = @birth, phone = @phone, mobile = @mobile, email = @email, is_male = @is_male, m = @m, number_of_visits = @number_of_visits, info = @info, info2 = @info2, info3 = @info3, info4 = @info4, info5 = @info5, owner_id = @owner_id, info6 = @info6, info7 = @info7, info8 = @info8, info9 = @info9, info10 = @info10, info11 = @info11, info12 = @info12, info13 = @info13, info14 = @info14, info15 = @info15, info16 = @info16, info17 = @info17, info18 = @info18, info19 = @info19, info20 = @info20, total = @total, days = @days, exists_id = @exists_id WHERE (member_id = @Original_member_id)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STMEMBER SET name = @name, surname = @surname, street = @street, city = @city, zip = @zip, birthday = @birthday, created_on = @created_on, telephone_nbr = @telephone_nbr, mobile_nbr = @mobile_nbr, email_address = @email_address, note = @note, barcode = @barcode, male = @male, last_visit = @last_visit, credit = @credit, fin_dom_nbr = @fin_dom_nbr, fin_account_nbr = @fin_account_nbr, fin_company = @fin_company, fin_vat_nbr = @fin_vat_nbr, owner = @owner, password = @password, created_by = @created_by, last_web_session = @last_web_session, block_reservations_end = @block_reservations_end, count_visits = @count_visits, info_1 = @info_1, info_2 = @info_2, info_3 = @info_3, info_4 = @info_4, info_5 = @info_5, status_id = @status_id, block = @block, block_message = @block_message, lang_id = @lang_id, message = @message, message_type = @message_type, message_end = @message_end, points = @points, reminder = @reminder, first_sepa = @first_sepa, sepa_mandate_id = @sepa_mandate_id, sepa_signature = @sepa_signature, national_id = @national_id, newsletter = @newsletter, company_name = @company_name, parent_member_id = @parent_member_id, interfaced_member_id = @interfaced_member_id, info_6 = @info_6, info_7 = @info_7, info_8 = @info_8, info_9 = @info_9, info_10 = @info_10, country_code = @country_code, fb_id = @fb_id, last_app_session = @last_app_session, app_os_info = @app_os_info, salt = @salt, sepa_amendment = @sepa_amendment, tgs_interface_status = @tgs_interface_status, sportmed_number = @sportmed_number, company_address = @company_address, company_city = @company_city, company_zip = @company_zip, Guid = @Guid, info_11 = @info_11, info_12 = @info_12, info_13 = @info_13, info_14 = @info_14, info_15 = @info_15, info_16 = @info_16, info_17 = @info_17, info_18 = @info_18, info_19 = @info_19, info_20 = @info_20, online_status = @online_status, online_activated = @online_activated, settings = @settings, length = @length, last_modified = @last_modified, picture_hash = @picture_hash, webshop_id = @webshop_id, company_email = @company_email, retention_status_id = @retention_status_id, mobile_validated = @mobile_validated, email_validated = @email_validated, sepa_mandate_status = @sepa_mandate_status, sepa_mandate_code = @sepa_mandate_code, sepa_mandate_status_timestamp = @sepa_mandate_status_timestamp, terms_agreement = @terms_agreement, tgs_user_id = @tgs_user_id, company_info = @company_info, info_21 = @info_21, info_22 = @info_22, info_23 = @info_23, info_24 = @info_24, info_25 = @info_25, info_26 = @info_26, info_27 = @info_27, info_28 = @info_28, info_29 = @info_29, info_30 = @info_30 WHERE (member_id = @Original_member_id)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@surname", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "surname", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -502,41 +432,6 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info_28", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info_28", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info_29", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info_29", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info_30", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info_30", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@o_sub", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "o_sub", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@gcm", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "gcm", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@existing_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "existing_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@firstname", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "firstname", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@birth", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "birth", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@phone", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "phone", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@mobile", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "mobile", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@email", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "email", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@is_male", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "is_male", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@m", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "m", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@number_of_visits", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "number_of_visits", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info2", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info2", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info3", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info3", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info4", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info4", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info5", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info5", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info6", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info6", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info7", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info7", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info8", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info8", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info9", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info9", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info10", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info10", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info11", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info11", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info12", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info12", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info13", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info13", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info14", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info14", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info15", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info15", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info16", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info16", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info17", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info17", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info18", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info18", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info19", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info19", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@info20", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "info20", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@total", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "total", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@days", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "days", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@exists_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "exists_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
@@ -597,164 +492,505 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int CountActiveMaleMembers(int p0, int id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Member.STMEMBER WHERE ([member_id] = @id)", "@p0", p0, "@id", id), true);
-            if (((returnValue == null) 
-                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
-                return default(int);
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual object CountByActiveAppOsInfo(int owner_id, string app_os_info) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[5];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(owner_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[1])).Value = (((object)(app_os_info)) ?? global::System.DBNull.Value);
+            global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
+            if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                command.Connection.Open();
             }
-            return ((int)(global::System.Convert.ChangeType(returnValue, typeof(int))));
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int CountActiveMembers(int id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Member.STMEMBER WHERE ([member_id] = @id)", "@id", id), true);
-            if (((returnValue == null) 
-                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
-                return default(int);
+            object returnValue;
+            try {
+                returnValue = command.ExecuteScalar();
             }
-            return ((int)(global::System.Convert.ChangeType(returnValue, typeof(int))));
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int CountActiveMembersBySubId(bool male, int id, int o_sub) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Member.STMEMBER WHERE ([male] = @male) AND ([member_id] = @id) AND ([o_sub] = @o_sub)", "@male", male, "@id", id, "@o_sub", o_sub), true);
-            if (((returnValue == null) 
-                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
-                return default(int);
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    command.Connection.Close();
+                }
             }
-            return ((int)(global::System.Convert.ChangeType(returnValue, typeof(int))));
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int CountByActiveAppOsInfo(int id, string gcm) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Member.STMEMBER WHERE ([member_id] = @id) AND ([gcm] = @gcm)", "@id", id, "@gcm", gcm), true);
-            if (((returnValue == null) 
-                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
-                return default(int);
-            }
-            return ((int)(global::System.Convert.ChangeType(returnValue, typeof(int))));
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int CountCreatedOnAfter(int id, string p1) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Member.STMEMBER WHERE ([member_id] = @id)", "@id", id, "@p1", p1), true);
-            if (((returnValue == null) 
-                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
-                return default(int);
-            }
-            return ((int)(global::System.Convert.ChangeType(returnValue, typeof(int))));
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int CountStatusId(int id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Member.STMEMBER WHERE ([member_id] = @id)", "@id", id), true);
-            if (((returnValue == null) 
-                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
-                return default(int);
-            }
-            return ((int)(global::System.Convert.ChangeType(returnValue, typeof(int))));
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int GetMemberIdByBarcode(string barcode) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT TOP 1 member_id FROM Member.STMEMBER WHERE ([barcode] = @barcode)", "@barcode", barcode), true);
-            if (((returnValue == null) 
-                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
-                return default(int);
-            }
-            return ((int)(global::System.Convert.ChangeType(returnValue, typeof(int))));
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int GetNextFreeMemberId() {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT TOP 1 member_id FROM Member.STMEMBER"), true);
-            if (((returnValue == null) 
-                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
-                return default(int);
-            }
-            return ((int)(global::System.Convert.ChangeType(returnValue, typeof(int))));
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int InsertMember(int existing_id, string name, string firstname, string street, string city, string zip, global::System.DateTime birth, global::System.DateTime created_on, string phone, string mobile, string email, string note, string barcode, int is_male, global::System.DateTime last_visit, decimal m, string created_by, global::System.DateTime p17, int number_of_visits, string info, string info2, string info3, string info4, string info5, int status_id, string get_parameter_value, int p26, string p27, int owner_id, bool p29, int p30, string info6, string info7, string info8, string info9, string info10, bool p36, string info11, string info12, string info13, string info14, string info15, string info16, string info17, string info18, string info19, string info20, string empty, int p48, string empty2, string empty3, string empty4, string empty5, string empty6, string empty7, string empty8, string empty9, string empty10, string empty11) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBER ([existing_id], [name], [firstname], [street], [city], [zip], [birth], [created_on], [phone], [mobile], [email], [note], [barcode], [is_male], [last_visit], [m], [created_by], [number_of_visits], [info], [info2], [info3], [info4], [info5], [status_id], [owner_id], [info6], [info7], [info8], [info9], [info10], [info11], [info12], [info13], [info14], [info15], [info16], [info17], [info18], [info19], [info20]) VALUES (@existing_id, @name, @firstname, @street, @city, @zip, @birth, @created_on, @phone, @mobile, @email, @note, @barcode, @is_male, @last_visit, @m, @created_by, @number_of_visits, @info, @info2, @info3, @info4, @info5, @status_id, @owner_id, @info6, @info7, @info8, @info9, @info10, @info11, @info12, @info13, @info14, @info15, @info16, @info17, @info18, @info19, @info20)", "@existing_id", existing_id, "@name", name, "@firstname", firstname, "@street", street, "@city", city, "@zip", zip, "@birth", birth, "@created_on", created_on, "@phone", phone, "@mobile", mobile, "@email", email, "@note", note, "@barcode", barcode, "@is_male", is_male, "@last_visit", last_visit, "@m", m, "@created_by", created_by, "@p17", p17, "@number_of_visits", number_of_visits, "@info", info, "@info2", info2, "@info3", info3, "@info4", info4, "@info5", info5, "@status_id", status_id, "@get_parameter_value", get_parameter_value, "@p26", p26, "@p27", p27, "@owner_id", owner_id, "@p29", p29, "@p30", p30, "@info6", info6, "@info7", info7, "@info8", info8, "@info9", info9, "@info10", info10, "@p36", p36, "@info11", info11, "@info12", info12, "@info13", info13, "@info14", info14, "@info15", info15, "@info16", info16, "@info17", info17, "@info18", info18, "@info19", info19, "@info20", info20, "@empty", empty, "@p48", p48, "@empty2", empty2, "@empty3", empty3, "@empty4", empty4, "@empty5", empty5, "@empty6", empty6, "@empty7", empty7, "@empty8", empty8, "@empty9", empty9, "@empty10", empty10, "@empty11", empty11));
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int RaiseCredit(decimal total, int member_id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBER SET [total] = @total WHERE ([member_id] = @member_id)", "@total", total, "@member_id", member_id));
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int CountActiveMembersTurncards(int id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Member.STMEMBER WHERE ([member_id] = @id)", "@id", id), true);
-            if (((returnValue == null) 
-                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
-                return default(int);
-            }
-            return ((int)(global::System.Convert.ChangeType(returnValue, typeof(int))));
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int CountCheckInActiveBeforeDays(int id, global::System.DateTime days) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Member.STMEMBER WHERE ([member_id] = @id) AND ([days] = @days)", "@id", id, "@days", days), true);
-            if (((returnValue == null) 
-                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
-                return default(int);
-            }
-            return ((int)(global::System.Convert.ChangeType(returnValue, typeof(int))));
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int ExistsId(int p0) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBER SET exists_id = exists_id WHERE ([member_id] = @p0)", "@p0", p0));
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int FillByMemberId(DLMember.STMEMBERDataTable dataTable, int member_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBER WHERE ([member_id] = @member_id)", "@member_id", member_id));
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int FillByParentMemberId(DLMember.STMEMBERDataTable dataTable, int member_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBER WHERE ([member_id] = @member_id)", "@member_id", member_id));
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int GetMemberIdByBarcodeAll(string number) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT TOP 1 member_id FROM Member.STMEMBER WHERE ([barcode] = @number)", "@number", number), true);
-            if (((returnValue == null) 
-                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
-                return default(int);
-            }
-            return ((int)(global::System.Convert.ChangeType(returnValue, typeof(int))));
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual object SumAllCredit(int owner_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT ISNULL(SUM(member_id), 0) FROM Member.STMEMBER WHERE ([owner_id] = @owner_id)", "@owner_id", owner_id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
             }
+            else {
+                return ((object)(returnValue));
+            }
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual int FillByParentMemberId(DLMember.STMEMBERDataTable dataTable, int parent_member_id) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[14];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(parent_member_id)) ?? global::System.DBNull.Value);
+            this.Adapter.SelectCommand = command;
+            if ((this.ClearBeforeFill == true)) {
+                dataTable.Clear();
+            }
+            int returnValue = this.Adapter.Fill(dataTable);
             return returnValue;
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual int CountActiveMembersBySubId(bool male, int owner_id, int sub_id) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[3];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(male)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[1])).Value = (((object)(owner_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[2])).Value = (((object)(sub_id)) ?? global::System.DBNull.Value);
+            global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
+            if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                command.Connection.Open();
+            }
+            object returnValue;
+            try {
+                returnValue = command.ExecuteScalar();
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    command.Connection.Close();
+                }
+            }
+            if (((returnValue == null) 
+                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
+                return default(int);
+            }
+            return ((int)(global::System.Convert.ChangeType(returnValue, typeof(int))));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual int FillByMemberId(DLMember.STMEMBERDataTable dataTable, int member_id) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[13];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(member_id)) ?? global::System.DBNull.Value);
+            this.Adapter.SelectCommand = command;
+            if ((this.ClearBeforeFill == true)) {
+                dataTable.Clear();
+            }
+            int returnValue = this.Adapter.Fill(dataTable);
+            return returnValue;
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual int GetMemberIdByBarcode(string barcode) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[17];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(barcode)) ?? global::System.DBNull.Value);
+            global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
+            if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                command.Connection.Open();
+            }
+            object returnValue;
+            try {
+                returnValue = command.ExecuteScalar();
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    command.Connection.Close();
+                }
+            }
+            if (((returnValue == null) 
+                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
+                return default(int);
+            }
+            return ((int)(global::System.Convert.ChangeType(returnValue, typeof(int))));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual int GetMemberIdByBarcodeAll(string barcode) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[18];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(barcode)) ?? global::System.DBNull.Value);
+            global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
+            if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                command.Connection.Open();
+            }
+            object returnValue;
+            try {
+                returnValue = command.ExecuteScalar();
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    command.Connection.Close();
+                }
+            }
+            if (((returnValue == null) 
+                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
+                return default(int);
+            }
+            return ((int)(global::System.Convert.ChangeType(returnValue, typeof(int))));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual object CountActiveMaleMembers(int gender, int owner_id) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[1];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(gender)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[1])).Value = (((object)(owner_id)) ?? global::System.DBNull.Value);
+            global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
+            if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                command.Connection.Open();
+            }
+            object returnValue;
+            try {
+                returnValue = command.ExecuteScalar();
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    command.Connection.Close();
+                }
+            }
+            if (((returnValue == null) 
+                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
+                return null;
+            }
+            else {
+                return ((object)(returnValue));
+            }
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual int CountActiveMembers(int owner_id) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[2];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(owner_id)) ?? global::System.DBNull.Value);
+            global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
+            if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                command.Connection.Open();
+            }
+            object returnValue;
+            try {
+                returnValue = command.ExecuteScalar();
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    command.Connection.Close();
+                }
+            }
+            if (((returnValue == null) 
+                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
+                return default(int);
+            }
+            return ((int)(global::System.Convert.ChangeType(returnValue, typeof(int))));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual int CountActiveMembersTurncards(int owner_id) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[4];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(owner_id)) ?? global::System.DBNull.Value);
+            global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
+            if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                command.Connection.Open();
+            }
+            object returnValue;
+            try {
+                returnValue = command.ExecuteScalar();
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    command.Connection.Close();
+                }
+            }
+            if (((returnValue == null) 
+                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
+                return default(int);
+            }
+            return ((int)(global::System.Convert.ChangeType(returnValue, typeof(int))));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual object CountCheckInActiveBeforeDays(int owner_id, global::System.DateTime date) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[6];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(owner_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[1])).Value = (((object)(date)) ?? global::System.DBNull.Value);
+            global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
+            if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                command.Connection.Open();
+            }
+            object returnValue;
+            try {
+                returnValue = command.ExecuteScalar();
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    command.Connection.Close();
+                }
+            }
+            if (((returnValue == null) 
+                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
+                return null;
+            }
+            else {
+                return ((object)(returnValue));
+            }
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual object CountCreatedOnAfter(int owner_id, global::System.DateTime date) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[8];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(owner_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[1])).Value = (((object)(date)) ?? global::System.DBNull.Value);
+            global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
+            if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                command.Connection.Open();
+            }
+            object returnValue;
+            try {
+                returnValue = command.ExecuteScalar();
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    command.Connection.Close();
+                }
+            }
+            if (((returnValue == null) 
+                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
+                return null;
+            }
+            else {
+                return ((object)(returnValue));
+            }
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual object CountStatusId(int status_id) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[9];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(status_id)) ?? global::System.DBNull.Value);
+            global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
+            if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                command.Connection.Open();
+            }
+            object returnValue;
+            try {
+                returnValue = command.ExecuteScalar();
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    command.Connection.Close();
+                }
+            }
+            if (((returnValue == null) 
+                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
+                return null;
+            }
+            else {
+                return ((object)(returnValue));
+            }
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual object ExistsId(int member_id) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[12];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(member_id)) ?? global::System.DBNull.Value);
+            global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
+            if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                command.Connection.Open();
+            }
+            object returnValue;
+            try {
+                returnValue = command.ExecuteScalar();
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    command.Connection.Close();
+                }
+            }
+            if (((returnValue == null) 
+                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
+                return null;
+            }
+            else {
+                return ((object)(returnValue));
+            }
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual int GetNextFreeMemberId() {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[20];
+            global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
+            if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                command.Connection.Open();
+            }
+            object returnValue;
+            try {
+                returnValue = command.ExecuteScalar();
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    command.Connection.Close();
+                }
+            }
+            if (((returnValue == null) 
+                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
+                return default(int);
+            }
+            return ((int)(global::System.Convert.ChangeType(returnValue, typeof(int))));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual int InsertMember(int member_id, string name, string surname, string street, string city, string zip, global::System.DateTime birthday, global::System.DateTime created_on, string telephone_nbr, string mobile_nbr, string email_address, string note, string barcode, int male, global::System.DateTime last_visit, decimal credit, string created_by, global::System.Nullable<global::System.DateTime> block_reservations_end, int count_visits, string info_1, string info_2, string info_3, string info_4, string info_5, int status_id, string lang_id, int points, string national_id, int owner, bool newsletter, global::System.Nullable<int> parent_member_id, string info_6, string info_7, string info_8, string info_9, string info_10, bool sepa_amendment, string info_11, string info_12, string info_13, string info_14, string info_15, string info_16, string info_17, string info_18, string info_19, string info_20, string country_code, int retention_status_id, string info_21, string info_22, string info_23, string info_24, string info_25, string info_26, string info_27, string info_28, string info_29, string info_30) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[23];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(member_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[1])).Value = (((object)(name)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[2])).Value = (((object)(surname)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[3])).Value = (((object)(street)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[4])).Value = (((object)(city)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[5])).Value = (((object)(zip)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[6])).Value = (((object)(birthday)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[7])).Value = (((object)(created_on)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[8])).Value = (((object)(telephone_nbr)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[9])).Value = (((object)(mobile_nbr)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[10])).Value = (((object)(email_address)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[11])).Value = (((object)(note)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[12])).Value = (((object)(barcode)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[13])).Value = (((object)(male)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[14])).Value = (((object)(last_visit)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[15])).Value = (((object)(credit)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[16])).Value = (((object)(created_by)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[17])).Value = (((object)(block_reservations_end)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[18])).Value = (((object)(count_visits)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[19])).Value = (((object)(info_1)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[20])).Value = (((object)(info_2)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[21])).Value = (((object)(info_3)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[22])).Value = (((object)(info_4)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[23])).Value = (((object)(info_5)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[24])).Value = (((object)(status_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[25])).Value = (((object)(lang_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[26])).Value = (((object)(points)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[27])).Value = (((object)(national_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[28])).Value = (((object)(owner)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[29])).Value = (((object)(newsletter)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[30])).Value = (((object)(parent_member_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[31])).Value = (((object)(info_6)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[32])).Value = (((object)(info_7)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[33])).Value = (((object)(info_8)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[34])).Value = (((object)(info_9)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[35])).Value = (((object)(info_10)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[36])).Value = (((object)(sepa_amendment)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[37])).Value = (((object)(info_11)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[38])).Value = (((object)(info_12)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[39])).Value = (((object)(info_13)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[40])).Value = (((object)(info_14)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[41])).Value = (((object)(info_15)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[42])).Value = (((object)(info_16)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[43])).Value = (((object)(info_17)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[44])).Value = (((object)(info_18)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[45])).Value = (((object)(info_19)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[46])).Value = (((object)(info_20)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[47])).Value = (((object)(country_code)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[48])).Value = (((object)(retention_status_id)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[49])).Value = (((object)(info_21)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[50])).Value = (((object)(info_22)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[51])).Value = (((object)(info_23)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[52])).Value = (((object)(info_24)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[53])).Value = (((object)(info_25)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[54])).Value = (((object)(info_26)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[55])).Value = (((object)(info_27)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[56])).Value = (((object)(info_28)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[57])).Value = (((object)(info_29)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[58])).Value = (((object)(info_30)) ?? global::System.DBNull.Value);
+            global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
+            if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                command.Connection.Open();
+            }
+            int returnValue;
+            try {
+                returnValue = command.ExecuteNonQuery();
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    command.Connection.Close();
+                }
+            }
+            return returnValue;
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual int RaiseCredit(decimal extra_credit, int member_id) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[24];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(extra_credit)) ?? global::System.DBNull.Value);
+            ((global::System.Data.Common.DbParameter)(command.Parameters[1])).Value = (((object)(member_id)) ?? global::System.DBNull.Value);
+            global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
+            if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                command.Connection.Open();
+            }
+            int returnValue;
+            try {
+                returnValue = command.ExecuteNonQuery();
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    command.Connection.Close();
+                }
+            }
+            return returnValue;
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
+        public virtual object SumAllCredit(int owner_id) {
+            global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[31];
+            ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(owner_id)) ?? global::System.DBNull.Value);
+            global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
+            if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
+                        != global::System.Data.ConnectionState.Open)) {
+                command.Connection.Open();
+            }
+            object returnValue;
+            try {
+                returnValue = command.ExecuteScalar();
+            }
+            finally {
+                if ((previousConnectionState == global::System.Data.ConnectionState.Closed)) {
+                    command.Connection.Close();
+                }
+            }
+            if (((returnValue == null) 
+                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
+                return null;
+            }
+            else {
+                return ((object)(returnValue));
+            }
         }
 
     }
