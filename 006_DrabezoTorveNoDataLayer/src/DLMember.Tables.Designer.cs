@@ -25296,13 +25296,13 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnhistory_sequence_no);
                 this.columnlogged_on = new global::System.Data.DataColumn("logged_on", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnlogged_on);
-                this.columnnew_value = new global::System.Data.DataColumn("new_value", typeof(decimal), null, global::System.Data.MappingType.Element);
+                this.columnnew_value = new global::System.Data.DataColumn("new_value", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnnew_value);
-                this.columnold_value = new global::System.Data.DataColumn("old_value", typeof(decimal), null, global::System.Data.MappingType.Element);
+                this.columnold_value = new global::System.Data.DataColumn("old_value", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnold_value);
                 this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnowner_id);
-                this.columnvalue_type = new global::System.Data.DataColumn("value_type", typeof(int), null, global::System.Data.MappingType.Element);
+                this.columnvalue_type = new global::System.Data.DataColumn("value_type", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvalue_type);
                 this.columnupdated_by = new global::System.Data.DataColumn("updated_by", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnupdated_by);
@@ -25463,10 +25463,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal new_value {
+            public string new_value {
                 get {
                     try {
-                        return ((decimal)(this[this.tableSTMEMBERPAYHISTORY.new_valueColumn]));
+                        return ((string)(this[this.tableSTMEMBERPAYHISTORY.new_valueColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'new_value\' in table \'STMEMBERPAYHISTORY\' is DBNull.", e);
@@ -25479,10 +25479,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal old_value {
+            public string old_value {
                 get {
                     try {
-                        return ((decimal)(this[this.tableSTMEMBERPAYHISTORY.old_valueColumn]));
+                        return ((string)(this[this.tableSTMEMBERPAYHISTORY.old_valueColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'old_value\' in table \'STMEMBERPAYHISTORY\' is DBNull.", e);
@@ -25511,10 +25511,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int value_type {
+            public string value_type {
                 get {
                     try {
-                        return ((int)(this[this.tableSTMEMBERPAYHISTORY.value_typeColumn]));
+                        return ((string)(this[this.tableSTMEMBERPAYHISTORY.value_typeColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'value_type\' in table \'STMEMBERPAYHISTORY\' is DBNull.", e);
@@ -25961,13 +25961,13 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnhistory_sequence_no);
                 this.columnlogged_on = new global::System.Data.DataColumn("logged_on", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnlogged_on);
-                this.columnnew_value = new global::System.Data.DataColumn("new_value", typeof(decimal), null, global::System.Data.MappingType.Element);
+                this.columnnew_value = new global::System.Data.DataColumn("new_value", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnnew_value);
-                this.columnold_value = new global::System.Data.DataColumn("old_value", typeof(decimal), null, global::System.Data.MappingType.Element);
+                this.columnold_value = new global::System.Data.DataColumn("old_value", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnold_value);
                 this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnowner_id);
-                this.columnvalue_type = new global::System.Data.DataColumn("value_type", typeof(int), null, global::System.Data.MappingType.Element);
+                this.columnvalue_type = new global::System.Data.DataColumn("value_type", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvalue_type);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnhistory_sequence_no}, true));
@@ -26120,10 +26120,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal new_value {
+            public string new_value {
                 get {
                     try {
-                        return ((decimal)(this[this.tableSTMEMBERHISTORY.new_valueColumn]));
+                        return ((string)(this[this.tableSTMEMBERHISTORY.new_valueColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'new_value\' in table \'STMEMBERHISTORY\' is DBNull.", e);
@@ -26136,10 +26136,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal old_value {
+            public string old_value {
                 get {
                     try {
-                        return ((decimal)(this[this.tableSTMEMBERHISTORY.old_valueColumn]));
+                        return ((string)(this[this.tableSTMEMBERHISTORY.old_valueColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'old_value\' in table \'STMEMBERHISTORY\' is DBNull.", e);
@@ -26168,10 +26168,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int value_type {
+            public string value_type {
                 get {
                     try {
-                        return ((int)(this[this.tableSTMEMBERHISTORY.value_typeColumn]));
+                        return ((string)(this[this.tableSTMEMBERHISTORY.value_typeColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'value_type\' in table \'STMEMBERHISTORY\' is DBNull.", e);
@@ -26504,15 +26504,15 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnhistory_sequence_no);
                 this.columnlogged_on = new global::System.Data.DataColumn("logged_on", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnlogged_on);
-                this.columnnew_value = new global::System.Data.DataColumn("new_value", typeof(decimal), null, global::System.Data.MappingType.Element);
+                this.columnnew_value = new global::System.Data.DataColumn("new_value", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnnew_value);
-                this.columnold_value = new global::System.Data.DataColumn("old_value", typeof(decimal), null, global::System.Data.MappingType.Element);
+                this.columnold_value = new global::System.Data.DataColumn("old_value", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnold_value);
                 this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnowner_id);
                 this.columnsub_id = new global::System.Data.DataColumn("sub_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsub_id);
-                this.columnvalue_type = new global::System.Data.DataColumn("value_type", typeof(int), null, global::System.Data.MappingType.Element);
+                this.columnvalue_type = new global::System.Data.DataColumn("value_type", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvalue_type);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnhistory_sequence_no}, true));
@@ -26649,10 +26649,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal new_value {
+            public string new_value {
                 get {
                     try {
-                        return ((decimal)(this[this.tableSTSUBHISTORY.new_valueColumn]));
+                        return ((string)(this[this.tableSTSUBHISTORY.new_valueColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'new_value\' in table \'STSUBHISTORY\' is DBNull.", e);
@@ -26665,10 +26665,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal old_value {
+            public string old_value {
                 get {
                     try {
-                        return ((decimal)(this[this.tableSTSUBHISTORY.old_valueColumn]));
+                        return ((string)(this[this.tableSTSUBHISTORY.old_valueColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'old_value\' in table \'STSUBHISTORY\' is DBNull.", e);
@@ -26713,10 +26713,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int value_type {
+            public string value_type {
                 get {
                     try {
-                        return ((int)(this[this.tableSTSUBHISTORY.value_typeColumn]));
+                        return ((string)(this[this.tableSTSUBHISTORY.value_typeColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'value_type\' in table \'STSUBHISTORY\' is DBNull.", e);
@@ -36245,7 +36245,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnowner_id);
                 this.columnsuspend_sequence = new global::System.Data.DataColumn("suspend_sequence", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsuspend_sequence);
-                this.columnvalue_type = new global::System.Data.DataColumn("value_type", typeof(int), null, global::System.Data.MappingType.Element);
+                this.columnvalue_type = new global::System.Data.DataColumn("value_type", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvalue_type);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnhistory_sequence}, true));
@@ -36462,10 +36462,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int value_type {
+            public string value_type {
                 get {
                     try {
-                        return ((int)(this[this.tableSTMEMBERSUSPENDHISTORY.value_typeColumn]));
+                        return ((string)(this[this.tableSTMEMBERSUSPENDHISTORY.value_typeColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'value_type\' in table \'STMEMBERSUSPENDHISTORY\' is DBNull.", e);
@@ -41712,7 +41712,7 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             private void InitClass() {
-                this.columnage = new global::System.Data.DataColumn("age", typeof(string), null, global::System.Data.MappingType.Element);
+                this.columnage = new global::System.Data.DataColumn("age", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnage);
                 this.columnmale = new global::System.Data.DataColumn("male", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnmale);
@@ -41805,10 +41805,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string age {
+            public int age {
                 get {
                     try {
-                        return ((string)(this[this.tableSTMEMBERAGEGROUP.ageColumn]));
+                        return ((int)(this[this.tableSTMEMBERAGEGROUP.ageColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'age\' in table \'STMEMBERAGEGROUP\' is DBNull.", e);

@@ -13847,13 +13847,13 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnhistory_sequence_no);
                 this.columnlogged_on = new global::System.Data.DataColumn("logged_on", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnlogged_on);
-                this.columnnew_value = new global::System.Data.DataColumn("new_value", typeof(decimal), null, global::System.Data.MappingType.Element);
+                this.columnnew_value = new global::System.Data.DataColumn("new_value", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnnew_value);
-                this.columnold_value = new global::System.Data.DataColumn("old_value", typeof(decimal), null, global::System.Data.MappingType.Element);
+                this.columnold_value = new global::System.Data.DataColumn("old_value", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnold_value);
                 this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnowner_id);
-                this.columnvalue_type = new global::System.Data.DataColumn("value_type", typeof(int), null, global::System.Data.MappingType.Element);
+                this.columnvalue_type = new global::System.Data.DataColumn("value_type", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvalue_type);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnhistory_sequence_no}, true));
@@ -14006,10 +14006,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal new_value {
+            public string new_value {
                 get {
                     try {
-                        return ((decimal)(this[this.tableSTCALENDARGROUPHISTORY.new_valueColumn]));
+                        return ((string)(this[this.tableSTCALENDARGROUPHISTORY.new_valueColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'new_value\' in table \'STCALENDARGROUPHISTORY\' is DBNull.", e);
@@ -14022,10 +14022,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal old_value {
+            public string old_value {
                 get {
                     try {
-                        return ((decimal)(this[this.tableSTCALENDARGROUPHISTORY.old_valueColumn]));
+                        return ((string)(this[this.tableSTCALENDARGROUPHISTORY.old_valueColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'old_value\' in table \'STCALENDARGROUPHISTORY\' is DBNull.", e);
@@ -14054,10 +14054,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int value_type {
+            public string value_type {
                 get {
                     try {
-                        return ((int)(this[this.tableSTCALENDARGROUPHISTORY.value_typeColumn]));
+                        return ((string)(this[this.tableSTCALENDARGROUPHISTORY.value_typeColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'value_type\' in table \'STCALENDARGROUPHISTORY\' is DBNull.", e);
@@ -18091,7 +18091,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnsent_on);
                 this.columnid = new global::System.Data.DataColumn("id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnid);
-                this.columnitype = new global::System.Data.DataColumn("itype", typeof(string), null, global::System.Data.MappingType.Element);
+                this.columnitype = new global::System.Data.DataColumn("itype", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnitype);
                 this.columnmessage = new global::System.Data.DataColumn("message", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnmessage);
@@ -18224,10 +18224,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string itype {
+            public int itype {
                 get {
                     try {
-                        return ((string)(this[this.tableSTMAILOVERVIEW.itypeColumn]));
+                        return ((int)(this[this.tableSTMAILOVERVIEW.itypeColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'itype\' in table \'STMAILOVERVIEW\' is DBNull.", e);

@@ -6501,15 +6501,15 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnhistory_sequence_no);
                 this.columnlogged_on = new global::System.Data.DataColumn("logged_on", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnlogged_on);
-                this.columnnew_value = new global::System.Data.DataColumn("new_value", typeof(decimal), null, global::System.Data.MappingType.Element);
+                this.columnnew_value = new global::System.Data.DataColumn("new_value", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnnew_value);
-                this.columnold_value = new global::System.Data.DataColumn("old_value", typeof(decimal), null, global::System.Data.MappingType.Element);
+                this.columnold_value = new global::System.Data.DataColumn("old_value", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnold_value);
                 this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnowner_id);
                 this.columnsale_id = new global::System.Data.DataColumn("sale_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsale_id);
-                this.columnvalue_type = new global::System.Data.DataColumn("value_type", typeof(int), null, global::System.Data.MappingType.Element);
+                this.columnvalue_type = new global::System.Data.DataColumn("value_type", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvalue_type);
                 this.columnupdated_by = new global::System.Data.DataColumn("updated_by", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnupdated_by);
@@ -6648,10 +6648,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal new_value {
+            public string new_value {
                 get {
                     try {
-                        return ((decimal)(this[this.tableSTSALEHISTORY.new_valueColumn]));
+                        return ((string)(this[this.tableSTSALEHISTORY.new_valueColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'new_value\' in table \'STSALEHISTORY\' is DBNull.", e);
@@ -6664,10 +6664,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal old_value {
+            public string old_value {
                 get {
                     try {
-                        return ((decimal)(this[this.tableSTSALEHISTORY.old_valueColumn]));
+                        return ((string)(this[this.tableSTSALEHISTORY.old_valueColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'old_value\' in table \'STSALEHISTORY\' is DBNull.", e);
@@ -6712,10 +6712,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int value_type {
+            public string value_type {
                 get {
                     try {
-                        return ((int)(this[this.tableSTSALEHISTORY.value_typeColumn]));
+                        return ((string)(this[this.tableSTSALEHISTORY.value_typeColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'value_type\' in table \'STSALEHISTORY\' is DBNull.", e);
@@ -10045,7 +10045,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnconfig_type);
                 this.columninfo_id = new global::System.Data.DataColumn("info_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columninfo_id);
-                this.columnmandatory = new global::System.Data.DataColumn("mandatory", typeof(string), null, global::System.Data.MappingType.Element);
+                this.columnmandatory = new global::System.Data.DataColumn("mandatory", typeof(bool), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnmandatory);
                 this.columnstep_id = new global::System.Data.DataColumn("step_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnstep_id);
@@ -10168,10 +10168,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string mandatory {
+            public bool mandatory {
                 get {
                     try {
-                        return ((string)(this[this.tableSTSTEPINFO.mandatoryColumn]));
+                        return ((bool)(this[this.tableSTSTEPINFO.mandatoryColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'mandatory\' in table \'STSTEPINFO\' is DBNull.", e);
@@ -11304,9 +11304,9 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columndescription);
                 this.columnduration = new global::System.Data.DataColumn("duration", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnduration);
-                this.columngoal = new global::System.Data.DataColumn("goal", typeof(string), null, global::System.Data.MappingType.Element);
+                this.columngoal = new global::System.Data.DataColumn("goal", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columngoal);
-                this.columngoal_unit = new global::System.Data.DataColumn("goal_unit", typeof(string), null, global::System.Data.MappingType.Element);
+                this.columngoal_unit = new global::System.Data.DataColumn("goal_unit", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columngoal_unit);
                 this.columnhelp_text = new global::System.Data.DataColumn("help_text", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnhelp_text);
@@ -11449,10 +11449,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string goal {
+            public int goal {
                 get {
                     try {
-                        return ((string)(this[this.tableSTSTEPRESULTTYPE.goalColumn]));
+                        return ((int)(this[this.tableSTSTEPRESULTTYPE.goalColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'goal\' in table \'STSTEPRESULTTYPE\' is DBNull.", e);
@@ -11465,10 +11465,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string goal_unit {
+            public int goal_unit {
                 get {
                     try {
-                        return ((string)(this[this.tableSTSTEPRESULTTYPE.goal_unitColumn]));
+                        return ((int)(this[this.tableSTSTEPRESULTTYPE.goal_unitColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'goal_unit\' in table \'STSTEPRESULTTYPE\' is DBNull.", e);
@@ -12991,7 +12991,7 @@ namespace Drabezo.TorveNo.DataLayer {
             private void InitClass() {
                 this.columncnt = new global::System.Data.DataColumn("cnt", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncnt);
-                this.columnfinished_by_emp_id = new global::System.Data.DataColumn("finished_by_emp_id", typeof(string), null, global::System.Data.MappingType.Element);
+                this.columnfinished_by_emp_id = new global::System.Data.DataColumn("finished_by_emp_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnfinished_by_emp_id);
                 this.columnresult_id = new global::System.Data.DataColumn("result_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnresult_id);
@@ -13093,10 +13093,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string finished_by_emp_id {
+            public int finished_by_emp_id {
                 get {
                     try {
-                        return ((string)(this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.finished_by_emp_idColumn]));
+                        return ((int)(this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.finished_by_emp_idColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'finished_by_emp_id\' in table \'STSTEPRESULTTYPEREPORTDETAIL\' is DBNull.", e);

@@ -301,7 +301,7 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Insert(int emp_id, global::System.DateTime checkin, global::System.DateTime checkout, string check_in_point_name, int check_in_point_id, int owner_id, string empty, string p7) {
+        public virtual int Insert(int emp_id, global::System.DateTime checkin, global::System.DateTime? checkout, string check_in_point_name, int check_in_point_id, int owner_id, string empty, string p7) {
             return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Employee.STEMPLOYEELOG ([check_out], [checkin_message], [checkin_point_name], [emp_id], [owner_id], [visit_date], [from], [to]) VALUES (@emp_id, @checkin, @checkout, @check_in_point_name, @check_in_point_id, @owner_id, @empty, @p7)", "@emp_id", emp_id, "@checkin", checkin, "@checkout", checkout, "@check_in_point_name", check_in_point_name, "@check_in_point_id", check_in_point_id, "@owner_id", owner_id, "@empty", empty, "@p7", p7));
         }
 

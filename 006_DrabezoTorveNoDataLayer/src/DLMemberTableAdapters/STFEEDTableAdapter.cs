@@ -303,7 +303,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Insert(int parent_feed_id, int employee_id, int member_id, int owner_id, int feed_type, string message, string feed_link, string p7, string created_by) {
+        public virtual int Insert(int? parent_feed_id, int? employee_id, int? member_id, int owner_id, int feed_type, string message, string feed_link, string p7, string created_by) {
             return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STFEED ([parent_feed_id], [employee_id], [member_id], [owner_id], [feed_type], [message], [feed_link], [created_by]) VALUES (@parent_feed_id, @employee_id, @member_id, @owner_id, @feed_type, @message, @feed_link, @created_by)", "@parent_feed_id", parent_feed_id, "@employee_id", employee_id, "@member_id", member_id, "@owner_id", owner_id, "@feed_type", feed_type, "@message", message, "@feed_link", feed_link, "@p7", p7, "@created_by", created_by));
         }
 

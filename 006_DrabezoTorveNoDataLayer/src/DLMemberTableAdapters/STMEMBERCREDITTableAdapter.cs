@@ -329,7 +329,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Insert(int id, decimal credit, global::System.DateTime p2, int pay_id, string note, string created_by, int pos_point_id, int owner_id, int order_id, int set_sequence_no) {
+        public virtual int Insert(int id, decimal credit, global::System.DateTime p2, int? pay_id, string note, string created_by, int pos_point_id, int owner_id, int? order_id, int? set_sequence_no) {
             return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERCREDIT ([credit], [pay_id], [note], [created_by], [pos_point_id], [owner_id], [order_id], [set_sequence_no]) VALUES (@credit, @pay_id, @note, @created_by, @pos_point_id, @owner_id, @order_id, @set_sequence_no)", "@id", id, "@credit", credit, "@p2", p2, "@pay_id", pay_id, "@note", note, "@created_by", created_by, "@pos_point_id", pos_point_id, "@owner_id", owner_id, "@order_id", order_id, "@set_sequence_no", set_sequence_no));
         }
 

@@ -551,7 +551,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int CancelReservation(bool cancelled, global::System.DateTime cancelled_on, decimal amount_charged, global::System.DateTime p3, decimal new_amount_refunded, int cancel_reason_id, string empty, int id) {
+        public virtual int CancelReservation(bool cancelled, global::System.DateTime? cancelled_on, decimal? amount_charged, global::System.DateTime p3, decimal new_amount_refunded, int? cancel_reason_id, string empty, int id) {
             return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERSET SET [cancelled] = @cancelled, [cancelled_on] = @cancelled_on, [amount_charged] = @amount_charged, [cancel_reason_id] = @cancel_reason_id WHERE ([set_sequence_no] = @id)", "@cancelled", cancelled, "@cancelled_on", cancelled_on, "@amount_charged", amount_charged, "@p3", p3, "@new_amount_refunded", new_amount_refunded, "@cancel_reason_id", cancel_reason_id, "@empty", empty, "@id", id));
         }
 
@@ -650,13 +650,13 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int UpdateAmount(decimal amount, int id) {
+        public virtual int UpdateAmount(decimal? amount, int id) {
             return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERSET SET [amount] = @amount WHERE ([set_sequence_no] = @id)", "@amount", amount, "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int UpdateMemberId(int member_id, string empty, int quantity, bool present, decimal amount_charged, global::System.DateTime refunded, string empty2, string empty3, int id) {
+        public virtual int UpdateMemberId(int member_id, string empty, int quantity, bool present, decimal? amount_charged, global::System.DateTime? refunded, string empty2, string empty3, int id) {
             return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERSET SET [member_id] = @member_id, [quantity] = @quantity, [present] = @present, [amount_charged] = @amount_charged, [refunded] = @refunded WHERE ([set_sequence_no] = @id)", "@member_id", member_id, "@empty", empty, "@quantity", quantity, "@present", present, "@amount_charged", amount_charged, "@refunded", refunded, "@empty2", empty2, "@empty3", empty3, "@id", id));
         }
 
@@ -690,13 +690,13 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int InsertReservation(global::System.DateTime p0, int member_id, string full_name, int quantity, int cal_id, int type, bool present, decimal amount, string p8, string p9, int move_visits_used, int pay_sequence, int order_id, string created_by, string message, string popup_answer, int popup_id, decimal amount2, string note, int set_price_id, global::System.Guid booking_group_id) {
+        public virtual int InsertReservation(global::System.DateTime p0, int member_id, string full_name, int quantity, int cal_id, int type, bool present, decimal amount, string p8, string p9, int move_visits_used, int? pay_sequence, int? order_id, string created_by, string message, string popup_answer, int popup_id, decimal amount2, string note, int set_price_id, global::System.Guid booking_group_id) {
             return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERSET ([member_id], [full_name], [quantity], [cal_id], [type], [present], [amount], [move_visits_used], [pay_sequence], [order_id], [created_by], [message], [popup_answer], [popup_id], [amount2], [note], [set_price_id], [booking_group_id]) VALUES (@member_id, @full_name, @quantity, @cal_id, @type, @present, @amount, @move_visits_used, @pay_sequence, @order_id, @created_by, @message, @popup_answer, @popup_id, @amount2, @note, @set_price_id, @booking_group_id)", "@p0", p0, "@member_id", member_id, "@full_name", full_name, "@quantity", quantity, "@cal_id", cal_id, "@type", type, "@present", present, "@amount", amount, "@p8", p8, "@p9", p9, "@move_visits_used", move_visits_used, "@pay_sequence", pay_sequence, "@order_id", order_id, "@created_by", created_by, "@message", message, "@popup_answer", popup_answer, "@popup_id", popup_id, "@amount2", amount2, "@note", note, "@set_price_id", set_price_id, "@booking_group_id", booking_group_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int InsertReservation(global::System.DateTime p0, int member_id, string full_name, int quantity, int calendar_item, int manual, bool present, decimal amount, string p8, string p9, int visits_used, int subscription_sequence, string p12, string full_name2, string message, string popup_answer, int popup_id, decimal amount2, string note, int activity_price) {
+        public virtual int InsertReservation(global::System.DateTime p0, int member_id, string full_name, int quantity, int calendar_item, int manual, bool present, decimal amount, string p8, string p9, int visits_used, int? subscription_sequence, string p12, string full_name2, string message, string popup_answer, int? popup_id, decimal amount2, string note, int activity_price) {
             return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERSET ([member_id], [full_name], [quantity], [calendar_item], [manual], [present], [amount], [visits_used], [subscription_sequence], [full_name2], [message], [popup_answer], [popup_id], [amount2], [note], [activity_price]) VALUES (@member_id, @full_name, @quantity, @calendar_item, @manual, @present, @amount, @visits_used, @subscription_sequence, @full_name2, @message, @popup_answer, @popup_id, @amount2, @note, @activity_price)", "@p0", p0, "@member_id", member_id, "@full_name", full_name, "@quantity", quantity, "@calendar_item", calendar_item, "@manual", manual, "@present", present, "@amount", amount, "@p8", p8, "@p9", p9, "@visits_used", visits_used, "@subscription_sequence", subscription_sequence, "@p12", p12, "@full_name2", full_name2, "@message", message, "@popup_answer", popup_answer, "@popup_id", popup_id, "@amount2", amount2, "@note", note, "@activity_price", activity_price));
         }
 

@@ -316,7 +316,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int InsertSet(string p0, int member_id, string fullname, int p3, int member_id2, int type, string popup_answer, int popup_id) {
+        public virtual int InsertSet(string p0, int member_id, string fullname, int p3, int member_id2, int type, string popup_answer, int? popup_id) {
             return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERSETWAIT ([member_id], [fullname], [member_id2], [type], [popup_answer], [popup_id]) VALUES (@member_id, @fullname, @member_id2, @type, @popup_answer, @popup_id)", "@p0", p0, "@member_id", member_id, "@fullname", fullname, "@p3", p3, "@member_id2", member_id2, "@type", type, "@popup_answer", popup_answer, "@popup_id", popup_id));
         }
 

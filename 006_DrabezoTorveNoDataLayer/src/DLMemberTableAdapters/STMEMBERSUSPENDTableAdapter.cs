@@ -333,7 +333,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Insert(int member_id, global::System.DateTime begin_date, global::System.DateTime end_date, string note, string current_employee, global::System.DateTime @default, int suspend_type, int default2, int p8) {
+        public virtual int Insert(int member_id, global::System.DateTime begin_date, global::System.DateTime end_date, string note, string current_employee, global::System.DateTime? @default, int? suspend_type, int? default2, int p8) {
             return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERSUSPEND ([member_id], [begin_date], [end_date], [note], [current_employee], [suspend_type]) VALUES (@member_id, @begin_date, @end_date, @note, @current_employee, @suspend_type)", "@member_id", member_id, "@begin_date", begin_date, "@end_date", end_date, "@note", note, "@current_employee", current_employee, "@default", @default, "@suspend_type", suspend_type, "@default2", default2, "@p8", p8));
         }
 

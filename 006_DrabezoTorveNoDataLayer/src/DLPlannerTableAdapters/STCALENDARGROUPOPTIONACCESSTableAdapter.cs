@@ -271,7 +271,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Insert(int id, int option_id, int max_days) {
+        public virtual int Insert(int id, int option_id, int? max_days) {
             return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDARGROUPOPTIONACCESS ([option_id], [max_days]) VALUES (@option_id, @max_days)", "@id", id, "@option_id", option_id, "@max_days", max_days));
         }
 

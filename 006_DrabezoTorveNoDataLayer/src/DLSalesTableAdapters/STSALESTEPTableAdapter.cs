@@ -384,7 +384,7 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Insert(int id, int step, int result_id, int planned_for_emp_id, global::System.DateTime planned_date, string p5, string p6, string employee, string p8, global::System.DateTime planned_date_end, bool p10, int color_id, string note) {
+        public virtual int Insert(int id, int step, int? result_id, int? planned_for_emp_id, global::System.DateTime? planned_date, string p5, string p6, string employee, string p8, global::System.DateTime? planned_date_end, bool p10, int color_id, string note) {
             return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Sales.STSALESTEP ([step], [result_id], [planned_for_emp_id], [planned_date], [employee], [planned_date_end], [color_id], [note]) VALUES (@step, @result_id, @planned_for_emp_id, @planned_date, @employee, @planned_date_end, @color_id, @note)", "@id", id, "@step", step, "@result_id", result_id, "@planned_for_emp_id", planned_for_emp_id, "@planned_date", planned_date, "@p5", p5, "@p6", p6, "@employee", employee, "@p8", p8, "@planned_date_end", planned_date_end, "@p10", p10, "@color_id", color_id, "@note", note));
         }
 
