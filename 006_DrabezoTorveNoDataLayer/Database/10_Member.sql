@@ -69,6 +69,7 @@ GO
 CREATE TABLE [Member].[STACTIONUSE] (
     [action_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [member_id] int NULL,
+    [use_id] int NULL,
     [used_on] datetime NULL
 );
 GO
@@ -319,7 +320,8 @@ CREATE TABLE [Member].[STMEMBER] (
 GO
 
 CREATE TABLE [Member].[STMEMBERAGEGROUP] (
-    [age] nvarchar(250) NULL,
+    [age] int NULL,
+    [count] int NULL,
     [male] int NULL,
     [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY
 );
@@ -470,10 +472,10 @@ CREATE TABLE [Member].[STMEMBERHISTORY] (
     [emp_name] nvarchar(250) NULL,
     [history_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [logged_on] datetime NULL DEFAULT (getdate()),
-    [new_value] decimal(18, 4) NULL,
-    [old_value] decimal(18, 4) NULL,
+    [new_value] nvarchar(250) NULL,
+    [old_value] nvarchar(250) NULL,
     [owner_id] int NULL,
-    [value_type] int NULL
+    [value_type] nvarchar(250) NULL
 );
 GO
 
@@ -640,10 +642,10 @@ CREATE TABLE [Member].[STMEMBERPAYHISTORY] (
     [emp_name] nvarchar(250) NULL,
     [history_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [logged_on] datetime NULL DEFAULT (getdate()),
-    [new_value] decimal(18, 4) NULL,
-    [old_value] decimal(18, 4) NULL,
+    [new_value] nvarchar(250) NULL,
+    [old_value] nvarchar(250) NULL,
     [owner_id] int NULL,
-    [value_type] int NULL,
+    [value_type] nvarchar(250) NULL,
     [updated_by] nvarchar(250) NULL,
     [history_description] nvarchar(max) NULL,
     [round_money_currency] nvarchar(250) NULL,
@@ -967,7 +969,7 @@ CREATE TABLE [Member].[STMEMBERSUSPENDHISTORY] (
     [old_value] nvarchar(250) NULL,
     [owner_id] int NULL,
     [suspend_sequence] int NULL,
-    [value_type] int NULL
+    [value_type] nvarchar(250) NULL
 );
 GO
 
@@ -1212,11 +1214,11 @@ CREATE TABLE [Member].[STSUBHISTORY] (
     [emp_name] nvarchar(250) NULL,
     [history_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [logged_on] datetime NULL DEFAULT (getdate()),
-    [new_value] decimal(18, 4) NULL,
-    [old_value] decimal(18, 4) NULL,
+    [new_value] nvarchar(250) NULL,
+    [old_value] nvarchar(250) NULL,
     [owner_id] int NULL,
     [sub_id] int NULL,
-    [value_type] int NULL
+    [value_type] nvarchar(250) NULL
 );
 GO
 

@@ -239,10 +239,10 @@ CREATE TABLE [Planner].[STCALENDARGROUPHISTORY] (
     [emp_name] nvarchar(250) NULL,
     [history_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [logged_on] datetime NULL DEFAULT (getdate()),
-    [new_value] decimal(18, 4) NULL,
-    [old_value] decimal(18, 4) NULL,
+    [new_value] nvarchar(250) NULL,
+    [old_value] nvarchar(250) NULL,
     [owner_id] int NULL,
-    [value_type] int NULL
+    [value_type] nvarchar(250) NULL
 );
 GO
 
@@ -433,7 +433,7 @@ GO
 CREATE TABLE [Planner].[STMAILOVERVIEW] (
     [sent_on] datetime NULL,
     [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [itype] nvarchar(250) NULL,
+    [itype] int NULL,
     [message] nvarchar(max) NULL,
     [mtype] nvarchar(250) NULL,
     [read_on] datetime NULL,
@@ -520,8 +520,10 @@ GO
 CREATE TABLE [Planner].[STMULTISETPOSITEM] (
     [add_separate] bit NOT NULL DEFAULT ((0)),
     [amount] decimal(18, 4) NULL,
-    [item_id] int NULL,
-    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY
+    [item_id] int NOT NULL,
+    [multi_set_id] int NOT NULL,
+    [id] int NULL,
+    PRIMARY KEY ([multi_set_id], [item_id])
 );
 GO
 

@@ -11,8 +11,8 @@ GO
 CREATE TABLE [Sales].[STCALENDAREMPLOYEE] (
     [emp_id] int NOT NULL,
     [visible] bit NOT NULL DEFAULT ((1)),
-    [calendar_id] int NULL,
     [sale_cal_id] int NOT NULL,
+    [calendar_id] int NULL,
     PRIMARY KEY ([sale_cal_id], [emp_id])
 );
 GO
@@ -162,11 +162,11 @@ CREATE TABLE [Sales].[STSALEHISTORY] (
     [emp_name] nvarchar(250) NULL,
     [history_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [logged_on] datetime NULL DEFAULT (getdate()),
-    [new_value] decimal(18, 4) NULL,
-    [old_value] decimal(18, 4) NULL,
+    [new_value] nvarchar(250) NULL,
+    [old_value] nvarchar(250) NULL,
     [owner_id] int NULL,
     [sale_id] int NULL,
-    [value_type] int NULL,
+    [value_type] nvarchar(250) NULL,
     [updated_by] nvarchar(250) NULL
 );
 GO
@@ -254,7 +254,7 @@ GO
 CREATE TABLE [Sales].[STSTEPINFO] (
     [config_type] int NULL,
     [info_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [mandatory] nvarchar(250) NULL,
+    [mandatory] bit NOT NULL DEFAULT ((0)),
     [step_id] int NULL
 );
 GO
@@ -282,8 +282,8 @@ CREATE TABLE [Sales].[STSTEPRESULTTYPE] (
     [dashboard] bit NOT NULL DEFAULT ((0)),
     [description] nvarchar(max) NULL,
     [duration] time NULL,
-    [goal] nvarchar(250) NULL,
-    [goal_unit] nvarchar(250) NULL,
+    [goal] int NULL,
+    [goal_unit] int NULL,
     [help_text] nvarchar(max) NULL,
     [reporting_seq_no] int NULL,
     [result_type] int IDENTITY(1,1) NOT NULL PRIMARY KEY

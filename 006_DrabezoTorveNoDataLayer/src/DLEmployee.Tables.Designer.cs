@@ -10666,6 +10666,8 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnabsence_id;
 
+            private global::System.Data.DataColumn columnitem_id;
+
             private global::System.Data.DataColumn columnitem_type;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
@@ -10716,6 +10718,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn item_idColumn {
+                get {
+                    return this.columnitem_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn item_typeColumn {
                 get {
                     return this.columnitem_type;
@@ -10747,6 +10757,13 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STNEEDSCOVERRow FindByitem_typeitem_id(int item_type, int item_id) {
+                return ((STNEEDSCOVERRow)(this.Rows.Find(new object[] {
+                            item_type, item_id})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STNEEDSCOVERRow FindByabsence_id(int absence_id) {
                 return ((STNEEDSCOVERRow)(this.Rows.Find(new object[] {
                             absence_id})));
@@ -10770,6 +10787,7 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             internal void InitVars() {
                 this.columnabsence_id = base.Columns["absence_id"];
+                this.columnitem_id = base.Columns["item_id"];
                 this.columnitem_type = base.Columns["item_type"];
             }
 
@@ -10778,15 +10796,13 @@ namespace Drabezo.TorveNo.DataLayer {
             private void InitClass() {
                 this.columnabsence_id = new global::System.Data.DataColumn("absence_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnabsence_id);
+                this.columnitem_id = new global::System.Data.DataColumn("item_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnitem_id);
                 this.columnitem_type = new global::System.Data.DataColumn("item_type", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnitem_type);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnabsence_id}, true));
-                this.columnabsence_id.AutoIncrement = true;
-                this.columnabsence_id.AutoIncrementSeed = -1;
-                this.columnabsence_id.AutoIncrementStep = -1;
-                this.columnabsence_id.AllowDBNull = false;
-                this.columnabsence_id.Unique = true;
+                            this.columnitem_type,
+                            this.columnitem_id}, true));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -10883,6 +10899,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int item_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTNEEDSCOVER.item_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'item_id\' in table \'STNEEDSCOVER\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTNEEDSCOVER.item_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int item_type {
                 get {
                     try {
@@ -10907,6 +10939,18 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setabsence_idNull() {
                 this[this.tableSTNEEDSCOVER.absence_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isitem_idNull() {
+                return this.IsNull(this.tableSTNEEDSCOVER.item_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setitem_idNull() {
+                this[this.tableSTNEEDSCOVER.item_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

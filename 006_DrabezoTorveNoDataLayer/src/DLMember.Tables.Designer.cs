@@ -41591,6 +41591,8 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnage;
 
+            private global::System.Data.DataColumn columncount;
+
             private global::System.Data.DataColumn columnmale;
 
             private global::System.Data.DataColumn columnid;
@@ -41638,6 +41640,14 @@ namespace Drabezo.TorveNo.DataLayer {
             public global::System.Data.DataColumn ageColumn {
                 get {
                     return this.columnage;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn countColumn {
+                get {
+                    return this.columncount;
                 }
             }
 
@@ -41705,6 +41715,7 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             internal void InitVars() {
                 this.columnage = base.Columns["age"];
+                this.columncount = base.Columns["count"];
                 this.columnmale = base.Columns["male"];
                 this.columnid = base.Columns["id"];
             }
@@ -41714,6 +41725,8 @@ namespace Drabezo.TorveNo.DataLayer {
             private void InitClass() {
                 this.columnage = new global::System.Data.DataColumn("age", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnage);
+                this.columncount = new global::System.Data.DataColumn("count", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncount);
                 this.columnmale = new global::System.Data.DataColumn("male", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnmale);
                 this.columnid = new global::System.Data.DataColumn("id", typeof(int), null, global::System.Data.MappingType.Element);
@@ -41821,6 +41834,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int count {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERAGEGROUP.countColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'count\' in table \'STMEMBERAGEGROUP\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERAGEGROUP.countColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int male {
                 get {
                     try {
@@ -41861,6 +41890,18 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetageNull() {
                 this[this.tableSTMEMBERAGEGROUP.ageColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IscountNull() {
+                return this.IsNull(this.tableSTMEMBERAGEGROUP.countColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetcountNull() {
+                this[this.tableSTMEMBERAGEGROUP.countColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -44629,6 +44670,8 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnmember_id;
 
+            private global::System.Data.DataColumn columnuse_id;
+
             private global::System.Data.DataColumn columnused_on;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
@@ -44682,6 +44725,14 @@ namespace Drabezo.TorveNo.DataLayer {
             public global::System.Data.DataColumn member_idColumn {
                 get {
                     return this.columnmember_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn use_idColumn {
+                get {
+                    return this.columnuse_id;
                 }
             }
 
@@ -44742,6 +44793,7 @@ namespace Drabezo.TorveNo.DataLayer {
             internal void InitVars() {
                 this.columnaction_id = base.Columns["action_id"];
                 this.columnmember_id = base.Columns["member_id"];
+                this.columnuse_id = base.Columns["use_id"];
                 this.columnused_on = base.Columns["used_on"];
             }
 
@@ -44752,6 +44804,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnaction_id);
                 this.columnmember_id = new global::System.Data.DataColumn("member_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnmember_id);
+                this.columnuse_id = new global::System.Data.DataColumn("use_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnuse_id);
                 this.columnused_on = new global::System.Data.DataColumn("used_on", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnused_on);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
@@ -44873,6 +44927,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int use_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTACTIONUSE.use_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'use_id\' in table \'STACTIONUSE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTACTIONUSE.use_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public System.DateTime used_on {
                 get {
                     try {
@@ -44909,6 +44979,18 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setmember_idNull() {
                 this[this.tableSTACTIONUSE.member_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isuse_idNull() {
+                return this.IsNull(this.tableSTACTIONUSE.use_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setuse_idNull() {
+                this[this.tableSTACTIONUSE.use_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -44965,6 +45047,8 @@ namespace Drabezo.TorveNo.DataLayer {
         [global::System.Serializable()]
         public partial class GETMEMBERCOUNTSDataTable : global::System.Data.TypedTableBase<GETMEMBERCOUNTSRow> {
 
+            private global::System.Data.DataColumn columnvalue;
+
             private global::System.Data.DataColumn columnid;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
@@ -45003,6 +45087,14 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 this.Prefix = table.Prefix;
                 this.MinimumCapacity = table.MinimumCapacity;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn valueColumn {
+                get {
+                    return this.columnvalue;
+                }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -45060,12 +45152,15 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             internal void InitVars() {
+                this.columnvalue = base.Columns["value"];
                 this.columnid = base.Columns["id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             private void InitClass() {
+                this.columnvalue = new global::System.Data.DataColumn("value", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnvalue);
                 this.columnid = new global::System.Data.DataColumn("id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnid);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
@@ -45155,6 +45250,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int @value {
+                get {
+                    try {
+                        return ((int)(this[this.tableGETMEMBERCOUNTS.valueColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'value\' in table \'GETMEMBERCOUNTS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableGETMEMBERCOUNTS.valueColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int id {
                 get {
                     try {
@@ -45167,6 +45278,18 @@ namespace Drabezo.TorveNo.DataLayer {
                 set {
                     this[this.tableGETMEMBERCOUNTS.idColumn] = value;
                 }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsvalueNull() {
+                return this.IsNull(this.tableGETMEMBERCOUNTS.valueColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetvalueNull() {
+                this[this.tableGETMEMBERCOUNTS.valueColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

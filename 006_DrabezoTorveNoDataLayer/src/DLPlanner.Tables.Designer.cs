@@ -736,6 +736,10 @@ namespace Drabezo.TorveNo.DataLayer {
                         this.tableSTROOM.room_idColumn}, new global::System.Data.DataColumn[] {
                         this.tableSTCALENDAR.room_idColumn}, false);
             this.Relations.Add(this.relationFK_STCALENDAR_STROOM);
+            this.relationFK_STMULTISETPOSITEM_STMULTISET = new global::System.Data.DataRelation("FK_STMULTISETPOSITEM_STMULTISET", new global::System.Data.DataColumn[] {
+                        this.tableSTMULTISET.multi_set_idColumn}, new global::System.Data.DataColumn[] {
+                        this.tableSTMULTISETPOSITEM.multi_set_idColumn}, false);
+            this.Relations.Add(this.relationFK_STMULTISETPOSITEM_STMULTISET);
             this.relationFK_STMULTISETTAG_STTAG = new global::System.Data.DataRelation("FK_STMULTISETTAG_STTAG", new global::System.Data.DataColumn[] {
                         this.tableSTTAG.tag_idColumn}, new global::System.Data.DataColumn[] {
                         this.tableSTMULTISETTAG.tag_idColumn}, false);
@@ -18490,6 +18494,8 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnitem_id;
 
+            private global::System.Data.DataColumn columnmulti_set_id;
+
             private global::System.Data.DataColumn columnid;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
@@ -18556,6 +18562,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn multi_set_idColumn {
+                get {
+                    return this.columnmulti_set_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn idColumn {
                 get {
                     return this.columnid;
@@ -18587,6 +18601,13 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STMULTISETPOSITEMRow FindBymulti_set_iditem_id(int multi_set_id, int item_id) {
+                return ((STMULTISETPOSITEMRow)(this.Rows.Find(new object[] {
+                            multi_set_id, item_id})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STMULTISETPOSITEMRow FindByid(int id) {
                 return ((STMULTISETPOSITEMRow)(this.Rows.Find(new object[] {
                             id})));
@@ -18612,6 +18633,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnadd_separate = base.Columns["add_separate"];
                 this.columnamount = base.Columns["amount"];
                 this.columnitem_id = base.Columns["item_id"];
+                this.columnmulti_set_id = base.Columns["multi_set_id"];
                 this.columnid = base.Columns["id"];
             }
 
@@ -18624,15 +18646,13 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnamount);
                 this.columnitem_id = new global::System.Data.DataColumn("item_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnitem_id);
+                this.columnmulti_set_id = new global::System.Data.DataColumn("multi_set_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmulti_set_id);
                 this.columnid = new global::System.Data.DataColumn("id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnid);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnid}, true));
-                this.columnid.AutoIncrement = true;
-                this.columnid.AutoIncrementSeed = -1;
-                this.columnid.AutoIncrementStep = -1;
-                this.columnid.AllowDBNull = false;
-                this.columnid.Unique = true;
+                            this.columnmulti_set_id,
+                            this.columnitem_id}, true));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -18761,6 +18781,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int multi_set_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMULTISETPOSITEM.multi_set_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'multi_set_id\' in table \'STMULTISETPOSITEM\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMULTISETPOSITEM.multi_set_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int id {
                 get {
                     try {
@@ -18809,6 +18845,18 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setitem_idNull() {
                 this[this.tableSTMULTISETPOSITEM.item_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ismulti_set_idNull() {
+                return this.IsNull(this.tableSTMULTISETPOSITEM.multi_set_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setmulti_set_idNull() {
+                this[this.tableSTMULTISETPOSITEM.multi_set_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

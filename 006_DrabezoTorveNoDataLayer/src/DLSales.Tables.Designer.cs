@@ -1139,6 +1139,8 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnvisible;
 
+            private global::System.Data.DataColumn columnsale_cal_id;
+
             private global::System.Data.DataColumn columncalendar_id;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
@@ -1197,6 +1199,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sale_cal_idColumn {
+                get {
+                    return this.columnsale_cal_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn calendar_idColumn {
                 get {
                     return this.columncalendar_id;
@@ -1228,6 +1238,13 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STCALENDAREMPLOYEERow FindBysale_cal_idemp_id(int sale_cal_id, int emp_id) {
+                return ((STCALENDAREMPLOYEERow)(this.Rows.Find(new object[] {
+                            sale_cal_id, emp_id})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STCALENDAREMPLOYEERow FindByemp_id(int emp_id) {
                 return ((STCALENDAREMPLOYEERow)(this.Rows.Find(new object[] {
                             emp_id})));
@@ -1252,6 +1269,7 @@ namespace Drabezo.TorveNo.DataLayer {
             internal void InitVars() {
                 this.columnemp_id = base.Columns["emp_id"];
                 this.columnvisible = base.Columns["visible"];
+                this.columnsale_cal_id = base.Columns["sale_cal_id"];
                 this.columncalendar_id = base.Columns["calendar_id"];
             }
 
@@ -1262,15 +1280,13 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnemp_id);
                 this.columnvisible = new global::System.Data.DataColumn("visible", typeof(bool), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvisible);
+                this.columnsale_cal_id = new global::System.Data.DataColumn("sale_cal_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsale_cal_id);
                 this.columncalendar_id = new global::System.Data.DataColumn("calendar_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncalendar_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnsale_cal_id,
                             this.columnemp_id}, true));
-                this.columnemp_id.AutoIncrement = true;
-                this.columnemp_id.AutoIncrementSeed = -1;
-                this.columnemp_id.AutoIncrementStep = -1;
-                this.columnemp_id.AllowDBNull = false;
-                this.columnemp_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -1383,6 +1399,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sale_cal_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTCALENDAREMPLOYEE.sale_cal_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sale_cal_id\' in table \'STCALENDAREMPLOYEE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTCALENDAREMPLOYEE.sale_cal_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int calendar_id {
                 get {
                     try {
@@ -1419,6 +1451,18 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetvisibleNull() {
                 this[this.tableSTCALENDAREMPLOYEE.visibleColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issale_cal_idNull() {
+                return this.IsNull(this.tableSTCALENDAREMPLOYEE.sale_cal_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsale_cal_idNull() {
+                this[this.tableSTCALENDAREMPLOYEE.sale_cal_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
