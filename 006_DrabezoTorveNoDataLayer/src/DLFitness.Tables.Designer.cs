@@ -7,6 +7,10 @@ namespace Drabezo.TorveNo.DataLayer {
     [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.DataSet")]
     public partial class DLFitness : global::System.Data.DataSet {
 
+        private STSCHEMEEXERCISEDataTable tableSTSCHEMEEXERCISE;
+
+        private STMEMBERSCHEMEEXERCISEDataTable tableSTMEMBERSCHEMEEXERCISE;
+
         private STEXERCISEDataTable tableSTEXERCISE;
 
         private STEXERCISEGROUPDataTable tableSTEXERCISEGROUP;
@@ -23,15 +27,11 @@ namespace Drabezo.TorveNo.DataLayer {
 
         private STMEMBERSCHEMEDataTable tableSTMEMBERSCHEME;
 
-        private STMEMBERSCHEMEEXERCISEDataTable tableSTMEMBERSCHEMEEXERCISE;
-
         private STMUSCLEDataTable tableSTMUSCLE;
 
         private STSCHEMEDAYDataTable tableSTSCHEMEDAY;
 
         private STSCHEMEDataTable tableSTSCHEME;
-
-        private STSCHEMEEXERCISEDataTable tableSTSCHEMEEXERCISE;
 
         private STSCHEMEGROUPDataTable tableSTSCHEMEGROUP;
 
@@ -49,6 +49,26 @@ namespace Drabezo.TorveNo.DataLayer {
             this.BeginInit();
             this.InitClass();
             this.EndInit();
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Browsable(false)]
+        [global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Content)]
+        public STSCHEMEEXERCISEDataTable STSCHEMEEXERCISE {
+            get {
+                return this.tableSTSCHEMEEXERCISE;
+            }
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Browsable(false)]
+        [global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Content)]
+        public STMEMBERSCHEMEEXERCISEDataTable STMEMBERSCHEMEEXERCISE {
+            get {
+                return this.tableSTMEMBERSCHEMEEXERCISE;
+            }
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -135,16 +155,6 @@ namespace Drabezo.TorveNo.DataLayer {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [global::System.ComponentModel.Browsable(false)]
         [global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Content)]
-        public STMEMBERSCHEMEEXERCISEDataTable STMEMBERSCHEMEEXERCISE {
-            get {
-                return this.tableSTMEMBERSCHEMEEXERCISE;
-            }
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        [global::System.ComponentModel.Browsable(false)]
-        [global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Content)]
         public STMUSCLEDataTable STMUSCLE {
             get {
                 return this.tableSTMUSCLE;
@@ -168,16 +178,6 @@ namespace Drabezo.TorveNo.DataLayer {
         public STSCHEMEDataTable STSCHEME {
             get {
                 return this.tableSTSCHEME;
-            }
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        [global::System.ComponentModel.Browsable(false)]
-        [global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Content)]
-        public STSCHEMEEXERCISEDataTable STSCHEMEEXERCISE {
-            get {
-                return this.tableSTSCHEMEEXERCISE;
             }
         }
 
@@ -248,6 +248,18 @@ namespace Drabezo.TorveNo.DataLayer {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         internal void InitVars(bool initTable) {
+            this.tableSTSCHEMEEXERCISE = ((STSCHEMEEXERCISEDataTable)(base.Tables["STSCHEMEEXERCISE"]));
+            if ((initTable == true)) {
+                if ((this.tableSTSCHEMEEXERCISE != null)) {
+                    this.tableSTSCHEMEEXERCISE.InitVars();
+                }
+            }
+            this.tableSTMEMBERSCHEMEEXERCISE = ((STMEMBERSCHEMEEXERCISEDataTable)(base.Tables["STMEMBERSCHEMEEXERCISE"]));
+            if ((initTable == true)) {
+                if ((this.tableSTMEMBERSCHEMEEXERCISE != null)) {
+                    this.tableSTMEMBERSCHEMEEXERCISE.InitVars();
+                }
+            }
             this.tableSTEXERCISE = ((STEXERCISEDataTable)(base.Tables["STEXERCISE"]));
             if ((initTable == true)) {
                 if ((this.tableSTEXERCISE != null)) {
@@ -296,12 +308,6 @@ namespace Drabezo.TorveNo.DataLayer {
                     this.tableSTMEMBERSCHEME.InitVars();
                 }
             }
-            this.tableSTMEMBERSCHEMEEXERCISE = ((STMEMBERSCHEMEEXERCISEDataTable)(base.Tables["STMEMBERSCHEMEEXERCISE"]));
-            if ((initTable == true)) {
-                if ((this.tableSTMEMBERSCHEMEEXERCISE != null)) {
-                    this.tableSTMEMBERSCHEMEEXERCISE.InitVars();
-                }
-            }
             this.tableSTMUSCLE = ((STMUSCLEDataTable)(base.Tables["STMUSCLE"]));
             if ((initTable == true)) {
                 if ((this.tableSTMUSCLE != null)) {
@@ -318,12 +324,6 @@ namespace Drabezo.TorveNo.DataLayer {
             if ((initTable == true)) {
                 if ((this.tableSTSCHEME != null)) {
                     this.tableSTSCHEME.InitVars();
-                }
-            }
-            this.tableSTSCHEMEEXERCISE = ((STSCHEMEEXERCISEDataTable)(base.Tables["STSCHEMEEXERCISE"]));
-            if ((initTable == true)) {
-                if ((this.tableSTSCHEMEEXERCISE != null)) {
-                    this.tableSTSCHEMEEXERCISE.InitVars();
                 }
             }
             this.tableSTSCHEMEGROUP = ((STSCHEMEGROUPDataTable)(base.Tables["STSCHEMEGROUP"]));
@@ -366,6 +366,10 @@ namespace Drabezo.TorveNo.DataLayer {
             this.Namespace = "http://tempuri.org/DLFitness.xsd";
             this.EnforceConstraints = true;
             this.SchemaSerializationMode = global::System.Data.SchemaSerializationMode.IncludeSchema;
+            this.tableSTSCHEMEEXERCISE = new STSCHEMEEXERCISEDataTable();
+            base.Tables.Add(this.tableSTSCHEMEEXERCISE);
+            this.tableSTMEMBERSCHEMEEXERCISE = new STMEMBERSCHEMEEXERCISEDataTable();
+            base.Tables.Add(this.tableSTMEMBERSCHEMEEXERCISE);
             this.tableSTEXERCISE = new STEXERCISEDataTable();
             base.Tables.Add(this.tableSTEXERCISE);
             this.tableSTEXERCISEGROUP = new STEXERCISEGROUPDataTable();
@@ -382,16 +386,12 @@ namespace Drabezo.TorveNo.DataLayer {
             base.Tables.Add(this.tableSTMEMBERSCHEMEDAY);
             this.tableSTMEMBERSCHEME = new STMEMBERSCHEMEDataTable();
             base.Tables.Add(this.tableSTMEMBERSCHEME);
-            this.tableSTMEMBERSCHEMEEXERCISE = new STMEMBERSCHEMEEXERCISEDataTable();
-            base.Tables.Add(this.tableSTMEMBERSCHEMEEXERCISE);
             this.tableSTMUSCLE = new STMUSCLEDataTable();
             base.Tables.Add(this.tableSTMUSCLE);
             this.tableSTSCHEMEDAY = new STSCHEMEDAYDataTable();
             base.Tables.Add(this.tableSTSCHEMEDAY);
             this.tableSTSCHEME = new STSCHEMEDataTable();
             base.Tables.Add(this.tableSTSCHEME);
-            this.tableSTSCHEMEEXERCISE = new STSCHEMEEXERCISEDataTable();
-            base.Tables.Add(this.tableSTSCHEMEEXERCISE);
             this.tableSTSCHEMEGROUP = new STSCHEMEGROUPDataTable();
             base.Tables.Add(this.tableSTSCHEMEGROUP);
             this.tableSTWORKOUTSESSION = new STWORKOUTSESSIONDataTable();
@@ -403,6 +403,12 @@ namespace Drabezo.TorveNo.DataLayer {
             this.tableSTMEMBERRECORD = new STMEMBERRECORDDataTable();
             base.Tables.Add(this.tableSTMEMBERRECORD);
         }
+
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public delegate void STSCHEMEEXERCISERowChangeEventHandler(object sender, STSCHEMEEXERCISERowChangeEvent e);
+
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public delegate void STMEMBERSCHEMEEXERCISERowChangeEventHandler(object sender, STMEMBERSCHEMEEXERCISERowChangeEvent e);
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public delegate void STEXERCISERowChangeEventHandler(object sender, STEXERCISERowChangeEvent e);
@@ -429,9 +435,6 @@ namespace Drabezo.TorveNo.DataLayer {
         public delegate void STMEMBERSCHEMERowChangeEventHandler(object sender, STMEMBERSCHEMERowChangeEvent e);
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public delegate void STMEMBERSCHEMEEXERCISERowChangeEventHandler(object sender, STMEMBERSCHEMEEXERCISERowChangeEvent e);
-
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public delegate void STMUSCLERowChangeEventHandler(object sender, STMUSCLERowChangeEvent e);
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
@@ -439,9 +442,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public delegate void STSCHEMERowChangeEventHandler(object sender, STSCHEMERowChangeEvent e);
-
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public delegate void STSCHEMEEXERCISERowChangeEventHandler(object sender, STSCHEMEEXERCISERowChangeEvent e);
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public delegate void STSCHEMEGROUPRowChangeEventHandler(object sender, STSCHEMEGROUPRowChangeEvent e);
@@ -457,6 +457,4794 @@ namespace Drabezo.TorveNo.DataLayer {
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public delegate void STMEMBERRECORDRowChangeEventHandler(object sender, STMEMBERRECORDRowChangeEvent e);
+
+        /// <summary>
+        ///Represents the strongly named DataTable class.
+        ///</summary>
+        [global::System.Serializable()]
+        public partial class STSCHEMEEXERCISEDataTable : global::System.Data.TypedTableBase<STSCHEMEEXERCISERow> {
+
+            private global::System.Data.DataColumn columnscheme_id;
+
+            private global::System.Data.DataColumn columnexercise_id;
+
+            private global::System.Data.DataColumn columnsets;
+
+            private global::System.Data.DataColumn columnnumber;
+
+            private global::System.Data.DataColumn columntime_rest;
+
+            private global::System.Data.DataColumn columnweight;
+
+            private global::System.Data.DataColumn columnsequence_no;
+
+            private global::System.Data.DataColumn columnduration;
+
+            private global::System.Data.DataColumn columnlevel;
+
+            private global::System.Data.DataColumn columncardio_zone;
+
+            private global::System.Data.DataColumn columnnote;
+
+            private global::System.Data.DataColumn columnprogram_sequence_no;
+
+            private global::System.Data.DataColumn columnsets_2;
+
+            private global::System.Data.DataColumn columnnumber_2;
+
+            private global::System.Data.DataColumn columnweight_2;
+
+            private global::System.Data.DataColumn columnsets_3;
+
+            private global::System.Data.DataColumn columnnumber_3;
+
+            private global::System.Data.DataColumn columnweight_3;
+
+            private global::System.Data.DataColumn columnsets_4;
+
+            private global::System.Data.DataColumn columnnumber_4;
+
+            private global::System.Data.DataColumn columnweight_4;
+
+            private global::System.Data.DataColumn columnsets_5;
+
+            private global::System.Data.DataColumn columnnumber_5;
+
+            private global::System.Data.DataColumn columnweight_5;
+
+            private global::System.Data.DataColumn columnsets_6;
+
+            private global::System.Data.DataColumn columnnumber_6;
+
+            private global::System.Data.DataColumn columnweight_6;
+
+            private global::System.Data.DataColumn columnsets_7;
+
+            private global::System.Data.DataColumn columnnumber_7;
+
+            private global::System.Data.DataColumn columnweight_7;
+
+            private global::System.Data.DataColumn columnsets_8;
+
+            private global::System.Data.DataColumn columnnumber_8;
+
+            private global::System.Data.DataColumn columnweight_8;
+
+            private global::System.Data.DataColumn columnsuperset;
+
+            private global::System.Data.DataColumn columntype;
+
+            private global::System.Data.DataColumn columntype_2;
+
+            private global::System.Data.DataColumn columntype_3;
+
+            private global::System.Data.DataColumn columntype_4;
+
+            private global::System.Data.DataColumn columntype_5;
+
+            private global::System.Data.DataColumn columntype_6;
+
+            private global::System.Data.DataColumn columntype_7;
+
+            private global::System.Data.DataColumn columntype_8;
+
+            private global::System.Data.DataColumn columntime_rest_2;
+
+            private global::System.Data.DataColumn columntime_rest_3;
+
+            private global::System.Data.DataColumn columntime_rest_4;
+
+            private global::System.Data.DataColumn columntime_rest_5;
+
+            private global::System.Data.DataColumn columntime_rest_6;
+
+            private global::System.Data.DataColumn columntime_rest_7;
+
+            private global::System.Data.DataColumn columntime_rest_8;
+
+            private global::System.Data.DataColumn columnsuperset_rounds;
+
+            private global::System.Data.DataColumn columnsuperset_rest;
+
+            private global::System.Data.DataColumn columnrep_unit;
+
+            private global::System.Data.DataColumn columnweight_unit;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STSCHEMEEXERCISERowChangeEventHandler STSCHEMEEXERCISERowChanging;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STSCHEMEEXERCISERowChangeEventHandler STSCHEMEEXERCISERowChanged;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STSCHEMEEXERCISERowChangeEventHandler STSCHEMEEXERCISERowDeleting;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STSCHEMEEXERCISERowChangeEventHandler STSCHEMEEXERCISERowDeleted;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSCHEMEEXERCISEDataTable() {
+                this.TableName = "STSCHEMEEXERCISE";
+                this.BeginInit();
+                this.InitClass();
+                this.EndInit();
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal STSCHEMEEXERCISEDataTable(global::System.Data.DataTable table) {
+                this.TableName = table.TableName;
+                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
+                    this.CaseSensitive = table.CaseSensitive;
+                }
+                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
+                    this.Locale = table.Locale;
+                }
+                if ((table.Namespace != table.DataSet.Namespace)) {
+                    this.Namespace = table.Namespace;
+                }
+                this.Prefix = table.Prefix;
+                this.MinimumCapacity = table.MinimumCapacity;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn scheme_idColumn {
+                get {
+                    return this.columnscheme_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn exercise_idColumn {
+                get {
+                    return this.columnexercise_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn setsColumn {
+                get {
+                    return this.columnsets;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn numberColumn {
+                get {
+                    return this.columnnumber;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_restColumn {
+                get {
+                    return this.columntime_rest;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weightColumn {
+                get {
+                    return this.columnweight;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sequence_noColumn {
+                get {
+                    return this.columnsequence_no;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn durationColumn {
+                get {
+                    return this.columnduration;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn levelColumn {
+                get {
+                    return this.columnlevel;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn cardio_zoneColumn {
+                get {
+                    return this.columncardio_zone;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn noteColumn {
+                get {
+                    return this.columnnote;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn program_sequence_noColumn {
+                get {
+                    return this.columnprogram_sequence_no;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sets_2Column {
+                get {
+                    return this.columnsets_2;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn number_2Column {
+                get {
+                    return this.columnnumber_2;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_2Column {
+                get {
+                    return this.columnweight_2;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sets_3Column {
+                get {
+                    return this.columnsets_3;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn number_3Column {
+                get {
+                    return this.columnnumber_3;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_3Column {
+                get {
+                    return this.columnweight_3;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sets_4Column {
+                get {
+                    return this.columnsets_4;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn number_4Column {
+                get {
+                    return this.columnnumber_4;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_4Column {
+                get {
+                    return this.columnweight_4;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sets_5Column {
+                get {
+                    return this.columnsets_5;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn number_5Column {
+                get {
+                    return this.columnnumber_5;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_5Column {
+                get {
+                    return this.columnweight_5;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sets_6Column {
+                get {
+                    return this.columnsets_6;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn number_6Column {
+                get {
+                    return this.columnnumber_6;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_6Column {
+                get {
+                    return this.columnweight_6;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sets_7Column {
+                get {
+                    return this.columnsets_7;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn number_7Column {
+                get {
+                    return this.columnnumber_7;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_7Column {
+                get {
+                    return this.columnweight_7;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sets_8Column {
+                get {
+                    return this.columnsets_8;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn number_8Column {
+                get {
+                    return this.columnnumber_8;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_8Column {
+                get {
+                    return this.columnweight_8;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn supersetColumn {
+                get {
+                    return this.columnsuperset;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn typeColumn {
+                get {
+                    return this.columntype;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn type_2Column {
+                get {
+                    return this.columntype_2;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn type_3Column {
+                get {
+                    return this.columntype_3;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn type_4Column {
+                get {
+                    return this.columntype_4;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn type_5Column {
+                get {
+                    return this.columntype_5;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn type_6Column {
+                get {
+                    return this.columntype_6;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn type_7Column {
+                get {
+                    return this.columntype_7;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn type_8Column {
+                get {
+                    return this.columntype_8;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_rest_2Column {
+                get {
+                    return this.columntime_rest_2;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_rest_3Column {
+                get {
+                    return this.columntime_rest_3;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_rest_4Column {
+                get {
+                    return this.columntime_rest_4;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_rest_5Column {
+                get {
+                    return this.columntime_rest_5;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_rest_6Column {
+                get {
+                    return this.columntime_rest_6;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_rest_7Column {
+                get {
+                    return this.columntime_rest_7;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_rest_8Column {
+                get {
+                    return this.columntime_rest_8;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn superset_roundsColumn {
+                get {
+                    return this.columnsuperset_rounds;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn superset_restColumn {
+                get {
+                    return this.columnsuperset_rest;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn rep_unitColumn {
+                get {
+                    return this.columnrep_unit;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_unitColumn {
+                get {
+                    return this.columnweight_unit;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            [global::System.ComponentModel.Browsable(false)]
+            public int Count {
+                get {
+                    return this.Rows.Count;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSCHEMEEXERCISERow this[int index] {
+                get {
+                    return ((STSCHEMEEXERCISERow)(this.Rows[index]));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void AddSTSCHEMEEXERCISERow(STSCHEMEEXERCISERow row) {
+                this.Rows.Add(row);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSCHEMEEXERCISERow FindByscheme_idsequence_noprogram_sequence_no(int scheme_id, int sequence_no, int program_sequence_no) {
+                return ((STSCHEMEEXERCISERow)(this.Rows.Find(new object[] {
+                            scheme_id, sequence_no, program_sequence_no})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSCHEMEEXERCISERow FindBysequence_no(int sequence_no) {
+                return ((STSCHEMEEXERCISERow)(this.Rows.Find(new object[] {
+                            sequence_no})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public override global::System.Data.DataTable Clone() {
+                STSCHEMEEXERCISEDataTable cln = ((STSCHEMEEXERCISEDataTable)(base.Clone()));
+                cln.InitVars();
+                return cln;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Data.DataTable CreateInstance() {
+                return new STSCHEMEEXERCISEDataTable();
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal void InitVars() {
+                this.columnscheme_id = base.Columns["scheme_id"];
+                this.columnexercise_id = base.Columns["exercise_id"];
+                this.columnsets = base.Columns["sets"];
+                this.columnnumber = base.Columns["number"];
+                this.columntime_rest = base.Columns["time_rest"];
+                this.columnweight = base.Columns["weight"];
+                this.columnsequence_no = base.Columns["sequence_no"];
+                this.columnduration = base.Columns["duration"];
+                this.columnlevel = base.Columns["level"];
+                this.columncardio_zone = base.Columns["cardio_zone"];
+                this.columnnote = base.Columns["note"];
+                this.columnprogram_sequence_no = base.Columns["program_sequence_no"];
+                this.columnsets_2 = base.Columns["sets_2"];
+                this.columnnumber_2 = base.Columns["number_2"];
+                this.columnweight_2 = base.Columns["weight_2"];
+                this.columnsets_3 = base.Columns["sets_3"];
+                this.columnnumber_3 = base.Columns["number_3"];
+                this.columnweight_3 = base.Columns["weight_3"];
+                this.columnsets_4 = base.Columns["sets_4"];
+                this.columnnumber_4 = base.Columns["number_4"];
+                this.columnweight_4 = base.Columns["weight_4"];
+                this.columnsets_5 = base.Columns["sets_5"];
+                this.columnnumber_5 = base.Columns["number_5"];
+                this.columnweight_5 = base.Columns["weight_5"];
+                this.columnsets_6 = base.Columns["sets_6"];
+                this.columnnumber_6 = base.Columns["number_6"];
+                this.columnweight_6 = base.Columns["weight_6"];
+                this.columnsets_7 = base.Columns["sets_7"];
+                this.columnnumber_7 = base.Columns["number_7"];
+                this.columnweight_7 = base.Columns["weight_7"];
+                this.columnsets_8 = base.Columns["sets_8"];
+                this.columnnumber_8 = base.Columns["number_8"];
+                this.columnweight_8 = base.Columns["weight_8"];
+                this.columnsuperset = base.Columns["superset"];
+                this.columntype = base.Columns["type"];
+                this.columntype_2 = base.Columns["type_2"];
+                this.columntype_3 = base.Columns["type_3"];
+                this.columntype_4 = base.Columns["type_4"];
+                this.columntype_5 = base.Columns["type_5"];
+                this.columntype_6 = base.Columns["type_6"];
+                this.columntype_7 = base.Columns["type_7"];
+                this.columntype_8 = base.Columns["type_8"];
+                this.columntime_rest_2 = base.Columns["time_rest_2"];
+                this.columntime_rest_3 = base.Columns["time_rest_3"];
+                this.columntime_rest_4 = base.Columns["time_rest_4"];
+                this.columntime_rest_5 = base.Columns["time_rest_5"];
+                this.columntime_rest_6 = base.Columns["time_rest_6"];
+                this.columntime_rest_7 = base.Columns["time_rest_7"];
+                this.columntime_rest_8 = base.Columns["time_rest_8"];
+                this.columnsuperset_rounds = base.Columns["superset_rounds"];
+                this.columnsuperset_rest = base.Columns["superset_rest"];
+                this.columnrep_unit = base.Columns["rep_unit"];
+                this.columnweight_unit = base.Columns["weight_unit"];
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            private void InitClass() {
+                this.columnscheme_id = new global::System.Data.DataColumn("scheme_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnscheme_id);
+                this.columnexercise_id = new global::System.Data.DataColumn("exercise_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnexercise_id);
+                this.columnsets = new global::System.Data.DataColumn("sets", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets);
+                this.columnnumber = new global::System.Data.DataColumn("number", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber);
+                this.columntime_rest = new global::System.Data.DataColumn("time_rest", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest);
+                this.columnweight = new global::System.Data.DataColumn("weight", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight);
+                this.columnsequence_no = new global::System.Data.DataColumn("sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsequence_no);
+                this.columnduration = new global::System.Data.DataColumn("duration", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnduration);
+                this.columnlevel = new global::System.Data.DataColumn("level", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnlevel);
+                this.columncardio_zone = new global::System.Data.DataColumn("cardio_zone", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncardio_zone);
+                this.columnnote = new global::System.Data.DataColumn("note", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnote);
+                this.columnprogram_sequence_no = new global::System.Data.DataColumn("program_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnprogram_sequence_no);
+                this.columnsets_2 = new global::System.Data.DataColumn("sets_2", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets_2);
+                this.columnnumber_2 = new global::System.Data.DataColumn("number_2", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber_2);
+                this.columnweight_2 = new global::System.Data.DataColumn("weight_2", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_2);
+                this.columnsets_3 = new global::System.Data.DataColumn("sets_3", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets_3);
+                this.columnnumber_3 = new global::System.Data.DataColumn("number_3", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber_3);
+                this.columnweight_3 = new global::System.Data.DataColumn("weight_3", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_3);
+                this.columnsets_4 = new global::System.Data.DataColumn("sets_4", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets_4);
+                this.columnnumber_4 = new global::System.Data.DataColumn("number_4", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber_4);
+                this.columnweight_4 = new global::System.Data.DataColumn("weight_4", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_4);
+                this.columnsets_5 = new global::System.Data.DataColumn("sets_5", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets_5);
+                this.columnnumber_5 = new global::System.Data.DataColumn("number_5", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber_5);
+                this.columnweight_5 = new global::System.Data.DataColumn("weight_5", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_5);
+                this.columnsets_6 = new global::System.Data.DataColumn("sets_6", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets_6);
+                this.columnnumber_6 = new global::System.Data.DataColumn("number_6", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber_6);
+                this.columnweight_6 = new global::System.Data.DataColumn("weight_6", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_6);
+                this.columnsets_7 = new global::System.Data.DataColumn("sets_7", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets_7);
+                this.columnnumber_7 = new global::System.Data.DataColumn("number_7", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber_7);
+                this.columnweight_7 = new global::System.Data.DataColumn("weight_7", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_7);
+                this.columnsets_8 = new global::System.Data.DataColumn("sets_8", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets_8);
+                this.columnnumber_8 = new global::System.Data.DataColumn("number_8", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber_8);
+                this.columnweight_8 = new global::System.Data.DataColumn("weight_8", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_8);
+                this.columnsuperset = new global::System.Data.DataColumn("superset", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsuperset);
+                this.columntype = new global::System.Data.DataColumn("type", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype);
+                this.columntype_2 = new global::System.Data.DataColumn("type_2", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype_2);
+                this.columntype_3 = new global::System.Data.DataColumn("type_3", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype_3);
+                this.columntype_4 = new global::System.Data.DataColumn("type_4", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype_4);
+                this.columntype_5 = new global::System.Data.DataColumn("type_5", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype_5);
+                this.columntype_6 = new global::System.Data.DataColumn("type_6", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype_6);
+                this.columntype_7 = new global::System.Data.DataColumn("type_7", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype_7);
+                this.columntype_8 = new global::System.Data.DataColumn("type_8", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype_8);
+                this.columntime_rest_2 = new global::System.Data.DataColumn("time_rest_2", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest_2);
+                this.columntime_rest_3 = new global::System.Data.DataColumn("time_rest_3", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest_3);
+                this.columntime_rest_4 = new global::System.Data.DataColumn("time_rest_4", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest_4);
+                this.columntime_rest_5 = new global::System.Data.DataColumn("time_rest_5", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest_5);
+                this.columntime_rest_6 = new global::System.Data.DataColumn("time_rest_6", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest_6);
+                this.columntime_rest_7 = new global::System.Data.DataColumn("time_rest_7", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest_7);
+                this.columntime_rest_8 = new global::System.Data.DataColumn("time_rest_8", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest_8);
+                this.columnsuperset_rounds = new global::System.Data.DataColumn("superset_rounds", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsuperset_rounds);
+                this.columnsuperset_rest = new global::System.Data.DataColumn("superset_rest", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsuperset_rest);
+                this.columnrep_unit = new global::System.Data.DataColumn("rep_unit", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnrep_unit);
+                this.columnweight_unit = new global::System.Data.DataColumn("weight_unit", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_unit);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnscheme_id,
+                            this.columnsequence_no,
+                            this.columnprogram_sequence_no}, true));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSCHEMEEXERCISERow NewSTSCHEMEEXERCISERow() {
+                return ((STSCHEMEEXERCISERow)(this.NewRow()));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Data.DataRow NewRowFromBuilder(global::System.Data.DataRowBuilder builder) {
+                return new STSCHEMEEXERCISERow(builder);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Type GetRowType() {
+                return typeof(STSCHEMEEXERCISERow);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowChanged(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowChanged(e);
+                if ((this.STSCHEMEEXERCISERowChanged != null)) {
+                    this.STSCHEMEEXERCISERowChanged(this, new STSCHEMEEXERCISERowChangeEvent(((STSCHEMEEXERCISERow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowChanging(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowChanging(e);
+                if ((this.STSCHEMEEXERCISERowChanging != null)) {
+                    this.STSCHEMEEXERCISERowChanging(this, new STSCHEMEEXERCISERowChangeEvent(((STSCHEMEEXERCISERow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowDeleted(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowDeleted(e);
+                if ((this.STSCHEMEEXERCISERowDeleted != null)) {
+                    this.STSCHEMEEXERCISERowDeleted(this, new STSCHEMEEXERCISERowChangeEvent(((STSCHEMEEXERCISERow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowDeleting(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowDeleting(e);
+                if ((this.STSCHEMEEXERCISERowDeleting != null)) {
+                    this.STSCHEMEEXERCISERowDeleting(this, new STSCHEMEEXERCISERowChangeEvent(((STSCHEMEEXERCISERow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void RemoveSTSCHEMEEXERCISERow(STSCHEMEEXERCISERow row) {
+                this.Rows.Remove(row);
+            }
+
+        }
+
+        /// <summary>
+        ///Represents strongly named DataRow class.
+        ///</summary>
+        public partial class STSCHEMEEXERCISERow : global::System.Data.DataRow {
+
+            private STSCHEMEEXERCISEDataTable tableSTSCHEMEEXERCISE;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal STSCHEMEEXERCISERow(global::System.Data.DataRowBuilder rb) : 
+                    base(rb) {
+                this.tableSTSCHEMEEXERCISE = ((STSCHEMEEXERCISEDataTable)(this.Table));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int scheme_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEEXERCISE.scheme_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'scheme_id\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.scheme_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int exercise_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEEXERCISE.exercise_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'exercise_id\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.exercise_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEEXERCISE.setsColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.setsColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.numberColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.numberColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_restColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.time_restColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTSCHEMEEXERCISE.weightColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.weightColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sequence_no {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sequence_noColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sequence_no\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.sequence_noColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan duration {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.durationColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'duration\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.durationColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int level {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEEXERCISE.levelColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'level\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.levelColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string cardio_zone {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.cardio_zoneColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'cardio_zone\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.cardio_zoneColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string note {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.noteColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'note\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.noteColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int program_sequence_no {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEEXERCISE.program_sequence_noColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'program_sequence_no\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.program_sequence_noColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets_2 {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sets_2Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets_2\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.sets_2Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number_2 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.number_2Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number_2\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.number_2Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight_2 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTSCHEMEEXERCISE.weight_2Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_2\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.weight_2Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets_3 {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sets_3Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets_3\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.sets_3Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number_3 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.number_3Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number_3\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.number_3Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight_3 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTSCHEMEEXERCISE.weight_3Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_3\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.weight_3Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets_4 {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sets_4Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets_4\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.sets_4Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number_4 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.number_4Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number_4\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.number_4Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight_4 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTSCHEMEEXERCISE.weight_4Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_4\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.weight_4Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets_5 {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sets_5Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets_5\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.sets_5Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number_5 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.number_5Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number_5\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.number_5Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight_5 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTSCHEMEEXERCISE.weight_5Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_5\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.weight_5Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets_6 {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sets_6Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets_6\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.sets_6Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number_6 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.number_6Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number_6\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.number_6Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight_6 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTSCHEMEEXERCISE.weight_6Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_6\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.weight_6Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets_7 {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sets_7Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets_7\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.sets_7Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number_7 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.number_7Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number_7\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.number_7Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight_7 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTSCHEMEEXERCISE.weight_7Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_7\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.weight_7Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets_8 {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sets_8Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets_8\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.sets_8Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number_8 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.number_8Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number_8\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.number_8Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight_8 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTSCHEMEEXERCISE.weight_8Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_8\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.weight_8Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int superset {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEEXERCISE.supersetColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'superset\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.supersetColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.typeColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.typeColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type_2 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.type_2Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type_2\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.type_2Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type_3 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.type_3Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type_3\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.type_3Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type_4 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.type_4Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type_4\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.type_4Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type_5 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.type_5Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type_5\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.type_5Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type_6 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.type_6Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type_6\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.type_6Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type_7 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.type_7Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type_7\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.type_7Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type_8 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.type_8Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type_8\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.type_8Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest_2 {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_rest_2Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_2\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.time_rest_2Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest_3 {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_rest_3Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_3\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.time_rest_3Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest_4 {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_rest_4Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_4\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.time_rest_4Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest_5 {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_rest_5Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_5\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.time_rest_5Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest_6 {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_rest_6Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_6\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.time_rest_6Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest_7 {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_rest_7Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_7\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.time_rest_7Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest_8 {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_rest_8Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_8\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.time_rest_8Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int superset_rounds {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEEXERCISE.superset_roundsColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'superset_rounds\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.superset_roundsColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan superset_rest {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.superset_restColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'superset_rest\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.superset_restColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string rep_unit {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.rep_unitColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'rep_unit\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.rep_unitColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string weight_unit {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.weight_unitColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_unit\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.weight_unitColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isscheme_idNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.scheme_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setscheme_idNull() {
+                this[this.tableSTSCHEMEEXERCISE.scheme_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isexercise_idNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.exercise_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setexercise_idNull() {
+                this[this.tableSTSCHEMEEXERCISE.exercise_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IssetsNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.setsColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetsetsNull() {
+                this[this.tableSTSCHEMEEXERCISE.setsColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsnumberNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.numberColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetnumberNull() {
+                this[this.tableSTSCHEMEEXERCISE.numberColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_restNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_restColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_restNull() {
+                this[this.tableSTSCHEMEEXERCISE.time_restColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsweightNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.weightColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetweightNull() {
+                this[this.tableSTSCHEMEEXERCISE.weightColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issequence_noNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.sequence_noColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsequence_noNull() {
+                this[this.tableSTSCHEMEEXERCISE.sequence_noColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsdurationNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.durationColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetdurationNull() {
+                this[this.tableSTSCHEMEEXERCISE.durationColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IslevelNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.levelColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetlevelNull() {
+                this[this.tableSTSCHEMEEXERCISE.levelColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Iscardio_zoneNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.cardio_zoneColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setcardio_zoneNull() {
+                this[this.tableSTSCHEMEEXERCISE.cardio_zoneColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsnoteNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.noteColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetnoteNull() {
+                this[this.tableSTSCHEMEEXERCISE.noteColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isprogram_sequence_noNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.program_sequence_noColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setprogram_sequence_noNull() {
+                this[this.tableSTSCHEMEEXERCISE.program_sequence_noColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issets_2Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.sets_2Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsets_2Null() {
+                this[this.tableSTSCHEMEEXERCISE.sets_2Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnumber_2Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.number_2Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnumber_2Null() {
+                this[this.tableSTSCHEMEEXERCISE.number_2Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_2Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_2Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_2Null() {
+                this[this.tableSTSCHEMEEXERCISE.weight_2Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issets_3Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.sets_3Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsets_3Null() {
+                this[this.tableSTSCHEMEEXERCISE.sets_3Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnumber_3Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.number_3Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnumber_3Null() {
+                this[this.tableSTSCHEMEEXERCISE.number_3Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_3Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_3Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_3Null() {
+                this[this.tableSTSCHEMEEXERCISE.weight_3Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issets_4Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.sets_4Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsets_4Null() {
+                this[this.tableSTSCHEMEEXERCISE.sets_4Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnumber_4Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.number_4Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnumber_4Null() {
+                this[this.tableSTSCHEMEEXERCISE.number_4Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_4Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_4Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_4Null() {
+                this[this.tableSTSCHEMEEXERCISE.weight_4Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issets_5Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.sets_5Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsets_5Null() {
+                this[this.tableSTSCHEMEEXERCISE.sets_5Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnumber_5Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.number_5Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnumber_5Null() {
+                this[this.tableSTSCHEMEEXERCISE.number_5Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_5Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_5Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_5Null() {
+                this[this.tableSTSCHEMEEXERCISE.weight_5Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issets_6Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.sets_6Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsets_6Null() {
+                this[this.tableSTSCHEMEEXERCISE.sets_6Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnumber_6Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.number_6Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnumber_6Null() {
+                this[this.tableSTSCHEMEEXERCISE.number_6Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_6Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_6Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_6Null() {
+                this[this.tableSTSCHEMEEXERCISE.weight_6Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issets_7Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.sets_7Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsets_7Null() {
+                this[this.tableSTSCHEMEEXERCISE.sets_7Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnumber_7Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.number_7Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnumber_7Null() {
+                this[this.tableSTSCHEMEEXERCISE.number_7Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_7Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_7Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_7Null() {
+                this[this.tableSTSCHEMEEXERCISE.weight_7Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issets_8Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.sets_8Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsets_8Null() {
+                this[this.tableSTSCHEMEEXERCISE.sets_8Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnumber_8Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.number_8Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnumber_8Null() {
+                this[this.tableSTSCHEMEEXERCISE.number_8Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_8Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_8Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_8Null() {
+                this[this.tableSTSCHEMEEXERCISE.weight_8Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IssupersetNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.supersetColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetsupersetNull() {
+                this[this.tableSTSCHEMEEXERCISE.supersetColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IstypeNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.typeColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SettypeNull() {
+                this[this.tableSTSCHEMEEXERCISE.typeColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istype_2Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.type_2Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settype_2Null() {
+                this[this.tableSTSCHEMEEXERCISE.type_2Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istype_3Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.type_3Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settype_3Null() {
+                this[this.tableSTSCHEMEEXERCISE.type_3Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istype_4Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.type_4Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settype_4Null() {
+                this[this.tableSTSCHEMEEXERCISE.type_4Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istype_5Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.type_5Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settype_5Null() {
+                this[this.tableSTSCHEMEEXERCISE.type_5Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istype_6Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.type_6Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settype_6Null() {
+                this[this.tableSTSCHEMEEXERCISE.type_6Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istype_7Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.type_7Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settype_7Null() {
+                this[this.tableSTSCHEMEEXERCISE.type_7Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istype_8Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.type_8Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settype_8Null() {
+                this[this.tableSTSCHEMEEXERCISE.type_8Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_rest_2Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_rest_2Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_rest_2Null() {
+                this[this.tableSTSCHEMEEXERCISE.time_rest_2Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_rest_3Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_rest_3Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_rest_3Null() {
+                this[this.tableSTSCHEMEEXERCISE.time_rest_3Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_rest_4Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_rest_4Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_rest_4Null() {
+                this[this.tableSTSCHEMEEXERCISE.time_rest_4Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_rest_5Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_rest_5Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_rest_5Null() {
+                this[this.tableSTSCHEMEEXERCISE.time_rest_5Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_rest_6Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_rest_6Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_rest_6Null() {
+                this[this.tableSTSCHEMEEXERCISE.time_rest_6Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_rest_7Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_rest_7Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_rest_7Null() {
+                this[this.tableSTSCHEMEEXERCISE.time_rest_7Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_rest_8Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_rest_8Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_rest_8Null() {
+                this[this.tableSTSCHEMEEXERCISE.time_rest_8Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issuperset_roundsNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.superset_roundsColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsuperset_roundsNull() {
+                this[this.tableSTSCHEMEEXERCISE.superset_roundsColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issuperset_restNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.superset_restColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsuperset_restNull() {
+                this[this.tableSTSCHEMEEXERCISE.superset_restColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isrep_unitNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.rep_unitColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setrep_unitNull() {
+                this[this.tableSTSCHEMEEXERCISE.rep_unitColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_unitNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_unitColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_unitNull() {
+                this[this.tableSTSCHEMEEXERCISE.weight_unitColumn] = global::System.Convert.DBNull;
+            }
+
+        }
+
+        /// <summary>
+        ///Row event argument class
+        ///</summary>
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public class STSCHEMEEXERCISERowChangeEvent : global::System.EventArgs {
+
+            private STSCHEMEEXERCISERow eventRow;
+
+            private global::System.Data.DataRowAction eventAction;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSCHEMEEXERCISERowChangeEvent(STSCHEMEEXERCISERow row, global::System.Data.DataRowAction action) {
+                this.eventRow = row;
+                this.eventAction = action;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSCHEMEEXERCISERow Row {
+                get {
+                    return this.eventRow;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataRowAction Action {
+                get {
+                    return this.eventAction;
+                }
+            }
+        }
+
+        /// <summary>
+        ///Represents the strongly named DataTable class.
+        ///</summary>
+        [global::System.Serializable()]
+        public partial class STMEMBERSCHEMEEXERCISEDataTable : global::System.Data.TypedTableBase<STMEMBERSCHEMEEXERCISERow> {
+
+            private global::System.Data.DataColumn columnmemberscheme_id;
+
+            private global::System.Data.DataColumn columnexercise_id;
+
+            private global::System.Data.DataColumn columnexercise_sequence_no;
+
+            private global::System.Data.DataColumn columnprogram_sequence_no;
+
+            private global::System.Data.DataColumn columnsets;
+
+            private global::System.Data.DataColumn columnnumber;
+
+            private global::System.Data.DataColumn columntime_rest;
+
+            private global::System.Data.DataColumn columnduration;
+
+            private global::System.Data.DataColumn columnlevel;
+
+            private global::System.Data.DataColumn columncardio_zone;
+
+            private global::System.Data.DataColumn columnweight;
+
+            private global::System.Data.DataColumn columnnote;
+
+            private global::System.Data.DataColumn columnsets_2;
+
+            private global::System.Data.DataColumn columnnumber_2;
+
+            private global::System.Data.DataColumn columnweight_2;
+
+            private global::System.Data.DataColumn columnsets_3;
+
+            private global::System.Data.DataColumn columnnumber_3;
+
+            private global::System.Data.DataColumn columnweight_3;
+
+            private global::System.Data.DataColumn columnsets_4;
+
+            private global::System.Data.DataColumn columnnumber_4;
+
+            private global::System.Data.DataColumn columnweight_4;
+
+            private global::System.Data.DataColumn columnsets_5;
+
+            private global::System.Data.DataColumn columnnumber_5;
+
+            private global::System.Data.DataColumn columnweight_5;
+
+            private global::System.Data.DataColumn columnsets_6;
+
+            private global::System.Data.DataColumn columnnumber_6;
+
+            private global::System.Data.DataColumn columnweight_6;
+
+            private global::System.Data.DataColumn columnsets_7;
+
+            private global::System.Data.DataColumn columnnumber_7;
+
+            private global::System.Data.DataColumn columnweight_7;
+
+            private global::System.Data.DataColumn columnsets_8;
+
+            private global::System.Data.DataColumn columnnumber_8;
+
+            private global::System.Data.DataColumn columnweight_8;
+
+            private global::System.Data.DataColumn columnsuperset;
+
+            private global::System.Data.DataColumn columntype;
+
+            private global::System.Data.DataColumn columntype_2;
+
+            private global::System.Data.DataColumn columntype_3;
+
+            private global::System.Data.DataColumn columntype_4;
+
+            private global::System.Data.DataColumn columntype_5;
+
+            private global::System.Data.DataColumn columntype_6;
+
+            private global::System.Data.DataColumn columntype_7;
+
+            private global::System.Data.DataColumn columntype_8;
+
+            private global::System.Data.DataColumn columntime_rest_2;
+
+            private global::System.Data.DataColumn columntime_rest_3;
+
+            private global::System.Data.DataColumn columntime_rest_4;
+
+            private global::System.Data.DataColumn columntime_rest_5;
+
+            private global::System.Data.DataColumn columntime_rest_6;
+
+            private global::System.Data.DataColumn columntime_rest_7;
+
+            private global::System.Data.DataColumn columntime_rest_8;
+
+            private global::System.Data.DataColumn columnsuperset_rounds;
+
+            private global::System.Data.DataColumn columnsuperset_rest;
+
+            private global::System.Data.DataColumn columnrep_unit;
+
+            private global::System.Data.DataColumn columnweight_unit;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STMEMBERSCHEMEEXERCISERowChangeEventHandler STMEMBERSCHEMEEXERCISERowChanging;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STMEMBERSCHEMEEXERCISERowChangeEventHandler STMEMBERSCHEMEEXERCISERowChanged;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STMEMBERSCHEMEEXERCISERowChangeEventHandler STMEMBERSCHEMEEXERCISERowDeleting;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STMEMBERSCHEMEEXERCISERowChangeEventHandler STMEMBERSCHEMEEXERCISERowDeleted;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STMEMBERSCHEMEEXERCISEDataTable() {
+                this.TableName = "STMEMBERSCHEMEEXERCISE";
+                this.BeginInit();
+                this.InitClass();
+                this.EndInit();
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal STMEMBERSCHEMEEXERCISEDataTable(global::System.Data.DataTable table) {
+                this.TableName = table.TableName;
+                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
+                    this.CaseSensitive = table.CaseSensitive;
+                }
+                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
+                    this.Locale = table.Locale;
+                }
+                if ((table.Namespace != table.DataSet.Namespace)) {
+                    this.Namespace = table.Namespace;
+                }
+                this.Prefix = table.Prefix;
+                this.MinimumCapacity = table.MinimumCapacity;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn memberscheme_idColumn {
+                get {
+                    return this.columnmemberscheme_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn exercise_idColumn {
+                get {
+                    return this.columnexercise_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn exercise_sequence_noColumn {
+                get {
+                    return this.columnexercise_sequence_no;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn program_sequence_noColumn {
+                get {
+                    return this.columnprogram_sequence_no;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn setsColumn {
+                get {
+                    return this.columnsets;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn numberColumn {
+                get {
+                    return this.columnnumber;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_restColumn {
+                get {
+                    return this.columntime_rest;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn durationColumn {
+                get {
+                    return this.columnduration;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn levelColumn {
+                get {
+                    return this.columnlevel;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn cardio_zoneColumn {
+                get {
+                    return this.columncardio_zone;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weightColumn {
+                get {
+                    return this.columnweight;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn noteColumn {
+                get {
+                    return this.columnnote;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sets_2Column {
+                get {
+                    return this.columnsets_2;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn number_2Column {
+                get {
+                    return this.columnnumber_2;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_2Column {
+                get {
+                    return this.columnweight_2;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sets_3Column {
+                get {
+                    return this.columnsets_3;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn number_3Column {
+                get {
+                    return this.columnnumber_3;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_3Column {
+                get {
+                    return this.columnweight_3;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sets_4Column {
+                get {
+                    return this.columnsets_4;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn number_4Column {
+                get {
+                    return this.columnnumber_4;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_4Column {
+                get {
+                    return this.columnweight_4;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sets_5Column {
+                get {
+                    return this.columnsets_5;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn number_5Column {
+                get {
+                    return this.columnnumber_5;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_5Column {
+                get {
+                    return this.columnweight_5;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sets_6Column {
+                get {
+                    return this.columnsets_6;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn number_6Column {
+                get {
+                    return this.columnnumber_6;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_6Column {
+                get {
+                    return this.columnweight_6;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sets_7Column {
+                get {
+                    return this.columnsets_7;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn number_7Column {
+                get {
+                    return this.columnnumber_7;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_7Column {
+                get {
+                    return this.columnweight_7;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sets_8Column {
+                get {
+                    return this.columnsets_8;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn number_8Column {
+                get {
+                    return this.columnnumber_8;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_8Column {
+                get {
+                    return this.columnweight_8;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn supersetColumn {
+                get {
+                    return this.columnsuperset;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn typeColumn {
+                get {
+                    return this.columntype;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn type_2Column {
+                get {
+                    return this.columntype_2;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn type_3Column {
+                get {
+                    return this.columntype_3;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn type_4Column {
+                get {
+                    return this.columntype_4;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn type_5Column {
+                get {
+                    return this.columntype_5;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn type_6Column {
+                get {
+                    return this.columntype_6;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn type_7Column {
+                get {
+                    return this.columntype_7;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn type_8Column {
+                get {
+                    return this.columntype_8;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_rest_2Column {
+                get {
+                    return this.columntime_rest_2;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_rest_3Column {
+                get {
+                    return this.columntime_rest_3;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_rest_4Column {
+                get {
+                    return this.columntime_rest_4;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_rest_5Column {
+                get {
+                    return this.columntime_rest_5;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_rest_6Column {
+                get {
+                    return this.columntime_rest_6;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_rest_7Column {
+                get {
+                    return this.columntime_rest_7;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_rest_8Column {
+                get {
+                    return this.columntime_rest_8;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn superset_roundsColumn {
+                get {
+                    return this.columnsuperset_rounds;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn superset_restColumn {
+                get {
+                    return this.columnsuperset_rest;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn rep_unitColumn {
+                get {
+                    return this.columnrep_unit;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_unitColumn {
+                get {
+                    return this.columnweight_unit;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            [global::System.ComponentModel.Browsable(false)]
+            public int Count {
+                get {
+                    return this.Rows.Count;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STMEMBERSCHEMEEXERCISERow this[int index] {
+                get {
+                    return ((STMEMBERSCHEMEEXERCISERow)(this.Rows[index]));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void AddSTMEMBERSCHEMEEXERCISERow(STMEMBERSCHEMEEXERCISERow row) {
+                this.Rows.Add(row);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STMEMBERSCHEMEEXERCISERow FindBymemberscheme_idexercise_sequence_noprogram_sequence_no(int memberscheme_id, int exercise_sequence_no, int program_sequence_no) {
+                return ((STMEMBERSCHEMEEXERCISERow)(this.Rows.Find(new object[] {
+                            memberscheme_id, exercise_sequence_no, program_sequence_no})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STMEMBERSCHEMEEXERCISERow FindByexercise_sequence_no(int exercise_sequence_no) {
+                return ((STMEMBERSCHEMEEXERCISERow)(this.Rows.Find(new object[] {
+                            exercise_sequence_no})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public override global::System.Data.DataTable Clone() {
+                STMEMBERSCHEMEEXERCISEDataTable cln = ((STMEMBERSCHEMEEXERCISEDataTable)(base.Clone()));
+                cln.InitVars();
+                return cln;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Data.DataTable CreateInstance() {
+                return new STMEMBERSCHEMEEXERCISEDataTable();
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal void InitVars() {
+                this.columnmemberscheme_id = base.Columns["memberscheme_id"];
+                this.columnexercise_id = base.Columns["exercise_id"];
+                this.columnexercise_sequence_no = base.Columns["exercise_sequence_no"];
+                this.columnprogram_sequence_no = base.Columns["program_sequence_no"];
+                this.columnsets = base.Columns["sets"];
+                this.columnnumber = base.Columns["number"];
+                this.columntime_rest = base.Columns["time_rest"];
+                this.columnduration = base.Columns["duration"];
+                this.columnlevel = base.Columns["level"];
+                this.columncardio_zone = base.Columns["cardio_zone"];
+                this.columnweight = base.Columns["weight"];
+                this.columnnote = base.Columns["note"];
+                this.columnsets_2 = base.Columns["sets_2"];
+                this.columnnumber_2 = base.Columns["number_2"];
+                this.columnweight_2 = base.Columns["weight_2"];
+                this.columnsets_3 = base.Columns["sets_3"];
+                this.columnnumber_3 = base.Columns["number_3"];
+                this.columnweight_3 = base.Columns["weight_3"];
+                this.columnsets_4 = base.Columns["sets_4"];
+                this.columnnumber_4 = base.Columns["number_4"];
+                this.columnweight_4 = base.Columns["weight_4"];
+                this.columnsets_5 = base.Columns["sets_5"];
+                this.columnnumber_5 = base.Columns["number_5"];
+                this.columnweight_5 = base.Columns["weight_5"];
+                this.columnsets_6 = base.Columns["sets_6"];
+                this.columnnumber_6 = base.Columns["number_6"];
+                this.columnweight_6 = base.Columns["weight_6"];
+                this.columnsets_7 = base.Columns["sets_7"];
+                this.columnnumber_7 = base.Columns["number_7"];
+                this.columnweight_7 = base.Columns["weight_7"];
+                this.columnsets_8 = base.Columns["sets_8"];
+                this.columnnumber_8 = base.Columns["number_8"];
+                this.columnweight_8 = base.Columns["weight_8"];
+                this.columnsuperset = base.Columns["superset"];
+                this.columntype = base.Columns["type"];
+                this.columntype_2 = base.Columns["type_2"];
+                this.columntype_3 = base.Columns["type_3"];
+                this.columntype_4 = base.Columns["type_4"];
+                this.columntype_5 = base.Columns["type_5"];
+                this.columntype_6 = base.Columns["type_6"];
+                this.columntype_7 = base.Columns["type_7"];
+                this.columntype_8 = base.Columns["type_8"];
+                this.columntime_rest_2 = base.Columns["time_rest_2"];
+                this.columntime_rest_3 = base.Columns["time_rest_3"];
+                this.columntime_rest_4 = base.Columns["time_rest_4"];
+                this.columntime_rest_5 = base.Columns["time_rest_5"];
+                this.columntime_rest_6 = base.Columns["time_rest_6"];
+                this.columntime_rest_7 = base.Columns["time_rest_7"];
+                this.columntime_rest_8 = base.Columns["time_rest_8"];
+                this.columnsuperset_rounds = base.Columns["superset_rounds"];
+                this.columnsuperset_rest = base.Columns["superset_rest"];
+                this.columnrep_unit = base.Columns["rep_unit"];
+                this.columnweight_unit = base.Columns["weight_unit"];
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            private void InitClass() {
+                this.columnmemberscheme_id = new global::System.Data.DataColumn("memberscheme_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmemberscheme_id);
+                this.columnexercise_id = new global::System.Data.DataColumn("exercise_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnexercise_id);
+                this.columnexercise_sequence_no = new global::System.Data.DataColumn("exercise_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnexercise_sequence_no);
+                this.columnprogram_sequence_no = new global::System.Data.DataColumn("program_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnprogram_sequence_no);
+                this.columnsets = new global::System.Data.DataColumn("sets", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets);
+                this.columnnumber = new global::System.Data.DataColumn("number", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber);
+                this.columntime_rest = new global::System.Data.DataColumn("time_rest", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest);
+                this.columnduration = new global::System.Data.DataColumn("duration", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnduration);
+                this.columnlevel = new global::System.Data.DataColumn("level", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnlevel);
+                this.columncardio_zone = new global::System.Data.DataColumn("cardio_zone", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncardio_zone);
+                this.columnweight = new global::System.Data.DataColumn("weight", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight);
+                this.columnnote = new global::System.Data.DataColumn("note", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnote);
+                this.columnsets_2 = new global::System.Data.DataColumn("sets_2", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets_2);
+                this.columnnumber_2 = new global::System.Data.DataColumn("number_2", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber_2);
+                this.columnweight_2 = new global::System.Data.DataColumn("weight_2", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_2);
+                this.columnsets_3 = new global::System.Data.DataColumn("sets_3", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets_3);
+                this.columnnumber_3 = new global::System.Data.DataColumn("number_3", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber_3);
+                this.columnweight_3 = new global::System.Data.DataColumn("weight_3", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_3);
+                this.columnsets_4 = new global::System.Data.DataColumn("sets_4", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets_4);
+                this.columnnumber_4 = new global::System.Data.DataColumn("number_4", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber_4);
+                this.columnweight_4 = new global::System.Data.DataColumn("weight_4", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_4);
+                this.columnsets_5 = new global::System.Data.DataColumn("sets_5", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets_5);
+                this.columnnumber_5 = new global::System.Data.DataColumn("number_5", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber_5);
+                this.columnweight_5 = new global::System.Data.DataColumn("weight_5", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_5);
+                this.columnsets_6 = new global::System.Data.DataColumn("sets_6", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets_6);
+                this.columnnumber_6 = new global::System.Data.DataColumn("number_6", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber_6);
+                this.columnweight_6 = new global::System.Data.DataColumn("weight_6", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_6);
+                this.columnsets_7 = new global::System.Data.DataColumn("sets_7", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets_7);
+                this.columnnumber_7 = new global::System.Data.DataColumn("number_7", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber_7);
+                this.columnweight_7 = new global::System.Data.DataColumn("weight_7", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_7);
+                this.columnsets_8 = new global::System.Data.DataColumn("sets_8", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets_8);
+                this.columnnumber_8 = new global::System.Data.DataColumn("number_8", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber_8);
+                this.columnweight_8 = new global::System.Data.DataColumn("weight_8", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_8);
+                this.columnsuperset = new global::System.Data.DataColumn("superset", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsuperset);
+                this.columntype = new global::System.Data.DataColumn("type", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype);
+                this.columntype_2 = new global::System.Data.DataColumn("type_2", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype_2);
+                this.columntype_3 = new global::System.Data.DataColumn("type_3", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype_3);
+                this.columntype_4 = new global::System.Data.DataColumn("type_4", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype_4);
+                this.columntype_5 = new global::System.Data.DataColumn("type_5", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype_5);
+                this.columntype_6 = new global::System.Data.DataColumn("type_6", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype_6);
+                this.columntype_7 = new global::System.Data.DataColumn("type_7", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype_7);
+                this.columntype_8 = new global::System.Data.DataColumn("type_8", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype_8);
+                this.columntime_rest_2 = new global::System.Data.DataColumn("time_rest_2", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest_2);
+                this.columntime_rest_3 = new global::System.Data.DataColumn("time_rest_3", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest_3);
+                this.columntime_rest_4 = new global::System.Data.DataColumn("time_rest_4", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest_4);
+                this.columntime_rest_5 = new global::System.Data.DataColumn("time_rest_5", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest_5);
+                this.columntime_rest_6 = new global::System.Data.DataColumn("time_rest_6", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest_6);
+                this.columntime_rest_7 = new global::System.Data.DataColumn("time_rest_7", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest_7);
+                this.columntime_rest_8 = new global::System.Data.DataColumn("time_rest_8", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest_8);
+                this.columnsuperset_rounds = new global::System.Data.DataColumn("superset_rounds", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsuperset_rounds);
+                this.columnsuperset_rest = new global::System.Data.DataColumn("superset_rest", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsuperset_rest);
+                this.columnrep_unit = new global::System.Data.DataColumn("rep_unit", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnrep_unit);
+                this.columnweight_unit = new global::System.Data.DataColumn("weight_unit", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_unit);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnmemberscheme_id,
+                            this.columnexercise_sequence_no,
+                            this.columnprogram_sequence_no}, true));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STMEMBERSCHEMEEXERCISERow NewSTMEMBERSCHEMEEXERCISERow() {
+                return ((STMEMBERSCHEMEEXERCISERow)(this.NewRow()));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Data.DataRow NewRowFromBuilder(global::System.Data.DataRowBuilder builder) {
+                return new STMEMBERSCHEMEEXERCISERow(builder);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Type GetRowType() {
+                return typeof(STMEMBERSCHEMEEXERCISERow);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowChanged(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowChanged(e);
+                if ((this.STMEMBERSCHEMEEXERCISERowChanged != null)) {
+                    this.STMEMBERSCHEMEEXERCISERowChanged(this, new STMEMBERSCHEMEEXERCISERowChangeEvent(((STMEMBERSCHEMEEXERCISERow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowChanging(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowChanging(e);
+                if ((this.STMEMBERSCHEMEEXERCISERowChanging != null)) {
+                    this.STMEMBERSCHEMEEXERCISERowChanging(this, new STMEMBERSCHEMEEXERCISERowChangeEvent(((STMEMBERSCHEMEEXERCISERow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowDeleted(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowDeleted(e);
+                if ((this.STMEMBERSCHEMEEXERCISERowDeleted != null)) {
+                    this.STMEMBERSCHEMEEXERCISERowDeleted(this, new STMEMBERSCHEMEEXERCISERowChangeEvent(((STMEMBERSCHEMEEXERCISERow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowDeleting(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowDeleting(e);
+                if ((this.STMEMBERSCHEMEEXERCISERowDeleting != null)) {
+                    this.STMEMBERSCHEMEEXERCISERowDeleting(this, new STMEMBERSCHEMEEXERCISERowChangeEvent(((STMEMBERSCHEMEEXERCISERow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void RemoveSTMEMBERSCHEMEEXERCISERow(STMEMBERSCHEMEEXERCISERow row) {
+                this.Rows.Remove(row);
+            }
+
+        }
+
+        /// <summary>
+        ///Represents strongly named DataRow class.
+        ///</summary>
+        public partial class STMEMBERSCHEMEEXERCISERow : global::System.Data.DataRow {
+
+            private STMEMBERSCHEMEEXERCISEDataTable tableSTMEMBERSCHEMEEXERCISE;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal STMEMBERSCHEMEEXERCISERow(global::System.Data.DataRowBuilder rb) : 
+                    base(rb) {
+                this.tableSTMEMBERSCHEMEEXERCISE = ((STMEMBERSCHEMEEXERCISEDataTable)(this.Table));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int memberscheme_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.memberscheme_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'memberscheme_id\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.memberscheme_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int exercise_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.exercise_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'exercise_id\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.exercise_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int exercise_sequence_no {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.exercise_sequence_noColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'exercise_sequence_no\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.exercise_sequence_noColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int program_sequence_no {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.program_sequence_noColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'program_sequence_no\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.program_sequence_noColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.setsColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.setsColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.numberColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.numberColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_restColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_restColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan duration {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.durationColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'duration\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.durationColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int level {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.levelColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'level\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.levelColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string cardio_zone {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.cardio_zoneColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'cardio_zone\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.cardio_zoneColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weightColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.weightColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string note {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.noteColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'note\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.noteColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets_2 {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.sets_2Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets_2\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.sets_2Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number_2 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.number_2Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number_2\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.number_2Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight_2 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_2Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_2\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_2Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets_3 {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.sets_3Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets_3\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.sets_3Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number_3 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.number_3Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number_3\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.number_3Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight_3 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_3Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_3\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_3Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets_4 {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.sets_4Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets_4\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.sets_4Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number_4 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.number_4Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number_4\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.number_4Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight_4 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_4Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_4\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_4Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets_5 {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.sets_5Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets_5\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.sets_5Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number_5 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.number_5Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number_5\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.number_5Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight_5 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_5Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_5\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_5Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets_6 {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.sets_6Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets_6\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.sets_6Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number_6 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.number_6Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number_6\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.number_6Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight_6 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_6Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_6\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_6Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets_7 {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.sets_7Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets_7\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.sets_7Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number_7 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.number_7Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number_7\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.number_7Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight_7 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_7Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_7\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_7Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets_8 {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.sets_8Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets_8\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.sets_8Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number_8 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.number_8Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number_8\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.number_8Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight_8 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_8Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_8\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_8Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int superset {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.supersetColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'superset\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.supersetColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.typeColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.typeColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type_2 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.type_2Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type_2\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.type_2Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type_3 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.type_3Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type_3\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.type_3Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type_4 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.type_4Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type_4\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.type_4Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type_5 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.type_5Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type_5\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.type_5Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type_6 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.type_6Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type_6\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.type_6Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type_7 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.type_7Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type_7\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.type_7Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type_8 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.type_8Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type_8\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.type_8Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest_2 {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_2Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_2\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_2Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest_3 {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_3Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_3\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_3Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest_4 {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_4Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_4\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_4Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest_5 {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_5Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_5\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_5Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest_6 {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_6Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_6\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_6Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest_7 {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_7Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_7\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_7Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest_8 {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_8Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_8\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_8Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int superset_rounds {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.superset_roundsColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'superset_rounds\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.superset_roundsColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan superset_rest {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.superset_restColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'superset_rest\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.superset_restColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string rep_unit {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.rep_unitColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'rep_unit\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.rep_unitColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string weight_unit {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_unitColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_unit\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_unitColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ismemberscheme_idNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.memberscheme_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setmemberscheme_idNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.memberscheme_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isexercise_idNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.exercise_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setexercise_idNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.exercise_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isexercise_sequence_noNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.exercise_sequence_noColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setexercise_sequence_noNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.exercise_sequence_noColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isprogram_sequence_noNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.program_sequence_noColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setprogram_sequence_noNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.program_sequence_noColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IssetsNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.setsColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetsetsNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.setsColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsnumberNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.numberColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetnumberNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.numberColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_restNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_restColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_restNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.time_restColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsdurationNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.durationColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetdurationNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.durationColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IslevelNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.levelColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetlevelNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.levelColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Iscardio_zoneNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.cardio_zoneColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setcardio_zoneNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.cardio_zoneColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsweightNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weightColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetweightNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.weightColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsnoteNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.noteColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetnoteNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.noteColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issets_2Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.sets_2Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsets_2Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.sets_2Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnumber_2Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.number_2Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnumber_2Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.number_2Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_2Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_2Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_2Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_2Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issets_3Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.sets_3Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsets_3Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.sets_3Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnumber_3Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.number_3Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnumber_3Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.number_3Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_3Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_3Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_3Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_3Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issets_4Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.sets_4Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsets_4Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.sets_4Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnumber_4Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.number_4Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnumber_4Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.number_4Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_4Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_4Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_4Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_4Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issets_5Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.sets_5Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsets_5Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.sets_5Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnumber_5Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.number_5Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnumber_5Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.number_5Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_5Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_5Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_5Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_5Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issets_6Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.sets_6Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsets_6Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.sets_6Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnumber_6Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.number_6Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnumber_6Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.number_6Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_6Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_6Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_6Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_6Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issets_7Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.sets_7Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsets_7Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.sets_7Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnumber_7Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.number_7Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnumber_7Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.number_7Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_7Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_7Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_7Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_7Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issets_8Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.sets_8Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsets_8Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.sets_8Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnumber_8Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.number_8Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnumber_8Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.number_8Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_8Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_8Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_8Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_8Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IssupersetNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.supersetColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetsupersetNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.supersetColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IstypeNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.typeColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SettypeNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.typeColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istype_2Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.type_2Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settype_2Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.type_2Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istype_3Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.type_3Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settype_3Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.type_3Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istype_4Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.type_4Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settype_4Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.type_4Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istype_5Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.type_5Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settype_5Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.type_5Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istype_6Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.type_6Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settype_6Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.type_6Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istype_7Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.type_7Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settype_7Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.type_7Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istype_8Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.type_8Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settype_8Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.type_8Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_rest_2Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_rest_2Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_rest_2Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_2Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_rest_3Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_rest_3Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_rest_3Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_3Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_rest_4Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_rest_4Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_rest_4Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_4Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_rest_5Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_rest_5Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_rest_5Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_5Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_rest_6Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_rest_6Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_rest_6Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_6Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_rest_7Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_rest_7Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_rest_7Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_7Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_rest_8Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_rest_8Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_rest_8Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_8Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issuperset_roundsNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.superset_roundsColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsuperset_roundsNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.superset_roundsColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issuperset_restNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.superset_restColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsuperset_restNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.superset_restColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isrep_unitNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.rep_unitColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setrep_unitNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.rep_unitColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_unitNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_unitColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_unitNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_unitColumn] = global::System.Convert.DBNull;
+            }
+
+        }
+
+        /// <summary>
+        ///Row event argument class
+        ///</summary>
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public class STMEMBERSCHEMEEXERCISERowChangeEvent : global::System.EventArgs {
+
+            private STMEMBERSCHEMEEXERCISERow eventRow;
+
+            private global::System.Data.DataRowAction eventAction;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STMEMBERSCHEMEEXERCISERowChangeEvent(STMEMBERSCHEMEEXERCISERow row, global::System.Data.DataRowAction action) {
+                this.eventRow = row;
+                this.eventAction = action;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STMEMBERSCHEMEEXERCISERow Row {
+                get {
+                    return this.eventRow;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataRowAction Action {
+                get {
+                    return this.eventAction;
+                }
+            }
+        }
 
         /// <summary>
         ///Represents the strongly named DataTable class.
@@ -5080,2400 +9868,6 @@ namespace Drabezo.TorveNo.DataLayer {
         ///Represents the strongly named DataTable class.
         ///</summary>
         [global::System.Serializable()]
-        public partial class STMEMBERSCHEMEEXERCISEDataTable : global::System.Data.TypedTableBase<STMEMBERSCHEMEEXERCISERow> {
-
-            private global::System.Data.DataColumn columnexercise_sequence_no;
-
-            private global::System.Data.DataColumn columnmemberscheme_id;
-
-            private global::System.Data.DataColumn columnprogram_sequence_no;
-
-            private global::System.Data.DataColumn columncardio_zone;
-
-            private global::System.Data.DataColumn columnduration;
-
-            private global::System.Data.DataColumn columnexercise_id;
-
-            private global::System.Data.DataColumn columnlevel;
-
-            private global::System.Data.DataColumn columnnote;
-
-            private global::System.Data.DataColumn columnnumber;
-
-            private global::System.Data.DataColumn columnnumber_2;
-
-            private global::System.Data.DataColumn columnnumber_3;
-
-            private global::System.Data.DataColumn columnnumber_4;
-
-            private global::System.Data.DataColumn columnnumber_5;
-
-            private global::System.Data.DataColumn columnnumber_6;
-
-            private global::System.Data.DataColumn columnnumber_7;
-
-            private global::System.Data.DataColumn columnnumber_8;
-
-            private global::System.Data.DataColumn columnrep_unit;
-
-            private global::System.Data.DataColumn columnsets;
-
-            private global::System.Data.DataColumn columnsets_2;
-
-            private global::System.Data.DataColumn columnsets_3;
-
-            private global::System.Data.DataColumn columnsets_4;
-
-            private global::System.Data.DataColumn columnsets_5;
-
-            private global::System.Data.DataColumn columnsets_6;
-
-            private global::System.Data.DataColumn columnsets_7;
-
-            private global::System.Data.DataColumn columnsets_8;
-
-            private global::System.Data.DataColumn columnsuperset;
-
-            private global::System.Data.DataColumn columnsuperset_rest;
-
-            private global::System.Data.DataColumn columnsuperset_rounds;
-
-            private global::System.Data.DataColumn columntime_rest;
-
-            private global::System.Data.DataColumn columntime_rest_2;
-
-            private global::System.Data.DataColumn columntime_rest_3;
-
-            private global::System.Data.DataColumn columntime_rest_4;
-
-            private global::System.Data.DataColumn columntime_rest_5;
-
-            private global::System.Data.DataColumn columntime_rest_6;
-
-            private global::System.Data.DataColumn columntime_rest_7;
-
-            private global::System.Data.DataColumn columntime_rest_8;
-
-            private global::System.Data.DataColumn columntype;
-
-            private global::System.Data.DataColumn columntype_2;
-
-            private global::System.Data.DataColumn columntype_3;
-
-            private global::System.Data.DataColumn columntype_4;
-
-            private global::System.Data.DataColumn columntype_5;
-
-            private global::System.Data.DataColumn columntype_6;
-
-            private global::System.Data.DataColumn columntype_7;
-
-            private global::System.Data.DataColumn columntype_8;
-
-            private global::System.Data.DataColumn columnweight;
-
-            private global::System.Data.DataColumn columnweight_2;
-
-            private global::System.Data.DataColumn columnweight_3;
-
-            private global::System.Data.DataColumn columnweight_4;
-
-            private global::System.Data.DataColumn columnweight_5;
-
-            private global::System.Data.DataColumn columnweight_6;
-
-            private global::System.Data.DataColumn columnweight_7;
-
-            private global::System.Data.DataColumn columnweight_8;
-
-            private global::System.Data.DataColumn columnweight_unit;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STMEMBERSCHEMEEXERCISERowChangeEventHandler STMEMBERSCHEMEEXERCISERowChanging;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STMEMBERSCHEMEEXERCISERowChangeEventHandler STMEMBERSCHEMEEXERCISERowChanged;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STMEMBERSCHEMEEXERCISERowChangeEventHandler STMEMBERSCHEMEEXERCISERowDeleting;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STMEMBERSCHEMEEXERCISERowChangeEventHandler STMEMBERSCHEMEEXERCISERowDeleted;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STMEMBERSCHEMEEXERCISEDataTable() {
-                this.TableName = "STMEMBERSCHEMEEXERCISE";
-                this.BeginInit();
-                this.InitClass();
-                this.EndInit();
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal STMEMBERSCHEMEEXERCISEDataTable(global::System.Data.DataTable table) {
-                this.TableName = table.TableName;
-                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
-                    this.CaseSensitive = table.CaseSensitive;
-                }
-                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
-                    this.Locale = table.Locale;
-                }
-                if ((table.Namespace != table.DataSet.Namespace)) {
-                    this.Namespace = table.Namespace;
-                }
-                this.Prefix = table.Prefix;
-                this.MinimumCapacity = table.MinimumCapacity;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn exercise_sequence_noColumn {
-                get {
-                    return this.columnexercise_sequence_no;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn memberscheme_idColumn {
-                get {
-                    return this.columnmemberscheme_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn program_sequence_noColumn {
-                get {
-                    return this.columnprogram_sequence_no;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn cardio_zoneColumn {
-                get {
-                    return this.columncardio_zone;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn durationColumn {
-                get {
-                    return this.columnduration;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn exercise_idColumn {
-                get {
-                    return this.columnexercise_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn levelColumn {
-                get {
-                    return this.columnlevel;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn noteColumn {
-                get {
-                    return this.columnnote;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn numberColumn {
-                get {
-                    return this.columnnumber;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn number_2Column {
-                get {
-                    return this.columnnumber_2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn number_3Column {
-                get {
-                    return this.columnnumber_3;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn number_4Column {
-                get {
-                    return this.columnnumber_4;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn number_5Column {
-                get {
-                    return this.columnnumber_5;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn number_6Column {
-                get {
-                    return this.columnnumber_6;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn number_7Column {
-                get {
-                    return this.columnnumber_7;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn number_8Column {
-                get {
-                    return this.columnnumber_8;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn rep_unitColumn {
-                get {
-                    return this.columnrep_unit;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn setsColumn {
-                get {
-                    return this.columnsets;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sets_2Column {
-                get {
-                    return this.columnsets_2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sets_3Column {
-                get {
-                    return this.columnsets_3;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sets_4Column {
-                get {
-                    return this.columnsets_4;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sets_5Column {
-                get {
-                    return this.columnsets_5;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sets_6Column {
-                get {
-                    return this.columnsets_6;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sets_7Column {
-                get {
-                    return this.columnsets_7;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sets_8Column {
-                get {
-                    return this.columnsets_8;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn supersetColumn {
-                get {
-                    return this.columnsuperset;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn superset_restColumn {
-                get {
-                    return this.columnsuperset_rest;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn superset_roundsColumn {
-                get {
-                    return this.columnsuperset_rounds;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_restColumn {
-                get {
-                    return this.columntime_rest;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_rest_2Column {
-                get {
-                    return this.columntime_rest_2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_rest_3Column {
-                get {
-                    return this.columntime_rest_3;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_rest_4Column {
-                get {
-                    return this.columntime_rest_4;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_rest_5Column {
-                get {
-                    return this.columntime_rest_5;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_rest_6Column {
-                get {
-                    return this.columntime_rest_6;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_rest_7Column {
-                get {
-                    return this.columntime_rest_7;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_rest_8Column {
-                get {
-                    return this.columntime_rest_8;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn typeColumn {
-                get {
-                    return this.columntype;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_2Column {
-                get {
-                    return this.columntype_2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_3Column {
-                get {
-                    return this.columntype_3;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_4Column {
-                get {
-                    return this.columntype_4;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_5Column {
-                get {
-                    return this.columntype_5;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_6Column {
-                get {
-                    return this.columntype_6;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_7Column {
-                get {
-                    return this.columntype_7;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_8Column {
-                get {
-                    return this.columntype_8;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weightColumn {
-                get {
-                    return this.columnweight;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_2Column {
-                get {
-                    return this.columnweight_2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_3Column {
-                get {
-                    return this.columnweight_3;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_4Column {
-                get {
-                    return this.columnweight_4;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_5Column {
-                get {
-                    return this.columnweight_5;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_6Column {
-                get {
-                    return this.columnweight_6;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_7Column {
-                get {
-                    return this.columnweight_7;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_8Column {
-                get {
-                    return this.columnweight_8;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_unitColumn {
-                get {
-                    return this.columnweight_unit;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            [global::System.ComponentModel.Browsable(false)]
-            public int Count {
-                get {
-                    return this.Rows.Count;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STMEMBERSCHEMEEXERCISERow this[int index] {
-                get {
-                    return ((STMEMBERSCHEMEEXERCISERow)(this.Rows[index]));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void AddSTMEMBERSCHEMEEXERCISERow(STMEMBERSCHEMEEXERCISERow row) {
-                this.Rows.Add(row);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STMEMBERSCHEMEEXERCISERow FindBymemberscheme_idexercise_sequence_noprogram_sequence_no(int memberscheme_id, int exercise_sequence_no, int program_sequence_no) {
-                return ((STMEMBERSCHEMEEXERCISERow)(this.Rows.Find(new object[] {
-                            memberscheme_id, exercise_sequence_no, program_sequence_no})));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STMEMBERSCHEMEEXERCISERow FindByexercise_sequence_no(int exercise_sequence_no) {
-                return ((STMEMBERSCHEMEEXERCISERow)(this.Rows.Find(new object[] {
-                            exercise_sequence_no})));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public override global::System.Data.DataTable Clone() {
-                STMEMBERSCHEMEEXERCISEDataTable cln = ((STMEMBERSCHEMEEXERCISEDataTable)(base.Clone()));
-                cln.InitVars();
-                return cln;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Data.DataTable CreateInstance() {
-                return new STMEMBERSCHEMEEXERCISEDataTable();
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal void InitVars() {
-                this.columnexercise_sequence_no = base.Columns["exercise_sequence_no"];
-                this.columnmemberscheme_id = base.Columns["memberscheme_id"];
-                this.columnprogram_sequence_no = base.Columns["program_sequence_no"];
-                this.columncardio_zone = base.Columns["cardio_zone"];
-                this.columnduration = base.Columns["duration"];
-                this.columnexercise_id = base.Columns["exercise_id"];
-                this.columnlevel = base.Columns["level"];
-                this.columnnote = base.Columns["note"];
-                this.columnnumber = base.Columns["number"];
-                this.columnnumber_2 = base.Columns["number_2"];
-                this.columnnumber_3 = base.Columns["number_3"];
-                this.columnnumber_4 = base.Columns["number_4"];
-                this.columnnumber_5 = base.Columns["number_5"];
-                this.columnnumber_6 = base.Columns["number_6"];
-                this.columnnumber_7 = base.Columns["number_7"];
-                this.columnnumber_8 = base.Columns["number_8"];
-                this.columnrep_unit = base.Columns["rep_unit"];
-                this.columnsets = base.Columns["sets"];
-                this.columnsets_2 = base.Columns["sets_2"];
-                this.columnsets_3 = base.Columns["sets_3"];
-                this.columnsets_4 = base.Columns["sets_4"];
-                this.columnsets_5 = base.Columns["sets_5"];
-                this.columnsets_6 = base.Columns["sets_6"];
-                this.columnsets_7 = base.Columns["sets_7"];
-                this.columnsets_8 = base.Columns["sets_8"];
-                this.columnsuperset = base.Columns["superset"];
-                this.columnsuperset_rest = base.Columns["superset_rest"];
-                this.columnsuperset_rounds = base.Columns["superset_rounds"];
-                this.columntime_rest = base.Columns["time_rest"];
-                this.columntime_rest_2 = base.Columns["time_rest_2"];
-                this.columntime_rest_3 = base.Columns["time_rest_3"];
-                this.columntime_rest_4 = base.Columns["time_rest_4"];
-                this.columntime_rest_5 = base.Columns["time_rest_5"];
-                this.columntime_rest_6 = base.Columns["time_rest_6"];
-                this.columntime_rest_7 = base.Columns["time_rest_7"];
-                this.columntime_rest_8 = base.Columns["time_rest_8"];
-                this.columntype = base.Columns["type"];
-                this.columntype_2 = base.Columns["type_2"];
-                this.columntype_3 = base.Columns["type_3"];
-                this.columntype_4 = base.Columns["type_4"];
-                this.columntype_5 = base.Columns["type_5"];
-                this.columntype_6 = base.Columns["type_6"];
-                this.columntype_7 = base.Columns["type_7"];
-                this.columntype_8 = base.Columns["type_8"];
-                this.columnweight = base.Columns["weight"];
-                this.columnweight_2 = base.Columns["weight_2"];
-                this.columnweight_3 = base.Columns["weight_3"];
-                this.columnweight_4 = base.Columns["weight_4"];
-                this.columnweight_5 = base.Columns["weight_5"];
-                this.columnweight_6 = base.Columns["weight_6"];
-                this.columnweight_7 = base.Columns["weight_7"];
-                this.columnweight_8 = base.Columns["weight_8"];
-                this.columnweight_unit = base.Columns["weight_unit"];
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            private void InitClass() {
-                this.columnexercise_sequence_no = new global::System.Data.DataColumn("exercise_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnexercise_sequence_no);
-                this.columnmemberscheme_id = new global::System.Data.DataColumn("memberscheme_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmemberscheme_id);
-                this.columnprogram_sequence_no = new global::System.Data.DataColumn("program_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnprogram_sequence_no);
-                this.columncardio_zone = new global::System.Data.DataColumn("cardio_zone", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncardio_zone);
-                this.columnduration = new global::System.Data.DataColumn("duration", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnduration);
-                this.columnexercise_id = new global::System.Data.DataColumn("exercise_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnexercise_id);
-                this.columnlevel = new global::System.Data.DataColumn("level", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnlevel);
-                this.columnnote = new global::System.Data.DataColumn("note", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnote);
-                this.columnnumber = new global::System.Data.DataColumn("number", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber);
-                this.columnnumber_2 = new global::System.Data.DataColumn("number_2", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber_2);
-                this.columnnumber_3 = new global::System.Data.DataColumn("number_3", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber_3);
-                this.columnnumber_4 = new global::System.Data.DataColumn("number_4", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber_4);
-                this.columnnumber_5 = new global::System.Data.DataColumn("number_5", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber_5);
-                this.columnnumber_6 = new global::System.Data.DataColumn("number_6", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber_6);
-                this.columnnumber_7 = new global::System.Data.DataColumn("number_7", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber_7);
-                this.columnnumber_8 = new global::System.Data.DataColumn("number_8", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber_8);
-                this.columnrep_unit = new global::System.Data.DataColumn("rep_unit", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnrep_unit);
-                this.columnsets = new global::System.Data.DataColumn("sets", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets);
-                this.columnsets_2 = new global::System.Data.DataColumn("sets_2", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets_2);
-                this.columnsets_3 = new global::System.Data.DataColumn("sets_3", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets_3);
-                this.columnsets_4 = new global::System.Data.DataColumn("sets_4", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets_4);
-                this.columnsets_5 = new global::System.Data.DataColumn("sets_5", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets_5);
-                this.columnsets_6 = new global::System.Data.DataColumn("sets_6", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets_6);
-                this.columnsets_7 = new global::System.Data.DataColumn("sets_7", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets_7);
-                this.columnsets_8 = new global::System.Data.DataColumn("sets_8", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets_8);
-                this.columnsuperset = new global::System.Data.DataColumn("superset", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsuperset);
-                this.columnsuperset_rest = new global::System.Data.DataColumn("superset_rest", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsuperset_rest);
-                this.columnsuperset_rounds = new global::System.Data.DataColumn("superset_rounds", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsuperset_rounds);
-                this.columntime_rest = new global::System.Data.DataColumn("time_rest", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest);
-                this.columntime_rest_2 = new global::System.Data.DataColumn("time_rest_2", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest_2);
-                this.columntime_rest_3 = new global::System.Data.DataColumn("time_rest_3", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest_3);
-                this.columntime_rest_4 = new global::System.Data.DataColumn("time_rest_4", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest_4);
-                this.columntime_rest_5 = new global::System.Data.DataColumn("time_rest_5", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest_5);
-                this.columntime_rest_6 = new global::System.Data.DataColumn("time_rest_6", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest_6);
-                this.columntime_rest_7 = new global::System.Data.DataColumn("time_rest_7", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest_7);
-                this.columntime_rest_8 = new global::System.Data.DataColumn("time_rest_8", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest_8);
-                this.columntype = new global::System.Data.DataColumn("type", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype);
-                this.columntype_2 = new global::System.Data.DataColumn("type_2", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_2);
-                this.columntype_3 = new global::System.Data.DataColumn("type_3", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_3);
-                this.columntype_4 = new global::System.Data.DataColumn("type_4", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_4);
-                this.columntype_5 = new global::System.Data.DataColumn("type_5", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_5);
-                this.columntype_6 = new global::System.Data.DataColumn("type_6", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_6);
-                this.columntype_7 = new global::System.Data.DataColumn("type_7", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_7);
-                this.columntype_8 = new global::System.Data.DataColumn("type_8", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_8);
-                this.columnweight = new global::System.Data.DataColumn("weight", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight);
-                this.columnweight_2 = new global::System.Data.DataColumn("weight_2", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_2);
-                this.columnweight_3 = new global::System.Data.DataColumn("weight_3", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_3);
-                this.columnweight_4 = new global::System.Data.DataColumn("weight_4", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_4);
-                this.columnweight_5 = new global::System.Data.DataColumn("weight_5", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_5);
-                this.columnweight_6 = new global::System.Data.DataColumn("weight_6", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_6);
-                this.columnweight_7 = new global::System.Data.DataColumn("weight_7", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_7);
-                this.columnweight_8 = new global::System.Data.DataColumn("weight_8", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_8);
-                this.columnweight_unit = new global::System.Data.DataColumn("weight_unit", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_unit);
-                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnmemberscheme_id,
-                            this.columnexercise_sequence_no,
-                            this.columnprogram_sequence_no}, true));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STMEMBERSCHEMEEXERCISERow NewSTMEMBERSCHEMEEXERCISERow() {
-                return ((STMEMBERSCHEMEEXERCISERow)(this.NewRow()));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Data.DataRow NewRowFromBuilder(global::System.Data.DataRowBuilder builder) {
-                return new STMEMBERSCHEMEEXERCISERow(builder);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Type GetRowType() {
-                return typeof(STMEMBERSCHEMEEXERCISERow);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowChanged(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanged(e);
-                if ((this.STMEMBERSCHEMEEXERCISERowChanged != null)) {
-                    this.STMEMBERSCHEMEEXERCISERowChanged(this, new STMEMBERSCHEMEEXERCISERowChangeEvent(((STMEMBERSCHEMEEXERCISERow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowChanging(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanging(e);
-                if ((this.STMEMBERSCHEMEEXERCISERowChanging != null)) {
-                    this.STMEMBERSCHEMEEXERCISERowChanging(this, new STMEMBERSCHEMEEXERCISERowChangeEvent(((STMEMBERSCHEMEEXERCISERow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowDeleted(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleted(e);
-                if ((this.STMEMBERSCHEMEEXERCISERowDeleted != null)) {
-                    this.STMEMBERSCHEMEEXERCISERowDeleted(this, new STMEMBERSCHEMEEXERCISERowChangeEvent(((STMEMBERSCHEMEEXERCISERow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowDeleting(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleting(e);
-                if ((this.STMEMBERSCHEMEEXERCISERowDeleting != null)) {
-                    this.STMEMBERSCHEMEEXERCISERowDeleting(this, new STMEMBERSCHEMEEXERCISERowChangeEvent(((STMEMBERSCHEMEEXERCISERow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void RemoveSTMEMBERSCHEMEEXERCISERow(STMEMBERSCHEMEEXERCISERow row) {
-                this.Rows.Remove(row);
-            }
-
-        }
-
-        /// <summary>
-        ///Represents strongly named DataRow class.
-        ///</summary>
-        public partial class STMEMBERSCHEMEEXERCISERow : global::System.Data.DataRow {
-
-            private STMEMBERSCHEMEEXERCISEDataTable tableSTMEMBERSCHEMEEXERCISE;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal STMEMBERSCHEMEEXERCISERow(global::System.Data.DataRowBuilder rb) : 
-                    base(rb) {
-                this.tableSTMEMBERSCHEMEEXERCISE = ((STMEMBERSCHEMEEXERCISEDataTable)(this.Table));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int exercise_sequence_no {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.exercise_sequence_noColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'exercise_sequence_no\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.exercise_sequence_noColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int memberscheme_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.memberscheme_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'memberscheme_id\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.memberscheme_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int program_sequence_no {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.program_sequence_noColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'program_sequence_no\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.program_sequence_noColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string cardio_zone {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.cardio_zoneColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'cardio_zone\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.cardio_zoneColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan duration {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.durationColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'duration\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.durationColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int exercise_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.exercise_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'exercise_id\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.exercise_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int level {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.levelColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'level\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.levelColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string note {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.noteColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'note\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.noteColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.numberColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.numberColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number_2 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.number_2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number_2\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.number_2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number_3 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.number_3Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number_3\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.number_3Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number_4 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.number_4Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number_4\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.number_4Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number_5 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.number_5Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number_5\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.number_5Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number_6 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.number_6Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number_6\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.number_6Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number_7 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.number_7Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number_7\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.number_7Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number_8 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.number_8Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number_8\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.number_8Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string rep_unit {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.rep_unitColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'rep_unit\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.rep_unitColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.setsColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.setsColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets_2 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.sets_2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets_2\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.sets_2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets_3 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.sets_3Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets_3\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.sets_3Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets_4 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.sets_4Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets_4\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.sets_4Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets_5 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.sets_5Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets_5\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.sets_5Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets_6 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.sets_6Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets_6\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.sets_6Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets_7 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.sets_7Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets_7\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.sets_7Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets_8 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.sets_8Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets_8\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.sets_8Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int superset {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.supersetColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'superset\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.supersetColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan superset_rest {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.superset_restColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'superset_rest\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.superset_restColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int superset_rounds {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.superset_roundsColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'superset_rounds\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.superset_roundsColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_restColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_restColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest_2 {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_2\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest_3 {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_3Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_3\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_3Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest_4 {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_4Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_4\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_4Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest_5 {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_5Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_5\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_5Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest_6 {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_6Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_6\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_6Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest_7 {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_7Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_7\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_7Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest_8 {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_8Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_8\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_8Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type_2 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.type_2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_2\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.type_2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type_3 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.type_3Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_3\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.type_3Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type_4 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.type_4Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_4\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.type_4Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type_5 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.type_5Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_5\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.type_5Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type_6 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.type_6Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_6\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.type_6Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type_7 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.type_7Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_7\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.type_7Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type_8 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.type_8Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_8\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.type_8Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal weight {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weightColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.weightColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal weight_2 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_2\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal weight_3 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_3Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_3\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_3Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal weight_4 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_4Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_4\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_4Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal weight_5 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_5Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_5\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_5Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal weight_6 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_6Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_6\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_6Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal weight_7 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_7Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_7\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_7Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal weight_8 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_8Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_8\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_8Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string weight_unit {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_unitColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_unit\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_unitColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isexercise_sequence_noNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.exercise_sequence_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setexercise_sequence_noNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.exercise_sequence_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismemberscheme_idNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.memberscheme_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmemberscheme_idNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.memberscheme_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isprogram_sequence_noNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.program_sequence_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setprogram_sequence_noNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.program_sequence_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscardio_zoneNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.cardio_zoneColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcardio_zoneNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.cardio_zoneColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdurationNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.durationColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdurationNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.durationColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isexercise_idNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.exercise_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setexercise_idNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.exercise_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IslevelNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.levelColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetlevelNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.levelColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsnoteNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.noteColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetnoteNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.noteColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsnumberNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.numberColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetnumberNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.numberColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnumber_2Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.number_2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnumber_2Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.number_2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnumber_3Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.number_3Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnumber_3Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.number_3Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnumber_4Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.number_4Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnumber_4Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.number_4Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnumber_5Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.number_5Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnumber_5Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.number_5Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnumber_6Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.number_6Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnumber_6Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.number_6Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnumber_7Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.number_7Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnumber_7Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.number_7Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnumber_8Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.number_8Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnumber_8Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.number_8Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isrep_unitNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.rep_unitColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setrep_unitNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.rep_unitColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IssetsNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.setsColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetsetsNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.setsColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issets_2Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.sets_2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsets_2Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.sets_2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issets_3Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.sets_3Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsets_3Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.sets_3Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issets_4Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.sets_4Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsets_4Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.sets_4Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issets_5Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.sets_5Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsets_5Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.sets_5Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issets_6Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.sets_6Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsets_6Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.sets_6Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issets_7Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.sets_7Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsets_7Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.sets_7Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issets_8Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.sets_8Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsets_8Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.sets_8Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IssupersetNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.supersetColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetsupersetNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.supersetColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issuperset_restNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.superset_restColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsuperset_restNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.superset_restColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issuperset_roundsNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.superset_roundsColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsuperset_roundsNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.superset_roundsColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_restNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_restColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_restNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.time_restColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_rest_2Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_rest_2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_rest_2Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_rest_3Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_rest_3Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_rest_3Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_3Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_rest_4Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_rest_4Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_rest_4Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_4Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_rest_5Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_rest_5Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_rest_5Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_5Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_rest_6Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_rest_6Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_rest_6Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_6Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_rest_7Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_rest_7Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_rest_7Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_7Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_rest_8Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_rest_8Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_rest_8Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_8Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstypeNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettypeNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istype_2Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.type_2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settype_2Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.type_2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istype_3Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.type_3Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settype_3Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.type_3Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istype_4Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.type_4Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settype_4Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.type_4Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istype_5Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.type_5Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settype_5Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.type_5Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istype_6Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.type_6Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settype_6Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.type_6Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istype_7Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.type_7Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settype_7Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.type_7Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istype_8Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.type_8Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settype_8Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.type_8Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsweightNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weightColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetweightNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.weightColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_2Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_2Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_3Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_3Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_3Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_3Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_4Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_4Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_4Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_4Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_5Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_5Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_5Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_5Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_6Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_6Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_6Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_6Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_7Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_7Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_7Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_7Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_8Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_8Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_8Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_8Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_unitNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_unitColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_unitNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_unitColumn] = global::System.Convert.DBNull;
-            }
-
-        }
-
-        /// <summary>
-        ///Row event argument class
-        ///</summary>
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public class STMEMBERSCHEMEEXERCISERowChangeEvent : global::System.EventArgs {
-
-            private STMEMBERSCHEMEEXERCISERow eventRow;
-
-            private global::System.Data.DataRowAction eventAction;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STMEMBERSCHEMEEXERCISERowChangeEvent(STMEMBERSCHEMEEXERCISERow row, global::System.Data.DataRowAction action) {
-                this.eventRow = row;
-                this.eventAction = action;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STMEMBERSCHEMEEXERCISERow Row {
-                get {
-                    return this.eventRow;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataRowAction Action {
-                get {
-                    return this.eventAction;
-                }
-            }
-        }
-
-        /// <summary>
-        ///Represents the strongly named DataTable class.
-        ///</summary>
-        [global::System.Serializable()]
         public partial class STMUSCLEDataTable : global::System.Data.TypedTableBase<STMUSCLERow> {
 
             private global::System.Data.DataColumn columndescription;
@@ -9419,2400 +11813,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STSCHEMERow Row {
-                get {
-                    return this.eventRow;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataRowAction Action {
-                get {
-                    return this.eventAction;
-                }
-            }
-        }
-
-        /// <summary>
-        ///Represents the strongly named DataTable class.
-        ///</summary>
-        [global::System.Serializable()]
-        public partial class STSCHEMEEXERCISEDataTable : global::System.Data.TypedTableBase<STSCHEMEEXERCISERow> {
-
-            private global::System.Data.DataColumn columncardio_zone;
-
-            private global::System.Data.DataColumn columnduration;
-
-            private global::System.Data.DataColumn columnexercise_id;
-
-            private global::System.Data.DataColumn columnlevel;
-
-            private global::System.Data.DataColumn columnnote;
-
-            private global::System.Data.DataColumn columnnumber;
-
-            private global::System.Data.DataColumn columnnumber_2;
-
-            private global::System.Data.DataColumn columnnumber_3;
-
-            private global::System.Data.DataColumn columnnumber_4;
-
-            private global::System.Data.DataColumn columnnumber_5;
-
-            private global::System.Data.DataColumn columnnumber_6;
-
-            private global::System.Data.DataColumn columnnumber_7;
-
-            private global::System.Data.DataColumn columnnumber_8;
-
-            private global::System.Data.DataColumn columnprogram_sequence_no;
-
-            private global::System.Data.DataColumn columnrep_unit;
-
-            private global::System.Data.DataColumn columnscheme_id;
-
-            private global::System.Data.DataColumn columnsequence_no;
-
-            private global::System.Data.DataColumn columnsets;
-
-            private global::System.Data.DataColumn columnsets_2;
-
-            private global::System.Data.DataColumn columnsets_3;
-
-            private global::System.Data.DataColumn columnsets_4;
-
-            private global::System.Data.DataColumn columnsets_5;
-
-            private global::System.Data.DataColumn columnsets_6;
-
-            private global::System.Data.DataColumn columnsets_7;
-
-            private global::System.Data.DataColumn columnsets_8;
-
-            private global::System.Data.DataColumn columnsuperset;
-
-            private global::System.Data.DataColumn columnsuperset_rest;
-
-            private global::System.Data.DataColumn columnsuperset_rounds;
-
-            private global::System.Data.DataColumn columntime_rest;
-
-            private global::System.Data.DataColumn columntime_rest_2;
-
-            private global::System.Data.DataColumn columntime_rest_3;
-
-            private global::System.Data.DataColumn columntime_rest_4;
-
-            private global::System.Data.DataColumn columntime_rest_5;
-
-            private global::System.Data.DataColumn columntime_rest_6;
-
-            private global::System.Data.DataColumn columntime_rest_7;
-
-            private global::System.Data.DataColumn columntime_rest_8;
-
-            private global::System.Data.DataColumn columntype;
-
-            private global::System.Data.DataColumn columntype_2;
-
-            private global::System.Data.DataColumn columntype_3;
-
-            private global::System.Data.DataColumn columntype_4;
-
-            private global::System.Data.DataColumn columntype_5;
-
-            private global::System.Data.DataColumn columntype_6;
-
-            private global::System.Data.DataColumn columntype_7;
-
-            private global::System.Data.DataColumn columntype_8;
-
-            private global::System.Data.DataColumn columnweight;
-
-            private global::System.Data.DataColumn columnweight_2;
-
-            private global::System.Data.DataColumn columnweight_3;
-
-            private global::System.Data.DataColumn columnweight_4;
-
-            private global::System.Data.DataColumn columnweight_5;
-
-            private global::System.Data.DataColumn columnweight_6;
-
-            private global::System.Data.DataColumn columnweight_7;
-
-            private global::System.Data.DataColumn columnweight_8;
-
-            private global::System.Data.DataColumn columnweight_unit;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STSCHEMEEXERCISERowChangeEventHandler STSCHEMEEXERCISERowChanging;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STSCHEMEEXERCISERowChangeEventHandler STSCHEMEEXERCISERowChanged;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STSCHEMEEXERCISERowChangeEventHandler STSCHEMEEXERCISERowDeleting;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STSCHEMEEXERCISERowChangeEventHandler STSCHEMEEXERCISERowDeleted;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSCHEMEEXERCISEDataTable() {
-                this.TableName = "STSCHEMEEXERCISE";
-                this.BeginInit();
-                this.InitClass();
-                this.EndInit();
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal STSCHEMEEXERCISEDataTable(global::System.Data.DataTable table) {
-                this.TableName = table.TableName;
-                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
-                    this.CaseSensitive = table.CaseSensitive;
-                }
-                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
-                    this.Locale = table.Locale;
-                }
-                if ((table.Namespace != table.DataSet.Namespace)) {
-                    this.Namespace = table.Namespace;
-                }
-                this.Prefix = table.Prefix;
-                this.MinimumCapacity = table.MinimumCapacity;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn cardio_zoneColumn {
-                get {
-                    return this.columncardio_zone;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn durationColumn {
-                get {
-                    return this.columnduration;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn exercise_idColumn {
-                get {
-                    return this.columnexercise_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn levelColumn {
-                get {
-                    return this.columnlevel;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn noteColumn {
-                get {
-                    return this.columnnote;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn numberColumn {
-                get {
-                    return this.columnnumber;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn number_2Column {
-                get {
-                    return this.columnnumber_2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn number_3Column {
-                get {
-                    return this.columnnumber_3;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn number_4Column {
-                get {
-                    return this.columnnumber_4;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn number_5Column {
-                get {
-                    return this.columnnumber_5;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn number_6Column {
-                get {
-                    return this.columnnumber_6;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn number_7Column {
-                get {
-                    return this.columnnumber_7;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn number_8Column {
-                get {
-                    return this.columnnumber_8;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn program_sequence_noColumn {
-                get {
-                    return this.columnprogram_sequence_no;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn rep_unitColumn {
-                get {
-                    return this.columnrep_unit;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn scheme_idColumn {
-                get {
-                    return this.columnscheme_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sequence_noColumn {
-                get {
-                    return this.columnsequence_no;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn setsColumn {
-                get {
-                    return this.columnsets;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sets_2Column {
-                get {
-                    return this.columnsets_2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sets_3Column {
-                get {
-                    return this.columnsets_3;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sets_4Column {
-                get {
-                    return this.columnsets_4;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sets_5Column {
-                get {
-                    return this.columnsets_5;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sets_6Column {
-                get {
-                    return this.columnsets_6;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sets_7Column {
-                get {
-                    return this.columnsets_7;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sets_8Column {
-                get {
-                    return this.columnsets_8;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn supersetColumn {
-                get {
-                    return this.columnsuperset;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn superset_restColumn {
-                get {
-                    return this.columnsuperset_rest;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn superset_roundsColumn {
-                get {
-                    return this.columnsuperset_rounds;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_restColumn {
-                get {
-                    return this.columntime_rest;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_rest_2Column {
-                get {
-                    return this.columntime_rest_2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_rest_3Column {
-                get {
-                    return this.columntime_rest_3;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_rest_4Column {
-                get {
-                    return this.columntime_rest_4;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_rest_5Column {
-                get {
-                    return this.columntime_rest_5;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_rest_6Column {
-                get {
-                    return this.columntime_rest_6;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_rest_7Column {
-                get {
-                    return this.columntime_rest_7;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_rest_8Column {
-                get {
-                    return this.columntime_rest_8;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn typeColumn {
-                get {
-                    return this.columntype;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_2Column {
-                get {
-                    return this.columntype_2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_3Column {
-                get {
-                    return this.columntype_3;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_4Column {
-                get {
-                    return this.columntype_4;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_5Column {
-                get {
-                    return this.columntype_5;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_6Column {
-                get {
-                    return this.columntype_6;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_7Column {
-                get {
-                    return this.columntype_7;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_8Column {
-                get {
-                    return this.columntype_8;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weightColumn {
-                get {
-                    return this.columnweight;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_2Column {
-                get {
-                    return this.columnweight_2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_3Column {
-                get {
-                    return this.columnweight_3;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_4Column {
-                get {
-                    return this.columnweight_4;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_5Column {
-                get {
-                    return this.columnweight_5;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_6Column {
-                get {
-                    return this.columnweight_6;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_7Column {
-                get {
-                    return this.columnweight_7;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_8Column {
-                get {
-                    return this.columnweight_8;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_unitColumn {
-                get {
-                    return this.columnweight_unit;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            [global::System.ComponentModel.Browsable(false)]
-            public int Count {
-                get {
-                    return this.Rows.Count;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSCHEMEEXERCISERow this[int index] {
-                get {
-                    return ((STSCHEMEEXERCISERow)(this.Rows[index]));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void AddSTSCHEMEEXERCISERow(STSCHEMEEXERCISERow row) {
-                this.Rows.Add(row);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSCHEMEEXERCISERow FindByscheme_idsequence_noprogram_sequence_no(int scheme_id, int sequence_no, int program_sequence_no) {
-                return ((STSCHEMEEXERCISERow)(this.Rows.Find(new object[] {
-                            scheme_id, sequence_no, program_sequence_no})));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSCHEMEEXERCISERow FindBysequence_no(int sequence_no) {
-                return ((STSCHEMEEXERCISERow)(this.Rows.Find(new object[] {
-                            sequence_no})));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public override global::System.Data.DataTable Clone() {
-                STSCHEMEEXERCISEDataTable cln = ((STSCHEMEEXERCISEDataTable)(base.Clone()));
-                cln.InitVars();
-                return cln;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Data.DataTable CreateInstance() {
-                return new STSCHEMEEXERCISEDataTable();
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal void InitVars() {
-                this.columncardio_zone = base.Columns["cardio_zone"];
-                this.columnduration = base.Columns["duration"];
-                this.columnexercise_id = base.Columns["exercise_id"];
-                this.columnlevel = base.Columns["level"];
-                this.columnnote = base.Columns["note"];
-                this.columnnumber = base.Columns["number"];
-                this.columnnumber_2 = base.Columns["number_2"];
-                this.columnnumber_3 = base.Columns["number_3"];
-                this.columnnumber_4 = base.Columns["number_4"];
-                this.columnnumber_5 = base.Columns["number_5"];
-                this.columnnumber_6 = base.Columns["number_6"];
-                this.columnnumber_7 = base.Columns["number_7"];
-                this.columnnumber_8 = base.Columns["number_8"];
-                this.columnprogram_sequence_no = base.Columns["program_sequence_no"];
-                this.columnrep_unit = base.Columns["rep_unit"];
-                this.columnscheme_id = base.Columns["scheme_id"];
-                this.columnsequence_no = base.Columns["sequence_no"];
-                this.columnsets = base.Columns["sets"];
-                this.columnsets_2 = base.Columns["sets_2"];
-                this.columnsets_3 = base.Columns["sets_3"];
-                this.columnsets_4 = base.Columns["sets_4"];
-                this.columnsets_5 = base.Columns["sets_5"];
-                this.columnsets_6 = base.Columns["sets_6"];
-                this.columnsets_7 = base.Columns["sets_7"];
-                this.columnsets_8 = base.Columns["sets_8"];
-                this.columnsuperset = base.Columns["superset"];
-                this.columnsuperset_rest = base.Columns["superset_rest"];
-                this.columnsuperset_rounds = base.Columns["superset_rounds"];
-                this.columntime_rest = base.Columns["time_rest"];
-                this.columntime_rest_2 = base.Columns["time_rest_2"];
-                this.columntime_rest_3 = base.Columns["time_rest_3"];
-                this.columntime_rest_4 = base.Columns["time_rest_4"];
-                this.columntime_rest_5 = base.Columns["time_rest_5"];
-                this.columntime_rest_6 = base.Columns["time_rest_6"];
-                this.columntime_rest_7 = base.Columns["time_rest_7"];
-                this.columntime_rest_8 = base.Columns["time_rest_8"];
-                this.columntype = base.Columns["type"];
-                this.columntype_2 = base.Columns["type_2"];
-                this.columntype_3 = base.Columns["type_3"];
-                this.columntype_4 = base.Columns["type_4"];
-                this.columntype_5 = base.Columns["type_5"];
-                this.columntype_6 = base.Columns["type_6"];
-                this.columntype_7 = base.Columns["type_7"];
-                this.columntype_8 = base.Columns["type_8"];
-                this.columnweight = base.Columns["weight"];
-                this.columnweight_2 = base.Columns["weight_2"];
-                this.columnweight_3 = base.Columns["weight_3"];
-                this.columnweight_4 = base.Columns["weight_4"];
-                this.columnweight_5 = base.Columns["weight_5"];
-                this.columnweight_6 = base.Columns["weight_6"];
-                this.columnweight_7 = base.Columns["weight_7"];
-                this.columnweight_8 = base.Columns["weight_8"];
-                this.columnweight_unit = base.Columns["weight_unit"];
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            private void InitClass() {
-                this.columncardio_zone = new global::System.Data.DataColumn("cardio_zone", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncardio_zone);
-                this.columnduration = new global::System.Data.DataColumn("duration", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnduration);
-                this.columnexercise_id = new global::System.Data.DataColumn("exercise_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnexercise_id);
-                this.columnlevel = new global::System.Data.DataColumn("level", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnlevel);
-                this.columnnote = new global::System.Data.DataColumn("note", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnote);
-                this.columnnumber = new global::System.Data.DataColumn("number", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber);
-                this.columnnumber_2 = new global::System.Data.DataColumn("number_2", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber_2);
-                this.columnnumber_3 = new global::System.Data.DataColumn("number_3", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber_3);
-                this.columnnumber_4 = new global::System.Data.DataColumn("number_4", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber_4);
-                this.columnnumber_5 = new global::System.Data.DataColumn("number_5", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber_5);
-                this.columnnumber_6 = new global::System.Data.DataColumn("number_6", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber_6);
-                this.columnnumber_7 = new global::System.Data.DataColumn("number_7", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber_7);
-                this.columnnumber_8 = new global::System.Data.DataColumn("number_8", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber_8);
-                this.columnprogram_sequence_no = new global::System.Data.DataColumn("program_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnprogram_sequence_no);
-                this.columnrep_unit = new global::System.Data.DataColumn("rep_unit", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnrep_unit);
-                this.columnscheme_id = new global::System.Data.DataColumn("scheme_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnscheme_id);
-                this.columnsequence_no = new global::System.Data.DataColumn("sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsequence_no);
-                this.columnsets = new global::System.Data.DataColumn("sets", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets);
-                this.columnsets_2 = new global::System.Data.DataColumn("sets_2", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets_2);
-                this.columnsets_3 = new global::System.Data.DataColumn("sets_3", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets_3);
-                this.columnsets_4 = new global::System.Data.DataColumn("sets_4", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets_4);
-                this.columnsets_5 = new global::System.Data.DataColumn("sets_5", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets_5);
-                this.columnsets_6 = new global::System.Data.DataColumn("sets_6", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets_6);
-                this.columnsets_7 = new global::System.Data.DataColumn("sets_7", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets_7);
-                this.columnsets_8 = new global::System.Data.DataColumn("sets_8", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets_8);
-                this.columnsuperset = new global::System.Data.DataColumn("superset", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsuperset);
-                this.columnsuperset_rest = new global::System.Data.DataColumn("superset_rest", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsuperset_rest);
-                this.columnsuperset_rounds = new global::System.Data.DataColumn("superset_rounds", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsuperset_rounds);
-                this.columntime_rest = new global::System.Data.DataColumn("time_rest", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest);
-                this.columntime_rest_2 = new global::System.Data.DataColumn("time_rest_2", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest_2);
-                this.columntime_rest_3 = new global::System.Data.DataColumn("time_rest_3", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest_3);
-                this.columntime_rest_4 = new global::System.Data.DataColumn("time_rest_4", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest_4);
-                this.columntime_rest_5 = new global::System.Data.DataColumn("time_rest_5", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest_5);
-                this.columntime_rest_6 = new global::System.Data.DataColumn("time_rest_6", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest_6);
-                this.columntime_rest_7 = new global::System.Data.DataColumn("time_rest_7", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest_7);
-                this.columntime_rest_8 = new global::System.Data.DataColumn("time_rest_8", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest_8);
-                this.columntype = new global::System.Data.DataColumn("type", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype);
-                this.columntype_2 = new global::System.Data.DataColumn("type_2", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_2);
-                this.columntype_3 = new global::System.Data.DataColumn("type_3", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_3);
-                this.columntype_4 = new global::System.Data.DataColumn("type_4", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_4);
-                this.columntype_5 = new global::System.Data.DataColumn("type_5", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_5);
-                this.columntype_6 = new global::System.Data.DataColumn("type_6", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_6);
-                this.columntype_7 = new global::System.Data.DataColumn("type_7", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_7);
-                this.columntype_8 = new global::System.Data.DataColumn("type_8", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_8);
-                this.columnweight = new global::System.Data.DataColumn("weight", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight);
-                this.columnweight_2 = new global::System.Data.DataColumn("weight_2", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_2);
-                this.columnweight_3 = new global::System.Data.DataColumn("weight_3", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_3);
-                this.columnweight_4 = new global::System.Data.DataColumn("weight_4", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_4);
-                this.columnweight_5 = new global::System.Data.DataColumn("weight_5", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_5);
-                this.columnweight_6 = new global::System.Data.DataColumn("weight_6", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_6);
-                this.columnweight_7 = new global::System.Data.DataColumn("weight_7", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_7);
-                this.columnweight_8 = new global::System.Data.DataColumn("weight_8", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_8);
-                this.columnweight_unit = new global::System.Data.DataColumn("weight_unit", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_unit);
-                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnscheme_id,
-                            this.columnsequence_no,
-                            this.columnprogram_sequence_no}, true));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSCHEMEEXERCISERow NewSTSCHEMEEXERCISERow() {
-                return ((STSCHEMEEXERCISERow)(this.NewRow()));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Data.DataRow NewRowFromBuilder(global::System.Data.DataRowBuilder builder) {
-                return new STSCHEMEEXERCISERow(builder);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Type GetRowType() {
-                return typeof(STSCHEMEEXERCISERow);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowChanged(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanged(e);
-                if ((this.STSCHEMEEXERCISERowChanged != null)) {
-                    this.STSCHEMEEXERCISERowChanged(this, new STSCHEMEEXERCISERowChangeEvent(((STSCHEMEEXERCISERow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowChanging(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanging(e);
-                if ((this.STSCHEMEEXERCISERowChanging != null)) {
-                    this.STSCHEMEEXERCISERowChanging(this, new STSCHEMEEXERCISERowChangeEvent(((STSCHEMEEXERCISERow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowDeleted(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleted(e);
-                if ((this.STSCHEMEEXERCISERowDeleted != null)) {
-                    this.STSCHEMEEXERCISERowDeleted(this, new STSCHEMEEXERCISERowChangeEvent(((STSCHEMEEXERCISERow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowDeleting(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleting(e);
-                if ((this.STSCHEMEEXERCISERowDeleting != null)) {
-                    this.STSCHEMEEXERCISERowDeleting(this, new STSCHEMEEXERCISERowChangeEvent(((STSCHEMEEXERCISERow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void RemoveSTSCHEMEEXERCISERow(STSCHEMEEXERCISERow row) {
-                this.Rows.Remove(row);
-            }
-
-        }
-
-        /// <summary>
-        ///Represents strongly named DataRow class.
-        ///</summary>
-        public partial class STSCHEMEEXERCISERow : global::System.Data.DataRow {
-
-            private STSCHEMEEXERCISEDataTable tableSTSCHEMEEXERCISE;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal STSCHEMEEXERCISERow(global::System.Data.DataRowBuilder rb) : 
-                    base(rb) {
-                this.tableSTSCHEMEEXERCISE = ((STSCHEMEEXERCISEDataTable)(this.Table));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string cardio_zone {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.cardio_zoneColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'cardio_zone\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.cardio_zoneColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan duration {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.durationColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'duration\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.durationColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int exercise_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.exercise_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'exercise_id\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.exercise_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int level {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.levelColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'level\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.levelColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string note {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.noteColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'note\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.noteColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.numberColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.numberColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number_2 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.number_2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number_2\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.number_2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number_3 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.number_3Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number_3\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.number_3Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number_4 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.number_4Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number_4\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.number_4Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number_5 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.number_5Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number_5\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.number_5Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number_6 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.number_6Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number_6\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.number_6Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number_7 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.number_7Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number_7\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.number_7Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number_8 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.number_8Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number_8\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.number_8Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int program_sequence_no {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.program_sequence_noColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'program_sequence_no\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.program_sequence_noColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string rep_unit {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.rep_unitColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'rep_unit\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.rep_unitColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int scheme_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.scheme_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'scheme_id\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.scheme_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sequence_no {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sequence_noColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sequence_no\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.sequence_noColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.setsColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.setsColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets_2 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sets_2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets_2\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.sets_2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets_3 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sets_3Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets_3\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.sets_3Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets_4 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sets_4Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets_4\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.sets_4Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets_5 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sets_5Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets_5\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.sets_5Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets_6 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sets_6Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets_6\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.sets_6Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets_7 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sets_7Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets_7\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.sets_7Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets_8 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sets_8Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets_8\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.sets_8Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int superset {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.supersetColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'superset\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.supersetColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan superset_rest {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.superset_restColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'superset_rest\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.superset_restColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int superset_rounds {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.superset_roundsColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'superset_rounds\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.superset_roundsColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_restColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.time_restColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest_2 {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_rest_2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_2\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.time_rest_2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest_3 {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_rest_3Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_3\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.time_rest_3Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest_4 {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_rest_4Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_4\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.time_rest_4Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest_5 {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_rest_5Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_5\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.time_rest_5Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest_6 {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_rest_6Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_6\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.time_rest_6Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest_7 {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_rest_7Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_7\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.time_rest_7Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest_8 {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_rest_8Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_8\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.time_rest_8Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type_2 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.type_2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_2\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.type_2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type_3 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.type_3Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_3\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.type_3Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type_4 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.type_4Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_4\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.type_4Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type_5 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.type_5Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_5\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.type_5Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type_6 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.type_6Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_6\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.type_6Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type_7 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.type_7Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_7\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.type_7Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type_8 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.type_8Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_8\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.type_8Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int weight {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.weightColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.weightColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int weight_2 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.weight_2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_2\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.weight_2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int weight_3 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.weight_3Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_3\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.weight_3Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int weight_4 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.weight_4Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_4\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.weight_4Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int weight_5 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.weight_5Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_5\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.weight_5Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int weight_6 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.weight_6Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_6\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.weight_6Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int weight_7 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.weight_7Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_7\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.weight_7Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int weight_8 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.weight_8Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_8\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.weight_8Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string weight_unit {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.weight_unitColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_unit\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.weight_unitColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscardio_zoneNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.cardio_zoneColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcardio_zoneNull() {
-                this[this.tableSTSCHEMEEXERCISE.cardio_zoneColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdurationNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.durationColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdurationNull() {
-                this[this.tableSTSCHEMEEXERCISE.durationColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isexercise_idNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.exercise_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setexercise_idNull() {
-                this[this.tableSTSCHEMEEXERCISE.exercise_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IslevelNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.levelColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetlevelNull() {
-                this[this.tableSTSCHEMEEXERCISE.levelColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsnoteNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.noteColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetnoteNull() {
-                this[this.tableSTSCHEMEEXERCISE.noteColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsnumberNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.numberColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetnumberNull() {
-                this[this.tableSTSCHEMEEXERCISE.numberColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnumber_2Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.number_2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnumber_2Null() {
-                this[this.tableSTSCHEMEEXERCISE.number_2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnumber_3Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.number_3Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnumber_3Null() {
-                this[this.tableSTSCHEMEEXERCISE.number_3Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnumber_4Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.number_4Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnumber_4Null() {
-                this[this.tableSTSCHEMEEXERCISE.number_4Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnumber_5Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.number_5Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnumber_5Null() {
-                this[this.tableSTSCHEMEEXERCISE.number_5Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnumber_6Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.number_6Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnumber_6Null() {
-                this[this.tableSTSCHEMEEXERCISE.number_6Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnumber_7Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.number_7Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnumber_7Null() {
-                this[this.tableSTSCHEMEEXERCISE.number_7Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnumber_8Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.number_8Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnumber_8Null() {
-                this[this.tableSTSCHEMEEXERCISE.number_8Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isprogram_sequence_noNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.program_sequence_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setprogram_sequence_noNull() {
-                this[this.tableSTSCHEMEEXERCISE.program_sequence_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isrep_unitNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.rep_unitColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setrep_unitNull() {
-                this[this.tableSTSCHEMEEXERCISE.rep_unitColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isscheme_idNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.scheme_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setscheme_idNull() {
-                this[this.tableSTSCHEMEEXERCISE.scheme_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issequence_noNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.sequence_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsequence_noNull() {
-                this[this.tableSTSCHEMEEXERCISE.sequence_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IssetsNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.setsColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetsetsNull() {
-                this[this.tableSTSCHEMEEXERCISE.setsColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issets_2Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.sets_2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsets_2Null() {
-                this[this.tableSTSCHEMEEXERCISE.sets_2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issets_3Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.sets_3Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsets_3Null() {
-                this[this.tableSTSCHEMEEXERCISE.sets_3Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issets_4Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.sets_4Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsets_4Null() {
-                this[this.tableSTSCHEMEEXERCISE.sets_4Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issets_5Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.sets_5Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsets_5Null() {
-                this[this.tableSTSCHEMEEXERCISE.sets_5Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issets_6Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.sets_6Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsets_6Null() {
-                this[this.tableSTSCHEMEEXERCISE.sets_6Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issets_7Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.sets_7Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsets_7Null() {
-                this[this.tableSTSCHEMEEXERCISE.sets_7Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issets_8Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.sets_8Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsets_8Null() {
-                this[this.tableSTSCHEMEEXERCISE.sets_8Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IssupersetNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.supersetColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetsupersetNull() {
-                this[this.tableSTSCHEMEEXERCISE.supersetColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issuperset_restNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.superset_restColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsuperset_restNull() {
-                this[this.tableSTSCHEMEEXERCISE.superset_restColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issuperset_roundsNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.superset_roundsColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsuperset_roundsNull() {
-                this[this.tableSTSCHEMEEXERCISE.superset_roundsColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_restNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_restColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_restNull() {
-                this[this.tableSTSCHEMEEXERCISE.time_restColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_rest_2Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_rest_2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_rest_2Null() {
-                this[this.tableSTSCHEMEEXERCISE.time_rest_2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_rest_3Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_rest_3Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_rest_3Null() {
-                this[this.tableSTSCHEMEEXERCISE.time_rest_3Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_rest_4Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_rest_4Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_rest_4Null() {
-                this[this.tableSTSCHEMEEXERCISE.time_rest_4Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_rest_5Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_rest_5Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_rest_5Null() {
-                this[this.tableSTSCHEMEEXERCISE.time_rest_5Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_rest_6Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_rest_6Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_rest_6Null() {
-                this[this.tableSTSCHEMEEXERCISE.time_rest_6Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_rest_7Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_rest_7Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_rest_7Null() {
-                this[this.tableSTSCHEMEEXERCISE.time_rest_7Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_rest_8Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_rest_8Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_rest_8Null() {
-                this[this.tableSTSCHEMEEXERCISE.time_rest_8Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstypeNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettypeNull() {
-                this[this.tableSTSCHEMEEXERCISE.typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istype_2Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.type_2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settype_2Null() {
-                this[this.tableSTSCHEMEEXERCISE.type_2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istype_3Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.type_3Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settype_3Null() {
-                this[this.tableSTSCHEMEEXERCISE.type_3Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istype_4Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.type_4Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settype_4Null() {
-                this[this.tableSTSCHEMEEXERCISE.type_4Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istype_5Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.type_5Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settype_5Null() {
-                this[this.tableSTSCHEMEEXERCISE.type_5Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istype_6Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.type_6Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settype_6Null() {
-                this[this.tableSTSCHEMEEXERCISE.type_6Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istype_7Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.type_7Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settype_7Null() {
-                this[this.tableSTSCHEMEEXERCISE.type_7Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istype_8Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.type_8Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settype_8Null() {
-                this[this.tableSTSCHEMEEXERCISE.type_8Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsweightNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.weightColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetweightNull() {
-                this[this.tableSTSCHEMEEXERCISE.weightColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_2Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_2Null() {
-                this[this.tableSTSCHEMEEXERCISE.weight_2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_3Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_3Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_3Null() {
-                this[this.tableSTSCHEMEEXERCISE.weight_3Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_4Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_4Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_4Null() {
-                this[this.tableSTSCHEMEEXERCISE.weight_4Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_5Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_5Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_5Null() {
-                this[this.tableSTSCHEMEEXERCISE.weight_5Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_6Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_6Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_6Null() {
-                this[this.tableSTSCHEMEEXERCISE.weight_6Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_7Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_7Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_7Null() {
-                this[this.tableSTSCHEMEEXERCISE.weight_7Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_8Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_8Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_8Null() {
-                this[this.tableSTSCHEMEEXERCISE.weight_8Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_unitNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_unitColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_unitNull() {
-                this[this.tableSTSCHEMEEXERCISE.weight_unitColumn] = global::System.Convert.DBNull;
-            }
-
-        }
-
-        /// <summary>
-        ///Row event argument class
-        ///</summary>
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public class STSCHEMEEXERCISERowChangeEvent : global::System.EventArgs {
-
-            private STSCHEMEEXERCISERow eventRow;
-
-            private global::System.Data.DataRowAction eventAction;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSCHEMEEXERCISERowChangeEvent(STSCHEMEEXERCISERow row, global::System.Data.DataRowAction action) {
-                this.eventRow = row;
-                this.eventAction = action;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSCHEMEEXERCISERow Row {
                 get {
                     return this.eventRow;
                 }

@@ -8722,6 +8722,8 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columninfo_30;
 
+            private global::System.Data.DataColumn columnpicture;
+
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERRowChangeEventHandler STMEMBERRowChanging;
 
@@ -8740,6 +8742,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.TableName = "STMEMBER";
                 this.BeginInit();
                 this.InitClass();
+                this.InitExtraColumns();
                 this.EndInit();
             }
 
@@ -9578,6 +9581,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn pictureColumn {
+                get {
+                    return this.columnpicture;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -9725,6 +9736,14 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columninfo_28 = base.Columns["info_28"];
                 this.columninfo_29 = base.Columns["info_29"];
                 this.columninfo_30 = base.Columns["info_30"];
+                this.columnpicture = base.Columns["picture"];
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            private void InitExtraColumns() {
+                this.columnpicture = new global::System.Data.DataColumn("picture", typeof(byte[]), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnpicture);
             }
 
         }
@@ -11377,6 +11396,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public byte[] picture {
+                get {
+                    try {
+                        return ((byte[])(this[this.tableSTMEMBER.pictureColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'picture\' in table \'STMEMBER\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBER.pictureColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Ismember_idNull() {
                 return this.IsNull(this.tableSTMEMBER.member_idColumn);
             }
@@ -12597,6 +12632,18 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setinfo_30Null() {
                 this[this.tableSTMEMBER.info_30Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IspictureNull() {
+                return this.IsNull(this.tableSTMEMBER.pictureColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetpictureNull() {
+                this[this.tableSTMEMBER.pictureColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -21289,79 +21336,89 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnmember_id;
 
-            private global::System.Data.DataColumn columnamount;
-
             private global::System.Data.DataColumn columnbill_id;
 
-            private global::System.Data.DataColumn columncreated_by;
+            private global::System.Data.DataColumn columnpos_sequence_id;
+
+            private global::System.Data.DataColumn columncal_id;
 
             private global::System.Data.DataColumn columncreated_on;
 
+            private global::System.Data.DataColumn columnowner_id;
+
+            private global::System.Data.DataColumn columnpos_point_id;
+
+            private global::System.Data.DataColumn columnweb_order_id;
+
+            private global::System.Data.DataColumn columnsub_pay_sequence;
+
+            private global::System.Data.DataColumn columnrevenue;
+
+            private global::System.Data.DataColumn columnamount;
+
             private global::System.Data.DataColumn columncredit_sequence_no;
 
-            private global::System.Data.DataColumn columnextra_info;
-
-            private global::System.Data.DataColumn columnfull_name;
+            private global::System.Data.DataColumn columnpay_id;
 
             private global::System.Data.DataColumn columnitem_id;
 
             private global::System.Data.DataColumn columnitem_name;
 
-            private global::System.Data.DataColumn columnowner_id;
-
-            private global::System.Data.DataColumn columnpay_id;
-
-            private global::System.Data.DataColumn columnpos_point_id;
-
-            private global::System.Data.DataColumn columnpos_sequence_id;
-
             private global::System.Data.DataColumn columnquantity;
 
-            private global::System.Data.DataColumn columnrevenue;
+            private global::System.Data.DataColumn columnnote;
+
+            private global::System.Data.DataColumn columncreated_by;
 
             private global::System.Data.DataColumn columnrevenue_id;
 
-            private global::System.Data.DataColumn columnset_sequence_no;
-
-            private global::System.Data.DataColumn columnsub_pay_sequence;
-
             private global::System.Data.DataColumn columnvat;
 
-            private global::System.Data.DataColumn columnaction_id;
+            private global::System.Data.DataColumn columnextra_info;
 
-            private global::System.Data.DataColumn columnaction_name;
+            private global::System.Data.DataColumn columnbatch_id;
+
+            private global::System.Data.DataColumn columninvoice_id;
+
+            private global::System.Data.DataColumn columnplanned_bank_date;
+
+            private global::System.Data.DataColumn columnbank_date;
 
             private global::System.Data.DataColumn columnamount1;
 
             private global::System.Data.DataColumn columnamount2;
 
-            private global::System.Data.DataColumn columnamount3;
+            private global::System.Data.DataColumn columnvat2;
 
-            private global::System.Data.DataColumn columnbank_date;
-
-            private global::System.Data.DataColumn columnbatch_id;
-
-            private global::System.Data.DataColumn columnbook_date;
+            private global::System.Data.DataColumn columnset_sequence_no;
 
             private global::System.Data.DataColumn columncoupon_id;
 
-            private global::System.Data.DataColumn columngl_account;
+            private global::System.Data.DataColumn columncoupon_buy_id;
 
-            private global::System.Data.DataColumn columninvoice_id;
+            private global::System.Data.DataColumn columnterminal_trans_id;
 
-            private global::System.Data.DataColumn columnnote;
-
-            private global::System.Data.DataColumn columnplanned_bank_date;
-
-            private global::System.Data.DataColumn columnpos_source;
-
-            private global::System.Data.DataColumn columnset_id;
-
-            private global::System.Data.DataColumn columnvat2;
+            private global::System.Data.DataColumn columnamount3;
 
             private global::System.Data.DataColumn columnvat3;
 
-            private global::System.Data.DataColumn columnweb_order_id;
+            private global::System.Data.DataColumn columnpos_source;
+
+            private global::System.Data.DataColumn columnbook_date;
+
+            private global::System.Data.DataColumn columnset_id;
+
+            private global::System.Data.DataColumn columnaction_id;
+
+            private global::System.Data.DataColumn columnaction_name;
+
+            private global::System.Data.DataColumn columngl_account;
+
+            private global::System.Data.DataColumn columnreduction_perc;
+
+            private global::System.Data.DataColumn columntable_id;
+
+            private global::System.Data.DataColumn columnfull_name;
 
             private global::System.Data.DataColumn columnpospointid;
 
@@ -21435,14 +21492,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn amountColumn {
-                get {
-                    return this.columnamount;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn bill_idColumn {
                 get {
                     return this.columnbill_id;
@@ -21451,9 +21500,17 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn created_byColumn {
+            public global::System.Data.DataColumn pos_sequence_idColumn {
                 get {
-                    return this.columncreated_by;
+                    return this.columnpos_sequence_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn cal_idColumn {
+                get {
+                    return this.columncal_id;
                 }
             }
 
@@ -21467,6 +21524,54 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn owner_idColumn {
+                get {
+                    return this.columnowner_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn pos_point_idColumn {
+                get {
+                    return this.columnpos_point_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn web_order_idColumn {
+                get {
+                    return this.columnweb_order_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sub_pay_sequenceColumn {
+                get {
+                    return this.columnsub_pay_sequence;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn revenueColumn {
+                get {
+                    return this.columnrevenue;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn amountColumn {
+                get {
+                    return this.columnamount;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn credit_sequence_noColumn {
                 get {
                     return this.columncredit_sequence_no;
@@ -21475,17 +21580,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn extra_infoColumn {
+            public global::System.Data.DataColumn pay_idColumn {
                 get {
-                    return this.columnextra_info;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn full_nameColumn {
-                get {
-                    return this.columnfull_name;
+                    return this.columnpay_id;
                 }
             }
 
@@ -21507,38 +21604,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn owner_idColumn {
-                get {
-                    return this.columnowner_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn pay_idColumn {
-                get {
-                    return this.columnpay_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn pos_point_idColumn {
-                get {
-                    return this.columnpos_point_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn pos_sequence_idColumn {
-                get {
-                    return this.columnpos_sequence_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn quantityColumn {
                 get {
                     return this.columnquantity;
@@ -21547,9 +21612,17 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn revenueColumn {
+            public global::System.Data.DataColumn noteColumn {
                 get {
-                    return this.columnrevenue;
+                    return this.columnnote;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn created_byColumn {
+                get {
+                    return this.columncreated_by;
                 }
             }
 
@@ -21563,22 +21636,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn set_sequence_noColumn {
-                get {
-                    return this.columnset_sequence_no;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sub_pay_sequenceColumn {
-                get {
-                    return this.columnsub_pay_sequence;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn vatColumn {
                 get {
                     return this.columnvat;
@@ -21587,17 +21644,41 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn action_idColumn {
+            public global::System.Data.DataColumn extra_infoColumn {
                 get {
-                    return this.columnaction_id;
+                    return this.columnextra_info;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn action_nameColumn {
+            public global::System.Data.DataColumn batch_idColumn {
                 get {
-                    return this.columnaction_name;
+                    return this.columnbatch_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn invoice_idColumn {
+                get {
+                    return this.columninvoice_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn planned_bank_dateColumn {
+                get {
+                    return this.columnplanned_bank_date;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn bank_dateColumn {
+                get {
+                    return this.columnbank_date;
                 }
             }
 
@@ -21619,33 +21700,17 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn amount3Column {
+            public global::System.Data.DataColumn vat2Column {
                 get {
-                    return this.columnamount3;
+                    return this.columnvat2;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn bank_dateColumn {
+            public global::System.Data.DataColumn set_sequence_noColumn {
                 get {
-                    return this.columnbank_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn batch_idColumn {
-                get {
-                    return this.columnbatch_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn book_dateColumn {
-                get {
-                    return this.columnbook_date;
+                    return this.columnset_sequence_no;
                 }
             }
 
@@ -21659,57 +21724,25 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn gl_accountColumn {
+            public global::System.Data.DataColumn coupon_buy_idColumn {
                 get {
-                    return this.columngl_account;
+                    return this.columncoupon_buy_id;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn invoice_idColumn {
+            public global::System.Data.DataColumn terminal_trans_idColumn {
                 get {
-                    return this.columninvoice_id;
+                    return this.columnterminal_trans_id;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn noteColumn {
+            public global::System.Data.DataColumn amount3Column {
                 get {
-                    return this.columnnote;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn planned_bank_dateColumn {
-                get {
-                    return this.columnplanned_bank_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn pos_sourceColumn {
-                get {
-                    return this.columnpos_source;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn set_idColumn {
-                get {
-                    return this.columnset_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn vat2Column {
-                get {
-                    return this.columnvat2;
+                    return this.columnamount3;
                 }
             }
 
@@ -21723,9 +21756,73 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn web_order_idColumn {
+            public global::System.Data.DataColumn pos_sourceColumn {
                 get {
-                    return this.columnweb_order_id;
+                    return this.columnpos_source;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn book_dateColumn {
+                get {
+                    return this.columnbook_date;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn set_idColumn {
+                get {
+                    return this.columnset_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn action_idColumn {
+                get {
+                    return this.columnaction_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn action_nameColumn {
+                get {
+                    return this.columnaction_name;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn gl_accountColumn {
+                get {
+                    return this.columngl_account;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn reduction_percColumn {
+                get {
+                    return this.columnreduction_perc;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn table_idColumn {
+                get {
+                    return this.columntable_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn full_nameColumn {
+                get {
+                    return this.columnfull_name;
                 }
             }
 
@@ -21850,9 +21947,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STMEMBERPOSRow FindBycredit_sequence_no(int credit_sequence_no) {
+            public STMEMBERPOSRow FindBypos_sequence_id(int pos_sequence_id) {
                 return ((STMEMBERPOSRow)(this.Rows.Find(new object[] {
-                            credit_sequence_no})));
+                            pos_sequence_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -21873,43 +21970,48 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             internal void InitVars() {
                 this.columnmember_id = base.Columns["member_id"];
-                this.columnamount = base.Columns["amount"];
                 this.columnbill_id = base.Columns["bill_id"];
-                this.columncreated_by = base.Columns["created_by"];
+                this.columnpos_sequence_id = base.Columns["pos_sequence_id"];
+                this.columncal_id = base.Columns["cal_id"];
                 this.columncreated_on = base.Columns["created_on"];
+                this.columnowner_id = base.Columns["owner_id"];
+                this.columnpos_point_id = base.Columns["pos_point_id"];
+                this.columnweb_order_id = base.Columns["web_order_id"];
+                this.columnsub_pay_sequence = base.Columns["sub_pay_sequence"];
+                this.columnrevenue = base.Columns["revenue"];
+                this.columnamount = base.Columns["amount"];
                 this.columncredit_sequence_no = base.Columns["credit_sequence_no"];
-                this.columnextra_info = base.Columns["extra_info"];
-                this.columnfull_name = base.Columns["full_name"];
+                this.columnpay_id = base.Columns["pay_id"];
                 this.columnitem_id = base.Columns["item_id"];
                 this.columnitem_name = base.Columns["item_name"];
-                this.columnowner_id = base.Columns["owner_id"];
-                this.columnpay_id = base.Columns["pay_id"];
-                this.columnpos_point_id = base.Columns["pos_point_id"];
-                this.columnpos_sequence_id = base.Columns["pos_sequence_id"];
                 this.columnquantity = base.Columns["quantity"];
-                this.columnrevenue = base.Columns["revenue"];
+                this.columnnote = base.Columns["note"];
+                this.columncreated_by = base.Columns["created_by"];
                 this.columnrevenue_id = base.Columns["revenue_id"];
-                this.columnset_sequence_no = base.Columns["set_sequence_no"];
-                this.columnsub_pay_sequence = base.Columns["sub_pay_sequence"];
                 this.columnvat = base.Columns["vat"];
-                this.columnaction_id = base.Columns["action_id"];
-                this.columnaction_name = base.Columns["action_name"];
+                this.columnextra_info = base.Columns["extra_info"];
+                this.columnbatch_id = base.Columns["batch_id"];
+                this.columninvoice_id = base.Columns["invoice_id"];
+                this.columnplanned_bank_date = base.Columns["planned_bank_date"];
+                this.columnbank_date = base.Columns["bank_date"];
                 this.columnamount1 = base.Columns["amount1"];
                 this.columnamount2 = base.Columns["amount2"];
-                this.columnamount3 = base.Columns["amount3"];
-                this.columnbank_date = base.Columns["bank_date"];
-                this.columnbatch_id = base.Columns["batch_id"];
-                this.columnbook_date = base.Columns["book_date"];
-                this.columncoupon_id = base.Columns["coupon_id"];
-                this.columngl_account = base.Columns["gl_account"];
-                this.columninvoice_id = base.Columns["invoice_id"];
-                this.columnnote = base.Columns["note"];
-                this.columnplanned_bank_date = base.Columns["planned_bank_date"];
-                this.columnpos_source = base.Columns["pos_source"];
-                this.columnset_id = base.Columns["set_id"];
                 this.columnvat2 = base.Columns["vat2"];
+                this.columnset_sequence_no = base.Columns["set_sequence_no"];
+                this.columncoupon_id = base.Columns["coupon_id"];
+                this.columncoupon_buy_id = base.Columns["coupon_buy_id"];
+                this.columnterminal_trans_id = base.Columns["terminal_trans_id"];
+                this.columnamount3 = base.Columns["amount3"];
                 this.columnvat3 = base.Columns["vat3"];
-                this.columnweb_order_id = base.Columns["web_order_id"];
+                this.columnpos_source = base.Columns["pos_source"];
+                this.columnbook_date = base.Columns["book_date"];
+                this.columnset_id = base.Columns["set_id"];
+                this.columnaction_id = base.Columns["action_id"];
+                this.columnaction_name = base.Columns["action_name"];
+                this.columngl_account = base.Columns["gl_account"];
+                this.columnreduction_perc = base.Columns["reduction_perc"];
+                this.columntable_id = base.Columns["table_id"];
+                this.columnfull_name = base.Columns["full_name"];
                 this.columnpospointid = base.Columns["pospointid"];
                 this.columnclubid = base.Columns["clubid"];
                 this.columncredit_seq_no = base.Columns["credit_seq_no"];
@@ -21929,80 +22031,90 @@ namespace Drabezo.TorveNo.DataLayer {
             private void InitClass() {
                 this.columnmember_id = new global::System.Data.DataColumn("member_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnmember_id);
-                this.columnamount = new global::System.Data.DataColumn("amount", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnamount);
                 this.columnbill_id = new global::System.Data.DataColumn("bill_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnbill_id);
-                this.columncreated_by = new global::System.Data.DataColumn("created_by", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncreated_by);
+                this.columnpos_sequence_id = new global::System.Data.DataColumn("pos_sequence_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnpos_sequence_id);
+                this.columncal_id = new global::System.Data.DataColumn("cal_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncal_id);
                 this.columncreated_on = new global::System.Data.DataColumn("created_on", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncreated_on);
+                this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnowner_id);
+                this.columnpos_point_id = new global::System.Data.DataColumn("pos_point_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnpos_point_id);
+                this.columnweb_order_id = new global::System.Data.DataColumn("web_order_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweb_order_id);
+                this.columnsub_pay_sequence = new global::System.Data.DataColumn("sub_pay_sequence", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsub_pay_sequence);
+                this.columnrevenue = new global::System.Data.DataColumn("revenue", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnrevenue);
+                this.columnamount = new global::System.Data.DataColumn("amount", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnamount);
                 this.columncredit_sequence_no = new global::System.Data.DataColumn("credit_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncredit_sequence_no);
-                this.columnextra_info = new global::System.Data.DataColumn("extra_info", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnextra_info);
-                this.columnfull_name = new global::System.Data.DataColumn("full_name", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfull_name);
+                this.columnpay_id = new global::System.Data.DataColumn("pay_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnpay_id);
                 this.columnitem_id = new global::System.Data.DataColumn("item_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnitem_id);
                 this.columnitem_name = new global::System.Data.DataColumn("item_name", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnitem_name);
-                this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnowner_id);
-                this.columnpay_id = new global::System.Data.DataColumn("pay_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpay_id);
-                this.columnpos_point_id = new global::System.Data.DataColumn("pos_point_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpos_point_id);
-                this.columnpos_sequence_id = new global::System.Data.DataColumn("pos_sequence_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpos_sequence_id);
                 this.columnquantity = new global::System.Data.DataColumn("quantity", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnquantity);
-                this.columnrevenue = new global::System.Data.DataColumn("revenue", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnrevenue);
+                this.columnnote = new global::System.Data.DataColumn("note", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnote);
+                this.columncreated_by = new global::System.Data.DataColumn("created_by", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncreated_by);
                 this.columnrevenue_id = new global::System.Data.DataColumn("revenue_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnrevenue_id);
-                this.columnset_sequence_no = new global::System.Data.DataColumn("set_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnset_sequence_no);
-                this.columnsub_pay_sequence = new global::System.Data.DataColumn("sub_pay_sequence", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsub_pay_sequence);
                 this.columnvat = new global::System.Data.DataColumn("vat", typeof(decimal), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvat);
-                this.columnaction_id = new global::System.Data.DataColumn("action_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnaction_id);
-                this.columnaction_name = new global::System.Data.DataColumn("action_name", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnaction_name);
+                this.columnextra_info = new global::System.Data.DataColumn("extra_info", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnextra_info);
+                this.columnbatch_id = new global::System.Data.DataColumn("batch_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnbatch_id);
+                this.columninvoice_id = new global::System.Data.DataColumn("invoice_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columninvoice_id);
+                this.columnplanned_bank_date = new global::System.Data.DataColumn("planned_bank_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnplanned_bank_date);
+                this.columnbank_date = new global::System.Data.DataColumn("bank_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnbank_date);
                 this.columnamount1 = new global::System.Data.DataColumn("amount1", typeof(decimal), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnamount1);
                 this.columnamount2 = new global::System.Data.DataColumn("amount2", typeof(decimal), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnamount2);
-                this.columnamount3 = new global::System.Data.DataColumn("amount3", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnamount3);
-                this.columnbank_date = new global::System.Data.DataColumn("bank_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnbank_date);
-                this.columnbatch_id = new global::System.Data.DataColumn("batch_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnbatch_id);
-                this.columnbook_date = new global::System.Data.DataColumn("book_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnbook_date);
-                this.columncoupon_id = new global::System.Data.DataColumn("coupon_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncoupon_id);
-                this.columngl_account = new global::System.Data.DataColumn("gl_account", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columngl_account);
-                this.columninvoice_id = new global::System.Data.DataColumn("invoice_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columninvoice_id);
-                this.columnnote = new global::System.Data.DataColumn("note", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnote);
-                this.columnplanned_bank_date = new global::System.Data.DataColumn("planned_bank_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnplanned_bank_date);
-                this.columnpos_source = new global::System.Data.DataColumn("pos_source", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpos_source);
-                this.columnset_id = new global::System.Data.DataColumn("set_id", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnset_id);
                 this.columnvat2 = new global::System.Data.DataColumn("vat2", typeof(decimal), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvat2);
+                this.columnset_sequence_no = new global::System.Data.DataColumn("set_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnset_sequence_no);
+                this.columncoupon_id = new global::System.Data.DataColumn("coupon_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncoupon_id);
+                this.columncoupon_buy_id = new global::System.Data.DataColumn("coupon_buy_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncoupon_buy_id);
+                this.columnterminal_trans_id = new global::System.Data.DataColumn("terminal_trans_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnterminal_trans_id);
+                this.columnamount3 = new global::System.Data.DataColumn("amount3", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnamount3);
                 this.columnvat3 = new global::System.Data.DataColumn("vat3", typeof(decimal), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvat3);
-                this.columnweb_order_id = new global::System.Data.DataColumn("web_order_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweb_order_id);
+                this.columnpos_source = new global::System.Data.DataColumn("pos_source", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnpos_source);
+                this.columnbook_date = new global::System.Data.DataColumn("book_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnbook_date);
+                this.columnset_id = new global::System.Data.DataColumn("set_id", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnset_id);
+                this.columnaction_id = new global::System.Data.DataColumn("action_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnaction_id);
+                this.columnaction_name = new global::System.Data.DataColumn("action_name", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnaction_name);
+                this.columngl_account = new global::System.Data.DataColumn("gl_account", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columngl_account);
+                this.columnreduction_perc = new global::System.Data.DataColumn("reduction_perc", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnreduction_perc);
+                this.columntable_id = new global::System.Data.DataColumn("table_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntable_id);
+                this.columnfull_name = new global::System.Data.DataColumn("full_name", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnfull_name);
                 this.columnpospointid = new global::System.Data.DataColumn("pospointid", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnpospointid);
                 this.columnclubid = new global::System.Data.DataColumn("clubid", typeof(int), null, global::System.Data.MappingType.Element);
@@ -22028,12 +22140,12 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnbill = new global::System.Data.DataColumn("bill", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnbill);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columncredit_sequence_no}, true));
-                this.columncredit_sequence_no.AutoIncrement = true;
-                this.columncredit_sequence_no.AutoIncrementSeed = -1;
-                this.columncredit_sequence_no.AutoIncrementStep = -1;
-                this.columncredit_sequence_no.AllowDBNull = false;
-                this.columncredit_sequence_no.Unique = true;
+                            this.columnpos_sequence_id}, true));
+                this.columnpos_sequence_id.AutoIncrement = true;
+                this.columnpos_sequence_id.AutoIncrementSeed = -1;
+                this.columnpos_sequence_id.AutoIncrementStep = -1;
+                this.columnpos_sequence_id.AllowDBNull = false;
+                this.columnpos_sequence_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -22130,22 +22242,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal amount {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERPOS.amountColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'amount\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.amountColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int bill_id {
                 get {
                     try {
@@ -22162,17 +22258,33 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string created_by {
+            public int pos_sequence_id {
                 get {
                     try {
-                        return ((string)(this[this.tableSTMEMBERPOS.created_byColumn]));
+                        return ((int)(this[this.tableSTMEMBERPOS.pos_sequence_idColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'created_by\' in table \'STMEMBERPOS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'pos_sequence_id\' in table \'STMEMBERPOS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTMEMBERPOS.created_byColumn] = value;
+                    this[this.tableSTMEMBERPOS.pos_sequence_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int cal_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERPOS.cal_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'cal_id\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.cal_idColumn] = value;
                 }
             }
 
@@ -22194,6 +22306,102 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int owner_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERPOS.owner_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'owner_id\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.owner_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int pos_point_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERPOS.pos_point_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'pos_point_id\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.pos_point_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int web_order_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERPOS.web_order_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'web_order_id\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.web_order_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sub_pay_sequence {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERPOS.sub_pay_sequenceColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sub_pay_sequence\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.sub_pay_sequenceColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool revenue {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTMEMBERPOS.revenueColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'revenue\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.revenueColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal amount {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTMEMBERPOS.amountColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'amount\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.amountColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int credit_sequence_no {
                 get {
                     try {
@@ -22210,33 +22418,17 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string extra_info {
+            public int pay_id {
                 get {
                     try {
-                        return ((string)(this[this.tableSTMEMBERPOS.extra_infoColumn]));
+                        return ((int)(this[this.tableSTMEMBERPOS.pay_idColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'extra_info\' in table \'STMEMBERPOS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'pay_id\' in table \'STMEMBERPOS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTMEMBERPOS.extra_infoColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string full_name {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERPOS.full_nameColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'full_name\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.full_nameColumn] = value;
+                    this[this.tableSTMEMBERPOS.pay_idColumn] = value;
                 }
             }
 
@@ -22274,70 +22466,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int owner_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPOS.owner_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'owner_id\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.owner_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int pay_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPOS.pay_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'pay_id\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.pay_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int pos_point_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPOS.pos_point_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'pos_point_id\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.pos_point_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int pos_sequence_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPOS.pos_sequence_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'pos_sequence_id\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.pos_sequence_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int quantity {
                 get {
                     try {
@@ -22354,17 +22482,33 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool revenue {
+            public string note {
                 get {
                     try {
-                        return ((bool)(this[this.tableSTMEMBERPOS.revenueColumn]));
+                        return ((string)(this[this.tableSTMEMBERPOS.noteColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'revenue\' in table \'STMEMBERPOS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'note\' in table \'STMEMBERPOS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTMEMBERPOS.revenueColumn] = value;
+                    this[this.tableSTMEMBERPOS.noteColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string created_by {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERPOS.created_byColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'created_by\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.created_byColumn] = value;
                 }
             }
 
@@ -22386,38 +22530,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int set_sequence_no {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPOS.set_sequence_noColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'set_sequence_no\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.set_sequence_noColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sub_pay_sequence {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPOS.sub_pay_sequenceColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sub_pay_sequence\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.sub_pay_sequenceColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public decimal vat {
                 get {
                     try {
@@ -22434,33 +22546,81 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int action_id {
+            public string extra_info {
                 get {
                     try {
-                        return ((int)(this[this.tableSTMEMBERPOS.action_idColumn]));
+                        return ((string)(this[this.tableSTMEMBERPOS.extra_infoColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'action_id\' in table \'STMEMBERPOS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'extra_info\' in table \'STMEMBERPOS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTMEMBERPOS.action_idColumn] = value;
+                    this[this.tableSTMEMBERPOS.extra_infoColumn] = value;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string action_name {
+            public int batch_id {
                 get {
                     try {
-                        return ((string)(this[this.tableSTMEMBERPOS.action_nameColumn]));
+                        return ((int)(this[this.tableSTMEMBERPOS.batch_idColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'action_name\' in table \'STMEMBERPOS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'batch_id\' in table \'STMEMBERPOS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTMEMBERPOS.action_nameColumn] = value;
+                    this[this.tableSTMEMBERPOS.batch_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int invoice_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERPOS.invoice_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'invoice_id\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.invoice_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.DateTime planned_bank_date {
+                get {
+                    try {
+                        return ((System.DateTime)(this[this.tableSTMEMBERPOS.planned_bank_dateColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'planned_bank_date\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.planned_bank_dateColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.DateTime bank_date {
+                get {
+                    try {
+                        return ((System.DateTime)(this[this.tableSTMEMBERPOS.bank_dateColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'bank_date\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.bank_dateColumn] = value;
                 }
             }
 
@@ -22498,65 +22658,33 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal amount3 {
+            public decimal vat2 {
                 get {
                     try {
-                        return ((decimal)(this[this.tableSTMEMBERPOS.amount3Column]));
+                        return ((decimal)(this[this.tableSTMEMBERPOS.vat2Column]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'amount3\' in table \'STMEMBERPOS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'vat2\' in table \'STMEMBERPOS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTMEMBERPOS.amount3Column] = value;
+                    this[this.tableSTMEMBERPOS.vat2Column] = value;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime bank_date {
+            public int set_sequence_no {
                 get {
                     try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERPOS.bank_dateColumn]));
+                        return ((int)(this[this.tableSTMEMBERPOS.set_sequence_noColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'bank_date\' in table \'STMEMBERPOS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'set_sequence_no\' in table \'STMEMBERPOS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTMEMBERPOS.bank_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int batch_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPOS.batch_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'batch_id\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.batch_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime book_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERPOS.book_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'book_date\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.book_dateColumn] = value;
+                    this[this.tableSTMEMBERPOS.set_sequence_noColumn] = value;
                 }
             }
 
@@ -22578,113 +22706,49 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string gl_account {
+            public int coupon_buy_id {
                 get {
                     try {
-                        return ((string)(this[this.tableSTMEMBERPOS.gl_accountColumn]));
+                        return ((int)(this[this.tableSTMEMBERPOS.coupon_buy_idColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'gl_account\' in table \'STMEMBERPOS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'coupon_buy_id\' in table \'STMEMBERPOS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTMEMBERPOS.gl_accountColumn] = value;
+                    this[this.tableSTMEMBERPOS.coupon_buy_idColumn] = value;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int invoice_id {
+            public int terminal_trans_id {
                 get {
                     try {
-                        return ((int)(this[this.tableSTMEMBERPOS.invoice_idColumn]));
+                        return ((int)(this[this.tableSTMEMBERPOS.terminal_trans_idColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'invoice_id\' in table \'STMEMBERPOS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'terminal_trans_id\' in table \'STMEMBERPOS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTMEMBERPOS.invoice_idColumn] = value;
+                    this[this.tableSTMEMBERPOS.terminal_trans_idColumn] = value;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string note {
+            public decimal amount3 {
                 get {
                     try {
-                        return ((string)(this[this.tableSTMEMBERPOS.noteColumn]));
+                        return ((decimal)(this[this.tableSTMEMBERPOS.amount3Column]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'note\' in table \'STMEMBERPOS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'amount3\' in table \'STMEMBERPOS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTMEMBERPOS.noteColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime planned_bank_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERPOS.planned_bank_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'planned_bank_date\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.planned_bank_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string pos_source {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERPOS.pos_sourceColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'pos_source\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.pos_sourceColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string set_id {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERPOS.set_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'set_id\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.set_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal vat2 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERPOS.vat2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'vat2\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.vat2Column] = value;
+                    this[this.tableSTMEMBERPOS.amount3Column] = value;
                 }
             }
 
@@ -22706,17 +22770,145 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int web_order_id {
+            public string pos_source {
                 get {
                     try {
-                        return ((int)(this[this.tableSTMEMBERPOS.web_order_idColumn]));
+                        return ((string)(this[this.tableSTMEMBERPOS.pos_sourceColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'web_order_id\' in table \'STMEMBERPOS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'pos_source\' in table \'STMEMBERPOS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTMEMBERPOS.web_order_idColumn] = value;
+                    this[this.tableSTMEMBERPOS.pos_sourceColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.DateTime book_date {
+                get {
+                    try {
+                        return ((System.DateTime)(this[this.tableSTMEMBERPOS.book_dateColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'book_date\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.book_dateColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string set_id {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERPOS.set_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'set_id\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.set_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int action_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERPOS.action_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'action_id\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.action_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string action_name {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERPOS.action_nameColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'action_name\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.action_nameColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string gl_account {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERPOS.gl_accountColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'gl_account\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.gl_accountColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal reduction_perc {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTMEMBERPOS.reduction_percColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'reduction_perc\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.reduction_percColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int table_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERPOS.table_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'table_id\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.table_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string full_name {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERPOS.full_nameColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'full_name\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.full_nameColumn] = value;
                 }
             }
 
@@ -22926,18 +23118,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsamountNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.amountColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetamountNull() {
-                this[this.tableSTMEMBERPOS.amountColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isbill_idNull() {
                 return this.IsNull(this.tableSTMEMBERPOS.bill_idColumn);
             }
@@ -22950,14 +23130,26 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_byNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.created_byColumn);
+            public bool Ispos_sequence_idNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.pos_sequence_idColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_byNull() {
-                this[this.tableSTMEMBERPOS.created_byColumn] = global::System.Convert.DBNull;
+            public void Setpos_sequence_idNull() {
+                this[this.tableSTMEMBERPOS.pos_sequence_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Iscal_idNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.cal_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setcal_idNull() {
+                this[this.tableSTMEMBERPOS.cal_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -22974,6 +23166,78 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isowner_idNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.owner_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setowner_idNull() {
+                this[this.tableSTMEMBERPOS.owner_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ispos_point_idNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.pos_point_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setpos_point_idNull() {
+                this[this.tableSTMEMBERPOS.pos_point_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweb_order_idNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.web_order_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweb_order_idNull() {
+                this[this.tableSTMEMBERPOS.web_order_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issub_pay_sequenceNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.sub_pay_sequenceColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsub_pay_sequenceNull() {
+                this[this.tableSTMEMBERPOS.sub_pay_sequenceColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsrevenueNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.revenueColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetrevenueNull() {
+                this[this.tableSTMEMBERPOS.revenueColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsamountNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.amountColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetamountNull() {
+                this[this.tableSTMEMBERPOS.amountColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Iscredit_sequence_noNull() {
                 return this.IsNull(this.tableSTMEMBERPOS.credit_sequence_noColumn);
             }
@@ -22986,26 +23250,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isextra_infoNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.extra_infoColumn);
+            public bool Ispay_idNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.pay_idColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setextra_infoNull() {
-                this[this.tableSTMEMBERPOS.extra_infoColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isfull_nameNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.full_nameColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setfull_nameNull() {
-                this[this.tableSTMEMBERPOS.full_nameColumn] = global::System.Convert.DBNull;
+            public void Setpay_idNull() {
+                this[this.tableSTMEMBERPOS.pay_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -23034,54 +23286,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTMEMBERPOS.owner_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ispay_idNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.pay_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setpay_idNull() {
-                this[this.tableSTMEMBERPOS.pay_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ispos_point_idNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.pos_point_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setpos_point_idNull() {
-                this[this.tableSTMEMBERPOS.pos_point_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ispos_sequence_idNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.pos_sequence_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setpos_sequence_idNull() {
-                this[this.tableSTMEMBERPOS.pos_sequence_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsquantityNull() {
                 return this.IsNull(this.tableSTMEMBERPOS.quantityColumn);
             }
@@ -23094,14 +23298,26 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsrevenueNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.revenueColumn);
+            public bool IsnoteNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.noteColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetrevenueNull() {
-                this[this.tableSTMEMBERPOS.revenueColumn] = global::System.Convert.DBNull;
+            public void SetnoteNull() {
+                this[this.tableSTMEMBERPOS.noteColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Iscreated_byNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.created_byColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setcreated_byNull() {
+                this[this.tableSTMEMBERPOS.created_byColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -23118,30 +23334,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isset_sequence_noNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.set_sequence_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setset_sequence_noNull() {
-                this[this.tableSTMEMBERPOS.set_sequence_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issub_pay_sequenceNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.sub_pay_sequenceColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsub_pay_sequenceNull() {
-                this[this.tableSTMEMBERPOS.sub_pay_sequenceColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsvatNull() {
                 return this.IsNull(this.tableSTMEMBERPOS.vatColumn);
             }
@@ -23154,26 +23346,62 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isaction_idNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.action_idColumn);
+            public bool Isextra_infoNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.extra_infoColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setaction_idNull() {
-                this[this.tableSTMEMBERPOS.action_idColumn] = global::System.Convert.DBNull;
+            public void Setextra_infoNull() {
+                this[this.tableSTMEMBERPOS.extra_infoColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isaction_nameNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.action_nameColumn);
+            public bool Isbatch_idNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.batch_idColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setaction_nameNull() {
-                this[this.tableSTMEMBERPOS.action_nameColumn] = global::System.Convert.DBNull;
+            public void Setbatch_idNull() {
+                this[this.tableSTMEMBERPOS.batch_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isinvoice_idNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.invoice_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setinvoice_idNull() {
+                this[this.tableSTMEMBERPOS.invoice_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isplanned_bank_dateNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.planned_bank_dateColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setplanned_bank_dateNull() {
+                this[this.tableSTMEMBERPOS.planned_bank_dateColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isbank_dateNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.bank_dateColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setbank_dateNull() {
+                this[this.tableSTMEMBERPOS.bank_dateColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -23202,50 +23430,26 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isamount3Null() {
-                return this.IsNull(this.tableSTMEMBERPOS.amount3Column);
+            public bool Isvat2Null() {
+                return this.IsNull(this.tableSTMEMBERPOS.vat2Column);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setamount3Null() {
-                this[this.tableSTMEMBERPOS.amount3Column] = global::System.Convert.DBNull;
+            public void Setvat2Null() {
+                this[this.tableSTMEMBERPOS.vat2Column] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isbank_dateNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.bank_dateColumn);
+            public bool Isset_sequence_noNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.set_sequence_noColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setbank_dateNull() {
-                this[this.tableSTMEMBERPOS.bank_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isbatch_idNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.batch_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setbatch_idNull() {
-                this[this.tableSTMEMBERPOS.batch_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isbook_dateNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.book_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setbook_dateNull() {
-                this[this.tableSTMEMBERPOS.book_dateColumn] = global::System.Convert.DBNull;
+            public void Setset_sequence_noNull() {
+                this[this.tableSTMEMBERPOS.set_sequence_noColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -23262,86 +23466,38 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isgl_accountNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.gl_accountColumn);
+            public bool Iscoupon_buy_idNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.coupon_buy_idColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setgl_accountNull() {
-                this[this.tableSTMEMBERPOS.gl_accountColumn] = global::System.Convert.DBNull;
+            public void Setcoupon_buy_idNull() {
+                this[this.tableSTMEMBERPOS.coupon_buy_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isinvoice_idNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.invoice_idColumn);
+            public bool Isterminal_trans_idNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.terminal_trans_idColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setinvoice_idNull() {
-                this[this.tableSTMEMBERPOS.invoice_idColumn] = global::System.Convert.DBNull;
+            public void Setterminal_trans_idNull() {
+                this[this.tableSTMEMBERPOS.terminal_trans_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsnoteNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.noteColumn);
+            public bool Isamount3Null() {
+                return this.IsNull(this.tableSTMEMBERPOS.amount3Column);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetnoteNull() {
-                this[this.tableSTMEMBERPOS.noteColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isplanned_bank_dateNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.planned_bank_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setplanned_bank_dateNull() {
-                this[this.tableSTMEMBERPOS.planned_bank_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ispos_sourceNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.pos_sourceColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setpos_sourceNull() {
-                this[this.tableSTMEMBERPOS.pos_sourceColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isset_idNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.set_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setset_idNull() {
-                this[this.tableSTMEMBERPOS.set_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isvat2Null() {
-                return this.IsNull(this.tableSTMEMBERPOS.vat2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setvat2Null() {
-                this[this.tableSTMEMBERPOS.vat2Column] = global::System.Convert.DBNull;
+            public void Setamount3Null() {
+                this[this.tableSTMEMBERPOS.amount3Column] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -23358,14 +23514,110 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweb_order_idNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.web_order_idColumn);
+            public bool Ispos_sourceNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.pos_sourceColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweb_order_idNull() {
-                this[this.tableSTMEMBERPOS.web_order_idColumn] = global::System.Convert.DBNull;
+            public void Setpos_sourceNull() {
+                this[this.tableSTMEMBERPOS.pos_sourceColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isbook_dateNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.book_dateColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setbook_dateNull() {
+                this[this.tableSTMEMBERPOS.book_dateColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isset_idNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.set_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setset_idNull() {
+                this[this.tableSTMEMBERPOS.set_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isaction_idNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.action_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setaction_idNull() {
+                this[this.tableSTMEMBERPOS.action_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isaction_nameNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.action_nameColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setaction_nameNull() {
+                this[this.tableSTMEMBERPOS.action_nameColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isgl_accountNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.gl_accountColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setgl_accountNull() {
+                this[this.tableSTMEMBERPOS.gl_accountColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isreduction_percNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.reduction_percColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setreduction_percNull() {
+                this[this.tableSTMEMBERPOS.reduction_percColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istable_idNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.table_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settable_idNull() {
+                this[this.tableSTMEMBERPOS.table_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isfull_nameNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.full_nameColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setfull_nameNull() {
+                this[this.tableSTMEMBERPOS.full_nameColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -29675,45 +29927,107 @@ namespace Drabezo.TorveNo.DataLayer {
         [global::System.Serializable()]
         public partial class STTESTTYPEDataTable : global::System.Data.TypedTableBase<STTESTTYPERow> {
 
-            private global::System.Data.DataColumn columnbmi;
+            private global::System.Data.DataColumn columntest_type_id;
 
             private global::System.Data.DataColumn columndescription;
 
-            private global::System.Data.DataColumn columnexercise;
+            private global::System.Data.DataColumn columnvo2max;
 
             private global::System.Data.DataColumn columnfat;
 
-            private global::System.Data.DataColumn columnfluid;
+            private global::System.Data.DataColumn columnweight;
+
+            private global::System.Data.DataColumn columnbmi;
+
+            private global::System.Data.DataColumn columninfo_1;
+
+            private global::System.Data.DataColumn columninfo_2;
+
+            private global::System.Data.DataColumn columninfo_3;
+
+            private global::System.Data.DataColumn columninfo_4;
+
+            private global::System.Data.DataColumn columninfo_5;
 
             private global::System.Data.DataColumn columninfo_1_caption;
 
-            private global::System.Data.DataColumn columninfo_1_width;
-
             private global::System.Data.DataColumn columninfo_2_caption;
-
-            private global::System.Data.DataColumn columninfo_2_width;
 
             private global::System.Data.DataColumn columninfo_3_caption;
 
-            private global::System.Data.DataColumn columninfo_3_width;
-
             private global::System.Data.DataColumn columninfo_4_caption;
 
-            private global::System.Data.DataColumn columninfo_4_width;
-
             private global::System.Data.DataColumn columninfo_5_caption;
+
+            private global::System.Data.DataColumn columninfo_1_type;
+
+            private global::System.Data.DataColumn columninfo_2_type;
+
+            private global::System.Data.DataColumn columninfo_3_type;
+
+            private global::System.Data.DataColumn columninfo_4_type;
+
+            private global::System.Data.DataColumn columninfo_5_type;
+
+            private global::System.Data.DataColumn columninfo_1_width;
+
+            private global::System.Data.DataColumn columninfo_2_width;
+
+            private global::System.Data.DataColumn columninfo_3_width;
+
+            private global::System.Data.DataColumn columninfo_4_width;
 
             private global::System.Data.DataColumn columninfo_5_width;
 
             private global::System.Data.DataColumn columnlength;
 
-            private global::System.Data.DataColumn columnmetabolic_age;
+            private global::System.Data.DataColumn columnnum_1_caption;
 
-            private global::System.Data.DataColumn columnmuscle;
+            private global::System.Data.DataColumn columnnum_2_caption;
+
+            private global::System.Data.DataColumn columnnum_3_caption;
+
+            private global::System.Data.DataColumn columnnum_4_caption;
+
+            private global::System.Data.DataColumn columnnum_5_caption;
+
+            private global::System.Data.DataColumn columnnum_1_formula;
+
+            private global::System.Data.DataColumn columnnum_2_formula;
+
+            private global::System.Data.DataColumn columnnum_3_formula;
+
+            private global::System.Data.DataColumn columnnum_4_formula;
+
+            private global::System.Data.DataColumn columnnum_5_formula;
+
+            private global::System.Data.DataColumn columnnum_6_caption;
+
+            private global::System.Data.DataColumn columnnum_7_caption;
+
+            private global::System.Data.DataColumn columnnum_8_caption;
+
+            private global::System.Data.DataColumn columnnum_9_caption;
+
+            private global::System.Data.DataColumn columnnum_10_caption;
+
+            private global::System.Data.DataColumn columnnum_6_formula;
+
+            private global::System.Data.DataColumn columnnum_7_formula;
+
+            private global::System.Data.DataColumn columnnum_8_formula;
+
+            private global::System.Data.DataColumn columnnum_9_formula;
+
+            private global::System.Data.DataColumn columnnum_10_formula;
+
+            private global::System.Data.DataColumn columnonline_visible;
 
             private global::System.Data.DataColumn columnnote;
 
-            private global::System.Data.DataColumn columnnum_10_caption;
+            private global::System.Data.DataColumn columnonline_edit;
+
+            private global::System.Data.DataColumn columnexercise;
 
             private global::System.Data.DataColumn columnnum_11_caption;
 
@@ -29733,37 +30047,15 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnnum_19_caption;
 
-            private global::System.Data.DataColumn columnnum_1_caption;
-
             private global::System.Data.DataColumn columnnum_20_caption;
-
-            private global::System.Data.DataColumn columnnum_2_caption;
-
-            private global::System.Data.DataColumn columnnum_3_caption;
-
-            private global::System.Data.DataColumn columnnum_4_caption;
-
-            private global::System.Data.DataColumn columnnum_5_caption;
-
-            private global::System.Data.DataColumn columnnum_6_caption;
-
-            private global::System.Data.DataColumn columnnum_7_caption;
-
-            private global::System.Data.DataColumn columnnum_8_caption;
-
-            private global::System.Data.DataColumn columnnum_9_caption;
-
-            private global::System.Data.DataColumn columnonline_edit;
-
-            private global::System.Data.DataColumn columnonline_visible;
-
-            private global::System.Data.DataColumn columntest_type_id;
 
             private global::System.Data.DataColumn columnvisceral_fat;
 
-            private global::System.Data.DataColumn columnvo2max;
+            private global::System.Data.DataColumn columnfluid;
 
-            private global::System.Data.DataColumn columnweight;
+            private global::System.Data.DataColumn columnmuscle;
+
+            private global::System.Data.DataColumn columnmetabolic_age;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STTESTTYPERowChangeEventHandler STTESTTYPERowChanging;
@@ -29805,9 +30097,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn bmiColumn {
+            public global::System.Data.DataColumn test_type_idColumn {
                 get {
-                    return this.columnbmi;
+                    return this.columntest_type_id;
                 }
             }
 
@@ -29821,9 +30113,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn exerciseColumn {
+            public global::System.Data.DataColumn vo2maxColumn {
                 get {
-                    return this.columnexercise;
+                    return this.columnvo2max;
                 }
             }
 
@@ -29837,9 +30129,57 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn fluidColumn {
+            public global::System.Data.DataColumn weightColumn {
                 get {
-                    return this.columnfluid;
+                    return this.columnweight;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn bmiColumn {
+                get {
+                    return this.columnbmi;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn info_1Column {
+                get {
+                    return this.columninfo_1;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn info_2Column {
+                get {
+                    return this.columninfo_2;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn info_3Column {
+                get {
+                    return this.columninfo_3;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn info_4Column {
+                get {
+                    return this.columninfo_4;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn info_5Column {
+                get {
+                    return this.columninfo_5;
                 }
             }
 
@@ -29853,25 +30193,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn info_1_widthColumn {
-                get {
-                    return this.columninfo_1_width;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn info_2_captionColumn {
                 get {
                     return this.columninfo_2_caption;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn info_2_widthColumn {
-                get {
-                    return this.columninfo_2_width;
                 }
             }
 
@@ -29885,14 +30209,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn info_3_widthColumn {
-                get {
-                    return this.columninfo_3_width;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn info_4_captionColumn {
                 get {
                     return this.columninfo_4_caption;
@@ -29901,17 +30217,81 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn info_4_widthColumn {
+            public global::System.Data.DataColumn info_5_captionColumn {
                 get {
-                    return this.columninfo_4_width;
+                    return this.columninfo_5_caption;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn info_5_captionColumn {
+            public global::System.Data.DataColumn info_1_typeColumn {
                 get {
-                    return this.columninfo_5_caption;
+                    return this.columninfo_1_type;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn info_2_typeColumn {
+                get {
+                    return this.columninfo_2_type;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn info_3_typeColumn {
+                get {
+                    return this.columninfo_3_type;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn info_4_typeColumn {
+                get {
+                    return this.columninfo_4_type;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn info_5_typeColumn {
+                get {
+                    return this.columninfo_5_type;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn info_1_widthColumn {
+                get {
+                    return this.columninfo_1_width;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn info_2_widthColumn {
+                get {
+                    return this.columninfo_2_width;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn info_3_widthColumn {
+                get {
+                    return this.columninfo_3_width;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn info_4_widthColumn {
+                get {
+                    return this.columninfo_4_width;
                 }
             }
 
@@ -29933,17 +30313,169 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn metabolic_ageColumn {
+            public global::System.Data.DataColumn num_1_captionColumn {
                 get {
-                    return this.columnmetabolic_age;
+                    return this.columnnum_1_caption;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn muscleColumn {
+            public global::System.Data.DataColumn num_2_captionColumn {
                 get {
-                    return this.columnmuscle;
+                    return this.columnnum_2_caption;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_3_captionColumn {
+                get {
+                    return this.columnnum_3_caption;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_4_captionColumn {
+                get {
+                    return this.columnnum_4_caption;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_5_captionColumn {
+                get {
+                    return this.columnnum_5_caption;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_1_formulaColumn {
+                get {
+                    return this.columnnum_1_formula;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_2_formulaColumn {
+                get {
+                    return this.columnnum_2_formula;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_3_formulaColumn {
+                get {
+                    return this.columnnum_3_formula;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_4_formulaColumn {
+                get {
+                    return this.columnnum_4_formula;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_5_formulaColumn {
+                get {
+                    return this.columnnum_5_formula;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_6_captionColumn {
+                get {
+                    return this.columnnum_6_caption;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_7_captionColumn {
+                get {
+                    return this.columnnum_7_caption;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_8_captionColumn {
+                get {
+                    return this.columnnum_8_caption;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_9_captionColumn {
+                get {
+                    return this.columnnum_9_caption;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_10_captionColumn {
+                get {
+                    return this.columnnum_10_caption;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_6_formulaColumn {
+                get {
+                    return this.columnnum_6_formula;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_7_formulaColumn {
+                get {
+                    return this.columnnum_7_formula;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_8_formulaColumn {
+                get {
+                    return this.columnnum_8_formula;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_9_formulaColumn {
+                get {
+                    return this.columnnum_9_formula;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_10_formulaColumn {
+                get {
+                    return this.columnnum_10_formula;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn online_visibleColumn {
+                get {
+                    return this.columnonline_visible;
                 }
             }
 
@@ -29957,9 +30489,17 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn num_10_captionColumn {
+            public global::System.Data.DataColumn online_editColumn {
                 get {
-                    return this.columnnum_10_caption;
+                    return this.columnonline_edit;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn exerciseColumn {
+                get {
+                    return this.columnexercise;
                 }
             }
 
@@ -30037,105 +30577,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn num_1_captionColumn {
-                get {
-                    return this.columnnum_1_caption;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn num_20_captionColumn {
                 get {
                     return this.columnnum_20_caption;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn num_2_captionColumn {
-                get {
-                    return this.columnnum_2_caption;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn num_3_captionColumn {
-                get {
-                    return this.columnnum_3_caption;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn num_4_captionColumn {
-                get {
-                    return this.columnnum_4_caption;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn num_5_captionColumn {
-                get {
-                    return this.columnnum_5_caption;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn num_6_captionColumn {
-                get {
-                    return this.columnnum_6_caption;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn num_7_captionColumn {
-                get {
-                    return this.columnnum_7_caption;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn num_8_captionColumn {
-                get {
-                    return this.columnnum_8_caption;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn num_9_captionColumn {
-                get {
-                    return this.columnnum_9_caption;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn online_editColumn {
-                get {
-                    return this.columnonline_edit;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn online_visibleColumn {
-                get {
-                    return this.columnonline_visible;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn test_type_idColumn {
-                get {
-                    return this.columntest_type_id;
                 }
             }
 
@@ -30149,17 +30593,25 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn vo2maxColumn {
+            public global::System.Data.DataColumn fluidColumn {
                 get {
-                    return this.columnvo2max;
+                    return this.columnfluid;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weightColumn {
+            public global::System.Data.DataColumn muscleColumn {
                 get {
-                    return this.columnweight;
+                    return this.columnmuscle;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn metabolic_ageColumn {
+                get {
+                    return this.columnmetabolic_age;
                 }
             }
 
@@ -30210,26 +30662,57 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             internal void InitVars() {
-                this.columnbmi = base.Columns["bmi"];
+                this.columntest_type_id = base.Columns["test_type_id"];
                 this.columndescription = base.Columns["description"];
-                this.columnexercise = base.Columns["exercise"];
+                this.columnvo2max = base.Columns["vo2max"];
                 this.columnfat = base.Columns["fat"];
-                this.columnfluid = base.Columns["fluid"];
+                this.columnweight = base.Columns["weight"];
+                this.columnbmi = base.Columns["bmi"];
+                this.columninfo_1 = base.Columns["info_1"];
+                this.columninfo_2 = base.Columns["info_2"];
+                this.columninfo_3 = base.Columns["info_3"];
+                this.columninfo_4 = base.Columns["info_4"];
+                this.columninfo_5 = base.Columns["info_5"];
                 this.columninfo_1_caption = base.Columns["info_1_caption"];
-                this.columninfo_1_width = base.Columns["info_1_width"];
                 this.columninfo_2_caption = base.Columns["info_2_caption"];
-                this.columninfo_2_width = base.Columns["info_2_width"];
                 this.columninfo_3_caption = base.Columns["info_3_caption"];
-                this.columninfo_3_width = base.Columns["info_3_width"];
                 this.columninfo_4_caption = base.Columns["info_4_caption"];
-                this.columninfo_4_width = base.Columns["info_4_width"];
                 this.columninfo_5_caption = base.Columns["info_5_caption"];
+                this.columninfo_1_type = base.Columns["info_1_type"];
+                this.columninfo_2_type = base.Columns["info_2_type"];
+                this.columninfo_3_type = base.Columns["info_3_type"];
+                this.columninfo_4_type = base.Columns["info_4_type"];
+                this.columninfo_5_type = base.Columns["info_5_type"];
+                this.columninfo_1_width = base.Columns["info_1_width"];
+                this.columninfo_2_width = base.Columns["info_2_width"];
+                this.columninfo_3_width = base.Columns["info_3_width"];
+                this.columninfo_4_width = base.Columns["info_4_width"];
                 this.columninfo_5_width = base.Columns["info_5_width"];
                 this.columnlength = base.Columns["length"];
-                this.columnmetabolic_age = base.Columns["metabolic_age"];
-                this.columnmuscle = base.Columns["muscle"];
-                this.columnnote = base.Columns["note"];
+                this.columnnum_1_caption = base.Columns["num_1_caption"];
+                this.columnnum_2_caption = base.Columns["num_2_caption"];
+                this.columnnum_3_caption = base.Columns["num_3_caption"];
+                this.columnnum_4_caption = base.Columns["num_4_caption"];
+                this.columnnum_5_caption = base.Columns["num_5_caption"];
+                this.columnnum_1_formula = base.Columns["num_1_formula"];
+                this.columnnum_2_formula = base.Columns["num_2_formula"];
+                this.columnnum_3_formula = base.Columns["num_3_formula"];
+                this.columnnum_4_formula = base.Columns["num_4_formula"];
+                this.columnnum_5_formula = base.Columns["num_5_formula"];
+                this.columnnum_6_caption = base.Columns["num_6_caption"];
+                this.columnnum_7_caption = base.Columns["num_7_caption"];
+                this.columnnum_8_caption = base.Columns["num_8_caption"];
+                this.columnnum_9_caption = base.Columns["num_9_caption"];
                 this.columnnum_10_caption = base.Columns["num_10_caption"];
+                this.columnnum_6_formula = base.Columns["num_6_formula"];
+                this.columnnum_7_formula = base.Columns["num_7_formula"];
+                this.columnnum_8_formula = base.Columns["num_8_formula"];
+                this.columnnum_9_formula = base.Columns["num_9_formula"];
+                this.columnnum_10_formula = base.Columns["num_10_formula"];
+                this.columnonline_visible = base.Columns["online_visible"];
+                this.columnnote = base.Columns["note"];
+                this.columnonline_edit = base.Columns["online_edit"];
+                this.columnexercise = base.Columns["exercise"];
                 this.columnnum_11_caption = base.Columns["num_11_caption"];
                 this.columnnum_12_caption = base.Columns["num_12_caption"];
                 this.columnnum_13_caption = base.Columns["num_13_caption"];
@@ -30239,67 +30722,118 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnnum_17_caption = base.Columns["num_17_caption"];
                 this.columnnum_18_caption = base.Columns["num_18_caption"];
                 this.columnnum_19_caption = base.Columns["num_19_caption"];
-                this.columnnum_1_caption = base.Columns["num_1_caption"];
                 this.columnnum_20_caption = base.Columns["num_20_caption"];
-                this.columnnum_2_caption = base.Columns["num_2_caption"];
-                this.columnnum_3_caption = base.Columns["num_3_caption"];
-                this.columnnum_4_caption = base.Columns["num_4_caption"];
-                this.columnnum_5_caption = base.Columns["num_5_caption"];
-                this.columnnum_6_caption = base.Columns["num_6_caption"];
-                this.columnnum_7_caption = base.Columns["num_7_caption"];
-                this.columnnum_8_caption = base.Columns["num_8_caption"];
-                this.columnnum_9_caption = base.Columns["num_9_caption"];
-                this.columnonline_edit = base.Columns["online_edit"];
-                this.columnonline_visible = base.Columns["online_visible"];
-                this.columntest_type_id = base.Columns["test_type_id"];
                 this.columnvisceral_fat = base.Columns["visceral_fat"];
-                this.columnvo2max = base.Columns["vo2max"];
-                this.columnweight = base.Columns["weight"];
+                this.columnfluid = base.Columns["fluid"];
+                this.columnmuscle = base.Columns["muscle"];
+                this.columnmetabolic_age = base.Columns["metabolic_age"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             private void InitClass() {
-                this.columnbmi = new global::System.Data.DataColumn("bmi", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnbmi);
+                this.columntest_type_id = new global::System.Data.DataColumn("test_type_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntest_type_id);
                 this.columndescription = new global::System.Data.DataColumn("description", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columndescription);
-                this.columnexercise = new global::System.Data.DataColumn("exercise", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnexercise);
+                this.columnvo2max = new global::System.Data.DataColumn("vo2max", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnvo2max);
                 this.columnfat = new global::System.Data.DataColumn("fat", typeof(bool), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnfat);
-                this.columnfluid = new global::System.Data.DataColumn("fluid", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfluid);
+                this.columnweight = new global::System.Data.DataColumn("weight", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight);
+                this.columnbmi = new global::System.Data.DataColumn("bmi", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnbmi);
+                this.columninfo_1 = new global::System.Data.DataColumn("info_1", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columninfo_1);
+                this.columninfo_2 = new global::System.Data.DataColumn("info_2", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columninfo_2);
+                this.columninfo_3 = new global::System.Data.DataColumn("info_3", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columninfo_3);
+                this.columninfo_4 = new global::System.Data.DataColumn("info_4", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columninfo_4);
+                this.columninfo_5 = new global::System.Data.DataColumn("info_5", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columninfo_5);
                 this.columninfo_1_caption = new global::System.Data.DataColumn("info_1_caption", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columninfo_1_caption);
-                this.columninfo_1_width = new global::System.Data.DataColumn("info_1_width", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columninfo_1_width);
                 this.columninfo_2_caption = new global::System.Data.DataColumn("info_2_caption", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columninfo_2_caption);
-                this.columninfo_2_width = new global::System.Data.DataColumn("info_2_width", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columninfo_2_width);
                 this.columninfo_3_caption = new global::System.Data.DataColumn("info_3_caption", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columninfo_3_caption);
-                this.columninfo_3_width = new global::System.Data.DataColumn("info_3_width", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columninfo_3_width);
                 this.columninfo_4_caption = new global::System.Data.DataColumn("info_4_caption", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columninfo_4_caption);
-                this.columninfo_4_width = new global::System.Data.DataColumn("info_4_width", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columninfo_4_width);
                 this.columninfo_5_caption = new global::System.Data.DataColumn("info_5_caption", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columninfo_5_caption);
+                this.columninfo_1_type = new global::System.Data.DataColumn("info_1_type", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columninfo_1_type);
+                this.columninfo_2_type = new global::System.Data.DataColumn("info_2_type", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columninfo_2_type);
+                this.columninfo_3_type = new global::System.Data.DataColumn("info_3_type", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columninfo_3_type);
+                this.columninfo_4_type = new global::System.Data.DataColumn("info_4_type", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columninfo_4_type);
+                this.columninfo_5_type = new global::System.Data.DataColumn("info_5_type", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columninfo_5_type);
+                this.columninfo_1_width = new global::System.Data.DataColumn("info_1_width", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columninfo_1_width);
+                this.columninfo_2_width = new global::System.Data.DataColumn("info_2_width", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columninfo_2_width);
+                this.columninfo_3_width = new global::System.Data.DataColumn("info_3_width", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columninfo_3_width);
+                this.columninfo_4_width = new global::System.Data.DataColumn("info_4_width", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columninfo_4_width);
                 this.columninfo_5_width = new global::System.Data.DataColumn("info_5_width", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columninfo_5_width);
                 this.columnlength = new global::System.Data.DataColumn("length", typeof(bool), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnlength);
-                this.columnmetabolic_age = new global::System.Data.DataColumn("metabolic_age", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmetabolic_age);
-                this.columnmuscle = new global::System.Data.DataColumn("muscle", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmuscle);
-                this.columnnote = new global::System.Data.DataColumn("note", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnote);
+                this.columnnum_1_caption = new global::System.Data.DataColumn("num_1_caption", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_1_caption);
+                this.columnnum_2_caption = new global::System.Data.DataColumn("num_2_caption", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_2_caption);
+                this.columnnum_3_caption = new global::System.Data.DataColumn("num_3_caption", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_3_caption);
+                this.columnnum_4_caption = new global::System.Data.DataColumn("num_4_caption", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_4_caption);
+                this.columnnum_5_caption = new global::System.Data.DataColumn("num_5_caption", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_5_caption);
+                this.columnnum_1_formula = new global::System.Data.DataColumn("num_1_formula", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_1_formula);
+                this.columnnum_2_formula = new global::System.Data.DataColumn("num_2_formula", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_2_formula);
+                this.columnnum_3_formula = new global::System.Data.DataColumn("num_3_formula", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_3_formula);
+                this.columnnum_4_formula = new global::System.Data.DataColumn("num_4_formula", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_4_formula);
+                this.columnnum_5_formula = new global::System.Data.DataColumn("num_5_formula", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_5_formula);
+                this.columnnum_6_caption = new global::System.Data.DataColumn("num_6_caption", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_6_caption);
+                this.columnnum_7_caption = new global::System.Data.DataColumn("num_7_caption", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_7_caption);
+                this.columnnum_8_caption = new global::System.Data.DataColumn("num_8_caption", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_8_caption);
+                this.columnnum_9_caption = new global::System.Data.DataColumn("num_9_caption", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_9_caption);
                 this.columnnum_10_caption = new global::System.Data.DataColumn("num_10_caption", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnnum_10_caption);
+                this.columnnum_6_formula = new global::System.Data.DataColumn("num_6_formula", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_6_formula);
+                this.columnnum_7_formula = new global::System.Data.DataColumn("num_7_formula", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_7_formula);
+                this.columnnum_8_formula = new global::System.Data.DataColumn("num_8_formula", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_8_formula);
+                this.columnnum_9_formula = new global::System.Data.DataColumn("num_9_formula", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_9_formula);
+                this.columnnum_10_formula = new global::System.Data.DataColumn("num_10_formula", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_10_formula);
+                this.columnonline_visible = new global::System.Data.DataColumn("online_visible", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnonline_visible);
+                this.columnnote = new global::System.Data.DataColumn("note", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnote);
+                this.columnonline_edit = new global::System.Data.DataColumn("online_edit", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnonline_edit);
+                this.columnexercise = new global::System.Data.DataColumn("exercise", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnexercise);
                 this.columnnum_11_caption = new global::System.Data.DataColumn("num_11_caption", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnnum_11_caption);
                 this.columnnum_12_caption = new global::System.Data.DataColumn("num_12_caption", typeof(string), null, global::System.Data.MappingType.Element);
@@ -30318,38 +30852,16 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnnum_18_caption);
                 this.columnnum_19_caption = new global::System.Data.DataColumn("num_19_caption", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnnum_19_caption);
-                this.columnnum_1_caption = new global::System.Data.DataColumn("num_1_caption", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnum_1_caption);
                 this.columnnum_20_caption = new global::System.Data.DataColumn("num_20_caption", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnnum_20_caption);
-                this.columnnum_2_caption = new global::System.Data.DataColumn("num_2_caption", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnum_2_caption);
-                this.columnnum_3_caption = new global::System.Data.DataColumn("num_3_caption", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnum_3_caption);
-                this.columnnum_4_caption = new global::System.Data.DataColumn("num_4_caption", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnum_4_caption);
-                this.columnnum_5_caption = new global::System.Data.DataColumn("num_5_caption", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnum_5_caption);
-                this.columnnum_6_caption = new global::System.Data.DataColumn("num_6_caption", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnum_6_caption);
-                this.columnnum_7_caption = new global::System.Data.DataColumn("num_7_caption", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnum_7_caption);
-                this.columnnum_8_caption = new global::System.Data.DataColumn("num_8_caption", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnum_8_caption);
-                this.columnnum_9_caption = new global::System.Data.DataColumn("num_9_caption", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnum_9_caption);
-                this.columnonline_edit = new global::System.Data.DataColumn("online_edit", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnonline_edit);
-                this.columnonline_visible = new global::System.Data.DataColumn("online_visible", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnonline_visible);
-                this.columntest_type_id = new global::System.Data.DataColumn("test_type_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntest_type_id);
                 this.columnvisceral_fat = new global::System.Data.DataColumn("visceral_fat", typeof(bool), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvisceral_fat);
-                this.columnvo2max = new global::System.Data.DataColumn("vo2max", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnvo2max);
-                this.columnweight = new global::System.Data.DataColumn("weight", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight);
+                this.columnfluid = new global::System.Data.DataColumn("fluid", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnfluid);
+                this.columnmuscle = new global::System.Data.DataColumn("muscle", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmuscle);
+                this.columnmetabolic_age = new global::System.Data.DataColumn("metabolic_age", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmetabolic_age);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columntest_type_id}, true));
                 this.columntest_type_id.AutoIncrement = true;
@@ -30437,17 +30949,17 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool bmi {
+            public int test_type_id {
                 get {
                     try {
-                        return ((bool)(this[this.tableSTTESTTYPE.bmiColumn]));
+                        return ((int)(this[this.tableSTTESTTYPE.test_type_idColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'bmi\' in table \'STTESTTYPE\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'test_type_id\' in table \'STTESTTYPE\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTTESTTYPE.bmiColumn] = value;
+                    this[this.tableSTTESTTYPE.test_type_idColumn] = value;
                 }
             }
 
@@ -30469,17 +30981,17 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool exercise {
+            public bool vo2max {
                 get {
                     try {
-                        return ((bool)(this[this.tableSTTESTTYPE.exerciseColumn]));
+                        return ((bool)(this[this.tableSTTESTTYPE.vo2maxColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'exercise\' in table \'STTESTTYPE\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'vo2max\' in table \'STTESTTYPE\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTTESTTYPE.exerciseColumn] = value;
+                    this[this.tableSTTESTTYPE.vo2maxColumn] = value;
                 }
             }
 
@@ -30501,17 +31013,113 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool fluid {
+            public bool weight {
                 get {
                     try {
-                        return ((bool)(this[this.tableSTTESTTYPE.fluidColumn]));
+                        return ((bool)(this[this.tableSTTESTTYPE.weightColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'fluid\' in table \'STTESTTYPE\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight\' in table \'STTESTTYPE\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTTESTTYPE.fluidColumn] = value;
+                    this[this.tableSTTESTTYPE.weightColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool bmi {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTTESTTYPE.bmiColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'bmi\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.bmiColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool info_1 {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTTESTTYPE.info_1Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'info_1\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.info_1Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool info_2 {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTTESTTYPE.info_2Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'info_2\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.info_2Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool info_3 {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTTESTTYPE.info_3Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'info_3\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.info_3Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool info_4 {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTTESTTYPE.info_4Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'info_4\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.info_4Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool info_5 {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTTESTTYPE.info_5Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'info_5\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.info_5Column] = value;
                 }
             }
 
@@ -30533,22 +31141,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int info_1_width {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTTESTTYPE.info_1_widthColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'info_1_width\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.info_1_widthColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public string info_2_caption {
                 get {
                     try {
@@ -30560,22 +31152,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTTESTTYPE.info_2_captionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int info_2_width {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTTESTTYPE.info_2_widthColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'info_2_width\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.info_2_widthColumn] = value;
                 }
             }
 
@@ -30597,22 +31173,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int info_3_width {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTTESTTYPE.info_3_widthColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'info_3_width\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.info_3_widthColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public string info_4_caption {
                 get {
                     try {
@@ -30629,22 +31189,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int info_4_width {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTTESTTYPE.info_4_widthColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'info_4_width\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.info_4_widthColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public string info_5_caption {
                 get {
                     try {
@@ -30656,6 +31200,150 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTTESTTYPE.info_5_captionColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int info_1_type {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTTESTTYPE.info_1_typeColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'info_1_type\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.info_1_typeColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int info_2_type {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTTESTTYPE.info_2_typeColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'info_2_type\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.info_2_typeColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int info_3_type {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTTESTTYPE.info_3_typeColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'info_3_type\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.info_3_typeColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int info_4_type {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTTESTTYPE.info_4_typeColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'info_4_type\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.info_4_typeColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int info_5_type {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTTESTTYPE.info_5_typeColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'info_5_type\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.info_5_typeColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int info_1_width {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTTESTTYPE.info_1_widthColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'info_1_width\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.info_1_widthColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int info_2_width {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTTESTTYPE.info_2_widthColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'info_2_width\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.info_2_widthColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int info_3_width {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTTESTTYPE.info_3_widthColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'info_3_width\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.info_3_widthColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int info_4_width {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTTESTTYPE.info_4_widthColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'info_4_width\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.info_4_widthColumn] = value;
                 }
             }
 
@@ -30693,33 +31381,337 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool metabolic_age {
+            public string num_1_caption {
                 get {
                     try {
-                        return ((bool)(this[this.tableSTTESTTYPE.metabolic_ageColumn]));
+                        return ((string)(this[this.tableSTTESTTYPE.num_1_captionColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'metabolic_age\' in table \'STTESTTYPE\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_1_caption\' in table \'STTESTTYPE\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTTESTTYPE.metabolic_ageColumn] = value;
+                    this[this.tableSTTESTTYPE.num_1_captionColumn] = value;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool muscle {
+            public string num_2_caption {
                 get {
                     try {
-                        return ((bool)(this[this.tableSTTESTTYPE.muscleColumn]));
+                        return ((string)(this[this.tableSTTESTTYPE.num_2_captionColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'muscle\' in table \'STTESTTYPE\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_2_caption\' in table \'STTESTTYPE\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTTESTTYPE.muscleColumn] = value;
+                    this[this.tableSTTESTTYPE.num_2_captionColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_3_caption {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_3_captionColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_3_caption\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_3_captionColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_4_caption {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_4_captionColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_4_caption\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_4_captionColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_5_caption {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_5_captionColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_5_caption\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_5_captionColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_1_formula {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_1_formulaColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_1_formula\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_1_formulaColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_2_formula {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_2_formulaColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_2_formula\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_2_formulaColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_3_formula {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_3_formulaColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_3_formula\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_3_formulaColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_4_formula {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_4_formulaColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_4_formula\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_4_formulaColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_5_formula {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_5_formulaColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_5_formula\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_5_formulaColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_6_caption {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_6_captionColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_6_caption\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_6_captionColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_7_caption {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_7_captionColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_7_caption\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_7_captionColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_8_caption {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_8_captionColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_8_caption\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_8_captionColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_9_caption {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_9_captionColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_9_caption\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_9_captionColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_10_caption {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_10_captionColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_10_caption\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_10_captionColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_6_formula {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_6_formulaColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_6_formula\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_6_formulaColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_7_formula {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_7_formulaColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_7_formula\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_7_formulaColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_8_formula {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_8_formulaColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_8_formula\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_8_formulaColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_9_formula {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_9_formulaColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_9_formula\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_9_formulaColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_10_formula {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_10_formulaColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_10_formula\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_10_formulaColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool online_visible {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTTESTTYPE.online_visibleColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'online_visible\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.online_visibleColumn] = value;
                 }
             }
 
@@ -30741,17 +31733,33 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string num_10_caption {
+            public bool online_edit {
                 get {
                     try {
-                        return ((string)(this[this.tableSTTESTTYPE.num_10_captionColumn]));
+                        return ((bool)(this[this.tableSTTESTTYPE.online_editColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'num_10_caption\' in table \'STTESTTYPE\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'online_edit\' in table \'STTESTTYPE\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTTESTTYPE.num_10_captionColumn] = value;
+                    this[this.tableSTTESTTYPE.online_editColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool exercise {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTTESTTYPE.exerciseColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'exercise\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.exerciseColumn] = value;
                 }
             }
 
@@ -30901,22 +31909,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string num_1_caption {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTTESTTYPE.num_1_captionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'num_1_caption\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.num_1_captionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public string num_20_caption {
                 get {
                     try {
@@ -30928,182 +31920,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTTESTTYPE.num_20_captionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string num_2_caption {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTTESTTYPE.num_2_captionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'num_2_caption\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.num_2_captionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string num_3_caption {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTTESTTYPE.num_3_captionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'num_3_caption\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.num_3_captionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string num_4_caption {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTTESTTYPE.num_4_captionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'num_4_caption\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.num_4_captionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string num_5_caption {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTTESTTYPE.num_5_captionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'num_5_caption\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.num_5_captionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string num_6_caption {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTTESTTYPE.num_6_captionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'num_6_caption\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.num_6_captionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string num_7_caption {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTTESTTYPE.num_7_captionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'num_7_caption\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.num_7_captionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string num_8_caption {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTTESTTYPE.num_8_captionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'num_8_caption\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.num_8_captionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string num_9_caption {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTTESTTYPE.num_9_captionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'num_9_caption\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.num_9_captionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool online_edit {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTTESTTYPE.online_editColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'online_edit\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.online_editColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool online_visible {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTTESTTYPE.online_visibleColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'online_visible\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.online_visibleColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int test_type_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTTESTTYPE.test_type_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'test_type_id\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.test_type_idColumn] = value;
                 }
             }
 
@@ -31125,46 +31941,62 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool vo2max {
+            public bool fluid {
                 get {
                     try {
-                        return ((bool)(this[this.tableSTTESTTYPE.vo2maxColumn]));
+                        return ((bool)(this[this.tableSTTESTTYPE.fluidColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'vo2max\' in table \'STTESTTYPE\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'fluid\' in table \'STTESTTYPE\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTTESTTYPE.vo2maxColumn] = value;
+                    this[this.tableSTTESTTYPE.fluidColumn] = value;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool weight {
+            public bool muscle {
                 get {
                     try {
-                        return ((bool)(this[this.tableSTTESTTYPE.weightColumn]));
+                        return ((bool)(this[this.tableSTTESTTYPE.muscleColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight\' in table \'STTESTTYPE\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'muscle\' in table \'STTESTTYPE\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTTESTTYPE.weightColumn] = value;
+                    this[this.tableSTTESTTYPE.muscleColumn] = value;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsbmiNull() {
-                return this.IsNull(this.tableSTTESTTYPE.bmiColumn);
+            public bool metabolic_age {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTTESTTYPE.metabolic_ageColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'metabolic_age\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.metabolic_ageColumn] = value;
+                }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetbmiNull() {
-                this[this.tableSTTESTTYPE.bmiColumn] = global::System.Convert.DBNull;
+            public bool Istest_type_idNull() {
+                return this.IsNull(this.tableSTTESTTYPE.test_type_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settest_type_idNull() {
+                this[this.tableSTTESTTYPE.test_type_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -31181,14 +32013,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsexerciseNull() {
-                return this.IsNull(this.tableSTTESTTYPE.exerciseColumn);
+            public bool Isvo2maxNull() {
+                return this.IsNull(this.tableSTTESTTYPE.vo2maxColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetexerciseNull() {
-                this[this.tableSTTESTTYPE.exerciseColumn] = global::System.Convert.DBNull;
+            public void Setvo2maxNull() {
+                this[this.tableSTTESTTYPE.vo2maxColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -31205,14 +32037,86 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsfluidNull() {
-                return this.IsNull(this.tableSTTESTTYPE.fluidColumn);
+            public bool IsweightNull() {
+                return this.IsNull(this.tableSTTESTTYPE.weightColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetfluidNull() {
-                this[this.tableSTTESTTYPE.fluidColumn] = global::System.Convert.DBNull;
+            public void SetweightNull() {
+                this[this.tableSTTESTTYPE.weightColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsbmiNull() {
+                return this.IsNull(this.tableSTTESTTYPE.bmiColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetbmiNull() {
+                this[this.tableSTTESTTYPE.bmiColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isinfo_1Null() {
+                return this.IsNull(this.tableSTTESTTYPE.info_1Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setinfo_1Null() {
+                this[this.tableSTTESTTYPE.info_1Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isinfo_2Null() {
+                return this.IsNull(this.tableSTTESTTYPE.info_2Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setinfo_2Null() {
+                this[this.tableSTTESTTYPE.info_2Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isinfo_3Null() {
+                return this.IsNull(this.tableSTTESTTYPE.info_3Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setinfo_3Null() {
+                this[this.tableSTTESTTYPE.info_3Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isinfo_4Null() {
+                return this.IsNull(this.tableSTTESTTYPE.info_4Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setinfo_4Null() {
+                this[this.tableSTTESTTYPE.info_4Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isinfo_5Null() {
+                return this.IsNull(this.tableSTTESTTYPE.info_5Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setinfo_5Null() {
+                this[this.tableSTTESTTYPE.info_5Column] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -31229,18 +32133,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isinfo_1_widthNull() {
-                return this.IsNull(this.tableSTTESTTYPE.info_1_widthColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setinfo_1_widthNull() {
-                this[this.tableSTTESTTYPE.info_1_widthColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isinfo_2_captionNull() {
                 return this.IsNull(this.tableSTTESTTYPE.info_2_captionColumn);
             }
@@ -31249,18 +32141,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setinfo_2_captionNull() {
                 this[this.tableSTTESTTYPE.info_2_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isinfo_2_widthNull() {
-                return this.IsNull(this.tableSTTESTTYPE.info_2_widthColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setinfo_2_widthNull() {
-                this[this.tableSTTESTTYPE.info_2_widthColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -31277,18 +32157,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isinfo_3_widthNull() {
-                return this.IsNull(this.tableSTTESTTYPE.info_3_widthColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setinfo_3_widthNull() {
-                this[this.tableSTTESTTYPE.info_3_widthColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isinfo_4_captionNull() {
                 return this.IsNull(this.tableSTTESTTYPE.info_4_captionColumn);
             }
@@ -31301,18 +32169,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isinfo_4_widthNull() {
-                return this.IsNull(this.tableSTTESTTYPE.info_4_widthColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setinfo_4_widthNull() {
-                this[this.tableSTTESTTYPE.info_4_widthColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isinfo_5_captionNull() {
                 return this.IsNull(this.tableSTTESTTYPE.info_5_captionColumn);
             }
@@ -31321,6 +32177,114 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setinfo_5_captionNull() {
                 this[this.tableSTTESTTYPE.info_5_captionColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isinfo_1_typeNull() {
+                return this.IsNull(this.tableSTTESTTYPE.info_1_typeColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setinfo_1_typeNull() {
+                this[this.tableSTTESTTYPE.info_1_typeColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isinfo_2_typeNull() {
+                return this.IsNull(this.tableSTTESTTYPE.info_2_typeColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setinfo_2_typeNull() {
+                this[this.tableSTTESTTYPE.info_2_typeColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isinfo_3_typeNull() {
+                return this.IsNull(this.tableSTTESTTYPE.info_3_typeColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setinfo_3_typeNull() {
+                this[this.tableSTTESTTYPE.info_3_typeColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isinfo_4_typeNull() {
+                return this.IsNull(this.tableSTTESTTYPE.info_4_typeColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setinfo_4_typeNull() {
+                this[this.tableSTTESTTYPE.info_4_typeColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isinfo_5_typeNull() {
+                return this.IsNull(this.tableSTTESTTYPE.info_5_typeColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setinfo_5_typeNull() {
+                this[this.tableSTTESTTYPE.info_5_typeColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isinfo_1_widthNull() {
+                return this.IsNull(this.tableSTTESTTYPE.info_1_widthColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setinfo_1_widthNull() {
+                this[this.tableSTTESTTYPE.info_1_widthColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isinfo_2_widthNull() {
+                return this.IsNull(this.tableSTTESTTYPE.info_2_widthColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setinfo_2_widthNull() {
+                this[this.tableSTTESTTYPE.info_2_widthColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isinfo_3_widthNull() {
+                return this.IsNull(this.tableSTTESTTYPE.info_3_widthColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setinfo_3_widthNull() {
+                this[this.tableSTTESTTYPE.info_3_widthColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isinfo_4_widthNull() {
+                return this.IsNull(this.tableSTTESTTYPE.info_4_widthColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setinfo_4_widthNull() {
+                this[this.tableSTTESTTYPE.info_4_widthColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -31349,26 +32313,254 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismetabolic_ageNull() {
-                return this.IsNull(this.tableSTTESTTYPE.metabolic_ageColumn);
+            public bool Isnum_1_captionNull() {
+                return this.IsNull(this.tableSTTESTTYPE.num_1_captionColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmetabolic_ageNull() {
-                this[this.tableSTTESTTYPE.metabolic_ageColumn] = global::System.Convert.DBNull;
+            public void Setnum_1_captionNull() {
+                this[this.tableSTTESTTYPE.num_1_captionColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsmuscleNull() {
-                return this.IsNull(this.tableSTTESTTYPE.muscleColumn);
+            public bool Isnum_2_captionNull() {
+                return this.IsNull(this.tableSTTESTTYPE.num_2_captionColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetmuscleNull() {
-                this[this.tableSTTESTTYPE.muscleColumn] = global::System.Convert.DBNull;
+            public void Setnum_2_captionNull() {
+                this[this.tableSTTESTTYPE.num_2_captionColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnum_3_captionNull() {
+                return this.IsNull(this.tableSTTESTTYPE.num_3_captionColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnum_3_captionNull() {
+                this[this.tableSTTESTTYPE.num_3_captionColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnum_4_captionNull() {
+                return this.IsNull(this.tableSTTESTTYPE.num_4_captionColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnum_4_captionNull() {
+                this[this.tableSTTESTTYPE.num_4_captionColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnum_5_captionNull() {
+                return this.IsNull(this.tableSTTESTTYPE.num_5_captionColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnum_5_captionNull() {
+                this[this.tableSTTESTTYPE.num_5_captionColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnum_1_formulaNull() {
+                return this.IsNull(this.tableSTTESTTYPE.num_1_formulaColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnum_1_formulaNull() {
+                this[this.tableSTTESTTYPE.num_1_formulaColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnum_2_formulaNull() {
+                return this.IsNull(this.tableSTTESTTYPE.num_2_formulaColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnum_2_formulaNull() {
+                this[this.tableSTTESTTYPE.num_2_formulaColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnum_3_formulaNull() {
+                return this.IsNull(this.tableSTTESTTYPE.num_3_formulaColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnum_3_formulaNull() {
+                this[this.tableSTTESTTYPE.num_3_formulaColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnum_4_formulaNull() {
+                return this.IsNull(this.tableSTTESTTYPE.num_4_formulaColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnum_4_formulaNull() {
+                this[this.tableSTTESTTYPE.num_4_formulaColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnum_5_formulaNull() {
+                return this.IsNull(this.tableSTTESTTYPE.num_5_formulaColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnum_5_formulaNull() {
+                this[this.tableSTTESTTYPE.num_5_formulaColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnum_6_captionNull() {
+                return this.IsNull(this.tableSTTESTTYPE.num_6_captionColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnum_6_captionNull() {
+                this[this.tableSTTESTTYPE.num_6_captionColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnum_7_captionNull() {
+                return this.IsNull(this.tableSTTESTTYPE.num_7_captionColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnum_7_captionNull() {
+                this[this.tableSTTESTTYPE.num_7_captionColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnum_8_captionNull() {
+                return this.IsNull(this.tableSTTESTTYPE.num_8_captionColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnum_8_captionNull() {
+                this[this.tableSTTESTTYPE.num_8_captionColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnum_9_captionNull() {
+                return this.IsNull(this.tableSTTESTTYPE.num_9_captionColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnum_9_captionNull() {
+                this[this.tableSTTESTTYPE.num_9_captionColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnum_10_captionNull() {
+                return this.IsNull(this.tableSTTESTTYPE.num_10_captionColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnum_10_captionNull() {
+                this[this.tableSTTESTTYPE.num_10_captionColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnum_6_formulaNull() {
+                return this.IsNull(this.tableSTTESTTYPE.num_6_formulaColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnum_6_formulaNull() {
+                this[this.tableSTTESTTYPE.num_6_formulaColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnum_7_formulaNull() {
+                return this.IsNull(this.tableSTTESTTYPE.num_7_formulaColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnum_7_formulaNull() {
+                this[this.tableSTTESTTYPE.num_7_formulaColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnum_8_formulaNull() {
+                return this.IsNull(this.tableSTTESTTYPE.num_8_formulaColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnum_8_formulaNull() {
+                this[this.tableSTTESTTYPE.num_8_formulaColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnum_9_formulaNull() {
+                return this.IsNull(this.tableSTTESTTYPE.num_9_formulaColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnum_9_formulaNull() {
+                this[this.tableSTTESTTYPE.num_9_formulaColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnum_10_formulaNull() {
+                return this.IsNull(this.tableSTTESTTYPE.num_10_formulaColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnum_10_formulaNull() {
+                this[this.tableSTTESTTYPE.num_10_formulaColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isonline_visibleNull() {
+                return this.IsNull(this.tableSTTESTTYPE.online_visibleColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setonline_visibleNull() {
+                this[this.tableSTTESTTYPE.online_visibleColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -31385,14 +32577,26 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_10_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_10_captionColumn);
+            public bool Isonline_editNull() {
+                return this.IsNull(this.tableSTTESTTYPE.online_editColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_10_captionNull() {
-                this[this.tableSTTESTTYPE.num_10_captionColumn] = global::System.Convert.DBNull;
+            public void Setonline_editNull() {
+                this[this.tableSTTESTTYPE.online_editColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsexerciseNull() {
+                return this.IsNull(this.tableSTTESTTYPE.exerciseColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetexerciseNull() {
+                this[this.tableSTTESTTYPE.exerciseColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -31505,18 +32709,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_1_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_1_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_1_captionNull() {
-                this[this.tableSTTESTTYPE.num_1_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isnum_20_captionNull() {
                 return this.IsNull(this.tableSTTESTTYPE.num_20_captionColumn);
             }
@@ -31525,138 +32717,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setnum_20_captionNull() {
                 this[this.tableSTTESTTYPE.num_20_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_2_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_2_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_2_captionNull() {
-                this[this.tableSTTESTTYPE.num_2_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_3_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_3_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_3_captionNull() {
-                this[this.tableSTTESTTYPE.num_3_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_4_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_4_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_4_captionNull() {
-                this[this.tableSTTESTTYPE.num_4_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_5_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_5_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_5_captionNull() {
-                this[this.tableSTTESTTYPE.num_5_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_6_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_6_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_6_captionNull() {
-                this[this.tableSTTESTTYPE.num_6_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_7_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_7_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_7_captionNull() {
-                this[this.tableSTTESTTYPE.num_7_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_8_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_8_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_8_captionNull() {
-                this[this.tableSTTESTTYPE.num_8_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_9_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_9_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_9_captionNull() {
-                this[this.tableSTTESTTYPE.num_9_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isonline_editNull() {
-                return this.IsNull(this.tableSTTESTTYPE.online_editColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setonline_editNull() {
-                this[this.tableSTTESTTYPE.online_editColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isonline_visibleNull() {
-                return this.IsNull(this.tableSTTESTTYPE.online_visibleColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setonline_visibleNull() {
-                this[this.tableSTTESTTYPE.online_visibleColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istest_type_idNull() {
-                return this.IsNull(this.tableSTTESTTYPE.test_type_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settest_type_idNull() {
-                this[this.tableSTTESTTYPE.test_type_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -31673,26 +32733,38 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isvo2maxNull() {
-                return this.IsNull(this.tableSTTESTTYPE.vo2maxColumn);
+            public bool IsfluidNull() {
+                return this.IsNull(this.tableSTTESTTYPE.fluidColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setvo2maxNull() {
-                this[this.tableSTTESTTYPE.vo2maxColumn] = global::System.Convert.DBNull;
+            public void SetfluidNull() {
+                this[this.tableSTTESTTYPE.fluidColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsweightNull() {
-                return this.IsNull(this.tableSTTESTTYPE.weightColumn);
+            public bool IsmuscleNull() {
+                return this.IsNull(this.tableSTTESTTYPE.muscleColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetweightNull() {
-                this[this.tableSTTESTTYPE.weightColumn] = global::System.Convert.DBNull;
+            public void SetmuscleNull() {
+                this[this.tableSTTESTTYPE.muscleColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ismetabolic_ageNull() {
+                return this.IsNull(this.tableSTTESTTYPE.metabolic_ageColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setmetabolic_ageNull() {
+                this[this.tableSTTESTTYPE.metabolic_ageColumn] = global::System.Convert.DBNull;
             }
 
         }

@@ -20,6 +20,8 @@ namespace Drabezo.TorveNo.DataLayer {
 
         private STCALENDARGROUPDataTable tableSTCALENDARGROUP;
 
+        private STSETDataTable tableSTSET;
+
         private STCALENDARDataTable tableSTCALENDAR;
 
         private STCALENDARGROUPAUTHORISATIONDataTable tableSTCALENDARGROUPAUTHORISATION;
@@ -55,8 +57,6 @@ namespace Drabezo.TorveNo.DataLayer {
         private STSENTITEMSDataTable tableSTSENTITEMS;
 
         private STSENTITEMSOVERVIEWDataTable tableSTSENTITEMSOVERVIEW;
-
-        private STSETDataTable tableSTSET;
 
         private STSETMULTISETDataTable tableSTSETMULTISET;
 
@@ -264,6 +264,16 @@ namespace Drabezo.TorveNo.DataLayer {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [global::System.ComponentModel.Browsable(false)]
         [global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Content)]
+        public STSETDataTable STSET {
+            get {
+                return this.tableSTSET;
+            }
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Browsable(false)]
+        [global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Content)]
         public STCALENDARDataTable STCALENDAR {
             get {
                 return this.tableSTCALENDAR;
@@ -437,16 +447,6 @@ namespace Drabezo.TorveNo.DataLayer {
         public STSENTITEMSOVERVIEWDataTable STSENTITEMSOVERVIEW {
             get {
                 return this.tableSTSENTITEMSOVERVIEW;
-            }
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        [global::System.ComponentModel.Browsable(false)]
-        [global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Content)]
-        public STSETDataTable STSET {
-            get {
-                return this.tableSTSET;
             }
         }
 
@@ -630,6 +630,8 @@ namespace Drabezo.TorveNo.DataLayer {
             base.Tables.Add(this.tableSTMULTISET);
             this.tableSTCALENDARGROUP = new STCALENDARGROUPDataTable();
             base.Tables.Add(this.tableSTCALENDARGROUP);
+            this.tableSTSET = new STSETDataTable();
+            base.Tables.Add(this.tableSTSET);
             this.tableSTCALENDAR = new STCALENDARDataTable();
             base.Tables.Add(this.tableSTCALENDAR);
             this.tableSTCALENDARGROUPAUTHORISATION = new STCALENDARGROUPAUTHORISATIONDataTable();
@@ -666,8 +668,6 @@ namespace Drabezo.TorveNo.DataLayer {
             base.Tables.Add(this.tableSTSENTITEMS);
             this.tableSTSENTITEMSOVERVIEW = new STSENTITEMSOVERVIEWDataTable();
             base.Tables.Add(this.tableSTSENTITEMSOVERVIEW);
-            this.tableSTSET = new STSETDataTable();
-            base.Tables.Add(this.tableSTSET);
             this.tableSTSETMULTISET = new STSETMULTISETDataTable();
             base.Tables.Add(this.tableSTSETMULTISET);
             this.tableSTSETOPTION = new STSETOPTIONDataTable();
@@ -802,6 +802,9 @@ namespace Drabezo.TorveNo.DataLayer {
         public delegate void STCALENDARGROUPRowChangeEventHandler(object sender, STCALENDARGROUPRowChangeEvent e);
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public delegate void STSETRowChangeEventHandler(object sender, STSETRowChangeEvent e);
+
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public delegate void STCALENDARRowChangeEventHandler(object sender, STCALENDARRowChangeEvent e);
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
@@ -854,9 +857,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public delegate void STSENTITEMSOVERVIEWRowChangeEventHandler(object sender, STSENTITEMSOVERVIEWRowChangeEvent e);
-
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public delegate void STSETRowChangeEventHandler(object sender, STSETRowChangeEvent e);
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public delegate void STSETMULTISETRowChangeEventHandler(object sender, STSETMULTISETRowChangeEvent e);
@@ -9995,6 +9995,2063 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STCALENDARGROUPRow Row {
+                get {
+                    return this.eventRow;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataRowAction Action {
+                get {
+                    return this.eventAction;
+                }
+            }
+        }
+
+        /// <summary>
+        ///Represents the strongly named DataTable class.
+        ///</summary>
+        [global::System.Serializable()]
+        public partial class STSETDataTable : global::System.Data.TypedTableBase<STSETRow> {
+
+            private global::System.Data.DataColumn columnset_id;
+
+            private global::System.Data.DataColumn columnmin_items;
+
+            private global::System.Data.DataColumn columncheck_min_items;
+
+            private global::System.Data.DataColumn columnreminder_hours;
+
+            private global::System.Data.DataColumn columnlookup_date;
+
+            private global::System.Data.DataColumn columnduration_minutes;
+
+            private global::System.Data.DataColumn columnmax_available;
+
+            private global::System.Data.DataColumn columnvat;
+
+            private global::System.Data.DataColumn columndeduct_credit;
+
+            private global::System.Data.DataColumn columncancel_until;
+
+            private global::System.Data.DataColumn columncontact_nbr;
+
+            private global::System.Data.DataColumn columncontact_minutes;
+
+            private global::System.Data.DataColumn columncolor;
+
+            private global::System.Data.DataColumn columnrevenue_id;
+
+            private global::System.Data.DataColumn columnitem_type;
+
+            private global::System.Data.DataColumn columncost_1;
+
+            private global::System.Data.DataColumn columncost_2;
+
+            private global::System.Data.DataColumn columncost_3;
+
+            private global::System.Data.DataColumn columnmandatory_2nd_member;
+
+            private global::System.Data.DataColumn columngroup_id;
+
+            private global::System.Data.DataColumn columnvisits_used;
+
+            private global::System.Data.DataColumn columnfixed_start_hour;
+
+            private global::System.Data.DataColumn columnfixed_start_min;
+
+            private global::System.Data.DataColumn columnowner_id;
+
+            private global::System.Data.DataColumn columnactive;
+
+            private global::System.Data.DataColumn columnpicture_hash;
+
+            private global::System.Data.DataColumn columnweb_visible;
+
+            private global::System.Data.DataColumn columnweb_title;
+
+            private global::System.Data.DataColumn columnweb_note;
+
+            private global::System.Data.DataColumn columnprogram_id;
+
+            private global::System.Data.DataColumn columnauto_cancel_minutes;
+
+            private global::System.Data.DataColumn columnpopup_type;
+
+            private global::System.Data.DataColumn columnpopup_question;
+
+            private global::System.Data.DataColumn columnpopup_values;
+
+            private global::System.Data.DataColumn columncost_type;
+
+            private global::System.Data.DataColumn columnpay_per_use;
+
+            private global::System.Data.DataColumn columnuse_subscription;
+
+            private global::System.Data.DataColumn columnemp_mail_id;
+
+            private global::System.Data.DataColumn columnprivate_item;
+
+            private global::System.Data.DataColumn columnrating_days;
+
+            private global::System.Data.DataColumn columnmin_age;
+
+            private global::System.Data.DataColumn columnmax_age;
+
+            private global::System.Data.DataColumn columnallow_leads;
+
+            private global::System.Data.DataColumn columnreservation_mail_id;
+
+            private global::System.Data.DataColumn columncancel_mail_id;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STSETRowChangeEventHandler STSETRowChanging;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STSETRowChangeEventHandler STSETRowChanged;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STSETRowChangeEventHandler STSETRowDeleting;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STSETRowChangeEventHandler STSETRowDeleted;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSETDataTable() {
+                this.TableName = "STSET";
+                this.BeginInit();
+                this.InitClass();
+                this.EndInit();
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal STSETDataTable(global::System.Data.DataTable table) {
+                this.TableName = table.TableName;
+                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
+                    this.CaseSensitive = table.CaseSensitive;
+                }
+                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
+                    this.Locale = table.Locale;
+                }
+                if ((table.Namespace != table.DataSet.Namespace)) {
+                    this.Namespace = table.Namespace;
+                }
+                this.Prefix = table.Prefix;
+                this.MinimumCapacity = table.MinimumCapacity;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn set_idColumn {
+                get {
+                    return this.columnset_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn min_itemsColumn {
+                get {
+                    return this.columnmin_items;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn check_min_itemsColumn {
+                get {
+                    return this.columncheck_min_items;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn reminder_hoursColumn {
+                get {
+                    return this.columnreminder_hours;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn lookup_dateColumn {
+                get {
+                    return this.columnlookup_date;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn duration_minutesColumn {
+                get {
+                    return this.columnduration_minutes;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn max_availableColumn {
+                get {
+                    return this.columnmax_available;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn vatColumn {
+                get {
+                    return this.columnvat;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn deduct_creditColumn {
+                get {
+                    return this.columndeduct_credit;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn cancel_untilColumn {
+                get {
+                    return this.columncancel_until;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn contact_nbrColumn {
+                get {
+                    return this.columncontact_nbr;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn contact_minutesColumn {
+                get {
+                    return this.columncontact_minutes;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn colorColumn {
+                get {
+                    return this.columncolor;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn revenue_idColumn {
+                get {
+                    return this.columnrevenue_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn item_typeColumn {
+                get {
+                    return this.columnitem_type;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn cost_1Column {
+                get {
+                    return this.columncost_1;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn cost_2Column {
+                get {
+                    return this.columncost_2;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn cost_3Column {
+                get {
+                    return this.columncost_3;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn mandatory_2nd_memberColumn {
+                get {
+                    return this.columnmandatory_2nd_member;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn group_idColumn {
+                get {
+                    return this.columngroup_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn visits_usedColumn {
+                get {
+                    return this.columnvisits_used;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn fixed_start_hourColumn {
+                get {
+                    return this.columnfixed_start_hour;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn fixed_start_minColumn {
+                get {
+                    return this.columnfixed_start_min;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn owner_idColumn {
+                get {
+                    return this.columnowner_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn activeColumn {
+                get {
+                    return this.columnactive;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn picture_hashColumn {
+                get {
+                    return this.columnpicture_hash;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn web_visibleColumn {
+                get {
+                    return this.columnweb_visible;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn web_titleColumn {
+                get {
+                    return this.columnweb_title;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn web_noteColumn {
+                get {
+                    return this.columnweb_note;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn program_idColumn {
+                get {
+                    return this.columnprogram_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn auto_cancel_minutesColumn {
+                get {
+                    return this.columnauto_cancel_minutes;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn popup_typeColumn {
+                get {
+                    return this.columnpopup_type;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn popup_questionColumn {
+                get {
+                    return this.columnpopup_question;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn popup_valuesColumn {
+                get {
+                    return this.columnpopup_values;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn cost_typeColumn {
+                get {
+                    return this.columncost_type;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn pay_per_useColumn {
+                get {
+                    return this.columnpay_per_use;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn use_subscriptionColumn {
+                get {
+                    return this.columnuse_subscription;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn emp_mail_idColumn {
+                get {
+                    return this.columnemp_mail_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn private_itemColumn {
+                get {
+                    return this.columnprivate_item;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn rating_daysColumn {
+                get {
+                    return this.columnrating_days;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn min_ageColumn {
+                get {
+                    return this.columnmin_age;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn max_ageColumn {
+                get {
+                    return this.columnmax_age;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn allow_leadsColumn {
+                get {
+                    return this.columnallow_leads;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn reservation_mail_idColumn {
+                get {
+                    return this.columnreservation_mail_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn cancel_mail_idColumn {
+                get {
+                    return this.columncancel_mail_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            [global::System.ComponentModel.Browsable(false)]
+            public int Count {
+                get {
+                    return this.Rows.Count;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSETRow this[int index] {
+                get {
+                    return ((STSETRow)(this.Rows[index]));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void AddSTSETRow(STSETRow row) {
+                this.Rows.Add(row);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSETRow FindByset_id(string set_id) {
+                return ((STSETRow)(this.Rows.Find(new object[] {
+                            set_id})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public override global::System.Data.DataTable Clone() {
+                STSETDataTable cln = ((STSETDataTable)(base.Clone()));
+                cln.InitVars();
+                return cln;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Data.DataTable CreateInstance() {
+                return new STSETDataTable();
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal void InitVars() {
+                this.columnset_id = base.Columns["set_id"];
+                this.columnmin_items = base.Columns["min_items"];
+                this.columncheck_min_items = base.Columns["check_min_items"];
+                this.columnreminder_hours = base.Columns["reminder_hours"];
+                this.columnlookup_date = base.Columns["lookup_date"];
+                this.columnduration_minutes = base.Columns["duration_minutes"];
+                this.columnmax_available = base.Columns["max_available"];
+                this.columnvat = base.Columns["vat"];
+                this.columndeduct_credit = base.Columns["deduct_credit"];
+                this.columncancel_until = base.Columns["cancel_until"];
+                this.columncontact_nbr = base.Columns["contact_nbr"];
+                this.columncontact_minutes = base.Columns["contact_minutes"];
+                this.columncolor = base.Columns["color"];
+                this.columnrevenue_id = base.Columns["revenue_id"];
+                this.columnitem_type = base.Columns["item_type"];
+                this.columncost_1 = base.Columns["cost_1"];
+                this.columncost_2 = base.Columns["cost_2"];
+                this.columncost_3 = base.Columns["cost_3"];
+                this.columnmandatory_2nd_member = base.Columns["mandatory_2nd_member"];
+                this.columngroup_id = base.Columns["group_id"];
+                this.columnvisits_used = base.Columns["visits_used"];
+                this.columnfixed_start_hour = base.Columns["fixed_start_hour"];
+                this.columnfixed_start_min = base.Columns["fixed_start_min"];
+                this.columnowner_id = base.Columns["owner_id"];
+                this.columnactive = base.Columns["active"];
+                this.columnpicture_hash = base.Columns["picture_hash"];
+                this.columnweb_visible = base.Columns["web_visible"];
+                this.columnweb_title = base.Columns["web_title"];
+                this.columnweb_note = base.Columns["web_note"];
+                this.columnprogram_id = base.Columns["program_id"];
+                this.columnauto_cancel_minutes = base.Columns["auto_cancel_minutes"];
+                this.columnpopup_type = base.Columns["popup_type"];
+                this.columnpopup_question = base.Columns["popup_question"];
+                this.columnpopup_values = base.Columns["popup_values"];
+                this.columncost_type = base.Columns["cost_type"];
+                this.columnpay_per_use = base.Columns["pay_per_use"];
+                this.columnuse_subscription = base.Columns["use_subscription"];
+                this.columnemp_mail_id = base.Columns["emp_mail_id"];
+                this.columnprivate_item = base.Columns["private_item"];
+                this.columnrating_days = base.Columns["rating_days"];
+                this.columnmin_age = base.Columns["min_age"];
+                this.columnmax_age = base.Columns["max_age"];
+                this.columnallow_leads = base.Columns["allow_leads"];
+                this.columnreservation_mail_id = base.Columns["reservation_mail_id"];
+                this.columncancel_mail_id = base.Columns["cancel_mail_id"];
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            private void InitClass() {
+                this.columnset_id = new global::System.Data.DataColumn("set_id", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnset_id);
+                this.columnmin_items = new global::System.Data.DataColumn("min_items", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmin_items);
+                this.columncheck_min_items = new global::System.Data.DataColumn("check_min_items", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncheck_min_items);
+                this.columnreminder_hours = new global::System.Data.DataColumn("reminder_hours", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnreminder_hours);
+                this.columnlookup_date = new global::System.Data.DataColumn("lookup_date", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnlookup_date);
+                this.columnduration_minutes = new global::System.Data.DataColumn("duration_minutes", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnduration_minutes);
+                this.columnmax_available = new global::System.Data.DataColumn("max_available", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmax_available);
+                this.columnvat = new global::System.Data.DataColumn("vat", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnvat);
+                this.columndeduct_credit = new global::System.Data.DataColumn("deduct_credit", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columndeduct_credit);
+                this.columncancel_until = new global::System.Data.DataColumn("cancel_until", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncancel_until);
+                this.columncontact_nbr = new global::System.Data.DataColumn("contact_nbr", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncontact_nbr);
+                this.columncontact_minutes = new global::System.Data.DataColumn("contact_minutes", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncontact_minutes);
+                this.columncolor = new global::System.Data.DataColumn("color", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncolor);
+                this.columnrevenue_id = new global::System.Data.DataColumn("revenue_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnrevenue_id);
+                this.columnitem_type = new global::System.Data.DataColumn("item_type", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnitem_type);
+                this.columncost_1 = new global::System.Data.DataColumn("cost_1", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncost_1);
+                this.columncost_2 = new global::System.Data.DataColumn("cost_2", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncost_2);
+                this.columncost_3 = new global::System.Data.DataColumn("cost_3", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncost_3);
+                this.columnmandatory_2nd_member = new global::System.Data.DataColumn("mandatory_2nd_member", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmandatory_2nd_member);
+                this.columngroup_id = new global::System.Data.DataColumn("group_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columngroup_id);
+                this.columnvisits_used = new global::System.Data.DataColumn("visits_used", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnvisits_used);
+                this.columnfixed_start_hour = new global::System.Data.DataColumn("fixed_start_hour", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnfixed_start_hour);
+                this.columnfixed_start_min = new global::System.Data.DataColumn("fixed_start_min", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnfixed_start_min);
+                this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnowner_id);
+                this.columnactive = new global::System.Data.DataColumn("active", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnactive);
+                this.columnpicture_hash = new global::System.Data.DataColumn("picture_hash", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnpicture_hash);
+                this.columnweb_visible = new global::System.Data.DataColumn("web_visible", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweb_visible);
+                this.columnweb_title = new global::System.Data.DataColumn("web_title", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweb_title);
+                this.columnweb_note = new global::System.Data.DataColumn("web_note", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweb_note);
+                this.columnprogram_id = new global::System.Data.DataColumn("program_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnprogram_id);
+                this.columnauto_cancel_minutes = new global::System.Data.DataColumn("auto_cancel_minutes", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnauto_cancel_minutes);
+                this.columnpopup_type = new global::System.Data.DataColumn("popup_type", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnpopup_type);
+                this.columnpopup_question = new global::System.Data.DataColumn("popup_question", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnpopup_question);
+                this.columnpopup_values = new global::System.Data.DataColumn("popup_values", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnpopup_values);
+                this.columncost_type = new global::System.Data.DataColumn("cost_type", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncost_type);
+                this.columnpay_per_use = new global::System.Data.DataColumn("pay_per_use", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnpay_per_use);
+                this.columnuse_subscription = new global::System.Data.DataColumn("use_subscription", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnuse_subscription);
+                this.columnemp_mail_id = new global::System.Data.DataColumn("emp_mail_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnemp_mail_id);
+                this.columnprivate_item = new global::System.Data.DataColumn("private_item", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnprivate_item);
+                this.columnrating_days = new global::System.Data.DataColumn("rating_days", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnrating_days);
+                this.columnmin_age = new global::System.Data.DataColumn("min_age", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmin_age);
+                this.columnmax_age = new global::System.Data.DataColumn("max_age", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmax_age);
+                this.columnallow_leads = new global::System.Data.DataColumn("allow_leads", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnallow_leads);
+                this.columnreservation_mail_id = new global::System.Data.DataColumn("reservation_mail_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnreservation_mail_id);
+                this.columncancel_mail_id = new global::System.Data.DataColumn("cancel_mail_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncancel_mail_id);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnset_id}, true));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSETRow NewSTSETRow() {
+                return ((STSETRow)(this.NewRow()));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Data.DataRow NewRowFromBuilder(global::System.Data.DataRowBuilder builder) {
+                return new STSETRow(builder);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Type GetRowType() {
+                return typeof(STSETRow);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowChanged(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowChanged(e);
+                if ((this.STSETRowChanged != null)) {
+                    this.STSETRowChanged(this, new STSETRowChangeEvent(((STSETRow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowChanging(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowChanging(e);
+                if ((this.STSETRowChanging != null)) {
+                    this.STSETRowChanging(this, new STSETRowChangeEvent(((STSETRow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowDeleted(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowDeleted(e);
+                if ((this.STSETRowDeleted != null)) {
+                    this.STSETRowDeleted(this, new STSETRowChangeEvent(((STSETRow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowDeleting(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowDeleting(e);
+                if ((this.STSETRowDeleting != null)) {
+                    this.STSETRowDeleting(this, new STSETRowChangeEvent(((STSETRow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void RemoveSTSETRow(STSETRow row) {
+                this.Rows.Remove(row);
+            }
+
+        }
+
+        /// <summary>
+        ///Represents strongly named DataRow class.
+        ///</summary>
+        public partial class STSETRow : global::System.Data.DataRow {
+
+            private STSETDataTable tableSTSET;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal STSETRow(global::System.Data.DataRowBuilder rb) : 
+                    base(rb) {
+                this.tableSTSET = ((STSETDataTable)(this.Table));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string set_id {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSET.set_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'set_id\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.set_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int min_items {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSET.min_itemsColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'min_items\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.min_itemsColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.DateTime check_min_items {
+                get {
+                    try {
+                        return ((System.DateTime)(this[this.tableSTSET.check_min_itemsColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'check_min_items\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.check_min_itemsColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int reminder_hours {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSET.reminder_hoursColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'reminder_hours\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.reminder_hoursColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool lookup_date {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTSET.lookup_dateColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'lookup_date\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.lookup_dateColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int duration_minutes {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSET.duration_minutesColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'duration_minutes\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.duration_minutesColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int max_available {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSET.max_availableColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'max_available\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.max_availableColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal vat {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTSET.vatColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'vat\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.vatColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool deduct_credit {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTSET.deduct_creditColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'deduct_credit\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.deduct_creditColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int cancel_until {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSET.cancel_untilColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'cancel_until\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.cancel_untilColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int contact_nbr {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSET.contact_nbrColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'contact_nbr\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.contact_nbrColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int contact_minutes {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSET.contact_minutesColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'contact_minutes\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.contact_minutesColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int color {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSET.colorColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'color\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.colorColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int revenue_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSET.revenue_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'revenue_id\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.revenue_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int item_type {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSET.item_typeColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'item_type\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.item_typeColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal cost_1 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTSET.cost_1Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'cost_1\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.cost_1Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal cost_2 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTSET.cost_2Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'cost_2\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.cost_2Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal cost_3 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTSET.cost_3Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'cost_3\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.cost_3Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool mandatory_2nd_member {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTSET.mandatory_2nd_memberColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'mandatory_2nd_member\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.mandatory_2nd_memberColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int group_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSET.group_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'group_id\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.group_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int visits_used {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSET.visits_usedColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'visits_used\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.visits_usedColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int fixed_start_hour {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSET.fixed_start_hourColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'fixed_start_hour\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.fixed_start_hourColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int fixed_start_min {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSET.fixed_start_minColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'fixed_start_min\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.fixed_start_minColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int owner_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSET.owner_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'owner_id\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.owner_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool active {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTSET.activeColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'active\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.activeColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string picture_hash {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSET.picture_hashColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'picture_hash\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.picture_hashColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool web_visible {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTSET.web_visibleColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'web_visible\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.web_visibleColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string web_title {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSET.web_titleColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'web_title\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.web_titleColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string web_note {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSET.web_noteColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'web_note\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.web_noteColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int program_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSET.program_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'program_id\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.program_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int auto_cancel_minutes {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSET.auto_cancel_minutesColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'auto_cancel_minutes\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.auto_cancel_minutesColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int popup_type {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSET.popup_typeColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'popup_type\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.popup_typeColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string popup_question {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSET.popup_questionColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'popup_question\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.popup_questionColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string popup_values {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSET.popup_valuesColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'popup_values\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.popup_valuesColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int cost_type {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSET.cost_typeColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'cost_type\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.cost_typeColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool pay_per_use {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTSET.pay_per_useColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'pay_per_use\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.pay_per_useColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool use_subscription {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTSET.use_subscriptionColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'use_subscription\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.use_subscriptionColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int emp_mail_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSET.emp_mail_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'emp_mail_id\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.emp_mail_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool private_item {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTSET.private_itemColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'private_item\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.private_itemColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int rating_days {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSET.rating_daysColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'rating_days\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.rating_daysColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int min_age {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSET.min_ageColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'min_age\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.min_ageColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int max_age {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSET.max_ageColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'max_age\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.max_ageColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool allow_leads {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTSET.allow_leadsColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'allow_leads\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.allow_leadsColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int reservation_mail_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSET.reservation_mail_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'reservation_mail_id\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.reservation_mail_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int cancel_mail_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSET.cancel_mail_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'cancel_mail_id\' in table \'STSET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSET.cancel_mail_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isset_idNull() {
+                return this.IsNull(this.tableSTSET.set_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setset_idNull() {
+                this[this.tableSTSET.set_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ismin_itemsNull() {
+                return this.IsNull(this.tableSTSET.min_itemsColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setmin_itemsNull() {
+                this[this.tableSTSET.min_itemsColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ischeck_min_itemsNull() {
+                return this.IsNull(this.tableSTSET.check_min_itemsColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setcheck_min_itemsNull() {
+                this[this.tableSTSET.check_min_itemsColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isreminder_hoursNull() {
+                return this.IsNull(this.tableSTSET.reminder_hoursColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setreminder_hoursNull() {
+                this[this.tableSTSET.reminder_hoursColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Islookup_dateNull() {
+                return this.IsNull(this.tableSTSET.lookup_dateColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setlookup_dateNull() {
+                this[this.tableSTSET.lookup_dateColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isduration_minutesNull() {
+                return this.IsNull(this.tableSTSET.duration_minutesColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setduration_minutesNull() {
+                this[this.tableSTSET.duration_minutesColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ismax_availableNull() {
+                return this.IsNull(this.tableSTSET.max_availableColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setmax_availableNull() {
+                this[this.tableSTSET.max_availableColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsvatNull() {
+                return this.IsNull(this.tableSTSET.vatColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetvatNull() {
+                this[this.tableSTSET.vatColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isdeduct_creditNull() {
+                return this.IsNull(this.tableSTSET.deduct_creditColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setdeduct_creditNull() {
+                this[this.tableSTSET.deduct_creditColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Iscancel_untilNull() {
+                return this.IsNull(this.tableSTSET.cancel_untilColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setcancel_untilNull() {
+                this[this.tableSTSET.cancel_untilColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Iscontact_nbrNull() {
+                return this.IsNull(this.tableSTSET.contact_nbrColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setcontact_nbrNull() {
+                this[this.tableSTSET.contact_nbrColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Iscontact_minutesNull() {
+                return this.IsNull(this.tableSTSET.contact_minutesColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setcontact_minutesNull() {
+                this[this.tableSTSET.contact_minutesColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IscolorNull() {
+                return this.IsNull(this.tableSTSET.colorColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetcolorNull() {
+                this[this.tableSTSET.colorColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isrevenue_idNull() {
+                return this.IsNull(this.tableSTSET.revenue_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setrevenue_idNull() {
+                this[this.tableSTSET.revenue_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isitem_typeNull() {
+                return this.IsNull(this.tableSTSET.item_typeColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setitem_typeNull() {
+                this[this.tableSTSET.item_typeColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Iscost_1Null() {
+                return this.IsNull(this.tableSTSET.cost_1Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setcost_1Null() {
+                this[this.tableSTSET.cost_1Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Iscost_2Null() {
+                return this.IsNull(this.tableSTSET.cost_2Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setcost_2Null() {
+                this[this.tableSTSET.cost_2Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Iscost_3Null() {
+                return this.IsNull(this.tableSTSET.cost_3Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setcost_3Null() {
+                this[this.tableSTSET.cost_3Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ismandatory_2nd_memberNull() {
+                return this.IsNull(this.tableSTSET.mandatory_2nd_memberColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setmandatory_2nd_memberNull() {
+                this[this.tableSTSET.mandatory_2nd_memberColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isgroup_idNull() {
+                return this.IsNull(this.tableSTSET.group_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setgroup_idNull() {
+                this[this.tableSTSET.group_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isvisits_usedNull() {
+                return this.IsNull(this.tableSTSET.visits_usedColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setvisits_usedNull() {
+                this[this.tableSTSET.visits_usedColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isfixed_start_hourNull() {
+                return this.IsNull(this.tableSTSET.fixed_start_hourColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setfixed_start_hourNull() {
+                this[this.tableSTSET.fixed_start_hourColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isfixed_start_minNull() {
+                return this.IsNull(this.tableSTSET.fixed_start_minColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setfixed_start_minNull() {
+                this[this.tableSTSET.fixed_start_minColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isowner_idNull() {
+                return this.IsNull(this.tableSTSET.owner_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setowner_idNull() {
+                this[this.tableSTSET.owner_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsactiveNull() {
+                return this.IsNull(this.tableSTSET.activeColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetactiveNull() {
+                this[this.tableSTSET.activeColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ispicture_hashNull() {
+                return this.IsNull(this.tableSTSET.picture_hashColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setpicture_hashNull() {
+                this[this.tableSTSET.picture_hashColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweb_visibleNull() {
+                return this.IsNull(this.tableSTSET.web_visibleColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweb_visibleNull() {
+                this[this.tableSTSET.web_visibleColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweb_titleNull() {
+                return this.IsNull(this.tableSTSET.web_titleColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweb_titleNull() {
+                this[this.tableSTSET.web_titleColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweb_noteNull() {
+                return this.IsNull(this.tableSTSET.web_noteColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweb_noteNull() {
+                this[this.tableSTSET.web_noteColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isprogram_idNull() {
+                return this.IsNull(this.tableSTSET.program_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setprogram_idNull() {
+                this[this.tableSTSET.program_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isauto_cancel_minutesNull() {
+                return this.IsNull(this.tableSTSET.auto_cancel_minutesColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setauto_cancel_minutesNull() {
+                this[this.tableSTSET.auto_cancel_minutesColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ispopup_typeNull() {
+                return this.IsNull(this.tableSTSET.popup_typeColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setpopup_typeNull() {
+                this[this.tableSTSET.popup_typeColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ispopup_questionNull() {
+                return this.IsNull(this.tableSTSET.popup_questionColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setpopup_questionNull() {
+                this[this.tableSTSET.popup_questionColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ispopup_valuesNull() {
+                return this.IsNull(this.tableSTSET.popup_valuesColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setpopup_valuesNull() {
+                this[this.tableSTSET.popup_valuesColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Iscost_typeNull() {
+                return this.IsNull(this.tableSTSET.cost_typeColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setcost_typeNull() {
+                this[this.tableSTSET.cost_typeColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ispay_per_useNull() {
+                return this.IsNull(this.tableSTSET.pay_per_useColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setpay_per_useNull() {
+                this[this.tableSTSET.pay_per_useColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isuse_subscriptionNull() {
+                return this.IsNull(this.tableSTSET.use_subscriptionColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setuse_subscriptionNull() {
+                this[this.tableSTSET.use_subscriptionColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isemp_mail_idNull() {
+                return this.IsNull(this.tableSTSET.emp_mail_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setemp_mail_idNull() {
+                this[this.tableSTSET.emp_mail_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isprivate_itemNull() {
+                return this.IsNull(this.tableSTSET.private_itemColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setprivate_itemNull() {
+                this[this.tableSTSET.private_itemColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Israting_daysNull() {
+                return this.IsNull(this.tableSTSET.rating_daysColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setrating_daysNull() {
+                this[this.tableSTSET.rating_daysColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ismin_ageNull() {
+                return this.IsNull(this.tableSTSET.min_ageColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setmin_ageNull() {
+                this[this.tableSTSET.min_ageColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ismax_ageNull() {
+                return this.IsNull(this.tableSTSET.max_ageColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setmax_ageNull() {
+                this[this.tableSTSET.max_ageColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isallow_leadsNull() {
+                return this.IsNull(this.tableSTSET.allow_leadsColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setallow_leadsNull() {
+                this[this.tableSTSET.allow_leadsColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isreservation_mail_idNull() {
+                return this.IsNull(this.tableSTSET.reservation_mail_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setreservation_mail_idNull() {
+                this[this.tableSTSET.reservation_mail_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Iscancel_mail_idNull() {
+                return this.IsNull(this.tableSTSET.cancel_mail_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setcancel_mail_idNull() {
+                this[this.tableSTSET.cancel_mail_idColumn] = global::System.Convert.DBNull;
+            }
+
+        }
+
+        /// <summary>
+        ///Row event argument class
+        ///</summary>
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public class STSETRowChangeEvent : global::System.EventArgs {
+
+            private STSETRow eventRow;
+
+            private global::System.Data.DataRowAction eventAction;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSETRowChangeEvent(STSETRow row, global::System.Data.DataRowAction action) {
+                this.eventRow = row;
+                this.eventAction = action;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSETRow Row {
                 get {
                     return this.eventRow;
                 }
@@ -23586,2022 +25643,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STSENTITEMSOVERVIEWRow Row {
-                get {
-                    return this.eventRow;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataRowAction Action {
-                get {
-                    return this.eventAction;
-                }
-            }
-        }
-
-        /// <summary>
-        ///Represents the strongly named DataTable class.
-        ///</summary>
-        [global::System.Serializable()]
-        public partial class STSETDataTable : global::System.Data.TypedTableBase<STSETRow> {
-
-            private global::System.Data.DataColumn columnactive;
-
-            private global::System.Data.DataColumn columnallow_leads;
-
-            private global::System.Data.DataColumn columnauto_cancel_minutes;
-
-            private global::System.Data.DataColumn columncancel_mail_id;
-
-            private global::System.Data.DataColumn columncancel_until;
-
-            private global::System.Data.DataColumn columncheck_min_items;
-
-            private global::System.Data.DataColumn columncolor;
-
-            private global::System.Data.DataColumn columncontact_minutes;
-
-            private global::System.Data.DataColumn columncontact_nbr;
-
-            private global::System.Data.DataColumn columncost_1;
-
-            private global::System.Data.DataColumn columncost_2;
-
-            private global::System.Data.DataColumn columncost_3;
-
-            private global::System.Data.DataColumn columncost_type;
-
-            private global::System.Data.DataColumn columndeduct_credit;
-
-            private global::System.Data.DataColumn columnduration_minutes;
-
-            private global::System.Data.DataColumn columnemp_mail_id;
-
-            private global::System.Data.DataColumn columnfixed_start_hour;
-
-            private global::System.Data.DataColumn columnfixed_start_min;
-
-            private global::System.Data.DataColumn columngroup_id;
-
-            private global::System.Data.DataColumn columnitem_type;
-
-            private global::System.Data.DataColumn columnlookup_date;
-
-            private global::System.Data.DataColumn columnmandatory_2nd_member;
-
-            private global::System.Data.DataColumn columnmax_age;
-
-            private global::System.Data.DataColumn columnmax_available;
-
-            private global::System.Data.DataColumn columnmin_age;
-
-            private global::System.Data.DataColumn columnmin_items;
-
-            private global::System.Data.DataColumn columnowner_id;
-
-            private global::System.Data.DataColumn columnpay_per_use;
-
-            private global::System.Data.DataColumn columnpicture_hash;
-
-            private global::System.Data.DataColumn columnpopup_question;
-
-            private global::System.Data.DataColumn columnpopup_type;
-
-            private global::System.Data.DataColumn columnprivate_item;
-
-            private global::System.Data.DataColumn columnprogram_id;
-
-            private global::System.Data.DataColumn columnrating_days;
-
-            private global::System.Data.DataColumn columnreminder_hours;
-
-            private global::System.Data.DataColumn columnreservation_mail_id;
-
-            private global::System.Data.DataColumn columnrevenue_id;
-
-            private global::System.Data.DataColumn columnset_id;
-
-            private global::System.Data.DataColumn columnuse_subscription;
-
-            private global::System.Data.DataColumn columnvat;
-
-            private global::System.Data.DataColumn columnvisits_used;
-
-            private global::System.Data.DataColumn columnweb_note;
-
-            private global::System.Data.DataColumn columnweb_title;
-
-            private global::System.Data.DataColumn columnweb_visible;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STSETRowChangeEventHandler STSETRowChanging;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STSETRowChangeEventHandler STSETRowChanged;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STSETRowChangeEventHandler STSETRowDeleting;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STSETRowChangeEventHandler STSETRowDeleted;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSETDataTable() {
-                this.TableName = "STSET";
-                this.BeginInit();
-                this.InitClass();
-                this.EndInit();
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal STSETDataTable(global::System.Data.DataTable table) {
-                this.TableName = table.TableName;
-                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
-                    this.CaseSensitive = table.CaseSensitive;
-                }
-                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
-                    this.Locale = table.Locale;
-                }
-                if ((table.Namespace != table.DataSet.Namespace)) {
-                    this.Namespace = table.Namespace;
-                }
-                this.Prefix = table.Prefix;
-                this.MinimumCapacity = table.MinimumCapacity;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn activeColumn {
-                get {
-                    return this.columnactive;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn allow_leadsColumn {
-                get {
-                    return this.columnallow_leads;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn auto_cancel_minutesColumn {
-                get {
-                    return this.columnauto_cancel_minutes;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn cancel_mail_idColumn {
-                get {
-                    return this.columncancel_mail_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn cancel_untilColumn {
-                get {
-                    return this.columncancel_until;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn check_min_itemsColumn {
-                get {
-                    return this.columncheck_min_items;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn colorColumn {
-                get {
-                    return this.columncolor;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn contact_minutesColumn {
-                get {
-                    return this.columncontact_minutes;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn contact_nbrColumn {
-                get {
-                    return this.columncontact_nbr;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn cost_1Column {
-                get {
-                    return this.columncost_1;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn cost_2Column {
-                get {
-                    return this.columncost_2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn cost_3Column {
-                get {
-                    return this.columncost_3;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn cost_typeColumn {
-                get {
-                    return this.columncost_type;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn deduct_creditColumn {
-                get {
-                    return this.columndeduct_credit;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn duration_minutesColumn {
-                get {
-                    return this.columnduration_minutes;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn emp_mail_idColumn {
-                get {
-                    return this.columnemp_mail_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn fixed_start_hourColumn {
-                get {
-                    return this.columnfixed_start_hour;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn fixed_start_minColumn {
-                get {
-                    return this.columnfixed_start_min;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn group_idColumn {
-                get {
-                    return this.columngroup_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn item_typeColumn {
-                get {
-                    return this.columnitem_type;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn lookup_dateColumn {
-                get {
-                    return this.columnlookup_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn mandatory_2nd_memberColumn {
-                get {
-                    return this.columnmandatory_2nd_member;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn max_ageColumn {
-                get {
-                    return this.columnmax_age;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn max_availableColumn {
-                get {
-                    return this.columnmax_available;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn min_ageColumn {
-                get {
-                    return this.columnmin_age;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn min_itemsColumn {
-                get {
-                    return this.columnmin_items;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn owner_idColumn {
-                get {
-                    return this.columnowner_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn pay_per_useColumn {
-                get {
-                    return this.columnpay_per_use;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn picture_hashColumn {
-                get {
-                    return this.columnpicture_hash;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn popup_questionColumn {
-                get {
-                    return this.columnpopup_question;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn popup_typeColumn {
-                get {
-                    return this.columnpopup_type;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn private_itemColumn {
-                get {
-                    return this.columnprivate_item;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn program_idColumn {
-                get {
-                    return this.columnprogram_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn rating_daysColumn {
-                get {
-                    return this.columnrating_days;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn reminder_hoursColumn {
-                get {
-                    return this.columnreminder_hours;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn reservation_mail_idColumn {
-                get {
-                    return this.columnreservation_mail_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn revenue_idColumn {
-                get {
-                    return this.columnrevenue_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn set_idColumn {
-                get {
-                    return this.columnset_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn use_subscriptionColumn {
-                get {
-                    return this.columnuse_subscription;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn vatColumn {
-                get {
-                    return this.columnvat;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn visits_usedColumn {
-                get {
-                    return this.columnvisits_used;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn web_noteColumn {
-                get {
-                    return this.columnweb_note;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn web_titleColumn {
-                get {
-                    return this.columnweb_title;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn web_visibleColumn {
-                get {
-                    return this.columnweb_visible;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            [global::System.ComponentModel.Browsable(false)]
-            public int Count {
-                get {
-                    return this.Rows.Count;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSETRow this[int index] {
-                get {
-                    return ((STSETRow)(this.Rows[index]));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void AddSTSETRow(STSETRow row) {
-                this.Rows.Add(row);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSETRow FindByset_id(string set_id) {
-                return ((STSETRow)(this.Rows.Find(new object[] {
-                            set_id})));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public override global::System.Data.DataTable Clone() {
-                STSETDataTable cln = ((STSETDataTable)(base.Clone()));
-                cln.InitVars();
-                return cln;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Data.DataTable CreateInstance() {
-                return new STSETDataTable();
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal void InitVars() {
-                this.columnactive = base.Columns["active"];
-                this.columnallow_leads = base.Columns["allow_leads"];
-                this.columnauto_cancel_minutes = base.Columns["auto_cancel_minutes"];
-                this.columncancel_mail_id = base.Columns["cancel_mail_id"];
-                this.columncancel_until = base.Columns["cancel_until"];
-                this.columncheck_min_items = base.Columns["check_min_items"];
-                this.columncolor = base.Columns["color"];
-                this.columncontact_minutes = base.Columns["contact_minutes"];
-                this.columncontact_nbr = base.Columns["contact_nbr"];
-                this.columncost_1 = base.Columns["cost_1"];
-                this.columncost_2 = base.Columns["cost_2"];
-                this.columncost_3 = base.Columns["cost_3"];
-                this.columncost_type = base.Columns["cost_type"];
-                this.columndeduct_credit = base.Columns["deduct_credit"];
-                this.columnduration_minutes = base.Columns["duration_minutes"];
-                this.columnemp_mail_id = base.Columns["emp_mail_id"];
-                this.columnfixed_start_hour = base.Columns["fixed_start_hour"];
-                this.columnfixed_start_min = base.Columns["fixed_start_min"];
-                this.columngroup_id = base.Columns["group_id"];
-                this.columnitem_type = base.Columns["item_type"];
-                this.columnlookup_date = base.Columns["lookup_date"];
-                this.columnmandatory_2nd_member = base.Columns["mandatory_2nd_member"];
-                this.columnmax_age = base.Columns["max_age"];
-                this.columnmax_available = base.Columns["max_available"];
-                this.columnmin_age = base.Columns["min_age"];
-                this.columnmin_items = base.Columns["min_items"];
-                this.columnowner_id = base.Columns["owner_id"];
-                this.columnpay_per_use = base.Columns["pay_per_use"];
-                this.columnpicture_hash = base.Columns["picture_hash"];
-                this.columnpopup_question = base.Columns["popup_question"];
-                this.columnpopup_type = base.Columns["popup_type"];
-                this.columnprivate_item = base.Columns["private_item"];
-                this.columnprogram_id = base.Columns["program_id"];
-                this.columnrating_days = base.Columns["rating_days"];
-                this.columnreminder_hours = base.Columns["reminder_hours"];
-                this.columnreservation_mail_id = base.Columns["reservation_mail_id"];
-                this.columnrevenue_id = base.Columns["revenue_id"];
-                this.columnset_id = base.Columns["set_id"];
-                this.columnuse_subscription = base.Columns["use_subscription"];
-                this.columnvat = base.Columns["vat"];
-                this.columnvisits_used = base.Columns["visits_used"];
-                this.columnweb_note = base.Columns["web_note"];
-                this.columnweb_title = base.Columns["web_title"];
-                this.columnweb_visible = base.Columns["web_visible"];
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            private void InitClass() {
-                this.columnactive = new global::System.Data.DataColumn("active", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnactive);
-                this.columnallow_leads = new global::System.Data.DataColumn("allow_leads", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnallow_leads);
-                this.columnauto_cancel_minutes = new global::System.Data.DataColumn("auto_cancel_minutes", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnauto_cancel_minutes);
-                this.columncancel_mail_id = new global::System.Data.DataColumn("cancel_mail_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncancel_mail_id);
-                this.columncancel_until = new global::System.Data.DataColumn("cancel_until", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncancel_until);
-                this.columncheck_min_items = new global::System.Data.DataColumn("check_min_items", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncheck_min_items);
-                this.columncolor = new global::System.Data.DataColumn("color", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncolor);
-                this.columncontact_minutes = new global::System.Data.DataColumn("contact_minutes", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncontact_minutes);
-                this.columncontact_nbr = new global::System.Data.DataColumn("contact_nbr", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncontact_nbr);
-                this.columncost_1 = new global::System.Data.DataColumn("cost_1", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncost_1);
-                this.columncost_2 = new global::System.Data.DataColumn("cost_2", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncost_2);
-                this.columncost_3 = new global::System.Data.DataColumn("cost_3", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncost_3);
-                this.columncost_type = new global::System.Data.DataColumn("cost_type", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncost_type);
-                this.columndeduct_credit = new global::System.Data.DataColumn("deduct_credit", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columndeduct_credit);
-                this.columnduration_minutes = new global::System.Data.DataColumn("duration_minutes", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnduration_minutes);
-                this.columnemp_mail_id = new global::System.Data.DataColumn("emp_mail_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemp_mail_id);
-                this.columnfixed_start_hour = new global::System.Data.DataColumn("fixed_start_hour", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfixed_start_hour);
-                this.columnfixed_start_min = new global::System.Data.DataColumn("fixed_start_min", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfixed_start_min);
-                this.columngroup_id = new global::System.Data.DataColumn("group_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columngroup_id);
-                this.columnitem_type = new global::System.Data.DataColumn("item_type", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnitem_type);
-                this.columnlookup_date = new global::System.Data.DataColumn("lookup_date", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnlookup_date);
-                this.columnmandatory_2nd_member = new global::System.Data.DataColumn("mandatory_2nd_member", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmandatory_2nd_member);
-                this.columnmax_age = new global::System.Data.DataColumn("max_age", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmax_age);
-                this.columnmax_available = new global::System.Data.DataColumn("max_available", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmax_available);
-                this.columnmin_age = new global::System.Data.DataColumn("min_age", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmin_age);
-                this.columnmin_items = new global::System.Data.DataColumn("min_items", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmin_items);
-                this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnowner_id);
-                this.columnpay_per_use = new global::System.Data.DataColumn("pay_per_use", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpay_per_use);
-                this.columnpicture_hash = new global::System.Data.DataColumn("picture_hash", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpicture_hash);
-                this.columnpopup_question = new global::System.Data.DataColumn("popup_question", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpopup_question);
-                this.columnpopup_type = new global::System.Data.DataColumn("popup_type", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpopup_type);
-                this.columnprivate_item = new global::System.Data.DataColumn("private_item", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnprivate_item);
-                this.columnprogram_id = new global::System.Data.DataColumn("program_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnprogram_id);
-                this.columnrating_days = new global::System.Data.DataColumn("rating_days", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnrating_days);
-                this.columnreminder_hours = new global::System.Data.DataColumn("reminder_hours", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnreminder_hours);
-                this.columnreservation_mail_id = new global::System.Data.DataColumn("reservation_mail_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnreservation_mail_id);
-                this.columnrevenue_id = new global::System.Data.DataColumn("revenue_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnrevenue_id);
-                this.columnset_id = new global::System.Data.DataColumn("set_id", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnset_id);
-                this.columnuse_subscription = new global::System.Data.DataColumn("use_subscription", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnuse_subscription);
-                this.columnvat = new global::System.Data.DataColumn("vat", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnvat);
-                this.columnvisits_used = new global::System.Data.DataColumn("visits_used", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnvisits_used);
-                this.columnweb_note = new global::System.Data.DataColumn("web_note", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweb_note);
-                this.columnweb_title = new global::System.Data.DataColumn("web_title", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweb_title);
-                this.columnweb_visible = new global::System.Data.DataColumn("web_visible", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweb_visible);
-                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnset_id}, true));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSETRow NewSTSETRow() {
-                return ((STSETRow)(this.NewRow()));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Data.DataRow NewRowFromBuilder(global::System.Data.DataRowBuilder builder) {
-                return new STSETRow(builder);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Type GetRowType() {
-                return typeof(STSETRow);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowChanged(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanged(e);
-                if ((this.STSETRowChanged != null)) {
-                    this.STSETRowChanged(this, new STSETRowChangeEvent(((STSETRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowChanging(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanging(e);
-                if ((this.STSETRowChanging != null)) {
-                    this.STSETRowChanging(this, new STSETRowChangeEvent(((STSETRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowDeleted(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleted(e);
-                if ((this.STSETRowDeleted != null)) {
-                    this.STSETRowDeleted(this, new STSETRowChangeEvent(((STSETRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowDeleting(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleting(e);
-                if ((this.STSETRowDeleting != null)) {
-                    this.STSETRowDeleting(this, new STSETRowChangeEvent(((STSETRow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void RemoveSTSETRow(STSETRow row) {
-                this.Rows.Remove(row);
-            }
-
-        }
-
-        /// <summary>
-        ///Represents strongly named DataRow class.
-        ///</summary>
-        public partial class STSETRow : global::System.Data.DataRow {
-
-            private STSETDataTable tableSTSET;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal STSETRow(global::System.Data.DataRowBuilder rb) : 
-                    base(rb) {
-                this.tableSTSET = ((STSETDataTable)(this.Table));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool active {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTSET.activeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'active\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.activeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool allow_leads {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTSET.allow_leadsColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'allow_leads\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.allow_leadsColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int auto_cancel_minutes {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSET.auto_cancel_minutesColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'auto_cancel_minutes\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.auto_cancel_minutesColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int cancel_mail_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSET.cancel_mail_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'cancel_mail_id\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.cancel_mail_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int cancel_until {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSET.cancel_untilColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'cancel_until\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.cancel_untilColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime check_min_items {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSET.check_min_itemsColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'check_min_items\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.check_min_itemsColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int color {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSET.colorColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'color\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.colorColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int contact_minutes {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSET.contact_minutesColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'contact_minutes\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.contact_minutesColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int contact_nbr {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSET.contact_nbrColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'contact_nbr\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.contact_nbrColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal cost_1 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTSET.cost_1Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'cost_1\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.cost_1Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal cost_2 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTSET.cost_2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'cost_2\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.cost_2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal cost_3 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTSET.cost_3Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'cost_3\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.cost_3Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int cost_type {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSET.cost_typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'cost_type\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.cost_typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool deduct_credit {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTSET.deduct_creditColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'deduct_credit\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.deduct_creditColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int duration_minutes {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSET.duration_minutesColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'duration_minutes\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.duration_minutesColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int emp_mail_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSET.emp_mail_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'emp_mail_id\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.emp_mail_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int fixed_start_hour {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSET.fixed_start_hourColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'fixed_start_hour\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.fixed_start_hourColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int fixed_start_min {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSET.fixed_start_minColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'fixed_start_min\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.fixed_start_minColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int group_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSET.group_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'group_id\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.group_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int item_type {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSET.item_typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'item_type\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.item_typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool lookup_date {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTSET.lookup_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'lookup_date\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.lookup_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool mandatory_2nd_member {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTSET.mandatory_2nd_memberColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'mandatory_2nd_member\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.mandatory_2nd_memberColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int max_age {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSET.max_ageColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'max_age\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.max_ageColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int max_available {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSET.max_availableColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'max_available\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.max_availableColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int min_age {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSET.min_ageColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'min_age\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.min_ageColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int min_items {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSET.min_itemsColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'min_items\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.min_itemsColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int owner_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSET.owner_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'owner_id\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.owner_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool pay_per_use {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTSET.pay_per_useColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'pay_per_use\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.pay_per_useColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string picture_hash {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSET.picture_hashColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'picture_hash\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.picture_hashColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string popup_question {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSET.popup_questionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'popup_question\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.popup_questionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int popup_type {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSET.popup_typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'popup_type\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.popup_typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool private_item {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTSET.private_itemColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'private_item\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.private_itemColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int program_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSET.program_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'program_id\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.program_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int rating_days {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSET.rating_daysColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'rating_days\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.rating_daysColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int reminder_hours {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSET.reminder_hoursColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'reminder_hours\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.reminder_hoursColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int reservation_mail_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSET.reservation_mail_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'reservation_mail_id\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.reservation_mail_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int revenue_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSET.revenue_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'revenue_id\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.revenue_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string set_id {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSET.set_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'set_id\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.set_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool use_subscription {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTSET.use_subscriptionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'use_subscription\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.use_subscriptionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal vat {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTSET.vatColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'vat\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.vatColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int visits_used {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSET.visits_usedColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'visits_used\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.visits_usedColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string web_note {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSET.web_noteColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'web_note\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.web_noteColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string web_title {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSET.web_titleColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'web_title\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.web_titleColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool web_visible {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTSET.web_visibleColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'web_visible\' in table \'STSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSET.web_visibleColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsactiveNull() {
-                return this.IsNull(this.tableSTSET.activeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetactiveNull() {
-                this[this.tableSTSET.activeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isallow_leadsNull() {
-                return this.IsNull(this.tableSTSET.allow_leadsColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setallow_leadsNull() {
-                this[this.tableSTSET.allow_leadsColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isauto_cancel_minutesNull() {
-                return this.IsNull(this.tableSTSET.auto_cancel_minutesColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setauto_cancel_minutesNull() {
-                this[this.tableSTSET.auto_cancel_minutesColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscancel_mail_idNull() {
-                return this.IsNull(this.tableSTSET.cancel_mail_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcancel_mail_idNull() {
-                this[this.tableSTSET.cancel_mail_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscancel_untilNull() {
-                return this.IsNull(this.tableSTSET.cancel_untilColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcancel_untilNull() {
-                this[this.tableSTSET.cancel_untilColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ischeck_min_itemsNull() {
-                return this.IsNull(this.tableSTSET.check_min_itemsColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcheck_min_itemsNull() {
-                this[this.tableSTSET.check_min_itemsColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IscolorNull() {
-                return this.IsNull(this.tableSTSET.colorColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetcolorNull() {
-                this[this.tableSTSET.colorColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscontact_minutesNull() {
-                return this.IsNull(this.tableSTSET.contact_minutesColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcontact_minutesNull() {
-                this[this.tableSTSET.contact_minutesColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscontact_nbrNull() {
-                return this.IsNull(this.tableSTSET.contact_nbrColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcontact_nbrNull() {
-                this[this.tableSTSET.contact_nbrColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscost_1Null() {
-                return this.IsNull(this.tableSTSET.cost_1Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcost_1Null() {
-                this[this.tableSTSET.cost_1Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscost_2Null() {
-                return this.IsNull(this.tableSTSET.cost_2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcost_2Null() {
-                this[this.tableSTSET.cost_2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscost_3Null() {
-                return this.IsNull(this.tableSTSET.cost_3Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcost_3Null() {
-                this[this.tableSTSET.cost_3Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscost_typeNull() {
-                return this.IsNull(this.tableSTSET.cost_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcost_typeNull() {
-                this[this.tableSTSET.cost_typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isdeduct_creditNull() {
-                return this.IsNull(this.tableSTSET.deduct_creditColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setdeduct_creditNull() {
-                this[this.tableSTSET.deduct_creditColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isduration_minutesNull() {
-                return this.IsNull(this.tableSTSET.duration_minutesColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setduration_minutesNull() {
-                this[this.tableSTSET.duration_minutesColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isemp_mail_idNull() {
-                return this.IsNull(this.tableSTSET.emp_mail_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setemp_mail_idNull() {
-                this[this.tableSTSET.emp_mail_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isfixed_start_hourNull() {
-                return this.IsNull(this.tableSTSET.fixed_start_hourColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setfixed_start_hourNull() {
-                this[this.tableSTSET.fixed_start_hourColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isfixed_start_minNull() {
-                return this.IsNull(this.tableSTSET.fixed_start_minColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setfixed_start_minNull() {
-                this[this.tableSTSET.fixed_start_minColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isgroup_idNull() {
-                return this.IsNull(this.tableSTSET.group_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setgroup_idNull() {
-                this[this.tableSTSET.group_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isitem_typeNull() {
-                return this.IsNull(this.tableSTSET.item_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setitem_typeNull() {
-                this[this.tableSTSET.item_typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Islookup_dateNull() {
-                return this.IsNull(this.tableSTSET.lookup_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setlookup_dateNull() {
-                this[this.tableSTSET.lookup_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismandatory_2nd_memberNull() {
-                return this.IsNull(this.tableSTSET.mandatory_2nd_memberColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmandatory_2nd_memberNull() {
-                this[this.tableSTSET.mandatory_2nd_memberColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismax_ageNull() {
-                return this.IsNull(this.tableSTSET.max_ageColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmax_ageNull() {
-                this[this.tableSTSET.max_ageColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismax_availableNull() {
-                return this.IsNull(this.tableSTSET.max_availableColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmax_availableNull() {
-                this[this.tableSTSET.max_availableColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismin_ageNull() {
-                return this.IsNull(this.tableSTSET.min_ageColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmin_ageNull() {
-                this[this.tableSTSET.min_ageColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismin_itemsNull() {
-                return this.IsNull(this.tableSTSET.min_itemsColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmin_itemsNull() {
-                this[this.tableSTSET.min_itemsColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTSET.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTSET.owner_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ispay_per_useNull() {
-                return this.IsNull(this.tableSTSET.pay_per_useColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setpay_per_useNull() {
-                this[this.tableSTSET.pay_per_useColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ispicture_hashNull() {
-                return this.IsNull(this.tableSTSET.picture_hashColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setpicture_hashNull() {
-                this[this.tableSTSET.picture_hashColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ispopup_questionNull() {
-                return this.IsNull(this.tableSTSET.popup_questionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setpopup_questionNull() {
-                this[this.tableSTSET.popup_questionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ispopup_typeNull() {
-                return this.IsNull(this.tableSTSET.popup_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setpopup_typeNull() {
-                this[this.tableSTSET.popup_typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isprivate_itemNull() {
-                return this.IsNull(this.tableSTSET.private_itemColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setprivate_itemNull() {
-                this[this.tableSTSET.private_itemColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isprogram_idNull() {
-                return this.IsNull(this.tableSTSET.program_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setprogram_idNull() {
-                this[this.tableSTSET.program_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Israting_daysNull() {
-                return this.IsNull(this.tableSTSET.rating_daysColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setrating_daysNull() {
-                this[this.tableSTSET.rating_daysColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isreminder_hoursNull() {
-                return this.IsNull(this.tableSTSET.reminder_hoursColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setreminder_hoursNull() {
-                this[this.tableSTSET.reminder_hoursColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isreservation_mail_idNull() {
-                return this.IsNull(this.tableSTSET.reservation_mail_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setreservation_mail_idNull() {
-                this[this.tableSTSET.reservation_mail_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isrevenue_idNull() {
-                return this.IsNull(this.tableSTSET.revenue_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setrevenue_idNull() {
-                this[this.tableSTSET.revenue_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isset_idNull() {
-                return this.IsNull(this.tableSTSET.set_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setset_idNull() {
-                this[this.tableSTSET.set_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isuse_subscriptionNull() {
-                return this.IsNull(this.tableSTSET.use_subscriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setuse_subscriptionNull() {
-                this[this.tableSTSET.use_subscriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsvatNull() {
-                return this.IsNull(this.tableSTSET.vatColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetvatNull() {
-                this[this.tableSTSET.vatColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isvisits_usedNull() {
-                return this.IsNull(this.tableSTSET.visits_usedColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setvisits_usedNull() {
-                this[this.tableSTSET.visits_usedColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweb_noteNull() {
-                return this.IsNull(this.tableSTSET.web_noteColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweb_noteNull() {
-                this[this.tableSTSET.web_noteColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweb_titleNull() {
-                return this.IsNull(this.tableSTSET.web_titleColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweb_titleNull() {
-                this[this.tableSTSET.web_titleColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweb_visibleNull() {
-                return this.IsNull(this.tableSTSET.web_visibleColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweb_visibleNull() {
-                this[this.tableSTSET.web_visibleColumn] = global::System.Convert.DBNull;
-            }
-
-        }
-
-        /// <summary>
-        ///Row event argument class
-        ///</summary>
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public class STSETRowChangeEvent : global::System.EventArgs {
-
-            private STSETRow eventRow;
-
-            private global::System.Data.DataRowAction eventAction;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSETRowChangeEvent(STSETRow row, global::System.Data.DataRowAction action) {
-                this.eventRow = row;
-                this.eventAction = action;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSETRow Row {
                 get {
                     return this.eventRow;
                 }
