@@ -318,8 +318,8 @@ GO
 
 CREATE TABLE [Employee].[STNEEDSCOVER] (
     [absence_id] int NULL,
-    [item_id] int NOT NULL,
     [item_type] int NOT NULL,
+    [item_id] int NOT NULL,
     [created_by] nvarchar(250) NULL,
     [created_on] datetime NULL DEFAULT (getdate()),
     PRIMARY KEY ([item_type], [item_id])

@@ -10666,9 +10666,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnabsence_id;
 
-            private global::System.Data.DataColumn columnitem_id;
-
             private global::System.Data.DataColumn columnitem_type;
+
+            private global::System.Data.DataColumn columnitem_id;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STNEEDSCOVERRowChangeEventHandler STNEEDSCOVERRowChanging;
@@ -10718,17 +10718,17 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn item_idColumn {
+            public global::System.Data.DataColumn item_typeColumn {
                 get {
-                    return this.columnitem_id;
+                    return this.columnitem_type;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn item_typeColumn {
+            public global::System.Data.DataColumn item_idColumn {
                 get {
-                    return this.columnitem_type;
+                    return this.columnitem_id;
                 }
             }
 
@@ -10787,8 +10787,8 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             internal void InitVars() {
                 this.columnabsence_id = base.Columns["absence_id"];
-                this.columnitem_id = base.Columns["item_id"];
                 this.columnitem_type = base.Columns["item_type"];
+                this.columnitem_id = base.Columns["item_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -10796,10 +10796,10 @@ namespace Drabezo.TorveNo.DataLayer {
             private void InitClass() {
                 this.columnabsence_id = new global::System.Data.DataColumn("absence_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnabsence_id);
-                this.columnitem_id = new global::System.Data.DataColumn("item_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnitem_id);
                 this.columnitem_type = new global::System.Data.DataColumn("item_type", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnitem_type);
+                this.columnitem_id = new global::System.Data.DataColumn("item_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnitem_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnitem_type,
                             this.columnitem_id}, true));
@@ -10899,22 +10899,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int item_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTNEEDSCOVER.item_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'item_id\' in table \'STNEEDSCOVER\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTNEEDSCOVER.item_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int item_type {
                 get {
                     try {
@@ -10926,6 +10910,22 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTNEEDSCOVER.item_typeColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int item_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTNEEDSCOVER.item_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'item_id\' in table \'STNEEDSCOVER\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTNEEDSCOVER.item_idColumn] = value;
                 }
             }
 
@@ -10943,18 +10943,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isitem_idNull() {
-                return this.IsNull(this.tableSTNEEDSCOVER.item_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setitem_idNull() {
-                this[this.tableSTNEEDSCOVER.item_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isitem_typeNull() {
                 return this.IsNull(this.tableSTNEEDSCOVER.item_typeColumn);
             }
@@ -10963,6 +10951,18 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setitem_typeNull() {
                 this[this.tableSTNEEDSCOVER.item_typeColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isitem_idNull() {
+                return this.IsNull(this.tableSTNEEDSCOVER.item_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setitem_idNull() {
+                this[this.tableSTNEEDSCOVER.item_idColumn] = global::System.Convert.DBNull;
             }
 
         }

@@ -748,6 +748,10 @@ namespace Drabezo.TorveNo.DataLayer {
                         this.tableSTSET.set_idColumn}, new global::System.Data.DataColumn[] {
                         this.tableSTSETEMP.set_idColumn}, false);
             this.Relations.Add(this.relationFK_STSETEMP_STSET);
+            this.relationFK_STSETMULTISET_STMULTISET = new global::System.Data.DataRelation("FK_STSETMULTISET_STMULTISET", new global::System.Data.DataColumn[] {
+                        this.tableSTMULTISET.multi_set_idColumn}, new global::System.Data.DataColumn[] {
+                        this.tableSTSETMULTISET.multi_set_idColumn}, false);
+            this.Relations.Add(this.relationFK_STSETMULTISET_STMULTISET);
             this.relationFK_STSETMULTISET_STSET = new global::System.Data.DataRelation("FK_STSETMULTISET_STSET", new global::System.Data.DataColumn[] {
                         this.tableSTSET.set_idColumn}, new global::System.Data.DataColumn[] {
                         this.tableSTSETMULTISET.set_idColumn}, false);
@@ -25677,6 +25681,12 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnvat;
 
+            private global::System.Data.DataColumn columncost_2;
+
+            private global::System.Data.DataColumn columncost_3;
+
+            private global::System.Data.DataColumn columnmulti_set_id;
+
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STSETMULTISETRowChangeEventHandler STSETMULTISETRowChanging;
 
@@ -25773,6 +25783,30 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn cost_2Column {
+                get {
+                    return this.columncost_2;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn cost_3Column {
+                get {
+                    return this.columncost_3;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn multi_set_idColumn {
+                get {
+                    return this.columnmulti_set_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -25792,6 +25826,13 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void AddSTSETMULTISETRow(STSETMULTISETRow row) {
                 this.Rows.Add(row);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSETMULTISETRow FindByset_idmulti_set_id(string set_id, int multi_set_id) {
+                return ((STSETMULTISETRow)(this.Rows.Find(new object[] {
+                            set_id, multi_set_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -25818,6 +25859,9 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnquantity = base.Columns["quantity"];
                 this.columnset_id = base.Columns["set_id"];
                 this.columnvat = base.Columns["vat"];
+                this.columncost_2 = base.Columns["cost_2"];
+                this.columncost_3 = base.Columns["cost_3"];
+                this.columnmulti_set_id = base.Columns["multi_set_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -25837,6 +25881,15 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnset_id);
                 this.columnvat = new global::System.Data.DataColumn("vat", typeof(decimal), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvat);
+                this.columncost_2 = new global::System.Data.DataColumn("cost_2", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncost_2);
+                this.columncost_3 = new global::System.Data.DataColumn("cost_3", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncost_3);
+                this.columnmulti_set_id = new global::System.Data.DataColumn("multi_set_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmulti_set_id);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnset_id,
+                            this.columnmulti_set_id}, true));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -26029,6 +26082,54 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int cost_2 {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSETMULTISET.cost_2Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'cost_2\' in table \'STSETMULTISET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSETMULTISET.cost_2Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int cost_3 {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSETMULTISET.cost_3Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'cost_3\' in table \'STSETMULTISET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSETMULTISET.cost_3Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int multi_set_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSETMULTISET.multi_set_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'multi_set_id\' in table \'STSETMULTISET\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSETMULTISET.multi_set_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isadd_separateNull() {
                 return this.IsNull(this.tableSTSETMULTISET.add_separateColumn);
             }
@@ -26109,6 +26210,42 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetvatNull() {
                 this[this.tableSTSETMULTISET.vatColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Iscost_2Null() {
+                return this.IsNull(this.tableSTSETMULTISET.cost_2Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setcost_2Null() {
+                this[this.tableSTSETMULTISET.cost_2Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Iscost_3Null() {
+                return this.IsNull(this.tableSTSETMULTISET.cost_3Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setcost_3Null() {
+                this[this.tableSTSETMULTISET.cost_3Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ismulti_set_idNull() {
+                return this.IsNull(this.tableSTSETMULTISET.multi_set_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setmulti_set_idNull() {
+                this[this.tableSTSETMULTISET.multi_set_idColumn] = global::System.Convert.DBNull;
             }
 
         }
