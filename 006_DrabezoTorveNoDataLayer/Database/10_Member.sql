@@ -42,7 +42,6 @@ CREATE TABLE [Member].[STACTION] (
     [web_active] bit NOT NULL DEFAULT ((0)),
     [wednesday] bit NOT NULL DEFAULT ((0)),
     [description] nvarchar(max) NULL,
-    [is_null_or_empty] nvarchar(250) NULL,
     [min_age] nvarchar(250) NULL,
     [max_age] nvarchar(250) NULL,
     [link_note] nvarchar(max) NULL,
@@ -89,14 +88,12 @@ CREATE TABLE [Member].[STBANKBATCH] (
     [status] nvarchar(250) NULL,
     [last_status_change] datetime NULL,
     [tx_count] int NULL,
-    [from] datetime NULL,
-    [to] datetime NULL,
+    [type] int NULL,
     [name] nvarchar(250) NULL,
     [iban] nvarchar(250) NULL,
     [bic] nvarchar(250) NULL,
     [zero] decimal(18, 4) NULL,
     [created] nvarchar(250) NULL,
-    [type] int NULL,
     [file_content] nvarchar(max) NULL
 );
 GO
@@ -422,8 +419,6 @@ CREATE TABLE [Member].[STMEMBERCREDIT] (
     [set_sequence_no] int NULL,
     [web_order_id] int NULL,
     [credit_sequence_no] int NULL,
-    [from] datetime NULL,
-    [to] datetime NULL,
     [credit] decimal(18, 4) NULL,
     [order_id] int NULL,
     [book_date] datetime NULL
@@ -520,7 +515,6 @@ CREATE TABLE [Member].[STMEMBERLOG] (
     [subscription] nvarchar(250) NULL,
     [visit_date] datetime NULL,
     [check_in_time] datetime NULL,
-    [add_hours] datetime NULL,
     [visit_from] datetime NULL,
     [visit_to] datetime NULL,
     [check_in_owner_id] int NULL,
@@ -594,7 +588,6 @@ CREATE TABLE [Member].[STMEMBERPAY] (
     [remainder] decimal(18, 4) NULL,
     [sales_emp_id] int NULL,
     [sub_type] int NULL,
-    [add_days] datetime NULL,
     [subscription_id] int NULL,
     [active_period_start_date] datetime NULL,
     [active_period_end_date] datetime NULL,
@@ -844,15 +837,10 @@ CREATE TABLE [Member].[STMEMBERSET] (
     [checkin_reservation_minutes_before] int NULL,
     [checkin_reservation_minutes_after] int NULL,
     [calendar_group_id] int NULL,
-    [add_hours] datetime NULL,
     [bar_club_id] int NULL,
     [until] datetime NULL,
     [print_ticket] nvarchar(250) NULL,
-    [from] datetime NULL,
-    [to] datetime NULL,
     [group] int NULL,
-    [from_date] datetime NULL,
-    [to_date] datetime NULL,
     [date] datetime NULL,
     [full_name] nvarchar(250) NULL,
     [type] int NULL,
@@ -914,8 +902,6 @@ CREATE TABLE [Member].[STMEMBERSETWAIT] (
     [fullname] nvarchar(250) NULL,
     [member_id2] int NULL,
     [type] int NULL,
-    [from] datetime NULL,
-    [to] datetime NULL,
     [group] int NULL,
     [sale_id] int NULL,
     [start_date] datetime NULL,
@@ -950,13 +936,7 @@ CREATE TABLE [Member].[STMEMBERSUSPEND] (
     [suspend_from] datetime NULL,
     [suspend_note] nvarchar(max) NULL,
     [suspend_to] datetime NULL,
-    [suspend_type] int NULL,
-    [date_from] datetime NULL,
-    [date_to] datetime NULL,
-    [begin_date] datetime NULL,
-    [end_date] datetime NULL,
-    [note] nvarchar(max) NULL,
-    [current_employee] nvarchar(250) NULL
+    [suspend_type] int NULL
 );
 GO
 

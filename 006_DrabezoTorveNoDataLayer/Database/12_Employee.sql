@@ -238,8 +238,10 @@ CREATE TABLE [Employee].[STEMPLOYEELOG] (
     [owner_id] int NULL,
     [sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [visit_date] datetime NULL,
-    [from] datetime NULL,
-    [to] datetime NULL
+    [checkin] datetime NULL,
+    [checkout] datetime NULL,
+    [check_in_point_name] nvarchar(250) NULL,
+    [check_in_point_id] int NULL
 );
 GO
 
@@ -308,11 +310,8 @@ CREATE TABLE [Employee].[STEMPTASK] (
     [task_status] int NULL,
     [task_type] int NULL,
     [text] nvarchar(max) NULL,
-    [from] datetime NULL,
-    [to] datetime NULL,
     [full_name] nvarchar(250) NULL,
-    [creator] nvarchar(250) NULL,
-    [add_days] int NULL
+    [creator] nvarchar(250) NULL
 );
 GO
 
@@ -366,13 +365,10 @@ CREATE TABLE [Employee].[STSCHEDULE] (
     [employee_id] int NULL,
     [start_time] datetime NULL,
     [d] datetime NULL,
-    [add_days] datetime NULL,
     [end_time] datetime NULL,
     [stop_time] datetime NULL,
     [note] nvarchar(max) NULL,
     [type] int NULL,
-    [from] datetime NULL,
-    [to] datetime NULL,
     [pattern_id] int NULL
 );
 GO

@@ -187,8 +187,7 @@ CREATE TABLE [Fitness].[STMEMBERSCHEMEDAY] (
     [memberscheme_id] int NULL,
     [program_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [program_id] int NULL,
-    [member_scheme_id] int NULL,
-    [is_null_or_empty] nvarchar(250) NULL
+    [member_scheme_id] int NULL
 );
 GO
 
@@ -318,8 +317,7 @@ CREATE TABLE [Fitness].[STSCHEMEDAY] (
     [description] nvarchar(max) NULL,
     [program_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [scheme_id] int NULL,
-    [program_id] int NULL,
-    [is_null_or_empty] nvarchar(250) NULL
+    [program_id] int NULL
 );
 GO
 

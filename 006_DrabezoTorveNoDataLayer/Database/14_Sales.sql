@@ -33,14 +33,10 @@ CREATE TABLE [Sales].[STCALENDARITEM] (
     [sale_id] int NULL,
     [start_date] datetime NULL,
     [stop_date] datetime NULL,
-    [from] datetime NULL,
-    [to] datetime NULL,
     [employee_id] int NULL,
     [calendar] int NULL,
-    [join] nvarchar(250) NULL,
     [owner_id] int NULL,
     [date] datetime NULL,
-    [add_days] datetime NULL,
     [cal_id] int NULL,
     [calendar_id] int NULL,
     [start_time] datetime NULL,
@@ -153,8 +149,7 @@ CREATE TABLE [Sales].[STSALEDASHBOARD] (
     [street] nvarchar(250) NULL,
     [sub_reason] nvarchar(250) NULL,
     [telephone_nbr] nvarchar(250) NULL,
-    [zip] nvarchar(250) NULL,
-    [add_days] datetime NULL
+    [zip] nvarchar(250) NULL
 );
 GO
 
@@ -187,15 +182,10 @@ CREATE TABLE [Sales].[STSALESTEP] (
     [note] nvarchar(max) NULL,
     [result_id] int NULL,
     [close_overdue_planned_steps] nvarchar(250) NULL,
-    [from] datetime NULL,
-    [to] datetime NULL,
     [employee] nvarchar(250) NULL,
     [owner_id] int NULL,
     [last_id] int NULL,
     [date] datetime NULL,
-    [add_days] datetime NULL,
-    [from_date] datetime NULL,
-    [to_date] datetime NULL,
     [step] int NULL,
     [color_id] int NULL,
     [result] int NULL,
@@ -224,8 +214,6 @@ CREATE TABLE [Sales].[STSALESTEPREPORT] (
     [planned_for_emp] nvarchar(250) NULL,
     [result] nvarchar(250) NULL,
     [sale_id] int NULL,
-    [from] datetime NULL,
-    [to] datetime NULL,
     [result_type] int NULL,
     [owner_id] int NULL,
     [lead_id] int NULL

@@ -7974,9 +7974,13 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnvisit_date;
 
-            private global::System.Data.DataColumn columnfrom;
+            private global::System.Data.DataColumn columncheckin;
 
-            private global::System.Data.DataColumn columnto;
+            private global::System.Data.DataColumn columncheckout;
+
+            private global::System.Data.DataColumn columncheck_in_point_name;
+
+            private global::System.Data.DataColumn columncheck_in_point_id;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STEMPLOYEELOGRowChangeEventHandler STEMPLOYEELOGRowChanging;
@@ -8074,17 +8078,33 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn fromColumn {
+            public global::System.Data.DataColumn checkinColumn {
                 get {
-                    return this.columnfrom;
+                    return this.columncheckin;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn toColumn {
+            public global::System.Data.DataColumn checkoutColumn {
                 get {
-                    return this.columnto;
+                    return this.columncheckout;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn check_in_point_nameColumn {
+                get {
+                    return this.columncheck_in_point_name;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn check_in_point_idColumn {
+                get {
+                    return this.columncheck_in_point_id;
                 }
             }
 
@@ -8142,8 +8162,10 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnowner_id = base.Columns["owner_id"];
                 this.columnsequence_no = base.Columns["sequence_no"];
                 this.columnvisit_date = base.Columns["visit_date"];
-                this.columnfrom = base.Columns["from"];
-                this.columnto = base.Columns["to"];
+                this.columncheckin = base.Columns["checkin"];
+                this.columncheckout = base.Columns["checkout"];
+                this.columncheck_in_point_name = base.Columns["check_in_point_name"];
+                this.columncheck_in_point_id = base.Columns["check_in_point_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -8163,10 +8185,14 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnsequence_no);
                 this.columnvisit_date = new global::System.Data.DataColumn("visit_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvisit_date);
-                this.columnfrom = new global::System.Data.DataColumn("from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfrom);
-                this.columnto = new global::System.Data.DataColumn("to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnto);
+                this.columncheckin = new global::System.Data.DataColumn("checkin", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncheckin);
+                this.columncheckout = new global::System.Data.DataColumn("checkout", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncheckout);
+                this.columncheck_in_point_name = new global::System.Data.DataColumn("check_in_point_name", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncheck_in_point_name);
+                this.columncheck_in_point_id = new global::System.Data.DataColumn("check_in_point_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncheck_in_point_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnsequence_no}, true));
                 this.columnsequence_no.AutoIncrement = true;
@@ -8366,33 +8392,65 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime @from {
+            public System.DateTime checkin {
                 get {
                     try {
-                        return ((System.DateTime)(this[this.tableSTEMPLOYEELOG.fromColumn]));
+                        return ((System.DateTime)(this[this.tableSTEMPLOYEELOG.checkinColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'from\' in table \'STEMPLOYEELOG\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'checkin\' in table \'STEMPLOYEELOG\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTEMPLOYEELOG.fromColumn] = value;
+                    this[this.tableSTEMPLOYEELOG.checkinColumn] = value;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime to {
+            public System.DateTime checkout {
                 get {
                     try {
-                        return ((System.DateTime)(this[this.tableSTEMPLOYEELOG.toColumn]));
+                        return ((System.DateTime)(this[this.tableSTEMPLOYEELOG.checkoutColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'to\' in table \'STEMPLOYEELOG\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'checkout\' in table \'STEMPLOYEELOG\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTEMPLOYEELOG.toColumn] = value;
+                    this[this.tableSTEMPLOYEELOG.checkoutColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string check_in_point_name {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTEMPLOYEELOG.check_in_point_nameColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'check_in_point_name\' in table \'STEMPLOYEELOG\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTEMPLOYEELOG.check_in_point_nameColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int check_in_point_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTEMPLOYEELOG.check_in_point_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'check_in_point_id\' in table \'STEMPLOYEELOG\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTEMPLOYEELOG.check_in_point_idColumn] = value;
                 }
             }
 
@@ -8482,26 +8540,50 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsfromNull() {
-                return this.IsNull(this.tableSTEMPLOYEELOG.fromColumn);
+            public bool IscheckinNull() {
+                return this.IsNull(this.tableSTEMPLOYEELOG.checkinColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetfromNull() {
-                this[this.tableSTEMPLOYEELOG.fromColumn] = global::System.Convert.DBNull;
+            public void SetcheckinNull() {
+                this[this.tableSTEMPLOYEELOG.checkinColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstoNull() {
-                return this.IsNull(this.tableSTEMPLOYEELOG.toColumn);
+            public bool IscheckoutNull() {
+                return this.IsNull(this.tableSTEMPLOYEELOG.checkoutColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettoNull() {
-                this[this.tableSTEMPLOYEELOG.toColumn] = global::System.Convert.DBNull;
+            public void SetcheckoutNull() {
+                this[this.tableSTEMPLOYEELOG.checkoutColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ischeck_in_point_nameNull() {
+                return this.IsNull(this.tableSTEMPLOYEELOG.check_in_point_nameColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setcheck_in_point_nameNull() {
+                this[this.tableSTEMPLOYEELOG.check_in_point_nameColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ischeck_in_point_idNull() {
+                return this.IsNull(this.tableSTEMPLOYEELOG.check_in_point_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setcheck_in_point_idNull() {
+                this[this.tableSTEMPLOYEELOG.check_in_point_idColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -9345,15 +9427,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columntext;
 
-            private global::System.Data.DataColumn columnfrom;
-
-            private global::System.Data.DataColumn columnto;
-
             private global::System.Data.DataColumn columnfull_name;
 
             private global::System.Data.DataColumn columncreator;
-
-            private global::System.Data.DataColumn columnadd_days;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STEMPTASKRowChangeEventHandler STEMPTASKRowChanging;
@@ -9579,22 +9655,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn fromColumn {
-                get {
-                    return this.columnfrom;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn toColumn {
-                get {
-                    return this.columnto;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn full_nameColumn {
                 get {
                     return this.columnfull_name;
@@ -9606,14 +9666,6 @@ namespace Drabezo.TorveNo.DataLayer {
             public global::System.Data.DataColumn creatorColumn {
                 get {
                     return this.columncreator;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn add_daysColumn {
-                get {
-                    return this.columnadd_days;
                 }
             }
 
@@ -9687,11 +9739,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columntask_status = base.Columns["task_status"];
                 this.columntask_type = base.Columns["task_type"];
                 this.columntext = base.Columns["text"];
-                this.columnfrom = base.Columns["from"];
-                this.columnto = base.Columns["to"];
                 this.columnfull_name = base.Columns["full_name"];
                 this.columncreator = base.Columns["creator"];
-                this.columnadd_days = base.Columns["add_days"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -9743,16 +9792,10 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columntask_type);
                 this.columntext = new global::System.Data.DataColumn("text", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columntext);
-                this.columnfrom = new global::System.Data.DataColumn("from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfrom);
-                this.columnto = new global::System.Data.DataColumn("to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnto);
                 this.columnfull_name = new global::System.Data.DataColumn("full_name", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnfull_name);
                 this.columncreator = new global::System.Data.DataColumn("creator", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncreator);
-                this.columnadd_days = new global::System.Data.DataColumn("add_days", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnadd_days);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columntask_id}, true));
                 this.columntask_id.AutoIncrement = true;
@@ -10208,38 +10251,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime @from {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTEMPTASK.fromColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'from\' in table \'STEMPTASK\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPTASK.fromColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime to {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTEMPTASK.toColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'to\' in table \'STEMPTASK\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPTASK.toColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public string full_name {
                 get {
                     try {
@@ -10267,22 +10278,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTEMPTASK.creatorColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int add_days {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTEMPTASK.add_daysColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'add_days\' in table \'STEMPTASK\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPTASK.add_daysColumn] = value;
                 }
             }
 
@@ -10564,30 +10559,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsfromNull() {
-                return this.IsNull(this.tableSTEMPTASK.fromColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetfromNull() {
-                this[this.tableSTEMPTASK.fromColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstoNull() {
-                return this.IsNull(this.tableSTEMPTASK.toColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettoNull() {
-                this[this.tableSTEMPTASK.toColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isfull_nameNull() {
                 return this.IsNull(this.tableSTEMPTASK.full_nameColumn);
             }
@@ -10608,18 +10579,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetcreatorNull() {
                 this[this.tableSTEMPTASK.creatorColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isadd_daysNull() {
-                return this.IsNull(this.tableSTEMPTASK.add_daysColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setadd_daysNull() {
-                this[this.tableSTEMPTASK.add_daysColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -11033,8 +10992,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnd;
 
-            private global::System.Data.DataColumn columnadd_days;
-
             private global::System.Data.DataColumn columnend_time;
 
             private global::System.Data.DataColumn columnstop_time;
@@ -11042,10 +10999,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnnote;
 
             private global::System.Data.DataColumn columntype;
-
-            private global::System.Data.DataColumn columnfrom;
-
-            private global::System.Data.DataColumn columnto;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STSCHEDULERowChangeEventHandler STSCHEDULERowChanging;
@@ -11191,14 +11144,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn add_daysColumn {
-                get {
-                    return this.columnadd_days;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn end_timeColumn {
                 get {
                     return this.columnend_time;
@@ -11226,22 +11171,6 @@ namespace Drabezo.TorveNo.DataLayer {
             public global::System.Data.DataColumn typeColumn {
                 get {
                     return this.columntype;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn fromColumn {
-                get {
-                    return this.columnfrom;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn toColumn {
-                get {
-                    return this.columnto;
                 }
             }
 
@@ -11305,13 +11234,10 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnemployee_id = base.Columns["employee_id"];
                 this.columnstart_time = base.Columns["start_time"];
                 this.columnd = base.Columns["d"];
-                this.columnadd_days = base.Columns["add_days"];
                 this.columnend_time = base.Columns["end_time"];
                 this.columnstop_time = base.Columns["stop_time"];
                 this.columnnote = base.Columns["note"];
                 this.columntype = base.Columns["type"];
-                this.columnfrom = base.Columns["from"];
-                this.columnto = base.Columns["to"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -11343,8 +11269,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnstart_time);
                 this.columnd = new global::System.Data.DataColumn("d", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnd);
-                this.columnadd_days = new global::System.Data.DataColumn("add_days", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnadd_days);
                 this.columnend_time = new global::System.Data.DataColumn("end_time", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnend_time);
                 this.columnstop_time = new global::System.Data.DataColumn("stop_time", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
@@ -11353,10 +11277,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnnote);
                 this.columntype = new global::System.Data.DataColumn("type", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columntype);
-                this.columnfrom = new global::System.Data.DataColumn("from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfrom);
-                this.columnto = new global::System.Data.DataColumn("to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnto);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnschedule_id}, true));
                 this.columnschedule_id.AutoIncrement = true;
@@ -11652,22 +11572,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime add_days {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSCHEDULE.add_daysColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'add_days\' in table \'STSCHEDULE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEDULE.add_daysColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public System.DateTime end_time {
                 get {
                     try {
@@ -11727,38 +11631,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTSCHEDULE.typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime @from {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSCHEDULE.fromColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'from\' in table \'STSCHEDULE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEDULE.fromColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime to {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSCHEDULE.toColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'to\' in table \'STSCHEDULE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEDULE.toColumn] = value;
                 }
             }
 
@@ -11920,18 +11792,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isadd_daysNull() {
-                return this.IsNull(this.tableSTSCHEDULE.add_daysColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setadd_daysNull() {
-                this[this.tableSTSCHEDULE.add_daysColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isend_timeNull() {
                 return this.IsNull(this.tableSTSCHEDULE.end_timeColumn);
             }
@@ -11976,30 +11836,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SettypeNull() {
                 this[this.tableSTSCHEDULE.typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsfromNull() {
-                return this.IsNull(this.tableSTSCHEDULE.fromColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetfromNull() {
-                this[this.tableSTSCHEDULE.fromColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstoNull() {
-                return this.IsNull(this.tableSTSCHEDULE.toColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettoNull() {
-                this[this.tableSTSCHEDULE.toColumn] = global::System.Convert.DBNull;
             }
 
         }

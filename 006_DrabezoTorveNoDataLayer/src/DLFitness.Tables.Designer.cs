@@ -7765,8 +7765,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnmember_scheme_id;
 
-            private global::System.Data.DataColumn columnis_null_or_empty;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERSCHEMEDAYRowChangeEventHandler STMEMBERSCHEMEDAYRowChanging;
 
@@ -7847,14 +7845,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn is_null_or_emptyColumn {
-                get {
-                    return this.columnis_null_or_empty;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -7905,7 +7895,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnprogram_sequence_no = base.Columns["program_sequence_no"];
                 this.columnprogram_id = base.Columns["program_id"];
                 this.columnmember_scheme_id = base.Columns["member_scheme_id"];
-                this.columnis_null_or_empty = base.Columns["is_null_or_empty"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -7921,8 +7910,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnprogram_id);
                 this.columnmember_scheme_id = new global::System.Data.DataColumn("member_scheme_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnmember_scheme_id);
-                this.columnis_null_or_empty = new global::System.Data.DataColumn("is_null_or_empty", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnis_null_or_empty);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnprogram_sequence_no}, true));
                 this.columnprogram_sequence_no.AutoIncrement = true;
@@ -8090,22 +8077,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string is_null_or_empty {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEDAY.is_null_or_emptyColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'is_null_or_empty\' in table \'STMEMBERSCHEMEDAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEDAY.is_null_or_emptyColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsdescriptionNull() {
                 return this.IsNull(this.tableSTMEMBERSCHEMEDAY.descriptionColumn);
             }
@@ -8162,18 +8133,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setmember_scheme_idNull() {
                 this[this.tableSTMEMBERSCHEMEDAY.member_scheme_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isis_null_or_emptyNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEDAY.is_null_or_emptyColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setis_null_or_emptyNull() {
-                this[this.tableSTMEMBERSCHEMEDAY.is_null_or_emptyColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -10341,8 +10300,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnprogram_id;
 
-            private global::System.Data.DataColumn columnis_null_or_empty;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STSCHEMEDAYRowChangeEventHandler STSCHEMEDAYRowChanging;
 
@@ -10415,14 +10372,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn is_null_or_emptyColumn {
-                get {
-                    return this.columnis_null_or_empty;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -10472,7 +10421,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnprogram_sequence_no = base.Columns["program_sequence_no"];
                 this.columnscheme_id = base.Columns["scheme_id"];
                 this.columnprogram_id = base.Columns["program_id"];
-                this.columnis_null_or_empty = base.Columns["is_null_or_empty"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -10486,8 +10434,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnscheme_id);
                 this.columnprogram_id = new global::System.Data.DataColumn("program_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnprogram_id);
-                this.columnis_null_or_empty = new global::System.Data.DataColumn("is_null_or_empty", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnis_null_or_empty);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnprogram_sequence_no}, true));
                 this.columnprogram_sequence_no.AutoIncrement = true;
@@ -10639,22 +10585,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string is_null_or_empty {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEDAY.is_null_or_emptyColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'is_null_or_empty\' in table \'STSCHEMEDAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEDAY.is_null_or_emptyColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsdescriptionNull() {
                 return this.IsNull(this.tableSTSCHEMEDAY.descriptionColumn);
             }
@@ -10699,18 +10629,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setprogram_idNull() {
                 this[this.tableSTSCHEMEDAY.program_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isis_null_or_emptyNull() {
-                return this.IsNull(this.tableSTSCHEMEDAY.is_null_or_emptyColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setis_null_or_emptyNull() {
-                this[this.tableSTSCHEMEDAY.is_null_or_emptyColumn] = global::System.Convert.DBNull;
             }
 
         }

@@ -907,10 +907,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columntype;
 
-            private global::System.Data.DataColumn columnfrom;
-
-            private global::System.Data.DataColumn columnto;
-
             private global::System.Data.DataColumn columngroup;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
@@ -1057,22 +1053,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn fromColumn {
-                get {
-                    return this.columnfrom;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn toColumn {
-                get {
-                    return this.columnto;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn groupColumn {
                 get {
                     return this.columngroup;
@@ -1139,8 +1119,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnfullname = base.Columns["fullname"];
                 this.columnmember_id2 = base.Columns["member_id2"];
                 this.columntype = base.Columns["type"];
-                this.columnfrom = base.Columns["from"];
-                this.columnto = base.Columns["to"];
                 this.columngroup = base.Columns["group"];
             }
 
@@ -1173,10 +1151,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnmember_id2);
                 this.columntype = new global::System.Data.DataColumn("type", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columntype);
-                this.columnfrom = new global::System.Data.DataColumn("from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfrom);
-                this.columnto = new global::System.Data.DataColumn("to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnto);
                 this.columngroup = new global::System.Data.DataColumn("group", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columngroup);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
@@ -1455,38 +1429,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime @from {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSETWAIT.fromColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'from\' in table \'STMEMBERSETWAIT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSETWAIT.fromColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime to {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSETWAIT.toColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'to\' in table \'STMEMBERSETWAIT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSETWAIT.toColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int @group {
                 get {
                     try {
@@ -1607,30 +1549,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SettypeNull() {
                 this[this.tableSTMEMBERSETWAIT.typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsfromNull() {
-                return this.IsNull(this.tableSTMEMBERSETWAIT.fromColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetfromNull() {
-                this[this.tableSTMEMBERSETWAIT.fromColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstoNull() {
-                return this.IsNull(this.tableSTMEMBERSETWAIT.toColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettoNull() {
-                this[this.tableSTMEMBERSETWAIT.toColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -2983,9 +2901,7 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columntx_count;
 
-            private global::System.Data.DataColumn columnfrom;
-
-            private global::System.Data.DataColumn columnto;
+            private global::System.Data.DataColumn columntype;
 
             private global::System.Data.DataColumn columnname;
 
@@ -2996,8 +2912,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnzero;
 
             private global::System.Data.DataColumn columncreated;
-
-            private global::System.Data.DataColumn columntype;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STBANKBATCHRowChangeEventHandler STBANKBATCHRowChanging;
@@ -3151,17 +3065,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn fromColumn {
+            public global::System.Data.DataColumn typeColumn {
                 get {
-                    return this.columnfrom;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn toColumn {
-                get {
-                    return this.columnto;
+                    return this.columntype;
                 }
             }
 
@@ -3202,14 +3108,6 @@ namespace Drabezo.TorveNo.DataLayer {
             public global::System.Data.DataColumn createdColumn {
                 get {
                     return this.columncreated;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn typeColumn {
-                get {
-                    return this.columntype;
                 }
             }
 
@@ -3274,14 +3172,12 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnstatus = base.Columns["status"];
                 this.columnlast_status_change = base.Columns["last_status_change"];
                 this.columntx_count = base.Columns["tx_count"];
-                this.columnfrom = base.Columns["from"];
-                this.columnto = base.Columns["to"];
+                this.columntype = base.Columns["type"];
                 this.columnname = base.Columns["name"];
                 this.columniban = base.Columns["iban"];
                 this.columnbic = base.Columns["bic"];
                 this.columnzero = base.Columns["zero"];
                 this.columncreated = base.Columns["created"];
-                this.columntype = base.Columns["type"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -3315,10 +3211,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnlast_status_change);
                 this.columntx_count = new global::System.Data.DataColumn("tx_count", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columntx_count);
-                this.columnfrom = new global::System.Data.DataColumn("from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfrom);
-                this.columnto = new global::System.Data.DataColumn("to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnto);
+                this.columntype = new global::System.Data.DataColumn("type", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype);
                 this.columnname = new global::System.Data.DataColumn("name", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnname);
                 this.columniban = new global::System.Data.DataColumn("iban", typeof(string), null, global::System.Data.MappingType.Element);
@@ -3329,8 +3223,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnzero);
                 this.columncreated = new global::System.Data.DataColumn("created", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncreated);
-                this.columntype = new global::System.Data.DataColumn("type", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnbatch_id}, true));
                 this.columnbatch_id.AutoIncrement = true;
@@ -3406,33 +3298,17 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime @from {
+            public int type {
                 get {
                     try {
-                        return ((System.DateTime)(this[this.tableSTBANKBATCH.fromColumn]));
+                        return ((int)(this[this.tableSTBANKBATCH.typeColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'from\' in table \'STBANKBATCH\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'type\' in table \'STBANKBATCH\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTBANKBATCH.fromColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime to {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTBANKBATCH.toColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'to\' in table \'STBANKBATCH\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTBANKBATCH.toColumn] = value;
+                    this[this.tableSTBANKBATCH.typeColumn] = value;
                 }
             }
 
@@ -3513,22 +3389,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTBANKBATCH.createdColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int type {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTBANKBATCH.typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type\' in table \'STBANKBATCH\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTBANKBATCH.typeColumn] = value;
                 }
             }
 
@@ -3642,26 +3502,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsfromNull() {
-                return this.IsNull(this.tableSTBANKBATCH.fromColumn);
+            public bool IstypeNull() {
+                return this.IsNull(this.tableSTBANKBATCH.typeColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetfromNull() {
-                this[this.tableSTBANKBATCH.fromColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstoNull() {
-                return this.IsNull(this.tableSTBANKBATCH.toColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettoNull() {
-                this[this.tableSTBANKBATCH.toColumn] = global::System.Convert.DBNull;
+            public void SettypeNull() {
+                this[this.tableSTBANKBATCH.typeColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -3722,18 +3570,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetcreatedNull() {
                 this[this.tableSTBANKBATCH.createdColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstypeNull() {
-                return this.IsNull(this.tableSTBANKBATCH.typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettypeNull() {
-                this[this.tableSTBANKBATCH.typeColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -4733,23 +4569,13 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columncalendar_group_id;
 
-            private global::System.Data.DataColumn columnadd_hours;
-
             private global::System.Data.DataColumn columnbar_club_id;
 
             private global::System.Data.DataColumn columnuntil;
 
             private global::System.Data.DataColumn columnprint_ticket;
 
-            private global::System.Data.DataColumn columnfrom;
-
-            private global::System.Data.DataColumn columnto;
-
             private global::System.Data.DataColumn columngroup;
-
-            private global::System.Data.DataColumn columnfrom_date;
-
-            private global::System.Data.DataColumn columnto_date;
 
             private global::System.Data.DataColumn columndate;
 
@@ -5356,14 +5182,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn add_hoursColumn {
-                get {
-                    return this.columnadd_hours;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn bar_club_idColumn {
                 get {
                     return this.columnbar_club_id;
@@ -5388,41 +5206,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn fromColumn {
-                get {
-                    return this.columnfrom;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn toColumn {
-                get {
-                    return this.columnto;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn groupColumn {
                 get {
                     return this.columngroup;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn from_dateColumn {
-                get {
-                    return this.columnfrom_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn to_dateColumn {
-                get {
-                    return this.columnto_date;
                 }
             }
 
@@ -5531,24 +5317,14 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columncheckin_reservation_minutes_after);
                 this.columncalendar_group_id = new global::System.Data.DataColumn("calendar_group_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncalendar_group_id);
-                this.columnadd_hours = new global::System.Data.DataColumn("add_hours", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnadd_hours);
                 this.columnbar_club_id = new global::System.Data.DataColumn("bar_club_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnbar_club_id);
                 this.columnuntil = new global::System.Data.DataColumn("until", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnuntil);
                 this.columnprint_ticket = new global::System.Data.DataColumn("print_ticket", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnprint_ticket);
-                this.columnfrom = new global::System.Data.DataColumn("from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfrom);
-                this.columnto = new global::System.Data.DataColumn("to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnto);
                 this.columngroup = new global::System.Data.DataColumn("group", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columngroup);
-                this.columnfrom_date = new global::System.Data.DataColumn("from_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfrom_date);
-                this.columnto_date = new global::System.Data.DataColumn("to_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnto_date);
                 this.columndate = new global::System.Data.DataColumn("date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columndate);
                 this.columnfull_name = new global::System.Data.DataColumn("full_name", typeof(string), null, global::System.Data.MappingType.Element);
@@ -6922,22 +6698,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime add_hours {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSET.add_hoursColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'add_hours\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.add_hoursColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int bar_club_id {
                 get {
                     try {
@@ -6986,38 +6746,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime @from {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSET.fromColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'from\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.fromColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime to {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSET.toColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'to\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.toColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int @group {
                 get {
                     try {
@@ -7029,38 +6757,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTMEMBERSET.groupColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime from_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSET.from_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'from_date\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.from_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime to_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSET.to_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'to_date\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.to_dateColumn] = value;
                 }
             }
 
@@ -8230,18 +7926,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isadd_hoursNull() {
-                return this.IsNull(this.tableSTMEMBERSET.add_hoursColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setadd_hoursNull() {
-                this[this.tableSTMEMBERSET.add_hoursColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isbar_club_idNull() {
                 return this.IsNull(this.tableSTMEMBERSET.bar_club_idColumn);
             }
@@ -8278,30 +7962,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsfromNull() {
-                return this.IsNull(this.tableSTMEMBERSET.fromColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetfromNull() {
-                this[this.tableSTMEMBERSET.fromColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstoNull() {
-                return this.IsNull(this.tableSTMEMBERSET.toColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettoNull() {
-                this[this.tableSTMEMBERSET.toColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsgroupNull() {
                 return this.IsNull(this.tableSTMEMBERSET.groupColumn);
             }
@@ -8310,30 +7970,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetgroupNull() {
                 this[this.tableSTMEMBERSET.groupColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isfrom_dateNull() {
-                return this.IsNull(this.tableSTMEMBERSET.from_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setfrom_dateNull() {
-                this[this.tableSTMEMBERSET.from_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isto_dateNull() {
-                return this.IsNull(this.tableSTMEMBERSET.to_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setto_dateNull() {
-                this[this.tableSTMEMBERSET.to_dateColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -15708,10 +15344,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columncredit_sequence_no;
 
-            private global::System.Data.DataColumn columnfrom;
-
-            private global::System.Data.DataColumn columnto;
-
             private global::System.Data.DataColumn columncredit;
 
             private global::System.Data.DataColumn columnorder_id;
@@ -15818,22 +15450,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn fromColumn {
-                get {
-                    return this.columnfrom;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn toColumn {
-                get {
-                    return this.columnto;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn creditColumn {
                 get {
                     return this.columncredit;
@@ -15908,8 +15524,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnset_sequence_no = base.Columns["set_sequence_no"];
                 this.columnweb_order_id = base.Columns["web_order_id"];
                 this.columncredit_sequence_no = base.Columns["credit_sequence_no"];
-                this.columnfrom = base.Columns["from"];
-                this.columnto = base.Columns["to"];
                 this.columncredit = base.Columns["credit"];
                 this.columnorder_id = base.Columns["order_id"];
             }
@@ -15943,10 +15557,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnweb_order_id);
                 this.columncredit_sequence_no = new global::System.Data.DataColumn("credit_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncredit_sequence_no);
-                this.columnfrom = new global::System.Data.DataColumn("from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfrom);
-                this.columnto = new global::System.Data.DataColumn("to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnto);
                 this.columncredit = new global::System.Data.DataColumn("credit", typeof(decimal), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncredit);
                 this.columnorder_id = new global::System.Data.DataColumn("order_id", typeof(int), null, global::System.Data.MappingType.Element);
@@ -16246,38 +15856,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime @from {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERCREDIT.fromColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'from\' in table \'STMEMBERCREDIT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERCREDIT.fromColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime to {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERCREDIT.toColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'to\' in table \'STMEMBERCREDIT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERCREDIT.toColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public decimal credit {
                 get {
                     try {
@@ -16466,30 +16044,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsfromNull() {
-                return this.IsNull(this.tableSTMEMBERCREDIT.fromColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetfromNull() {
-                this[this.tableSTMEMBERCREDIT.fromColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstoNull() {
-                return this.IsNull(this.tableSTMEMBERCREDIT.toColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettoNull() {
-                this[this.tableSTMEMBERCREDIT.toColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IscreditNull() {
                 return this.IsNull(this.tableSTMEMBERCREDIT.creditColumn);
             }
@@ -16591,8 +16145,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnvisit_date;
 
             private global::System.Data.DataColumn columncheck_in_time;
-
-            private global::System.Data.DataColumn columnadd_hours;
 
             private global::System.Data.DataColumn columnvisit_from;
 
@@ -16816,14 +16368,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn add_hoursColumn {
-                get {
-                    return this.columnadd_hours;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn visit_fromColumn {
                 get {
                     return this.columnvisit_from;
@@ -17008,7 +16552,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnsubscription = base.Columns["subscription"];
                 this.columnvisit_date = base.Columns["visit_date"];
                 this.columncheck_in_time = base.Columns["check_in_time"];
-                this.columnadd_hours = base.Columns["add_hours"];
                 this.columnvisit_from = base.Columns["visit_from"];
                 this.columnvisit_to = base.Columns["visit_to"];
                 this.columncheck_in_owner_id = base.Columns["check_in_owner_id"];
@@ -17067,8 +16610,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnvisit_date);
                 this.columncheck_in_time = new global::System.Data.DataColumn("check_in_time", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncheck_in_time);
-                this.columnadd_hours = new global::System.Data.DataColumn("add_hours", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnadd_hours);
                 this.columnvisit_from = new global::System.Data.DataColumn("visit_from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvisit_from);
                 this.columnvisit_to = new global::System.Data.DataColumn("visit_to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
@@ -17485,22 +17026,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTMEMBERLOG.check_in_timeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime add_hours {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERLOG.add_hoursColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'add_hours\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.add_hoursColumn] = value;
                 }
             }
 
@@ -17974,18 +17499,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isadd_hoursNull() {
-                return this.IsNull(this.tableSTMEMBERLOG.add_hoursColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setadd_hoursNull() {
-                this[this.tableSTMEMBERLOG.add_hoursColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isvisit_fromNull() {
                 return this.IsNull(this.tableSTMEMBERLOG.visit_fromColumn);
             }
@@ -18275,8 +17788,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnsales_emp_id;
 
             private global::System.Data.DataColumn columnsub_type;
-
-            private global::System.Data.DataColumn columnadd_days;
 
             private global::System.Data.DataColumn columnsubscription_id;
 
@@ -18668,14 +18179,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn add_daysColumn {
-                get {
-                    return this.columnadd_days;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn subscription_idColumn {
                 get {
                     return this.columnsubscription_id;
@@ -19036,7 +18539,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnremainder = base.Columns["remainder"];
                 this.columnsales_emp_id = base.Columns["sales_emp_id"];
                 this.columnsub_type = base.Columns["sub_type"];
-                this.columnadd_days = base.Columns["add_days"];
                 this.columnsubscription_id = base.Columns["subscription_id"];
                 this.columnactive_period_start_date = base.Columns["active_period_start_date"];
                 this.columnactive_period_end_date = base.Columns["active_period_end_date"];
@@ -19147,8 +18649,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnsales_emp_id);
                 this.columnsub_type = new global::System.Data.DataColumn("sub_type", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsub_type);
-                this.columnadd_days = new global::System.Data.DataColumn("add_days", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnadd_days);
                 this.columnsubscription_id = new global::System.Data.DataColumn("subscription_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsubscription_id);
                 this.columnactive_period_start_date = new global::System.Data.DataColumn("active_period_start_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
@@ -19861,22 +19361,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTMEMBERPAY.sub_typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime add_days {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERPAY.add_daysColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'add_days\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.add_daysColumn] = value;
                 }
             }
 
@@ -20858,18 +20342,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setsub_typeNull() {
                 this[this.tableSTMEMBERPAY.sub_typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isadd_daysNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.add_daysColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setadd_daysNull() {
-                this[this.tableSTMEMBERPAY.add_daysColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -23826,18 +23298,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnsuspend_type;
 
-            private global::System.Data.DataColumn columndate_from;
-
-            private global::System.Data.DataColumn columndate_to;
-
-            private global::System.Data.DataColumn columnbegin_date;
-
-            private global::System.Data.DataColumn columnend_date;
-
-            private global::System.Data.DataColumn columnnote;
-
-            private global::System.Data.DataColumn columncurrent_employee;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERSUSPENDRowChangeEventHandler STMEMBERSUSPENDRowChanging;
 
@@ -23958,54 +23418,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn date_fromColumn {
-                get {
-                    return this.columndate_from;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn date_toColumn {
-                get {
-                    return this.columndate_to;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn begin_dateColumn {
-                get {
-                    return this.columnbegin_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn end_dateColumn {
-                get {
-                    return this.columnend_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn noteColumn {
-                get {
-                    return this.columnnote;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn current_employeeColumn {
-                get {
-                    return this.columncurrent_employee;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -24061,12 +23473,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnsuspend_note = base.Columns["suspend_note"];
                 this.columnsuspend_to = base.Columns["suspend_to"];
                 this.columnsuspend_type = base.Columns["suspend_type"];
-                this.columndate_from = base.Columns["date_from"];
-                this.columndate_to = base.Columns["date_to"];
-                this.columnbegin_date = base.Columns["begin_date"];
-                this.columnend_date = base.Columns["end_date"];
-                this.columnnote = base.Columns["note"];
-                this.columncurrent_employee = base.Columns["current_employee"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -24092,18 +23498,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnsuspend_to);
                 this.columnsuspend_type = new global::System.Data.DataColumn("suspend_type", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsuspend_type);
-                this.columndate_from = new global::System.Data.DataColumn("date_from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columndate_from);
-                this.columndate_to = new global::System.Data.DataColumn("date_to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columndate_to);
-                this.columnbegin_date = new global::System.Data.DataColumn("begin_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnbegin_date);
-                this.columnend_date = new global::System.Data.DataColumn("end_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnend_date);
-                this.columnnote = new global::System.Data.DataColumn("note", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnote);
-                this.columncurrent_employee = new global::System.Data.DataColumn("current_employee", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncurrent_employee);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnsuspend_sequence}, true));
                 this.columnsuspend_sequence.AutoIncrement = true;
@@ -24351,102 +23745,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime date_from {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSUSPEND.date_fromColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'date_from\' in table \'STMEMBERSUSPEND\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSUSPEND.date_fromColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime date_to {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSUSPEND.date_toColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'date_to\' in table \'STMEMBERSUSPEND\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSUSPEND.date_toColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime begin_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSUSPEND.begin_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'begin_date\' in table \'STMEMBERSUSPEND\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSUSPEND.begin_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime end_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSUSPEND.end_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'end_date\' in table \'STMEMBERSUSPEND\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSUSPEND.end_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string note {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSUSPEND.noteColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'note\' in table \'STMEMBERSUSPEND\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSUSPEND.noteColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string current_employee {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSUSPEND.current_employeeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'current_employee\' in table \'STMEMBERSUSPEND\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSUSPEND.current_employeeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Ismember_idNull() {
                 return this.IsNull(this.tableSTMEMBERSUSPEND.member_idColumn);
             }
@@ -24563,78 +23861,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setsuspend_typeNull() {
                 this[this.tableSTMEMBERSUSPEND.suspend_typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isdate_fromNull() {
-                return this.IsNull(this.tableSTMEMBERSUSPEND.date_fromColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setdate_fromNull() {
-                this[this.tableSTMEMBERSUSPEND.date_fromColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isdate_toNull() {
-                return this.IsNull(this.tableSTMEMBERSUSPEND.date_toColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setdate_toNull() {
-                this[this.tableSTMEMBERSUSPEND.date_toColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isbegin_dateNull() {
-                return this.IsNull(this.tableSTMEMBERSUSPEND.begin_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setbegin_dateNull() {
-                this[this.tableSTMEMBERSUSPEND.begin_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isend_dateNull() {
-                return this.IsNull(this.tableSTMEMBERSUSPEND.end_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setend_dateNull() {
-                this[this.tableSTMEMBERSUSPEND.end_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsnoteNull() {
-                return this.IsNull(this.tableSTMEMBERSUSPEND.noteColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetnoteNull() {
-                this[this.tableSTMEMBERSUSPEND.noteColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscurrent_employeeNull() {
-                return this.IsNull(this.tableSTMEMBERSUSPEND.current_employeeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcurrent_employeeNull() {
-                this[this.tableSTMEMBERSUSPEND.current_employeeColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -37780,8 +37006,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columndescription;
 
-            private global::System.Data.DataColumn columnis_null_or_empty;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STACTIONRowChangeEventHandler STACTIONRowChanging;
 
@@ -38150,14 +37374,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn is_null_or_emptyColumn {
-                get {
-                    return this.columnis_null_or_empty;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -38244,7 +37460,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnweb_active = base.Columns["web_active"];
                 this.columnwednesday = base.Columns["wednesday"];
                 this.columndescription = base.Columns["description"];
-                this.columnis_null_or_empty = base.Columns["is_null_or_empty"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -38332,8 +37547,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnwednesday);
                 this.columndescription = new global::System.Data.DataColumn("description", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columndescription);
-                this.columnis_null_or_empty = new global::System.Data.DataColumn("is_null_or_empty", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnis_null_or_empty);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnaction_id}, true));
                 this.columnaction_id.AutoIncrement = true;
@@ -39077,22 +38290,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string is_null_or_empty {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTACTION.is_null_or_emptyColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'is_null_or_empty\' in table \'STACTION\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTACTION.is_null_or_emptyColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isaction_idNull() {
                 return this.IsNull(this.tableSTACTION.action_idColumn);
             }
@@ -39581,18 +38778,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetdescriptionNull() {
                 this[this.tableSTACTION.descriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isis_null_or_emptyNull() {
-                return this.IsNull(this.tableSTACTION.is_null_or_emptyColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setis_null_or_emptyNull() {
-                this[this.tableSTACTION.is_null_or_emptyColumn] = global::System.Convert.DBNull;
             }
 
         }

@@ -3160,21 +3160,13 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnstop_date;
 
-            private global::System.Data.DataColumn columnfrom;
-
-            private global::System.Data.DataColumn columnto;
-
             private global::System.Data.DataColumn columnemployee_id;
 
             private global::System.Data.DataColumn columncalendar;
 
-            private global::System.Data.DataColumn columnjoin;
-
             private global::System.Data.DataColumn columnowner_id;
 
             private global::System.Data.DataColumn columndate;
-
-            private global::System.Data.DataColumn columnadd_days;
 
             private global::System.Data.DataColumn columncal_id;
 
@@ -3348,22 +3340,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn fromColumn {
-                get {
-                    return this.columnfrom;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn toColumn {
-                get {
-                    return this.columnto;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn employee_idColumn {
                 get {
                     return this.columnemployee_id;
@@ -3380,14 +3356,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn joinColumn {
-                get {
-                    return this.columnjoin;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn owner_idColumn {
                 get {
                     return this.columnowner_id;
@@ -3399,14 +3367,6 @@ namespace Drabezo.TorveNo.DataLayer {
             public global::System.Data.DataColumn dateColumn {
                 get {
                     return this.columndate;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn add_daysColumn {
-                get {
-                    return this.columnadd_days;
                 }
             }
 
@@ -3520,14 +3480,10 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnsale_id = base.Columns["sale_id"];
                 this.columnstart_date = base.Columns["start_date"];
                 this.columnstop_date = base.Columns["stop_date"];
-                this.columnfrom = base.Columns["from"];
-                this.columnto = base.Columns["to"];
                 this.columnemployee_id = base.Columns["employee_id"];
                 this.columncalendar = base.Columns["calendar"];
-                this.columnjoin = base.Columns["join"];
                 this.columnowner_id = base.Columns["owner_id"];
                 this.columndate = base.Columns["date"];
-                this.columnadd_days = base.Columns["add_days"];
                 this.columncal_id = base.Columns["cal_id"];
                 this.columncalendar_id = base.Columns["calendar_id"];
                 this.columnstart_time = base.Columns["start_time"];
@@ -3569,22 +3525,14 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnstart_date);
                 this.columnstop_date = new global::System.Data.DataColumn("stop_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnstop_date);
-                this.columnfrom = new global::System.Data.DataColumn("from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfrom);
-                this.columnto = new global::System.Data.DataColumn("to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnto);
                 this.columnemployee_id = new global::System.Data.DataColumn("employee_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnemployee_id);
                 this.columncalendar = new global::System.Data.DataColumn("calendar", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncalendar);
-                this.columnjoin = new global::System.Data.DataColumn("join", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnjoin);
                 this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnowner_id);
                 this.columndate = new global::System.Data.DataColumn("date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columndate);
-                this.columnadd_days = new global::System.Data.DataColumn("add_days", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnadd_days);
                 this.columncal_id = new global::System.Data.DataColumn("cal_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncal_id);
                 this.columncalendar_id = new global::System.Data.DataColumn("calendar_id", typeof(int), null, global::System.Data.MappingType.Element);
@@ -3924,38 +3872,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime @from {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTCALENDARITEM.fromColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'from\' in table \'STCALENDARITEM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARITEM.fromColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime to {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTCALENDARITEM.toColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'to\' in table \'STCALENDARITEM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARITEM.toColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int employee_id {
                 get {
                     try {
@@ -3988,22 +3904,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string join {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTCALENDARITEM.joinColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'join\' in table \'STCALENDARITEM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARITEM.joinColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int owner_id {
                 get {
                     try {
@@ -4031,22 +3931,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTCALENDARITEM.dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime add_days {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTCALENDARITEM.add_daysColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'add_days\' in table \'STCALENDARITEM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARITEM.add_daysColumn] = value;
                 }
             }
 
@@ -4328,30 +4212,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsfromNull() {
-                return this.IsNull(this.tableSTCALENDARITEM.fromColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetfromNull() {
-                this[this.tableSTCALENDARITEM.fromColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstoNull() {
-                return this.IsNull(this.tableSTCALENDARITEM.toColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettoNull() {
-                this[this.tableSTCALENDARITEM.toColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isemployee_idNull() {
                 return this.IsNull(this.tableSTCALENDARITEM.employee_idColumn);
             }
@@ -4376,18 +4236,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsjoinNull() {
-                return this.IsNull(this.tableSTCALENDARITEM.joinColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetjoinNull() {
-                this[this.tableSTCALENDARITEM.joinColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isowner_idNull() {
                 return this.IsNull(this.tableSTCALENDARITEM.owner_idColumn);
             }
@@ -4408,18 +4256,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetdateNull() {
                 this[this.tableSTCALENDARITEM.dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isadd_daysNull() {
-                return this.IsNull(this.tableSTCALENDARITEM.add_daysColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setadd_daysNull() {
-                this[this.tableSTCALENDARITEM.add_daysColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -5057,8 +4893,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnzip;
 
-            private global::System.Data.DataColumn columnadd_days;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STSALEDASHBOARDRowChangeEventHandler STSALEDASHBOARDRowChanging;
 
@@ -5331,14 +5165,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn add_daysColumn {
-                get {
-                    return this.columnadd_days;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -5406,7 +5232,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnsub_reason = base.Columns["sub_reason"];
                 this.columntelephone_nbr = base.Columns["telephone_nbr"];
                 this.columnzip = base.Columns["zip"];
-                this.columnadd_days = base.Columns["add_days"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -5470,8 +5295,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columntelephone_nbr);
                 this.columnzip = new global::System.Data.DataColumn("zip", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnzip);
-                this.columnadd_days = new global::System.Data.DataColumn("add_days", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnadd_days);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -6016,22 +5839,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime add_days {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSALEDASHBOARD.add_daysColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'add_days\' in table \'STSALEDASHBOARD\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALEDASHBOARD.add_daysColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsbirthdayNull() {
                 return this.IsNull(this.tableSTSALEDASHBOARD.birthdayColumn);
             }
@@ -6376,18 +6183,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetzipNull() {
                 this[this.tableSTSALEDASHBOARD.zipColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isadd_daysNull() {
-                return this.IsNull(this.tableSTSALEDASHBOARD.add_daysColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setadd_daysNull() {
-                this[this.tableSTSALEDASHBOARD.add_daysColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -7048,10 +6843,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnclose_overdue_planned_steps;
 
-            private global::System.Data.DataColumn columnfrom;
-
-            private global::System.Data.DataColumn columnto;
-
             private global::System.Data.DataColumn columnemployee;
 
             private global::System.Data.DataColumn columnowner_id;
@@ -7059,12 +6850,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnlast_id;
 
             private global::System.Data.DataColumn columndate;
-
-            private global::System.Data.DataColumn columnadd_days;
-
-            private global::System.Data.DataColumn columnfrom_date;
-
-            private global::System.Data.DataColumn columnto_date;
 
             private global::System.Data.DataColumn columnstep;
 
@@ -7236,22 +7021,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn fromColumn {
-                get {
-                    return this.columnfrom;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn toColumn {
-                get {
-                    return this.columnto;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn employeeColumn {
                 get {
                     return this.columnemployee;
@@ -7279,30 +7048,6 @@ namespace Drabezo.TorveNo.DataLayer {
             public global::System.Data.DataColumn dateColumn {
                 get {
                     return this.columndate;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn add_daysColumn {
-                get {
-                    return this.columnadd_days;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn from_dateColumn {
-                get {
-                    return this.columnfrom_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn to_dateColumn {
-                get {
-                    return this.columnto_date;
                 }
             }
 
@@ -7408,15 +7153,10 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnnote = base.Columns["note"];
                 this.columnresult_id = base.Columns["result_id"];
                 this.columnclose_overdue_planned_steps = base.Columns["close_overdue_planned_steps"];
-                this.columnfrom = base.Columns["from"];
-                this.columnto = base.Columns["to"];
                 this.columnemployee = base.Columns["employee"];
                 this.columnowner_id = base.Columns["owner_id"];
                 this.columnlast_id = base.Columns["last_id"];
                 this.columndate = base.Columns["date"];
-                this.columnadd_days = base.Columns["add_days"];
-                this.columnfrom_date = base.Columns["from_date"];
-                this.columnto_date = base.Columns["to_date"];
                 this.columnstep = base.Columns["step"];
                 this.columncolor_id = base.Columns["color_id"];
                 this.columnresult = base.Columns["result"];
@@ -7457,10 +7197,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnresult_id);
                 this.columnclose_overdue_planned_steps = new global::System.Data.DataColumn("close_overdue_planned_steps", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnclose_overdue_planned_steps);
-                this.columnfrom = new global::System.Data.DataColumn("from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfrom);
-                this.columnto = new global::System.Data.DataColumn("to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnto);
                 this.columnemployee = new global::System.Data.DataColumn("employee", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnemployee);
                 this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
@@ -7469,12 +7205,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnlast_id);
                 this.columndate = new global::System.Data.DataColumn("date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columndate);
-                this.columnadd_days = new global::System.Data.DataColumn("add_days", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnadd_days);
-                this.columnfrom_date = new global::System.Data.DataColumn("from_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfrom_date);
-                this.columnto_date = new global::System.Data.DataColumn("to_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnto_date);
                 this.columnstep = new global::System.Data.DataColumn("step", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnstep);
                 this.columncolor_id = new global::System.Data.DataColumn("color_id", typeof(int), null, global::System.Data.MappingType.Element);
@@ -7812,38 +7542,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime @from {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSALESTEP.fromColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'from\' in table \'STSALESTEP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEP.fromColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime to {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSALESTEP.toColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'to\' in table \'STSALESTEP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEP.toColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public string employee {
                 get {
                     try {
@@ -7903,54 +7601,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTSALESTEP.dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime add_days {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSALESTEP.add_daysColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'add_days\' in table \'STSALESTEP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEP.add_daysColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime from_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSALESTEP.from_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'from_date\' in table \'STSALESTEP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEP.from_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime to_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSALESTEP.to_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'to_date\' in table \'STSALESTEP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEP.to_dateColumn] = value;
                 }
             }
 
@@ -8216,30 +7866,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsfromNull() {
-                return this.IsNull(this.tableSTSALESTEP.fromColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetfromNull() {
-                this[this.tableSTSALESTEP.fromColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstoNull() {
-                return this.IsNull(this.tableSTSALESTEP.toColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettoNull() {
-                this[this.tableSTSALESTEP.toColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsemployeeNull() {
                 return this.IsNull(this.tableSTSALESTEP.employeeColumn);
             }
@@ -8284,42 +7910,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetdateNull() {
                 this[this.tableSTSALESTEP.dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isadd_daysNull() {
-                return this.IsNull(this.tableSTSALESTEP.add_daysColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setadd_daysNull() {
-                this[this.tableSTSALESTEP.add_daysColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isfrom_dateNull() {
-                return this.IsNull(this.tableSTSALESTEP.from_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setfrom_dateNull() {
-                this[this.tableSTSALESTEP.from_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isto_dateNull() {
-                return this.IsNull(this.tableSTSALESTEP.to_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setto_dateNull() {
-                this[this.tableSTSALESTEP.to_dateColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -8442,10 +8032,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnsale_id;
 
-            private global::System.Data.DataColumn columnfrom;
-
-            private global::System.Data.DataColumn columnto;
-
             private global::System.Data.DataColumn columnresult_type;
 
             private global::System.Data.DataColumn columnowner_id;
@@ -8564,22 +8150,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn fromColumn {
-                get {
-                    return this.columnfrom;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn toColumn {
-                get {
-                    return this.columnto;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn result_typeColumn {
                 get {
                     return this.columnresult_type;
@@ -8651,8 +8221,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnplanned_for_emp = base.Columns["planned_for_emp"];
                 this.columnresult = base.Columns["result"];
                 this.columnsale_id = base.Columns["sale_id"];
-                this.columnfrom = base.Columns["from"];
-                this.columnto = base.Columns["to"];
                 this.columnresult_type = base.Columns["result_type"];
                 this.columnowner_id = base.Columns["owner_id"];
                 this.columnlead_id = base.Columns["lead_id"];
@@ -8679,10 +8247,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnresult);
                 this.columnsale_id = new global::System.Data.DataColumn("sale_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsale_id);
-                this.columnfrom = new global::System.Data.DataColumn("from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfrom);
-                this.columnto = new global::System.Data.DataColumn("to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnto);
                 this.columnresult_type = new global::System.Data.DataColumn("result_type", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnresult_type);
                 this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
@@ -8913,38 +8477,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime @from {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSALESTEPREPORT.fromColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'from\' in table \'STSALESTEPREPORT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEPREPORT.fromColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime to {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSALESTEPREPORT.toColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'to\' in table \'STSALESTEPREPORT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEPREPORT.toColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int result_type {
                 get {
                     try {
@@ -9097,30 +8629,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setsale_idNull() {
                 this[this.tableSTSALESTEPREPORT.sale_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsfromNull() {
-                return this.IsNull(this.tableSTSALESTEPREPORT.fromColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetfromNull() {
-                this[this.tableSTSALESTEPREPORT.fromColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstoNull() {
-                return this.IsNull(this.tableSTSALESTEPREPORT.toColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettoNull() {
-                this[this.tableSTSALESTEPREPORT.toColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

@@ -240,7 +240,7 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByDates(DLEmployee.STEMPHISTORYDataTable dataTable, string emp_pattern, global::System.DateTime @from, global::System.DateTime to) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPHISTORY WHERE ([emp_pattern] = @emp_pattern) AND ([from] = @from) AND ([to] = @to)", "@emp_pattern", emp_pattern, "@from", @from, "@to", to));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPHISTORY WHERE ([from] >= @from) AND ([from] < DATEADD(day, 1, CONVERT(date, @to))) AND ([emp_pattern] = @emp_pattern)", "@emp_pattern", emp_pattern, "@from", @from, "@to", to));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

@@ -141,11 +141,8 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
             tableMapping.ColumnMappings.Add("task_status", "task_status");
             tableMapping.ColumnMappings.Add("task_type", "task_type");
             tableMapping.ColumnMappings.Add("text", "text");
-            tableMapping.ColumnMappings.Add("from", "from");
-            tableMapping.ColumnMappings.Add("to", "to");
             tableMapping.ColumnMappings.Add("full_name", "full_name");
             tableMapping.ColumnMappings.Add("creator", "creator");
-            tableMapping.ColumnMappings.Add("add_days", "add_days");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
@@ -154,7 +151,7 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_task_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "task_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Employee.STEMPTASK (created_by, covering_for_emp_id, created_on, due_date, emp_id, end_date, finished_by, finished_on, member_id, needs_cover, owner_id, recurring_end_date, recurring_last_date, recurring_task_id, recurring_time_quantity, recurring_time_unit, start_date, subject, task, task_status, task_type, text, from, to, full_name, creator, add_days) VALUES (@created_by, @covering_for_emp_id, @created_on, @due_date, @emp_id, @end_date, @finished_by, @finished_on, @member_id, @needs_cover, @owner_id, @recurring_end_date, @recurring_last_date, @recurring_task_id, @recurring_time_quantity, @recurring_time_unit, @start_date, @subject, @task, @task_status, @task_type, @text, @from, @to, @full_name, @creator, @add_days); SELECT * FROM Employee.STEMPTASK WHERE (task_id = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Employee.STEMPTASK (created_by, covering_for_emp_id, created_on, due_date, emp_id, end_date, finished_by, finished_on, member_id, needs_cover, owner_id, recurring_end_date, recurring_last_date, recurring_task_id, recurring_time_quantity, recurring_time_unit, start_date, subject, task, task_status, task_type, text, full_name, creator) VALUES (@created_by, @covering_for_emp_id, @created_on, @due_date, @emp_id, @end_date, @finished_by, @finished_on, @member_id, @needs_cover, @owner_id, @recurring_end_date, @recurring_last_date, @recurring_task_id, @recurring_time_quantity, @recurring_time_unit, @start_date, @subject, @task, @task_status, @task_type, @text, @full_name, @creator); SELECT * FROM Employee.STEMPTASK WHERE (task_id = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@created_by", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_by", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@covering_for_emp_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "covering_for_emp_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -178,14 +175,11 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@task_status", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "task_status", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@task_type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "task_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@text", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "text", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@from", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "from", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@to", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "to", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@full_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "full_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@creator", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "creator", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@add_days", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "add_days", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Employee.STEMPTASK SET created_by = @created_by, covering_for_emp_id = @covering_for_emp_id, created_on = @created_on, due_date = @due_date, emp_id = @emp_id, end_date = @end_date, finished_by = @finished_by, finished_on = @finished_on, member_id = @member_id, needs_cover = @needs_cover, owner_id = @owner_id, recurring_end_date = @recurring_end_date, recurring_last_date = @recurring_last_date, recurring_task_id = @recurring_task_id, recurring_time_quantity = @recurring_time_quantity, recurring_time_unit = @recurring_time_unit, start_date = @start_date, subject = @subject, task = @task, task_status = @task_status, task_type = @task_type, text = @text, from = @from, to = @to, full_name = @full_name, creator = @creator, add_days = @add_days WHERE (task_id = @Original_task_id)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Employee.STEMPTASK SET created_by = @created_by, covering_for_emp_id = @covering_for_emp_id, created_on = @created_on, due_date = @due_date, emp_id = @emp_id, end_date = @end_date, finished_by = @finished_by, finished_on = @finished_on, member_id = @member_id, needs_cover = @needs_cover, owner_id = @owner_id, recurring_end_date = @recurring_end_date, recurring_last_date = @recurring_last_date, recurring_task_id = @recurring_task_id, recurring_time_quantity = @recurring_time_quantity, recurring_time_unit = @recurring_time_unit, start_date = @start_date, subject = @subject, task = @task, task_status = @task_status, task_type = @task_type, text = @text, full_name = @full_name, creator = @creator WHERE (task_id = @Original_task_id)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@created_by", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_by", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@covering_for_emp_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "covering_for_emp_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -209,11 +203,8 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@task_status", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "task_status", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@task_type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "task_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@text", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "text", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@from", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "from", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@to", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "to", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@full_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "full_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@creator", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "creator", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@add_days", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "add_days", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_task_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "task_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
@@ -372,19 +363,19 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillForOverview(DLEmployee.STEMPTASKDataTable dataTable, int emp_id, global::System.DateTime @from, global::System.DateTime to, global::System.DateTime today) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPTASK WHERE ([emp_id] = @emp_id) AND ([from] = @from) AND ([to] = @to)", "@emp_id", emp_id, "@from", @from, "@to", to, "@today", today));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPTASK WHERE ([start_date] >= @from) AND ([start_date] < DATEADD(day, 1, CONVERT(date, @to))) AND ([emp_id] = @emp_id)", "@emp_id", emp_id, "@from", @from, "@to", to, "@today", today));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillForOverviewByOwner(DLEmployee.STEMPTASKDataTable dataTable, int owner_id, global::System.DateTime @from, global::System.DateTime to, global::System.DateTime today) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPTASK WHERE ([owner_id] = @owner_id) AND ([from] = @from) AND ([to] = @to)", "@owner_id", owner_id, "@from", @from, "@to", to, "@today", today));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPTASK WHERE ([start_date] >= @from) AND ([start_date] < DATEADD(day, 1, CONVERT(date, @to))) AND ([owner_id] = @owner_id)", "@owner_id", owner_id, "@from", @from, "@to", to, "@today", today));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillGivenByCreator(DLEmployee.STEMPTASKDataTable dataTable, string full_name, string creator, int add_days) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPTASK WHERE ([full_name] = @full_name) AND ([creator] = @creator) AND ([add_days] = @add_days)", "@full_name", full_name, "@creator", creator, "@add_days", add_days));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPTASK WHERE ([full_name] = @full_name) AND ([creator] = @creator)", "@full_name", full_name, "@creator", creator, "@add_days", add_days));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

@@ -131,13 +131,10 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
             tableMapping.ColumnMappings.Add("employee_id", "employee_id");
             tableMapping.ColumnMappings.Add("start_time", "start_time");
             tableMapping.ColumnMappings.Add("d", "d");
-            tableMapping.ColumnMappings.Add("add_days", "add_days");
             tableMapping.ColumnMappings.Add("end_time", "end_time");
             tableMapping.ColumnMappings.Add("stop_time", "stop_time");
             tableMapping.ColumnMappings.Add("note", "note");
             tableMapping.ColumnMappings.Add("type", "type");
-            tableMapping.ColumnMappings.Add("from", "from");
-            tableMapping.ColumnMappings.Add("to", "to");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
@@ -146,7 +143,7 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_schedule_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "schedule_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Employee.STSCHEDULE (emp_id, schedule_type, start_date, stop_date, bookable, cal_note, created_by, description, owner_id, employee_id, start_time, d, add_days, end_time, stop_time, note, type, from, to) VALUES (@emp_id, @schedule_type, @start_date, @stop_date, @bookable, @cal_note, @created_by, @description, @owner_id, @employee_id, @start_time, @d, @add_days, @end_time, @stop_time, @note, @type, @from, @to); SELECT * FROM Employee.STSCHEDULE WHERE (schedule_id = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Employee.STSCHEDULE (emp_id, schedule_type, start_date, stop_date, bookable, cal_note, created_by, description, owner_id, employee_id, start_time, d, end_time, stop_time, note, type) VALUES (@emp_id, @schedule_type, @start_date, @stop_date, @bookable, @cal_note, @created_by, @description, @owner_id, @employee_id, @start_time, @d, @end_time, @stop_time, @note, @type); SELECT * FROM Employee.STSCHEDULE WHERE (schedule_id = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@emp_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "emp_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@schedule_type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "schedule_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -160,16 +157,13 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@employee_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "employee_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@start_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "start_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@d", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "d", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@add_days", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "add_days", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@end_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "end_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@stop_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "stop_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@note", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "note", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@from", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "from", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@to", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "to", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Employee.STSCHEDULE SET emp_id = @emp_id, schedule_type = @schedule_type, start_date = @start_date, stop_date = @stop_date, bookable = @bookable, cal_note = @cal_note, created_by = @created_by, description = @description, owner_id = @owner_id, employee_id = @employee_id, start_time = @start_time, d = @d, add_days = @add_days, end_time = @end_time, stop_time = @stop_time, note = @note, type = @type, from = @from, to = @to WHERE (schedule_id = @Original_schedule_id)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Employee.STSCHEDULE SET emp_id = @emp_id, schedule_type = @schedule_type, start_date = @start_date, stop_date = @stop_date, bookable = @bookable, cal_note = @cal_note, created_by = @created_by, description = @description, owner_id = @owner_id, employee_id = @employee_id, start_time = @start_time, d = @d, end_time = @end_time, stop_time = @stop_time, note = @note, type = @type WHERE (schedule_id = @Original_schedule_id)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@emp_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "emp_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@schedule_type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "schedule_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -183,13 +177,10 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@employee_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "employee_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@start_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "start_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@d", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "d", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@add_days", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "add_days", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@end_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "end_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@stop_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "stop_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@note", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "note", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@from", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "from", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@to", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "to", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_schedule_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "schedule_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
@@ -325,7 +316,7 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLEmployee.STSCHEDULEDataTable GetDataByDates(global::System.DateTime d, global::System.DateTime add_days) {
             DLEmployee.STSCHEDULEDataTable dataTable = new DLEmployee.STSCHEDULEDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STSCHEDULE WHERE ([d] = @d) AND ([add_days] = @add_days)", "@d", d, "@add_days", add_days));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STSCHEDULE WHERE ([d] = @d)", "@d", d, "@add_days", add_days));
             return dataTable;
         }
 
@@ -352,13 +343,13 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByDates(DLEmployee.STSCHEDULEDataTable dataTable, global::System.DateTime @from, global::System.DateTime to) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STSCHEDULE WHERE ([from] = @from) AND ([to] = @to)", "@from", @from, "@to", to));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STSCHEDULE WHERE ([start_date] >= @from) AND ([start_date] < DATEADD(day, 1, CONVERT(date, @to)))", "@from", @from, "@to", to));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByEmpId(DLEmployee.STSCHEDULEDataTable dataTable, int emp_id, global::System.DateTime @from, global::System.DateTime to) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STSCHEDULE WHERE ([emp_id] = @emp_id) AND ([from] = @from) AND ([to] = @to)", "@emp_id", emp_id, "@from", @from, "@to", to));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STSCHEDULE WHERE ([start_date] >= @from) AND ([start_date] < DATEADD(day, 1, CONVERT(date, @to))) AND ([emp_id] = @emp_id)", "@emp_id", emp_id, "@from", @from, "@to", to));
         }
 
     }

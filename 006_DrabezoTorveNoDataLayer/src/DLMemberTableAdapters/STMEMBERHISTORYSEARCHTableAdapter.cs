@@ -264,19 +264,19 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillMemberAndPaysHistory(DLMember.STMEMBERHISTORYSEARCHDataTable dataTable, string emp_pattern, global::System.DateTime @from, global::System.DateTime to, int member_id, int club_id, string type_pattern) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERHISTORYSEARCH WHERE ([emp_pattern] = @emp_pattern) AND ([from] = @from) AND ([to] = @to) AND ([member_id] = @member_id) AND ([club_id] = @club_id) AND ([type_pattern] = @type_pattern)", "@emp_pattern", emp_pattern, "@from", @from, "@to", to, "@member_id", member_id, "@club_id", club_id, "@type_pattern", type_pattern));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERHISTORYSEARCH WHERE ([from] >= @from) AND ([from] < DATEADD(day, 1, CONVERT(date, @to))) AND ([emp_pattern] = @emp_pattern) AND ([member_id] = @member_id) AND ([club_id] = @club_id) AND ([type_pattern] = @type_pattern)", "@emp_pattern", emp_pattern, "@from", @from, "@to", to, "@member_id", member_id, "@club_id", club_id, "@type_pattern", type_pattern));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillMemberHistory(DLMember.STMEMBERHISTORYSEARCHDataTable dataTable, string emp_pattern, global::System.DateTime @from, global::System.DateTime to, int member_id, int club_id, string type_pattern) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERHISTORYSEARCH WHERE ([emp_pattern] = @emp_pattern) AND ([from] = @from) AND ([to] = @to) AND ([member_id] = @member_id) AND ([club_id] = @club_id) AND ([type_pattern] = @type_pattern)", "@emp_pattern", emp_pattern, "@from", @from, "@to", to, "@member_id", member_id, "@club_id", club_id, "@type_pattern", type_pattern));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERHISTORYSEARCH WHERE ([from] >= @from) AND ([from] < DATEADD(day, 1, CONVERT(date, @to))) AND ([emp_pattern] = @emp_pattern) AND ([member_id] = @member_id) AND ([club_id] = @club_id) AND ([type_pattern] = @type_pattern)", "@emp_pattern", emp_pattern, "@from", @from, "@to", to, "@member_id", member_id, "@club_id", club_id, "@type_pattern", type_pattern));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillMemberPayHistory(DLMember.STMEMBERHISTORYSEARCHDataTable dataTable, string emp_pattern, global::System.DateTime @from, global::System.DateTime to, int member_id, int club_id, string type_pattern) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERHISTORYSEARCH WHERE ([emp_pattern] = @emp_pattern) AND ([from] = @from) AND ([to] = @to) AND ([member_id] = @member_id) AND ([club_id] = @club_id) AND ([type_pattern] = @type_pattern)", "@emp_pattern", emp_pattern, "@from", @from, "@to", to, "@member_id", member_id, "@club_id", club_id, "@type_pattern", type_pattern));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERHISTORYSEARCH WHERE ([from] >= @from) AND ([from] < DATEADD(day, 1, CONVERT(date, @to))) AND ([emp_pattern] = @emp_pattern) AND ([member_id] = @member_id) AND ([club_id] = @club_id) AND ([type_pattern] = @type_pattern)", "@emp_pattern", emp_pattern, "@from", @from, "@to", to, "@member_id", member_id, "@club_id", club_id, "@type_pattern", type_pattern));
         }
 
     }

@@ -128,12 +128,6 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             tableMapping.ColumnMappings.Add("suspend_note", "suspend_note");
             tableMapping.ColumnMappings.Add("suspend_to", "suspend_to");
             tableMapping.ColumnMappings.Add("suspend_type", "suspend_type");
-            tableMapping.ColumnMappings.Add("date_from", "date_from");
-            tableMapping.ColumnMappings.Add("date_to", "date_to");
-            tableMapping.ColumnMappings.Add("begin_date", "begin_date");
-            tableMapping.ColumnMappings.Add("end_date", "end_date");
-            tableMapping.ColumnMappings.Add("note", "note");
-            tableMapping.ColumnMappings.Add("current_employee", "current_employee");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
@@ -142,7 +136,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_suspend_sequence", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "suspend_sequence", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STMEMBERSUSPEND (member_id, created_by, pay_sequence, process_type, processed, suspend_from, suspend_note, suspend_to, suspend_type, date_from, date_to, begin_date, end_date, note, current_employee) VALUES (@member_id, @created_by, @pay_sequence, @process_type, @processed, @suspend_from, @suspend_note, @suspend_to, @suspend_type, @date_from, @date_to, @begin_date, @end_date, @note, @current_employee); SELECT * FROM Member.STMEMBERSUSPEND WHERE (suspend_sequence = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STMEMBERSUSPEND (member_id, created_by, pay_sequence, process_type, processed, suspend_from, suspend_note, suspend_to, suspend_type) VALUES (@member_id, @created_by, @pay_sequence, @process_type, @processed, @suspend_from, @suspend_note, @suspend_to, @suspend_type); SELECT * FROM Member.STMEMBERSUSPEND WHERE (suspend_sequence = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@created_by", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_by", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -153,15 +147,9 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@suspend_note", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "suspend_note", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@suspend_to", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "suspend_to", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@suspend_type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "suspend_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@date_from", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "date_from", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@date_to", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "date_to", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@begin_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "begin_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@end_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "end_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@note", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "note", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@current_employee", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "current_employee", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STMEMBERSUSPEND SET member_id = @member_id, created_by = @created_by, pay_sequence = @pay_sequence, process_type = @process_type, processed = @processed, suspend_from = @suspend_from, suspend_note = @suspend_note, suspend_to = @suspend_to, suspend_type = @suspend_type, date_from = @date_from, date_to = @date_to, begin_date = @begin_date, end_date = @end_date, note = @note, current_employee = @current_employee WHERE (suspend_sequence = @Original_suspend_sequence)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STMEMBERSUSPEND SET member_id = @member_id, created_by = @created_by, pay_sequence = @pay_sequence, process_type = @process_type, processed = @processed, suspend_from = @suspend_from, suspend_note = @suspend_note, suspend_to = @suspend_to, suspend_type = @suspend_type WHERE (suspend_sequence = @Original_suspend_sequence)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@created_by", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_by", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -172,12 +160,6 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@suspend_note", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "suspend_note", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@suspend_to", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "suspend_to", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@suspend_type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "suspend_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@date_from", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "date_from", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@date_to", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "date_to", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@begin_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "begin_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@end_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "end_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@note", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "note", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@current_employee", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "current_employee", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_suspend_sequence", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "suspend_sequence", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
@@ -295,7 +277,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERSUSPENDDataTable GetDataByList(global::System.DateTime date_from, global::System.DateTime date_to) {
             DLMember.STMEMBERSUSPENDDataTable dataTable = new DLMember.STMEMBERSUSPENDDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSUSPEND WHERE ([date_from] = @date_from) AND ([date_to] = @date_to)", "@date_from", date_from, "@date_to", date_to));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSUSPEND WHERE ([processed] >= @date_from) AND ([processed] < DATEADD(day, 1, CONVERT(date, @date_to)))", "@date_from", date_from, "@date_to", date_to));
             return dataTable;
         }
 
@@ -334,7 +316,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int member_id, global::System.DateTime begin_date, global::System.DateTime end_date, string note, string current_employee, global::System.DateTime? @default, int? suspend_type, int? default2, int p8) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERSUSPEND ([member_id], [begin_date], [end_date], [note], [current_employee], [suspend_type]) VALUES (@member_id, @begin_date, @end_date, @note, @current_employee, @suspend_type)", "@member_id", member_id, "@begin_date", begin_date, "@end_date", end_date, "@note", note, "@current_employee", current_employee, "@default", @default, "@suspend_type", suspend_type, "@default2", default2, "@p8", p8));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERSUSPEND ([member_id], [created_by], [pay_sequence], [process_type], [processed], [suspend_from], [suspend_note], [suspend_to], [suspend_type]) VALUES (@member_id, @begin_date, @end_date, @note, @current_employee, @default, @suspend_type, @default2, @p8)", "@member_id", member_id, "@begin_date", begin_date, "@end_date", end_date, "@note", note, "@current_employee", current_employee, "@default", @default, "@suspend_type", suspend_type, "@default2", default2, "@p8", p8));
         }
 
     }

@@ -130,8 +130,6 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             tableMapping.ColumnMappings.Add("received_on", "received_on");
             tableMapping.ColumnMappings.Add("sale_id", "sale_id");
             tableMapping.ColumnMappings.Add("subject", "subject");
-            tableMapping.ColumnMappings.Add("from_date", "from_date");
-            tableMapping.ColumnMappings.Add("to_date", "to_date");
             tableMapping.ColumnMappings.Add("min_value", "min_value");
             tableMapping.ColumnMappings.Add("max_value", "max_value");
             tableMapping.ColumnMappings.Add("id", "id");
@@ -146,7 +144,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Planner.STINBOX (current_name, emp_id, member_id, message, message_id, originator_address, owner_id, parsed, processed, received_on, sale_id, subject, from_date, to_date, min_value, max_value, from, body, fullname) VALUES (@current_name, @emp_id, @member_id, @message, @message_id, @originator_address, @owner_id, @parsed, @processed, @received_on, @sale_id, @subject, @from_date, @to_date, @min_value, @max_value, @from, @body, @fullname); SELECT * FROM Planner.STINBOX WHERE (id = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Planner.STINBOX (current_name, emp_id, member_id, message, message_id, originator_address, owner_id, parsed, processed, received_on, sale_id, subject, min_value, max_value, from, body, fullname) VALUES (@current_name, @emp_id, @member_id, @message, @message_id, @originator_address, @owner_id, @parsed, @processed, @received_on, @sale_id, @subject, @min_value, @max_value, @from, @body, @fullname); SELECT * FROM Planner.STINBOX WHERE (id = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@current_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "current_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@emp_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "emp_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -160,8 +158,6 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@received_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "received_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sale_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sale_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@subject", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "subject", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@from_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "from_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@to_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "to_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@min_value", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "min_value", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@max_value", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "max_value", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@from", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "from", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -169,7 +165,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@fullname", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "fullname", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Planner.STINBOX SET current_name = @current_name, emp_id = @emp_id, member_id = @member_id, message = @message, message_id = @message_id, originator_address = @originator_address, owner_id = @owner_id, parsed = @parsed, processed = @processed, received_on = @received_on, sale_id = @sale_id, subject = @subject, from_date = @from_date, to_date = @to_date, min_value = @min_value, max_value = @max_value, from = @from, body = @body, fullname = @fullname WHERE (id = @Original_id)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Planner.STINBOX SET current_name = @current_name, emp_id = @emp_id, member_id = @member_id, message = @message, message_id = @message_id, originator_address = @originator_address, owner_id = @owner_id, parsed = @parsed, processed = @processed, received_on = @received_on, sale_id = @sale_id, subject = @subject, min_value = @min_value, max_value = @max_value, from = @from, body = @body, fullname = @fullname WHERE (id = @Original_id)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@current_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "current_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@emp_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "emp_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -183,8 +179,6 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@received_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "received_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sale_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sale_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@subject", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "subject", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@from_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "from_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@to_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "to_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@min_value", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "min_value", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@max_value", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "max_value", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@from", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "from", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -306,7 +300,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int CountByDates(global::System.DateTime from_date, global::System.DateTime to_date, int owner_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Planner.STINBOX WHERE ([from_date] = @from_date) AND ([to_date] = @to_date) AND ([owner_id] = @owner_id)", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Planner.STINBOX WHERE ([received_on] >= @from_date) AND ([received_on] < DATEADD(day, 1, CONVERT(date, @to_date))) AND ([owner_id] = @owner_id)", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return default(int);
@@ -329,7 +323,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByDates(DLPlanner.STINBOXDataTable dataTable, int p1, global::System.DateTime from_date, global::System.DateTime to_date, int owner_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STINBOX WHERE ([from_date] = @from_date) AND ([to_date] = @to_date) AND ([owner_id] = @owner_id)", "@p1", p1, "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STINBOX WHERE ([received_on] >= @from_date) AND ([received_on] < DATEADD(day, 1, CONVERT(date, @to_date))) AND ([owner_id] = @owner_id)", "@p1", p1, "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

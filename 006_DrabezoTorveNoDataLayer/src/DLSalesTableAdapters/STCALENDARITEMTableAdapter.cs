@@ -133,14 +133,10 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
             tableMapping.ColumnMappings.Add("sale_id", "sale_id");
             tableMapping.ColumnMappings.Add("start_date", "start_date");
             tableMapping.ColumnMappings.Add("stop_date", "stop_date");
-            tableMapping.ColumnMappings.Add("from", "from");
-            tableMapping.ColumnMappings.Add("to", "to");
             tableMapping.ColumnMappings.Add("employee_id", "employee_id");
             tableMapping.ColumnMappings.Add("calendar", "calendar");
-            tableMapping.ColumnMappings.Add("join", "join");
             tableMapping.ColumnMappings.Add("owner_id", "owner_id");
             tableMapping.ColumnMappings.Add("date", "date");
-            tableMapping.ColumnMappings.Add("add_days", "add_days");
             tableMapping.ColumnMappings.Add("cal_id", "cal_id");
             tableMapping.ColumnMappings.Add("calendar_id", "calendar_id");
             tableMapping.ColumnMappings.Add("start_time", "start_time");
@@ -155,7 +151,7 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_cal_item_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cal_item_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Sales.STCALENDARITEM (color, created_by, description, emp_id, last_modified_by, last_modified_on, member_id, name, note, present, sale_cal_id, sale_id, start_date, stop_date, from, to, employee_id, calendar, join, owner_id, date, add_days, cal_id, calendar_id, start_time, stop_time, color_id, full_name) VALUES (@color, @created_by, @description, @emp_id, @last_modified_by, @last_modified_on, @member_id, @name, @note, @present, @sale_cal_id, @sale_id, @start_date, @stop_date, @from, @to, @employee_id, @calendar, @join, @owner_id, @date, @add_days, @cal_id, @calendar_id, @start_time, @stop_time, @color_id, @full_name); SELECT * FROM Sales.STCALENDARITEM WHERE (cal_item_id = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Sales.STCALENDARITEM (color, created_by, description, emp_id, last_modified_by, last_modified_on, member_id, name, note, present, sale_cal_id, sale_id, start_date, stop_date, employee_id, calendar, owner_id, date, cal_id, calendar_id, start_time, stop_time, color_id, full_name) VALUES (@color, @created_by, @description, @emp_id, @last_modified_by, @last_modified_on, @member_id, @name, @note, @present, @sale_cal_id, @sale_id, @start_date, @stop_date, @employee_id, @calendar, @owner_id, @date, @cal_id, @calendar_id, @start_time, @stop_time, @color_id, @full_name); SELECT * FROM Sales.STCALENDARITEM WHERE (cal_item_id = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@color", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "color", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@created_by", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_by", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -171,14 +167,10 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sale_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sale_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@start_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "start_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@stop_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "stop_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@from", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "from", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@to", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "to", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@employee_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "employee_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@calendar", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "calendar", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@join", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "join", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@add_days", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "add_days", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@cal_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cal_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@calendar_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "calendar_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@start_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "start_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -187,7 +179,7 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@full_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "full_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Sales.STCALENDARITEM SET color = @color, created_by = @created_by, description = @description, emp_id = @emp_id, last_modified_by = @last_modified_by, last_modified_on = @last_modified_on, member_id = @member_id, name = @name, note = @note, present = @present, sale_cal_id = @sale_cal_id, sale_id = @sale_id, start_date = @start_date, stop_date = @stop_date, from = @from, to = @to, employee_id = @employee_id, calendar = @calendar, join = @join, owner_id = @owner_id, date = @date, add_days = @add_days, cal_id = @cal_id, calendar_id = @calendar_id, start_time = @start_time, stop_time = @stop_time, color_id = @color_id, full_name = @full_name WHERE (cal_item_id = @Original_cal_item_id)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Sales.STCALENDARITEM SET color = @color, created_by = @created_by, description = @description, emp_id = @emp_id, last_modified_by = @last_modified_by, last_modified_on = @last_modified_on, member_id = @member_id, name = @name, note = @note, present = @present, sale_cal_id = @sale_cal_id, sale_id = @sale_id, start_date = @start_date, stop_date = @stop_date, employee_id = @employee_id, calendar = @calendar, owner_id = @owner_id, date = @date, cal_id = @cal_id, calendar_id = @calendar_id, start_time = @start_time, stop_time = @stop_time, color_id = @color_id, full_name = @full_name WHERE (cal_item_id = @Original_cal_item_id)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@color", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "color", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@created_by", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_by", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -203,14 +195,10 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sale_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sale_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@start_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "start_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@stop_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "stop_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@from", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "from", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@to", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "to", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@employee_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "employee_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@calendar", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "calendar", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@join", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "join", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@add_days", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "add_days", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@cal_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cal_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@calendar_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "calendar_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@start_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "start_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -339,19 +327,19 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByDates(DLSales.STCALENDARITEMDataTable dataTable, global::System.DateTime @from, global::System.DateTime to, int employee_id, int calendar) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE ([from] = @from) AND ([to] = @to) AND ([employee_id] = @employee_id) AND ([calendar] = @calendar)", "@from", @from, "@to", to, "@employee_id", employee_id, "@calendar", calendar));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE ([start_date] >= @from) AND ([start_date] < DATEADD(day, 1, CONVERT(date, @to))) AND ([employee_id] = @employee_id) AND ([calendar] = @calendar)", "@from", @from, "@to", to, "@employee_id", employee_id, "@calendar", calendar));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByDatesSaleCalIds(DLSales.STCALENDARITEMDataTable dataTable, global::System.DateTime @from, global::System.DateTime to, string join) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE ([from] = @from) AND ([to] = @to) AND ([join] = @join)", "@from", @from, "@to", to, "@join", join));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE ([start_date] >= @from) AND ([start_date] < DATEADD(day, 1, CONVERT(date, @to)))", "@from", @from, "@to", to, "@join", join));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByPlannerCalGroupId(DLSales.STCALENDARITEMDataTable dataTable, int id, int owner_id, global::System.DateTime date, global::System.DateTime add_days) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE ([cal_item_id] = @id) AND ([owner_id] = @owner_id) AND ([date] = @date) AND ([add_days] = @add_days)", "@id", id, "@owner_id", owner_id, "@date", date, "@add_days", add_days));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE ([cal_item_id] = @id) AND ([owner_id] = @owner_id) AND ([date] = @date)", "@id", id, "@owner_id", owner_id, "@date", date, "@add_days", add_days));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -366,7 +354,7 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLSales.STCALENDARITEMDataTable GetDataByDatesSaleCalIds(global::System.DateTime @from, global::System.DateTime to, string join) {
             DLSales.STCALENDARITEMDataTable dataTable = new DLSales.STCALENDARITEMDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE ([from] = @from) AND ([to] = @to) AND ([join] = @join)", "@from", @from, "@to", to, "@join", join));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE ([start_date] >= @from) AND ([start_date] < DATEADD(day, 1, CONVERT(date, @to)))", "@from", @from, "@to", to, "@join", join));
             return dataTable;
         }
 

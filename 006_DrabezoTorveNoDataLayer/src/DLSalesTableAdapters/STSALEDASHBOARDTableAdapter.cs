@@ -147,7 +147,6 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
             tableMapping.ColumnMappings.Add("sub_reason", "sub_reason");
             tableMapping.ColumnMappings.Add("telephone_nbr", "telephone_nbr");
             tableMapping.ColumnMappings.Add("zip", "zip");
-            tableMapping.ColumnMappings.Add("add_days", "add_days");
             this._adapter.TableMappings.Add(tableMapping);
         }
 
@@ -264,7 +263,7 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Fill(DLSales.STSALEDASHBOARDDataTable dataTable, int emp_id, int owner_id, global::System.DateTime add_days) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALEDASHBOARD WHERE ([emp_id] = @emp_id) AND ([owner_id] = @owner_id) AND ([add_days] = @add_days)", "@emp_id", emp_id, "@owner_id", owner_id, "@add_days", add_days));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALEDASHBOARD WHERE ([emp_id] = @emp_id) AND ([owner_id] = @owner_id)", "@emp_id", emp_id, "@owner_id", owner_id, "@add_days", add_days));
         }
 
     }
