@@ -41,7 +41,6 @@ CREATE TABLE [Member].[STACTION] (
     [valid_to] datetime NULL,
     [web_active] bit NOT NULL DEFAULT ((0)),
     [wednesday] bit NOT NULL DEFAULT ((0)),
-    [description] nvarchar(max) NULL,
     [min_age] nvarchar(250) NULL,
     [max_age] nvarchar(250) NULL,
     [link_note] nvarchar(max) NULL,
@@ -53,7 +52,6 @@ GO
 CREATE TABLE [Member].[STACTIONITEM] (
     [item_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [item_type] int NULL,
-    [type] int NULL,
     [action_id] int NULL
 );
 GO
@@ -88,12 +86,6 @@ CREATE TABLE [Member].[STBANKBATCH] (
     [status] nvarchar(250) NULL,
     [last_status_change] datetime NULL,
     [tx_count] int NULL,
-    [type] int NULL,
-    [name] nvarchar(250) NULL,
-    [iban] nvarchar(250) NULL,
-    [bic] nvarchar(250) NULL,
-    [zero] decimal(18, 4) NULL,
-    [created] nvarchar(250) NULL,
     [file_content] nvarchar(max) NULL
 );
 GO
@@ -137,9 +129,7 @@ CREATE TABLE [Member].[STFEED] (
     [fullname] nvarchar(250) NULL,
     [member_id] int NULL,
     [owner_id] int NULL,
-    [retention_status_id] int NULL,
-    [employee_id] int NULL,
-    [message] nvarchar(max) NULL
+    [retention_status_id] int NULL
 );
 GO
 
@@ -157,7 +147,6 @@ CREATE TABLE [Member].[STINFOFIELDS] (
     [description] nvarchar(max) NOT NULL,
     [info_field_id] int NOT NULL,
     [active] bit NOT NULL DEFAULT ((1)),
-    [id] int NULL,
     PRIMARY KEY ([description], [info_field_id])
 );
 GO
@@ -319,8 +308,7 @@ GO
 CREATE TABLE [Member].[STMEMBERAGEGROUP] (
     [age] int NULL,
     [count] int NULL,
-    [male] int NULL,
-    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY
+    [male] int NULL
 );
 GO
 
@@ -362,7 +350,6 @@ CREATE TABLE [Member].[STMEMBERBARCODE] (
     [barcode] nvarchar(250) NOT NULL,
     [last_used] datetime NULL,
     [type] int NULL,
-    [description] nvarchar(max) NULL,
     PRIMARY KEY ([member_id], [barcode])
 );
 GO
@@ -397,11 +384,7 @@ CREATE TABLE [Member].[STMEMBERCONTRACT] (
     [created_on] datetime NULL DEFAULT (getdate()),
     [end_date] datetime NULL,
     [file_name] nvarchar(250) NULL,
-    [start_date] datetime NULL,
-    [owner_id] int NULL,
-    [stop_date] datetime NULL,
-    [contract_pdf] varbinary(max) NULL,
-    [filename] nvarchar(250) NULL
+    [start_date] datetime NULL
 );
 GO
 
@@ -418,9 +401,6 @@ CREATE TABLE [Member].[STMEMBERCREDIT] (
     [pos_point_id] int NULL,
     [set_sequence_no] int NULL,
     [web_order_id] int NULL,
-    [credit_sequence_no] int NULL,
-    [credit] decimal(18, 4) NULL,
-    [order_id] int NULL,
     [book_date] datetime NULL
 );
 GO
@@ -447,7 +427,6 @@ CREATE TABLE [Member].[STMEMBERFINGERPRINT] (
     [member_id] int NULL,
     [finger_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [template] varbinary(max) NULL,
-    [max_finger_print_sequence_no] int NULL,
     [last_used] nvarchar(250) NULL
 );
 GO
@@ -476,11 +455,7 @@ GO
 
 CREATE TABLE [Member].[STMEMBERHISTORYSEARCH] (
     [member_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [emp_pattern] nvarchar(250) NULL,
-    [from] datetime NULL,
-    [to] datetime NULL,
-    [club_id] int NULL,
-    [type_pattern] nvarchar(250) NULL
+    [to] datetime NULL
 );
 GO
 
@@ -514,22 +489,6 @@ CREATE TABLE [Member].[STMEMBERLOG] (
     [sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [subscription] nvarchar(250) NULL,
     [visit_date] datetime NULL,
-    [check_in_time] datetime NULL,
-    [visit_from] datetime NULL,
-    [visit_to] datetime NULL,
-    [check_in_owner_id] int NULL,
-    [start_time] datetime NULL,
-    [member_payment] int NULL,
-    [translate] nvarchar(250) NULL,
-    [club_id] int NULL,
-    [pass_name] nvarchar(250) NULL,
-    [employee] nvarchar(250) NULL,
-    [truncate] nvarchar(250) NULL,
-    [status] int NULL,
-    [point_id] int NULL,
-    [truncate2] nvarchar(250) NULL,
-    [truncate3] nvarchar(250) NULL,
-    [truncate4] nvarchar(250) NULL,
     [visit_day] int NULL,
     [reservation_id] int NULL,
     [badge] nvarchar(250) NULL,
@@ -539,8 +498,7 @@ GO
 
 CREATE TABLE [Member].[STMEMBERLOGAnalytics] (
     [member_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [count] int NULL,
-    [owner_id] int NULL
+    [count] int NULL
 );
 GO
 
@@ -588,41 +546,7 @@ CREATE TABLE [Member].[STMEMBERPAY] (
     [remainder] decimal(18, 4) NULL,
     [sales_emp_id] int NULL,
     [sub_type] int NULL,
-    [subscription_id] int NULL,
-    [active_period_start_date] datetime NULL,
-    [active_period_end_date] datetime NULL,
     [ref] nvarchar(250) NULL,
-    [start_date] datetime NULL,
-    [end_date] datetime NULL,
-    [lpayid] int NULL,
-    [max_visits2] int NULL,
-    [total_amount] decimal(18, 4) NULL,
-    [subscription_type] int NULL,
-    [auto_end_date] datetime NULL,
-    [total_amount2] decimal(18, 4) NULL,
-    [total_amount3] decimal(18, 4) NULL,
-    [v_now] datetime NULL,
-    [name] nvarchar(250) NULL,
-    [v_pay_seq_id] int NULL,
-    [begin_date] datetime NULL,
-    [note] nvarchar(max) NULL,
-    [reference] nvarchar(250) NULL,
-    [pay_method_id] int NULL,
-    [options] decimal(18, 4) NULL,
-    [discount_amount] decimal(18, 4) NULL,
-    [discount_action_id] int NULL,
-    [option_values] decimal(18, 4) NULL,
-    [restored] datetime NULL,
-    [payway_id] int NULL,
-    [subscription] int NULL,
-    [m] decimal(18, 4) NULL,
-    [start] datetime NULL,
-    [end] datetime NULL,
-    [is_count] int NULL,
-    [is_count2] int NULL,
-    [has_pay_period] bit NOT NULL DEFAULT ((0)),
-    [pay_period_end] datetime NULL,
-    [subs_part] int NULL,
     [description] nvarchar(max) NULL,
     [trigger_type] int NULL,
     [payload] nvarchar(250) NULL,
@@ -639,10 +563,6 @@ CREATE TABLE [Member].[STMEMBERPAYHISTORY] (
     [old_value] nvarchar(250) NULL,
     [owner_id] int NULL,
     [value_type] nvarchar(250) NULL,
-    [updated_by] nvarchar(250) NULL,
-    [history_description] nvarchar(max) NULL,
-    [round_money_currency] nvarchar(250) NULL,
-    [round_money_currency2] nvarchar(250) NULL,
     [pay_sequence_no] int NULL
 );
 GO
@@ -716,18 +636,6 @@ CREATE TABLE [Member].[STMEMBERPOS] (
     [reduction_perc] decimal(18, 4) NULL,
     [table_id] int NULL,
     [full_name] nvarchar(250) NULL,
-    [pospointid] int NULL,
-    [clubid] int NULL,
-    [credit_seq_no] int NULL,
-    [pay_method] int NULL,
-    [pos_name] nvarchar(250) NULL,
-    [transaction_id] int NULL,
-    [description_with_price_category] nvarchar(max) NULL,
-    [calendar_id] int NULL,
-    [web_order] int NULL,
-    [pos_amount] int NULL,
-    [club_id] int NULL,
-    [bill] int NULL,
     [pay_sequence] int NULL,
     [yr] nvarchar(250) NULL,
     [ordered_on] datetime NULL,
@@ -834,25 +742,8 @@ CREATE TABLE [Member].[STMEMBERSET] (
     [sale_id] int NULL,
     [set_price_id] int NULL,
     [booking_group_id] uniqueidentifier NULL,
-    [checkin_reservation_minutes_before] int NULL,
-    [checkin_reservation_minutes_after] int NULL,
-    [calendar_group_id] int NULL,
-    [bar_club_id] int NULL,
-    [until] datetime NULL,
     [print_ticket] nvarchar(250) NULL,
     [group] int NULL,
-    [date] datetime NULL,
-    [full_name] nvarchar(250) NULL,
-    [type] int NULL,
-    [move_visits_used] int NULL,
-    [order_id] int NULL,
-    [message] nvarchar(max) NULL,
-    [amount2] decimal(18, 4) NULL,
-    [calendar_item] int NULL,
-    [manual] int NULL,
-    [subscription_sequence] int NULL,
-    [full_name2] nvarchar(250) NULL,
-    [activity_price] int NULL,
     [visits_returned] nvarchar(250) NULL,
     [plan_set_id] int NULL,
     [languages_at_booking] nvarchar(250) NULL,
@@ -865,8 +756,7 @@ GO
 
 CREATE TABLE [Member].[STMEMBERSETAnalytics] (
     [member_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [count] int NULL,
-    [owner_id] int NULL
+    [count] int NULL
 );
 GO
 
@@ -883,8 +773,7 @@ CREATE TABLE [Member].[STMEMBERSETTINGS] (
     [created_by] nvarchar(250) NULL,
     [created_on] datetime NULL DEFAULT (getdate()),
     [setting] nvarchar(250) NULL,
-    [setting_type] int NULL,
-    [type_id] int NULL
+    [setting_type] int NULL
 );
 GO
 
@@ -898,10 +787,6 @@ CREATE TABLE [Member].[STMEMBERSETWAIT] (
     [log_type] int NULL,
     [quantity] int NULL,
     [set_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [date] datetime NULL,
-    [fullname] nvarchar(250) NULL,
-    [member_id2] int NULL,
-    [type] int NULL,
     [group] int NULL,
     [sale_id] int NULL,
     [start_date] datetime NULL,
@@ -1023,8 +908,7 @@ CREATE TABLE [Member].[STMEMBERTEST] (
     [vo2max] decimal(18, 4) NULL,
     [weight] decimal(18, 4) NULL,
     [cal] int NULL,
-    [hfmax] int NULL,
-    [employee_id] int NULL
+    [hfmax] int NULL
 );
 GO
 
@@ -1034,8 +918,7 @@ CREATE TABLE [Member].[STOPTION] (
     [note] nvarchar(max) NULL,
     [option_name] nvarchar(250) NULL,
     [picture_hash] nvarchar(250) NULL,
-    [picture] varbinary(max) NULL,
-    [hash] nvarchar(250) NULL
+    [picture] nvarchar(250) NULL
 );
 GO
 
@@ -1132,18 +1015,6 @@ CREATE TABLE [Member].[STSUB] (
     [webshop_seq_no] int NULL,
     [min_age] int NULL,
     [max_age] int NULL,
-    [cost1] decimal(18, 4) NULL,
-    [vat1] decimal(18, 4) NULL,
-    [cost2] decimal(18, 4) NULL,
-    [is_active_member] bit NOT NULL DEFAULT ((0)),
-    [contract_duration_type] int NULL,
-    [contract_html_id] nvarchar(max) NULL,
-    [background] nvarchar(250) NULL,
-    [tag_type] int NULL,
-    [nw] nvarchar(250) NULL,
-    [use_company_sepa_int] int NULL,
-    [egymjsonconfig] nvarchar(max) NULL,
-    [webshop_sequence_no] int NULL,
     [owner_id] nvarchar(250) NULL,
     [type] int NULL,
     [sub_kind] nvarchar(250) NULL,
@@ -1220,7 +1091,6 @@ CREATE TABLE [Member].[STSUBOWNER] (
     [checkin] bit NOT NULL DEFAULT ((0)),
     [owner_id] int NOT NULL,
     [sales] bit NOT NULL DEFAULT ((0)),
-    [check_in] bit NOT NULL DEFAULT ((0)),
     PRIMARY KEY ([sub_id], [owner_id])
 );
 GO

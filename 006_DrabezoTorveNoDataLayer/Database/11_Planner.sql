@@ -47,42 +47,14 @@ CREATE TABLE [Planner].[STCALENDAR] (
     [plan_set_id] nvarchar(250) NULL,
     [racket_status] int NULL,
     [series_id] int NULL,
-    [activity_series] nvarchar(250) NULL,
     [auto_cancel] nvarchar(250) NULL,
-    [calendar_group_id] int NULL,
-    [day] datetime NULL,
-    [member_id] int NULL,
     [filter] nvarchar(250) NULL,
-    [sales_cal_id] int NULL,
-    [view] int NULL,
-    [linked_cal_group_id] int NULL,
-    [start] datetime NULL,
-    [stop] datetime NULL,
-    [note] nvarchar(max) NULL,
-    [set_id] nvarchar(250) NULL,
-    [max_reservations] int NULL,
-    [group] int NULL,
-    [color_id] int NULL,
-    [level_id] int NULL,
-    [employee] nvarchar(250) NULL,
-    [racketsport_status] int NULL,
-    [private_item] bit NOT NULL DEFAULT ((0)),
-    [employee_id] int NULL,
-    [full_name] nvarchar(250) NULL,
-    [maximum] int NULL,
-    [cost1] decimal(18, 4) NULL,
-    [set_id2] nvarchar(250) NULL,
-    [previous_description] nvarchar(max) NULL,
-    [start_time] datetime NULL,
-    [stop_time] datetime NULL,
-    [auto_planner_room_id] int NULL,
-    [minimum_time] datetime NULL,
-    [group_id] int NULL,
     [ar_i] nvarchar(250) NULL,
     [private] bit NOT NULL DEFAULT ((0)),
     [last_modified_on] datetime NULL,
     [auto_cancel_timestamp] datetime NULL,
-    [rating_processed] nvarchar(250) NULL
+    [rating_processed] nvarchar(250) NULL,
+    [start] datetime NULL
 );
 GO
 
@@ -156,42 +128,7 @@ CREATE TABLE [Planner].[STCALENDARGROUP] (
     [seq_no] int NULL,
     [max_lead_bookings] int NULL,
     [web_booking_view] int NULL,
-    [member_id] int NULL,
     [description] nvarchar(max) NULL,
-    [view] int NULL,
-    [visible_touchscreen] bit NOT NULL DEFAULT ((0)),
-    [max_reservations_member] int NULL,
-    [show_count_reservations] bit NOT NULL DEFAULT ((0)),
-    [show_member_above_description] bit NOT NULL DEFAULT ((0)),
-    [cancel_until_minutes] int NULL,
-    [show_memo_online] bit NOT NULL DEFAULT ((0)),
-    [max_places_in_period] int NULL,
-    [max_places_in_period_quantity] int NULL,
-    [max_places_unit_in_period] int NULL,
-    [auto_shift_waiting_list] bit NOT NULL DEFAULT ((0)),
-    [minimum_age] int NULL,
-    [employee_mandatory] bit NOT NULL DEFAULT ((0)),
-    [minutes_upfront] int NULL,
-    [web_show_rooms] bit NOT NULL DEFAULT ((0)),
-    [web_show_count_bookings] bit NOT NULL DEFAULT ((0)),
-    [web_show_reservation_others] bit NOT NULL DEFAULT ((0)),
-    [minutes_shift_waitlist] int NULL,
-    [web_view] int NULL,
-    [reservation_until_minutes] int NULL,
-    [reservation_start_date] datetime NULL,
-    [employee_view] bit NOT NULL DEFAULT ((0)),
-    [full_value] int NULL,
-    [qr_calendar_type] int NULL,
-    [reservation_email_id] int NULL,
-    [cancellation_email_id] int NULL,
-    [webshop_email_id] int NULL,
-    [booking_wizard_redirect_url] nvarchar(max) NULL,
-    [cancel_send_sms] bit NOT NULL DEFAULT ((0)),
-    [show_mirror_sales] bit NOT NULL DEFAULT ((0)),
-    [show_employee_schedule] bit NOT NULL DEFAULT ((0)),
-    [sequence_no] int NULL,
-    [ismax_lead_bookings_null] int NULL,
-    [isweb_booking_view_null] int NULL,
     [icon] nvarchar(250) NULL
 );
 GO
@@ -204,17 +141,13 @@ CREATE TABLE [Planner].[STCALENDARGROUPACCESS] (
     [cancel_until_min] int NULL,
     [cal_group_id] int NULL,
     [sub_id] int NULL,
-    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [max_days] int NULL,
-    [max_places_quantity] int NULL,
-    [max_places_unit] int NULL
+    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY
 );
 GO
 
 CREATE TABLE [Planner].[STCALENDARGROUPAUTHORISATION] (
     [access_id] int NOT NULL,
     [cal_group_id] int NOT NULL,
-    [calendar_group_id] int NULL,
     PRIMARY KEY ([access_id], [cal_group_id])
 );
 GO
@@ -223,7 +156,6 @@ CREATE TABLE [Planner].[STCALENDARGROUPEMPLOYEE] (
     [cal_group_id] int NOT NULL,
     [emp_id] int NOT NULL,
     [visible] bit NOT NULL DEFAULT ((1)),
-    [calendar_group_id] int NULL,
     PRIMARY KEY ([emp_id], [cal_group_id])
 );
 GO
@@ -267,8 +199,7 @@ GO
 CREATE TABLE [Planner].[STCALENDARGROUPOPTIONACCESS] (
     [cal_group_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [days_upfront] int NULL,
-    [option_id] int NULL,
-    [max_days] int NULL
+    [option_id] int NULL
 );
 GO
 
@@ -276,7 +207,6 @@ CREATE TABLE [Planner].[STCALENDARGROUPROOM] (
     [room_id] int NOT NULL,
     [cal_group_id] int NOT NULL,
     [visible] bit NOT NULL DEFAULT ((1)),
-    [calendar_group_id] int NULL,
     PRIMARY KEY ([room_id], [cal_group_id])
 );
 GO
@@ -284,13 +214,6 @@ GO
 CREATE TABLE [Planner].[STCALENDARGROUPSET] (
     [cal_group_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [set_id] nvarchar(250) NULL
-);
-GO
-
-CREATE TABLE [Planner].[STCALENDARHASACTIVITIES] (
-    [from] datetime NULL,
-    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [to] datetime NULL
 );
 GO
 
@@ -303,11 +226,7 @@ CREATE TABLE [Planner].[STCALENDARHISTORY] (
     [new_value] nvarchar(250) NULL,
     [old_value] nvarchar(250) NULL,
     [value_type] nvarchar(250) NULL,
-    [calid] nvarchar(250) NULL,
-    [calendar_id] int NULL,
-    [modified_by] nvarchar(250) NULL,
-    [translate] nvarchar(250) NULL,
-    [full_name] nvarchar(250) NULL
+    [calid] nvarchar(250) NULL
 );
 GO
 
@@ -413,12 +332,7 @@ CREATE TABLE [Planner].[STINBOX] (
     [received_on] datetime NULL,
     [sale_id] int NULL,
     [subject] nvarchar(250) NULL,
-    [min_value] datetime NULL,
-    [max_value] datetime NULL,
-    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [from] nvarchar(250) NULL,
-    [body] nvarchar(max) NULL,
-    [fullname] nvarchar(250) NULL
+    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY
 );
 GO
 
@@ -430,8 +344,7 @@ CREATE TABLE [Planner].[STMAILOVERVIEW] (
     [mtype] nvarchar(250) NULL,
     [read_on] datetime NULL,
     [recipient_address] nvarchar(max) NULL,
-    [member_id] int NULL,
-    [sale_id] int NULL
+    [member_id] int NULL
 );
 GO
 
@@ -520,8 +433,7 @@ CREATE TABLE [Planner].[STMULTISETPOSITEM] (
 GO
 
 CREATE TABLE [Planner].[STMULTISETTAG] (
-    [tag_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [tag] int NULL
+    [tag_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY
 );
 GO
 
@@ -554,13 +466,7 @@ CREATE TABLE [Planner].[STOUTBOX] (
     [set_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [subject] nvarchar(250) NULL,
     [orginal_message_id] int NULL,
-    [employee_id] int NULL,
-    [priority] bit NOT NULL DEFAULT ((0)),
-    [cc] nvarchar(250) NULL,
-    [bcc] nvarchar(250) NULL,
-    [full_name] nvarchar(250) NULL,
-    [email_address] nvarchar(max) NULL,
-    [file_content] varbinary(max) NULL
+    [priority] nvarchar(250) NULL
 );
 GO
 
@@ -620,7 +526,7 @@ CREATE TABLE [Planner].[STROOM] (
     [long_description] nvarchar(max) NULL,
     [picture] varbinary(max) NULL,
     [picture_hash] nvarchar(250) NULL,
-    [calendar_group_id] int NULL,
+    [cal_group_id] int NULL,
     [set_id] nvarchar(250) NULL
 );
 GO
@@ -644,17 +550,12 @@ CREATE TABLE [Planner].[STSENTITEMS] (
     [set_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [subject] nvarchar(250) NULL,
     [sale_id] int NULL,
-    [body] nvarchar(max) NULL,
-    [outbox_email] int NULL,
-    [employee_id] int NULL,
-    [template_email_id] int NULL,
-    [order_id] int NULL,
-    [reservation_id] int NULL,
     [invoice_type] int NULL,
     [valid_to] nvarchar(250) NULL,
     [attachment] nvarchar(max) NULL,
     [original_message_id] int NULL,
-    [email_id] int NULL
+    [email_id] int NULL,
+    [order_id] int NULL
 );
 GO
 
@@ -669,8 +570,7 @@ CREATE TABLE [Planner].[STSENTITEMSOVERVIEW] (
     [recipient_address] nvarchar(max) NULL,
     [sent_on] datetime NULL,
     [text] nvarchar(max) NULL,
-    [sale_id] int NULL,
-    [owner_id] int NULL
+    [sale_id] int NULL
 );
 GO
 
@@ -781,7 +681,7 @@ GO
 
 CREATE TABLE [Planner].[STSETOPTION] (
     [option_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [set_id] nvarchar(250) NULL
+    [set_id] int NULL
 );
 GO
 
@@ -790,7 +690,6 @@ CREATE TABLE [Planner].[STSETPOPUPVALUE] (
     [popup_id] int NOT NULL,
     [seq_no] int NULL,
     [set_id] nvarchar(250) NOT NULL,
-    [activity_id] nvarchar(250) NULL,
     PRIMARY KEY ([set_id], [popup_id])
 );
 GO
@@ -839,7 +738,7 @@ GO
 
 CREATE TABLE [Planner].[STSETSUB] (
     [sub_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [set_id] nvarchar(250) NULL
+    [set_id] int NULL
 );
 GO
 

@@ -172,9 +172,7 @@ CREATE TABLE [Employee].[STEMPABSENCE] (
     [owner_id] int NULL,
     [requested_on] datetime NULL,
     [requested_via] int NULL,
-    [to_date] datetime NULL,
-    [to] datetime NULL,
-    [from] datetime NULL
+    [to_date] datetime NULL
 );
 GO
 
@@ -199,16 +197,6 @@ GO
 CREATE TABLE [Employee].[STEMPGROUP] (
     [emp_group_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [emp_group_name] nvarchar(250) NULL
-);
-GO
-
-CREATE TABLE [Employee].[STEMPHISTORY] (
-    [emp_pattern] nvarchar(250) NULL,
-    [from] datetime NULL,
-    [to] datetime NULL,
-    [full_name] nvarchar(250) NULL,
-    [translate] nvarchar(250) NULL,
-    [article] nvarchar(250) NULL
 );
 GO
 
@@ -237,11 +225,7 @@ CREATE TABLE [Employee].[STEMPLOYEELOG] (
     [emp_id] int NULL,
     [owner_id] int NULL,
     [sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [visit_date] datetime NULL,
-    [checkin] datetime NULL,
-    [checkout] datetime NULL,
-    [check_in_point_name] nvarchar(250) NULL,
-    [check_in_point_id] int NULL
+    [visit_date] datetime NULL
 );
 GO
 
@@ -274,14 +258,7 @@ CREATE TABLE [Employee].[STEMPSETTINGS] (
     [emp_id] int NOT NULL,
     [setting] nvarchar(250) NULL,
     [setting_type] int NOT NULL,
-    [employee_id] int NULL,
-    [id] int NULL,
-    [type_id] int NULL,
-    [now] datetime NULL,
-    [emp_id2] int NULL,
     [type_id2] int NULL,
-    [planner_settings] int NULL,
-    [serialize_object] nvarchar(250) NULL,
     PRIMARY KEY ([emp_id], [setting_type])
 );
 GO
@@ -309,8 +286,6 @@ CREATE TABLE [Employee].[STEMPTASK] (
     [task_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [task_status] int NULL,
     [task_type] int NULL,
-    [text] nvarchar(max) NULL,
-    [full_name] nvarchar(250) NULL,
     [creator] nvarchar(250) NULL
 );
 GO
@@ -362,13 +337,7 @@ CREATE TABLE [Employee].[STSCHEDULE] (
     [description] nvarchar(max) NULL,
     [owner_id] int NULL,
     [schedule_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [employee_id] int NULL,
-    [start_time] datetime NULL,
     [d] datetime NULL,
-    [end_time] datetime NULL,
-    [stop_time] datetime NULL,
-    [note] nvarchar(max) NULL,
-    [type] int NULL,
     [pattern_id] int NULL
 );
 GO

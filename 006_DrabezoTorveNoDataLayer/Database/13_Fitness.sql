@@ -161,6 +161,7 @@ CREATE TABLE [Fitness].[STMEMBERSCHEME] (
     [tuesday] bit NOT NULL DEFAULT ((0)),
     [wednesday] bit NOT NULL DEFAULT ((0)),
     [archived] bit NOT NULL DEFAULT ((0)),
+    [emp_id] int NULL,
     [last_modified_on] datetime NULL,
     [lock_emp_id] int NULL,
     [lock_expires_on] datetime NULL,
@@ -168,15 +169,10 @@ CREATE TABLE [Fitness].[STMEMBERSCHEME] (
     [progression_applied_on] datetime NULL,
     [progression_week_applied] int NULL,
     [source_scheme_id] int NULL,
+    [valid_until] datetime NULL,
     [version] int NULL,
     [weeks] int NULL,
     [date] datetime NULL,
-    [valid_until] datetime NULL,
-    [scheme_layout_type] int NULL,
-    [emp_id] int NULL,
-    [isweeks_null] int NULL,
-    [isprogression_null] nvarchar(250) NULL,
-    [issource_scheme_id_null] int NULL,
     [cover_url] nvarchar(max) NULL,
     [coach_emp_id] int NULL
 );
@@ -186,7 +182,6 @@ CREATE TABLE [Fitness].[STMEMBERSCHEMEDAY] (
     [description] nvarchar(max) NULL,
     [memberscheme_id] int NULL,
     [program_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [program_id] int NULL,
     [member_scheme_id] int NULL
 );
 GO
@@ -316,8 +311,7 @@ GO
 CREATE TABLE [Fitness].[STSCHEMEDAY] (
     [description] nvarchar(max) NULL,
     [program_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [scheme_id] int NULL,
-    [program_id] int NULL
+    [scheme_id] int NULL
 );
 GO
 

@@ -1,10 +1,7 @@
 -- Tables of the schema Sales: the columns the typed DataSets and the inline SQL of 004 and 006 use.
 
 CREATE TABLE [Sales].[STCALENDAR] (
-    [cal_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [sale_id] int NULL,
-    [owner_id] int NULL,
-    [description] nvarchar(max) NULL
+    [owner_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY
 );
 GO
 
@@ -12,7 +9,6 @@ CREATE TABLE [Sales].[STCALENDAREMPLOYEE] (
     [emp_id] int NOT NULL,
     [visible] bit NOT NULL DEFAULT ((1)),
     [sale_cal_id] int NOT NULL,
-    [calendar_id] int NULL,
     PRIMARY KEY ([sale_cal_id], [emp_id])
 );
 GO
@@ -33,16 +29,6 @@ CREATE TABLE [Sales].[STCALENDARITEM] (
     [sale_id] int NULL,
     [start_date] datetime NULL,
     [stop_date] datetime NULL,
-    [employee_id] int NULL,
-    [calendar] int NULL,
-    [owner_id] int NULL,
-    [date] datetime NULL,
-    [cal_id] int NULL,
-    [calendar_id] int NULL,
-    [start_time] datetime NULL,
-    [stop_time] datetime NULL,
-    [color_id] int NULL,
-    [full_name] nvarchar(250) NULL,
     [created_on] datetime NULL DEFAULT (getdate()),
     [item_type] int NULL,
     [reminder_sent] datetime NULL
@@ -113,10 +99,7 @@ GO
 
 CREATE TABLE [Sales].[STSALEANALYTICS] (
     [count] int NULL,
-    [item_description] nvarchar(max) NULL,
-    [from_date] datetime NULL,
-    [to_date] datetime NULL,
-    [owner_id] int NULL
+    [item_description] nvarchar(max) NULL
 );
 GO
 
@@ -161,8 +144,7 @@ CREATE TABLE [Sales].[STSALEHISTORY] (
     [old_value] nvarchar(250) NULL,
     [owner_id] int NULL,
     [sale_id] int NULL,
-    [value_type] nvarchar(250) NULL,
-    [updated_by] nvarchar(250) NULL
+    [value_type] nvarchar(250) NULL
 );
 GO
 
@@ -182,15 +164,7 @@ CREATE TABLE [Sales].[STSALESTEP] (
     [note] nvarchar(max) NULL,
     [result_id] int NULL,
     [close_overdue_planned_steps] nvarchar(250) NULL,
-    [employee] nvarchar(250) NULL,
-    [owner_id] int NULL,
     [last_id] int NULL,
-    [date] datetime NULL,
-    [step] int NULL,
-    [color_id] int NULL,
-    [result] int NULL,
-    [employee_id] int NULL,
-    [sale_step_id] int NULL,
     [callback_date] datetime NULL,
     [attempts] nvarchar(250) NULL,
     [preferred_from] datetime NULL
@@ -213,10 +187,7 @@ CREATE TABLE [Sales].[STSALESTEPREPORT] (
     [planned_date] datetime NULL,
     [planned_for_emp] nvarchar(250) NULL,
     [result] nvarchar(250) NULL,
-    [sale_id] int NULL,
-    [result_type] int NULL,
-    [owner_id] int NULL,
-    [lead_id] int NULL
+    [sale_id] int NULL
 );
 GO
 
@@ -234,8 +205,7 @@ CREATE TABLE [Sales].[STSTEP] (
     [mail_id] int NULL,
     [popup_text] nvarchar(max) NULL,
     [step_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [step_type] int NULL,
-    [type] int NULL
+    [step_type] int NULL
 );
 GO
 

@@ -4448,10 +4448,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnto_date;
 
-            private global::System.Data.DataColumn columnto;
-
-            private global::System.Data.DataColumn columnfrom;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STEMPABSENCERowChangeEventHandler STEMPABSENCERowChanging;
 
@@ -4612,22 +4608,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn toColumn {
-                get {
-                    return this.columnto;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn fromColumn {
-                get {
-                    return this.columnfrom;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -4681,8 +4661,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnrequested_on = base.Columns["requested_on"];
                 this.columnrequested_via = base.Columns["requested_via"];
                 this.columnto_date = base.Columns["to_date"];
-                this.columnto = base.Columns["to"];
-                this.columnfrom = base.Columns["from"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -4718,10 +4696,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnrequested_via);
                 this.columnto_date = new global::System.Data.DataColumn("to_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnto_date);
-                this.columnto = new global::System.Data.DataColumn("to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnto);
-                this.columnfrom = new global::System.Data.DataColumn("from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfrom);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -5037,38 +5011,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTEMPABSENCE.to_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime to {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTEMPABSENCE.toColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'to\' in table \'STEMPABSENCE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPABSENCE.toColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime @from {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTEMPABSENCE.fromColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'from\' in table \'STEMPABSENCE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPABSENCE.fromColumn] = value;
                 }
             }
 
@@ -5425,18 +5367,6 @@ namespace Drabezo.TorveNo.DataLayer {
         [global::System.Serializable()]
         public partial class STEMPHISTORYDataTable : global::System.Data.TypedTableBase<STEMPHISTORYRow> {
 
-            private global::System.Data.DataColumn columnemp_pattern;
-
-            private global::System.Data.DataColumn columnfrom;
-
-            private global::System.Data.DataColumn columnto;
-
-            private global::System.Data.DataColumn columnfull_name;
-
-            private global::System.Data.DataColumn columntranslate;
-
-            private global::System.Data.DataColumn columnarticle;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STEMPHISTORYRowChangeEventHandler STEMPHISTORYRowChanging;
 
@@ -5473,54 +5403,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 this.Prefix = table.Prefix;
                 this.MinimumCapacity = table.MinimumCapacity;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn emp_patternColumn {
-                get {
-                    return this.columnemp_pattern;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn fromColumn {
-                get {
-                    return this.columnfrom;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn toColumn {
-                get {
-                    return this.columnto;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn full_nameColumn {
-                get {
-                    return this.columnfull_name;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn translateColumn {
-                get {
-                    return this.columntranslate;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn articleColumn {
-                get {
-                    return this.columnarticle;
-                }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -5563,29 +5445,11 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             internal void InitVars() {
-                this.columnemp_pattern = base.Columns["emp_pattern"];
-                this.columnfrom = base.Columns["from"];
-                this.columnto = base.Columns["to"];
-                this.columnfull_name = base.Columns["full_name"];
-                this.columntranslate = base.Columns["translate"];
-                this.columnarticle = base.Columns["article"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             private void InitClass() {
-                this.columnemp_pattern = new global::System.Data.DataColumn("emp_pattern", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemp_pattern);
-                this.columnfrom = new global::System.Data.DataColumn("from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfrom);
-                this.columnto = new global::System.Data.DataColumn("to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnto);
-                this.columnfull_name = new global::System.Data.DataColumn("full_name", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfull_name);
-                this.columntranslate = new global::System.Data.DataColumn("translate", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntranslate);
-                this.columnarticle = new global::System.Data.DataColumn("article", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnarticle);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -5662,102 +5526,6 @@ namespace Drabezo.TorveNo.DataLayer {
             internal STEMPHISTORYRow(global::System.Data.DataRowBuilder rb) : 
                     base(rb) {
                 this.tableSTEMPHISTORY = ((STEMPHISTORYDataTable)(this.Table));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string emp_pattern {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTEMPHISTORY.emp_patternColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'emp_pattern\' in table \'STEMPHISTORY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPHISTORY.emp_patternColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime @from {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTEMPHISTORY.fromColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'from\' in table \'STEMPHISTORY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPHISTORY.fromColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime to {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTEMPHISTORY.toColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'to\' in table \'STEMPHISTORY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPHISTORY.toColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string full_name {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTEMPHISTORY.full_nameColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'full_name\' in table \'STEMPHISTORY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPHISTORY.full_nameColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string translate {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTEMPHISTORY.translateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'translate\' in table \'STEMPHISTORY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPHISTORY.translateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string article {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTEMPHISTORY.articleColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'article\' in table \'STEMPHISTORY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPHISTORY.articleColumn] = value;
-                }
             }
 
         }
@@ -6222,14 +5990,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnvisit_date;
 
-            private global::System.Data.DataColumn columncheckin;
-
-            private global::System.Data.DataColumn columncheckout;
-
-            private global::System.Data.DataColumn columncheck_in_point_name;
-
-            private global::System.Data.DataColumn columncheck_in_point_id;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STEMPLOYEELOGRowChangeEventHandler STEMPLOYEELOGRowChanging;
 
@@ -6326,38 +6086,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn checkinColumn {
-                get {
-                    return this.columncheckin;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn checkoutColumn {
-                get {
-                    return this.columncheckout;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn check_in_point_nameColumn {
-                get {
-                    return this.columncheck_in_point_name;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn check_in_point_idColumn {
-                get {
-                    return this.columncheck_in_point_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -6410,10 +6138,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnowner_id = base.Columns["owner_id"];
                 this.columnsequence_no = base.Columns["sequence_no"];
                 this.columnvisit_date = base.Columns["visit_date"];
-                this.columncheckin = base.Columns["checkin"];
-                this.columncheckout = base.Columns["checkout"];
-                this.columncheck_in_point_name = base.Columns["check_in_point_name"];
-                this.columncheck_in_point_id = base.Columns["check_in_point_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -6433,14 +6157,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnsequence_no);
                 this.columnvisit_date = new global::System.Data.DataColumn("visit_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvisit_date);
-                this.columncheckin = new global::System.Data.DataColumn("checkin", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncheckin);
-                this.columncheckout = new global::System.Data.DataColumn("checkout", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncheckout);
-                this.columncheck_in_point_name = new global::System.Data.DataColumn("check_in_point_name", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncheck_in_point_name);
-                this.columncheck_in_point_id = new global::System.Data.DataColumn("check_in_point_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncheck_in_point_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnsequence_no}, true));
                 this.columnsequence_no.AutoIncrement = true;
@@ -6640,70 +6356,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime checkin {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTEMPLOYEELOG.checkinColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'checkin\' in table \'STEMPLOYEELOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPLOYEELOG.checkinColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime checkout {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTEMPLOYEELOG.checkoutColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'checkout\' in table \'STEMPLOYEELOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPLOYEELOG.checkoutColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string check_in_point_name {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTEMPLOYEELOG.check_in_point_nameColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'check_in_point_name\' in table \'STEMPLOYEELOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPLOYEELOG.check_in_point_nameColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int check_in_point_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTEMPLOYEELOG.check_in_point_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'check_in_point_id\' in table \'STEMPLOYEELOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPLOYEELOG.check_in_point_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Ischeck_outNull() {
                 return this.IsNull(this.tableSTEMPLOYEELOG.check_outColumn);
             }
@@ -6778,21 +6430,7 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnsetting_type;
 
-            private global::System.Data.DataColumn columnemployee_id;
-
-            private global::System.Data.DataColumn columnid;
-
-            private global::System.Data.DataColumn columntype_id;
-
-            private global::System.Data.DataColumn columnnow;
-
-            private global::System.Data.DataColumn columnemp_id2;
-
             private global::System.Data.DataColumn columntype_id2;
-
-            private global::System.Data.DataColumn columnplanner_settings;
-
-            private global::System.Data.DataColumn columnserialize_object;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STEMPSETTINGSRowChangeEventHandler STEMPSETTINGSRowChanging;
@@ -6874,65 +6512,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn employee_idColumn {
-                get {
-                    return this.columnemployee_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn idColumn {
-                get {
-                    return this.columnid;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_idColumn {
-                get {
-                    return this.columntype_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn nowColumn {
-                get {
-                    return this.columnnow;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn emp_id2Column {
-                get {
-                    return this.columnemp_id2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn type_id2Column {
                 get {
                     return this.columntype_id2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn planner_settingsColumn {
-                get {
-                    return this.columnplanner_settings;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn serialize_objectColumn {
-                get {
-                    return this.columnserialize_object;
                 }
             }
 
@@ -6968,13 +6550,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STEMPSETTINGSRow FindByid(int id) {
-                return ((STEMPSETTINGSRow)(this.Rows.Find(new object[] {
-                            id})));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public override global::System.Data.DataTable Clone() {
                 STEMPSETTINGSDataTable cln = ((STEMPSETTINGSDataTable)(base.Clone()));
                 cln.InitVars();
@@ -6995,14 +6570,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnemp_id = base.Columns["emp_id"];
                 this.columnsetting = base.Columns["setting"];
                 this.columnsetting_type = base.Columns["setting_type"];
-                this.columnemployee_id = base.Columns["employee_id"];
-                this.columnid = base.Columns["id"];
-                this.columntype_id = base.Columns["type_id"];
-                this.columnnow = base.Columns["now"];
-                this.columnemp_id2 = base.Columns["emp_id2"];
                 this.columntype_id2 = base.Columns["type_id2"];
-                this.columnplanner_settings = base.Columns["planner_settings"];
-                this.columnserialize_object = base.Columns["serialize_object"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -7018,22 +6586,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnsetting);
                 this.columnsetting_type = new global::System.Data.DataColumn("setting_type", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsetting_type);
-                this.columnemployee_id = new global::System.Data.DataColumn("employee_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemployee_id);
-                this.columnid = new global::System.Data.DataColumn("id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnid);
-                this.columntype_id = new global::System.Data.DataColumn("type_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_id);
-                this.columnnow = new global::System.Data.DataColumn("now", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnow);
-                this.columnemp_id2 = new global::System.Data.DataColumn("emp_id2", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemp_id2);
                 this.columntype_id2 = new global::System.Data.DataColumn("type_id2", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columntype_id2);
-                this.columnplanner_settings = new global::System.Data.DataColumn("planner_settings", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnplanner_settings);
-                this.columnserialize_object = new global::System.Data.DataColumn("serialize_object", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnserialize_object);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnemp_id,
                             this.columnsetting_type}, true));
@@ -7197,86 +6751,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int employee_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTEMPSETTINGS.employee_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'employee_id\' in table \'STEMPSETTINGS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPSETTINGS.employee_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTEMPSETTINGS.idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'id\' in table \'STEMPSETTINGS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPSETTINGS.idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int type_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTEMPSETTINGS.type_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_id\' in table \'STEMPSETTINGS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPSETTINGS.type_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime now {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTEMPSETTINGS.nowColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'now\' in table \'STEMPSETTINGS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPSETTINGS.nowColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int emp_id2 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTEMPSETTINGS.emp_id2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'emp_id2\' in table \'STEMPSETTINGS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPSETTINGS.emp_id2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int type_id2 {
                 get {
                     try {
@@ -7288,38 +6762,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTEMPSETTINGS.type_id2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int planner_settings {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTEMPSETTINGS.planner_settingsColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'planner_settings\' in table \'STEMPSETTINGS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPSETTINGS.planner_settingsColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string serialize_object {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTEMPSETTINGS.serialize_objectColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'serialize_object\' in table \'STEMPSETTINGS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPSETTINGS.serialize_objectColumn] = value;
                 }
             }
 
@@ -7408,10 +6850,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columntask_status;
 
             private global::System.Data.DataColumn columntask_type;
-
-            private global::System.Data.DataColumn columntext;
-
-            private global::System.Data.DataColumn columnfull_name;
 
             private global::System.Data.DataColumn columncreator;
 
@@ -7631,22 +7069,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn textColumn {
-                get {
-                    return this.columntext;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn full_nameColumn {
-                get {
-                    return this.columnfull_name;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn creatorColumn {
                 get {
                     return this.columncreator;
@@ -7722,8 +7144,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columntask_id = base.Columns["task_id"];
                 this.columntask_status = base.Columns["task_status"];
                 this.columntask_type = base.Columns["task_type"];
-                this.columntext = base.Columns["text"];
-                this.columnfull_name = base.Columns["full_name"];
                 this.columncreator = base.Columns["creator"];
             }
 
@@ -7774,10 +7194,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columntask_status);
                 this.columntask_type = new global::System.Data.DataColumn("task_type", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columntask_type);
-                this.columntext = new global::System.Data.DataColumn("text", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntext);
-                this.columnfull_name = new global::System.Data.DataColumn("full_name", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfull_name);
                 this.columncreator = new global::System.Data.DataColumn("creator", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncreator);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
@@ -8214,38 +7630,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTEMPTASK.task_typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string text {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTEMPTASK.textColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'text\' in table \'STEMPTASK\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPTASK.textColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string full_name {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTEMPTASK.full_nameColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'full_name\' in table \'STEMPTASK\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTEMPTASK.full_nameColumn] = value;
                 }
             }
 
@@ -8790,19 +8174,7 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnschedule_id;
 
-            private global::System.Data.DataColumn columnemployee_id;
-
-            private global::System.Data.DataColumn columnstart_time;
-
             private global::System.Data.DataColumn columnd;
-
-            private global::System.Data.DataColumn columnend_time;
-
-            private global::System.Data.DataColumn columnstop_time;
-
-            private global::System.Data.DataColumn columnnote;
-
-            private global::System.Data.DataColumn columntype;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STSCHEDULERowChangeEventHandler STSCHEDULERowChanging;
@@ -8924,57 +8296,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn employee_idColumn {
-                get {
-                    return this.columnemployee_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn start_timeColumn {
-                get {
-                    return this.columnstart_time;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn dColumn {
                 get {
                     return this.columnd;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn end_timeColumn {
-                get {
-                    return this.columnend_time;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn stop_timeColumn {
-                get {
-                    return this.columnstop_time;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn noteColumn {
-                get {
-                    return this.columnnote;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn typeColumn {
-                get {
-                    return this.columntype;
                 }
             }
 
@@ -9035,13 +8359,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columndescription = base.Columns["description"];
                 this.columnowner_id = base.Columns["owner_id"];
                 this.columnschedule_id = base.Columns["schedule_id"];
-                this.columnemployee_id = base.Columns["employee_id"];
-                this.columnstart_time = base.Columns["start_time"];
                 this.columnd = base.Columns["d"];
-                this.columnend_time = base.Columns["end_time"];
-                this.columnstop_time = base.Columns["stop_time"];
-                this.columnnote = base.Columns["note"];
-                this.columntype = base.Columns["type"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -9067,20 +8385,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnowner_id);
                 this.columnschedule_id = new global::System.Data.DataColumn("schedule_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnschedule_id);
-                this.columnemployee_id = new global::System.Data.DataColumn("employee_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemployee_id);
-                this.columnstart_time = new global::System.Data.DataColumn("start_time", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnstart_time);
                 this.columnd = new global::System.Data.DataColumn("d", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnd);
-                this.columnend_time = new global::System.Data.DataColumn("end_time", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnend_time);
-                this.columnstop_time = new global::System.Data.DataColumn("stop_time", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnstop_time);
-                this.columnnote = new global::System.Data.DataColumn("note", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnote);
-                this.columntype = new global::System.Data.DataColumn("type", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnschedule_id}, true));
                 this.columnschedule_id.AutoIncrement = true;
@@ -9328,38 +8634,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int employee_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEDULE.employee_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'employee_id\' in table \'STSCHEDULE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEDULE.employee_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime start_time {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSCHEDULE.start_timeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'start_time\' in table \'STSCHEDULE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEDULE.start_timeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public System.DateTime d {
                 get {
                     try {
@@ -9371,70 +8645,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTSCHEDULE.dColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime end_time {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSCHEDULE.end_timeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'end_time\' in table \'STSCHEDULE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEDULE.end_timeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime stop_time {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSCHEDULE.stop_timeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'stop_time\' in table \'STSCHEDULE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEDULE.stop_timeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string note {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEDULE.noteColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'note\' in table \'STSCHEDULE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEDULE.noteColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int type {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEDULE.typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type\' in table \'STSCHEDULE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEDULE.typeColumn] = value;
                 }
             }
 

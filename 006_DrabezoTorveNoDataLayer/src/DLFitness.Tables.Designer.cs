@@ -7449,8 +7449,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnprogram_sequence_no;
 
-            private global::System.Data.DataColumn columnprogram_id;
-
             private global::System.Data.DataColumn columnmember_scheme_id;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
@@ -7517,14 +7515,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn program_idColumn {
-                get {
-                    return this.columnprogram_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn member_scheme_idColumn {
                 get {
                     return this.columnmember_scheme_id;
@@ -7581,7 +7571,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columndescription = base.Columns["description"];
                 this.columnmemberscheme_id = base.Columns["memberscheme_id"];
                 this.columnprogram_sequence_no = base.Columns["program_sequence_no"];
-                this.columnprogram_id = base.Columns["program_id"];
                 this.columnmember_scheme_id = base.Columns["member_scheme_id"];
             }
 
@@ -7594,8 +7583,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnmemberscheme_id);
                 this.columnprogram_sequence_no = new global::System.Data.DataColumn("program_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnprogram_sequence_no);
-                this.columnprogram_id = new global::System.Data.DataColumn("program_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnprogram_id);
                 this.columnmember_scheme_id = new global::System.Data.DataColumn("member_scheme_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnmember_scheme_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
@@ -7733,22 +7720,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int program_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEDAY.program_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'program_id\' in table \'STMEMBERSCHEMEDAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEDAY.program_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int member_scheme_id {
                 get {
                     try {
@@ -7843,6 +7814,8 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnarchived;
 
+            private global::System.Data.DataColumn columnemp_id;
+
             private global::System.Data.DataColumn columnlast_modified_on;
 
             private global::System.Data.DataColumn columnlock_emp_id;
@@ -7857,23 +7830,13 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnsource_scheme_id;
 
+            private global::System.Data.DataColumn columnvalid_until;
+
             private global::System.Data.DataColumn columnversion;
 
             private global::System.Data.DataColumn columnweeks;
 
-            private global::System.Data.DataColumn columnemp_id;
-
-            private global::System.Data.DataColumn columnvalid_until;
-
             private global::System.Data.DataColumn columndate;
-
-            private global::System.Data.DataColumn columnscheme_layout_type;
-
-            private global::System.Data.DataColumn columnisweeks_null;
-
-            private global::System.Data.DataColumn columnisprogression_null;
-
-            private global::System.Data.DataColumn columnissource_scheme_id_null;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERSCHEMERowChangeEventHandler STMEMBERSCHEMERowChanging;
@@ -8067,6 +8030,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn emp_idColumn {
+                get {
+                    return this.columnemp_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn last_modified_onColumn {
                 get {
                     return this.columnlast_modified_on;
@@ -8123,6 +8094,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn valid_untilColumn {
+                get {
+                    return this.columnvalid_until;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn versionColumn {
                 get {
                     return this.columnversion;
@@ -8139,57 +8118,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn emp_idColumn {
-                get {
-                    return this.columnemp_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn valid_untilColumn {
-                get {
-                    return this.columnvalid_until;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn dateColumn {
                 get {
                     return this.columndate;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn scheme_layout_typeColumn {
-                get {
-                    return this.columnscheme_layout_type;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn isweeks_nullColumn {
-                get {
-                    return this.columnisweeks_null;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn isprogression_nullColumn {
-                get {
-                    return this.columnisprogression_null;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn issource_scheme_id_nullColumn {
-                get {
-                    return this.columnissource_scheme_id_null;
                 }
             }
 
@@ -8259,6 +8190,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columntuesday = base.Columns["tuesday"];
                 this.columnwednesday = base.Columns["wednesday"];
                 this.columnarchived = base.Columns["archived"];
+                this.columnemp_id = base.Columns["emp_id"];
                 this.columnlast_modified_on = base.Columns["last_modified_on"];
                 this.columnlock_emp_id = base.Columns["lock_emp_id"];
                 this.columnlock_expires_on = base.Columns["lock_expires_on"];
@@ -8266,15 +8198,10 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnprogression_applied_on = base.Columns["progression_applied_on"];
                 this.columnprogression_week_applied = base.Columns["progression_week_applied"];
                 this.columnsource_scheme_id = base.Columns["source_scheme_id"];
+                this.columnvalid_until = base.Columns["valid_until"];
                 this.columnversion = base.Columns["version"];
                 this.columnweeks = base.Columns["weeks"];
-                this.columnemp_id = base.Columns["emp_id"];
-                this.columnvalid_until = base.Columns["valid_until"];
                 this.columndate = base.Columns["date"];
-                this.columnscheme_layout_type = base.Columns["scheme_layout_type"];
-                this.columnisweeks_null = base.Columns["isweeks_null"];
-                this.columnisprogression_null = base.Columns["isprogression_null"];
-                this.columnissource_scheme_id_null = base.Columns["issource_scheme_id_null"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -8318,6 +8245,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnwednesday);
                 this.columnarchived = new global::System.Data.DataColumn("archived", typeof(bool), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnarchived);
+                this.columnemp_id = new global::System.Data.DataColumn("emp_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnemp_id);
                 this.columnlast_modified_on = new global::System.Data.DataColumn("last_modified_on", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnlast_modified_on);
                 this.columnlock_emp_id = new global::System.Data.DataColumn("lock_emp_id", typeof(int), null, global::System.Data.MappingType.Element);
@@ -8332,24 +8261,14 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnprogression_week_applied);
                 this.columnsource_scheme_id = new global::System.Data.DataColumn("source_scheme_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsource_scheme_id);
+                this.columnvalid_until = new global::System.Data.DataColumn("valid_until", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnvalid_until);
                 this.columnversion = new global::System.Data.DataColumn("version", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnversion);
                 this.columnweeks = new global::System.Data.DataColumn("weeks", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnweeks);
-                this.columnemp_id = new global::System.Data.DataColumn("emp_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemp_id);
-                this.columnvalid_until = new global::System.Data.DataColumn("valid_until", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnvalid_until);
                 this.columndate = new global::System.Data.DataColumn("date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columndate);
-                this.columnscheme_layout_type = new global::System.Data.DataColumn("scheme_layout_type", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnscheme_layout_type);
-                this.columnisweeks_null = new global::System.Data.DataColumn("isweeks_null", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnisweeks_null);
-                this.columnisprogression_null = new global::System.Data.DataColumn("isprogression_null", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnisprogression_null);
-                this.columnissource_scheme_id_null = new global::System.Data.DataColumn("issource_scheme_id_null", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnissource_scheme_id_null);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnmemberscheme_id}, true));
                 this.columnmemberscheme_id.AutoIncrement = true;
@@ -8741,6 +8660,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int emp_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEME.emp_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'emp_id\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.emp_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public System.DateTime last_modified_on {
                 get {
                     try {
@@ -8853,6 +8788,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.DateTime valid_until {
+                get {
+                    try {
+                        return ((System.DateTime)(this[this.tableSTMEMBERSCHEME.valid_untilColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'valid_until\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.valid_untilColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int version {
                 get {
                     try {
@@ -8885,38 +8836,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int emp_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEME.emp_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'emp_id\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.emp_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime valid_until {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSCHEME.valid_untilColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'valid_until\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.valid_untilColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public System.DateTime date {
                 get {
                     try {
@@ -8928,70 +8847,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTMEMBERSCHEME.dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int scheme_layout_type {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEME.scheme_layout_typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'scheme_layout_type\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.scheme_layout_typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int isweeks_null {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEME.isweeks_nullColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'isweeks_null\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.isweeks_nullColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string isprogression_null {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEME.isprogression_nullColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'isprogression_null\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.isprogression_nullColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int issource_scheme_id_null {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEME.issource_scheme_id_nullColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'issource_scheme_id_null\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.issource_scheme_id_nullColumn] = value;
                 }
             }
 
@@ -9041,6 +8896,18 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetarchivedNull() {
                 this[this.tableSTMEMBERSCHEME.archivedColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isemp_idNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.emp_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setemp_idNull() {
+                this[this.tableSTMEMBERSCHEME.emp_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -9129,6 +8996,18 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isvalid_untilNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.valid_untilColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setvalid_untilNull() {
+                this[this.tableSTMEMBERSCHEME.valid_untilColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsversionNull() {
                 return this.IsNull(this.tableSTMEMBERSCHEME.versionColumn);
             }
@@ -9149,30 +9028,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetweeksNull() {
                 this[this.tableSTMEMBERSCHEME.weeksColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isemp_idNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.emp_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setemp_idNull() {
-                this[this.tableSTMEMBERSCHEME.emp_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isvalid_untilNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.valid_untilColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setvalid_untilNull() {
-                this[this.tableSTMEMBERSCHEME.valid_untilColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -9650,8 +9505,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnscheme_id;
 
-            private global::System.Data.DataColumn columnprogram_id;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STSCHEMEDAYRowChangeEventHandler STSCHEMEDAYRowChanging;
 
@@ -9716,14 +9569,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn program_idColumn {
-                get {
-                    return this.columnprogram_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -9772,7 +9617,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columndescription = base.Columns["description"];
                 this.columnprogram_sequence_no = base.Columns["program_sequence_no"];
                 this.columnscheme_id = base.Columns["scheme_id"];
-                this.columnprogram_id = base.Columns["program_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -9784,8 +9628,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnprogram_sequence_no);
                 this.columnscheme_id = new global::System.Data.DataColumn("scheme_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnscheme_id);
-                this.columnprogram_id = new global::System.Data.DataColumn("program_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnprogram_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnprogram_sequence_no}, true));
                 this.columnprogram_sequence_no.AutoIncrement = true;
@@ -9916,22 +9758,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTSCHEMEDAY.scheme_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int program_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEDAY.program_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'program_id\' in table \'STSCHEMEDAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEDAY.program_idColumn] = value;
                 }
             }
 

@@ -899,14 +899,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnset_sequence_no;
 
-            private global::System.Data.DataColumn columndate;
-
-            private global::System.Data.DataColumn columnfullname;
-
-            private global::System.Data.DataColumn columnmember_id2;
-
-            private global::System.Data.DataColumn columntype;
-
             private global::System.Data.DataColumn columngroup;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
@@ -1021,38 +1013,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn dateColumn {
-                get {
-                    return this.columndate;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn fullnameColumn {
-                get {
-                    return this.columnfullname;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn member_id2Column {
-                get {
-                    return this.columnmember_id2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn typeColumn {
-                get {
-                    return this.columntype;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn groupColumn {
                 get {
                     return this.columngroup;
@@ -1115,10 +1075,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnlog_type = base.Columns["log_type"];
                 this.columnquantity = base.Columns["quantity"];
                 this.columnset_sequence_no = base.Columns["set_sequence_no"];
-                this.columndate = base.Columns["date"];
-                this.columnfullname = base.Columns["fullname"];
-                this.columnmember_id2 = base.Columns["member_id2"];
-                this.columntype = base.Columns["type"];
                 this.columngroup = base.Columns["group"];
             }
 
@@ -1143,14 +1099,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnquantity);
                 this.columnset_sequence_no = new global::System.Data.DataColumn("set_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnset_sequence_no);
-                this.columndate = new global::System.Data.DataColumn("date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columndate);
-                this.columnfullname = new global::System.Data.DataColumn("fullname", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfullname);
-                this.columnmember_id2 = new global::System.Data.DataColumn("member_id2", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmember_id2);
-                this.columntype = new global::System.Data.DataColumn("type", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype);
                 this.columngroup = new global::System.Data.DataColumn("group", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columngroup);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
@@ -1365,70 +1313,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSETWAIT.dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'date\' in table \'STMEMBERSETWAIT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSETWAIT.dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string fullname {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSETWAIT.fullnameColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'fullname\' in table \'STMEMBERSETWAIT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSETWAIT.fullnameColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int member_id2 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSETWAIT.member_id2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'member_id2\' in table \'STMEMBERSETWAIT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSETWAIT.member_id2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int type {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSETWAIT.typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type\' in table \'STMEMBERSETWAIT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSETWAIT.typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int @group {
                 get {
                     try {
@@ -1490,8 +1374,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columninfo_field_id;
 
             private global::System.Data.DataColumn columnactive;
-
-            private global::System.Data.DataColumn columnid;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STINFOFIELDSRowChangeEventHandler STINFOFIELDSRowChanging;
@@ -1557,14 +1439,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn idColumn {
-                get {
-                    return this.columnid;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -1595,13 +1469,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STINFOFIELDSRow FindByid(int id) {
-                return ((STINFOFIELDSRow)(this.Rows.Find(new object[] {
-                            id})));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public override global::System.Data.DataTable Clone() {
                 STINFOFIELDSDataTable cln = ((STINFOFIELDSDataTable)(base.Clone()));
                 cln.InitVars();
@@ -1620,7 +1487,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columndescription = base.Columns["description"];
                 this.columninfo_field_id = base.Columns["info_field_id"];
                 this.columnactive = base.Columns["active"];
-                this.columnid = base.Columns["id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -1632,8 +1498,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columninfo_field_id);
                 this.columnactive = new global::System.Data.DataColumn("active", typeof(bool), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnactive);
-                this.columnid = new global::System.Data.DataColumn("id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnid);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columndescription,
                             this.columninfo_field_id}, true));
@@ -1703,21 +1567,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
         public partial class STINFOFIELDSRow : global::System.Data.DataRow {
 
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTINFOFIELDS.idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'id\' in table \'STINFOFIELDS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTINFOFIELDS.idColumn] = value;
-                }
-            }
 
         }
 
@@ -2592,18 +2441,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columntx_count;
 
-            private global::System.Data.DataColumn columntype;
-
-            private global::System.Data.DataColumn columnname;
-
-            private global::System.Data.DataColumn columniban;
-
-            private global::System.Data.DataColumn columnbic;
-
-            private global::System.Data.DataColumn columnzero;
-
-            private global::System.Data.DataColumn columncreated;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STBANKBATCHRowChangeEventHandler STBANKBATCHRowChanging;
 
@@ -2756,54 +2593,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn typeColumn {
-                get {
-                    return this.columntype;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn nameColumn {
-                get {
-                    return this.columnname;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn ibanColumn {
-                get {
-                    return this.columniban;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn bicColumn {
-                get {
-                    return this.columnbic;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn zeroColumn {
-                get {
-                    return this.columnzero;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn createdColumn {
-                get {
-                    return this.columncreated;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -2863,12 +2652,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnstatus = base.Columns["status"];
                 this.columnlast_status_change = base.Columns["last_status_change"];
                 this.columntx_count = base.Columns["tx_count"];
-                this.columntype = base.Columns["type"];
-                this.columnname = base.Columns["name"];
-                this.columniban = base.Columns["iban"];
-                this.columnbic = base.Columns["bic"];
-                this.columnzero = base.Columns["zero"];
-                this.columncreated = base.Columns["created"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -2902,18 +2685,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnlast_status_change);
                 this.columntx_count = new global::System.Data.DataColumn("tx_count", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columntx_count);
-                this.columntype = new global::System.Data.DataColumn("type", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype);
-                this.columnname = new global::System.Data.DataColumn("name", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnname);
-                this.columniban = new global::System.Data.DataColumn("iban", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columniban);
-                this.columnbic = new global::System.Data.DataColumn("bic", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnbic);
-                this.columnzero = new global::System.Data.DataColumn("zero", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnzero);
-                this.columncreated = new global::System.Data.DataColumn("created", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncreated);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnbatch_id}, true));
                 this.columnbatch_id.AutoIncrement = true;
@@ -2987,101 +2758,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
         public partial class STBANKBATCHRow : global::System.Data.DataRow {
 
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int type {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTBANKBATCH.typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type\' in table \'STBANKBATCH\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTBANKBATCH.typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string name {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTBANKBATCH.nameColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'name\' in table \'STBANKBATCH\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTBANKBATCH.nameColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string iban {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTBANKBATCH.ibanColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'iban\' in table \'STBANKBATCH\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTBANKBATCH.ibanColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string bic {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTBANKBATCH.bicColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'bic\' in table \'STBANKBATCH\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTBANKBATCH.bicColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal zero {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTBANKBATCH.zeroColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'zero\' in table \'STBANKBATCH\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTBANKBATCH.zeroColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string created {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTBANKBATCH.createdColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'created\' in table \'STBANKBATCH\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTBANKBATCH.createdColumn] = value;
-                }
-            }
 
         }
 
@@ -3978,43 +3654,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnbooking_group_id;
 
-            private global::System.Data.DataColumn columncheckin_reservation_minutes_before;
-
-            private global::System.Data.DataColumn columncheckin_reservation_minutes_after;
-
-            private global::System.Data.DataColumn columncalendar_group_id;
-
-            private global::System.Data.DataColumn columnbar_club_id;
-
-            private global::System.Data.DataColumn columnuntil;
-
             private global::System.Data.DataColumn columnprint_ticket;
 
             private global::System.Data.DataColumn columngroup;
-
-            private global::System.Data.DataColumn columndate;
-
-            private global::System.Data.DataColumn columnfull_name;
-
-            private global::System.Data.DataColumn columntype;
-
-            private global::System.Data.DataColumn columnmove_visits_used;
-
-            private global::System.Data.DataColumn columnorder_id;
-
-            private global::System.Data.DataColumn columnmessage;
-
-            private global::System.Data.DataColumn columnamount2;
-
-            private global::System.Data.DataColumn columncalendar_item;
-
-            private global::System.Data.DataColumn columnmanual;
-
-            private global::System.Data.DataColumn columnsubscription_sequence;
-
-            private global::System.Data.DataColumn columnfull_name2;
-
-            private global::System.Data.DataColumn columnactivity_price;
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
@@ -4573,46 +4215,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn checkin_reservation_minutes_beforeColumn {
-                get {
-                    return this.columncheckin_reservation_minutes_before;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn checkin_reservation_minutes_afterColumn {
-                get {
-                    return this.columncheckin_reservation_minutes_after;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn calendar_group_idColumn {
-                get {
-                    return this.columncalendar_group_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn bar_club_idColumn {
-                get {
-                    return this.columnbar_club_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn untilColumn {
-                get {
-                    return this.columnuntil;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn print_ticketColumn {
                 get {
                     return this.columnprint_ticket;
@@ -4629,141 +4231,11 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn dateColumn {
-                get {
-                    return this.columndate;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn full_nameColumn {
-                get {
-                    return this.columnfull_name;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn typeColumn {
-                get {
-                    return this.columntype;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn move_visits_usedColumn {
-                get {
-                    return this.columnmove_visits_used;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn order_idColumn {
-                get {
-                    return this.columnorder_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn messageColumn {
-                get {
-                    return this.columnmessage;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn amount2Column {
-                get {
-                    return this.columnamount2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn calendar_itemColumn {
-                get {
-                    return this.columncalendar_item;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn manualColumn {
-                get {
-                    return this.columnmanual;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn subscription_sequenceColumn {
-                get {
-                    return this.columnsubscription_sequence;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn full_name2Column {
-                get {
-                    return this.columnfull_name2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn activity_priceColumn {
-                get {
-                    return this.columnactivity_price;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             private void InitExtraColumns() {
-                this.columncheckin_reservation_minutes_before = new global::System.Data.DataColumn("checkin_reservation_minutes_before", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncheckin_reservation_minutes_before);
-                this.columncheckin_reservation_minutes_after = new global::System.Data.DataColumn("checkin_reservation_minutes_after", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncheckin_reservation_minutes_after);
-                this.columncalendar_group_id = new global::System.Data.DataColumn("calendar_group_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncalendar_group_id);
-                this.columnbar_club_id = new global::System.Data.DataColumn("bar_club_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnbar_club_id);
-                this.columnuntil = new global::System.Data.DataColumn("until", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnuntil);
                 this.columnprint_ticket = new global::System.Data.DataColumn("print_ticket", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnprint_ticket);
                 this.columngroup = new global::System.Data.DataColumn("group", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columngroup);
-                this.columndate = new global::System.Data.DataColumn("date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columndate);
-                this.columnfull_name = new global::System.Data.DataColumn("full_name", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfull_name);
-                this.columntype = new global::System.Data.DataColumn("type", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype);
-                this.columnmove_visits_used = new global::System.Data.DataColumn("move_visits_used", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmove_visits_used);
-                this.columnorder_id = new global::System.Data.DataColumn("order_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnorder_id);
-                this.columnmessage = new global::System.Data.DataColumn("message", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmessage);
-                this.columnamount2 = new global::System.Data.DataColumn("amount2", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnamount2);
-                this.columncalendar_item = new global::System.Data.DataColumn("calendar_item", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncalendar_item);
-                this.columnmanual = new global::System.Data.DataColumn("manual", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmanual);
-                this.columnsubscription_sequence = new global::System.Data.DataColumn("subscription_sequence", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsubscription_sequence);
-                this.columnfull_name2 = new global::System.Data.DataColumn("full_name2", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfull_name2);
-                this.columnactivity_price = new global::System.Data.DataColumn("activity_price", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnactivity_price);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -6065,86 +5537,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int checkin_reservation_minutes_before {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSET.checkin_reservation_minutes_beforeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'checkin_reservation_minutes_before\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.checkin_reservation_minutes_beforeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int checkin_reservation_minutes_after {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSET.checkin_reservation_minutes_afterColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'checkin_reservation_minutes_after\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.checkin_reservation_minutes_afterColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int calendar_group_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSET.calendar_group_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'calendar_group_id\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.calendar_group_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int bar_club_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSET.bar_club_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'bar_club_id\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.bar_club_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime until {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSET.untilColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'until\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.untilColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public string print_ticket {
                 get {
                     try {
@@ -6172,198 +5564,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTMEMBERSET.groupColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSET.dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'date\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string full_name {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSET.full_nameColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'full_name\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.full_nameColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int type {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSET.typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int move_visits_used {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSET.move_visits_usedColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'move_visits_used\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.move_visits_usedColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int order_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSET.order_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'order_id\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.order_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string message {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSET.messageColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'message\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.messageColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal amount2 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERSET.amount2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'amount2\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.amount2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int calendar_item {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSET.calendar_itemColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'calendar_item\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.calendar_itemColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int manual {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSET.manualColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'manual\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.manualColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int subscription_sequence {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSET.subscription_sequenceColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'subscription_sequence\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.subscription_sequenceColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string full_name2 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSET.full_name2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'full_name2\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.full_name2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int activity_price {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSET.activity_priceColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'activity_price\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.activity_priceColumn] = value;
                 }
             }
 
@@ -11243,30 +10443,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnmax_age;
 
-            private global::System.Data.DataColumn columncost1;
-
-            private global::System.Data.DataColumn columnvat1;
-
-            private global::System.Data.DataColumn columncost2;
-
-            private global::System.Data.DataColumn columnis_active_member;
-
-            private global::System.Data.DataColumn columncontract_duration_type;
-
-            private global::System.Data.DataColumn columncontract_html_id;
-
-            private global::System.Data.DataColumn columnbackground;
-
-            private global::System.Data.DataColumn columntag_type;
-
-            private global::System.Data.DataColumn columnnw;
-
-            private global::System.Data.DataColumn columnuse_company_sepa_int;
-
-            private global::System.Data.DataColumn columnegymjsonconfig;
-
-            private global::System.Data.DataColumn columnwebshop_sequence_no;
-
             private global::System.Data.DataColumn columnowner_id;
 
             private global::System.Data.DataColumn columntype;
@@ -11636,102 +10812,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn cost1Column {
-                get {
-                    return this.columncost1;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn vat1Column {
-                get {
-                    return this.columnvat1;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn cost2Column {
-                get {
-                    return this.columncost2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn is_active_memberColumn {
-                get {
-                    return this.columnis_active_member;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn contract_duration_typeColumn {
-                get {
-                    return this.columncontract_duration_type;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn contract_html_idColumn {
-                get {
-                    return this.columncontract_html_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn backgroundColumn {
-                get {
-                    return this.columnbackground;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn tag_typeColumn {
-                get {
-                    return this.columntag_type;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn nwColumn {
-                get {
-                    return this.columnnw;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn use_company_sepa_intColumn {
-                get {
-                    return this.columnuse_company_sepa_int;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn egymjsonconfigColumn {
-                get {
-                    return this.columnegymjsonconfig;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn webshop_sequence_noColumn {
-                get {
-                    return this.columnwebshop_sequence_no;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn owner_idColumn {
                 get {
                     return this.columnowner_id;
@@ -11749,30 +10829,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             private void InitExtraColumns() {
-                this.columncost1 = new global::System.Data.DataColumn("cost1", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncost1);
-                this.columnvat1 = new global::System.Data.DataColumn("vat1", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnvat1);
-                this.columncost2 = new global::System.Data.DataColumn("cost2", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncost2);
-                this.columnis_active_member = new global::System.Data.DataColumn("is_active_member", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnis_active_member);
-                this.columncontract_duration_type = new global::System.Data.DataColumn("contract_duration_type", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncontract_duration_type);
-                this.columncontract_html_id = new global::System.Data.DataColumn("contract_html_id", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncontract_html_id);
-                this.columnbackground = new global::System.Data.DataColumn("background", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnbackground);
-                this.columntag_type = new global::System.Data.DataColumn("tag_type", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntag_type);
-                this.columnnw = new global::System.Data.DataColumn("nw", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnw);
-                this.columnuse_company_sepa_int = new global::System.Data.DataColumn("use_company_sepa_int", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnuse_company_sepa_int);
-                this.columnegymjsonconfig = new global::System.Data.DataColumn("egymjsonconfig", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnegymjsonconfig);
-                this.columnwebshop_sequence_no = new global::System.Data.DataColumn("webshop_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnwebshop_sequence_no);
                 this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnowner_id);
                 this.columntype = new global::System.Data.DataColumn("type", typeof(int), null, global::System.Data.MappingType.Element);
@@ -12913,198 +11969,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal cost1 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTSUB.cost1Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'cost1\' in table \'STSUB\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSUB.cost1Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal vat1 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTSUB.vat1Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'vat1\' in table \'STSUB\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSUB.vat1Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal cost2 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTSUB.cost2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'cost2\' in table \'STSUB\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSUB.cost2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool is_active_member {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTSUB.is_active_memberColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'is_active_member\' in table \'STSUB\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSUB.is_active_memberColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int contract_duration_type {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSUB.contract_duration_typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'contract_duration_type\' in table \'STSUB\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSUB.contract_duration_typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string contract_html_id {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSUB.contract_html_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'contract_html_id\' in table \'STSUB\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSUB.contract_html_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string background {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSUB.backgroundColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'background\' in table \'STSUB\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSUB.backgroundColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int tag_type {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSUB.tag_typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'tag_type\' in table \'STSUB\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSUB.tag_typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string nw {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSUB.nwColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'nw\' in table \'STSUB\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSUB.nwColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int use_company_sepa_int {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSUB.use_company_sepa_intColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'use_company_sepa_int\' in table \'STSUB\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSUB.use_company_sepa_intColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string egymjsonconfig {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSUB.egymjsonconfigColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'egymjsonconfig\' in table \'STSUB\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSUB.egymjsonconfigColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int webshop_sequence_no {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSUB.webshop_sequence_noColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'webshop_sequence_no\' in table \'STSUB\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSUB.webshop_sequence_noColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public string owner_id {
                 get {
                     try {
@@ -13701,12 +12565,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
         public partial class STMEMBERCREDITDataTable : global::System.Data.TypedTableBase<STMEMBERCREDITRow> {
 
-            private global::System.Data.DataColumn columncredit_sequence_no;
-
-            private global::System.Data.DataColumn columncredit;
-
-            private global::System.Data.DataColumn columnorder_id;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERCREDITRowChangeEventHandler STMEMBERCREDITRowChanging;
 
@@ -13801,30 +12659,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn credit_sequence_noColumn {
-                get {
-                    return this.columncredit_sequence_no;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn creditColumn {
-                get {
-                    return this.columncredit;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn order_idColumn {
-                get {
-                    return this.columnorder_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -13882,9 +12716,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnpos_point_id = base.Columns["pos_point_id"];
                 this.columnset_sequence_no = base.Columns["set_sequence_no"];
                 this.columnweb_order_id = base.Columns["web_order_id"];
-                this.columncredit_sequence_no = base.Columns["credit_sequence_no"];
-                this.columncredit = base.Columns["credit"];
-                this.columnorder_id = base.Columns["order_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -13914,12 +12745,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnset_sequence_no);
                 this.columnweb_order_id = new global::System.Data.DataColumn("web_order_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnweb_order_id);
-                this.columncredit_sequence_no = new global::System.Data.DataColumn("credit_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncredit_sequence_no);
-                this.columncredit = new global::System.Data.DataColumn("credit", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncredit);
-                this.columnorder_id = new global::System.Data.DataColumn("order_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnorder_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columncredit_sequence_id}, true));
                 this.columncredit_sequence_id.AutoIncrement = true;
@@ -14199,54 +13024,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int credit_sequence_no {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERCREDIT.credit_sequence_noColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'credit_sequence_no\' in table \'STMEMBERCREDIT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERCREDIT.credit_sequence_noColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal credit {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERCREDIT.creditColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'credit\' in table \'STMEMBERCREDIT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERCREDIT.creditColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int order_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERCREDIT.order_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'order_id\' in table \'STMEMBERCREDIT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERCREDIT.order_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Ismember_idNull() {
                 return this.IsNull(this.tableSTMEMBERCREDIT.member_idColumn);
             }
@@ -14406,38 +13183,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnsubscription;
 
             private global::System.Data.DataColumn columnvisit_date;
-
-            private global::System.Data.DataColumn columncheck_in_time;
-
-            private global::System.Data.DataColumn columnvisit_from;
-
-            private global::System.Data.DataColumn columnvisit_to;
-
-            private global::System.Data.DataColumn columncheck_in_owner_id;
-
-            private global::System.Data.DataColumn columnstart_time;
-
-            private global::System.Data.DataColumn columnmember_payment;
-
-            private global::System.Data.DataColumn columntranslate;
-
-            private global::System.Data.DataColumn columnclub_id;
-
-            private global::System.Data.DataColumn columnpass_name;
-
-            private global::System.Data.DataColumn columnemployee;
-
-            private global::System.Data.DataColumn columntruncate;
-
-            private global::System.Data.DataColumn columnstatus;
-
-            private global::System.Data.DataColumn columnpoint_id;
-
-            private global::System.Data.DataColumn columntruncate2;
-
-            private global::System.Data.DataColumn columntruncate3;
-
-            private global::System.Data.DataColumn columntruncate4;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERLOGRowChangeEventHandler STMEMBERLOGRowChanging;
@@ -14623,134 +13368,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn check_in_timeColumn {
-                get {
-                    return this.columncheck_in_time;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn visit_fromColumn {
-                get {
-                    return this.columnvisit_from;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn visit_toColumn {
-                get {
-                    return this.columnvisit_to;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn check_in_owner_idColumn {
-                get {
-                    return this.columncheck_in_owner_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn start_timeColumn {
-                get {
-                    return this.columnstart_time;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn member_paymentColumn {
-                get {
-                    return this.columnmember_payment;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn translateColumn {
-                get {
-                    return this.columntranslate;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn club_idColumn {
-                get {
-                    return this.columnclub_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn pass_nameColumn {
-                get {
-                    return this.columnpass_name;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn employeeColumn {
-                get {
-                    return this.columnemployee;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn truncateColumn {
-                get {
-                    return this.columntruncate;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn statusColumn {
-                get {
-                    return this.columnstatus;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn point_idColumn {
-                get {
-                    return this.columnpoint_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn truncate2Column {
-                get {
-                    return this.columntruncate2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn truncate3Column {
-                get {
-                    return this.columntruncate3;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn truncate4Column {
-                get {
-                    return this.columntruncate4;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -14814,22 +13431,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnsequence_no = base.Columns["sequence_no"];
                 this.columnsubscription = base.Columns["subscription"];
                 this.columnvisit_date = base.Columns["visit_date"];
-                this.columncheck_in_time = base.Columns["check_in_time"];
-                this.columnvisit_from = base.Columns["visit_from"];
-                this.columnvisit_to = base.Columns["visit_to"];
-                this.columncheck_in_owner_id = base.Columns["check_in_owner_id"];
-                this.columnstart_time = base.Columns["start_time"];
-                this.columnmember_payment = base.Columns["member_payment"];
-                this.columntranslate = base.Columns["translate"];
-                this.columnclub_id = base.Columns["club_id"];
-                this.columnpass_name = base.Columns["pass_name"];
-                this.columnemployee = base.Columns["employee"];
-                this.columntruncate = base.Columns["truncate"];
-                this.columnstatus = base.Columns["status"];
-                this.columnpoint_id = base.Columns["point_id"];
-                this.columntruncate2 = base.Columns["truncate2"];
-                this.columntruncate3 = base.Columns["truncate3"];
-                this.columntruncate4 = base.Columns["truncate4"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -14871,38 +13472,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnsubscription);
                 this.columnvisit_date = new global::System.Data.DataColumn("visit_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvisit_date);
-                this.columncheck_in_time = new global::System.Data.DataColumn("check_in_time", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncheck_in_time);
-                this.columnvisit_from = new global::System.Data.DataColumn("visit_from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnvisit_from);
-                this.columnvisit_to = new global::System.Data.DataColumn("visit_to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnvisit_to);
-                this.columncheck_in_owner_id = new global::System.Data.DataColumn("check_in_owner_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncheck_in_owner_id);
-                this.columnstart_time = new global::System.Data.DataColumn("start_time", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnstart_time);
-                this.columnmember_payment = new global::System.Data.DataColumn("member_payment", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmember_payment);
-                this.columntranslate = new global::System.Data.DataColumn("translate", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntranslate);
-                this.columnclub_id = new global::System.Data.DataColumn("club_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnclub_id);
-                this.columnpass_name = new global::System.Data.DataColumn("pass_name", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpass_name);
-                this.columnemployee = new global::System.Data.DataColumn("employee", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemployee);
-                this.columntruncate = new global::System.Data.DataColumn("truncate", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntruncate);
-                this.columnstatus = new global::System.Data.DataColumn("status", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnstatus);
-                this.columnpoint_id = new global::System.Data.DataColumn("point_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpoint_id);
-                this.columntruncate2 = new global::System.Data.DataColumn("truncate2", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntruncate2);
-                this.columntruncate3 = new global::System.Data.DataColumn("truncate3", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntruncate3);
-                this.columntruncate4 = new global::System.Data.DataColumn("truncate4", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntruncate4);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnsequence_no}, true));
                 this.columnsequence_no.AutoIncrement = true;
@@ -15278,262 +13847,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime check_in_time {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERLOG.check_in_timeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'check_in_time\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.check_in_timeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime visit_from {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERLOG.visit_fromColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'visit_from\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.visit_fromColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime visit_to {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERLOG.visit_toColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'visit_to\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.visit_toColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int check_in_owner_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERLOG.check_in_owner_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'check_in_owner_id\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.check_in_owner_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime start_time {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERLOG.start_timeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'start_time\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.start_timeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int member_payment {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERLOG.member_paymentColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'member_payment\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.member_paymentColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string translate {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERLOG.translateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'translate\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.translateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int club_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERLOG.club_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'club_id\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.club_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string pass_name {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERLOG.pass_nameColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'pass_name\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.pass_nameColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string employee {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERLOG.employeeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'employee\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.employeeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string truncate {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERLOG.truncateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'truncate\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.truncateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int status {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERLOG.statusColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'status\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.statusColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int point_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERLOG.point_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'point_id\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.point_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string truncate2 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERLOG.truncate2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'truncate2\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.truncate2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string truncate3 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERLOG.truncate3Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'truncate3\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.truncate3Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string truncate4 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERLOG.truncate4Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'truncate4\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.truncate4Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Ischeck_outNull() {
                 return this.IsNull(this.tableSTMEMBERLOG.check_outColumn);
             }
@@ -15776,75 +14089,7 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnsub_type;
 
-            private global::System.Data.DataColumn columnsubscription_id;
-
-            private global::System.Data.DataColumn columnactive_period_start_date;
-
-            private global::System.Data.DataColumn columnactive_period_end_date;
-
             private global::System.Data.DataColumn columnref;
-
-            private global::System.Data.DataColumn columnstart_date;
-
-            private global::System.Data.DataColumn columnend_date;
-
-            private global::System.Data.DataColumn columnlpayid;
-
-            private global::System.Data.DataColumn columnmax_visits2;
-
-            private global::System.Data.DataColumn columntotal_amount;
-
-            private global::System.Data.DataColumn columnsubscription_type;
-
-            private global::System.Data.DataColumn columnauto_end_date;
-
-            private global::System.Data.DataColumn columntotal_amount2;
-
-            private global::System.Data.DataColumn columntotal_amount3;
-
-            private global::System.Data.DataColumn columnv_now;
-
-            private global::System.Data.DataColumn columnname;
-
-            private global::System.Data.DataColumn columnv_pay_seq_id;
-
-            private global::System.Data.DataColumn columnbegin_date;
-
-            private global::System.Data.DataColumn columnnote;
-
-            private global::System.Data.DataColumn columnreference;
-
-            private global::System.Data.DataColumn columnpay_method_id;
-
-            private global::System.Data.DataColumn columnoptions;
-
-            private global::System.Data.DataColumn columndiscount_amount;
-
-            private global::System.Data.DataColumn columndiscount_action_id;
-
-            private global::System.Data.DataColumn columnoption_values;
-
-            private global::System.Data.DataColumn columnrestored;
-
-            private global::System.Data.DataColumn columnpayway_id;
-
-            private global::System.Data.DataColumn columnsubscription;
-
-            private global::System.Data.DataColumn columnm;
-
-            private global::System.Data.DataColumn columnstart;
-
-            private global::System.Data.DataColumn columnend;
-
-            private global::System.Data.DataColumn columnis_count;
-
-            private global::System.Data.DataColumn columnis_count2;
-
-            private global::System.Data.DataColumn columnhas_pay_period;
-
-            private global::System.Data.DataColumn columnpay_period_end;
-
-            private global::System.Data.DataColumn columnsubs_part;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERPAYRowChangeEventHandler STMEMBERPAYRowChanging;
@@ -16166,281 +14411,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn subscription_idColumn {
-                get {
-                    return this.columnsubscription_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn active_period_start_dateColumn {
-                get {
-                    return this.columnactive_period_start_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn active_period_end_dateColumn {
-                get {
-                    return this.columnactive_period_end_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn refColumn {
                 get {
                     return this.columnref;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn start_dateColumn {
-                get {
-                    return this.columnstart_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn end_dateColumn {
-                get {
-                    return this.columnend_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn lpayidColumn {
-                get {
-                    return this.columnlpayid;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn max_visits2Column {
-                get {
-                    return this.columnmax_visits2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn total_amountColumn {
-                get {
-                    return this.columntotal_amount;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn subscription_typeColumn {
-                get {
-                    return this.columnsubscription_type;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn auto_end_dateColumn {
-                get {
-                    return this.columnauto_end_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn total_amount2Column {
-                get {
-                    return this.columntotal_amount2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn total_amount3Column {
-                get {
-                    return this.columntotal_amount3;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn v_nowColumn {
-                get {
-                    return this.columnv_now;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn nameColumn {
-                get {
-                    return this.columnname;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn v_pay_seq_idColumn {
-                get {
-                    return this.columnv_pay_seq_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn begin_dateColumn {
-                get {
-                    return this.columnbegin_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn noteColumn {
-                get {
-                    return this.columnnote;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn referenceColumn {
-                get {
-                    return this.columnreference;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn pay_method_idColumn {
-                get {
-                    return this.columnpay_method_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn optionsColumn {
-                get {
-                    return this.columnoptions;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn discount_amountColumn {
-                get {
-                    return this.columndiscount_amount;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn discount_action_idColumn {
-                get {
-                    return this.columndiscount_action_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn option_valuesColumn {
-                get {
-                    return this.columnoption_values;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn restoredColumn {
-                get {
-                    return this.columnrestored;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn payway_idColumn {
-                get {
-                    return this.columnpayway_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn subscriptionColumn {
-                get {
-                    return this.columnsubscription;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn mColumn {
-                get {
-                    return this.columnm;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn startColumn {
-                get {
-                    return this.columnstart;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn endColumn {
-                get {
-                    return this.columnend;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn is_countColumn {
-                get {
-                    return this.columnis_count;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn is_count2Column {
-                get {
-                    return this.columnis_count2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn has_pay_periodColumn {
-                get {
-                    return this.columnhas_pay_period;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn pay_period_endColumn {
-                get {
-                    return this.columnpay_period_end;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn subs_partColumn {
-                get {
-                    return this.columnsubs_part;
                 }
             }
 
@@ -16526,41 +14499,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnremainder = base.Columns["remainder"];
                 this.columnsales_emp_id = base.Columns["sales_emp_id"];
                 this.columnsub_type = base.Columns["sub_type"];
-                this.columnsubscription_id = base.Columns["subscription_id"];
-                this.columnactive_period_start_date = base.Columns["active_period_start_date"];
-                this.columnactive_period_end_date = base.Columns["active_period_end_date"];
                 this.columnref = base.Columns["ref"];
-                this.columnstart_date = base.Columns["start_date"];
-                this.columnend_date = base.Columns["end_date"];
-                this.columnlpayid = base.Columns["lpayid"];
-                this.columnmax_visits2 = base.Columns["max_visits2"];
-                this.columntotal_amount = base.Columns["total_amount"];
-                this.columnsubscription_type = base.Columns["subscription_type"];
-                this.columnauto_end_date = base.Columns["auto_end_date"];
-                this.columntotal_amount2 = base.Columns["total_amount2"];
-                this.columntotal_amount3 = base.Columns["total_amount3"];
-                this.columnv_now = base.Columns["v_now"];
-                this.columnname = base.Columns["name"];
-                this.columnv_pay_seq_id = base.Columns["v_pay_seq_id"];
-                this.columnbegin_date = base.Columns["begin_date"];
-                this.columnnote = base.Columns["note"];
-                this.columnreference = base.Columns["reference"];
-                this.columnpay_method_id = base.Columns["pay_method_id"];
-                this.columnoptions = base.Columns["options"];
-                this.columndiscount_amount = base.Columns["discount_amount"];
-                this.columndiscount_action_id = base.Columns["discount_action_id"];
-                this.columnoption_values = base.Columns["option_values"];
-                this.columnrestored = base.Columns["restored"];
-                this.columnpayway_id = base.Columns["payway_id"];
-                this.columnsubscription = base.Columns["subscription"];
-                this.columnm = base.Columns["m"];
-                this.columnstart = base.Columns["start"];
-                this.columnend = base.Columns["end"];
-                this.columnis_count = base.Columns["is_count"];
-                this.columnis_count2 = base.Columns["is_count2"];
-                this.columnhas_pay_period = base.Columns["has_pay_period"];
-                this.columnpay_period_end = base.Columns["pay_period_end"];
-                this.columnsubs_part = base.Columns["subs_part"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -16636,76 +14575,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnsales_emp_id);
                 this.columnsub_type = new global::System.Data.DataColumn("sub_type", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsub_type);
-                this.columnsubscription_id = new global::System.Data.DataColumn("subscription_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsubscription_id);
-                this.columnactive_period_start_date = new global::System.Data.DataColumn("active_period_start_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnactive_period_start_date);
-                this.columnactive_period_end_date = new global::System.Data.DataColumn("active_period_end_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnactive_period_end_date);
                 this.columnref = new global::System.Data.DataColumn("ref", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnref);
-                this.columnstart_date = new global::System.Data.DataColumn("start_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnstart_date);
-                this.columnend_date = new global::System.Data.DataColumn("end_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnend_date);
-                this.columnlpayid = new global::System.Data.DataColumn("lpayid", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnlpayid);
-                this.columnmax_visits2 = new global::System.Data.DataColumn("max_visits2", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmax_visits2);
-                this.columntotal_amount = new global::System.Data.DataColumn("total_amount", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntotal_amount);
-                this.columnsubscription_type = new global::System.Data.DataColumn("subscription_type", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsubscription_type);
-                this.columnauto_end_date = new global::System.Data.DataColumn("auto_end_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnauto_end_date);
-                this.columntotal_amount2 = new global::System.Data.DataColumn("total_amount2", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntotal_amount2);
-                this.columntotal_amount3 = new global::System.Data.DataColumn("total_amount3", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntotal_amount3);
-                this.columnv_now = new global::System.Data.DataColumn("v_now", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnv_now);
-                this.columnname = new global::System.Data.DataColumn("name", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnname);
-                this.columnv_pay_seq_id = new global::System.Data.DataColumn("v_pay_seq_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnv_pay_seq_id);
-                this.columnbegin_date = new global::System.Data.DataColumn("begin_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnbegin_date);
-                this.columnnote = new global::System.Data.DataColumn("note", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnote);
-                this.columnreference = new global::System.Data.DataColumn("reference", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnreference);
-                this.columnpay_method_id = new global::System.Data.DataColumn("pay_method_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpay_method_id);
-                this.columnoptions = new global::System.Data.DataColumn("options", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnoptions);
-                this.columndiscount_amount = new global::System.Data.DataColumn("discount_amount", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columndiscount_amount);
-                this.columndiscount_action_id = new global::System.Data.DataColumn("discount_action_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columndiscount_action_id);
-                this.columnoption_values = new global::System.Data.DataColumn("option_values", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnoption_values);
-                this.columnrestored = new global::System.Data.DataColumn("restored", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnrestored);
-                this.columnpayway_id = new global::System.Data.DataColumn("payway_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpayway_id);
-                this.columnsubscription = new global::System.Data.DataColumn("subscription", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsubscription);
-                this.columnm = new global::System.Data.DataColumn("m", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnm);
-                this.columnstart = new global::System.Data.DataColumn("start", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnstart);
-                this.columnend = new global::System.Data.DataColumn("end", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnend);
-                this.columnis_count = new global::System.Data.DataColumn("is_count", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnis_count);
-                this.columnis_count2 = new global::System.Data.DataColumn("is_count2", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnis_count2);
-                this.columnhas_pay_period = new global::System.Data.DataColumn("has_pay_period", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnhas_pay_period);
-                this.columnpay_period_end = new global::System.Data.DataColumn("pay_period_end", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpay_period_end);
-                this.columnsubs_part = new global::System.Data.DataColumn("subs_part", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsubs_part);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnpay_sequence}, true));
                 this.columnpay_sequence.AutoIncrement = true;
@@ -17353,54 +15224,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int subscription_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPAY.subscription_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'subscription_id\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.subscription_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime active_period_start_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERPAY.active_period_start_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'active_period_start_date\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.active_period_start_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime active_period_end_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERPAY.active_period_end_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'active_period_end_date\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.active_period_end_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public string @ref {
                 get {
                     try {
@@ -17412,502 +15235,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTMEMBERPAY.refColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime start_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERPAY.start_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'start_date\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.start_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime end_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERPAY.end_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'end_date\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.end_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int lpayid {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPAY.lpayidColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'lpayid\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.lpayidColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int max_visits2 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPAY.max_visits2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'max_visits2\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.max_visits2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal total_amount {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERPAY.total_amountColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'total_amount\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.total_amountColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int subscription_type {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPAY.subscription_typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'subscription_type\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.subscription_typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime auto_end_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERPAY.auto_end_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'auto_end_date\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.auto_end_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal total_amount2 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERPAY.total_amount2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'total_amount2\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.total_amount2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal total_amount3 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERPAY.total_amount3Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'total_amount3\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.total_amount3Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime v_now {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERPAY.v_nowColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'v_now\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.v_nowColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string name {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERPAY.nameColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'name\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.nameColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int v_pay_seq_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPAY.v_pay_seq_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'v_pay_seq_id\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.v_pay_seq_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime begin_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERPAY.begin_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'begin_date\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.begin_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string note {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERPAY.noteColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'note\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.noteColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string reference {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERPAY.referenceColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'reference\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.referenceColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int pay_method_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPAY.pay_method_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'pay_method_id\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.pay_method_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal options {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERPAY.optionsColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'options\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.optionsColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal discount_amount {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERPAY.discount_amountColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'discount_amount\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.discount_amountColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int discount_action_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPAY.discount_action_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'discount_action_id\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.discount_action_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal option_values {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERPAY.option_valuesColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'option_values\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.option_valuesColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime restored {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERPAY.restoredColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'restored\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.restoredColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int payway_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPAY.payway_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'payway_id\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.payway_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int subscription {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPAY.subscriptionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'subscription\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.subscriptionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal m {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERPAY.mColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'m\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.mColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime start {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERPAY.startColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'start\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.startColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime end {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERPAY.endColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'end\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.endColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int is_count {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPAY.is_countColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'is_count\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.is_countColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int is_count2 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPAY.is_count2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'is_count2\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.is_count2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool has_pay_period {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTMEMBERPAY.has_pay_periodColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'has_pay_period\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.has_pay_periodColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime pay_period_end {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERPAY.pay_period_endColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'pay_period_end\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.pay_period_endColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int subs_part {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPAY.subs_partColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'subs_part\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.subs_partColumn] = value;
                 }
             }
 
@@ -18339,30 +15666,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnfull_name;
 
-            private global::System.Data.DataColumn columnpospointid;
-
-            private global::System.Data.DataColumn columnclubid;
-
-            private global::System.Data.DataColumn columncredit_seq_no;
-
-            private global::System.Data.DataColumn columnpay_method;
-
-            private global::System.Data.DataColumn columnpos_name;
-
-            private global::System.Data.DataColumn columntransaction_id;
-
-            private global::System.Data.DataColumn columndescription_with_price_category;
-
-            private global::System.Data.DataColumn columncalendar_id;
-
-            private global::System.Data.DataColumn columnweb_order;
-
-            private global::System.Data.DataColumn columnpos_amount;
-
-            private global::System.Data.DataColumn columnclub_id;
-
-            private global::System.Data.DataColumn columnbill;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERPOSRowChangeEventHandler STMEMBERPOSRowChanging;
 
@@ -18747,102 +16050,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn pospointidColumn {
-                get {
-                    return this.columnpospointid;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn clubidColumn {
-                get {
-                    return this.columnclubid;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn credit_seq_noColumn {
-                get {
-                    return this.columncredit_seq_no;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn pay_methodColumn {
-                get {
-                    return this.columnpay_method;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn pos_nameColumn {
-                get {
-                    return this.columnpos_name;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn transaction_idColumn {
-                get {
-                    return this.columntransaction_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn description_with_price_categoryColumn {
-                get {
-                    return this.columndescription_with_price_category;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn calendar_idColumn {
-                get {
-                    return this.columncalendar_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn web_orderColumn {
-                get {
-                    return this.columnweb_order;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn pos_amountColumn {
-                get {
-                    return this.columnpos_amount;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn club_idColumn {
-                get {
-                    return this.columnclub_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn billColumn {
-                get {
-                    return this.columnbill;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -18931,18 +16138,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnreduction_perc = base.Columns["reduction_perc"];
                 this.columntable_id = base.Columns["table_id"];
                 this.columnfull_name = base.Columns["full_name"];
-                this.columnpospointid = base.Columns["pospointid"];
-                this.columnclubid = base.Columns["clubid"];
-                this.columncredit_seq_no = base.Columns["credit_seq_no"];
-                this.columnpay_method = base.Columns["pay_method"];
-                this.columnpos_name = base.Columns["pos_name"];
-                this.columntransaction_id = base.Columns["transaction_id"];
-                this.columndescription_with_price_category = base.Columns["description_with_price_category"];
-                this.columncalendar_id = base.Columns["calendar_id"];
-                this.columnweb_order = base.Columns["web_order"];
-                this.columnpos_amount = base.Columns["pos_amount"];
-                this.columnclub_id = base.Columns["club_id"];
-                this.columnbill = base.Columns["bill"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -19034,30 +16229,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columntable_id);
                 this.columnfull_name = new global::System.Data.DataColumn("full_name", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnfull_name);
-                this.columnpospointid = new global::System.Data.DataColumn("pospointid", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpospointid);
-                this.columnclubid = new global::System.Data.DataColumn("clubid", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnclubid);
-                this.columncredit_seq_no = new global::System.Data.DataColumn("credit_seq_no", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncredit_seq_no);
-                this.columnpay_method = new global::System.Data.DataColumn("pay_method", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpay_method);
-                this.columnpos_name = new global::System.Data.DataColumn("pos_name", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpos_name);
-                this.columntransaction_id = new global::System.Data.DataColumn("transaction_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntransaction_id);
-                this.columndescription_with_price_category = new global::System.Data.DataColumn("description_with_price_category", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columndescription_with_price_category);
-                this.columncalendar_id = new global::System.Data.DataColumn("calendar_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncalendar_id);
-                this.columnweb_order = new global::System.Data.DataColumn("web_order", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweb_order);
-                this.columnpos_amount = new global::System.Data.DataColumn("pos_amount", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpos_amount);
-                this.columnclub_id = new global::System.Data.DataColumn("club_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnclub_id);
-                this.columnbill = new global::System.Data.DataColumn("bill", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnbill);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnpos_sequence_id}, true));
                 this.columnpos_sequence_id.AutoIncrement = true;
@@ -19828,198 +16999,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTMEMBERPOS.full_nameColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int pospointid {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPOS.pospointidColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'pospointid\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.pospointidColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int clubid {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPOS.clubidColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'clubid\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.clubidColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int credit_seq_no {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPOS.credit_seq_noColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'credit_seq_no\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.credit_seq_noColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int pay_method {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPOS.pay_methodColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'pay_method\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.pay_methodColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string pos_name {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERPOS.pos_nameColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'pos_name\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.pos_nameColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int transaction_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPOS.transaction_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'transaction_id\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.transaction_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string description_with_price_category {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERPOS.description_with_price_categoryColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'description_with_price_category\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.description_with_price_categoryColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int calendar_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPOS.calendar_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'calendar_id\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.calendar_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int web_order {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPOS.web_orderColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'web_order\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.web_orderColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int pos_amount {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPOS.pos_amountColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'pos_amount\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.pos_amountColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int club_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPOS.club_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'club_id\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.club_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int bill {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPOS.billColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'bill\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.billColumn] = value;
                 }
             }
 
@@ -21022,8 +18001,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columntemplate;
 
-            private global::System.Data.DataColumn columnmax_finger_print_sequence_no;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERFINGERPRINTRowChangeEventHandler STMEMBERFINGERPRINTRowChanging;
 
@@ -21088,14 +18065,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn max_finger_print_sequence_noColumn {
-                get {
-                    return this.columnmax_finger_print_sequence_no;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -21144,7 +18113,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnmember_id = base.Columns["member_id"];
                 this.columnfinger_sequence_no = base.Columns["finger_sequence_no"];
                 this.columntemplate = base.Columns["template"];
-                this.columnmax_finger_print_sequence_no = base.Columns["max_finger_print_sequence_no"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -21156,8 +18124,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnfinger_sequence_no);
                 this.columntemplate = new global::System.Data.DataColumn("template", typeof(byte[]), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columntemplate);
-                this.columnmax_finger_print_sequence_no = new global::System.Data.DataColumn("max_finger_print_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmax_finger_print_sequence_no);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnfinger_sequence_no}, true));
                 this.columnfinger_sequence_no.AutoIncrement = true;
@@ -21288,22 +18254,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTMEMBERFINGERPRINT.templateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int max_finger_print_sequence_no {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERFINGERPRINT.max_finger_print_sequence_noColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'max_finger_print_sequence_no\' in table \'STMEMBERFINGERPRINT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERFINGERPRINT.max_finger_print_sequence_noColumn] = value;
                 }
             }
 
@@ -21611,14 +18561,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnvalue_type;
 
-            private global::System.Data.DataColumn columnupdated_by;
-
-            private global::System.Data.DataColumn columnhistory_description;
-
-            private global::System.Data.DataColumn columnround_money_currency;
-
-            private global::System.Data.DataColumn columnround_money_currency2;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERPAYHISTORYRowChangeEventHandler STMEMBERPAYHISTORYRowChanging;
 
@@ -21723,38 +18665,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn updated_byColumn {
-                get {
-                    return this.columnupdated_by;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn history_descriptionColumn {
-                get {
-                    return this.columnhistory_description;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn round_money_currencyColumn {
-                get {
-                    return this.columnround_money_currency;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn round_money_currency2Column {
-                get {
-                    return this.columnround_money_currency2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -21808,10 +18718,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnold_value = base.Columns["old_value"];
                 this.columnowner_id = base.Columns["owner_id"];
                 this.columnvalue_type = base.Columns["value_type"];
-                this.columnupdated_by = base.Columns["updated_by"];
-                this.columnhistory_description = base.Columns["history_description"];
-                this.columnround_money_currency = base.Columns["round_money_currency"];
-                this.columnround_money_currency2 = base.Columns["round_money_currency2"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -21833,14 +18739,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnowner_id);
                 this.columnvalue_type = new global::System.Data.DataColumn("value_type", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvalue_type);
-                this.columnupdated_by = new global::System.Data.DataColumn("updated_by", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnupdated_by);
-                this.columnhistory_description = new global::System.Data.DataColumn("history_description", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnhistory_description);
-                this.columnround_money_currency = new global::System.Data.DataColumn("round_money_currency", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnround_money_currency);
-                this.columnround_money_currency2 = new global::System.Data.DataColumn("round_money_currency2", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnround_money_currency2);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnhistory_sequence_no}, true));
                 this.columnhistory_sequence_no.AutoIncrement = true;
@@ -22051,70 +18949,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTMEMBERPAYHISTORY.value_typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string updated_by {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERPAYHISTORY.updated_byColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'updated_by\' in table \'STMEMBERPAYHISTORY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAYHISTORY.updated_byColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string history_description {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERPAYHISTORY.history_descriptionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'history_description\' in table \'STMEMBERPAYHISTORY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAYHISTORY.history_descriptionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string round_money_currency {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERPAYHISTORY.round_money_currencyColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'round_money_currency\' in table \'STMEMBERPAYHISTORY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAYHISTORY.round_money_currencyColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string round_money_currency2 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERPAYHISTORY.round_money_currency2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'round_money_currency2\' in table \'STMEMBERPAYHISTORY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAYHISTORY.round_money_currency2Column] = value;
                 }
             }
 
@@ -23180,15 +20014,7 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnmember_id;
 
-            private global::System.Data.DataColumn columnemp_pattern;
-
-            private global::System.Data.DataColumn columnfrom;
-
             private global::System.Data.DataColumn columnto;
-
-            private global::System.Data.DataColumn columnclub_id;
-
-            private global::System.Data.DataColumn columntype_pattern;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERHISTORYSEARCHRowChangeEventHandler STMEMBERHISTORYSEARCHRowChanging;
@@ -23238,41 +20064,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn emp_patternColumn {
-                get {
-                    return this.columnemp_pattern;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn fromColumn {
-                get {
-                    return this.columnfrom;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn toColumn {
                 get {
                     return this.columnto;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn club_idColumn {
-                get {
-                    return this.columnclub_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_patternColumn {
-                get {
-                    return this.columntype_pattern;
                 }
             }
 
@@ -23324,11 +20118,7 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             internal void InitVars() {
                 this.columnmember_id = base.Columns["member_id"];
-                this.columnemp_pattern = base.Columns["emp_pattern"];
-                this.columnfrom = base.Columns["from"];
                 this.columnto = base.Columns["to"];
-                this.columnclub_id = base.Columns["club_id"];
-                this.columntype_pattern = base.Columns["type_pattern"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -23336,16 +20126,8 @@ namespace Drabezo.TorveNo.DataLayer {
             private void InitClass() {
                 this.columnmember_id = new global::System.Data.DataColumn("member_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnmember_id);
-                this.columnemp_pattern = new global::System.Data.DataColumn("emp_pattern", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemp_pattern);
-                this.columnfrom = new global::System.Data.DataColumn("from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfrom);
                 this.columnto = new global::System.Data.DataColumn("to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnto);
-                this.columnclub_id = new global::System.Data.DataColumn("club_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnclub_id);
-                this.columntype_pattern = new global::System.Data.DataColumn("type_pattern", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_pattern);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnmember_id}, true));
                 this.columnmember_id.AutoIncrement = true;
@@ -23449,38 +20231,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string emp_pattern {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERHISTORYSEARCH.emp_patternColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'emp_pattern\' in table \'STMEMBERHISTORYSEARCH\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERHISTORYSEARCH.emp_patternColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime @from {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERHISTORYSEARCH.fromColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'from\' in table \'STMEMBERHISTORYSEARCH\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERHISTORYSEARCH.fromColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public System.DateTime to {
                 get {
                     try {
@@ -23492,38 +20242,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTMEMBERHISTORYSEARCH.toColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int club_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERHISTORYSEARCH.club_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'club_id\' in table \'STMEMBERHISTORYSEARCH\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERHISTORYSEARCH.club_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type_pattern {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERHISTORYSEARCH.type_patternColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_pattern\' in table \'STMEMBERHISTORYSEARCH\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERHISTORYSEARCH.type_patternColumn] = value;
                 }
             }
 
@@ -23863,8 +20581,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columncal;
 
             private global::System.Data.DataColumn columnhfmax;
-
-            private global::System.Data.DataColumn columnemployee_id;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERTESTRowChangeEventHandler STMEMBERTESTRowChanging;
@@ -24274,14 +20990,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn employee_idColumn {
-                get {
-                    return this.columnemployee_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -24373,7 +21081,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnweight = base.Columns["weight"];
                 this.columncal = base.Columns["cal"];
                 this.columnhfmax = base.Columns["hfmax"];
-                this.columnemployee_id = base.Columns["employee_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -24471,8 +21178,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columncal);
                 this.columnhfmax = new global::System.Data.DataColumn("hfmax", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnhfmax);
-                this.columnemployee_id = new global::System.Data.DataColumn("employee_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemployee_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columntest_id}, true));
                 this.columntest_id.AutoIncrement = true;
@@ -25291,22 +21996,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTMEMBERTEST.hfmaxColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int employee_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERTEST.employee_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'employee_id\' in table \'STMEMBERTEST\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERTEST.employee_idColumn] = value;
                 }
             }
 
@@ -28300,8 +24989,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columntype;
 
-            private global::System.Data.DataColumn columndescription;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERBARCODERowChangeEventHandler STMEMBERBARCODERowChanging;
 
@@ -28374,14 +25061,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn descriptionColumn {
-                get {
-                    return this.columndescription;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -28438,7 +25117,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnbarcode = base.Columns["barcode"];
                 this.columnlast_used = base.Columns["last_used"];
                 this.columntype = base.Columns["type"];
-                this.columndescription = base.Columns["description"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -28452,8 +25130,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnlast_used);
                 this.columntype = new global::System.Data.DataColumn("type", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columntype);
-                this.columndescription = new global::System.Data.DataColumn("description", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columndescription);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnmember_id,
                             this.columnbarcode}, true));
@@ -28596,22 +25272,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTMEMBERBARCODE.typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string description {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERBARCODE.descriptionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'description\' in table \'STMEMBERBARCODE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERBARCODE.descriptionColumn] = value;
                 }
             }
 
@@ -29542,10 +26202,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnpicture_hash;
 
-            private global::System.Data.DataColumn columnpicture;
-
-            private global::System.Data.DataColumn columnhash;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STOPTIONRowChangeEventHandler STOPTIONRowChanging;
 
@@ -29626,22 +26282,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn pictureColumn {
-                get {
-                    return this.columnpicture;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn hashColumn {
-                get {
-                    return this.columnhash;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -29692,8 +26332,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnnote = base.Columns["note"];
                 this.columnoption_name = base.Columns["option_name"];
                 this.columnpicture_hash = base.Columns["picture_hash"];
-                this.columnpicture = base.Columns["picture"];
-                this.columnhash = base.Columns["hash"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -29709,10 +26347,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnoption_name);
                 this.columnpicture_hash = new global::System.Data.DataColumn("picture_hash", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnpicture_hash);
-                this.columnpicture = new global::System.Data.DataColumn("picture", typeof(byte[]), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpicture);
-                this.columnhash = new global::System.Data.DataColumn("hash", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnhash);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnoption_id}, true));
                 this.columnoption_id.AutoIncrement = true;
@@ -29875,38 +26509,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTOPTION.picture_hashColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public byte[] picture {
-                get {
-                    try {
-                        return ((byte[])(this[this.tableSTOPTION.pictureColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'picture\' in table \'STOPTION\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTOPTION.pictureColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string hash {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTOPTION.hashColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'hash\' in table \'STOPTION\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTOPTION.hashColumn] = value;
                 }
             }
 
@@ -30414,8 +27016,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnsales;
 
-            private global::System.Data.DataColumn columncheck_in;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STSUBOWNERRowChangeEventHandler STSUBOWNERRowChanging;
 
@@ -30488,14 +27088,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn check_inColumn {
-                get {
-                    return this.columncheck_in;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -30552,7 +27144,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columncheckin = base.Columns["checkin"];
                 this.columnowner_id = base.Columns["owner_id"];
                 this.columnsales = base.Columns["sales"];
-                this.columncheck_in = base.Columns["check_in"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -30566,8 +27157,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnowner_id);
                 this.columnsales = new global::System.Data.DataColumn("sales", typeof(bool), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsales);
-                this.columncheck_in = new global::System.Data.DataColumn("check_in", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncheck_in);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnsub_id,
                             this.columnowner_id}, true));
@@ -30710,22 +27299,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTSUBOWNER.salesColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool check_in {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTSUBOWNER.check_inColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'check_in\' in table \'STSUBOWNER\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSUBOWNER.check_inColumn] = value;
                 }
             }
 
@@ -32219,8 +28792,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnwednesday;
 
-            private global::System.Data.DataColumn columndescription;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STACTIONRowChangeEventHandler STACTIONRowChanging;
 
@@ -32581,14 +29152,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn descriptionColumn {
-                get {
-                    return this.columndescription;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -32674,7 +29237,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnvalid_to = base.Columns["valid_to"];
                 this.columnweb_active = base.Columns["web_active"];
                 this.columnwednesday = base.Columns["wednesday"];
-                this.columndescription = base.Columns["description"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -32760,8 +29322,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnweb_active);
                 this.columnwednesday = new global::System.Data.DataColumn("wednesday", typeof(bool), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnwednesday);
-                this.columndescription = new global::System.Data.DataColumn("description", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columndescription);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnaction_id}, true));
                 this.columnaction_id.AutoIncrement = true;
@@ -33489,22 +30049,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string description {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTACTION.descriptionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'description\' in table \'STACTION\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTACTION.descriptionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isbirthday_days_afterNull() {
                 return this.IsNull(this.tableSTACTION.birthday_days_afterColumn);
             }
@@ -33825,8 +30369,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnitem_type;
 
-            private global::System.Data.DataColumn columntype;
-
             private global::System.Data.DataColumn columnaction_id;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
@@ -33880,14 +30422,6 @@ namespace Drabezo.TorveNo.DataLayer {
             public global::System.Data.DataColumn item_typeColumn {
                 get {
                     return this.columnitem_type;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn typeColumn {
-                get {
-                    return this.columntype;
                 }
             }
 
@@ -33948,7 +30482,6 @@ namespace Drabezo.TorveNo.DataLayer {
             internal void InitVars() {
                 this.columnitem_id = base.Columns["item_id"];
                 this.columnitem_type = base.Columns["item_type"];
-                this.columntype = base.Columns["type"];
                 this.columnaction_id = base.Columns["action_id"];
             }
 
@@ -33959,8 +30492,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnitem_id);
                 this.columnitem_type = new global::System.Data.DataColumn("item_type", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnitem_type);
-                this.columntype = new global::System.Data.DataColumn("type", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype);
                 this.columnaction_id = new global::System.Data.DataColumn("action_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnaction_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
@@ -34077,22 +30608,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTACTIONITEM.item_typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int type {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTACTIONITEM.typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type\' in table \'STACTIONITEM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTACTIONITEM.typeColumn] = value;
                 }
             }
 
@@ -34474,14 +30989,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnstart_date;
 
-            private global::System.Data.DataColumn columnowner_id;
-
-            private global::System.Data.DataColumn columnstop_date;
-
-            private global::System.Data.DataColumn columncontract_pdf;
-
-            private global::System.Data.DataColumn columnfilename;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERCONTRACTRowChangeEventHandler STMEMBERCONTRACTRowChanging;
 
@@ -34586,38 +31093,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn owner_idColumn {
-                get {
-                    return this.columnowner_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn stop_dateColumn {
-                get {
-                    return this.columnstop_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn contract_pdfColumn {
-                get {
-                    return this.columncontract_pdf;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn filenameColumn {
-                get {
-                    return this.columnfilename;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -34671,10 +31146,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnend_date = base.Columns["end_date"];
                 this.columnfile_name = base.Columns["file_name"];
                 this.columnstart_date = base.Columns["start_date"];
-                this.columnowner_id = base.Columns["owner_id"];
-                this.columnstop_date = base.Columns["stop_date"];
-                this.columncontract_pdf = base.Columns["contract_pdf"];
-                this.columnfilename = base.Columns["filename"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -34696,14 +31167,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnfile_name);
                 this.columnstart_date = new global::System.Data.DataColumn("start_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnstart_date);
-                this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnowner_id);
-                this.columnstop_date = new global::System.Data.DataColumn("stop_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnstop_date);
-                this.columncontract_pdf = new global::System.Data.DataColumn("contract_pdf", typeof(byte[]), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncontract_pdf);
-                this.columnfilename = new global::System.Data.DataColumn("filename", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfilename);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnmember_id}, true));
                 this.columnmember_id.AutoIncrement = true;
@@ -34919,70 +31382,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int owner_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERCONTRACT.owner_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'owner_id\' in table \'STMEMBERCONTRACT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERCONTRACT.owner_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime stop_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERCONTRACT.stop_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'stop_date\' in table \'STMEMBERCONTRACT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERCONTRACT.stop_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public byte[] contract_pdf {
-                get {
-                    try {
-                        return ((byte[])(this[this.tableSTMEMBERCONTRACT.contract_pdfColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'contract_pdf\' in table \'STMEMBERCONTRACT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERCONTRACT.contract_pdfColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string filename {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERCONTRACT.filenameColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'filename\' in table \'STMEMBERCONTRACT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERCONTRACT.filenameColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IscontractNull() {
                 return this.IsNull(this.tableSTMEMBERCONTRACT.contractColumn);
             }
@@ -35070,10 +31469,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnowner_id;
 
             private global::System.Data.DataColumn columnretention_status_id;
-
-            private global::System.Data.DataColumn columnemployee_id;
-
-            private global::System.Data.DataColumn columnmessage;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STFEEDRowChangeEventHandler STFEEDRowChanging;
@@ -35211,22 +31606,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn employee_idColumn {
-                get {
-                    return this.columnemployee_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn messageColumn {
-                get {
-                    return this.columnmessage;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -35284,8 +31663,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnmember_id = base.Columns["member_id"];
                 this.columnowner_id = base.Columns["owner_id"];
                 this.columnretention_status_id = base.Columns["retention_status_id"];
-                this.columnemployee_id = base.Columns["employee_id"];
-                this.columnmessage = base.Columns["message"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -35315,10 +31692,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnowner_id);
                 this.columnretention_status_id = new global::System.Data.DataColumn("retention_status_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnretention_status_id);
-                this.columnemployee_id = new global::System.Data.DataColumn("employee_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemployee_id);
-                this.columnmessage = new global::System.Data.DataColumn("message", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmessage);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnfeed_id}, true));
                 this.columnfeed_id.AutoIncrement = true;
@@ -35593,38 +31966,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTFEED.retention_status_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int employee_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTFEED.employee_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'employee_id\' in table \'STFEED\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTFEED.employee_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string message {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTFEED.messageColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'message\' in table \'STFEED\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTFEED.messageColumn] = value;
                 }
             }
 
@@ -36161,8 +32502,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columncount;
 
-            private global::System.Data.DataColumn columnowner_id;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERLOGAnalyticsRowChangeEventHandler STMEMBERLOGAnalyticsRowChanging;
 
@@ -36219,14 +32558,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn owner_idColumn {
-                get {
-                    return this.columnowner_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -36274,7 +32605,6 @@ namespace Drabezo.TorveNo.DataLayer {
             internal void InitVars() {
                 this.columnmember_id = base.Columns["member_id"];
                 this.columncount = base.Columns["count"];
-                this.columnowner_id = base.Columns["owner_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -36284,8 +32614,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnmember_id);
                 this.columncount = new global::System.Data.DataColumn("count", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncount);
-                this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnowner_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnmember_id}, true));
                 this.columnmember_id.AutoIncrement = true;
@@ -36403,22 +32731,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
             }
 
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int owner_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERLOGAnalytics.owner_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'owner_id\' in table \'STMEMBERLOGAnalytics\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOGAnalytics.owner_idColumn] = value;
-                }
-            }
-
         }
 
         /// <summary>
@@ -36466,8 +32778,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columncount;
 
             private global::System.Data.DataColumn columnmale;
-
-            private global::System.Data.DataColumn columnid;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERAGEGROUPRowChangeEventHandler STMEMBERAGEGROUPRowChanging;
@@ -36533,14 +32843,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn idColumn {
-                get {
-                    return this.columnid;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -36564,13 +32866,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STMEMBERAGEGROUPRow FindByid(int id) {
-                return ((STMEMBERAGEGROUPRow)(this.Rows.Find(new object[] {
-                            id})));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public override global::System.Data.DataTable Clone() {
                 STMEMBERAGEGROUPDataTable cln = ((STMEMBERAGEGROUPDataTable)(base.Clone()));
                 cln.InitVars();
@@ -36589,7 +32884,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnage = base.Columns["age"];
                 this.columncount = base.Columns["count"];
                 this.columnmale = base.Columns["male"];
-                this.columnid = base.Columns["id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -36601,15 +32895,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columncount);
                 this.columnmale = new global::System.Data.DataColumn("male", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnmale);
-                this.columnid = new global::System.Data.DataColumn("id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnid);
-                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnid}, true));
-                this.columnid.AutoIncrement = true;
-                this.columnid.AutoIncrementSeed = -1;
-                this.columnid.AutoIncrementStep = -1;
-                this.columnid.AllowDBNull = false;
-                this.columnid.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -36738,22 +33023,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERAGEGROUP.idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'id\' in table \'STMEMBERAGEGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERAGEGROUP.idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsageNull() {
                 return this.IsNull(this.tableSTMEMBERAGEGROUP.ageColumn);
             }
@@ -36834,8 +33103,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columncount;
 
-            private global::System.Data.DataColumn columnowner_id;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERSETAnalyticsRowChangeEventHandler STMEMBERSETAnalyticsRowChanging;
 
@@ -36892,14 +33159,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn owner_idColumn {
-                get {
-                    return this.columnowner_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -36947,7 +33206,6 @@ namespace Drabezo.TorveNo.DataLayer {
             internal void InitVars() {
                 this.columnmember_id = base.Columns["member_id"];
                 this.columncount = base.Columns["count"];
-                this.columnowner_id = base.Columns["owner_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -36957,8 +33215,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnmember_id);
                 this.columncount = new global::System.Data.DataColumn("count", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncount);
-                this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnowner_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnmember_id}, true));
                 this.columnmember_id.AutoIncrement = true;
@@ -37073,22 +33329,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTMEMBERSETAnalytics.countColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int owner_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSETAnalytics.owner_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'owner_id\' in table \'STMEMBERSETAnalytics\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSETAnalytics.owner_idColumn] = value;
                 }
             }
 
@@ -38553,8 +34793,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnsetting_type;
 
-            private global::System.Data.DataColumn columntype_id;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERSETTINGSRowChangeEventHandler STMEMBERSETTINGSRowChanging;
 
@@ -38635,14 +34873,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_idColumn {
-                get {
-                    return this.columntype_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -38693,7 +34923,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columncreated_on = base.Columns["created_on"];
                 this.columnsetting = base.Columns["setting"];
                 this.columnsetting_type = base.Columns["setting_type"];
-                this.columntype_id = base.Columns["type_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -38709,8 +34938,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnsetting);
                 this.columnsetting_type = new global::System.Data.DataColumn("setting_type", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsetting_type);
-                this.columntype_id = new global::System.Data.DataColumn("type_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnmember_id}, true));
                 this.columnmember_id.AutoIncrement = true;
@@ -38873,22 +35100,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTMEMBERSETTINGS.setting_typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int type_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSETTINGS.type_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_id\' in table \'STMEMBERSETTINGS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSETTINGS.type_idColumn] = value;
                 }
             }
 

@@ -908,12 +908,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnid;
 
-            private global::System.Data.DataColumn columnmax_days;
-
-            private global::System.Data.DataColumn columnmax_places_quantity;
-
-            private global::System.Data.DataColumn columnmax_places_unit;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STCALENDARGROUPACCESSRowChangeEventHandler STCALENDARGROUPACCESSRowChanging;
 
@@ -976,30 +970,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn max_daysColumn {
-                get {
-                    return this.columnmax_days;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn max_places_quantityColumn {
-                get {
-                    return this.columnmax_places_quantity;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn max_places_unitColumn {
-                get {
-                    return this.columnmax_places_unit;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -1053,9 +1023,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columncal_group_id = base.Columns["cal_group_id"];
                 this.columnsub_id = base.Columns["sub_id"];
                 this.columnid = base.Columns["id"];
-                this.columnmax_days = base.Columns["max_days"];
-                this.columnmax_places_quantity = base.Columns["max_places_quantity"];
-                this.columnmax_places_unit = base.Columns["max_places_unit"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -1077,12 +1044,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnsub_id);
                 this.columnid = new global::System.Data.DataColumn("id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnid);
-                this.columnmax_days = new global::System.Data.DataColumn("max_days", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmax_days);
-                this.columnmax_places_quantity = new global::System.Data.DataColumn("max_places_quantity", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmax_places_quantity);
-                this.columnmax_places_unit = new global::System.Data.DataColumn("max_places_unit", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmax_places_unit);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnid}, true));
                 this.columnid.AutoIncrement = true;
@@ -1213,54 +1174,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
             }
 
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int max_days {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARGROUPACCESS.max_daysColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'max_days\' in table \'STCALENDARGROUPACCESS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUPACCESS.max_daysColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int max_places_quantity {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARGROUPACCESS.max_places_quantityColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'max_places_quantity\' in table \'STCALENDARGROUPACCESS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUPACCESS.max_places_quantityColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int max_places_unit {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARGROUPACCESS.max_places_unitColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'max_places_unit\' in table \'STCALENDARGROUPACCESS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUPACCESS.max_places_unitColumn] = value;
-                }
-            }
-
         }
 
         /// <summary>
@@ -1321,7 +1234,7 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnpicture_hash;
 
-            private global::System.Data.DataColumn columncalendar_group_id;
+            private global::System.Data.DataColumn columncal_group_id;
 
             private global::System.Data.DataColumn columnset_id;
 
@@ -1437,9 +1350,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn calendar_group_idColumn {
+            public global::System.Data.DataColumn cal_group_idColumn {
                 get {
-                    return this.columncalendar_group_id;
+                    return this.columncal_group_id;
                 }
             }
 
@@ -1507,7 +1420,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnlong_description = base.Columns["long_description"];
                 this.columnpicture = base.Columns["picture"];
                 this.columnpicture_hash = base.Columns["picture_hash"];
-                this.columncalendar_group_id = base.Columns["calendar_group_id"];
+                this.columncal_group_id = base.Columns["cal_group_id"];
                 this.columnset_id = base.Columns["set_id"];
             }
 
@@ -1532,8 +1445,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnpicture);
                 this.columnpicture_hash = new global::System.Data.DataColumn("picture_hash", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnpicture_hash);
-                this.columncalendar_group_id = new global::System.Data.DataColumn("calendar_group_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncalendar_group_id);
+                this.columncal_group_id = new global::System.Data.DataColumn("cal_group_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncal_group_id);
                 this.columnset_id = new global::System.Data.DataColumn("set_id", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnset_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
@@ -1611,17 +1524,17 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int calendar_group_id {
+            public int cal_group_id {
                 get {
                     try {
-                        return ((int)(this[this.tableSTROOM.calendar_group_idColumn]));
+                        return ((int)(this[this.tableSTROOM.cal_group_idColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'calendar_group_id\' in table \'STROOM\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'cal_group_id\' in table \'STROOM\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTROOM.calendar_group_idColumn] = value;
+                    this[this.tableSTROOM.cal_group_idColumn] = value;
                 }
             }
 
@@ -1689,8 +1602,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnvisible;
 
-            private global::System.Data.DataColumn columncalendar_group_id;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STCALENDARGROUPROOMRowChangeEventHandler STCALENDARGROUPROOMRowChanging;
 
@@ -1755,14 +1666,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn calendar_group_idColumn {
-                get {
-                    return this.columncalendar_group_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -1818,7 +1721,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnroom_id = base.Columns["room_id"];
                 this.columncal_group_id = base.Columns["cal_group_id"];
                 this.columnvisible = base.Columns["visible"];
-                this.columncalendar_group_id = base.Columns["calendar_group_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -1830,8 +1732,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columncal_group_id);
                 this.columnvisible = new global::System.Data.DataColumn("visible", typeof(bool), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvisible);
-                this.columncalendar_group_id = new global::System.Data.DataColumn("calendar_group_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncalendar_group_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnroom_id,
                             this.columncal_group_id}, true));
@@ -1901,21 +1801,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
         public partial class STCALENDARGROUPROOMRow : global::System.Data.DataRow {
 
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int calendar_group_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARGROUPROOM.calendar_group_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'calendar_group_id\' in table \'STCALENDARGROUPROOM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUPROOM.calendar_group_idColumn] = value;
-                }
-            }
 
         }
 
@@ -5253,77 +5138,7 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnweb_booking_view;
 
-            private global::System.Data.DataColumn columnmember_id;
-
             private global::System.Data.DataColumn columndescription;
-
-            private global::System.Data.DataColumn columnview;
-
-            private global::System.Data.DataColumn columnvisible_touchscreen;
-
-            private global::System.Data.DataColumn columnmax_reservations_member;
-
-            private global::System.Data.DataColumn columnshow_count_reservations;
-
-            private global::System.Data.DataColumn columnshow_member_above_description;
-
-            private global::System.Data.DataColumn columncancel_until_minutes;
-
-            private global::System.Data.DataColumn columnshow_memo_online;
-
-            private global::System.Data.DataColumn columnmax_places_in_period;
-
-            private global::System.Data.DataColumn columnmax_places_in_period_quantity;
-
-            private global::System.Data.DataColumn columnmax_places_unit_in_period;
-
-            private global::System.Data.DataColumn columnauto_shift_waiting_list;
-
-            private global::System.Data.DataColumn columnminimum_age;
-
-            private global::System.Data.DataColumn columnemployee_mandatory;
-
-            private global::System.Data.DataColumn columnminutes_upfront;
-
-            private global::System.Data.DataColumn columnweb_show_rooms;
-
-            private global::System.Data.DataColumn columnweb_show_count_bookings;
-
-            private global::System.Data.DataColumn columnweb_show_reservation_others;
-
-            private global::System.Data.DataColumn columnminutes_shift_waitlist;
-
-            private global::System.Data.DataColumn columnweb_view;
-
-            private global::System.Data.DataColumn columnreservation_until_minutes;
-
-            private global::System.Data.DataColumn columnreservation_start_date;
-
-            private global::System.Data.DataColumn columnemployee_view;
-
-            private global::System.Data.DataColumn columnfull_value;
-
-            private global::System.Data.DataColumn columnqr_calendar_type;
-
-            private global::System.Data.DataColumn columnreservation_email_id;
-
-            private global::System.Data.DataColumn columncancellation_email_id;
-
-            private global::System.Data.DataColumn columnwebshop_email_id;
-
-            private global::System.Data.DataColumn columnbooking_wizard_redirect_url;
-
-            private global::System.Data.DataColumn columncancel_send_sms;
-
-            private global::System.Data.DataColumn columnshow_mirror_sales;
-
-            private global::System.Data.DataColumn columnshow_employee_schedule;
-
-            private global::System.Data.DataColumn columnsequence_no;
-
-            private global::System.Data.DataColumn columnismax_lead_bookings_null;
-
-            private global::System.Data.DataColumn columnisweb_booking_view_null;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STCALENDARGROUPRowChangeEventHandler STCALENDARGROUPRowChanging;
@@ -5918,289 +5733,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn member_idColumn {
-                get {
-                    return this.columnmember_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn descriptionColumn {
                 get {
                     return this.columndescription;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn viewColumn {
-                get {
-                    return this.columnview;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn visible_touchscreenColumn {
-                get {
-                    return this.columnvisible_touchscreen;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn max_reservations_memberColumn {
-                get {
-                    return this.columnmax_reservations_member;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn show_count_reservationsColumn {
-                get {
-                    return this.columnshow_count_reservations;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn show_member_above_descriptionColumn {
-                get {
-                    return this.columnshow_member_above_description;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn cancel_until_minutesColumn {
-                get {
-                    return this.columncancel_until_minutes;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn show_memo_onlineColumn {
-                get {
-                    return this.columnshow_memo_online;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn max_places_in_periodColumn {
-                get {
-                    return this.columnmax_places_in_period;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn max_places_in_period_quantityColumn {
-                get {
-                    return this.columnmax_places_in_period_quantity;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn max_places_unit_in_periodColumn {
-                get {
-                    return this.columnmax_places_unit_in_period;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn auto_shift_waiting_listColumn {
-                get {
-                    return this.columnauto_shift_waiting_list;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn minimum_ageColumn {
-                get {
-                    return this.columnminimum_age;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn employee_mandatoryColumn {
-                get {
-                    return this.columnemployee_mandatory;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn minutes_upfrontColumn {
-                get {
-                    return this.columnminutes_upfront;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn web_show_roomsColumn {
-                get {
-                    return this.columnweb_show_rooms;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn web_show_count_bookingsColumn {
-                get {
-                    return this.columnweb_show_count_bookings;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn web_show_reservation_othersColumn {
-                get {
-                    return this.columnweb_show_reservation_others;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn minutes_shift_waitlistColumn {
-                get {
-                    return this.columnminutes_shift_waitlist;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn web_viewColumn {
-                get {
-                    return this.columnweb_view;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn reservation_until_minutesColumn {
-                get {
-                    return this.columnreservation_until_minutes;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn reservation_start_dateColumn {
-                get {
-                    return this.columnreservation_start_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn employee_viewColumn {
-                get {
-                    return this.columnemployee_view;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn full_valueColumn {
-                get {
-                    return this.columnfull_value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn qr_calendar_typeColumn {
-                get {
-                    return this.columnqr_calendar_type;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn reservation_email_idColumn {
-                get {
-                    return this.columnreservation_email_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn cancellation_email_idColumn {
-                get {
-                    return this.columncancellation_email_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn webshop_email_idColumn {
-                get {
-                    return this.columnwebshop_email_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn booking_wizard_redirect_urlColumn {
-                get {
-                    return this.columnbooking_wizard_redirect_url;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn cancel_send_smsColumn {
-                get {
-                    return this.columncancel_send_sms;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn show_mirror_salesColumn {
-                get {
-                    return this.columnshow_mirror_sales;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn show_employee_scheduleColumn {
-                get {
-                    return this.columnshow_employee_schedule;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sequence_noColumn {
-                get {
-                    return this.columnsequence_no;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn ismax_lead_bookings_nullColumn {
-                get {
-                    return this.columnismax_lead_bookings_null;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn isweb_booking_view_nullColumn {
-                get {
-                    return this.columnisweb_booking_view_null;
                 }
             }
 
@@ -6230,78 +5765,8 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             private void InitExtraColumns() {
-                this.columnmember_id = new global::System.Data.DataColumn("member_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmember_id);
                 this.columndescription = new global::System.Data.DataColumn("description", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columndescription);
-                this.columnview = new global::System.Data.DataColumn("view", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnview);
-                this.columnvisible_touchscreen = new global::System.Data.DataColumn("visible_touchscreen", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnvisible_touchscreen);
-                this.columnmax_reservations_member = new global::System.Data.DataColumn("max_reservations_member", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmax_reservations_member);
-                this.columnshow_count_reservations = new global::System.Data.DataColumn("show_count_reservations", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnshow_count_reservations);
-                this.columnshow_member_above_description = new global::System.Data.DataColumn("show_member_above_description", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnshow_member_above_description);
-                this.columncancel_until_minutes = new global::System.Data.DataColumn("cancel_until_minutes", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncancel_until_minutes);
-                this.columnshow_memo_online = new global::System.Data.DataColumn("show_memo_online", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnshow_memo_online);
-                this.columnmax_places_in_period = new global::System.Data.DataColumn("max_places_in_period", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmax_places_in_period);
-                this.columnmax_places_in_period_quantity = new global::System.Data.DataColumn("max_places_in_period_quantity", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmax_places_in_period_quantity);
-                this.columnmax_places_unit_in_period = new global::System.Data.DataColumn("max_places_unit_in_period", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmax_places_unit_in_period);
-                this.columnauto_shift_waiting_list = new global::System.Data.DataColumn("auto_shift_waiting_list", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnauto_shift_waiting_list);
-                this.columnminimum_age = new global::System.Data.DataColumn("minimum_age", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnminimum_age);
-                this.columnemployee_mandatory = new global::System.Data.DataColumn("employee_mandatory", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemployee_mandatory);
-                this.columnminutes_upfront = new global::System.Data.DataColumn("minutes_upfront", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnminutes_upfront);
-                this.columnweb_show_rooms = new global::System.Data.DataColumn("web_show_rooms", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweb_show_rooms);
-                this.columnweb_show_count_bookings = new global::System.Data.DataColumn("web_show_count_bookings", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweb_show_count_bookings);
-                this.columnweb_show_reservation_others = new global::System.Data.DataColumn("web_show_reservation_others", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweb_show_reservation_others);
-                this.columnminutes_shift_waitlist = new global::System.Data.DataColumn("minutes_shift_waitlist", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnminutes_shift_waitlist);
-                this.columnweb_view = new global::System.Data.DataColumn("web_view", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweb_view);
-                this.columnreservation_until_minutes = new global::System.Data.DataColumn("reservation_until_minutes", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnreservation_until_minutes);
-                this.columnreservation_start_date = new global::System.Data.DataColumn("reservation_start_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnreservation_start_date);
-                this.columnemployee_view = new global::System.Data.DataColumn("employee_view", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemployee_view);
-                this.columnfull_value = new global::System.Data.DataColumn("full_value", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfull_value);
-                this.columnqr_calendar_type = new global::System.Data.DataColumn("qr_calendar_type", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnqr_calendar_type);
-                this.columnreservation_email_id = new global::System.Data.DataColumn("reservation_email_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnreservation_email_id);
-                this.columncancellation_email_id = new global::System.Data.DataColumn("cancellation_email_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncancellation_email_id);
-                this.columnwebshop_email_id = new global::System.Data.DataColumn("webshop_email_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnwebshop_email_id);
-                this.columnbooking_wizard_redirect_url = new global::System.Data.DataColumn("booking_wizard_redirect_url", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnbooking_wizard_redirect_url);
-                this.columncancel_send_sms = new global::System.Data.DataColumn("cancel_send_sms", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncancel_send_sms);
-                this.columnshow_mirror_sales = new global::System.Data.DataColumn("show_mirror_sales", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnshow_mirror_sales);
-                this.columnshow_employee_schedule = new global::System.Data.DataColumn("show_employee_schedule", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnshow_employee_schedule);
-                this.columnsequence_no = new global::System.Data.DataColumn("sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsequence_no);
-                this.columnismax_lead_bookings_null = new global::System.Data.DataColumn("ismax_lead_bookings_null", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnismax_lead_bookings_null);
-                this.columnisweb_booking_view_null = new global::System.Data.DataColumn("isweb_booking_view_null", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnisweb_booking_view_null);
             }
 
         }
@@ -7426,22 +6891,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int member_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARGROUP.member_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'member_id\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.member_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public string description {
                 get {
                     try {
@@ -7453,550 +6902,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTCALENDARGROUP.descriptionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int view {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARGROUP.viewColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'view\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.viewColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool visible_touchscreen {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTCALENDARGROUP.visible_touchscreenColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'visible_touchscreen\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.visible_touchscreenColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int max_reservations_member {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARGROUP.max_reservations_memberColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'max_reservations_member\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.max_reservations_memberColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool show_count_reservations {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTCALENDARGROUP.show_count_reservationsColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'show_count_reservations\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.show_count_reservationsColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool show_member_above_description {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTCALENDARGROUP.show_member_above_descriptionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'show_member_above_description\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.show_member_above_descriptionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int cancel_until_minutes {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARGROUP.cancel_until_minutesColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'cancel_until_minutes\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.cancel_until_minutesColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool show_memo_online {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTCALENDARGROUP.show_memo_onlineColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'show_memo_online\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.show_memo_onlineColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int max_places_in_period {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARGROUP.max_places_in_periodColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'max_places_in_period\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.max_places_in_periodColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int max_places_in_period_quantity {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARGROUP.max_places_in_period_quantityColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'max_places_in_period_quantity\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.max_places_in_period_quantityColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int max_places_unit_in_period {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARGROUP.max_places_unit_in_periodColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'max_places_unit_in_period\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.max_places_unit_in_periodColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool auto_shift_waiting_list {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTCALENDARGROUP.auto_shift_waiting_listColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'auto_shift_waiting_list\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.auto_shift_waiting_listColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int minimum_age {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARGROUP.minimum_ageColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'minimum_age\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.minimum_ageColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool employee_mandatory {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTCALENDARGROUP.employee_mandatoryColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'employee_mandatory\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.employee_mandatoryColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int minutes_upfront {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARGROUP.minutes_upfrontColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'minutes_upfront\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.minutes_upfrontColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool web_show_rooms {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTCALENDARGROUP.web_show_roomsColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'web_show_rooms\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.web_show_roomsColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool web_show_count_bookings {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTCALENDARGROUP.web_show_count_bookingsColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'web_show_count_bookings\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.web_show_count_bookingsColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool web_show_reservation_others {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTCALENDARGROUP.web_show_reservation_othersColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'web_show_reservation_others\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.web_show_reservation_othersColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int minutes_shift_waitlist {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARGROUP.minutes_shift_waitlistColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'minutes_shift_waitlist\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.minutes_shift_waitlistColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int web_view {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARGROUP.web_viewColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'web_view\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.web_viewColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int reservation_until_minutes {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARGROUP.reservation_until_minutesColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'reservation_until_minutes\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.reservation_until_minutesColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime reservation_start_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTCALENDARGROUP.reservation_start_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'reservation_start_date\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.reservation_start_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool employee_view {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTCALENDARGROUP.employee_viewColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'employee_view\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.employee_viewColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int full_value {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARGROUP.full_valueColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'full_value\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.full_valueColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int qr_calendar_type {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARGROUP.qr_calendar_typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'qr_calendar_type\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.qr_calendar_typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int reservation_email_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARGROUP.reservation_email_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'reservation_email_id\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.reservation_email_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int cancellation_email_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARGROUP.cancellation_email_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'cancellation_email_id\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.cancellation_email_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int webshop_email_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARGROUP.webshop_email_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'webshop_email_id\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.webshop_email_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string booking_wizard_redirect_url {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTCALENDARGROUP.booking_wizard_redirect_urlColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'booking_wizard_redirect_url\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.booking_wizard_redirect_urlColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool cancel_send_sms {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTCALENDARGROUP.cancel_send_smsColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'cancel_send_sms\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.cancel_send_smsColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool show_mirror_sales {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTCALENDARGROUP.show_mirror_salesColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'show_mirror_sales\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.show_mirror_salesColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool show_employee_schedule {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTCALENDARGROUP.show_employee_scheduleColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'show_employee_schedule\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.show_employee_scheduleColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sequence_no {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARGROUP.sequence_noColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sequence_no\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.sequence_noColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int ismax_lead_bookings_null {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARGROUP.ismax_lead_bookings_nullColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'ismax_lead_bookings_null\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.ismax_lead_bookings_nullColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int isweb_booking_view_null {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARGROUP.isweb_booking_view_nullColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'isweb_booking_view_null\' in table \'STCALENDARGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUP.isweb_booking_view_nullColumn] = value;
                 }
             }
 
@@ -10145,67 +9050,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnseries_id;
 
-            private global::System.Data.DataColumn columnactivity_series;
-
             private global::System.Data.DataColumn columnauto_cancel;
 
-            private global::System.Data.DataColumn columncalendar_group_id;
-
-            private global::System.Data.DataColumn columnday;
-
-            private global::System.Data.DataColumn columnmember_id;
-
             private global::System.Data.DataColumn columnfilter;
-
-            private global::System.Data.DataColumn columnsales_cal_id;
-
-            private global::System.Data.DataColumn columnview;
-
-            private global::System.Data.DataColumn columnlinked_cal_group_id;
-
-            private global::System.Data.DataColumn columnstart;
-
-            private global::System.Data.DataColumn columnstop;
-
-            private global::System.Data.DataColumn columnnote;
-
-            private global::System.Data.DataColumn columnset_id;
-
-            private global::System.Data.DataColumn columnmax_reservations;
-
-            private global::System.Data.DataColumn columngroup;
-
-            private global::System.Data.DataColumn columncolor_id;
-
-            private global::System.Data.DataColumn columnlevel_id;
-
-            private global::System.Data.DataColumn columnemployee;
-
-            private global::System.Data.DataColumn columnracketsport_status;
-
-            private global::System.Data.DataColumn columnprivate_item;
-
-            private global::System.Data.DataColumn columnemployee_id;
-
-            private global::System.Data.DataColumn columnfull_name;
-
-            private global::System.Data.DataColumn columnmaximum;
-
-            private global::System.Data.DataColumn columncost1;
-
-            private global::System.Data.DataColumn columnset_id2;
-
-            private global::System.Data.DataColumn columnprevious_description;
-
-            private global::System.Data.DataColumn columnstart_time;
-
-            private global::System.Data.DataColumn columnstop_time;
-
-            private global::System.Data.DataColumn columnauto_planner_room_id;
-
-            private global::System.Data.DataColumn columnminimum_time;
-
-            private global::System.Data.DataColumn columngroup_id;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STCALENDARRowChangeEventHandler STCALENDARRowChanging;
@@ -10479,14 +9326,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn activity_seriesColumn {
-                get {
-                    return this.columnactivity_series;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn auto_cancelColumn {
                 get {
                     return this.columnauto_cancel;
@@ -10495,233 +9334,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn calendar_group_idColumn {
-                get {
-                    return this.columncalendar_group_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn dayColumn {
-                get {
-                    return this.columnday;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn member_idColumn {
-                get {
-                    return this.columnmember_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn filterColumn {
                 get {
                     return this.columnfilter;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sales_cal_idColumn {
-                get {
-                    return this.columnsales_cal_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn viewColumn {
-                get {
-                    return this.columnview;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn linked_cal_group_idColumn {
-                get {
-                    return this.columnlinked_cal_group_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn startColumn {
-                get {
-                    return this.columnstart;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn stopColumn {
-                get {
-                    return this.columnstop;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn noteColumn {
-                get {
-                    return this.columnnote;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn set_idColumn {
-                get {
-                    return this.columnset_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn max_reservationsColumn {
-                get {
-                    return this.columnmax_reservations;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn groupColumn {
-                get {
-                    return this.columngroup;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn color_idColumn {
-                get {
-                    return this.columncolor_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn level_idColumn {
-                get {
-                    return this.columnlevel_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn employeeColumn {
-                get {
-                    return this.columnemployee;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn racketsport_statusColumn {
-                get {
-                    return this.columnracketsport_status;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn private_itemColumn {
-                get {
-                    return this.columnprivate_item;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn employee_idColumn {
-                get {
-                    return this.columnemployee_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn full_nameColumn {
-                get {
-                    return this.columnfull_name;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn maximumColumn {
-                get {
-                    return this.columnmaximum;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn cost1Column {
-                get {
-                    return this.columncost1;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn set_id2Column {
-                get {
-                    return this.columnset_id2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn previous_descriptionColumn {
-                get {
-                    return this.columnprevious_description;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn start_timeColumn {
-                get {
-                    return this.columnstart_time;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn stop_timeColumn {
-                get {
-                    return this.columnstop_time;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn auto_planner_room_idColumn {
-                get {
-                    return this.columnauto_planner_room_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn minimum_timeColumn {
-                get {
-                    return this.columnminimum_time;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn group_idColumn {
-                get {
-                    return this.columngroup_id;
                 }
             }
 
@@ -10801,37 +9416,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnplan_set_id = base.Columns["plan_set_id"];
                 this.columnracket_status = base.Columns["racket_status"];
                 this.columnseries_id = base.Columns["series_id"];
-                this.columnactivity_series = base.Columns["activity_series"];
                 this.columnauto_cancel = base.Columns["auto_cancel"];
-                this.columncalendar_group_id = base.Columns["calendar_group_id"];
-                this.columnday = base.Columns["day"];
-                this.columnmember_id = base.Columns["member_id"];
                 this.columnfilter = base.Columns["filter"];
-                this.columnsales_cal_id = base.Columns["sales_cal_id"];
-                this.columnview = base.Columns["view"];
-                this.columnlinked_cal_group_id = base.Columns["linked_cal_group_id"];
-                this.columnstart = base.Columns["start"];
-                this.columnstop = base.Columns["stop"];
-                this.columnnote = base.Columns["note"];
-                this.columnset_id = base.Columns["set_id"];
-                this.columnmax_reservations = base.Columns["max_reservations"];
-                this.columngroup = base.Columns["group"];
-                this.columncolor_id = base.Columns["color_id"];
-                this.columnlevel_id = base.Columns["level_id"];
-                this.columnemployee = base.Columns["employee"];
-                this.columnracketsport_status = base.Columns["racketsport_status"];
-                this.columnprivate_item = base.Columns["private_item"];
-                this.columnemployee_id = base.Columns["employee_id"];
-                this.columnfull_name = base.Columns["full_name"];
-                this.columnmaximum = base.Columns["maximum"];
-                this.columncost1 = base.Columns["cost1"];
-                this.columnset_id2 = base.Columns["set_id2"];
-                this.columnprevious_description = base.Columns["previous_description"];
-                this.columnstart_time = base.Columns["start_time"];
-                this.columnstop_time = base.Columns["stop_time"];
-                this.columnauto_planner_room_id = base.Columns["auto_planner_room_id"];
-                this.columnminimum_time = base.Columns["minimum_time"];
-                this.columngroup_id = base.Columns["group_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -10895,68 +9481,10 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnracket_status);
                 this.columnseries_id = new global::System.Data.DataColumn("series_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnseries_id);
-                this.columnactivity_series = new global::System.Data.DataColumn("activity_series", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnactivity_series);
                 this.columnauto_cancel = new global::System.Data.DataColumn("auto_cancel", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnauto_cancel);
-                this.columncalendar_group_id = new global::System.Data.DataColumn("calendar_group_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncalendar_group_id);
-                this.columnday = new global::System.Data.DataColumn("day", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnday);
-                this.columnmember_id = new global::System.Data.DataColumn("member_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmember_id);
                 this.columnfilter = new global::System.Data.DataColumn("filter", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnfilter);
-                this.columnsales_cal_id = new global::System.Data.DataColumn("sales_cal_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsales_cal_id);
-                this.columnview = new global::System.Data.DataColumn("view", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnview);
-                this.columnlinked_cal_group_id = new global::System.Data.DataColumn("linked_cal_group_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnlinked_cal_group_id);
-                this.columnstart = new global::System.Data.DataColumn("start", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnstart);
-                this.columnstop = new global::System.Data.DataColumn("stop", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnstop);
-                this.columnnote = new global::System.Data.DataColumn("note", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnote);
-                this.columnset_id = new global::System.Data.DataColumn("set_id", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnset_id);
-                this.columnmax_reservations = new global::System.Data.DataColumn("max_reservations", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmax_reservations);
-                this.columngroup = new global::System.Data.DataColumn("group", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columngroup);
-                this.columncolor_id = new global::System.Data.DataColumn("color_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncolor_id);
-                this.columnlevel_id = new global::System.Data.DataColumn("level_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnlevel_id);
-                this.columnemployee = new global::System.Data.DataColumn("employee", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemployee);
-                this.columnracketsport_status = new global::System.Data.DataColumn("racketsport_status", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnracketsport_status);
-                this.columnprivate_item = new global::System.Data.DataColumn("private_item", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnprivate_item);
-                this.columnemployee_id = new global::System.Data.DataColumn("employee_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemployee_id);
-                this.columnfull_name = new global::System.Data.DataColumn("full_name", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfull_name);
-                this.columnmaximum = new global::System.Data.DataColumn("maximum", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmaximum);
-                this.columncost1 = new global::System.Data.DataColumn("cost1", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncost1);
-                this.columnset_id2 = new global::System.Data.DataColumn("set_id2", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnset_id2);
-                this.columnprevious_description = new global::System.Data.DataColumn("previous_description", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnprevious_description);
-                this.columnstart_time = new global::System.Data.DataColumn("start_time", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnstart_time);
-                this.columnstop_time = new global::System.Data.DataColumn("stop_time", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnstop_time);
-                this.columnauto_planner_room_id = new global::System.Data.DataColumn("auto_planner_room_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnauto_planner_room_id);
-                this.columnminimum_time = new global::System.Data.DataColumn("minimum_time", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnminimum_time);
-                this.columngroup_id = new global::System.Data.DataColumn("group_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columngroup_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columncal_id}, true));
                 this.columncal_id.AutoIncrement = true;
@@ -11508,22 +10036,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string activity_series {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTCALENDAR.activity_seriesColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'activity_series\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.activity_seriesColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public string auto_cancel {
                 get {
                     try {
@@ -11540,54 +10052,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int calendar_group_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDAR.calendar_group_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'calendar_group_id\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.calendar_group_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime day {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTCALENDAR.dayColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'day\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.dayColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int member_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDAR.member_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'member_id\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.member_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public string filter {
                 get {
                     try {
@@ -11599,406 +10063,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTCALENDAR.filterColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sales_cal_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDAR.sales_cal_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sales_cal_id\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.sales_cal_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int view {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDAR.viewColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'view\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.viewColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int linked_cal_group_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDAR.linked_cal_group_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'linked_cal_group_id\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.linked_cal_group_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime start {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTCALENDAR.startColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'start\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.startColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime stop {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTCALENDAR.stopColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'stop\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.stopColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string note {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTCALENDAR.noteColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'note\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.noteColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string set_id {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTCALENDAR.set_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'set_id\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.set_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int max_reservations {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDAR.max_reservationsColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'max_reservations\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.max_reservationsColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int @group {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDAR.groupColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'group\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.groupColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int color_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDAR.color_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'color_id\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.color_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int level_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDAR.level_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'level_id\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.level_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string employee {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTCALENDAR.employeeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'employee\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.employeeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int racketsport_status {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDAR.racketsport_statusColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'racketsport_status\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.racketsport_statusColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool private_item {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTCALENDAR.private_itemColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'private_item\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.private_itemColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int employee_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDAR.employee_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'employee_id\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.employee_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string full_name {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTCALENDAR.full_nameColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'full_name\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.full_nameColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int maximum {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDAR.maximumColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'maximum\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.maximumColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal cost1 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTCALENDAR.cost1Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'cost1\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.cost1Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string set_id2 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTCALENDAR.set_id2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'set_id2\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.set_id2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string previous_description {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTCALENDAR.previous_descriptionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'previous_description\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.previous_descriptionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime start_time {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTCALENDAR.start_timeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'start_time\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.start_timeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime stop_time {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTCALENDAR.stop_timeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'stop_time\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.stop_timeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int auto_planner_room_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDAR.auto_planner_room_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'auto_planner_room_id\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.auto_planner_room_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime minimum_time {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTCALENDAR.minimum_timeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'minimum_time\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.minimum_timeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int group_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDAR.group_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'group_id\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.group_idColumn] = value;
                 }
             }
 
@@ -12216,8 +10280,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columncal_group_id;
 
-            private global::System.Data.DataColumn columncalendar_group_id;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STCALENDARGROUPAUTHORISATIONRowChangeEventHandler STCALENDARGROUPAUTHORISATIONRowChanging;
 
@@ -12269,14 +10331,6 @@ namespace Drabezo.TorveNo.DataLayer {
             public global::System.Data.DataColumn cal_group_idColumn {
                 get {
                     return this.columncal_group_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn calendar_group_idColumn {
-                get {
-                    return this.columncalendar_group_id;
                 }
             }
 
@@ -12336,7 +10390,6 @@ namespace Drabezo.TorveNo.DataLayer {
             internal void InitVars() {
                 this.columnaccess_id = base.Columns["access_id"];
                 this.columncal_group_id = base.Columns["cal_group_id"];
-                this.columncalendar_group_id = base.Columns["calendar_group_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -12346,8 +10399,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnaccess_id);
                 this.columncal_group_id = new global::System.Data.DataColumn("cal_group_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncal_group_id);
-                this.columncalendar_group_id = new global::System.Data.DataColumn("calendar_group_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncalendar_group_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnaccess_id,
                             this.columncal_group_id}, true));
@@ -12461,22 +10512,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
             }
 
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int calendar_group_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARGROUPAUTHORISATION.calendar_group_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'calendar_group_id\' in table \'STCALENDARGROUPAUTHORISATION\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUPAUTHORISATION.calendar_group_idColumn] = value;
-                }
-            }
-
         }
 
         /// <summary>
@@ -12524,8 +10559,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnemp_id;
 
             private global::System.Data.DataColumn columnvisible;
-
-            private global::System.Data.DataColumn columncalendar_group_id;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STCALENDARGROUPEMPLOYEERowChangeEventHandler STCALENDARGROUPEMPLOYEERowChanging;
@@ -12591,14 +10624,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn calendar_group_idColumn {
-                get {
-                    return this.columncalendar_group_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -12654,7 +10679,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columncal_group_id = base.Columns["cal_group_id"];
                 this.columnemp_id = base.Columns["emp_id"];
                 this.columnvisible = base.Columns["visible"];
-                this.columncalendar_group_id = base.Columns["calendar_group_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -12666,8 +10690,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnemp_id);
                 this.columnvisible = new global::System.Data.DataColumn("visible", typeof(bool), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvisible);
-                this.columncalendar_group_id = new global::System.Data.DataColumn("calendar_group_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncalendar_group_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnemp_id,
                             this.columncal_group_id}, true));
@@ -12794,22 +10816,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTCALENDARGROUPEMPLOYEE.visibleColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int calendar_group_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARGROUPEMPLOYEE.calendar_group_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'calendar_group_id\' in table \'STCALENDARGROUPEMPLOYEE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUPEMPLOYEE.calendar_group_idColumn] = value;
                 }
             }
 
@@ -13749,8 +11755,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnoption_id;
 
-            private global::System.Data.DataColumn columnmax_days;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STCALENDARGROUPOPTIONACCESSRowChangeEventHandler STCALENDARGROUPOPTIONACCESSRowChanging;
 
@@ -13815,14 +11819,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn max_daysColumn {
-                get {
-                    return this.columnmax_days;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -13871,7 +11867,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columncal_group_id = base.Columns["cal_group_id"];
                 this.columndays_upfront = base.Columns["days_upfront"];
                 this.columnoption_id = base.Columns["option_id"];
-                this.columnmax_days = base.Columns["max_days"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -13883,8 +11878,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columndays_upfront);
                 this.columnoption_id = new global::System.Data.DataColumn("option_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnoption_id);
-                this.columnmax_days = new global::System.Data.DataColumn("max_days", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmax_days);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columncal_group_id}, true));
                 this.columncal_group_id.AutoIncrement = true;
@@ -14015,22 +12008,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTCALENDARGROUPOPTIONACCESS.option_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int max_days {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARGROUPOPTIONACCESS.max_daysColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'max_days\' in table \'STCALENDARGROUPOPTIONACCESS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARGROUPOPTIONACCESS.max_daysColumn] = value;
                 }
             }
 
@@ -14363,12 +12340,6 @@ namespace Drabezo.TorveNo.DataLayer {
         [global::System.Serializable()]
         public partial class STCALENDARHASACTIVITIESDataTable : global::System.Data.TypedTableBase<STCALENDARHASACTIVITIESRow> {
 
-            private global::System.Data.DataColumn columnfrom;
-
-            private global::System.Data.DataColumn columnid;
-
-            private global::System.Data.DataColumn columnto;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STCALENDARHASACTIVITIESRowChangeEventHandler STCALENDARHASACTIVITIESRowChanging;
 
@@ -14409,30 +12380,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn fromColumn {
-                get {
-                    return this.columnfrom;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn idColumn {
-                get {
-                    return this.columnid;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn toColumn {
-                get {
-                    return this.columnto;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -14456,13 +12403,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STCALENDARHASACTIVITIESRow FindByid(int id) {
-                return ((STCALENDARHASACTIVITIESRow)(this.Rows.Find(new object[] {
-                            id})));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public override global::System.Data.DataTable Clone() {
                 STCALENDARHASACTIVITIESDataTable cln = ((STCALENDARHASACTIVITIESDataTable)(base.Clone()));
                 cln.InitVars();
@@ -14478,27 +12418,11 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             internal void InitVars() {
-                this.columnfrom = base.Columns["from"];
-                this.columnid = base.Columns["id"];
-                this.columnto = base.Columns["to"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             private void InitClass() {
-                this.columnfrom = new global::System.Data.DataColumn("from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfrom);
-                this.columnid = new global::System.Data.DataColumn("id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnid);
-                this.columnto = new global::System.Data.DataColumn("to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnto);
-                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnid}, true));
-                this.columnid.AutoIncrement = true;
-                this.columnid.AutoIncrementSeed = -1;
-                this.columnid.AutoIncrementStep = -1;
-                this.columnid.AllowDBNull = false;
-                this.columnid.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -14577,54 +12501,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.tableSTCALENDARHASACTIVITIES = ((STCALENDARHASACTIVITIESDataTable)(this.Table));
             }
 
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime @from {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTCALENDARHASACTIVITIES.fromColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'from\' in table \'STCALENDARHASACTIVITIES\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARHASACTIVITIES.fromColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARHASACTIVITIES.idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'id\' in table \'STCALENDARHASACTIVITIES\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARHASACTIVITIES.idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime to {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTCALENDARHASACTIVITIES.toColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'to\' in table \'STCALENDARHASACTIVITIES\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARHASACTIVITIES.toColumn] = value;
-                }
-            }
-
         }
 
         /// <summary>
@@ -14684,14 +12560,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnvalue_type;
 
             private global::System.Data.DataColumn columncalid;
-
-            private global::System.Data.DataColumn columncalendar_id;
-
-            private global::System.Data.DataColumn columnmodified_by;
-
-            private global::System.Data.DataColumn columntranslate;
-
-            private global::System.Data.DataColumn columnfull_name;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STCALENDARHISTORYRowChangeEventHandler STCALENDARHISTORYRowChanging;
@@ -14805,38 +12673,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn calendar_idColumn {
-                get {
-                    return this.columncalendar_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn modified_byColumn {
-                get {
-                    return this.columnmodified_by;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn translateColumn {
-                get {
-                    return this.columntranslate;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn full_nameColumn {
-                get {
-                    return this.columnfull_name;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -14891,10 +12727,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnold_value = base.Columns["old_value"];
                 this.columnvalue_type = base.Columns["value_type"];
                 this.columncalid = base.Columns["calid"];
-                this.columncalendar_id = base.Columns["calendar_id"];
-                this.columnmodified_by = base.Columns["modified_by"];
-                this.columntranslate = base.Columns["translate"];
-                this.columnfull_name = base.Columns["full_name"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -14918,14 +12750,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnvalue_type);
                 this.columncalid = new global::System.Data.DataColumn("calid", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncalid);
-                this.columncalendar_id = new global::System.Data.DataColumn("calendar_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncalendar_id);
-                this.columnmodified_by = new global::System.Data.DataColumn("modified_by", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmodified_by);
-                this.columntranslate = new global::System.Data.DataColumn("translate", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntranslate);
-                this.columnfull_name = new global::System.Data.DataColumn("full_name", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfull_name);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columncalendar_sequence_no}, true));
                 this.columncalendar_sequence_no.AutoIncrement = true;
@@ -15152,70 +12976,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTCALENDARHISTORY.calidColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int calendar_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARHISTORY.calendar_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'calendar_id\' in table \'STCALENDARHISTORY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARHISTORY.calendar_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string modified_by {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTCALENDARHISTORY.modified_byColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'modified_by\' in table \'STCALENDARHISTORY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARHISTORY.modified_byColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string translate {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTCALENDARHISTORY.translateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'translate\' in table \'STCALENDARHISTORY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARHISTORY.translateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string full_name {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTCALENDARHISTORY.full_nameColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'full_name\' in table \'STCALENDARHISTORY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARHISTORY.full_nameColumn] = value;
                 }
             }
 
@@ -15719,17 +13479,7 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnsubject;
 
-            private global::System.Data.DataColumn columnmin_value;
-
-            private global::System.Data.DataColumn columnmax_value;
-
             private global::System.Data.DataColumn columnid;
-
-            private global::System.Data.DataColumn columnfrom;
-
-            private global::System.Data.DataColumn columnbody;
-
-            private global::System.Data.DataColumn columnfullname;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STINBOXRowChangeEventHandler STINBOXRowChanging;
@@ -15867,49 +13617,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn min_valueColumn {
-                get {
-                    return this.columnmin_value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn max_valueColumn {
-                get {
-                    return this.columnmax_value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn idColumn {
                 get {
                     return this.columnid;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn fromColumn {
-                get {
-                    return this.columnfrom;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn bodyColumn {
-                get {
-                    return this.columnbody;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn fullnameColumn {
-                get {
-                    return this.columnfullname;
                 }
             }
 
@@ -15972,12 +13682,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnreceived_on = base.Columns["received_on"];
                 this.columnsale_id = base.Columns["sale_id"];
                 this.columnsubject = base.Columns["subject"];
-                this.columnmin_value = base.Columns["min_value"];
-                this.columnmax_value = base.Columns["max_value"];
                 this.columnid = base.Columns["id"];
-                this.columnfrom = base.Columns["from"];
-                this.columnbody = base.Columns["body"];
-                this.columnfullname = base.Columns["fullname"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -16007,18 +13712,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnsale_id);
                 this.columnsubject = new global::System.Data.DataColumn("subject", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsubject);
-                this.columnmin_value = new global::System.Data.DataColumn("min_value", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmin_value);
-                this.columnmax_value = new global::System.Data.DataColumn("max_value", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmax_value);
                 this.columnid = new global::System.Data.DataColumn("id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnid);
-                this.columnfrom = new global::System.Data.DataColumn("from", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfrom);
-                this.columnbody = new global::System.Data.DataColumn("body", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnbody);
-                this.columnfullname = new global::System.Data.DataColumn("fullname", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfullname);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnid}, true));
                 this.columnid.AutoIncrement = true;
@@ -16298,38 +13993,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime min_value {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTINBOX.min_valueColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'min_value\' in table \'STINBOX\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTINBOX.min_valueColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime max_value {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTINBOX.max_valueColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'max_value\' in table \'STINBOX\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTINBOX.max_valueColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int id {
                 get {
                     try {
@@ -16341,54 +14004,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTINBOX.idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string @from {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTINBOX.fromColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'from\' in table \'STINBOX\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTINBOX.fromColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string body {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTINBOX.bodyColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'body\' in table \'STINBOX\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTINBOX.bodyColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string fullname {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTINBOX.fullnameColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'fullname\' in table \'STINBOX\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTINBOX.fullnameColumn] = value;
                 }
             }
 
@@ -16546,8 +14161,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnmember_id;
 
-            private global::System.Data.DataColumn columnsale_id;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMAILOVERVIEWRowChangeEventHandler STMAILOVERVIEWRowChanging;
 
@@ -16652,14 +14265,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sale_idColumn {
-                get {
-                    return this.columnsale_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -16713,7 +14318,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnread_on = base.Columns["read_on"];
                 this.columnrecipient_address = base.Columns["recipient_address"];
                 this.columnmember_id = base.Columns["member_id"];
-                this.columnsale_id = base.Columns["sale_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -16735,8 +14339,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnrecipient_address);
                 this.columnmember_id = new global::System.Data.DataColumn("member_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnmember_id);
-                this.columnsale_id = new global::System.Data.DataColumn("sale_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsale_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnid}, true));
                 this.columnid.AutoIncrement = true;
@@ -16947,22 +14549,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTMAILOVERVIEW.member_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sale_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMAILOVERVIEW.sale_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sale_id\' in table \'STMAILOVERVIEW\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMAILOVERVIEW.sale_idColumn] = value;
                 }
             }
 
@@ -17435,8 +15021,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columntag_id;
 
-            private global::System.Data.DataColumn columntag;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMULTISETTAGRowChangeEventHandler STMULTISETTAGRowChanging;
 
@@ -17480,14 +15064,6 @@ namespace Drabezo.TorveNo.DataLayer {
             public global::System.Data.DataColumn tag_idColumn {
                 get {
                     return this.columntag_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn tagColumn {
-                get {
-                    return this.columntag;
                 }
             }
 
@@ -17539,7 +15115,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             internal void InitVars() {
                 this.columntag_id = base.Columns["tag_id"];
-                this.columntag = base.Columns["tag"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -17547,8 +15122,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private void InitClass() {
                 this.columntag_id = new global::System.Data.DataColumn("tag_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columntag_id);
-                this.columntag = new global::System.Data.DataColumn("tag", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntag);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columntag_id}, true));
                 this.columntag_id.AutoIncrement = true;
@@ -17650,22 +15223,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
             }
 
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int tag {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMULTISETTAG.tagColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'tag\' in table \'STMULTISETTAG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMULTISETTAG.tagColumn] = value;
-                }
-            }
-
         }
 
         /// <summary>
@@ -17763,20 +15320,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnsubject;
 
             private global::System.Data.DataColumn columnorginal_message_id;
-
-            private global::System.Data.DataColumn columnemployee_id;
-
-            private global::System.Data.DataColumn columnpriority;
-
-            private global::System.Data.DataColumn columncc;
-
-            private global::System.Data.DataColumn columnbcc;
-
-            private global::System.Data.DataColumn columnfull_name;
-
-            private global::System.Data.DataColumn columnemail_address;
-
-            private global::System.Data.DataColumn columnfile_content;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STOUTBOXRowChangeEventHandler STOUTBOXRowChanging;
@@ -18042,62 +15585,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn employee_idColumn {
-                get {
-                    return this.columnemployee_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn priorityColumn {
-                get {
-                    return this.columnpriority;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn ccColumn {
-                get {
-                    return this.columncc;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn bccColumn {
-                get {
-                    return this.columnbcc;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn full_nameColumn {
-                get {
-                    return this.columnfull_name;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn email_addressColumn {
-                get {
-                    return this.columnemail_address;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn file_contentColumn {
-                get {
-                    return this.columnfile_content;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -18171,13 +15658,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnset_sequence_no = base.Columns["set_sequence_no"];
                 this.columnsubject = base.Columns["subject"];
                 this.columnorginal_message_id = base.Columns["orginal_message_id"];
-                this.columnemployee_id = base.Columns["employee_id"];
-                this.columnpriority = base.Columns["priority"];
-                this.columncc = base.Columns["cc"];
-                this.columnbcc = base.Columns["bcc"];
-                this.columnfull_name = base.Columns["full_name"];
-                this.columnemail_address = base.Columns["email_address"];
-                this.columnfile_content = base.Columns["file_content"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -18239,20 +15719,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnsubject);
                 this.columnorginal_message_id = new global::System.Data.DataColumn("orginal_message_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnorginal_message_id);
-                this.columnemployee_id = new global::System.Data.DataColumn("employee_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemployee_id);
-                this.columnpriority = new global::System.Data.DataColumn("priority", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpriority);
-                this.columncc = new global::System.Data.DataColumn("cc", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncc);
-                this.columnbcc = new global::System.Data.DataColumn("bcc", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnbcc);
-                this.columnfull_name = new global::System.Data.DataColumn("full_name", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfull_name);
-                this.columnemail_address = new global::System.Data.DataColumn("email_address", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemail_address);
-                this.columnfile_content = new global::System.Data.DataColumn("file_content", typeof(byte[]), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfile_content);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnset_sequence_no}, true));
                 this.columnset_sequence_no.AutoIncrement = true;
@@ -18783,118 +16249,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTOUTBOX.orginal_message_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int employee_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTOUTBOX.employee_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'employee_id\' in table \'STOUTBOX\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTOUTBOX.employee_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool priority {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTOUTBOX.priorityColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'priority\' in table \'STOUTBOX\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTOUTBOX.priorityColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string cc {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTOUTBOX.ccColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'cc\' in table \'STOUTBOX\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTOUTBOX.ccColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string bcc {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTOUTBOX.bccColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'bcc\' in table \'STOUTBOX\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTOUTBOX.bccColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string full_name {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTOUTBOX.full_nameColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'full_name\' in table \'STOUTBOX\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTOUTBOX.full_nameColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string email_address {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTOUTBOX.email_addressColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'email_address\' in table \'STOUTBOX\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTOUTBOX.email_addressColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public byte[] file_content {
-                get {
-                    try {
-                        return ((byte[])(this[this.tableSTOUTBOX.file_contentColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'file_content\' in table \'STOUTBOX\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTOUTBOX.file_contentColumn] = value;
                 }
             }
 
@@ -19667,18 +17021,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnsale_id;
 
-            private global::System.Data.DataColumn columnbody;
-
-            private global::System.Data.DataColumn columnoutbox_email;
-
-            private global::System.Data.DataColumn columnemployee_id;
-
-            private global::System.Data.DataColumn columntemplate_email_id;
-
-            private global::System.Data.DataColumn columnorder_id;
-
-            private global::System.Data.DataColumn columnreservation_id;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STSENTITEMSRowChangeEventHandler STSENTITEMSRowChanging;
 
@@ -19863,54 +17205,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn bodyColumn {
-                get {
-                    return this.columnbody;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn outbox_emailColumn {
-                get {
-                    return this.columnoutbox_email;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn employee_idColumn {
-                get {
-                    return this.columnemployee_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn template_email_idColumn {
-                get {
-                    return this.columntemplate_email_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn order_idColumn {
-                get {
-                    return this.columnorder_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn reservation_idColumn {
-                get {
-                    return this.columnreservation_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -19974,12 +17268,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnset_sequence_no = base.Columns["set_sequence_no"];
                 this.columnsubject = base.Columns["subject"];
                 this.columnsale_id = base.Columns["sale_id"];
-                this.columnbody = base.Columns["body"];
-                this.columnoutbox_email = base.Columns["outbox_email"];
-                this.columnemployee_id = base.Columns["employee_id"];
-                this.columntemplate_email_id = base.Columns["template_email_id"];
-                this.columnorder_id = base.Columns["order_id"];
-                this.columnreservation_id = base.Columns["reservation_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -20021,18 +17309,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnsubject);
                 this.columnsale_id = new global::System.Data.DataColumn("sale_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsale_id);
-                this.columnbody = new global::System.Data.DataColumn("body", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnbody);
-                this.columnoutbox_email = new global::System.Data.DataColumn("outbox_email", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnoutbox_email);
-                this.columnemployee_id = new global::System.Data.DataColumn("employee_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemployee_id);
-                this.columntemplate_email_id = new global::System.Data.DataColumn("template_email_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntemplate_email_id);
-                this.columnorder_id = new global::System.Data.DataColumn("order_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnorder_id);
-                this.columnreservation_id = new global::System.Data.DataColumn("reservation_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnreservation_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnset_sequence_no}, true));
                 this.columnset_sequence_no.AutoIncrement = true;
@@ -20408,102 +17684,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string body {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSENTITEMS.bodyColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'body\' in table \'STSENTITEMS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSENTITEMS.bodyColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int outbox_email {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSENTITEMS.outbox_emailColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'outbox_email\' in table \'STSENTITEMS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSENTITEMS.outbox_emailColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int employee_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSENTITEMS.employee_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'employee_id\' in table \'STSENTITEMS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSENTITEMS.employee_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int template_email_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSENTITEMS.template_email_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'template_email_id\' in table \'STSENTITEMS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSENTITEMS.template_email_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int order_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSENTITEMS.order_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'order_id\' in table \'STSENTITEMS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSENTITEMS.order_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int reservation_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSENTITEMS.reservation_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'reservation_id\' in table \'STSENTITEMS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSENTITEMS.reservation_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isattachment_nameNull() {
                 return this.IsNull(this.tableSTSENTITEMS.attachment_nameColumn);
             }
@@ -20722,8 +17902,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnsale_id;
 
-            private global::System.Data.DataColumn columnowner_id;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STSENTITEMSOVERVIEWRowChangeEventHandler STSENTITEMSOVERVIEWRowChanging;
 
@@ -20852,14 +18030,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn owner_idColumn {
-                get {
-                    return this.columnowner_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -20916,7 +18086,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnsent_on = base.Columns["sent_on"];
                 this.columntext = base.Columns["text"];
                 this.columnsale_id = base.Columns["sale_id"];
-                this.columnowner_id = base.Columns["owner_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -20944,8 +18113,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columntext);
                 this.columnsale_id = new global::System.Data.DataColumn("sale_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsale_id);
-                this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnowner_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnemp_id}, true));
                 this.columnemp_id.AutoIncrement = true;
@@ -21204,22 +18371,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTSENTITEMSOVERVIEW.sale_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int owner_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSENTITEMSOVERVIEW.owner_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'owner_id\' in table \'STSENTITEMSOVERVIEW\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSENTITEMSOVERVIEW.owner_idColumn] = value;
                 }
             }
 
@@ -21866,8 +19017,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnoption_id;
 
-            private global::System.Data.DataColumn columnset_id;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STSETOPTIONRowChangeEventHandler STSETOPTIONRowChanging;
 
@@ -21911,14 +19060,6 @@ namespace Drabezo.TorveNo.DataLayer {
             public global::System.Data.DataColumn option_idColumn {
                 get {
                     return this.columnoption_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn set_idColumn {
-                get {
-                    return this.columnset_id;
                 }
             }
 
@@ -21970,7 +19111,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             internal void InitVars() {
                 this.columnoption_id = base.Columns["option_id"];
-                this.columnset_id = base.Columns["set_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -21978,8 +19118,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private void InitClass() {
                 this.columnoption_id = new global::System.Data.DataColumn("option_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnoption_id);
-                this.columnset_id = new global::System.Data.DataColumn("set_id", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnset_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnoption_id}, true));
                 this.columnoption_id.AutoIncrement = true;
@@ -22081,22 +19219,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
             }
 
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string set_id {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSETOPTION.set_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'set_id\' in table \'STSETOPTION\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSETOPTION.set_idColumn] = value;
-                }
-            }
-
         }
 
         /// <summary>
@@ -22146,8 +19268,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnseq_no;
 
             private global::System.Data.DataColumn columnset_id;
-
-            private global::System.Data.DataColumn columnactivity_id;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STSETPOPUPVALUERowChangeEventHandler STSETPOPUPVALUERowChanging;
@@ -22221,14 +19341,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn activity_idColumn {
-                get {
-                    return this.columnactivity_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -22278,7 +19390,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnpopup_id = base.Columns["popup_id"];
                 this.columnseq_no = base.Columns["seq_no"];
                 this.columnset_id = base.Columns["set_id"];
-                this.columnactivity_id = base.Columns["activity_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -22292,8 +19403,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnseq_no);
                 this.columnset_id = new global::System.Data.DataColumn("set_id", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnset_id);
-                this.columnactivity_id = new global::System.Data.DataColumn("activity_id", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnactivity_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnset_id,
                             this.columnpopup_id}, true));
@@ -22436,22 +19545,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTSETPOPUPVALUE.set_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string activity_id {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSETPOPUPVALUE.activity_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'activity_id\' in table \'STSETPOPUPVALUE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSETPOPUPVALUE.activity_idColumn] = value;
                 }
             }
 
@@ -23262,8 +20355,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnsub_id;
 
-            private global::System.Data.DataColumn columnset_id;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STSETSUBRowChangeEventHandler STSETSUBRowChanging;
 
@@ -23307,14 +20398,6 @@ namespace Drabezo.TorveNo.DataLayer {
             public global::System.Data.DataColumn sub_idColumn {
                 get {
                     return this.columnsub_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn set_idColumn {
-                get {
-                    return this.columnset_id;
                 }
             }
 
@@ -23366,7 +20449,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             internal void InitVars() {
                 this.columnsub_id = base.Columns["sub_id"];
-                this.columnset_id = base.Columns["set_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -23374,8 +20456,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private void InitClass() {
                 this.columnsub_id = new global::System.Data.DataColumn("sub_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsub_id);
-                this.columnset_id = new global::System.Data.DataColumn("set_id", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnset_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnsub_id}, true));
                 this.columnsub_id.AutoIncrement = true;
@@ -23474,22 +20554,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTSETSUB.sub_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string set_id {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSETSUB.set_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'set_id\' in table \'STSETSUB\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSETSUB.set_idColumn] = value;
                 }
             }
 

@@ -2245,13 +2245,7 @@ namespace Drabezo.TorveNo.DataLayer {
         [global::System.Serializable()]
         public partial class STCALENDARDataTable : global::System.Data.TypedTableBase<STCALENDARRow> {
 
-            private global::System.Data.DataColumn columncal_id;
-
-            private global::System.Data.DataColumn columnsale_id;
-
             private global::System.Data.DataColumn columnowner_id;
-
-            private global::System.Data.DataColumn columndescription;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STCALENDARRowChangeEventHandler STCALENDARRowChanging;
@@ -2293,33 +2287,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn cal_idColumn {
-                get {
-                    return this.columncal_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sale_idColumn {
-                get {
-                    return this.columnsale_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn owner_idColumn {
                 get {
                     return this.columnowner_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn descriptionColumn {
-                get {
-                    return this.columndescription;
                 }
             }
 
@@ -2348,9 +2318,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STCALENDARRow FindBycal_id(int cal_id) {
+            public STCALENDARRow FindByowner_id(int owner_id) {
                 return ((STCALENDARRow)(this.Rows.Find(new object[] {
-                            cal_id})));
+                            owner_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -2370,30 +2340,21 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             internal void InitVars() {
-                this.columncal_id = base.Columns["cal_id"];
-                this.columnsale_id = base.Columns["sale_id"];
                 this.columnowner_id = base.Columns["owner_id"];
-                this.columndescription = base.Columns["description"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             private void InitClass() {
-                this.columncal_id = new global::System.Data.DataColumn("cal_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncal_id);
-                this.columnsale_id = new global::System.Data.DataColumn("sale_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsale_id);
                 this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnowner_id);
-                this.columndescription = new global::System.Data.DataColumn("description", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columndescription);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columncal_id}, true));
-                this.columncal_id.AutoIncrement = true;
-                this.columncal_id.AutoIncrementSeed = -1;
-                this.columncal_id.AutoIncrementStep = -1;
-                this.columncal_id.AllowDBNull = false;
-                this.columncal_id.Unique = true;
+                            this.columnowner_id}, true));
+                this.columnowner_id.AutoIncrement = true;
+                this.columnowner_id.AutoIncrementSeed = -1;
+                this.columnowner_id.AutoIncrementStep = -1;
+                this.columnowner_id.AllowDBNull = false;
+                this.columnowner_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -2474,38 +2435,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int cal_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDAR.cal_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'cal_id\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.cal_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sale_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDAR.sale_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sale_id\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.sale_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int owner_id {
                 get {
                     try {
@@ -2517,22 +2446,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTCALENDAR.owner_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string description {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTCALENDAR.descriptionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'description\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.descriptionColumn] = value;
                 }
             }
 
@@ -2583,8 +2496,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnvisible;
 
             private global::System.Data.DataColumn columnsale_cal_id;
-
-            private global::System.Data.DataColumn columncalendar_id;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STCALENDAREMPLOYEERowChangeEventHandler STCALENDAREMPLOYEERowChanging;
@@ -2650,14 +2561,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn calendar_idColumn {
-                get {
-                    return this.columncalendar_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -2713,7 +2616,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnemp_id = base.Columns["emp_id"];
                 this.columnvisible = base.Columns["visible"];
                 this.columnsale_cal_id = base.Columns["sale_cal_id"];
-                this.columncalendar_id = base.Columns["calendar_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -2725,8 +2627,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnvisible);
                 this.columnsale_cal_id = new global::System.Data.DataColumn("sale_cal_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsale_cal_id);
-                this.columncalendar_id = new global::System.Data.DataColumn("calendar_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncalendar_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnsale_cal_id,
                             this.columnemp_id}, true));
@@ -2856,22 +2756,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
             }
 
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int calendar_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDAREMPLOYEE.calendar_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'calendar_id\' in table \'STCALENDAREMPLOYEE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAREMPLOYEE.calendar_idColumn] = value;
-                }
-            }
-
         }
 
         /// <summary>
@@ -2943,26 +2827,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnstart_date;
 
             private global::System.Data.DataColumn columnstop_date;
-
-            private global::System.Data.DataColumn columnemployee_id;
-
-            private global::System.Data.DataColumn columncalendar;
-
-            private global::System.Data.DataColumn columnowner_id;
-
-            private global::System.Data.DataColumn columndate;
-
-            private global::System.Data.DataColumn columncal_id;
-
-            private global::System.Data.DataColumn columncalendar_id;
-
-            private global::System.Data.DataColumn columnstart_time;
-
-            private global::System.Data.DataColumn columnstop_time;
-
-            private global::System.Data.DataColumn columncolor_id;
-
-            private global::System.Data.DataColumn columnfull_name;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STCALENDARITEMRowChangeEventHandler STCALENDARITEMRowChanging;
@@ -3124,86 +2988,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn employee_idColumn {
-                get {
-                    return this.columnemployee_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn calendarColumn {
-                get {
-                    return this.columncalendar;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn owner_idColumn {
-                get {
-                    return this.columnowner_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn dateColumn {
-                get {
-                    return this.columndate;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn cal_idColumn {
-                get {
-                    return this.columncal_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn calendar_idColumn {
-                get {
-                    return this.columncalendar_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn start_timeColumn {
-                get {
-                    return this.columnstart_time;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn stop_timeColumn {
-                get {
-                    return this.columnstop_time;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn color_idColumn {
-                get {
-                    return this.columncolor_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn full_nameColumn {
-                get {
-                    return this.columnfull_name;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -3264,16 +3048,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnsale_id = base.Columns["sale_id"];
                 this.columnstart_date = base.Columns["start_date"];
                 this.columnstop_date = base.Columns["stop_date"];
-                this.columnemployee_id = base.Columns["employee_id"];
-                this.columncalendar = base.Columns["calendar"];
-                this.columnowner_id = base.Columns["owner_id"];
-                this.columndate = base.Columns["date"];
-                this.columncal_id = base.Columns["cal_id"];
-                this.columncalendar_id = base.Columns["calendar_id"];
-                this.columnstart_time = base.Columns["start_time"];
-                this.columnstop_time = base.Columns["stop_time"];
-                this.columncolor_id = base.Columns["color_id"];
-                this.columnfull_name = base.Columns["full_name"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -3309,26 +3083,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnstart_date);
                 this.columnstop_date = new global::System.Data.DataColumn("stop_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnstop_date);
-                this.columnemployee_id = new global::System.Data.DataColumn("employee_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemployee_id);
-                this.columncalendar = new global::System.Data.DataColumn("calendar", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncalendar);
-                this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnowner_id);
-                this.columndate = new global::System.Data.DataColumn("date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columndate);
-                this.columncal_id = new global::System.Data.DataColumn("cal_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncal_id);
-                this.columncalendar_id = new global::System.Data.DataColumn("calendar_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncalendar_id);
-                this.columnstart_time = new global::System.Data.DataColumn("start_time", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnstart_time);
-                this.columnstop_time = new global::System.Data.DataColumn("stop_time", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnstop_time);
-                this.columncolor_id = new global::System.Data.DataColumn("color_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncolor_id);
-                this.columnfull_name = new global::System.Data.DataColumn("full_name", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfull_name);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columncal_item_id}, true));
                 this.columncal_item_id.AutoIncrement = true;
@@ -3651,166 +3405,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTCALENDARITEM.stop_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int employee_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARITEM.employee_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'employee_id\' in table \'STCALENDARITEM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARITEM.employee_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int calendar {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARITEM.calendarColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'calendar\' in table \'STCALENDARITEM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARITEM.calendarColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int owner_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARITEM.owner_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'owner_id\' in table \'STCALENDARITEM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARITEM.owner_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTCALENDARITEM.dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'date\' in table \'STCALENDARITEM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARITEM.dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int cal_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARITEM.cal_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'cal_id\' in table \'STCALENDARITEM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARITEM.cal_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int calendar_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARITEM.calendar_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'calendar_id\' in table \'STCALENDARITEM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARITEM.calendar_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime start_time {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTCALENDARITEM.start_timeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'start_time\' in table \'STCALENDARITEM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARITEM.start_timeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime stop_time {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTCALENDARITEM.stop_timeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'stop_time\' in table \'STCALENDARITEM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARITEM.stop_timeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int color_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARITEM.color_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'color_id\' in table \'STCALENDARITEM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARITEM.color_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string full_name {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTCALENDARITEM.full_nameColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'full_name\' in table \'STCALENDARITEM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARITEM.full_nameColumn] = value;
                 }
             }
 
@@ -5655,8 +5249,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnvalue_type;
 
-            private global::System.Data.DataColumn columnupdated_by;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STSALEHISTORYRowChangeEventHandler STSALEHISTORYRowChanging;
 
@@ -5761,14 +5353,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn updated_byColumn {
-                get {
-                    return this.columnupdated_by;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -5822,7 +5406,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnowner_id = base.Columns["owner_id"];
                 this.columnsale_id = base.Columns["sale_id"];
                 this.columnvalue_type = base.Columns["value_type"];
-                this.columnupdated_by = base.Columns["updated_by"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -5844,8 +5427,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnsale_id);
                 this.columnvalue_type = new global::System.Data.DataColumn("value_type", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvalue_type);
-                this.columnupdated_by = new global::System.Data.DataColumn("updated_by", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnupdated_by);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnhistory_sequence_no}, true));
                 this.columnhistory_sequence_no.AutoIncrement = true;
@@ -6061,22 +5642,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string updated_by {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSALEHISTORY.updated_byColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'updated_by\' in table \'STSALEHISTORY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALEHISTORY.updated_byColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isnew_valueNull() {
                 return this.IsNull(this.tableSTSALEHISTORY.new_valueColumn);
             }
@@ -6183,23 +5748,7 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnclose_overdue_planned_steps;
 
-            private global::System.Data.DataColumn columnemployee;
-
-            private global::System.Data.DataColumn columnowner_id;
-
             private global::System.Data.DataColumn columnlast_id;
-
-            private global::System.Data.DataColumn columndate;
-
-            private global::System.Data.DataColumn columnstep;
-
-            private global::System.Data.DataColumn columncolor_id;
-
-            private global::System.Data.DataColumn columnresult;
-
-            private global::System.Data.DataColumn columnemployee_id;
-
-            private global::System.Data.DataColumn columnsale_step_id;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STSALESTEPRowChangeEventHandler STSALESTEPRowChanging;
@@ -6361,73 +5910,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn employeeColumn {
-                get {
-                    return this.columnemployee;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn owner_idColumn {
-                get {
-                    return this.columnowner_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn last_idColumn {
                 get {
                     return this.columnlast_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn dateColumn {
-                get {
-                    return this.columndate;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn stepColumn {
-                get {
-                    return this.columnstep;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn color_idColumn {
-                get {
-                    return this.columncolor_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn resultColumn {
-                get {
-                    return this.columnresult;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn employee_idColumn {
-                get {
-                    return this.columnemployee_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sale_step_idColumn {
-                get {
-                    return this.columnsale_step_id;
                 }
             }
 
@@ -6493,15 +5978,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnnote = base.Columns["note"];
                 this.columnresult_id = base.Columns["result_id"];
                 this.columnclose_overdue_planned_steps = base.Columns["close_overdue_planned_steps"];
-                this.columnemployee = base.Columns["employee"];
-                this.columnowner_id = base.Columns["owner_id"];
                 this.columnlast_id = base.Columns["last_id"];
-                this.columndate = base.Columns["date"];
-                this.columnstep = base.Columns["step"];
-                this.columncolor_id = base.Columns["color_id"];
-                this.columnresult = base.Columns["result"];
-                this.columnemployee_id = base.Columns["employee_id"];
-                this.columnsale_step_id = base.Columns["sale_step_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -6537,24 +6014,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnresult_id);
                 this.columnclose_overdue_planned_steps = new global::System.Data.DataColumn("close_overdue_planned_steps", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnclose_overdue_planned_steps);
-                this.columnemployee = new global::System.Data.DataColumn("employee", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemployee);
-                this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnowner_id);
                 this.columnlast_id = new global::System.Data.DataColumn("last_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnlast_id);
-                this.columndate = new global::System.Data.DataColumn("date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columndate);
-                this.columnstep = new global::System.Data.DataColumn("step", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnstep);
-                this.columncolor_id = new global::System.Data.DataColumn("color_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncolor_id);
-                this.columnresult = new global::System.Data.DataColumn("result", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnresult);
-                this.columnemployee_id = new global::System.Data.DataColumn("employee_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemployee_id);
-                this.columnsale_step_id = new global::System.Data.DataColumn("sale_step_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsale_step_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnsalestep_id}, true));
                 this.columnsalestep_id.AutoIncrement = true;
@@ -6882,38 +6343,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string employee {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSALESTEP.employeeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'employee\' in table \'STSALESTEP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEP.employeeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int owner_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSALESTEP.owner_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'owner_id\' in table \'STSALESTEP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEP.owner_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int last_id {
                 get {
                     try {
@@ -6925,102 +6354,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTSALESTEP.last_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSALESTEP.dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'date\' in table \'STSALESTEP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEP.dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int step {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSALESTEP.stepColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'step\' in table \'STSALESTEP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEP.stepColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int color_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSALESTEP.color_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'color_id\' in table \'STSALESTEP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEP.color_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int result {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSALESTEP.resultColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'result\' in table \'STSALESTEP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEP.resultColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int employee_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSALESTEP.employee_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'employee_id\' in table \'STSALESTEP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEP.employee_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sale_step_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSALESTEP.sale_step_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sale_step_id\' in table \'STSALESTEP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEP.sale_step_idColumn] = value;
                 }
             }
 
@@ -7180,12 +6513,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnsale_id;
 
-            private global::System.Data.DataColumn columnresult_type;
-
-            private global::System.Data.DataColumn columnowner_id;
-
-            private global::System.Data.DataColumn columnlead_id;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STSALESTEPREPORTRowChangeEventHandler STSALESTEPREPORTRowChanging;
 
@@ -7298,30 +6625,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn result_typeColumn {
-                get {
-                    return this.columnresult_type;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn owner_idColumn {
-                get {
-                    return this.columnowner_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn lead_idColumn {
-                get {
-                    return this.columnlead_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -7369,9 +6672,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnplanned_for_emp = base.Columns["planned_for_emp"];
                 this.columnresult = base.Columns["result"];
                 this.columnsale_id = base.Columns["sale_id"];
-                this.columnresult_type = base.Columns["result_type"];
-                this.columnowner_id = base.Columns["owner_id"];
-                this.columnlead_id = base.Columns["lead_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -7395,12 +6695,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnresult);
                 this.columnsale_id = new global::System.Data.DataColumn("sale_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsale_id);
-                this.columnresult_type = new global::System.Data.DataColumn("result_type", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnresult_type);
-                this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnowner_id);
-                this.columnlead_id = new global::System.Data.DataColumn("lead_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnlead_id);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -7625,54 +6919,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int result_type {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSALESTEPREPORT.result_typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'result_type\' in table \'STSALESTEPREPORT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEPREPORT.result_typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int owner_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSALESTEPREPORT.owner_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'owner_id\' in table \'STSALESTEPREPORT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEPREPORT.owner_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int lead_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSALESTEPREPORT.lead_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'lead_id\' in table \'STSALESTEPREPORT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEPREPORT.lead_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isfinished_by_empNull() {
                 return this.IsNull(this.tableSTSALESTEPREPORT.finished_by_empColumn);
             }
@@ -7800,8 +7046,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnstep_id;
 
             private global::System.Data.DataColumn columnstep_type;
-
-            private global::System.Data.DataColumn columntype;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STSTEPRowChangeEventHandler STSTEPRowChanging;
@@ -7955,14 +7199,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn typeColumn {
-                get {
-                    return this.columntype;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -8022,7 +7258,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnpopup_text = base.Columns["popup_text"];
                 this.columnstep_id = base.Columns["step_id"];
                 this.columnstep_type = base.Columns["step_type"];
-                this.columntype = base.Columns["type"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -8056,8 +7291,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnstep_id);
                 this.columnstep_type = new global::System.Data.DataColumn("step_type", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnstep_type);
-                this.columntype = new global::System.Data.DataColumn("type", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnstep_id}, true));
                 this.columnstep_id.AutoIncrement = true;
@@ -8364,22 +7597,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTSTEP.step_typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int type {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSTEP.typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type\' in table \'STSTEP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSTEP.typeColumn] = value;
                 }
             }
 
@@ -10398,12 +9615,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnitem_description;
 
-            private global::System.Data.DataColumn columnfrom_date;
-
-            private global::System.Data.DataColumn columnto_date;
-
-            private global::System.Data.DataColumn columnowner_id;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STSALEANALYTICSRowChangeEventHandler STSALEANALYTICSRowChanging;
 
@@ -10460,30 +9671,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn from_dateColumn {
-                get {
-                    return this.columnfrom_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn to_dateColumn {
-                get {
-                    return this.columnto_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn owner_idColumn {
-                get {
-                    return this.columnowner_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -10524,9 +9711,6 @@ namespace Drabezo.TorveNo.DataLayer {
             internal void InitVars() {
                 this.columncount = base.Columns["count"];
                 this.columnitem_description = base.Columns["item_description"];
-                this.columnfrom_date = base.Columns["from_date"];
-                this.columnto_date = base.Columns["to_date"];
-                this.columnowner_id = base.Columns["owner_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -10536,12 +9720,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columncount);
                 this.columnitem_description = new global::System.Data.DataColumn("item_description", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnitem_description);
-                this.columnfrom_date = new global::System.Data.DataColumn("from_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfrom_date);
-                this.columnto_date = new global::System.Data.DataColumn("to_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnto_date);
-                this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnowner_id);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -10649,54 +9827,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTSALEANALYTICS.item_descriptionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime from_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSALEANALYTICS.from_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'from_date\' in table \'STSALEANALYTICS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALEANALYTICS.from_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime to_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSALEANALYTICS.to_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'to_date\' in table \'STSALEANALYTICS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALEANALYTICS.to_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int owner_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSALEANALYTICS.owner_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'owner_id\' in table \'STSALEANALYTICS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALEANALYTICS.owner_idColumn] = value;
                 }
             }
 

@@ -263,8 +263,8 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Delete(int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Employee.STACCESS WHERE ([access_id] = @id)", "@id", id));
+        public virtual int Delete(int access_id) {
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Employee.STACCESS WHERE ([access_id] = @access_id)", "@access_id", access_id));
         }
 
     }

@@ -133,8 +133,6 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
             tableMapping.ColumnMappings.Add("requested_on", "requested_on");
             tableMapping.ColumnMappings.Add("requested_via", "requested_via");
             tableMapping.ColumnMappings.Add("to_date", "to_date");
-            tableMapping.ColumnMappings.Add("to", "to");
-            tableMapping.ColumnMappings.Add("from", "from");
             this._adapter.TableMappings.Add(tableMapping);
         }
 
@@ -256,8 +254,8 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int FillByDates(DLEmployee.STEMPABSENCEDataTable dataTable, global::System.DateTime to, global::System.DateTime @from) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPABSENCE WHERE ([to] = @to) AND ([from] = @from)", "@to", to, "@from", @from));
+        public virtual int FillByDates(DLEmployee.STEMPABSENCEDataTable dataTable, global::System.DateTime to_date, global::System.DateTime from_date) {
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPABSENCE WHERE ([to_date] = @to_date) AND ([from_date] = @from_date)", "@to_date", to_date, "@from_date", from_date));
         }
 
     }

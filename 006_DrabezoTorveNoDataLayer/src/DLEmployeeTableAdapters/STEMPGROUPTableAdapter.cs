@@ -251,8 +251,8 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Delete(int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Employee.STEMPGROUP WHERE ([emp_group_id] = @id)", "@id", id));
+        public virtual int Delete(int emp_group_id) {
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Employee.STEMPGROUP WHERE ([emp_group_id] = @emp_group_id)", "@emp_group_id", emp_group_id));
         }
 
     }

@@ -118,12 +118,6 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
             global::System.Data.Common.DataTableMapping tableMapping = new global::System.Data.Common.DataTableMapping();
             tableMapping.SourceTable = "Table";
             tableMapping.DataSetTable = "STEMPHISTORY";
-            tableMapping.ColumnMappings.Add("emp_pattern", "emp_pattern");
-            tableMapping.ColumnMappings.Add("from", "from");
-            tableMapping.ColumnMappings.Add("to", "to");
-            tableMapping.ColumnMappings.Add("full_name", "full_name");
-            tableMapping.ColumnMappings.Add("translate", "translate");
-            tableMapping.ColumnMappings.Add("article", "article");
             this._adapter.TableMappings.Add(tableMapping);
         }
 
@@ -240,13 +234,13 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByDates(DLEmployee.STEMPHISTORYDataTable dataTable, string emp_pattern, global::System.DateTime @from, global::System.DateTime to) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPHISTORY WHERE ([from] >= @from) AND ([from] < DATEADD(day, 1, CONVERT(date, @to))) AND ([emp_pattern] = @emp_pattern)", "@emp_pattern", emp_pattern, "@from", @from, "@to", to));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPHISTORY", "@emp_pattern", emp_pattern, "@from", @from, "@to", to));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(string full_name, string translate, string article, string p3, global::System.DateTime p4) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Employee.STEMPHISTORY ([full_name], [translate], [article]) VALUES (@full_name, @translate, @article)", "@full_name", full_name, "@translate", translate, "@article", article, "@p3", p3, "@p4", p4));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Employee.STEMPHISTORY () VALUES ()", "@full_name", full_name, "@translate", translate, "@article", article, "@p3", p3, "@p4", p4));
         }
 
     }

@@ -140,8 +140,6 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
             tableMapping.ColumnMappings.Add("task_id", "task_id");
             tableMapping.ColumnMappings.Add("task_status", "task_status");
             tableMapping.ColumnMappings.Add("task_type", "task_type");
-            tableMapping.ColumnMappings.Add("text", "text");
-            tableMapping.ColumnMappings.Add("full_name", "full_name");
             tableMapping.ColumnMappings.Add("creator", "creator");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
@@ -151,7 +149,7 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_task_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "task_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Employee.STEMPTASK (created_by, covering_for_emp_id, created_on, due_date, emp_id, end_date, finished_by, finished_on, member_id, needs_cover, owner_id, recurring_end_date, recurring_last_date, recurring_task_id, recurring_time_quantity, recurring_time_unit, start_date, subject, task, task_status, task_type, text, full_name, creator) VALUES (@created_by, @covering_for_emp_id, @created_on, @due_date, @emp_id, @end_date, @finished_by, @finished_on, @member_id, @needs_cover, @owner_id, @recurring_end_date, @recurring_last_date, @recurring_task_id, @recurring_time_quantity, @recurring_time_unit, @start_date, @subject, @task, @task_status, @task_type, @text, @full_name, @creator); SELECT * FROM Employee.STEMPTASK WHERE (task_id = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Employee.STEMPTASK (created_by, covering_for_emp_id, created_on, due_date, emp_id, end_date, finished_by, finished_on, member_id, needs_cover, owner_id, recurring_end_date, recurring_last_date, recurring_task_id, recurring_time_quantity, recurring_time_unit, start_date, subject, task, task_status, task_type, creator) VALUES (@created_by, @covering_for_emp_id, @created_on, @due_date, @emp_id, @end_date, @finished_by, @finished_on, @member_id, @needs_cover, @owner_id, @recurring_end_date, @recurring_last_date, @recurring_task_id, @recurring_time_quantity, @recurring_time_unit, @start_date, @subject, @task, @task_status, @task_type, @creator); SELECT * FROM Employee.STEMPTASK WHERE (task_id = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@created_by", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_by", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@covering_for_emp_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "covering_for_emp_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -174,12 +172,10 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@task", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "task", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@task_status", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "task_status", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@task_type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "task_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@text", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "text", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@full_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "full_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@creator", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "creator", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Employee.STEMPTASK SET created_by = @created_by, covering_for_emp_id = @covering_for_emp_id, created_on = @created_on, due_date = @due_date, emp_id = @emp_id, end_date = @end_date, finished_by = @finished_by, finished_on = @finished_on, member_id = @member_id, needs_cover = @needs_cover, owner_id = @owner_id, recurring_end_date = @recurring_end_date, recurring_last_date = @recurring_last_date, recurring_task_id = @recurring_task_id, recurring_time_quantity = @recurring_time_quantity, recurring_time_unit = @recurring_time_unit, start_date = @start_date, subject = @subject, task = @task, task_status = @task_status, task_type = @task_type, text = @text, full_name = @full_name, creator = @creator WHERE (task_id = @Original_task_id)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Employee.STEMPTASK SET created_by = @created_by, covering_for_emp_id = @covering_for_emp_id, created_on = @created_on, due_date = @due_date, emp_id = @emp_id, end_date = @end_date, finished_by = @finished_by, finished_on = @finished_on, member_id = @member_id, needs_cover = @needs_cover, owner_id = @owner_id, recurring_end_date = @recurring_end_date, recurring_last_date = @recurring_last_date, recurring_task_id = @recurring_task_id, recurring_time_quantity = @recurring_time_quantity, recurring_time_unit = @recurring_time_unit, start_date = @start_date, subject = @subject, task = @task, task_status = @task_status, task_type = @task_type, creator = @creator WHERE (task_id = @Original_task_id)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@created_by", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_by", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@covering_for_emp_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "covering_for_emp_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -202,8 +198,6 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@task", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "task", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@task_status", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "task_status", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@task_type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "task_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@text", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "text", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@full_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "full_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@creator", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "creator", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_task_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "task_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
@@ -326,8 +320,8 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int DeleteTask(int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Employee.STEMPTASK WHERE ([task_id] = @id)", "@id", id));
+        public virtual int DeleteTask(int task_id) {
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Employee.STEMPTASK WHERE ([task_id] = @task_id)", "@task_id", task_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -356,8 +350,8 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int InsertTask(int emp_id, string p1, string created_by, string p3, string p4, string text, string empty, int task_type, int p8, string p9, int owner_id) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Employee.STEMPTASK ([emp_id], [created_by], [text], [task_type], [owner_id]) VALUES (@emp_id, @created_by, @text, @task_type, @owner_id)", "@emp_id", emp_id, "@p1", p1, "@created_by", created_by, "@p3", p3, "@p4", p4, "@text", text, "@empty", empty, "@task_type", task_type, "@p8", p8, "@p9", p9, "@owner_id", owner_id));
+        public virtual int InsertTask(int emp_id, string p1, string created_by, string p3, string p4, string subject, string task, int task_type, int task_status, string p9, int owner_id) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Employee.STEMPTASK ([emp_id], [created_by], [subject], [task], [task_type], [task_status], [owner_id]) VALUES (@emp_id, @created_by, @subject, @task, @task_type, @task_status, @owner_id)", "@emp_id", emp_id, "@p1", p1, "@created_by", created_by, "@p3", p3, "@p4", p4, "@subject", subject, "@task", task, "@task_type", task_type, "@task_status", task_status, "@p9", p9, "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -375,7 +369,7 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillGivenByCreator(DLEmployee.STEMPTASKDataTable dataTable, string full_name, string creator, int add_days) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPTASK WHERE ([full_name] = @full_name) AND ([creator] = @creator)", "@full_name", full_name, "@creator", creator, "@add_days", add_days));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPTASK WHERE ([creator] = @creator)", "@full_name", full_name, "@creator", creator, "@add_days", add_days));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

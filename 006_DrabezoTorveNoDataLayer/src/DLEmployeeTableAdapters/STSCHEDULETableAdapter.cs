@@ -128,13 +128,7 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
             tableMapping.ColumnMappings.Add("description", "description");
             tableMapping.ColumnMappings.Add("owner_id", "owner_id");
             tableMapping.ColumnMappings.Add("schedule_id", "schedule_id");
-            tableMapping.ColumnMappings.Add("employee_id", "employee_id");
-            tableMapping.ColumnMappings.Add("start_time", "start_time");
             tableMapping.ColumnMappings.Add("d", "d");
-            tableMapping.ColumnMappings.Add("end_time", "end_time");
-            tableMapping.ColumnMappings.Add("stop_time", "stop_time");
-            tableMapping.ColumnMappings.Add("note", "note");
-            tableMapping.ColumnMappings.Add("type", "type");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
@@ -143,7 +137,7 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_schedule_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "schedule_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Employee.STSCHEDULE (emp_id, schedule_type, start_date, stop_date, bookable, cal_note, created_by, description, owner_id, employee_id, start_time, d, end_time, stop_time, note, type) VALUES (@emp_id, @schedule_type, @start_date, @stop_date, @bookable, @cal_note, @created_by, @description, @owner_id, @employee_id, @start_time, @d, @end_time, @stop_time, @note, @type); SELECT * FROM Employee.STSCHEDULE WHERE (schedule_id = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Employee.STSCHEDULE (emp_id, schedule_type, start_date, stop_date, bookable, cal_note, created_by, description, owner_id, d) VALUES (@emp_id, @schedule_type, @start_date, @stop_date, @bookable, @cal_note, @created_by, @description, @owner_id, @d); SELECT * FROM Employee.STSCHEDULE WHERE (schedule_id = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@emp_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "emp_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@schedule_type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "schedule_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -154,16 +148,10 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@created_by", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_by", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@employee_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "employee_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@start_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "start_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@d", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "d", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@end_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "end_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@stop_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "stop_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@note", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "note", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Employee.STSCHEDULE SET emp_id = @emp_id, schedule_type = @schedule_type, start_date = @start_date, stop_date = @stop_date, bookable = @bookable, cal_note = @cal_note, created_by = @created_by, description = @description, owner_id = @owner_id, employee_id = @employee_id, start_time = @start_time, d = @d, end_time = @end_time, stop_time = @stop_time, note = @note, type = @type WHERE (schedule_id = @Original_schedule_id)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Employee.STSCHEDULE SET emp_id = @emp_id, schedule_type = @schedule_type, start_date = @start_date, stop_date = @stop_date, bookable = @bookable, cal_note = @cal_note, created_by = @created_by, description = @description, owner_id = @owner_id, d = @d WHERE (schedule_id = @Original_schedule_id)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@emp_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "emp_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@schedule_type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "schedule_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -174,13 +162,7 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@created_by", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_by", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@employee_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "employee_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@start_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "start_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@d", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "d", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@end_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "end_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@stop_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "stop_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@note", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "note", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_schedule_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "schedule_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
@@ -296,8 +278,8 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int DeleteByEmpIdFromDate(int employee_id, global::System.DateTime start_time) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Employee.STSCHEDULE WHERE ([employee_id] = @employee_id) AND ([start_time] = @start_time)", "@employee_id", employee_id, "@start_time", start_time));
+        public virtual int DeleteByEmpIdFromDate(int emp_id, global::System.DateTime start_time) {
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Employee.STSCHEDULE WHERE ([emp_id] = @emp_id)", "@emp_id", emp_id, "@start_time", start_time));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -322,22 +304,22 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual DLEmployee.STSCHEDULEDataTable GetDataByEmpId(int employee_id, global::System.DateTime start_time, global::System.DateTime end_time) {
+        public virtual DLEmployee.STSCHEDULEDataTable GetDataByEmpId(int emp_id, global::System.DateTime start_time, global::System.DateTime end_time) {
             DLEmployee.STSCHEDULEDataTable dataTable = new DLEmployee.STSCHEDULEDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STSCHEDULE WHERE ([employee_id] = @employee_id) AND ([start_time] = @start_time) AND ([end_time] = @end_time)", "@employee_id", employee_id, "@start_time", start_time, "@end_time", end_time));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STSCHEDULE WHERE ([emp_id] = @emp_id)", "@emp_id", emp_id, "@start_time", start_time, "@end_time", end_time));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int InsertItem(global::System.DateTime start_time, global::System.DateTime stop_time, string p2, string note, string created_by, int employee_id, int type, int owner_id, bool bookable) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Employee.STSCHEDULE ([start_time], [stop_time], [note], [created_by], [employee_id], [type], [owner_id], [bookable]) VALUES (@start_time, @stop_time, @note, @created_by, @employee_id, @type, @owner_id, @bookable)", "@start_time", start_time, "@stop_time", stop_time, "@p2", p2, "@note", note, "@created_by", created_by, "@employee_id", employee_id, "@type", type, "@owner_id", owner_id, "@bookable", bookable));
+        public virtual int InsertItem(global::System.DateTime start_date, global::System.DateTime stop_date, string p2, string cal_note, string created_by, int emp_id, int schedule_type, int owner_id, bool bookable) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Employee.STSCHEDULE ([start_date], [stop_date], [cal_note], [created_by], [emp_id], [schedule_type], [owner_id], [bookable]) VALUES (@start_date, @stop_date, @cal_note, @created_by, @emp_id, @schedule_type, @owner_id, @bookable)", "@start_date", start_date, "@stop_date", stop_date, "@p2", p2, "@cal_note", cal_note, "@created_by", created_by, "@emp_id", emp_id, "@schedule_type", schedule_type, "@owner_id", owner_id, "@bookable", bookable));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int UpdateItem(global::System.DateTime start_time, global::System.DateTime stop_time, string description, string note, string created_by, int employee_id, int type, bool bookable, int id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Employee.STSCHEDULE SET [start_time] = @start_time, [stop_time] = @stop_time, [description] = @description, [note] = @note, [created_by] = @created_by, [employee_id] = @employee_id, [type] = @type, [bookable] = @bookable WHERE ([schedule_id] = @id)", "@start_time", start_time, "@stop_time", stop_time, "@description", description, "@note", note, "@created_by", created_by, "@employee_id", employee_id, "@type", type, "@bookable", bookable, "@id", id));
+        public virtual int UpdateItem(global::System.DateTime start_time, global::System.DateTime stop_time, string description, string cal_note, string created_by, int emp_id, int schedule_type, bool bookable, int id) {
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Employee.STSCHEDULE SET [description] = @description, [cal_note] = @cal_note, [created_by] = @created_by, [emp_id] = @emp_id, [schedule_type] = @schedule_type, [bookable] = @bookable WHERE ([schedule_id] = @id)", "@start_time", start_time, "@stop_time", stop_time, "@description", description, "@cal_note", cal_note, "@created_by", created_by, "@emp_id", emp_id, "@schedule_type", schedule_type, "@bookable", bookable, "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

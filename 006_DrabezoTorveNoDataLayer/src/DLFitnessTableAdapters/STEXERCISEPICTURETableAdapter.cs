@@ -268,9 +268,9 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual DLFitness.STEXERCISEPICTUREDataTable GetDataByExerciseIdSeqNo(int exercise_id, int sequence) {
+        public virtual DLFitness.STEXERCISEPICTUREDataTable GetDataByExerciseIdSeqNo(int exercise_id, int sequence_no) {
             DLFitness.STEXERCISEPICTUREDataTable dataTable = new DLFitness.STEXERCISEPICTUREDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STEXERCISEPICTURE WHERE ([exercise_id] = @exercise_id) AND ([sequence_no] = @sequence)", "@exercise_id", exercise_id, "@sequence", sequence));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STEXERCISEPICTURE WHERE ([exercise_id] = @exercise_id) AND ([sequence_no] = @sequence_no)", "@exercise_id", exercise_id, "@sequence_no", sequence_no));
             return dataTable;
         }
 

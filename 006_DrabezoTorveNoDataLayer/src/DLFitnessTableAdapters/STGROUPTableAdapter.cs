@@ -257,9 +257,9 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual DLFitness.STGROUPDataTable GetDataByGroupID(int id) {
+        public virtual DLFitness.STGROUPDataTable GetDataByGroupID(int group_id) {
             DLFitness.STGROUPDataTable dataTable = new DLFitness.STGROUPDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STGROUP WHERE ([group_id] = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STGROUP WHERE ([group_id] = @group_id)", "@group_id", group_id));
             return dataTable;
         }
 

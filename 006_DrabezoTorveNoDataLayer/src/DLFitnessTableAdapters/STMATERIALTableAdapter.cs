@@ -260,8 +260,8 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int FillByMaterialID(DLFitness.STMATERIALDataTable dataTable, int id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STMATERIAL WHERE ([material_id] = @id)", "@id", id));
+        public virtual int FillByMaterialID(DLFitness.STMATERIALDataTable dataTable, int material_id) {
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STMATERIAL WHERE ([material_id] = @material_id)", "@material_id", material_id));
         }
 
     }

@@ -121,7 +121,6 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
             tableMapping.ColumnMappings.Add("description", "description");
             tableMapping.ColumnMappings.Add("memberscheme_id", "memberscheme_id");
             tableMapping.ColumnMappings.Add("program_sequence_no", "program_sequence_no");
-            tableMapping.ColumnMappings.Add("program_id", "program_id");
             tableMapping.ColumnMappings.Add("member_scheme_id", "member_scheme_id");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
@@ -131,19 +130,17 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_program_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "program_sequence_no", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Fitness.STMEMBERSCHEMEDAY (description, memberscheme_id, program_id, member_scheme_id) VALUES (@description, @memberscheme_id, @program_id, @member_scheme_id); SELECT * FROM Fitness.STMEMBERSCHEMEDAY WHERE (program_sequence_no = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Fitness.STMEMBERSCHEMEDAY (description, memberscheme_id, member_scheme_id) VALUES (@description, @memberscheme_id, @member_scheme_id); SELECT * FROM Fitness.STMEMBERSCHEMEDAY WHERE (program_sequence_no = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@memberscheme_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "memberscheme_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@program_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "program_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_scheme_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_scheme_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Fitness.STMEMBERSCHEMEDAY SET description = @description, memberscheme_id = @memberscheme_id, program_id = @program_id, member_scheme_id = @member_scheme_id WHERE (program_sequence_no = @Original_program_sequence_no)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Fitness.STMEMBERSCHEMEDAY SET description = @description, memberscheme_id = @memberscheme_id, member_scheme_id = @member_scheme_id WHERE (program_sequence_no = @Original_program_sequence_no)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@memberscheme_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "memberscheme_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@program_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "program_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_scheme_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_scheme_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_program_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "program_sequence_no", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
@@ -261,7 +258,7 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Delete(int member_scheme_id, int program_id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Fitness.STMEMBERSCHEMEDAY WHERE ([program_sequence_no] = @member_scheme_id) AND ([program_id] = @program_id)", "@member_scheme_id", member_scheme_id, "@program_id", program_id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Fitness.STMEMBERSCHEMEDAY WHERE ([program_sequence_no] = @member_scheme_id)", "@member_scheme_id", member_scheme_id, "@program_id", program_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -272,8 +269,8 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Insert(int member_scheme_id, int program_sequence_no, string is_null_or_empty) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Fitness.STMEMBERSCHEMEDAY ([member_scheme_id], [program_sequence_no]) VALUES (@member_scheme_id, @program_sequence_no)", "@member_scheme_id", member_scheme_id, "@program_sequence_no", program_sequence_no, "@is_null_or_empty", is_null_or_empty));
+        public virtual int Insert(int member_scheme_id, int program_sequence_no, string description) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Fitness.STMEMBERSCHEMEDAY ([member_scheme_id], [program_sequence_no], [description]) VALUES (@member_scheme_id, @program_sequence_no, @description)", "@member_scheme_id", member_scheme_id, "@program_sequence_no", program_sequence_no, "@description", description));
         }
 
     }

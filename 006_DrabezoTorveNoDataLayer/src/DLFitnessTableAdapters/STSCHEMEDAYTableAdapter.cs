@@ -121,7 +121,6 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
             tableMapping.ColumnMappings.Add("description", "description");
             tableMapping.ColumnMappings.Add("program_sequence_no", "program_sequence_no");
             tableMapping.ColumnMappings.Add("scheme_id", "scheme_id");
-            tableMapping.ColumnMappings.Add("program_id", "program_id");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
@@ -130,18 +129,16 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_program_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "program_sequence_no", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Fitness.STSCHEMEDAY (description, scheme_id, program_id) VALUES (@description, @scheme_id, @program_id); SELECT * FROM Fitness.STSCHEMEDAY WHERE (program_sequence_no = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Fitness.STSCHEMEDAY (description, scheme_id) VALUES (@description, @scheme_id); SELECT * FROM Fitness.STSCHEMEDAY WHERE (program_sequence_no = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@scheme_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "scheme_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@program_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "program_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Fitness.STSCHEMEDAY SET description = @description, scheme_id = @scheme_id, program_id = @program_id WHERE (program_sequence_no = @Original_program_sequence_no)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Fitness.STSCHEMEDAY SET description = @description, scheme_id = @scheme_id WHERE (program_sequence_no = @Original_program_sequence_no)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@scheme_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "scheme_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@program_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "program_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_program_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "program_sequence_no", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
@@ -257,8 +254,8 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Delete(int scheme_id, int program_id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Fitness.STSCHEMEDAY WHERE ([program_sequence_no] = @scheme_id) AND ([program_id] = @program_id)", "@scheme_id", scheme_id, "@program_id", program_id));
+        public virtual int Delete(int scheme_id, int program_sequence_no) {
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Fitness.STSCHEMEDAY WHERE ([program_sequence_no] = @scheme_id) AND ([program_sequence_no] = @program_sequence_no)", "@scheme_id", scheme_id, "@program_sequence_no", program_sequence_no));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

@@ -254,14 +254,14 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Delete(int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Fitness.STSCHEMEGROUP WHERE ([group_id] = @id)", "@id", id));
+        public virtual int Delete(int group_id) {
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Fitness.STSCHEMEGROUP WHERE ([group_id] = @group_id)", "@group_id", group_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int FillById(DLFitness.STSCHEMEGROUPDataTable dataTable, int id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STSCHEMEGROUP WHERE ([group_id] = @id)", "@id", id));
+        public virtual int FillById(DLFitness.STSCHEMEGROUPDataTable dataTable, int group_id) {
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STSCHEMEGROUP WHERE ([group_id] = @group_id)", "@group_id", group_id));
         }
 
     }

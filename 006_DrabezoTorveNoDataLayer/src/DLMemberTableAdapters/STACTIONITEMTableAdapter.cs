@@ -120,7 +120,6 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             tableMapping.DataSetTable = "STACTIONITEM";
             tableMapping.ColumnMappings.Add("item_id", "item_id");
             tableMapping.ColumnMappings.Add("item_type", "item_type");
-            tableMapping.ColumnMappings.Add("type", "type");
             tableMapping.ColumnMappings.Add("action_id", "action_id");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
@@ -130,17 +129,15 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_item_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "item_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STACTIONITEM (item_type, type, action_id) VALUES (@item_type, @type, @action_id); SELECT * FROM Member.STACTIONITEM WHERE (item_id = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STACTIONITEM (item_type, action_id) VALUES (@item_type, @action_id); SELECT * FROM Member.STACTIONITEM WHERE (item_id = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@item_type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "item_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@action_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "action_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STACTIONITEM SET item_type = @item_type, type = @type, action_id = @action_id WHERE (item_id = @Original_item_id)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STACTIONITEM SET item_type = @item_type, action_id = @action_id WHERE (item_id = @Original_item_id)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@item_type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "item_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@action_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "action_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_item_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "item_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
@@ -257,8 +254,8 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Delete(int id, int id2, int type) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STACTIONITEM WHERE ([item_id] = @id) AND ([item_id] = @id2) AND ([type] = @type)", "@id", id, "@id2", id2, "@type", type));
+        public virtual int Delete(int id, int id2, int item_type) {
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STACTIONITEM WHERE ([item_id] = @id) AND ([item_id] = @id2) AND ([item_type] = @item_type)", "@id", id, "@id2", id2, "@item_type", item_type));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -271,16 +268,16 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual DLMember.STACTIONITEMDataTable GetDataByIdType(int id, int type) {
+        public virtual DLMember.STACTIONITEMDataTable GetDataByIdType(int id, int item_type) {
             DLMember.STACTIONITEMDataTable dataTable = new DLMember.STACTIONITEMDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STACTIONITEM WHERE ([item_id] = @id) AND ([type] = @type)", "@id", id, "@type", type));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STACTIONITEM WHERE ([item_id] = @id) AND ([item_type] = @item_type)", "@id", id, "@item_type", item_type));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Insert(int id, int id2, int type) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STACTIONITEM ([item_type], [type], [action_id]) VALUES (@id, @id2, @type)", "@id", id, "@id2", id2, "@type", type));
+        public virtual int Insert(int id, int id2, int item_type) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STACTIONITEM ([item_id], [item_id], [item_type]) VALUES (@id, @id2, @item_type)", "@id", id, "@id2", id2, "@item_type", item_type));
         }
 
     }

@@ -132,7 +132,6 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             tableMapping.ColumnMappings.Add("status", "status");
             tableMapping.ColumnMappings.Add("last_status_change", "last_status_change");
             tableMapping.ColumnMappings.Add("tx_count", "tx_count");
-            tableMapping.ColumnMappings.Add("type", "type");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
@@ -141,7 +140,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_batch_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "batch_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STBANKBATCH (batch_name, incasso_nbr, fin_code, vat_nbr, created_on, executed_on, created_by, total_amount, owner_id, batch_type, status, last_status_change, tx_count, type) VALUES (@batch_name, @incasso_nbr, @fin_code, @vat_nbr, @created_on, @executed_on, @created_by, @total_amount, @owner_id, @batch_type, @status, @last_status_change, @tx_count, @type); SELECT * FROM Member.STBANKBATCH WHERE (batch_id = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STBANKBATCH (batch_name, incasso_nbr, fin_code, vat_nbr, created_on, executed_on, created_by, total_amount, owner_id, batch_type, status, last_status_change, tx_count) VALUES (@batch_name, @incasso_nbr, @fin_code, @vat_nbr, @created_on, @executed_on, @created_by, @total_amount, @owner_id, @batch_type, @status, @last_status_change, @tx_count); SELECT * FROM Member.STBANKBATCH WHERE (batch_id = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@batch_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "batch_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@incasso_nbr", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "incasso_nbr", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -156,10 +155,9 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@status", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "status", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@last_status_change", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "last_status_change", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@tx_count", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "tx_count", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STBANKBATCH SET batch_name = @batch_name, incasso_nbr = @incasso_nbr, fin_code = @fin_code, vat_nbr = @vat_nbr, created_on = @created_on, executed_on = @executed_on, created_by = @created_by, total_amount = @total_amount, owner_id = @owner_id, batch_type = @batch_type, status = @status, last_status_change = @last_status_change, tx_count = @tx_count, type = @type WHERE (batch_id = @Original_batch_id)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STBANKBATCH SET batch_name = @batch_name, incasso_nbr = @incasso_nbr, fin_code = @fin_code, vat_nbr = @vat_nbr, created_on = @created_on, executed_on = @executed_on, created_by = @created_by, total_amount = @total_amount, owner_id = @owner_id, batch_type = @batch_type, status = @status, last_status_change = @last_status_change, tx_count = @tx_count WHERE (batch_id = @Original_batch_id)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@batch_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "batch_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@incasso_nbr", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "incasso_nbr", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -174,7 +172,6 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@status", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "status", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@last_status_change", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "last_status_change", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@tx_count", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "tx_count", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_batch_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "batch_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
@@ -302,15 +299,15 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Insert(string name, string iban, string bic, string vat_nbr, global::System.DateTime p4, global::System.DateTime p5, string created_by, decimal zero, int owner_id, int batch_type, string created, global::System.DateTime p11, int p12) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STBANKBATCH ([name], [iban], [bic], [vat_nbr], [created_by], [zero], [owner_id], [batch_type], [created]) VALUES (@name, @iban, @bic, @vat_nbr, @created_by, @zero, @owner_id, @batch_type, @created)", "@name", name, "@iban", iban, "@bic", bic, "@vat_nbr", vat_nbr, "@p4", p4, "@p5", p5, "@created_by", created_by, "@zero", zero, "@owner_id", owner_id, "@batch_type", batch_type, "@created", created, "@p11", p11, "@p12", p12));
+        public virtual int Insert(string batch_name, string iban, string bic, string vat_nbr, global::System.DateTime p4, global::System.DateTime p5, string created_by, decimal zero, int owner_id, int batch_type, string created, global::System.DateTime p11, int p12) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STBANKBATCH ([batch_name], [incasso_nbr], [fin_code], [vat_nbr], [created_on], [executed_on], [created_by], [total_amount], [owner_id], [batch_type], [status], [last_status_change], [tx_count]) VALUES (@batch_name, @iban, @bic, @vat_nbr, @p4, @p5, @created_by, @zero, @owner_id, @batch_type, @created, @p11, @p12)", "@batch_name", batch_name, "@iban", iban, "@bic", bic, "@vat_nbr", vat_nbr, "@p4", p4, "@p5", p5, "@created_by", created_by, "@zero", zero, "@owner_id", owner_id, "@batch_type", batch_type, "@created", created, "@p11", p11, "@p12", p12));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual DLMember.STBANKBATCHDataTable GetDataByStatusAndType(string status, int type) {
+        public virtual DLMember.STBANKBATCHDataTable GetDataByStatusAndType(string status, int batch_type) {
             DLMember.STBANKBATCHDataTable dataTable = new DLMember.STBANKBATCHDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STBANKBATCH WHERE ([status] = @status) AND ([type] = @type)", "@status", status, "@type", type));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STBANKBATCH WHERE ([status] = @status) AND ([batch_type] = @batch_type)", "@status", status, "@batch_type", batch_type));
             return dataTable;
         }
 

@@ -269,8 +269,8 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Insert(int id, int id2, string p2, string p3, string full_name) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STFEEDLIKE ([created_by], [created_on], [emp_id], [feed_like_id], [member_id]) VALUES (@id, @id2, @p2, @p3, @full_name)", "@id", id, "@id2", id2, "@p2", p2, "@p3", p3, "@full_name", full_name));
+        public virtual int Insert(int id, int id2, string id3, string p3, string full_name) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STFEEDLIKE ([created_by], [created_on], [emp_id], [feed_like_id], [member_id]) VALUES (@id, @id2, @id3, @p3, @full_name)", "@id", id, "@id2", id2, "@id3", id3, "@p3", p3, "@full_name", full_name));
         }
 
     }

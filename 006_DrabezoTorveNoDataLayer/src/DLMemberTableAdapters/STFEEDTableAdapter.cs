@@ -130,8 +130,6 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             tableMapping.ColumnMappings.Add("member_id", "member_id");
             tableMapping.ColumnMappings.Add("owner_id", "owner_id");
             tableMapping.ColumnMappings.Add("retention_status_id", "retention_status_id");
-            tableMapping.ColumnMappings.Add("employee_id", "employee_id");
-            tableMapping.ColumnMappings.Add("message", "message");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
@@ -140,7 +138,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_feed_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "feed_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STFEED (parent_feed_id, created_by, created_on, emp_id, feed_link, feed_message, feed_type, fullname, member_id, owner_id, retention_status_id, employee_id, message) VALUES (@parent_feed_id, @created_by, @created_on, @emp_id, @feed_link, @feed_message, @feed_type, @fullname, @member_id, @owner_id, @retention_status_id, @employee_id, @message); SELECT * FROM Member.STFEED WHERE (feed_id = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STFEED (parent_feed_id, created_by, created_on, emp_id, feed_link, feed_message, feed_type, fullname, member_id, owner_id, retention_status_id) VALUES (@parent_feed_id, @created_by, @created_on, @emp_id, @feed_link, @feed_message, @feed_type, @fullname, @member_id, @owner_id, @retention_status_id); SELECT * FROM Member.STFEED WHERE (feed_id = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@parent_feed_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "parent_feed_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@created_by", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_by", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -153,11 +151,9 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@retention_status_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "retention_status_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@employee_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "employee_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@message", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "message", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STFEED SET parent_feed_id = @parent_feed_id, created_by = @created_by, created_on = @created_on, emp_id = @emp_id, feed_link = @feed_link, feed_message = @feed_message, feed_type = @feed_type, fullname = @fullname, member_id = @member_id, owner_id = @owner_id, retention_status_id = @retention_status_id, employee_id = @employee_id, message = @message WHERE (feed_id = @Original_feed_id)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STFEED SET parent_feed_id = @parent_feed_id, created_by = @created_by, created_on = @created_on, emp_id = @emp_id, feed_link = @feed_link, feed_message = @feed_message, feed_type = @feed_type, fullname = @fullname, member_id = @member_id, owner_id = @owner_id, retention_status_id = @retention_status_id WHERE (feed_id = @Original_feed_id)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@parent_feed_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "parent_feed_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@created_by", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_by", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -170,8 +166,6 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@retention_status_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "retention_status_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@employee_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "employee_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@message", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "message", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_feed_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "feed_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
@@ -303,8 +297,8 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Insert(int? parent_feed_id, int? employee_id, int? member_id, int owner_id, int feed_type, string message, string feed_link, string p7, string created_by) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STFEED ([parent_feed_id], [employee_id], [member_id], [owner_id], [feed_type], [message], [feed_link], [created_by]) VALUES (@parent_feed_id, @employee_id, @member_id, @owner_id, @feed_type, @message, @feed_link, @created_by)", "@parent_feed_id", parent_feed_id, "@employee_id", employee_id, "@member_id", member_id, "@owner_id", owner_id, "@feed_type", feed_type, "@message", message, "@feed_link", feed_link, "@p7", p7, "@created_by", created_by));
+        public virtual int Insert(int? parent_feed_id, int? emp_id, int? member_id, int owner_id, int feed_type, string feed_message, string feed_link, string p7, string created_by) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STFEED ([parent_feed_id], [emp_id], [member_id], [owner_id], [feed_type], [feed_message], [feed_link], [created_by]) VALUES (@parent_feed_id, @emp_id, @member_id, @owner_id, @feed_type, @feed_message, @feed_link, @created_by)", "@parent_feed_id", parent_feed_id, "@emp_id", emp_id, "@member_id", member_id, "@owner_id", owner_id, "@feed_type", feed_type, "@feed_message", feed_message, "@feed_link", feed_link, "@p7", p7, "@created_by", created_by));
         }
 
     }

@@ -126,10 +126,6 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             tableMapping.ColumnMappings.Add("end_date", "end_date");
             tableMapping.ColumnMappings.Add("file_name", "file_name");
             tableMapping.ColumnMappings.Add("start_date", "start_date");
-            tableMapping.ColumnMappings.Add("owner_id", "owner_id");
-            tableMapping.ColumnMappings.Add("stop_date", "stop_date");
-            tableMapping.ColumnMappings.Add("contract_pdf", "contract_pdf");
-            tableMapping.ColumnMappings.Add("filename", "filename");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
@@ -138,7 +134,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STMEMBERCONTRACT (contract, contract_id, created_by, created_on, end_date, file_name, start_date, owner_id, stop_date, contract_pdf, filename) VALUES (@contract, @contract_id, @created_by, @created_on, @end_date, @file_name, @start_date, @owner_id, @stop_date, @contract_pdf, @filename); SELECT * FROM Member.STMEMBERCONTRACT WHERE (member_id = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STMEMBERCONTRACT (contract, contract_id, created_by, created_on, end_date, file_name, start_date) VALUES (@contract, @contract_id, @created_by, @created_on, @end_date, @file_name, @start_date); SELECT * FROM Member.STMEMBERCONTRACT WHERE (member_id = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@contract", global::System.Data.SqlDbType.VarBinary, 0, global::System.Data.ParameterDirection.Input, 0, 0, "contract", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@contract_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "contract_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -147,13 +143,9 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@end_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "end_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@file_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "file_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@start_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "start_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@stop_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "stop_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@contract_pdf", global::System.Data.SqlDbType.VarBinary, 0, global::System.Data.ParameterDirection.Input, 0, 0, "contract_pdf", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@filename", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "filename", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STMEMBERCONTRACT SET contract = @contract, contract_id = @contract_id, created_by = @created_by, created_on = @created_on, end_date = @end_date, file_name = @file_name, start_date = @start_date, owner_id = @owner_id, stop_date = @stop_date, contract_pdf = @contract_pdf, filename = @filename WHERE (member_id = @Original_member_id)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STMEMBERCONTRACT SET contract = @contract, contract_id = @contract_id, created_by = @created_by, created_on = @created_on, end_date = @end_date, file_name = @file_name, start_date = @start_date WHERE (member_id = @Original_member_id)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@contract", global::System.Data.SqlDbType.VarBinary, 0, global::System.Data.ParameterDirection.Input, 0, 0, "contract", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@contract_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "contract_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -162,10 +154,6 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@end_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "end_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@file_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "file_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@start_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "start_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@stop_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "stop_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@contract_pdf", global::System.Data.SqlDbType.VarBinary, 0, global::System.Data.ParameterDirection.Input, 0, 0, "contract_pdf", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@filename", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "filename", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
@@ -295,8 +283,8 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Insert(int member_id, int owner_id, global::System.DateTime start_date, global::System.DateTime stop_date, global::System.DateTime p4, string created_by, byte[] contract_pdf, string filename) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERCONTRACT ([member_id], [owner_id], [start_date], [stop_date], [created_by], [contract_pdf], [filename]) VALUES (@member_id, @owner_id, @start_date, @stop_date, @created_by, @contract_pdf, @filename)", "@member_id", member_id, "@owner_id", owner_id, "@start_date", start_date, "@stop_date", stop_date, "@p4", p4, "@created_by", created_by, "@contract_pdf", contract_pdf, "@filename", filename));
+        public virtual int Insert(int member_id, int owner_id, global::System.DateTime start_date, global::System.DateTime end_date, global::System.DateTime p4, string created_by, byte[] contract_pdf, string filename) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERCONTRACT ([member_id], [start_date], [end_date], [created_by]) VALUES (@member_id, @start_date, @end_date, @created_by)", "@member_id", member_id, "@owner_id", owner_id, "@start_date", start_date, "@end_date", end_date, "@p4", p4, "@created_by", created_by, "@contract_pdf", contract_pdf, "@filename", filename));
         }
 
     }

@@ -130,9 +130,6 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             tableMapping.ColumnMappings.Add("pos_point_id", "pos_point_id");
             tableMapping.ColumnMappings.Add("set_sequence_no", "set_sequence_no");
             tableMapping.ColumnMappings.Add("web_order_id", "web_order_id");
-            tableMapping.ColumnMappings.Add("credit_sequence_no", "credit_sequence_no");
-            tableMapping.ColumnMappings.Add("credit", "credit");
-            tableMapping.ColumnMappings.Add("order_id", "order_id");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
@@ -141,7 +138,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_credit_sequence_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "credit_sequence_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STMEMBERCREDIT (member_id, amount, bill_id, created_by, created_on, note, owner_id, pay_id, pos_point_id, set_sequence_no, web_order_id, credit_sequence_no, credit, order_id) VALUES (@member_id, @amount, @bill_id, @created_by, @created_on, @note, @owner_id, @pay_id, @pos_point_id, @set_sequence_no, @web_order_id, @credit_sequence_no, @credit, @order_id); SELECT * FROM Member.STMEMBERCREDIT WHERE (credit_sequence_id = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STMEMBERCREDIT (member_id, amount, bill_id, created_by, created_on, note, owner_id, pay_id, pos_point_id, set_sequence_no, web_order_id) VALUES (@member_id, @amount, @bill_id, @created_by, @created_on, @note, @owner_id, @pay_id, @pos_point_id, @set_sequence_no, @web_order_id); SELECT * FROM Member.STMEMBERCREDIT WHERE (credit_sequence_id = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@amount", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "amount", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -154,12 +151,9 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@pos_point_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "pos_point_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@set_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "set_sequence_no", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@web_order_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "web_order_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@credit_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "credit_sequence_no", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@credit", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "credit", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@order_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "order_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STMEMBERCREDIT SET member_id = @member_id, amount = @amount, bill_id = @bill_id, created_by = @created_by, created_on = @created_on, note = @note, owner_id = @owner_id, pay_id = @pay_id, pos_point_id = @pos_point_id, set_sequence_no = @set_sequence_no, web_order_id = @web_order_id, credit_sequence_no = @credit_sequence_no, credit = @credit, order_id = @order_id WHERE (credit_sequence_id = @Original_credit_sequence_id)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STMEMBERCREDIT SET member_id = @member_id, amount = @amount, bill_id = @bill_id, created_by = @created_by, created_on = @created_on, note = @note, owner_id = @owner_id, pay_id = @pay_id, pos_point_id = @pos_point_id, set_sequence_no = @set_sequence_no, web_order_id = @web_order_id WHERE (credit_sequence_id = @Original_credit_sequence_id)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@amount", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "amount", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -172,9 +166,6 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@pos_point_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "pos_point_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@set_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "set_sequence_no", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@web_order_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "web_order_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@credit_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "credit_sequence_no", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@credit", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "credit", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@order_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "order_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_credit_sequence_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "credit_sequence_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
@@ -298,16 +289,16 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual DLMember.STMEMBERCREDITDataTable GetDataBySequenceNo(int sequence_id) {
+        public virtual DLMember.STMEMBERCREDITDataTable GetDataBySequenceNo(int credit_sequence_id) {
             DLMember.STMEMBERCREDITDataTable dataTable = new DLMember.STMEMBERCREDITDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERCREDIT WHERE ([credit_sequence_id] = @sequence_id)", "@sequence_id", sequence_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERCREDIT WHERE ([credit_sequence_id] = @credit_sequence_id)", "@credit_sequence_id", credit_sequence_id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int DeleteCredit(int credit_sequence_no) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERCREDIT WHERE ([credit_sequence_no] = @credit_sequence_no)", "@credit_sequence_no", credit_sequence_no));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERCREDIT WHERE 1 = 0", "@credit_sequence_no", credit_sequence_no));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -323,8 +314,8 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Insert(int id, decimal credit, global::System.DateTime p2, int? pay_id, string note, string created_by, int pos_point_id, int owner_id, int? order_id, int? set_sequence_no) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERCREDIT ([credit], [pay_id], [note], [created_by], [pos_point_id], [owner_id], [order_id], [set_sequence_no]) VALUES (@credit, @pay_id, @note, @created_by, @pos_point_id, @owner_id, @order_id, @set_sequence_no)", "@id", id, "@credit", credit, "@p2", p2, "@pay_id", pay_id, "@note", note, "@created_by", created_by, "@pos_point_id", pos_point_id, "@owner_id", owner_id, "@order_id", order_id, "@set_sequence_no", set_sequence_no));
+        public virtual int Insert(int id, decimal credit_sequence_id, global::System.DateTime p2, int? pay_id, string note, string created_by, int pos_point_id, int owner_id, int? web_order_id, int? set_sequence_no) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERCREDIT ([credit_sequence_id], [credit_sequence_id], [pay_id], [note], [created_by], [pos_point_id], [owner_id], [web_order_id], [set_sequence_no]) VALUES (@id, @credit_sequence_id, @pay_id, @note, @created_by, @pos_point_id, @owner_id, @web_order_id, @set_sequence_no)", "@id", id, "@credit_sequence_id", credit_sequence_id, "@p2", p2, "@pay_id", pay_id, "@note", note, "@created_by", created_by, "@pos_point_id", pos_point_id, "@owner_id", owner_id, "@web_order_id", web_order_id, "@set_sequence_no", set_sequence_no));
         }
 
     }

@@ -119,11 +119,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             tableMapping.SourceTable = "Table";
             tableMapping.DataSetTable = "STMEMBERHISTORYSEARCH";
             tableMapping.ColumnMappings.Add("member_id", "member_id");
-            tableMapping.ColumnMappings.Add("emp_pattern", "emp_pattern");
-            tableMapping.ColumnMappings.Add("from", "from");
             tableMapping.ColumnMappings.Add("to", "to");
-            tableMapping.ColumnMappings.Add("club_id", "club_id");
-            tableMapping.ColumnMappings.Add("type_pattern", "type_pattern");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
@@ -132,22 +128,14 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STMEMBERHISTORYSEARCH (emp_pattern, from, to, club_id, type_pattern) VALUES (@emp_pattern, @from, @to, @club_id, @type_pattern); SELECT * FROM Member.STMEMBERHISTORYSEARCH WHERE (member_id = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STMEMBERHISTORYSEARCH (to) VALUES (@to); SELECT * FROM Member.STMEMBERHISTORYSEARCH WHERE (member_id = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@emp_pattern", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "emp_pattern", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@from", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "from", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@to", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "to", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@club_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "club_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@type_pattern", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "type_pattern", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STMEMBERHISTORYSEARCH SET emp_pattern = @emp_pattern, from = @from, to = @to, club_id = @club_id, type_pattern = @type_pattern WHERE (member_id = @Original_member_id)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STMEMBERHISTORYSEARCH SET to = @to WHERE (member_id = @Original_member_id)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@emp_pattern", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "emp_pattern", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@from", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "from", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@to", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "to", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@club_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "club_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@type_pattern", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "type_pattern", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
@@ -264,19 +252,19 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillMemberAndPaysHistory(DLMember.STMEMBERHISTORYSEARCHDataTable dataTable, string emp_pattern, global::System.DateTime @from, global::System.DateTime to, int member_id, int club_id, string type_pattern) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERHISTORYSEARCH WHERE ([from] >= @from) AND ([from] < DATEADD(day, 1, CONVERT(date, @to))) AND ([emp_pattern] = @emp_pattern) AND ([member_id] = @member_id) AND ([club_id] = @club_id) AND ([type_pattern] = @type_pattern)", "@emp_pattern", emp_pattern, "@from", @from, "@to", to, "@member_id", member_id, "@club_id", club_id, "@type_pattern", type_pattern));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERHISTORYSEARCH WHERE ([to] >= @from) AND ([to] < DATEADD(day, 1, CONVERT(date, @to))) AND ([member_id] = @member_id)", "@emp_pattern", emp_pattern, "@from", @from, "@to", to, "@member_id", member_id, "@club_id", club_id, "@type_pattern", type_pattern));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillMemberHistory(DLMember.STMEMBERHISTORYSEARCHDataTable dataTable, string emp_pattern, global::System.DateTime @from, global::System.DateTime to, int member_id, int club_id, string type_pattern) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERHISTORYSEARCH WHERE ([from] >= @from) AND ([from] < DATEADD(day, 1, CONVERT(date, @to))) AND ([emp_pattern] = @emp_pattern) AND ([member_id] = @member_id) AND ([club_id] = @club_id) AND ([type_pattern] = @type_pattern)", "@emp_pattern", emp_pattern, "@from", @from, "@to", to, "@member_id", member_id, "@club_id", club_id, "@type_pattern", type_pattern));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERHISTORYSEARCH WHERE ([to] >= @from) AND ([to] < DATEADD(day, 1, CONVERT(date, @to))) AND ([member_id] = @member_id)", "@emp_pattern", emp_pattern, "@from", @from, "@to", to, "@member_id", member_id, "@club_id", club_id, "@type_pattern", type_pattern));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillMemberPayHistory(DLMember.STMEMBERHISTORYSEARCHDataTable dataTable, string emp_pattern, global::System.DateTime @from, global::System.DateTime to, int member_id, int club_id, string type_pattern) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERHISTORYSEARCH WHERE ([from] >= @from) AND ([from] < DATEADD(day, 1, CONVERT(date, @to))) AND ([emp_pattern] = @emp_pattern) AND ([member_id] = @member_id) AND ([club_id] = @club_id) AND ([type_pattern] = @type_pattern)", "@emp_pattern", emp_pattern, "@from", @from, "@to", to, "@member_id", member_id, "@club_id", club_id, "@type_pattern", type_pattern));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERHISTORYSEARCH WHERE ([to] >= @from) AND ([to] < DATEADD(day, 1, CONVERT(date, @to))) AND ([member_id] = @member_id)", "@emp_pattern", emp_pattern, "@from", @from, "@to", to, "@member_id", member_id, "@club_id", club_id, "@type_pattern", type_pattern));
         }
 
     }

@@ -269,8 +269,8 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int InsertLog(int member_id, string employee, string label_text, string p3, string label_text2, int owner_id, global::System.DateTime p6) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERHISTORY ([member_id], [emp_name], [logged_on], [new_value], [old_value], [owner_id], [value_type]) VALUES (@member_id, @employee, @label_text, @p3, @label_text2, @owner_id, @p6)", "@member_id", member_id, "@employee", employee, "@label_text", label_text, "@p3", p3, "@label_text2", label_text2, "@owner_id", owner_id, "@p6", p6));
+        public virtual int InsertLog(int member_id, string employee, string history_sequence_no, string old_value, string emp_name, int owner_id, global::System.DateTime now) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERHISTORY ([member_id], [history_sequence_no], [old_value], [emp_name], [owner_id]) VALUES (@member_id, @history_sequence_no, @old_value, @emp_name, @owner_id)", "@member_id", member_id, "@employee", employee, "@history_sequence_no", history_sequence_no, "@old_value", old_value, "@emp_name", emp_name, "@owner_id", owner_id, "@now", now));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

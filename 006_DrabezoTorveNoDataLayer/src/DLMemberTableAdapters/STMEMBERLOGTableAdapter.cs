@@ -136,22 +136,6 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             tableMapping.ColumnMappings.Add("sequence_no", "sequence_no");
             tableMapping.ColumnMappings.Add("subscription", "subscription");
             tableMapping.ColumnMappings.Add("visit_date", "visit_date");
-            tableMapping.ColumnMappings.Add("check_in_time", "check_in_time");
-            tableMapping.ColumnMappings.Add("visit_from", "visit_from");
-            tableMapping.ColumnMappings.Add("visit_to", "visit_to");
-            tableMapping.ColumnMappings.Add("check_in_owner_id", "check_in_owner_id");
-            tableMapping.ColumnMappings.Add("start_time", "start_time");
-            tableMapping.ColumnMappings.Add("member_payment", "member_payment");
-            tableMapping.ColumnMappings.Add("translate", "translate");
-            tableMapping.ColumnMappings.Add("club_id", "club_id");
-            tableMapping.ColumnMappings.Add("pass_name", "pass_name");
-            tableMapping.ColumnMappings.Add("employee", "employee");
-            tableMapping.ColumnMappings.Add("truncate", "truncate");
-            tableMapping.ColumnMappings.Add("status", "status");
-            tableMapping.ColumnMappings.Add("point_id", "point_id");
-            tableMapping.ColumnMappings.Add("truncate2", "truncate2");
-            tableMapping.ColumnMappings.Add("truncate3", "truncate3");
-            tableMapping.ColumnMappings.Add("truncate4", "truncate4");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
@@ -160,7 +144,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sequence_no", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STMEMBERLOG (member_id, booking_status, check_out, checkin_info, checkin_message, checkin_point_id, checkin_point_name, checkin_status, child_member_id, created_by, fullname, nbr_persons, owner_id, pay_sequence, picture_hash, subscription, visit_date, check_in_time, visit_from, visit_to, check_in_owner_id, start_time, member_payment, translate, club_id, pass_name, employee, truncate, status, point_id, truncate2, truncate3, truncate4) VALUES (@member_id, @booking_status, @check_out, @checkin_info, @checkin_message, @checkin_point_id, @checkin_point_name, @checkin_status, @child_member_id, @created_by, @fullname, @nbr_persons, @owner_id, @pay_sequence, @picture_hash, @subscription, @visit_date, @check_in_time, @visit_from, @visit_to, @check_in_owner_id, @start_time, @member_payment, @translate, @club_id, @pass_name, @employee, @truncate, @status, @point_id, @truncate2, @truncate3, @truncate4); SELECT * FROM Member.STMEMBERLOG WHERE (sequence_no = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STMEMBERLOG (member_id, booking_status, check_out, checkin_info, checkin_message, checkin_point_id, checkin_point_name, checkin_status, child_member_id, created_by, fullname, nbr_persons, owner_id, pay_sequence, picture_hash, subscription, visit_date) VALUES (@member_id, @booking_status, @check_out, @checkin_info, @checkin_message, @checkin_point_id, @checkin_point_name, @checkin_status, @child_member_id, @created_by, @fullname, @nbr_persons, @owner_id, @pay_sequence, @picture_hash, @subscription, @visit_date); SELECT * FROM Member.STMEMBERLOG WHERE (sequence_no = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@booking_status", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "booking_status", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -179,25 +163,9 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@picture_hash", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "picture_hash", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@subscription", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "subscription", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@visit_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "visit_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@check_in_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "check_in_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@visit_from", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "visit_from", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@visit_to", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "visit_to", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@check_in_owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "check_in_owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@start_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "start_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_payment", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_payment", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@translate", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "translate", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@club_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "club_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@pass_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "pass_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@employee", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "employee", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@truncate", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "truncate", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@status", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "status", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@point_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "point_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@truncate2", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "truncate2", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@truncate3", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "truncate3", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@truncate4", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "truncate4", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STMEMBERLOG SET member_id = @member_id, booking_status = @booking_status, check_out = @check_out, checkin_info = @checkin_info, checkin_message = @checkin_message, checkin_point_id = @checkin_point_id, checkin_point_name = @checkin_point_name, checkin_status = @checkin_status, child_member_id = @child_member_id, created_by = @created_by, fullname = @fullname, nbr_persons = @nbr_persons, owner_id = @owner_id, pay_sequence = @pay_sequence, picture_hash = @picture_hash, subscription = @subscription, visit_date = @visit_date, check_in_time = @check_in_time, visit_from = @visit_from, visit_to = @visit_to, check_in_owner_id = @check_in_owner_id, start_time = @start_time, member_payment = @member_payment, translate = @translate, club_id = @club_id, pass_name = @pass_name, employee = @employee, truncate = @truncate, status = @status, point_id = @point_id, truncate2 = @truncate2, truncate3 = @truncate3, truncate4 = @truncate4 WHERE (sequence_no = @Original_sequence_no)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STMEMBERLOG SET member_id = @member_id, booking_status = @booking_status, check_out = @check_out, checkin_info = @checkin_info, checkin_message = @checkin_message, checkin_point_id = @checkin_point_id, checkin_point_name = @checkin_point_name, checkin_status = @checkin_status, child_member_id = @child_member_id, created_by = @created_by, fullname = @fullname, nbr_persons = @nbr_persons, owner_id = @owner_id, pay_sequence = @pay_sequence, picture_hash = @picture_hash, subscription = @subscription, visit_date = @visit_date WHERE (sequence_no = @Original_sequence_no)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@booking_status", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "booking_status", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -216,22 +184,6 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@picture_hash", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "picture_hash", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@subscription", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "subscription", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@visit_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "visit_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@check_in_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "check_in_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@visit_from", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "visit_from", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@visit_to", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "visit_to", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@check_in_owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "check_in_owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@start_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "start_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_payment", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_payment", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@translate", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "translate", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@club_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "club_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@pass_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "pass_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@employee", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "employee", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@truncate", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "truncate", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@status", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "status", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@point_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "point_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@truncate2", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "truncate2", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@truncate3", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "truncate3", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@truncate4", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "truncate4", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sequence_no", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
@@ -354,13 +306,13 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int DeleteCheckIn(int member_id, global::System.DateTime check_in_time) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERLOG WHERE ([member_id] = @member_id) AND ([check_in_time] = @check_in_time)", "@member_id", member_id, "@check_in_time", check_in_time));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERLOG WHERE ([member_id] = @member_id)", "@member_id", member_id, "@check_in_time", check_in_time));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int FillByLastHours(DLMember.STMEMBERLOGDataTable dataTable, global::System.DateTime add_hours, int p2) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERLOG", "@add_hours", add_hours, "@p2", p2));
+        public virtual int FillByLastHours(DLMember.STMEMBERLOGDataTable dataTable, global::System.DateTime add_hours, int owner_id) {
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERLOG WHERE ([owner_id] = @owner_id)", "@add_hours", add_hours, "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -373,7 +325,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERLOGDataTable GetDataByDateClub(global::System.DateTime visit_from, global::System.DateTime visit_to, int owner_id) {
             DLMember.STMEMBERLOGDataTable dataTable = new DLMember.STMEMBERLOGDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERLOG WHERE ([visit_from] = @visit_from) AND ([visit_to] = @visit_to) AND ([owner_id] = @owner_id)", "@visit_from", visit_from, "@visit_to", visit_to, "@owner_id", owner_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERLOG WHERE ([owner_id] = @owner_id)", "@visit_from", visit_from, "@visit_to", visit_to, "@owner_id", owner_id));
             return dataTable;
         }
 
@@ -381,14 +333,14 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERLOGDataTable GetDataByMemberId(global::System.DateTime visit_from, global::System.DateTime visit_to, int member_id) {
             DLMember.STMEMBERLOGDataTable dataTable = new DLMember.STMEMBERLOGDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERLOG WHERE ([visit_from] = @visit_from) AND ([visit_to] = @visit_to) AND ([member_id] = @member_id)", "@visit_from", visit_from, "@visit_to", visit_to, "@member_id", member_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERLOG WHERE ([member_id] = @member_id)", "@visit_from", visit_from, "@visit_to", visit_to, "@member_id", member_id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual object GetLastSequenceNo(int check_in_owner_id, int member_id, global::System.DateTime p2) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MAX(sequence_no) FROM Member.STMEMBERLOG WHERE ([check_in_owner_id] = @check_in_owner_id) AND ([member_id] = @member_id)", "@check_in_owner_id", check_in_owner_id, "@member_id", member_id, "@p2", p2), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MAX(sequence_no) FROM Member.STMEMBERLOG WHERE ([member_id] = @member_id)", "@check_in_owner_id", check_in_owner_id, "@member_id", member_id, "@p2", p2), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
@@ -399,19 +351,19 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int member_id, global::System.DateTime start_time, string p2, string get_status_description, int p4, int member_payment, string translate, int p7, string empty, string p9, int club_id, string pass_name, int id, string employee, string empty2) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERLOG ([member_id], [start_time], [member_payment], [translate], [club_id], [pass_name], [employee]) VALUES (@member_id, @start_time, @member_payment, @translate, @club_id, @pass_name, @employee)", "@member_id", member_id, "@start_time", start_time, "@p2", p2, "@get_status_description", get_status_description, "@p4", p4, "@member_payment", member_payment, "@translate", translate, "@p7", p7, "@empty", empty, "@p9", p9, "@club_id", club_id, "@pass_name", pass_name, "@id", id, "@employee", employee, "@empty2", empty2));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERLOG ([member_id], [sequence_no]) VALUES (@member_id, @id)", "@member_id", member_id, "@start_time", start_time, "@p2", p2, "@get_status_description", get_status_description, "@p4", p4, "@member_payment", member_payment, "@translate", translate, "@p7", p7, "@empty", empty, "@p9", p9, "@club_id", club_id, "@pass_name", pass_name, "@id", id, "@employee", employee, "@empty2", empty2));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Insert(int p0, global::System.DateTime p1, string p2, string truncate, int status, string p5, string p6, int point_id, string truncate2, string p9, int id, string truncate3, string p12, string truncate4, string empty, string p15, string p16) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERLOG ([truncate], [status], [point_id], [truncate2], [truncate3], [truncate4]) VALUES (@truncate, @status, @point_id, @truncate2, @truncate3, @truncate4)", "@p0", p0, "@p1", p1, "@p2", p2, "@truncate", truncate, "@status", status, "@p5", p5, "@p6", p6, "@point_id", point_id, "@truncate2", truncate2, "@p9", p9, "@id", id, "@truncate3", truncate3, "@p12", p12, "@truncate4", truncate4, "@empty", empty, "@p15", p15, "@p16", p16));
+        public virtual int Insert(int member_id, global::System.DateTime p1, string p2, string checkin_message, int status, string p5, string p6, int checkin_point_id, string truncate, string p9, int id, string subscription, string p12, string created_by, string empty, string p15, string p16) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERLOG ([member_id], [booking_status], [check_out], [checkin_info], [checkin_message], [checkin_point_id], [checkin_point_name], [checkin_status], [child_member_id], [created_by], [fullname], [nbr_persons], [owner_id], [pay_sequence], [picture_hash], [subscription], [visit_date]) VALUES (@member_id, @p1, @p2, @checkin_message, @status, @p5, @p6, @checkin_point_id, @truncate, @p9, @id, @subscription, @p12, @created_by, @empty, @p15, @p16)", "@member_id", member_id, "@p1", p1, "@p2", p2, "@checkin_message", checkin_message, "@status", status, "@p5", p5, "@p6", p6, "@checkin_point_id", checkin_point_id, "@truncate", truncate, "@p9", p9, "@id", id, "@subscription", subscription, "@p12", p12, "@created_by", created_by, "@empty", empty, "@p15", p15, "@p16", p16));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int IsCheckedIn(int id, global::System.DateTime p1, int check_in_owner_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Member.STMEMBERLOG WHERE ([sequence_no] = @id) AND ([check_in_owner_id] = @check_in_owner_id)", "@id", id, "@p1", p1, "@check_in_owner_id", check_in_owner_id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Member.STMEMBERLOG WHERE ([sequence_no] = @id)", "@id", id, "@p1", p1, "@check_in_owner_id", check_in_owner_id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return default(int);

@@ -126,10 +126,6 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             tableMapping.ColumnMappings.Add("old_value", "old_value");
             tableMapping.ColumnMappings.Add("owner_id", "owner_id");
             tableMapping.ColumnMappings.Add("value_type", "value_type");
-            tableMapping.ColumnMappings.Add("updated_by", "updated_by");
-            tableMapping.ColumnMappings.Add("history_description", "history_description");
-            tableMapping.ColumnMappings.Add("round_money_currency", "round_money_currency");
-            tableMapping.ColumnMappings.Add("round_money_currency2", "round_money_currency2");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
@@ -138,7 +134,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_history_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "history_sequence_no", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STMEMBERPAYHISTORY (member_id, emp_name, logged_on, new_value, old_value, owner_id, value_type, updated_by, history_description, round_money_currency, round_money_currency2) VALUES (@member_id, @emp_name, @logged_on, @new_value, @old_value, @owner_id, @value_type, @updated_by, @history_description, @round_money_currency, @round_money_currency2); SELECT * FROM Member.STMEMBERPAYHISTORY WHERE (history_sequence_no = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STMEMBERPAYHISTORY (member_id, emp_name, logged_on, new_value, old_value, owner_id, value_type) VALUES (@member_id, @emp_name, @logged_on, @new_value, @old_value, @owner_id, @value_type); SELECT * FROM Member.STMEMBERPAYHISTORY WHERE (history_sequence_no = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@emp_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "emp_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -147,13 +143,9 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@old_value", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "old_value", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@value_type", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "value_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@updated_by", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "updated_by", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@history_description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "history_description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@round_money_currency", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "round_money_currency", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@round_money_currency2", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "round_money_currency2", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STMEMBERPAYHISTORY SET member_id = @member_id, emp_name = @emp_name, logged_on = @logged_on, new_value = @new_value, old_value = @old_value, owner_id = @owner_id, value_type = @value_type, updated_by = @updated_by, history_description = @history_description, round_money_currency = @round_money_currency, round_money_currency2 = @round_money_currency2 WHERE (history_sequence_no = @Original_history_sequence_no)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STMEMBERPAYHISTORY SET member_id = @member_id, emp_name = @emp_name, logged_on = @logged_on, new_value = @new_value, old_value = @old_value, owner_id = @owner_id, value_type = @value_type WHERE (history_sequence_no = @Original_history_sequence_no)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@emp_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "emp_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -162,10 +154,6 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@old_value", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "old_value", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@value_type", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "value_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@updated_by", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "updated_by", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@history_description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "history_description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@round_money_currency", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "round_money_currency", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@round_money_currency2", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "round_money_currency2", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_history_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "history_sequence_no", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
@@ -281,8 +269,8 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int InsertLog(int member_id, string updated_by, int id, string history_description, string round_money_currency, string round_money_currency2, int owner_id, global::System.DateTime p7) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERPAYHISTORY ([member_id], [updated_by], [history_description], [round_money_currency], [round_money_currency2], [owner_id]) VALUES (@member_id, @updated_by, @history_description, @round_money_currency, @round_money_currency2, @owner_id)", "@member_id", member_id, "@updated_by", updated_by, "@id", id, "@history_description", history_description, "@round_money_currency", round_money_currency, "@round_money_currency2", round_money_currency2, "@owner_id", owner_id, "@p7", p7));
+        public virtual int InsertLog(int member_id, string updated_by, int history_sequence_no, string history_description, string old_value, string round_money_currency, int owner_id, global::System.DateTime p7) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERPAYHISTORY ([member_id], [history_sequence_no], [old_value], [owner_id]) VALUES (@member_id, @history_sequence_no, @old_value, @owner_id)", "@member_id", member_id, "@updated_by", updated_by, "@history_sequence_no", history_sequence_no, "@history_description", history_description, "@old_value", old_value, "@round_money_currency", round_money_currency, "@owner_id", owner_id, "@p7", p7));
         }
 
     }

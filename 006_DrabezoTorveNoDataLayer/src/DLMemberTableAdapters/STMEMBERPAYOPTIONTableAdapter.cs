@@ -263,8 +263,8 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Insert(int id, int option_id, string p2, decimal amount, global::System.DateTime p4, string created_by) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERPAYOPTION ([option_id], [amount], [created_by]) VALUES (@option_id, @amount, @created_by)", "@id", id, "@option_id", option_id, "@p2", p2, "@amount", amount, "@p4", p4, "@created_by", created_by));
+        public virtual int Insert(int option_id, int option_id2, string percentage, decimal amount, global::System.DateTime p4, string created_by) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERPAYOPTION ([option_id], [amount], [created_by]) VALUES (@option_id, @amount, @created_by)", "@option_id", option_id, "@option_id2", option_id2, "@percentage", percentage, "@amount", amount, "@p4", p4, "@created_by", created_by));
         }
 
     }

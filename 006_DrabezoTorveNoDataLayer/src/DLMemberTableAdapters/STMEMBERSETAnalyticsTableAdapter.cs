@@ -120,7 +120,6 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             tableMapping.DataSetTable = "STMEMBERSETAnalytics";
             tableMapping.ColumnMappings.Add("member_id", "member_id");
             tableMapping.ColumnMappings.Add("count", "count");
-            tableMapping.ColumnMappings.Add("owner_id", "owner_id");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
@@ -129,16 +128,14 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STMEMBERSETAnalytics (count, owner_id) VALUES (@count, @owner_id); SELECT * FROM Member.STMEMBERSETAnalytics WHERE (member_id = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STMEMBERSETAnalytics (count) VALUES (@count); SELECT * FROM Member.STMEMBERSETAnalytics WHERE (member_id = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@count", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "count", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STMEMBERSETAnalytics SET count = @count, owner_id = @owner_id WHERE (member_id = @Original_member_id)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STMEMBERSETAnalytics SET count = @count WHERE (member_id = @Original_member_id)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@count", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "count", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
@@ -255,7 +252,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Fill30days(DLMember.STMEMBERSETAnalyticsDataTable dataTable, int owner_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSETAnalytics WHERE ([owner_id] = @owner_id)", "@owner_id", owner_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSETAnalytics", "@owner_id", owner_id));
         }
 
     }

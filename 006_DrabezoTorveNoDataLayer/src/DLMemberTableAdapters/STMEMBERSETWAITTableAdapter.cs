@@ -127,10 +127,6 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             tableMapping.ColumnMappings.Add("log_type", "log_type");
             tableMapping.ColumnMappings.Add("quantity", "quantity");
             tableMapping.ColumnMappings.Add("set_sequence_no", "set_sequence_no");
-            tableMapping.ColumnMappings.Add("date", "date");
-            tableMapping.ColumnMappings.Add("fullname", "fullname");
-            tableMapping.ColumnMappings.Add("member_id2", "member_id2");
-            tableMapping.ColumnMappings.Add("type", "type");
             tableMapping.ColumnMappings.Add("group", "group");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
@@ -140,7 +136,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_set_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "set_sequence_no", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STMEMBERSETWAIT (popup_id, booked_on, name, popup_answer, member_id, cal_id, log_type, quantity, date, fullname, member_id2, type, group) VALUES (@popup_id, @booked_on, @name, @popup_answer, @member_id, @cal_id, @log_type, @quantity, @date, @fullname, @member_id2, @type, @group); SELECT * FROM Member.STMEMBERSETWAIT WHERE (set_sequence_no = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STMEMBERSETWAIT (popup_id, booked_on, name, popup_answer, member_id, cal_id, log_type, quantity, group) VALUES (@popup_id, @booked_on, @name, @popup_answer, @member_id, @cal_id, @log_type, @quantity, @group); SELECT * FROM Member.STMEMBERSETWAIT WHERE (set_sequence_no = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@popup_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "popup_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@booked_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "booked_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -150,14 +146,10 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@cal_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cal_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@log_type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "log_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@quantity", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "quantity", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@fullname", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "fullname", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_id2", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id2", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@group", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "group", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STMEMBERSETWAIT SET popup_id = @popup_id, booked_on = @booked_on, name = @name, popup_answer = @popup_answer, member_id = @member_id, cal_id = @cal_id, log_type = @log_type, quantity = @quantity, date = @date, fullname = @fullname, member_id2 = @member_id2, type = @type, group = @group WHERE (set_sequence_no = @Original_set_sequence_no)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STMEMBERSETWAIT SET popup_id = @popup_id, booked_on = @booked_on, name = @name, popup_answer = @popup_answer, member_id = @member_id, cal_id = @cal_id, log_type = @log_type, quantity = @quantity, group = @group WHERE (set_sequence_no = @Original_set_sequence_no)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@popup_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "popup_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@booked_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "booked_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -167,10 +159,6 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@cal_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cal_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@log_type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "log_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@quantity", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "quantity", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@fullname", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "fullname", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_id2", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id2", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@group", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "group", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_set_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "set_sequence_no", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
@@ -298,26 +286,26 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int FillByCalId(DLMember.STMEMBERSETWAITDataTable dataTable, int calendar_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSETWAIT WHERE ([cal_id] = @calendar_id)", "@calendar_id", calendar_id));
+        public virtual int FillByCalId(DLMember.STMEMBERSETWAITDataTable dataTable, int cal_id) {
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSETWAIT WHERE ([cal_id] = @cal_id)", "@cal_id", cal_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByMemberId(DLMember.STMEMBERSETWAITDataTable dataTable, int member_id, global::System.DateTime date) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSETWAIT WHERE ([member_id] = @member_id) AND ([date] = @date)", "@member_id", member_id, "@date", date));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSETWAIT WHERE ([member_id] = @member_id)", "@member_id", member_id, "@date", date));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int InsertSet(string p0, int member_id, string fullname, int p3, int member_id2, int type, string popup_answer, int? popup_id) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERSETWAIT ([member_id], [fullname], [member_id2], [type], [popup_answer], [popup_id]) VALUES (@member_id, @fullname, @member_id2, @type, @popup_answer, @popup_id)", "@p0", p0, "@member_id", member_id, "@fullname", fullname, "@p3", p3, "@member_id2", member_id2, "@type", type, "@popup_answer", popup_answer, "@popup_id", popup_id));
+        public virtual int InsertSet(global::System.DateTime booked_on, int member_id, string fullname, int quantity, int member_id2, int log_type, string popup_answer, int? popup_id) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERSETWAIT ([booked_on], [member_id], [quantity], [log_type], [popup_answer], [popup_id]) VALUES (@booked_on, @member_id, @quantity, @log_type, @popup_answer, @popup_id)", "@booked_on", booked_on, "@member_id", member_id, "@fullname", fullname, "@quantity", quantity, "@member_id2", member_id2, "@log_type", log_type, "@popup_answer", popup_answer, "@popup_id", popup_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByStartCalGroup(DLMember.STMEMBERSETWAITDataTable dataTable, global::System.DateTime @from, global::System.DateTime to, int @group) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSETWAIT WHERE ([date] >= @from) AND ([date] < DATEADD(day, 1, CONVERT(date, @to))) AND ([group] = @group)", "@from", @from, "@to", to, "@group", @group));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSETWAIT WHERE ([booked_on] >= @from) AND ([booked_on] < DATEADD(day, 1, CONVERT(date, @to))) AND ([group] = @group)", "@from", @from, "@to", to, "@group", @group));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

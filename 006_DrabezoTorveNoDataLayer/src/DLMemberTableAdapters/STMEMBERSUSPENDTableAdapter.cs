@@ -291,9 +291,9 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual DLMember.STMEMBERSUSPENDDataTable GetDataById(int id) {
+        public virtual DLMember.STMEMBERSUSPENDDataTable GetDataById(int member_id) {
             DLMember.STMEMBERSUSPENDDataTable dataTable = new DLMember.STMEMBERSUSPENDDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSUSPEND WHERE ([suspend_sequence] = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSUSPEND WHERE ([suspend_sequence] = @member_id)", "@member_id", member_id));
             return dataTable;
         }
 
@@ -307,16 +307,16 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual DLMember.STMEMBERSUSPENDDataTable GetDataByGetCurrent(int id) {
+        public virtual DLMember.STMEMBERSUSPENDDataTable GetDataByGetCurrent(int member_id) {
             DLMember.STMEMBERSUSPENDDataTable dataTable = new DLMember.STMEMBERSUSPENDDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSUSPEND", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSUSPEND WHERE ([member_id] = @member_id)", "@member_id", member_id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Insert(int member_id, global::System.DateTime begin_date, global::System.DateTime end_date, string note, string current_employee, global::System.DateTime? @default, int? suspend_type, int? default2, int p8) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERSUSPEND ([member_id], [created_by], [pay_sequence], [process_type], [processed], [suspend_from], [suspend_note], [suspend_to], [suspend_type]) VALUES (@member_id, @begin_date, @end_date, @note, @current_employee, @default, @suspend_type, @default2, @p8)", "@member_id", member_id, "@begin_date", begin_date, "@end_date", end_date, "@note", note, "@current_employee", current_employee, "@default", @default, "@suspend_type", suspend_type, "@default2", default2, "@p8", p8));
+        public virtual int Insert(int member_id, global::System.DateTime begin_date, global::System.DateTime end_date, string suspend_note, string current_employee, global::System.DateTime? @default, int? suspend_type, int? default2, int p8) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERSUSPEND ([member_id], [created_by], [pay_sequence], [process_type], [processed], [suspend_from], [suspend_note], [suspend_to], [suspend_type]) VALUES (@member_id, @begin_date, @end_date, @suspend_note, @current_employee, @default, @suspend_type, @default2, @p8)", "@member_id", member_id, "@begin_date", begin_date, "@end_date", end_date, "@suspend_note", suspend_note, "@current_employee", current_employee, "@default", @default, "@suspend_type", suspend_type, "@default2", default2, "@p8", p8));
         }
 
     }

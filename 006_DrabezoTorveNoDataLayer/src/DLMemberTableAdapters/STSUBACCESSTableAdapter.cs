@@ -261,7 +261,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int id, int display_id, int p2) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STSUBACCESS ([display_id]) VALUES (@display_id)", "@id", id, "@display_id", display_id, "@p2", p2));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STSUBACCESS ([sub_id], [display_id]) VALUES (@id, @display_id)", "@id", id, "@display_id", display_id, "@p2", p2));
         }
 
     }

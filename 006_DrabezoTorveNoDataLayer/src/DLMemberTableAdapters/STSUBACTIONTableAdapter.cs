@@ -269,7 +269,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int id, int sub_id, int owner_id) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STSUBACTION ([sub_id], [owner_id]) VALUES (@sub_id, @owner_id)", "@id", id, "@sub_id", sub_id, "@owner_id", owner_id));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STSUBACTION ([action_id], [sub_id], [owner_id]) VALUES (@id, @sub_id, @owner_id)", "@id", id, "@sub_id", sub_id, "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

@@ -254,15 +254,15 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Delete(int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STSUSPENDTYPE WHERE ([suspend_type_id] = @id)", "@id", id));
+        public virtual int Delete(int suspend_type_id) {
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STSUSPENDTYPE WHERE ([suspend_type_id] = @suspend_type_id)", "@suspend_type_id", suspend_type_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual DLMember.STSUSPENDTYPEDataTable GetDataById(int id) {
+        public virtual DLMember.STSUSPENDTYPEDataTable GetDataById(int suspend_type_id) {
             DLMember.STSUSPENDTYPEDataTable dataTable = new DLMember.STSUSPENDTYPEDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STSUSPENDTYPE WHERE ([suspend_type_id] = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STSUSPENDTYPE WHERE ([suspend_type_id] = @suspend_type_id)", "@suspend_type_id", suspend_type_id));
             return dataTable;
         }
 

@@ -120,7 +120,6 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             tableMapping.DataSetTable = "STCALENDARGROUPAUTHORISATION";
             tableMapping.ColumnMappings.Add("access_id", "access_id");
             tableMapping.ColumnMappings.Add("cal_group_id", "cal_group_id");
-            tableMapping.ColumnMappings.Add("calendar_group_id", "calendar_group_id");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
@@ -129,16 +128,14 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_access_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "access_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Planner.STCALENDARGROUPAUTHORISATION (cal_group_id, calendar_group_id) VALUES (@cal_group_id, @calendar_group_id); SELECT * FROM Planner.STCALENDARGROUPAUTHORISATION WHERE (access_id = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Planner.STCALENDARGROUPAUTHORISATION (cal_group_id) VALUES (@cal_group_id); SELECT * FROM Planner.STCALENDARGROUPAUTHORISATION WHERE (access_id = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@cal_group_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cal_group_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@calendar_group_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "calendar_group_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Planner.STCALENDARGROUPAUTHORISATION SET cal_group_id = @cal_group_id, calendar_group_id = @calendar_group_id WHERE (access_id = @Original_access_id)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Planner.STCALENDARGROUPAUTHORISATION SET cal_group_id = @cal_group_id WHERE (access_id = @Original_access_id)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@cal_group_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cal_group_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@calendar_group_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "calendar_group_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_access_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "access_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
@@ -262,14 +259,14 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLPlanner.STCALENDARGROUPAUTHORISATIONDataTable GetDataByCalGroupId(int calendar_group_id) {
             DLPlanner.STCALENDARGROUPAUTHORISATIONDataTable dataTable = new DLPlanner.STCALENDARGROUPAUTHORISATIONDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARGROUPAUTHORISATION WHERE ([calendar_group_id] = @calendar_group_id)", "@calendar_group_id", calendar_group_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARGROUPAUTHORISATION", "@calendar_group_id", calendar_group_id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int access_id, int id, int p2) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDARGROUPAUTHORISATION ([access_id]) VALUES (@access_id)", "@access_id", access_id, "@id", id, "@p2", p2));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDARGROUPAUTHORISATION ([access_id], [access_id]) VALUES (@access_id, @id)", "@access_id", access_id, "@id", id, "@p2", p2));
         }
 
     }

@@ -121,7 +121,6 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             tableMapping.ColumnMappings.Add("cal_group_id", "cal_group_id");
             tableMapping.ColumnMappings.Add("emp_id", "emp_id");
             tableMapping.ColumnMappings.Add("visible", "visible");
-            tableMapping.ColumnMappings.Add("calendar_group_id", "calendar_group_id");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
@@ -130,18 +129,16 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_cal_group_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cal_group_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Planner.STCALENDARGROUPEMPLOYEE (emp_id, visible, calendar_group_id) VALUES (@emp_id, @visible, @calendar_group_id); SELECT * FROM Planner.STCALENDARGROUPEMPLOYEE WHERE (cal_group_id = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Planner.STCALENDARGROUPEMPLOYEE (emp_id, visible) VALUES (@emp_id, @visible); SELECT * FROM Planner.STCALENDARGROUPEMPLOYEE WHERE (cal_group_id = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@emp_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "emp_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@visible", global::System.Data.SqlDbType.Bit, 0, global::System.Data.ParameterDirection.Input, 0, 0, "visible", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@calendar_group_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "calendar_group_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Planner.STCALENDARGROUPEMPLOYEE SET emp_id = @emp_id, visible = @visible, calendar_group_id = @calendar_group_id WHERE (cal_group_id = @Original_cal_group_id)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Planner.STCALENDARGROUPEMPLOYEE SET emp_id = @emp_id, visible = @visible WHERE (cal_group_id = @Original_cal_group_id)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@emp_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "emp_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@visible", global::System.Data.SqlDbType.Bit, 0, global::System.Data.ParameterDirection.Input, 0, 0, "visible", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@calendar_group_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "calendar_group_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_cal_group_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cal_group_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
@@ -271,14 +268,14 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLPlanner.STCALENDARGROUPEMPLOYEEDataTable GetDataByCalGroupId(int calendar_group_id) {
             DLPlanner.STCALENDARGROUPEMPLOYEEDataTable dataTable = new DLPlanner.STCALENDARGROUPEMPLOYEEDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARGROUPEMPLOYEE WHERE ([calendar_group_id] = @calendar_group_id)", "@calendar_group_id", calendar_group_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARGROUPEMPLOYEE", "@calendar_group_id", calendar_group_id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int emp_id, int id, bool p2) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDARGROUPEMPLOYEE ([emp_id], [visible], [calendar_group_id]) VALUES (@emp_id, @id, @p2)", "@emp_id", emp_id, "@id", id, "@p2", p2));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDARGROUPEMPLOYEE ([emp_id], [cal_group_id]) VALUES (@emp_id, @id)", "@emp_id", emp_id, "@id", id, "@p2", p2));
         }
 
     }

@@ -264,7 +264,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(string set_id, int id) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDARGROUPSET ([set_id]) VALUES (@set_id)", "@set_id", set_id, "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDARGROUPSET ([set_id], [cal_group_id]) VALUES (@set_id, @id)", "@set_id", set_id, "@id", id));
         }
 
     }

@@ -147,37 +147,8 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             tableMapping.ColumnMappings.Add("plan_set_id", "plan_set_id");
             tableMapping.ColumnMappings.Add("racket_status", "racket_status");
             tableMapping.ColumnMappings.Add("series_id", "series_id");
-            tableMapping.ColumnMappings.Add("activity_series", "activity_series");
             tableMapping.ColumnMappings.Add("auto_cancel", "auto_cancel");
-            tableMapping.ColumnMappings.Add("calendar_group_id", "calendar_group_id");
-            tableMapping.ColumnMappings.Add("day", "day");
-            tableMapping.ColumnMappings.Add("member_id", "member_id");
             tableMapping.ColumnMappings.Add("filter", "filter");
-            tableMapping.ColumnMappings.Add("sales_cal_id", "sales_cal_id");
-            tableMapping.ColumnMappings.Add("view", "view");
-            tableMapping.ColumnMappings.Add("linked_cal_group_id", "linked_cal_group_id");
-            tableMapping.ColumnMappings.Add("start", "start");
-            tableMapping.ColumnMappings.Add("stop", "stop");
-            tableMapping.ColumnMappings.Add("note", "note");
-            tableMapping.ColumnMappings.Add("set_id", "set_id");
-            tableMapping.ColumnMappings.Add("max_reservations", "max_reservations");
-            tableMapping.ColumnMappings.Add("group", "group");
-            tableMapping.ColumnMappings.Add("color_id", "color_id");
-            tableMapping.ColumnMappings.Add("level_id", "level_id");
-            tableMapping.ColumnMappings.Add("employee", "employee");
-            tableMapping.ColumnMappings.Add("racketsport_status", "racketsport_status");
-            tableMapping.ColumnMappings.Add("private_item", "private_item");
-            tableMapping.ColumnMappings.Add("employee_id", "employee_id");
-            tableMapping.ColumnMappings.Add("full_name", "full_name");
-            tableMapping.ColumnMappings.Add("maximum", "maximum");
-            tableMapping.ColumnMappings.Add("cost1", "cost1");
-            tableMapping.ColumnMappings.Add("set_id2", "set_id2");
-            tableMapping.ColumnMappings.Add("previous_description", "previous_description");
-            tableMapping.ColumnMappings.Add("start_time", "start_time");
-            tableMapping.ColumnMappings.Add("stop_time", "stop_time");
-            tableMapping.ColumnMappings.Add("auto_planner_room_id", "auto_planner_room_id");
-            tableMapping.ColumnMappings.Add("minimum_time", "minimum_time");
-            tableMapping.ColumnMappings.Add("group_id", "group_id");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
@@ -186,7 +157,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_cal_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cal_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Planner.STCALENDAR (_private, cal_description, cal_emp_id, cal_group_id, cal_note, calendar_view, cancelled, description, owner_id, private_until, room_id, sale_cal_id, start_date, start_hour, start_minute, stop_date, stop_hour, stop_minute, timespan, ar_id, booked_items, color, cost, created_by, max_items, plan_set_id, racket_status, series_id, activity_series, auto_cancel, calendar_group_id, day, member_id, filter, sales_cal_id, view, linked_cal_group_id, start, stop, note, set_id, max_reservations, group, color_id, level_id, employee, racketsport_status, private_item, employee_id, full_name, maximum, cost1, set_id2, previous_description, start_time, stop_time, auto_planner_room_id, minimum_time, group_id) VALUES (@_private, @cal_description, @cal_emp_id, @cal_group_id, @cal_note, @calendar_view, @cancelled, @description, @owner_id, @private_until, @room_id, @sale_cal_id, @start_date, @start_hour, @start_minute, @stop_date, @stop_hour, @stop_minute, @timespan, @ar_id, @booked_items, @color, @cost, @created_by, @max_items, @plan_set_id, @racket_status, @series_id, @activity_series, @auto_cancel, @calendar_group_id, @day, @member_id, @filter, @sales_cal_id, @view, @linked_cal_group_id, @start, @stop, @note, @set_id, @max_reservations, @group, @color_id, @level_id, @employee, @racketsport_status, @private_item, @employee_id, @full_name, @maximum, @cost1, @set_id2, @previous_description, @start_time, @stop_time, @auto_planner_room_id, @minimum_time, @group_id); SELECT * FROM Planner.STCALENDAR WHERE (cal_id = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Planner.STCALENDAR (_private, cal_description, cal_emp_id, cal_group_id, cal_note, calendar_view, cancelled, description, owner_id, private_until, room_id, sale_cal_id, start_date, start_hour, start_minute, stop_date, stop_hour, stop_minute, timespan, ar_id, booked_items, color, cost, created_by, max_items, plan_set_id, racket_status, series_id, auto_cancel, filter) VALUES (@_private, @cal_description, @cal_emp_id, @cal_group_id, @cal_note, @calendar_view, @cancelled, @description, @owner_id, @private_until, @room_id, @sale_cal_id, @start_date, @start_hour, @start_minute, @stop_date, @stop_hour, @stop_minute, @timespan, @ar_id, @booked_items, @color, @cost, @created_by, @max_items, @plan_set_id, @racket_status, @series_id, @auto_cancel, @filter); SELECT * FROM Planner.STCALENDAR WHERE (cal_id = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@_private", global::System.Data.SqlDbType.Bit, 0, global::System.Data.ParameterDirection.Input, 0, 0, "_private", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@cal_description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cal_description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -216,40 +187,11 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@plan_set_id", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "plan_set_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@racket_status", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "racket_status", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@series_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "series_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@activity_series", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "activity_series", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@auto_cancel", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "auto_cancel", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@calendar_group_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "calendar_group_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@day", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "day", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@filter", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "filter", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sales_cal_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sales_cal_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@view", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "view", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@linked_cal_group_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "linked_cal_group_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@start", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "start", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@stop", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "stop", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@note", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "note", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@set_id", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "set_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@max_reservations", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "max_reservations", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@group", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "group", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@color_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "color_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@level_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "level_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@employee", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "employee", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@racketsport_status", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "racketsport_status", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@private_item", global::System.Data.SqlDbType.Bit, 0, global::System.Data.ParameterDirection.Input, 0, 0, "private_item", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@employee_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "employee_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@full_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "full_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@maximum", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "maximum", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@cost1", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cost1", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@set_id2", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "set_id2", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@previous_description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "previous_description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@start_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "start_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@stop_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "stop_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@auto_planner_room_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "auto_planner_room_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@minimum_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "minimum_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@group_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "group_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Planner.STCALENDAR SET _private = @_private, cal_description = @cal_description, cal_emp_id = @cal_emp_id, cal_group_id = @cal_group_id, cal_note = @cal_note, calendar_view = @calendar_view, cancelled = @cancelled, description = @description, owner_id = @owner_id, private_until = @private_until, room_id = @room_id, sale_cal_id = @sale_cal_id, start_date = @start_date, start_hour = @start_hour, start_minute = @start_minute, stop_date = @stop_date, stop_hour = @stop_hour, stop_minute = @stop_minute, timespan = @timespan, ar_id = @ar_id, booked_items = @booked_items, color = @color, cost = @cost, created_by = @created_by, max_items = @max_items, plan_set_id = @plan_set_id, racket_status = @racket_status, series_id = @series_id, activity_series = @activity_series, auto_cancel = @auto_cancel, calendar_group_id = @calendar_group_id, day = @day, member_id = @member_id, filter = @filter, sales_cal_id = @sales_cal_id, view = @view, linked_cal_group_id = @linked_cal_group_id, start = @start, stop = @stop, note = @note, set_id = @set_id, max_reservations = @max_reservations, group = @group, color_id = @color_id, level_id = @level_id, employee = @employee, racketsport_status = @racketsport_status, private_item = @private_item, employee_id = @employee_id, full_name = @full_name, maximum = @maximum, cost1 = @cost1, set_id2 = @set_id2, previous_description = @previous_description, start_time = @start_time, stop_time = @stop_time, auto_planner_room_id = @auto_planner_room_id, minimum_time = @minimum_time, group_id = @group_id WHERE (cal_id = @Original_cal_id)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Planner.STCALENDAR SET _private = @_private, cal_description = @cal_description, cal_emp_id = @cal_emp_id, cal_group_id = @cal_group_id, cal_note = @cal_note, calendar_view = @calendar_view, cancelled = @cancelled, description = @description, owner_id = @owner_id, private_until = @private_until, room_id = @room_id, sale_cal_id = @sale_cal_id, start_date = @start_date, start_hour = @start_hour, start_minute = @start_minute, stop_date = @stop_date, stop_hour = @stop_hour, stop_minute = @stop_minute, timespan = @timespan, ar_id = @ar_id, booked_items = @booked_items, color = @color, cost = @cost, created_by = @created_by, max_items = @max_items, plan_set_id = @plan_set_id, racket_status = @racket_status, series_id = @series_id, auto_cancel = @auto_cancel, filter = @filter WHERE (cal_id = @Original_cal_id)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@_private", global::System.Data.SqlDbType.Bit, 0, global::System.Data.ParameterDirection.Input, 0, 0, "_private", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@cal_description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cal_description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -279,37 +221,8 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@plan_set_id", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "plan_set_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@racket_status", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "racket_status", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@series_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "series_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@activity_series", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "activity_series", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@auto_cancel", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "auto_cancel", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@calendar_group_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "calendar_group_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@day", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "day", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@filter", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "filter", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sales_cal_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sales_cal_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@view", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "view", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@linked_cal_group_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "linked_cal_group_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@start", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "start", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@stop", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "stop", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@note", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "note", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@set_id", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "set_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@max_reservations", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "max_reservations", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@group", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "group", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@color_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "color_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@level_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "level_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@employee", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "employee", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@racketsport_status", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "racketsport_status", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@private_item", global::System.Data.SqlDbType.Bit, 0, global::System.Data.ParameterDirection.Input, 0, 0, "private_item", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@employee_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "employee_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@full_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "full_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@maximum", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "maximum", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@cost1", global::System.Data.SqlDbType.Decimal, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cost1", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@set_id2", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "set_id2", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@previous_description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "previous_description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@start_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "start_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@stop_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "stop_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@auto_planner_room_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "auto_planner_room_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@minimum_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "minimum_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@group_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "group_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_cal_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cal_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
@@ -437,8 +350,8 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int FillByActivitySeries(DLPlanner.STCALENDARDataTable dataTable, string set_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE ([activity_series] = @set_id)", "@set_id", set_id));
+        public virtual int FillByActivitySeries(DLPlanner.STCALENDARDataTable dataTable, string plan_set_id) {
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE ([plan_set_id] = @plan_set_id)", "@plan_set_id", plan_set_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -449,20 +362,20 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int FillByBetweenLightsPresent(DLPlanner.STCALENDARDataTable dataTable, int p1, global::System.DateTime start, global::System.DateTime stop) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE ([start_date] >= @start) AND ([start_date] < DATEADD(day, 1, CONVERT(date, @stop)))", "@p1", p1, "@start", start, "@stop", stop));
+        public virtual int FillByBetweenLightsPresent(DLPlanner.STCALENDARDataTable dataTable, int p1, global::System.DateTime start_date, global::System.DateTime stop_date) {
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE ([start_date] = @start_date) AND ([stop_date] = @stop_date)", "@p1", p1, "@start_date", start_date, "@stop_date", stop_date));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByCalGroupDateWithAccess(DLPlanner.STCALENDARDataTable dataTable, int calendar_group_id, global::System.DateTime day, int member_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE ([calendar_group_id] = @calendar_group_id) AND ([day] = @day) AND ([member_id] = @member_id)", "@calendar_group_id", calendar_group_id, "@day", day, "@member_id", member_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR", "@calendar_group_id", calendar_group_id, "@day", day, "@member_id", member_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByFilter(DLPlanner.STCALENDARDataTable dataTable, string filter, global::System.DateTime date_from, global::System.DateTime date_to, int calendar_group_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE ([start_date] >= @date_from) AND ([start_date] < DATEADD(day, 1, CONVERT(date, @date_to))) AND ([filter] = @filter) AND ([calendar_group_id] = @calendar_group_id)", "@filter", filter, "@date_from", date_from, "@date_to", date_to, "@calendar_group_id", calendar_group_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE ([start_date] >= @date_from) AND ([start_date] < DATEADD(day, 1, CONVERT(date, @date_to))) AND ([filter] = @filter)", "@filter", filter, "@date_from", date_from, "@date_to", date_to, "@calendar_group_id", calendar_group_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -481,26 +394,26 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLPlanner.STCALENDARDataTable GetDataBy(int sales_cal_id) {
             DLPlanner.STCALENDARDataTable dataTable = new DLPlanner.STCALENDARDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE ([sales_cal_id] = @sales_cal_id)", "@sales_cal_id", sales_cal_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR", "@sales_cal_id", sales_cal_id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Insert(string description, int view, int owner_id, int linked_cal_group_id, int start_hour, int start_minute, int stop_hour, int stop_minute, int timespan) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDAR ([description], [view], [owner_id], [linked_cal_group_id], [start_hour], [start_minute], [stop_hour], [stop_minute], [timespan]) VALUES (@description, @view, @owner_id, @linked_cal_group_id, @start_hour, @start_minute, @stop_hour, @stop_minute, @timespan)", "@description", description, "@view", view, "@owner_id", owner_id, "@linked_cal_group_id", linked_cal_group_id, "@start_hour", start_hour, "@start_minute", start_minute, "@stop_hour", stop_hour, "@stop_minute", stop_minute, "@timespan", timespan));
+        public virtual int Insert(string description, int calendar_view, int owner_id, int linked_cal_group_id, int start_hour, int start_minute, int stop_hour, int stop_minute, int timespan) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDAR ([description], [calendar_view], [owner_id], [start_hour], [start_minute], [stop_hour], [stop_minute], [timespan]) VALUES (@description, @calendar_view, @owner_id, @start_hour, @start_minute, @stop_hour, @stop_minute, @timespan)", "@description", description, "@calendar_view", calendar_view, "@owner_id", owner_id, "@linked_cal_group_id", linked_cal_group_id, "@start_hour", start_hour, "@start_minute", start_minute, "@stop_hour", stop_hour, "@stop_minute", stop_minute, "@timespan", timespan));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Insert(global::System.DateTime start, global::System.DateTime stop, string description, string note, string set_id, int max_reservations, bool cancelled, int @group, int? p8, int? color_id, int room_id, int? level_id, decimal? cost, string employee, int racketsport_status, bool private_item, global::System.DateTime? private_until, int? series_id) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDAR ([start], [stop], [description], [note], [set_id], [max_reservations], [cancelled], [group], [color_id], [room_id], [level_id], [cost], [employee], [racketsport_status], [private_item], [private_until], [series_id]) VALUES (@start, @stop, @description, @note, @set_id, @max_reservations, @cancelled, @group, @color_id, @room_id, @level_id, @cost, @employee, @racketsport_status, @private_item, @private_until, @series_id)", "@start", start, "@stop", stop, "@description", description, "@note", note, "@set_id", set_id, "@max_reservations", max_reservations, "@cancelled", cancelled, "@group", @group, "@p8", p8, "@color_id", color_id, "@room_id", room_id, "@level_id", level_id, "@cost", cost, "@employee", employee, "@racketsport_status", racketsport_status, "@private_item", private_item, "@private_until", private_until, "@series_id", series_id));
+        public virtual int Insert(global::System.DateTime start_date, global::System.DateTime stop_date, string description, string cal_note, string plan_set_id, int max_reservations, bool cancelled, int @group, int? p8, int? color_id, int room_id, int? level_id, decimal? cost, string employee, int racketsport_status, bool private_item, global::System.DateTime? private_until, int? series_id) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDAR ([start_date], [stop_date], [description], [cal_note], [plan_set_id], [cancelled], [room_id], [cost], [private_until], [series_id]) VALUES (@start_date, @stop_date, @description, @cal_note, @plan_set_id, @cancelled, @room_id, @cost, @private_until, @series_id)", "@start_date", start_date, "@stop_date", stop_date, "@description", description, "@cal_note", cal_note, "@plan_set_id", plan_set_id, "@max_reservations", max_reservations, "@cancelled", cancelled, "@group", @group, "@p8", p8, "@color_id", color_id, "@room_id", room_id, "@level_id", level_id, "@cost", cost, "@employee", employee, "@racketsport_status", racketsport_status, "@private_item", private_item, "@private_until", private_until, "@series_id", series_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int InsertCalendarReturnId(global::System.DateTime start_date, global::System.DateTime stop_date, string description, string note, string set_id, int max_reservations, bool p6, int calendar_group_id, int? employee_id, int color_id, int room_id, string p11, decimal cost, string full_name, int p14, bool private_item, global::System.DateTime? private_until, int? series_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDAR ([start_date], [stop_date], [description], [note], [set_id], [max_reservations], [calendar_group_id], [employee_id], [color_id], [room_id], [cost], [full_name], [private_item], [private_until], [series_id]) VALUES (@start_date, @stop_date, @description, @note, @set_id, @max_reservations, @calendar_group_id, @employee_id, @color_id, @room_id, @cost, @full_name, @private_item, @private_until, @series_id); SELECT CAST(SCOPE_IDENTITY() AS int)", "@start_date", start_date, "@stop_date", stop_date, "@description", description, "@note", note, "@set_id", set_id, "@max_reservations", max_reservations, "@p6", p6, "@calendar_group_id", calendar_group_id, "@employee_id", employee_id, "@color_id", color_id, "@room_id", room_id, "@p11", p11, "@cost", cost, "@full_name", full_name, "@p14", p14, "@private_item", private_item, "@private_until", private_until, "@series_id", series_id), true);
+        public virtual int InsertCalendarReturnId(global::System.DateTime start_date, global::System.DateTime stop_date, string description, string cal_note, string plan_set_id, int max_reservations, bool p6, int calendar_group_id, int? employee_id, int color_id, int room_id, string p11, decimal cost, string full_name, int p14, bool private_item, global::System.DateTime? private_until, int? series_id) {
+            object returnValue = this.RunQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDAR ([start_date], [stop_date], [description], [cal_note], [plan_set_id], [room_id], [cost], [private_until], [series_id]) VALUES (@start_date, @stop_date, @description, @cal_note, @plan_set_id, @room_id, @cost, @private_until, @series_id); SELECT CAST(SCOPE_IDENTITY() AS int)", "@start_date", start_date, "@stop_date", stop_date, "@description", description, "@cal_note", cal_note, "@plan_set_id", plan_set_id, "@max_reservations", max_reservations, "@p6", p6, "@calendar_group_id", calendar_group_id, "@employee_id", employee_id, "@color_id", color_id, "@room_id", room_id, "@p11", p11, "@cost", cost, "@full_name", full_name, "@p14", p14, "@private_item", private_item, "@private_until", private_until, "@series_id", series_id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return default(int);
@@ -510,50 +423,50 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Update(string description, int view, int owner_id, int linked_cal_group_id, int start_hour, int start_minute, int stop_hour, int stop_minute, int timespan, int id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STCALENDAR SET [description] = @description, [view] = @view, [owner_id] = @owner_id, [linked_cal_group_id] = @linked_cal_group_id, [start_hour] = @start_hour, [start_minute] = @start_minute, [stop_hour] = @stop_hour, [stop_minute] = @stop_minute, [timespan] = @timespan WHERE ([cal_id] = @id)", "@description", description, "@view", view, "@owner_id", owner_id, "@linked_cal_group_id", linked_cal_group_id, "@start_hour", start_hour, "@start_minute", start_minute, "@stop_hour", stop_hour, "@stop_minute", stop_minute, "@timespan", timespan, "@id", id));
+        public virtual int Update(string description, int calendar_view, int owner_id, int linked_cal_group_id, int start_hour, int start_minute, int stop_hour, int stop_minute, int timespan, int id) {
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STCALENDAR SET [description] = @description, [calendar_view] = @calendar_view, [owner_id] = @owner_id, [start_hour] = @start_hour, [start_minute] = @start_minute, [stop_hour] = @stop_hour, [stop_minute] = @stop_minute, [timespan] = @timespan WHERE ([cal_id] = @id)", "@description", description, "@calendar_view", calendar_view, "@owner_id", owner_id, "@linked_cal_group_id", linked_cal_group_id, "@start_hour", start_hour, "@start_minute", start_minute, "@stop_hour", stop_hour, "@stop_minute", stop_minute, "@timespan", timespan, "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int UpdateFutureColor(int color_id, string set_id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STCALENDAR SET [color_id] = @color_id WHERE ([set_id] = @set_id)", "@color_id", color_id, "@set_id", set_id));
+        public virtual int UpdateFutureColor(int color_id, string plan_set_id) {
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STCALENDAR SET plan_set_id = plan_set_id WHERE ([plan_set_id] = @plan_set_id)", "@color_id", color_id, "@plan_set_id", plan_set_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int UpdateFutureMaxItems(int maximum, string set_id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STCALENDAR SET [maximum] = @maximum WHERE ([set_id] = @set_id)", "@maximum", maximum, "@set_id", set_id));
+        public virtual int UpdateFutureMaxItems(int maximum, string plan_set_id) {
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STCALENDAR SET plan_set_id = plan_set_id WHERE ([plan_set_id] = @plan_set_id)", "@maximum", maximum, "@plan_set_id", plan_set_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int UpdateNewCost(decimal cost1, string set_id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STCALENDAR SET [cost1] = @cost1 WHERE ([set_id] = @set_id)", "@cost1", cost1, "@set_id", set_id));
+        public virtual int UpdateNewCost(decimal cost1, string plan_set_id) {
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STCALENDAR SET plan_set_id = plan_set_id WHERE ([plan_set_id] = @plan_set_id)", "@cost1", cost1, "@plan_set_id", plan_set_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int UpdateNewDescription(string set_id, string set_id2, string previous_description) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STCALENDAR SET [set_id] = @set_id, [set_id2] = @set_id2 WHERE ([previous_description] = @previous_description)", "@set_id", set_id, "@set_id2", set_id2, "@previous_description", previous_description));
+        public virtual int UpdateNewDescription(string plan_set_id, string plan_set_id2, string previous_description) {
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STCALENDAR SET [plan_set_id] = @plan_set_id WHERE ([cal_id] = @previous_description)", "@plan_set_id", plan_set_id, "@plan_set_id2", plan_set_id2, "@previous_description", previous_description));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int DeleteRacketsportEmptyBlocks(global::System.DateTime start_time, global::System.DateTime stop_time, int calendar_group, int id, int room_id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STCALENDAR WHERE ([start_time] = @start_time) AND ([stop_time] = @stop_time) AND ([calendar_group_id] = @calendar_group) AND ([cal_id] = @id) AND ([room_id] = @room_id)", "@start_time", start_time, "@stop_time", stop_time, "@calendar_group", calendar_group, "@id", id, "@room_id", room_id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STCALENDAR WHERE ([cal_id] = @id) AND ([room_id] = @room_id)", "@start_time", start_time, "@stop_time", stop_time, "@calendar_group", calendar_group, "@id", id, "@room_id", room_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByRoomIdNextActivity(DLPlanner.STCALENDARDataTable dataTable, int auto_planner_room_id, global::System.DateTime p2) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE ([auto_planner_room_id] = @auto_planner_room_id)", "@auto_planner_room_id", auto_planner_room_id, "@p2", p2));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR", "@auto_planner_room_id", auto_planner_room_id, "@p2", p2));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByStartDate(DLPlanner.STCALENDARDataTable dataTable, global::System.DateTime add_hours, int calendar_group) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE ([calendar_group_id] = @calendar_group)", "@add_hours", add_hours, "@calendar_group", calendar_group));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR", "@add_hours", add_hours, "@calendar_group", calendar_group));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -566,16 +479,16 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual DLPlanner.STCALENDARDataTable GetDataById(int calendar_id) {
+        public virtual DLPlanner.STCALENDARDataTable GetDataById(int cal_id) {
             DLPlanner.STCALENDARDataTable dataTable = new DLPlanner.STCALENDARDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE ([cal_id] = @calendar_id)", "@calendar_id", calendar_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE ([cal_id] = @cal_id)", "@cal_id", cal_id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual object SelectFirstStartDate(global::System.DateTime minimum_time, int id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MIN(start_date) FROM Planner.STCALENDAR WHERE ([minimum_time] = @minimum_time) AND ([cal_id] = @id)", "@minimum_time", minimum_time, "@id", id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MIN(start_date) FROM Planner.STCALENDAR WHERE ([cal_id] = @id)", "@minimum_time", minimum_time, "@id", id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
@@ -586,7 +499,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual object SelectLastCalId(int @group) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MAX(cal_id) FROM Planner.STCALENDAR WHERE ([group] = @group)", "@group", @group), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MAX(cal_id) FROM Planner.STCALENDAR", "@group", @group), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
@@ -596,8 +509,8 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual object SelectLastModifiedOn(int group_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MAX(cal_id) FROM Planner.STCALENDAR WHERE ([group_id] = @group_id)", "@group_id", group_id), true);
+        public virtual object SelectLastModifiedOn(int cal_group_id) {
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MAX(cal_id) FROM Planner.STCALENDAR WHERE ([cal_group_id] = @cal_group_id)", "@cal_group_id", cal_group_id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;

@@ -130,12 +130,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             tableMapping.ColumnMappings.Add("received_on", "received_on");
             tableMapping.ColumnMappings.Add("sale_id", "sale_id");
             tableMapping.ColumnMappings.Add("subject", "subject");
-            tableMapping.ColumnMappings.Add("min_value", "min_value");
-            tableMapping.ColumnMappings.Add("max_value", "max_value");
             tableMapping.ColumnMappings.Add("id", "id");
-            tableMapping.ColumnMappings.Add("from", "from");
-            tableMapping.ColumnMappings.Add("body", "body");
-            tableMapping.ColumnMappings.Add("fullname", "fullname");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
@@ -144,7 +139,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Planner.STINBOX (current_name, emp_id, member_id, message, message_id, originator_address, owner_id, parsed, processed, received_on, sale_id, subject, min_value, max_value, from, body, fullname) VALUES (@current_name, @emp_id, @member_id, @message, @message_id, @originator_address, @owner_id, @parsed, @processed, @received_on, @sale_id, @subject, @min_value, @max_value, @from, @body, @fullname); SELECT * FROM Planner.STINBOX WHERE (id = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Planner.STINBOX (current_name, emp_id, member_id, message, message_id, originator_address, owner_id, parsed, processed, received_on, sale_id, subject) VALUES (@current_name, @emp_id, @member_id, @message, @message_id, @originator_address, @owner_id, @parsed, @processed, @received_on, @sale_id, @subject); SELECT * FROM Planner.STINBOX WHERE (id = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@current_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "current_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@emp_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "emp_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -158,14 +153,9 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@received_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "received_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sale_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sale_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@subject", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "subject", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@min_value", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "min_value", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@max_value", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "max_value", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@from", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "from", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@body", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "body", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@fullname", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "fullname", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Planner.STINBOX SET current_name = @current_name, emp_id = @emp_id, member_id = @member_id, message = @message, message_id = @message_id, originator_address = @originator_address, owner_id = @owner_id, parsed = @parsed, processed = @processed, received_on = @received_on, sale_id = @sale_id, subject = @subject, min_value = @min_value, max_value = @max_value, from = @from, body = @body, fullname = @fullname WHERE (id = @Original_id)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Planner.STINBOX SET current_name = @current_name, emp_id = @emp_id, member_id = @member_id, message = @message, message_id = @message_id, originator_address = @originator_address, owner_id = @owner_id, parsed = @parsed, processed = @processed, received_on = @received_on, sale_id = @sale_id, subject = @subject WHERE (id = @Original_id)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@current_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "current_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@emp_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "emp_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -179,11 +169,6 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@received_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "received_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sale_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sale_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@subject", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "subject", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@min_value", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "min_value", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@max_value", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "max_value", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@from", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "from", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@body", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "body", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@fullname", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "fullname", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
@@ -311,7 +296,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int DeleteAll(global::System.DateTime min_value, global::System.DateTime max_value, int owner_id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STINBOX WHERE ([min_value] = @min_value) AND ([max_value] = @max_value) AND ([owner_id] = @owner_id)", "@min_value", min_value, "@max_value", max_value, "@owner_id", owner_id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STINBOX WHERE ([owner_id] = @owner_id)", "@min_value", min_value, "@max_value", max_value, "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -337,13 +322,13 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(string @from, string body, string subject, global::System.DateTime p3, bool p4, string fullname, bool p6, int owner_id, int? member_id, int? emp_id, int? sale_id) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STINBOX ([from], [body], [subject], [fullname], [owner_id], [member_id], [emp_id], [sale_id]) VALUES (@from, @body, @subject, @fullname, @owner_id, @member_id, @emp_id, @sale_id)", "@from", @from, "@body", body, "@subject", subject, "@p3", p3, "@p4", p4, "@fullname", fullname, "@p6", p6, "@owner_id", owner_id, "@member_id", member_id, "@emp_id", emp_id, "@sale_id", sale_id));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STINBOX ([subject], [owner_id], [member_id], [emp_id], [sale_id]) VALUES (@subject, @owner_id, @member_id, @emp_id, @sale_id)", "@from", @from, "@body", body, "@subject", subject, "@p3", p3, "@p4", p4, "@fullname", fullname, "@p6", p6, "@owner_id", owner_id, "@member_id", member_id, "@emp_id", emp_id, "@sale_id", sale_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int SelectMaxMessageId(string @from) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MAX(message_id) FROM Planner.STINBOX WHERE ([from] = @from)", "@from", @from), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MAX(message_id) FROM Planner.STINBOX", "@from", @from), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return default(int);

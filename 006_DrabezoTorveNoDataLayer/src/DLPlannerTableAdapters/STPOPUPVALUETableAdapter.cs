@@ -263,15 +263,15 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Delete(int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STPOPUPVALUE WHERE ([popup_id] = @id)", "@id", id));
+        public virtual int Delete(int popup_id) {
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STPOPUPVALUE WHERE ([popup_id] = @popup_id)", "@popup_id", popup_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual DLPlanner.STPOPUPVALUEDataTable GetDataById(int id) {
+        public virtual DLPlanner.STPOPUPVALUEDataTable GetDataById(int popup_id) {
             DLPlanner.STPOPUPVALUEDataTable dataTable = new DLPlanner.STPOPUPVALUEDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STPOPUPVALUE WHERE ([popup_id] = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STPOPUPVALUE WHERE ([popup_id] = @popup_id)", "@popup_id", popup_id));
             return dataTable;
         }
 

@@ -127,7 +127,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             tableMapping.ColumnMappings.Add("long_description", "long_description");
             tableMapping.ColumnMappings.Add("picture", "picture");
             tableMapping.ColumnMappings.Add("picture_hash", "picture_hash");
-            tableMapping.ColumnMappings.Add("calendar_group_id", "calendar_group_id");
+            tableMapping.ColumnMappings.Add("cal_group_id", "cal_group_id");
             tableMapping.ColumnMappings.Add("set_id", "set_id");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
@@ -137,7 +137,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_room_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "room_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Planner.STROOM (room_name, contact_nbr, order_seq_no, owner_id, max_capacity, long_description, picture, picture_hash, calendar_group_id, set_id) VALUES (@room_name, @contact_nbr, @order_seq_no, @owner_id, @max_capacity, @long_description, @picture, @picture_hash, @calendar_group_id, @set_id); SELECT * FROM Planner.STROOM WHERE (room_id = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Planner.STROOM (room_name, contact_nbr, order_seq_no, owner_id, max_capacity, long_description, picture, picture_hash, cal_group_id, set_id) VALUES (@room_name, @contact_nbr, @order_seq_no, @owner_id, @max_capacity, @long_description, @picture, @picture_hash, @cal_group_id, @set_id); SELECT * FROM Planner.STROOM WHERE (room_id = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@room_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "room_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@contact_nbr", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "contact_nbr", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -147,11 +147,11 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@long_description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "long_description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@picture", global::System.Data.SqlDbType.VarBinary, 0, global::System.Data.ParameterDirection.Input, 0, 0, "picture", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@picture_hash", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "picture_hash", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@calendar_group_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "calendar_group_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@cal_group_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cal_group_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@set_id", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "set_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Planner.STROOM SET room_name = @room_name, contact_nbr = @contact_nbr, order_seq_no = @order_seq_no, owner_id = @owner_id, max_capacity = @max_capacity, long_description = @long_description, picture = @picture, picture_hash = @picture_hash, calendar_group_id = @calendar_group_id, set_id = @set_id WHERE (room_id = @Original_room_id)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Planner.STROOM SET room_name = @room_name, contact_nbr = @contact_nbr, order_seq_no = @order_seq_no, owner_id = @owner_id, max_capacity = @max_capacity, long_description = @long_description, picture = @picture, picture_hash = @picture_hash, cal_group_id = @cal_group_id, set_id = @set_id WHERE (room_id = @Original_room_id)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@room_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "room_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@contact_nbr", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "contact_nbr", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -161,7 +161,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@long_description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "long_description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@picture", global::System.Data.SqlDbType.VarBinary, 0, global::System.Data.ParameterDirection.Input, 0, 0, "picture", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@picture_hash", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "picture_hash", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@calendar_group_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "calendar_group_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@cal_group_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cal_group_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@set_id", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "set_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_room_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "room_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
@@ -279,13 +279,13 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByCalGroupId(DLPlanner.STROOMDataTable dataTable, int calendar_group_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STROOM WHERE ([calendar_group_id] = @calendar_group_id)", "@calendar_group_id", calendar_group_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STROOM", "@calendar_group_id", calendar_group_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByCalGroupIdSetId(DLPlanner.STROOMDataTable dataTable, int calendar_group_id, string set_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STROOM WHERE ([calendar_group_id] = @calendar_group_id) AND ([set_id] = @set_id)", "@calendar_group_id", calendar_group_id, "@set_id", set_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STROOM WHERE ([cal_group_id] = @calendar_group_id) AND ([set_id] = @set_id)", "@calendar_group_id", calendar_group_id, "@set_id", set_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

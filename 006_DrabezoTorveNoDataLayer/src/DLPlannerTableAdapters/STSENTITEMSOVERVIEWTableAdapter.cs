@@ -129,7 +129,6 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             tableMapping.ColumnMappings.Add("sent_on", "sent_on");
             tableMapping.ColumnMappings.Add("text", "text");
             tableMapping.ColumnMappings.Add("sale_id", "sale_id");
-            tableMapping.ColumnMappings.Add("owner_id", "owner_id");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
@@ -138,7 +137,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_emp_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "emp_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Planner.STSENTITEMSOVERVIEW (file_id, fullname, invoice_id, member_id, message_out_id, read_on, recipient_address, sent_on, text, sale_id, owner_id) VALUES (@file_id, @fullname, @invoice_id, @member_id, @message_out_id, @read_on, @recipient_address, @sent_on, @text, @sale_id, @owner_id); SELECT * FROM Planner.STSENTITEMSOVERVIEW WHERE (emp_id = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Planner.STSENTITEMSOVERVIEW (file_id, fullname, invoice_id, member_id, message_out_id, read_on, recipient_address, sent_on, text, sale_id) VALUES (@file_id, @fullname, @invoice_id, @member_id, @message_out_id, @read_on, @recipient_address, @sent_on, @text, @sale_id); SELECT * FROM Planner.STSENTITEMSOVERVIEW WHERE (emp_id = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@file_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "file_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@fullname", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "fullname", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -150,10 +149,9 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sent_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sent_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@text", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "text", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sale_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sale_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Planner.STSENTITEMSOVERVIEW SET file_id = @file_id, fullname = @fullname, invoice_id = @invoice_id, member_id = @member_id, message_out_id = @message_out_id, read_on = @read_on, recipient_address = @recipient_address, sent_on = @sent_on, text = @text, sale_id = @sale_id, owner_id = @owner_id WHERE (emp_id = @Original_emp_id)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Planner.STSENTITEMSOVERVIEW SET file_id = @file_id, fullname = @fullname, invoice_id = @invoice_id, member_id = @member_id, message_out_id = @message_out_id, read_on = @read_on, recipient_address = @recipient_address, sent_on = @sent_on, text = @text, sale_id = @sale_id WHERE (emp_id = @Original_emp_id)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@file_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "file_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@fullname", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "fullname", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -165,7 +163,6 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sent_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sent_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@text", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "text", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sale_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sale_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_emp_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "emp_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
@@ -282,7 +279,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int CountByDates(global::System.DateTime from_date, global::System.DateTime to_date, int owner_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Planner.STSENTITEMSOVERVIEW WHERE ([read_on] >= @from_date) AND ([read_on] < DATEADD(day, 1, CONVERT(date, @to_date))) AND ([owner_id] = @owner_id)", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Planner.STSENTITEMSOVERVIEW WHERE ([read_on] >= @from_date) AND ([read_on] < DATEADD(day, 1, CONVERT(date, @to_date)))", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return default(int);
@@ -293,14 +290,14 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByDates(DLPlanner.STSENTITEMSOVERVIEWDataTable dataTable, int p1, global::System.DateTime from_date, global::System.DateTime to_date, int owner_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSENTITEMSOVERVIEW WHERE ([read_on] >= @from_date) AND ([read_on] < DATEADD(day, 1, CONVERT(date, @to_date))) AND ([owner_id] = @owner_id)", "@p1", p1, "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSENTITEMSOVERVIEW WHERE ([read_on] >= @from_date) AND ([read_on] < DATEADD(day, 1, CONVERT(date, @to_date)))", "@p1", p1, "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLPlanner.STSENTITEMSOVERVIEWDataTable GetDataByDates(int p0, global::System.DateTime from_date, global::System.DateTime to_date, int owner_id) {
             DLPlanner.STSENTITEMSOVERVIEWDataTable dataTable = new DLPlanner.STSENTITEMSOVERVIEWDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSENTITEMSOVERVIEW WHERE ([read_on] >= @from_date) AND ([read_on] < DATEADD(day, 1, CONVERT(date, @to_date))) AND ([owner_id] = @owner_id)", "@p0", p0, "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSENTITEMSOVERVIEW WHERE ([read_on] >= @from_date) AND ([read_on] < DATEADD(day, 1, CONVERT(date, @to_date)))", "@p0", p0, "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
             return dataTable;
         }
 

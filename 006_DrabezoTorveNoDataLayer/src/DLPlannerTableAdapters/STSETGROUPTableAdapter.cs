@@ -260,8 +260,8 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Delete(int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STSETGROUP WHERE ([group_id] = @id)", "@id", id));
+        public virtual int Delete(int group_id) {
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STSETGROUP WHERE ([group_id] = @group_id)", "@group_id", group_id));
         }
 
     }

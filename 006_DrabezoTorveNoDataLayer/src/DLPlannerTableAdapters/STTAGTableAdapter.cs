@@ -251,15 +251,15 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Delete(int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STTAG WHERE ([tag_id] = @id)", "@id", id));
+        public virtual int Delete(int tag_id) {
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STTAG WHERE ([tag_id] = @tag_id)", "@tag_id", tag_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual DLPlanner.STTAGDataTable GetDataById(int id) {
+        public virtual DLPlanner.STTAGDataTable GetDataById(int tag_id) {
             DLPlanner.STTAGDataTable dataTable = new DLPlanner.STTAGDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STTAG WHERE ([tag_id] = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STTAG WHERE ([tag_id] = @tag_id)", "@tag_id", tag_id));
             return dataTable;
         }
 

@@ -121,7 +121,6 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
             tableMapping.ColumnMappings.Add("emp_id", "emp_id");
             tableMapping.ColumnMappings.Add("visible", "visible");
             tableMapping.ColumnMappings.Add("sale_cal_id", "sale_cal_id");
-            tableMapping.ColumnMappings.Add("calendar_id", "calendar_id");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
@@ -130,18 +129,16 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_emp_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "emp_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Sales.STCALENDAREMPLOYEE (visible, sale_cal_id, calendar_id) VALUES (@visible, @sale_cal_id, @calendar_id); SELECT * FROM Sales.STCALENDAREMPLOYEE WHERE (emp_id = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Sales.STCALENDAREMPLOYEE (visible, sale_cal_id) VALUES (@visible, @sale_cal_id); SELECT * FROM Sales.STCALENDAREMPLOYEE WHERE (emp_id = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@visible", global::System.Data.SqlDbType.Bit, 0, global::System.Data.ParameterDirection.Input, 0, 0, "visible", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sale_cal_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sale_cal_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@calendar_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "calendar_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Sales.STCALENDAREMPLOYEE SET visible = @visible, sale_cal_id = @sale_cal_id, calendar_id = @calendar_id WHERE (emp_id = @Original_emp_id)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Sales.STCALENDAREMPLOYEE SET visible = @visible, sale_cal_id = @sale_cal_id WHERE (emp_id = @Original_emp_id)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@visible", global::System.Data.SqlDbType.Bit, 0, global::System.Data.ParameterDirection.Input, 0, 0, "visible", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sale_cal_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sale_cal_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@calendar_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "calendar_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_emp_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "emp_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
@@ -259,14 +256,14 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLSales.STCALENDAREMPLOYEEDataTable GetDataBySaleCalId(int calendar_id) {
             DLSales.STCALENDAREMPLOYEEDataTable dataTable = new DLSales.STCALENDAREMPLOYEEDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDAREMPLOYEE WHERE ([calendar_id] = @calendar_id)", "@calendar_id", calendar_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDAREMPLOYEE", "@calendar_id", calendar_id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int id, int emp_id, bool p2) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Sales.STCALENDAREMPLOYEE ([visible], [sale_cal_id], [calendar_id]) VALUES (@id, @emp_id, @p2)", "@id", id, "@emp_id", emp_id, "@p2", p2));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Sales.STCALENDAREMPLOYEE ([emp_id], [emp_id]) VALUES (@id, @emp_id)", "@id", id, "@emp_id", emp_id, "@p2", p2));
         }
 
     }

@@ -133,16 +133,6 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
             tableMapping.ColumnMappings.Add("sale_id", "sale_id");
             tableMapping.ColumnMappings.Add("start_date", "start_date");
             tableMapping.ColumnMappings.Add("stop_date", "stop_date");
-            tableMapping.ColumnMappings.Add("employee_id", "employee_id");
-            tableMapping.ColumnMappings.Add("calendar", "calendar");
-            tableMapping.ColumnMappings.Add("owner_id", "owner_id");
-            tableMapping.ColumnMappings.Add("date", "date");
-            tableMapping.ColumnMappings.Add("cal_id", "cal_id");
-            tableMapping.ColumnMappings.Add("calendar_id", "calendar_id");
-            tableMapping.ColumnMappings.Add("start_time", "start_time");
-            tableMapping.ColumnMappings.Add("stop_time", "stop_time");
-            tableMapping.ColumnMappings.Add("color_id", "color_id");
-            tableMapping.ColumnMappings.Add("full_name", "full_name");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
@@ -151,7 +141,7 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_cal_item_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cal_item_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Sales.STCALENDARITEM (color, created_by, description, emp_id, last_modified_by, last_modified_on, member_id, name, note, present, sale_cal_id, sale_id, start_date, stop_date, employee_id, calendar, owner_id, date, cal_id, calendar_id, start_time, stop_time, color_id, full_name) VALUES (@color, @created_by, @description, @emp_id, @last_modified_by, @last_modified_on, @member_id, @name, @note, @present, @sale_cal_id, @sale_id, @start_date, @stop_date, @employee_id, @calendar, @owner_id, @date, @cal_id, @calendar_id, @start_time, @stop_time, @color_id, @full_name); SELECT * FROM Sales.STCALENDARITEM WHERE (cal_item_id = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Sales.STCALENDARITEM (color, created_by, description, emp_id, last_modified_by, last_modified_on, member_id, name, note, present, sale_cal_id, sale_id, start_date, stop_date) VALUES (@color, @created_by, @description, @emp_id, @last_modified_by, @last_modified_on, @member_id, @name, @note, @present, @sale_cal_id, @sale_id, @start_date, @stop_date); SELECT * FROM Sales.STCALENDARITEM WHERE (cal_item_id = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@color", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "color", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@created_by", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_by", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -167,19 +157,9 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sale_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sale_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@start_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "start_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@stop_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "stop_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@employee_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "employee_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@calendar", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "calendar", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@cal_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cal_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@calendar_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "calendar_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@start_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "start_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@stop_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "stop_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@color_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "color_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@full_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "full_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Sales.STCALENDARITEM SET color = @color, created_by = @created_by, description = @description, emp_id = @emp_id, last_modified_by = @last_modified_by, last_modified_on = @last_modified_on, member_id = @member_id, name = @name, note = @note, present = @present, sale_cal_id = @sale_cal_id, sale_id = @sale_id, start_date = @start_date, stop_date = @stop_date, employee_id = @employee_id, calendar = @calendar, owner_id = @owner_id, date = @date, cal_id = @cal_id, calendar_id = @calendar_id, start_time = @start_time, stop_time = @stop_time, color_id = @color_id, full_name = @full_name WHERE (cal_item_id = @Original_cal_item_id)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Sales.STCALENDARITEM SET color = @color, created_by = @created_by, description = @description, emp_id = @emp_id, last_modified_by = @last_modified_by, last_modified_on = @last_modified_on, member_id = @member_id, name = @name, note = @note, present = @present, sale_cal_id = @sale_cal_id, sale_id = @sale_id, start_date = @start_date, stop_date = @stop_date WHERE (cal_item_id = @Original_cal_item_id)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@color", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "color", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@created_by", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_by", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -195,16 +175,6 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sale_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sale_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@start_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "start_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@stop_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "stop_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@employee_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "employee_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@calendar", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "calendar", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@cal_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cal_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@calendar_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "calendar_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@start_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "start_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@stop_time", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "stop_time", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@color_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "color_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@full_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "full_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_cal_item_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cal_item_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
@@ -326,8 +296,8 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int FillByDates(DLSales.STCALENDARITEMDataTable dataTable, global::System.DateTime @from, global::System.DateTime to, int employee_id, int calendar) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE ([start_date] >= @from) AND ([start_date] < DATEADD(day, 1, CONVERT(date, @to))) AND ([employee_id] = @employee_id) AND ([calendar] = @calendar)", "@from", @from, "@to", to, "@employee_id", employee_id, "@calendar", calendar));
+        public virtual int FillByDates(DLSales.STCALENDARITEMDataTable dataTable, global::System.DateTime @from, global::System.DateTime to, int emp_id, int calendar) {
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE ([start_date] >= @from) AND ([start_date] < DATEADD(day, 1, CONVERT(date, @to))) AND ([emp_id] = @emp_id)", "@from", @from, "@to", to, "@emp_id", emp_id, "@calendar", calendar));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -339,14 +309,14 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByPlannerCalGroupId(DLSales.STCALENDARITEMDataTable dataTable, int id, int owner_id, global::System.DateTime date, global::System.DateTime add_days) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE ([cal_item_id] = @id) AND ([owner_id] = @owner_id) AND ([date] = @date)", "@id", id, "@owner_id", owner_id, "@date", date, "@add_days", add_days));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE ([cal_item_id] = @id)", "@id", id, "@owner_id", owner_id, "@date", date, "@add_days", add_days));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual DLSales.STCALENDARITEMDataTable GetDataByCalItemId(int cal_id) {
+        public virtual DLSales.STCALENDARITEMDataTable GetDataByCalItemId(int sale_cal_id) {
             DLSales.STCALENDARITEMDataTable dataTable = new DLSales.STCALENDARITEMDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE ([cal_id] = @cal_id)", "@cal_id", cal_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE ([sale_cal_id] = @sale_cal_id)", "@sale_cal_id", sale_cal_id));
             return dataTable;
         }
 
@@ -360,14 +330,14 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Insert(int calendar_id, global::System.DateTime start_time, global::System.DateTime stop_time, string description, string note, global::System.DateTime p5, string created_by, int employee_id, int? sale_id, int? member_id, int p10, int color_id, global::System.DateTime p12, string last_modified_by, bool p14, string p15, string full_name) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Sales.STCALENDARITEM ([calendar_id], [start_time], [stop_time], [description], [note], [created_by], [employee_id], [sale_id], [member_id], [color_id], [last_modified_by], [full_name]) VALUES (@calendar_id, @start_time, @stop_time, @description, @note, @created_by, @employee_id, @sale_id, @member_id, @color_id, @last_modified_by, @full_name)", "@calendar_id", calendar_id, "@start_time", start_time, "@stop_time", stop_time, "@description", description, "@note", note, "@p5", p5, "@created_by", created_by, "@employee_id", employee_id, "@sale_id", sale_id, "@member_id", member_id, "@p10", p10, "@color_id", color_id, "@p12", p12, "@last_modified_by", last_modified_by, "@p14", p14, "@p15", p15, "@full_name", full_name));
+        public virtual int Insert(int calendar_id, global::System.DateTime start_time, global::System.DateTime stop_time, string description, string note, global::System.DateTime p5, string created_by, int emp_id, int? sale_id, int? member_id, int p10, int color_id, global::System.DateTime p12, string last_modified_by, bool p14, string p15, string full_name) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Sales.STCALENDARITEM ([description], [note], [created_by], [emp_id], [sale_id], [member_id], [last_modified_by]) VALUES (@description, @note, @created_by, @emp_id, @sale_id, @member_id, @last_modified_by)", "@calendar_id", calendar_id, "@start_time", start_time, "@stop_time", stop_time, "@description", description, "@note", note, "@p5", p5, "@created_by", created_by, "@emp_id", emp_id, "@sale_id", sale_id, "@member_id", member_id, "@p10", p10, "@color_id", color_id, "@p12", p12, "@last_modified_by", last_modified_by, "@p14", p14, "@p15", p15, "@full_name", full_name));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual object SelectLastCalId(int calendar_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MAX(cal_id) FROM Sales.STCALENDARITEM WHERE ([calendar_id] = @calendar_id)", "@calendar_id", calendar_id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MAX(cal_item_id) FROM Sales.STCALENDARITEM", "@calendar_id", calendar_id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;

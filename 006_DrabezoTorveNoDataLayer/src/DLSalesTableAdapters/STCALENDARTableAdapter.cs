@@ -118,31 +118,22 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
             global::System.Data.Common.DataTableMapping tableMapping = new global::System.Data.Common.DataTableMapping();
             tableMapping.SourceTable = "Table";
             tableMapping.DataSetTable = "STCALENDAR";
-            tableMapping.ColumnMappings.Add("cal_id", "cal_id");
-            tableMapping.ColumnMappings.Add("sale_id", "sale_id");
             tableMapping.ColumnMappings.Add("owner_id", "owner_id");
-            tableMapping.ColumnMappings.Add("description", "description");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
-            this._adapter.DeleteCommand.CommandText = "DELETE FROM Sales.STCALENDAR WHERE (cal_id = @Original_cal_id)";
+            this._adapter.DeleteCommand.CommandText = "DELETE FROM Sales.STCALENDAR WHERE (owner_id = @Original_owner_id)";
             this._adapter.DeleteCommand.CommandType = global::System.Data.CommandType.Text;
-            this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_cal_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cal_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
+            this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Sales.STCALENDAR (sale_id, owner_id, description) VALUES (@sale_id, @owner_id, @description); SELECT * FROM Sales.STCALENDAR WHERE (cal_id = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Sales.STCALENDAR () VALUES (); SELECT * FROM Sales.STCALENDAR WHERE (owner_id = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sale_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sale_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Sales.STCALENDAR SET sale_id = @sale_id, owner_id = @owner_id, description = @description WHERE (cal_id = @Original_cal_id)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Sales.STCALENDAR SET  WHERE (owner_id = @Original_owner_id)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sale_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sale_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_cal_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cal_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -258,14 +249,14 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillBy(DLSales.STCALENDARDataTable dataTable, int cal_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDAR WHERE ([cal_id] = @cal_id)", "@cal_id", cal_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDAR", "@cal_id", cal_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLSales.STCALENDARDataTable GetDataBy(int sale_id) {
             DLSales.STCALENDARDataTable dataTable = new DLSales.STCALENDARDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDAR WHERE ([sale_id] = @sale_id)", "@sale_id", sale_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDAR", "@sale_id", sale_id));
             return dataTable;
         }
 
@@ -280,7 +271,7 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(string description, int p1, int owner_id, string p3, int p4, int p5, int p6, int p7, int p8) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Sales.STCALENDAR ([description], [owner_id]) VALUES (@description, @owner_id)", "@description", description, "@p1", p1, "@owner_id", owner_id, "@p3", p3, "@p4", p4, "@p5", p5, "@p6", p6, "@p7", p7, "@p8", p8));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Sales.STCALENDAR ([owner_id]) VALUES (@owner_id)", "@description", description, "@p1", p1, "@owner_id", owner_id, "@p3", p3, "@p4", p4, "@p5", p5, "@p6", p6, "@p7", p7, "@p8", p8));
         }
 
     }

@@ -120,9 +120,6 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
             tableMapping.DataSetTable = "STSALEANALYTICS";
             tableMapping.ColumnMappings.Add("count", "count");
             tableMapping.ColumnMappings.Add("item_description", "item_description");
-            tableMapping.ColumnMappings.Add("from_date", "from_date");
-            tableMapping.ColumnMappings.Add("to_date", "to_date");
-            tableMapping.ColumnMappings.Add("owner_id", "owner_id");
             this._adapter.TableMappings.Add(tableMapping);
         }
 
@@ -239,37 +236,37 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByAppoinments(DLSales.STSALEANALYTICSDataTable dataTable, global::System.DateTime from_date, global::System.DateTime to_date, int owner_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALEANALYTICS WHERE ([from_date] >= @from_date) AND ([from_date] < DATEADD(day, 1, CONVERT(date, @to_date))) AND ([owner_id] = @owner_id)", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALEANALYTICS", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByResults(DLSales.STSALEANALYTICSDataTable dataTable, global::System.DateTime from_date, global::System.DateTime to_date, int owner_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALEANALYTICS WHERE ([from_date] >= @from_date) AND ([from_date] < DATEADD(day, 1, CONVERT(date, @to_date))) AND ([owner_id] = @owner_id)", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALEANALYTICS", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillBySource(DLSales.STSALEANALYTICSDataTable dataTable, global::System.DateTime from_date, global::System.DateTime to_date, int owner_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALEANALYTICS WHERE ([from_date] >= @from_date) AND ([from_date] < DATEADD(day, 1, CONVERT(date, @to_date))) AND ([owner_id] = @owner_id)", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALEANALYTICS", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByStatus(DLSales.STSALEANALYTICSDataTable dataTable, global::System.DateTime from_date, global::System.DateTime to_date, int owner_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALEANALYTICS WHERE ([from_date] >= @from_date) AND ([from_date] < DATEADD(day, 1, CONVERT(date, @to_date))) AND ([owner_id] = @owner_id)", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALEANALYTICS", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByTimeToFirstAction(DLSales.STSALEANALYTICSDataTable dataTable, global::System.DateTime from_date, global::System.DateTime to_date, int owner_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALEANALYTICS WHERE ([from_date] >= @from_date) AND ([from_date] < DATEADD(day, 1, CONVERT(date, @to_date))) AND ([owner_id] = @owner_id)", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALEANALYTICS", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByType(DLSales.STSALEANALYTICSDataTable dataTable, global::System.DateTime from_date, global::System.DateTime to_date, int owner_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALEANALYTICS WHERE ([from_date] >= @from_date) AND ([from_date] < DATEADD(day, 1, CONVERT(date, @to_date))) AND ([owner_id] = @owner_id)", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALEANALYTICS", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
         }
 
     }

@@ -127,9 +127,6 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
             tableMapping.ColumnMappings.Add("planned_for_emp", "planned_for_emp");
             tableMapping.ColumnMappings.Add("result", "result");
             tableMapping.ColumnMappings.Add("sale_id", "sale_id");
-            tableMapping.ColumnMappings.Add("result_type", "result_type");
-            tableMapping.ColumnMappings.Add("owner_id", "owner_id");
-            tableMapping.ColumnMappings.Add("lead_id", "lead_id");
             this._adapter.TableMappings.Add(tableMapping);
         }
 
@@ -246,14 +243,14 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByCreatedOn(DLSales.STSALESTEPREPORTDataTable dataTable, global::System.DateTime @from, global::System.DateTime to, int result_type, int owner_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEPREPORT WHERE ([created_on] >= @from) AND ([created_on] < DATEADD(day, 1, CONVERT(date, @to))) AND ([result_type] = @result_type) AND ([owner_id] = @owner_id)", "@from", @from, "@to", to, "@result_type", result_type, "@owner_id", owner_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEPREPORT WHERE ([created_on] >= @from) AND ([created_on] < DATEADD(day, 1, CONVERT(date, @to)))", "@from", @from, "@to", to, "@result_type", result_type, "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLSales.STSALESTEPREPORTDataTable GetDataSaleid(int lead_id) {
             DLSales.STSALESTEPREPORTDataTable dataTable = new DLSales.STSALESTEPREPORTDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEPREPORT WHERE ([lead_id] = @lead_id)", "@lead_id", lead_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEPREPORT", "@lead_id", lead_id));
             return dataTable;
         }
 

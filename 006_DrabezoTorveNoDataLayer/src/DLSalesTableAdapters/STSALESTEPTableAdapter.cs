@@ -133,15 +133,7 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
             tableMapping.ColumnMappings.Add("note", "note");
             tableMapping.ColumnMappings.Add("result_id", "result_id");
             tableMapping.ColumnMappings.Add("close_overdue_planned_steps", "close_overdue_planned_steps");
-            tableMapping.ColumnMappings.Add("employee", "employee");
-            tableMapping.ColumnMappings.Add("owner_id", "owner_id");
             tableMapping.ColumnMappings.Add("last_id", "last_id");
-            tableMapping.ColumnMappings.Add("date", "date");
-            tableMapping.ColumnMappings.Add("step", "step");
-            tableMapping.ColumnMappings.Add("color_id", "color_id");
-            tableMapping.ColumnMappings.Add("result", "result");
-            tableMapping.ColumnMappings.Add("employee_id", "employee_id");
-            tableMapping.ColumnMappings.Add("sale_step_id", "sale_step_id");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
@@ -150,7 +142,7 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_salestep_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "salestep_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Sales.STSALESTEP (finished_date, planned_date, planned_date_end, planned_for_emp_id, sale_id, step_id, cancelled, color, created_by, created_on, finished_by_emp_id, note, result_id, close_overdue_planned_steps, employee, owner_id, last_id, date, step, color_id, result, employee_id, sale_step_id) VALUES (@finished_date, @planned_date, @planned_date_end, @planned_for_emp_id, @sale_id, @step_id, @cancelled, @color, @created_by, @created_on, @finished_by_emp_id, @note, @result_id, @close_overdue_planned_steps, @employee, @owner_id, @last_id, @date, @step, @color_id, @result, @employee_id, @sale_step_id); SELECT * FROM Sales.STSALESTEP WHERE (salestep_id = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Sales.STSALESTEP (finished_date, planned_date, planned_date_end, planned_for_emp_id, sale_id, step_id, cancelled, color, created_by, created_on, finished_by_emp_id, note, result_id, close_overdue_planned_steps, last_id) VALUES (@finished_date, @planned_date, @planned_date_end, @planned_for_emp_id, @sale_id, @step_id, @cancelled, @color, @created_by, @created_on, @finished_by_emp_id, @note, @result_id, @close_overdue_planned_steps, @last_id); SELECT * FROM Sales.STSALESTEP WHERE (salestep_id = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@finished_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "finished_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@planned_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "planned_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -166,18 +158,10 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@note", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "note", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@result_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "result_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@close_overdue_planned_steps", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "close_overdue_planned_steps", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@employee", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "employee", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@last_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "last_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@step", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "step", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@color_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "color_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@result", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "result", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@employee_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "employee_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sale_step_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sale_step_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Sales.STSALESTEP SET finished_date = @finished_date, planned_date = @planned_date, planned_date_end = @planned_date_end, planned_for_emp_id = @planned_for_emp_id, sale_id = @sale_id, step_id = @step_id, cancelled = @cancelled, color = @color, created_by = @created_by, created_on = @created_on, finished_by_emp_id = @finished_by_emp_id, note = @note, result_id = @result_id, close_overdue_planned_steps = @close_overdue_planned_steps, employee = @employee, owner_id = @owner_id, last_id = @last_id, date = @date, step = @step, color_id = @color_id, result = @result, employee_id = @employee_id, sale_step_id = @sale_step_id WHERE (salestep_id = @Original_salestep_id)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Sales.STSALESTEP SET finished_date = @finished_date, planned_date = @planned_date, planned_date_end = @planned_date_end, planned_for_emp_id = @planned_for_emp_id, sale_id = @sale_id, step_id = @step_id, cancelled = @cancelled, color = @color, created_by = @created_by, created_on = @created_on, finished_by_emp_id = @finished_by_emp_id, note = @note, result_id = @result_id, close_overdue_planned_steps = @close_overdue_planned_steps, last_id = @last_id WHERE (salestep_id = @Original_salestep_id)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@finished_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "finished_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@planned_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "planned_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -193,15 +177,7 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@note", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "note", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@result_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "result_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@close_overdue_planned_steps", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "close_overdue_planned_steps", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@employee", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "employee", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@last_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "last_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@step", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "step", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@color_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "color_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@result", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "result", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@employee_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "employee_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sale_step_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sale_step_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_salestep_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "salestep_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
@@ -330,7 +306,7 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByDates(DLSales.STSALESTEPDataTable dataTable, global::System.DateTime @from, global::System.DateTime to, string employee, int owner_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEP WHERE ([date] >= @from) AND ([date] < DATEADD(day, 1, CONVERT(date, @to))) AND ([employee] = @employee) AND ([owner_id] = @owner_id)", "@from", @from, "@to", to, "@employee", employee, "@owner_id", owner_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEP WHERE ([created_on] >= @from) AND ([created_on] < DATEADD(day, 1, CONVERT(date, @to)))", "@from", @from, "@to", to, "@employee", employee, "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -342,7 +318,7 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByPlannerCalGroupId(DLSales.STSALESTEPDataTable dataTable, int id, int owner_id, global::System.DateTime date, global::System.DateTime add_days) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEP WHERE ([salestep_id] = @id) AND ([owner_id] = @owner_id) AND ([date] = @date)", "@id", id, "@owner_id", owner_id, "@date", date, "@add_days", add_days));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEP WHERE ([salestep_id] = @id)", "@id", id, "@owner_id", owner_id, "@date", date, "@add_days", add_days));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -355,28 +331,28 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLSales.STSALESTEPDataTable GetDataByDates(global::System.DateTime from_date, global::System.DateTime to_date, int p2, int id) {
             DLSales.STSALESTEPDataTable dataTable = new DLSales.STSALESTEPDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEP WHERE ([date] >= @from_date) AND ([date] < DATEADD(day, 1, CONVERT(date, @to_date))) AND ([salestep_id] = @id)", "@from_date", from_date, "@to_date", to_date, "@p2", p2, "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEP WHERE ([created_on] >= @from_date) AND ([created_on] < DATEADD(day, 1, CONVERT(date, @to_date))) AND ([salestep_id] = @id)", "@from_date", from_date, "@to_date", to_date, "@p2", p2, "@id", id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual DLSales.STSALESTEPDataTable GetDataBySaleId(int id) {
+        public virtual DLSales.STSALESTEPDataTable GetDataBySaleId(int sale_id) {
             DLSales.STSALESTEPDataTable dataTable = new DLSales.STSALESTEPDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEP WHERE ([sale_id] = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEP WHERE ([sale_id] = @sale_id)", "@sale_id", sale_id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Insert(int id, int step, int? result_id, int? planned_for_emp_id, global::System.DateTime? planned_date, string p5, string p6, string employee, string p8, global::System.DateTime? planned_date_end, bool p10, int color_id, string note) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Sales.STSALESTEP ([step], [result_id], [planned_for_emp_id], [planned_date], [employee], [planned_date_end], [color_id], [note]) VALUES (@step, @result_id, @planned_for_emp_id, @planned_date, @employee, @planned_date_end, @color_id, @note)", "@id", id, "@step", step, "@result_id", result_id, "@planned_for_emp_id", planned_for_emp_id, "@planned_date", planned_date, "@p5", p5, "@p6", p6, "@employee", employee, "@p8", p8, "@planned_date_end", planned_date_end, "@p10", p10, "@color_id", color_id, "@note", note));
+        public virtual int Insert(int id, int step_id, int? result_id, int? planned_for_emp_id, global::System.DateTime? planned_date, string p5, string p6, string employee, string p8, global::System.DateTime? planned_date_end, bool p10, int color_id, string note) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Sales.STSALESTEP ([salestep_id], [step_id], [result_id], [planned_for_emp_id], [planned_date], [planned_date_end], [note]) VALUES (@id, @step_id, @result_id, @planned_for_emp_id, @planned_date, @planned_date_end, @note)", "@id", id, "@step_id", step_id, "@result_id", result_id, "@planned_for_emp_id", planned_for_emp_id, "@planned_date", planned_date, "@p5", p5, "@p6", p6, "@employee", employee, "@p8", p8, "@planned_date_end", planned_date_end, "@p10", p10, "@color_id", color_id, "@note", note));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int UpdateResult(int result, int employee_id, global::System.DateTime p2, int sale_step_id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Sales.STSALESTEP SET [result] = @result, [employee_id] = @employee_id WHERE ([sale_step_id] = @sale_step_id)", "@result", result, "@employee_id", employee_id, "@p2", p2, "@sale_step_id", sale_step_id));
+        public virtual int UpdateResult(int result_id, int employee_id, global::System.DateTime p2, int sale_step_id) {
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Sales.STSALESTEP SET [result_id] = @result_id WHERE ([salestep_id] = @sale_step_id)", "@result_id", result_id, "@employee_id", employee_id, "@p2", p2, "@sale_step_id", sale_step_id));
         }
 
     }

@@ -132,7 +132,6 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
             tableMapping.ColumnMappings.Add("popup_text", "popup_text");
             tableMapping.ColumnMappings.Add("step_id", "step_id");
             tableMapping.ColumnMappings.Add("step_type", "step_type");
-            tableMapping.ColumnMappings.Add("type", "type");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
@@ -141,7 +140,7 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_step_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "step_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Sales.STSTEP (call_script, description, duration, invite_lead, is_begin, is_end, is_planning, is_referral, is_tour_execution, is_trial_lesson, mail_id, popup_text, step_type, type) VALUES (@call_script, @description, @duration, @invite_lead, @is_begin, @is_end, @is_planning, @is_referral, @is_tour_execution, @is_trial_lesson, @mail_id, @popup_text, @step_type, @type); SELECT * FROM Sales.STSTEP WHERE (step_id = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Sales.STSTEP (call_script, description, duration, invite_lead, is_begin, is_end, is_planning, is_referral, is_tour_execution, is_trial_lesson, mail_id, popup_text, step_type) VALUES (@call_script, @description, @duration, @invite_lead, @is_begin, @is_end, @is_planning, @is_referral, @is_tour_execution, @is_trial_lesson, @mail_id, @popup_text, @step_type); SELECT * FROM Sales.STSTEP WHERE (step_id = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@call_script", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "call_script", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -156,10 +155,9 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@mail_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "mail_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@popup_text", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "popup_text", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@step_type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "step_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Sales.STSTEP SET call_script = @call_script, description = @description, duration = @duration, invite_lead = @invite_lead, is_begin = @is_begin, is_end = @is_end, is_planning = @is_planning, is_referral = @is_referral, is_tour_execution = @is_tour_execution, is_trial_lesson = @is_trial_lesson, mail_id = @mail_id, popup_text = @popup_text, step_type = @step_type, type = @type WHERE (step_id = @Original_step_id)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Sales.STSTEP SET call_script = @call_script, description = @description, duration = @duration, invite_lead = @invite_lead, is_begin = @is_begin, is_end = @is_end, is_planning = @is_planning, is_referral = @is_referral, is_tour_execution = @is_tour_execution, is_trial_lesson = @is_trial_lesson, mail_id = @mail_id, popup_text = @popup_text, step_type = @step_type WHERE (step_id = @Original_step_id)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@call_script", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "call_script", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -174,7 +172,6 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@mail_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "mail_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@popup_text", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "popup_text", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@step_type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "step_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_step_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "step_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
@@ -304,9 +301,9 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual DLSales.STSTEPDataTable GetDataByType(int type) {
+        public virtual DLSales.STSTEPDataTable GetDataByType(int step_type) {
             DLSales.STSTEPDataTable dataTable = new DLSales.STSTEPDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSTEP WHERE ([type] = @type)", "@type", type));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSTEP WHERE ([step_type] = @step_type)", "@step_type", step_type));
             return dataTable;
         }
 
