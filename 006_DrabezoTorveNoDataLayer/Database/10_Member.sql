@@ -257,7 +257,6 @@ CREATE TABLE [Member].[STMEMBER] (
     [picture] varbinary(max) NULL,
     [company_registration_nr] nvarchar(250) NULL,
     [latin1_general_ci_ai] nvarchar(250) NULL,
-    [guid] nvarchar(250) NULL,
     [automation_id] int NULL,
     [ref_id] int NULL,
     [owner_id] int NULL,

@@ -137,7 +137,6 @@ CREATE TABLE [Employee].[STEMP] (
     [sale_calid] nvarchar(250) NULL,
     [set_id] nvarchar(250) NULL,
     [employed_until] datetime NULL,
-    [guid] nvarchar(250) NULL,
     [salestep_id] int NULL,
     [owner_id] int NULL,
     [picture] nvarchar(250) NULL,
