@@ -8,8 +8,6 @@ using System.Linq;
 using Microsoft.Data.SqlClient;
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.DataLayer.DLMemberTableAdapters;
-using Drabezo.TorveNo.DataLayer.DLSchemeTableAdapters;
-using Drabezo.TorveNo.DataLayer.DLSecurityTableAdapters;
 
 
 namespace Drabezo.TorveNo.BusinessLayer

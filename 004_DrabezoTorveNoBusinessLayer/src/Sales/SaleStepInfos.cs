@@ -1,5 +1,4 @@
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLCfgTableAdapters;
 using Drabezo.TorveNo.BusinessLayer.Sales;
 using System;
 using System.Data;

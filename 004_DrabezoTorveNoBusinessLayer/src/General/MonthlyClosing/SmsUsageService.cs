@@ -6,7 +6,7 @@ using Microsoft.Data.SqlClient;
 using Drabezo.TorveNo.BusinessLayer.API.Models.Spryng;
 using Drabezo.TorveNo.BusinessLayer.Integrations.SMS;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLMember;
+using static Drabezo.TorveNo.DataLayer.DLMember;
 
 namespace Drabezo.TorveNo.BusinessLayer.General.MonthlyClosing
 {
