@@ -1,0 +1,538 @@
+// Stand-in for Microsoft SQL Server: the database engine (catalogue, T-SQL interpreter, procedures, transactions) over SQLite.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Microsoft.Data.Sqlite;
+using Microsoft.SqlServer.TransactSql.ScriptDom;
+
+namespace SqlServerStandIn
+{
+    sealed class TsqlError : Exception
+    {
+        public readonly int Number;
+        public readonly byte Class;
+        public TsqlError(int number, string message, byte cls = 16) : base(message) { Number = number; Class = cls; }
+    }
+
+    sealed class Var { public SqlType Type; public object Value = DBNull.Value; }
+
+    sealed class Scope
+    {
+        public readonly Dictionary<string, Var> Vars = new Dictionary<string, Var>(StringComparer.OrdinalIgnoreCase);
+        public readonly Dictionary<string, string> TableVars = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        public TsqlError CaughtError;
+        public Var Find(string name) => Vars.TryGetValue(name, out var v) ? v : null;
+    }
+
+    sealed class Session
+    {
+        public readonly int Id;
+        public string Database = "TorveNo";
+        public bool NoCount;
+        public int TranCount;
+        public object LastIdentity = DBNull.Value;
+        public long RowCount;
+        public readonly Dictionary<int, (string decl, string sql)> Prepared = new Dictionary<int, (string, string)>();
+        public Session(int id) { Id = id; }
+    }
+
+    sealed class TableInfo
+    {
+        public string Name;
+        public readonly Dictionary<string, SqlType> Cols = new Dictionary<string, SqlType>(StringComparer.OrdinalIgnoreCase);
+        public string Identity;
+    }
+
+    sealed class FuncParam { public string Name; public SqlType Type; public ScalarExpression Default; public bool Output; }
+
+    sealed class FunctionInfo
+    {
+        public string Name;
+        public List<FuncParam> Parameters = new List<FuncParam>();
+        public SqlType ReturnType;
+        public StatementList Body;
+        public SelectStatement InlineSelect;
+    }
+
+    sealed class ProcInfo
+    {
+        public string Name;
+        public List<FuncParam> Parameters = new List<FuncParam>();
+        public StatementList Body;
+    }
+
+    enum Flow { Normal, Return, Break, Continue }
+
+    sealed class Ctx
+    {
+        public Session S;
+        public Scope Scope;
+        public Sink Sink;
+        public object ReturnValue;
+        public string ProcName;
+    }
+
+    sealed partial class Engine
+    {
+        readonly SqliteConnection _db;
+        readonly object _lock = new object();
+        readonly Dictionary<string, string> _objects = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        readonly Dictionary<string, TableInfo> _tables = new Dictionary<string, TableInfo>(StringComparer.OrdinalIgnoreCase);
+        readonly Dictionary<string, ProcInfo> _procs = new Dictionary<string, ProcInfo>(StringComparer.OrdinalIgnoreCase);
+        readonly Dictionary<string, FunctionInfo> _functions = new Dictionary<string, FunctionInfo>(StringComparer.OrdinalIgnoreCase);
+        readonly Dictionary<string, string> _definitions = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        Session _current;
+        Ctx _currentCtx;
+
+        public static readonly string[] Schemas = { "Member", "General", "Planner", "Pos", "Fitness", "Employee", "Sales", "Automation", "Engagement", "Forms", "Website", "dbo" };
+
+        public Engine()
+        {
+            _db = new SqliteConnection("Data Source=:memory:");
+            _db.Open();
+            RegisterFunctions();
+            Raw("CREATE VIEW \"INFORMATION_SCHEMA.TABLES\" AS SELECT 'TorveNo' AS TABLE_CATALOG, substr(name, 1, instr(name, '.') - 1) AS TABLE_SCHEMA, " +
+                "substr(name, instr(name, '.') + 1) AS TABLE_NAME, CASE type WHEN 'table' THEN 'BASE TABLE' ELSE 'VIEW' END AS TABLE_TYPE " +
+                "FROM sqlite_master WHERE type IN ('table', 'view') AND instr(name, '.') > 0 AND name NOT LIKE 'INFORMATION_SCHEMA.%'");
+            Raw("CREATE VIEW \"INFORMATION_SCHEMA.COLUMNS\" AS SELECT 'TorveNo' AS TABLE_CATALOG, substr(m.name, 1, instr(m.name, '.') - 1) AS TABLE_SCHEMA, " +
+                "substr(m.name, instr(m.name, '.') + 1) AS TABLE_NAME, p.name AS COLUMN_NAME, p.cid + 1 AS ORDINAL_POSITION, CASE p.\"notnull\" WHEN 1 THEN 'NO' ELSE 'YES' END AS IS_NULLABLE, " +
+                "tsql_column_type(m.name, p.name) AS DATA_TYPE FROM sqlite_master m, pragma_table_info(m.name) p WHERE m.type IN ('table', 'view') AND instr(m.name, '.') > 0 AND m.name NOT LIKE 'INFORMATION_SCHEMA.%'");
+            foreach (var v in new[] { "TABLES", "COLUMNS" }) _objects["INFORMATION_SCHEMA." + v] = "INFORMATION_SCHEMA." + v;
+        }
+
+        void Raw(string sql)
+        {
+            using var c = _db.CreateCommand();
+            c.CommandText = sql;
+            c.ExecuteNonQuery();
+        }
+
+        // ---------------- names and catalogue ----------------
+
+        public string ResolveName(string schema, string name)
+        {
+            if (_objects.TryGetValue((schema ?? "dbo") + "." + name, out var canon)) return canon;
+            if (schema == null)
+            {
+                var hits = _objects.Keys.Where(k => k.EndsWith("." + name, StringComparison.OrdinalIgnoreCase)).ToList();
+                if (hits.Count == 1) return _objects[hits[0]];
+            }
+            else
+            {
+                var hit = _objects.Keys.FirstOrDefault(k => k.Equals(schema + "." + name, StringComparison.OrdinalIgnoreCase));
+                if (hit != null) return _objects[hit];
+                string s = Schemas.FirstOrDefault(x => x.Equals(schema, StringComparison.OrdinalIgnoreCase)) ?? schema;
+                return s + "." + name;
+            }
+            return "dbo." + name;
+        }
+
+        public SqlType ColumnType(string table, string col)
+        {
+            if (table != null && _tables.TryGetValue(table, out var t) && t.Cols.TryGetValue(col, out var ty)) return ty;
+            return null;
+        }
+
+        public SqlType AnyColumnType(string col)
+        {
+            foreach (var t in _tables.Values) if (t.Cols.TryGetValue(col, out var ty)) return ty;
+            return null;
+        }
+
+        public FunctionInfo FindFunction(string schema, string name)
+        {
+            _functions.TryGetValue(ResolveName(schema, name), out var f);
+            return f;
+        }
+
+        internal string ColumnTypeName(string table, string col) => ColumnType(table, col)?.ToString();
+
+        internal object ObjectId(string name)
+        {
+            if (string.IsNullOrEmpty(name)) return DBNull.Value;
+            var parts = name.Split('.').Select(p => Translator.Unquote(p.Trim())).ToArray();
+            string schema = parts.Length >= 2 ? parts[parts.Length - 2] : null, n = parts[parts.Length - 1];
+            if (n.StartsWith("#"))
+            {
+                using var c = _db.CreateCommand();
+                c.CommandText = "SELECT count(*) FROM sqlite_temp_master WHERE name = @n"; c.Parameters.AddWithValue("@n", n);
+                return Convert.ToInt64(c.ExecuteScalar()) > 0 ? (object)(long)(n.ToLowerInvariant().GetHashCode() & 0x7FFFFFFF) : DBNull.Value;
+            }
+            string full = ResolveName(schema, n);
+            if (!_objects.ContainsKey(full)) return DBNull.Value;
+            return (long)(full.ToLowerInvariant().GetHashCode() & 0x7FFFFFFF);
+        }
+
+        internal object ObjectDefinition(object id)
+        {
+            if (id == null || id is DBNull) return DBNull.Value;
+            long l = Convert.ToInt64(id);
+            foreach (var kv in _definitions) if ((kv.Key.ToLowerInvariant().GetHashCode() & 0x7FFFFFFF) == l) return kv.Value;
+            return DBNull.Value;
+        }
+
+        // ---------------- sessions and transactions ----------------
+
+        public void Reset(Session s)
+        {
+            lock (_lock)
+            {
+                if (s.TranCount > 0) RollbackSavepoint(s);
+                s.NoCount = false; s.LastIdentity = DBNull.Value; s.Prepared.Clear();
+            }
+        }
+
+        public void Disconnect(Session s) => Reset(s);
+
+        static byte[] Descriptor(Session s) => BitConverter.GetBytes((long)s.Id);
+
+        public void BeginTran(Session s, Sink sink)
+        {
+            lock (_lock)
+            {
+                if (s.TranCount == 0) { Raw("SAVEPOINT tran_" + s.Id); sink?.EnvChangeBin(8, Descriptor(s), null); }
+                s.TranCount++;
+            }
+        }
+
+        public void CommitTran(Session s, Sink sink)
+        {
+            lock (_lock)
+            {
+                if (s.TranCount == 0) { sink?.Error(3902, "The COMMIT TRANSACTION request has no corresponding BEGIN TRANSACTION."); return; }
+                if (--s.TranCount == 0)
+                {
+                    try { Raw("RELEASE tran_" + s.Id); } catch (SqliteException) { }
+                    sink?.EnvChangeBin(9, null, Descriptor(s));
+                }
+            }
+        }
+
+        public void RollbackTran(Session s, Sink sink)
+        {
+            lock (_lock)
+            {
+                if (s.TranCount == 0) { sink?.Error(3903, "The ROLLBACK TRANSACTION request has no corresponding BEGIN TRANSACTION."); return; }
+                RollbackSavepoint(s);
+                sink?.EnvChangeBin(10, null, Descriptor(s));
+            }
+        }
+
+        void RollbackSavepoint(Session s)
+        {
+            try { Raw("ROLLBACK TO tran_" + s.Id); Raw("RELEASE tran_" + s.Id); } catch (SqliteException) { }
+            s.TranCount = 0;
+        }
+
+        // ---------------- entry points ----------------
+
+        public void ExecuteBatch(Session s, string sql, Sink sink)
+        {
+            lock (_lock)
+            {
+                var ctx = new Ctx { S = s, Scope = new Scope(), Sink = sink };
+                try { RunSql(sql, ctx); }
+                catch (TsqlError e) { sink.Error(e.Number, e.Message, ctx.ProcName, e.Class); }
+                finally { DropTableVars(ctx.Scope); }
+            }
+        }
+
+        public int ExecuteRpc(Session s, string name, List<RpcParam> ps, Sink sink)
+        {
+            lock (_lock)
+            {
+                var ctx = new Ctx { S = s, Scope = new Scope(), Sink = sink };
+                try
+                {
+                    string bare = name.Split('.').Last().Trim('[', ']');
+                    switch (bare.ToLowerInvariant())
+                    {
+                        case "sp_executesql":
+                            Dynamic(ctx, Str(ps.ElementAtOrDefault(0)?.Value), Str(ps.ElementAtOrDefault(1)?.Value), ps.Skip(2).ToList());
+                            return 0;
+                        case "sp_prepexec":
+                            {
+                                int h = s.Prepared.Count + 1;
+                                s.Prepared[h] = (Str(ps[1].Value), Str(ps[2].Value));
+                                ps[0].Value = h; ps[0].Type = SqlType.Of(SqlKind.Int);
+                                Dynamic(ctx, Str(ps[2].Value), Str(ps[1].Value), ps.Skip(3).ToList());
+                                return 0;
+                            }
+                        case "sp_prepare":
+                            {
+                                int h = s.Prepared.Count + 1;
+                                s.Prepared[h] = (Str(ps[1].Value), Str(ps[2].Value));
+                                ps[0].Value = h; ps[0].Type = SqlType.Of(SqlKind.Int);
+                                return 0;
+                            }
+                        case "sp_execute":
+                            {
+                                var p = s.Prepared[Convert.ToInt32(ps[0].Value)];
+                                Dynamic(ctx, p.sql, p.decl, ps.Skip(1).ToList());
+                                return 0;
+                            }
+                        case "sp_unprepare": return 0;
+                    }
+                    var args = ps.Select(p => new Arg { Name = p.Name, Value = SqlType.ToStorage(p.Value), Output = p.Output }).ToList();
+                    int status = CallProcedure(ctx, name, args);
+                    for (int i = 0; i < ps.Count; i++)
+                        if (ps[i].Output) ps[i].Value = ps[i].Type.TryFromStorage(args[i].Value, out var r) ? r : DBNull.Value;
+                    return status;
+                }
+                catch (TsqlError e) { sink.Error(e.Number, e.Message, ctx.ProcName, e.Class); return 0; }
+                catch (KeyNotFoundException) { sink.Error(8179, "Could not find prepared statement with handle."); return 0; }
+                finally { DropTableVars(ctx.Scope); }
+            }
+        }
+
+        static string Str(object v) => v == null || v is DBNull ? "" : v.ToString();
+
+        void Dynamic(Ctx ctx, string sql, string decl, List<RpcParam> values)
+        {
+            foreach (var (pname, type, output) in ParseDeclarations(decl))
+            {
+                var v = new Var { Type = type };
+                var given = values.FirstOrDefault(p => string.Equals(Norm(p.Name), pname, StringComparison.OrdinalIgnoreCase));
+                if (given != null) v.Value = Store(SqlType.ToStorage(given.Value), type);
+                ctx.Scope.Vars[pname] = v;
+            }
+            try { RunSql(sql, ctx); }
+            finally
+            {
+                foreach (var p in values.Where(p => p.Output))
+                {
+                    var v = ctx.Scope.Find(Norm(p.Name));
+                    if (v != null) p.Value = p.Type.TryFromStorage(v.Value, out var r) ? r : DBNull.Value;
+                }
+            }
+        }
+
+        static string Norm(string name) => string.IsNullOrEmpty(name) ? name : name.StartsWith("@") ? name : "@" + name;
+
+        static IEnumerable<(string, SqlType, bool)> ParseDeclarations(string decl)
+        {
+            if (string.IsNullOrWhiteSpace(decl)) yield break;
+            int depth = 0, start = 0;
+            var parts = new List<string>();
+            for (int i = 0; i < decl.Length; i++)
+            {
+                if (decl[i] == '(') depth++;
+                else if (decl[i] == ')') depth--;
+                else if (decl[i] == ',' && depth == 0) { parts.Add(decl.Substring(start, i - start)); start = i + 1; }
+            }
+            parts.Add(decl.Substring(start));
+            foreach (var p in parts)
+            {
+                var t = p.Trim();
+                if (t.Length == 0) continue;
+                int sp = t.IndexOfAny(new[] { ' ', '\t', '\r', '\n' });
+                if (sp < 0) continue;
+                string name = t.Substring(0, sp), rest = t.Substring(sp).Trim();
+                bool output = false;
+                var words = rest.Split(new[] { ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+                if (words.Count > 1 && (words.Last().Equals("OUTPUT", StringComparison.OrdinalIgnoreCase) || words.Last().Equals("OUT", StringComparison.OrdinalIgnoreCase)))
+                { output = true; words.RemoveAt(words.Count - 1); }
+                int eq = words.IndexOf("="); if (eq >= 0) words = words.Take(eq).ToList();
+                if (words.Count > 0 && words[0].Equals("AS", StringComparison.OrdinalIgnoreCase)) words.RemoveAt(0);
+                yield return (name, SqlType.Parse(string.Join("", words)), output);
+            }
+        }
+
+        // ---------------- parsing ----------------
+
+        static TSqlScript Parse(string sql)
+        {
+            var parser = new TSql160Parser(true);
+            var f = parser.Parse(new StringReader(sql ?? ""), out IList<ParseError> errors);
+            if (errors.Count > 0) throw new TsqlError(102, errors[0].Message + " (line " + errors[0].Line + ")", 15);
+            return (TSqlScript)f;
+        }
+
+        internal void RunSql(string sql, Ctx ctx)
+        {
+            var script = Parse(sql);
+            foreach (var b in script.Batches)
+            {
+                var flow = Run(b.Statements, ctx);
+                if (flow == Flow.Return) break;
+            }
+        }
+
+        /// <summary>Runs a script file of GO-separated batches at start; reports failures to stderr.</summary>
+        public void RunScriptFile(string path)
+        {
+            var text = File.ReadAllText(path);
+            var s = new Session(1);
+            var w = new TdsWriter();
+            TSqlScript script;
+            try { script = Parse(text); }
+            catch (TsqlError e) { Console.Error.WriteLine(Path.GetFileName(path) + ": " + e.Message); return; }
+            foreach (var b in script.Batches)
+            {
+                lock (_lock)
+                {
+                    var sink = new Sink(w);
+                    var ctx = new Ctx { S = s, Scope = new Scope(), Sink = sink };
+                    try { Run(b.Statements, ctx); }
+                    catch (TsqlError e) { Console.Error.WriteLine(Path.GetFileName(path) + ": " + e.Message); }
+                    w.Send(Stream.Null);
+                }
+            }
+        }
+
+        void DropTableVars(Scope scope)
+        {
+            foreach (var t in scope.TableVars.Values) { try { Raw("DROP TABLE IF EXISTS temp." + Translator.Quote(t)); } catch (SqliteException) { } }
+            scope.TableVars.Clear();
+        }
+
+        // ---------------- SQLite access ----------------
+
+        SqliteCommand Command(Ctx ctx, string sql)
+        {
+            var c = _db.CreateCommand();
+            c.CommandText = sql;
+            foreach (var kv in ctx.Scope.Vars) c.Parameters.AddWithValue(kv.Key.ToLowerInvariant(), kv.Value.Value ?? DBNull.Value);
+            c.Parameters.AddWithValue("@__rowcount", ctx.S.RowCount);
+            c.Parameters.AddWithValue("@__trancount", ctx.S.TranCount);
+            c.Parameters.AddWithValue("@__error", ctx.Scope.CaughtError?.Number ?? 0);
+            c.Parameters.AddWithValue("@__spid", ctx.S.Id);
+            return c;
+        }
+
+        internal object Scalar(Ctx ctx, string sql)
+        {
+            var prev = Enter(ctx);
+            try
+            {
+                using var c = Command(ctx, sql);
+                var v = c.ExecuteScalar();
+                return v ?? DBNull.Value;
+            }
+            catch (SqliteException e) { throw Map(e, sql); }
+            finally { Leave(prev); }
+        }
+
+        (Session, Ctx) Enter(Ctx ctx) { var p = (_current, _currentCtx); _current = ctx.S; _currentCtx = ctx; return p; }
+        void Leave((Session, Ctx) p) { _current = p.Item1; _currentCtx = p.Item2; }
+
+        /// <summary>Runs one SQLite statement; returns rows (when it yields columns) and the count of rows changed or read.</summary>
+        internal (List<string> names, List<object[]> rows, List<SqlType> origin, long affected) Query(Ctx ctx, string sql)
+        {
+            var prev = Enter(ctx);
+            try
+            {
+                using var c = Command(ctx, sql);
+                using var r = c.ExecuteReader();
+                var names = new List<string>(); var rows = new List<object[]>(); var origin = new List<SqlType>();
+                if (r.FieldCount > 0)
+                {
+                    for (int i = 0; i < r.FieldCount; i++) names.Add(r.GetName(i));
+                    try
+                    {
+                        var st = r.GetSchemaTable();
+                        foreach (System.Data.DataRow row in st.Rows)
+                            origin.Add(row["BaseTableName"] is string bt && row["BaseColumnName"] is string bc ? ColumnType(bt, bc) : null);
+                    }
+                    catch (Exception) { origin.Clear(); }
+                    while (r.Read())
+                    {
+                        var vals = new object[r.FieldCount];
+                        r.GetValues(vals);
+                        rows.Add(vals);
+                    }
+                }
+                r.Close();
+                long affected = r.FieldCount > 0 && !IsDml(sql) ? rows.Count : Math.Max(r.RecordsAffected, 0);
+                return (names, rows, origin, affected);
+            }
+            catch (SqliteException e) { throw Map(e, sql); }
+            finally { Leave(prev); }
+        }
+
+        static bool IsDml(string sql)
+        {
+            var t = sql.TrimStart().ToUpperInvariant();
+            return t.StartsWith("INSERT") || t.StartsWith("UPDATE") || t.StartsWith("DELETE");
+        }
+
+        internal void Exec(Ctx ctx, string sql)
+        {
+            var prev = Enter(ctx);
+            try { using var c = Command(ctx, sql); c.ExecuteNonQuery(); }
+            catch (SqliteException e) { throw Map(e, sql); }
+            finally { Leave(prev); }
+        }
+
+        static TsqlError Map(SqliteException e, string sql)
+        {
+            string m = e.Message;
+            int i = m.IndexOf("'", StringComparison.Ordinal);
+            string msg = e.SqliteErrorCode == 1 || e.SqliteErrorCode == 19 ? m.Substring(m.IndexOf(':') + 1).Trim().Trim('\'', '.') : m;
+            if (msg.StartsWith("SQLite Error")) msg = msg.Substring(msg.IndexOf(':') + 1).Trim();
+            if (msg.StartsWith("no such table:")) return new TsqlError(208, "Invalid object name '" + msg.Substring(14).Trim() + "'.");
+            if (msg.StartsWith("no such column:")) return new TsqlError(207, "Invalid column name '" + msg.Substring(15).Trim() + "'.");
+            if (msg.StartsWith("no such function:")) return new TsqlError(195, "'" + msg.Substring(17).Trim() + "' is not a recognized built-in function name.");
+            if (msg.StartsWith("UNIQUE constraint failed:")) return new TsqlError(2627, "Violation of PRIMARY KEY constraint. Cannot insert duplicate key (" + msg.Substring(25).Trim() + ").", 14);
+            if (msg.StartsWith("NOT NULL constraint failed:")) return new TsqlError(515, "Cannot insert the value NULL into column '" + msg.Substring(27).Trim() + "'; column does not allow nulls.");
+            if (msg.Contains("Conversion failed")) return new TsqlError(245, msg);
+            if (msg.Contains("syntax error")) return new TsqlError(102, "Incorrect syntax: " + msg, 15);
+            return new TsqlError(50000, msg + " [SQLite: " + sql + "]");
+        }
+
+        /// <summary>A SQLite value stored into a variable or column of the given type.</summary>
+        internal static object Store(object v, SqlType t)
+        {
+            if (v == null || v is DBNull) return DBNull.Value;
+            if (t == null) return v;
+            if (!t.TryFromStorage(v, out var r))
+                throw new TsqlError(245, "Conversion failed when converting the value '" + Convert.ToString(v, CultureInfo.InvariantCulture) + "' to data type " + t + ".");
+            return SqlType.ToStorage(r);
+        }
+
+        /// <summary>Builds the result set columns: SQL Server types from the catalogue, the T-SQL expressions, else the values.</summary>
+        internal static (List<Column>, List<object[]>) Shape(List<string> names, List<object[]> rows, List<SqlType> origin, List<(string name, SqlType type)> stat)
+        {
+            var cols = new List<Column>();
+            var outRows = rows.Select(r => new object[r.Length]).ToList();
+            for (int i = 0; i < names.Count; i++)
+            {
+                SqlType t = (origin.Count > i ? origin[i] : null) ?? (stat != null && stat.Count == names.Count ? stat[i].type : null);
+                string name = stat != null && stat.Count == names.Count && stat[i].name != null ? stat[i].name : names[i];
+                bool ok = t != null;
+                if (ok)
+                    for (int r = 0; r < rows.Count; r++)
+                        if (!t.TryFromStorage(rows[r][i], out outRows[r][i])) { ok = false; break; }
+                if (!ok)
+                {
+                    t = ByValue(rows, i);
+                    for (int r = 0; r < rows.Count; r++) t.TryFromStorage(rows[r][i], out outRows[r][i]);
+                }
+                bool lng = false;
+                foreach (var r in outRows)
+                    if ((r[i] is string s && s.Length > 4000) || (r[i] is byte[] b && b.Length > 8000)) { lng = true; break; }
+                cols.Add(new Column { Name = name, Type = t, Long = lng });
+            }
+            return (cols, outRows);
+        }
+
+        static SqlType ByValue(List<object[]> rows, int i)
+        {
+            bool big = false; SqlKind? k = null;
+            foreach (var r in rows)
+            {
+                var v = r[i];
+                if (v is long l) { if (l > int.MaxValue || l < int.MinValue) big = true; k ??= SqlKind.Int; }
+                else if (v is double) { if (k == null || k == SqlKind.Int) k = SqlKind.Float; }
+                else if (v is string) { k = SqlKind.NVarChar; break; }
+                else if (v is byte[]) { k = SqlKind.Binary; break; }
+            }
+            if (k == SqlKind.Int && big) k = SqlKind.BigInt;
+            return SqlType.Of(k ?? SqlKind.Int);
+        }
+    }
+
+    sealed class Arg { public string Name; public object Value; public bool Output; public Action<object> WriteBack; }
+}

@@ -1,0 +1,585 @@
+// Stand-in for Microsoft SQL Server: runs T-SQL statements (queries, DML, variables, control flow, DDL, EXEC).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using Microsoft.SqlServer.TransactSql.ScriptDom;
+
+namespace SqlServerStandIn
+{
+    sealed partial class Engine
+    {
+        Translator Tr(Ctx ctx) => new Translator(this, ctx.Scope);
+
+        internal Flow Run(IList<TSqlStatement> statements, Ctx ctx)
+        {
+            foreach (var st in statements)
+            {
+                var f = RunOne(st, ctx);
+                if (f != Flow.Normal) return f;
+            }
+            return Flow.Normal;
+        }
+
+        Flow RunOne(TSqlStatement st, Ctx ctx)
+        {
+            switch (st)
+            {
+                case SelectStatement s: Select(s, ctx); return Flow.Normal;
+                case InsertStatement s: Dml(s, s.InsertSpecification, 0xC3, ctx); return Flow.Normal;
+                case UpdateStatement s: Dml(s, s.UpdateSpecification, 0xC5, ctx); return Flow.Normal;
+                case DeleteStatement s: Dml(s, s.DeleteSpecification, 0xC4, ctx); return Flow.Normal;
+                case DeclareVariableStatement s:
+                    foreach (var d in s.Declarations)
+                    {
+                        var v = new Var { Type = SqlType.Parse(Translator.TypeText(d.DataType)) };
+                        if (d.Value != null) v.Value = Store(Eval(d.Value, ctx), v.Type);
+                        ctx.Scope.Vars[d.VariableName.Value] = v;
+                    }
+                    return Flow.Normal;
+                case DeclareTableVariableStatement s:
+                    {
+                        string name = s.Body.VariableName.Value;
+                        string table = name + "#" + ctx.S.Id;
+                        ctx.Scope.TableVars[name] = table;
+                        CreateTableFrom(s.Body.Definition, "temp." + Translator.Quote(table), table, ctx);
+                        return Flow.Normal;
+                    }
+                case SetVariableStatement s:
+                    {
+                        var v = ctx.Scope.Find(s.Variable.Name) ?? throw new TsqlError(137, "Must declare the scalar variable \"" + s.Variable.Name + "\".", 15);
+                        object val = Eval(s.Expression, ctx);
+                        v.Value = Store(Compound(s.AssignmentKind, v, val), v.Type);
+                        return Flow.Normal;
+                    }
+                case PredicateSetStatement s:
+                    if ((s.Options & SetOptions.NoCount) != 0) ctx.S.NoCount = s.IsOn;
+                    return Flow.Normal;
+                case SetOnOffStatement _:
+                case SetTransactionIsolationLevelStatement _:
+                case SetRowCountStatement _:
+                case SetCommandStatement _:
+                case UseStatement _:
+                case CreateIndexStatement _:
+                case CreateSchemaStatement _:
+                case CreateStatisticsStatement _:
+                case UpdateStatisticsStatement _:
+                case AlterIndexStatement _:
+                case DropIndexStatement _:
+                case CreateTypeStatement _:
+                case GrantStatement _:
+                case DenyStatement _:
+                case RevokeStatement _:
+                case CheckpointStatement _:
+                    return Flow.Normal;
+                case IfStatement s:
+                    if (Predicate(s.Predicate, ctx)) return RunOne(s.ThenStatement, ctx);
+                    return s.ElseStatement != null ? RunOne(s.ElseStatement, ctx) : Flow.Normal;
+                case WhileStatement s:
+                    {
+                        int guard = 0;
+                        while (Predicate(s.Predicate, ctx))
+                        {
+                            if (++guard > 1000000) throw new TsqlError(50000, "WHILE loop ran too long in the stand-in.");
+                            var f = RunOne(s.Statement, ctx);
+                            if (f == Flow.Break) break;
+                            if (f == Flow.Return) return f;
+                        }
+                        return Flow.Normal;
+                    }
+                case BreakStatement _: return Flow.Break;
+                case ContinueStatement _: return Flow.Continue;
+                case BeginEndBlockStatement s: return Run(s.StatementList.Statements, ctx);
+                case TryCatchStatement s:
+                    try { return Run(s.TryStatements.Statements, ctx); }
+                    catch (TsqlError e)
+                    {
+                        var prev = ctx.Scope.CaughtError;
+                        ctx.Scope.CaughtError = e;
+                        try { return Run(s.CatchStatements.Statements, ctx); }
+                        finally { ctx.Scope.CaughtError = prev; }
+                    }
+                case ReturnStatement s:
+                    ctx.ReturnValue = s.Expression != null ? Eval(s.Expression, ctx) : 0L;
+                    return Flow.Return;
+                case PrintStatement s: ctx.Sink.Info(Convert.ToString(Eval(s.Expression, ctx), System.Globalization.CultureInfo.InvariantCulture)); return Flow.Normal;
+                case RaiseErrorStatement s:
+                    {
+                        var msgv = Eval(s.FirstParameter, ctx);
+                        int sev = Convert.ToInt32(Eval(s.SecondParameter, ctx));
+                        string msg = msgv is long n ? "Error " + n : Format(Convert.ToString(msgv), s.OptionalParameters.Select(p => Eval(p, ctx)).ToList());
+                        if (sev > 10) throw new TsqlError(msgv is long n2 ? (int)n2 : 50000, msg, (byte)Math.Min(sev, 16));
+                        ctx.Sink.Info(msg); return Flow.Normal;
+                    }
+                case ThrowStatement s:
+                    if (s.ErrorNumber == null) throw ctx.Scope.CaughtError ?? new TsqlError(50000, "THROW without an error.");
+                    throw new TsqlError(Convert.ToInt32(Eval(s.ErrorNumber, ctx)), Convert.ToString(Eval(s.Message, ctx)));
+                case BeginTransactionStatement _: BeginTran(ctx.S, ctx.Sink); return Flow.Normal;
+                case CommitTransactionStatement _: CommitTran(ctx.S, ctx.Sink); return Flow.Normal;
+                case RollbackTransactionStatement s:
+                    if (s.Name != null && ctx.S.TranCount > 0 && s.Name.Identifier != null && !s.Name.Identifier.Value.StartsWith("tran", StringComparison.OrdinalIgnoreCase)) return Flow.Normal;
+                    RollbackTran(ctx.S, ctx.Sink); return Flow.Normal;
+                case SaveTransactionStatement _: return Flow.Normal;
+                case ExecuteStatement s: Execute(s, ctx); return Flow.Normal;
+                case CreateTableStatement s: CreateTable(s, ctx); return Flow.Normal;
+                case ViewStatementBody s: CreateView(s, ctx); return Flow.Normal;
+                case ProcedureStatementBody s: CreateProcedure(s); return Flow.Normal;
+                case FunctionStatementBody s: CreateFunction(s); return Flow.Normal;
+                case DropObjectsStatement s: Drop(s, ctx); return Flow.Normal;
+                case AlterTableAddTableElementStatement s: AlterAdd(s, ctx); return Flow.Normal;
+                case AlterTableStatement _: return Flow.Normal;
+                case TruncateTableStatement s:
+                    {
+                        var t = new Translator(this, ctx.Scope);
+                        string name = t.ObjectName(s.TableName, out _);
+                        Exec(ctx, "DELETE FROM " + name);
+                        return Flow.Normal;
+                    }
+                default:
+                    throw new TsqlError(50000, "The SQL Server stand-in does not run " + st.GetType().Name + " statements.");
+            }
+        }
+
+        static object Compound(AssignmentKind k, Var v, object val)
+        {
+            if (k == AssignmentKind.Equals) return val;
+            if (v.Value is DBNull || val is DBNull) return DBNull.Value;
+            if (v.Type.IsString && k == AssignmentKind.AddEquals) return Convert.ToString(v.Value) + Convert.ToString(val);
+            double a = Convert.ToDouble(v.Value), b = Convert.ToDouble(val);
+            double r = k switch { AssignmentKind.AddEquals => a + b, AssignmentKind.SubtractEquals => a - b, AssignmentKind.MultiplyEquals => a * b, AssignmentKind.DivideEquals => a / b, _ => a };
+            return v.Type.IsInteger ? (object)(long)r : r;
+        }
+
+        static string Format(string msg, List<object> args)
+        {
+            var sb = new StringBuilder(); int a = 0;
+            for (int i = 0; i < msg.Length; i++)
+            {
+                if (msg[i] == '%' && i + 1 < msg.Length)
+                {
+                    int j = i + 1;
+                    while (j < msg.Length && !char.IsLetter(msg[j])) j++;
+                    if (j < msg.Length && "sdiuS".IndexOf(msg[j]) >= 0) { sb.Append(a < args.Count ? Convert.ToString(args[a++]) : ""); i = j; continue; }
+                }
+                sb.Append(msg[i]);
+            }
+            return sb.ToString();
+        }
+
+        internal object Eval(ScalarExpression e, Ctx ctx)
+        {
+            if (e == null) return DBNull.Value;
+            return Scalar(ctx, "SELECT " + Tr(ctx).Translate(e));
+        }
+
+        bool Predicate(BooleanExpression p, Ctx ctx)
+        {
+            var v = Scalar(ctx, "SELECT CASE WHEN " + Tr(ctx).Translate(p) + " THEN 1 ELSE 0 END");
+            return Convert.ToInt64(v) == 1;
+        }
+
+        // ---------------- queries ----------------
+
+        void Select(SelectStatement s, Ctx ctx)
+        {
+            var tr = Tr(ctx);
+            var spec = Translator.FirstSpec(s.QueryExpression);
+            var setVars = spec?.SelectElements.OfType<SelectSetVariable>().ToList() ?? new List<SelectSetVariable>();
+            if (s.Into != null)
+            {
+                string target = tr.ObjectName(s.Into, out _);
+                tr.Replace(s.Into.FirstTokenIndex - 1 >= 0 ? IntoStart(s) : s.Into.FirstTokenIndex, s.Into.LastTokenIndex, () => "");
+                string q = tr.Translate(s);
+                Exec(ctx, "CREATE TABLE " + target + " AS " + q);
+                string key = Translator.Unquote(target);
+                _objects[key] = key;
+                var info = new TableInfo { Name = key };
+                _tables[key] = info;
+                return;
+            }
+            foreach (var sv in setVars) tr.Replace(sv, () => tr.EmitFragment(sv.Expression));
+            string sql = tr.Translate(s);
+            List<(string, SqlType)> stat = null;
+            if (spec != null && !spec.SelectElements.OfType<SelectStarExpression>().Any())
+            {
+                stat = new List<(string, SqlType)>();
+                foreach (var el in spec.SelectElements)
+                {
+                    if (el is SelectScalarExpression se)
+                        stat.Add((se.ColumnName?.Value ?? (se.Expression is ColumnReferenceExpression ? null : ""), tr.InferType(se.Expression)));
+                    else stat.Add((null, null));
+                }
+            }
+            var (names, rows, origin, affected) = Query(ctx, sql);
+            ctx.S.RowCount = rows.Count;
+            if (setVars.Count > 0)
+            {
+                if (rows.Count > 0)
+                {
+                    var last = rows[rows.Count - 1];
+                    for (int i = 0; i < setVars.Count && i < last.Length; i++)
+                    {
+                        var v = ctx.Scope.Find(setVars[i].Variable.Name) ?? throw new TsqlError(137, "Must declare the scalar variable \"" + setVars[i].Variable.Name + "\".", 15);
+                        v.Value = Store(Compound(setVars[i].AssignmentKind, v, last[i] ?? DBNull.Value), v.Type);
+                    }
+                }
+                return;
+            }
+            var (cols, outRows) = Shape(names, rows, origin, stat);
+            ctx.Sink.ResultSet(cols, outRows);
+            ctx.Sink.Done(ctx.S.NoCount ? (long?)null : rows.Count, 0xC1);
+        }
+
+        static int IntoStart(SelectStatement s)
+        {
+            var toks = s.ScriptTokenStream;
+            for (int i = s.Into.FirstTokenIndex - 1; i >= 0; i--)
+                if (toks[i].TokenType == TSqlTokenType.Into) return i;
+            return s.Into.FirstTokenIndex;
+        }
+
+        void Dml(TSqlStatement st, DataModificationSpecification spec, ushort curCmd, Ctx ctx)
+        {
+            var tr = Tr(ctx);
+            string returning = null;
+            if (spec.OutputClause != null)
+            {
+                var cols = spec.OutputClause.SelectColumns.Select(c =>
+                {
+                    if (c is SelectScalarExpression se && se.Expression is ColumnReferenceExpression cr && cr.MultiPartIdentifier != null)
+                    {
+                        var ids = cr.MultiPartIdentifier.Identifiers;
+                        string col = Translator.Quote(ids.Last().Value);
+                        return se.ColumnName != null ? col + " AS " + Translator.Quote(se.ColumnName.Value) : col;
+                    }
+                    if (c is SelectStarExpression) return "*";
+                    return tr.EmitFragment(c);
+                });
+                returning = " RETURNING " + string.Join(", ", cols);
+                tr.Replace(spec.OutputClause, () => "");
+            }
+            string target = null;
+            if (spec.Target is NamedTableReference nt) target = Translator.Unquote(tr.ObjectName(nt.SchemaObject, out _));
+            var toks = st.ScriptTokenStream;
+            int first = FirstReal(toks, st.FirstTokenIndex);
+            if (spec is InsertSpecification ins)
+            {
+                int next = FirstReal(toks, first + 1);
+                if (toks[next].TokenType != TSqlTokenType.Into) tr.Replace(first, first, () => "INSERT INTO");
+                if (ins.InsertSource is ExecuteInsertSource) throw new TsqlError(50000, "INSERT ... EXEC is not run by the SQL Server stand-in.");
+            }
+            if (spec is DeleteSpecification del)
+            {
+                int next = FirstReal(toks, first + 1);
+                if (toks[next].TokenType != TSqlTokenType.From) tr.Replace(first, first, () => "DELETE FROM");
+                if (del.FromClause != null) AliasTarget(tr, del.Target, del.FromClause, del.WhereClause, first, toks, ctx, true);
+            }
+            if (spec is UpdateSpecification upd && upd.FromClause != null)
+                AliasTarget(tr, upd.Target, upd.FromClause, upd.WhereClause, first, toks, ctx, false);
+            string sql = tr.Translate(st);
+            if (returning != null) sql += returning;
+            var (names, rows, origin, affected) = Query(ctx, sql);
+            ctx.S.RowCount = affected;
+            if (spec is InsertSpecification && target != null && affected > 0 && _tables.TryGetValue(target, out var info) && info.Identity != null)
+                ctx.S.LastIdentity = Scalar(ctx, "SELECT last_insert_rowid()");
+            if (names.Count > 0)
+            {
+                var (cols, outRows) = Shape(names, rows, origin, null);
+                ctx.Sink.ResultSet(cols, outRows);
+            }
+            ctx.Sink.Done(ctx.S.NoCount ? (long?)null : affected, curCmd);
+        }
+
+        static int FirstReal(IList<TSqlParserToken> toks, int i)
+        {
+            while (i < toks.Count && (toks[i].TokenType == TSqlTokenType.WhiteSpace || toks[i].TokenType == TSqlTokenType.SingleLineComment || toks[i].TokenType == TSqlTokenType.MultilineComment)) i++;
+            return i;
+        }
+
+        /// <summary>
+        /// UPDATE a SET ... FROM T a JOIN B b ON cond WHERE w  becomes  UPDATE T AS a SET ... FROM B AS b WHERE (cond) AND (w):
+        /// SQLite's UPDATE ... FROM names the target table once, outside its FROM.
+        /// </summary>
+        void AliasTarget(Translator tr, TableReference target, FromClause from, WhereClause where, int first, IList<TSqlParserToken> toks, Ctx ctx, bool delete)
+        {
+            if (!(target is NamedTableReference nt) || nt.SchemaObject.SchemaIdentifier != null || from.TableReferences.Count != 1) return;
+            string alias = nt.SchemaObject.BaseIdentifier.Value;
+            var root = from.TableReferences[0];
+            NamedTableReference real = null; TableReference rest = null; BooleanExpression on = null;
+            if (root is NamedTableReference r0 && (r0.Alias?.Value ?? r0.SchemaObject.BaseIdentifier.Value).Equals(alias, StringComparison.OrdinalIgnoreCase)) real = r0;
+            else if (root is QualifiedJoin qj && qj.FirstTableReference is NamedTableReference r1 && (r1.Alias?.Value ?? r1.SchemaObject.BaseIdentifier.Value).Equals(alias, StringComparison.OrdinalIgnoreCase))
+            { real = r1; rest = qj.SecondTableReference; on = qj.SearchCondition; }
+            if (real == null) return;
+            tr.Replace(nt, () => tr.ObjectName(real.SchemaObject, out _) + " AS " + Translator.Quote(alias));
+            if (delete)
+            {
+                // DELETE a FROM T a JOIN B ... WHERE w  becomes  DELETE FROM T AS a WHERE rowid IN (SELECT a.rowid FROM T a JOIN B ... WHERE w)
+                tr.Replace(nt.FirstTokenIndex, where != null ? where.LastTokenIndex : from.LastTokenIndex, () =>
+                    tr.ObjectName(real.SchemaObject, out _) + " AS " + Translator.Quote(alias + "_t") + " WHERE rowid IN (SELECT " + Translator.Quote(alias) + ".rowid " + tr.EmitFragment(from) + (where != null ? " " + tr.EmitFragment(where) : "") + ")");
+                return;
+            }
+            if (rest == null)
+            {
+                tr.Replace(from, () => "");
+                return;
+            }
+            if (where != null)
+            {
+                tr.Replace(from, () => "FROM " + tr.EmitFragment(rest));
+                tr.Replace(where, () => "WHERE (" + tr.EmitFragment(on) + ") AND (" + tr.EmitFragment(where.SearchCondition) + ")");
+            }
+            else tr.Replace(from, () => "FROM " + tr.EmitFragment(rest) + " WHERE " + tr.EmitFragment(on));
+        }
+
+        // ---------------- EXEC ----------------
+
+        void Execute(ExecuteStatement s, Ctx ctx)
+        {
+            var spec = s.ExecuteSpecification;
+            if (spec.ExecutableEntity is ExecutableStringList sl)
+            {
+                string sql = string.Concat(sl.Strings.Select(x => Convert.ToString(Eval(x, ctx))));
+                var inner = new Ctx { S = ctx.S, Scope = new Scope(), Sink = ctx.Sink };
+                RunSql(sql, inner);
+                return;
+            }
+            if (!(spec.ExecutableEntity is ExecutableProcedureReference pr)) throw new TsqlError(50000, "Unsupported EXEC form.");
+            var pname = pr.ProcedureReference?.ProcedureReference?.Name;
+            string name = pname != null ? (pname.SchemaIdentifier != null ? pname.SchemaIdentifier.Value + "." : "") + pname.BaseIdentifier.Value
+                : Convert.ToString(ctx.Scope.Find(pr.ProcedureReference.ProcedureVariable.Name)?.Value);
+            var args = new List<Arg>();
+            foreach (var p in pr.Parameters)
+            {
+                var a = new Arg { Name = p.Variable?.Name, Output = p.IsOutput };
+                a.Value = p.ParameterValue is ColumnReferenceExpression cr && cr.ColumnType == Microsoft.SqlServer.TransactSql.ScriptDom.ColumnType.Regular && cr.MultiPartIdentifier?.Count == 1
+                    ? cr.MultiPartIdentifier.Identifiers[0].Value   // EXEC p abc: a bare word is a string
+                    : p.ParameterValue is DefaultLiteral ? null : Eval(p.ParameterValue, ctx);
+                if (p.IsOutput && p.ParameterValue is VariableReference vr)
+                {
+                    var target = ctx.Scope.Find(vr.Name);
+                    a.WriteBack = v => { if (target != null) target.Value = Store(v, target.Type); };
+                }
+                args.Add(a);
+            }
+            string bare = name.Split('.').Last();
+            if (bare.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase))
+            {
+                var rpc = args.Skip(2).Select(a => new RpcParam { Name = a.Name, Output = a.Output, Value = a.Value, Type = SqlType.Of(SqlKind.NVarChar) }).ToList();
+                var inner = new Ctx { S = ctx.S, Scope = new Scope(), Sink = ctx.Sink };
+                Dynamic(inner, Convert.ToString(args.ElementAtOrDefault(0)?.Value), Convert.ToString(args.ElementAtOrDefault(1)?.Value), rpc);
+                for (int i = 0; i < rpc.Count; i++) if (rpc[i].Output) args[i + 2].WriteBack?.Invoke(SqlType.ToStorage(rpc[i].Value));
+                return;
+            }
+            int status = CallProcedure(ctx, name, args);
+            foreach (var a in args) if (a.Output) a.WriteBack?.Invoke(a.Value);
+            if (spec.Variable != null) { var v = ctx.Scope.Find(spec.Variable.Name); if (v != null) v.Value = (long)status; }
+        }
+
+        int CallProcedure(Ctx ctx, string name, List<Arg> args)
+        {
+            string bare = name.Split('.').Last().Trim('[', ']');
+            switch (bare.ToLowerInvariant())
+            {
+                case "sp_getapplock": case "sp_releaseapplock": case "sp_set_session_context": case "sp_setapprole": case "sp_recompile": case "sp_updatestats":
+                    return 0;
+            }
+            var parts = name.Split('.').Select(p => Translator.Unquote(p.Trim())).ToArray();
+            string key = ResolveName(parts.Length >= 2 ? parts[parts.Length - 2] : null, parts[parts.Length - 1]);
+            if (!_procs.TryGetValue(key, out var proc)) throw new TsqlError(2812, "Could not find stored procedure '" + name + "'.");
+            var scope = new Scope();
+            var used = new bool[args.Count];
+            int pos = 0;
+            var bound = new List<(FuncParam p, int arg)>();
+            foreach (var p in proc.Parameters)
+            {
+                var v = new Var { Type = p.Type };
+                int ai = args.FindIndex(a => a.Name != null && Norm(a.Name).Equals(p.Name, StringComparison.OrdinalIgnoreCase));
+                if (ai < 0) { while (pos < args.Count && args[pos].Name != null) pos++; if (pos < args.Count) ai = pos++; }
+                if (ai >= 0 && args[ai].Value != null) v.Value = Store(args[ai].Value, p.Type);
+                else if (p.Default != null) v.Value = Store(Eval(p.Default, ctx), p.Type);
+                else if (ai < 0 && !p.Output) throw new TsqlError(201, "Procedure or function '" + proc.Name + "' expects parameter '" + p.Name + "', which was not supplied.");
+                scope.Vars[p.Name] = v;
+                if (ai >= 0) bound.Add((p, ai));
+            }
+            var inner = new Ctx { S = ctx.S, Scope = scope, Sink = ctx.Sink, ProcName = proc.Name };
+            bool wasInProc = ctx.Sink.InProc;
+            ctx.Sink.InProc = true;
+            try { Run(proc.Body.Statements, inner); }
+            finally { ctx.Sink.InProc = wasInProc; DropTableVars(scope); }
+            foreach (var (p, ai) in bound) if (args[ai].Output) args[ai].Value = scope.Vars[p.Name].Value;
+            return inner.ReturnValue == null || inner.ReturnValue is DBNull ? 0 : Convert.ToInt32(inner.ReturnValue);
+        }
+
+        // ---------------- DDL ----------------
+
+        string CreateName(SchemaObjectName n)
+        {
+            string schema = n.SchemaIdentifier?.Value ?? "dbo";
+            schema = Schemas.FirstOrDefault(x => x.Equals(schema, StringComparison.OrdinalIgnoreCase)) ?? schema;
+            return schema + "." + n.BaseIdentifier.Value;
+        }
+
+        void CreateTable(CreateTableStatement s, Ctx ctx)
+        {
+            string bare = s.SchemaObjectName.BaseIdentifier.Value;
+            if (bare.StartsWith("#")) { CreateTableFrom(s.Definition, "temp." + Translator.Quote(bare), bare, ctx); return; }
+            string key = CreateName(s.SchemaObjectName);
+            _objects[key] = key;
+            CreateTableFrom(s.Definition, Translator.Quote(key), key, ctx);
+        }
+
+        void CreateTableFrom(TableDefinition def, string sqliteName, string key, Ctx ctx)
+        {
+            var info = new TableInfo { Name = key };
+            var pk = new List<string>();
+            var uniques = new List<List<string>>();
+            foreach (var c in def.TableConstraints.OfType<UniqueConstraintDefinition>())
+            {
+                var cols = c.Columns.Select(x => x.Column.MultiPartIdentifier.Identifiers.Last().Value).ToList();
+                if (c.IsPrimaryKey) pk = cols; else uniques.Add(cols);
+            }
+            foreach (var col in def.ColumnDefinitions)
+            {
+                foreach (var c in col.Constraints.OfType<UniqueConstraintDefinition>())
+                    if (c.IsPrimaryKey) pk = new List<string> { col.ColumnIdentifier.Value }; else uniques.Add(new List<string> { col.ColumnIdentifier.Value });
+                if (col.IdentityOptions != null) info.Identity = col.ColumnIdentifier.Value;
+            }
+            var tr = Tr(ctx);
+            var defs = new List<string>();
+            string seedSql = null;
+            foreach (var col in def.ColumnDefinitions)
+            {
+                string name = col.ColumnIdentifier.Value;
+                if (col.ComputedColumnExpression != null)
+                {
+                    var ct = new Translator(this, ctx.Scope);
+                    info.Cols[name] = ct.InferType(col.ComputedColumnExpression) ?? SqlType.Of(SqlKind.NVarChar);
+                    defs.Add(Translator.Quote(name) + " AS (" + ct.Translate(col.ComputedColumnExpression) + ")");
+                    continue;
+                }
+                var type = SqlType.Parse(Translator.TypeText(col.DataType));
+                info.Cols[name] = type;
+                var sb = new StringBuilder(Translator.Quote(name) + " " + type.SqliteAffinity);
+                if (name.Equals(info.Identity, StringComparison.OrdinalIgnoreCase))
+                {
+                    sb.Append(" PRIMARY KEY AUTOINCREMENT");
+                    if (col.IdentityOptions.IdentitySeed != null)
+                    {
+                        long seed = Convert.ToInt64(Eval(col.IdentityOptions.IdentitySeed, ctx));
+                        if (seed != 1) seedSql = "INSERT INTO sqlite_sequence(name, seq) VALUES(" + Translator.Literal(key) + ", " + (seed - 1) + ")";
+                    }
+                }
+                else
+                {
+                    if (pk.Count == 1 && info.Identity == null && pk[0].Equals(name, StringComparison.OrdinalIgnoreCase)) sb.Append(" PRIMARY KEY");
+                    if (col.Constraints.OfType<NullableConstraintDefinition>().Any(n => !n.Nullable)) sb.Append(" NOT NULL");
+                    if (col.DefaultConstraint != null) sb.Append(" DEFAULT (" + new Translator(this, ctx.Scope).Translate(col.DefaultConstraint.Expression) + ")");
+                    if (type.SqliteAffinity == "TEXT") sb.Append(" COLLATE NOCASE");
+                }
+                defs.Add(sb.ToString());
+            }
+            if (pk.Count > 1 || (pk.Count == 1 && info.Identity != null && !pk[0].Equals(info.Identity, StringComparison.OrdinalIgnoreCase)))
+                defs.Add((info.Identity != null ? "UNIQUE(" : "PRIMARY KEY(") + string.Join(", ", pk.Select(Translator.Quote)) + ")");
+            foreach (var u in uniques) defs.Add("UNIQUE(" + string.Join(", ", u.Select(Translator.Quote)) + ")");
+            Exec(ctx, "CREATE TABLE " + sqliteName + " (" + string.Join(", ", defs) + ")");
+            if (seedSql != null) Exec(ctx, seedSql);
+            _tables[key] = info;
+        }
+
+        void AlterAdd(AlterTableAddTableElementStatement s, Ctx ctx)
+        {
+            string key = ResolveName(s.SchemaObjectName.SchemaIdentifier?.Value, s.SchemaObjectName.BaseIdentifier.Value);
+            _tables.TryGetValue(key, out var info);
+            foreach (var col in s.Definition.ColumnDefinitions)
+            {
+                var type = SqlType.Parse(Translator.TypeText(col.DataType));
+                info?.Cols.TryAdd(col.ColumnIdentifier.Value, type);
+                string sql = "ALTER TABLE " + Translator.Quote(key) + " ADD COLUMN " + Translator.Quote(col.ColumnIdentifier.Value) + " " + type.SqliteAffinity;
+                if (col.DefaultConstraint != null) sql += " DEFAULT (" + new Translator(this, ctx.Scope).Translate(col.DefaultConstraint.Expression) + ")";
+                if (type.SqliteAffinity == "TEXT") sql += " COLLATE NOCASE";
+                Exec(ctx, sql);
+            }
+        }
+
+        void CreateView(ViewStatementBody s, Ctx ctx)
+        {
+            string key = CreateName(s.SchemaObjectName);
+            if (!(s is CreateViewStatement) || _objects.ContainsKey(key)) Exec(ctx, "DROP VIEW IF EXISTS " + Translator.Quote(key));
+            string cols = s.Columns.Count > 0 ? " (" + string.Join(", ", s.Columns.Select(c => Translator.Quote(c.Value))) + ")" : "";
+            Exec(ctx, "CREATE VIEW " + Translator.Quote(key) + cols + " AS " + Tr(ctx).Translate(s.SelectStatement));
+            _objects[key] = key;
+            _definitions[key] = Text(s);
+        }
+
+        static string Text(TSqlFragment f)
+        {
+            var sb = new StringBuilder();
+            for (int i = f.FirstTokenIndex; i <= f.LastTokenIndex; i++) sb.Append(f.ScriptTokenStream[i].Text);
+            return sb.ToString();
+        }
+
+        static List<FuncParam> Params(IList<ProcedureParameter> ps) => ps.Select(p => new FuncParam
+        {
+            Name = p.VariableName.Value,
+            Type = SqlType.Parse(Translator.TypeText(p.DataType)),
+            Default = p.Value,
+            Output = p.Modifier == ParameterModifier.Output,
+        }).ToList();
+
+        void CreateProcedure(ProcedureStatementBody s)
+        {
+            string key = CreateName(s.ProcedureReference.Name);
+            _procs[key] = new ProcInfo { Name = key, Parameters = Params(s.Parameters), Body = s.StatementList ?? new StatementList() };
+            _objects[key] = key;
+            _definitions[key] = Text(s);
+        }
+
+        void CreateFunction(FunctionStatementBody s)
+        {
+            string key = CreateName(s.Name);
+            var f = new FunctionInfo { Name = key, Parameters = Params(s.Parameters), Body = s.StatementList };
+            if (s.ReturnType is ScalarFunctionReturnType sr) f.ReturnType = SqlType.Parse(Translator.TypeText(sr.DataType));
+            else if (s.ReturnType is SelectFunctionReturnType sel) f.InlineSelect = sel.SelectStatement;
+            _functions[key] = f;
+            _objects[key] = key;
+            _definitions[key] = Text(s);
+            if (f.ReturnType != null)
+                _db.CreateFunction(key, (object[] args) => CallFunction(f, args), false);
+        }
+
+        object CallFunction(FunctionInfo f, object[] args)
+        {
+            var outer = _currentCtx;
+            var scope = new Scope();
+            for (int i = 0; i < f.Parameters.Count; i++)
+                scope.Vars[f.Parameters[i].Name] = new Var { Type = f.Parameters[i].Type, Value = Store(i < args.Length ? args[i] ?? DBNull.Value : DBNull.Value, f.Parameters[i].Type) };
+            var ctx = new Ctx { S = outer?.S ?? new Session(0), Scope = scope, Sink = outer?.Sink ?? new Sink(new TdsWriter()), ProcName = f.Name };
+            Run(f.Body.Statements, ctx);
+            var v = Store(ctx.ReturnValue ?? DBNull.Value, f.ReturnType);
+            return v is DBNull ? null : v;
+        }
+
+        void Drop(DropObjectsStatement s, Ctx ctx)
+        {
+            foreach (var o in s.Objects)
+            {
+                string bare = o.BaseIdentifier.Value;
+                string key = bare.StartsWith("#") ? bare : ResolveName(o.SchemaIdentifier?.Value, bare);
+                bool exists = bare.StartsWith("#") || _objects.ContainsKey(key);
+                if (!exists)
+                {
+                    if (s.IsIfExists) continue;
+                    throw new TsqlError(3701, "Cannot drop the object '" + key + "', because it does not exist or you do not have permission.");
+                }
+                switch (s)
+                {
+                    case DropTableStatement _: Exec(ctx, "DROP TABLE IF EXISTS " + (bare.StartsWith("#") ? "temp." : "") + Translator.Quote(key)); _tables.Remove(key); break;
+                    case DropViewStatement _: Exec(ctx, "DROP VIEW IF EXISTS " + Translator.Quote(key)); break;
+                    case DropProcedureStatement _: _procs.Remove(key); break;
+                    case DropFunctionStatement _: _functions.Remove(key); break;
+                }
+                _objects.Remove(key); _definitions.Remove(key);
+            }
+        }
+    }
+}
