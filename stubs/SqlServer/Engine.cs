@@ -235,6 +235,7 @@ namespace SqlServerStandIn
                 var ctx = new Ctx { S = s, Scope = new Scope(), Sink = sink };
                 try { RunSql(sql, ctx); }
                 catch (TsqlError e) { sink.Error(e.Number, e.Message, ctx.ProcName, e.Class); }
+                catch (Exception e) { sink.Error(50000, "SQL Server stand-in: " + e.Message); Console.Error.WriteLine(e); }
                 finally { DropTableVars(ctx.Scope); }
             }
         }
@@ -283,6 +284,7 @@ namespace SqlServerStandIn
                 }
                 catch (TsqlError e) { sink.Error(e.Number, e.Message, ctx.ProcName, e.Class); return 0; }
                 catch (KeyNotFoundException) { sink.Error(8179, "Could not find prepared statement with handle."); return 0; }
+                catch (Exception e) { sink.Error(50000, "SQL Server stand-in: " + e.Message); Console.Error.WriteLine(e); return 0; }
                 finally { DropTableVars(ctx.Scope); }
             }
         }
@@ -427,7 +429,8 @@ namespace SqlServerStandIn
                 using var c = Command(ctx, sql);
                 using var r = c.ExecuteReader();
                 var names = new List<string>(); var rows = new List<object[]>(); var origin = new List<SqlType>();
-                if (r.FieldCount > 0)
+                int fields = r.FieldCount;
+                if (fields > 0)
                 {
                     for (int i = 0; i < r.FieldCount; i++) names.Add(r.GetName(i));
                     try
@@ -445,7 +448,7 @@ namespace SqlServerStandIn
                     }
                 }
                 r.Close();
-                long affected = r.FieldCount > 0 && !IsDml(sql) ? rows.Count : Math.Max(r.RecordsAffected, 0);
+                long affected = fields > 0 && !IsDml(sql) ? rows.Count : Math.Max(r.RecordsAffected, 0);
                 return (names, rows, origin, affected);
             }
             catch (SqliteException e) { throw Map(e, sql); }

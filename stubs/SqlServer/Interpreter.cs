@@ -402,10 +402,10 @@ namespace SqlServerStandIn
                 if (ai >= 0) bound.Add((p, ai));
             }
             var inner = new Ctx { S = ctx.S, Scope = scope, Sink = ctx.Sink, ProcName = proc.Name };
-            bool wasInProc = ctx.Sink.InProc;
+            bool wasInProc = ctx.Sink.InProc, noCount = ctx.S.NoCount;
             ctx.Sink.InProc = true;
             try { Run(proc.Body.Statements, inner); }
-            finally { ctx.Sink.InProc = wasInProc; DropTableVars(scope); }
+            finally { ctx.Sink.InProc = wasInProc; ctx.S.NoCount = noCount; DropTableVars(scope); }
             foreach (var (p, ai) in bound) if (args[ai].Output) args[ai].Value = scope.Vars[p.Name].Value;
             return inner.ReturnValue == null || inner.ReturnValue is DBNull ? 0 : Convert.ToInt32(inner.ReturnValue);
         }

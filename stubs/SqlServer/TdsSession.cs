@@ -93,6 +93,7 @@ namespace SqlServerStandIn
                 catch (IOException) { }
                 catch (SocketException) { }
                 catch (ObjectDisposedException) { }
+                catch (Exception e) { Console.Error.WriteLine(e); }
                 finally { _engine.Disconnect(State); }
             }
         }
