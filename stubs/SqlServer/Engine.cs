@@ -100,6 +100,22 @@ namespace SqlServerStandIn
                 "substr(m.name, instr(m.name, '.') + 1) AS TABLE_NAME, p.name AS COLUMN_NAME, p.cid + 1 AS ORDINAL_POSITION, CASE p.\"notnull\" WHEN 1 THEN 'NO' ELSE 'YES' END AS IS_NULLABLE, " +
                 "tsql_column_type(m.name, p.name) AS DATA_TYPE FROM sqlite_master m, pragma_table_info(m.name) p WHERE m.type IN ('table', 'view') AND instr(m.name, '.') > 0 AND m.name NOT LIKE 'INFORMATION_SCHEMA.%'");
             foreach (var v in new[] { "TABLES", "COLUMNS" }) _objects["INFORMATION_SCHEMA." + v] = "INFORMATION_SCHEMA." + v;
+            // the sys catalogue views the code reads
+            Raw("CREATE TABLE \"sys._routines\" (name TEXT COLLATE NOCASE, object_id INTEGER, type TEXT)");
+            Raw("CREATE TABLE \"sys._params\" (object_id INTEGER, name TEXT COLLATE NOCASE, parameter_id INTEGER)");
+            Raw("CREATE VIEW \"sys.schemas\" AS SELECT column1 AS schema_id, column2 AS name FROM (VALUES " + string.Join(", ", Schemas.Select((x, i) => "(" + (i + 1) + ", '" + x + "')")) + ")");
+            const string userObjects = "FROM sqlite_master WHERE instr(name, '.') > 0 AND name NOT LIKE 'INFORMATION_SCHEMA.%' AND name NOT LIKE 'sys.%'";
+            Raw("CREATE VIEW \"sys.tables\" AS SELECT substr(name, instr(name, '.') + 1) AS name, object_id(name) AS object_id, tsql_schema_id(name) AS schema_id, 'U' AS type, 'USER_TABLE' AS type_desc " + userObjects + " AND type = 'table'");
+            Raw("CREATE VIEW \"sys.views\" AS SELECT substr(name, instr(name, '.') + 1) AS name, object_id(name) AS object_id, tsql_schema_id(name) AS schema_id, 'V' AS type " + userObjects + " AND type = 'view'");
+            Raw("CREATE VIEW \"sys.objects\" AS SELECT substr(name, instr(name, '.') + 1) AS name, object_id(name) AS object_id, tsql_schema_id(name) AS schema_id, CASE type WHEN 'table' THEN 'U' ELSE 'V' END AS type " + userObjects + " AND type IN ('table', 'view') " +
+                "UNION ALL SELECT substr(name, instr(name, '.') + 1), object_id, tsql_schema_id(name), type FROM \"sys._routines\"");
+            Raw("CREATE VIEW \"sys.procedures\" AS SELECT * FROM \"sys.objects\" WHERE type = 'P'");
+            Raw("CREATE VIEW \"sys.columns\" AS SELECT object_id(m.name) AS object_id, p.name AS name, p.cid + 1 AS column_id, CASE p.\"notnull\" WHEN 1 THEN 0 ELSE 1 END AS is_nullable, 0 AS is_identity " +
+                "FROM sqlite_master m, pragma_table_info(m.name) p WHERE m.type IN ('table', 'view') AND instr(m.name, '.') > 0");
+            Raw("CREATE VIEW \"sys.indexes\" AS SELECT name, object_id(tbl_name) AS object_id, 0 AS is_primary_key FROM sqlite_master WHERE type = 'index'");
+            Raw("CREATE VIEW \"sys.parameters\" AS SELECT object_id, name, parameter_id FROM \"sys._params\"");
+            Raw("CREATE VIEW \"sys.databases\" AS SELECT 'TorveNo' AS name, 5 AS database_id, 150 AS compatibility_level, 'SIMPLE' AS recovery_model_desc, 0 AS is_read_only, 'ONLINE' AS state_desc");
+            foreach (var v in new[] { "schemas", "tables", "views", "objects", "procedures", "columns", "indexes", "parameters", "databases" }) _objects["sys." + v] = "sys." + v;
         }
 
         void Raw(string sql)

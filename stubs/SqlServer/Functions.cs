@@ -159,6 +159,19 @@ namespace SqlServerStandIn
             Fn("error_procedure", a => _currentCtx?.ProcName);
             Fn("tsql_split_json", a => a[0] == null ? "[]" : "[" + string.Join(",", S(a[0]).Split(S(a[1]))
                 .Select(x => "\"" + x.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"")) + "]");
+            Fn("tsql_schema_id", a => { var n = S(a[0]); int i = Array.FindIndex(Schemas, x => n != null && n.StartsWith(x + ".", StringComparison.OrdinalIgnoreCase)); return i < 0 ? null : (object)(long)(i + 1); });
+            Fn("col_length", a =>
+            {
+                if (a[0] == null || a[1] == null) return null;
+                var parts = S(a[0]).Split('.').Select(x => Translator.Unquote(x.Trim())).ToArray();
+                string table = ResolveName(parts.Length > 1 ? parts[parts.Length - 2] : null, parts.Last());
+                using var c = _db.CreateCommand();
+                c.CommandText = "SELECT count(*) FROM pragma_table_info(@t) WHERE name = @c COLLATE NOCASE";
+                c.Parameters.AddWithValue("@t", table); c.Parameters.AddWithValue("@c", S(a[1]));
+                return Convert.ToInt64(c.ExecuteScalar()) > 0 ? (object)8L : null;
+            });
+            Fn("isjson", a => a[0] == null ? null : (object)(System.Text.Json.JsonDocument.Parse(S(a[0])) is var _ ? 1L : 0L));
+            Fn("crypt_gen_random", a => { var b = new byte[(int)L(a[0])]; System.Security.Cryptography.RandomNumberGenerator.Fill(b); return b; });
             Fn("tsql_column_type", a => ColumnTypeName(S(a[0]), S(a[1])));
         }
 

@@ -73,12 +73,12 @@ namespace SqlServerStandIn
                 case CheckpointStatement _:
                     return Flow.Normal;
                 case IfStatement s:
-                    if (Predicate(s.Predicate, ctx)) return RunOne(s.ThenStatement, ctx);
+                    if (Predicate(s.Predicate, ctx, s)) return RunOne(s.ThenStatement, ctx);
                     return s.ElseStatement != null ? RunOne(s.ElseStatement, ctx) : Flow.Normal;
                 case WhileStatement s:
                     {
                         int guard = 0;
-                        while (Predicate(s.Predicate, ctx))
+                        while (Predicate(s.Predicate, ctx, s))
                         {
                             if (++guard > 1000000) throw new TsqlError(50000, "WHILE loop ran too long in the stand-in.");
                             var f = RunOne(s.Statement, ctx);
@@ -172,9 +172,11 @@ namespace SqlServerStandIn
             return Scalar(ctx, "SELECT " + Tr(ctx).Translate(e));
         }
 
-        bool Predicate(BooleanExpression p, Ctx ctx)
+        bool Predicate(BooleanExpression p, Ctx ctx, TSqlStatement owner = null)
         {
-            var v = Scalar(ctx, "SELECT CASE WHEN " + Tr(ctx).Translate(p) + " THEN 1 ELSE 0 END");
+            // the predicate's own range can leave out a leading EXISTS; the statement's keyword is just before it
+            int first = owner != null ? FirstReal(owner.ScriptTokenStream, owner.FirstTokenIndex) + 1 : p.FirstTokenIndex;
+            var v = Scalar(ctx, "SELECT CASE WHEN " + Tr(ctx).Translate(p, first, p.LastTokenIndex) + " THEN 1 ELSE 0 END");
             return Convert.ToInt64(v) == 1;
         }
 
@@ -242,21 +244,16 @@ namespace SqlServerStandIn
         {
             var tr = Tr(ctx);
             string returning = null;
-            if (spec.OutputClause != null)
+            var outCols = spec.OutputIntoClause?.SelectColumns ?? spec.OutputClause?.SelectColumns;
+            if (outCols != null)
             {
-                var cols = spec.OutputClause.SelectColumns.Select(c =>
-                {
-                    if (c is SelectScalarExpression se && se.Expression is ColumnReferenceExpression cr && cr.MultiPartIdentifier != null)
-                    {
-                        var ids = cr.MultiPartIdentifier.Identifiers;
-                        string col = Translator.Quote(ids.Last().Value);
-                        return se.ColumnName != null ? col + " AS " + Translator.Quote(se.ColumnName.Value) : col;
-                    }
-                    if (c is SelectStarExpression) return "*";
-                    return tr.EmitFragment(c);
-                });
-                returning = " RETURNING " + string.Join(", ", cols);
-                tr.Replace(spec.OutputClause, () => "");
+                if (spec.OutputClause != null) tr.Replace(spec.OutputClause, () => "");
+                if (spec.OutputIntoClause != null) tr.Replace(spec.OutputIntoClause, () => "");
+            }
+            if (spec is UpdateSpecification || spec is DeleteSpecification)
+            {
+                var top = (spec as UpdateSpecification)?.TopRowFilter ?? (spec as DeleteSpecification)?.TopRowFilter;
+                if (top != null) tr.Replace(top, () => "");
             }
             string target = null;
             if (spec.Target is NamedTableReference nt) target = Translator.Unquote(tr.ObjectName(nt.SchemaObject, out _));
@@ -277,17 +274,36 @@ namespace SqlServerStandIn
             if (spec is UpdateSpecification upd && upd.FromClause != null)
                 AliasTarget(tr, upd.Target, upd.FromClause, upd.WhereClause, first, toks, ctx, false);
             string sql = tr.Translate(st);
-            if (returning != null) sql += returning;
+            if (outCols != null) sql += " RETURNING " + string.Join(", ", outCols.Select(c => c is SelectStarExpression ? "*" : tr.EmitFragment(c)));
             var (names, rows, origin, affected) = Query(ctx, sql);
             ctx.S.RowCount = affected;
             if (spec is InsertSpecification && target != null && affected > 0 && _tables.TryGetValue(target, out var info) && info.Identity != null)
                 ctx.S.LastIdentity = Scalar(ctx, "SELECT last_insert_rowid()");
-            if (names.Count > 0)
+            if (spec.OutputIntoClause != null) OutputInto(spec.OutputIntoClause, rows, ctx);
+            else if (names.Count > 0)
             {
                 var (cols, outRows) = Shape(names, rows, origin, null);
                 ctx.Sink.ResultSet(cols, outRows);
             }
             ctx.Sink.Done(ctx.S.NoCount ? (long?)null : affected, curCmd);
+        }
+
+        /// <summary>OUTPUT ... INTO @t / table: the returned rows are inserted there.</summary>
+        void OutputInto(OutputIntoClause into, List<object[]> rows, Ctx ctx)
+        {
+            var tr = Tr(ctx);
+            string target;
+            if (into.IntoTable is VariableTableReference vt && ctx.Scope.TableVars.TryGetValue(vt.Variable.Name, out var tv)) target = "temp." + Translator.Quote(tv);
+            else if (into.IntoTable is NamedTableReference nt) target = tr.ObjectName(nt.SchemaObject, out _);
+            else throw new TsqlError(1087, "Must declare the table variable used in OUTPUT INTO.");
+            string cols = into.IntoTableColumns.Count > 0 ? "(" + string.Join(", ", into.IntoTableColumns.Select(c => Translator.Quote(c.MultiPartIdentifier.Identifiers.Last().Value))) + ") " : "";
+            foreach (var r in rows)
+            {
+                var names = new List<string>();
+                for (int i = 0; i < r.Length; i++) { ctx.Scope.Vars["@__o" + i] = new Var { Value = r[i] ?? DBNull.Value }; names.Add("@__o" + i); }
+                try { Exec(ctx, "INSERT INTO " + target + " " + cols + "VALUES (" + string.Join(", ", names) + ")"); }
+                finally { foreach (var n in names) ctx.Scope.Vars.Remove(n); }
+            }
         }
 
         static int FirstReal(IList<TSqlParserToken> toks, int i)
@@ -302,14 +318,23 @@ namespace SqlServerStandIn
         /// </summary>
         void AliasTarget(Translator tr, TableReference target, FromClause from, WhereClause where, int first, IList<TSqlParserToken> toks, Ctx ctx, bool delete)
         {
-            if (!(target is NamedTableReference nt) || nt.SchemaObject.SchemaIdentifier != null || from.TableReferences.Count != 1) return;
+            if (!(target is NamedTableReference nt) || from.TableReferences.Count != 1) return;
             string alias = nt.SchemaObject.BaseIdentifier.Value;
+            string targetName = tr.ObjectName(nt.SchemaObject, out _);
+            bool Matches(TableReference t) => t is NamedTableReference n &&
+                (n.Alias != null ? nt.SchemaObject.SchemaIdentifier == null && n.Alias.Value.Equals(alias, StringComparison.OrdinalIgnoreCase)
+                                 : tr.ObjectName(n.SchemaObject, out _).Equals(targetName, StringComparison.OrdinalIgnoreCase));
             var root = from.TableReferences[0];
-            NamedTableReference real = null; TableReference rest = null; BooleanExpression on = null;
-            if (root is NamedTableReference r0 && (r0.Alias?.Value ?? r0.SchemaObject.BaseIdentifier.Value).Equals(alias, StringComparison.OrdinalIgnoreCase)) real = r0;
-            else if (root is QualifiedJoin qj && qj.FirstTableReference is NamedTableReference r1 && (r1.Alias?.Value ?? r1.SchemaObject.BaseIdentifier.Value).Equals(alias, StringComparison.OrdinalIgnoreCase))
-            { real = r1; rest = qj.SecondTableReference; on = qj.SearchCondition; }
+            NamedTableReference real = null; TableReference rest = null; BooleanExpression on = null; QualifiedJoin innermost = null;
+            if (Matches(root)) real = (NamedTableReference)root;
+            else
+            {
+                var j = root as QualifiedJoin;
+                while (j != null && j.FirstTableReference is QualifiedJoin inner) j = inner;
+                if (j != null && Matches(j.FirstTableReference)) { real = (NamedTableReference)j.FirstTableReference; innermost = j; rest = j.SecondTableReference; on = j.SearchCondition; }
+            }
             if (real == null) return;
+            if (real.Alias != null) alias = real.Alias.Value; else alias = real.SchemaObject.BaseIdentifier.Value;
             tr.Replace(nt, () => tr.ObjectName(real.SchemaObject, out _) + " AS " + Translator.Quote(alias));
             if (delete)
             {
@@ -323,12 +348,9 @@ namespace SqlServerStandIn
                 tr.Replace(from, () => "");
                 return;
             }
-            if (where != null)
-            {
-                tr.Replace(from, () => "FROM " + tr.EmitFragment(rest));
-                tr.Replace(where, () => "WHERE (" + tr.EmitFragment(on) + ") AND (" + tr.EmitFragment(where.SearchCondition) + ")");
-            }
-            else tr.Replace(from, () => "FROM " + tr.EmitFragment(rest) + " WHERE " + tr.EmitFragment(on));
+            tr.Replace(innermost, () => tr.EmitFragment(rest));
+            if (where != null) tr.Replace(where, () => "WHERE (" + tr.EmitFragment(on) + ") AND (" + tr.EmitFragment(where.SearchCondition) + ")");
+            else tr.Replace(from, () => tr.EmitFragment(from) + " WHERE " + tr.EmitFragment(on));
         }
 
         // ---------------- EXEC ----------------
@@ -530,14 +552,32 @@ namespace SqlServerStandIn
         {
             string key = CreateName(s.ProcedureReference.Name);
             _procs[key] = new ProcInfo { Name = key, Parameters = Params(s.Parameters), Body = s.StatementList ?? new StatementList() };
+            Routine(key, "P", _procs[key].Parameters);
             _objects[key] = key;
             _definitions[key] = Text(s);
+        }
+
+        /// <summary>Lists a procedure or function in sys.objects / sys.parameters.</summary>
+        void Routine(string key, string type, List<FuncParam> ps)
+        {
+            long id = Convert.ToInt64(ObjectId(key) is DBNull ? (key.ToLowerInvariant().GetHashCode() & 0x7FFFFFFF) : ObjectId(key));
+            var c = new Ctx { S = new Session(0), Scope = new Scope() };
+            c.Scope.Vars["@n"] = new Var { Value = key }; c.Scope.Vars["@id"] = new Var { Value = id }; c.Scope.Vars["@t"] = new Var { Value = type };
+            Exec(c, "DELETE FROM \"sys._routines\" WHERE name = @n; ");
+            Exec(c, "DELETE FROM \"sys._params\" WHERE object_id = @id");
+            Exec(c, "INSERT INTO \"sys._routines\" (name, object_id, type) VALUES (@n, @id, @t)");
+            for (int i = 0; i < ps.Count; i++)
+            {
+                c.Scope.Vars["@p"] = new Var { Value = ps[i].Name }; c.Scope.Vars["@i"] = new Var { Value = (long)(i + 1) };
+                Exec(c, "INSERT INTO \"sys._params\" (object_id, name, parameter_id) VALUES (@id, @p, @i)");
+            }
         }
 
         void CreateFunction(FunctionStatementBody s)
         {
             string key = CreateName(s.Name);
             var f = new FunctionInfo { Name = key, Parameters = Params(s.Parameters), Body = s.StatementList };
+            Routine(key, s.ReturnType is ScalarFunctionReturnType ? "FN" : "IF", f.Parameters);
             if (s.ReturnType is ScalarFunctionReturnType sr) f.ReturnType = SqlType.Parse(Translator.TypeText(sr.DataType));
             else if (s.ReturnType is SelectFunctionReturnType sel) f.InlineSelect = sel.SelectStatement;
             _functions[key] = f;

@@ -86,6 +86,17 @@ namespace SqlServerStandIn
                     }
                 }
                 var t = _tokens[i];
+                // query hints: OPTION (MAXRECURSION 0) and the like
+                if (t.TokenType == TSqlTokenType.Option && Next(i) >= 0 && _tokens[Next(i)].TokenType == TSqlTokenType.LeftParenthesis)
+                {
+                    int depth = 0, k = Next(i);
+                    for (; k <= last; k++)
+                    {
+                        if (_tokens[k].TokenType == TSqlTokenType.LeftParenthesis) depth++;
+                        else if (_tokens[k].TokenType == TSqlTokenType.RightParenthesis && --depth == 0) break;
+                    }
+                    i = k; continue;
+                }
                 // table hints: WITH (NOLOCK) / (NOLOCK)
                 if ((t.TokenType == TSqlTokenType.With || t.TokenType == TSqlTokenType.LeftParenthesis) && IsHint(i, out int hintEnd)) { i = hintEnd; continue; }
                 sb.Append(TokenText(i));
@@ -405,6 +416,11 @@ namespace SqlServerStandIn
             public override void Visit(ColumnReferenceExpression node)
             {
                 var ids = node.MultiPartIdentifier?.Identifiers;
+                if (ids != null && ids.Count == 2 && (ids[0].Value.Equals("inserted", StringComparison.OrdinalIgnoreCase) || ids[0].Value.Equals("deleted", StringComparison.OrdinalIgnoreCase)))
+                {
+                    _t.Add(node.FirstTokenIndex, node.LastTokenIndex, () => Quote(ids[1].Value));
+                    return;
+                }
                 if (ids == null || ids.Count < 3) return;
                 _t.Add(node.FirstTokenIndex, node.LastTokenIndex, () => Quote(ids[ids.Count - 2].Value) + "." + Quote(ids[ids.Count - 1].Value));
             }
