@@ -208,7 +208,7 @@ namespace SqlServerStandIn
                 foreach (var el in spec.SelectElements)
                 {
                     if (el is SelectScalarExpression se)
-                        stat.Add((se.ColumnName?.Value ?? (se.Expression is ColumnReferenceExpression ? null : ""), tr.InferType(se.Expression)));
+                        stat.Add((se.ColumnName?.Value ?? (se.Expression is ColumnReferenceExpression cr ? cr.MultiPartIdentifier?.Identifiers.Last().Value : ""), tr.InferType(se.Expression)));
                     else stat.Add((null, null));
                 }
             }
@@ -269,10 +269,10 @@ namespace SqlServerStandIn
             {
                 int next = FirstReal(toks, first + 1);
                 if (toks[next].TokenType != TSqlTokenType.From) tr.Replace(first, first, () => "DELETE FROM");
-                if (del.FromClause != null) AliasTarget(tr, del.Target, del.FromClause, del.WhereClause, first, toks, ctx, true);
+                if (del.FromClause != null) AliasTarget(tr, del.Target, del.FromClause, del.WhereClause, null, ctx, true);
             }
             if (spec is UpdateSpecification upd && upd.FromClause != null)
-                AliasTarget(tr, upd.Target, upd.FromClause, upd.WhereClause, first, toks, ctx, false);
+                AliasTarget(tr, upd.Target, upd.FromClause, upd.WhereClause, upd.SetClauses, ctx, false);
             string sql = tr.Translate(st);
             if (outCols != null) sql += " RETURNING " + string.Join(", ", outCols.Select(c => c is SelectStarExpression ? "*" : tr.EmitFragment(c)));
             var (names, rows, origin, affected) = Query(ctx, sql);
@@ -313,10 +313,10 @@ namespace SqlServerStandIn
         }
 
         /// <summary>
-        /// UPDATE a SET ... FROM T a JOIN B b ON cond WHERE w  becomes  UPDATE T AS a SET ... FROM B AS b WHERE (cond) AND (w):
-        /// SQLite's UPDATE ... FROM names the target table once, outside its FROM.
+        /// UPDATE/DELETE whose target is a table named again (often by alias) in its FROM: SQLite names the target outside
+        /// its FROM, so the target gets its own alias and is tied to the FROM's row by rowid.
         /// </summary>
-        void AliasTarget(Translator tr, TableReference target, FromClause from, WhereClause where, int first, IList<TSqlParserToken> toks, Ctx ctx, bool delete)
+        void AliasTarget(Translator tr, TableReference target, FromClause from, WhereClause where, IList<SetClause> setClauses, Ctx ctx, bool delete)
         {
             if (!(target is NamedTableReference nt) || from.TableReferences.Count != 1) return;
             string alias = nt.SchemaObject.BaseIdentifier.Value;
@@ -325,32 +325,37 @@ namespace SqlServerStandIn
                 (n.Alias != null ? nt.SchemaObject.SchemaIdentifier == null && n.Alias.Value.Equals(alias, StringComparison.OrdinalIgnoreCase)
                                  : tr.ObjectName(n.SchemaObject, out _).Equals(targetName, StringComparison.OrdinalIgnoreCase));
             var root = from.TableReferences[0];
-            NamedTableReference real = null; TableReference rest = null; BooleanExpression on = null; QualifiedJoin innermost = null;
+            NamedTableReference real = null;
             if (Matches(root)) real = (NamedTableReference)root;
             else
             {
-                var j = root as QualifiedJoin;
-                while (j != null && j.FirstTableReference is QualifiedJoin inner) j = inner;
-                if (j != null && Matches(j.FirstTableReference)) { real = (NamedTableReference)j.FirstTableReference; innermost = j; rest = j.SecondTableReference; on = j.SearchCondition; }
+                var j = root as JoinTableReference;
+                while (j != null && j.FirstTableReference is JoinTableReference inner) j = inner;
+                if (j != null && Matches(j.FirstTableReference)) real = (NamedTableReference)j.FirstTableReference;
             }
             if (real == null) return;
             if (real.Alias != null) alias = real.Alias.Value; else alias = real.SchemaObject.BaseIdentifier.Value;
-            tr.Replace(nt, () => tr.ObjectName(real.SchemaObject, out _) + " AS " + Translator.Quote(alias));
+            string self = Translator.Quote(alias + "_t");
             if (delete)
             {
-                // DELETE a FROM T a JOIN B ... WHERE w  becomes  DELETE FROM T AS a WHERE rowid IN (SELECT a.rowid FROM T a JOIN B ... WHERE w)
+                // DELETE a FROM T a JOIN B ... WHERE w  becomes  DELETE FROM T AS a_t WHERE rowid IN (SELECT a.rowid FROM T a JOIN B ... WHERE w)
                 tr.Replace(nt.FirstTokenIndex, where != null ? where.LastTokenIndex : from.LastTokenIndex, () =>
-                    tr.ObjectName(real.SchemaObject, out _) + " AS " + Translator.Quote(alias + "_t") + " WHERE rowid IN (SELECT " + Translator.Quote(alias) + ".rowid " + tr.EmitFragment(from) + (where != null ? " " + tr.EmitFragment(where) : "") + ")");
+                    tr.ObjectName(real.SchemaObject, out _) + " AS " + self + " WHERE rowid IN (SELECT " + Translator.Quote(alias) + ".rowid " + tr.EmitFragment(from) + (where != null ? " " + tr.EmitFragment(where) : "") + ")");
                 return;
             }
-            if (rest == null)
+            // UPDATE a SET c = e FROM T a JOIN B ... WHERE w  becomes
+            // UPDATE T AS a_t SET c = x.c0 FROM (SELECT a.rowid AS rid, e AS c0 FROM T a JOIN B ... WHERE w) AS x WHERE a_t.rowid = x.rid
+                        tr.Replace(nt.FirstTokenIndex, where != null ? where.LastTokenIndex : from.LastTokenIndex, () =>
             {
-                tr.Replace(from, () => "");
-                return;
-            }
-            tr.Replace(innermost, () => tr.EmitFragment(rest));
-            if (where != null) tr.Replace(where, () => "WHERE (" + tr.EmitFragment(on) + ") AND (" + tr.EmitFragment(where.SearchCondition) + ")");
-            else tr.Replace(from, () => tr.EmitFragment(from) + " WHERE " + tr.EmitFragment(on));
+                var list = setClauses.OfType<AssignmentSetClause>().Where(c => c.Column != null).ToList();
+                var sb = new System.Text.StringBuilder();
+                sb.Append(tr.ObjectName(real.SchemaObject, out _) + " AS " + self + " SET ");
+                sb.Append(string.Join(", ", list.Select((c, i) => Translator.Quote(c.Column.MultiPartIdentifier.Identifiers.Last().Value) + " = \"x__\".\"c" + i + "\"")));
+                sb.Append(" FROM (SELECT " + Translator.Quote(alias) + ".rowid AS \"rid\"");
+                for (int i = 0; i < list.Count; i++) sb.Append(", " + tr.EmitFragment(list[i].NewValue) + " AS \"c" + i + "\"");
+                sb.Append(" " + tr.EmitFragment(from) + (where != null ? " " + tr.EmitFragment(where) : "") + ") AS \"x__\" WHERE " + self + ".rowid = \"x__\".\"rid\"");
+                return sb.ToString();
+            });
         }
 
         // ---------------- EXEC ----------------

@@ -64,6 +64,7 @@ namespace SqlServerStandIn
         {
             if (_prepared) return;
             _prepared = true;
+            root.Accept(new ApplyCollector(this));
             var v = new Collector(this);
             root.Accept(v);
         }
@@ -140,7 +141,7 @@ namespace SqlServerStandIn
             ["POWER"] = "tsql_power", ["SQRT"] = "tsql_sqrt", ["STR"] = "tsql_str", ["REVERSE"] = "tsql_reverse",
             ["FORMAT"] = "tsql_format", ["DATALENGTH"] = "tsql_datalength", ["STUFF"] = "tsql_stuff", ["RAND"] = "tsql_rand",
             ["ISNUMERIC"] = "tsql_isnumeric", ["ISDATE"] = "tsql_isdate", ["ASCII"] = "unicode", ["NCHAR"] = "char",
-            ["PATINDEX"] = "tsql_patindex", ["LOG"] = "tsql_log", ["CONCAT"] = "tsql_concat",
+            ["PATINDEX"] = "tsql_patindex", ["LOG"] = "tsql_log", ["CONCAT"] = "tsql_concat", ["STRING_AGG"] = "group_concat",
         };
 
         string TokenText(int i)
@@ -303,7 +304,7 @@ namespace SqlServerStandIn
                         switch (name)
                         {
                             case "count": case "datediff": case "datepart": case "year": case "month": case "day": case "len": case "charindex":
-                            case "datalength": case "object_id": case "isnumeric": case "isdate": case "patindex": case "ascii": case "unicode": case "row_number": case "rank": case "dense_rank": case "ntile":
+                            case "datalength": case "object_id": case "col_length": case "@@rowcount": case "isnumeric": case "isdate": case "patindex": case "ascii": case "unicode": case "row_number": case "rank": case "dense_rank": case "ntile":
                                 return SqlType.Of(SqlKind.Int);
                             case "count_big": return SqlType.Of(SqlKind.BigInt);
                             case "sum": case "min": case "max": case "abs": case "floor": case "ceiling": case "round":
@@ -346,6 +347,42 @@ namespace SqlServerStandIn
             {
                 if (n.SchemaIdentifier == null && (n.BaseIdentifier.Value.StartsWith("#") || _cteNames.Contains(n.BaseIdentifier.Value))) continue;
                 yield return _engine.ResolveName(n.SchemaIdentifier?.Value, n.BaseIdentifier.Value);
+            }
+        }
+
+        // CROSS/OUTER APPLY (SELECT ...) a: SQLite has no lateral join, so each a.col becomes a correlated scalar subquery
+        readonly Dictionary<string, (QuerySpecification spec, Dictionary<string, ScalarExpression> cols)> _applies =
+            new Dictionary<string, (QuerySpecification, Dictionary<string, ScalarExpression>)>(StringComparer.OrdinalIgnoreCase);
+
+        sealed class ApplyCollector : TSqlFragmentVisitor
+        {
+            readonly Translator _t;
+            public ApplyCollector(Translator t) { _t = t; }
+            public override void Visit(UnqualifiedJoin node)
+            {
+                if (node.UnqualifiedJoinType != UnqualifiedJoinType.CrossApply && node.UnqualifiedJoinType != UnqualifiedJoinType.OuterApply) return;
+                if (!(node.SecondTableReference is QueryDerivedTable qd) || qd.Alias == null || !(qd.QueryExpression is QuerySpecification spec)) return;
+                var cols = new Dictionary<string, ScalarExpression>(StringComparer.OrdinalIgnoreCase);
+                foreach (var el in spec.SelectElements.OfType<SelectScalarExpression>())
+                {
+                    string name = el.ColumnName?.Value ?? (el.Expression as ColumnReferenceExpression)?.MultiPartIdentifier?.Identifiers.Last().Value;
+                    if (name != null) cols[name] = el.Expression;
+                }
+                _t._applies[qd.Alias.Value] = (spec, cols);
+                _t.Add(node.FirstTokenIndex, node.LastTokenIndex, () => _t.EmitFragment(node.FirstTableReference));
+            }
+        }
+
+        string ApplyColumn(QuerySpecification spec, ScalarExpression expr)
+        {
+            int first = spec.SelectElements[0].FirstTokenIndex, last = spec.SelectElements[spec.SelectElements.Count - 1].LastTokenIndex;
+            Add(first, last, () => EmitFragment(expr));
+            _appended.RemoveWhere(i => i >= spec.FirstTokenIndex && i <= spec.LastTokenIndex);
+            try { return "(" + EmitFragment(spec) + ")"; }
+            finally
+            {
+                _replace[first].RemoveAll(r => r.end == last);
+                _appended.RemoveWhere(i => i >= spec.FirstTokenIndex && i <= spec.LastTokenIndex);
             }
         }
 
@@ -419,6 +456,11 @@ namespace SqlServerStandIn
                 if (ids != null && ids.Count == 2 && (ids[0].Value.Equals("inserted", StringComparison.OrdinalIgnoreCase) || ids[0].Value.Equals("deleted", StringComparison.OrdinalIgnoreCase)))
                 {
                     _t.Add(node.FirstTokenIndex, node.LastTokenIndex, () => Quote(ids[1].Value));
+                    return;
+                }
+                if (ids != null && ids.Count == 2 && _t._applies.TryGetValue(ids[0].Value, out var ap) && ap.cols.TryGetValue(ids[1].Value, out var expr))
+                {
+                    _t.Add(node.FirstTokenIndex, node.LastTokenIndex, () => _t.ApplyColumn(ap.spec, expr));
                     return;
                 }
                 if (ids == null || ids.Count < 3) return;
