@@ -102,6 +102,7 @@ namespace SqlServerStandIn
             foreach (var v in new[] { "TABLES", "COLUMNS" }) _objects["INFORMATION_SCHEMA." + v] = "INFORMATION_SCHEMA." + v;
             // the sys catalogue views the code reads
             Raw("CREATE TABLE \"sys._routines\" (name TEXT COLLATE NOCASE, object_id INTEGER, type TEXT)");
+            Raw("CREATE TABLE \"sys._sequences\" (name TEXT PRIMARY KEY COLLATE NOCASE, value INTEGER, increment INTEGER)");
             Raw("CREATE TABLE \"sys._params\" (object_id INTEGER, name TEXT COLLATE NOCASE, parameter_id INTEGER)");
             Raw("CREATE VIEW \"sys.schemas\" AS SELECT column1 AS schema_id, column2 AS name FROM (VALUES " + string.Join(", ", Schemas.Select((x, i) => "(" + (i + 1) + ", '" + x + "')")) + ")");
             const string userObjects = "FROM sqlite_master WHERE instr(name, '.') > 0 AND name NOT LIKE 'INFORMATION_SCHEMA.%' AND name NOT LIKE 'sys.%'";
@@ -537,6 +538,8 @@ namespace SqlServerStandIn
             return (cols, outRows);
         }
 
+        static readonly System.Text.RegularExpressions.Regex StoredDate = new System.Text.RegularExpressions.Regex(@"^\d{4}-\d{2}-\d{2} \d{2}:\d{2}:\d{2}\.\d{3}$");
+
         static SqlType ByValue(List<object[]> rows, int i)
         {
             bool big = false; SqlKind? k = null;
@@ -549,6 +552,8 @@ namespace SqlServerStandIn
                 else if (v is byte[]) { k = SqlKind.Binary; break; }
             }
             if (k == SqlKind.Int && big) k = SqlKind.BigInt;
+            // text in the stored date form is a date (dates are kept as 'yyyy-MM-dd HH:mm:ss.fff')
+            if (k == SqlKind.NVarChar && rows.All(r => r[i] == null || r[i] is DBNull || (r[i] is string s && StoredDate.IsMatch(s)))) k = SqlKind.DateTime;
             return SqlType.Of(k ?? SqlKind.Int);
         }
     }

@@ -172,6 +172,13 @@ namespace SqlServerStandIn
             });
             Fn("isjson", a => a[0] == null ? null : (object)(System.Text.Json.JsonDocument.Parse(S(a[0])) is var _ ? 1L : 0L));
             Fn("crypt_gen_random", a => { var b = new byte[(int)L(a[0])]; System.Security.Cryptography.RandomNumberGenerator.Fill(b); return b; });
+            Fn("tsql_next_value", a =>
+            {
+                using var c = _db.CreateCommand();
+                c.CommandText = "UPDATE \"sys._sequences\" SET value = value + increment WHERE name = @n RETURNING value - increment";
+                c.Parameters.AddWithValue("@n", S(a[0]));
+                return c.ExecuteScalar() ?? throw new InvalidOperationException("Invalid object name '" + S(a[0]) + "'.");
+            });
             Fn("tsql_column_type", a => ColumnTypeName(S(a[0]), S(a[1])));
         }
 

@@ -126,6 +126,21 @@ namespace SqlServerStandIn
                 case ProcedureStatementBody s: CreateProcedure(s); return Flow.Normal;
                 case FunctionStatementBody s: CreateFunction(s); return Flow.Normal;
                 case DropObjectsStatement s: Drop(s, ctx); return Flow.Normal;
+                case CreateSequenceStatement s:
+                    {
+                        string key = CreateName(s.Name);
+                        long start = 1, inc = 1;
+                        foreach (var o in s.SequenceOptions.OfType<ScalarExpressionSequenceOption>())
+                        {
+                            if (o.OptionKind == SequenceOptionKind.Start) start = Convert.ToInt64(Eval(o.OptionValue, ctx));
+                            if (o.OptionKind == SequenceOptionKind.Increment) inc = Convert.ToInt64(Eval(o.OptionValue, ctx));
+                        }
+                        ctx.Scope.Vars["@__n"] = new Var { Value = key }; ctx.Scope.Vars["@__v"] = new Var { Value = start }; ctx.Scope.Vars["@__i"] = new Var { Value = inc };
+                        Exec(ctx, "INSERT OR REPLACE INTO \"sys._sequences\" (name, value, increment) VALUES (@__n, @__v, @__i)");
+                        foreach (var n in new[] { "@__n", "@__v", "@__i" }) ctx.Scope.Vars.Remove(n);
+                        _objects[key] = key;
+                        return Flow.Normal;
+                    }
                 case AlterTableAddTableElementStatement s: AlterAdd(s, ctx); return Flow.Normal;
                 case AlterTableStatement _: return Flow.Normal;
                 case TruncateTableStatement s:

@@ -280,6 +280,7 @@ namespace SqlServerStandIn
                         return null;
                     }
                 case LeftFunctionCall _: case RightFunctionCall _: return SqlType.Of(SqlKind.NVarChar);
+                case NextValueForExpression _: return SqlType.Of(SqlKind.BigInt);
                 case BinaryExpression b:
                     {
                         var l = InferType(b.FirstExpression); var r = InferType(b.SecondExpression);
@@ -316,6 +317,7 @@ namespace SqlServerStandIn
                             case "dateadd": return Arg(2) ?? SqlType.Of(SqlKind.DateTime);
                             case "scope_identity": case "ident_current": return new SqlType(SqlKind.Decimal, 38, 0);
                             case "newid": return SqlType.Of(SqlKind.Guid);
+                            case "next value for": return SqlType.Of(SqlKind.BigInt);
                             case "rand": case "power": case "sqrt": case "log": return SqlType.Of(SqlKind.Float);
                             case "lag": case "lead": case "first_value": case "last_value": return Arg(0);
                             default: return SqlType.Of(SqlKind.NVarChar);
@@ -563,8 +565,40 @@ namespace SqlServerStandIn
                 _t.Add(node.FirstTokenIndex, node.LastTokenIndex, () => _t.EmitFragment(node.Expression) + " AS " + Quote(node.ColumnName.Value));
             }
 
+            public override void Visit(NextValueForExpression node)
+            {
+                var n = node.SequenceName;
+                _t.Add(node.FirstTokenIndex, node.LastTokenIndex, () => "tsql_next_value(" + Literal(_t._engine.ResolveName(n.SchemaIdentifier?.Value, n.BaseIdentifier.Value)) + ")");
+            }
+
+            public override void Visit(InlineDerivedTable node)
+            {
+                if (node.Alias == null) return;
+                _t.Add(node.FirstTokenIndex, node.LastTokenIndex, () =>
+                {
+                    var cols = node.Columns.Select((c, i) => "column" + (i + 1) + " AS " + Quote(c.Value));
+                    var rows = node.RowValues.Select(r => "(" + string.Join(", ", r.ColumnValues.Select(_t.EmitFragment)) + ")");
+                    return "(SELECT " + (node.Columns.Count > 0 ? string.Join(", ", cols) : "*") + " FROM (VALUES " + string.Join(", ", rows) + ")) AS " + Quote(node.Alias.Value);
+                });
+            }
+
             public override void Visit(QuerySpecification node)
             {
+                if (node.ForClause is JsonForClause json)
+                {
+                    // FOR JSON PATH[, WITHOUT_ARRAY_WRAPPER]: json_object per row, json_group_array around them
+                    bool single = json.Options.Any(o => o.OptionKind == JsonForClauseOptions.WithoutArrayWrapper);
+                    var els = node.SelectElements.OfType<SelectScalarExpression>().ToList();
+                    int first = node.SelectElements[0].FirstTokenIndex, last = node.SelectElements[node.SelectElements.Count - 1].LastTokenIndex;
+                    _t.Add(first, last, () =>
+                    {
+                        string obj = "json_object(" + string.Join(", ", els.Select(e => Literal(e.ColumnName?.Value ?? (e.Expression as ColumnReferenceExpression)?.MultiPartIdentifier.Identifiers.Last().Value ?? "") + ", " + _t.EmitFragment(e.Expression))) + ")";
+                        return single ? obj : "json_group_array(json(" + obj + "))";
+                    });
+                    int f = json.FirstTokenIndex;
+                    while (f > 0 && _t._tokens[f].TokenType != TSqlTokenType.For) f--;
+                    _t.Add(f, json.LastTokenIndex, () => "");
+                }
                 if (node.TopRowFilter != null)
                 {
                     var top = node.TopRowFilter;
