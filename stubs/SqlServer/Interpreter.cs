@@ -273,7 +273,8 @@ namespace SqlServerStandIn
             string target = null;
             if (spec.Target is NamedTableReference nt) target = Translator.Unquote(tr.ObjectName(nt.SchemaObject, out _));
             var toks = st.ScriptTokenStream;
-            int first = FirstReal(toks, st.FirstTokenIndex);
+            int first = FirstReal(toks, spec.FirstTokenIndex);
+            var cteWhere = CteTarget(tr, (DataModificationStatement)st, spec);
             if (spec is InsertSpecification ins)
             {
                 int next = FirstReal(toks, first + 1);
@@ -284,11 +285,12 @@ namespace SqlServerStandIn
             {
                 int next = FirstReal(toks, first + 1);
                 if (toks[next].TokenType != TSqlTokenType.From) tr.Replace(first, first, () => "DELETE FROM");
-                if (del.FromClause != null) AliasTarget(tr, del.Target, del.FromClause, del.WhereClause, null, ctx, true);
+                if (del.FromClause != null && cteWhere == null) AliasTarget(tr, del.Target, del.FromClause, del.WhereClause, null, ctx, true);
             }
-            if (spec is UpdateSpecification upd && upd.FromClause != null)
+            if (spec is UpdateSpecification upd && upd.FromClause != null && cteWhere == null)
                 AliasTarget(tr, upd.Target, upd.FromClause, upd.WhereClause, upd.SetClauses, ctx, false);
             string sql = tr.Translate(st);
+            if (cteWhere != null) sql += cteWhere();
             if (outCols != null) sql += " RETURNING " + string.Join(", ", outCols.Select(c => c is SelectStarExpression ? "*" : tr.EmitFragment(c)));
             var (names, rows, origin, affected) = Query(ctx, sql);
             ctx.S.RowCount = affected;
@@ -301,6 +303,25 @@ namespace SqlServerStandIn
                 ctx.Sink.ResultSet(cols, outRows);
             }
             ctx.Sink.Done(ctx.S.NoCount ? (long?)null : affected, curCmd);
+        }
+
+        /// <summary>
+        /// WITH c AS (SELECT [TOP n] ... FROM T WHERE ...) UPDATE/DELETE c ...: the rows of T that the CTE selects, by rowid.
+        /// Returns null when the target is no such CTE, else what to append after the statement (a WHERE, when it had none).
+        /// </summary>
+        Func<string> CteTarget(Translator tr, DataModificationStatement st, DataModificationSpecification spec)
+        {
+            var ctes = st.WithCtesAndXmlNamespaces?.CommonTableExpressions;
+            if (ctes == null || !(spec.Target is NamedTableReference nt) || nt.SchemaObject.SchemaIdentifier != null) return null;
+            var cte = ctes.FirstOrDefault(c => c.ExpressionName.Value.Equals(nt.SchemaObject.BaseIdentifier.Value, StringComparison.OrdinalIgnoreCase));
+            if (cte == null || !(cte.QueryExpression is QuerySpecification qs) || qs.FromClause?.TableReferences.Count != 1 || !(qs.FromClause.TableReferences[0] is NamedTableReference real)) return null;
+            string name = cte.ExpressionName.Value;
+            tr.Replace(st.WithCtesAndXmlNamespaces, () => "");
+            tr.Replace(nt, () => tr.ObjectName(real.SchemaObject, out _) + " AS " + Translator.Quote(name));
+            string Inner() => "rowid IN (" + tr.EmitSpecSelect(qs, () => Translator.Quote(real.Alias?.Value ?? real.SchemaObject.BaseIdentifier.Value) + ".rowid") + ")";
+            var where = (spec as UpdateSpecification)?.WhereClause ?? (spec as DeleteSpecification)?.WhereClause;
+            if (where != null) { tr.Replace(where, () => "WHERE " + Inner() + " AND (" + tr.EmitFragment(where.SearchCondition) + ")"); return () => ""; }
+            return () => " WHERE " + Inner();
         }
 
         /// <summary>OUTPUT ... INTO @t / table: the returned rows are inserted there.</summary>

@@ -375,12 +375,15 @@ namespace SqlServerStandIn
             }
         }
 
-        string ApplyColumn(QuerySpecification spec, ScalarExpression expr)
+        string ApplyColumn(QuerySpecification spec, ScalarExpression expr) => "(" + EmitSpecSelect(spec, () => EmitFragment(expr)) + ")";
+
+        /// <summary>The query with its select list replaced.</summary>
+        public string EmitSpecSelect(QuerySpecification spec, Func<string> select)
         {
             int first = spec.SelectElements[0].FirstTokenIndex, last = spec.SelectElements[spec.SelectElements.Count - 1].LastTokenIndex;
-            Add(first, last, () => EmitFragment(expr));
+            Add(first, last, select);
             _appended.RemoveWhere(i => i >= spec.FirstTokenIndex && i <= spec.LastTokenIndex);
-            try { return "(" + EmitFragment(spec) + ")"; }
+            try { return EmitFragment(spec); }
             finally
             {
                 _replace[first].RemoveAll(r => r.end == last);
