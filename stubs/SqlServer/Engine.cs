@@ -116,7 +116,16 @@ namespace SqlServerStandIn
             Raw("CREATE VIEW \"sys.indexes\" AS SELECT name, object_id(tbl_name) AS object_id, 0 AS is_primary_key FROM sqlite_master WHERE type = 'index'");
             Raw("CREATE VIEW \"sys.parameters\" AS SELECT object_id, name, parameter_id FROM \"sys._params\"");
             Raw("CREATE VIEW \"sys.databases\" AS SELECT 'TorveNo' AS name, 5 AS database_id, 150 AS compatibility_level, 'SIMPLE' AS recovery_model_desc, 0 AS is_read_only, 'ONLINE' AS state_desc");
-            foreach (var v in new[] { "schemas", "tables", "views", "objects", "procedures", "columns", "indexes", "parameters", "databases" }) _objects["sys." + v] = "sys." + v;
+            // catalogue views of server administration: present, and empty here
+            Raw("CREATE VIEW \"sys.database_principals\" AS SELECT 'dbo' AS name, 'S' AS type, 1 AS principal_id WHERE 0");
+            Raw("CREATE VIEW \"sys.backup_devices\" AS SELECT '' AS name, '' AS physical_name, 2 AS type WHERE 0");
+            Raw("CREATE VIEW \"sys.partitions\" AS SELECT 0 AS object_id, 0 AS index_id, 0 AS partition_id, 0 AS rows WHERE 0");
+            Raw("CREATE VIEW \"sys.allocation_units\" AS SELECT 0 AS container_id, 0 AS total_pages, 0 AS used_pages WHERE 0");
+            Raw("CREATE VIEW \"sys.dm_db_partition_stats\" AS SELECT 0 AS object_id, 0 AS reserved_page_count, 0 AS row_count WHERE 0");
+            Raw("CREATE VIEW \"sys.default_constraints\" AS SELECT '' AS name, 0 AS parent_object_id, 0 AS parent_column_id, '' AS definition WHERE 0");
+            Raw("CREATE VIEW \"sys.database_service_objectives\" AS SELECT 5 AS database_id, '' AS edition, '' AS service_objective WHERE 0");
+            foreach (var v in new[] { "schemas", "tables", "views", "objects", "procedures", "columns", "indexes", "parameters", "databases",
+                "database_principals", "backup_devices", "partitions", "allocation_units", "dm_db_partition_stats", "default_constraints", "database_service_objectives" }) _objects["sys." + v] = "sys." + v;
         }
 
         void Raw(string sql)
@@ -310,10 +319,13 @@ namespace SqlServerStandIn
 
         void Dynamic(Ctx ctx, string sql, string decl, List<RpcParam> values)
         {
+            int position = 0;
             foreach (var (pname, type, output) in ParseDeclarations(decl))
             {
                 var v = new Var { Type = type };
                 var given = values.FirstOrDefault(p => string.Equals(Norm(p.Name), pname, StringComparison.OrdinalIgnoreCase));
+                if (given == null && position < values.Count && string.IsNullOrEmpty(values[position].Name)) { given = values[position]; given.Name = pname; }
+                position++;
                 if (given != null) v.Value = Store(SqlType.ToStorage(given.Value), type);
                 ctx.Scope.Vars[pname] = v;
             }

@@ -134,6 +134,9 @@ namespace SqlServerStandIn
             Fn("tsql_try_convert", a => ConvertTo(S(a[0]), a[1], a[2], true));
             Fn("object_id", a => a[0] == null ? null : ObjectId(S(a[0])));
             Fn("object_definition", a => ObjectDefinition(a[0]));
+            Fn("db_id", a => 5L);
+            Fn("databasepropertyex", a => null);
+            Fn("serverproperty", a => S(a[0])?.ToLowerInvariant() switch { "productversion" => "16.0.1000.6", "edition" => "Developer Edition (64-bit)", "servername" => "TORVENO", "machinename" => "TORVENO", _ => null });
             Fn("db_name", a => _current?.Database ?? "TorveNo");
             Fn("user_name", a => "dbo");
             Fn("suser_sname", a => "sa");

@@ -568,6 +568,23 @@ namespace SqlServerStandIn
                 _t.Add(node.FirstTokenIndex, node.LastTokenIndex, () => _t.EmitFragment(node.Expression) + " AS " + Quote(node.ColumnName.Value));
             }
 
+            public override void Visit(OpenJsonTableReference node)
+            {
+                _t.Add(node.FirstTokenIndex, node.LastTokenIndex, () =>
+                {
+                    string each = "json_each(" + _t.EmitFragment(node.Variable) + (node.RowPattern is StringLiteral rp ? ", " + Literal(rp.Value) : "") + ")";
+                    string alias = Quote(node.Alias?.Value ?? "openjson");
+                    if (node.SchemaDeclarationItems.Count == 0) return each + " AS " + alias;
+                    var cols = node.SchemaDeclarationItems.Select(c =>
+                    {
+                        string name = c.ColumnDefinition.ColumnIdentifier.Value;
+                        string path = c.Mapping is StringLiteral sl ? sl.Value : "$." + name;
+                        return "json_extract(value, " + Literal(path) + ") AS " + Quote(name);
+                    });
+                    return "(SELECT " + string.Join(", ", cols) + " FROM " + each + ") AS " + alias;
+                });
+            }
+
             public override void Visit(NextValueForExpression node)
             {
                 var n = node.SequenceName;
