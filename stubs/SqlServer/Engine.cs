@@ -191,6 +191,15 @@ namespace SqlServerStandIn
             return (long)(full.ToLowerInvariant().GetHashCode() & 0x7FFFFFFF);
         }
 
+        internal object ObjectName(object id, bool schema)
+        {
+            if (id == null || id is DBNull) return DBNull.Value;
+            long l = Convert.ToInt64(id);
+            foreach (var k in _objects.Values)
+                if ((k.ToLowerInvariant().GetHashCode() & 0x7FFFFFFF) == l) { int dot = k.IndexOf('.'); return schema ? k.Substring(0, dot) : k.Substring(dot + 1); }
+            return DBNull.Value;
+        }
+
         internal object ObjectDefinition(object id)
         {
             if (id == null || id is DBNull) return DBNull.Value;

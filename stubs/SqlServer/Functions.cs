@@ -135,6 +135,10 @@ namespace SqlServerStandIn
             Fn("object_id", a => a[0] == null ? null : ObjectId(S(a[0])));
             Fn("object_definition", a => ObjectDefinition(a[0]));
             Fn("db_id", a => 5L);
+            Fn("is_rolemember", a => 1L);
+            Fn("is_member", a => 1L);
+            Fn("object_name", a => ObjectName(a[0], false));
+            Fn("object_schema_name", a => ObjectName(a[0], true));
             Fn("databasepropertyex", a => null);
             Fn("serverproperty", a => S(a[0])?.ToLowerInvariant() switch { "productversion" => "16.0.1000.6", "edition" => "Developer Edition (64-bit)", "servername" => "TORVENO", "machinename" => "TORVENO", _ => null });
             Fn("db_name", a => _current?.Database ?? "TorveNo");

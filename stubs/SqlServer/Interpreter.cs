@@ -29,6 +29,7 @@ namespace SqlServerStandIn
                 case InsertStatement s: Dml(s, s.InsertSpecification, 0xC3, ctx); return Flow.Normal;
                 case UpdateStatement s: Dml(s, s.UpdateSpecification, 0xC5, ctx); return Flow.Normal;
                 case DeleteStatement s: Dml(s, s.DeleteSpecification, 0xC4, ctx); return Flow.Normal;
+                case MergeStatement s: Merge(s, ctx); return Flow.Normal;
                 case DeclareVariableStatement s:
                     foreach (var d in s.Declarations)
                     {
@@ -392,6 +393,57 @@ namespace SqlServerStandIn
                 sb.Append(" " + tr.EmitFragment(from) + (where != null ? " " + tr.EmitFragment(where) : "") + ") AS \"x__\" WHERE " + self + ".rowid = \"x__\".\"rid\"");
                 return sb.ToString();
             });
+        }
+
+        /// <summary>
+        /// MERGE t USING s ON cond WHEN MATCHED THEN UPDATE/DELETE ... WHEN NOT MATCHED THEN INSERT ...:
+        /// run as an UPDATE (or DELETE) of the matched rows, then an INSERT of the source rows that match none.
+        /// </summary>
+        void Merge(MergeStatement st, Ctx ctx)
+        {
+            var m = st.MergeSpecification;
+            var tr = Tr(ctx);
+            tr.Init(st);
+            if (!(m.Target is NamedTableReference nt)) throw new TsqlError(50000, "MERGE target must be a table in the SQL Server stand-in.");
+            string table = tr.ObjectName(nt.SchemaObject, out var exposed);
+            string alias = Translator.Quote(m.TableAlias?.Value ?? nt.Alias?.Value ?? exposed);
+            string source = tr.EmitFragment(m.TableReference);
+            string on = tr.EmitFragment(m.SearchCondition);
+            long total = 0;
+            foreach (var clause in m.ActionClauses)
+            {
+                string extra = clause.SearchCondition != null ? " AND (" + tr.EmitFragment(clause.SearchCondition) + ")" : "";
+                string sql;
+                switch (clause.Condition)
+                {
+                    case MergeCondition.Matched when clause.Action is UpdateMergeAction u:
+                        sql = "UPDATE " + table + " AS " + alias + " SET " + string.Join(", ", u.SetClauses.OfType<AssignmentSetClause>().Select(c =>
+                            Translator.Quote(c.Column.MultiPartIdentifier.Identifiers.Last().Value) + " = " + tr.EmitFragment(c.NewValue))) +
+                            " FROM " + source + " WHERE (" + on + ")" + extra;
+                        break;
+                    case MergeCondition.Matched when clause.Action is DeleteMergeAction:
+                        sql = "DELETE FROM " + table + " AS " + alias + " WHERE EXISTS (SELECT 1 FROM " + source + " WHERE (" + on + ")" + extra + ")";
+                        break;
+                    case MergeCondition.NotMatched when clause.Action is InsertMergeAction ins:
+                    case MergeCondition.NotMatchedByTarget when clause.Action is InsertMergeAction ins2:
+                        {
+                            var ia = (InsertMergeAction)clause.Action;
+                            string cols = ia.Columns.Count > 0 ? " (" + string.Join(", ", ia.Columns.Select(c => Translator.Quote(c.MultiPartIdentifier.Identifiers.Last().Value))) + ")" : "";
+                            string values = ia.Source is ValuesInsertSource vs && vs.RowValues.Count == 1
+                                ? string.Join(", ", vs.RowValues[0].ColumnValues.Select(tr.EmitFragment)) : throw new TsqlError(50000, "MERGE INSERT needs one VALUES row in the SQL Server stand-in.");
+                            sql = "INSERT INTO " + table + cols + " SELECT " + values + " FROM " + source + " WHERE NOT EXISTS (SELECT 1 FROM " + table + " AS " + alias + " WHERE " + on + ")" + extra;
+                            break;
+                        }
+                    default:
+                        throw new TsqlError(50000, "The SQL Server stand-in does not run MERGE ... " + clause.Condition + ".");
+                }
+                var (_, _, _, affected) = Query(ctx, sql);
+                total += affected;
+                if (clause.Action is InsertMergeAction && affected > 0 && _tables.TryGetValue(Translator.Unquote(table), out var info) && info.Identity != null)
+                    ctx.S.LastIdentity = Scalar(ctx, "SELECT last_insert_rowid()");
+            }
+            ctx.S.RowCount = total;
+            ctx.Sink.Done(ctx.S.NoCount ? (long?)null : total, 0xC3);
         }
 
         // ---------------- EXEC ----------------

@@ -31,10 +31,16 @@ namespace SqlServerStandIn
 
         public string Translate(TSqlFragment f) => Translate(f, f.FirstTokenIndex, f.LastTokenIndex);
 
-        public string Translate(TSqlFragment root, int first, int last)
+        /// <summary>Readies the rewrites of a whole statement, for callers that emit its parts one by one.</summary>
+        public void Init(TSqlFragment root)
         {
             _tokens = root.ScriptTokenStream;
             Prepare(root);
+        }
+
+        public string Translate(TSqlFragment root, int first, int last)
+        {
+            Init(root);
             var sb = new StringBuilder();
             Emit(sb, first, last);
             return sb.ToString().Trim().TrimEnd(';').Trim();
@@ -141,7 +147,7 @@ namespace SqlServerStandIn
             ["POWER"] = "tsql_power", ["SQRT"] = "tsql_sqrt", ["STR"] = "tsql_str", ["REVERSE"] = "tsql_reverse",
             ["FORMAT"] = "tsql_format", ["DATALENGTH"] = "tsql_datalength", ["STUFF"] = "tsql_stuff", ["RAND"] = "tsql_rand",
             ["ISNUMERIC"] = "tsql_isnumeric", ["ISDATE"] = "tsql_isdate", ["ASCII"] = "unicode", ["NCHAR"] = "char",
-            ["PATINDEX"] = "tsql_patindex", ["LOG"] = "tsql_log", ["CONCAT"] = "tsql_concat", ["STRING_AGG"] = "group_concat",
+            ["PATINDEX"] = "tsql_patindex", ["LOG"] = "tsql_log", ["CONCAT"] = "tsql_concat", ["STRING_AGG"] = "group_concat", ["COUNT_BIG"] = "count", ["JSON_VALUE"] = "json_extract", ["JSON_QUERY"] = "json_extract",
         };
 
         string TokenText(int i)
