@@ -31,6 +31,8 @@ namespace SqlServerStandIn
         public readonly int Id;
         public string Database = "TorveNo";
         public bool NoCount;
+        public bool FmtOnly;
+        public string BulkTarget;
         public int TranCount;
         public object LastIdentity = DBNull.Value;
         public long RowCount;
@@ -321,6 +323,28 @@ namespace SqlServerStandIn
                 catch (KeyNotFoundException) { sink.Error(8179, "Could not find prepared statement with handle."); return 0; }
                 catch (Exception e) { sink.Error(50000, "SQL Server stand-in: " + e.Message); Console.Error.WriteLine(e); return 0; }
                 finally { DropTableVars(ctx.Scope); }
+            }
+        }
+
+        /// <summary>Inserts the rows of a bulk load into the table its "insert bulk" named.</summary>
+        public long BulkInsert(Session s, List<string> names, List<object[]> rows, Sink sink)
+        {
+            lock (_lock)
+            {
+                var ctx = new Ctx { S = s, Scope = new Scope(), Sink = sink };
+                if (s.BulkTarget == null) { sink.Error(4861, "Bulk load without an INSERT BULK."); return 0; }
+                try
+                {
+                    var ps = names.Select((n, i) => "@__b" + i).ToList();
+                    string sql = "INSERT INTO " + s.BulkTarget + " (" + string.Join(", ", names.Select(Translator.Quote)) + ") VALUES (" + string.Join(", ", ps) + ")";
+                    foreach (var row in rows)
+                    {
+                        for (int i = 0; i < row.Length; i++) ctx.Scope.Vars[ps[i]] = new Var { Value = SqlType.ToStorage(row[i]) };
+                        Exec(ctx, sql);
+                    }
+                    return rows.Count;
+                }
+                catch (TsqlError e) { sink.Error(e.Number, e.Message); return 0; }
             }
         }
 

@@ -30,6 +30,12 @@ namespace SqlServerStandIn
                 case UpdateStatement s: Dml(s, s.UpdateSpecification, 0xC5, ctx); return Flow.Normal;
                 case DeleteStatement s: Dml(s, s.DeleteSpecification, 0xC4, ctx); return Flow.Normal;
                 case MergeStatement s: Merge(s, ctx); return Flow.Normal;
+                case InsertBulkStatement s:
+                    {
+                        string bare = s.To.BaseIdentifier.Value;
+                        ctx.S.BulkTarget = bare.StartsWith("#") ? "temp." + Translator.Quote(bare) : Translator.Quote(ResolveName(s.To.SchemaIdentifier?.Value, bare));
+                        return Flow.Normal;
+                    }
                 case DeclareVariableStatement s:
                     foreach (var d in s.Declarations)
                     {
@@ -55,6 +61,7 @@ namespace SqlServerStandIn
                     }
                 case PredicateSetStatement s:
                     if ((s.Options & SetOptions.NoCount) != 0) ctx.S.NoCount = s.IsOn;
+                    if ((s.Options & SetOptions.FmtOnly) != 0) ctx.S.FmtOnly = s.IsOn;
                     return Flow.Normal;
                 case SetOnOffStatement _:
                 case SetTransactionIsolationLevelStatement _:
@@ -243,6 +250,7 @@ namespace SqlServerStandIn
                 }
                 return;
             }
+            if (ctx.S.FmtOnly) rows.Clear();
             var (cols, outRows) = Shape(names, rows, origin, stat);
             ctx.Sink.ResultSet(cols, outRows);
             ctx.Sink.Done(ctx.S.NoCount ? (long?)null : rows.Count, 0xC1);
@@ -495,6 +503,10 @@ namespace SqlServerStandIn
             string bare = name.Split('.').Last().Trim('[', ']');
             switch (bare.ToLowerInvariant())
             {
+                case "sp_tablecollations_100":
+                case "sp_tablecollations_90":
+                    TableCollations(ctx, Convert.ToString(args.FirstOrDefault()?.Value));
+                    return 0;
                 case "sp_getapplock": case "sp_releaseapplock": case "sp_set_session_context": case "sp_setapprole": case "sp_recompile": case "sp_updatestats":
                     return 0;
             }
@@ -523,6 +535,34 @@ namespace SqlServerStandIn
             finally { ctx.Sink.InProc = wasInProc; ctx.S.NoCount = noCount; DropTableVars(scope); }
             foreach (var (p, ai) in bound) if (args[ai].Output) args[ai].Value = scope.Vars[p.Name].Value;
             return inner.ReturnValue == null || inner.ReturnValue is DBNull ? 0 : Convert.ToInt32(inner.ReturnValue);
+        }
+
+        /// <summary>sp_tablecollations_100 'table': one row per column (colid, name, tds_collation, collation_name), as a bulk copy reads it.</summary>
+        void TableCollations(Ctx ctx, string table)
+        {
+            var parts = table.Split('.').Select(p => Translator.Unquote(p.Trim())).Where(p => p.Length > 0).ToArray();
+            string bare = parts.Last();
+            string key = bare.StartsWith("#") ? bare : ResolveName(parts.Length > 1 ? parts[parts.Length - 2] : null, bare);
+            _tables.TryGetValue(key, out var info);
+            var rows = new List<object[]>();
+            ctx.Scope.Vars["@__t"] = new Var { Value = key };
+            var (_, cols, _, _) = Query(ctx, "SELECT cid, name FROM pragma_table_info(@__t) ORDER BY cid");
+            ctx.Scope.Vars.Remove("@__t");
+            foreach (var c in cols)
+            {
+                string name = Convert.ToString(c[1]);
+                bool text = info == null || !info.Cols.TryGetValue(name, out var t) || t.IsString;
+                rows.Add(new object[] { Convert.ToInt32(c[0]) + 1, name, text ? TdsWriter.Collation : null, text ? "SQL_Latin1_General_CP1_CI_AS" : null });
+            }
+            var meta = new List<Column>
+            {
+                new Column { Name = "colid", Type = SqlType.Of(SqlKind.Int) },
+                new Column { Name = "name", Type = SqlType.Of(SqlKind.NVarChar) },
+                new Column { Name = "tds_collation", Type = SqlType.Of(SqlKind.Binary) },
+                new Column { Name = "collation_name", Type = SqlType.Of(SqlKind.NVarChar) },
+            };
+            ctx.Sink.ResultSet(meta, rows);
+            ctx.Sink.Done(rows.Count, 0xC1);
         }
 
         // ---------------- DDL ----------------

@@ -8,7 +8,7 @@ namespace SqlServerStandIn
 {
     static class TdsType
     {
-        public const byte SqlBatch = 1, Rpc = 3, Reply = 4, Attention = 6, TransactionManager = 14, Login7 = 16, PreLogin = 18;
+        public const byte SqlBatch = 1, Rpc = 3, BulkLoad = 7, Reply = 4, Attention = 6, TransactionManager = 14, Login7 = 16, PreLogin = 18;
     }
 
     /// <summary>Reads whole TDS messages (one or more packets up to end-of-message) from the client.</summary>
@@ -289,12 +289,51 @@ namespace SqlServerStandIn
         public int Pos;
         public PayloadReader(byte[] d) { _d = d; }
         public bool Eof => Pos >= _d.Length;
-        public byte Byte() => _d[Pos++];
-        public int UShort() { int v = _d[Pos] | (_d[Pos + 1] << 8); Pos += 2; return v; }
-        public int Int() { int v = BitConverter.ToInt32(_d, Pos); Pos += 4; return v; }
-        public long Long() { long v = BitConverter.ToInt64(_d, Pos); Pos += 8; return v; }
-        public byte[] Bytes(int n) { var b = new byte[n]; Buffer.BlockCopy(_d, Pos, b, 0, n); Pos += n; return b; }
-        public string Unicode(int chars) { var s = Encoding.Unicode.GetString(_d, Pos, chars * 2); Pos += chars * 2; return s; }
+
+        // TYPE_INFO bytes read before the data (a bulk load gives them once, in its COLMETADATA)
+        byte[] _pre; int _prePos; bool _bulk;
+
+        public byte Byte() => _pre != null && _prePos < _pre.Length ? _pre[_prePos++] : _d[Pos++];
+        public int UShort() { int a = Byte(); return a | (Byte() << 8); }
+        public int Int() { var b = Bytes(4); return BitConverter.ToInt32(b, 0); }
+        public long Long() { var b = Bytes(8); return BitConverter.ToInt64(b, 0); }
+        public byte[] Bytes(int n)
+        {
+            var b = new byte[n];
+            if (_pre != null && _prePos < _pre.Length) { for (int i = 0; i < n; i++) b[i] = Byte(); return b; }
+            Buffer.BlockCopy(_d, Pos, b, 0, n); Pos += n; return b;
+        }
+
+        /// <summary>Reads a value whose TYPE_INFO (type token first) was given apart.</summary>
+        public object ValueOf(byte[] typeInfo, out SqlType type)
+        {
+            _pre = typeInfo; _prePos = 0; _bulk = true;
+            try { return TypedValue(out type); }
+            finally { _pre = null; _bulk = false; }
+        }
+
+        /// <summary>Reads a TYPE_INFO (type token first) as bytes, for ValueOf.</summary>
+        public byte[] TypeInfoBytes()
+        {
+            int start = Pos;
+            byte t = Byte();
+            int n;
+            switch (t)
+            {
+                case 0x26: case 0x68: case 0x6D: case 0x6E: case 0x6F: case 0x24: case 0x29: case 0x2A: case 0x2B: n = 1; break;
+                case 0x6A: case 0x6C: n = 3; break;
+                case 0xE7: case 0xEF: case 0xA7: case 0xAF: n = 7; break;
+                case 0xA5: case 0xAD: n = 2; break;
+                case 0xF1: n = 1; break;
+                default: n = 0; break;
+            }
+            Pos += n;
+            var b = new byte[Pos - start];
+            Buffer.BlockCopy(_d, start, b, 0, b.Length);
+            return b;
+        }
+
+        public string Unicode(int chars) => Encoding.Unicode.GetString(Bytes(chars * 2));
         public string BVarChar() => Unicode(Byte());
         public void SkipAllHeaders() { int total = BitConverter.ToInt32(_d, Pos); Pos += total; }
         public string Rest() => Encoding.Unicode.GetString(_d, Pos, _d.Length - Pos);
@@ -328,7 +367,8 @@ namespace SqlServerStandIn
                         type = new SqlType(SqlKind.Decimal, p, s);
                         int n = Byte(); if (n == 0) return DBNull.Value;
                         bool pos = Byte() == 1;
-                        var mag = new System.Numerics.BigInteger(Combine(Bytes(n - 1), new byte[] { 0 }));
+                        // a bulk load sends the full 16 bytes of magnitude whatever the length says
+                        var mag = new System.Numerics.BigInteger(Combine(Bytes(_bulk ? 16 : n - 1), new byte[] { 0 }));
                         decimal d = (decimal)mag;
                         for (int i = 0; i < s; i++) d /= 10m;
                         return pos ? d : -d;
@@ -403,7 +443,7 @@ namespace SqlServerStandIn
             long total = Long();
             if (total == -1) return null;
             var ms = new MemoryStream();
-            while (true) { int n = Int(); if (n == 0) break; ms.Write(_d, Pos, n); Pos += n; }
+            while (true) { int n = Int(); if (n == 0) break; ms.Write(Bytes(n), 0, n); }
             return ms.ToArray();
         }
 
@@ -422,8 +462,8 @@ namespace SqlServerStandIn
         object Float(int n)
         {
             if (n == 0) return DBNull.Value;
-            if (n == 4) { var f = BitConverter.ToSingle(_d, Pos); Pos += 4; return f; }
-            var d = BitConverter.ToDouble(_d, Pos); Pos += 8; return d;
+            if (n == 4) return BitConverter.ToSingle(Bytes(4), 0);
+            return BitConverter.ToDouble(Bytes(8), 0);
         }
 
         object Money(int n)

@@ -82,6 +82,7 @@ namespace SqlServerStandIn
                             case TdsType.Login7: Login(msg, w); w.Send(stream); break;
                             case TdsType.SqlBatch: Batch(msg, w); w.Send(stream); break;
                             case TdsType.Rpc: Rpc(msg, w); w.Send(stream); break;
+                            case TdsType.BulkLoad: BulkLoad(msg, w); w.Send(stream); break;
                             case TdsType.TransactionManager: Tran(msg, w); w.Send(stream); break;
                             case TdsType.Attention: w.Done(0xFD, TdsWriter.DoneAttn, 0, 0); w.Send(stream); break;
                             default:
@@ -184,6 +185,32 @@ namespace SqlServerStandIn
                 ushort st = (ushort)((r.Eof ? 0 : TdsWriter.DoneMore) | (sink.Failed ? TdsWriter.DoneError : 0));
                 w.Done(0xFE, st, 0xE0, 0);
             }
+        }
+
+        /// <summary>The rows of a bulk copy (after its "insert bulk" batch): COLMETADATA, ROW tokens, DONE.</summary>
+        void BulkLoad(byte[] msg, TdsWriter w)
+        {
+            var r = new PayloadReader(msg);
+            var names = new List<string>(); var types = new List<byte[]>(); var rows = new List<object[]>();
+            while (!r.Eof)
+            {
+                byte token = r.Byte();
+                if (token == 0x81)
+                {
+                    int n = r.UShort();
+                    for (int i = 0; i < n; i++) { r.Int(); r.UShort(); types.Add(r.TypeInfoBytes()); names.Add(r.BVarChar()); }
+                }
+                else if (token == 0xD1)
+                {
+                    var row = new object[types.Count];
+                    for (int i = 0; i < types.Count; i++) row[i] = r.ValueOf(types[i], out _);
+                    rows.Add(row);
+                }
+                else break; // DONE
+            }
+            var sink = new Sink(w);
+            long count = _engine.BulkInsert(State, names, rows, sink);
+            w.Done(0xFD, (ushort)(TdsWriter.DoneCount | (sink.Failed ? TdsWriter.DoneError : 0)), 0, count);
         }
 
         void Tran(byte[] msg, TdsWriter w)
