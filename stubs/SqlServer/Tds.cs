@@ -11,46 +11,6 @@ namespace SqlServerStandIn
         public const byte SqlBatch = 1, Rpc = 3, BulkLoad = 7, Reply = 4, Attention = 6, TransactionManager = 14, Login7 = 16, PreLogin = 18;
     }
 
-    /// <summary>Reads whole TDS messages (one or more packets up to end-of-message) from the client.</summary>
-    sealed class TdsReader
-    {
-        readonly Stream _s;
-        public TdsReader(Stream s) { _s = s; }
-
-        public bool ResetConnection;
-
-        public byte[] ReadMessage(out byte type)
-        {
-            var ms = new MemoryStream();
-            type = 0; ResetConnection = false;
-            var head = new byte[8];
-            while (true)
-            {
-                if (!ReadExact(head, 8)) return null;
-                type = head[0];
-                if ((head[1] & 0x08) != 0) ResetConnection = true;
-                int len = (head[2] << 8) | head[3];
-                var body = new byte[len - 8];
-                if (!ReadExact(body, body.Length)) return null;
-                ms.Write(body, 0, body.Length);
-                if ((head[1] & 0x01) != 0) break;
-            }
-            return ms.ToArray();
-        }
-
-        bool ReadExact(byte[] buf, int n)
-        {
-            int got = 0;
-            while (got < n)
-            {
-                int r = _s.Read(buf, got, n - got);
-                if (r <= 0) return false;
-                got += r;
-            }
-            return true;
-        }
-    }
-
     /// <summary>Builds a reply message of tokens and sends it split into packets.</summary>
     sealed class TdsWriter
     {
@@ -69,7 +29,15 @@ namespace SqlServerStandIn
 
         public void Send(Stream s, byte type = TdsType.Reply)
         {
+            foreach (var pk in TakePackets(type)) s.Write(pk, 0, pk.Length);
+            s.Flush();
+        }
+
+        /// <summary>The message built so far, cut into TDS packets of at most PacketSize bytes.</summary>
+        public List<byte[]> TakePackets(byte type = TdsType.Reply)
+        {
             var data = _b.ToArray();
+            var list = new List<byte[]>();
             int max = PacketSize - 8, pos = 0, id = 1;
             do
             {
@@ -80,11 +48,11 @@ namespace SqlServerStandIn
                 pk[2] = (byte)((n + 8) >> 8); pk[3] = (byte)(n + 8);
                 pk[6] = (byte)id++;
                 Buffer.BlockCopy(data, pos, pk, 8, n);
-                s.Write(pk, 0, pk.Length);
+                list.Add(pk);
                 pos += n;
             } while (pos < data.Length);
-            s.Flush();
             _b.SetLength(0);
+            return list;
         }
 
         // ---- tokens ----

@@ -49,12 +49,57 @@ namespace SqlServerStandIn
         public void ReturnValue(int ord, string name, SqlType t, object v) => _w.ReturnValue(ord, name, t, v);
     }
 
+    /// <summary>
+    /// One client connection. Plain TDS packets, or with MultipleActiveResultSets the session multiplexing layer
+    /// (16-byte headers starting 0x53: SYN opens a session, DATA carries its TDS packets, ACK moves the window, FIN ends it).
+    /// </summary>
     sealed class TdsSession
     {
         static int _nextId = 51;
         readonly TcpClient _client;
         readonly Engine _engine;
         public readonly Session State;
+        NetworkStream _stream;
+        int _packetSize = 4096;
+        bool _marsOn;
+        readonly Assembler _plain = new Assembler();
+        readonly Dictionary<ushort, MarsSession> _mars = new Dictionary<ushort, MarsSession>();
+
+        /// <summary>Collects TDS packets until a message is complete.</summary>
+        sealed class Assembler
+        {
+            readonly List<byte> _pending = new List<byte>();
+            readonly MemoryStream _msg = new MemoryStream();
+            byte _type; bool _reset;
+
+            public void Add(byte[] data, int offset, int count) { for (int i = 0; i < count; i++) _pending.Add(data[offset + i]); }
+
+            public bool TryTake(out byte type, out byte[] message, out bool reset)
+            {
+                type = 0; message = null; reset = false;
+                while (_pending.Count >= 8)
+                {
+                    int len = (_pending[2] << 8) | _pending[3];
+                    if (_pending.Count < len) return false;
+                    if (_msg.Length == 0) { _type = _pending[0]; _reset = (_pending[1] & 0x08) != 0; }
+                    bool eom = (_pending[1] & 0x01) != 0;
+                    _msg.Write(_pending.GetRange(8, len - 8).ToArray(), 0, len - 8);
+                    _pending.RemoveRange(0, len);
+                    if (eom)
+                    {
+                        type = _type; reset = _reset; message = _msg.ToArray(); _msg.SetLength(0);
+                        return true;
+                    }
+                }
+                return false;
+            }
+        }
+
+        sealed class MarsSession
+        {
+            public readonly Assembler In = new Assembler();
+            public uint Seq, ClientSeq, Advertised = 4;
+        }
 
         public TdsSession(TcpClient client, Engine engine)
         {
@@ -66,28 +111,23 @@ namespace SqlServerStandIn
         {
             using (_client)
             {
-                var stream = _client.GetStream();
-                var reader = new TdsReader(stream);
-                var w = new TdsWriter();
+                _stream = _client.GetStream();
                 try
                 {
-                    while (true)
+                    var first = new byte[1];
+                    while (ReadExact(first, 0, 1))
                     {
-                        var msg = reader.ReadMessage(out byte type);
-                        if (msg == null) break;
-                        if (reader.ResetConnection) _engine.Reset(State);
-                        switch (type)
+                        if (_marsOn && first[0] == 0x53) { Smp(); continue; }
+                        var head = new byte[8]; head[0] = first[0];
+                        if (!ReadExact(head, 1, 7)) break;
+                        int len = (head[2] << 8) | head[3];
+                        var body = new byte[len - 8];
+                        if (!ReadExact(body, 0, body.Length)) break;
+                        _plain.Add(head, 0, 8); _plain.Add(body, 0, body.Length);
+                        while (_plain.TryTake(out byte type, out byte[] msg, out bool reset))
                         {
-                            case TdsType.PreLogin: PreLogin(w); w.Send(stream); break;
-                            case TdsType.Login7: Login(msg, w); w.Send(stream); break;
-                            case TdsType.SqlBatch: Batch(msg, w); w.Send(stream); break;
-                            case TdsType.Rpc: Rpc(msg, w); w.Send(stream); break;
-                            case TdsType.BulkLoad: BulkLoad(msg, w); w.Send(stream); break;
-                            case TdsType.TransactionManager: Tran(msg, w); w.Send(stream); break;
-                            case TdsType.Attention: w.Done(0xFD, TdsWriter.DoneAttn, 0, 0); w.Send(stream); break;
-                            default:
-                                w.Message(true, 4002, 1, 16, "The stand-in does not handle TDS message type " + type + ".", null, 0);
-                                w.Done(0xFD, TdsWriter.DoneError, 0, 0); w.Send(stream); break;
+                            foreach (var pk in Handle(type, msg, reset)) _stream.Write(pk, 0, pk.Length);
+                            _stream.Flush();
                         }
                     }
                 }
@@ -99,8 +139,89 @@ namespace SqlServerStandIn
             }
         }
 
-        static void PreLogin(TdsWriter w)
+        bool ReadExact(byte[] buf, int offset, int n)
         {
+            int got = 0;
+            while (got < n)
+            {
+                int r = _stream.Read(buf, offset + got, n - got);
+                if (r <= 0) return false;
+                got += r;
+            }
+            return true;
+        }
+
+        const byte Syn = 0x01, Ack = 0x02, Fin = 0x04, Data = 0x08;
+
+        void Smp()
+        {
+            var h = new byte[16]; h[0] = 0x53;
+            if (!ReadExact(h, 1, 15)) throw new IOException("connection closed");
+            byte flags = h[1];
+            ushort sid = BitConverter.ToUInt16(h, 2);
+            int len = BitConverter.ToInt32(h, 4);
+            uint seq = BitConverter.ToUInt32(h, 8);
+            var payload = new byte[len - 16];
+            if (!ReadExact(payload, 0, payload.Length)) throw new IOException("connection closed");
+            if ((flags & Syn) != 0) { _mars[sid] = new MarsSession(); return; }
+            if (!_mars.TryGetValue(sid, out var m)) return;
+            if ((flags & Fin) != 0) { _mars.Remove(sid); return; }
+            if ((flags & Data) == 0) return; // ACK: the client's window is not waited for; it queues what it gets
+            m.ClientSeq = seq;
+            m.In.Add(payload, 0, payload.Length);
+            bool answered = false;
+            while (m.In.TryTake(out byte type, out byte[] msg, out bool reset))
+            {
+                foreach (var pk in Handle(type, msg, reset)) SendSmp(sid, m, Data, pk);
+                answered = true;
+            }
+            if (!answered && seq + 2 >= m.Advertised) SendSmp(sid, m, Ack, Array.Empty<byte>());
+            _stream.Flush();
+        }
+
+        void SendSmp(ushort sid, MarsSession m, byte flags, byte[] payload)
+        {
+            m.Advertised = m.ClientSeq + 16;
+            var h = new byte[16 + payload.Length];
+            h[0] = 0x53; h[1] = flags;
+            BitConverter.GetBytes(sid).CopyTo(h, 2);
+            BitConverter.GetBytes(h.Length).CopyTo(h, 4);
+            BitConverter.GetBytes(flags == Data ? ++m.Seq : m.Seq).CopyTo(h, 8);
+            BitConverter.GetBytes(m.Advertised).CopyTo(h, 12);
+            payload.CopyTo(h, 16);
+            _stream.Write(h, 0, h.Length);
+        }
+
+        /// <summary>Answers one TDS message; returns the reply packets.</summary>
+        List<byte[]> Handle(byte type, byte[] msg, bool reset)
+        {
+            var w = new TdsWriter { PacketSize = _packetSize };
+            if (reset) _engine.Reset(State);
+            switch (type)
+            {
+                case TdsType.PreLogin: PreLogin(msg, w); break;
+                case TdsType.Login7: Login(msg, w); break;
+                case TdsType.SqlBatch: Batch(msg, w); break;
+                case TdsType.Rpc: Rpc(msg, w); break;
+                case TdsType.BulkLoad: BulkLoad(msg, w); break;
+                case TdsType.TransactionManager: Tran(msg, w); break;
+                case TdsType.Attention: w.Done(0xFD, TdsWriter.DoneAttn, 0, 0); break;
+                default:
+                    w.Message(true, 4002, 1, 16, "The stand-in does not handle TDS message type " + type + ".", null, 0);
+                    w.Done(0xFD, TdsWriter.DoneError, 0, 0); break;
+            }
+            var packets = w.TakePackets();
+            if (type == TdsType.Login7) _packetSize = w.PacketSize;
+            return packets;
+        }
+
+        void PreLogin(byte[] msg, TdsWriter w)
+        {
+            // the client's MARS option (token 4) is granted as asked
+            bool mars = false;
+            for (int i = 0; i + 4 < msg.Length && msg[i] != 0xFF; i += 5)
+                if (msg[i] == 4) { int at = (msg[i + 1] << 8) | msg[i + 2]; mars = at < msg.Length && msg[at] == 1; }
+            _marsOn = mars;
             // VERSION, ENCRYPTION (not supported), INSTOPT, THREADID, MARS, terminator
             var opts = new List<(byte token, byte[] data)>
             {
@@ -108,7 +229,7 @@ namespace SqlServerStandIn
                 (1, new byte[] { 2 }),
                 (2, new byte[] { 0 }),
                 (3, new byte[0]),
-                (4, new byte[] { 0 }),
+                (4, new byte[] { (byte)(mars ? 1 : 0) }),
             };
             int off = opts.Count * 5 + 1;
             foreach (var o in opts) { w.Byte(o.token); w.Byte((byte)(off >> 8)); w.Byte((byte)off); w.Byte((byte)(o.data.Length >> 8)); w.Byte((byte)o.data.Length); off += o.data.Length; }
