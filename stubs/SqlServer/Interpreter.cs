@@ -614,8 +614,9 @@ namespace SqlServerStandIn
                 }
                 var type = SqlType.Parse(Translator.TypeText(col.DataType));
                 info.Cols[name] = type;
-                var sb = new StringBuilder(Translator.Quote(name) + " " + type.SqliteAffinity);
-                if (name.Equals(info.Identity, StringComparison.OrdinalIgnoreCase))
+                bool identity = name.Equals(info.Identity, StringComparison.OrdinalIgnoreCase);
+                var sb = new StringBuilder(Translator.Quote(name) + " " + (identity ? "INTEGER" : type.SqliteAffinity));
+                if (identity)
                 {
                     sb.Append(" PRIMARY KEY AUTOINCREMENT");
                     if (col.IdentityOptions.IdentitySeed != null)

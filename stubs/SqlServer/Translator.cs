@@ -478,8 +478,26 @@ namespace SqlServerStandIn
                 _t.Add(node.FirstTokenIndex, node.LastTokenIndex, () => Quote(ids[ids.Count - 2].Value) + "." + Quote(ids[ids.Count - 1].Value));
             }
 
+            public override void Visit(InsertSpecification node)
+            {
+                // date literals written into date columns are kept in the stored date form
+                if (!(node.Target is NamedTableReference nt) || !(node.InsertSource is ValuesInsertSource vs) || node.Columns.Count == 0) return;
+                string table = _t._engine.ResolveName(nt.SchemaObject.SchemaIdentifier?.Value, nt.SchemaObject.BaseIdentifier.Value);
+                foreach (var row in vs.RowValues)
+                    for (int i = 0; i < row.ColumnValues.Count && i < node.Columns.Count; i++)
+                        DateValue(_t._engine.ColumnType(table, node.Columns[i].MultiPartIdentifier.Identifiers.Last().Value), row.ColumnValues[i]);
+            }
+
+            void DateValue(SqlType type, ScalarExpression lit)
+            {
+                if (type == null || !type.IsDate || !(lit is StringLiteral s) || !SqlType.TryParseDate(s.Value, out var dt)) return;
+                _t.Add(lit.FirstTokenIndex, lit.LastTokenIndex, () => Literal(dt.ToString(SqlType.DateFormat, System.Globalization.CultureInfo.InvariantCulture)));
+            }
+
             public override void Visit(AssignmentSetClause node)
             {
+                if (node.Column?.MultiPartIdentifier != null)
+                    DateValue(_t.InferType(node.Column), node.NewValue);
                 var ids = node.Column?.MultiPartIdentifier?.Identifiers;
                 if (ids == null || ids.Count < 2) return;
                 _t.Add(node.Column.FirstTokenIndex, node.Column.LastTokenIndex, () => Quote(ids[ids.Count - 1].Value));
@@ -541,8 +559,16 @@ namespace SqlServerStandIn
 
             public override void Visit(BinaryExpression node)
             {
-                if (node.BinaryExpressionType != BinaryExpressionType.Add) return;
+                bool add = node.BinaryExpressionType == BinaryExpressionType.Add;
+                if (!add && node.BinaryExpressionType != BinaryExpressionType.Subtract) return;
                 var l = _t.InferType(node.FirstExpression); var r = _t.InferType(node.SecondExpression);
+                // datetime + n / datetime - n: n days
+                if (l != null && l.IsDate && r != null && !r.IsDate && !r.IsString)
+                {
+                    _t.Add(node.FirstTokenIndex, node.LastTokenIndex, () => "dateadd('day', " + (add ? "" : "-") + "(" + _t.EmitFragment(node.SecondExpression) + "), " + _t.EmitFragment(node.FirstExpression) + ")");
+                    return;
+                }
+                if (!add) return;
                 if (!((l != null && l.IsString) || (r != null && r.IsString))) return;
                 for (int i = node.FirstExpression.LastTokenIndex + 1; i < node.SecondExpression.FirstTokenIndex; i++)
                     if (_t._tokens[i].TokenType == TSqlTokenType.Plus) { _t.Add(i, i, () => "||"); break; }
@@ -629,7 +655,8 @@ namespace SqlServerStandIn
                 {
                     var top = node.TopRowFilter;
                     _t.Add(top.FirstTokenIndex, top.LastTokenIndex, () => "");
-                    _t.AddAppend(node.LastTokenIndex, () => " LIMIT (" + _t.EmitFragment(top.Expression) + ")");
+                    // TOP n PERCENT (views write TOP 100 PERCENT to allow ORDER BY): no limit
+                    if (!top.Percent) _t.AddAppend(node.LastTokenIndex, () => " LIMIT (" + _t.EmitFragment(top.Expression) + ")");
                 }
                 if (node.OffsetClause != null)
                 {
