@@ -113,8 +113,9 @@ namespace SqlServerStandIn
             Raw("CREATE VIEW \"sys.objects\" AS SELECT substr(name, instr(name, '.') + 1) AS name, object_id(name) AS object_id, tsql_schema_id(name) AS schema_id, CASE type WHEN 'table' THEN 'U' ELSE 'V' END AS type " + userObjects + " AND type IN ('table', 'view') " +
                 "UNION ALL SELECT substr(name, instr(name, '.') + 1), object_id, tsql_schema_id(name), type FROM \"sys._routines\"");
             Raw("CREATE VIEW \"sys.procedures\" AS SELECT * FROM \"sys.objects\" WHERE type = 'P'");
-            Raw("CREATE VIEW \"sys.columns\" AS SELECT object_id(m.name) AS object_id, p.name AS name, p.cid + 1 AS column_id, CASE p.\"notnull\" WHEN 1 THEN 0 ELSE 1 END AS is_nullable, 0 AS is_identity " +
-                "FROM sqlite_master m, pragma_table_info(m.name) p WHERE m.type IN ('table', 'view') AND instr(m.name, '.') > 0");
+            Raw("CREATE VIEW \"sys.columns\" AS SELECT object_id(m.name) AS object_id, p.name AS name, p.cid + 1 AS column_id, CASE p.\"notnull\" WHEN 1 THEN 0 ELSE 1 END AS is_nullable, " +
+                "tsql_column_flag(m.name, p.name, 'identity') AS is_identity, CASE WHEN p.hidden IN (2, 3) THEN 1 ELSE 0 END AS is_computed, tsql_column_type(m.name, p.name) AS type_name " +
+                "FROM sqlite_master m, pragma_table_xinfo(m.name) p WHERE m.type IN ('table', 'view') AND instr(m.name, '.') > 0");
             Raw("CREATE VIEW \"sys.indexes\" AS SELECT name, object_id(tbl_name) AS object_id, 0 AS is_primary_key FROM sqlite_master WHERE type = 'index'");
             Raw("CREATE VIEW \"sys.parameters\" AS SELECT object_id, name, parameter_id FROM \"sys._params\"");
             Raw("CREATE VIEW \"sys.databases\" AS SELECT 'TorveNo' AS name, 5 AS database_id, 150 AS compatibility_level, 'SIMPLE' AS recovery_model_desc, 0 AS is_read_only, 'ONLINE' AS state_desc");
@@ -126,6 +127,13 @@ namespace SqlServerStandIn
             Raw("CREATE VIEW \"sys.dm_db_partition_stats\" AS SELECT 0 AS object_id, 0 AS reserved_page_count, 0 AS row_count WHERE 0");
             Raw("CREATE VIEW \"sys.default_constraints\" AS SELECT '' AS name, 0 AS parent_object_id, 0 AS parent_column_id, '' AS definition WHERE 0");
             Raw("CREATE VIEW \"sys.database_service_objectives\" AS SELECT 5 AS database_id, '' AS edition, '' AS service_objective WHERE 0");
+            // SQL Server types of the catalogue view columns that are not int or text
+            var colsInfo = new TableInfo { Name = "sys.columns" };
+            foreach (var c in new[] { "is_nullable", "is_identity", "is_computed" }) colsInfo.Cols[c] = SqlType.Of(SqlKind.Bit);
+            _tables["sys.columns"] = colsInfo;
+            var idxInfo = new TableInfo { Name = "sys.indexes" };
+            idxInfo.Cols["is_primary_key"] = SqlType.Of(SqlKind.Bit);
+            _tables["sys.indexes"] = idxInfo;
             foreach (var v in new[] { "schemas", "tables", "views", "objects", "procedures", "columns", "indexes", "parameters", "databases",
                 "database_principals", "backup_devices", "partitions", "allocation_units", "dm_db_partition_stats", "default_constraints", "database_service_objectives" }) _objects["sys." + v] = "sys." + v;
         }

@@ -186,6 +186,8 @@ namespace SqlServerStandIn
                 c.Parameters.AddWithValue("@n", S(a[0]));
                 return c.ExecuteScalar() ?? throw new InvalidOperationException("Invalid object name '" + S(a[0]) + "'.");
             });
+            Fn("tsql_column_flag", a => _tables.TryGetValue(S(a[0]) ?? "", out var t) && S(a[2]) == "identity" && string.Equals(t.Identity, S(a[1]), StringComparison.OrdinalIgnoreCase) ? 1L : 0L);
+            Fn("quotename", a => a[0] == null ? null : "[" + S(a[0]).Replace("]", "]]") + "]");
             Fn("tsql_column_type", a => ColumnTypeName(S(a[0]), S(a[1])));
         }
 
