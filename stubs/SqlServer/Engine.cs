@@ -321,7 +321,7 @@ namespace SqlServerStandIn
                             }
                         case "sp_unprepare": return 0;
                     }
-                    var args = ps.Select(p => new Arg { Name = p.Name, Value = SqlType.ToStorage(p.Value), Output = p.Output }).ToList();
+                    var args = ps.Select(p => new Arg { Name = p.Name, Value = p.UseDefault ? null : SqlType.ToStorage(p.Value), Output = p.Output }).ToList();
                     int status = CallProcedure(ctx, name, args);
                     for (int i = 0; i < ps.Count; i++)
                         if (ps[i].Output) ps[i].Value = ps[i].Type.TryFromStorage(args[i].Value, out var r) ? r : DBNull.Value;

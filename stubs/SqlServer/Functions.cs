@@ -16,9 +16,9 @@ namespace SqlServerStandIn
 
         void RegisterFunctions()
         {
-            Fn("getdate", a => Fmt(DateTime.Now));
-            Fn("sysdatetime", a => Fmt(DateTime.Now));
-            Fn("getutcdate", a => Fmt(DateTime.UtcNow));
+            Fn("getdate", a => Fmt(Grid(DateTime.Now)));
+            Fn("sysdatetime", a => Fmt(Grid(DateTime.Now)));
+            Fn("getutcdate", a => Fmt(Grid(DateTime.UtcNow)));
             Fn("sysutcdatetime", a => Fmt(DateTime.UtcNow));
             Fn("sysdatetimeoffset", a => Fmt(DateTime.Now));
             Fn("newid", a => Guid.NewGuid().ToString("D").ToUpperInvariant());
@@ -189,6 +189,14 @@ namespace SqlServerStandIn
             Fn("tsql_column_flag", a => _tables.TryGetValue(S(a[0]) ?? "", out var t) && S(a[2]) == "identity" && string.Equals(t.Identity, S(a[1]), StringComparison.OrdinalIgnoreCase) ? 1L : 0L);
             Fn("quotename", a => a[0] == null ? null : "[" + S(a[0]).Replace("]", "]]") + "]");
             Fn("tsql_column_type", a => ColumnTypeName(S(a[0]), S(a[1])));
+        }
+
+        /// <summary>The time on the 1/300 s steps of a datetime, so that it reads back and compares as the same value.</summary>
+        static DateTime Grid(DateTime d)
+        {
+            const double step = TimeSpan.TicksPerMillisecond * 10 / 3.0;
+            long n = (long)Math.Round((d - d.Date).Ticks / step);
+            return d.Date.AddTicks((long)Math.Round(n * step));
         }
 
         static long Trunc(DateTime d, long unit) => d.Ticks / unit * unit;

@@ -11,6 +11,7 @@ namespace SqlServerStandIn
     {
         public string Name;
         public bool Output;
+        public bool UseDefault;
         public SqlType Type;
         public object Value;
     }
@@ -288,6 +289,7 @@ namespace SqlServerStandIn
                     var p = new RpcParam { Name = r.BVarChar() };
                     byte flags = r.Byte();
                     p.Output = (flags & 1) != 0;
+                    p.UseDefault = (flags & 2) != 0;
                     p.Value = r.TypedValue(out p.Type);
                     ps.Add(p);
                 }
