@@ -36,6 +36,9 @@ namespace SqlServerStandIn
         public int TranCount;
         public object LastIdentity = DBNull.Value;
         public long RowCount;
+        /// <summary>This connection's #temp tables, by their SQLite names; dropped when it ends or is reset.</summary>
+        public readonly List<string> TempTables = new List<string>();
+        public string Temp(string bare) => bare + "@" + Id;
         public readonly Dictionary<int, (string decl, string sql)> Prepared = new Dictionary<int, (string, string)>();
         public Session(int id) { Id = id; }
     }
@@ -193,7 +196,7 @@ namespace SqlServerStandIn
             if (n.StartsWith("#"))
             {
                 using var c = _db.CreateCommand();
-                c.CommandText = "SELECT count(*) FROM sqlite_temp_master WHERE name = @n"; c.Parameters.AddWithValue("@n", n);
+                c.CommandText = "SELECT count(*) FROM sqlite_temp_master WHERE name = @n"; c.Parameters.AddWithValue("@n", _current != null ? _current.Temp(n) : n);
                 return Convert.ToInt64(c.ExecuteScalar()) > 0 ? (object)(long)(n.ToLowerInvariant().GetHashCode() & 0x7FFFFFFF) : DBNull.Value;
             }
             string full = ResolveName(schema, n);
@@ -225,11 +228,24 @@ namespace SqlServerStandIn
             lock (_lock)
             {
                 if (s.TranCount > 0) RollbackSavepoint(s);
+                DropTemps(s, 0);
                 s.NoCount = false; s.LastIdentity = DBNull.Value; s.Prepared.Clear();
             }
         }
 
         public void Disconnect(Session s) => Reset(s);
+
+        /// <summary>Drops the session's #temp tables made after the first <paramref name="keep"/>.</summary>
+        internal void DropTemps(Session s, int keep)
+        {
+            while (s.TempTables.Count > keep)
+            {
+                string t = s.TempTables[s.TempTables.Count - 1];
+                s.TempTables.RemoveAt(s.TempTables.Count - 1);
+                try { Raw("DROP TABLE IF EXISTS temp." + Translator.Quote(t)); } catch (SqliteException) { }
+                _tables.Remove(t);
+            }
+        }
 
         static byte[] Descriptor(Session s) => BitConverter.GetBytes((long)s.Id);
 
@@ -278,6 +294,7 @@ namespace SqlServerStandIn
             lock (_lock)
             {
                 var ctx = new Ctx { S = s, Scope = new Scope(), Sink = sink };
+                _current = s; _currentCtx = ctx;
                 try { RunSql(sql, ctx); }
                 catch (TsqlError e) { sink.Error(e.Number, e.Message, ctx.ProcName, e.Class); }
                 catch (Exception e) { sink.Error(50000, "SQL Server stand-in: " + e.Message); Console.Error.WriteLine(e); }

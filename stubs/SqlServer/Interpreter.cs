@@ -9,7 +9,7 @@ namespace SqlServerStandIn
 {
     sealed partial class Engine
     {
-        Translator Tr(Ctx ctx) => new Translator(this, ctx.Scope);
+        Translator Tr(Ctx ctx) => new Translator(this, ctx.Scope) { Session = ctx.S };
 
         internal Flow Run(IList<TSqlStatement> statements, Ctx ctx)
         {
@@ -33,7 +33,7 @@ namespace SqlServerStandIn
                 case InsertBulkStatement s:
                     {
                         string bare = s.To.BaseIdentifier.Value;
-                        ctx.S.BulkTarget = bare.StartsWith("#") ? "temp." + Translator.Quote(bare) : Translator.Quote(ResolveName(s.To.SchemaIdentifier?.Value, bare));
+                        ctx.S.BulkTarget = bare.StartsWith("#") ? "temp." + Translator.Quote(ctx.S.Temp(bare)) : Translator.Quote(ResolveName(s.To.SchemaIdentifier?.Value, bare));
                         return Flow.Normal;
                     }
                 case DeclareVariableStatement s:
@@ -153,7 +153,7 @@ namespace SqlServerStandIn
                 case AlterTableStatement _: return Flow.Normal;
                 case TruncateTableStatement s:
                     {
-                        var t = new Translator(this, ctx.Scope);
+                        var t = Tr(ctx);
                         string name = t.ObjectName(s.TableName, out _);
                         Exec(ctx, "DELETE FROM " + name);
                         return Flow.Normal;
@@ -216,10 +216,10 @@ namespace SqlServerStandIn
                 tr.Replace(s.Into.FirstTokenIndex - 1 >= 0 ? IntoStart(s) : s.Into.FirstTokenIndex, s.Into.LastTokenIndex, () => "");
                 string q = tr.Translate(s);
                 Exec(ctx, "CREATE TABLE " + target + " AS " + q);
-                string key = Translator.Unquote(target);
-                _objects[key] = key;
-                var info = new TableInfo { Name = key };
-                _tables[key] = info;
+                bool temp = s.Into.BaseIdentifier.Value.StartsWith("#");
+                string key = temp ? ctx.S.Temp(s.Into.BaseIdentifier.Value) : Translator.Unquote(target);
+                if (temp) ctx.S.TempTables.Add(key); else _objects[key] = key;
+                _tables[key] = new TableInfo { Name = key };
                 return;
             }
             foreach (var sv in setVars) tr.Replace(sv, () => tr.EmitFragment(sv.Expression));
@@ -530,9 +530,10 @@ namespace SqlServerStandIn
             }
             var inner = new Ctx { S = ctx.S, Scope = scope, Sink = ctx.Sink, ProcName = proc.Name };
             bool wasInProc = ctx.Sink.InProc, noCount = ctx.S.NoCount;
+            int temps = ctx.S.TempTables.Count;
             ctx.Sink.InProc = true;
             try { Run(proc.Body.Statements, inner); }
-            finally { ctx.Sink.InProc = wasInProc; ctx.S.NoCount = noCount; DropTableVars(scope); }
+            finally { ctx.Sink.InProc = wasInProc; ctx.S.NoCount = noCount; DropTableVars(scope); DropTemps(ctx.S, temps); }
             foreach (var (p, ai) in bound) if (args[ai].Output) args[ai].Value = scope.Vars[p.Name].Value;
             return inner.ReturnValue == null || inner.ReturnValue is DBNull ? 0 : Convert.ToInt32(inner.ReturnValue);
         }
@@ -542,7 +543,7 @@ namespace SqlServerStandIn
         {
             var parts = table.Split('.').Select(p => Translator.Unquote(p.Trim())).Where(p => p.Length > 0).ToArray();
             string bare = parts.Last();
-            string key = bare.StartsWith("#") ? bare : ResolveName(parts.Length > 1 ? parts[parts.Length - 2] : null, bare);
+            string key = bare.StartsWith("#") ? ctx.S.Temp(bare) : ResolveName(parts.Length > 1 ? parts[parts.Length - 2] : null, bare);
             _tables.TryGetValue(key, out var info);
             var rows = new List<object[]>();
             ctx.Scope.Vars["@__t"] = new Var { Value = key };
@@ -577,7 +578,13 @@ namespace SqlServerStandIn
         void CreateTable(CreateTableStatement s, Ctx ctx)
         {
             string bare = s.SchemaObjectName.BaseIdentifier.Value;
-            if (bare.StartsWith("#")) { CreateTableFrom(s.Definition, "temp." + Translator.Quote(bare), bare, ctx); return; }
+            if (bare.StartsWith("#"))
+            {
+                string temp = ctx.S.Temp(bare);
+                CreateTableFrom(s.Definition, "temp." + Translator.Quote(temp), temp, ctx);
+                ctx.S.TempTables.Add(temp);
+                return;
+            }
             string key = CreateName(s.SchemaObjectName);
             _objects[key] = key;
             CreateTableFrom(s.Definition, Translator.Quote(key), key, ctx);
@@ -607,7 +614,7 @@ namespace SqlServerStandIn
                 string name = col.ColumnIdentifier.Value;
                 if (col.ComputedColumnExpression != null)
                 {
-                    var ct = new Translator(this, ctx.Scope);
+                    var ct = Tr(ctx);
                     info.Cols[name] = ct.InferType(col.ComputedColumnExpression) ?? SqlType.Of(SqlKind.NVarChar);
                     defs.Add(Translator.Quote(name) + " AS (" + ct.Translate(col.ComputedColumnExpression) + ")");
                     continue;
@@ -629,7 +636,7 @@ namespace SqlServerStandIn
                 {
                     if (pk.Count == 1 && info.Identity == null && pk[0].Equals(name, StringComparison.OrdinalIgnoreCase)) sb.Append(" PRIMARY KEY");
                     if (col.Constraints.OfType<NullableConstraintDefinition>().Any(n => !n.Nullable)) sb.Append(" NOT NULL");
-                    if (col.DefaultConstraint != null) sb.Append(" DEFAULT (" + new Translator(this, ctx.Scope).Translate(col.DefaultConstraint.Expression) + ")");
+                    if (col.DefaultConstraint != null) sb.Append(" DEFAULT (" + Tr(ctx).Translate(col.DefaultConstraint.Expression) + ")");
                     if (type.SqliteAffinity == "TEXT") sb.Append(" COLLATE NOCASE");
                 }
                 defs.Add(sb.ToString());
@@ -651,7 +658,7 @@ namespace SqlServerStandIn
                 var type = SqlType.Parse(Translator.TypeText(col.DataType));
                 info?.Cols.TryAdd(col.ColumnIdentifier.Value, type);
                 string sql = "ALTER TABLE " + Translator.Quote(key) + " ADD COLUMN " + Translator.Quote(col.ColumnIdentifier.Value) + " " + type.SqliteAffinity;
-                if (col.DefaultConstraint != null) sql += " DEFAULT (" + new Translator(this, ctx.Scope).Translate(col.DefaultConstraint.Expression) + ")";
+                if (col.DefaultConstraint != null) sql += " DEFAULT (" + Tr(ctx).Translate(col.DefaultConstraint.Expression) + ")";
                 if (type.SqliteAffinity == "TEXT") sql += " COLLATE NOCASE";
                 Exec(ctx, sql);
             }
@@ -689,6 +696,14 @@ namespace SqlServerStandIn
             Routine(key, "P", _procs[key].Parameters);
             _objects[key] = key;
             _definitions[key] = Text(s);
+        }
+
+        bool TempExists(string name)
+        {
+            using var c = _db.CreateCommand();
+            c.CommandText = "SELECT count(*) FROM sqlite_temp_master WHERE name = @n";
+            c.Parameters.AddWithValue("@n", name);
+            return Convert.ToInt64(c.ExecuteScalar()) > 0;
         }
 
         /// <summary>Lists a procedure or function in sys.objects / sys.parameters.</summary>
@@ -738,7 +753,7 @@ namespace SqlServerStandIn
             foreach (var o in s.Objects)
             {
                 string bare = o.BaseIdentifier.Value;
-                string key = bare.StartsWith("#") ? bare : ResolveName(o.SchemaIdentifier?.Value, bare);
+                string key = bare.StartsWith("#") ? ctx.S.Temp(bare) : ResolveName(o.SchemaIdentifier?.Value, bare);
                 bool exists = bare.StartsWith("#") || _objects.ContainsKey(key);
                 if (!exists)
                 {
@@ -747,7 +762,9 @@ namespace SqlServerStandIn
                 }
                 switch (s)
                 {
-                    case DropTableStatement _: Exec(ctx, "DROP TABLE IF EXISTS " + (bare.StartsWith("#") ? "temp." : "") + Translator.Quote(key)); _tables.Remove(key); break;
+                    case DropTableStatement _:
+                        if (bare.StartsWith("#") && !TempExists(key)) { if (s.IsIfExists) continue; throw new TsqlError(3701, "Cannot drop the table '" + bare + "', because it does not exist or you do not have permission."); }
+                        Exec(ctx, "DROP TABLE IF EXISTS " + (bare.StartsWith("#") ? "temp." : "") + Translator.Quote(key)); _tables.Remove(key); ctx.S.TempTables.Remove(key); break;
                     case DropViewStatement _: Exec(ctx, "DROP VIEW IF EXISTS " + Translator.Quote(key)); break;
                     case DropProcedureStatement _: _procs.Remove(key); break;
                     case DropFunctionStatement _: _functions.Remove(key); break;

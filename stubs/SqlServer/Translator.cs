@@ -26,6 +26,7 @@ namespace SqlServerStandIn
         readonly HashSet<string> _cteNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         readonly List<string> _tablesInQuery = new List<string>();
         public Dictionary<string, string> VarSubstitutions;
+        public Session Session;
 
         public Translator(Engine engine, Scope scope) { _engine = engine; _scope = scope; }
 
@@ -222,7 +223,8 @@ namespace SqlServerStandIn
             exposed = name;
             if (n.SchemaIdentifier == null)
             {
-                if (name.StartsWith("#") || name.StartsWith("@") || _cteNames.Contains(name)) return Quote(name);
+                if (name.StartsWith("#")) return "temp." + Quote(Session != null ? Session.Temp(name) : name);
+                if (name.StartsWith("@") || _cteNames.Contains(name)) return Quote(name);
                 return Quote(_engine.ResolveName(null, name));
             }
             return Quote(_engine.ResolveName(n.SchemaIdentifier.Value, name));
@@ -445,7 +447,7 @@ namespace SqlServerStandIn
                     var subs = new Dictionary<string, string>();
                     for (int i = 0; i < fn.Parameters.Count; i++)
                         subs[fn.Parameters[i].Name.ToLowerInvariant()] = i < node.Parameters.Count ? "(" + _t.EmitFragment(node.Parameters[i]) + ")" : "NULL";
-                    var inner = new Translator(_t._engine, null) { VarSubstitutions = subs };
+                    var inner = new Translator(_t._engine, null) { VarSubstitutions = subs, Session = _t.Session };
                     string alias = node.Alias != null ? node.Alias.Value : node.SchemaObject.BaseIdentifier.Value;
                     return "(" + inner.Translate(fn.InlineSelect) + ") AS " + Quote(alias);
                 });
