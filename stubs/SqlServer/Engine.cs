@@ -50,7 +50,7 @@ namespace SqlServerStandIn
         public string Identity;
     }
 
-    sealed class FuncParam { public string Name; public SqlType Type; public ScalarExpression Default; public bool Output; }
+    sealed class FuncParam { public string Name; public SqlType Type; public ScalarExpression Default; public bool Output; public SchemaObjectName TypeName; }
 
     sealed class FunctionInfo
     {
@@ -87,6 +87,7 @@ namespace SqlServerStandIn
         readonly Dictionary<string, TableInfo> _tables = new Dictionary<string, TableInfo>(StringComparer.OrdinalIgnoreCase);
         readonly Dictionary<string, ProcInfo> _procs = new Dictionary<string, ProcInfo>(StringComparer.OrdinalIgnoreCase);
         readonly Dictionary<string, FunctionInfo> _functions = new Dictionary<string, FunctionInfo>(StringComparer.OrdinalIgnoreCase);
+        readonly Dictionary<string, TableDefinition> _tableTypes = new Dictionary<string, TableDefinition>(StringComparer.OrdinalIgnoreCase);
         readonly Dictionary<string, string> _definitions = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         Session _current;
         Ctx _currentCtx;
@@ -338,7 +339,7 @@ namespace SqlServerStandIn
                             }
                         case "sp_unprepare": return 0;
                     }
-                    var args = ps.Select(p => new Arg { Name = p.Name, Value = p.UseDefault ? null : SqlType.ToStorage(p.Value), Output = p.Output }).ToList();
+                    var args = ps.Select(p => new Arg { Name = p.Name, Value = p.UseDefault ? null : p.Value is TableValue ? p.Value : SqlType.ToStorage(p.Value), Output = p.Output }).ToList();
                     int status = CallProcedure(ctx, name, args);
                     for (int i = 0; i < ps.Count; i++)
                         if (ps[i].Output) ps[i].Value = ps[i].Type.TryFromStorage(args[i].Value, out var r) ? r : DBNull.Value;
@@ -384,6 +385,7 @@ namespace SqlServerStandIn
                 var given = values.FirstOrDefault(p => string.Equals(Norm(p.Name), pname, StringComparison.OrdinalIgnoreCase));
                 if (given == null && position < values.Count && string.IsNullOrEmpty(values[position].Name)) { given = values[position]; given.Name = pname; }
                 position++;
+                if (given?.Value is TableValue tv) { TableParameter(ctx, pname, tv); continue; }
                 if (given != null) v.Value = Store(SqlType.ToStorage(given.Value), type);
                 ctx.Scope.Vars[pname] = v;
             }
@@ -395,6 +397,32 @@ namespace SqlServerStandIn
                     var v = ctx.Scope.Find(Norm(p.Name));
                     if (v != null) p.Value = p.Type.TryFromStorage(v.Value, out var r) ? r : DBNull.Value;
                 }
+            }
+        }
+
+        /// <summary>A table-valued parameter: a table variable of its table type holding the rows sent.</summary>
+        internal void TableParameter(Ctx ctx, string name, TableValue tv)
+        {
+            string table = name + "#" + ctx.S.Id + "_" + ctx.GetHashCode();
+            ctx.Scope.TableVars[name] = table;
+            var parts = (tv.TypeName ?? "").Split('.');
+            List<string> cols;
+            if (_tableTypes.TryGetValue(ResolveName(parts.Length > 1 ? parts[0] : null, parts.Last()), out var def))
+            {
+                CreateTableFrom(def, "temp." + Translator.Quote(table), table, ctx);
+                cols = def.ColumnDefinitions.Select(c => c.ColumnIdentifier.Value).ToList();
+            }
+            else
+            {
+                cols = tv.Columns.Select((c, i) => string.IsNullOrEmpty(c) ? "column" + (i + 1) : c).ToList();
+                Exec(ctx, "CREATE TABLE temp." + Translator.Quote(table) + " (" + string.Join(", ", cols.Select(Translator.Quote)) + ")");
+            }
+            foreach (var row in tv.Rows)
+            {
+                var names = new List<string>();
+                for (int i = 0; i < row.Length && i < cols.Count; i++) { ctx.Scope.Vars["@__tv" + i] = new Var { Value = SqlType.ToStorage(row[i]) }; names.Add("@__tv" + i); }
+                try { Exec(ctx, "INSERT INTO temp." + Translator.Quote(table) + " (" + string.Join(", ", cols.Take(names.Count).Select(Translator.Quote)) + ") VALUES (" + string.Join(", ", names) + ")"); }
+                finally { foreach (var n in names) ctx.Scope.Vars.Remove(n); }
             }
         }
 
@@ -425,6 +453,7 @@ namespace SqlServerStandIn
                 { output = true; words.RemoveAt(words.Count - 1); }
                 int eq = words.IndexOf("="); if (eq >= 0) words = words.Take(eq).ToList();
                 if (words.Count > 0 && words[0].Equals("AS", StringComparison.OrdinalIgnoreCase)) words.RemoveAt(0);
+                words.RemoveAll(x => x.Equals("READONLY", StringComparison.OrdinalIgnoreCase));
                 yield return (name, SqlType.Parse(string.Join("", words)), output);
             }
         }

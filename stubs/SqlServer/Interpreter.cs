@@ -36,9 +36,24 @@ namespace SqlServerStandIn
                         ctx.S.BulkTarget = bare.StartsWith("#") ? "temp." + Translator.Quote(ctx.S.Temp(bare)) : Translator.Quote(ResolveName(s.To.SchemaIdentifier?.Value, bare));
                         return Flow.Normal;
                     }
+                case CreateTypeTableStatement s:
+                    {
+                        string key = CreateName(s.Name);
+                        _tableTypes[key] = s.Definition;
+                        _objects[key] = key;
+                        return Flow.Normal;
+                    }
                 case DeclareVariableStatement s:
                     foreach (var d in s.Declarations)
                     {
+                        var tn = d.DataType?.Name;
+                        if (tn != null && _tableTypes.TryGetValue(ResolveName(tn.SchemaIdentifier?.Value, tn.BaseIdentifier.Value), out var tdef))
+                        {
+                            string table = d.VariableName.Value + "#" + ctx.S.Id;
+                            ctx.Scope.TableVars[d.VariableName.Value] = table;
+                            CreateTableFrom(tdef, "temp." + Translator.Quote(table), table, ctx);
+                            continue;
+                        }
                         var v = new Var { Type = SqlType.Parse(Translator.TypeText(d.DataType)) };
                         if (d.Value != null) v.Value = Store(Eval(d.Value, ctx), v.Type);
                         ctx.Scope.Vars[d.VariableName.Value] = v;
@@ -522,6 +537,12 @@ namespace SqlServerStandIn
                 var v = new Var { Type = p.Type };
                 int ai = args.FindIndex(a => a.Name != null && Norm(a.Name).Equals(p.Name, StringComparison.OrdinalIgnoreCase));
                 if (ai < 0) { while (pos < args.Count && args[pos].Name != null) pos++; if (pos < args.Count) ai = pos++; }
+                if ((ai >= 0 && args[ai].Value is TableValue) || (p.TypeName != null && _tableTypes.ContainsKey(ResolveName(p.TypeName.SchemaIdentifier?.Value, p.TypeName.BaseIdentifier.Value))))
+                {
+                    var tv = ai >= 0 && args[ai].Value is TableValue given ? given : new TableValue { TypeName = p.TypeName.SchemaIdentifier?.Value + "." + p.TypeName.BaseIdentifier.Value };
+                    TableParameter(new Ctx { S = ctx.S, Scope = scope, Sink = ctx.Sink }, p.Name, tv);
+                    continue;
+                }
                 if (ai >= 0 && args[ai].Value != null) v.Value = Store(args[ai].Value, p.Type);
                 else if (p.Default != null) v.Value = Store(Eval(p.Default, ctx), p.Type);
                 else if (ai < 0 && !p.Output) throw new TsqlError(201, "Procedure or function '" + proc.Name + "' expects parameter '" + p.Name + "', which was not supplied.");
@@ -687,6 +708,7 @@ namespace SqlServerStandIn
             Type = SqlType.Parse(Translator.TypeText(p.DataType)),
             Default = p.Value,
             Output = p.Modifier == ParameterModifier.Output,
+            TypeName = p.DataType?.Name,
         }).ToList();
 
         void CreateProcedure(ProcedureStatementBody s)

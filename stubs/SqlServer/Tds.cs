@@ -250,6 +250,14 @@ namespace SqlServerStandIn
         }
     }
 
+    /// <summary>The rows of a table-valued parameter.</summary>
+    sealed class TableValue
+    {
+        public string TypeName;
+        public readonly List<string> Columns = new List<string>();
+        public readonly List<object[]> Rows = new List<object[]>();
+    }
+
     /// <summary>Reads request payloads: ALL_HEADERS, RPC parameters and their TYPE_INFO/values.</summary>
     sealed class PayloadReader
     {
@@ -389,6 +397,56 @@ namespace SqlServerStandIn
                         var b = Bytes(n);
                         if (t == 0x22) return b;
                         return t == 0x63 ? Encoding.Unicode.GetString(b) : Encoding.Latin1.GetString(b);
+                    }
+                case 0x62:
+                    {
+                        // sql_variant: base type, its properties, then the value
+                        Int();
+                        int len = Int();
+                        type = SqlType.Of(SqlKind.NVarChar);
+                        if (len == 0) return DBNull.Value;
+                        byte bt = Byte(); int pc = Byte(); var props = Bytes(pc); var data = Bytes(len - 2 - pc);
+                        switch (bt)
+                        {
+                            case 0xE7: case 0xEF: return Encoding.Unicode.GetString(data);
+                            case 0xA7: case 0xAF: return Encoding.Latin1.GetString(data);
+                            case 0x30: type = SqlType.Of(SqlKind.TinyInt); return data[0];
+                            case 0x34: type = SqlType.Of(SqlKind.SmallInt); return BitConverter.ToInt16(data, 0);
+                            case 0x38: type = SqlType.Of(SqlKind.Int); return BitConverter.ToInt32(data, 0);
+                            case 0x7F: type = SqlType.Of(SqlKind.BigInt); return BitConverter.ToInt64(data, 0);
+                            case 0x32: type = SqlType.Of(SqlKind.Bit); return data[0] != 0;
+                            case 0x3E: type = SqlType.Of(SqlKind.Float); return BitConverter.ToDouble(data, 0);
+                            case 0x24: type = SqlType.Of(SqlKind.Guid); return new Guid(data);
+                            case 0xA5: case 0xAD: type = SqlType.Of(SqlKind.Binary); return data;
+                            case 0x3D: type = SqlType.Of(SqlKind.DateTime); return new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(data, 0)).AddTicks((long)Math.Round(BitConverter.ToUInt32(data, 4) * (TimeSpan.TicksPerMillisecond * 10 / 3.0)));
+                            default: throw new NotSupportedException("sql_variant of TDS type 0x" + bt.ToString("X2") + " is not supported by the stand-in");
+                        }
+                    }
+                case 0xF3:
+                    {
+                        // table-valued parameter: type name, column metadata, rows
+                        var tv = new TableValue();
+                        BVarChar(); string schema = BVarChar(); string name = BVarChar();
+                        tv.TypeName = (schema.Length > 0 ? schema + "." : "") + name;
+                        int n = UShort();
+                        var infos = new List<byte[]>();
+                        if (n != 0xFFFF)
+                            for (int i = 0; i < n; i++) { Int(); UShort(); infos.Add(TypeInfoBytes()); tv.Columns.Add(BVarChar()); }
+                        while (true)
+                        {
+                            byte tok = Byte();
+                            if (tok == 0x00) break;
+                            int cnt = UShort();
+                            for (int i = 0; i < cnt; i++) { UShort(); if (tok == 0x10) Byte(); }
+                        }
+                        while (Byte() == 0x01)
+                        {
+                            var row = new object[infos.Count];
+                            for (int i = 0; i < infos.Count; i++) row[i] = ValueOf(infos[i], out _);
+                            tv.Rows.Add(row);
+                        }
+                        type = SqlType.Of(SqlKind.NVarChar);
+                        return tv;
                     }
                 default:
                     throw new NotSupportedException("TDS parameter type 0x" + t.ToString("X2") + " is not supported by the stand-in");
