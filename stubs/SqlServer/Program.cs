@@ -6,7 +6,8 @@
 // folder (default: 006_DrabezoTorveNoDataLayer/Database, looked for above the program and the current folder; a missing folder
 // means an empty database) in name order, GO-separated batches, into a fresh in-memory database.
 // Clients connect with e.g. "Data Source=127.0.0.1,14330;Initial Catalog=TorveNo;User ID=sa;Password=x;Encrypt=False".
-// Any user and password are accepted. Each SQL Server schema.table is kept as one SQLite table named "schema.table"
+// Any user and password are accepted. MultipleActiveResultSets works; Encrypt=True works with TrustServerCertificate=True
+// (a self-signed certificate is made at start). Each SQL Server schema.table is kept as one SQLite table named "schema.table"
 // (SQLite attaches at most 10 databases, fewer than the schemas used); T-SQL is parsed with ScriptDom and run statement by statement.
 using System;
 using System.IO;

@@ -60,7 +60,8 @@ namespace SqlServerStandIn
         readonly TcpClient _client;
         readonly Engine _engine;
         public readonly Session State;
-        NetworkStream _stream;
+        Stream _stream;
+        bool _tlsPending;
         int _packetSize = 4096;
         bool _marsOn;
         readonly Assembler _plain = new Assembler();
@@ -129,6 +130,7 @@ namespace SqlServerStandIn
                         {
                             foreach (var pk in Handle(type, msg, reset)) _stream.Write(pk, 0, pk.Length);
                             _stream.Flush();
+                            if (_tlsPending) { _tlsPending = false; StartTls(); }
                         }
                     }
                 }
@@ -138,6 +140,70 @@ namespace SqlServerStandIn
                 catch (Exception e) { Console.Error.WriteLine(e); }
                 finally { _engine.Disconnect(State); }
             }
+        }
+
+        /// <summary>
+        /// Encrypt=True: the TLS handshake travels inside PRELOGIN packets, then everything that follows is TLS.
+        /// The certificate is a self-signed one made at start (clients need TrustServerCertificate=True).
+        /// </summary>
+        void StartTls()
+        {
+            var framing = new PreLoginFraming(_stream);
+            var ssl = new System.Net.Security.SslStream(framing, false);
+            ssl.AuthenticateAsServer(Certificate.Value, false, System.Security.Authentication.SslProtocols.Tls12, false);
+            framing.HandshakeDone = true;
+            _stream = ssl;
+        }
+
+        static readonly Lazy<System.Security.Cryptography.X509Certificates.X509Certificate2> Certificate = new Lazy<System.Security.Cryptography.X509Certificates.X509Certificate2>(() =>
+        {
+            using var rsa = System.Security.Cryptography.RSA.Create(2048);
+            var req = new System.Security.Cryptography.X509Certificates.CertificateRequest("CN=localhost", rsa,
+                System.Security.Cryptography.HashAlgorithmName.SHA256, System.Security.Cryptography.RSASignaturePadding.Pkcs1);
+            using var cert = req.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(1));
+            return System.Security.Cryptography.X509Certificates.X509CertificateLoader.LoadPkcs12(
+                cert.Export(System.Security.Cryptography.X509Certificates.X509ContentType.Pfx), null);
+        });
+
+        /// <summary>During the TLS handshake each TLS write goes out as a PRELOGIN packet and reads take the packets' contents.</summary>
+        sealed class PreLoginFraming : Stream
+        {
+            readonly Stream _inner;
+            int _left;
+            public bool HandshakeDone;
+            public PreLoginFraming(Stream inner) { _inner = inner; }
+
+            public override int Read(byte[] buffer, int offset, int count)
+            {
+                if (HandshakeDone) return _inner.Read(buffer, offset, count);
+                if (_left == 0)
+                {
+                    var head = new byte[8]; int got = 0;
+                    while (got < 8) { int r = _inner.Read(head, got, 8 - got); if (r <= 0) return 0; got += r; }
+                    _left = ((head[2] << 8) | head[3]) - 8;
+                }
+                int n = _inner.Read(buffer, offset, Math.Min(count, _left));
+                if (n > 0) _left -= n;
+                return n;
+            }
+
+            public override void Write(byte[] buffer, int offset, int count)
+            {
+                if (HandshakeDone) { _inner.Write(buffer, offset, count); return; }
+                var pk = new byte[count + 8];
+                pk[0] = TdsType.PreLogin; pk[1] = 1; pk[2] = (byte)((count + 8) >> 8); pk[3] = (byte)(count + 8);
+                Buffer.BlockCopy(buffer, offset, pk, 8, count);
+                _inner.Write(pk, 0, pk.Length);
+            }
+
+            public override void Flush() => _inner.Flush();
+            public override bool CanRead => true;
+            public override bool CanWrite => true;
+            public override bool CanSeek => false;
+            public override long Length => throw new NotSupportedException();
+            public override long Position { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+            public override long Seek(long offset, SeekOrigin origin) => throw new NotSupportedException();
+            public override void SetLength(long value) => throw new NotSupportedException();
         }
 
         bool ReadExact(byte[] buf, int offset, int n)
@@ -218,16 +284,22 @@ namespace SqlServerStandIn
 
         void PreLogin(byte[] msg, TdsWriter w)
         {
-            // the client's MARS option (token 4) is granted as asked
-            bool mars = false;
+            // the client's MARS option (token 4) is granted as asked; encryption (token 1) only when it is required
+            bool mars = false, encrypt = false;
             for (int i = 0; i + 4 < msg.Length && msg[i] != 0xFF; i += 5)
-                if (msg[i] == 4) { int at = (msg[i + 1] << 8) | msg[i + 2]; mars = at < msg.Length && msg[at] == 1; }
+            {
+                int at = (msg[i + 1] << 8) | msg[i + 2];
+                if (at >= msg.Length) continue;
+                if (msg[i] == 4) mars = msg[at] == 1;
+                if (msg[i] == 1) encrypt = msg[at] == 1 || msg[at] == 3;
+            }
             _marsOn = mars;
+            _tlsPending = encrypt;
             // VERSION, ENCRYPTION (not supported), INSTOPT, THREADID, MARS, terminator
             var opts = new List<(byte token, byte[] data)>
             {
                 (0, new byte[] { 16, 0, 0x10, 0x00, 0, 0 }),
-                (1, new byte[] { 2 }),
+                (1, new byte[] { (byte)(encrypt ? 1 : 2) }),
                 (2, new byte[] { 0 }),
                 (3, new byte[0]),
                 (4, new byte[] { (byte)(mars ? 1 : 0) }),
