@@ -78,11 +78,14 @@ namespace SqlServerStandIn
                     if ((s.Options & SetOptions.NoCount) != 0) ctx.S.NoCount = s.IsOn;
                     if ((s.Options & SetOptions.FmtOnly) != 0) ctx.S.FmtOnly = s.IsOn;
                     return Flow.Normal;
+                case UseStatement s:
+                    ctx.Sink.EnvChange(1, s.DatabaseName.Value, ctx.S.Database);
+                    ctx.S.Database = s.DatabaseName.Value;
+                    return Flow.Normal;
                 case SetOnOffStatement _:
                 case SetTransactionIsolationLevelStatement _:
                 case SetRowCountStatement _:
                 case SetCommandStatement _:
-                case UseStatement _:
                 case CreateIndexStatement _:
                 case CreateSchemaStatement _:
                 case CreateStatisticsStatement _:

@@ -46,6 +46,7 @@ namespace SqlServerStandIn
         public void Info(string text) => _w.Message(false, 0, 1, 0, text, null, 1);
 
         public void EnvChangeBin(byte type, byte[] newV, byte[] oldV) => _w.EnvChangeBin(type, newV, oldV);
+        public void EnvChange(byte type, string newV, string oldV) => _w.EnvChange(type, newV, oldV);
         public void ReturnStatus(int v) => _w.ReturnStatus(v);
         public void ReturnValue(int ord, string name, SqlType t, object v) => _w.ReturnValue(ord, name, t, v);
     }
