@@ -32,6 +32,7 @@ namespace SqlServerStandIn
         public string Database = "TorveNo";
         public bool NoCount;
         public bool FmtOnly;
+        public readonly Dictionary<string, object> Context = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
         public string BulkTarget;
         public int TranCount;
         public object LastIdentity = DBNull.Value;

@@ -168,12 +168,33 @@ namespace SqlServerStandIn
                         return Flow.Normal;
                     }
                 case AlterTableAddTableElementStatement s: AlterAdd(s, ctx); return Flow.Normal;
+                case AlterTableAlterColumnStatement s:
+                    {
+                        // SQLite keeps any value in any column: only the SQL Server type in the catalogue changes
+                        string key = ResolveName(s.SchemaObjectName.SchemaIdentifier?.Value, s.SchemaObjectName.BaseIdentifier.Value);
+                        if (s.DataType != null && _tables.TryGetValue(key, out var info)) info.Cols[s.ColumnIdentifier.Value] = SqlType.Parse(Translator.TypeText(s.DataType));
+                        return Flow.Normal;
+                    }
+                case AlterTableDropTableElementStatement s:
+                    {
+                        string key = ResolveName(s.SchemaObjectName.SchemaIdentifier?.Value, s.SchemaObjectName.BaseIdentifier.Value);
+                        foreach (var e in s.AlterTableDropTableElements.Where(e => e.TableElementType == TableElementType.Column))
+                        {
+                            Exec(ctx, "ALTER TABLE " + Translator.Quote(key) + " DROP COLUMN " + Translator.Quote(e.Name.Value));
+                            if (_tables.TryGetValue(key, out var info)) info.Cols.Remove(e.Name.Value);
+                        }
+                        return Flow.Normal;
+                    }
                 case AlterTableStatement _: return Flow.Normal;
                 case TruncateTableStatement s:
                     {
                         var t = Tr(ctx);
                         string name = t.ObjectName(s.TableName, out _);
                         Exec(ctx, "DELETE FROM " + name);
+                        // TRUNCATE starts the identity again at its seed
+                        ctx.Scope.Vars["@__t"] = new Var { Value = Translator.Unquote(name) };
+                        try { Exec(ctx, "DELETE FROM sqlite_sequence WHERE name = @__t"); } catch (TsqlError) { }
+                        ctx.Scope.Vars.Remove("@__t");
                         return Flow.Normal;
                     }
                 default:
@@ -525,7 +546,31 @@ namespace SqlServerStandIn
                 case "sp_tablecollations_90":
                     TableCollations(ctx, Convert.ToString(args.FirstOrDefault()?.Value));
                     return 0;
-                case "sp_getapplock": case "sp_releaseapplock": case "sp_set_session_context": case "sp_setapprole": case "sp_recompile": case "sp_updatestats":
+                case "sp_set_session_context":
+                    if (args.Count > 0) ctx.S.Context[Convert.ToString(args[0].Value)] = args.Count > 1 ? args[1].Value ?? DBNull.Value : DBNull.Value;
+                    return 0;
+                case "sp_rename":
+                    {
+                        var from = Convert.ToString(args.ElementAtOrDefault(0)?.Value).Split('.').Select(x => Translator.Unquote(x.Trim())).ToArray();
+                        string to = Convert.ToString(args.ElementAtOrDefault(1)?.Value);
+                        string kind = Convert.ToString(args.ElementAtOrDefault(2)?.Value);
+                        if (string.Equals(kind, "COLUMN", StringComparison.OrdinalIgnoreCase) && from.Length >= 2)
+                        {
+                            string table = ResolveName(from.Length > 2 ? from[from.Length - 3] : null, from[from.Length - 2]);
+                            Exec(ctx, "ALTER TABLE " + Translator.Quote(table) + " RENAME COLUMN " + Translator.Quote(from.Last()) + " TO " + Translator.Quote(to));
+                            if (_tables.TryGetValue(table, out var ti) && ti.Cols.Remove(from.Last(), out var ty)) ti.Cols[to] = ty;
+                        }
+                        else if (string.IsNullOrEmpty(kind) || kind.Equals("OBJECT", StringComparison.OrdinalIgnoreCase))
+                        {
+                            string table = ResolveName(from.Length > 1 ? from[from.Length - 2] : null, from.Last());
+                            string target = table.Substring(0, table.IndexOf('.') + 1) + to;
+                            Exec(ctx, "ALTER TABLE " + Translator.Quote(table) + " RENAME TO " + Translator.Quote(target));
+                            _objects.Remove(table); _objects[target] = target;
+                            if (_tables.Remove(table, out var ti)) { ti.Name = target; _tables[target] = ti; }
+                        }
+                        return 0;
+                    }
+                case "sp_getapplock": case "sp_releaseapplock": case "sp_setapprole": case "sp_recompile": case "sp_updatestats":
                     return 0;
             }
             var parts = name.Split('.').Select(p => Translator.Unquote(p.Trim())).ToArray();
