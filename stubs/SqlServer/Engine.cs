@@ -13,6 +13,7 @@ namespace SqlServerStandIn
     {
         public readonly int Number;
         public readonly byte Class;
+        public string Procedure;
         public TsqlError(int number, string message, byte cls = 16) : base(message) { Number = number; Class = cls; }
     }
 
@@ -231,7 +232,7 @@ namespace SqlServerStandIn
             {
                 if (s.TranCount > 0) RollbackSavepoint(s);
                 DropTemps(s, 0);
-                s.NoCount = false; s.LastIdentity = DBNull.Value; s.Prepared.Clear();
+                s.NoCount = false; s.FmtOnly = false; s.LastIdentity = DBNull.Value; s.Prepared.Clear(); s.Context.Clear(); s.BulkTarget = null;
             }
         }
 
@@ -298,7 +299,7 @@ namespace SqlServerStandIn
                 var ctx = new Ctx { S = s, Scope = new Scope(), Sink = sink };
                 _current = s; _currentCtx = ctx;
                 try { RunSql(sql, ctx); }
-                catch (TsqlError e) { sink.Error(e.Number, e.Message, ctx.ProcName, e.Class); }
+                catch (TsqlError e) { sink.Error(e.Number, e.Message, e.Procedure ?? ctx.ProcName, e.Class); }
                 catch (Exception e) { sink.Error(50000, "SQL Server stand-in: " + e.Message); Console.Error.WriteLine(e); }
                 finally { DropTableVars(ctx.Scope); }
             }
@@ -346,7 +347,7 @@ namespace SqlServerStandIn
                         if (ps[i].Output) ps[i].Value = ps[i].Type.TryFromStorage(args[i].Value, out var r) ? r : DBNull.Value;
                     return status;
                 }
-                catch (TsqlError e) { sink.Error(e.Number, e.Message, ctx.ProcName, e.Class); return 0; }
+                catch (TsqlError e) { sink.Error(e.Number, e.Message, e.Procedure ?? ctx.ProcName, e.Class); return 0; }
                 catch (KeyNotFoundException) { sink.Error(8179, "Could not find prepared statement with handle."); return 0; }
                 catch (Exception e) { sink.Error(50000, "SQL Server stand-in: " + e.Message); Console.Error.WriteLine(e); return 0; }
                 finally { DropTableVars(ctx.Scope); }

@@ -602,6 +602,7 @@ namespace SqlServerStandIn
             int temps = ctx.S.TempTables.Count;
             ctx.Sink.InProc = true;
             try { Run(proc.Body.Statements, inner); }
+            catch (TsqlError e) { e.Procedure ??= proc.Name.Substring(proc.Name.IndexOf('.') + 1); throw; }
             finally { ctx.Sink.InProc = wasInProc; ctx.S.NoCount = noCount; DropTableVars(scope); DropTemps(ctx.S, temps); }
             foreach (var (p, ai) in bound) if (args[ai].Output) args[ai].Value = scope.Vars[p.Name].Value;
             return inner.ReturnValue == null || inner.ReturnValue is DBNull ? 0 : Convert.ToInt32(inner.ReturnValue);

@@ -296,8 +296,16 @@ namespace SqlServerStandIn
                         if (l.IsString || r.IsString) return b.BinaryExpressionType == BinaryExpressionType.Add ? SqlType.Of(SqlKind.NVarChar) : (l.IsString ? r : l);
                         if (l.IsDate) return l; if (r.IsDate) return r;
                         if (l.Kind == SqlKind.Float || r.Kind == SqlKind.Float || l.Kind == SqlKind.Real || r.Kind == SqlKind.Real) return SqlType.Of(SqlKind.Float);
-                        if (l.Kind == SqlKind.Money || r.Kind == SqlKind.Money) return SqlType.Of(SqlKind.Money);
-                        if (l.Kind == SqlKind.Decimal || r.Kind == SqlKind.Decimal) return new SqlType(SqlKind.Decimal, 38, Math.Max(l.Kind == SqlKind.Decimal ? l.Scale : 0, r.Kind == SqlKind.Decimal ? r.Scale : 0));
+                        if ((l.Kind == SqlKind.Money || r.Kind == SqlKind.Money) && b.BinaryExpressionType != BinaryExpressionType.Divide) return SqlType.Of(SqlKind.Money);
+                        if (l.Kind == SqlKind.Decimal || r.Kind == SqlKind.Decimal)
+                        {
+                            // result scale as SQL Server gives it, near enough: products add scales, quotients keep at least 6
+                            int ls = l.Kind == SqlKind.Decimal ? l.Scale : 0, rs = r.Kind == SqlKind.Decimal ? r.Scale : 0;
+                            int scale = b.BinaryExpressionType == BinaryExpressionType.Multiply ? Math.Min(38, ls + rs)
+                                : b.BinaryExpressionType == BinaryExpressionType.Divide ? Math.Max(6, ls) : Math.Max(ls, rs);
+                            return new SqlType(SqlKind.Decimal, 38, scale);
+                        }
+                        if (b.BinaryExpressionType == BinaryExpressionType.Divide && (l.Kind == SqlKind.Money || r.Kind == SqlKind.Money)) return new SqlType(SqlKind.Decimal, 38, 6);
                         if (l.Kind == SqlKind.BigInt || r.Kind == SqlKind.BigInt) return SqlType.Of(SqlKind.BigInt);
                         return SqlType.Of(SqlKind.Int);
                     }
