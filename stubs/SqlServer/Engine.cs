@@ -593,6 +593,8 @@ namespace SqlServerStandIn
             int i = m.IndexOf("'", StringComparison.Ordinal);
             string msg = e.SqliteErrorCode == 1 || e.SqliteErrorCode == 19 ? m.Substring(m.IndexOf(':') + 1).Trim().Trim('\'', '.') : m;
             if (msg.StartsWith("SQLite Error")) msg = msg.Substring(msg.IndexOf(':') + 1).Trim();
+            if (msg.StartsWith("table ") && msg.EndsWith("already exists")) return new TsqlError(2714, "There is already an object named '" + msg.Substring(6, msg.Length - 6 - 15).Trim().Trim('"') + "' in the database.");
+            if (msg.StartsWith("view ") && msg.EndsWith("already exists")) return new TsqlError(2714, "There is already an object named '" + msg.Substring(5, msg.Length - 5 - 15).Trim().Trim('"') + "' in the database.");
             if (msg.StartsWith("no such table:")) return new TsqlError(208, "Invalid object name '" + msg.Substring(14).Trim() + "'.");
             if (msg.StartsWith("no such column:")) return new TsqlError(207, "Invalid column name '" + msg.Substring(15).Trim() + "'.");
             if (msg.StartsWith("no such function:")) return new TsqlError(195, "'" + msg.Substring(17).Trim() + "' is not a recognized built-in function name.");
