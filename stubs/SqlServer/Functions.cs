@@ -135,6 +135,7 @@ namespace SqlServerStandIn
             Fn("object_id", a => a[0] == null ? null : ObjectId(S(a[0])));
             Fn("object_definition", a => ObjectDefinition(a[0]));
             Fn("db_id", a => 5L);
+            Fn("update", a => 1L);
             Fn("session_context", a => a[0] != null && _current != null && _current.Context.TryGetValue(S(a[0]), out var v) && !(v is DBNull) ? v : null);
             Fn("is_rolemember", a => 1L);
             Fn("is_member", a => 1L);

@@ -152,6 +152,7 @@ namespace SqlServerStandIn
                 case ProcedureStatementBody s: CreateProcedure(s); return Flow.Normal;
                 case FunctionStatementBody s: CreateFunction(s); return Flow.Normal;
                 case DropObjectsStatement s: Drop(s, ctx); return Flow.Normal;
+                case TriggerStatementBody s: CreateTrigger(s, ctx); return Flow.Normal;
                 case CreateSequenceStatement s:
                     {
                         string key = CreateName(s.Name);
@@ -191,6 +192,9 @@ namespace SqlServerStandIn
                         var t = Tr(ctx);
                         string name = t.ObjectName(s.TableName, out _);
                         Exec(ctx, "DELETE FROM " + name);
+                        // TRUNCATE fires no trigger
+                        if (_triggers.Any(tg => tg.Table.Equals(Translator.Unquote(name), StringComparison.OrdinalIgnoreCase)))
+                            Exec(ctx, "DELETE FROM temp." + Translator.Quote("deleted#" + Translator.Unquote(name)));
                         // TRUNCATE starts the identity again at its seed
                         ctx.Scope.Vars["@__t"] = new Var { Value = Translator.Unquote(name) };
                         try { Exec(ctx, "DELETE FROM sqlite_sequence WHERE name = @__t"); } catch (TsqlError) { }
@@ -351,6 +355,7 @@ namespace SqlServerStandIn
                 ctx.Sink.ResultSet(cols, outRows);
             }
             ctx.Sink.Done(ctx.S.NoCount ? (long?)null : affected, curCmd);
+            FireTriggers(ctx);
         }
 
         /// <summary>
@@ -491,6 +496,95 @@ namespace SqlServerStandIn
             }
             ctx.S.RowCount = total;
             ctx.Sink.Done(ctx.S.NoCount ? (long?)null : total, 0xC3);
+            FireTriggers(ctx);
+        }
+
+        // ---------------- triggers ----------------
+
+        sealed class TriggerInfo { public string Name, Table; public bool Insert, Update, Delete; public StatementList Body; }
+        readonly List<TriggerInfo> _triggers = new List<TriggerInfo>();
+        int _triggerDepth;
+
+        /// <summary>
+        /// CREATE TRIGGER ... AFTER INSERT/UPDATE/DELETE: SQLite triggers copy the NEW and OLD rows into temp tables, and the
+        /// T-SQL body runs after the statement with those tables as inserted and deleted.
+        /// </summary>
+        void CreateTrigger(TriggerStatementBody s, Ctx ctx)
+        {
+            if (!(s.TriggerObject?.Name is SchemaObjectName tn)) return;
+            string table = ResolveName(tn.SchemaIdentifier?.Value, tn.BaseIdentifier.Value);
+            string name = CreateName(s.Name);
+            _triggers.RemoveAll(t => t.Name.Equals(name, StringComparison.OrdinalIgnoreCase));
+            var info = new TriggerInfo { Name = name, Table = table, Body = s.StatementList };
+            foreach (var a in s.TriggerActions)
+            {
+                if (a.TriggerActionType == TriggerActionType.Insert) info.Insert = true;
+                if (a.TriggerActionType == TriggerActionType.Update) info.Update = true;
+                if (a.TriggerActionType == TriggerActionType.Delete) info.Delete = true;
+            }
+            _triggers.Add(info);
+            _objects[name] = name;
+            _definitions[name] = Text(s);
+            var cols = new List<string>();
+            ctx.Scope.Vars["@__t"] = new Var { Value = table };
+            try { foreach (var r in Query(ctx, "SELECT name FROM pragma_table_info(@__t) ORDER BY cid").rows) cols.Add(Convert.ToString(r[0])); }
+            finally { ctx.Scope.Vars.Remove("@__t"); }
+            string ins = Translator.Quote("inserted#" + table), del = Translator.Quote("deleted#" + table), q = Translator.Quote(table);
+            string list = string.Join(", ", cols.Select(Translator.Quote));
+            Exec(ctx, "CREATE TEMP TABLE IF NOT EXISTS " + ins + " AS SELECT * FROM " + q + " WHERE 0");
+            Exec(ctx, "CREATE TEMP TABLE IF NOT EXISTS " + del + " AS SELECT * FROM " + q + " WHERE 0");
+            string New(string prefix) => string.Join(", ", cols.Select(c => prefix + "." + Translator.Quote(c)));
+            Exec(ctx, "CREATE TEMP TRIGGER IF NOT EXISTS " + Translator.Quote("ti#" + table) + " AFTER INSERT ON main." + q + " BEGIN INSERT INTO " + ins + " (" + list + ") VALUES (" + New("NEW") + "); END");
+            Exec(ctx, "CREATE TEMP TRIGGER IF NOT EXISTS " + Translator.Quote("tu#" + table) + " AFTER UPDATE ON main." + q + " BEGIN INSERT INTO " + ins + " (" + list + ") VALUES (" + New("NEW") + "); INSERT INTO " + del + " (" + list + ") VALUES (" + New("OLD") + "); END");
+            Exec(ctx, "CREATE TEMP TRIGGER IF NOT EXISTS " + Translator.Quote("td#" + table) + " AFTER DELETE ON main." + q + " BEGIN INSERT INTO " + del + " (" + list + ") VALUES (" + New("OLD") + "); END");
+        }
+
+        readonly HashSet<string> _runningTriggers = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>After a statement: runs the triggers of every table whose rows it changed.</summary>
+        void FireTriggers(Ctx ctx)
+        {
+            if (_triggers.Count == 0) return;
+            foreach (var table in _triggers.Select(t => t.Table).Distinct(StringComparer.OrdinalIgnoreCase).ToList()) FireTriggers(table, ctx);
+        }
+
+        void FireTriggers(string table, Ctx ctx)
+        {
+            // a trigger's own changes do not start it again (RECURSIVE_TRIGGERS is off)
+            var list = _triggers.Where(t => t.Table.Equals(table, StringComparison.OrdinalIgnoreCase) && !_runningTriggers.Contains(t.Name)).ToList();
+            string ins = "inserted#" + table, del = "deleted#" + table;
+            long nIns = Convert.ToInt64(Scalar(ctx, "SELECT count(*) FROM temp." + Translator.Quote(ins)));
+            long nDel = Convert.ToInt64(Scalar(ctx, "SELECT count(*) FROM temp." + Translator.Quote(del)));
+            if (nIns == 0 && nDel == 0) return;
+            // the rows of this statement move to tables of their own, so that the bodies' own statements capture afresh
+            string tag = "#" + (++_triggerDepth);
+            try
+            {
+                if (_triggerDepth > 32) throw new TsqlError(217, "Maximum stored procedure, function, trigger, or view nesting level exceeded (limit 32).");
+                Exec(ctx, "CREATE TEMP TABLE " + Translator.Quote(ins + tag) + " AS SELECT * FROM temp." + Translator.Quote(ins));
+                Exec(ctx, "CREATE TEMP TABLE " + Translator.Quote(del + tag) + " AS SELECT * FROM temp." + Translator.Quote(del));
+                Exec(ctx, "DELETE FROM temp." + Translator.Quote(ins));
+                Exec(ctx, "DELETE FROM temp." + Translator.Quote(del));
+                bool isUpdate = nIns > 0 && nDel > 0, isInsert = nIns > 0 && nDel == 0, isDelete = nDel > 0 && nIns == 0;
+                foreach (var t in list.Where(t => (isUpdate && t.Update) || (isInsert && t.Insert) || (isDelete && t.Delete)))
+                {
+                    var scope = new Scope();
+                    scope.TableVars["inserted"] = ins + tag; scope.TableVars["deleted"] = del + tag;
+                    var inner = new Ctx { S = ctx.S, Scope = scope, Sink = ctx.Sink, ProcName = t.Name };
+                    bool wasInProc = ctx.Sink.InProc, noCount = ctx.S.NoCount;
+                    long rowCount = ctx.S.RowCount;
+                    object identity = ctx.S.LastIdentity; // SCOPE_IDENTITY() does not see a trigger's inserts
+                    ctx.Sink.InProc = true;
+                    _runningTriggers.Add(t.Name);
+                    try { Run(t.Body.Statements, inner); }
+                    finally { _runningTriggers.Remove(t.Name); ctx.Sink.InProc = wasInProc; ctx.S.NoCount = noCount; ctx.S.RowCount = rowCount; ctx.S.LastIdentity = identity; }
+                }
+            }
+            finally
+            {
+                try { Raw("DROP TABLE IF EXISTS temp." + Translator.Quote(ins + tag)); Raw("DROP TABLE IF EXISTS temp." + Translator.Quote(del + tag)); } catch (Microsoft.Data.Sqlite.SqliteException) { }
+                _triggerDepth--;
+            }
         }
 
         // ---------------- EXEC ----------------
@@ -839,6 +933,7 @@ namespace SqlServerStandIn
                     case DropViewStatement _: Exec(ctx, "DROP VIEW IF EXISTS " + Translator.Quote(key)); break;
                     case DropProcedureStatement _: _procs.Remove(key); break;
                     case DropFunctionStatement _: _functions.Remove(key); break;
+                    case DropTriggerStatement _: _triggers.RemoveAll(t => t.Name.Equals(key, StringComparison.OrdinalIgnoreCase)); break;
                 }
                 _objects.Remove(key); _definitions.Remove(key);
             }

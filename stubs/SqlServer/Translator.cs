@@ -225,6 +225,7 @@ namespace SqlServerStandIn
             {
                 if (name.StartsWith("#")) return "temp." + Quote(Session != null ? Session.Temp(name) : name);
                 if (name.StartsWith("@") || _cteNames.Contains(name)) return Quote(name);
+                if (_scope != null && _scope.TableVars.TryGetValue(name, out var captured)) return "temp." + Quote(captured); // a trigger's inserted/deleted
                 return Quote(_engine.ResolveName(null, name));
             }
             return Quote(_engine.ResolveName(n.SchemaIdentifier.Value, name));
@@ -626,6 +627,9 @@ namespace SqlServerStandIn
                     return "(SELECT " + string.Join(", ", cols) + " FROM " + each + ") AS " + alias;
                 });
             }
+
+            // UPDATE(column) in a trigger: every column counts as updated
+            public override void Visit(UpdateCall node) => _t.Add(node.FirstTokenIndex, node.LastTokenIndex, () => "1 = 1");
 
             public override void Visit(NextValueForExpression node)
             {
