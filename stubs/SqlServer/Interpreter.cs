@@ -97,6 +97,25 @@ namespace SqlServerStandIn
                 case DenyStatement _:
                 case RevokeStatement _:
                 case CheckpointStatement _:
+                // server administration that has nothing to keep here: databases, logins, users, roles
+                case CreateDatabaseStatement _:
+                case AlterDatabaseStatement _:
+                case CreateLoginStatement _:
+                case AlterLoginStatement _:
+                case DropLoginStatement _:
+                case CreateUserStatement _:
+                case AlterUserStatement _:
+                case DropUserStatement _:
+                case CreateRoleStatement _:
+                case AlterRoleStatement _:
+                case AlterAuthorizationStatement _:
+                case ExecuteAsStatement _:
+                case RevertStatement _:
+                case DbccStatement _:
+                    return Flow.Normal;
+                case WaitForStatement s:
+                    if (s.WaitForOption == WaitForOption.Delay && Eval(s.Parameter, ctx) is string delay && TimeSpan.TryParse(delay, out var span))
+                        System.Threading.Thread.Sleep(span > TimeSpan.FromSeconds(5) ? TimeSpan.FromSeconds(5) : span);
                     return Flow.Normal;
                 case IfStatement s:
                     if (Predicate(s.Predicate, ctx, s)) return RunOne(s.ThenStatement, ctx);
