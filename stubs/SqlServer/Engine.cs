@@ -91,6 +91,8 @@ namespace SqlServerStandIn
         readonly Dictionary<string, FunctionInfo> _functions = new Dictionary<string, FunctionInfo>(StringComparer.OrdinalIgnoreCase);
         readonly Dictionary<string, TableDefinition> _tableTypes = new Dictionary<string, TableDefinition>(StringComparer.OrdinalIgnoreCase);
         readonly Dictionary<string, string> _definitions = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        /// <summary>Result column types by statement text; emptied by any change of the schema.</summary>
+        internal readonly Dictionary<string, List<SqlType>> _originCache = new Dictionary<string, List<SqlType>>();
         Session _current;
         Ctx _currentCtx;
 
@@ -144,8 +146,15 @@ namespace SqlServerStandIn
                 "database_principals", "backup_devices", "partitions", "allocation_units", "dm_db_partition_stats", "default_constraints", "database_service_objectives" }) _objects["sys." + v] = "sys." + v;
         }
 
+        static bool IsDdl(string sql)
+        {
+            var t = sql.TrimStart();
+            return t.StartsWith("CREATE", StringComparison.OrdinalIgnoreCase) || t.StartsWith("ALTER", StringComparison.OrdinalIgnoreCase) || t.StartsWith("DROP", StringComparison.OrdinalIgnoreCase);
+        }
+
         void Raw(string sql)
         {
+            if (_originCache != null && IsDdl(sql)) _originCache.Clear();
             using var c = _db.CreateCommand();
             c.CommandText = sql;
             c.ExecuteNonQuery();
@@ -551,13 +560,20 @@ namespace SqlServerStandIn
                 if (fields > 0)
                 {
                     for (int i = 0; i < r.FieldCount; i++) names.Add(r.GetName(i));
-                    try
+                    // the table columns behind the result columns (read once per statement text: it costs a query per column)
+                    if (_originCache.TryGetValue(sql, out var cached)) origin.AddRange(cached);
+                    else
                     {
-                        var st = r.GetSchemaTable();
-                        foreach (System.Data.DataRow row in st.Rows)
-                            origin.Add(row["BaseTableName"] is string bt && row["BaseColumnName"] is string bc ? ColumnType(bt, bc) : null);
+                        try
+                        {
+                            var st = r.GetSchemaTable();
+                            foreach (System.Data.DataRow row in st.Rows)
+                                origin.Add(row["BaseTableName"] is string bt && row["BaseColumnName"] is string bc ? ColumnType(bt, bc) : null);
+                        }
+                        catch (Exception) { origin.Clear(); }
+                        if (_originCache.Count > 5000) _originCache.Clear();
+                        _originCache[sql] = origin.ToList();
                     }
-                    catch (Exception) { origin.Clear(); }
                     while (r.Read())
                     {
                         var vals = new object[r.FieldCount];
@@ -581,6 +597,7 @@ namespace SqlServerStandIn
 
         internal void Exec(Ctx ctx, string sql)
         {
+            if (IsDdl(sql)) _originCache.Clear();
             var prev = Enter(ctx);
             try { using var c = Command(ctx, sql); c.ExecuteNonQuery(); }
             catch (SqliteException e) { throw Map(e, sql); }

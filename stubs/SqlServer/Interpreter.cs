@@ -23,6 +23,10 @@ namespace SqlServerStandIn
 
         Flow RunOne(TSqlStatement st, Ctx ctx)
         {
+            if (!(st is SelectStatement || st is DataModificationStatement || st is DeclareVariableStatement || st is SetVariableStatement
+                || st is IfStatement || st is WhileStatement || st is BeginEndBlockStatement || st is ExecuteStatement || st is PredicateSetStatement
+                || st is ReturnStatement || st is TryCatchStatement || st is PrintStatement))
+                _originCache.Clear(); // the schema may change
             switch (st)
             {
                 case SelectStatement s: Select(s, ctx); return Flow.Normal;
@@ -278,6 +282,7 @@ namespace SqlServerStandIn
                 tr.Replace(s.Into.FirstTokenIndex - 1 >= 0 ? IntoStart(s) : s.Into.FirstTokenIndex, s.Into.LastTokenIndex, () => "");
                 string q = tr.Translate(s);
                 Exec(ctx, "CREATE TABLE " + target + " AS " + q);
+                _originCache.Clear();
                 bool temp = s.Into.BaseIdentifier.Value.StartsWith("#");
                 string key = temp ? ctx.S.Temp(s.Into.BaseIdentifier.Value) : Translator.Unquote(target);
                 if (temp) ctx.S.TempTables.Add(key); else _objects[key] = key;
