@@ -303,7 +303,9 @@ namespace SqlServerStandIn
                         {
                             string s;
                             var fmt = Styles.FirstOrDefault(x => x.style == st).format;
-                            if (fmt != null && v is string ds && SqlType.TryParseDate(ds, out var dt)) s = dt.ToString(fmt, Inv);
+                            if ((st == 0 || st == 100) && v is string ds0 && SqlType.TryParseDate(ds0, out var d0))
+                                s = d0.ToString("MMM", Inv) + " " + d0.Day.ToString(Inv).PadLeft(2) + " " + d0.Year + " " + (d0.Hour % 12 == 0 ? 12 : d0.Hour % 12).ToString(Inv).PadLeft(2) + ":" + d0.ToString("mm", Inv) + (d0.Hour < 12 ? "AM" : "PM");
+                            else if (fmt != null && v is string ds && SqlType.TryParseDate(ds, out var dt)) s = dt.ToString(fmt, Inv);
                             else s = ToText(v);
                             int open = typeName.IndexOf('(');
                             if (open > 0 && int.TryParse(typeName.Substring(open + 1).TrimEnd(')', ' '), out var n) && n > 0 && s.Length > n) s = s.Substring(0, n);

@@ -115,6 +115,7 @@ namespace SqlServerStandIn
                     case SqlKind.DateTime: case SqlKind.Date: case SqlKind.DateTime2:
                         {
                             if (v is string s && TryParseDate(s, out var dt)) { result = Kind == SqlKind.Date ? dt.Date : dt; return true; }
+                            if (v is string e && e.Trim().Length == 0) { result = new DateTime(1900, 1, 1); return true; } // '' is 1900-01-01 as in SQL Server
                             if (v is long l) { result = new DateTime(1900, 1, 1).AddDays(l); return true; }
                             if (v is double dd) { result = new DateTime(1900, 1, 1).AddDays(dd); return true; }
                             return false;
@@ -147,6 +148,7 @@ namespace SqlServerStandIn
             if (v is string s)
             {
                 s = s.Trim();
+                if (s.Length == 0) return 0L; // '' converts to 0 as in SQL Server
                 if (long.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out var l)) return l;
                 if (decimal.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out var d)) return d;
                 if (s.Equals("true", StringComparison.OrdinalIgnoreCase)) return 1L;

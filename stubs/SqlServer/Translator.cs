@@ -557,8 +557,15 @@ namespace SqlServerStandIn
 
             void Conv(TSqlFragment node, DataTypeReference type, ScalarExpression value, ScalarExpression style, bool tryIt)
             {
+                // a date turned into text without a style takes SQL Server's default form for its type
+                string defaultStyle = "NULL";
+                if (style == null && SqlType.Parse(TypeText(type)).IsString)
+                {
+                    var from = _t.InferType(value);
+                    if (from != null) defaultStyle = from.Kind == SqlKind.Date ? "23" : from.Kind == SqlKind.DateTime ? "0" : from.Kind == SqlKind.DateTime2 ? "121" : "NULL";
+                }
                 _t.Add(node.FirstTokenIndex, node.LastTokenIndex, () =>
-                    (tryIt ? "tsql_try_convert(" : "tsql_convert(") + Literal(TypeText(type)) + ", " + _t.EmitFragment(value) + ", " + (style == null ? "NULL" : _t.EmitFragment(style)) + ")");
+                    (tryIt ? "tsql_try_convert(" : "tsql_convert(") + Literal(TypeText(type)) + ", " + _t.EmitFragment(value) + ", " + (style == null ? defaultStyle : _t.EmitFragment(style)) + ")");
             }
 
             public override void Visit(BinaryLiteral node)
