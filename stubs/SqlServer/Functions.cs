@@ -135,6 +135,42 @@ namespace SqlServerStandIn
             Fn("object_id", a => a[0] == null ? null : ObjectId(S(a[0])));
             Fn("object_definition", a => ObjectDefinition(a[0]));
             Fn("db_id", a => 5L);
+            Fn("hashbytes", a =>
+            {
+                if (a[1] == null) return null;
+                byte[] data = a[1] is byte[] b ? b : Encoding.Unicode.GetBytes(S(a[1]));
+                switch (S(a[0]).ToUpperInvariant())
+                {
+                    case "MD5": return System.Security.Cryptography.MD5.HashData(data);
+                    case "SHA": case "SHA1": return System.Security.Cryptography.SHA1.HashData(data);
+                    case "SHA2_512": return System.Security.Cryptography.SHA512.HashData(data);
+                    default: return System.Security.Cryptography.SHA256.HashData(data);
+                }
+            });
+            Fn("objectproperty", a =>
+            {
+                if (a[0] == null || a[1] == null) return null;
+                long id = L(a[0]);
+                string kind = null;
+                using (var c = _db.CreateCommand())
+                {
+                    c.CommandText = "SELECT type FROM \"sys.objects\" WHERE object_id = @id";
+                    c.Parameters.AddWithValue("@id", id);
+                    kind = c.ExecuteScalar() as string;
+                }
+                if (kind == null) return null;
+                switch (S(a[1]).ToLowerInvariant())
+                {
+                    case "isprocedure": return kind == "P" ? 1L : 0L;
+                    case "istable": case "isusertable": return kind == "U" ? 1L : 0L;
+                    case "isview": return kind == "V" ? 1L : 0L;
+                    case "isscalarfunction": return kind == "FN" ? 1L : 0L;
+                    case "isinlinefunction": return kind == "IF" ? 1L : 0L;
+                    default: return 0L;
+                }
+            });
+            Fn("schema_name", a => a.Length == 0 || a[0] == null ? "dbo" : (object)(L(a[0]) >= 1 && L(a[0]) <= Schemas.Length ? Schemas[L(a[0]) - 1] : null));
+            Fn("choose", a => a[0] == null || L(a[0]) < 1 || L(a[0]) >= a.Length ? null : a[L(a[0])]);
             Fn("update", a => 1L);
             Fn("session_context", a => a[0] != null && _current != null && _current.Context.TryGetValue(S(a[0]), out var v) && !(v is DBNull) ? v : null);
             Fn("is_rolemember", a => 1L);

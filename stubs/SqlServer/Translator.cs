@@ -334,6 +334,8 @@ namespace SqlServerStandIn
                             case "dateadd": return Arg(2) ?? SqlType.Of(SqlKind.DateTime);
                             case "scope_identity": case "ident_current": return new SqlType(SqlKind.Decimal, 38, 0);
                             case "newid": return SqlType.Of(SqlKind.Guid);
+                            case "hashbytes": case "crypt_gen_random": return SqlType.Of(SqlKind.Binary);
+                            case "objectproperty": case "choose_int": return SqlType.Of(SqlKind.Int);
                             case "next value for": return SqlType.Of(SqlKind.BigInt);
                             case "rand": case "power": case "sqrt": case "log": return SqlType.Of(SqlKind.Float);
                             case "lag": case "lead": case "first_value": case "last_value": return Arg(0);
