@@ -14,6 +14,7 @@ namespace SqlServerStandIn
         public readonly int Number;
         public readonly byte Class;
         public string Procedure;
+        public bool EndsStatementOnly, Reported;
         public TsqlError(int number, string message, byte cls = 16) : base(message) { Number = number; Class = cls; }
     }
 
@@ -32,7 +33,8 @@ namespace SqlServerStandIn
         public readonly int Id;
         public string Database = "TorveNo";
         public bool NoCount;
-        public bool FmtOnly;
+        public bool FmtOnly, XactAbort;
+        public int LastError;
         public readonly Dictionary<string, object> Context = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
         public string BulkTarget;
         public int TranCount;
@@ -79,6 +81,7 @@ namespace SqlServerStandIn
         public Sink Sink;
         public object ReturnValue;
         public string ProcName;
+        public int TryDepth;
     }
 
     sealed partial class Engine
@@ -241,7 +244,7 @@ namespace SqlServerStandIn
             {
                 if (s.TranCount > 0) RollbackSavepoint(s);
                 DropTemps(s, 0);
-                s.NoCount = false; s.FmtOnly = false; s.LastIdentity = DBNull.Value; s.Prepared.Clear(); s.Context.Clear(); s.BulkTarget = null;
+                s.NoCount = false; s.FmtOnly = false; s.XactAbort = false; s.LastIdentity = DBNull.Value; s.Prepared.Clear(); s.Context.Clear(); s.BulkTarget = null;
             }
         }
 
@@ -308,7 +311,7 @@ namespace SqlServerStandIn
                 var ctx = new Ctx { S = s, Scope = new Scope(), Sink = sink };
                 _current = s; _currentCtx = ctx;
                 try { RunSql(sql, ctx); }
-                catch (TsqlError e) { sink.Error(e.Number, e.Message, e.Procedure ?? ctx.ProcName, e.Class); }
+                catch (TsqlError e) { if (!e.Reported) sink.Error(e.Number, e.Message, e.Procedure ?? ctx.ProcName, e.Class); }
                 catch (Exception e) { sink.Error(50000, "SQL Server stand-in: " + e.Message); Console.Error.WriteLine(e); }
                 finally { DropTableVars(ctx.Scope); }
             }
@@ -356,7 +359,7 @@ namespace SqlServerStandIn
                         if (ps[i].Output) ps[i].Value = ps[i].Type.TryFromStorage(args[i].Value, out var r) ? r : DBNull.Value;
                     return status;
                 }
-                catch (TsqlError e) { sink.Error(e.Number, e.Message, e.Procedure ?? ctx.ProcName, e.Class); return 0; }
+                catch (TsqlError e) { if (!e.Reported) sink.Error(e.Number, e.Message, e.Procedure ?? ctx.ProcName, e.Class); return 0; }
                 catch (KeyNotFoundException) { sink.Error(8179, "Could not find prepared statement with handle."); return 0; }
                 catch (Exception e) { sink.Error(50000, "SQL Server stand-in: " + e.Message); Console.Error.WriteLine(e); return 0; }
                 finally { DropTableVars(ctx.Scope); }
@@ -526,7 +529,7 @@ namespace SqlServerStandIn
             foreach (var kv in ctx.Scope.Vars) c.Parameters.AddWithValue(kv.Key.ToLowerInvariant(), kv.Value.Value ?? DBNull.Value);
             c.Parameters.AddWithValue("@__rowcount", ctx.S.RowCount);
             c.Parameters.AddWithValue("@__trancount", ctx.S.TranCount);
-            c.Parameters.AddWithValue("@__error", ctx.Scope.CaughtError?.Number ?? 0);
+            c.Parameters.AddWithValue("@__error", ctx.Scope.CaughtError?.Number ?? ctx.S.LastError);
             c.Parameters.AddWithValue("@__spid", ctx.S.Id);
             return c;
         }
@@ -615,8 +618,8 @@ namespace SqlServerStandIn
             if (msg.StartsWith("no such table:")) return new TsqlError(208, "Invalid object name '" + msg.Substring(14).Trim() + "'.");
             if (msg.StartsWith("no such column:")) return new TsqlError(207, "Invalid column name '" + msg.Substring(15).Trim() + "'.");
             if (msg.StartsWith("no such function:")) return new TsqlError(195, "'" + msg.Substring(17).Trim() + "' is not a recognized built-in function name.");
-            if (msg.StartsWith("UNIQUE constraint failed:")) return new TsqlError(2627, "Violation of PRIMARY KEY constraint. Cannot insert duplicate key (" + msg.Substring(25).Trim() + ").", 14);
-            if (msg.StartsWith("NOT NULL constraint failed:")) return new TsqlError(515, "Cannot insert the value NULL into column '" + msg.Substring(27).Trim() + "'; column does not allow nulls.");
+            if (msg.StartsWith("UNIQUE constraint failed:")) return new TsqlError(2627, "Violation of PRIMARY KEY constraint. Cannot insert duplicate key (" + msg.Substring(25).Trim() + ").", 14) { EndsStatementOnly = true };
+            if (msg.StartsWith("NOT NULL constraint failed:")) return new TsqlError(515, "Cannot insert the value NULL into column '" + msg.Substring(27).Trim() + "'; column does not allow nulls.") { EndsStatementOnly = true };
             if (msg.Contains("Conversion failed")) return new TsqlError(245, msg);
             if (msg.Contains("syntax error")) return new TsqlError(102, "Incorrect syntax: " + msg, 15);
             return new TsqlError(50000, msg + " [SQLite: " + sql + "]");

@@ -15,7 +15,21 @@ namespace SqlServerStandIn
         {
             foreach (var st in statements)
             {
-                var f = RunOne(st, ctx);
+                Flow f;
+                try { f = RunOne(st, ctx); }
+                catch (TsqlError e) when (ctx.TryDepth == 0 && !ctx.S.XactAbort && e.EndsStatementOnly)
+                {
+                    // as in SQL Server, RAISERROR and broken constraints end the statement, and the batch goes on
+                    if (!e.Reported) { ctx.Sink.Error(e.Number, e.Message, e.Procedure ?? ctx.ProcName, e.Class); e.Reported = true; }
+                    ctx.S.LastError = e.Number;
+                    continue;
+                }
+                catch (TsqlError) when (ctx.S.XactAbort && ctx.S.TranCount > 0)
+                {
+                    RollbackTran(ctx.S, ctx.Sink); // SET XACT_ABORT ON: the transaction goes with the batch
+                    throw;
+                }
+                ctx.S.LastError = 0;
                 if (f != Flow.Normal) return f;
             }
             return Flow.Normal;
@@ -81,6 +95,7 @@ namespace SqlServerStandIn
                 case PredicateSetStatement s:
                     if ((s.Options & SetOptions.NoCount) != 0) ctx.S.NoCount = s.IsOn;
                     if ((s.Options & SetOptions.FmtOnly) != 0) ctx.S.FmtOnly = s.IsOn;
+                    if ((s.Options & SetOptions.XactAbort) != 0) ctx.S.XactAbort = s.IsOn;
                     return Flow.Normal;
                 case UseStatement s:
                     ctx.Sink.EnvChange(1, s.DatabaseName.Value, ctx.S.Database);
@@ -140,14 +155,18 @@ namespace SqlServerStandIn
                 case ContinueStatement _: return Flow.Continue;
                 case BeginEndBlockStatement s: return Run(s.StatementList.Statements, ctx);
                 case TryCatchStatement s:
+                    ctx.TryDepth++;
                     try { return Run(s.TryStatements.Statements, ctx); }
                     catch (TsqlError e)
                     {
+                        ctx.TryDepth--;
+                        if (ctx.TryDepth < 0) ctx.TryDepth = 0;
                         var prev = ctx.Scope.CaughtError;
                         ctx.Scope.CaughtError = e;
                         try { return Run(s.CatchStatements.Statements, ctx); }
-                        finally { ctx.Scope.CaughtError = prev; }
+                        finally { ctx.Scope.CaughtError = prev; ctx.TryDepth++; }
                     }
+                    finally { ctx.TryDepth--; }
                 case ReturnStatement s:
                     ctx.ReturnValue = s.Expression != null ? Eval(s.Expression, ctx) : 0L;
                     return Flow.Return;
@@ -157,7 +176,7 @@ namespace SqlServerStandIn
                         var msgv = Eval(s.FirstParameter, ctx);
                         int sev = Convert.ToInt32(Eval(s.SecondParameter, ctx));
                         string msg = msgv is long n ? "Error " + n : Format(Convert.ToString(msgv), s.OptionalParameters.Select(p => Eval(p, ctx)).ToList());
-                        if (sev > 10) throw new TsqlError(msgv is long n2 ? (int)n2 : 50000, msg, (byte)Math.Min(sev, 16));
+                        if (sev > 10) throw new TsqlError(msgv is long n2 ? (int)n2 : 50000, msg, (byte)Math.Min(sev, 16)) { EndsStatementOnly = true };
                         ctx.Sink.Info(msg); return Flow.Normal;
                     }
                 case ThrowStatement s:
@@ -594,7 +613,7 @@ namespace SqlServerStandIn
                 {
                     var scope = new Scope();
                     scope.TableVars["inserted"] = ins + tag; scope.TableVars["deleted"] = del + tag;
-                    var inner = new Ctx { S = ctx.S, Scope = scope, Sink = ctx.Sink, ProcName = t.Name };
+                    var inner = new Ctx { S = ctx.S, Scope = scope, Sink = ctx.Sink, ProcName = t.Name, TryDepth = ctx.TryDepth };
                     bool wasInProc = ctx.Sink.InProc, noCount = ctx.S.NoCount;
                     long rowCount = ctx.S.RowCount;
                     object identity = ctx.S.LastIdentity; // SCOPE_IDENTITY() does not see a trigger's inserts
@@ -715,7 +734,7 @@ namespace SqlServerStandIn
                 scope.Vars[p.Name] = v;
                 if (ai >= 0) bound.Add((p, ai));
             }
-            var inner = new Ctx { S = ctx.S, Scope = scope, Sink = ctx.Sink, ProcName = proc.Name };
+            var inner = new Ctx { S = ctx.S, Scope = scope, Sink = ctx.Sink, ProcName = proc.Name, TryDepth = ctx.TryDepth };
             bool wasInProc = ctx.Sink.InProc, noCount = ctx.S.NoCount;
             int temps = ctx.S.TempTables.Count;
             ctx.Sink.InProc = true;
