@@ -20,8 +20,11 @@ namespace SqlServerStandIn
 
     sealed class Var { public SqlType Type; public object Value = DBNull.Value; }
 
+    sealed class Cursor { public SelectStatement Query; public List<object[]> Rows; public int Position = -1; }
+
     sealed class Scope
     {
+        public readonly Dictionary<string, Cursor> Cursors = new Dictionary<string, Cursor>(StringComparer.OrdinalIgnoreCase);
         public readonly Dictionary<string, Var> Vars = new Dictionary<string, Var>(StringComparer.OrdinalIgnoreCase);
         public readonly Dictionary<string, string> TableVars = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         public TsqlError CaughtError;
@@ -35,6 +38,7 @@ namespace SqlServerStandIn
         public bool NoCount;
         public bool FmtOnly, XactAbort;
         public int LastError;
+        public int FetchStatus = -1;
         public readonly Dictionary<string, object> Context = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
         public string BulkTarget;
         public int TranCount;
@@ -531,6 +535,7 @@ namespace SqlServerStandIn
             c.Parameters.AddWithValue("@__trancount", ctx.S.TranCount);
             c.Parameters.AddWithValue("@__error", ctx.Scope.CaughtError?.Number ?? ctx.S.LastError);
             c.Parameters.AddWithValue("@__spid", ctx.S.Id);
+            c.Parameters.AddWithValue("@__fetch", ctx.S.FetchStatus);
             return c;
         }
 

@@ -48,6 +48,37 @@ namespace SqlServerStandIn
                 case UpdateStatement s: Dml(s, s.UpdateSpecification, 0xC5, ctx); return Flow.Normal;
                 case DeleteStatement s: Dml(s, s.DeleteSpecification, 0xC4, ctx); return Flow.Normal;
                 case MergeStatement s: Merge(s, ctx); return Flow.Normal;
+                // cursors: OPEN reads all the rows of the query, FETCH hands them out one by one
+                case DeclareCursorStatement s:
+                    ctx.Scope.Cursors[s.Name.Value] = new Cursor { Query = s.CursorDefinition.Select };
+                    return Flow.Normal;
+                case OpenCursorStatement s:
+                    {
+                        var c = FindCursor(ctx, s.Cursor);
+                        c.Rows = Query(ctx, Tr(ctx).Translate(c.Query)).rows;
+                        c.Position = -1;
+                        return Flow.Normal;
+                    }
+                case FetchCursorStatement s:
+                    {
+                        var c = FindCursor(ctx, s.Cursor);
+                        if (c.Rows == null) throw new TsqlError(16917, "Cursor is not open.");
+                        var o = s.FetchType?.Orientation ?? FetchOrientation.None;
+                        c.Position = o == FetchOrientation.First ? 0 : o == FetchOrientation.Last ? c.Rows.Count - 1 : o == FetchOrientation.Prior ? c.Position - 1
+                            : o == FetchOrientation.Absolute ? Convert.ToInt32(Eval(s.FetchType.RowOffset, ctx)) - 1
+                            : o == FetchOrientation.Relative ? c.Position + Convert.ToInt32(Eval(s.FetchType.RowOffset, ctx)) : c.Position + 1;
+                        bool ok = c.Position >= 0 && c.Position < c.Rows.Count;
+                        ctx.S.FetchStatus = ok ? 0 : -1;
+                        if (ok)
+                            for (int i = 0; i < s.IntoVariables.Count && i < c.Rows[c.Position].Length; i++)
+                            {
+                                var v = ctx.Scope.Find(s.IntoVariables[i].Name) ?? throw new TsqlError(137, "Must declare the scalar variable \"" + s.IntoVariables[i].Name + "\".", 15);
+                                v.Value = Store(c.Rows[c.Position][i] ?? DBNull.Value, v.Type);
+                            }
+                        return Flow.Normal;
+                    }
+                case CloseCursorStatement s: FindCursor(ctx, s.Cursor).Rows = null; return Flow.Normal;
+                case DeallocateCursorStatement s: ctx.Scope.Cursors.Remove(s.Cursor.Name.Value.ToString()); return Flow.Normal;
                 case InsertBulkStatement s:
                     {
                         string bare = s.To.BaseIdentifier.Value;
@@ -246,6 +277,12 @@ namespace SqlServerStandIn
                 default:
                     throw new TsqlError(50000, "The SQL Server stand-in does not run " + st.GetType().Name + " statements.");
             }
+        }
+
+        Cursor FindCursor(Ctx ctx, CursorId id)
+        {
+            string name = id.Name.Identifier?.Value ?? Convert.ToString(ctx.Scope.Find(id.Name.ValueExpression?.ToString() ?? "")?.Value);
+            return ctx.Scope.Cursors.TryGetValue(name, out var c) ? c : throw new TsqlError(16916, "A cursor with the name '" + name + "' does not exist.");
         }
 
         static object Compound(AssignmentKind k, Var v, object val)

@@ -544,7 +544,7 @@ namespace SqlServerStandIn
                     "@@TRANCOUNT" => "@__trancount",
                     "@@ERROR" => "@__error",
                     "@@SPID" => "@__spid",
-                    "@@FETCH_STATUS" => "-1",
+                    "@@FETCH_STATUS" => "@__fetch",
                     "@@SERVERNAME" => "'TORVENO'",
                     "@@VERSION" => "'Microsoft SQL Server (TorveNo stand-in)'",
                     "@@DATEFIRST" => "7",
