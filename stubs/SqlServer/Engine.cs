@@ -626,6 +626,7 @@ namespace SqlServerStandIn
             if (msg.StartsWith("UNIQUE constraint failed:")) return new TsqlError(2627, "Violation of PRIMARY KEY constraint. Cannot insert duplicate key (" + msg.Substring(25).Trim() + ").", 14) { EndsStatementOnly = true };
             if (msg.StartsWith("NOT NULL constraint failed:")) return new TsqlError(515, "Cannot insert the value NULL into column '" + msg.Substring(27).Trim() + "'; column does not allow nulls.") { EndsStatementOnly = true };
             if (msg.Contains("Conversion failed")) return new TsqlError(245, msg);
+            if (msg.Contains("Divide by zero")) return new TsqlError(8134, "Divide by zero error encountered.") { EndsStatementOnly = true };
             if (msg.Contains("syntax error")) return new TsqlError(102, "Incorrect syntax: " + msg, 15);
             return new TsqlError(50000, msg + " [SQLite: " + sql + "]");
         }

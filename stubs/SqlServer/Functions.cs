@@ -135,6 +135,14 @@ namespace SqlServerStandIn
             Fn("object_id", a => a[0] == null ? null : ObjectId(S(a[0])));
             Fn("object_definition", a => ObjectDefinition(a[0]));
             Fn("db_id", a => 5L);
+            Fn("tsql_div", a =>
+            {
+                if (a[0] == null || a[1] == null) return null;
+                if (a[1] is long lb && a[0] is long la) { if (lb == 0) throw new InvalidOperationException("Divide by zero error encountered."); return la / lb; }
+                double db = D(a[1]);
+                if (db == 0) throw new InvalidOperationException("Divide by zero error encountered.");
+                return D(a[0]) / db;
+            });
             Fn("hashbytes", a =>
             {
                 if (a[1] == null) return null;

@@ -335,7 +335,7 @@ namespace SqlServerStandIn
                             case "scope_identity": case "ident_current": return new SqlType(SqlKind.Decimal, 38, 0);
                             case "newid": return SqlType.Of(SqlKind.Guid);
                             case "hashbytes": case "crypt_gen_random": return SqlType.Of(SqlKind.Binary);
-                            case "objectproperty": case "choose_int": return SqlType.Of(SqlKind.Int);
+                            case "objectproperty": case "error_number": case "error_severity": case "error_state": case "error_line": case "db_id": case "schema_id": return SqlType.Of(SqlKind.Int);
                             case "next value for": return SqlType.Of(SqlKind.BigInt);
                             case "rand": case "power": case "sqrt": case "log": return SqlType.Of(SqlKind.Float);
                             case "lag": case "lead": case "first_value": case "last_value": return Arg(0);
@@ -579,6 +579,12 @@ namespace SqlServerStandIn
 
             public override void Visit(BinaryExpression node)
             {
+                if (node.BinaryExpressionType == BinaryExpressionType.Divide)
+                {
+                    // SQLite gives NULL for x / 0; SQL Server stops with an error
+                    _t.Add(node.FirstTokenIndex, node.LastTokenIndex, () => "tsql_div(" + _t.EmitFragment(node.FirstExpression) + ", " + _t.EmitFragment(node.SecondExpression) + ")");
+                    return;
+                }
                 bool add = node.BinaryExpressionType == BinaryExpressionType.Add;
                 if (!add && node.BinaryExpressionType != BinaryExpressionType.Subtract) return;
                 var l = _t.InferType(node.FirstExpression); var r = _t.InferType(node.SecondExpression);
