@@ -621,6 +621,8 @@ namespace SqlServerStandIn
             if (msg.StartsWith("table ") && msg.EndsWith("already exists")) return new TsqlError(2714, "There is already an object named '" + msg.Substring(6, msg.Length - 6 - 15).Trim().Trim('"') + "' in the database.");
             if (msg.StartsWith("view ") && msg.EndsWith("already exists")) return new TsqlError(2714, "There is already an object named '" + msg.Substring(5, msg.Length - 5 - 15).Trim().Trim('"') + "' in the database.");
             if (msg.StartsWith("no such table:")) return new TsqlError(208, "Invalid object name '" + msg.Substring(14).Trim() + "'.");
+            var noCol = System.Text.RegularExpressions.Regex.Match(msg, "^table (.+) has no column named (.+)$");
+            if (noCol.Success) return new TsqlError(207, "Invalid column name '" + noCol.Groups[2].Value + "'.");
             if (msg.StartsWith("no such column:")) return new TsqlError(207, "Invalid column name '" + msg.Substring(15).Trim() + "'.");
             if (msg.StartsWith("no such function:")) return new TsqlError(195, "'" + msg.Substring(17).Trim() + "' is not a recognized built-in function name.");
             if (msg.StartsWith("UNIQUE constraint failed:")) return new TsqlError(2627, "Violation of PRIMARY KEY constraint. Cannot insert duplicate key (" + msg.Substring(25).Trim() + ").", 14) { EndsStatementOnly = true };
