@@ -123,10 +123,10 @@ namespace SqlServerStandIn
             Raw("CREATE TABLE \"sys._params\" (object_id INTEGER, name TEXT COLLATE NOCASE, parameter_id INTEGER)");
             Raw("CREATE VIEW \"sys.schemas\" AS SELECT column1 AS schema_id, column2 AS name FROM (VALUES " + string.Join(", ", Schemas.Select((x, i) => "(" + (i + 1) + ", '" + x + "')")) + ")");
             const string userObjects = "FROM sqlite_master WHERE instr(name, '.') > 0 AND name NOT LIKE 'INFORMATION_SCHEMA.%' AND name NOT LIKE 'sys.%'";
-            Raw("CREATE VIEW \"sys.tables\" AS SELECT substr(name, instr(name, '.') + 1) AS name, object_id(name) AS object_id, tsql_schema_id(name) AS schema_id, 'U' AS type, 'USER_TABLE' AS type_desc " + userObjects + " AND type = 'table'");
+            Raw("CREATE VIEW \"sys.tables\" AS SELECT substr(name, instr(name, '.') + 1) AS name, object_id(name) AS object_id, tsql_schema_id(name) AS schema_id, 'U' AS type, 'USER_TABLE' AS type_desc, 0 AS is_ms_shipped " + userObjects + " AND type = 'table'");
             Raw("CREATE VIEW \"sys.views\" AS SELECT substr(name, instr(name, '.') + 1) AS name, object_id(name) AS object_id, tsql_schema_id(name) AS schema_id, 'V' AS type " + userObjects + " AND type = 'view'");
-            Raw("CREATE VIEW \"sys.objects\" AS SELECT substr(name, instr(name, '.') + 1) AS name, object_id(name) AS object_id, tsql_schema_id(name) AS schema_id, CASE type WHEN 'table' THEN 'U' ELSE 'V' END AS type " + userObjects + " AND type IN ('table', 'view') " +
-                "UNION ALL SELECT substr(name, instr(name, '.') + 1), object_id, tsql_schema_id(name), type FROM \"sys._routines\"");
+            Raw("CREATE VIEW \"sys.objects\" AS SELECT substr(name, instr(name, '.') + 1) AS name, object_id(name) AS object_id, tsql_schema_id(name) AS schema_id, CASE type WHEN 'table' THEN 'U' ELSE 'V' END AS type, 0 AS is_ms_shipped " + userObjects + " AND type IN ('table', 'view') " +
+                "UNION ALL SELECT substr(name, instr(name, '.') + 1), object_id, tsql_schema_id(name), type, 0 FROM \"sys._routines\"");
             Raw("CREATE VIEW \"sys.procedures\" AS SELECT * FROM \"sys.objects\" WHERE type = 'P'");
             Raw("CREATE VIEW \"sys.columns\" AS SELECT object_id(m.name) AS object_id, p.name AS name, p.cid + 1 AS column_id, CASE p.\"notnull\" WHEN 1 THEN 0 ELSE 1 END AS is_nullable, " +
                 "tsql_column_flag(m.name, p.name, 'identity') AS is_identity, CASE WHEN p.hidden IN (2, 3) THEN 1 ELSE 0 END AS is_computed, tsql_column_type(m.name, p.name) AS type_name " +
