@@ -55,6 +55,7 @@ namespace SqlServerStandIn
     {
         public string Name;
         public readonly Dictionary<string, SqlType> Cols = new Dictionary<string, SqlType>(StringComparer.OrdinalIgnoreCase);
+        public readonly List<string> Order = new List<string>();
         public string Identity;
     }
 
@@ -67,6 +68,7 @@ namespace SqlServerStandIn
         public SqlType ReturnType;
         public StatementList Body;
         public SelectStatement InlineSelect;
+        public DeclareTableVariableBody ReturnTable;
     }
 
     sealed class ProcInfo
@@ -198,6 +200,8 @@ namespace SqlServerStandIn
             foreach (var t in _tables.Values) if (t.Cols.TryGetValue(col, out var ty)) return ty;
             return null;
         }
+
+        public TableInfo Table(string key) => key != null && _tables.TryGetValue(key, out var t) ? t : null;
 
         public FunctionInfo FindFunction(string schema, string name)
         {

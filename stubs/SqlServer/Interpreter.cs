@@ -860,11 +860,13 @@ namespace SqlServerStandIn
                 {
                     var ct = Tr(ctx);
                     info.Cols[name] = ct.InferType(col.ComputedColumnExpression) ?? SqlType.Of(SqlKind.NVarChar);
+                    info.Order.Add(name);
                     defs.Add(Translator.Quote(name) + " AS (" + ct.Translate(col.ComputedColumnExpression) + ")");
                     continue;
                 }
                 var type = SqlType.Parse(Translator.TypeText(col.DataType));
                 info.Cols[name] = type;
+                info.Order.Add(name);
                 bool identity = name.Equals(info.Identity, StringComparison.OrdinalIgnoreCase);
                 var sb = new StringBuilder(Translator.Quote(name) + " " + (identity ? "INTEGER" : type.SqliteAffinity));
                 if (identity)
@@ -900,7 +902,7 @@ namespace SqlServerStandIn
             foreach (var col in s.Definition.ColumnDefinitions)
             {
                 var type = SqlType.Parse(Translator.TypeText(col.DataType));
-                info?.Cols.TryAdd(col.ColumnIdentifier.Value, type);
+                if (info != null && info.Cols.TryAdd(col.ColumnIdentifier.Value, type)) info.Order.Add(col.ColumnIdentifier.Value);
                 string sql = "ALTER TABLE " + Translator.Quote(key) + " ADD COLUMN " + Translator.Quote(col.ColumnIdentifier.Value) + " " + type.SqliteAffinity;
                 if (col.DefaultConstraint != null) sql += " DEFAULT (" + Tr(ctx).Translate(col.DefaultConstraint.Expression) + ")";
                 if (type.SqliteAffinity == "TEXT") sql += " COLLATE NOCASE";
@@ -974,6 +976,7 @@ namespace SqlServerStandIn
             Routine(key, s.ReturnType is ScalarFunctionReturnType ? "FN" : "IF", f.Parameters);
             if (s.ReturnType is ScalarFunctionReturnType sr) f.ReturnType = SqlType.Parse(Translator.TypeText(sr.DataType));
             else if (s.ReturnType is SelectFunctionReturnType sel) f.InlineSelect = sel.SelectStatement;
+            else if (s.ReturnType is TableValuedFunctionReturnType tvr) f.ReturnTable = tvr.DeclareTableVariableBody;
             _functions[key] = f;
             _objects[key] = key;
             _definitions[key] = Text(s);
@@ -991,6 +994,33 @@ namespace SqlServerStandIn
             Run(f.Body.Statements, ctx);
             var v = Store(ctx.ReturnValue ?? DBNull.Value, f.ReturnType);
             return v is DBNull ? null : v;
+        }
+
+        int _tvfCount;
+
+        /// <summary>
+        /// A multi-statement table function in a FROM: it runs with the arguments' values and fills its table; the query reads
+        /// that table, which goes when the calling batch ends.
+        /// </summary>
+        internal string RunTableFunction(FunctionInfo f, List<string> args, Session session, Scope callerScope)
+        {
+            var caller = new Ctx { S = session, Scope = callerScope ?? new Scope(), Sink = new Sink(new TdsWriter()) };
+            var values = args.Select(a => Scalar(caller, "SELECT " + a)).ToList();
+            var scope = new Scope();
+            for (int i = 0; i < f.Parameters.Count; i++)
+                scope.Vars[f.Parameters[i].Name] = new Var { Type = f.Parameters[i].Type, Value = Store(i < values.Count ? values[i] : DBNull.Value, f.Parameters[i].Type) };
+            string table = "tvf#" + session.Id + "_" + (++_tvfCount);
+            var ctx = new Ctx { S = session, Scope = scope, Sink = caller.Sink, ProcName = f.Name };
+            CreateTableFrom(f.ReturnTable.Definition, "temp." + Translator.Quote(table), table, ctx);
+            scope.TableVars[f.ReturnTable.VariableName.Value] = table;
+            try { Run(f.Body.Statements, ctx); }
+            finally
+            {
+                scope.TableVars.Remove(f.ReturnTable.VariableName.Value);
+                DropTableVars(scope);
+                caller.Scope.TableVars["#" + table] = table; // dropped with the caller's table variables
+            }
+            return "temp." + Translator.Quote(table);
         }
 
         void Drop(DropObjectsStatement s, Ctx ctx)

@@ -452,6 +452,12 @@ namespace SqlServerStandIn
             {
                 // inline table-valued function: its SELECT with the arguments put in place of the parameters
                 var fn = _t._engine.FindFunction(node.SchemaObject.SchemaIdentifier?.Value, node.SchemaObject.BaseIdentifier.Value);
+                if (fn != null && fn.ReturnTable != null)
+                {
+                    _t.Add(node.FirstTokenIndex, node.LastTokenIndex, () =>
+                        _t._engine.RunTableFunction(fn, node.Parameters.Select(_t.EmitFragment).ToList(), _t.Session, _t._scope) + " AS " + Quote(node.Alias?.Value ?? node.SchemaObject.BaseIdentifier.Value));
+                    return;
+                }
                 if (fn == null || fn.InlineSelect == null) return;
                 _t.Add(node.FirstTokenIndex, node.LastTokenIndex, () =>
                 {
@@ -494,11 +500,20 @@ namespace SqlServerStandIn
             public override void Visit(InsertSpecification node)
             {
                 // date literals written into date columns are kept in the stored date form
-                if (!(node.Target is NamedTableReference nt) || !(node.InsertSource is ValuesInsertSource vs) || node.Columns.Count == 0) return;
+                if (!(node.Target is NamedTableReference nt)) return;
                 string table = _t._engine.ResolveName(nt.SchemaObject.SchemaIdentifier?.Value, nt.SchemaObject.BaseIdentifier.Value);
-                foreach (var row in vs.RowValues)
-                    for (int i = 0; i < row.ColumnValues.Count && i < node.Columns.Count; i++)
-                        DateValue(_t._engine.ColumnType(table, node.Columns[i].MultiPartIdentifier.Identifiers.Last().Value), row.ColumnValues[i]);
+                var info = _t._engine.Table(table);
+                if (info == null) return;
+                // the target columns in order: those named, else all but the identity
+                var cols = node.Columns.Count > 0 ? node.Columns.Select(c => c.MultiPartIdentifier.Identifiers.Last().Value).ToList()
+                    : info.Order.Where(c => !c.Equals(info.Identity, StringComparison.OrdinalIgnoreCase)).ToList();
+                IEnumerable<IList<ScalarExpression>> rows = node.InsertSource is ValuesInsertSource vs ? vs.RowValues.Select(r => r.ColumnValues)
+                    : node.InsertSource is SelectInsertSource sel && FirstSpec(sel.Select) is QuerySpecification qs
+                        ? new[] { (IList<ScalarExpression>)qs.SelectElements.Select(e => (e as SelectScalarExpression)?.Expression).ToList() }
+                        : Enumerable.Empty<IList<ScalarExpression>>();
+                foreach (var row in rows)
+                    for (int i = 0; i < row.Count && i < cols.Count; i++)
+                        if (row[i] != null && info.Cols.TryGetValue(cols[i], out var ct)) DateValue(ct, row[i]);
             }
 
             void DateValue(SqlType type, ScalarExpression lit)
