@@ -9,6 +9,8 @@
 // Any user and password are accepted. MultipleActiveResultSets works; Encrypt=True works with TrustServerCertificate=True
 // (a self-signed certificate is made at start). Each SQL Server schema.table is kept as one SQLite table named "schema.table"
 // (SQLite attaches at most 10 databases, fewer than the schemas used); T-SQL is parsed with ScriptDom and run statement by statement.
+// Not kept: CHECK and FOREIGN KEY constraints, indexes, isolation between concurrent transactions (one SQLite connection serves
+// all clients, each transaction a savepoint), INSTEAD OF triggers, FOR XML, PIVOT, INSERT ... EXEC.
 using System;
 using System.IO;
 using System.Linq;
