@@ -592,6 +592,7 @@ namespace SqlServerStandIn
         void CreateTrigger(TriggerStatementBody s, Ctx ctx)
         {
             if (!(s.TriggerObject?.Name is SchemaObjectName tn)) return;
+            if (s.TriggerType == TriggerType.InsteadOf) throw new TsqlError(50000, "The SQL Server stand-in does not run INSTEAD OF triggers.");
             string table = ResolveName(tn.SchemaIdentifier?.Value, tn.BaseIdentifier.Value);
             string name = CreateName(s.Name);
             _triggers.RemoveAll(t => t.Name.Equals(name, StringComparison.OrdinalIgnoreCase));
