@@ -866,7 +866,7 @@ namespace SqlServerStandIn
                     continue;
                 }
                 var type = SqlType.Parse(Translator.TypeText(col.DataType));
-                info.Cols[name] = type;
+                info.Cols[name] = name.Equals(info.Identity, StringComparison.OrdinalIgnoreCase) ? type.AsIdentity() : type;
                 info.Order.Add(name);
                 bool identity = name.Equals(info.Identity, StringComparison.OrdinalIgnoreCase);
                 var sb = new StringBuilder(Translator.Quote(name) + " " + (identity ? "INTEGER" : type.SqliteAffinity));

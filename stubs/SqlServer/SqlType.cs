@@ -11,6 +11,10 @@ namespace SqlServerStandIn
         public readonly SqlKind Kind;
         public readonly int Precision, Scale;
         public SqlType(SqlKind kind, int precision = 18, int scale = 0) { Kind = kind; Precision = precision; Scale = scale; }
+
+        /// <summary>The table's identity column (reported as such in result metadata).</summary>
+        public bool Identity { get; private set; }
+        public SqlType AsIdentity() => new SqlType(Kind, Precision, Scale) { Identity = true };
         public static SqlType Of(SqlKind k) => new SqlType(k);
 
         public bool IsString => Kind == SqlKind.NVarChar;

@@ -103,7 +103,7 @@ namespace SqlServerStandIn
             Byte(0x81); UShort(cols.Count);
             foreach (var c in cols)
             {
-                UInt(0); UShort(0x0001 | 0x0008);
+                UInt(0); UShort(c.Type.Identity ? 0x0010 | 0x0001 : 0x0001 | 0x0008); // identity: read-only (values keep their length prefix, so nullable)
                 TypeInfo(c.Type, c.Long);
                 BVarChar(c.Name);
             }
