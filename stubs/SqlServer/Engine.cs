@@ -493,10 +493,10 @@ namespace SqlServerStandIn
         internal void RunSql(string sql, Ctx ctx)
         {
             var script = Parse(sql);
-            foreach (var b in script.Batches)
+            for (int i = 0; i < script.Batches.Count; i++)
             {
-                var flow = Run(b.Statements, ctx);
-                if (flow == Flow.Return) break;
+                if (i > 0) { DropTableVars(ctx.Scope); ctx.Scope = new Scope(); } // GO: variables last one batch
+                Run(script.Batches[i].Statements, ctx);
             }
         }
 
