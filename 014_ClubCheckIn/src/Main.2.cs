@@ -419,6 +419,23 @@ namespace ClubCheckIn
         private async void App_DoneEvent(object sender, EventArgs e)
         {
             await Task.Delay(2000);
+            // A failed logon stops here; LForm_Closed then ends the process.
+            if (lForm.ConnectedUser is null)
+                return;
+            ConnectedUser = lForm.ConnectedUser;
+            My.MyProject.Application.ClientDisplay = ConnectedUser.ClientDisplays.FindById(My.MyProject.Application.ClientSettings.CheckinDisplayId);
+
+            ConnectCOMPort();
+            ConnectMiFare();
+            ConnectSmartCard();
+            ConnectFingerPrint();
+            ConnectRelays();
+            StartListening();
+            RegisterHidNotification();
+            MainApplicationTimer.Interval = 1000;
+            MainApplicationTimer.Start();
+            SetReady();
+            lForm.Close();
         }
 
         private void LForm_Closed(object sender, EventArgs e)

@@ -1,14 +1,10 @@
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using TorveNo.Console;
-using TorveNo.Login;
-using TorveNo.Utility;
 using Microsoft.VisualBasic.CompilerServices;
 using Microsoft.VisualBasic;
 using System;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DataModel;
 using Drabezo.TorveNo.Logon;
 using Drabezo.Utilities.General;
 using System.Threading;

@@ -573,7 +573,7 @@ namespace ClubCheckIn
                 AddLog("Upgrade Started");
                 AddLog(ConnectedUser.UpgradeTorveNoClients(Application.StartupPath, ConnectedUser.ClientEdition.CheckIn));
                 TouchDialog dialog = new TouchDialog("Upgrade Started", true, false, 800, 0, 2500);
-                dialog.Timer1.Interval = 4000;
+                dialog.Timer2.Interval = 4000;
                 dialog.Show();
             }
             return false;

@@ -28,7 +28,7 @@ namespace ClubCheckIn
             CheckInResultType lCheckinResult = default(CheckInResultType);
             try
             {
-                if (TestConnection.TestSqlConnection(suspend: true) == false)
+                if (TestConnection.TestSqlConnection() == false)
                 {
                     return;
                 }
@@ -58,7 +58,7 @@ namespace ClubCheckIn
                 int? empIdByBarcode = ConnectedUser.TableAdapters.EmployeeTableAdapter.GetEmpIdByBarcode(aId);
                 if (empIdByBarcode.HasValue)
                 {
-                    CheckInEmployee(Conversions.ToString(empIdByBarcode.Value), aCountBarcodeScan: false);
+                    CheckInEmployee(Conversions.ToString(empIdByBarcode.Value), aIsBarcode: false);
                     return;
                 }
                 MemberLoader lMemberLoader = null;
@@ -91,7 +91,7 @@ namespace ClubCheckIn
                         }
                         else if (qrCode.QrType == QrCode.QrTypes.Employee)
                         {
-                            CheckInEmployee(Conversions.ToString(qrCode.ItemId), aCountBarcodeScan: false);
+                            CheckInEmployee(Conversions.ToString(qrCode.ItemId), aIsBarcode: false);
                             return;
                         }
                     }
@@ -125,7 +125,7 @@ namespace ClubCheckIn
                     if (lReturnJson.Replace("\"", "'").Replace(" ", "").ToLower()
                         .Contains("'opengate':true"))
                     {
-                        OpenGateIn(aTimer: false);
+                        OpenGateIn(aIsEmployee: false);
                     }
                     Newtonsoft.Json.JsonSerializerSettings settings = new Newtonsoft.Json.JsonSerializerSettings
                     {
@@ -479,7 +479,7 @@ namespace ClubCheckIn
                                 }
                                 else
                                 {
-                                    OpenGateIn(aTimer: false);
+                                    OpenGateIn(aIsEmployee: false);
                                 }
                             }
                         }
@@ -498,7 +498,7 @@ namespace ClubCheckIn
                             }
                             else
                             {
-                                OpenGateIn(aTimer: false);
+                                OpenGateIn(aIsEmployee: false);
                             }
                         }
                         break;
@@ -511,7 +511,7 @@ namespace ClubCheckIn
                             }
                             else
                             {
-                                OpenGateIn(aTimer: false);
+                                OpenGateIn(aIsEmployee: false);
                             }
                         }
                         lId = mSoundOk;

@@ -184,7 +184,7 @@ namespace ClubCheckIn
 
         private void btnPrint_Click(object sender, EventArgs e)
         {
-            if (DataGridView1.SelectedRows.Count == 0 || !TestConnection.TestSqlConnection(aFix: false, aCloseActiveForm: false))
+            if (DataGridView1.SelectedRows.Count == 0 || !TestConnection.TestSqlConnection(false, false))
             {
                 return;
             }

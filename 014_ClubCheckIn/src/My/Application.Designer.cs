@@ -4,7 +4,7 @@ using System.Diagnostics;
 namespace ClubCheckIn.My
 {
     [StandardModule]
-    internal sealed class MyProject
+    internal sealed partial class MyProject
     {
         private static readonly MyApplication m_Application = new MyApplication();
 
@@ -28,7 +28,7 @@ namespace ClubCheckIn.My
         [DebuggerStepThrough]
         protected override void OnCreateMainForm()
         {
-            MainForm = new global::ClubCheckIn.Main();
+            MainForm = MyProject.Forms.Main;
         }
     }
 }
