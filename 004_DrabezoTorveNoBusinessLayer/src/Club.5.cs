@@ -11,14 +11,12 @@ using System.Runtime.CompilerServices;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json;
 using DnsClient;
-using Mollie.Api.Models.Invoice;
 using Microsoft.WindowsAzure.Storage;
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.DataLayer.DLGeneral;
 using Drabezo.TorveNo.DataLayer.DLGetSet;
 using Drabezo.TorveNo.DataLayer.DLProcedures;
 using Drabezo.TorveNo.DataLayer.MessageProcessor;
-using Drabezo.TorveNo.BusinessLayer.Mails;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {

@@ -1,9 +1,6 @@
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.DataLayer.DLSalesTableAdapters;
 using Drabezo.TorveNo.BusinessLayer.Integrations.Outlook;
-using Drabezo.TorveNo.BusinessLayer.Members;
-using Drabezo.TorveNo.BusinessLayer.Organization;
-using Drabezo.TorveNo.BusinessLayer.Organization.Employees;
 using Drabezo.TorveNo.BusinessLayer.Sales;
 using System;
 using System.Collections.Generic;

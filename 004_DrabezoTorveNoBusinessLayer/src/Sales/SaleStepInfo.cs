@@ -1,6 +1,7 @@
 using Drabezo.TorveNo.DataLayer.DLSalesTableAdapters;
 using Drabezo.TorveNo.BusinessLayer.Members;
 using Drabezo.TorveNo.BusinessLayer.Organization.Employees;
+using Drabezo.TorveNo.DataLayer.DLOrganizationTableAdapters;
 using Drabezo.TorveNo.BusinessLayer.Sales;
 using Drabezo.TorveNo.DataLayer;
 using DLMembers = Drabezo.TorveNo.DataLayer.DLMembers;

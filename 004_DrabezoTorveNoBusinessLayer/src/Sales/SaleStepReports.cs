@@ -1,6 +1,5 @@
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.DataLayer.DLSalesTableAdapters;
-using Drabezo.TorveNo.BusinessLayer.Members;
 using System;
 using System.Collections.Generic;
 using System.Data;
