@@ -424,6 +424,13 @@ namespace ClubCheckIn
                 return;
             ConnectedUser = lForm.ConnectedUser;
             My.MyProject.Application.ClientDisplay = ConnectedUser.ClientDisplays.FindById(My.MyProject.Application.ClientSettings.CheckinDisplayId);
+            // The display's screen settings, as the second-person form applies them.
+            if (My.MyProject.Application.ClientDisplay.Maximize)
+                WindowState = FormWindowState.Maximized;
+            if (!My.MyProject.Application.ClientDisplay.Maximize & !My.MyProject.Application.ClientDisplay.HideTaskbar)
+                FormBorderStyle = FormBorderStyle.Sizable;
+            if (My.MyProject.Application.ClientDisplay.HideTaskbar)
+                HideTheTaskBar(false);
 
             ConnectCOMPort();
             ConnectMiFare();
@@ -434,6 +441,9 @@ namespace ClubCheckIn
             RegisterHidNotification();
             MainApplicationTimer.Interval = 1000;
             MainApplicationTimer.Start();
+            AutoRoomPlannerText.Interval = 60000;
+            if (My.MyProject.Application.ClientDisplay.AutoPlannerRoomId > 0)
+                AutoRoomPlannerText.Start();
             SetReady();
             lForm.Close();
         }

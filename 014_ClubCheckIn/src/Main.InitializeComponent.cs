@@ -1088,6 +1088,7 @@ namespace ClubCheckIn
 			Controls.Add(PanelMain);
 			Controls.Add(txtLogging);
 			Controls.Add(PanelTop);
+			FormBorderStyle = FormBorderStyle.None;
 			KeyPreview = true;
 			Name = "Main";
 			StartPosition = FormStartPosition.CenterScreen;
