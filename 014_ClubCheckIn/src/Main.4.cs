@@ -34,7 +34,7 @@ namespace ClubCheckIn
                 return;
 
             // Test database connection
-            if (!Drabezo.TorveNo.Logon.TestConnection.TestSqlConnection(true))
+            if (!TestConnection.TestSqlConnection(true))
                 return;
 
             // Extract writes into a 10000-byte scratch array and sets finger_template_size to the

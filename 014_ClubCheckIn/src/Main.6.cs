@@ -233,7 +233,7 @@ namespace ClubCheckIn
             ShowMessageDialog(information + "\r\n" + mConnectedText, true, 2500);
         }
 
-        private void ShowMessageDialog(string aMessage, bool aAutoCloseFast = true, int autoCloseTime = 2500)
+        private void ShowMessageDialog(string aMessage, bool aTouchScreen = true, int autoCloseTime = 2500)
         {
             AddDebugLog(aMessage);
             TouchDialog dialog = new TouchDialog(aMessage, true, false, 800, 0, autoCloseTime);
