@@ -41,8 +41,6 @@ CREATE TABLE [Member].[STACTION] (
     [valid_to] datetime NULL,
     [web_active] bit NOT NULL DEFAULT ((0)),
     [wednesday] bit NOT NULL DEFAULT ((0)),
-    [description] nvarchar(max) NULL,
-    [is_null_or_empty] nvarchar(250) NULL,
     [min_age] nvarchar(250) NULL,
     [max_age] nvarchar(250) NULL,
     [link_note] nvarchar(max) NULL,
@@ -54,7 +52,6 @@ GO
 CREATE TABLE [Member].[STACTIONITEM] (
     [item_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [item_type] int NULL,
-    [type] int NULL,
     [action_id] int NULL
 );
 GO
@@ -69,6 +66,7 @@ GO
 CREATE TABLE [Member].[STACTIONUSE] (
     [action_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [member_id] int NULL,
+    [use_id] int NULL,
     [used_on] datetime NULL
 );
 GO
@@ -88,14 +86,6 @@ CREATE TABLE [Member].[STBANKBATCH] (
     [status] nvarchar(250) NULL,
     [last_status_change] datetime NULL,
     [tx_count] int NULL,
-    [from] datetime NULL,
-    [to] datetime NULL,
-    [name] nvarchar(250) NULL,
-    [iban] nvarchar(250) NULL,
-    [bic] nvarchar(250) NULL,
-    [zero] decimal(18, 4) NULL,
-    [created] nvarchar(250) NULL,
-    [type] int NULL,
     [file_content] nvarchar(max) NULL
 );
 GO
@@ -139,9 +129,7 @@ CREATE TABLE [Member].[STFEED] (
     [fullname] nvarchar(250) NULL,
     [member_id] int NULL,
     [owner_id] int NULL,
-    [retention_status_id] int NULL,
-    [employee_id] int NULL,
-    [message] nvarchar(max) NULL
+    [retention_status_id] int NULL
 );
 GO
 
@@ -159,7 +147,6 @@ CREATE TABLE [Member].[STINFOFIELDS] (
     [description] nvarchar(max) NOT NULL,
     [info_field_id] int NOT NULL,
     [active] bit NOT NULL DEFAULT ((1)),
-    [id] int NULL,
     PRIMARY KEY ([description], [info_field_id])
 );
 GO
@@ -267,9 +254,9 @@ CREATE TABLE [Member].[STMEMBER] (
     [info_28] nvarchar(max) NULL,
     [info_29] nvarchar(max) NULL,
     [info_30] nvarchar(max) NULL,
+    [picture] varbinary(max) NULL,
     [company_registration_nr] nvarchar(250) NULL,
     [latin1_general_ci_ai] nvarchar(250) NULL,
-    [guid] nvarchar(250) NULL,
     [automation_id] int NULL,
     [ref_id] int NULL,
     [owner_id] int NULL,
@@ -288,7 +275,6 @@ CREATE TABLE [Member].[STMEMBER] (
     [referral_id] int NULL,
     [sale_id] int NULL,
     [badge_id] int NULL,
-    [picture] nvarchar(250) NULL,
     [invoice_id] int NULL,
     [amount] decimal(18, 4) NULL,
     [company_id] int NULL,
@@ -319,9 +305,9 @@ CREATE TABLE [Member].[STMEMBER] (
 GO
 
 CREATE TABLE [Member].[STMEMBERAGEGROUP] (
-    [age] nvarchar(250) NULL,
-    [male] int NULL,
-    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY
+    [age] int NULL,
+    [count] int NULL,
+    [male] int NULL
 );
 GO
 
@@ -363,7 +349,6 @@ CREATE TABLE [Member].[STMEMBERBARCODE] (
     [barcode] nvarchar(250) NOT NULL,
     [last_used] datetime NULL,
     [type] int NULL,
-    [description] nvarchar(max) NULL,
     PRIMARY KEY ([member_id], [barcode])
 );
 GO
@@ -398,11 +383,7 @@ CREATE TABLE [Member].[STMEMBERCONTRACT] (
     [created_on] datetime NULL DEFAULT (getdate()),
     [end_date] datetime NULL,
     [file_name] nvarchar(250) NULL,
-    [start_date] datetime NULL,
-    [owner_id] int NULL,
-    [stop_date] datetime NULL,
-    [contract_pdf] varbinary(max) NULL,
-    [filename] nvarchar(250) NULL
+    [start_date] datetime NULL
 );
 GO
 
@@ -419,11 +400,6 @@ CREATE TABLE [Member].[STMEMBERCREDIT] (
     [pos_point_id] int NULL,
     [set_sequence_no] int NULL,
     [web_order_id] int NULL,
-    [credit_sequence_no] int NULL,
-    [from] datetime NULL,
-    [to] datetime NULL,
-    [credit] decimal(18, 4) NULL,
-    [order_id] int NULL,
     [book_date] datetime NULL
 );
 GO
@@ -450,7 +426,6 @@ CREATE TABLE [Member].[STMEMBERFINGERPRINT] (
     [member_id] int NULL,
     [finger_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [template] varbinary(max) NULL,
-    [max_finger_print_sequence_no] int NULL,
     [last_used] nvarchar(250) NULL
 );
 GO
@@ -470,20 +445,16 @@ CREATE TABLE [Member].[STMEMBERHISTORY] (
     [emp_name] nvarchar(250) NULL,
     [history_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [logged_on] datetime NULL DEFAULT (getdate()),
-    [new_value] decimal(18, 4) NULL,
-    [old_value] decimal(18, 4) NULL,
+    [new_value] nvarchar(250) NULL,
+    [old_value] nvarchar(250) NULL,
     [owner_id] int NULL,
-    [value_type] int NULL
+    [value_type] nvarchar(250) NULL
 );
 GO
 
 CREATE TABLE [Member].[STMEMBERHISTORYSEARCH] (
     [member_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [emp_pattern] nvarchar(250) NULL,
-    [from] datetime NULL,
-    [to] datetime NULL,
-    [club_id] int NULL,
-    [type_pattern] nvarchar(250) NULL
+    [to] datetime NULL
 );
 GO
 
@@ -517,23 +488,6 @@ CREATE TABLE [Member].[STMEMBERLOG] (
     [sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [subscription] nvarchar(250) NULL,
     [visit_date] datetime NULL,
-    [check_in_time] datetime NULL,
-    [add_hours] datetime NULL,
-    [visit_from] datetime NULL,
-    [visit_to] datetime NULL,
-    [check_in_owner_id] int NULL,
-    [start_time] datetime NULL,
-    [member_payment] int NULL,
-    [translate] nvarchar(250) NULL,
-    [club_id] int NULL,
-    [pass_name] nvarchar(250) NULL,
-    [employee] nvarchar(250) NULL,
-    [truncate] nvarchar(250) NULL,
-    [status] int NULL,
-    [point_id] int NULL,
-    [truncate2] nvarchar(250) NULL,
-    [truncate3] nvarchar(250) NULL,
-    [truncate4] nvarchar(250) NULL,
     [visit_day] int NULL,
     [reservation_id] int NULL,
     [badge] nvarchar(250) NULL,
@@ -543,8 +497,7 @@ GO
 
 CREATE TABLE [Member].[STMEMBERLOGAnalytics] (
     [member_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [count] int NULL,
-    [owner_id] int NULL
+    [count] int NULL
 );
 GO
 
@@ -592,42 +545,7 @@ CREATE TABLE [Member].[STMEMBERPAY] (
     [remainder] decimal(18, 4) NULL,
     [sales_emp_id] int NULL,
     [sub_type] int NULL,
-    [add_days] datetime NULL,
-    [subscription_id] int NULL,
-    [active_period_start_date] datetime NULL,
-    [active_period_end_date] datetime NULL,
     [ref] nvarchar(250) NULL,
-    [start_date] datetime NULL,
-    [end_date] datetime NULL,
-    [lpayid] int NULL,
-    [max_visits2] int NULL,
-    [total_amount] decimal(18, 4) NULL,
-    [subscription_type] int NULL,
-    [auto_end_date] datetime NULL,
-    [total_amount2] decimal(18, 4) NULL,
-    [total_amount3] decimal(18, 4) NULL,
-    [v_now] datetime NULL,
-    [name] nvarchar(250) NULL,
-    [v_pay_seq_id] int NULL,
-    [begin_date] datetime NULL,
-    [note] nvarchar(max) NULL,
-    [reference] nvarchar(250) NULL,
-    [pay_method_id] int NULL,
-    [options] decimal(18, 4) NULL,
-    [discount_amount] decimal(18, 4) NULL,
-    [discount_action_id] int NULL,
-    [option_values] decimal(18, 4) NULL,
-    [restored] datetime NULL,
-    [payway_id] int NULL,
-    [subscription] int NULL,
-    [m] decimal(18, 4) NULL,
-    [start] datetime NULL,
-    [end] datetime NULL,
-    [is_count] int NULL,
-    [is_count2] int NULL,
-    [has_pay_period] bit NOT NULL DEFAULT ((0)),
-    [pay_period_end] datetime NULL,
-    [subs_part] int NULL,
     [description] nvarchar(max) NULL,
     [trigger_type] int NULL,
     [payload] nvarchar(250) NULL,
@@ -640,14 +558,10 @@ CREATE TABLE [Member].[STMEMBERPAYHISTORY] (
     [emp_name] nvarchar(250) NULL,
     [history_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [logged_on] datetime NULL DEFAULT (getdate()),
-    [new_value] decimal(18, 4) NULL,
-    [old_value] decimal(18, 4) NULL,
+    [new_value] nvarchar(250) NULL,
+    [old_value] nvarchar(250) NULL,
     [owner_id] int NULL,
-    [value_type] int NULL,
-    [updated_by] nvarchar(250) NULL,
-    [history_description] nvarchar(max) NULL,
-    [round_money_currency] nvarchar(250) NULL,
-    [round_money_currency2] nvarchar(250) NULL,
+    [value_type] nvarchar(250) NULL,
     [pay_sequence_no] int NULL
 );
 GO
@@ -679,63 +593,51 @@ GO
 
 CREATE TABLE [Member].[STMEMBERPOS] (
     [member_id] int NULL,
-    [amount] decimal(18, 4) NULL,
     [bill_id] int NULL,
-    [created_by] nvarchar(250) NULL,
+    [pos_sequence_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [cal_id] int NULL,
     [created_on] datetime NULL DEFAULT (getdate()),
-    [credit_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [extra_info] nvarchar(max) NULL,
-    [full_name] nvarchar(250) NULL,
+    [owner_id] int NULL,
+    [pos_point_id] int NULL,
+    [web_order_id] int NULL,
+    [sub_pay_sequence] int NULL,
+    [revenue] bit NOT NULL DEFAULT ((0)),
+    [amount] decimal(18, 4) NULL,
+    [credit_sequence_no] int NULL,
+    [pay_id] int NULL,
     [item_id] int NULL,
     [item_name] nvarchar(250) NULL,
-    [owner_id] int NULL,
-    [pay_id] int NULL,
-    [pos_point_id] int NULL,
-    [pos_sequence_id] int NULL,
     [quantity] int NULL,
-    [revenue] bit NOT NULL DEFAULT ((0)),
+    [note] nvarchar(max) NULL,
+    [created_by] nvarchar(250) NULL,
     [revenue_id] int NULL,
-    [set_sequence_no] int NULL,
-    [sub_pay_sequence] int NULL,
     [vat] decimal(18, 4) NULL,
-    [action_id] int NULL,
-    [action_name] nvarchar(250) NULL,
+    [extra_info] nvarchar(max) NULL,
+    [batch_id] int NULL,
+    [invoice_id] int NULL,
+    [planned_bank_date] datetime NULL,
+    [bank_date] datetime NULL,
     [amount1] decimal(18, 4) NULL,
     [amount2] decimal(18, 4) NULL,
-    [amount3] decimal(18, 4) NULL,
-    [bank_date] datetime NULL,
-    [batch_id] int NULL,
-    [book_date] datetime NULL,
-    [coupon_id] int NULL,
-    [gl_account] nvarchar(250) NULL,
-    [invoice_id] int NULL,
-    [note] nvarchar(max) NULL,
-    [planned_bank_date] datetime NULL,
-    [pos_source] nvarchar(250) NULL,
-    [set_id] nvarchar(250) NULL,
     [vat2] decimal(18, 4) NULL,
+    [set_sequence_no] int NULL,
+    [coupon_id] int NULL,
+    [coupon_buy_id] int NULL,
+    [terminal_trans_id] int NULL,
+    [amount3] decimal(18, 4) NULL,
     [vat3] decimal(18, 4) NULL,
-    [web_order_id] int NULL,
-    [pospointid] int NULL,
-    [clubid] int NULL,
-    [credit_seq_no] int NULL,
-    [pay_method] int NULL,
-    [pos_name] nvarchar(250) NULL,
-    [transaction_id] int NULL,
-    [description_with_price_category] nvarchar(max) NULL,
-    [calendar_id] int NULL,
-    [web_order] int NULL,
-    [pos_amount] int NULL,
-    [club_id] int NULL,
-    [bill] int NULL,
+    [pos_source] nvarchar(250) NULL,
+    [book_date] datetime NULL,
+    [set_id] nvarchar(250) NULL,
+    [action_id] int NULL,
+    [action_name] nvarchar(250) NULL,
+    [gl_account] nvarchar(250) NULL,
+    [reduction_perc] decimal(18, 4) NULL,
+    [table_id] int NULL,
+    [full_name] nvarchar(250) NULL,
     [pay_sequence] int NULL,
     [yr] nvarchar(250) NULL,
     [ordered_on] datetime NULL,
-    [cal_id] int NULL,
-    [coupon_buy_id] int NULL,
-    [terminal_trans_id] int NULL,
-    [reduction_perc] decimal(18, 4) NULL,
-    [table_id] int NULL,
     [er_id] int NULL,
     [it] nvarchar(250) NULL,
     [pos_poin] nvarchar(250) NULL,
@@ -839,30 +741,8 @@ CREATE TABLE [Member].[STMEMBERSET] (
     [sale_id] int NULL,
     [set_price_id] int NULL,
     [booking_group_id] uniqueidentifier NULL,
-    [checkin_reservation_minutes_before] int NULL,
-    [checkin_reservation_minutes_after] int NULL,
-    [calendar_group_id] int NULL,
-    [add_hours] datetime NULL,
-    [bar_club_id] int NULL,
-    [until] datetime NULL,
     [print_ticket] nvarchar(250) NULL,
-    [from] datetime NULL,
-    [to] datetime NULL,
     [group] int NULL,
-    [from_date] datetime NULL,
-    [to_date] datetime NULL,
-    [date] datetime NULL,
-    [full_name] nvarchar(250) NULL,
-    [type] int NULL,
-    [move_visits_used] int NULL,
-    [order_id] int NULL,
-    [message] nvarchar(max) NULL,
-    [amount2] decimal(18, 4) NULL,
-    [calendar_item] int NULL,
-    [manual] int NULL,
-    [subscription_sequence] int NULL,
-    [full_name2] nvarchar(250) NULL,
-    [activity_price] int NULL,
     [visits_returned] nvarchar(250) NULL,
     [plan_set_id] int NULL,
     [languages_at_booking] nvarchar(250) NULL,
@@ -875,8 +755,7 @@ GO
 
 CREATE TABLE [Member].[STMEMBERSETAnalytics] (
     [member_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [count] int NULL,
-    [owner_id] int NULL
+    [count] int NULL
 );
 GO
 
@@ -893,8 +772,7 @@ CREATE TABLE [Member].[STMEMBERSETTINGS] (
     [created_by] nvarchar(250) NULL,
     [created_on] datetime NULL DEFAULT (getdate()),
     [setting] nvarchar(250) NULL,
-    [setting_type] int NULL,
-    [type_id] int NULL
+    [setting_type] int NULL
 );
 GO
 
@@ -908,12 +786,6 @@ CREATE TABLE [Member].[STMEMBERSETWAIT] (
     [log_type] int NULL,
     [quantity] int NULL,
     [set_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [date] datetime NULL,
-    [fullname] nvarchar(250) NULL,
-    [member_id2] int NULL,
-    [type] int NULL,
-    [from] datetime NULL,
-    [to] datetime NULL,
     [group] int NULL,
     [sale_id] int NULL,
     [start_date] datetime NULL,
@@ -948,13 +820,7 @@ CREATE TABLE [Member].[STMEMBERSUSPEND] (
     [suspend_from] datetime NULL,
     [suspend_note] nvarchar(max) NULL,
     [suspend_to] datetime NULL,
-    [suspend_type] int NULL,
-    [date_from] datetime NULL,
-    [date_to] datetime NULL,
-    [begin_date] datetime NULL,
-    [end_date] datetime NULL,
-    [note] nvarchar(max) NULL,
-    [current_employee] nvarchar(250) NULL
+    [suspend_type] int NULL
 );
 GO
 
@@ -967,7 +833,7 @@ CREATE TABLE [Member].[STMEMBERSUSPENDHISTORY] (
     [old_value] nvarchar(250) NULL,
     [owner_id] int NULL,
     [suspend_sequence] int NULL,
-    [value_type] int NULL
+    [value_type] nvarchar(250) NULL
 );
 GO
 
@@ -1041,8 +907,7 @@ CREATE TABLE [Member].[STMEMBERTEST] (
     [vo2max] decimal(18, 4) NULL,
     [weight] decimal(18, 4) NULL,
     [cal] int NULL,
-    [hfmax] int NULL,
-    [employee_id] int NULL
+    [hfmax] int NULL
 );
 GO
 
@@ -1052,8 +917,7 @@ CREATE TABLE [Member].[STOPTION] (
     [note] nvarchar(max) NULL,
     [option_name] nvarchar(250) NULL,
     [picture_hash] nvarchar(250) NULL,
-    [picture] varbinary(max) NULL,
-    [hash] nvarchar(250) NULL
+    [picture] nvarchar(250) NULL
 );
 GO
 
@@ -1150,18 +1014,6 @@ CREATE TABLE [Member].[STSUB] (
     [webshop_seq_no] int NULL,
     [min_age] int NULL,
     [max_age] int NULL,
-    [cost1] decimal(18, 4) NULL,
-    [vat1] decimal(18, 4) NULL,
-    [cost2] decimal(18, 4) NULL,
-    [is_active_member] bit NOT NULL DEFAULT ((0)),
-    [contract_duration_type] int NULL,
-    [contract_html_id] nvarchar(max) NULL,
-    [background] nvarchar(250) NULL,
-    [tag_type] int NULL,
-    [nw] nvarchar(250) NULL,
-    [use_company_sepa_int] int NULL,
-    [egymjsonconfig] nvarchar(max) NULL,
-    [webshop_sequence_no] int NULL,
     [owner_id] nvarchar(250) NULL,
     [type] int NULL,
     [sub_kind] nvarchar(250) NULL,
@@ -1212,11 +1064,11 @@ CREATE TABLE [Member].[STSUBHISTORY] (
     [emp_name] nvarchar(250) NULL,
     [history_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [logged_on] datetime NULL DEFAULT (getdate()),
-    [new_value] decimal(18, 4) NULL,
-    [old_value] decimal(18, 4) NULL,
+    [new_value] nvarchar(250) NULL,
+    [old_value] nvarchar(250) NULL,
     [owner_id] int NULL,
     [sub_id] int NULL,
-    [value_type] int NULL
+    [value_type] nvarchar(250) NULL
 );
 GO
 
@@ -1238,7 +1090,6 @@ CREATE TABLE [Member].[STSUBOWNER] (
     [checkin] bit NOT NULL DEFAULT ((0)),
     [owner_id] int NOT NULL,
     [sales] bit NOT NULL DEFAULT ((0)),
-    [check_in] bit NOT NULL DEFAULT ((0)),
     PRIMARY KEY ([sub_id], [owner_id])
 );
 GO
@@ -1275,26 +1126,57 @@ CREATE TABLE [Member].[STSUSPENDTYPE] (
 GO
 
 CREATE TABLE [Member].[STTESTTYPE] (
-    [bmi] bit NOT NULL DEFAULT ((0)),
+    [test_type_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [description] nvarchar(max) NULL,
-    [exercise] bit NOT NULL DEFAULT ((0)),
+    [vo2max] bit NOT NULL DEFAULT ((0)),
     [fat] bit NOT NULL DEFAULT ((0)),
-    [fluid] bit NOT NULL DEFAULT ((0)),
+    [weight] bit NOT NULL DEFAULT ((0)),
+    [bmi] bit NOT NULL DEFAULT ((0)),
+    [info_1] bit NOT NULL DEFAULT ((0)),
+    [info_2] bit NOT NULL DEFAULT ((0)),
+    [info_3] bit NOT NULL DEFAULT ((0)),
+    [info_4] bit NOT NULL DEFAULT ((0)),
+    [info_5] bit NOT NULL DEFAULT ((0)),
     [info_1_caption] nvarchar(max) NULL,
-    [info_1_width] int NULL,
     [info_2_caption] nvarchar(max) NULL,
-    [info_2_width] int NULL,
     [info_3_caption] nvarchar(max) NULL,
-    [info_3_width] int NULL,
     [info_4_caption] nvarchar(max) NULL,
-    [info_4_width] int NULL,
     [info_5_caption] nvarchar(max) NULL,
+    [info_1_type] int NULL,
+    [info_2_type] int NULL,
+    [info_3_type] int NULL,
+    [info_4_type] int NULL,
+    [info_5_type] int NULL,
+    [info_1_width] int NULL,
+    [info_2_width] int NULL,
+    [info_3_width] int NULL,
+    [info_4_width] int NULL,
     [info_5_width] int NULL,
     [length] bit NOT NULL DEFAULT ((0)),
-    [metabolic_age] bit NOT NULL DEFAULT ((0)),
-    [muscle] bit NOT NULL DEFAULT ((0)),
-    [note] nvarchar(max) NULL,
+    [num_1_caption] nvarchar(250) NULL,
+    [num_2_caption] nvarchar(250) NULL,
+    [num_3_caption] nvarchar(250) NULL,
+    [num_4_caption] nvarchar(250) NULL,
+    [num_5_caption] nvarchar(250) NULL,
+    [num_1_formula] nvarchar(250) NULL,
+    [num_2_formula] nvarchar(250) NULL,
+    [num_3_formula] nvarchar(250) NULL,
+    [num_4_formula] nvarchar(250) NULL,
+    [num_5_formula] nvarchar(250) NULL,
+    [num_6_caption] nvarchar(250) NULL,
+    [num_7_caption] nvarchar(250) NULL,
+    [num_8_caption] nvarchar(250) NULL,
+    [num_9_caption] nvarchar(250) NULL,
     [num_10_caption] nvarchar(250) NULL,
+    [num_6_formula] nvarchar(250) NULL,
+    [num_7_formula] nvarchar(250) NULL,
+    [num_8_formula] nvarchar(250) NULL,
+    [num_9_formula] nvarchar(250) NULL,
+    [num_10_formula] nvarchar(250) NULL,
+    [online_visible] bit NOT NULL DEFAULT ((0)),
+    [note] nvarchar(max) NULL,
+    [online_edit] bit NOT NULL DEFAULT ((0)),
+    [exercise] bit NOT NULL DEFAULT ((0)),
     [num_11_caption] nvarchar(250) NULL,
     [num_12_caption] nvarchar(250) NULL,
     [num_13_caption] nvarchar(250) NULL,
@@ -1304,21 +1186,10 @@ CREATE TABLE [Member].[STTESTTYPE] (
     [num_17_caption] nvarchar(250) NULL,
     [num_18_caption] nvarchar(250) NULL,
     [num_19_caption] nvarchar(250) NULL,
-    [num_1_caption] nvarchar(250) NULL,
     [num_20_caption] nvarchar(250) NULL,
-    [num_2_caption] nvarchar(250) NULL,
-    [num_3_caption] nvarchar(250) NULL,
-    [num_4_caption] nvarchar(250) NULL,
-    [num_5_caption] nvarchar(250) NULL,
-    [num_6_caption] nvarchar(250) NULL,
-    [num_7_caption] nvarchar(250) NULL,
-    [num_8_caption] nvarchar(250) NULL,
-    [num_9_caption] nvarchar(250) NULL,
-    [online_edit] bit NOT NULL DEFAULT ((0)),
-    [online_visible] bit NOT NULL DEFAULT ((0)),
-    [test_type_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [visceral_fat] bit NOT NULL DEFAULT ((0)),
-    [vo2max] bit NOT NULL DEFAULT ((0)),
-    [weight] bit NOT NULL DEFAULT ((0))
+    [fluid] bit NOT NULL DEFAULT ((0)),
+    [muscle] bit NOT NULL DEFAULT ((0)),
+    [metabolic_age] bit NOT NULL DEFAULT ((0))
 );
 GO

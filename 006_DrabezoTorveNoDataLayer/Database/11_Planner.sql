@@ -47,48 +47,14 @@ CREATE TABLE [Planner].[STCALENDAR] (
     [plan_set_id] nvarchar(250) NULL,
     [racket_status] int NULL,
     [series_id] int NULL,
-    [from] datetime NULL,
-    [to] datetime NULL,
-    [activity_series] nvarchar(250) NULL,
     [auto_cancel] nvarchar(250) NULL,
-    [start] datetime NULL,
-    [stop] datetime NULL,
-    [calendar_group_id] int NULL,
-    [day] datetime NULL,
-    [member_id] int NULL,
     [filter] nvarchar(250) NULL,
-    [date_from] datetime NULL,
-    [date_to] datetime NULL,
-    [sales_cal_id] int NULL,
-    [view] int NULL,
-    [linked_cal_group_id] int NULL,
-    [note] nvarchar(max) NULL,
-    [set_id] nvarchar(250) NULL,
-    [max_reservations] int NULL,
-    [group] int NULL,
-    [color_id] int NULL,
-    [level_id] int NULL,
-    [employee] nvarchar(250) NULL,
-    [racketsport_status] int NULL,
-    [private_item] bit NOT NULL DEFAULT ((0)),
-    [employee_id] int NULL,
-    [full_name] nvarchar(250) NULL,
-    [maximum] int NULL,
-    [cost1] decimal(18, 4) NULL,
-    [set_id2] nvarchar(250) NULL,
-    [previous_description] nvarchar(max) NULL,
-    [start_time] datetime NULL,
-    [stop_time] datetime NULL,
-    [auto_planner_room_id] int NULL,
-    [add_hours] datetime NULL,
-    [join] nvarchar(250) NULL,
-    [minimum_time] datetime NULL,
-    [group_id] int NULL,
     [ar_i] nvarchar(250) NULL,
     [private] bit NOT NULL DEFAULT ((0)),
     [last_modified_on] datetime NULL,
     [auto_cancel_timestamp] datetime NULL,
-    [rating_processed] nvarchar(250) NULL
+    [rating_processed] nvarchar(250) NULL,
+    [start] datetime NULL
 );
 GO
 
@@ -162,42 +128,7 @@ CREATE TABLE [Planner].[STCALENDARGROUP] (
     [seq_no] int NULL,
     [max_lead_bookings] int NULL,
     [web_booking_view] int NULL,
-    [member_id] int NULL,
     [description] nvarchar(max) NULL,
-    [view] int NULL,
-    [visible_touchscreen] bit NOT NULL DEFAULT ((0)),
-    [max_reservations_member] int NULL,
-    [show_count_reservations] bit NOT NULL DEFAULT ((0)),
-    [show_member_above_description] bit NOT NULL DEFAULT ((0)),
-    [cancel_until_minutes] int NULL,
-    [show_memo_online] bit NOT NULL DEFAULT ((0)),
-    [max_places_in_period] int NULL,
-    [max_places_in_period_quantity] int NULL,
-    [max_places_unit_in_period] int NULL,
-    [auto_shift_waiting_list] bit NOT NULL DEFAULT ((0)),
-    [minimum_age] int NULL,
-    [employee_mandatory] bit NOT NULL DEFAULT ((0)),
-    [minutes_upfront] int NULL,
-    [web_show_rooms] bit NOT NULL DEFAULT ((0)),
-    [web_show_count_bookings] bit NOT NULL DEFAULT ((0)),
-    [web_show_reservation_others] bit NOT NULL DEFAULT ((0)),
-    [minutes_shift_waitlist] int NULL,
-    [web_view] int NULL,
-    [reservation_until_minutes] int NULL,
-    [reservation_start_date] datetime NULL,
-    [employee_view] bit NOT NULL DEFAULT ((0)),
-    [full_value] int NULL,
-    [qr_calendar_type] int NULL,
-    [reservation_email_id] int NULL,
-    [cancellation_email_id] int NULL,
-    [webshop_email_id] int NULL,
-    [booking_wizard_redirect_url] nvarchar(max) NULL,
-    [cancel_send_sms] bit NOT NULL DEFAULT ((0)),
-    [show_mirror_sales] bit NOT NULL DEFAULT ((0)),
-    [show_employee_schedule] bit NOT NULL DEFAULT ((0)),
-    [sequence_no] int NULL,
-    [ismax_lead_bookings_null] int NULL,
-    [isweb_booking_view_null] int NULL,
     [icon] nvarchar(250) NULL
 );
 GO
@@ -210,17 +141,13 @@ CREATE TABLE [Planner].[STCALENDARGROUPACCESS] (
     [cancel_until_min] int NULL,
     [cal_group_id] int NULL,
     [sub_id] int NULL,
-    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [max_days] int NULL,
-    [max_places_quantity] int NULL,
-    [max_places_unit] int NULL
+    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY
 );
 GO
 
 CREATE TABLE [Planner].[STCALENDARGROUPAUTHORISATION] (
     [access_id] int NOT NULL,
     [cal_group_id] int NOT NULL,
-    [calendar_group_id] int NULL,
     PRIMARY KEY ([access_id], [cal_group_id])
 );
 GO
@@ -229,7 +156,6 @@ CREATE TABLE [Planner].[STCALENDARGROUPEMPLOYEE] (
     [cal_group_id] int NOT NULL,
     [emp_id] int NOT NULL,
     [visible] bit NOT NULL DEFAULT ((1)),
-    [calendar_group_id] int NULL,
     PRIMARY KEY ([emp_id], [cal_group_id])
 );
 GO
@@ -239,10 +165,10 @@ CREATE TABLE [Planner].[STCALENDARGROUPHISTORY] (
     [emp_name] nvarchar(250) NULL,
     [history_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [logged_on] datetime NULL DEFAULT (getdate()),
-    [new_value] decimal(18, 4) NULL,
-    [old_value] decimal(18, 4) NULL,
+    [new_value] nvarchar(250) NULL,
+    [old_value] nvarchar(250) NULL,
     [owner_id] int NULL,
-    [value_type] int NULL
+    [value_type] nvarchar(250) NULL
 );
 GO
 
@@ -273,8 +199,7 @@ GO
 CREATE TABLE [Planner].[STCALENDARGROUPOPTIONACCESS] (
     [cal_group_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [days_upfront] int NULL,
-    [option_id] int NULL,
-    [max_days] int NULL
+    [option_id] int NULL
 );
 GO
 
@@ -282,7 +207,6 @@ CREATE TABLE [Planner].[STCALENDARGROUPROOM] (
     [room_id] int NOT NULL,
     [cal_group_id] int NOT NULL,
     [visible] bit NOT NULL DEFAULT ((1)),
-    [calendar_group_id] int NULL,
     PRIMARY KEY ([room_id], [cal_group_id])
 );
 GO
@@ -290,13 +214,6 @@ GO
 CREATE TABLE [Planner].[STCALENDARGROUPSET] (
     [cal_group_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [set_id] nvarchar(250) NULL
-);
-GO
-
-CREATE TABLE [Planner].[STCALENDARHASACTIVITIES] (
-    [from] datetime NULL,
-    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [to] datetime NULL
 );
 GO
 
@@ -309,11 +226,7 @@ CREATE TABLE [Planner].[STCALENDARHISTORY] (
     [new_value] nvarchar(250) NULL,
     [old_value] nvarchar(250) NULL,
     [value_type] nvarchar(250) NULL,
-    [calid] nvarchar(250) NULL,
-    [calendar_id] int NULL,
-    [modified_by] nvarchar(250) NULL,
-    [translate] nvarchar(250) NULL,
-    [full_name] nvarchar(250) NULL
+    [calid] nvarchar(250) NULL
 );
 GO
 
@@ -419,27 +332,19 @@ CREATE TABLE [Planner].[STINBOX] (
     [received_on] datetime NULL,
     [sale_id] int NULL,
     [subject] nvarchar(250) NULL,
-    [from_date] datetime NULL,
-    [to_date] datetime NULL,
-    [min_value] datetime NULL,
-    [max_value] datetime NULL,
-    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [from] nvarchar(250) NULL,
-    [body] nvarchar(max) NULL,
-    [fullname] nvarchar(250) NULL
+    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY
 );
 GO
 
 CREATE TABLE [Planner].[STMAILOVERVIEW] (
     [sent_on] datetime NULL,
     [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [itype] nvarchar(250) NULL,
+    [itype] int NULL,
     [message] nvarchar(max) NULL,
     [mtype] nvarchar(250) NULL,
     [read_on] datetime NULL,
     [recipient_address] nvarchar(max) NULL,
-    [member_id] int NULL,
-    [sale_id] int NULL
+    [member_id] int NULL
 );
 GO
 
@@ -520,14 +425,15 @@ GO
 CREATE TABLE [Planner].[STMULTISETPOSITEM] (
     [add_separate] bit NOT NULL DEFAULT ((0)),
     [amount] decimal(18, 4) NULL,
-    [item_id] int NULL,
-    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY
+    [item_id] int NOT NULL,
+    [multi_set_id] int NOT NULL,
+    [id] int NULL,
+    PRIMARY KEY ([multi_set_id], [item_id])
 );
 GO
 
 CREATE TABLE [Planner].[STMULTISETTAG] (
-    [tag_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [tag] int NULL
+    [tag_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY
 );
 GO
 
@@ -560,15 +466,7 @@ CREATE TABLE [Planner].[STOUTBOX] (
     [set_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [subject] nvarchar(250) NULL,
     [orginal_message_id] int NULL,
-    [from_date] datetime NULL,
-    [to_date] datetime NULL,
-    [employee_id] int NULL,
-    [priority] bit NOT NULL DEFAULT ((0)),
-    [cc] nvarchar(250) NULL,
-    [bcc] nvarchar(250) NULL,
-    [full_name] nvarchar(250) NULL,
-    [email_address] nvarchar(max) NULL,
-    [file_content] varbinary(max) NULL
+    [priority] nvarchar(250) NULL
 );
 GO
 
@@ -628,7 +526,7 @@ CREATE TABLE [Planner].[STROOM] (
     [long_description] nvarchar(max) NULL,
     [picture] varbinary(max) NULL,
     [picture_hash] nvarchar(250) NULL,
-    [calendar_group_id] int NULL,
+    [cal_group_id] int NULL,
     [set_id] nvarchar(250) NULL
 );
 GO
@@ -652,22 +550,12 @@ CREATE TABLE [Planner].[STSENTITEMS] (
     [set_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [subject] nvarchar(250) NULL,
     [sale_id] int NULL,
-    [add_hours] datetime NULL,
-    [from] datetime NULL,
-    [to] datetime NULL,
-    [from_date] datetime NULL,
-    [to_date] datetime NULL,
-    [body] nvarchar(max) NULL,
-    [outbox_email] int NULL,
-    [employee_id] int NULL,
-    [template_email_id] int NULL,
-    [order_id] int NULL,
-    [reservation_id] int NULL,
     [invoice_type] int NULL,
     [valid_to] nvarchar(250) NULL,
     [attachment] nvarchar(max) NULL,
     [original_message_id] int NULL,
-    [email_id] int NULL
+    [email_id] int NULL,
+    [order_id] int NULL
 );
 GO
 
@@ -682,65 +570,62 @@ CREATE TABLE [Planner].[STSENTITEMSOVERVIEW] (
     [recipient_address] nvarchar(max) NULL,
     [sent_on] datetime NULL,
     [text] nvarchar(max) NULL,
-    [sale_id] int NULL,
-    [from_date] datetime NULL,
-    [to_date] datetime NULL,
-    [owner_id] int NULL
+    [sale_id] int NULL
 );
 GO
 
 CREATE TABLE [Planner].[STSET] (
-    [active] bit NOT NULL DEFAULT ((1)),
-    [allow_leads] bit NOT NULL DEFAULT ((0)),
-    [auto_cancel_minutes] int NULL,
-    [cancel_mail_id] int NULL,
-    [cancel_until] int NULL,
+    [set_id] nvarchar(250) NOT NULL PRIMARY KEY,
+    [min_items] int NULL,
     [check_min_items] datetime NULL,
-    [color] int NULL,
-    [contact_minutes] int NULL,
+    [reminder_hours] int NULL,
+    [lookup_date] bit NOT NULL DEFAULT ((0)),
+    [duration_minutes] int NULL,
+    [max_available] int NULL,
+    [vat] decimal(18, 4) NULL,
+    [deduct_credit] bit NOT NULL DEFAULT ((0)),
+    [cancel_until] int NULL,
     [contact_nbr] int NULL,
+    [contact_minutes] int NULL,
+    [color] int NULL,
+    [revenue_id] int NULL,
+    [item_type] int NULL,
     [cost_1] decimal(18, 4) NULL,
     [cost_2] decimal(18, 4) NULL,
     [cost_3] decimal(18, 4) NULL,
-    [cost_type] int NULL,
-    [deduct_credit] bit NOT NULL DEFAULT ((0)),
-    [duration_minutes] int NULL,
-    [emp_mail_id] int NULL,
+    [mandatory_2nd_member] bit NOT NULL DEFAULT ((0)),
+    [group_id] int NULL,
+    [visits_used] int NULL,
     [fixed_start_hour] int NULL,
     [fixed_start_min] int NULL,
-    [group_id] int NULL,
-    [item_type] int NULL,
-    [lookup_date] bit NOT NULL DEFAULT ((0)),
-    [mandatory_2nd_member] bit NOT NULL DEFAULT ((0)),
-    [max_age] int NULL,
-    [max_available] int NULL,
-    [min_age] int NULL,
-    [min_items] int NULL,
     [owner_id] int NULL,
-    [pay_per_use] bit NOT NULL DEFAULT ((0)),
+    [active] bit NOT NULL DEFAULT ((1)),
     [picture_hash] nvarchar(250) NULL,
-    [popup_question] nvarchar(250) NULL,
-    [popup_type] int NULL,
-    [private_item] bit NOT NULL DEFAULT ((0)),
-    [program_id] int NULL,
-    [rating_days] int NULL,
-    [reminder_hours] int NULL,
-    [reservation_mail_id] int NULL,
-    [revenue_id] int NULL,
-    [set_id] nvarchar(250) NOT NULL PRIMARY KEY,
-    [use_subscription] bit NOT NULL DEFAULT ((0)),
-    [vat] decimal(18, 4) NULL,
-    [visits_used] int NULL,
-    [web_note] nvarchar(max) NULL,
-    [web_title] nvarchar(250) NULL,
     [web_visible] bit NOT NULL DEFAULT ((1)),
+    [web_title] nvarchar(250) NULL,
+    [web_note] nvarchar(max) NULL,
+    [program_id] int NULL,
+    [auto_cancel_minutes] int NULL,
+    [popup_type] int NULL,
+    [popup_question] nvarchar(250) NULL,
+    [popup_values] nvarchar(250) NULL,
+    [cost_type] int NULL,
+    [pay_per_use] bit NOT NULL DEFAULT ((0)),
+    [use_subscription] bit NOT NULL DEFAULT ((0)),
+    [emp_mail_id] int NULL,
+    [private_item] bit NOT NULL DEFAULT ((0)),
+    [rating_days] int NULL,
+    [min_age] int NULL,
+    [max_age] int NULL,
+    [allow_leads] bit NOT NULL DEFAULT ((0)),
+    [reservation_mail_id] int NULL,
+    [cancel_mail_id] int NULL,
     [no_class] nvarchar(250) NULL,
     [web_base_price] decimal(18, 4) NULL,
     [web_price_label] nvarchar(250) NULL,
     [invoice_description] nvarchar(max) NULL,
     [visit_type] int NULL,
     [picture] nvarchar(250) NULL,
-    [popup_values] nvarchar(250) NULL,
     [contact] nvarchar(250) NULL,
     [duratio] nvarchar(250) NULL,
     [use] nvarchar(250) NULL
@@ -785,14 +670,18 @@ CREATE TABLE [Planner].[STSETMULTISET] (
     [duration_between_minutes] int NULL,
     [duration_minutes] int NULL,
     [quantity] int NULL,
-    [set_id] nvarchar(250) NULL,
-    [vat] decimal(18, 4) NULL
+    [set_id] nvarchar(250) NOT NULL,
+    [vat] decimal(18, 4) NULL,
+    [cost_2] int NULL,
+    [cost_3] int NULL,
+    [multi_set_id] int NOT NULL,
+    PRIMARY KEY ([set_id], [multi_set_id])
 );
 GO
 
 CREATE TABLE [Planner].[STSETOPTION] (
     [option_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [set_id] nvarchar(250) NULL
+    [set_id] int NULL
 );
 GO
 
@@ -801,7 +690,6 @@ CREATE TABLE [Planner].[STSETPOPUPVALUE] (
     [popup_id] int NOT NULL,
     [seq_no] int NULL,
     [set_id] nvarchar(250) NOT NULL,
-    [activity_id] nvarchar(250) NULL,
     PRIMARY KEY ([set_id], [popup_id])
 );
 GO
@@ -850,7 +738,7 @@ GO
 
 CREATE TABLE [Planner].[STSETSUB] (
     [sub_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [set_id] nvarchar(250) NULL
+    [set_id] int NULL
 );
 GO
 

@@ -137,7 +137,6 @@ CREATE TABLE [Employee].[STEMP] (
     [sale_calid] nvarchar(250) NULL,
     [set_id] nvarchar(250) NULL,
     [employed_until] datetime NULL,
-    [guid] nvarchar(250) NULL,
     [salestep_id] int NULL,
     [owner_id] int NULL,
     [picture] nvarchar(250) NULL,
@@ -172,9 +171,7 @@ CREATE TABLE [Employee].[STEMPABSENCE] (
     [owner_id] int NULL,
     [requested_on] datetime NULL,
     [requested_via] int NULL,
-    [to_date] datetime NULL,
-    [to] datetime NULL,
-    [from] datetime NULL
+    [to_date] datetime NULL
 );
 GO
 
@@ -199,16 +196,6 @@ GO
 CREATE TABLE [Employee].[STEMPGROUP] (
     [emp_group_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [emp_group_name] nvarchar(250) NULL
-);
-GO
-
-CREATE TABLE [Employee].[STEMPHISTORY] (
-    [emp_pattern] nvarchar(250) NULL,
-    [from] datetime NULL,
-    [to] datetime NULL,
-    [full_name] nvarchar(250) NULL,
-    [translate] nvarchar(250) NULL,
-    [article] nvarchar(250) NULL
 );
 GO
 
@@ -237,9 +224,7 @@ CREATE TABLE [Employee].[STEMPLOYEELOG] (
     [emp_id] int NULL,
     [owner_id] int NULL,
     [sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [visit_date] datetime NULL,
-    [from] datetime NULL,
-    [to] datetime NULL
+    [visit_date] datetime NULL
 );
 GO
 
@@ -272,14 +257,7 @@ CREATE TABLE [Employee].[STEMPSETTINGS] (
     [emp_id] int NOT NULL,
     [setting] nvarchar(250) NULL,
     [setting_type] int NOT NULL,
-    [employee_id] int NULL,
-    [id] int NULL,
-    [type_id] int NULL,
-    [now] datetime NULL,
-    [emp_id2] int NULL,
     [type_id2] int NULL,
-    [planner_settings] int NULL,
-    [serialize_object] nvarchar(250) NULL,
     PRIMARY KEY ([emp_id], [setting_type])
 );
 GO
@@ -307,12 +285,7 @@ CREATE TABLE [Employee].[STEMPTASK] (
     [task_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [task_status] int NULL,
     [task_type] int NULL,
-    [text] nvarchar(max) NULL,
-    [from] datetime NULL,
-    [to] datetime NULL,
-    [full_name] nvarchar(250) NULL,
-    [creator] nvarchar(250) NULL,
-    [add_days] int NULL
+    [creator] nvarchar(250) NULL
 );
 GO
 
@@ -363,16 +336,7 @@ CREATE TABLE [Employee].[STSCHEDULE] (
     [description] nvarchar(max) NULL,
     [owner_id] int NULL,
     [schedule_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [employee_id] int NULL,
-    [start_time] datetime NULL,
     [d] datetime NULL,
-    [add_days] datetime NULL,
-    [end_time] datetime NULL,
-    [stop_time] datetime NULL,
-    [note] nvarchar(max) NULL,
-    [type] int NULL,
-    [from] datetime NULL,
-    [to] datetime NULL,
     [pattern_id] int NULL
 );
 GO

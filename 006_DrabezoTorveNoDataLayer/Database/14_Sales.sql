@@ -1,17 +1,13 @@
 -- Tables of the schema Sales: the columns the typed DataSets and the inline SQL of 004 and 006 use.
 
 CREATE TABLE [Sales].[STCALENDAR] (
-    [cal_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [sale_id] int NULL,
-    [owner_id] int NULL,
-    [description] nvarchar(max) NULL
+    [owner_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY
 );
 GO
 
 CREATE TABLE [Sales].[STCALENDAREMPLOYEE] (
     [emp_id] int NOT NULL,
     [visible] bit NOT NULL DEFAULT ((1)),
-    [calendar_id] int NULL,
     [sale_cal_id] int NOT NULL,
     PRIMARY KEY ([sale_cal_id], [emp_id])
 );
@@ -33,20 +29,6 @@ CREATE TABLE [Sales].[STCALENDARITEM] (
     [sale_id] int NULL,
     [start_date] datetime NULL,
     [stop_date] datetime NULL,
-    [from] datetime NULL,
-    [to] datetime NULL,
-    [employee_id] int NULL,
-    [calendar] int NULL,
-    [join] nvarchar(250) NULL,
-    [owner_id] int NULL,
-    [date] datetime NULL,
-    [add_days] datetime NULL,
-    [cal_id] int NULL,
-    [calendar_id] int NULL,
-    [start_time] datetime NULL,
-    [stop_time] datetime NULL,
-    [color_id] int NULL,
-    [full_name] nvarchar(250) NULL,
     [created_on] datetime NULL DEFAULT (getdate()),
     [item_type] int NULL,
     [reminder_sent] datetime NULL
@@ -64,38 +46,40 @@ CREATE TABLE [Sales].[STOUTLOOKEVENT] (
 GO
 
 CREATE TABLE [Sales].[STSALE] (
+    [sale_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [firstname] nvarchar(250) NULL,
     [lastname] nvarchar(250) NULL,
-    [sale_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [sale_result] int NULL,
-    [sale_status] int NULL,
-    [birthday] datetime NULL,
-    [campaign] nvarchar(250) NULL,
+    [street] nvarchar(250) NULL,
     [city] nvarchar(250) NULL,
-    [country_code] nvarchar(250) NULL,
+    [zip] nvarchar(250) NULL,
+    [birthday] datetime NULL,
+    [telephone_nbr] nvarchar(250) NULL,
+    [mobile_nbr] nvarchar(250) NULL,
+    [email_address] nvarchar(max) NULL,
+    [male] int NULL,
+    [owner_id] int NULL,
     [created_by] nvarchar(250) NULL,
     [created_on] datetime NULL DEFAULT (getdate()),
-    [email_address] nvarchar(max) NULL,
-    [emp_id] int NULL,
-    [lang_id] nvarchar(250) NULL,
-    [last_modified] datetime NULL DEFAULT (getdate()),
-    [leadgains_id] nvarchar(250) NULL,
-    [male] int NULL,
-    [member_id] int NULL,
-    [mobile_nbr] nvarchar(250) NULL,
-    [national_id] nvarchar(250) NULL,
-    [owner_id] int NULL,
-    [picture_hash] nvarchar(250) NULL,
+    [remarks] nvarchar(max) NULL,
+    [ref_sale_id] int NULL,
+    [ref_relation] nvarchar(250) NULL,
+    [sale_status] int NULL,
+    [sale_source] int NULL,
+    [sale_result] int NULL,
     [prospect_source] nvarchar(250) NULL,
     [prospect_sub_source] nvarchar(250) NULL,
+    [member_id] int NULL,
+    [campaign] nvarchar(250) NULL,
     [reason] nvarchar(250) NULL,
-    [ref_sale_id] int NULL,
-    [remarks] nvarchar(max) NULL,
-    [sale_source] int NULL,
-    [street] nvarchar(250) NULL,
     [sub_reason] nvarchar(250) NULL,
-    [telephone_nbr] nvarchar(250) NULL,
-    [zip] nvarchar(250) NULL,
+    [lang_id] nvarchar(250) NULL,
+    [picture] varbinary(max) NULL,
+    [picture_hash] nvarchar(250) NULL,
+    [national_id] nvarchar(250) NULL,
+    [last_modified] datetime NULL DEFAULT (getdate()),
+    [emp_id] int NULL,
+    [leadgains_id] nvarchar(250) NULL,
+    [country_code] nvarchar(250) NULL,
     [club_id] int NULL,
     [updated] nvarchar(250) NULL,
     [club] nvarchar(250) NULL,
@@ -109,18 +93,13 @@ CREATE TABLE [Sales].[STSALE] (
     [referred_member_id] int NULL,
     [status] nvarchar(250) NULL,
     [registered_on] datetime NULL,
-    [picture] nvarchar(250) NULL,
-    [person_id] int NULL,
-    [ref_relation] nvarchar(250) NULL
+    [person_id] int NULL
 );
 GO
 
 CREATE TABLE [Sales].[STSALEANALYTICS] (
     [count] int NULL,
-    [item_description] nvarchar(max) NULL,
-    [from_date] datetime NULL,
-    [to_date] datetime NULL,
-    [owner_id] int NULL
+    [item_description] nvarchar(max) NULL
 );
 GO
 
@@ -153,8 +132,7 @@ CREATE TABLE [Sales].[STSALEDASHBOARD] (
     [street] nvarchar(250) NULL,
     [sub_reason] nvarchar(250) NULL,
     [telephone_nbr] nvarchar(250) NULL,
-    [zip] nvarchar(250) NULL,
-    [add_days] datetime NULL
+    [zip] nvarchar(250) NULL
 );
 GO
 
@@ -162,12 +140,11 @@ CREATE TABLE [Sales].[STSALEHISTORY] (
     [emp_name] nvarchar(250) NULL,
     [history_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [logged_on] datetime NULL DEFAULT (getdate()),
-    [new_value] decimal(18, 4) NULL,
-    [old_value] decimal(18, 4) NULL,
+    [new_value] nvarchar(250) NULL,
+    [old_value] nvarchar(250) NULL,
     [owner_id] int NULL,
     [sale_id] int NULL,
-    [value_type] int NULL,
-    [updated_by] nvarchar(250) NULL
+    [value_type] nvarchar(250) NULL
 );
 GO
 
@@ -187,20 +164,7 @@ CREATE TABLE [Sales].[STSALESTEP] (
     [note] nvarchar(max) NULL,
     [result_id] int NULL,
     [close_overdue_planned_steps] nvarchar(250) NULL,
-    [from] datetime NULL,
-    [to] datetime NULL,
-    [employee] nvarchar(250) NULL,
-    [owner_id] int NULL,
     [last_id] int NULL,
-    [date] datetime NULL,
-    [add_days] datetime NULL,
-    [from_date] datetime NULL,
-    [to_date] datetime NULL,
-    [step] int NULL,
-    [color_id] int NULL,
-    [result] int NULL,
-    [employee_id] int NULL,
-    [sale_step_id] int NULL,
     [callback_date] datetime NULL,
     [attempts] nvarchar(250) NULL,
     [preferred_from] datetime NULL
@@ -223,12 +187,7 @@ CREATE TABLE [Sales].[STSALESTEPREPORT] (
     [planned_date] datetime NULL,
     [planned_for_emp] nvarchar(250) NULL,
     [result] nvarchar(250) NULL,
-    [sale_id] int NULL,
-    [from] datetime NULL,
-    [to] datetime NULL,
-    [result_type] int NULL,
-    [owner_id] int NULL,
-    [lead_id] int NULL
+    [sale_id] int NULL
 );
 GO
 
@@ -246,15 +205,14 @@ CREATE TABLE [Sales].[STSTEP] (
     [mail_id] int NULL,
     [popup_text] nvarchar(max) NULL,
     [step_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [step_type] int NULL,
-    [type] int NULL
+    [step_type] int NULL
 );
 GO
 
 CREATE TABLE [Sales].[STSTEPINFO] (
     [config_type] int NULL,
     [info_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [mandatory] nvarchar(250) NULL,
+    [mandatory] bit NOT NULL DEFAULT ((0)),
     [step_id] int NULL
 );
 GO
@@ -282,8 +240,8 @@ CREATE TABLE [Sales].[STSTEPRESULTTYPE] (
     [dashboard] bit NOT NULL DEFAULT ((0)),
     [description] nvarchar(max) NULL,
     [duration] time NULL,
-    [goal] nvarchar(250) NULL,
-    [goal_unit] nvarchar(250) NULL,
+    [goal] int NULL,
+    [goal_unit] int NULL,
     [help_text] nvarchar(max) NULL,
     [reporting_seq_no] int NULL,
     [result_type] int IDENTITY(1,1) NOT NULL PRIMARY KEY

@@ -7,6 +7,10 @@ namespace Drabezo.TorveNo.DataLayer {
     [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.DataSet")]
     public partial class DLFitness : global::System.Data.DataSet {
 
+        private STSCHEMEEXERCISEDataTable tableSTSCHEMEEXERCISE;
+
+        private STMEMBERSCHEMEEXERCISEDataTable tableSTMEMBERSCHEMEEXERCISE;
+
         private STEXERCISEDataTable tableSTEXERCISE;
 
         private STEXERCISEGROUPDataTable tableSTEXERCISEGROUP;
@@ -23,15 +27,11 @@ namespace Drabezo.TorveNo.DataLayer {
 
         private STMEMBERSCHEMEDataTable tableSTMEMBERSCHEME;
 
-        private STMEMBERSCHEMEEXERCISEDataTable tableSTMEMBERSCHEMEEXERCISE;
-
         private STMUSCLEDataTable tableSTMUSCLE;
 
         private STSCHEMEDAYDataTable tableSTSCHEMEDAY;
 
         private STSCHEMEDataTable tableSTSCHEME;
-
-        private STSCHEMEEXERCISEDataTable tableSTSCHEMEEXERCISE;
 
         private STSCHEMEGROUPDataTable tableSTSCHEMEGROUP;
 
@@ -49,6 +49,26 @@ namespace Drabezo.TorveNo.DataLayer {
             this.BeginInit();
             this.InitClass();
             this.EndInit();
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Browsable(false)]
+        [global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Content)]
+        public STSCHEMEEXERCISEDataTable STSCHEMEEXERCISE {
+            get {
+                return this.tableSTSCHEMEEXERCISE;
+            }
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Browsable(false)]
+        [global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Content)]
+        public STMEMBERSCHEMEEXERCISEDataTable STMEMBERSCHEMEEXERCISE {
+            get {
+                return this.tableSTMEMBERSCHEMEEXERCISE;
+            }
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -135,16 +155,6 @@ namespace Drabezo.TorveNo.DataLayer {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [global::System.ComponentModel.Browsable(false)]
         [global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Content)]
-        public STMEMBERSCHEMEEXERCISEDataTable STMEMBERSCHEMEEXERCISE {
-            get {
-                return this.tableSTMEMBERSCHEMEEXERCISE;
-            }
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        [global::System.ComponentModel.Browsable(false)]
-        [global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Content)]
         public STMUSCLEDataTable STMUSCLE {
             get {
                 return this.tableSTMUSCLE;
@@ -168,16 +178,6 @@ namespace Drabezo.TorveNo.DataLayer {
         public STSCHEMEDataTable STSCHEME {
             get {
                 return this.tableSTSCHEME;
-            }
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        [global::System.ComponentModel.Browsable(false)]
-        [global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Content)]
-        public STSCHEMEEXERCISEDataTable STSCHEMEEXERCISE {
-            get {
-                return this.tableSTSCHEMEEXERCISE;
             }
         }
 
@@ -248,6 +248,18 @@ namespace Drabezo.TorveNo.DataLayer {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         internal void InitVars(bool initTable) {
+            this.tableSTSCHEMEEXERCISE = ((STSCHEMEEXERCISEDataTable)(base.Tables["STSCHEMEEXERCISE"]));
+            if ((initTable == true)) {
+                if ((this.tableSTSCHEMEEXERCISE != null)) {
+                    this.tableSTSCHEMEEXERCISE.InitVars();
+                }
+            }
+            this.tableSTMEMBERSCHEMEEXERCISE = ((STMEMBERSCHEMEEXERCISEDataTable)(base.Tables["STMEMBERSCHEMEEXERCISE"]));
+            if ((initTable == true)) {
+                if ((this.tableSTMEMBERSCHEMEEXERCISE != null)) {
+                    this.tableSTMEMBERSCHEMEEXERCISE.InitVars();
+                }
+            }
             this.tableSTEXERCISE = ((STEXERCISEDataTable)(base.Tables["STEXERCISE"]));
             if ((initTable == true)) {
                 if ((this.tableSTEXERCISE != null)) {
@@ -296,12 +308,6 @@ namespace Drabezo.TorveNo.DataLayer {
                     this.tableSTMEMBERSCHEME.InitVars();
                 }
             }
-            this.tableSTMEMBERSCHEMEEXERCISE = ((STMEMBERSCHEMEEXERCISEDataTable)(base.Tables["STMEMBERSCHEMEEXERCISE"]));
-            if ((initTable == true)) {
-                if ((this.tableSTMEMBERSCHEMEEXERCISE != null)) {
-                    this.tableSTMEMBERSCHEMEEXERCISE.InitVars();
-                }
-            }
             this.tableSTMUSCLE = ((STMUSCLEDataTable)(base.Tables["STMUSCLE"]));
             if ((initTable == true)) {
                 if ((this.tableSTMUSCLE != null)) {
@@ -318,12 +324,6 @@ namespace Drabezo.TorveNo.DataLayer {
             if ((initTable == true)) {
                 if ((this.tableSTSCHEME != null)) {
                     this.tableSTSCHEME.InitVars();
-                }
-            }
-            this.tableSTSCHEMEEXERCISE = ((STSCHEMEEXERCISEDataTable)(base.Tables["STSCHEMEEXERCISE"]));
-            if ((initTable == true)) {
-                if ((this.tableSTSCHEMEEXERCISE != null)) {
-                    this.tableSTSCHEMEEXERCISE.InitVars();
                 }
             }
             this.tableSTSCHEMEGROUP = ((STSCHEMEGROUPDataTable)(base.Tables["STSCHEMEGROUP"]));
@@ -366,6 +366,10 @@ namespace Drabezo.TorveNo.DataLayer {
             this.Namespace = "http://tempuri.org/DLFitness.xsd";
             this.EnforceConstraints = true;
             this.SchemaSerializationMode = global::System.Data.SchemaSerializationMode.IncludeSchema;
+            this.tableSTSCHEMEEXERCISE = new STSCHEMEEXERCISEDataTable();
+            base.Tables.Add(this.tableSTSCHEMEEXERCISE);
+            this.tableSTMEMBERSCHEMEEXERCISE = new STMEMBERSCHEMEEXERCISEDataTable();
+            base.Tables.Add(this.tableSTMEMBERSCHEMEEXERCISE);
             this.tableSTEXERCISE = new STEXERCISEDataTable();
             base.Tables.Add(this.tableSTEXERCISE);
             this.tableSTEXERCISEGROUP = new STEXERCISEGROUPDataTable();
@@ -382,16 +386,12 @@ namespace Drabezo.TorveNo.DataLayer {
             base.Tables.Add(this.tableSTMEMBERSCHEMEDAY);
             this.tableSTMEMBERSCHEME = new STMEMBERSCHEMEDataTable();
             base.Tables.Add(this.tableSTMEMBERSCHEME);
-            this.tableSTMEMBERSCHEMEEXERCISE = new STMEMBERSCHEMEEXERCISEDataTable();
-            base.Tables.Add(this.tableSTMEMBERSCHEMEEXERCISE);
             this.tableSTMUSCLE = new STMUSCLEDataTable();
             base.Tables.Add(this.tableSTMUSCLE);
             this.tableSTSCHEMEDAY = new STSCHEMEDAYDataTable();
             base.Tables.Add(this.tableSTSCHEMEDAY);
             this.tableSTSCHEME = new STSCHEMEDataTable();
             base.Tables.Add(this.tableSTSCHEME);
-            this.tableSTSCHEMEEXERCISE = new STSCHEMEEXERCISEDataTable();
-            base.Tables.Add(this.tableSTSCHEMEEXERCISE);
             this.tableSTSCHEMEGROUP = new STSCHEMEGROUPDataTable();
             base.Tables.Add(this.tableSTSCHEMEGROUP);
             this.tableSTWORKOUTSESSION = new STWORKOUTSESSIONDataTable();
@@ -403,6 +403,12 @@ namespace Drabezo.TorveNo.DataLayer {
             this.tableSTMEMBERRECORD = new STMEMBERRECORDDataTable();
             base.Tables.Add(this.tableSTMEMBERRECORD);
         }
+
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public delegate void STSCHEMEEXERCISERowChangeEventHandler(object sender, STSCHEMEEXERCISERowChangeEvent e);
+
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public delegate void STMEMBERSCHEMEEXERCISERowChangeEventHandler(object sender, STMEMBERSCHEMEEXERCISERowChangeEvent e);
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public delegate void STEXERCISERowChangeEventHandler(object sender, STEXERCISERowChangeEvent e);
@@ -429,9 +435,6 @@ namespace Drabezo.TorveNo.DataLayer {
         public delegate void STMEMBERSCHEMERowChangeEventHandler(object sender, STMEMBERSCHEMERowChangeEvent e);
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public delegate void STMEMBERSCHEMEEXERCISERowChangeEventHandler(object sender, STMEMBERSCHEMEEXERCISERowChangeEvent e);
-
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public delegate void STMUSCLERowChangeEventHandler(object sender, STMUSCLERowChangeEvent e);
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
@@ -439,9 +442,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public delegate void STSCHEMERowChangeEventHandler(object sender, STSCHEMERowChangeEvent e);
-
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public delegate void STSCHEMEEXERCISERowChangeEventHandler(object sender, STSCHEMEEXERCISERowChangeEvent e);
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public delegate void STSCHEMEGROUPRowChangeEventHandler(object sender, STSCHEMEGROUPRowChangeEvent e);
@@ -457,6 +457,4698 @@ namespace Drabezo.TorveNo.DataLayer {
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public delegate void STMEMBERRECORDRowChangeEventHandler(object sender, STMEMBERRECORDRowChangeEvent e);
+
+        /// <summary>
+        ///Represents the strongly named DataTable class.
+        ///</summary>
+        [global::System.Serializable()]
+        public partial class STSCHEMEEXERCISEDataTable : global::System.Data.TypedTableBase<STSCHEMEEXERCISERow> {
+
+            private global::System.Data.DataColumn columnscheme_id;
+
+            private global::System.Data.DataColumn columnexercise_id;
+
+            private global::System.Data.DataColumn columnsets;
+
+            private global::System.Data.DataColumn columnnumber;
+
+            private global::System.Data.DataColumn columntime_rest;
+
+            private global::System.Data.DataColumn columnweight;
+
+            private global::System.Data.DataColumn columnsequence_no;
+
+            private global::System.Data.DataColumn columnduration;
+
+            private global::System.Data.DataColumn columnlevel;
+
+            private global::System.Data.DataColumn columncardio_zone;
+
+            private global::System.Data.DataColumn columnnote;
+
+            private global::System.Data.DataColumn columnprogram_sequence_no;
+
+            private global::System.Data.DataColumn columnsets_2;
+
+            private global::System.Data.DataColumn columnnumber_2;
+
+            private global::System.Data.DataColumn columnweight_2;
+
+            private global::System.Data.DataColumn columnsets_3;
+
+            private global::System.Data.DataColumn columnnumber_3;
+
+            private global::System.Data.DataColumn columnweight_3;
+
+            private global::System.Data.DataColumn columnsets_4;
+
+            private global::System.Data.DataColumn columnnumber_4;
+
+            private global::System.Data.DataColumn columnweight_4;
+
+            private global::System.Data.DataColumn columnsets_5;
+
+            private global::System.Data.DataColumn columnnumber_5;
+
+            private global::System.Data.DataColumn columnweight_5;
+
+            private global::System.Data.DataColumn columnsets_6;
+
+            private global::System.Data.DataColumn columnnumber_6;
+
+            private global::System.Data.DataColumn columnweight_6;
+
+            private global::System.Data.DataColumn columnsets_7;
+
+            private global::System.Data.DataColumn columnnumber_7;
+
+            private global::System.Data.DataColumn columnweight_7;
+
+            private global::System.Data.DataColumn columnsets_8;
+
+            private global::System.Data.DataColumn columnnumber_8;
+
+            private global::System.Data.DataColumn columnweight_8;
+
+            private global::System.Data.DataColumn columnsuperset;
+
+            private global::System.Data.DataColumn columntype;
+
+            private global::System.Data.DataColumn columntype_2;
+
+            private global::System.Data.DataColumn columntype_3;
+
+            private global::System.Data.DataColumn columntype_4;
+
+            private global::System.Data.DataColumn columntype_5;
+
+            private global::System.Data.DataColumn columntype_6;
+
+            private global::System.Data.DataColumn columntype_7;
+
+            private global::System.Data.DataColumn columntype_8;
+
+            private global::System.Data.DataColumn columntime_rest_2;
+
+            private global::System.Data.DataColumn columntime_rest_3;
+
+            private global::System.Data.DataColumn columntime_rest_4;
+
+            private global::System.Data.DataColumn columntime_rest_5;
+
+            private global::System.Data.DataColumn columntime_rest_6;
+
+            private global::System.Data.DataColumn columntime_rest_7;
+
+            private global::System.Data.DataColumn columntime_rest_8;
+
+            private global::System.Data.DataColumn columnsuperset_rounds;
+
+            private global::System.Data.DataColumn columnsuperset_rest;
+
+            private global::System.Data.DataColumn columnrep_unit;
+
+            private global::System.Data.DataColumn columnweight_unit;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STSCHEMEEXERCISERowChangeEventHandler STSCHEMEEXERCISERowChanging;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STSCHEMEEXERCISERowChangeEventHandler STSCHEMEEXERCISERowChanged;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STSCHEMEEXERCISERowChangeEventHandler STSCHEMEEXERCISERowDeleting;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STSCHEMEEXERCISERowChangeEventHandler STSCHEMEEXERCISERowDeleted;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSCHEMEEXERCISEDataTable() {
+                this.TableName = "STSCHEMEEXERCISE";
+                this.BeginInit();
+                this.InitClass();
+                this.EndInit();
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal STSCHEMEEXERCISEDataTable(global::System.Data.DataTable table) {
+                this.TableName = table.TableName;
+                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
+                    this.CaseSensitive = table.CaseSensitive;
+                }
+                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
+                    this.Locale = table.Locale;
+                }
+                if ((table.Namespace != table.DataSet.Namespace)) {
+                    this.Namespace = table.Namespace;
+                }
+                this.Prefix = table.Prefix;
+                this.MinimumCapacity = table.MinimumCapacity;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn scheme_idColumn {
+                get {
+                    return this.columnscheme_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn exercise_idColumn {
+                get {
+                    return this.columnexercise_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn setsColumn {
+                get {
+                    return this.columnsets;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn numberColumn {
+                get {
+                    return this.columnnumber;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_restColumn {
+                get {
+                    return this.columntime_rest;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weightColumn {
+                get {
+                    return this.columnweight;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sequence_noColumn {
+                get {
+                    return this.columnsequence_no;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn durationColumn {
+                get {
+                    return this.columnduration;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn levelColumn {
+                get {
+                    return this.columnlevel;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn cardio_zoneColumn {
+                get {
+                    return this.columncardio_zone;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn noteColumn {
+                get {
+                    return this.columnnote;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn program_sequence_noColumn {
+                get {
+                    return this.columnprogram_sequence_no;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sets_2Column {
+                get {
+                    return this.columnsets_2;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn number_2Column {
+                get {
+                    return this.columnnumber_2;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_2Column {
+                get {
+                    return this.columnweight_2;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sets_3Column {
+                get {
+                    return this.columnsets_3;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn number_3Column {
+                get {
+                    return this.columnnumber_3;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_3Column {
+                get {
+                    return this.columnweight_3;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sets_4Column {
+                get {
+                    return this.columnsets_4;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn number_4Column {
+                get {
+                    return this.columnnumber_4;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_4Column {
+                get {
+                    return this.columnweight_4;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sets_5Column {
+                get {
+                    return this.columnsets_5;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn number_5Column {
+                get {
+                    return this.columnnumber_5;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_5Column {
+                get {
+                    return this.columnweight_5;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sets_6Column {
+                get {
+                    return this.columnsets_6;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn number_6Column {
+                get {
+                    return this.columnnumber_6;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_6Column {
+                get {
+                    return this.columnweight_6;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sets_7Column {
+                get {
+                    return this.columnsets_7;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn number_7Column {
+                get {
+                    return this.columnnumber_7;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_7Column {
+                get {
+                    return this.columnweight_7;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sets_8Column {
+                get {
+                    return this.columnsets_8;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn number_8Column {
+                get {
+                    return this.columnnumber_8;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_8Column {
+                get {
+                    return this.columnweight_8;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn supersetColumn {
+                get {
+                    return this.columnsuperset;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn typeColumn {
+                get {
+                    return this.columntype;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn type_2Column {
+                get {
+                    return this.columntype_2;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn type_3Column {
+                get {
+                    return this.columntype_3;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn type_4Column {
+                get {
+                    return this.columntype_4;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn type_5Column {
+                get {
+                    return this.columntype_5;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn type_6Column {
+                get {
+                    return this.columntype_6;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn type_7Column {
+                get {
+                    return this.columntype_7;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn type_8Column {
+                get {
+                    return this.columntype_8;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_rest_2Column {
+                get {
+                    return this.columntime_rest_2;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_rest_3Column {
+                get {
+                    return this.columntime_rest_3;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_rest_4Column {
+                get {
+                    return this.columntime_rest_4;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_rest_5Column {
+                get {
+                    return this.columntime_rest_5;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_rest_6Column {
+                get {
+                    return this.columntime_rest_6;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_rest_7Column {
+                get {
+                    return this.columntime_rest_7;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_rest_8Column {
+                get {
+                    return this.columntime_rest_8;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn superset_roundsColumn {
+                get {
+                    return this.columnsuperset_rounds;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn superset_restColumn {
+                get {
+                    return this.columnsuperset_rest;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn rep_unitColumn {
+                get {
+                    return this.columnrep_unit;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_unitColumn {
+                get {
+                    return this.columnweight_unit;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            [global::System.ComponentModel.Browsable(false)]
+            public int Count {
+                get {
+                    return this.Rows.Count;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSCHEMEEXERCISERow this[int index] {
+                get {
+                    return ((STSCHEMEEXERCISERow)(this.Rows[index]));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void AddSTSCHEMEEXERCISERow(STSCHEMEEXERCISERow row) {
+                this.Rows.Add(row);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSCHEMEEXERCISERow FindByscheme_idsequence_noprogram_sequence_no(int scheme_id, int sequence_no, int program_sequence_no) {
+                return ((STSCHEMEEXERCISERow)(this.Rows.Find(new object[] {
+                            scheme_id, sequence_no, program_sequence_no})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSCHEMEEXERCISERow FindBysequence_no(int sequence_no) {
+                return ((STSCHEMEEXERCISERow)(this.Rows.Find(new object[] {
+                            sequence_no})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public override global::System.Data.DataTable Clone() {
+                STSCHEMEEXERCISEDataTable cln = ((STSCHEMEEXERCISEDataTable)(base.Clone()));
+                cln.InitVars();
+                return cln;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Data.DataTable CreateInstance() {
+                return new STSCHEMEEXERCISEDataTable();
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal void InitVars() {
+                this.columnscheme_id = base.Columns["scheme_id"];
+                this.columnexercise_id = base.Columns["exercise_id"];
+                this.columnsets = base.Columns["sets"];
+                this.columnnumber = base.Columns["number"];
+                this.columntime_rest = base.Columns["time_rest"];
+                this.columnweight = base.Columns["weight"];
+                this.columnsequence_no = base.Columns["sequence_no"];
+                this.columnduration = base.Columns["duration"];
+                this.columnlevel = base.Columns["level"];
+                this.columncardio_zone = base.Columns["cardio_zone"];
+                this.columnnote = base.Columns["note"];
+                this.columnprogram_sequence_no = base.Columns["program_sequence_no"];
+                this.columnsets_2 = base.Columns["sets_2"];
+                this.columnnumber_2 = base.Columns["number_2"];
+                this.columnweight_2 = base.Columns["weight_2"];
+                this.columnsets_3 = base.Columns["sets_3"];
+                this.columnnumber_3 = base.Columns["number_3"];
+                this.columnweight_3 = base.Columns["weight_3"];
+                this.columnsets_4 = base.Columns["sets_4"];
+                this.columnnumber_4 = base.Columns["number_4"];
+                this.columnweight_4 = base.Columns["weight_4"];
+                this.columnsets_5 = base.Columns["sets_5"];
+                this.columnnumber_5 = base.Columns["number_5"];
+                this.columnweight_5 = base.Columns["weight_5"];
+                this.columnsets_6 = base.Columns["sets_6"];
+                this.columnnumber_6 = base.Columns["number_6"];
+                this.columnweight_6 = base.Columns["weight_6"];
+                this.columnsets_7 = base.Columns["sets_7"];
+                this.columnnumber_7 = base.Columns["number_7"];
+                this.columnweight_7 = base.Columns["weight_7"];
+                this.columnsets_8 = base.Columns["sets_8"];
+                this.columnnumber_8 = base.Columns["number_8"];
+                this.columnweight_8 = base.Columns["weight_8"];
+                this.columnsuperset = base.Columns["superset"];
+                this.columntype = base.Columns["type"];
+                this.columntype_2 = base.Columns["type_2"];
+                this.columntype_3 = base.Columns["type_3"];
+                this.columntype_4 = base.Columns["type_4"];
+                this.columntype_5 = base.Columns["type_5"];
+                this.columntype_6 = base.Columns["type_6"];
+                this.columntype_7 = base.Columns["type_7"];
+                this.columntype_8 = base.Columns["type_8"];
+                this.columntime_rest_2 = base.Columns["time_rest_2"];
+                this.columntime_rest_3 = base.Columns["time_rest_3"];
+                this.columntime_rest_4 = base.Columns["time_rest_4"];
+                this.columntime_rest_5 = base.Columns["time_rest_5"];
+                this.columntime_rest_6 = base.Columns["time_rest_6"];
+                this.columntime_rest_7 = base.Columns["time_rest_7"];
+                this.columntime_rest_8 = base.Columns["time_rest_8"];
+                this.columnsuperset_rounds = base.Columns["superset_rounds"];
+                this.columnsuperset_rest = base.Columns["superset_rest"];
+                this.columnrep_unit = base.Columns["rep_unit"];
+                this.columnweight_unit = base.Columns["weight_unit"];
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            private void InitClass() {
+                this.columnscheme_id = new global::System.Data.DataColumn("scheme_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnscheme_id);
+                this.columnexercise_id = new global::System.Data.DataColumn("exercise_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnexercise_id);
+                this.columnsets = new global::System.Data.DataColumn("sets", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets);
+                this.columnnumber = new global::System.Data.DataColumn("number", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber);
+                this.columntime_rest = new global::System.Data.DataColumn("time_rest", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest);
+                this.columnweight = new global::System.Data.DataColumn("weight", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight);
+                this.columnsequence_no = new global::System.Data.DataColumn("sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsequence_no);
+                this.columnduration = new global::System.Data.DataColumn("duration", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnduration);
+                this.columnlevel = new global::System.Data.DataColumn("level", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnlevel);
+                this.columncardio_zone = new global::System.Data.DataColumn("cardio_zone", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncardio_zone);
+                this.columnnote = new global::System.Data.DataColumn("note", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnote);
+                this.columnprogram_sequence_no = new global::System.Data.DataColumn("program_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnprogram_sequence_no);
+                this.columnsets_2 = new global::System.Data.DataColumn("sets_2", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets_2);
+                this.columnnumber_2 = new global::System.Data.DataColumn("number_2", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber_2);
+                this.columnweight_2 = new global::System.Data.DataColumn("weight_2", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_2);
+                this.columnsets_3 = new global::System.Data.DataColumn("sets_3", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets_3);
+                this.columnnumber_3 = new global::System.Data.DataColumn("number_3", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber_3);
+                this.columnweight_3 = new global::System.Data.DataColumn("weight_3", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_3);
+                this.columnsets_4 = new global::System.Data.DataColumn("sets_4", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets_4);
+                this.columnnumber_4 = new global::System.Data.DataColumn("number_4", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber_4);
+                this.columnweight_4 = new global::System.Data.DataColumn("weight_4", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_4);
+                this.columnsets_5 = new global::System.Data.DataColumn("sets_5", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets_5);
+                this.columnnumber_5 = new global::System.Data.DataColumn("number_5", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber_5);
+                this.columnweight_5 = new global::System.Data.DataColumn("weight_5", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_5);
+                this.columnsets_6 = new global::System.Data.DataColumn("sets_6", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets_6);
+                this.columnnumber_6 = new global::System.Data.DataColumn("number_6", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber_6);
+                this.columnweight_6 = new global::System.Data.DataColumn("weight_6", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_6);
+                this.columnsets_7 = new global::System.Data.DataColumn("sets_7", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets_7);
+                this.columnnumber_7 = new global::System.Data.DataColumn("number_7", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber_7);
+                this.columnweight_7 = new global::System.Data.DataColumn("weight_7", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_7);
+                this.columnsets_8 = new global::System.Data.DataColumn("sets_8", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets_8);
+                this.columnnumber_8 = new global::System.Data.DataColumn("number_8", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber_8);
+                this.columnweight_8 = new global::System.Data.DataColumn("weight_8", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_8);
+                this.columnsuperset = new global::System.Data.DataColumn("superset", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsuperset);
+                this.columntype = new global::System.Data.DataColumn("type", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype);
+                this.columntype_2 = new global::System.Data.DataColumn("type_2", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype_2);
+                this.columntype_3 = new global::System.Data.DataColumn("type_3", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype_3);
+                this.columntype_4 = new global::System.Data.DataColumn("type_4", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype_4);
+                this.columntype_5 = new global::System.Data.DataColumn("type_5", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype_5);
+                this.columntype_6 = new global::System.Data.DataColumn("type_6", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype_6);
+                this.columntype_7 = new global::System.Data.DataColumn("type_7", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype_7);
+                this.columntype_8 = new global::System.Data.DataColumn("type_8", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype_8);
+                this.columntime_rest_2 = new global::System.Data.DataColumn("time_rest_2", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest_2);
+                this.columntime_rest_3 = new global::System.Data.DataColumn("time_rest_3", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest_3);
+                this.columntime_rest_4 = new global::System.Data.DataColumn("time_rest_4", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest_4);
+                this.columntime_rest_5 = new global::System.Data.DataColumn("time_rest_5", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest_5);
+                this.columntime_rest_6 = new global::System.Data.DataColumn("time_rest_6", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest_6);
+                this.columntime_rest_7 = new global::System.Data.DataColumn("time_rest_7", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest_7);
+                this.columntime_rest_8 = new global::System.Data.DataColumn("time_rest_8", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest_8);
+                this.columnsuperset_rounds = new global::System.Data.DataColumn("superset_rounds", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsuperset_rounds);
+                this.columnsuperset_rest = new global::System.Data.DataColumn("superset_rest", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsuperset_rest);
+                this.columnrep_unit = new global::System.Data.DataColumn("rep_unit", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnrep_unit);
+                this.columnweight_unit = new global::System.Data.DataColumn("weight_unit", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_unit);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnscheme_id,
+                            this.columnsequence_no,
+                            this.columnprogram_sequence_no}, true));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSCHEMEEXERCISERow NewSTSCHEMEEXERCISERow() {
+                return ((STSCHEMEEXERCISERow)(this.NewRow()));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Data.DataRow NewRowFromBuilder(global::System.Data.DataRowBuilder builder) {
+                return new STSCHEMEEXERCISERow(builder);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Type GetRowType() {
+                return typeof(STSCHEMEEXERCISERow);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowChanged(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowChanged(e);
+                if ((this.STSCHEMEEXERCISERowChanged != null)) {
+                    this.STSCHEMEEXERCISERowChanged(this, new STSCHEMEEXERCISERowChangeEvent(((STSCHEMEEXERCISERow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowChanging(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowChanging(e);
+                if ((this.STSCHEMEEXERCISERowChanging != null)) {
+                    this.STSCHEMEEXERCISERowChanging(this, new STSCHEMEEXERCISERowChangeEvent(((STSCHEMEEXERCISERow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowDeleted(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowDeleted(e);
+                if ((this.STSCHEMEEXERCISERowDeleted != null)) {
+                    this.STSCHEMEEXERCISERowDeleted(this, new STSCHEMEEXERCISERowChangeEvent(((STSCHEMEEXERCISERow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowDeleting(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowDeleting(e);
+                if ((this.STSCHEMEEXERCISERowDeleting != null)) {
+                    this.STSCHEMEEXERCISERowDeleting(this, new STSCHEMEEXERCISERowChangeEvent(((STSCHEMEEXERCISERow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void RemoveSTSCHEMEEXERCISERow(STSCHEMEEXERCISERow row) {
+                this.Rows.Remove(row);
+            }
+
+        }
+
+        /// <summary>
+        ///Represents strongly named DataRow class.
+        ///</summary>
+        public partial class STSCHEMEEXERCISERow : global::System.Data.DataRow {
+
+            private STSCHEMEEXERCISEDataTable tableSTSCHEMEEXERCISE;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal STSCHEMEEXERCISERow(global::System.Data.DataRowBuilder rb) : 
+                    base(rb) {
+                this.tableSTSCHEMEEXERCISE = ((STSCHEMEEXERCISEDataTable)(this.Table));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int scheme_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEEXERCISE.scheme_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'scheme_id\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.scheme_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int exercise_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEEXERCISE.exercise_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'exercise_id\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.exercise_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEEXERCISE.setsColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.setsColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.numberColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.numberColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_restColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.time_restColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTSCHEMEEXERCISE.weightColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.weightColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sequence_no {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sequence_noColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sequence_no\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.sequence_noColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan duration {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.durationColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'duration\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.durationColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int level {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEEXERCISE.levelColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'level\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.levelColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string cardio_zone {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.cardio_zoneColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'cardio_zone\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.cardio_zoneColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string note {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.noteColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'note\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.noteColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int program_sequence_no {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEEXERCISE.program_sequence_noColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'program_sequence_no\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.program_sequence_noColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets_2 {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sets_2Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets_2\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.sets_2Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number_2 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.number_2Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number_2\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.number_2Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight_2 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTSCHEMEEXERCISE.weight_2Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_2\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.weight_2Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets_3 {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sets_3Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets_3\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.sets_3Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number_3 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.number_3Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number_3\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.number_3Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight_3 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTSCHEMEEXERCISE.weight_3Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_3\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.weight_3Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets_4 {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sets_4Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets_4\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.sets_4Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number_4 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.number_4Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number_4\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.number_4Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight_4 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTSCHEMEEXERCISE.weight_4Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_4\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.weight_4Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets_5 {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sets_5Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets_5\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.sets_5Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number_5 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.number_5Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number_5\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.number_5Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight_5 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTSCHEMEEXERCISE.weight_5Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_5\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.weight_5Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets_6 {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sets_6Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets_6\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.sets_6Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number_6 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.number_6Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number_6\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.number_6Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight_6 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTSCHEMEEXERCISE.weight_6Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_6\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.weight_6Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets_7 {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sets_7Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets_7\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.sets_7Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number_7 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.number_7Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number_7\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.number_7Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight_7 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTSCHEMEEXERCISE.weight_7Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_7\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.weight_7Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets_8 {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sets_8Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets_8\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.sets_8Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number_8 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.number_8Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number_8\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.number_8Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight_8 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTSCHEMEEXERCISE.weight_8Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_8\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.weight_8Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int superset {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEEXERCISE.supersetColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'superset\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.supersetColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.typeColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.typeColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type_2 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.type_2Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type_2\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.type_2Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type_3 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.type_3Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type_3\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.type_3Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type_4 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.type_4Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type_4\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.type_4Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type_5 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.type_5Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type_5\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.type_5Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type_6 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.type_6Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type_6\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.type_6Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type_7 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.type_7Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type_7\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.type_7Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type_8 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.type_8Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type_8\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.type_8Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest_2 {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_rest_2Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_2\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.time_rest_2Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest_3 {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_rest_3Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_3\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.time_rest_3Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest_4 {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_rest_4Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_4\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.time_rest_4Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest_5 {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_rest_5Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_5\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.time_rest_5Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest_6 {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_rest_6Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_6\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.time_rest_6Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest_7 {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_rest_7Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_7\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.time_rest_7Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest_8 {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_rest_8Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_8\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.time_rest_8Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int superset_rounds {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSCHEMEEXERCISE.superset_roundsColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'superset_rounds\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.superset_roundsColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan superset_rest {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.superset_restColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'superset_rest\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.superset_restColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string rep_unit {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.rep_unitColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'rep_unit\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.rep_unitColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string weight_unit {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSCHEMEEXERCISE.weight_unitColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_unit\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSCHEMEEXERCISE.weight_unitColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IssetsNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.setsColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetsetsNull() {
+                this[this.tableSTSCHEMEEXERCISE.setsColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsnumberNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.numberColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetnumberNull() {
+                this[this.tableSTSCHEMEEXERCISE.numberColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_restNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_restColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_restNull() {
+                this[this.tableSTSCHEMEEXERCISE.time_restColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsweightNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.weightColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetweightNull() {
+                this[this.tableSTSCHEMEEXERCISE.weightColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsdurationNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.durationColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetdurationNull() {
+                this[this.tableSTSCHEMEEXERCISE.durationColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IslevelNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.levelColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetlevelNull() {
+                this[this.tableSTSCHEMEEXERCISE.levelColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Iscardio_zoneNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.cardio_zoneColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setcardio_zoneNull() {
+                this[this.tableSTSCHEMEEXERCISE.cardio_zoneColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsnoteNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.noteColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetnoteNull() {
+                this[this.tableSTSCHEMEEXERCISE.noteColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issets_2Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.sets_2Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsets_2Null() {
+                this[this.tableSTSCHEMEEXERCISE.sets_2Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnumber_2Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.number_2Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnumber_2Null() {
+                this[this.tableSTSCHEMEEXERCISE.number_2Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_2Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_2Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_2Null() {
+                this[this.tableSTSCHEMEEXERCISE.weight_2Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issets_3Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.sets_3Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsets_3Null() {
+                this[this.tableSTSCHEMEEXERCISE.sets_3Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnumber_3Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.number_3Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnumber_3Null() {
+                this[this.tableSTSCHEMEEXERCISE.number_3Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_3Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_3Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_3Null() {
+                this[this.tableSTSCHEMEEXERCISE.weight_3Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issets_4Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.sets_4Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsets_4Null() {
+                this[this.tableSTSCHEMEEXERCISE.sets_4Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnumber_4Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.number_4Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnumber_4Null() {
+                this[this.tableSTSCHEMEEXERCISE.number_4Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_4Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_4Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_4Null() {
+                this[this.tableSTSCHEMEEXERCISE.weight_4Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issets_5Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.sets_5Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsets_5Null() {
+                this[this.tableSTSCHEMEEXERCISE.sets_5Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnumber_5Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.number_5Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnumber_5Null() {
+                this[this.tableSTSCHEMEEXERCISE.number_5Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_5Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_5Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_5Null() {
+                this[this.tableSTSCHEMEEXERCISE.weight_5Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issets_6Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.sets_6Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsets_6Null() {
+                this[this.tableSTSCHEMEEXERCISE.sets_6Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnumber_6Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.number_6Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnumber_6Null() {
+                this[this.tableSTSCHEMEEXERCISE.number_6Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_6Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_6Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_6Null() {
+                this[this.tableSTSCHEMEEXERCISE.weight_6Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issets_7Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.sets_7Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsets_7Null() {
+                this[this.tableSTSCHEMEEXERCISE.sets_7Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnumber_7Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.number_7Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnumber_7Null() {
+                this[this.tableSTSCHEMEEXERCISE.number_7Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_7Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_7Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_7Null() {
+                this[this.tableSTSCHEMEEXERCISE.weight_7Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issets_8Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.sets_8Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsets_8Null() {
+                this[this.tableSTSCHEMEEXERCISE.sets_8Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnumber_8Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.number_8Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnumber_8Null() {
+                this[this.tableSTSCHEMEEXERCISE.number_8Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_8Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_8Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_8Null() {
+                this[this.tableSTSCHEMEEXERCISE.weight_8Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IssupersetNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.supersetColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetsupersetNull() {
+                this[this.tableSTSCHEMEEXERCISE.supersetColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IstypeNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.typeColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SettypeNull() {
+                this[this.tableSTSCHEMEEXERCISE.typeColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istype_2Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.type_2Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settype_2Null() {
+                this[this.tableSTSCHEMEEXERCISE.type_2Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istype_3Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.type_3Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settype_3Null() {
+                this[this.tableSTSCHEMEEXERCISE.type_3Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istype_4Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.type_4Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settype_4Null() {
+                this[this.tableSTSCHEMEEXERCISE.type_4Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istype_5Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.type_5Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settype_5Null() {
+                this[this.tableSTSCHEMEEXERCISE.type_5Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istype_6Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.type_6Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settype_6Null() {
+                this[this.tableSTSCHEMEEXERCISE.type_6Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istype_7Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.type_7Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settype_7Null() {
+                this[this.tableSTSCHEMEEXERCISE.type_7Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istype_8Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.type_8Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settype_8Null() {
+                this[this.tableSTSCHEMEEXERCISE.type_8Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_rest_2Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_rest_2Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_rest_2Null() {
+                this[this.tableSTSCHEMEEXERCISE.time_rest_2Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_rest_3Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_rest_3Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_rest_3Null() {
+                this[this.tableSTSCHEMEEXERCISE.time_rest_3Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_rest_4Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_rest_4Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_rest_4Null() {
+                this[this.tableSTSCHEMEEXERCISE.time_rest_4Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_rest_5Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_rest_5Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_rest_5Null() {
+                this[this.tableSTSCHEMEEXERCISE.time_rest_5Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_rest_6Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_rest_6Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_rest_6Null() {
+                this[this.tableSTSCHEMEEXERCISE.time_rest_6Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_rest_7Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_rest_7Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_rest_7Null() {
+                this[this.tableSTSCHEMEEXERCISE.time_rest_7Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_rest_8Null() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_rest_8Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_rest_8Null() {
+                this[this.tableSTSCHEMEEXERCISE.time_rest_8Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issuperset_roundsNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.superset_roundsColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsuperset_roundsNull() {
+                this[this.tableSTSCHEMEEXERCISE.superset_roundsColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issuperset_restNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.superset_restColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsuperset_restNull() {
+                this[this.tableSTSCHEMEEXERCISE.superset_restColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isrep_unitNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.rep_unitColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setrep_unitNull() {
+                this[this.tableSTSCHEMEEXERCISE.rep_unitColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_unitNull() {
+                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_unitColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_unitNull() {
+                this[this.tableSTSCHEMEEXERCISE.weight_unitColumn] = global::System.Convert.DBNull;
+            }
+
+        }
+
+        /// <summary>
+        ///Row event argument class
+        ///</summary>
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public class STSCHEMEEXERCISERowChangeEvent : global::System.EventArgs {
+
+            private STSCHEMEEXERCISERow eventRow;
+
+            private global::System.Data.DataRowAction eventAction;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSCHEMEEXERCISERowChangeEvent(STSCHEMEEXERCISERow row, global::System.Data.DataRowAction action) {
+                this.eventRow = row;
+                this.eventAction = action;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSCHEMEEXERCISERow Row {
+                get {
+                    return this.eventRow;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataRowAction Action {
+                get {
+                    return this.eventAction;
+                }
+            }
+        }
+
+        /// <summary>
+        ///Represents the strongly named DataTable class.
+        ///</summary>
+        [global::System.Serializable()]
+        public partial class STMEMBERSCHEMEEXERCISEDataTable : global::System.Data.TypedTableBase<STMEMBERSCHEMEEXERCISERow> {
+
+            private global::System.Data.DataColumn columnmemberscheme_id;
+
+            private global::System.Data.DataColumn columnexercise_id;
+
+            private global::System.Data.DataColumn columnexercise_sequence_no;
+
+            private global::System.Data.DataColumn columnprogram_sequence_no;
+
+            private global::System.Data.DataColumn columnsets;
+
+            private global::System.Data.DataColumn columnnumber;
+
+            private global::System.Data.DataColumn columntime_rest;
+
+            private global::System.Data.DataColumn columnduration;
+
+            private global::System.Data.DataColumn columnlevel;
+
+            private global::System.Data.DataColumn columncardio_zone;
+
+            private global::System.Data.DataColumn columnweight;
+
+            private global::System.Data.DataColumn columnnote;
+
+            private global::System.Data.DataColumn columnsets_2;
+
+            private global::System.Data.DataColumn columnnumber_2;
+
+            private global::System.Data.DataColumn columnweight_2;
+
+            private global::System.Data.DataColumn columnsets_3;
+
+            private global::System.Data.DataColumn columnnumber_3;
+
+            private global::System.Data.DataColumn columnweight_3;
+
+            private global::System.Data.DataColumn columnsets_4;
+
+            private global::System.Data.DataColumn columnnumber_4;
+
+            private global::System.Data.DataColumn columnweight_4;
+
+            private global::System.Data.DataColumn columnsets_5;
+
+            private global::System.Data.DataColumn columnnumber_5;
+
+            private global::System.Data.DataColumn columnweight_5;
+
+            private global::System.Data.DataColumn columnsets_6;
+
+            private global::System.Data.DataColumn columnnumber_6;
+
+            private global::System.Data.DataColumn columnweight_6;
+
+            private global::System.Data.DataColumn columnsets_7;
+
+            private global::System.Data.DataColumn columnnumber_7;
+
+            private global::System.Data.DataColumn columnweight_7;
+
+            private global::System.Data.DataColumn columnsets_8;
+
+            private global::System.Data.DataColumn columnnumber_8;
+
+            private global::System.Data.DataColumn columnweight_8;
+
+            private global::System.Data.DataColumn columnsuperset;
+
+            private global::System.Data.DataColumn columntype;
+
+            private global::System.Data.DataColumn columntype_2;
+
+            private global::System.Data.DataColumn columntype_3;
+
+            private global::System.Data.DataColumn columntype_4;
+
+            private global::System.Data.DataColumn columntype_5;
+
+            private global::System.Data.DataColumn columntype_6;
+
+            private global::System.Data.DataColumn columntype_7;
+
+            private global::System.Data.DataColumn columntype_8;
+
+            private global::System.Data.DataColumn columntime_rest_2;
+
+            private global::System.Data.DataColumn columntime_rest_3;
+
+            private global::System.Data.DataColumn columntime_rest_4;
+
+            private global::System.Data.DataColumn columntime_rest_5;
+
+            private global::System.Data.DataColumn columntime_rest_6;
+
+            private global::System.Data.DataColumn columntime_rest_7;
+
+            private global::System.Data.DataColumn columntime_rest_8;
+
+            private global::System.Data.DataColumn columnsuperset_rounds;
+
+            private global::System.Data.DataColumn columnsuperset_rest;
+
+            private global::System.Data.DataColumn columnrep_unit;
+
+            private global::System.Data.DataColumn columnweight_unit;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STMEMBERSCHEMEEXERCISERowChangeEventHandler STMEMBERSCHEMEEXERCISERowChanging;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STMEMBERSCHEMEEXERCISERowChangeEventHandler STMEMBERSCHEMEEXERCISERowChanged;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STMEMBERSCHEMEEXERCISERowChangeEventHandler STMEMBERSCHEMEEXERCISERowDeleting;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STMEMBERSCHEMEEXERCISERowChangeEventHandler STMEMBERSCHEMEEXERCISERowDeleted;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STMEMBERSCHEMEEXERCISEDataTable() {
+                this.TableName = "STMEMBERSCHEMEEXERCISE";
+                this.BeginInit();
+                this.InitClass();
+                this.EndInit();
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal STMEMBERSCHEMEEXERCISEDataTable(global::System.Data.DataTable table) {
+                this.TableName = table.TableName;
+                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
+                    this.CaseSensitive = table.CaseSensitive;
+                }
+                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
+                    this.Locale = table.Locale;
+                }
+                if ((table.Namespace != table.DataSet.Namespace)) {
+                    this.Namespace = table.Namespace;
+                }
+                this.Prefix = table.Prefix;
+                this.MinimumCapacity = table.MinimumCapacity;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn memberscheme_idColumn {
+                get {
+                    return this.columnmemberscheme_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn exercise_idColumn {
+                get {
+                    return this.columnexercise_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn exercise_sequence_noColumn {
+                get {
+                    return this.columnexercise_sequence_no;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn program_sequence_noColumn {
+                get {
+                    return this.columnprogram_sequence_no;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn setsColumn {
+                get {
+                    return this.columnsets;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn numberColumn {
+                get {
+                    return this.columnnumber;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_restColumn {
+                get {
+                    return this.columntime_rest;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn durationColumn {
+                get {
+                    return this.columnduration;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn levelColumn {
+                get {
+                    return this.columnlevel;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn cardio_zoneColumn {
+                get {
+                    return this.columncardio_zone;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weightColumn {
+                get {
+                    return this.columnweight;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn noteColumn {
+                get {
+                    return this.columnnote;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sets_2Column {
+                get {
+                    return this.columnsets_2;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn number_2Column {
+                get {
+                    return this.columnnumber_2;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_2Column {
+                get {
+                    return this.columnweight_2;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sets_3Column {
+                get {
+                    return this.columnsets_3;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn number_3Column {
+                get {
+                    return this.columnnumber_3;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_3Column {
+                get {
+                    return this.columnweight_3;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sets_4Column {
+                get {
+                    return this.columnsets_4;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn number_4Column {
+                get {
+                    return this.columnnumber_4;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_4Column {
+                get {
+                    return this.columnweight_4;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sets_5Column {
+                get {
+                    return this.columnsets_5;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn number_5Column {
+                get {
+                    return this.columnnumber_5;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_5Column {
+                get {
+                    return this.columnweight_5;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sets_6Column {
+                get {
+                    return this.columnsets_6;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn number_6Column {
+                get {
+                    return this.columnnumber_6;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_6Column {
+                get {
+                    return this.columnweight_6;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sets_7Column {
+                get {
+                    return this.columnsets_7;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn number_7Column {
+                get {
+                    return this.columnnumber_7;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_7Column {
+                get {
+                    return this.columnweight_7;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sets_8Column {
+                get {
+                    return this.columnsets_8;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn number_8Column {
+                get {
+                    return this.columnnumber_8;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_8Column {
+                get {
+                    return this.columnweight_8;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn supersetColumn {
+                get {
+                    return this.columnsuperset;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn typeColumn {
+                get {
+                    return this.columntype;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn type_2Column {
+                get {
+                    return this.columntype_2;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn type_3Column {
+                get {
+                    return this.columntype_3;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn type_4Column {
+                get {
+                    return this.columntype_4;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn type_5Column {
+                get {
+                    return this.columntype_5;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn type_6Column {
+                get {
+                    return this.columntype_6;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn type_7Column {
+                get {
+                    return this.columntype_7;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn type_8Column {
+                get {
+                    return this.columntype_8;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_rest_2Column {
+                get {
+                    return this.columntime_rest_2;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_rest_3Column {
+                get {
+                    return this.columntime_rest_3;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_rest_4Column {
+                get {
+                    return this.columntime_rest_4;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_rest_5Column {
+                get {
+                    return this.columntime_rest_5;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_rest_6Column {
+                get {
+                    return this.columntime_rest_6;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_rest_7Column {
+                get {
+                    return this.columntime_rest_7;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn time_rest_8Column {
+                get {
+                    return this.columntime_rest_8;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn superset_roundsColumn {
+                get {
+                    return this.columnsuperset_rounds;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn superset_restColumn {
+                get {
+                    return this.columnsuperset_rest;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn rep_unitColumn {
+                get {
+                    return this.columnrep_unit;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn weight_unitColumn {
+                get {
+                    return this.columnweight_unit;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            [global::System.ComponentModel.Browsable(false)]
+            public int Count {
+                get {
+                    return this.Rows.Count;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STMEMBERSCHEMEEXERCISERow this[int index] {
+                get {
+                    return ((STMEMBERSCHEMEEXERCISERow)(this.Rows[index]));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void AddSTMEMBERSCHEMEEXERCISERow(STMEMBERSCHEMEEXERCISERow row) {
+                this.Rows.Add(row);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STMEMBERSCHEMEEXERCISERow FindBymemberscheme_idexercise_sequence_noprogram_sequence_no(int memberscheme_id, int exercise_sequence_no, int program_sequence_no) {
+                return ((STMEMBERSCHEMEEXERCISERow)(this.Rows.Find(new object[] {
+                            memberscheme_id, exercise_sequence_no, program_sequence_no})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STMEMBERSCHEMEEXERCISERow FindByexercise_sequence_no(int exercise_sequence_no) {
+                return ((STMEMBERSCHEMEEXERCISERow)(this.Rows.Find(new object[] {
+                            exercise_sequence_no})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public override global::System.Data.DataTable Clone() {
+                STMEMBERSCHEMEEXERCISEDataTable cln = ((STMEMBERSCHEMEEXERCISEDataTable)(base.Clone()));
+                cln.InitVars();
+                return cln;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Data.DataTable CreateInstance() {
+                return new STMEMBERSCHEMEEXERCISEDataTable();
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal void InitVars() {
+                this.columnmemberscheme_id = base.Columns["memberscheme_id"];
+                this.columnexercise_id = base.Columns["exercise_id"];
+                this.columnexercise_sequence_no = base.Columns["exercise_sequence_no"];
+                this.columnprogram_sequence_no = base.Columns["program_sequence_no"];
+                this.columnsets = base.Columns["sets"];
+                this.columnnumber = base.Columns["number"];
+                this.columntime_rest = base.Columns["time_rest"];
+                this.columnduration = base.Columns["duration"];
+                this.columnlevel = base.Columns["level"];
+                this.columncardio_zone = base.Columns["cardio_zone"];
+                this.columnweight = base.Columns["weight"];
+                this.columnnote = base.Columns["note"];
+                this.columnsets_2 = base.Columns["sets_2"];
+                this.columnnumber_2 = base.Columns["number_2"];
+                this.columnweight_2 = base.Columns["weight_2"];
+                this.columnsets_3 = base.Columns["sets_3"];
+                this.columnnumber_3 = base.Columns["number_3"];
+                this.columnweight_3 = base.Columns["weight_3"];
+                this.columnsets_4 = base.Columns["sets_4"];
+                this.columnnumber_4 = base.Columns["number_4"];
+                this.columnweight_4 = base.Columns["weight_4"];
+                this.columnsets_5 = base.Columns["sets_5"];
+                this.columnnumber_5 = base.Columns["number_5"];
+                this.columnweight_5 = base.Columns["weight_5"];
+                this.columnsets_6 = base.Columns["sets_6"];
+                this.columnnumber_6 = base.Columns["number_6"];
+                this.columnweight_6 = base.Columns["weight_6"];
+                this.columnsets_7 = base.Columns["sets_7"];
+                this.columnnumber_7 = base.Columns["number_7"];
+                this.columnweight_7 = base.Columns["weight_7"];
+                this.columnsets_8 = base.Columns["sets_8"];
+                this.columnnumber_8 = base.Columns["number_8"];
+                this.columnweight_8 = base.Columns["weight_8"];
+                this.columnsuperset = base.Columns["superset"];
+                this.columntype = base.Columns["type"];
+                this.columntype_2 = base.Columns["type_2"];
+                this.columntype_3 = base.Columns["type_3"];
+                this.columntype_4 = base.Columns["type_4"];
+                this.columntype_5 = base.Columns["type_5"];
+                this.columntype_6 = base.Columns["type_6"];
+                this.columntype_7 = base.Columns["type_7"];
+                this.columntype_8 = base.Columns["type_8"];
+                this.columntime_rest_2 = base.Columns["time_rest_2"];
+                this.columntime_rest_3 = base.Columns["time_rest_3"];
+                this.columntime_rest_4 = base.Columns["time_rest_4"];
+                this.columntime_rest_5 = base.Columns["time_rest_5"];
+                this.columntime_rest_6 = base.Columns["time_rest_6"];
+                this.columntime_rest_7 = base.Columns["time_rest_7"];
+                this.columntime_rest_8 = base.Columns["time_rest_8"];
+                this.columnsuperset_rounds = base.Columns["superset_rounds"];
+                this.columnsuperset_rest = base.Columns["superset_rest"];
+                this.columnrep_unit = base.Columns["rep_unit"];
+                this.columnweight_unit = base.Columns["weight_unit"];
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            private void InitClass() {
+                this.columnmemberscheme_id = new global::System.Data.DataColumn("memberscheme_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmemberscheme_id);
+                this.columnexercise_id = new global::System.Data.DataColumn("exercise_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnexercise_id);
+                this.columnexercise_sequence_no = new global::System.Data.DataColumn("exercise_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnexercise_sequence_no);
+                this.columnprogram_sequence_no = new global::System.Data.DataColumn("program_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnprogram_sequence_no);
+                this.columnsets = new global::System.Data.DataColumn("sets", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets);
+                this.columnnumber = new global::System.Data.DataColumn("number", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber);
+                this.columntime_rest = new global::System.Data.DataColumn("time_rest", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest);
+                this.columnduration = new global::System.Data.DataColumn("duration", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnduration);
+                this.columnlevel = new global::System.Data.DataColumn("level", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnlevel);
+                this.columncardio_zone = new global::System.Data.DataColumn("cardio_zone", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncardio_zone);
+                this.columnweight = new global::System.Data.DataColumn("weight", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight);
+                this.columnnote = new global::System.Data.DataColumn("note", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnote);
+                this.columnsets_2 = new global::System.Data.DataColumn("sets_2", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets_2);
+                this.columnnumber_2 = new global::System.Data.DataColumn("number_2", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber_2);
+                this.columnweight_2 = new global::System.Data.DataColumn("weight_2", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_2);
+                this.columnsets_3 = new global::System.Data.DataColumn("sets_3", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets_3);
+                this.columnnumber_3 = new global::System.Data.DataColumn("number_3", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber_3);
+                this.columnweight_3 = new global::System.Data.DataColumn("weight_3", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_3);
+                this.columnsets_4 = new global::System.Data.DataColumn("sets_4", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets_4);
+                this.columnnumber_4 = new global::System.Data.DataColumn("number_4", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber_4);
+                this.columnweight_4 = new global::System.Data.DataColumn("weight_4", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_4);
+                this.columnsets_5 = new global::System.Data.DataColumn("sets_5", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets_5);
+                this.columnnumber_5 = new global::System.Data.DataColumn("number_5", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber_5);
+                this.columnweight_5 = new global::System.Data.DataColumn("weight_5", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_5);
+                this.columnsets_6 = new global::System.Data.DataColumn("sets_6", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets_6);
+                this.columnnumber_6 = new global::System.Data.DataColumn("number_6", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber_6);
+                this.columnweight_6 = new global::System.Data.DataColumn("weight_6", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_6);
+                this.columnsets_7 = new global::System.Data.DataColumn("sets_7", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets_7);
+                this.columnnumber_7 = new global::System.Data.DataColumn("number_7", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber_7);
+                this.columnweight_7 = new global::System.Data.DataColumn("weight_7", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_7);
+                this.columnsets_8 = new global::System.Data.DataColumn("sets_8", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsets_8);
+                this.columnnumber_8 = new global::System.Data.DataColumn("number_8", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnumber_8);
+                this.columnweight_8 = new global::System.Data.DataColumn("weight_8", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_8);
+                this.columnsuperset = new global::System.Data.DataColumn("superset", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsuperset);
+                this.columntype = new global::System.Data.DataColumn("type", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype);
+                this.columntype_2 = new global::System.Data.DataColumn("type_2", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype_2);
+                this.columntype_3 = new global::System.Data.DataColumn("type_3", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype_3);
+                this.columntype_4 = new global::System.Data.DataColumn("type_4", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype_4);
+                this.columntype_5 = new global::System.Data.DataColumn("type_5", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype_5);
+                this.columntype_6 = new global::System.Data.DataColumn("type_6", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype_6);
+                this.columntype_7 = new global::System.Data.DataColumn("type_7", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype_7);
+                this.columntype_8 = new global::System.Data.DataColumn("type_8", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntype_8);
+                this.columntime_rest_2 = new global::System.Data.DataColumn("time_rest_2", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest_2);
+                this.columntime_rest_3 = new global::System.Data.DataColumn("time_rest_3", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest_3);
+                this.columntime_rest_4 = new global::System.Data.DataColumn("time_rest_4", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest_4);
+                this.columntime_rest_5 = new global::System.Data.DataColumn("time_rest_5", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest_5);
+                this.columntime_rest_6 = new global::System.Data.DataColumn("time_rest_6", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest_6);
+                this.columntime_rest_7 = new global::System.Data.DataColumn("time_rest_7", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest_7);
+                this.columntime_rest_8 = new global::System.Data.DataColumn("time_rest_8", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntime_rest_8);
+                this.columnsuperset_rounds = new global::System.Data.DataColumn("superset_rounds", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsuperset_rounds);
+                this.columnsuperset_rest = new global::System.Data.DataColumn("superset_rest", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsuperset_rest);
+                this.columnrep_unit = new global::System.Data.DataColumn("rep_unit", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnrep_unit);
+                this.columnweight_unit = new global::System.Data.DataColumn("weight_unit", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight_unit);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnmemberscheme_id,
+                            this.columnexercise_sequence_no,
+                            this.columnprogram_sequence_no}, true));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STMEMBERSCHEMEEXERCISERow NewSTMEMBERSCHEMEEXERCISERow() {
+                return ((STMEMBERSCHEMEEXERCISERow)(this.NewRow()));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Data.DataRow NewRowFromBuilder(global::System.Data.DataRowBuilder builder) {
+                return new STMEMBERSCHEMEEXERCISERow(builder);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Type GetRowType() {
+                return typeof(STMEMBERSCHEMEEXERCISERow);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowChanged(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowChanged(e);
+                if ((this.STMEMBERSCHEMEEXERCISERowChanged != null)) {
+                    this.STMEMBERSCHEMEEXERCISERowChanged(this, new STMEMBERSCHEMEEXERCISERowChangeEvent(((STMEMBERSCHEMEEXERCISERow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowChanging(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowChanging(e);
+                if ((this.STMEMBERSCHEMEEXERCISERowChanging != null)) {
+                    this.STMEMBERSCHEMEEXERCISERowChanging(this, new STMEMBERSCHEMEEXERCISERowChangeEvent(((STMEMBERSCHEMEEXERCISERow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowDeleted(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowDeleted(e);
+                if ((this.STMEMBERSCHEMEEXERCISERowDeleted != null)) {
+                    this.STMEMBERSCHEMEEXERCISERowDeleted(this, new STMEMBERSCHEMEEXERCISERowChangeEvent(((STMEMBERSCHEMEEXERCISERow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowDeleting(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowDeleting(e);
+                if ((this.STMEMBERSCHEMEEXERCISERowDeleting != null)) {
+                    this.STMEMBERSCHEMEEXERCISERowDeleting(this, new STMEMBERSCHEMEEXERCISERowChangeEvent(((STMEMBERSCHEMEEXERCISERow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void RemoveSTMEMBERSCHEMEEXERCISERow(STMEMBERSCHEMEEXERCISERow row) {
+                this.Rows.Remove(row);
+            }
+
+        }
+
+        /// <summary>
+        ///Represents strongly named DataRow class.
+        ///</summary>
+        public partial class STMEMBERSCHEMEEXERCISERow : global::System.Data.DataRow {
+
+            private STMEMBERSCHEMEEXERCISEDataTable tableSTMEMBERSCHEMEEXERCISE;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal STMEMBERSCHEMEEXERCISERow(global::System.Data.DataRowBuilder rb) : 
+                    base(rb) {
+                this.tableSTMEMBERSCHEMEEXERCISE = ((STMEMBERSCHEMEEXERCISEDataTable)(this.Table));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int memberscheme_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.memberscheme_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'memberscheme_id\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.memberscheme_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int exercise_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.exercise_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'exercise_id\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.exercise_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int exercise_sequence_no {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.exercise_sequence_noColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'exercise_sequence_no\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.exercise_sequence_noColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int program_sequence_no {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.program_sequence_noColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'program_sequence_no\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.program_sequence_noColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.setsColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.setsColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.numberColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.numberColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_restColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_restColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan duration {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.durationColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'duration\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.durationColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int level {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.levelColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'level\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.levelColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string cardio_zone {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.cardio_zoneColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'cardio_zone\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.cardio_zoneColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weightColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.weightColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string note {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.noteColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'note\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.noteColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets_2 {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.sets_2Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets_2\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.sets_2Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number_2 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.number_2Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number_2\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.number_2Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight_2 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_2Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_2\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_2Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets_3 {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.sets_3Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets_3\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.sets_3Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number_3 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.number_3Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number_3\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.number_3Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight_3 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_3Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_3\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_3Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets_4 {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.sets_4Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets_4\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.sets_4Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number_4 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.number_4Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number_4\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.number_4Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight_4 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_4Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_4\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_4Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets_5 {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.sets_5Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets_5\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.sets_5Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number_5 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.number_5Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number_5\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.number_5Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight_5 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_5Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_5\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_5Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets_6 {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.sets_6Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets_6\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.sets_6Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number_6 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.number_6Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number_6\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.number_6Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight_6 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_6Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_6\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_6Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets_7 {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.sets_7Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets_7\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.sets_7Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number_7 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.number_7Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number_7\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.number_7Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight_7 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_7Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_7\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_7Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sets_8 {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.sets_8Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sets_8\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.sets_8Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string number_8 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.number_8Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'number_8\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.number_8Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal weight_8 {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_8Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_8\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_8Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int superset {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.supersetColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'superset\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.supersetColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.typeColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.typeColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type_2 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.type_2Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type_2\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.type_2Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type_3 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.type_3Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type_3\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.type_3Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type_4 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.type_4Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type_4\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.type_4Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type_5 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.type_5Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type_5\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.type_5Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type_6 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.type_6Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type_6\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.type_6Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type_7 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.type_7Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type_7\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.type_7Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string type_8 {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.type_8Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'type_8\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.type_8Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest_2 {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_2Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_2\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_2Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest_3 {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_3Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_3\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_3Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest_4 {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_4Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_4\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_4Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest_5 {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_5Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_5\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_5Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest_6 {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_6Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_6\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_6Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest_7 {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_7Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_7\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_7Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan time_rest_8 {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_8Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_8\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_8Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int superset_rounds {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.superset_roundsColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'superset_rounds\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.superset_roundsColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.TimeSpan superset_rest {
+                get {
+                    try {
+                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.superset_restColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'superset_rest\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.superset_restColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string rep_unit {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.rep_unitColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'rep_unit\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.rep_unitColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string weight_unit {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_unitColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight_unit\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_unitColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IssetsNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.setsColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetsetsNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.setsColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsnumberNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.numberColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetnumberNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.numberColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_restNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_restColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_restNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.time_restColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsdurationNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.durationColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetdurationNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.durationColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IslevelNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.levelColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetlevelNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.levelColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Iscardio_zoneNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.cardio_zoneColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setcardio_zoneNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.cardio_zoneColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsweightNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weightColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetweightNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.weightColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsnoteNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.noteColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetnoteNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.noteColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issets_2Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.sets_2Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsets_2Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.sets_2Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnumber_2Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.number_2Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnumber_2Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.number_2Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_2Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_2Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_2Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_2Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issets_3Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.sets_3Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsets_3Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.sets_3Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnumber_3Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.number_3Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnumber_3Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.number_3Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_3Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_3Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_3Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_3Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issets_4Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.sets_4Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsets_4Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.sets_4Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnumber_4Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.number_4Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnumber_4Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.number_4Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_4Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_4Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_4Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_4Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issets_5Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.sets_5Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsets_5Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.sets_5Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnumber_5Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.number_5Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnumber_5Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.number_5Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_5Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_5Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_5Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_5Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issets_6Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.sets_6Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsets_6Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.sets_6Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnumber_6Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.number_6Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnumber_6Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.number_6Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_6Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_6Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_6Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_6Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issets_7Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.sets_7Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsets_7Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.sets_7Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnumber_7Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.number_7Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnumber_7Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.number_7Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_7Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_7Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_7Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_7Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issets_8Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.sets_8Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsets_8Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.sets_8Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnumber_8Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.number_8Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnumber_8Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.number_8Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_8Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_8Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_8Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_8Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IssupersetNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.supersetColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetsupersetNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.supersetColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IstypeNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.typeColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SettypeNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.typeColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istype_2Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.type_2Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settype_2Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.type_2Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istype_3Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.type_3Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settype_3Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.type_3Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istype_4Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.type_4Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settype_4Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.type_4Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istype_5Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.type_5Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settype_5Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.type_5Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istype_6Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.type_6Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settype_6Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.type_6Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istype_7Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.type_7Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settype_7Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.type_7Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istype_8Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.type_8Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settype_8Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.type_8Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_rest_2Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_rest_2Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_rest_2Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_2Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_rest_3Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_rest_3Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_rest_3Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_3Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_rest_4Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_rest_4Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_rest_4Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_4Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_rest_5Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_rest_5Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_rest_5Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_5Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_rest_6Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_rest_6Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_rest_6Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_6Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_rest_7Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_rest_7Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_rest_7Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_7Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istime_rest_8Null() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_rest_8Column);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settime_rest_8Null() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_8Column] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issuperset_roundsNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.superset_roundsColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsuperset_roundsNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.superset_roundsColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issuperset_restNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.superset_restColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsuperset_restNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.superset_restColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isrep_unitNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.rep_unitColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setrep_unitNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.rep_unitColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isweight_unitNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_unitColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setweight_unitNull() {
+                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_unitColumn] = global::System.Convert.DBNull;
+            }
+
+        }
+
+        /// <summary>
+        ///Row event argument class
+        ///</summary>
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public class STMEMBERSCHEMEEXERCISERowChangeEvent : global::System.EventArgs {
+
+            private STMEMBERSCHEMEEXERCISERow eventRow;
+
+            private global::System.Data.DataRowAction eventAction;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STMEMBERSCHEMEEXERCISERowChangeEvent(STMEMBERSCHEMEEXERCISERow row, global::System.Data.DataRowAction action) {
+                this.eventRow = row;
+                this.eventAction = action;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STMEMBERSCHEMEEXERCISERow Row {
+                get {
+                    return this.eventRow;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataRowAction Action {
+                get {
+                    return this.eventAction;
+                }
+            }
+        }
 
         /// <summary>
         ///Represents the strongly named DataTable class.
@@ -1018,18 +5710,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsactiveNull() {
-                return this.IsNull(this.tableSTEXERCISE.activeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetactiveNull() {
-                this[this.tableSTEXERCISE.activeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isattention_pointsNull() {
                 return this.IsNull(this.tableSTEXERCISE.attention_pointsColumn);
             }
@@ -1038,18 +5718,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setattention_pointsNull() {
                 this[this.tableSTEXERCISE.attention_pointsColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdescriptionNull() {
-                return this.IsNull(this.tableSTEXERCISE.descriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdescriptionNull() {
-                this[this.tableSTEXERCISE.descriptionColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -1066,18 +5734,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isexercise_idNull() {
-                return this.IsNull(this.tableSTEXERCISE.exercise_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setexercise_idNull() {
-                this[this.tableSTEXERCISE.exercise_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Islast_image_timstampNull() {
                 return this.IsNull(this.tableSTEXERCISE.last_image_timstampColumn);
             }
@@ -1086,18 +5742,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setlast_image_timstampNull() {
                 this[this.tableSTEXERCISE.last_image_timstampColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IslevelNull() {
-                return this.IsNull(this.tableSTEXERCISE.levelColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetlevelNull() {
-                this[this.tableSTEXERCISE.levelColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -1122,18 +5766,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetnoteNull() {
                 this[this.tableSTEXERCISE.noteColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTEXERCISE.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTEXERCISE.owner_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -1450,30 +6082,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
             }
 
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isgroup_idNull() {
-                return this.IsNull(this.tableSTEXERCISEGROUP.group_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setgroup_idNull() {
-                this[this.tableSTEXERCISEGROUP.group_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isexercise_idNull() {
-                return this.IsNull(this.tableSTEXERCISEGROUP.exercise_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setexercise_idNull() {
-                this[this.tableSTEXERCISEGROUP.exercise_idColumn] = global::System.Convert.DBNull;
-            }
-
         }
 
         /// <summary>
@@ -1752,30 +6360,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
             }
 
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isexercise_idNull() {
-                return this.IsNull(this.tableSTEXERCISEMATERIAL.exercise_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setexercise_idNull() {
-                this[this.tableSTEXERCISEMATERIAL.exercise_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismaterial_idNull() {
-                return this.IsNull(this.tableSTEXERCISEMATERIAL.material_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmaterial_idNull() {
-                this[this.tableSTEXERCISEMATERIAL.material_idColumn] = global::System.Convert.DBNull;
-            }
-
         }
 
         /// <summary>
@@ -2052,30 +6636,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 set {
                     this[this.tableSTEXERCISEMUSCLE.exercise_idColumn] = value;
                 }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismuscle_idNull() {
-                return this.IsNull(this.tableSTEXERCISEMUSCLE.muscle_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmuscle_idNull() {
-                this[this.tableSTEXERCISEMUSCLE.muscle_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isexercise_idNull() {
-                return this.IsNull(this.tableSTEXERCISEMUSCLE.exercise_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setexercise_idNull() {
-                this[this.tableSTEXERCISEMUSCLE.exercise_idColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -2445,42 +7005,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_onNull() {
-                return this.IsNull(this.tableSTEXERCISEPICTURE.created_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_onNull() {
-                this[this.tableSTEXERCISEPICTURE.created_onColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isexercise_idNull() {
-                return this.IsNull(this.tableSTEXERCISEPICTURE.exercise_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setexercise_idNull() {
-                this[this.tableSTEXERCISEPICTURE.exercise_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IspictureNull() {
-                return this.IsNull(this.tableSTEXERCISEPICTURE.pictureColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetpictureNull() {
-                this[this.tableSTEXERCISEPICTURE.pictureColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Ispicture_hashNull() {
                 return this.IsNull(this.tableSTEXERCISEPICTURE.picture_hashColumn);
             }
@@ -2489,18 +7013,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setpicture_hashNull() {
                 this[this.tableSTEXERCISEPICTURE.picture_hashColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issequence_noNull() {
-                return this.IsNull(this.tableSTEXERCISEPICTURE.sequence_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsequence_noNull() {
-                this[this.tableSTEXERCISEPICTURE.sequence_noColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -2867,42 +7379,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsactiveNull() {
-                return this.IsNull(this.tableSTMATERIAL.activeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetactiveNull() {
-                this[this.tableSTMATERIAL.activeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdescriptionNull() {
-                return this.IsNull(this.tableSTMATERIAL.descriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdescriptionNull() {
-                this[this.tableSTMATERIAL.descriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismaterial_idNull() {
-                return this.IsNull(this.tableSTMATERIAL.material_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmaterial_idNull() {
-                this[this.tableSTMATERIAL.material_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsnoteNull() {
                 return this.IsNull(this.tableSTMATERIAL.noteColumn);
             }
@@ -2973,11 +7449,7 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnprogram_sequence_no;
 
-            private global::System.Data.DataColumn columnprogram_id;
-
             private global::System.Data.DataColumn columnmember_scheme_id;
-
-            private global::System.Data.DataColumn columnis_null_or_empty;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERSCHEMEDAYRowChangeEventHandler STMEMBERSCHEMEDAYRowChanging;
@@ -3043,25 +7515,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn program_idColumn {
-                get {
-                    return this.columnprogram_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn member_scheme_idColumn {
                 get {
                     return this.columnmember_scheme_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn is_null_or_emptyColumn {
-                get {
-                    return this.columnis_null_or_empty;
                 }
             }
 
@@ -3115,9 +7571,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columndescription = base.Columns["description"];
                 this.columnmemberscheme_id = base.Columns["memberscheme_id"];
                 this.columnprogram_sequence_no = base.Columns["program_sequence_no"];
-                this.columnprogram_id = base.Columns["program_id"];
                 this.columnmember_scheme_id = base.Columns["member_scheme_id"];
-                this.columnis_null_or_empty = base.Columns["is_null_or_empty"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -3129,12 +7583,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnmemberscheme_id);
                 this.columnprogram_sequence_no = new global::System.Data.DataColumn("program_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnprogram_sequence_no);
-                this.columnprogram_id = new global::System.Data.DataColumn("program_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnprogram_id);
                 this.columnmember_scheme_id = new global::System.Data.DataColumn("member_scheme_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnmember_scheme_id);
-                this.columnis_null_or_empty = new global::System.Data.DataColumn("is_null_or_empty", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnis_null_or_empty);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnprogram_sequence_no}, true));
                 this.columnprogram_sequence_no.AutoIncrement = true;
@@ -3270,22 +7720,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int program_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEDAY.program_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'program_id\' in table \'STMEMBERSCHEMEDAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEDAY.program_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int member_scheme_id {
                 get {
                     try {
@@ -3298,94 +7732,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 set {
                     this[this.tableSTMEMBERSCHEMEDAY.member_scheme_idColumn] = value;
                 }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string is_null_or_empty {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEDAY.is_null_or_emptyColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'is_null_or_empty\' in table \'STMEMBERSCHEMEDAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEDAY.is_null_or_emptyColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdescriptionNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEDAY.descriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdescriptionNull() {
-                this[this.tableSTMEMBERSCHEMEDAY.descriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismemberscheme_idNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEDAY.memberscheme_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmemberscheme_idNull() {
-                this[this.tableSTMEMBERSCHEMEDAY.memberscheme_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isprogram_sequence_noNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEDAY.program_sequence_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setprogram_sequence_noNull() {
-                this[this.tableSTMEMBERSCHEMEDAY.program_sequence_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isprogram_idNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEDAY.program_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setprogram_idNull() {
-                this[this.tableSTMEMBERSCHEMEDAY.program_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_scheme_idNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEDAY.member_scheme_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_scheme_idNull() {
-                this[this.tableSTMEMBERSCHEMEDAY.member_scheme_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isis_null_or_emptyNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEDAY.is_null_or_emptyColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setis_null_or_emptyNull() {
-                this[this.tableSTMEMBERSCHEMEDAY.is_null_or_emptyColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -3468,6 +7814,8 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnarchived;
 
+            private global::System.Data.DataColumn columnemp_id;
+
             private global::System.Data.DataColumn columnlast_modified_on;
 
             private global::System.Data.DataColumn columnlock_emp_id;
@@ -3482,23 +7830,13 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnsource_scheme_id;
 
+            private global::System.Data.DataColumn columnvalid_until;
+
             private global::System.Data.DataColumn columnversion;
 
             private global::System.Data.DataColumn columnweeks;
 
             private global::System.Data.DataColumn columndate;
-
-            private global::System.Data.DataColumn columnvalid_until;
-
-            private global::System.Data.DataColumn columnscheme_layout_type;
-
-            private global::System.Data.DataColumn columnemp_id;
-
-            private global::System.Data.DataColumn columnisweeks_null;
-
-            private global::System.Data.DataColumn columnisprogression_null;
-
-            private global::System.Data.DataColumn columnissource_scheme_id_null;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERSCHEMERowChangeEventHandler STMEMBERSCHEMERowChanging;
@@ -3692,6 +8030,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn emp_idColumn {
+                get {
+                    return this.columnemp_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn last_modified_onColumn {
                 get {
                     return this.columnlast_modified_on;
@@ -3748,6 +8094,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn valid_untilColumn {
+                get {
+                    return this.columnvalid_until;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn versionColumn {
                 get {
                     return this.columnversion;
@@ -3767,54 +8121,6 @@ namespace Drabezo.TorveNo.DataLayer {
             public global::System.Data.DataColumn dateColumn {
                 get {
                     return this.columndate;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn valid_untilColumn {
-                get {
-                    return this.columnvalid_until;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn scheme_layout_typeColumn {
-                get {
-                    return this.columnscheme_layout_type;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn emp_idColumn {
-                get {
-                    return this.columnemp_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn isweeks_nullColumn {
-                get {
-                    return this.columnisweeks_null;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn isprogression_nullColumn {
-                get {
-                    return this.columnisprogression_null;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn issource_scheme_id_nullColumn {
-                get {
-                    return this.columnissource_scheme_id_null;
                 }
             }
 
@@ -3884,6 +8190,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columntuesday = base.Columns["tuesday"];
                 this.columnwednesday = base.Columns["wednesday"];
                 this.columnarchived = base.Columns["archived"];
+                this.columnemp_id = base.Columns["emp_id"];
                 this.columnlast_modified_on = base.Columns["last_modified_on"];
                 this.columnlock_emp_id = base.Columns["lock_emp_id"];
                 this.columnlock_expires_on = base.Columns["lock_expires_on"];
@@ -3891,15 +8198,10 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnprogression_applied_on = base.Columns["progression_applied_on"];
                 this.columnprogression_week_applied = base.Columns["progression_week_applied"];
                 this.columnsource_scheme_id = base.Columns["source_scheme_id"];
+                this.columnvalid_until = base.Columns["valid_until"];
                 this.columnversion = base.Columns["version"];
                 this.columnweeks = base.Columns["weeks"];
                 this.columndate = base.Columns["date"];
-                this.columnvalid_until = base.Columns["valid_until"];
-                this.columnscheme_layout_type = base.Columns["scheme_layout_type"];
-                this.columnemp_id = base.Columns["emp_id"];
-                this.columnisweeks_null = base.Columns["isweeks_null"];
-                this.columnisprogression_null = base.Columns["isprogression_null"];
-                this.columnissource_scheme_id_null = base.Columns["issource_scheme_id_null"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -3943,6 +8245,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnwednesday);
                 this.columnarchived = new global::System.Data.DataColumn("archived", typeof(bool), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnarchived);
+                this.columnemp_id = new global::System.Data.DataColumn("emp_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnemp_id);
                 this.columnlast_modified_on = new global::System.Data.DataColumn("last_modified_on", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnlast_modified_on);
                 this.columnlock_emp_id = new global::System.Data.DataColumn("lock_emp_id", typeof(int), null, global::System.Data.MappingType.Element);
@@ -3957,24 +8261,14 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnprogression_week_applied);
                 this.columnsource_scheme_id = new global::System.Data.DataColumn("source_scheme_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsource_scheme_id);
+                this.columnvalid_until = new global::System.Data.DataColumn("valid_until", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnvalid_until);
                 this.columnversion = new global::System.Data.DataColumn("version", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnversion);
                 this.columnweeks = new global::System.Data.DataColumn("weeks", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnweeks);
                 this.columndate = new global::System.Data.DataColumn("date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columndate);
-                this.columnvalid_until = new global::System.Data.DataColumn("valid_until", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnvalid_until);
-                this.columnscheme_layout_type = new global::System.Data.DataColumn("scheme_layout_type", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnscheme_layout_type);
-                this.columnemp_id = new global::System.Data.DataColumn("emp_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemp_id);
-                this.columnisweeks_null = new global::System.Data.DataColumn("isweeks_null", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnisweeks_null);
-                this.columnisprogression_null = new global::System.Data.DataColumn("isprogression_null", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnisprogression_null);
-                this.columnissource_scheme_id_null = new global::System.Data.DataColumn("issource_scheme_id_null", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnissource_scheme_id_null);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnmemberscheme_id}, true));
                 this.columnmemberscheme_id.AutoIncrement = true;
@@ -4366,6 +8660,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int emp_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERSCHEME.emp_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'emp_id\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.emp_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public System.DateTime last_modified_on {
                 get {
                     try {
@@ -4478,6 +8788,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.DateTime valid_until {
+                get {
+                    try {
+                        return ((System.DateTime)(this[this.tableSTMEMBERSCHEME.valid_untilColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'valid_until\' in table \'STMEMBERSCHEME\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERSCHEME.valid_untilColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int version {
                 get {
                     try {
@@ -4526,102 +8852,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime valid_until {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSCHEME.valid_untilColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'valid_until\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.valid_untilColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int scheme_layout_type {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEME.scheme_layout_typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'scheme_layout_type\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.scheme_layout_typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int emp_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEME.emp_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'emp_id\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.emp_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int isweeks_null {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEME.isweeks_nullColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'isweeks_null\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.isweeks_nullColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string isprogression_null {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEME.isprogression_nullColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'isprogression_null\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.isprogression_nullColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int issource_scheme_id_null {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEME.issource_scheme_id_nullColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'issource_scheme_id_null\' in table \'STMEMBERSCHEME\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEME.issource_scheme_id_nullColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Iscreated_byNull() {
                 return this.IsNull(this.tableSTMEMBERSCHEME.created_byColumn);
             }
@@ -4630,54 +8860,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setcreated_byNull() {
                 this[this.tableSTMEMBERSCHEME.created_byColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_onNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.created_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_onNull() {
-                this[this.tableSTMEMBERSCHEME.created_onColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdescriptionNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.descriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdescriptionNull() {
-                this[this.tableSTMEMBERSCHEME.descriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_idNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_idNull() {
-                this[this.tableSTMEMBERSCHEME.member_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isvalid_fromNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.valid_fromColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setvalid_fromNull() {
-                this[this.tableSTMEMBERSCHEME.valid_fromColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -4694,66 +8876,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsfridayNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.fridayColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetfridayNull() {
-                this[this.tableSTMEMBERSCHEME.fridayColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isgroup_idNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.group_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setgroup_idNull() {
-                this[this.tableSTMEMBERSCHEME.group_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IslevelNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.levelColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetlevelNull() {
-                this[this.tableSTMEMBERSCHEME.levelColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismemberscheme_idNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.memberscheme_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmemberscheme_idNull() {
-                this[this.tableSTMEMBERSCHEME.memberscheme_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsmondayNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.mondayColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetmondayNull() {
-                this[this.tableSTMEMBERSCHEME.mondayColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsnoteNull() {
                 return this.IsNull(this.tableSTMEMBERSCHEME.noteColumn);
             }
@@ -4766,78 +8888,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IssaturdayNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.saturdayColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetsaturdayNull() {
-                this[this.tableSTMEMBERSCHEME.saturdayColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IssundayNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.sundayColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetsundayNull() {
-                this[this.tableSTMEMBERSCHEME.sundayColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istemplate_idNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.template_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settemplate_idNull() {
-                this[this.tableSTMEMBERSCHEME.template_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsthursdayNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.thursdayColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetthursdayNull() {
-                this[this.tableSTMEMBERSCHEME.thursdayColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstuesdayNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.tuesdayColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettuesdayNull() {
-                this[this.tableSTMEMBERSCHEME.tuesdayColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IswednesdayNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.wednesdayColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetwednesdayNull() {
-                this[this.tableSTMEMBERSCHEME.wednesdayColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsarchivedNull() {
                 return this.IsNull(this.tableSTMEMBERSCHEME.archivedColumn);
             }
@@ -4846,6 +8896,18 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetarchivedNull() {
                 this[this.tableSTMEMBERSCHEME.archivedColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isemp_idNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.emp_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setemp_idNull() {
+                this[this.tableSTMEMBERSCHEME.emp_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -4934,6 +8996,18 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isvalid_untilNull() {
+                return this.IsNull(this.tableSTMEMBERSCHEME.valid_untilColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setvalid_untilNull() {
+                this[this.tableSTMEMBERSCHEME.valid_untilColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsversionNull() {
                 return this.IsNull(this.tableSTMEMBERSCHEME.versionColumn);
             }
@@ -4954,90 +9028,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetweeksNull() {
                 this[this.tableSTMEMBERSCHEME.weeksColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdateNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdateNull() {
-                this[this.tableSTMEMBERSCHEME.dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isvalid_untilNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.valid_untilColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setvalid_untilNull() {
-                this[this.tableSTMEMBERSCHEME.valid_untilColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isscheme_layout_typeNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.scheme_layout_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setscheme_layout_typeNull() {
-                this[this.tableSTMEMBERSCHEME.scheme_layout_typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isemp_idNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.emp_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setemp_idNull() {
-                this[this.tableSTMEMBERSCHEME.emp_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isisweeks_nullNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.isweeks_nullColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setisweeks_nullNull() {
-                this[this.tableSTMEMBERSCHEME.isweeks_nullColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isisprogression_nullNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.isprogression_nullColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setisprogression_nullNull() {
-                this[this.tableSTMEMBERSCHEME.isprogression_nullColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isissource_scheme_id_nullNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEME.issource_scheme_id_nullColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setissource_scheme_id_nullNull() {
-                this[this.tableSTMEMBERSCHEME.issource_scheme_id_nullColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -5062,2400 +9052,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STMEMBERSCHEMERow Row {
-                get {
-                    return this.eventRow;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataRowAction Action {
-                get {
-                    return this.eventAction;
-                }
-            }
-        }
-
-        /// <summary>
-        ///Represents the strongly named DataTable class.
-        ///</summary>
-        [global::System.Serializable()]
-        public partial class STMEMBERSCHEMEEXERCISEDataTable : global::System.Data.TypedTableBase<STMEMBERSCHEMEEXERCISERow> {
-
-            private global::System.Data.DataColumn columnexercise_sequence_no;
-
-            private global::System.Data.DataColumn columnmemberscheme_id;
-
-            private global::System.Data.DataColumn columnprogram_sequence_no;
-
-            private global::System.Data.DataColumn columncardio_zone;
-
-            private global::System.Data.DataColumn columnduration;
-
-            private global::System.Data.DataColumn columnexercise_id;
-
-            private global::System.Data.DataColumn columnlevel;
-
-            private global::System.Data.DataColumn columnnote;
-
-            private global::System.Data.DataColumn columnnumber;
-
-            private global::System.Data.DataColumn columnnumber_2;
-
-            private global::System.Data.DataColumn columnnumber_3;
-
-            private global::System.Data.DataColumn columnnumber_4;
-
-            private global::System.Data.DataColumn columnnumber_5;
-
-            private global::System.Data.DataColumn columnnumber_6;
-
-            private global::System.Data.DataColumn columnnumber_7;
-
-            private global::System.Data.DataColumn columnnumber_8;
-
-            private global::System.Data.DataColumn columnrep_unit;
-
-            private global::System.Data.DataColumn columnsets;
-
-            private global::System.Data.DataColumn columnsets_2;
-
-            private global::System.Data.DataColumn columnsets_3;
-
-            private global::System.Data.DataColumn columnsets_4;
-
-            private global::System.Data.DataColumn columnsets_5;
-
-            private global::System.Data.DataColumn columnsets_6;
-
-            private global::System.Data.DataColumn columnsets_7;
-
-            private global::System.Data.DataColumn columnsets_8;
-
-            private global::System.Data.DataColumn columnsuperset;
-
-            private global::System.Data.DataColumn columnsuperset_rest;
-
-            private global::System.Data.DataColumn columnsuperset_rounds;
-
-            private global::System.Data.DataColumn columntime_rest;
-
-            private global::System.Data.DataColumn columntime_rest_2;
-
-            private global::System.Data.DataColumn columntime_rest_3;
-
-            private global::System.Data.DataColumn columntime_rest_4;
-
-            private global::System.Data.DataColumn columntime_rest_5;
-
-            private global::System.Data.DataColumn columntime_rest_6;
-
-            private global::System.Data.DataColumn columntime_rest_7;
-
-            private global::System.Data.DataColumn columntime_rest_8;
-
-            private global::System.Data.DataColumn columntype;
-
-            private global::System.Data.DataColumn columntype_2;
-
-            private global::System.Data.DataColumn columntype_3;
-
-            private global::System.Data.DataColumn columntype_4;
-
-            private global::System.Data.DataColumn columntype_5;
-
-            private global::System.Data.DataColumn columntype_6;
-
-            private global::System.Data.DataColumn columntype_7;
-
-            private global::System.Data.DataColumn columntype_8;
-
-            private global::System.Data.DataColumn columnweight;
-
-            private global::System.Data.DataColumn columnweight_2;
-
-            private global::System.Data.DataColumn columnweight_3;
-
-            private global::System.Data.DataColumn columnweight_4;
-
-            private global::System.Data.DataColumn columnweight_5;
-
-            private global::System.Data.DataColumn columnweight_6;
-
-            private global::System.Data.DataColumn columnweight_7;
-
-            private global::System.Data.DataColumn columnweight_8;
-
-            private global::System.Data.DataColumn columnweight_unit;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STMEMBERSCHEMEEXERCISERowChangeEventHandler STMEMBERSCHEMEEXERCISERowChanging;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STMEMBERSCHEMEEXERCISERowChangeEventHandler STMEMBERSCHEMEEXERCISERowChanged;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STMEMBERSCHEMEEXERCISERowChangeEventHandler STMEMBERSCHEMEEXERCISERowDeleting;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STMEMBERSCHEMEEXERCISERowChangeEventHandler STMEMBERSCHEMEEXERCISERowDeleted;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STMEMBERSCHEMEEXERCISEDataTable() {
-                this.TableName = "STMEMBERSCHEMEEXERCISE";
-                this.BeginInit();
-                this.InitClass();
-                this.EndInit();
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal STMEMBERSCHEMEEXERCISEDataTable(global::System.Data.DataTable table) {
-                this.TableName = table.TableName;
-                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
-                    this.CaseSensitive = table.CaseSensitive;
-                }
-                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
-                    this.Locale = table.Locale;
-                }
-                if ((table.Namespace != table.DataSet.Namespace)) {
-                    this.Namespace = table.Namespace;
-                }
-                this.Prefix = table.Prefix;
-                this.MinimumCapacity = table.MinimumCapacity;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn exercise_sequence_noColumn {
-                get {
-                    return this.columnexercise_sequence_no;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn memberscheme_idColumn {
-                get {
-                    return this.columnmemberscheme_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn program_sequence_noColumn {
-                get {
-                    return this.columnprogram_sequence_no;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn cardio_zoneColumn {
-                get {
-                    return this.columncardio_zone;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn durationColumn {
-                get {
-                    return this.columnduration;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn exercise_idColumn {
-                get {
-                    return this.columnexercise_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn levelColumn {
-                get {
-                    return this.columnlevel;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn noteColumn {
-                get {
-                    return this.columnnote;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn numberColumn {
-                get {
-                    return this.columnnumber;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn number_2Column {
-                get {
-                    return this.columnnumber_2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn number_3Column {
-                get {
-                    return this.columnnumber_3;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn number_4Column {
-                get {
-                    return this.columnnumber_4;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn number_5Column {
-                get {
-                    return this.columnnumber_5;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn number_6Column {
-                get {
-                    return this.columnnumber_6;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn number_7Column {
-                get {
-                    return this.columnnumber_7;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn number_8Column {
-                get {
-                    return this.columnnumber_8;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn rep_unitColumn {
-                get {
-                    return this.columnrep_unit;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn setsColumn {
-                get {
-                    return this.columnsets;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sets_2Column {
-                get {
-                    return this.columnsets_2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sets_3Column {
-                get {
-                    return this.columnsets_3;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sets_4Column {
-                get {
-                    return this.columnsets_4;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sets_5Column {
-                get {
-                    return this.columnsets_5;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sets_6Column {
-                get {
-                    return this.columnsets_6;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sets_7Column {
-                get {
-                    return this.columnsets_7;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sets_8Column {
-                get {
-                    return this.columnsets_8;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn supersetColumn {
-                get {
-                    return this.columnsuperset;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn superset_restColumn {
-                get {
-                    return this.columnsuperset_rest;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn superset_roundsColumn {
-                get {
-                    return this.columnsuperset_rounds;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_restColumn {
-                get {
-                    return this.columntime_rest;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_rest_2Column {
-                get {
-                    return this.columntime_rest_2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_rest_3Column {
-                get {
-                    return this.columntime_rest_3;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_rest_4Column {
-                get {
-                    return this.columntime_rest_4;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_rest_5Column {
-                get {
-                    return this.columntime_rest_5;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_rest_6Column {
-                get {
-                    return this.columntime_rest_6;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_rest_7Column {
-                get {
-                    return this.columntime_rest_7;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_rest_8Column {
-                get {
-                    return this.columntime_rest_8;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn typeColumn {
-                get {
-                    return this.columntype;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_2Column {
-                get {
-                    return this.columntype_2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_3Column {
-                get {
-                    return this.columntype_3;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_4Column {
-                get {
-                    return this.columntype_4;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_5Column {
-                get {
-                    return this.columntype_5;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_6Column {
-                get {
-                    return this.columntype_6;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_7Column {
-                get {
-                    return this.columntype_7;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_8Column {
-                get {
-                    return this.columntype_8;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weightColumn {
-                get {
-                    return this.columnweight;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_2Column {
-                get {
-                    return this.columnweight_2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_3Column {
-                get {
-                    return this.columnweight_3;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_4Column {
-                get {
-                    return this.columnweight_4;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_5Column {
-                get {
-                    return this.columnweight_5;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_6Column {
-                get {
-                    return this.columnweight_6;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_7Column {
-                get {
-                    return this.columnweight_7;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_8Column {
-                get {
-                    return this.columnweight_8;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_unitColumn {
-                get {
-                    return this.columnweight_unit;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            [global::System.ComponentModel.Browsable(false)]
-            public int Count {
-                get {
-                    return this.Rows.Count;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STMEMBERSCHEMEEXERCISERow this[int index] {
-                get {
-                    return ((STMEMBERSCHEMEEXERCISERow)(this.Rows[index]));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void AddSTMEMBERSCHEMEEXERCISERow(STMEMBERSCHEMEEXERCISERow row) {
-                this.Rows.Add(row);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STMEMBERSCHEMEEXERCISERow FindBymemberscheme_idexercise_sequence_noprogram_sequence_no(int memberscheme_id, int exercise_sequence_no, int program_sequence_no) {
-                return ((STMEMBERSCHEMEEXERCISERow)(this.Rows.Find(new object[] {
-                            memberscheme_id, exercise_sequence_no, program_sequence_no})));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STMEMBERSCHEMEEXERCISERow FindByexercise_sequence_no(int exercise_sequence_no) {
-                return ((STMEMBERSCHEMEEXERCISERow)(this.Rows.Find(new object[] {
-                            exercise_sequence_no})));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public override global::System.Data.DataTable Clone() {
-                STMEMBERSCHEMEEXERCISEDataTable cln = ((STMEMBERSCHEMEEXERCISEDataTable)(base.Clone()));
-                cln.InitVars();
-                return cln;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Data.DataTable CreateInstance() {
-                return new STMEMBERSCHEMEEXERCISEDataTable();
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal void InitVars() {
-                this.columnexercise_sequence_no = base.Columns["exercise_sequence_no"];
-                this.columnmemberscheme_id = base.Columns["memberscheme_id"];
-                this.columnprogram_sequence_no = base.Columns["program_sequence_no"];
-                this.columncardio_zone = base.Columns["cardio_zone"];
-                this.columnduration = base.Columns["duration"];
-                this.columnexercise_id = base.Columns["exercise_id"];
-                this.columnlevel = base.Columns["level"];
-                this.columnnote = base.Columns["note"];
-                this.columnnumber = base.Columns["number"];
-                this.columnnumber_2 = base.Columns["number_2"];
-                this.columnnumber_3 = base.Columns["number_3"];
-                this.columnnumber_4 = base.Columns["number_4"];
-                this.columnnumber_5 = base.Columns["number_5"];
-                this.columnnumber_6 = base.Columns["number_6"];
-                this.columnnumber_7 = base.Columns["number_7"];
-                this.columnnumber_8 = base.Columns["number_8"];
-                this.columnrep_unit = base.Columns["rep_unit"];
-                this.columnsets = base.Columns["sets"];
-                this.columnsets_2 = base.Columns["sets_2"];
-                this.columnsets_3 = base.Columns["sets_3"];
-                this.columnsets_4 = base.Columns["sets_4"];
-                this.columnsets_5 = base.Columns["sets_5"];
-                this.columnsets_6 = base.Columns["sets_6"];
-                this.columnsets_7 = base.Columns["sets_7"];
-                this.columnsets_8 = base.Columns["sets_8"];
-                this.columnsuperset = base.Columns["superset"];
-                this.columnsuperset_rest = base.Columns["superset_rest"];
-                this.columnsuperset_rounds = base.Columns["superset_rounds"];
-                this.columntime_rest = base.Columns["time_rest"];
-                this.columntime_rest_2 = base.Columns["time_rest_2"];
-                this.columntime_rest_3 = base.Columns["time_rest_3"];
-                this.columntime_rest_4 = base.Columns["time_rest_4"];
-                this.columntime_rest_5 = base.Columns["time_rest_5"];
-                this.columntime_rest_6 = base.Columns["time_rest_6"];
-                this.columntime_rest_7 = base.Columns["time_rest_7"];
-                this.columntime_rest_8 = base.Columns["time_rest_8"];
-                this.columntype = base.Columns["type"];
-                this.columntype_2 = base.Columns["type_2"];
-                this.columntype_3 = base.Columns["type_3"];
-                this.columntype_4 = base.Columns["type_4"];
-                this.columntype_5 = base.Columns["type_5"];
-                this.columntype_6 = base.Columns["type_6"];
-                this.columntype_7 = base.Columns["type_7"];
-                this.columntype_8 = base.Columns["type_8"];
-                this.columnweight = base.Columns["weight"];
-                this.columnweight_2 = base.Columns["weight_2"];
-                this.columnweight_3 = base.Columns["weight_3"];
-                this.columnweight_4 = base.Columns["weight_4"];
-                this.columnweight_5 = base.Columns["weight_5"];
-                this.columnweight_6 = base.Columns["weight_6"];
-                this.columnweight_7 = base.Columns["weight_7"];
-                this.columnweight_8 = base.Columns["weight_8"];
-                this.columnweight_unit = base.Columns["weight_unit"];
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            private void InitClass() {
-                this.columnexercise_sequence_no = new global::System.Data.DataColumn("exercise_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnexercise_sequence_no);
-                this.columnmemberscheme_id = new global::System.Data.DataColumn("memberscheme_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmemberscheme_id);
-                this.columnprogram_sequence_no = new global::System.Data.DataColumn("program_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnprogram_sequence_no);
-                this.columncardio_zone = new global::System.Data.DataColumn("cardio_zone", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncardio_zone);
-                this.columnduration = new global::System.Data.DataColumn("duration", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnduration);
-                this.columnexercise_id = new global::System.Data.DataColumn("exercise_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnexercise_id);
-                this.columnlevel = new global::System.Data.DataColumn("level", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnlevel);
-                this.columnnote = new global::System.Data.DataColumn("note", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnote);
-                this.columnnumber = new global::System.Data.DataColumn("number", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber);
-                this.columnnumber_2 = new global::System.Data.DataColumn("number_2", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber_2);
-                this.columnnumber_3 = new global::System.Data.DataColumn("number_3", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber_3);
-                this.columnnumber_4 = new global::System.Data.DataColumn("number_4", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber_4);
-                this.columnnumber_5 = new global::System.Data.DataColumn("number_5", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber_5);
-                this.columnnumber_6 = new global::System.Data.DataColumn("number_6", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber_6);
-                this.columnnumber_7 = new global::System.Data.DataColumn("number_7", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber_7);
-                this.columnnumber_8 = new global::System.Data.DataColumn("number_8", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber_8);
-                this.columnrep_unit = new global::System.Data.DataColumn("rep_unit", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnrep_unit);
-                this.columnsets = new global::System.Data.DataColumn("sets", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets);
-                this.columnsets_2 = new global::System.Data.DataColumn("sets_2", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets_2);
-                this.columnsets_3 = new global::System.Data.DataColumn("sets_3", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets_3);
-                this.columnsets_4 = new global::System.Data.DataColumn("sets_4", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets_4);
-                this.columnsets_5 = new global::System.Data.DataColumn("sets_5", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets_5);
-                this.columnsets_6 = new global::System.Data.DataColumn("sets_6", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets_6);
-                this.columnsets_7 = new global::System.Data.DataColumn("sets_7", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets_7);
-                this.columnsets_8 = new global::System.Data.DataColumn("sets_8", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets_8);
-                this.columnsuperset = new global::System.Data.DataColumn("superset", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsuperset);
-                this.columnsuperset_rest = new global::System.Data.DataColumn("superset_rest", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsuperset_rest);
-                this.columnsuperset_rounds = new global::System.Data.DataColumn("superset_rounds", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsuperset_rounds);
-                this.columntime_rest = new global::System.Data.DataColumn("time_rest", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest);
-                this.columntime_rest_2 = new global::System.Data.DataColumn("time_rest_2", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest_2);
-                this.columntime_rest_3 = new global::System.Data.DataColumn("time_rest_3", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest_3);
-                this.columntime_rest_4 = new global::System.Data.DataColumn("time_rest_4", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest_4);
-                this.columntime_rest_5 = new global::System.Data.DataColumn("time_rest_5", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest_5);
-                this.columntime_rest_6 = new global::System.Data.DataColumn("time_rest_6", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest_6);
-                this.columntime_rest_7 = new global::System.Data.DataColumn("time_rest_7", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest_7);
-                this.columntime_rest_8 = new global::System.Data.DataColumn("time_rest_8", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest_8);
-                this.columntype = new global::System.Data.DataColumn("type", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype);
-                this.columntype_2 = new global::System.Data.DataColumn("type_2", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_2);
-                this.columntype_3 = new global::System.Data.DataColumn("type_3", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_3);
-                this.columntype_4 = new global::System.Data.DataColumn("type_4", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_4);
-                this.columntype_5 = new global::System.Data.DataColumn("type_5", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_5);
-                this.columntype_6 = new global::System.Data.DataColumn("type_6", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_6);
-                this.columntype_7 = new global::System.Data.DataColumn("type_7", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_7);
-                this.columntype_8 = new global::System.Data.DataColumn("type_8", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_8);
-                this.columnweight = new global::System.Data.DataColumn("weight", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight);
-                this.columnweight_2 = new global::System.Data.DataColumn("weight_2", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_2);
-                this.columnweight_3 = new global::System.Data.DataColumn("weight_3", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_3);
-                this.columnweight_4 = new global::System.Data.DataColumn("weight_4", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_4);
-                this.columnweight_5 = new global::System.Data.DataColumn("weight_5", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_5);
-                this.columnweight_6 = new global::System.Data.DataColumn("weight_6", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_6);
-                this.columnweight_7 = new global::System.Data.DataColumn("weight_7", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_7);
-                this.columnweight_8 = new global::System.Data.DataColumn("weight_8", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_8);
-                this.columnweight_unit = new global::System.Data.DataColumn("weight_unit", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_unit);
-                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnmemberscheme_id,
-                            this.columnexercise_sequence_no,
-                            this.columnprogram_sequence_no}, true));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STMEMBERSCHEMEEXERCISERow NewSTMEMBERSCHEMEEXERCISERow() {
-                return ((STMEMBERSCHEMEEXERCISERow)(this.NewRow()));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Data.DataRow NewRowFromBuilder(global::System.Data.DataRowBuilder builder) {
-                return new STMEMBERSCHEMEEXERCISERow(builder);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Type GetRowType() {
-                return typeof(STMEMBERSCHEMEEXERCISERow);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowChanged(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanged(e);
-                if ((this.STMEMBERSCHEMEEXERCISERowChanged != null)) {
-                    this.STMEMBERSCHEMEEXERCISERowChanged(this, new STMEMBERSCHEMEEXERCISERowChangeEvent(((STMEMBERSCHEMEEXERCISERow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowChanging(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanging(e);
-                if ((this.STMEMBERSCHEMEEXERCISERowChanging != null)) {
-                    this.STMEMBERSCHEMEEXERCISERowChanging(this, new STMEMBERSCHEMEEXERCISERowChangeEvent(((STMEMBERSCHEMEEXERCISERow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowDeleted(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleted(e);
-                if ((this.STMEMBERSCHEMEEXERCISERowDeleted != null)) {
-                    this.STMEMBERSCHEMEEXERCISERowDeleted(this, new STMEMBERSCHEMEEXERCISERowChangeEvent(((STMEMBERSCHEMEEXERCISERow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowDeleting(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleting(e);
-                if ((this.STMEMBERSCHEMEEXERCISERowDeleting != null)) {
-                    this.STMEMBERSCHEMEEXERCISERowDeleting(this, new STMEMBERSCHEMEEXERCISERowChangeEvent(((STMEMBERSCHEMEEXERCISERow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void RemoveSTMEMBERSCHEMEEXERCISERow(STMEMBERSCHEMEEXERCISERow row) {
-                this.Rows.Remove(row);
-            }
-
-        }
-
-        /// <summary>
-        ///Represents strongly named DataRow class.
-        ///</summary>
-        public partial class STMEMBERSCHEMEEXERCISERow : global::System.Data.DataRow {
-
-            private STMEMBERSCHEMEEXERCISEDataTable tableSTMEMBERSCHEMEEXERCISE;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal STMEMBERSCHEMEEXERCISERow(global::System.Data.DataRowBuilder rb) : 
-                    base(rb) {
-                this.tableSTMEMBERSCHEMEEXERCISE = ((STMEMBERSCHEMEEXERCISEDataTable)(this.Table));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int exercise_sequence_no {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.exercise_sequence_noColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'exercise_sequence_no\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.exercise_sequence_noColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int memberscheme_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.memberscheme_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'memberscheme_id\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.memberscheme_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int program_sequence_no {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.program_sequence_noColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'program_sequence_no\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.program_sequence_noColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string cardio_zone {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.cardio_zoneColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'cardio_zone\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.cardio_zoneColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan duration {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.durationColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'duration\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.durationColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int exercise_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.exercise_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'exercise_id\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.exercise_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int level {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.levelColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'level\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.levelColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string note {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.noteColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'note\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.noteColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.numberColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.numberColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number_2 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.number_2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number_2\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.number_2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number_3 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.number_3Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number_3\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.number_3Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number_4 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.number_4Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number_4\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.number_4Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number_5 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.number_5Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number_5\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.number_5Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number_6 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.number_6Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number_6\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.number_6Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number_7 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.number_7Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number_7\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.number_7Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number_8 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.number_8Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number_8\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.number_8Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string rep_unit {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.rep_unitColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'rep_unit\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.rep_unitColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.setsColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.setsColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets_2 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.sets_2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets_2\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.sets_2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets_3 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.sets_3Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets_3\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.sets_3Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets_4 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.sets_4Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets_4\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.sets_4Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets_5 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.sets_5Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets_5\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.sets_5Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets_6 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.sets_6Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets_6\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.sets_6Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets_7 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.sets_7Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets_7\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.sets_7Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets_8 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.sets_8Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets_8\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.sets_8Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int superset {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.supersetColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'superset\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.supersetColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan superset_rest {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.superset_restColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'superset_rest\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.superset_restColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int superset_rounds {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSCHEMEEXERCISE.superset_roundsColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'superset_rounds\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.superset_roundsColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_restColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_restColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest_2 {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_2\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest_3 {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_3Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_3\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_3Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest_4 {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_4Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_4\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_4Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest_5 {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_5Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_5\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_5Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest_6 {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_6Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_6\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_6Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest_7 {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_7Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_7\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_7Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest_8 {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_8Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_8\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_8Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type_2 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.type_2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_2\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.type_2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type_3 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.type_3Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_3\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.type_3Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type_4 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.type_4Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_4\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.type_4Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type_5 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.type_5Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_5\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.type_5Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type_6 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.type_6Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_6\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.type_6Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type_7 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.type_7Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_7\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.type_7Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type_8 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.type_8Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_8\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.type_8Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal weight {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weightColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.weightColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal weight_2 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_2\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal weight_3 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_3Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_3\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_3Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal weight_4 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_4Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_4\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_4Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal weight_5 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_5Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_5\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_5Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal weight_6 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_6Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_6\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_6Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal weight_7 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_7Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_7\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_7Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal weight_8 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_8Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_8\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_8Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string weight_unit {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSCHEMEEXERCISE.weight_unitColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_unit\' in table \'STMEMBERSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSCHEMEEXERCISE.weight_unitColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isexercise_sequence_noNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.exercise_sequence_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setexercise_sequence_noNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.exercise_sequence_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismemberscheme_idNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.memberscheme_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmemberscheme_idNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.memberscheme_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isprogram_sequence_noNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.program_sequence_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setprogram_sequence_noNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.program_sequence_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscardio_zoneNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.cardio_zoneColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcardio_zoneNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.cardio_zoneColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdurationNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.durationColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdurationNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.durationColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isexercise_idNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.exercise_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setexercise_idNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.exercise_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IslevelNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.levelColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetlevelNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.levelColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsnoteNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.noteColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetnoteNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.noteColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsnumberNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.numberColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetnumberNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.numberColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnumber_2Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.number_2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnumber_2Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.number_2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnumber_3Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.number_3Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnumber_3Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.number_3Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnumber_4Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.number_4Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnumber_4Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.number_4Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnumber_5Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.number_5Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnumber_5Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.number_5Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnumber_6Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.number_6Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnumber_6Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.number_6Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnumber_7Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.number_7Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnumber_7Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.number_7Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnumber_8Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.number_8Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnumber_8Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.number_8Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isrep_unitNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.rep_unitColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setrep_unitNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.rep_unitColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IssetsNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.setsColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetsetsNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.setsColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issets_2Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.sets_2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsets_2Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.sets_2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issets_3Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.sets_3Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsets_3Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.sets_3Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issets_4Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.sets_4Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsets_4Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.sets_4Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issets_5Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.sets_5Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsets_5Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.sets_5Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issets_6Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.sets_6Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsets_6Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.sets_6Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issets_7Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.sets_7Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsets_7Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.sets_7Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issets_8Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.sets_8Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsets_8Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.sets_8Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IssupersetNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.supersetColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetsupersetNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.supersetColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issuperset_restNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.superset_restColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsuperset_restNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.superset_restColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issuperset_roundsNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.superset_roundsColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsuperset_roundsNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.superset_roundsColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_restNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_restColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_restNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.time_restColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_rest_2Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_rest_2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_rest_2Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_rest_3Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_rest_3Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_rest_3Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_3Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_rest_4Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_rest_4Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_rest_4Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_4Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_rest_5Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_rest_5Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_rest_5Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_5Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_rest_6Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_rest_6Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_rest_6Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_6Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_rest_7Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_rest_7Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_rest_7Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_7Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_rest_8Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.time_rest_8Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_rest_8Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.time_rest_8Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstypeNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettypeNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istype_2Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.type_2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settype_2Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.type_2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istype_3Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.type_3Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settype_3Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.type_3Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istype_4Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.type_4Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settype_4Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.type_4Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istype_5Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.type_5Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settype_5Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.type_5Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istype_6Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.type_6Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settype_6Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.type_6Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istype_7Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.type_7Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settype_7Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.type_7Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istype_8Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.type_8Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settype_8Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.type_8Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsweightNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weightColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetweightNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.weightColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_2Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_2Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_3Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_3Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_3Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_3Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_4Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_4Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_4Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_4Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_5Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_5Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_5Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_5Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_6Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_6Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_6Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_6Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_7Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_7Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_7Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_7Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_8Null() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_8Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_8Null() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_8Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_unitNull() {
-                return this.IsNull(this.tableSTMEMBERSCHEMEEXERCISE.weight_unitColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_unitNull() {
-                this[this.tableSTMEMBERSCHEMEEXERCISE.weight_unitColumn] = global::System.Convert.DBNull;
-            }
-
-        }
-
-        /// <summary>
-        ///Row event argument class
-        ///</summary>
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public class STMEMBERSCHEMEEXERCISERowChangeEvent : global::System.EventArgs {
-
-            private STMEMBERSCHEMEEXERCISERow eventRow;
-
-            private global::System.Data.DataRowAction eventAction;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STMEMBERSCHEMEEXERCISERowChangeEvent(STMEMBERSCHEMEEXERCISERow row, global::System.Data.DataRowAction action) {
-                this.eventRow = row;
-                this.eventAction = action;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STMEMBERSCHEMEEXERCISERow Row {
                 get {
                     return this.eventRow;
                 }
@@ -7827,42 +9423,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdescriptionNull() {
-                return this.IsNull(this.tableSTMUSCLE.descriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdescriptionNull() {
-                this[this.tableSTMUSCLE.descriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IslevelNull() {
-                return this.IsNull(this.tableSTMUSCLE.levelColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetlevelNull() {
-                this[this.tableSTMUSCLE.levelColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismuscle_idNull() {
-                return this.IsNull(this.tableSTMUSCLE.muscle_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmuscle_idNull() {
-                this[this.tableSTMUSCLE.muscle_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsnoteNull() {
                 return this.IsNull(this.tableSTMUSCLE.noteColumn);
             }
@@ -7945,10 +9505,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnscheme_id;
 
-            private global::System.Data.DataColumn columnprogram_id;
-
-            private global::System.Data.DataColumn columnis_null_or_empty;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STSCHEMEDAYRowChangeEventHandler STSCHEMEDAYRowChanging;
 
@@ -8013,22 +9569,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn program_idColumn {
-                get {
-                    return this.columnprogram_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn is_null_or_emptyColumn {
-                get {
-                    return this.columnis_null_or_empty;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -8077,8 +9617,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columndescription = base.Columns["description"];
                 this.columnprogram_sequence_no = base.Columns["program_sequence_no"];
                 this.columnscheme_id = base.Columns["scheme_id"];
-                this.columnprogram_id = base.Columns["program_id"];
-                this.columnis_null_or_empty = base.Columns["is_null_or_empty"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -8090,10 +9628,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnprogram_sequence_no);
                 this.columnscheme_id = new global::System.Data.DataColumn("scheme_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnscheme_id);
-                this.columnprogram_id = new global::System.Data.DataColumn("program_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnprogram_id);
-                this.columnis_null_or_empty = new global::System.Data.DataColumn("is_null_or_empty", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnis_null_or_empty);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnprogram_sequence_no}, true));
                 this.columnprogram_sequence_no.AutoIncrement = true;
@@ -8225,98 +9759,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 set {
                     this[this.tableSTSCHEMEDAY.scheme_idColumn] = value;
                 }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int program_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEDAY.program_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'program_id\' in table \'STSCHEMEDAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEDAY.program_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string is_null_or_empty {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEDAY.is_null_or_emptyColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'is_null_or_empty\' in table \'STSCHEMEDAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEDAY.is_null_or_emptyColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdescriptionNull() {
-                return this.IsNull(this.tableSTSCHEMEDAY.descriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdescriptionNull() {
-                this[this.tableSTSCHEMEDAY.descriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isprogram_sequence_noNull() {
-                return this.IsNull(this.tableSTSCHEMEDAY.program_sequence_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setprogram_sequence_noNull() {
-                this[this.tableSTSCHEMEDAY.program_sequence_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isscheme_idNull() {
-                return this.IsNull(this.tableSTSCHEMEDAY.scheme_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setscheme_idNull() {
-                this[this.tableSTSCHEMEDAY.scheme_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isprogram_idNull() {
-                return this.IsNull(this.tableSTSCHEMEDAY.program_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setprogram_idNull() {
-                this[this.tableSTSCHEMEDAY.program_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isis_null_or_emptyNull() {
-                return this.IsNull(this.tableSTSCHEMEDAY.is_null_or_emptyColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setis_null_or_emptyNull() {
-                this[this.tableSTSCHEMEDAY.is_null_or_emptyColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -9147,30 +10589,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdescriptionNull() {
-                return this.IsNull(this.tableSTSCHEME.descriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdescriptionNull() {
-                this[this.tableSTSCHEME.descriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsactiveNull() {
-                return this.IsNull(this.tableSTSCHEME.activeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetactiveNull() {
-                this[this.tableSTSCHEME.activeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsarchivedNull() {
                 return this.IsNull(this.tableSTSCHEME.archivedColumn);
             }
@@ -9191,18 +10609,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setcreated_byNull() {
                 this[this.tableSTSCHEME.created_byColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_onNull() {
-                return this.IsNull(this.tableSTSCHEME.created_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_onNull() {
-                this[this.tableSTSCHEME.created_onColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -9231,30 +10637,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsfavoriteNull() {
-                return this.IsNull(this.tableSTSCHEME.favoriteColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetfavoriteNull() {
-                this[this.tableSTSCHEME.favoriteColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isgroup_idNull() {
-                return this.IsNull(this.tableSTSCHEME.group_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setgroup_idNull() {
-                this[this.tableSTSCHEME.group_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Islast_modified_byNull() {
                 return this.IsNull(this.tableSTSCHEME.last_modified_byColumn);
             }
@@ -9275,18 +10657,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setlast_modified_onNull() {
                 this[this.tableSTSCHEME.last_modified_onColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IslevelNull() {
-                return this.IsNull(this.tableSTSCHEME.levelColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetlevelNull() {
-                this[this.tableSTSCHEME.levelColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -9327,18 +10697,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTSCHEME.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTSCHEME.owner_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsprogressionNull() {
                 return this.IsNull(this.tableSTSCHEME.progressionColumn);
             }
@@ -9347,30 +10705,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetprogressionNull() {
                 this[this.tableSTSCHEME.progressionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isscheme_idNull() {
-                return this.IsNull(this.tableSTSCHEME.scheme_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setscheme_idNull() {
-                this[this.tableSTSCHEME.scheme_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istemplate_idNull() {
-                return this.IsNull(this.tableSTSCHEME.template_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settemplate_idNull() {
-                this[this.tableSTSCHEME.template_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -9419,2400 +10753,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STSCHEMERow Row {
-                get {
-                    return this.eventRow;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataRowAction Action {
-                get {
-                    return this.eventAction;
-                }
-            }
-        }
-
-        /// <summary>
-        ///Represents the strongly named DataTable class.
-        ///</summary>
-        [global::System.Serializable()]
-        public partial class STSCHEMEEXERCISEDataTable : global::System.Data.TypedTableBase<STSCHEMEEXERCISERow> {
-
-            private global::System.Data.DataColumn columncardio_zone;
-
-            private global::System.Data.DataColumn columnduration;
-
-            private global::System.Data.DataColumn columnexercise_id;
-
-            private global::System.Data.DataColumn columnlevel;
-
-            private global::System.Data.DataColumn columnnote;
-
-            private global::System.Data.DataColumn columnnumber;
-
-            private global::System.Data.DataColumn columnnumber_2;
-
-            private global::System.Data.DataColumn columnnumber_3;
-
-            private global::System.Data.DataColumn columnnumber_4;
-
-            private global::System.Data.DataColumn columnnumber_5;
-
-            private global::System.Data.DataColumn columnnumber_6;
-
-            private global::System.Data.DataColumn columnnumber_7;
-
-            private global::System.Data.DataColumn columnnumber_8;
-
-            private global::System.Data.DataColumn columnprogram_sequence_no;
-
-            private global::System.Data.DataColumn columnrep_unit;
-
-            private global::System.Data.DataColumn columnscheme_id;
-
-            private global::System.Data.DataColumn columnsequence_no;
-
-            private global::System.Data.DataColumn columnsets;
-
-            private global::System.Data.DataColumn columnsets_2;
-
-            private global::System.Data.DataColumn columnsets_3;
-
-            private global::System.Data.DataColumn columnsets_4;
-
-            private global::System.Data.DataColumn columnsets_5;
-
-            private global::System.Data.DataColumn columnsets_6;
-
-            private global::System.Data.DataColumn columnsets_7;
-
-            private global::System.Data.DataColumn columnsets_8;
-
-            private global::System.Data.DataColumn columnsuperset;
-
-            private global::System.Data.DataColumn columnsuperset_rest;
-
-            private global::System.Data.DataColumn columnsuperset_rounds;
-
-            private global::System.Data.DataColumn columntime_rest;
-
-            private global::System.Data.DataColumn columntime_rest_2;
-
-            private global::System.Data.DataColumn columntime_rest_3;
-
-            private global::System.Data.DataColumn columntime_rest_4;
-
-            private global::System.Data.DataColumn columntime_rest_5;
-
-            private global::System.Data.DataColumn columntime_rest_6;
-
-            private global::System.Data.DataColumn columntime_rest_7;
-
-            private global::System.Data.DataColumn columntime_rest_8;
-
-            private global::System.Data.DataColumn columntype;
-
-            private global::System.Data.DataColumn columntype_2;
-
-            private global::System.Data.DataColumn columntype_3;
-
-            private global::System.Data.DataColumn columntype_4;
-
-            private global::System.Data.DataColumn columntype_5;
-
-            private global::System.Data.DataColumn columntype_6;
-
-            private global::System.Data.DataColumn columntype_7;
-
-            private global::System.Data.DataColumn columntype_8;
-
-            private global::System.Data.DataColumn columnweight;
-
-            private global::System.Data.DataColumn columnweight_2;
-
-            private global::System.Data.DataColumn columnweight_3;
-
-            private global::System.Data.DataColumn columnweight_4;
-
-            private global::System.Data.DataColumn columnweight_5;
-
-            private global::System.Data.DataColumn columnweight_6;
-
-            private global::System.Data.DataColumn columnweight_7;
-
-            private global::System.Data.DataColumn columnweight_8;
-
-            private global::System.Data.DataColumn columnweight_unit;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STSCHEMEEXERCISERowChangeEventHandler STSCHEMEEXERCISERowChanging;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STSCHEMEEXERCISERowChangeEventHandler STSCHEMEEXERCISERowChanged;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STSCHEMEEXERCISERowChangeEventHandler STSCHEMEEXERCISERowDeleting;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STSCHEMEEXERCISERowChangeEventHandler STSCHEMEEXERCISERowDeleted;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSCHEMEEXERCISEDataTable() {
-                this.TableName = "STSCHEMEEXERCISE";
-                this.BeginInit();
-                this.InitClass();
-                this.EndInit();
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal STSCHEMEEXERCISEDataTable(global::System.Data.DataTable table) {
-                this.TableName = table.TableName;
-                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
-                    this.CaseSensitive = table.CaseSensitive;
-                }
-                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
-                    this.Locale = table.Locale;
-                }
-                if ((table.Namespace != table.DataSet.Namespace)) {
-                    this.Namespace = table.Namespace;
-                }
-                this.Prefix = table.Prefix;
-                this.MinimumCapacity = table.MinimumCapacity;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn cardio_zoneColumn {
-                get {
-                    return this.columncardio_zone;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn durationColumn {
-                get {
-                    return this.columnduration;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn exercise_idColumn {
-                get {
-                    return this.columnexercise_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn levelColumn {
-                get {
-                    return this.columnlevel;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn noteColumn {
-                get {
-                    return this.columnnote;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn numberColumn {
-                get {
-                    return this.columnnumber;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn number_2Column {
-                get {
-                    return this.columnnumber_2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn number_3Column {
-                get {
-                    return this.columnnumber_3;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn number_4Column {
-                get {
-                    return this.columnnumber_4;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn number_5Column {
-                get {
-                    return this.columnnumber_5;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn number_6Column {
-                get {
-                    return this.columnnumber_6;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn number_7Column {
-                get {
-                    return this.columnnumber_7;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn number_8Column {
-                get {
-                    return this.columnnumber_8;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn program_sequence_noColumn {
-                get {
-                    return this.columnprogram_sequence_no;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn rep_unitColumn {
-                get {
-                    return this.columnrep_unit;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn scheme_idColumn {
-                get {
-                    return this.columnscheme_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sequence_noColumn {
-                get {
-                    return this.columnsequence_no;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn setsColumn {
-                get {
-                    return this.columnsets;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sets_2Column {
-                get {
-                    return this.columnsets_2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sets_3Column {
-                get {
-                    return this.columnsets_3;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sets_4Column {
-                get {
-                    return this.columnsets_4;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sets_5Column {
-                get {
-                    return this.columnsets_5;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sets_6Column {
-                get {
-                    return this.columnsets_6;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sets_7Column {
-                get {
-                    return this.columnsets_7;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sets_8Column {
-                get {
-                    return this.columnsets_8;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn supersetColumn {
-                get {
-                    return this.columnsuperset;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn superset_restColumn {
-                get {
-                    return this.columnsuperset_rest;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn superset_roundsColumn {
-                get {
-                    return this.columnsuperset_rounds;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_restColumn {
-                get {
-                    return this.columntime_rest;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_rest_2Column {
-                get {
-                    return this.columntime_rest_2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_rest_3Column {
-                get {
-                    return this.columntime_rest_3;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_rest_4Column {
-                get {
-                    return this.columntime_rest_4;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_rest_5Column {
-                get {
-                    return this.columntime_rest_5;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_rest_6Column {
-                get {
-                    return this.columntime_rest_6;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_rest_7Column {
-                get {
-                    return this.columntime_rest_7;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn time_rest_8Column {
-                get {
-                    return this.columntime_rest_8;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn typeColumn {
-                get {
-                    return this.columntype;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_2Column {
-                get {
-                    return this.columntype_2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_3Column {
-                get {
-                    return this.columntype_3;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_4Column {
-                get {
-                    return this.columntype_4;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_5Column {
-                get {
-                    return this.columntype_5;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_6Column {
-                get {
-                    return this.columntype_6;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_7Column {
-                get {
-                    return this.columntype_7;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_8Column {
-                get {
-                    return this.columntype_8;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weightColumn {
-                get {
-                    return this.columnweight;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_2Column {
-                get {
-                    return this.columnweight_2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_3Column {
-                get {
-                    return this.columnweight_3;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_4Column {
-                get {
-                    return this.columnweight_4;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_5Column {
-                get {
-                    return this.columnweight_5;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_6Column {
-                get {
-                    return this.columnweight_6;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_7Column {
-                get {
-                    return this.columnweight_7;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_8Column {
-                get {
-                    return this.columnweight_8;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weight_unitColumn {
-                get {
-                    return this.columnweight_unit;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            [global::System.ComponentModel.Browsable(false)]
-            public int Count {
-                get {
-                    return this.Rows.Count;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSCHEMEEXERCISERow this[int index] {
-                get {
-                    return ((STSCHEMEEXERCISERow)(this.Rows[index]));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void AddSTSCHEMEEXERCISERow(STSCHEMEEXERCISERow row) {
-                this.Rows.Add(row);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSCHEMEEXERCISERow FindByscheme_idsequence_noprogram_sequence_no(int scheme_id, int sequence_no, int program_sequence_no) {
-                return ((STSCHEMEEXERCISERow)(this.Rows.Find(new object[] {
-                            scheme_id, sequence_no, program_sequence_no})));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSCHEMEEXERCISERow FindBysequence_no(int sequence_no) {
-                return ((STSCHEMEEXERCISERow)(this.Rows.Find(new object[] {
-                            sequence_no})));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public override global::System.Data.DataTable Clone() {
-                STSCHEMEEXERCISEDataTable cln = ((STSCHEMEEXERCISEDataTable)(base.Clone()));
-                cln.InitVars();
-                return cln;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Data.DataTable CreateInstance() {
-                return new STSCHEMEEXERCISEDataTable();
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal void InitVars() {
-                this.columncardio_zone = base.Columns["cardio_zone"];
-                this.columnduration = base.Columns["duration"];
-                this.columnexercise_id = base.Columns["exercise_id"];
-                this.columnlevel = base.Columns["level"];
-                this.columnnote = base.Columns["note"];
-                this.columnnumber = base.Columns["number"];
-                this.columnnumber_2 = base.Columns["number_2"];
-                this.columnnumber_3 = base.Columns["number_3"];
-                this.columnnumber_4 = base.Columns["number_4"];
-                this.columnnumber_5 = base.Columns["number_5"];
-                this.columnnumber_6 = base.Columns["number_6"];
-                this.columnnumber_7 = base.Columns["number_7"];
-                this.columnnumber_8 = base.Columns["number_8"];
-                this.columnprogram_sequence_no = base.Columns["program_sequence_no"];
-                this.columnrep_unit = base.Columns["rep_unit"];
-                this.columnscheme_id = base.Columns["scheme_id"];
-                this.columnsequence_no = base.Columns["sequence_no"];
-                this.columnsets = base.Columns["sets"];
-                this.columnsets_2 = base.Columns["sets_2"];
-                this.columnsets_3 = base.Columns["sets_3"];
-                this.columnsets_4 = base.Columns["sets_4"];
-                this.columnsets_5 = base.Columns["sets_5"];
-                this.columnsets_6 = base.Columns["sets_6"];
-                this.columnsets_7 = base.Columns["sets_7"];
-                this.columnsets_8 = base.Columns["sets_8"];
-                this.columnsuperset = base.Columns["superset"];
-                this.columnsuperset_rest = base.Columns["superset_rest"];
-                this.columnsuperset_rounds = base.Columns["superset_rounds"];
-                this.columntime_rest = base.Columns["time_rest"];
-                this.columntime_rest_2 = base.Columns["time_rest_2"];
-                this.columntime_rest_3 = base.Columns["time_rest_3"];
-                this.columntime_rest_4 = base.Columns["time_rest_4"];
-                this.columntime_rest_5 = base.Columns["time_rest_5"];
-                this.columntime_rest_6 = base.Columns["time_rest_6"];
-                this.columntime_rest_7 = base.Columns["time_rest_7"];
-                this.columntime_rest_8 = base.Columns["time_rest_8"];
-                this.columntype = base.Columns["type"];
-                this.columntype_2 = base.Columns["type_2"];
-                this.columntype_3 = base.Columns["type_3"];
-                this.columntype_4 = base.Columns["type_4"];
-                this.columntype_5 = base.Columns["type_5"];
-                this.columntype_6 = base.Columns["type_6"];
-                this.columntype_7 = base.Columns["type_7"];
-                this.columntype_8 = base.Columns["type_8"];
-                this.columnweight = base.Columns["weight"];
-                this.columnweight_2 = base.Columns["weight_2"];
-                this.columnweight_3 = base.Columns["weight_3"];
-                this.columnweight_4 = base.Columns["weight_4"];
-                this.columnweight_5 = base.Columns["weight_5"];
-                this.columnweight_6 = base.Columns["weight_6"];
-                this.columnweight_7 = base.Columns["weight_7"];
-                this.columnweight_8 = base.Columns["weight_8"];
-                this.columnweight_unit = base.Columns["weight_unit"];
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            private void InitClass() {
-                this.columncardio_zone = new global::System.Data.DataColumn("cardio_zone", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncardio_zone);
-                this.columnduration = new global::System.Data.DataColumn("duration", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnduration);
-                this.columnexercise_id = new global::System.Data.DataColumn("exercise_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnexercise_id);
-                this.columnlevel = new global::System.Data.DataColumn("level", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnlevel);
-                this.columnnote = new global::System.Data.DataColumn("note", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnote);
-                this.columnnumber = new global::System.Data.DataColumn("number", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber);
-                this.columnnumber_2 = new global::System.Data.DataColumn("number_2", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber_2);
-                this.columnnumber_3 = new global::System.Data.DataColumn("number_3", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber_3);
-                this.columnnumber_4 = new global::System.Data.DataColumn("number_4", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber_4);
-                this.columnnumber_5 = new global::System.Data.DataColumn("number_5", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber_5);
-                this.columnnumber_6 = new global::System.Data.DataColumn("number_6", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber_6);
-                this.columnnumber_7 = new global::System.Data.DataColumn("number_7", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber_7);
-                this.columnnumber_8 = new global::System.Data.DataColumn("number_8", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnumber_8);
-                this.columnprogram_sequence_no = new global::System.Data.DataColumn("program_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnprogram_sequence_no);
-                this.columnrep_unit = new global::System.Data.DataColumn("rep_unit", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnrep_unit);
-                this.columnscheme_id = new global::System.Data.DataColumn("scheme_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnscheme_id);
-                this.columnsequence_no = new global::System.Data.DataColumn("sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsequence_no);
-                this.columnsets = new global::System.Data.DataColumn("sets", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets);
-                this.columnsets_2 = new global::System.Data.DataColumn("sets_2", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets_2);
-                this.columnsets_3 = new global::System.Data.DataColumn("sets_3", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets_3);
-                this.columnsets_4 = new global::System.Data.DataColumn("sets_4", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets_4);
-                this.columnsets_5 = new global::System.Data.DataColumn("sets_5", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets_5);
-                this.columnsets_6 = new global::System.Data.DataColumn("sets_6", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets_6);
-                this.columnsets_7 = new global::System.Data.DataColumn("sets_7", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets_7);
-                this.columnsets_8 = new global::System.Data.DataColumn("sets_8", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsets_8);
-                this.columnsuperset = new global::System.Data.DataColumn("superset", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsuperset);
-                this.columnsuperset_rest = new global::System.Data.DataColumn("superset_rest", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsuperset_rest);
-                this.columnsuperset_rounds = new global::System.Data.DataColumn("superset_rounds", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsuperset_rounds);
-                this.columntime_rest = new global::System.Data.DataColumn("time_rest", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest);
-                this.columntime_rest_2 = new global::System.Data.DataColumn("time_rest_2", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest_2);
-                this.columntime_rest_3 = new global::System.Data.DataColumn("time_rest_3", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest_3);
-                this.columntime_rest_4 = new global::System.Data.DataColumn("time_rest_4", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest_4);
-                this.columntime_rest_5 = new global::System.Data.DataColumn("time_rest_5", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest_5);
-                this.columntime_rest_6 = new global::System.Data.DataColumn("time_rest_6", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest_6);
-                this.columntime_rest_7 = new global::System.Data.DataColumn("time_rest_7", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest_7);
-                this.columntime_rest_8 = new global::System.Data.DataColumn("time_rest_8", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntime_rest_8);
-                this.columntype = new global::System.Data.DataColumn("type", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype);
-                this.columntype_2 = new global::System.Data.DataColumn("type_2", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_2);
-                this.columntype_3 = new global::System.Data.DataColumn("type_3", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_3);
-                this.columntype_4 = new global::System.Data.DataColumn("type_4", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_4);
-                this.columntype_5 = new global::System.Data.DataColumn("type_5", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_5);
-                this.columntype_6 = new global::System.Data.DataColumn("type_6", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_6);
-                this.columntype_7 = new global::System.Data.DataColumn("type_7", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_7);
-                this.columntype_8 = new global::System.Data.DataColumn("type_8", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_8);
-                this.columnweight = new global::System.Data.DataColumn("weight", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight);
-                this.columnweight_2 = new global::System.Data.DataColumn("weight_2", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_2);
-                this.columnweight_3 = new global::System.Data.DataColumn("weight_3", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_3);
-                this.columnweight_4 = new global::System.Data.DataColumn("weight_4", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_4);
-                this.columnweight_5 = new global::System.Data.DataColumn("weight_5", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_5);
-                this.columnweight_6 = new global::System.Data.DataColumn("weight_6", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_6);
-                this.columnweight_7 = new global::System.Data.DataColumn("weight_7", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_7);
-                this.columnweight_8 = new global::System.Data.DataColumn("weight_8", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_8);
-                this.columnweight_unit = new global::System.Data.DataColumn("weight_unit", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight_unit);
-                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnscheme_id,
-                            this.columnsequence_no,
-                            this.columnprogram_sequence_no}, true));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSCHEMEEXERCISERow NewSTSCHEMEEXERCISERow() {
-                return ((STSCHEMEEXERCISERow)(this.NewRow()));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Data.DataRow NewRowFromBuilder(global::System.Data.DataRowBuilder builder) {
-                return new STSCHEMEEXERCISERow(builder);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Type GetRowType() {
-                return typeof(STSCHEMEEXERCISERow);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowChanged(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanged(e);
-                if ((this.STSCHEMEEXERCISERowChanged != null)) {
-                    this.STSCHEMEEXERCISERowChanged(this, new STSCHEMEEXERCISERowChangeEvent(((STSCHEMEEXERCISERow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowChanging(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanging(e);
-                if ((this.STSCHEMEEXERCISERowChanging != null)) {
-                    this.STSCHEMEEXERCISERowChanging(this, new STSCHEMEEXERCISERowChangeEvent(((STSCHEMEEXERCISERow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowDeleted(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleted(e);
-                if ((this.STSCHEMEEXERCISERowDeleted != null)) {
-                    this.STSCHEMEEXERCISERowDeleted(this, new STSCHEMEEXERCISERowChangeEvent(((STSCHEMEEXERCISERow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowDeleting(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleting(e);
-                if ((this.STSCHEMEEXERCISERowDeleting != null)) {
-                    this.STSCHEMEEXERCISERowDeleting(this, new STSCHEMEEXERCISERowChangeEvent(((STSCHEMEEXERCISERow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void RemoveSTSCHEMEEXERCISERow(STSCHEMEEXERCISERow row) {
-                this.Rows.Remove(row);
-            }
-
-        }
-
-        /// <summary>
-        ///Represents strongly named DataRow class.
-        ///</summary>
-        public partial class STSCHEMEEXERCISERow : global::System.Data.DataRow {
-
-            private STSCHEMEEXERCISEDataTable tableSTSCHEMEEXERCISE;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal STSCHEMEEXERCISERow(global::System.Data.DataRowBuilder rb) : 
-                    base(rb) {
-                this.tableSTSCHEMEEXERCISE = ((STSCHEMEEXERCISEDataTable)(this.Table));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string cardio_zone {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.cardio_zoneColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'cardio_zone\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.cardio_zoneColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan duration {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.durationColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'duration\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.durationColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int exercise_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.exercise_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'exercise_id\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.exercise_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int level {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.levelColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'level\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.levelColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string note {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.noteColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'note\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.noteColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.numberColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.numberColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number_2 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.number_2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number_2\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.number_2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number_3 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.number_3Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number_3\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.number_3Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number_4 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.number_4Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number_4\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.number_4Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number_5 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.number_5Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number_5\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.number_5Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number_6 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.number_6Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number_6\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.number_6Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number_7 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.number_7Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number_7\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.number_7Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string number_8 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.number_8Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'number_8\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.number_8Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int program_sequence_no {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.program_sequence_noColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'program_sequence_no\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.program_sequence_noColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string rep_unit {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.rep_unitColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'rep_unit\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.rep_unitColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int scheme_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.scheme_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'scheme_id\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.scheme_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sequence_no {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sequence_noColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sequence_no\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.sequence_noColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.setsColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.setsColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets_2 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sets_2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets_2\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.sets_2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets_3 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sets_3Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets_3\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.sets_3Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets_4 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sets_4Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets_4\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.sets_4Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets_5 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sets_5Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets_5\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.sets_5Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets_6 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sets_6Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets_6\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.sets_6Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets_7 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sets_7Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets_7\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.sets_7Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sets_8 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.sets_8Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sets_8\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.sets_8Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int superset {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.supersetColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'superset\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.supersetColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan superset_rest {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.superset_restColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'superset_rest\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.superset_restColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int superset_rounds {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.superset_roundsColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'superset_rounds\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.superset_roundsColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_restColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.time_restColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest_2 {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_rest_2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_2\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.time_rest_2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest_3 {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_rest_3Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_3\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.time_rest_3Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest_4 {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_rest_4Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_4\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.time_rest_4Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest_5 {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_rest_5Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_5\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.time_rest_5Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest_6 {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_rest_6Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_6\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.time_rest_6Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest_7 {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_rest_7Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_7\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.time_rest_7Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.TimeSpan time_rest_8 {
-                get {
-                    try {
-                        return ((System.TimeSpan)(this[this.tableSTSCHEMEEXERCISE.time_rest_8Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'time_rest_8\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.time_rest_8Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type_2 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.type_2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_2\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.type_2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type_3 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.type_3Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_3\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.type_3Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type_4 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.type_4Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_4\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.type_4Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type_5 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.type_5Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_5\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.type_5Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type_6 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.type_6Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_6\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.type_6Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type_7 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.type_7Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_7\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.type_7Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type_8 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.type_8Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_8\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.type_8Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int weight {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.weightColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.weightColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int weight_2 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.weight_2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_2\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.weight_2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int weight_3 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.weight_3Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_3\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.weight_3Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int weight_4 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.weight_4Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_4\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.weight_4Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int weight_5 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.weight_5Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_5\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.weight_5Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int weight_6 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.weight_6Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_6\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.weight_6Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int weight_7 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.weight_7Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_7\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.weight_7Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int weight_8 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSCHEMEEXERCISE.weight_8Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_8\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.weight_8Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string weight_unit {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSCHEMEEXERCISE.weight_unitColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight_unit\' in table \'STSCHEMEEXERCISE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSCHEMEEXERCISE.weight_unitColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscardio_zoneNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.cardio_zoneColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcardio_zoneNull() {
-                this[this.tableSTSCHEMEEXERCISE.cardio_zoneColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdurationNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.durationColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdurationNull() {
-                this[this.tableSTSCHEMEEXERCISE.durationColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isexercise_idNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.exercise_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setexercise_idNull() {
-                this[this.tableSTSCHEMEEXERCISE.exercise_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IslevelNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.levelColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetlevelNull() {
-                this[this.tableSTSCHEMEEXERCISE.levelColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsnoteNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.noteColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetnoteNull() {
-                this[this.tableSTSCHEMEEXERCISE.noteColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsnumberNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.numberColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetnumberNull() {
-                this[this.tableSTSCHEMEEXERCISE.numberColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnumber_2Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.number_2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnumber_2Null() {
-                this[this.tableSTSCHEMEEXERCISE.number_2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnumber_3Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.number_3Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnumber_3Null() {
-                this[this.tableSTSCHEMEEXERCISE.number_3Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnumber_4Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.number_4Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnumber_4Null() {
-                this[this.tableSTSCHEMEEXERCISE.number_4Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnumber_5Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.number_5Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnumber_5Null() {
-                this[this.tableSTSCHEMEEXERCISE.number_5Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnumber_6Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.number_6Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnumber_6Null() {
-                this[this.tableSTSCHEMEEXERCISE.number_6Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnumber_7Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.number_7Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnumber_7Null() {
-                this[this.tableSTSCHEMEEXERCISE.number_7Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnumber_8Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.number_8Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnumber_8Null() {
-                this[this.tableSTSCHEMEEXERCISE.number_8Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isprogram_sequence_noNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.program_sequence_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setprogram_sequence_noNull() {
-                this[this.tableSTSCHEMEEXERCISE.program_sequence_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isrep_unitNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.rep_unitColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setrep_unitNull() {
-                this[this.tableSTSCHEMEEXERCISE.rep_unitColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isscheme_idNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.scheme_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setscheme_idNull() {
-                this[this.tableSTSCHEMEEXERCISE.scheme_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issequence_noNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.sequence_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsequence_noNull() {
-                this[this.tableSTSCHEMEEXERCISE.sequence_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IssetsNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.setsColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetsetsNull() {
-                this[this.tableSTSCHEMEEXERCISE.setsColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issets_2Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.sets_2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsets_2Null() {
-                this[this.tableSTSCHEMEEXERCISE.sets_2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issets_3Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.sets_3Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsets_3Null() {
-                this[this.tableSTSCHEMEEXERCISE.sets_3Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issets_4Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.sets_4Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsets_4Null() {
-                this[this.tableSTSCHEMEEXERCISE.sets_4Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issets_5Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.sets_5Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsets_5Null() {
-                this[this.tableSTSCHEMEEXERCISE.sets_5Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issets_6Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.sets_6Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsets_6Null() {
-                this[this.tableSTSCHEMEEXERCISE.sets_6Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issets_7Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.sets_7Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsets_7Null() {
-                this[this.tableSTSCHEMEEXERCISE.sets_7Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issets_8Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.sets_8Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsets_8Null() {
-                this[this.tableSTSCHEMEEXERCISE.sets_8Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IssupersetNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.supersetColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetsupersetNull() {
-                this[this.tableSTSCHEMEEXERCISE.supersetColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issuperset_restNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.superset_restColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsuperset_restNull() {
-                this[this.tableSTSCHEMEEXERCISE.superset_restColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issuperset_roundsNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.superset_roundsColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsuperset_roundsNull() {
-                this[this.tableSTSCHEMEEXERCISE.superset_roundsColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_restNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_restColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_restNull() {
-                this[this.tableSTSCHEMEEXERCISE.time_restColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_rest_2Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_rest_2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_rest_2Null() {
-                this[this.tableSTSCHEMEEXERCISE.time_rest_2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_rest_3Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_rest_3Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_rest_3Null() {
-                this[this.tableSTSCHEMEEXERCISE.time_rest_3Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_rest_4Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_rest_4Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_rest_4Null() {
-                this[this.tableSTSCHEMEEXERCISE.time_rest_4Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_rest_5Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_rest_5Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_rest_5Null() {
-                this[this.tableSTSCHEMEEXERCISE.time_rest_5Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_rest_6Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_rest_6Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_rest_6Null() {
-                this[this.tableSTSCHEMEEXERCISE.time_rest_6Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_rest_7Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_rest_7Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_rest_7Null() {
-                this[this.tableSTSCHEMEEXERCISE.time_rest_7Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istime_rest_8Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.time_rest_8Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settime_rest_8Null() {
-                this[this.tableSTSCHEMEEXERCISE.time_rest_8Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstypeNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettypeNull() {
-                this[this.tableSTSCHEMEEXERCISE.typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istype_2Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.type_2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settype_2Null() {
-                this[this.tableSTSCHEMEEXERCISE.type_2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istype_3Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.type_3Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settype_3Null() {
-                this[this.tableSTSCHEMEEXERCISE.type_3Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istype_4Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.type_4Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settype_4Null() {
-                this[this.tableSTSCHEMEEXERCISE.type_4Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istype_5Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.type_5Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settype_5Null() {
-                this[this.tableSTSCHEMEEXERCISE.type_5Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istype_6Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.type_6Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settype_6Null() {
-                this[this.tableSTSCHEMEEXERCISE.type_6Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istype_7Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.type_7Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settype_7Null() {
-                this[this.tableSTSCHEMEEXERCISE.type_7Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istype_8Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.type_8Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settype_8Null() {
-                this[this.tableSTSCHEMEEXERCISE.type_8Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsweightNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.weightColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetweightNull() {
-                this[this.tableSTSCHEMEEXERCISE.weightColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_2Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_2Null() {
-                this[this.tableSTSCHEMEEXERCISE.weight_2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_3Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_3Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_3Null() {
-                this[this.tableSTSCHEMEEXERCISE.weight_3Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_4Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_4Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_4Null() {
-                this[this.tableSTSCHEMEEXERCISE.weight_4Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_5Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_5Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_5Null() {
-                this[this.tableSTSCHEMEEXERCISE.weight_5Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_6Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_6Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_6Null() {
-                this[this.tableSTSCHEMEEXERCISE.weight_6Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_7Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_7Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_7Null() {
-                this[this.tableSTSCHEMEEXERCISE.weight_7Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_8Null() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_8Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_8Null() {
-                this[this.tableSTSCHEMEEXERCISE.weight_8Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_unitNull() {
-                return this.IsNull(this.tableSTSCHEMEEXERCISE.weight_unitColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_unitNull() {
-                this[this.tableSTSCHEMEEXERCISE.weight_unitColumn] = global::System.Convert.DBNull;
-            }
-
-        }
-
-        /// <summary>
-        ///Row event argument class
-        ///</summary>
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public class STSCHEMEEXERCISERowChangeEvent : global::System.EventArgs {
-
-            private STSCHEMEEXERCISERow eventRow;
-
-            private global::System.Data.DataRowAction eventAction;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSCHEMEEXERCISERowChangeEvent(STSCHEMEEXERCISERow row, global::System.Data.DataRowAction action) {
-                this.eventRow = row;
-                this.eventAction = action;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSCHEMEEXERCISERow Row {
                 get {
                     return this.eventRow;
                 }
@@ -12093,30 +11033,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 set {
                     this[this.tableSTSCHEMEGROUP.image_urlColumn] = value;
                 }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdescriptionNull() {
-                return this.IsNull(this.tableSTSCHEMEGROUP.descriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdescriptionNull() {
-                this[this.tableSTSCHEMEGROUP.descriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isgroup_idNull() {
-                return this.IsNull(this.tableSTSCHEMEGROUP.group_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setgroup_idNull() {
-                this[this.tableSTSCHEMEGROUP.group_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -12988,18 +11904,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_onNull() {
-                return this.IsNull(this.tableSTWORKOUTSESSION.created_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_onNull() {
-                this[this.tableSTWORKOUTSESSION.created_onColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isday_descriptionNull() {
                 return this.IsNull(this.tableSTWORKOUTSESSION.day_descriptionColumn);
             }
@@ -13036,18 +11940,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isexercises_plannedNull() {
-                return this.IsNull(this.tableSTWORKOUTSESSION.exercises_plannedColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setexercises_plannedNull() {
-                this[this.tableSTWORKOUTSESSION.exercises_plannedColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isidempotency_keyNull() {
                 return this.IsNull(this.tableSTWORKOUTSESSION.idempotency_keyColumn);
             }
@@ -13056,18 +11948,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setidempotency_keyNull() {
                 this[this.tableSTWORKOUTSESSION.idempotency_keyColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_idNull() {
-                return this.IsNull(this.tableSTWORKOUTSESSION.member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_idNull() {
-                this[this.tableSTWORKOUTSESSION.member_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -13096,30 +11976,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTWORKOUTSESSION.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTWORKOUTSESSION.owner_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isprogram_sequence_noNull() {
-                return this.IsNull(this.tableSTWORKOUTSESSION.program_sequence_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setprogram_sequence_noNull() {
-                this[this.tableSTWORKOUTSESSION.program_sequence_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsrpeNull() {
                 return this.IsNull(this.tableSTWORKOUTSESSION.rpeColumn);
             }
@@ -13128,126 +11984,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetrpeNull() {
                 this[this.tableSTWORKOUTSESSION.rpeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isscheme_descriptionNull() {
-                return this.IsNull(this.tableSTWORKOUTSESSION.scheme_descriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setscheme_descriptionNull() {
-                this[this.tableSTWORKOUTSESSION.scheme_descriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issession_idNull() {
-                return this.IsNull(this.tableSTWORKOUTSESSION.session_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsession_idNull() {
-                this[this.tableSTWORKOUTSESSION.session_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issets_doneNull() {
-                return this.IsNull(this.tableSTWORKOUTSESSION.sets_doneColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsets_doneNull() {
-                this[this.tableSTWORKOUTSESSION.sets_doneColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issets_plannedNull() {
-                return this.IsNull(this.tableSTWORKOUTSESSION.sets_plannedColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsets_plannedNull() {
-                this[this.tableSTWORKOUTSESSION.sets_plannedColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isstarted_onNull() {
-                return this.IsNull(this.tableSTWORKOUTSESSION.started_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setstarted_onNull() {
-                this[this.tableSTWORKOUTSESSION.started_onColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsstatusNull() {
-                return this.IsNull(this.tableSTWORKOUTSESSION.statusColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetstatusNull() {
-                this[this.tableSTWORKOUTSESSION.statusColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istotal_repsNull() {
-                return this.IsNull(this.tableSTWORKOUTSESSION.total_repsColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settotal_repsNull() {
-                this[this.tableSTWORKOUTSESSION.total_repsColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istotal_volumeNull() {
-                return this.IsNull(this.tableSTWORKOUTSESSION.total_volumeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settotal_volumeNull() {
-                this[this.tableSTWORKOUTSESSION.total_volumeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_scheme_idNull() {
-                return this.IsNull(this.tableSTWORKOUTSESSION.member_scheme_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_scheme_idNull() {
-                this[this.tableSTWORKOUTSESSION.member_scheme_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IssinceNull() {
-                return this.IsNull(this.tableSTWORKOUTSESSION.sinceColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetsinceNull() {
-                this[this.tableSTWORKOUTSESSION.sinceColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -13998,30 +12734,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdoneNull() {
-                return this.IsNull(this.tableSTWORKOUTSESSIONSET.doneColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdoneNull() {
-                this[this.tableSTWORKOUTSESSIONSET.doneColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isexercise_descriptionNull() {
-                return this.IsNull(this.tableSTWORKOUTSESSIONSET.exercise_descriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setexercise_descriptionNull() {
-                this[this.tableSTWORKOUTSESSIONSET.exercise_descriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isexercise_idNull() {
                 return this.IsNull(this.tableSTWORKOUTSESSIONSET.exercise_idColumn);
             }
@@ -14030,18 +12742,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setexercise_idNull() {
                 this[this.tableSTWORKOUTSESSIONSET.exercise_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isexercise_sequence_noNull() {
-                return this.IsNull(this.tableSTWORKOUTSESSIONSET.exercise_sequence_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setexercise_sequence_noNull() {
-                this[this.tableSTWORKOUTSESSIONSET.exercise_sequence_noColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -14058,18 +12758,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isplanned_repeatNull() {
-                return this.IsNull(this.tableSTWORKOUTSESSIONSET.planned_repeatColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setplanned_repeatNull() {
-                this[this.tableSTWORKOUTSESSIONSET.planned_repeatColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isplanned_rest_secNull() {
                 return this.IsNull(this.tableSTWORKOUTSESSIONSET.planned_rest_secColumn);
             }
@@ -14078,18 +12766,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setplanned_rest_secNull() {
                 this[this.tableSTWORKOUTSESSIONSET.planned_rest_secColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isplanned_typeNull() {
-                return this.IsNull(this.tableSTWORKOUTSESSIONSET.planned_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setplanned_typeNull() {
-                this[this.tableSTWORKOUTSESSIONSET.planned_typeColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -14106,42 +12782,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isrep_unitNull() {
-                return this.IsNull(this.tableSTWORKOUTSESSIONSET.rep_unitColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setrep_unitNull() {
-                this[this.tableSTWORKOUTSESSIONSET.rep_unitColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issession_idNull() {
-                return this.IsNull(this.tableSTWORKOUTSESSIONSET.session_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsession_idNull() {
-                this[this.tableSTWORKOUTSESSIONSET.session_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isset_noNull() {
-                return this.IsNull(this.tableSTWORKOUTSESSIONSET.set_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setset_noNull() {
-                this[this.tableSTWORKOUTSESSIONSET.set_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IssupersetNull() {
                 return this.IsNull(this.tableSTWORKOUTSESSIONSET.supersetColumn);
             }
@@ -14150,18 +12790,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetsupersetNull() {
                 this[this.tableSTWORKOUTSESSIONSET.supersetColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweight_unitNull() {
-                return this.IsNull(this.tableSTWORKOUTSESSIONSET.weight_unitColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweight_unitNull() {
-                this[this.tableSTWORKOUTSESSIONSET.weight_unitColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -14495,30 +13123,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 set {
                     this[this.tableSTGROUP.noteColumn] = value;
                 }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdescriptionNull() {
-                return this.IsNull(this.tableSTGROUP.descriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdescriptionNull() {
-                this[this.tableSTGROUP.descriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isgroup_idNull() {
-                return this.IsNull(this.tableSTGROUP.group_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setgroup_idNull() {
-                this[this.tableSTGROUP.group_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -15098,102 +13702,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isachieved_onNull() {
-                return this.IsNull(this.tableSTMEMBERRECORD.achieved_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setachieved_onNull() {
-                this[this.tableSTMEMBERRECORD.achieved_onColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_onNull() {
-                return this.IsNull(this.tableSTMEMBERRECORD.created_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_onNull() {
-                this[this.tableSTMEMBERRECORD.created_onColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isexercise_descriptionNull() {
-                return this.IsNull(this.tableSTMEMBERRECORD.exercise_descriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setexercise_descriptionNull() {
-                this[this.tableSTMEMBERRECORD.exercise_descriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isexercise_idNull() {
-                return this.IsNull(this.tableSTMEMBERRECORD.exercise_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setexercise_idNull() {
-                this[this.tableSTMEMBERRECORD.exercise_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Islast_modified_onNull() {
-                return this.IsNull(this.tableSTMEMBERRECORD.last_modified_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setlast_modified_onNull() {
-                this[this.tableSTMEMBERRECORD.last_modified_onColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_idNull() {
-                return this.IsNull(this.tableSTMEMBERRECORD.member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_idNull() {
-                this[this.tableSTMEMBERRECORD.member_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsmetricNull() {
-                return this.IsNull(this.tableSTMEMBERRECORD.metricColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetmetricNull() {
-                this[this.tableSTMEMBERRECORD.metricColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTMEMBERRECORD.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTMEMBERRECORD.owner_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isprevious_valueNull() {
                 return this.IsNull(this.tableSTMEMBERRECORD.previous_valueColumn);
             }
@@ -15206,18 +13714,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isrecord_idNull() {
-                return this.IsNull(this.tableSTMEMBERRECORD.record_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setrecord_idNull() {
-                this[this.tableSTMEMBERRECORD.record_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Issession_idNull() {
                 return this.IsNull(this.tableSTMEMBERRECORD.session_idColumn);
             }
@@ -15226,18 +13722,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setsession_idNull() {
                 this[this.tableSTMEMBERRECORD.session_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsvalueNull() {
-                return this.IsNull(this.tableSTMEMBERRECORD.valueColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetvalueNull() {
-                this[this.tableSTMEMBERRECORD.valueColumn] = global::System.Convert.DBNull;
             }
 
         }

@@ -899,18 +899,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnset_sequence_no;
 
-            private global::System.Data.DataColumn columndate;
-
-            private global::System.Data.DataColumn columnfullname;
-
-            private global::System.Data.DataColumn columnmember_id2;
-
-            private global::System.Data.DataColumn columntype;
-
-            private global::System.Data.DataColumn columnfrom;
-
-            private global::System.Data.DataColumn columnto;
-
             private global::System.Data.DataColumn columngroup;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
@@ -1025,54 +1013,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn dateColumn {
-                get {
-                    return this.columndate;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn fullnameColumn {
-                get {
-                    return this.columnfullname;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn member_id2Column {
-                get {
-                    return this.columnmember_id2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn typeColumn {
-                get {
-                    return this.columntype;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn fromColumn {
-                get {
-                    return this.columnfrom;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn toColumn {
-                get {
-                    return this.columnto;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn groupColumn {
                 get {
                     return this.columngroup;
@@ -1135,12 +1075,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnlog_type = base.Columns["log_type"];
                 this.columnquantity = base.Columns["quantity"];
                 this.columnset_sequence_no = base.Columns["set_sequence_no"];
-                this.columndate = base.Columns["date"];
-                this.columnfullname = base.Columns["fullname"];
-                this.columnmember_id2 = base.Columns["member_id2"];
-                this.columntype = base.Columns["type"];
-                this.columnfrom = base.Columns["from"];
-                this.columnto = base.Columns["to"];
                 this.columngroup = base.Columns["group"];
             }
 
@@ -1165,18 +1099,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnquantity);
                 this.columnset_sequence_no = new global::System.Data.DataColumn("set_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnset_sequence_no);
-                this.columndate = new global::System.Data.DataColumn("date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columndate);
-                this.columnfullname = new global::System.Data.DataColumn("fullname", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfullname);
-                this.columnmember_id2 = new global::System.Data.DataColumn("member_id2", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmember_id2);
-                this.columntype = new global::System.Data.DataColumn("type", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype);
-                this.columnfrom = new global::System.Data.DataColumn("from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfrom);
-                this.columnto = new global::System.Data.DataColumn("to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnto);
                 this.columngroup = new global::System.Data.DataColumn("group", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columngroup);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
@@ -1391,102 +1313,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSETWAIT.dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'date\' in table \'STMEMBERSETWAIT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSETWAIT.dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string fullname {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSETWAIT.fullnameColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'fullname\' in table \'STMEMBERSETWAIT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSETWAIT.fullnameColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int member_id2 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSETWAIT.member_id2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'member_id2\' in table \'STMEMBERSETWAIT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSETWAIT.member_id2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int type {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSETWAIT.typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type\' in table \'STMEMBERSETWAIT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSETWAIT.typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime @from {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSETWAIT.fromColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'from\' in table \'STMEMBERSETWAIT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSETWAIT.fromColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime to {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSETWAIT.toColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'to\' in table \'STMEMBERSETWAIT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSETWAIT.toColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int @group {
                 get {
                     try {
@@ -1499,150 +1325,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 set {
                     this[this.tableSTMEMBERSETWAIT.groupColumn] = value;
                 }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_idNull() {
-                return this.IsNull(this.tableSTMEMBERSETWAIT.member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_idNull() {
-                this[this.tableSTMEMBERSETWAIT.member_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscal_idNull() {
-                return this.IsNull(this.tableSTMEMBERSETWAIT.cal_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcal_idNull() {
-                this[this.tableSTMEMBERSETWAIT.cal_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Islog_typeNull() {
-                return this.IsNull(this.tableSTMEMBERSETWAIT.log_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setlog_typeNull() {
-                this[this.tableSTMEMBERSETWAIT.log_typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsquantityNull() {
-                return this.IsNull(this.tableSTMEMBERSETWAIT.quantityColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetquantityNull() {
-                this[this.tableSTMEMBERSETWAIT.quantityColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isset_sequence_noNull() {
-                return this.IsNull(this.tableSTMEMBERSETWAIT.set_sequence_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setset_sequence_noNull() {
-                this[this.tableSTMEMBERSETWAIT.set_sequence_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdateNull() {
-                return this.IsNull(this.tableSTMEMBERSETWAIT.dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdateNull() {
-                this[this.tableSTMEMBERSETWAIT.dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsfullnameNull() {
-                return this.IsNull(this.tableSTMEMBERSETWAIT.fullnameColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetfullnameNull() {
-                this[this.tableSTMEMBERSETWAIT.fullnameColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_id2Null() {
-                return this.IsNull(this.tableSTMEMBERSETWAIT.member_id2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_id2Null() {
-                this[this.tableSTMEMBERSETWAIT.member_id2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstypeNull() {
-                return this.IsNull(this.tableSTMEMBERSETWAIT.typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettypeNull() {
-                this[this.tableSTMEMBERSETWAIT.typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsfromNull() {
-                return this.IsNull(this.tableSTMEMBERSETWAIT.fromColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetfromNull() {
-                this[this.tableSTMEMBERSETWAIT.fromColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstoNull() {
-                return this.IsNull(this.tableSTMEMBERSETWAIT.toColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettoNull() {
-                this[this.tableSTMEMBERSETWAIT.toColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsgroupNull() {
-                return this.IsNull(this.tableSTMEMBERSETWAIT.groupColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetgroupNull() {
-                this[this.tableSTMEMBERSETWAIT.groupColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -1692,8 +1374,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columninfo_field_id;
 
             private global::System.Data.DataColumn columnactive;
-
-            private global::System.Data.DataColumn columnid;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STINFOFIELDSRowChangeEventHandler STINFOFIELDSRowChanging;
@@ -1759,14 +1439,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn idColumn {
-                get {
-                    return this.columnid;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -1797,13 +1469,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STINFOFIELDSRow FindByid(int id) {
-                return ((STINFOFIELDSRow)(this.Rows.Find(new object[] {
-                            id})));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public override global::System.Data.DataTable Clone() {
                 STINFOFIELDSDataTable cln = ((STINFOFIELDSDataTable)(base.Clone()));
                 cln.InitVars();
@@ -1822,7 +1487,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columndescription = base.Columns["description"];
                 this.columninfo_field_id = base.Columns["info_field_id"];
                 this.columnactive = base.Columns["active"];
-                this.columnid = base.Columns["id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -1834,8 +1498,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columninfo_field_id);
                 this.columnactive = new global::System.Data.DataColumn("active", typeof(bool), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnactive);
-                this.columnid = new global::System.Data.DataColumn("id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnid);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columndescription,
                             this.columninfo_field_id}, true));
@@ -1905,69 +1567,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
         public partial class STINFOFIELDSRow : global::System.Data.DataRow {
 
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTINFOFIELDS.idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'id\' in table \'STINFOFIELDS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTINFOFIELDS.idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdescriptionNull() {
-                return this.IsNull(this.tableSTINFOFIELDS.descriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdescriptionNull() {
-                this[this.tableSTINFOFIELDS.descriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isinfo_field_idNull() {
-                return this.IsNull(this.tableSTINFOFIELDS.info_field_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setinfo_field_idNull() {
-                this[this.tableSTINFOFIELDS.info_field_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsactiveNull() {
-                return this.IsNull(this.tableSTINFOFIELDS.activeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetactiveNull() {
-                this[this.tableSTINFOFIELDS.activeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsidNull() {
-                return this.IsNull(this.tableSTINFOFIELDS.idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetidNull() {
-                this[this.tableSTINFOFIELDS.idColumn] = global::System.Convert.DBNull;
-            }
 
         }
 
@@ -2226,53 +1825,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
         public partial class STSTATUSRow : global::System.Data.DataRow {
 
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isstatus_idNull() {
-                return this.IsNull(this.tableSTSTATUS.status_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setstatus_idNull() {
-                this[this.tableSTSTATUS.status_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isstatus_nameNull() {
-                return this.IsNull(this.tableSTSTATUS.status_nameColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setstatus_nameNull() {
-                this[this.tableSTSTATUS.status_nameColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTSTATUS.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTSTATUS.owner_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsactiveNull() {
-                return this.IsNull(this.tableSTSTATUS.activeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetactiveNull() {
-                this[this.tableSTSTATUS.activeColumn] = global::System.Convert.DBNull;
-            }
 
         }
 
@@ -2531,29 +2083,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
         public partial class STSUBSTATUSRow : global::System.Data.DataRow {
 
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issub_idNull() {
-                return this.IsNull(this.tableSTSUBSTATUS.sub_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsub_idNull() {
-                this[this.tableSTSUBSTATUS.sub_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isstatus_idNull() {
-                return this.IsNull(this.tableSTSUBSTATUS.status_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setstatus_idNull() {
-                this[this.tableSTSUBSTATUS.status_idColumn] = global::System.Convert.DBNull;
-            }
 
         }
 
@@ -2841,77 +2370,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
         public partial class STMEMBERLINKRow : global::System.Data.DataRow {
 
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_idNull() {
-                return this.IsNull(this.tableSTMEMBERLINK.member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_idNull() {
-                this[this.tableSTMEMBERLINK.member_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Islinked_member_idNull() {
-                return this.IsNull(this.tableSTMEMBERLINK.linked_member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setlinked_member_idNull() {
-                this[this.tableSTMEMBERLINK.linked_member_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsnoteNull() {
-                return this.IsNull(this.tableSTMEMBERLINK.noteColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetnoteNull() {
-                this[this.tableSTMEMBERLINK.noteColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_onNull() {
-                return this.IsNull(this.tableSTMEMBERLINK.created_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_onNull() {
-                this[this.tableSTMEMBERLINK.created_onColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_byNull() {
-                return this.IsNull(this.tableSTMEMBERLINK.created_byColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_byNull() {
-                this[this.tableSTMEMBERLINK.created_byColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsreductionNull() {
-                return this.IsNull(this.tableSTMEMBERLINK.reductionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetreductionNull() {
-                this[this.tableSTMEMBERLINK.reductionColumn] = global::System.Convert.DBNull;
-            }
 
         }
 
@@ -2982,22 +2440,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnlast_status_change;
 
             private global::System.Data.DataColumn columntx_count;
-
-            private global::System.Data.DataColumn columnfrom;
-
-            private global::System.Data.DataColumn columnto;
-
-            private global::System.Data.DataColumn columnname;
-
-            private global::System.Data.DataColumn columniban;
-
-            private global::System.Data.DataColumn columnbic;
-
-            private global::System.Data.DataColumn columnzero;
-
-            private global::System.Data.DataColumn columncreated;
-
-            private global::System.Data.DataColumn columntype;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STBANKBATCHRowChangeEventHandler STBANKBATCHRowChanging;
@@ -3151,70 +2593,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn fromColumn {
-                get {
-                    return this.columnfrom;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn toColumn {
-                get {
-                    return this.columnto;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn nameColumn {
-                get {
-                    return this.columnname;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn ibanColumn {
-                get {
-                    return this.columniban;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn bicColumn {
-                get {
-                    return this.columnbic;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn zeroColumn {
-                get {
-                    return this.columnzero;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn createdColumn {
-                get {
-                    return this.columncreated;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn typeColumn {
-                get {
-                    return this.columntype;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -3274,14 +2652,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnstatus = base.Columns["status"];
                 this.columnlast_status_change = base.Columns["last_status_change"];
                 this.columntx_count = base.Columns["tx_count"];
-                this.columnfrom = base.Columns["from"];
-                this.columnto = base.Columns["to"];
-                this.columnname = base.Columns["name"];
-                this.columniban = base.Columns["iban"];
-                this.columnbic = base.Columns["bic"];
-                this.columnzero = base.Columns["zero"];
-                this.columncreated = base.Columns["created"];
-                this.columntype = base.Columns["type"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -3315,22 +2685,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnlast_status_change);
                 this.columntx_count = new global::System.Data.DataColumn("tx_count", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columntx_count);
-                this.columnfrom = new global::System.Data.DataColumn("from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfrom);
-                this.columnto = new global::System.Data.DataColumn("to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnto);
-                this.columnname = new global::System.Data.DataColumn("name", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnname);
-                this.columniban = new global::System.Data.DataColumn("iban", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columniban);
-                this.columnbic = new global::System.Data.DataColumn("bic", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnbic);
-                this.columnzero = new global::System.Data.DataColumn("zero", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnzero);
-                this.columncreated = new global::System.Data.DataColumn("created", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncreated);
-                this.columntype = new global::System.Data.DataColumn("type", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnbatch_id}, true));
                 this.columnbatch_id.AutoIncrement = true;
@@ -3404,337 +2758,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
         public partial class STBANKBATCHRow : global::System.Data.DataRow {
 
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime @from {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTBANKBATCH.fromColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'from\' in table \'STBANKBATCH\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTBANKBATCH.fromColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime to {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTBANKBATCH.toColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'to\' in table \'STBANKBATCH\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTBANKBATCH.toColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string name {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTBANKBATCH.nameColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'name\' in table \'STBANKBATCH\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTBANKBATCH.nameColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string iban {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTBANKBATCH.ibanColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'iban\' in table \'STBANKBATCH\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTBANKBATCH.ibanColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string bic {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTBANKBATCH.bicColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'bic\' in table \'STBANKBATCH\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTBANKBATCH.bicColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal zero {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTBANKBATCH.zeroColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'zero\' in table \'STBANKBATCH\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTBANKBATCH.zeroColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string created {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTBANKBATCH.createdColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'created\' in table \'STBANKBATCH\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTBANKBATCH.createdColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int type {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTBANKBATCH.typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type\' in table \'STBANKBATCH\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTBANKBATCH.typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isbatch_idNull() {
-                return this.IsNull(this.tableSTBANKBATCH.batch_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setbatch_idNull() {
-                this[this.tableSTBANKBATCH.batch_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_onNull() {
-                return this.IsNull(this.tableSTBANKBATCH.created_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_onNull() {
-                this[this.tableSTBANKBATCH.created_onColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isexecuted_onNull() {
-                return this.IsNull(this.tableSTBANKBATCH.executed_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setexecuted_onNull() {
-                this[this.tableSTBANKBATCH.executed_onColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_byNull() {
-                return this.IsNull(this.tableSTBANKBATCH.created_byColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_byNull() {
-                this[this.tableSTBANKBATCH.created_byColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istotal_amountNull() {
-                return this.IsNull(this.tableSTBANKBATCH.total_amountColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settotal_amountNull() {
-                this[this.tableSTBANKBATCH.total_amountColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTBANKBATCH.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTBANKBATCH.owner_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isbatch_typeNull() {
-                return this.IsNull(this.tableSTBANKBATCH.batch_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setbatch_typeNull() {
-                this[this.tableSTBANKBATCH.batch_typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsstatusNull() {
-                return this.IsNull(this.tableSTBANKBATCH.statusColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetstatusNull() {
-                this[this.tableSTBANKBATCH.statusColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istx_countNull() {
-                return this.IsNull(this.tableSTBANKBATCH.tx_countColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settx_countNull() {
-                this[this.tableSTBANKBATCH.tx_countColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsfromNull() {
-                return this.IsNull(this.tableSTBANKBATCH.fromColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetfromNull() {
-                this[this.tableSTBANKBATCH.fromColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstoNull() {
-                return this.IsNull(this.tableSTBANKBATCH.toColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettoNull() {
-                this[this.tableSTBANKBATCH.toColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsnameNull() {
-                return this.IsNull(this.tableSTBANKBATCH.nameColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetnameNull() {
-                this[this.tableSTBANKBATCH.nameColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsibanNull() {
-                return this.IsNull(this.tableSTBANKBATCH.ibanColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetibanNull() {
-                this[this.tableSTBANKBATCH.ibanColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsbicNull() {
-                return this.IsNull(this.tableSTBANKBATCH.bicColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetbicNull() {
-                this[this.tableSTBANKBATCH.bicColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IszeroNull() {
-                return this.IsNull(this.tableSTBANKBATCH.zeroColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetzeroNull() {
-                this[this.tableSTBANKBATCH.zeroColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IscreatedNull() {
-                return this.IsNull(this.tableSTBANKBATCH.createdColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetcreatedNull() {
-                this[this.tableSTBANKBATCH.createdColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstypeNull() {
-                return this.IsNull(this.tableSTBANKBATCH.typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettypeNull() {
-                this[this.tableSTBANKBATCH.typeColumn] = global::System.Convert.DBNull;
-            }
 
         }
 
@@ -4343,30 +3366,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isbatch_idNull() {
-                return this.IsNull(this.tableSTBANKBATCHLINE.batch_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setbatch_idNull() {
-                this[this.tableSTBANKBATCHLINE.batch_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isline_seq_noNull() {
-                return this.IsNull(this.tableSTBANKBATCHLINE.line_seq_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setline_seq_noNull() {
-                this[this.tableSTBANKBATCHLINE.line_seq_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isdescription_1Null() {
                 return this.IsNull(this.tableSTBANKBATCHLINE.description_1Column);
             }
@@ -4387,18 +3386,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setdescription_2Null() {
                 this[this.tableSTBANKBATCHLINE.description_2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isbank_bicNull() {
-                return this.IsNull(this.tableSTBANKBATCHLINE.bank_bicColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setbank_bicNull() {
-                this[this.tableSTBANKBATCHLINE.bank_bicColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -4451,42 +3438,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isline_totalNull() {
-                return this.IsNull(this.tableSTBANKBATCHLINE.line_totalColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setline_totalNull() {
-                this[this.tableSTBANKBATCHLINE.line_totalColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isline_typeNull() {
-                return this.IsNull(this.tableSTBANKBATCHLINE.line_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setline_typeNull() {
-                this[this.tableSTBANKBATCHLINE.line_typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_idNull() {
-                return this.IsNull(this.tableSTBANKBATCHLINE.member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_idNull() {
-                this[this.tableSTBANKBATCHLINE.member_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isowner_idNull() {
                 return this.IsNull(this.tableSTBANKBATCHLINE.owner_idColumn);
             }
@@ -4495,30 +3446,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setowner_idNull() {
                 this[this.tableSTBANKBATCHLINE.owner_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ispay_sequence_noNull() {
-                return this.IsNull(this.tableSTBANKBATCHLINE.pay_sequence_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setpay_sequence_noNull() {
-                this[this.tableSTBANKBATCHLINE.pay_sequence_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsprocessedNull() {
-                return this.IsNull(this.tableSTBANKBATCHLINE.processedColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetprocessedNull() {
-                this[this.tableSTBANKBATCHLINE.processedColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -4727,53 +3654,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnbooking_group_id;
 
-            private global::System.Data.DataColumn columncheckin_reservation_minutes_before;
-
-            private global::System.Data.DataColumn columncheckin_reservation_minutes_after;
-
-            private global::System.Data.DataColumn columncalendar_group_id;
-
-            private global::System.Data.DataColumn columnadd_hours;
-
-            private global::System.Data.DataColumn columnbar_club_id;
-
-            private global::System.Data.DataColumn columnuntil;
-
             private global::System.Data.DataColumn columnprint_ticket;
 
-            private global::System.Data.DataColumn columnfrom;
-
-            private global::System.Data.DataColumn columnto;
-
             private global::System.Data.DataColumn columngroup;
-
-            private global::System.Data.DataColumn columnfrom_date;
-
-            private global::System.Data.DataColumn columnto_date;
-
-            private global::System.Data.DataColumn columndate;
-
-            private global::System.Data.DataColumn columnfull_name;
-
-            private global::System.Data.DataColumn columntype;
-
-            private global::System.Data.DataColumn columnmove_visits_used;
-
-            private global::System.Data.DataColumn columnorder_id;
-
-            private global::System.Data.DataColumn columnmessage;
-
-            private global::System.Data.DataColumn columnamount2;
-
-            private global::System.Data.DataColumn columncalendar_item;
-
-            private global::System.Data.DataColumn columnmanual;
-
-            private global::System.Data.DataColumn columnsubscription_sequence;
-
-            private global::System.Data.DataColumn columnfull_name2;
-
-            private global::System.Data.DataColumn columnactivity_price;
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
@@ -5332,73 +4215,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn checkin_reservation_minutes_beforeColumn {
-                get {
-                    return this.columncheckin_reservation_minutes_before;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn checkin_reservation_minutes_afterColumn {
-                get {
-                    return this.columncheckin_reservation_minutes_after;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn calendar_group_idColumn {
-                get {
-                    return this.columncalendar_group_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn add_hoursColumn {
-                get {
-                    return this.columnadd_hours;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn bar_club_idColumn {
-                get {
-                    return this.columnbar_club_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn untilColumn {
-                get {
-                    return this.columnuntil;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn print_ticketColumn {
                 get {
                     return this.columnprint_ticket;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn fromColumn {
-                get {
-                    return this.columnfrom;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn toColumn {
-                get {
-                    return this.columnto;
                 }
             }
 
@@ -5412,167 +4231,11 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn from_dateColumn {
-                get {
-                    return this.columnfrom_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn to_dateColumn {
-                get {
-                    return this.columnto_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn dateColumn {
-                get {
-                    return this.columndate;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn full_nameColumn {
-                get {
-                    return this.columnfull_name;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn typeColumn {
-                get {
-                    return this.columntype;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn move_visits_usedColumn {
-                get {
-                    return this.columnmove_visits_used;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn order_idColumn {
-                get {
-                    return this.columnorder_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn messageColumn {
-                get {
-                    return this.columnmessage;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn amount2Column {
-                get {
-                    return this.columnamount2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn calendar_itemColumn {
-                get {
-                    return this.columncalendar_item;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn manualColumn {
-                get {
-                    return this.columnmanual;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn subscription_sequenceColumn {
-                get {
-                    return this.columnsubscription_sequence;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn full_name2Column {
-                get {
-                    return this.columnfull_name2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn activity_priceColumn {
-                get {
-                    return this.columnactivity_price;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             private void InitExtraColumns() {
-                this.columncheckin_reservation_minutes_before = new global::System.Data.DataColumn("checkin_reservation_minutes_before", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncheckin_reservation_minutes_before);
-                this.columncheckin_reservation_minutes_after = new global::System.Data.DataColumn("checkin_reservation_minutes_after", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncheckin_reservation_minutes_after);
-                this.columncalendar_group_id = new global::System.Data.DataColumn("calendar_group_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncalendar_group_id);
-                this.columnadd_hours = new global::System.Data.DataColumn("add_hours", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnadd_hours);
-                this.columnbar_club_id = new global::System.Data.DataColumn("bar_club_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnbar_club_id);
-                this.columnuntil = new global::System.Data.DataColumn("until", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnuntil);
                 this.columnprint_ticket = new global::System.Data.DataColumn("print_ticket", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnprint_ticket);
-                this.columnfrom = new global::System.Data.DataColumn("from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfrom);
-                this.columnto = new global::System.Data.DataColumn("to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnto);
                 this.columngroup = new global::System.Data.DataColumn("group", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columngroup);
-                this.columnfrom_date = new global::System.Data.DataColumn("from_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfrom_date);
-                this.columnto_date = new global::System.Data.DataColumn("to_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnto_date);
-                this.columndate = new global::System.Data.DataColumn("date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columndate);
-                this.columnfull_name = new global::System.Data.DataColumn("full_name", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfull_name);
-                this.columntype = new global::System.Data.DataColumn("type", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype);
-                this.columnmove_visits_used = new global::System.Data.DataColumn("move_visits_used", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmove_visits_used);
-                this.columnorder_id = new global::System.Data.DataColumn("order_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnorder_id);
-                this.columnmessage = new global::System.Data.DataColumn("message", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmessage);
-                this.columnamount2 = new global::System.Data.DataColumn("amount2", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnamount2);
-                this.columncalendar_item = new global::System.Data.DataColumn("calendar_item", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncalendar_item);
-                this.columnmanual = new global::System.Data.DataColumn("manual", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmanual);
-                this.columnsubscription_sequence = new global::System.Data.DataColumn("subscription_sequence", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsubscription_sequence);
-                this.columnfull_name2 = new global::System.Data.DataColumn("full_name2", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfull_name2);
-                this.columnactivity_price = new global::System.Data.DataColumn("activity_price", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnactivity_price);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -6874,102 +5537,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int checkin_reservation_minutes_before {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSET.checkin_reservation_minutes_beforeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'checkin_reservation_minutes_before\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.checkin_reservation_minutes_beforeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int checkin_reservation_minutes_after {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSET.checkin_reservation_minutes_afterColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'checkin_reservation_minutes_after\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.checkin_reservation_minutes_afterColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int calendar_group_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSET.calendar_group_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'calendar_group_id\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.calendar_group_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime add_hours {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSET.add_hoursColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'add_hours\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.add_hoursColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int bar_club_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSET.bar_club_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'bar_club_id\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.bar_club_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime until {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSET.untilColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'until\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.untilColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public string print_ticket {
                 get {
                     try {
@@ -6981,38 +5548,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTMEMBERSET.print_ticketColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime @from {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSET.fromColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'from\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.fromColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime to {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSET.toColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'to\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.toColumn] = value;
                 }
             }
 
@@ -7034,242 +5569,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime from_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSET.from_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'from_date\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.from_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime to_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSET.to_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'to_date\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.to_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSET.dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'date\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string full_name {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSET.full_nameColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'full_name\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.full_nameColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int type {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSET.typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int move_visits_used {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSET.move_visits_usedColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'move_visits_used\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.move_visits_usedColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int order_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSET.order_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'order_id\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.order_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string message {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSET.messageColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'message\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.messageColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal amount2 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERSET.amount2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'amount2\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.amount2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int calendar_item {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSET.calendar_itemColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'calendar_item\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.calendar_itemColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int manual {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSET.manualColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'manual\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.manualColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int subscription_sequence {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSET.subscription_sequenceColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'subscription_sequence\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.subscription_sequenceColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string full_name2 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSET.full_name2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'full_name2\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.full_name2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int activity_price {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSET.activity_priceColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'activity_price\' in table \'STMEMBERSET\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSET.activity_priceColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isset_sequence_noNull() {
-                return this.IsNull(this.tableSTMEMBERSET.set_sequence_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setset_sequence_noNull() {
-                this[this.tableSTMEMBERSET.set_sequence_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isbooked_onNull() {
                 return this.IsNull(this.tableSTMEMBERSET.booked_onColumn);
             }
@@ -7278,18 +5577,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setbooked_onNull() {
                 this[this.tableSTMEMBERSET.booked_onColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_idNull() {
-                return this.IsNull(this.tableSTMEMBERSET.member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_idNull() {
-                this[this.tableSTMEMBERSET.member_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -7306,78 +5593,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsquantityNull() {
-                return this.IsNull(this.tableSTMEMBERSET.quantityColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetquantityNull() {
-                this[this.tableSTMEMBERSET.quantityColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscal_idNull() {
-                return this.IsNull(this.tableSTMEMBERSET.cal_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcal_idNull() {
-                this[this.tableSTMEMBERSET.cal_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IscancelledNull() {
-                return this.IsNull(this.tableSTMEMBERSET.cancelledColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetcancelledNull() {
-                this[this.tableSTMEMBERSET.cancelledColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IspresentNull() {
-                return this.IsNull(this.tableSTMEMBERSET.presentColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetpresentNull() {
-                this[this.tableSTMEMBERSET.presentColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isstart_dateNull() {
-                return this.IsNull(this.tableSTMEMBERSET.start_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setstart_dateNull() {
-                this[this.tableSTMEMBERSET.start_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isstop_dateNull() {
-                return this.IsNull(this.tableSTMEMBERSET.stop_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setstop_dateNull() {
-                this[this.tableSTMEMBERSET.stop_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Iscal_descriptionNull() {
                 return this.IsNull(this.tableSTMEMBERSET.cal_descriptionColumn);
             }
@@ -7386,18 +5601,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setcal_descriptionNull() {
                 this[this.tableSTMEMBERSET.cal_descriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Islog_typeNull() {
-                return this.IsNull(this.tableSTMEMBERSET.log_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setlog_typeNull() {
-                this[this.tableSTMEMBERSET.log_typeColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -7422,18 +5625,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetcostNull() {
                 this[this.tableSTMEMBERSET.costColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isticket_printedNull() {
-                return this.IsNull(this.tableSTMEMBERSET.ticket_printedColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setticket_printedNull() {
-                this[this.tableSTMEMBERSET.ticket_printedColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -7498,18 +5689,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isroom_idNull() {
-                return this.IsNull(this.tableSTMEMBERSET.room_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setroom_idNull() {
-                this[this.tableSTMEMBERSET.room_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Iscal_emp_idNull() {
                 return this.IsNull(this.tableSTMEMBERSET.cal_emp_idColumn);
             }
@@ -7570,30 +5749,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscal_group_idNull() {
-                return this.IsNull(this.tableSTMEMBERSET.cal_group_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcal_group_idNull() {
-                this[this.tableSTMEMBERSET.cal_group_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsspotNull() {
-                return this.IsNull(this.tableSTMEMBERSET.spotColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetspotNull() {
-                this[this.tableSTMEMBERSET.spotColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isbooking_statusNull() {
                 return this.IsNull(this.tableSTMEMBERSET.booking_statusColumn);
             }
@@ -7626,18 +5781,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setpopup_idNull() {
                 this[this.tableSTMEMBERSET.popup_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isinvoice_idNull() {
-                return this.IsNull(this.tableSTMEMBERSET.invoice_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setinvoice_idNull() {
-                this[this.tableSTMEMBERSET.invoice_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -7686,30 +5829,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setamount_refundedNull() {
                 this[this.tableSTMEMBERSET.amount_refundedColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscancel_reason_idNull() {
-                return this.IsNull(this.tableSTMEMBERSET.cancel_reason_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcancel_reason_idNull() {
-                this[this.tableSTMEMBERSET.cancel_reason_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscancel_reasonNull() {
-                return this.IsNull(this.tableSTMEMBERSET.cancel_reasonColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcancel_reasonNull() {
-                this[this.tableSTMEMBERSET.cancel_reasonColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -8192,294 +6311,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this[this.tableSTMEMBERSET.booking_group_idColumn] = global::System.Convert.DBNull;
             }
 
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ischeckin_reservation_minutes_beforeNull() {
-                return this.IsNull(this.tableSTMEMBERSET.checkin_reservation_minutes_beforeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcheckin_reservation_minutes_beforeNull() {
-                this[this.tableSTMEMBERSET.checkin_reservation_minutes_beforeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ischeckin_reservation_minutes_afterNull() {
-                return this.IsNull(this.tableSTMEMBERSET.checkin_reservation_minutes_afterColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcheckin_reservation_minutes_afterNull() {
-                this[this.tableSTMEMBERSET.checkin_reservation_minutes_afterColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscalendar_group_idNull() {
-                return this.IsNull(this.tableSTMEMBERSET.calendar_group_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcalendar_group_idNull() {
-                this[this.tableSTMEMBERSET.calendar_group_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isadd_hoursNull() {
-                return this.IsNull(this.tableSTMEMBERSET.add_hoursColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setadd_hoursNull() {
-                this[this.tableSTMEMBERSET.add_hoursColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isbar_club_idNull() {
-                return this.IsNull(this.tableSTMEMBERSET.bar_club_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setbar_club_idNull() {
-                this[this.tableSTMEMBERSET.bar_club_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsuntilNull() {
-                return this.IsNull(this.tableSTMEMBERSET.untilColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetuntilNull() {
-                this[this.tableSTMEMBERSET.untilColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isprint_ticketNull() {
-                return this.IsNull(this.tableSTMEMBERSET.print_ticketColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setprint_ticketNull() {
-                this[this.tableSTMEMBERSET.print_ticketColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsfromNull() {
-                return this.IsNull(this.tableSTMEMBERSET.fromColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetfromNull() {
-                this[this.tableSTMEMBERSET.fromColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstoNull() {
-                return this.IsNull(this.tableSTMEMBERSET.toColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettoNull() {
-                this[this.tableSTMEMBERSET.toColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsgroupNull() {
-                return this.IsNull(this.tableSTMEMBERSET.groupColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetgroupNull() {
-                this[this.tableSTMEMBERSET.groupColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isfrom_dateNull() {
-                return this.IsNull(this.tableSTMEMBERSET.from_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setfrom_dateNull() {
-                this[this.tableSTMEMBERSET.from_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isto_dateNull() {
-                return this.IsNull(this.tableSTMEMBERSET.to_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setto_dateNull() {
-                this[this.tableSTMEMBERSET.to_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdateNull() {
-                return this.IsNull(this.tableSTMEMBERSET.dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdateNull() {
-                this[this.tableSTMEMBERSET.dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isfull_nameNull() {
-                return this.IsNull(this.tableSTMEMBERSET.full_nameColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setfull_nameNull() {
-                this[this.tableSTMEMBERSET.full_nameColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstypeNull() {
-                return this.IsNull(this.tableSTMEMBERSET.typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettypeNull() {
-                this[this.tableSTMEMBERSET.typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismove_visits_usedNull() {
-                return this.IsNull(this.tableSTMEMBERSET.move_visits_usedColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmove_visits_usedNull() {
-                this[this.tableSTMEMBERSET.move_visits_usedColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isorder_idNull() {
-                return this.IsNull(this.tableSTMEMBERSET.order_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setorder_idNull() {
-                this[this.tableSTMEMBERSET.order_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsmessageNull() {
-                return this.IsNull(this.tableSTMEMBERSET.messageColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetmessageNull() {
-                this[this.tableSTMEMBERSET.messageColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isamount2Null() {
-                return this.IsNull(this.tableSTMEMBERSET.amount2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setamount2Null() {
-                this[this.tableSTMEMBERSET.amount2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscalendar_itemNull() {
-                return this.IsNull(this.tableSTMEMBERSET.calendar_itemColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcalendar_itemNull() {
-                this[this.tableSTMEMBERSET.calendar_itemColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsmanualNull() {
-                return this.IsNull(this.tableSTMEMBERSET.manualColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetmanualNull() {
-                this[this.tableSTMEMBERSET.manualColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issubscription_sequenceNull() {
-                return this.IsNull(this.tableSTMEMBERSET.subscription_sequenceColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsubscription_sequenceNull() {
-                this[this.tableSTMEMBERSET.subscription_sequenceColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isfull_name2Null() {
-                return this.IsNull(this.tableSTMEMBERSET.full_name2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setfull_name2Null() {
-                this[this.tableSTMEMBERSET.full_name2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isactivity_priceNull() {
-                return this.IsNull(this.tableSTMEMBERSET.activity_priceColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setactivity_priceNull() {
-                this[this.tableSTMEMBERSET.activity_priceColumn] = global::System.Convert.DBNull;
-            }
-
         }
 
         /// <summary>
@@ -8722,6 +6553,8 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columninfo_30;
 
+            private global::System.Data.DataColumn columnpicture;
+
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERRowChangeEventHandler STMEMBERRowChanging;
 
@@ -8740,6 +6573,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.TableName = "STMEMBER";
                 this.BeginInit();
                 this.InitClass();
+                this.InitExtraColumns();
                 this.EndInit();
             }
 
@@ -9578,6 +7412,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn pictureColumn {
+                get {
+                    return this.columnpicture;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -9725,6 +7567,14 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columninfo_28 = base.Columns["info_28"];
                 this.columninfo_29 = base.Columns["info_29"];
                 this.columninfo_30 = base.Columns["info_30"];
+                this.columnpicture = base.Columns["picture"];
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            private void InitExtraColumns() {
+                this.columnpicture = new global::System.Data.DataColumn("picture", typeof(byte[]), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnpicture);
             }
 
         }
@@ -11377,14 +9227,18 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_idNull() {
-                return this.IsNull(this.tableSTMEMBER.member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_idNull() {
-                this[this.tableSTMEMBER.member_idColumn] = global::System.Convert.DBNull;
+            public byte[] picture {
+                get {
+                    try {
+                        return ((byte[])(this[this.tableSTMEMBER.pictureColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'picture\' in table \'STMEMBER\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBER.pictureColumn] = value;
+                }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -11461,18 +9315,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_onNull() {
-                return this.IsNull(this.tableSTMEMBER.created_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_onNull() {
-                this[this.tableSTMEMBER.created_onColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Istelephone_nbrNull() {
                 return this.IsNull(this.tableSTMEMBER.telephone_nbrColumn);
             }
@@ -11517,54 +9359,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetnoteNull() {
                 this[this.tableSTMEMBER.noteColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsbarcodeNull() {
-                return this.IsNull(this.tableSTMEMBER.barcodeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetbarcodeNull() {
-                this[this.tableSTMEMBER.barcodeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsmaleNull() {
-                return this.IsNull(this.tableSTMEMBER.maleColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetmaleNull() {
-                this[this.tableSTMEMBER.maleColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Islast_visitNull() {
-                return this.IsNull(this.tableSTMEMBER.last_visitColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setlast_visitNull() {
-                this[this.tableSTMEMBER.last_visitColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IscreditNull() {
-                return this.IsNull(this.tableSTMEMBER.creditColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetcreditNull() {
-                this[this.tableSTMEMBER.creditColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -11617,18 +9411,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsownerNull() {
-                return this.IsNull(this.tableSTMEMBER.ownerColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetownerNull() {
-                this[this.tableSTMEMBER.ownerColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IspasswordNull() {
                 return this.IsNull(this.tableSTMEMBER.passwordColumn);
             }
@@ -11673,18 +9455,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setblock_reservations_endNull() {
                 this[this.tableSTMEMBER.block_reservations_endColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscount_visitsNull() {
-                return this.IsNull(this.tableSTMEMBER.count_visitsColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcount_visitsNull() {
-                this[this.tableSTMEMBER.count_visitsColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -11761,18 +9531,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsblockNull() {
-                return this.IsNull(this.tableSTMEMBER.blockColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetblockNull() {
-                this[this.tableSTMEMBER.blockColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isblock_messageNull() {
                 return this.IsNull(this.tableSTMEMBER.block_messageColumn);
             }
@@ -11797,30 +9555,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsmessageNull() {
-                return this.IsNull(this.tableSTMEMBER.messageColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetmessageNull() {
-                this[this.tableSTMEMBER.messageColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismessage_typeNull() {
-                return this.IsNull(this.tableSTMEMBER.message_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmessage_typeNull() {
-                this[this.tableSTMEMBER.message_typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Ismessage_endNull() {
                 return this.IsNull(this.tableSTMEMBER.message_endColumn);
             }
@@ -11829,42 +9563,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setmessage_endNull() {
                 this[this.tableSTMEMBER.message_endColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IspointsNull() {
-                return this.IsNull(this.tableSTMEMBER.pointsColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetpointsNull() {
-                this[this.tableSTMEMBER.pointsColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsreminderNull() {
-                return this.IsNull(this.tableSTMEMBER.reminderColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetreminderNull() {
-                this[this.tableSTMEMBER.reminderColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isfirst_sepaNull() {
-                return this.IsNull(this.tableSTMEMBER.first_sepaColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setfirst_sepaNull() {
-                this[this.tableSTMEMBER.first_sepaColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -11901,18 +9599,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setnational_idNull() {
                 this[this.tableSTMEMBER.national_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsnewsletterNull() {
-                return this.IsNull(this.tableSTMEMBER.newsletterColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetnewsletterNull() {
-                this[this.tableSTMEMBER.newsletterColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -12021,18 +9707,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setcountry_codeNull() {
                 this[this.tableSTMEMBER.country_codeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isfb_idNull() {
-                return this.IsNull(this.tableSTMEMBER.fb_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setfb_idNull() {
-                this[this.tableSTMEMBER.fb_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -12769,30 +10443,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnmax_age;
 
-            private global::System.Data.DataColumn columncost1;
-
-            private global::System.Data.DataColumn columnvat1;
-
-            private global::System.Data.DataColumn columncost2;
-
-            private global::System.Data.DataColumn columnis_active_member;
-
-            private global::System.Data.DataColumn columncontract_duration_type;
-
-            private global::System.Data.DataColumn columncontract_html_id;
-
-            private global::System.Data.DataColumn columnbackground;
-
-            private global::System.Data.DataColumn columntag_type;
-
-            private global::System.Data.DataColumn columnnw;
-
-            private global::System.Data.DataColumn columnuse_company_sepa_int;
-
-            private global::System.Data.DataColumn columnegymjsonconfig;
-
-            private global::System.Data.DataColumn columnwebshop_sequence_no;
-
             private global::System.Data.DataColumn columnowner_id;
 
             private global::System.Data.DataColumn columntype;
@@ -13162,102 +10812,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn cost1Column {
-                get {
-                    return this.columncost1;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn vat1Column {
-                get {
-                    return this.columnvat1;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn cost2Column {
-                get {
-                    return this.columncost2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn is_active_memberColumn {
-                get {
-                    return this.columnis_active_member;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn contract_duration_typeColumn {
-                get {
-                    return this.columncontract_duration_type;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn contract_html_idColumn {
-                get {
-                    return this.columncontract_html_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn backgroundColumn {
-                get {
-                    return this.columnbackground;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn tag_typeColumn {
-                get {
-                    return this.columntag_type;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn nwColumn {
-                get {
-                    return this.columnnw;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn use_company_sepa_intColumn {
-                get {
-                    return this.columnuse_company_sepa_int;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn egymjsonconfigColumn {
-                get {
-                    return this.columnegymjsonconfig;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn webshop_sequence_noColumn {
-                get {
-                    return this.columnwebshop_sequence_no;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn owner_idColumn {
                 get {
                     return this.columnowner_id;
@@ -13275,30 +10829,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             private void InitExtraColumns() {
-                this.columncost1 = new global::System.Data.DataColumn("cost1", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncost1);
-                this.columnvat1 = new global::System.Data.DataColumn("vat1", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnvat1);
-                this.columncost2 = new global::System.Data.DataColumn("cost2", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncost2);
-                this.columnis_active_member = new global::System.Data.DataColumn("is_active_member", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnis_active_member);
-                this.columncontract_duration_type = new global::System.Data.DataColumn("contract_duration_type", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncontract_duration_type);
-                this.columncontract_html_id = new global::System.Data.DataColumn("contract_html_id", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncontract_html_id);
-                this.columnbackground = new global::System.Data.DataColumn("background", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnbackground);
-                this.columntag_type = new global::System.Data.DataColumn("tag_type", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntag_type);
-                this.columnnw = new global::System.Data.DataColumn("nw", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnw);
-                this.columnuse_company_sepa_int = new global::System.Data.DataColumn("use_company_sepa_int", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnuse_company_sepa_int);
-                this.columnegymjsonconfig = new global::System.Data.DataColumn("egymjsonconfig", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnegymjsonconfig);
-                this.columnwebshop_sequence_no = new global::System.Data.DataColumn("webshop_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnwebshop_sequence_no);
                 this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnowner_id);
                 this.columntype = new global::System.Data.DataColumn("type", typeof(int), null, global::System.Data.MappingType.Element);
@@ -14439,198 +11969,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal cost1 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTSUB.cost1Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'cost1\' in table \'STSUB\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSUB.cost1Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal vat1 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTSUB.vat1Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'vat1\' in table \'STSUB\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSUB.vat1Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal cost2 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTSUB.cost2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'cost2\' in table \'STSUB\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSUB.cost2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool is_active_member {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTSUB.is_active_memberColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'is_active_member\' in table \'STSUB\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSUB.is_active_memberColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int contract_duration_type {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSUB.contract_duration_typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'contract_duration_type\' in table \'STSUB\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSUB.contract_duration_typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string contract_html_id {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSUB.contract_html_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'contract_html_id\' in table \'STSUB\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSUB.contract_html_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string background {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSUB.backgroundColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'background\' in table \'STSUB\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSUB.backgroundColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int tag_type {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSUB.tag_typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'tag_type\' in table \'STSUB\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSUB.tag_typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string nw {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSUB.nwColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'nw\' in table \'STSUB\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSUB.nwColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int use_company_sepa_int {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSUB.use_company_sepa_intColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'use_company_sepa_int\' in table \'STSUB\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSUB.use_company_sepa_intColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string egymjsonconfig {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSUB.egymjsonconfigColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'egymjsonconfig\' in table \'STSUB\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSUB.egymjsonconfigColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int webshop_sequence_no {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSUB.webshop_sequence_noColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'webshop_sequence_no\' in table \'STSUB\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSUB.webshop_sequence_noColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public string owner_id {
                 get {
                     try {
@@ -14659,66 +11997,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 set {
                     this[this.tableSTSUB.typeColumn] = value;
                 }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issub_idNull() {
-                return this.IsNull(this.tableSTSUB.sub_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsub_idNull() {
-                this[this.tableSTSUB.sub_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdescriptionNull() {
-                return this.IsNull(this.tableSTSUB.descriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdescriptionNull() {
-                this[this.tableSTSUB.descriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsquantityNull() {
-                return this.IsNull(this.tableSTSUB.quantityColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetquantityNull() {
-                this[this.tableSTSUB.quantityColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isduration_unitNull() {
-                return this.IsNull(this.tableSTSUB.duration_unitColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setduration_unitNull() {
-                this[this.tableSTSUB.duration_unitColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsactiveNull() {
-                return this.IsNull(this.tableSTSUB.activeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetactiveNull() {
-                this[this.tableSTSUB.activeColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -14755,18 +12033,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setmax_visitsNull() {
                 this[this.tableSTSUB.max_visitsColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issub_typeNull() {
-                return this.IsNull(this.tableSTSUB.sub_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsub_typeNull() {
-                this[this.tableSTSUB.sub_typeColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -14903,30 +12169,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isopen_gate_1Null() {
-                return this.IsNull(this.tableSTSUB.open_gate_1Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setopen_gate_1Null() {
-                this[this.tableSTSUB.open_gate_1Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isrevenue_idNull() {
-                return this.IsNull(this.tableSTSUB.revenue_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setrevenue_idNull() {
-                this[this.tableSTSUB.revenue_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Ispay_period_monthsNull() {
                 return this.IsNull(this.tableSTSUB.pay_period_monthsColumn);
             }
@@ -14935,78 +12177,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setpay_period_monthsNull() {
                 this[this.tableSTSUB.pay_period_monthsColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isturncard_typeNull() {
-                return this.IsNull(this.tableSTSUB.turncard_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setturncard_typeNull() {
-                this[this.tableSTSUB.turncard_typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isbonus_monthsNull() {
-                return this.IsNull(this.tableSTSUB.bonus_monthsColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setbonus_monthsNull() {
-                this[this.tableSTSUB.bonus_monthsColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isbonus_months_afterNull() {
-                return this.IsNull(this.tableSTSUB.bonus_months_afterColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setbonus_months_afterNull() {
-                this[this.tableSTSUB.bonus_months_afterColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsrevenueNull() {
-                return this.IsNull(this.tableSTSUB.revenueColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetrevenueNull() {
-                this[this.tableSTSUB.revenueColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issuspend_typeNull() {
-                return this.IsNull(this.tableSTSUB.suspend_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsuspend_typeNull() {
-                this[this.tableSTSUB.suspend_typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issuspend_minNull() {
-                return this.IsNull(this.tableSTSUB.suspend_minColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsuspend_minNull() {
-                this[this.tableSTSUB.suspend_minColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -15047,54 +12217,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ischeckin_negative_2nd_timeNull() {
-                return this.IsNull(this.tableSTSUB.checkin_negative_2nd_timeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcheckin_negative_2nd_timeNull() {
-                this[this.tableSTSUB.checkin_negative_2nd_timeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isshow_noteNull() {
-                return this.IsNull(this.tableSTSUB.show_noteColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setshow_noteNull() {
-                this[this.tableSTSUB.show_noteColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweb_visibleNull() {
-                return this.IsNull(this.tableSTSUB.web_visibleColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweb_visibleNull() {
-                this[this.tableSTSUB.web_visibleColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isgroup_idNull() {
-                return this.IsNull(this.tableSTSUB.group_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setgroup_idNull() {
-                this[this.tableSTSUB.group_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isweb_titleNull() {
                 return this.IsNull(this.tableSTSUB.web_titleColumn);
             }
@@ -15127,18 +12249,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setvisit_valid_minutesNull() {
                 this[this.tableSTSUB.visit_valid_minutesColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isparent_mandatoryNull() {
-                return this.IsNull(this.tableSTSUB.parent_mandatoryColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setparent_mandatoryNull() {
-                this[this.tableSTSUB.parent_mandatoryColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -15191,30 +12301,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ispro_rata_monthsNull() {
-                return this.IsNull(this.tableSTSUB.pro_rata_monthsColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setpro_rata_monthsNull() {
-                this[this.tableSTSUB.pro_rata_monthsColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isis_member_activeNull() {
-                return this.IsNull(this.tableSTSUB.is_member_activeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setis_member_activeNull() {
-                this[this.tableSTSUB.is_member_activeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Iscontract_quantityNull() {
                 return this.IsNull(this.tableSTSUB.contract_quantityColumn);
             }
@@ -15247,18 +12333,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setcontract_htmlNull() {
                 this[this.tableSTSUB.contract_htmlColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issingle_useNull() {
-                return this.IsNull(this.tableSTSUB.single_useColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsingle_useNull() {
-                this[this.tableSTSUB.single_useColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -15453,174 +12527,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this[this.tableSTSUB.max_ageColumn] = global::System.Convert.DBNull;
             }
 
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscost1Null() {
-                return this.IsNull(this.tableSTSUB.cost1Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcost1Null() {
-                this[this.tableSTSUB.cost1Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isvat1Null() {
-                return this.IsNull(this.tableSTSUB.vat1Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setvat1Null() {
-                this[this.tableSTSUB.vat1Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscost2Null() {
-                return this.IsNull(this.tableSTSUB.cost2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcost2Null() {
-                this[this.tableSTSUB.cost2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isis_active_memberNull() {
-                return this.IsNull(this.tableSTSUB.is_active_memberColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setis_active_memberNull() {
-                this[this.tableSTSUB.is_active_memberColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscontract_duration_typeNull() {
-                return this.IsNull(this.tableSTSUB.contract_duration_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcontract_duration_typeNull() {
-                this[this.tableSTSUB.contract_duration_typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscontract_html_idNull() {
-                return this.IsNull(this.tableSTSUB.contract_html_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcontract_html_idNull() {
-                this[this.tableSTSUB.contract_html_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsbackgroundNull() {
-                return this.IsNull(this.tableSTSUB.backgroundColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetbackgroundNull() {
-                this[this.tableSTSUB.backgroundColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istag_typeNull() {
-                return this.IsNull(this.tableSTSUB.tag_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settag_typeNull() {
-                this[this.tableSTSUB.tag_typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsnwNull() {
-                return this.IsNull(this.tableSTSUB.nwColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetnwNull() {
-                this[this.tableSTSUB.nwColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isuse_company_sepa_intNull() {
-                return this.IsNull(this.tableSTSUB.use_company_sepa_intColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setuse_company_sepa_intNull() {
-                this[this.tableSTSUB.use_company_sepa_intColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsegymjsonconfigNull() {
-                return this.IsNull(this.tableSTSUB.egymjsonconfigColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetegymjsonconfigNull() {
-                this[this.tableSTSUB.egymjsonconfigColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iswebshop_sequence_noNull() {
-                return this.IsNull(this.tableSTSUB.webshop_sequence_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setwebshop_sequence_noNull() {
-                this[this.tableSTSUB.webshop_sequence_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTSUB.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTSUB.owner_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstypeNull() {
-                return this.IsNull(this.tableSTSUB.typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettypeNull() {
-                this[this.tableSTSUB.typeColumn] = global::System.Convert.DBNull;
-            }
-
         }
 
         /// <summary>
@@ -15658,16 +12564,6 @@ namespace Drabezo.TorveNo.DataLayer {
         }
 
         public partial class STMEMBERCREDITDataTable : global::System.Data.TypedTableBase<STMEMBERCREDITRow> {
-
-            private global::System.Data.DataColumn columncredit_sequence_no;
-
-            private global::System.Data.DataColumn columnfrom;
-
-            private global::System.Data.DataColumn columnto;
-
-            private global::System.Data.DataColumn columncredit;
-
-            private global::System.Data.DataColumn columnorder_id;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERCREDITRowChangeEventHandler STMEMBERCREDITRowChanging;
@@ -15763,46 +12659,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn credit_sequence_noColumn {
-                get {
-                    return this.columncredit_sequence_no;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn fromColumn {
-                get {
-                    return this.columnfrom;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn toColumn {
-                get {
-                    return this.columnto;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn creditColumn {
-                get {
-                    return this.columncredit;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn order_idColumn {
-                get {
-                    return this.columnorder_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -15860,11 +12716,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnpos_point_id = base.Columns["pos_point_id"];
                 this.columnset_sequence_no = base.Columns["set_sequence_no"];
                 this.columnweb_order_id = base.Columns["web_order_id"];
-                this.columncredit_sequence_no = base.Columns["credit_sequence_no"];
-                this.columnfrom = base.Columns["from"];
-                this.columnto = base.Columns["to"];
-                this.columncredit = base.Columns["credit"];
-                this.columnorder_id = base.Columns["order_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -15894,16 +12745,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnset_sequence_no);
                 this.columnweb_order_id = new global::System.Data.DataColumn("web_order_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnweb_order_id);
-                this.columncredit_sequence_no = new global::System.Data.DataColumn("credit_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncredit_sequence_no);
-                this.columnfrom = new global::System.Data.DataColumn("from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfrom);
-                this.columnto = new global::System.Data.DataColumn("to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnto);
-                this.columncredit = new global::System.Data.DataColumn("credit", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncredit);
-                this.columnorder_id = new global::System.Data.DataColumn("order_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnorder_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columncredit_sequence_id}, true));
                 this.columncredit_sequence_id.AutoIncrement = true;
@@ -16183,86 +13024,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int credit_sequence_no {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERCREDIT.credit_sequence_noColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'credit_sequence_no\' in table \'STMEMBERCREDIT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERCREDIT.credit_sequence_noColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime @from {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERCREDIT.fromColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'from\' in table \'STMEMBERCREDIT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERCREDIT.fromColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime to {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERCREDIT.toColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'to\' in table \'STMEMBERCREDIT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERCREDIT.toColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal credit {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERCREDIT.creditColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'credit\' in table \'STMEMBERCREDIT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERCREDIT.creditColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int order_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERCREDIT.order_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'order_id\' in table \'STMEMBERCREDIT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERCREDIT.order_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Ismember_idNull() {
                 return this.IsNull(this.tableSTMEMBERCREDIT.member_idColumn);
             }
@@ -16271,18 +13032,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setmember_idNull() {
                 this[this.tableSTMEMBERCREDIT.member_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscredit_sequence_idNull() {
-                return this.IsNull(this.tableSTMEMBERCREDIT.credit_sequence_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcredit_sequence_idNull() {
-                this[this.tableSTMEMBERCREDIT.credit_sequence_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -16311,30 +13060,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_byNull() {
-                return this.IsNull(this.tableSTMEMBERCREDIT.created_byColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_byNull() {
-                this[this.tableSTMEMBERCREDIT.created_byColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_onNull() {
-                return this.IsNull(this.tableSTMEMBERCREDIT.created_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_onNull() {
-                this[this.tableSTMEMBERCREDIT.created_onColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsnoteNull() {
                 return this.IsNull(this.tableSTMEMBERCREDIT.noteColumn);
             }
@@ -16347,18 +13072,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTMEMBERCREDIT.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTMEMBERCREDIT.owner_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Ispay_idNull() {
                 return this.IsNull(this.tableSTMEMBERCREDIT.pay_idColumn);
             }
@@ -16367,18 +13080,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setpay_idNull() {
                 this[this.tableSTMEMBERCREDIT.pay_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ispos_point_idNull() {
-                return this.IsNull(this.tableSTMEMBERCREDIT.pos_point_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setpos_point_idNull() {
-                this[this.tableSTMEMBERCREDIT.pos_point_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -16403,66 +13104,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setweb_order_idNull() {
                 this[this.tableSTMEMBERCREDIT.web_order_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscredit_sequence_noNull() {
-                return this.IsNull(this.tableSTMEMBERCREDIT.credit_sequence_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcredit_sequence_noNull() {
-                this[this.tableSTMEMBERCREDIT.credit_sequence_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsfromNull() {
-                return this.IsNull(this.tableSTMEMBERCREDIT.fromColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetfromNull() {
-                this[this.tableSTMEMBERCREDIT.fromColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstoNull() {
-                return this.IsNull(this.tableSTMEMBERCREDIT.toColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettoNull() {
-                this[this.tableSTMEMBERCREDIT.toColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IscreditNull() {
-                return this.IsNull(this.tableSTMEMBERCREDIT.creditColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetcreditNull() {
-                this[this.tableSTMEMBERCREDIT.creditColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isorder_idNull() {
-                return this.IsNull(this.tableSTMEMBERCREDIT.order_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setorder_idNull() {
-                this[this.tableSTMEMBERCREDIT.order_idColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -16542,40 +13183,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnsubscription;
 
             private global::System.Data.DataColumn columnvisit_date;
-
-            private global::System.Data.DataColumn columncheck_in_time;
-
-            private global::System.Data.DataColumn columnadd_hours;
-
-            private global::System.Data.DataColumn columnvisit_from;
-
-            private global::System.Data.DataColumn columnvisit_to;
-
-            private global::System.Data.DataColumn columncheck_in_owner_id;
-
-            private global::System.Data.DataColumn columnstart_time;
-
-            private global::System.Data.DataColumn columnmember_payment;
-
-            private global::System.Data.DataColumn columntranslate;
-
-            private global::System.Data.DataColumn columnclub_id;
-
-            private global::System.Data.DataColumn columnpass_name;
-
-            private global::System.Data.DataColumn columnemployee;
-
-            private global::System.Data.DataColumn columntruncate;
-
-            private global::System.Data.DataColumn columnstatus;
-
-            private global::System.Data.DataColumn columnpoint_id;
-
-            private global::System.Data.DataColumn columntruncate2;
-
-            private global::System.Data.DataColumn columntruncate3;
-
-            private global::System.Data.DataColumn columntruncate4;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERLOGRowChangeEventHandler STMEMBERLOGRowChanging;
@@ -16761,142 +13368,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn check_in_timeColumn {
-                get {
-                    return this.columncheck_in_time;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn add_hoursColumn {
-                get {
-                    return this.columnadd_hours;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn visit_fromColumn {
-                get {
-                    return this.columnvisit_from;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn visit_toColumn {
-                get {
-                    return this.columnvisit_to;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn check_in_owner_idColumn {
-                get {
-                    return this.columncheck_in_owner_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn start_timeColumn {
-                get {
-                    return this.columnstart_time;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn member_paymentColumn {
-                get {
-                    return this.columnmember_payment;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn translateColumn {
-                get {
-                    return this.columntranslate;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn club_idColumn {
-                get {
-                    return this.columnclub_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn pass_nameColumn {
-                get {
-                    return this.columnpass_name;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn employeeColumn {
-                get {
-                    return this.columnemployee;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn truncateColumn {
-                get {
-                    return this.columntruncate;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn statusColumn {
-                get {
-                    return this.columnstatus;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn point_idColumn {
-                get {
-                    return this.columnpoint_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn truncate2Column {
-                get {
-                    return this.columntruncate2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn truncate3Column {
-                get {
-                    return this.columntruncate3;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn truncate4Column {
-                get {
-                    return this.columntruncate4;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -16960,23 +13431,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnsequence_no = base.Columns["sequence_no"];
                 this.columnsubscription = base.Columns["subscription"];
                 this.columnvisit_date = base.Columns["visit_date"];
-                this.columncheck_in_time = base.Columns["check_in_time"];
-                this.columnadd_hours = base.Columns["add_hours"];
-                this.columnvisit_from = base.Columns["visit_from"];
-                this.columnvisit_to = base.Columns["visit_to"];
-                this.columncheck_in_owner_id = base.Columns["check_in_owner_id"];
-                this.columnstart_time = base.Columns["start_time"];
-                this.columnmember_payment = base.Columns["member_payment"];
-                this.columntranslate = base.Columns["translate"];
-                this.columnclub_id = base.Columns["club_id"];
-                this.columnpass_name = base.Columns["pass_name"];
-                this.columnemployee = base.Columns["employee"];
-                this.columntruncate = base.Columns["truncate"];
-                this.columnstatus = base.Columns["status"];
-                this.columnpoint_id = base.Columns["point_id"];
-                this.columntruncate2 = base.Columns["truncate2"];
-                this.columntruncate3 = base.Columns["truncate3"];
-                this.columntruncate4 = base.Columns["truncate4"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -17018,40 +13472,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnsubscription);
                 this.columnvisit_date = new global::System.Data.DataColumn("visit_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvisit_date);
-                this.columncheck_in_time = new global::System.Data.DataColumn("check_in_time", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncheck_in_time);
-                this.columnadd_hours = new global::System.Data.DataColumn("add_hours", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnadd_hours);
-                this.columnvisit_from = new global::System.Data.DataColumn("visit_from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnvisit_from);
-                this.columnvisit_to = new global::System.Data.DataColumn("visit_to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnvisit_to);
-                this.columncheck_in_owner_id = new global::System.Data.DataColumn("check_in_owner_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncheck_in_owner_id);
-                this.columnstart_time = new global::System.Data.DataColumn("start_time", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnstart_time);
-                this.columnmember_payment = new global::System.Data.DataColumn("member_payment", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmember_payment);
-                this.columntranslate = new global::System.Data.DataColumn("translate", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntranslate);
-                this.columnclub_id = new global::System.Data.DataColumn("club_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnclub_id);
-                this.columnpass_name = new global::System.Data.DataColumn("pass_name", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpass_name);
-                this.columnemployee = new global::System.Data.DataColumn("employee", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemployee);
-                this.columntruncate = new global::System.Data.DataColumn("truncate", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntruncate);
-                this.columnstatus = new global::System.Data.DataColumn("status", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnstatus);
-                this.columnpoint_id = new global::System.Data.DataColumn("point_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpoint_id);
-                this.columntruncate2 = new global::System.Data.DataColumn("truncate2", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntruncate2);
-                this.columntruncate3 = new global::System.Data.DataColumn("truncate3", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntruncate3);
-                this.columntruncate4 = new global::System.Data.DataColumn("truncate4", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntruncate4);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnsequence_no}, true));
                 this.columnsequence_no.AutoIncrement = true;
@@ -17427,302 +13847,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime check_in_time {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERLOG.check_in_timeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'check_in_time\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.check_in_timeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime add_hours {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERLOG.add_hoursColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'add_hours\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.add_hoursColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime visit_from {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERLOG.visit_fromColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'visit_from\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.visit_fromColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime visit_to {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERLOG.visit_toColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'visit_to\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.visit_toColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int check_in_owner_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERLOG.check_in_owner_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'check_in_owner_id\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.check_in_owner_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime start_time {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERLOG.start_timeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'start_time\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.start_timeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int member_payment {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERLOG.member_paymentColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'member_payment\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.member_paymentColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string translate {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERLOG.translateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'translate\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.translateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int club_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERLOG.club_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'club_id\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.club_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string pass_name {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERLOG.pass_nameColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'pass_name\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.pass_nameColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string employee {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERLOG.employeeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'employee\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.employeeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string truncate {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERLOG.truncateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'truncate\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.truncateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int status {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERLOG.statusColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'status\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.statusColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int point_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERLOG.point_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'point_id\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.point_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string truncate2 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERLOG.truncate2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'truncate2\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.truncate2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string truncate3 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERLOG.truncate3Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'truncate3\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.truncate3Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string truncate4 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERLOG.truncate4Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'truncate4\' in table \'STMEMBERLOG\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOG.truncate4Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_idNull() {
-                return this.IsNull(this.tableSTMEMBERLOG.member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_idNull() {
-                this[this.tableSTMEMBERLOG.member_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isbooking_statusNull() {
-                return this.IsNull(this.tableSTMEMBERLOG.booking_statusColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setbooking_statusNull() {
-                this[this.tableSTMEMBERLOG.booking_statusColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Ischeck_outNull() {
                 return this.IsNull(this.tableSTMEMBERLOG.check_outColumn);
             }
@@ -17759,18 +13883,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ischeckin_point_idNull() {
-                return this.IsNull(this.tableSTMEMBERLOG.checkin_point_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcheckin_point_idNull() {
-                this[this.tableSTMEMBERLOG.checkin_point_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Ischeckin_point_nameNull() {
                 return this.IsNull(this.tableSTMEMBERLOG.checkin_point_nameColumn);
             }
@@ -17779,18 +13891,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setcheckin_point_nameNull() {
                 this[this.tableSTMEMBERLOG.checkin_point_nameColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ischeckin_statusNull() {
-                return this.IsNull(this.tableSTMEMBERLOG.checkin_statusColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcheckin_statusNull() {
-                this[this.tableSTMEMBERLOG.checkin_statusColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -17843,18 +13943,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTMEMBERLOG.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTMEMBERLOG.owner_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Ispay_sequenceNull() {
                 return this.IsNull(this.tableSTMEMBERLOG.pay_sequenceColumn);
             }
@@ -17879,18 +13967,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issequence_noNull() {
-                return this.IsNull(this.tableSTMEMBERLOG.sequence_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsequence_noNull() {
-                this[this.tableSTMEMBERLOG.sequence_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IssubscriptionNull() {
                 return this.IsNull(this.tableSTMEMBERLOG.subscriptionColumn);
             }
@@ -17899,222 +13975,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetsubscriptionNull() {
                 this[this.tableSTMEMBERLOG.subscriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isvisit_dateNull() {
-                return this.IsNull(this.tableSTMEMBERLOG.visit_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setvisit_dateNull() {
-                this[this.tableSTMEMBERLOG.visit_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ischeck_in_timeNull() {
-                return this.IsNull(this.tableSTMEMBERLOG.check_in_timeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcheck_in_timeNull() {
-                this[this.tableSTMEMBERLOG.check_in_timeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isadd_hoursNull() {
-                return this.IsNull(this.tableSTMEMBERLOG.add_hoursColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setadd_hoursNull() {
-                this[this.tableSTMEMBERLOG.add_hoursColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isvisit_fromNull() {
-                return this.IsNull(this.tableSTMEMBERLOG.visit_fromColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setvisit_fromNull() {
-                this[this.tableSTMEMBERLOG.visit_fromColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isvisit_toNull() {
-                return this.IsNull(this.tableSTMEMBERLOG.visit_toColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setvisit_toNull() {
-                this[this.tableSTMEMBERLOG.visit_toColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ischeck_in_owner_idNull() {
-                return this.IsNull(this.tableSTMEMBERLOG.check_in_owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcheck_in_owner_idNull() {
-                this[this.tableSTMEMBERLOG.check_in_owner_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isstart_timeNull() {
-                return this.IsNull(this.tableSTMEMBERLOG.start_timeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setstart_timeNull() {
-                this[this.tableSTMEMBERLOG.start_timeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_paymentNull() {
-                return this.IsNull(this.tableSTMEMBERLOG.member_paymentColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_paymentNull() {
-                this[this.tableSTMEMBERLOG.member_paymentColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstranslateNull() {
-                return this.IsNull(this.tableSTMEMBERLOG.translateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettranslateNull() {
-                this[this.tableSTMEMBERLOG.translateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isclub_idNull() {
-                return this.IsNull(this.tableSTMEMBERLOG.club_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setclub_idNull() {
-                this[this.tableSTMEMBERLOG.club_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ispass_nameNull() {
-                return this.IsNull(this.tableSTMEMBERLOG.pass_nameColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setpass_nameNull() {
-                this[this.tableSTMEMBERLOG.pass_nameColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsemployeeNull() {
-                return this.IsNull(this.tableSTMEMBERLOG.employeeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetemployeeNull() {
-                this[this.tableSTMEMBERLOG.employeeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstruncateNull() {
-                return this.IsNull(this.tableSTMEMBERLOG.truncateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettruncateNull() {
-                this[this.tableSTMEMBERLOG.truncateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsstatusNull() {
-                return this.IsNull(this.tableSTMEMBERLOG.statusColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetstatusNull() {
-                this[this.tableSTMEMBERLOG.statusColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ispoint_idNull() {
-                return this.IsNull(this.tableSTMEMBERLOG.point_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setpoint_idNull() {
-                this[this.tableSTMEMBERLOG.point_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istruncate2Null() {
-                return this.IsNull(this.tableSTMEMBERLOG.truncate2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settruncate2Null() {
-                this[this.tableSTMEMBERLOG.truncate2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istruncate3Null() {
-                return this.IsNull(this.tableSTMEMBERLOG.truncate3Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settruncate3Null() {
-                this[this.tableSTMEMBERLOG.truncate3Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istruncate4Null() {
-                return this.IsNull(this.tableSTMEMBERLOG.truncate4Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settruncate4Null() {
-                this[this.tableSTMEMBERLOG.truncate4Column] = global::System.Convert.DBNull;
             }
 
         }
@@ -18229,77 +14089,7 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnsub_type;
 
-            private global::System.Data.DataColumn columnadd_days;
-
-            private global::System.Data.DataColumn columnsubscription_id;
-
-            private global::System.Data.DataColumn columnactive_period_start_date;
-
-            private global::System.Data.DataColumn columnactive_period_end_date;
-
             private global::System.Data.DataColumn columnref;
-
-            private global::System.Data.DataColumn columnstart_date;
-
-            private global::System.Data.DataColumn columnend_date;
-
-            private global::System.Data.DataColumn columnlpayid;
-
-            private global::System.Data.DataColumn columnmax_visits2;
-
-            private global::System.Data.DataColumn columntotal_amount;
-
-            private global::System.Data.DataColumn columnsubscription_type;
-
-            private global::System.Data.DataColumn columnauto_end_date;
-
-            private global::System.Data.DataColumn columntotal_amount2;
-
-            private global::System.Data.DataColumn columntotal_amount3;
-
-            private global::System.Data.DataColumn columnv_now;
-
-            private global::System.Data.DataColumn columnname;
-
-            private global::System.Data.DataColumn columnv_pay_seq_id;
-
-            private global::System.Data.DataColumn columnbegin_date;
-
-            private global::System.Data.DataColumn columnnote;
-
-            private global::System.Data.DataColumn columnreference;
-
-            private global::System.Data.DataColumn columnpay_method_id;
-
-            private global::System.Data.DataColumn columnoptions;
-
-            private global::System.Data.DataColumn columndiscount_amount;
-
-            private global::System.Data.DataColumn columndiscount_action_id;
-
-            private global::System.Data.DataColumn columnoption_values;
-
-            private global::System.Data.DataColumn columnrestored;
-
-            private global::System.Data.DataColumn columnpayway_id;
-
-            private global::System.Data.DataColumn columnsubscription;
-
-            private global::System.Data.DataColumn columnm;
-
-            private global::System.Data.DataColumn columnstart;
-
-            private global::System.Data.DataColumn columnend;
-
-            private global::System.Data.DataColumn columnis_count;
-
-            private global::System.Data.DataColumn columnis_count2;
-
-            private global::System.Data.DataColumn columnhas_pay_period;
-
-            private global::System.Data.DataColumn columnpay_period_end;
-
-            private global::System.Data.DataColumn columnsubs_part;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERPAYRowChangeEventHandler STMEMBERPAYRowChanging;
@@ -18621,289 +14411,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn add_daysColumn {
-                get {
-                    return this.columnadd_days;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn subscription_idColumn {
-                get {
-                    return this.columnsubscription_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn active_period_start_dateColumn {
-                get {
-                    return this.columnactive_period_start_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn active_period_end_dateColumn {
-                get {
-                    return this.columnactive_period_end_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn refColumn {
                 get {
                     return this.columnref;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn start_dateColumn {
-                get {
-                    return this.columnstart_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn end_dateColumn {
-                get {
-                    return this.columnend_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn lpayidColumn {
-                get {
-                    return this.columnlpayid;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn max_visits2Column {
-                get {
-                    return this.columnmax_visits2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn total_amountColumn {
-                get {
-                    return this.columntotal_amount;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn subscription_typeColumn {
-                get {
-                    return this.columnsubscription_type;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn auto_end_dateColumn {
-                get {
-                    return this.columnauto_end_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn total_amount2Column {
-                get {
-                    return this.columntotal_amount2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn total_amount3Column {
-                get {
-                    return this.columntotal_amount3;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn v_nowColumn {
-                get {
-                    return this.columnv_now;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn nameColumn {
-                get {
-                    return this.columnname;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn v_pay_seq_idColumn {
-                get {
-                    return this.columnv_pay_seq_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn begin_dateColumn {
-                get {
-                    return this.columnbegin_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn noteColumn {
-                get {
-                    return this.columnnote;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn referenceColumn {
-                get {
-                    return this.columnreference;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn pay_method_idColumn {
-                get {
-                    return this.columnpay_method_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn optionsColumn {
-                get {
-                    return this.columnoptions;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn discount_amountColumn {
-                get {
-                    return this.columndiscount_amount;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn discount_action_idColumn {
-                get {
-                    return this.columndiscount_action_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn option_valuesColumn {
-                get {
-                    return this.columnoption_values;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn restoredColumn {
-                get {
-                    return this.columnrestored;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn payway_idColumn {
-                get {
-                    return this.columnpayway_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn subscriptionColumn {
-                get {
-                    return this.columnsubscription;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn mColumn {
-                get {
-                    return this.columnm;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn startColumn {
-                get {
-                    return this.columnstart;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn endColumn {
-                get {
-                    return this.columnend;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn is_countColumn {
-                get {
-                    return this.columnis_count;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn is_count2Column {
-                get {
-                    return this.columnis_count2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn has_pay_periodColumn {
-                get {
-                    return this.columnhas_pay_period;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn pay_period_endColumn {
-                get {
-                    return this.columnpay_period_end;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn subs_partColumn {
-                get {
-                    return this.columnsubs_part;
                 }
             }
 
@@ -18989,42 +14499,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnremainder = base.Columns["remainder"];
                 this.columnsales_emp_id = base.Columns["sales_emp_id"];
                 this.columnsub_type = base.Columns["sub_type"];
-                this.columnadd_days = base.Columns["add_days"];
-                this.columnsubscription_id = base.Columns["subscription_id"];
-                this.columnactive_period_start_date = base.Columns["active_period_start_date"];
-                this.columnactive_period_end_date = base.Columns["active_period_end_date"];
                 this.columnref = base.Columns["ref"];
-                this.columnstart_date = base.Columns["start_date"];
-                this.columnend_date = base.Columns["end_date"];
-                this.columnlpayid = base.Columns["lpayid"];
-                this.columnmax_visits2 = base.Columns["max_visits2"];
-                this.columntotal_amount = base.Columns["total_amount"];
-                this.columnsubscription_type = base.Columns["subscription_type"];
-                this.columnauto_end_date = base.Columns["auto_end_date"];
-                this.columntotal_amount2 = base.Columns["total_amount2"];
-                this.columntotal_amount3 = base.Columns["total_amount3"];
-                this.columnv_now = base.Columns["v_now"];
-                this.columnname = base.Columns["name"];
-                this.columnv_pay_seq_id = base.Columns["v_pay_seq_id"];
-                this.columnbegin_date = base.Columns["begin_date"];
-                this.columnnote = base.Columns["note"];
-                this.columnreference = base.Columns["reference"];
-                this.columnpay_method_id = base.Columns["pay_method_id"];
-                this.columnoptions = base.Columns["options"];
-                this.columndiscount_amount = base.Columns["discount_amount"];
-                this.columndiscount_action_id = base.Columns["discount_action_id"];
-                this.columnoption_values = base.Columns["option_values"];
-                this.columnrestored = base.Columns["restored"];
-                this.columnpayway_id = base.Columns["payway_id"];
-                this.columnsubscription = base.Columns["subscription"];
-                this.columnm = base.Columns["m"];
-                this.columnstart = base.Columns["start"];
-                this.columnend = base.Columns["end"];
-                this.columnis_count = base.Columns["is_count"];
-                this.columnis_count2 = base.Columns["is_count2"];
-                this.columnhas_pay_period = base.Columns["has_pay_period"];
-                this.columnpay_period_end = base.Columns["pay_period_end"];
-                this.columnsubs_part = base.Columns["subs_part"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -19100,78 +14575,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnsales_emp_id);
                 this.columnsub_type = new global::System.Data.DataColumn("sub_type", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsub_type);
-                this.columnadd_days = new global::System.Data.DataColumn("add_days", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnadd_days);
-                this.columnsubscription_id = new global::System.Data.DataColumn("subscription_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsubscription_id);
-                this.columnactive_period_start_date = new global::System.Data.DataColumn("active_period_start_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnactive_period_start_date);
-                this.columnactive_period_end_date = new global::System.Data.DataColumn("active_period_end_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnactive_period_end_date);
                 this.columnref = new global::System.Data.DataColumn("ref", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnref);
-                this.columnstart_date = new global::System.Data.DataColumn("start_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnstart_date);
-                this.columnend_date = new global::System.Data.DataColumn("end_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnend_date);
-                this.columnlpayid = new global::System.Data.DataColumn("lpayid", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnlpayid);
-                this.columnmax_visits2 = new global::System.Data.DataColumn("max_visits2", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmax_visits2);
-                this.columntotal_amount = new global::System.Data.DataColumn("total_amount", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntotal_amount);
-                this.columnsubscription_type = new global::System.Data.DataColumn("subscription_type", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsubscription_type);
-                this.columnauto_end_date = new global::System.Data.DataColumn("auto_end_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnauto_end_date);
-                this.columntotal_amount2 = new global::System.Data.DataColumn("total_amount2", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntotal_amount2);
-                this.columntotal_amount3 = new global::System.Data.DataColumn("total_amount3", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntotal_amount3);
-                this.columnv_now = new global::System.Data.DataColumn("v_now", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnv_now);
-                this.columnname = new global::System.Data.DataColumn("name", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnname);
-                this.columnv_pay_seq_id = new global::System.Data.DataColumn("v_pay_seq_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnv_pay_seq_id);
-                this.columnbegin_date = new global::System.Data.DataColumn("begin_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnbegin_date);
-                this.columnnote = new global::System.Data.DataColumn("note", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnote);
-                this.columnreference = new global::System.Data.DataColumn("reference", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnreference);
-                this.columnpay_method_id = new global::System.Data.DataColumn("pay_method_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpay_method_id);
-                this.columnoptions = new global::System.Data.DataColumn("options", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnoptions);
-                this.columndiscount_amount = new global::System.Data.DataColumn("discount_amount", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columndiscount_amount);
-                this.columndiscount_action_id = new global::System.Data.DataColumn("discount_action_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columndiscount_action_id);
-                this.columnoption_values = new global::System.Data.DataColumn("option_values", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnoption_values);
-                this.columnrestored = new global::System.Data.DataColumn("restored", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnrestored);
-                this.columnpayway_id = new global::System.Data.DataColumn("payway_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpayway_id);
-                this.columnsubscription = new global::System.Data.DataColumn("subscription", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsubscription);
-                this.columnm = new global::System.Data.DataColumn("m", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnm);
-                this.columnstart = new global::System.Data.DataColumn("start", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnstart);
-                this.columnend = new global::System.Data.DataColumn("end", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnend);
-                this.columnis_count = new global::System.Data.DataColumn("is_count", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnis_count);
-                this.columnis_count2 = new global::System.Data.DataColumn("is_count2", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnis_count2);
-                this.columnhas_pay_period = new global::System.Data.DataColumn("has_pay_period", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnhas_pay_period);
-                this.columnpay_period_end = new global::System.Data.DataColumn("pay_period_end", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpay_period_end);
-                this.columnsubs_part = new global::System.Data.DataColumn("subs_part", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsubs_part);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnpay_sequence}, true));
                 this.columnpay_sequence.AutoIncrement = true;
@@ -19819,70 +15224,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime add_days {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERPAY.add_daysColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'add_days\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.add_daysColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int subscription_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPAY.subscription_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'subscription_id\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.subscription_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime active_period_start_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERPAY.active_period_start_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'active_period_start_date\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.active_period_start_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime active_period_end_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERPAY.active_period_end_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'active_period_end_date\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.active_period_end_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public string @ref {
                 get {
                     try {
@@ -19895,550 +15236,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 set {
                     this[this.tableSTMEMBERPAY.refColumn] = value;
                 }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime start_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERPAY.start_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'start_date\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.start_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime end_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERPAY.end_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'end_date\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.end_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int lpayid {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPAY.lpayidColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'lpayid\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.lpayidColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int max_visits2 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPAY.max_visits2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'max_visits2\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.max_visits2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal total_amount {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERPAY.total_amountColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'total_amount\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.total_amountColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int subscription_type {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPAY.subscription_typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'subscription_type\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.subscription_typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime auto_end_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERPAY.auto_end_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'auto_end_date\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.auto_end_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal total_amount2 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERPAY.total_amount2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'total_amount2\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.total_amount2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal total_amount3 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERPAY.total_amount3Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'total_amount3\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.total_amount3Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime v_now {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERPAY.v_nowColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'v_now\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.v_nowColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string name {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERPAY.nameColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'name\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.nameColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int v_pay_seq_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPAY.v_pay_seq_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'v_pay_seq_id\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.v_pay_seq_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime begin_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERPAY.begin_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'begin_date\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.begin_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string note {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERPAY.noteColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'note\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.noteColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string reference {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERPAY.referenceColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'reference\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.referenceColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int pay_method_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPAY.pay_method_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'pay_method_id\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.pay_method_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal options {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERPAY.optionsColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'options\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.optionsColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal discount_amount {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERPAY.discount_amountColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'discount_amount\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.discount_amountColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int discount_action_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPAY.discount_action_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'discount_action_id\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.discount_action_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal option_values {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERPAY.option_valuesColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'option_values\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.option_valuesColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime restored {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERPAY.restoredColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'restored\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.restoredColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int payway_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPAY.payway_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'payway_id\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.payway_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int subscription {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPAY.subscriptionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'subscription\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.subscriptionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal m {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERPAY.mColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'m\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.mColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime start {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERPAY.startColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'start\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.startColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime end {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERPAY.endColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'end\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.endColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int is_count {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPAY.is_countColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'is_count\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.is_countColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int is_count2 {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPAY.is_count2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'is_count2\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.is_count2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool has_pay_period {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTMEMBERPAY.has_pay_periodColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'has_pay_period\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.has_pay_periodColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime pay_period_end {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERPAY.pay_period_endColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'pay_period_end\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.pay_period_endColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int subs_part {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPAY.subs_partColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'subs_part\' in table \'STMEMBERPAY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAY.subs_partColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_idNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_idNull() {
-                this[this.tableSTMEMBERPAY.member_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issub_idNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.sub_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsub_idNull() {
-                this[this.tableSTMEMBERPAY.sub_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ispay_sequenceNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.pay_sequenceColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setpay_sequenceNull() {
-                this[this.tableSTMEMBERPAY.pay_sequenceColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issub_beginNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.sub_beginColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsub_beginNull() {
-                this[this.tableSTMEMBERPAY.sub_beginColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -20503,18 +15300,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isauto_extendNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.auto_extendColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setauto_extendNull() {
-                this[this.tableSTMEMBERPAY.auto_extendColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Iscontract_idNull() {
                 return this.IsNull(this.tableSTMEMBERPAY.contract_idColumn);
             }
@@ -20535,18 +15320,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setcreated_byNull() {
                 this[this.tableSTMEMBERPAY.created_byColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_onNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.created_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_onNull() {
-                this[this.tableSTMEMBERPAY.created_onColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -20635,18 +15408,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Islast_modified_onNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.last_modified_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setlast_modified_onNull() {
-                this[this.tableSTMEMBERPAY.last_modified_onColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Ismax_visitsNull() {
                 return this.IsNull(this.tableSTMEMBERPAY.max_visitsColumn);
             }
@@ -20695,18 +15456,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTMEMBERPAY.owner_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isparent_member_idNull() {
                 return this.IsNull(this.tableSTMEMBERPAY.parent_member_idColumn);
             }
@@ -20715,18 +15464,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setparent_member_idNull() {
                 this[this.tableSTMEMBERPAY.parent_member_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ispay_idNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.pay_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setpay_idNull() {
-                this[this.tableSTMEMBERPAY.pay_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -20801,450 +15538,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this[this.tableSTMEMBERPAY.sales_emp_idColumn] = global::System.Convert.DBNull;
             }
 
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issub_typeNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.sub_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsub_typeNull() {
-                this[this.tableSTMEMBERPAY.sub_typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isadd_daysNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.add_daysColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setadd_daysNull() {
-                this[this.tableSTMEMBERPAY.add_daysColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issubscription_idNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.subscription_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsubscription_idNull() {
-                this[this.tableSTMEMBERPAY.subscription_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isactive_period_start_dateNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.active_period_start_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setactive_period_start_dateNull() {
-                this[this.tableSTMEMBERPAY.active_period_start_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isactive_period_end_dateNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.active_period_end_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setactive_period_end_dateNull() {
-                this[this.tableSTMEMBERPAY.active_period_end_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsrefNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.refColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetrefNull() {
-                this[this.tableSTMEMBERPAY.refColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isstart_dateNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.start_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setstart_dateNull() {
-                this[this.tableSTMEMBERPAY.start_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isend_dateNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.end_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setend_dateNull() {
-                this[this.tableSTMEMBERPAY.end_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IslpayidNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.lpayidColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetlpayidNull() {
-                this[this.tableSTMEMBERPAY.lpayidColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismax_visits2Null() {
-                return this.IsNull(this.tableSTMEMBERPAY.max_visits2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmax_visits2Null() {
-                this[this.tableSTMEMBERPAY.max_visits2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istotal_amountNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.total_amountColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settotal_amountNull() {
-                this[this.tableSTMEMBERPAY.total_amountColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issubscription_typeNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.subscription_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsubscription_typeNull() {
-                this[this.tableSTMEMBERPAY.subscription_typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isauto_end_dateNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.auto_end_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setauto_end_dateNull() {
-                this[this.tableSTMEMBERPAY.auto_end_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istotal_amount2Null() {
-                return this.IsNull(this.tableSTMEMBERPAY.total_amount2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settotal_amount2Null() {
-                this[this.tableSTMEMBERPAY.total_amount2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istotal_amount3Null() {
-                return this.IsNull(this.tableSTMEMBERPAY.total_amount3Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settotal_amount3Null() {
-                this[this.tableSTMEMBERPAY.total_amount3Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isv_nowNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.v_nowColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setv_nowNull() {
-                this[this.tableSTMEMBERPAY.v_nowColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsnameNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.nameColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetnameNull() {
-                this[this.tableSTMEMBERPAY.nameColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isv_pay_seq_idNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.v_pay_seq_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setv_pay_seq_idNull() {
-                this[this.tableSTMEMBERPAY.v_pay_seq_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isbegin_dateNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.begin_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setbegin_dateNull() {
-                this[this.tableSTMEMBERPAY.begin_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsnoteNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.noteColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetnoteNull() {
-                this[this.tableSTMEMBERPAY.noteColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsreferenceNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.referenceColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetreferenceNull() {
-                this[this.tableSTMEMBERPAY.referenceColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ispay_method_idNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.pay_method_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setpay_method_idNull() {
-                this[this.tableSTMEMBERPAY.pay_method_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsoptionsNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.optionsColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetoptionsNull() {
-                this[this.tableSTMEMBERPAY.optionsColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isdiscount_amountNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.discount_amountColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setdiscount_amountNull() {
-                this[this.tableSTMEMBERPAY.discount_amountColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isdiscount_action_idNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.discount_action_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setdiscount_action_idNull() {
-                this[this.tableSTMEMBERPAY.discount_action_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isoption_valuesNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.option_valuesColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setoption_valuesNull() {
-                this[this.tableSTMEMBERPAY.option_valuesColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsrestoredNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.restoredColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetrestoredNull() {
-                this[this.tableSTMEMBERPAY.restoredColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ispayway_idNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.payway_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setpayway_idNull() {
-                this[this.tableSTMEMBERPAY.payway_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IssubscriptionNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.subscriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetsubscriptionNull() {
-                this[this.tableSTMEMBERPAY.subscriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsmNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.mColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetmNull() {
-                this[this.tableSTMEMBERPAY.mColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsstartNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.startColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetstartNull() {
-                this[this.tableSTMEMBERPAY.startColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsendNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.endColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetendNull() {
-                this[this.tableSTMEMBERPAY.endColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isis_countNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.is_countColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setis_countNull() {
-                this[this.tableSTMEMBERPAY.is_countColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isis_count2Null() {
-                return this.IsNull(this.tableSTMEMBERPAY.is_count2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setis_count2Null() {
-                this[this.tableSTMEMBERPAY.is_count2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ishas_pay_periodNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.has_pay_periodColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Sethas_pay_periodNull() {
-                this[this.tableSTMEMBERPAY.has_pay_periodColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ispay_period_endNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.pay_period_endColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setpay_period_endNull() {
-                this[this.tableSTMEMBERPAY.pay_period_endColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issubs_partNull() {
-                return this.IsNull(this.tableSTMEMBERPAY.subs_partColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsubs_partNull() {
-                this[this.tableSTMEMBERPAY.subs_partColumn] = global::System.Convert.DBNull;
-            }
-
         }
 
         /// <summary>
@@ -21289,103 +15582,89 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnmember_id;
 
-            private global::System.Data.DataColumn columnamount;
-
             private global::System.Data.DataColumn columnbill_id;
 
-            private global::System.Data.DataColumn columncreated_by;
+            private global::System.Data.DataColumn columnpos_sequence_id;
+
+            private global::System.Data.DataColumn columncal_id;
 
             private global::System.Data.DataColumn columncreated_on;
 
+            private global::System.Data.DataColumn columnowner_id;
+
+            private global::System.Data.DataColumn columnpos_point_id;
+
+            private global::System.Data.DataColumn columnweb_order_id;
+
+            private global::System.Data.DataColumn columnsub_pay_sequence;
+
+            private global::System.Data.DataColumn columnrevenue;
+
+            private global::System.Data.DataColumn columnamount;
+
             private global::System.Data.DataColumn columncredit_sequence_no;
 
-            private global::System.Data.DataColumn columnextra_info;
-
-            private global::System.Data.DataColumn columnfull_name;
+            private global::System.Data.DataColumn columnpay_id;
 
             private global::System.Data.DataColumn columnitem_id;
 
             private global::System.Data.DataColumn columnitem_name;
 
-            private global::System.Data.DataColumn columnowner_id;
-
-            private global::System.Data.DataColumn columnpay_id;
-
-            private global::System.Data.DataColumn columnpos_point_id;
-
-            private global::System.Data.DataColumn columnpos_sequence_id;
-
             private global::System.Data.DataColumn columnquantity;
 
-            private global::System.Data.DataColumn columnrevenue;
+            private global::System.Data.DataColumn columnnote;
+
+            private global::System.Data.DataColumn columncreated_by;
 
             private global::System.Data.DataColumn columnrevenue_id;
 
-            private global::System.Data.DataColumn columnset_sequence_no;
-
-            private global::System.Data.DataColumn columnsub_pay_sequence;
-
             private global::System.Data.DataColumn columnvat;
 
-            private global::System.Data.DataColumn columnaction_id;
+            private global::System.Data.DataColumn columnextra_info;
 
-            private global::System.Data.DataColumn columnaction_name;
+            private global::System.Data.DataColumn columnbatch_id;
+
+            private global::System.Data.DataColumn columninvoice_id;
+
+            private global::System.Data.DataColumn columnplanned_bank_date;
+
+            private global::System.Data.DataColumn columnbank_date;
 
             private global::System.Data.DataColumn columnamount1;
 
             private global::System.Data.DataColumn columnamount2;
 
-            private global::System.Data.DataColumn columnamount3;
+            private global::System.Data.DataColumn columnvat2;
 
-            private global::System.Data.DataColumn columnbank_date;
-
-            private global::System.Data.DataColumn columnbatch_id;
-
-            private global::System.Data.DataColumn columnbook_date;
+            private global::System.Data.DataColumn columnset_sequence_no;
 
             private global::System.Data.DataColumn columncoupon_id;
 
-            private global::System.Data.DataColumn columngl_account;
+            private global::System.Data.DataColumn columncoupon_buy_id;
 
-            private global::System.Data.DataColumn columninvoice_id;
+            private global::System.Data.DataColumn columnterminal_trans_id;
 
-            private global::System.Data.DataColumn columnnote;
-
-            private global::System.Data.DataColumn columnplanned_bank_date;
-
-            private global::System.Data.DataColumn columnpos_source;
-
-            private global::System.Data.DataColumn columnset_id;
-
-            private global::System.Data.DataColumn columnvat2;
+            private global::System.Data.DataColumn columnamount3;
 
             private global::System.Data.DataColumn columnvat3;
 
-            private global::System.Data.DataColumn columnweb_order_id;
+            private global::System.Data.DataColumn columnpos_source;
 
-            private global::System.Data.DataColumn columnpospointid;
+            private global::System.Data.DataColumn columnbook_date;
 
-            private global::System.Data.DataColumn columnclubid;
+            private global::System.Data.DataColumn columnset_id;
 
-            private global::System.Data.DataColumn columncredit_seq_no;
+            private global::System.Data.DataColumn columnaction_id;
 
-            private global::System.Data.DataColumn columnpay_method;
+            private global::System.Data.DataColumn columnaction_name;
 
-            private global::System.Data.DataColumn columnpos_name;
+            private global::System.Data.DataColumn columngl_account;
 
-            private global::System.Data.DataColumn columntransaction_id;
+            private global::System.Data.DataColumn columnreduction_perc;
 
-            private global::System.Data.DataColumn columndescription_with_price_category;
+            private global::System.Data.DataColumn columntable_id;
 
-            private global::System.Data.DataColumn columncalendar_id;
-
-            private global::System.Data.DataColumn columnweb_order;
-
-            private global::System.Data.DataColumn columnpos_amount;
-
-            private global::System.Data.DataColumn columnclub_id;
-
-            private global::System.Data.DataColumn columnbill;
+            private global::System.Data.DataColumn columnfull_name;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERPOSRowChangeEventHandler STMEMBERPOSRowChanging;
@@ -21435,14 +15714,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn amountColumn {
-                get {
-                    return this.columnamount;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn bill_idColumn {
                 get {
                     return this.columnbill_id;
@@ -21451,9 +15722,17 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn created_byColumn {
+            public global::System.Data.DataColumn pos_sequence_idColumn {
                 get {
-                    return this.columncreated_by;
+                    return this.columnpos_sequence_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn cal_idColumn {
+                get {
+                    return this.columncal_id;
                 }
             }
 
@@ -21467,6 +15746,54 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn owner_idColumn {
+                get {
+                    return this.columnowner_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn pos_point_idColumn {
+                get {
+                    return this.columnpos_point_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn web_order_idColumn {
+                get {
+                    return this.columnweb_order_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sub_pay_sequenceColumn {
+                get {
+                    return this.columnsub_pay_sequence;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn revenueColumn {
+                get {
+                    return this.columnrevenue;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn amountColumn {
+                get {
+                    return this.columnamount;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn credit_sequence_noColumn {
                 get {
                     return this.columncredit_sequence_no;
@@ -21475,17 +15802,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn extra_infoColumn {
+            public global::System.Data.DataColumn pay_idColumn {
                 get {
-                    return this.columnextra_info;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn full_nameColumn {
-                get {
-                    return this.columnfull_name;
+                    return this.columnpay_id;
                 }
             }
 
@@ -21507,38 +15826,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn owner_idColumn {
-                get {
-                    return this.columnowner_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn pay_idColumn {
-                get {
-                    return this.columnpay_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn pos_point_idColumn {
-                get {
-                    return this.columnpos_point_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn pos_sequence_idColumn {
-                get {
-                    return this.columnpos_sequence_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn quantityColumn {
                 get {
                     return this.columnquantity;
@@ -21547,9 +15834,17 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn revenueColumn {
+            public global::System.Data.DataColumn noteColumn {
                 get {
-                    return this.columnrevenue;
+                    return this.columnnote;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn created_byColumn {
+                get {
+                    return this.columncreated_by;
                 }
             }
 
@@ -21563,22 +15858,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn set_sequence_noColumn {
-                get {
-                    return this.columnset_sequence_no;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sub_pay_sequenceColumn {
-                get {
-                    return this.columnsub_pay_sequence;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn vatColumn {
                 get {
                     return this.columnvat;
@@ -21587,17 +15866,41 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn action_idColumn {
+            public global::System.Data.DataColumn extra_infoColumn {
                 get {
-                    return this.columnaction_id;
+                    return this.columnextra_info;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn action_nameColumn {
+            public global::System.Data.DataColumn batch_idColumn {
                 get {
-                    return this.columnaction_name;
+                    return this.columnbatch_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn invoice_idColumn {
+                get {
+                    return this.columninvoice_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn planned_bank_dateColumn {
+                get {
+                    return this.columnplanned_bank_date;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn bank_dateColumn {
+                get {
+                    return this.columnbank_date;
                 }
             }
 
@@ -21619,33 +15922,17 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn amount3Column {
+            public global::System.Data.DataColumn vat2Column {
                 get {
-                    return this.columnamount3;
+                    return this.columnvat2;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn bank_dateColumn {
+            public global::System.Data.DataColumn set_sequence_noColumn {
                 get {
-                    return this.columnbank_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn batch_idColumn {
-                get {
-                    return this.columnbatch_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn book_dateColumn {
-                get {
-                    return this.columnbook_date;
+                    return this.columnset_sequence_no;
                 }
             }
 
@@ -21659,57 +15946,25 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn gl_accountColumn {
+            public global::System.Data.DataColumn coupon_buy_idColumn {
                 get {
-                    return this.columngl_account;
+                    return this.columncoupon_buy_id;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn invoice_idColumn {
+            public global::System.Data.DataColumn terminal_trans_idColumn {
                 get {
-                    return this.columninvoice_id;
+                    return this.columnterminal_trans_id;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn noteColumn {
+            public global::System.Data.DataColumn amount3Column {
                 get {
-                    return this.columnnote;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn planned_bank_dateColumn {
-                get {
-                    return this.columnplanned_bank_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn pos_sourceColumn {
-                get {
-                    return this.columnpos_source;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn set_idColumn {
-                get {
-                    return this.columnset_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn vat2Column {
-                get {
-                    return this.columnvat2;
+                    return this.columnamount3;
                 }
             }
 
@@ -21723,105 +15978,73 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn web_order_idColumn {
+            public global::System.Data.DataColumn pos_sourceColumn {
                 get {
-                    return this.columnweb_order_id;
+                    return this.columnpos_source;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn pospointidColumn {
+            public global::System.Data.DataColumn book_dateColumn {
                 get {
-                    return this.columnpospointid;
+                    return this.columnbook_date;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn clubidColumn {
+            public global::System.Data.DataColumn set_idColumn {
                 get {
-                    return this.columnclubid;
+                    return this.columnset_id;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn credit_seq_noColumn {
+            public global::System.Data.DataColumn action_idColumn {
                 get {
-                    return this.columncredit_seq_no;
+                    return this.columnaction_id;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn pay_methodColumn {
+            public global::System.Data.DataColumn action_nameColumn {
                 get {
-                    return this.columnpay_method;
+                    return this.columnaction_name;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn pos_nameColumn {
+            public global::System.Data.DataColumn gl_accountColumn {
                 get {
-                    return this.columnpos_name;
+                    return this.columngl_account;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn transaction_idColumn {
+            public global::System.Data.DataColumn reduction_percColumn {
                 get {
-                    return this.columntransaction_id;
+                    return this.columnreduction_perc;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn description_with_price_categoryColumn {
+            public global::System.Data.DataColumn table_idColumn {
                 get {
-                    return this.columndescription_with_price_category;
+                    return this.columntable_id;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn calendar_idColumn {
+            public global::System.Data.DataColumn full_nameColumn {
                 get {
-                    return this.columncalendar_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn web_orderColumn {
-                get {
-                    return this.columnweb_order;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn pos_amountColumn {
-                get {
-                    return this.columnpos_amount;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn club_idColumn {
-                get {
-                    return this.columnclub_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn billColumn {
-                get {
-                    return this.columnbill;
+                    return this.columnfull_name;
                 }
             }
 
@@ -21850,9 +16073,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STMEMBERPOSRow FindBycredit_sequence_no(int credit_sequence_no) {
+            public STMEMBERPOSRow FindBypos_sequence_id(int pos_sequence_id) {
                 return ((STMEMBERPOSRow)(this.Rows.Find(new object[] {
-                            credit_sequence_no})));
+                            pos_sequence_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -21873,55 +16096,48 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             internal void InitVars() {
                 this.columnmember_id = base.Columns["member_id"];
-                this.columnamount = base.Columns["amount"];
                 this.columnbill_id = base.Columns["bill_id"];
-                this.columncreated_by = base.Columns["created_by"];
+                this.columnpos_sequence_id = base.Columns["pos_sequence_id"];
+                this.columncal_id = base.Columns["cal_id"];
                 this.columncreated_on = base.Columns["created_on"];
+                this.columnowner_id = base.Columns["owner_id"];
+                this.columnpos_point_id = base.Columns["pos_point_id"];
+                this.columnweb_order_id = base.Columns["web_order_id"];
+                this.columnsub_pay_sequence = base.Columns["sub_pay_sequence"];
+                this.columnrevenue = base.Columns["revenue"];
+                this.columnamount = base.Columns["amount"];
                 this.columncredit_sequence_no = base.Columns["credit_sequence_no"];
-                this.columnextra_info = base.Columns["extra_info"];
-                this.columnfull_name = base.Columns["full_name"];
+                this.columnpay_id = base.Columns["pay_id"];
                 this.columnitem_id = base.Columns["item_id"];
                 this.columnitem_name = base.Columns["item_name"];
-                this.columnowner_id = base.Columns["owner_id"];
-                this.columnpay_id = base.Columns["pay_id"];
-                this.columnpos_point_id = base.Columns["pos_point_id"];
-                this.columnpos_sequence_id = base.Columns["pos_sequence_id"];
                 this.columnquantity = base.Columns["quantity"];
-                this.columnrevenue = base.Columns["revenue"];
+                this.columnnote = base.Columns["note"];
+                this.columncreated_by = base.Columns["created_by"];
                 this.columnrevenue_id = base.Columns["revenue_id"];
-                this.columnset_sequence_no = base.Columns["set_sequence_no"];
-                this.columnsub_pay_sequence = base.Columns["sub_pay_sequence"];
                 this.columnvat = base.Columns["vat"];
-                this.columnaction_id = base.Columns["action_id"];
-                this.columnaction_name = base.Columns["action_name"];
+                this.columnextra_info = base.Columns["extra_info"];
+                this.columnbatch_id = base.Columns["batch_id"];
+                this.columninvoice_id = base.Columns["invoice_id"];
+                this.columnplanned_bank_date = base.Columns["planned_bank_date"];
+                this.columnbank_date = base.Columns["bank_date"];
                 this.columnamount1 = base.Columns["amount1"];
                 this.columnamount2 = base.Columns["amount2"];
-                this.columnamount3 = base.Columns["amount3"];
-                this.columnbank_date = base.Columns["bank_date"];
-                this.columnbatch_id = base.Columns["batch_id"];
-                this.columnbook_date = base.Columns["book_date"];
-                this.columncoupon_id = base.Columns["coupon_id"];
-                this.columngl_account = base.Columns["gl_account"];
-                this.columninvoice_id = base.Columns["invoice_id"];
-                this.columnnote = base.Columns["note"];
-                this.columnplanned_bank_date = base.Columns["planned_bank_date"];
-                this.columnpos_source = base.Columns["pos_source"];
-                this.columnset_id = base.Columns["set_id"];
                 this.columnvat2 = base.Columns["vat2"];
+                this.columnset_sequence_no = base.Columns["set_sequence_no"];
+                this.columncoupon_id = base.Columns["coupon_id"];
+                this.columncoupon_buy_id = base.Columns["coupon_buy_id"];
+                this.columnterminal_trans_id = base.Columns["terminal_trans_id"];
+                this.columnamount3 = base.Columns["amount3"];
                 this.columnvat3 = base.Columns["vat3"];
-                this.columnweb_order_id = base.Columns["web_order_id"];
-                this.columnpospointid = base.Columns["pospointid"];
-                this.columnclubid = base.Columns["clubid"];
-                this.columncredit_seq_no = base.Columns["credit_seq_no"];
-                this.columnpay_method = base.Columns["pay_method"];
-                this.columnpos_name = base.Columns["pos_name"];
-                this.columntransaction_id = base.Columns["transaction_id"];
-                this.columndescription_with_price_category = base.Columns["description_with_price_category"];
-                this.columncalendar_id = base.Columns["calendar_id"];
-                this.columnweb_order = base.Columns["web_order"];
-                this.columnpos_amount = base.Columns["pos_amount"];
-                this.columnclub_id = base.Columns["club_id"];
-                this.columnbill = base.Columns["bill"];
+                this.columnpos_source = base.Columns["pos_source"];
+                this.columnbook_date = base.Columns["book_date"];
+                this.columnset_id = base.Columns["set_id"];
+                this.columnaction_id = base.Columns["action_id"];
+                this.columnaction_name = base.Columns["action_name"];
+                this.columngl_account = base.Columns["gl_account"];
+                this.columnreduction_perc = base.Columns["reduction_perc"];
+                this.columntable_id = base.Columns["table_id"];
+                this.columnfull_name = base.Columns["full_name"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -21929,111 +16145,97 @@ namespace Drabezo.TorveNo.DataLayer {
             private void InitClass() {
                 this.columnmember_id = new global::System.Data.DataColumn("member_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnmember_id);
-                this.columnamount = new global::System.Data.DataColumn("amount", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnamount);
                 this.columnbill_id = new global::System.Data.DataColumn("bill_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnbill_id);
-                this.columncreated_by = new global::System.Data.DataColumn("created_by", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncreated_by);
+                this.columnpos_sequence_id = new global::System.Data.DataColumn("pos_sequence_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnpos_sequence_id);
+                this.columncal_id = new global::System.Data.DataColumn("cal_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncal_id);
                 this.columncreated_on = new global::System.Data.DataColumn("created_on", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncreated_on);
+                this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnowner_id);
+                this.columnpos_point_id = new global::System.Data.DataColumn("pos_point_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnpos_point_id);
+                this.columnweb_order_id = new global::System.Data.DataColumn("web_order_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweb_order_id);
+                this.columnsub_pay_sequence = new global::System.Data.DataColumn("sub_pay_sequence", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsub_pay_sequence);
+                this.columnrevenue = new global::System.Data.DataColumn("revenue", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnrevenue);
+                this.columnamount = new global::System.Data.DataColumn("amount", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnamount);
                 this.columncredit_sequence_no = new global::System.Data.DataColumn("credit_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncredit_sequence_no);
-                this.columnextra_info = new global::System.Data.DataColumn("extra_info", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnextra_info);
-                this.columnfull_name = new global::System.Data.DataColumn("full_name", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfull_name);
+                this.columnpay_id = new global::System.Data.DataColumn("pay_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnpay_id);
                 this.columnitem_id = new global::System.Data.DataColumn("item_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnitem_id);
                 this.columnitem_name = new global::System.Data.DataColumn("item_name", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnitem_name);
-                this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnowner_id);
-                this.columnpay_id = new global::System.Data.DataColumn("pay_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpay_id);
-                this.columnpos_point_id = new global::System.Data.DataColumn("pos_point_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpos_point_id);
-                this.columnpos_sequence_id = new global::System.Data.DataColumn("pos_sequence_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpos_sequence_id);
                 this.columnquantity = new global::System.Data.DataColumn("quantity", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnquantity);
-                this.columnrevenue = new global::System.Data.DataColumn("revenue", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnrevenue);
+                this.columnnote = new global::System.Data.DataColumn("note", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnote);
+                this.columncreated_by = new global::System.Data.DataColumn("created_by", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncreated_by);
                 this.columnrevenue_id = new global::System.Data.DataColumn("revenue_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnrevenue_id);
-                this.columnset_sequence_no = new global::System.Data.DataColumn("set_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnset_sequence_no);
-                this.columnsub_pay_sequence = new global::System.Data.DataColumn("sub_pay_sequence", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsub_pay_sequence);
                 this.columnvat = new global::System.Data.DataColumn("vat", typeof(decimal), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvat);
-                this.columnaction_id = new global::System.Data.DataColumn("action_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnaction_id);
-                this.columnaction_name = new global::System.Data.DataColumn("action_name", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnaction_name);
+                this.columnextra_info = new global::System.Data.DataColumn("extra_info", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnextra_info);
+                this.columnbatch_id = new global::System.Data.DataColumn("batch_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnbatch_id);
+                this.columninvoice_id = new global::System.Data.DataColumn("invoice_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columninvoice_id);
+                this.columnplanned_bank_date = new global::System.Data.DataColumn("planned_bank_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnplanned_bank_date);
+                this.columnbank_date = new global::System.Data.DataColumn("bank_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnbank_date);
                 this.columnamount1 = new global::System.Data.DataColumn("amount1", typeof(decimal), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnamount1);
                 this.columnamount2 = new global::System.Data.DataColumn("amount2", typeof(decimal), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnamount2);
-                this.columnamount3 = new global::System.Data.DataColumn("amount3", typeof(decimal), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnamount3);
-                this.columnbank_date = new global::System.Data.DataColumn("bank_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnbank_date);
-                this.columnbatch_id = new global::System.Data.DataColumn("batch_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnbatch_id);
-                this.columnbook_date = new global::System.Data.DataColumn("book_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnbook_date);
-                this.columncoupon_id = new global::System.Data.DataColumn("coupon_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncoupon_id);
-                this.columngl_account = new global::System.Data.DataColumn("gl_account", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columngl_account);
-                this.columninvoice_id = new global::System.Data.DataColumn("invoice_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columninvoice_id);
-                this.columnnote = new global::System.Data.DataColumn("note", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnote);
-                this.columnplanned_bank_date = new global::System.Data.DataColumn("planned_bank_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnplanned_bank_date);
-                this.columnpos_source = new global::System.Data.DataColumn("pos_source", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpos_source);
-                this.columnset_id = new global::System.Data.DataColumn("set_id", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnset_id);
                 this.columnvat2 = new global::System.Data.DataColumn("vat2", typeof(decimal), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvat2);
+                this.columnset_sequence_no = new global::System.Data.DataColumn("set_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnset_sequence_no);
+                this.columncoupon_id = new global::System.Data.DataColumn("coupon_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncoupon_id);
+                this.columncoupon_buy_id = new global::System.Data.DataColumn("coupon_buy_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncoupon_buy_id);
+                this.columnterminal_trans_id = new global::System.Data.DataColumn("terminal_trans_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnterminal_trans_id);
+                this.columnamount3 = new global::System.Data.DataColumn("amount3", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnamount3);
                 this.columnvat3 = new global::System.Data.DataColumn("vat3", typeof(decimal), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvat3);
-                this.columnweb_order_id = new global::System.Data.DataColumn("web_order_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweb_order_id);
-                this.columnpospointid = new global::System.Data.DataColumn("pospointid", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpospointid);
-                this.columnclubid = new global::System.Data.DataColumn("clubid", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnclubid);
-                this.columncredit_seq_no = new global::System.Data.DataColumn("credit_seq_no", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncredit_seq_no);
-                this.columnpay_method = new global::System.Data.DataColumn("pay_method", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpay_method);
-                this.columnpos_name = new global::System.Data.DataColumn("pos_name", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpos_name);
-                this.columntransaction_id = new global::System.Data.DataColumn("transaction_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntransaction_id);
-                this.columndescription_with_price_category = new global::System.Data.DataColumn("description_with_price_category", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columndescription_with_price_category);
-                this.columncalendar_id = new global::System.Data.DataColumn("calendar_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncalendar_id);
-                this.columnweb_order = new global::System.Data.DataColumn("web_order", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweb_order);
-                this.columnpos_amount = new global::System.Data.DataColumn("pos_amount", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpos_amount);
-                this.columnclub_id = new global::System.Data.DataColumn("club_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnclub_id);
-                this.columnbill = new global::System.Data.DataColumn("bill", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnbill);
+                this.columnpos_source = new global::System.Data.DataColumn("pos_source", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnpos_source);
+                this.columnbook_date = new global::System.Data.DataColumn("book_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnbook_date);
+                this.columnset_id = new global::System.Data.DataColumn("set_id", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnset_id);
+                this.columnaction_id = new global::System.Data.DataColumn("action_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnaction_id);
+                this.columnaction_name = new global::System.Data.DataColumn("action_name", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnaction_name);
+                this.columngl_account = new global::System.Data.DataColumn("gl_account", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columngl_account);
+                this.columnreduction_perc = new global::System.Data.DataColumn("reduction_perc", typeof(decimal), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnreduction_perc);
+                this.columntable_id = new global::System.Data.DataColumn("table_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntable_id);
+                this.columnfull_name = new global::System.Data.DataColumn("full_name", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnfull_name);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columncredit_sequence_no}, true));
-                this.columncredit_sequence_no.AutoIncrement = true;
-                this.columncredit_sequence_no.AutoIncrementSeed = -1;
-                this.columncredit_sequence_no.AutoIncrementStep = -1;
-                this.columncredit_sequence_no.AllowDBNull = false;
-                this.columncredit_sequence_no.Unique = true;
+                            this.columnpos_sequence_id}, true));
+                this.columnpos_sequence_id.AutoIncrement = true;
+                this.columnpos_sequence_id.AutoIncrementSeed = -1;
+                this.columnpos_sequence_id.AutoIncrementStep = -1;
+                this.columnpos_sequence_id.AllowDBNull = false;
+                this.columnpos_sequence_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -22130,22 +16332,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal amount {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERPOS.amountColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'amount\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.amountColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int bill_id {
                 get {
                     try {
@@ -22162,17 +16348,33 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string created_by {
+            public int pos_sequence_id {
                 get {
                     try {
-                        return ((string)(this[this.tableSTMEMBERPOS.created_byColumn]));
+                        return ((int)(this[this.tableSTMEMBERPOS.pos_sequence_idColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'created_by\' in table \'STMEMBERPOS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'pos_sequence_id\' in table \'STMEMBERPOS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTMEMBERPOS.created_byColumn] = value;
+                    this[this.tableSTMEMBERPOS.pos_sequence_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int cal_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERPOS.cal_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'cal_id\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.cal_idColumn] = value;
                 }
             }
 
@@ -22194,6 +16396,102 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int owner_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERPOS.owner_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'owner_id\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.owner_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int pos_point_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERPOS.pos_point_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'pos_point_id\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.pos_point_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int web_order_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERPOS.web_order_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'web_order_id\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.web_order_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sub_pay_sequence {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERPOS.sub_pay_sequenceColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sub_pay_sequence\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.sub_pay_sequenceColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool revenue {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTMEMBERPOS.revenueColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'revenue\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.revenueColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public decimal amount {
+                get {
+                    try {
+                        return ((decimal)(this[this.tableSTMEMBERPOS.amountColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'amount\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.amountColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int credit_sequence_no {
                 get {
                     try {
@@ -22210,33 +16508,17 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string extra_info {
+            public int pay_id {
                 get {
                     try {
-                        return ((string)(this[this.tableSTMEMBERPOS.extra_infoColumn]));
+                        return ((int)(this[this.tableSTMEMBERPOS.pay_idColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'extra_info\' in table \'STMEMBERPOS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'pay_id\' in table \'STMEMBERPOS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTMEMBERPOS.extra_infoColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string full_name {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERPOS.full_nameColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'full_name\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.full_nameColumn] = value;
+                    this[this.tableSTMEMBERPOS.pay_idColumn] = value;
                 }
             }
 
@@ -22274,70 +16556,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int owner_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPOS.owner_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'owner_id\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.owner_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int pay_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPOS.pay_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'pay_id\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.pay_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int pos_point_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPOS.pos_point_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'pos_point_id\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.pos_point_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int pos_sequence_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPOS.pos_sequence_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'pos_sequence_id\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.pos_sequence_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int quantity {
                 get {
                     try {
@@ -22354,17 +16572,33 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool revenue {
+            public string note {
                 get {
                     try {
-                        return ((bool)(this[this.tableSTMEMBERPOS.revenueColumn]));
+                        return ((string)(this[this.tableSTMEMBERPOS.noteColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'revenue\' in table \'STMEMBERPOS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'note\' in table \'STMEMBERPOS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTMEMBERPOS.revenueColumn] = value;
+                    this[this.tableSTMEMBERPOS.noteColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string created_by {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTMEMBERPOS.created_byColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'created_by\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.created_byColumn] = value;
                 }
             }
 
@@ -22386,38 +16620,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int set_sequence_no {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPOS.set_sequence_noColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'set_sequence_no\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.set_sequence_noColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sub_pay_sequence {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPOS.sub_pay_sequenceColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sub_pay_sequence\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.sub_pay_sequenceColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public decimal vat {
                 get {
                     try {
@@ -22434,33 +16636,81 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int action_id {
+            public string extra_info {
                 get {
                     try {
-                        return ((int)(this[this.tableSTMEMBERPOS.action_idColumn]));
+                        return ((string)(this[this.tableSTMEMBERPOS.extra_infoColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'action_id\' in table \'STMEMBERPOS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'extra_info\' in table \'STMEMBERPOS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTMEMBERPOS.action_idColumn] = value;
+                    this[this.tableSTMEMBERPOS.extra_infoColumn] = value;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string action_name {
+            public int batch_id {
                 get {
                     try {
-                        return ((string)(this[this.tableSTMEMBERPOS.action_nameColumn]));
+                        return ((int)(this[this.tableSTMEMBERPOS.batch_idColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'action_name\' in table \'STMEMBERPOS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'batch_id\' in table \'STMEMBERPOS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTMEMBERPOS.action_nameColumn] = value;
+                    this[this.tableSTMEMBERPOS.batch_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int invoice_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERPOS.invoice_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'invoice_id\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.invoice_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.DateTime planned_bank_date {
+                get {
+                    try {
+                        return ((System.DateTime)(this[this.tableSTMEMBERPOS.planned_bank_dateColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'planned_bank_date\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.planned_bank_dateColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.DateTime bank_date {
+                get {
+                    try {
+                        return ((System.DateTime)(this[this.tableSTMEMBERPOS.bank_dateColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'bank_date\' in table \'STMEMBERPOS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERPOS.bank_dateColumn] = value;
                 }
             }
 
@@ -22498,65 +16748,33 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal amount3 {
+            public decimal vat2 {
                 get {
                     try {
-                        return ((decimal)(this[this.tableSTMEMBERPOS.amount3Column]));
+                        return ((decimal)(this[this.tableSTMEMBERPOS.vat2Column]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'amount3\' in table \'STMEMBERPOS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'vat2\' in table \'STMEMBERPOS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTMEMBERPOS.amount3Column] = value;
+                    this[this.tableSTMEMBERPOS.vat2Column] = value;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime bank_date {
+            public int set_sequence_no {
                 get {
                     try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERPOS.bank_dateColumn]));
+                        return ((int)(this[this.tableSTMEMBERPOS.set_sequence_noColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'bank_date\' in table \'STMEMBERPOS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'set_sequence_no\' in table \'STMEMBERPOS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTMEMBERPOS.bank_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int batch_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPOS.batch_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'batch_id\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.batch_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime book_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERPOS.book_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'book_date\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.book_dateColumn] = value;
+                    this[this.tableSTMEMBERPOS.set_sequence_noColumn] = value;
                 }
             }
 
@@ -22578,113 +16796,49 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string gl_account {
+            public int coupon_buy_id {
                 get {
                     try {
-                        return ((string)(this[this.tableSTMEMBERPOS.gl_accountColumn]));
+                        return ((int)(this[this.tableSTMEMBERPOS.coupon_buy_idColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'gl_account\' in table \'STMEMBERPOS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'coupon_buy_id\' in table \'STMEMBERPOS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTMEMBERPOS.gl_accountColumn] = value;
+                    this[this.tableSTMEMBERPOS.coupon_buy_idColumn] = value;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int invoice_id {
+            public int terminal_trans_id {
                 get {
                     try {
-                        return ((int)(this[this.tableSTMEMBERPOS.invoice_idColumn]));
+                        return ((int)(this[this.tableSTMEMBERPOS.terminal_trans_idColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'invoice_id\' in table \'STMEMBERPOS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'terminal_trans_id\' in table \'STMEMBERPOS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTMEMBERPOS.invoice_idColumn] = value;
+                    this[this.tableSTMEMBERPOS.terminal_trans_idColumn] = value;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string note {
+            public decimal amount3 {
                 get {
                     try {
-                        return ((string)(this[this.tableSTMEMBERPOS.noteColumn]));
+                        return ((decimal)(this[this.tableSTMEMBERPOS.amount3Column]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'note\' in table \'STMEMBERPOS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'amount3\' in table \'STMEMBERPOS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTMEMBERPOS.noteColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime planned_bank_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERPOS.planned_bank_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'planned_bank_date\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.planned_bank_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string pos_source {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERPOS.pos_sourceColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'pos_source\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.pos_sourceColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string set_id {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERPOS.set_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'set_id\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.set_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal vat2 {
-                get {
-                    try {
-                        return ((decimal)(this[this.tableSTMEMBERPOS.vat2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'vat2\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.vat2Column] = value;
+                    this[this.tableSTMEMBERPOS.amount3Column] = value;
                 }
             }
 
@@ -22706,209 +16860,145 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int web_order_id {
+            public string pos_source {
                 get {
                     try {
-                        return ((int)(this[this.tableSTMEMBERPOS.web_order_idColumn]));
+                        return ((string)(this[this.tableSTMEMBERPOS.pos_sourceColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'web_order_id\' in table \'STMEMBERPOS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'pos_source\' in table \'STMEMBERPOS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTMEMBERPOS.web_order_idColumn] = value;
+                    this[this.tableSTMEMBERPOS.pos_sourceColumn] = value;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int pospointid {
+            public System.DateTime book_date {
                 get {
                     try {
-                        return ((int)(this[this.tableSTMEMBERPOS.pospointidColumn]));
+                        return ((System.DateTime)(this[this.tableSTMEMBERPOS.book_dateColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'pospointid\' in table \'STMEMBERPOS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'book_date\' in table \'STMEMBERPOS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTMEMBERPOS.pospointidColumn] = value;
+                    this[this.tableSTMEMBERPOS.book_dateColumn] = value;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int clubid {
+            public string set_id {
                 get {
                     try {
-                        return ((int)(this[this.tableSTMEMBERPOS.clubidColumn]));
+                        return ((string)(this[this.tableSTMEMBERPOS.set_idColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'clubid\' in table \'STMEMBERPOS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'set_id\' in table \'STMEMBERPOS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTMEMBERPOS.clubidColumn] = value;
+                    this[this.tableSTMEMBERPOS.set_idColumn] = value;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int credit_seq_no {
+            public int action_id {
                 get {
                     try {
-                        return ((int)(this[this.tableSTMEMBERPOS.credit_seq_noColumn]));
+                        return ((int)(this[this.tableSTMEMBERPOS.action_idColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'credit_seq_no\' in table \'STMEMBERPOS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'action_id\' in table \'STMEMBERPOS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTMEMBERPOS.credit_seq_noColumn] = value;
+                    this[this.tableSTMEMBERPOS.action_idColumn] = value;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int pay_method {
+            public string action_name {
                 get {
                     try {
-                        return ((int)(this[this.tableSTMEMBERPOS.pay_methodColumn]));
+                        return ((string)(this[this.tableSTMEMBERPOS.action_nameColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'pay_method\' in table \'STMEMBERPOS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'action_name\' in table \'STMEMBERPOS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTMEMBERPOS.pay_methodColumn] = value;
+                    this[this.tableSTMEMBERPOS.action_nameColumn] = value;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string pos_name {
+            public string gl_account {
                 get {
                     try {
-                        return ((string)(this[this.tableSTMEMBERPOS.pos_nameColumn]));
+                        return ((string)(this[this.tableSTMEMBERPOS.gl_accountColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'pos_name\' in table \'STMEMBERPOS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'gl_account\' in table \'STMEMBERPOS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTMEMBERPOS.pos_nameColumn] = value;
+                    this[this.tableSTMEMBERPOS.gl_accountColumn] = value;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int transaction_id {
+            public decimal reduction_perc {
                 get {
                     try {
-                        return ((int)(this[this.tableSTMEMBERPOS.transaction_idColumn]));
+                        return ((decimal)(this[this.tableSTMEMBERPOS.reduction_percColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'transaction_id\' in table \'STMEMBERPOS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'reduction_perc\' in table \'STMEMBERPOS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTMEMBERPOS.transaction_idColumn] = value;
+                    this[this.tableSTMEMBERPOS.reduction_percColumn] = value;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string description_with_price_category {
+            public int table_id {
                 get {
                     try {
-                        return ((string)(this[this.tableSTMEMBERPOS.description_with_price_categoryColumn]));
+                        return ((int)(this[this.tableSTMEMBERPOS.table_idColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'description_with_price_category\' in table \'STMEMBERPOS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'table_id\' in table \'STMEMBERPOS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTMEMBERPOS.description_with_price_categoryColumn] = value;
+                    this[this.tableSTMEMBERPOS.table_idColumn] = value;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int calendar_id {
+            public string full_name {
                 get {
                     try {
-                        return ((int)(this[this.tableSTMEMBERPOS.calendar_idColumn]));
+                        return ((string)(this[this.tableSTMEMBERPOS.full_nameColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'calendar_id\' in table \'STMEMBERPOS\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'full_name\' in table \'STMEMBERPOS\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTMEMBERPOS.calendar_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int web_order {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPOS.web_orderColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'web_order\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.web_orderColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int pos_amount {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPOS.pos_amountColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'pos_amount\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.pos_amountColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int club_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPOS.club_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'club_id\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.club_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int bill {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERPOS.billColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'bill\' in table \'STMEMBERPOS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPOS.billColumn] = value;
+                    this[this.tableSTMEMBERPOS.full_nameColumn] = value;
                 }
             }
 
@@ -22926,42 +17016,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsamountNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.amountColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetamountNull() {
-                this[this.tableSTMEMBERPOS.amountColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isbill_idNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.bill_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setbill_idNull() {
-                this[this.tableSTMEMBERPOS.bill_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_byNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.created_byColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_byNull() {
-                this[this.tableSTMEMBERPOS.created_byColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Iscreated_onNull() {
                 return this.IsNull(this.tableSTMEMBERPOS.created_onColumn);
             }
@@ -22970,90 +17024,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setcreated_onNull() {
                 this[this.tableSTMEMBERPOS.created_onColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscredit_sequence_noNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.credit_sequence_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcredit_sequence_noNull() {
-                this[this.tableSTMEMBERPOS.credit_sequence_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isextra_infoNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.extra_infoColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setextra_infoNull() {
-                this[this.tableSTMEMBERPOS.extra_infoColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isfull_nameNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.full_nameColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setfull_nameNull() {
-                this[this.tableSTMEMBERPOS.full_nameColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isitem_idNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.item_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setitem_idNull() {
-                this[this.tableSTMEMBERPOS.item_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isitem_nameNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.item_nameColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setitem_nameNull() {
-                this[this.tableSTMEMBERPOS.item_nameColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTMEMBERPOS.owner_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ispay_idNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.pay_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setpay_idNull() {
-                this[this.tableSTMEMBERPOS.pay_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -23070,62 +17040,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ispos_sequence_idNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.pos_sequence_idColumn);
+            public bool Isweb_order_idNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.web_order_idColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setpos_sequence_idNull() {
-                this[this.tableSTMEMBERPOS.pos_sequence_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsquantityNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.quantityColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetquantityNull() {
-                this[this.tableSTMEMBERPOS.quantityColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsrevenueNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.revenueColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetrevenueNull() {
-                this[this.tableSTMEMBERPOS.revenueColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isrevenue_idNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.revenue_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setrevenue_idNull() {
-                this[this.tableSTMEMBERPOS.revenue_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isset_sequence_noNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.set_sequence_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setset_sequence_noNull() {
-                this[this.tableSTMEMBERPOS.set_sequence_noColumn] = global::System.Convert.DBNull;
+            public void Setweb_order_idNull() {
+                this[this.tableSTMEMBERPOS.web_order_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -23142,6 +17064,78 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsamountNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.amountColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetamountNull() {
+                this[this.tableSTMEMBERPOS.amountColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Iscredit_sequence_noNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.credit_sequence_noColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setcredit_sequence_noNull() {
+                this[this.tableSTMEMBERPOS.credit_sequence_noColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ispay_idNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.pay_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setpay_idNull() {
+                this[this.tableSTMEMBERPOS.pay_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isitem_nameNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.item_nameColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setitem_nameNull() {
+                this[this.tableSTMEMBERPOS.item_nameColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsnoteNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.noteColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetnoteNull() {
+                this[this.tableSTMEMBERPOS.noteColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Iscreated_byNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.created_byColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setcreated_byNull() {
+                this[this.tableSTMEMBERPOS.created_byColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsvatNull() {
                 return this.IsNull(this.tableSTMEMBERPOS.vatColumn);
             }
@@ -23154,26 +17148,62 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isaction_idNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.action_idColumn);
+            public bool Isextra_infoNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.extra_infoColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setaction_idNull() {
-                this[this.tableSTMEMBERPOS.action_idColumn] = global::System.Convert.DBNull;
+            public void Setextra_infoNull() {
+                this[this.tableSTMEMBERPOS.extra_infoColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isaction_nameNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.action_nameColumn);
+            public bool Isbatch_idNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.batch_idColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setaction_nameNull() {
-                this[this.tableSTMEMBERPOS.action_nameColumn] = global::System.Convert.DBNull;
+            public void Setbatch_idNull() {
+                this[this.tableSTMEMBERPOS.batch_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isinvoice_idNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.invoice_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setinvoice_idNull() {
+                this[this.tableSTMEMBERPOS.invoice_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isplanned_bank_dateNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.planned_bank_dateColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setplanned_bank_dateNull() {
+                this[this.tableSTMEMBERPOS.planned_bank_dateColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isbank_dateNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.bank_dateColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setbank_dateNull() {
+                this[this.tableSTMEMBERPOS.bank_dateColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -23202,50 +17232,26 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isamount3Null() {
-                return this.IsNull(this.tableSTMEMBERPOS.amount3Column);
+            public bool Isvat2Null() {
+                return this.IsNull(this.tableSTMEMBERPOS.vat2Column);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setamount3Null() {
-                this[this.tableSTMEMBERPOS.amount3Column] = global::System.Convert.DBNull;
+            public void Setvat2Null() {
+                this[this.tableSTMEMBERPOS.vat2Column] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isbank_dateNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.bank_dateColumn);
+            public bool Isset_sequence_noNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.set_sequence_noColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setbank_dateNull() {
-                this[this.tableSTMEMBERPOS.bank_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isbatch_idNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.batch_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setbatch_idNull() {
-                this[this.tableSTMEMBERPOS.batch_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isbook_dateNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.book_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setbook_dateNull() {
-                this[this.tableSTMEMBERPOS.book_dateColumn] = global::System.Convert.DBNull;
+            public void Setset_sequence_noNull() {
+                this[this.tableSTMEMBERPOS.set_sequence_noColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -23262,86 +17268,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isgl_accountNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.gl_accountColumn);
+            public bool Isamount3Null() {
+                return this.IsNull(this.tableSTMEMBERPOS.amount3Column);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setgl_accountNull() {
-                this[this.tableSTMEMBERPOS.gl_accountColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isinvoice_idNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.invoice_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setinvoice_idNull() {
-                this[this.tableSTMEMBERPOS.invoice_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsnoteNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.noteColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetnoteNull() {
-                this[this.tableSTMEMBERPOS.noteColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isplanned_bank_dateNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.planned_bank_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setplanned_bank_dateNull() {
-                this[this.tableSTMEMBERPOS.planned_bank_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ispos_sourceNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.pos_sourceColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setpos_sourceNull() {
-                this[this.tableSTMEMBERPOS.pos_sourceColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isset_idNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.set_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setset_idNull() {
-                this[this.tableSTMEMBERPOS.set_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isvat2Null() {
-                return this.IsNull(this.tableSTMEMBERPOS.vat2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setvat2Null() {
-                this[this.tableSTMEMBERPOS.vat2Column] = global::System.Convert.DBNull;
+            public void Setamount3Null() {
+                this[this.tableSTMEMBERPOS.amount3Column] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -23358,158 +17292,86 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweb_order_idNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.web_order_idColumn);
+            public bool Ispos_sourceNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.pos_sourceColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweb_order_idNull() {
-                this[this.tableSTMEMBERPOS.web_order_idColumn] = global::System.Convert.DBNull;
+            public void Setpos_sourceNull() {
+                this[this.tableSTMEMBERPOS.pos_sourceColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IspospointidNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.pospointidColumn);
+            public bool Isbook_dateNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.book_dateColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetpospointidNull() {
-                this[this.tableSTMEMBERPOS.pospointidColumn] = global::System.Convert.DBNull;
+            public void Setbook_dateNull() {
+                this[this.tableSTMEMBERPOS.book_dateColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsclubidNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.clubidColumn);
+            public bool Isset_idNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.set_idColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetclubidNull() {
-                this[this.tableSTMEMBERPOS.clubidColumn] = global::System.Convert.DBNull;
+            public void Setset_idNull() {
+                this[this.tableSTMEMBERPOS.set_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscredit_seq_noNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.credit_seq_noColumn);
+            public bool Isaction_idNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.action_idColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcredit_seq_noNull() {
-                this[this.tableSTMEMBERPOS.credit_seq_noColumn] = global::System.Convert.DBNull;
+            public void Setaction_idNull() {
+                this[this.tableSTMEMBERPOS.action_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ispay_methodNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.pay_methodColumn);
+            public bool Isaction_nameNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.action_nameColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setpay_methodNull() {
-                this[this.tableSTMEMBERPOS.pay_methodColumn] = global::System.Convert.DBNull;
+            public void Setaction_nameNull() {
+                this[this.tableSTMEMBERPOS.action_nameColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ispos_nameNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.pos_nameColumn);
+            public bool Isgl_accountNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.gl_accountColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setpos_nameNull() {
-                this[this.tableSTMEMBERPOS.pos_nameColumn] = global::System.Convert.DBNull;
+            public void Setgl_accountNull() {
+                this[this.tableSTMEMBERPOS.gl_accountColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istransaction_idNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.transaction_idColumn);
+            public bool Isfull_nameNull() {
+                return this.IsNull(this.tableSTMEMBERPOS.full_nameColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settransaction_idNull() {
-                this[this.tableSTMEMBERPOS.transaction_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isdescription_with_price_categoryNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.description_with_price_categoryColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setdescription_with_price_categoryNull() {
-                this[this.tableSTMEMBERPOS.description_with_price_categoryColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscalendar_idNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.calendar_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcalendar_idNull() {
-                this[this.tableSTMEMBERPOS.calendar_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweb_orderNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.web_orderColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweb_orderNull() {
-                this[this.tableSTMEMBERPOS.web_orderColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ispos_amountNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.pos_amountColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setpos_amountNull() {
-                this[this.tableSTMEMBERPOS.pos_amountColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isclub_idNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.club_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setclub_idNull() {
-                this[this.tableSTMEMBERPOS.club_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsbillNull() {
-                return this.IsNull(this.tableSTMEMBERPOS.billColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetbillNull() {
-                this[this.tableSTMEMBERPOS.billColumn] = global::System.Convert.DBNull;
+            public void Setfull_nameNull() {
+                this[this.tableSTMEMBERPOS.full_nameColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -23573,18 +17435,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnsuspend_to;
 
             private global::System.Data.DataColumn columnsuspend_type;
-
-            private global::System.Data.DataColumn columndate_from;
-
-            private global::System.Data.DataColumn columndate_to;
-
-            private global::System.Data.DataColumn columnbegin_date;
-
-            private global::System.Data.DataColumn columnend_date;
-
-            private global::System.Data.DataColumn columnnote;
-
-            private global::System.Data.DataColumn columncurrent_employee;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERSUSPENDRowChangeEventHandler STMEMBERSUSPENDRowChanging;
@@ -23706,54 +17556,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn date_fromColumn {
-                get {
-                    return this.columndate_from;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn date_toColumn {
-                get {
-                    return this.columndate_to;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn begin_dateColumn {
-                get {
-                    return this.columnbegin_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn end_dateColumn {
-                get {
-                    return this.columnend_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn noteColumn {
-                get {
-                    return this.columnnote;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn current_employeeColumn {
-                get {
-                    return this.columncurrent_employee;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -23809,12 +17611,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnsuspend_note = base.Columns["suspend_note"];
                 this.columnsuspend_to = base.Columns["suspend_to"];
                 this.columnsuspend_type = base.Columns["suspend_type"];
-                this.columndate_from = base.Columns["date_from"];
-                this.columndate_to = base.Columns["date_to"];
-                this.columnbegin_date = base.Columns["begin_date"];
-                this.columnend_date = base.Columns["end_date"];
-                this.columnnote = base.Columns["note"];
-                this.columncurrent_employee = base.Columns["current_employee"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -23840,18 +17636,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnsuspend_to);
                 this.columnsuspend_type = new global::System.Data.DataColumn("suspend_type", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsuspend_type);
-                this.columndate_from = new global::System.Data.DataColumn("date_from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columndate_from);
-                this.columndate_to = new global::System.Data.DataColumn("date_to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columndate_to);
-                this.columnbegin_date = new global::System.Data.DataColumn("begin_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnbegin_date);
-                this.columnend_date = new global::System.Data.DataColumn("end_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnend_date);
-                this.columnnote = new global::System.Data.DataColumn("note", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnote);
-                this.columncurrent_employee = new global::System.Data.DataColumn("current_employee", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncurrent_employee);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnsuspend_sequence}, true));
                 this.columnsuspend_sequence.AutoIncrement = true;
@@ -24099,126 +17883,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime date_from {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSUSPEND.date_fromColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'date_from\' in table \'STMEMBERSUSPEND\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSUSPEND.date_fromColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime date_to {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSUSPEND.date_toColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'date_to\' in table \'STMEMBERSUSPEND\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSUSPEND.date_toColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime begin_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSUSPEND.begin_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'begin_date\' in table \'STMEMBERSUSPEND\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSUSPEND.begin_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime end_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERSUSPEND.end_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'end_date\' in table \'STMEMBERSUSPEND\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSUSPEND.end_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string note {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSUSPEND.noteColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'note\' in table \'STMEMBERSUSPEND\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSUSPEND.noteColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string current_employee {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERSUSPEND.current_employeeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'current_employee\' in table \'STMEMBERSUSPEND\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSUSPEND.current_employeeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_idNull() {
-                return this.IsNull(this.tableSTMEMBERSUSPEND.member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_idNull() {
-                this[this.tableSTMEMBERSUSPEND.member_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issuspend_sequenceNull() {
-                return this.IsNull(this.tableSTMEMBERSUSPEND.suspend_sequenceColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsuspend_sequenceNull() {
-                this[this.tableSTMEMBERSUSPEND.suspend_sequenceColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Iscreated_byNull() {
                 return this.IsNull(this.tableSTMEMBERSUSPEND.created_byColumn);
             }
@@ -24267,18 +17931,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issuspend_fromNull() {
-                return this.IsNull(this.tableSTMEMBERSUSPEND.suspend_fromColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsuspend_fromNull() {
-                this[this.tableSTMEMBERSUSPEND.suspend_fromColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Issuspend_noteNull() {
                 return this.IsNull(this.tableSTMEMBERSUSPEND.suspend_noteColumn);
             }
@@ -24291,18 +17943,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issuspend_toNull() {
-                return this.IsNull(this.tableSTMEMBERSUSPEND.suspend_toColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsuspend_toNull() {
-                this[this.tableSTMEMBERSUSPEND.suspend_toColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Issuspend_typeNull() {
                 return this.IsNull(this.tableSTMEMBERSUSPEND.suspend_typeColumn);
             }
@@ -24311,78 +17951,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setsuspend_typeNull() {
                 this[this.tableSTMEMBERSUSPEND.suspend_typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isdate_fromNull() {
-                return this.IsNull(this.tableSTMEMBERSUSPEND.date_fromColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setdate_fromNull() {
-                this[this.tableSTMEMBERSUSPEND.date_fromColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isdate_toNull() {
-                return this.IsNull(this.tableSTMEMBERSUSPEND.date_toColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setdate_toNull() {
-                this[this.tableSTMEMBERSUSPEND.date_toColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isbegin_dateNull() {
-                return this.IsNull(this.tableSTMEMBERSUSPEND.begin_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setbegin_dateNull() {
-                this[this.tableSTMEMBERSUSPEND.begin_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isend_dateNull() {
-                return this.IsNull(this.tableSTMEMBERSUSPEND.end_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setend_dateNull() {
-                this[this.tableSTMEMBERSUSPEND.end_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsnoteNull() {
-                return this.IsNull(this.tableSTMEMBERSUSPEND.noteColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetnoteNull() {
-                this[this.tableSTMEMBERSUSPEND.noteColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscurrent_employeeNull() {
-                return this.IsNull(this.tableSTMEMBERSUSPEND.current_employeeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcurrent_employeeNull() {
-                this[this.tableSTMEMBERSUSPEND.current_employeeColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -24432,8 +18000,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnfinger_sequence_no;
 
             private global::System.Data.DataColumn columntemplate;
-
-            private global::System.Data.DataColumn columnmax_finger_print_sequence_no;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERFINGERPRINTRowChangeEventHandler STMEMBERFINGERPRINTRowChanging;
@@ -24499,14 +18065,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn max_finger_print_sequence_noColumn {
-                get {
-                    return this.columnmax_finger_print_sequence_no;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -24555,7 +18113,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnmember_id = base.Columns["member_id"];
                 this.columnfinger_sequence_no = base.Columns["finger_sequence_no"];
                 this.columntemplate = base.Columns["template"];
-                this.columnmax_finger_print_sequence_no = base.Columns["max_finger_print_sequence_no"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -24567,8 +18124,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnfinger_sequence_no);
                 this.columntemplate = new global::System.Data.DataColumn("template", typeof(byte[]), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columntemplate);
-                this.columnmax_finger_print_sequence_no = new global::System.Data.DataColumn("max_finger_print_sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmax_finger_print_sequence_no);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnfinger_sequence_no}, true));
                 this.columnfinger_sequence_no.AutoIncrement = true;
@@ -24700,70 +18255,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 set {
                     this[this.tableSTMEMBERFINGERPRINT.templateColumn] = value;
                 }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int max_finger_print_sequence_no {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERFINGERPRINT.max_finger_print_sequence_noColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'max_finger_print_sequence_no\' in table \'STMEMBERFINGERPRINT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERFINGERPRINT.max_finger_print_sequence_noColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_idNull() {
-                return this.IsNull(this.tableSTMEMBERFINGERPRINT.member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_idNull() {
-                this[this.tableSTMEMBERFINGERPRINT.member_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isfinger_sequence_noNull() {
-                return this.IsNull(this.tableSTMEMBERFINGERPRINT.finger_sequence_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setfinger_sequence_noNull() {
-                this[this.tableSTMEMBERFINGERPRINT.finger_sequence_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstemplateNull() {
-                return this.IsNull(this.tableSTMEMBERFINGERPRINT.templateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettemplateNull() {
-                this[this.tableSTMEMBERFINGERPRINT.templateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismax_finger_print_sequence_noNull() {
-                return this.IsNull(this.tableSTMEMBERFINGERPRINT.max_finger_print_sequence_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmax_finger_print_sequence_noNull() {
-                this[this.tableSTMEMBERFINGERPRINT.max_finger_print_sequence_noColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -25012,18 +18503,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
             }
 
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_idNull() {
-                return this.IsNull(this.tableSTMEMBERFILE.member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_idNull() {
-                this[this.tableSTMEMBERFILE.member_idColumn] = global::System.Convert.DBNull;
-            }
-
         }
 
         /// <summary>
@@ -25081,14 +18560,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnowner_id;
 
             private global::System.Data.DataColumn columnvalue_type;
-
-            private global::System.Data.DataColumn columnupdated_by;
-
-            private global::System.Data.DataColumn columnhistory_description;
-
-            private global::System.Data.DataColumn columnround_money_currency;
-
-            private global::System.Data.DataColumn columnround_money_currency2;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERPAYHISTORYRowChangeEventHandler STMEMBERPAYHISTORYRowChanging;
@@ -25194,38 +18665,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn updated_byColumn {
-                get {
-                    return this.columnupdated_by;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn history_descriptionColumn {
-                get {
-                    return this.columnhistory_description;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn round_money_currencyColumn {
-                get {
-                    return this.columnround_money_currency;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn round_money_currency2Column {
-                get {
-                    return this.columnround_money_currency2;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -25279,10 +18718,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnold_value = base.Columns["old_value"];
                 this.columnowner_id = base.Columns["owner_id"];
                 this.columnvalue_type = base.Columns["value_type"];
-                this.columnupdated_by = base.Columns["updated_by"];
-                this.columnhistory_description = base.Columns["history_description"];
-                this.columnround_money_currency = base.Columns["round_money_currency"];
-                this.columnround_money_currency2 = base.Columns["round_money_currency2"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -25296,22 +18731,14 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnhistory_sequence_no);
                 this.columnlogged_on = new global::System.Data.DataColumn("logged_on", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnlogged_on);
-                this.columnnew_value = new global::System.Data.DataColumn("new_value", typeof(decimal), null, global::System.Data.MappingType.Element);
+                this.columnnew_value = new global::System.Data.DataColumn("new_value", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnnew_value);
-                this.columnold_value = new global::System.Data.DataColumn("old_value", typeof(decimal), null, global::System.Data.MappingType.Element);
+                this.columnold_value = new global::System.Data.DataColumn("old_value", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnold_value);
                 this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnowner_id);
-                this.columnvalue_type = new global::System.Data.DataColumn("value_type", typeof(int), null, global::System.Data.MappingType.Element);
+                this.columnvalue_type = new global::System.Data.DataColumn("value_type", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvalue_type);
-                this.columnupdated_by = new global::System.Data.DataColumn("updated_by", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnupdated_by);
-                this.columnhistory_description = new global::System.Data.DataColumn("history_description", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnhistory_description);
-                this.columnround_money_currency = new global::System.Data.DataColumn("round_money_currency", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnround_money_currency);
-                this.columnround_money_currency2 = new global::System.Data.DataColumn("round_money_currency2", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnround_money_currency2);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnhistory_sequence_no}, true));
                 this.columnhistory_sequence_no.AutoIncrement = true;
@@ -25463,10 +18890,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal new_value {
+            public string new_value {
                 get {
                     try {
-                        return ((decimal)(this[this.tableSTMEMBERPAYHISTORY.new_valueColumn]));
+                        return ((string)(this[this.tableSTMEMBERPAYHISTORY.new_valueColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'new_value\' in table \'STMEMBERPAYHISTORY\' is DBNull.", e);
@@ -25479,10 +18906,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal old_value {
+            public string old_value {
                 get {
                     try {
-                        return ((decimal)(this[this.tableSTMEMBERPAYHISTORY.old_valueColumn]));
+                        return ((string)(this[this.tableSTMEMBERPAYHISTORY.old_valueColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'old_value\' in table \'STMEMBERPAYHISTORY\' is DBNull.", e);
@@ -25511,10 +18938,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int value_type {
+            public string value_type {
                 get {
                     try {
-                        return ((int)(this[this.tableSTMEMBERPAYHISTORY.value_typeColumn]));
+                        return ((string)(this[this.tableSTMEMBERPAYHISTORY.value_typeColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'value_type\' in table \'STMEMBERPAYHISTORY\' is DBNull.", e);
@@ -25523,118 +18950,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 set {
                     this[this.tableSTMEMBERPAYHISTORY.value_typeColumn] = value;
                 }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string updated_by {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERPAYHISTORY.updated_byColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'updated_by\' in table \'STMEMBERPAYHISTORY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAYHISTORY.updated_byColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string history_description {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERPAYHISTORY.history_descriptionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'history_description\' in table \'STMEMBERPAYHISTORY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAYHISTORY.history_descriptionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string round_money_currency {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERPAYHISTORY.round_money_currencyColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'round_money_currency\' in table \'STMEMBERPAYHISTORY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAYHISTORY.round_money_currencyColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string round_money_currency2 {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERPAYHISTORY.round_money_currency2Column]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'round_money_currency2\' in table \'STMEMBERPAYHISTORY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERPAYHISTORY.round_money_currency2Column] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_idNull() {
-                return this.IsNull(this.tableSTMEMBERPAYHISTORY.member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_idNull() {
-                this[this.tableSTMEMBERPAYHISTORY.member_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isemp_nameNull() {
-                return this.IsNull(this.tableSTMEMBERPAYHISTORY.emp_nameColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setemp_nameNull() {
-                this[this.tableSTMEMBERPAYHISTORY.emp_nameColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ishistory_sequence_noNull() {
-                return this.IsNull(this.tableSTMEMBERPAYHISTORY.history_sequence_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Sethistory_sequence_noNull() {
-                this[this.tableSTMEMBERPAYHISTORY.history_sequence_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Islogged_onNull() {
-                return this.IsNull(this.tableSTMEMBERPAYHISTORY.logged_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setlogged_onNull() {
-                this[this.tableSTMEMBERPAYHISTORY.logged_onColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -25663,18 +18978,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTMEMBERPAYHISTORY.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTMEMBERPAYHISTORY.owner_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isvalue_typeNull() {
                 return this.IsNull(this.tableSTMEMBERPAYHISTORY.value_typeColumn);
             }
@@ -25683,54 +18986,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setvalue_typeNull() {
                 this[this.tableSTMEMBERPAYHISTORY.value_typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isupdated_byNull() {
-                return this.IsNull(this.tableSTMEMBERPAYHISTORY.updated_byColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setupdated_byNull() {
-                this[this.tableSTMEMBERPAYHISTORY.updated_byColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ishistory_descriptionNull() {
-                return this.IsNull(this.tableSTMEMBERPAYHISTORY.history_descriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Sethistory_descriptionNull() {
-                this[this.tableSTMEMBERPAYHISTORY.history_descriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isround_money_currencyNull() {
-                return this.IsNull(this.tableSTMEMBERPAYHISTORY.round_money_currencyColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setround_money_currencyNull() {
-                this[this.tableSTMEMBERPAYHISTORY.round_money_currencyColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isround_money_currency2Null() {
-                return this.IsNull(this.tableSTMEMBERPAYHISTORY.round_money_currency2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setround_money_currency2Null() {
-                this[this.tableSTMEMBERPAYHISTORY.round_money_currency2Column] = global::System.Convert.DBNull;
             }
 
         }
@@ -25961,13 +19216,13 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnhistory_sequence_no);
                 this.columnlogged_on = new global::System.Data.DataColumn("logged_on", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnlogged_on);
-                this.columnnew_value = new global::System.Data.DataColumn("new_value", typeof(decimal), null, global::System.Data.MappingType.Element);
+                this.columnnew_value = new global::System.Data.DataColumn("new_value", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnnew_value);
-                this.columnold_value = new global::System.Data.DataColumn("old_value", typeof(decimal), null, global::System.Data.MappingType.Element);
+                this.columnold_value = new global::System.Data.DataColumn("old_value", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnold_value);
                 this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnowner_id);
-                this.columnvalue_type = new global::System.Data.DataColumn("value_type", typeof(int), null, global::System.Data.MappingType.Element);
+                this.columnvalue_type = new global::System.Data.DataColumn("value_type", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvalue_type);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnhistory_sequence_no}, true));
@@ -26120,10 +19375,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal new_value {
+            public string new_value {
                 get {
                     try {
-                        return ((decimal)(this[this.tableSTMEMBERHISTORY.new_valueColumn]));
+                        return ((string)(this[this.tableSTMEMBERHISTORY.new_valueColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'new_value\' in table \'STMEMBERHISTORY\' is DBNull.", e);
@@ -26136,10 +19391,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal old_value {
+            public string old_value {
                 get {
                     try {
-                        return ((decimal)(this[this.tableSTMEMBERHISTORY.old_valueColumn]));
+                        return ((string)(this[this.tableSTMEMBERHISTORY.old_valueColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'old_value\' in table \'STMEMBERHISTORY\' is DBNull.", e);
@@ -26168,10 +19423,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int value_type {
+            public string value_type {
                 get {
                     try {
-                        return ((int)(this[this.tableSTMEMBERHISTORY.value_typeColumn]));
+                        return ((string)(this[this.tableSTMEMBERHISTORY.value_typeColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'value_type\' in table \'STMEMBERHISTORY\' is DBNull.", e);
@@ -26180,54 +19435,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 set {
                     this[this.tableSTMEMBERHISTORY.value_typeColumn] = value;
                 }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_idNull() {
-                return this.IsNull(this.tableSTMEMBERHISTORY.member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_idNull() {
-                this[this.tableSTMEMBERHISTORY.member_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isemp_nameNull() {
-                return this.IsNull(this.tableSTMEMBERHISTORY.emp_nameColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setemp_nameNull() {
-                this[this.tableSTMEMBERHISTORY.emp_nameColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ishistory_sequence_noNull() {
-                return this.IsNull(this.tableSTMEMBERHISTORY.history_sequence_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Sethistory_sequence_noNull() {
-                this[this.tableSTMEMBERHISTORY.history_sequence_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Islogged_onNull() {
-                return this.IsNull(this.tableSTMEMBERHISTORY.logged_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setlogged_onNull() {
-                this[this.tableSTMEMBERHISTORY.logged_onColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -26252,18 +19459,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setold_valueNull() {
                 this[this.tableSTMEMBERHISTORY.old_valueColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTMEMBERHISTORY.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTMEMBERHISTORY.owner_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -26504,15 +19699,15 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnhistory_sequence_no);
                 this.columnlogged_on = new global::System.Data.DataColumn("logged_on", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnlogged_on);
-                this.columnnew_value = new global::System.Data.DataColumn("new_value", typeof(decimal), null, global::System.Data.MappingType.Element);
+                this.columnnew_value = new global::System.Data.DataColumn("new_value", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnnew_value);
-                this.columnold_value = new global::System.Data.DataColumn("old_value", typeof(decimal), null, global::System.Data.MappingType.Element);
+                this.columnold_value = new global::System.Data.DataColumn("old_value", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnold_value);
                 this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnowner_id);
                 this.columnsub_id = new global::System.Data.DataColumn("sub_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsub_id);
-                this.columnvalue_type = new global::System.Data.DataColumn("value_type", typeof(int), null, global::System.Data.MappingType.Element);
+                this.columnvalue_type = new global::System.Data.DataColumn("value_type", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvalue_type);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnhistory_sequence_no}, true));
@@ -26649,10 +19844,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal new_value {
+            public string new_value {
                 get {
                     try {
-                        return ((decimal)(this[this.tableSTSUBHISTORY.new_valueColumn]));
+                        return ((string)(this[this.tableSTSUBHISTORY.new_valueColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'new_value\' in table \'STSUBHISTORY\' is DBNull.", e);
@@ -26665,10 +19860,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal old_value {
+            public string old_value {
                 get {
                     try {
-                        return ((decimal)(this[this.tableSTSUBHISTORY.old_valueColumn]));
+                        return ((string)(this[this.tableSTSUBHISTORY.old_valueColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'old_value\' in table \'STSUBHISTORY\' is DBNull.", e);
@@ -26713,10 +19908,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int value_type {
+            public string value_type {
                 get {
                     try {
-                        return ((int)(this[this.tableSTSUBHISTORY.value_typeColumn]));
+                        return ((string)(this[this.tableSTSUBHISTORY.value_typeColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'value_type\' in table \'STSUBHISTORY\' is DBNull.", e);
@@ -26741,30 +19936,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ishistory_sequence_noNull() {
-                return this.IsNull(this.tableSTSUBHISTORY.history_sequence_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Sethistory_sequence_noNull() {
-                this[this.tableSTSUBHISTORY.history_sequence_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Islogged_onNull() {
-                return this.IsNull(this.tableSTSUBHISTORY.logged_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setlogged_onNull() {
-                this[this.tableSTSUBHISTORY.logged_onColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isnew_valueNull() {
                 return this.IsNull(this.tableSTSUBHISTORY.new_valueColumn);
             }
@@ -26785,30 +19956,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setold_valueNull() {
                 this[this.tableSTSUBHISTORY.old_valueColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTSUBHISTORY.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTSUBHISTORY.owner_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issub_idNull() {
-                return this.IsNull(this.tableSTSUBHISTORY.sub_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsub_idNull() {
-                this[this.tableSTSUBHISTORY.sub_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -26867,15 +20014,7 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnmember_id;
 
-            private global::System.Data.DataColumn columnemp_pattern;
-
-            private global::System.Data.DataColumn columnfrom;
-
             private global::System.Data.DataColumn columnto;
-
-            private global::System.Data.DataColumn columnclub_id;
-
-            private global::System.Data.DataColumn columntype_pattern;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERHISTORYSEARCHRowChangeEventHandler STMEMBERHISTORYSEARCHRowChanging;
@@ -26925,41 +20064,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn emp_patternColumn {
-                get {
-                    return this.columnemp_pattern;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn fromColumn {
-                get {
-                    return this.columnfrom;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn toColumn {
                 get {
                     return this.columnto;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn club_idColumn {
-                get {
-                    return this.columnclub_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_patternColumn {
-                get {
-                    return this.columntype_pattern;
                 }
             }
 
@@ -27011,11 +20118,7 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             internal void InitVars() {
                 this.columnmember_id = base.Columns["member_id"];
-                this.columnemp_pattern = base.Columns["emp_pattern"];
-                this.columnfrom = base.Columns["from"];
                 this.columnto = base.Columns["to"];
-                this.columnclub_id = base.Columns["club_id"];
-                this.columntype_pattern = base.Columns["type_pattern"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -27023,16 +20126,8 @@ namespace Drabezo.TorveNo.DataLayer {
             private void InitClass() {
                 this.columnmember_id = new global::System.Data.DataColumn("member_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnmember_id);
-                this.columnemp_pattern = new global::System.Data.DataColumn("emp_pattern", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemp_pattern);
-                this.columnfrom = new global::System.Data.DataColumn("from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfrom);
                 this.columnto = new global::System.Data.DataColumn("to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnto);
-                this.columnclub_id = new global::System.Data.DataColumn("club_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnclub_id);
-                this.columntype_pattern = new global::System.Data.DataColumn("type_pattern", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_pattern);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnmember_id}, true));
                 this.columnmember_id.AutoIncrement = true;
@@ -27136,38 +20231,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string emp_pattern {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERHISTORYSEARCH.emp_patternColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'emp_pattern\' in table \'STMEMBERHISTORYSEARCH\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERHISTORYSEARCH.emp_patternColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime @from {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERHISTORYSEARCH.fromColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'from\' in table \'STMEMBERHISTORYSEARCH\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERHISTORYSEARCH.fromColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public System.DateTime to {
                 get {
                     try {
@@ -27180,110 +20243,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 set {
                     this[this.tableSTMEMBERHISTORYSEARCH.toColumn] = value;
                 }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int club_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERHISTORYSEARCH.club_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'club_id\' in table \'STMEMBERHISTORYSEARCH\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERHISTORYSEARCH.club_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string type_pattern {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERHISTORYSEARCH.type_patternColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_pattern\' in table \'STMEMBERHISTORYSEARCH\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERHISTORYSEARCH.type_patternColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_idNull() {
-                return this.IsNull(this.tableSTMEMBERHISTORYSEARCH.member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_idNull() {
-                this[this.tableSTMEMBERHISTORYSEARCH.member_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isemp_patternNull() {
-                return this.IsNull(this.tableSTMEMBERHISTORYSEARCH.emp_patternColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setemp_patternNull() {
-                this[this.tableSTMEMBERHISTORYSEARCH.emp_patternColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsfromNull() {
-                return this.IsNull(this.tableSTMEMBERHISTORYSEARCH.fromColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetfromNull() {
-                this[this.tableSTMEMBERHISTORYSEARCH.fromColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstoNull() {
-                return this.IsNull(this.tableSTMEMBERHISTORYSEARCH.toColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettoNull() {
-                this[this.tableSTMEMBERHISTORYSEARCH.toColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isclub_idNull() {
-                return this.IsNull(this.tableSTMEMBERHISTORYSEARCH.club_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setclub_idNull() {
-                this[this.tableSTMEMBERHISTORYSEARCH.club_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istype_patternNull() {
-                return this.IsNull(this.tableSTMEMBERHISTORYSEARCH.type_patternColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settype_patternNull() {
-                this[this.tableSTMEMBERHISTORYSEARCH.type_patternColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -27622,8 +20581,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columncal;
 
             private global::System.Data.DataColumn columnhfmax;
-
-            private global::System.Data.DataColumn columnemployee_id;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERTESTRowChangeEventHandler STMEMBERTESTRowChanging;
@@ -28033,14 +20990,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn employee_idColumn {
-                get {
-                    return this.columnemployee_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -28132,7 +21081,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnweight = base.Columns["weight"];
                 this.columncal = base.Columns["cal"];
                 this.columnhfmax = base.Columns["hfmax"];
-                this.columnemployee_id = base.Columns["employee_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -28230,8 +21178,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columncal);
                 this.columnhfmax = new global::System.Data.DataColumn("hfmax", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnhfmax);
-                this.columnemployee_id = new global::System.Data.DataColumn("employee_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemployee_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columntest_id}, true));
                 this.columntest_id.AutoIncrement = true;
@@ -29055,70 +22001,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int employee_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERTEST.employee_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'employee_id\' in table \'STMEMBERTEST\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERTEST.employee_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_idNull() {
-                return this.IsNull(this.tableSTMEMBERTEST.member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_idNull() {
-                this[this.tableSTMEMBERTEST.member_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsbmiNull() {
-                return this.IsNull(this.tableSTMEMBERTEST.bmiColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetbmiNull() {
-                this[this.tableSTMEMBERTEST.bmiColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_byNull() {
-                return this.IsNull(this.tableSTMEMBERTEST.created_byColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_byNull() {
-                this[this.tableSTMEMBERTEST.created_byColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_onNull() {
-                return this.IsNull(this.tableSTMEMBERTEST.created_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_onNull() {
-                this[this.tableSTMEMBERTEST.created_onColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isdevice_stringNull() {
                 return this.IsNull(this.tableSTMEMBERTEST.device_stringColumn);
             }
@@ -29143,30 +22025,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isexercise_idNull() {
-                return this.IsNull(this.tableSTMEMBERTEST.exercise_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setexercise_idNull() {
-                this[this.tableSTMEMBERTEST.exercise_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsfatNull() {
-                return this.IsNull(this.tableSTMEMBERTEST.fatColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetfatNull() {
-                this[this.tableSTMEMBERTEST.fatColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsfluidNull() {
                 return this.IsNull(this.tableSTMEMBERTEST.fluidColumn);
             }
@@ -29175,78 +22033,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetfluidNull() {
                 this[this.tableSTMEMBERTEST.fluidColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isinfo_1Null() {
-                return this.IsNull(this.tableSTMEMBERTEST.info_1Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setinfo_1Null() {
-                this[this.tableSTMEMBERTEST.info_1Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isinfo_2Null() {
-                return this.IsNull(this.tableSTMEMBERTEST.info_2Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setinfo_2Null() {
-                this[this.tableSTMEMBERTEST.info_2Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isinfo_3Null() {
-                return this.IsNull(this.tableSTMEMBERTEST.info_3Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setinfo_3Null() {
-                this[this.tableSTMEMBERTEST.info_3Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isinfo_4Null() {
-                return this.IsNull(this.tableSTMEMBERTEST.info_4Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setinfo_4Null() {
-                this[this.tableSTMEMBERTEST.info_4Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isinfo_5Null() {
-                return this.IsNull(this.tableSTMEMBERTEST.info_5Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setinfo_5Null() {
-                this[this.tableSTMEMBERTEST.info_5Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IslengthNull() {
-                return this.IsNull(this.tableSTMEMBERTEST.lengthColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetlengthNull() {
-                this[this.tableSTMEMBERTEST.lengthColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -29271,18 +22057,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetmuscleNull() {
                 this[this.tableSTMEMBERTEST.muscleColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsnoteNull() {
-                return this.IsNull(this.tableSTMEMBERTEST.noteColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetnoteNull() {
-                this[this.tableSTMEMBERTEST.noteColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -29527,42 +22301,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsspeedNull() {
-                return this.IsNull(this.tableSTMEMBERTEST.speedColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetspeedNull() {
-                this[this.tableSTMEMBERTEST.speedColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istest_idNull() {
-                return this.IsNull(this.tableSTMEMBERTEST.test_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settest_idNull() {
-                this[this.tableSTMEMBERTEST.test_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istest_typeNull() {
-                return this.IsNull(this.tableSTMEMBERTEST.test_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settest_typeNull() {
-                this[this.tableSTMEMBERTEST.test_typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isvisceral_fatNull() {
                 return this.IsNull(this.tableSTMEMBERTEST.visceral_fatColumn);
             }
@@ -29571,66 +22309,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setvisceral_fatNull() {
                 this[this.tableSTMEMBERTEST.visceral_fatColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isvo2maxNull() {
-                return this.IsNull(this.tableSTMEMBERTEST.vo2maxColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setvo2maxNull() {
-                this[this.tableSTMEMBERTEST.vo2maxColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsweightNull() {
-                return this.IsNull(this.tableSTMEMBERTEST.weightColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetweightNull() {
-                this[this.tableSTMEMBERTEST.weightColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IscalNull() {
-                return this.IsNull(this.tableSTMEMBERTEST.calColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetcalNull() {
-                this[this.tableSTMEMBERTEST.calColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IshfmaxNull() {
-                return this.IsNull(this.tableSTMEMBERTEST.hfmaxColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SethfmaxNull() {
-                this[this.tableSTMEMBERTEST.hfmaxColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isemployee_idNull() {
-                return this.IsNull(this.tableSTMEMBERTEST.employee_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setemployee_idNull() {
-                this[this.tableSTMEMBERTEST.employee_idColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -29675,45 +22353,107 @@ namespace Drabezo.TorveNo.DataLayer {
         [global::System.Serializable()]
         public partial class STTESTTYPEDataTable : global::System.Data.TypedTableBase<STTESTTYPERow> {
 
-            private global::System.Data.DataColumn columnbmi;
+            private global::System.Data.DataColumn columntest_type_id;
 
             private global::System.Data.DataColumn columndescription;
 
-            private global::System.Data.DataColumn columnexercise;
+            private global::System.Data.DataColumn columnvo2max;
 
             private global::System.Data.DataColumn columnfat;
 
-            private global::System.Data.DataColumn columnfluid;
+            private global::System.Data.DataColumn columnweight;
+
+            private global::System.Data.DataColumn columnbmi;
+
+            private global::System.Data.DataColumn columninfo_1;
+
+            private global::System.Data.DataColumn columninfo_2;
+
+            private global::System.Data.DataColumn columninfo_3;
+
+            private global::System.Data.DataColumn columninfo_4;
+
+            private global::System.Data.DataColumn columninfo_5;
 
             private global::System.Data.DataColumn columninfo_1_caption;
 
-            private global::System.Data.DataColumn columninfo_1_width;
-
             private global::System.Data.DataColumn columninfo_2_caption;
-
-            private global::System.Data.DataColumn columninfo_2_width;
 
             private global::System.Data.DataColumn columninfo_3_caption;
 
-            private global::System.Data.DataColumn columninfo_3_width;
-
             private global::System.Data.DataColumn columninfo_4_caption;
 
-            private global::System.Data.DataColumn columninfo_4_width;
-
             private global::System.Data.DataColumn columninfo_5_caption;
+
+            private global::System.Data.DataColumn columninfo_1_type;
+
+            private global::System.Data.DataColumn columninfo_2_type;
+
+            private global::System.Data.DataColumn columninfo_3_type;
+
+            private global::System.Data.DataColumn columninfo_4_type;
+
+            private global::System.Data.DataColumn columninfo_5_type;
+
+            private global::System.Data.DataColumn columninfo_1_width;
+
+            private global::System.Data.DataColumn columninfo_2_width;
+
+            private global::System.Data.DataColumn columninfo_3_width;
+
+            private global::System.Data.DataColumn columninfo_4_width;
 
             private global::System.Data.DataColumn columninfo_5_width;
 
             private global::System.Data.DataColumn columnlength;
 
-            private global::System.Data.DataColumn columnmetabolic_age;
+            private global::System.Data.DataColumn columnnum_1_caption;
 
-            private global::System.Data.DataColumn columnmuscle;
+            private global::System.Data.DataColumn columnnum_2_caption;
+
+            private global::System.Data.DataColumn columnnum_3_caption;
+
+            private global::System.Data.DataColumn columnnum_4_caption;
+
+            private global::System.Data.DataColumn columnnum_5_caption;
+
+            private global::System.Data.DataColumn columnnum_1_formula;
+
+            private global::System.Data.DataColumn columnnum_2_formula;
+
+            private global::System.Data.DataColumn columnnum_3_formula;
+
+            private global::System.Data.DataColumn columnnum_4_formula;
+
+            private global::System.Data.DataColumn columnnum_5_formula;
+
+            private global::System.Data.DataColumn columnnum_6_caption;
+
+            private global::System.Data.DataColumn columnnum_7_caption;
+
+            private global::System.Data.DataColumn columnnum_8_caption;
+
+            private global::System.Data.DataColumn columnnum_9_caption;
+
+            private global::System.Data.DataColumn columnnum_10_caption;
+
+            private global::System.Data.DataColumn columnnum_6_formula;
+
+            private global::System.Data.DataColumn columnnum_7_formula;
+
+            private global::System.Data.DataColumn columnnum_8_formula;
+
+            private global::System.Data.DataColumn columnnum_9_formula;
+
+            private global::System.Data.DataColumn columnnum_10_formula;
+
+            private global::System.Data.DataColumn columnonline_visible;
 
             private global::System.Data.DataColumn columnnote;
 
-            private global::System.Data.DataColumn columnnum_10_caption;
+            private global::System.Data.DataColumn columnonline_edit;
+
+            private global::System.Data.DataColumn columnexercise;
 
             private global::System.Data.DataColumn columnnum_11_caption;
 
@@ -29733,37 +22473,15 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnnum_19_caption;
 
-            private global::System.Data.DataColumn columnnum_1_caption;
-
             private global::System.Data.DataColumn columnnum_20_caption;
-
-            private global::System.Data.DataColumn columnnum_2_caption;
-
-            private global::System.Data.DataColumn columnnum_3_caption;
-
-            private global::System.Data.DataColumn columnnum_4_caption;
-
-            private global::System.Data.DataColumn columnnum_5_caption;
-
-            private global::System.Data.DataColumn columnnum_6_caption;
-
-            private global::System.Data.DataColumn columnnum_7_caption;
-
-            private global::System.Data.DataColumn columnnum_8_caption;
-
-            private global::System.Data.DataColumn columnnum_9_caption;
-
-            private global::System.Data.DataColumn columnonline_edit;
-
-            private global::System.Data.DataColumn columnonline_visible;
-
-            private global::System.Data.DataColumn columntest_type_id;
 
             private global::System.Data.DataColumn columnvisceral_fat;
 
-            private global::System.Data.DataColumn columnvo2max;
+            private global::System.Data.DataColumn columnfluid;
 
-            private global::System.Data.DataColumn columnweight;
+            private global::System.Data.DataColumn columnmuscle;
+
+            private global::System.Data.DataColumn columnmetabolic_age;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STTESTTYPERowChangeEventHandler STTESTTYPERowChanging;
@@ -29805,9 +22523,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn bmiColumn {
+            public global::System.Data.DataColumn test_type_idColumn {
                 get {
-                    return this.columnbmi;
+                    return this.columntest_type_id;
                 }
             }
 
@@ -29821,9 +22539,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn exerciseColumn {
+            public global::System.Data.DataColumn vo2maxColumn {
                 get {
-                    return this.columnexercise;
+                    return this.columnvo2max;
                 }
             }
 
@@ -29837,9 +22555,57 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn fluidColumn {
+            public global::System.Data.DataColumn weightColumn {
                 get {
-                    return this.columnfluid;
+                    return this.columnweight;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn bmiColumn {
+                get {
+                    return this.columnbmi;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn info_1Column {
+                get {
+                    return this.columninfo_1;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn info_2Column {
+                get {
+                    return this.columninfo_2;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn info_3Column {
+                get {
+                    return this.columninfo_3;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn info_4Column {
+                get {
+                    return this.columninfo_4;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn info_5Column {
+                get {
+                    return this.columninfo_5;
                 }
             }
 
@@ -29853,25 +22619,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn info_1_widthColumn {
-                get {
-                    return this.columninfo_1_width;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn info_2_captionColumn {
                 get {
                     return this.columninfo_2_caption;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn info_2_widthColumn {
-                get {
-                    return this.columninfo_2_width;
                 }
             }
 
@@ -29885,14 +22635,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn info_3_widthColumn {
-                get {
-                    return this.columninfo_3_width;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn info_4_captionColumn {
                 get {
                     return this.columninfo_4_caption;
@@ -29901,17 +22643,81 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn info_4_widthColumn {
+            public global::System.Data.DataColumn info_5_captionColumn {
                 get {
-                    return this.columninfo_4_width;
+                    return this.columninfo_5_caption;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn info_5_captionColumn {
+            public global::System.Data.DataColumn info_1_typeColumn {
                 get {
-                    return this.columninfo_5_caption;
+                    return this.columninfo_1_type;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn info_2_typeColumn {
+                get {
+                    return this.columninfo_2_type;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn info_3_typeColumn {
+                get {
+                    return this.columninfo_3_type;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn info_4_typeColumn {
+                get {
+                    return this.columninfo_4_type;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn info_5_typeColumn {
+                get {
+                    return this.columninfo_5_type;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn info_1_widthColumn {
+                get {
+                    return this.columninfo_1_width;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn info_2_widthColumn {
+                get {
+                    return this.columninfo_2_width;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn info_3_widthColumn {
+                get {
+                    return this.columninfo_3_width;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn info_4_widthColumn {
+                get {
+                    return this.columninfo_4_width;
                 }
             }
 
@@ -29933,17 +22739,169 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn metabolic_ageColumn {
+            public global::System.Data.DataColumn num_1_captionColumn {
                 get {
-                    return this.columnmetabolic_age;
+                    return this.columnnum_1_caption;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn muscleColumn {
+            public global::System.Data.DataColumn num_2_captionColumn {
                 get {
-                    return this.columnmuscle;
+                    return this.columnnum_2_caption;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_3_captionColumn {
+                get {
+                    return this.columnnum_3_caption;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_4_captionColumn {
+                get {
+                    return this.columnnum_4_caption;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_5_captionColumn {
+                get {
+                    return this.columnnum_5_caption;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_1_formulaColumn {
+                get {
+                    return this.columnnum_1_formula;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_2_formulaColumn {
+                get {
+                    return this.columnnum_2_formula;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_3_formulaColumn {
+                get {
+                    return this.columnnum_3_formula;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_4_formulaColumn {
+                get {
+                    return this.columnnum_4_formula;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_5_formulaColumn {
+                get {
+                    return this.columnnum_5_formula;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_6_captionColumn {
+                get {
+                    return this.columnnum_6_caption;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_7_captionColumn {
+                get {
+                    return this.columnnum_7_caption;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_8_captionColumn {
+                get {
+                    return this.columnnum_8_caption;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_9_captionColumn {
+                get {
+                    return this.columnnum_9_caption;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_10_captionColumn {
+                get {
+                    return this.columnnum_10_caption;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_6_formulaColumn {
+                get {
+                    return this.columnnum_6_formula;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_7_formulaColumn {
+                get {
+                    return this.columnnum_7_formula;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_8_formulaColumn {
+                get {
+                    return this.columnnum_8_formula;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_9_formulaColumn {
+                get {
+                    return this.columnnum_9_formula;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn num_10_formulaColumn {
+                get {
+                    return this.columnnum_10_formula;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn online_visibleColumn {
+                get {
+                    return this.columnonline_visible;
                 }
             }
 
@@ -29957,9 +22915,17 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn num_10_captionColumn {
+            public global::System.Data.DataColumn online_editColumn {
                 get {
-                    return this.columnnum_10_caption;
+                    return this.columnonline_edit;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn exerciseColumn {
+                get {
+                    return this.columnexercise;
                 }
             }
 
@@ -30037,105 +23003,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn num_1_captionColumn {
-                get {
-                    return this.columnnum_1_caption;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn num_20_captionColumn {
                 get {
                     return this.columnnum_20_caption;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn num_2_captionColumn {
-                get {
-                    return this.columnnum_2_caption;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn num_3_captionColumn {
-                get {
-                    return this.columnnum_3_caption;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn num_4_captionColumn {
-                get {
-                    return this.columnnum_4_caption;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn num_5_captionColumn {
-                get {
-                    return this.columnnum_5_caption;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn num_6_captionColumn {
-                get {
-                    return this.columnnum_6_caption;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn num_7_captionColumn {
-                get {
-                    return this.columnnum_7_caption;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn num_8_captionColumn {
-                get {
-                    return this.columnnum_8_caption;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn num_9_captionColumn {
-                get {
-                    return this.columnnum_9_caption;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn online_editColumn {
-                get {
-                    return this.columnonline_edit;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn online_visibleColumn {
-                get {
-                    return this.columnonline_visible;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn test_type_idColumn {
-                get {
-                    return this.columntest_type_id;
                 }
             }
 
@@ -30149,17 +23019,25 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn vo2maxColumn {
+            public global::System.Data.DataColumn fluidColumn {
                 get {
-                    return this.columnvo2max;
+                    return this.columnfluid;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn weightColumn {
+            public global::System.Data.DataColumn muscleColumn {
                 get {
-                    return this.columnweight;
+                    return this.columnmuscle;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn metabolic_ageColumn {
+                get {
+                    return this.columnmetabolic_age;
                 }
             }
 
@@ -30210,26 +23088,57 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             internal void InitVars() {
-                this.columnbmi = base.Columns["bmi"];
+                this.columntest_type_id = base.Columns["test_type_id"];
                 this.columndescription = base.Columns["description"];
-                this.columnexercise = base.Columns["exercise"];
+                this.columnvo2max = base.Columns["vo2max"];
                 this.columnfat = base.Columns["fat"];
-                this.columnfluid = base.Columns["fluid"];
+                this.columnweight = base.Columns["weight"];
+                this.columnbmi = base.Columns["bmi"];
+                this.columninfo_1 = base.Columns["info_1"];
+                this.columninfo_2 = base.Columns["info_2"];
+                this.columninfo_3 = base.Columns["info_3"];
+                this.columninfo_4 = base.Columns["info_4"];
+                this.columninfo_5 = base.Columns["info_5"];
                 this.columninfo_1_caption = base.Columns["info_1_caption"];
-                this.columninfo_1_width = base.Columns["info_1_width"];
                 this.columninfo_2_caption = base.Columns["info_2_caption"];
-                this.columninfo_2_width = base.Columns["info_2_width"];
                 this.columninfo_3_caption = base.Columns["info_3_caption"];
-                this.columninfo_3_width = base.Columns["info_3_width"];
                 this.columninfo_4_caption = base.Columns["info_4_caption"];
-                this.columninfo_4_width = base.Columns["info_4_width"];
                 this.columninfo_5_caption = base.Columns["info_5_caption"];
+                this.columninfo_1_type = base.Columns["info_1_type"];
+                this.columninfo_2_type = base.Columns["info_2_type"];
+                this.columninfo_3_type = base.Columns["info_3_type"];
+                this.columninfo_4_type = base.Columns["info_4_type"];
+                this.columninfo_5_type = base.Columns["info_5_type"];
+                this.columninfo_1_width = base.Columns["info_1_width"];
+                this.columninfo_2_width = base.Columns["info_2_width"];
+                this.columninfo_3_width = base.Columns["info_3_width"];
+                this.columninfo_4_width = base.Columns["info_4_width"];
                 this.columninfo_5_width = base.Columns["info_5_width"];
                 this.columnlength = base.Columns["length"];
-                this.columnmetabolic_age = base.Columns["metabolic_age"];
-                this.columnmuscle = base.Columns["muscle"];
-                this.columnnote = base.Columns["note"];
+                this.columnnum_1_caption = base.Columns["num_1_caption"];
+                this.columnnum_2_caption = base.Columns["num_2_caption"];
+                this.columnnum_3_caption = base.Columns["num_3_caption"];
+                this.columnnum_4_caption = base.Columns["num_4_caption"];
+                this.columnnum_5_caption = base.Columns["num_5_caption"];
+                this.columnnum_1_formula = base.Columns["num_1_formula"];
+                this.columnnum_2_formula = base.Columns["num_2_formula"];
+                this.columnnum_3_formula = base.Columns["num_3_formula"];
+                this.columnnum_4_formula = base.Columns["num_4_formula"];
+                this.columnnum_5_formula = base.Columns["num_5_formula"];
+                this.columnnum_6_caption = base.Columns["num_6_caption"];
+                this.columnnum_7_caption = base.Columns["num_7_caption"];
+                this.columnnum_8_caption = base.Columns["num_8_caption"];
+                this.columnnum_9_caption = base.Columns["num_9_caption"];
                 this.columnnum_10_caption = base.Columns["num_10_caption"];
+                this.columnnum_6_formula = base.Columns["num_6_formula"];
+                this.columnnum_7_formula = base.Columns["num_7_formula"];
+                this.columnnum_8_formula = base.Columns["num_8_formula"];
+                this.columnnum_9_formula = base.Columns["num_9_formula"];
+                this.columnnum_10_formula = base.Columns["num_10_formula"];
+                this.columnonline_visible = base.Columns["online_visible"];
+                this.columnnote = base.Columns["note"];
+                this.columnonline_edit = base.Columns["online_edit"];
+                this.columnexercise = base.Columns["exercise"];
                 this.columnnum_11_caption = base.Columns["num_11_caption"];
                 this.columnnum_12_caption = base.Columns["num_12_caption"];
                 this.columnnum_13_caption = base.Columns["num_13_caption"];
@@ -30239,67 +23148,118 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnnum_17_caption = base.Columns["num_17_caption"];
                 this.columnnum_18_caption = base.Columns["num_18_caption"];
                 this.columnnum_19_caption = base.Columns["num_19_caption"];
-                this.columnnum_1_caption = base.Columns["num_1_caption"];
                 this.columnnum_20_caption = base.Columns["num_20_caption"];
-                this.columnnum_2_caption = base.Columns["num_2_caption"];
-                this.columnnum_3_caption = base.Columns["num_3_caption"];
-                this.columnnum_4_caption = base.Columns["num_4_caption"];
-                this.columnnum_5_caption = base.Columns["num_5_caption"];
-                this.columnnum_6_caption = base.Columns["num_6_caption"];
-                this.columnnum_7_caption = base.Columns["num_7_caption"];
-                this.columnnum_8_caption = base.Columns["num_8_caption"];
-                this.columnnum_9_caption = base.Columns["num_9_caption"];
-                this.columnonline_edit = base.Columns["online_edit"];
-                this.columnonline_visible = base.Columns["online_visible"];
-                this.columntest_type_id = base.Columns["test_type_id"];
                 this.columnvisceral_fat = base.Columns["visceral_fat"];
-                this.columnvo2max = base.Columns["vo2max"];
-                this.columnweight = base.Columns["weight"];
+                this.columnfluid = base.Columns["fluid"];
+                this.columnmuscle = base.Columns["muscle"];
+                this.columnmetabolic_age = base.Columns["metabolic_age"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             private void InitClass() {
-                this.columnbmi = new global::System.Data.DataColumn("bmi", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnbmi);
+                this.columntest_type_id = new global::System.Data.DataColumn("test_type_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntest_type_id);
                 this.columndescription = new global::System.Data.DataColumn("description", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columndescription);
-                this.columnexercise = new global::System.Data.DataColumn("exercise", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnexercise);
+                this.columnvo2max = new global::System.Data.DataColumn("vo2max", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnvo2max);
                 this.columnfat = new global::System.Data.DataColumn("fat", typeof(bool), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnfat);
-                this.columnfluid = new global::System.Data.DataColumn("fluid", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfluid);
+                this.columnweight = new global::System.Data.DataColumn("weight", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnweight);
+                this.columnbmi = new global::System.Data.DataColumn("bmi", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnbmi);
+                this.columninfo_1 = new global::System.Data.DataColumn("info_1", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columninfo_1);
+                this.columninfo_2 = new global::System.Data.DataColumn("info_2", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columninfo_2);
+                this.columninfo_3 = new global::System.Data.DataColumn("info_3", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columninfo_3);
+                this.columninfo_4 = new global::System.Data.DataColumn("info_4", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columninfo_4);
+                this.columninfo_5 = new global::System.Data.DataColumn("info_5", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columninfo_5);
                 this.columninfo_1_caption = new global::System.Data.DataColumn("info_1_caption", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columninfo_1_caption);
-                this.columninfo_1_width = new global::System.Data.DataColumn("info_1_width", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columninfo_1_width);
                 this.columninfo_2_caption = new global::System.Data.DataColumn("info_2_caption", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columninfo_2_caption);
-                this.columninfo_2_width = new global::System.Data.DataColumn("info_2_width", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columninfo_2_width);
                 this.columninfo_3_caption = new global::System.Data.DataColumn("info_3_caption", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columninfo_3_caption);
-                this.columninfo_3_width = new global::System.Data.DataColumn("info_3_width", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columninfo_3_width);
                 this.columninfo_4_caption = new global::System.Data.DataColumn("info_4_caption", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columninfo_4_caption);
-                this.columninfo_4_width = new global::System.Data.DataColumn("info_4_width", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columninfo_4_width);
                 this.columninfo_5_caption = new global::System.Data.DataColumn("info_5_caption", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columninfo_5_caption);
+                this.columninfo_1_type = new global::System.Data.DataColumn("info_1_type", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columninfo_1_type);
+                this.columninfo_2_type = new global::System.Data.DataColumn("info_2_type", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columninfo_2_type);
+                this.columninfo_3_type = new global::System.Data.DataColumn("info_3_type", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columninfo_3_type);
+                this.columninfo_4_type = new global::System.Data.DataColumn("info_4_type", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columninfo_4_type);
+                this.columninfo_5_type = new global::System.Data.DataColumn("info_5_type", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columninfo_5_type);
+                this.columninfo_1_width = new global::System.Data.DataColumn("info_1_width", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columninfo_1_width);
+                this.columninfo_2_width = new global::System.Data.DataColumn("info_2_width", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columninfo_2_width);
+                this.columninfo_3_width = new global::System.Data.DataColumn("info_3_width", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columninfo_3_width);
+                this.columninfo_4_width = new global::System.Data.DataColumn("info_4_width", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columninfo_4_width);
                 this.columninfo_5_width = new global::System.Data.DataColumn("info_5_width", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columninfo_5_width);
                 this.columnlength = new global::System.Data.DataColumn("length", typeof(bool), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnlength);
-                this.columnmetabolic_age = new global::System.Data.DataColumn("metabolic_age", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmetabolic_age);
-                this.columnmuscle = new global::System.Data.DataColumn("muscle", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmuscle);
-                this.columnnote = new global::System.Data.DataColumn("note", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnote);
+                this.columnnum_1_caption = new global::System.Data.DataColumn("num_1_caption", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_1_caption);
+                this.columnnum_2_caption = new global::System.Data.DataColumn("num_2_caption", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_2_caption);
+                this.columnnum_3_caption = new global::System.Data.DataColumn("num_3_caption", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_3_caption);
+                this.columnnum_4_caption = new global::System.Data.DataColumn("num_4_caption", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_4_caption);
+                this.columnnum_5_caption = new global::System.Data.DataColumn("num_5_caption", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_5_caption);
+                this.columnnum_1_formula = new global::System.Data.DataColumn("num_1_formula", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_1_formula);
+                this.columnnum_2_formula = new global::System.Data.DataColumn("num_2_formula", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_2_formula);
+                this.columnnum_3_formula = new global::System.Data.DataColumn("num_3_formula", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_3_formula);
+                this.columnnum_4_formula = new global::System.Data.DataColumn("num_4_formula", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_4_formula);
+                this.columnnum_5_formula = new global::System.Data.DataColumn("num_5_formula", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_5_formula);
+                this.columnnum_6_caption = new global::System.Data.DataColumn("num_6_caption", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_6_caption);
+                this.columnnum_7_caption = new global::System.Data.DataColumn("num_7_caption", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_7_caption);
+                this.columnnum_8_caption = new global::System.Data.DataColumn("num_8_caption", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_8_caption);
+                this.columnnum_9_caption = new global::System.Data.DataColumn("num_9_caption", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_9_caption);
                 this.columnnum_10_caption = new global::System.Data.DataColumn("num_10_caption", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnnum_10_caption);
+                this.columnnum_6_formula = new global::System.Data.DataColumn("num_6_formula", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_6_formula);
+                this.columnnum_7_formula = new global::System.Data.DataColumn("num_7_formula", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_7_formula);
+                this.columnnum_8_formula = new global::System.Data.DataColumn("num_8_formula", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_8_formula);
+                this.columnnum_9_formula = new global::System.Data.DataColumn("num_9_formula", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_9_formula);
+                this.columnnum_10_formula = new global::System.Data.DataColumn("num_10_formula", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnum_10_formula);
+                this.columnonline_visible = new global::System.Data.DataColumn("online_visible", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnonline_visible);
+                this.columnnote = new global::System.Data.DataColumn("note", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnote);
+                this.columnonline_edit = new global::System.Data.DataColumn("online_edit", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnonline_edit);
+                this.columnexercise = new global::System.Data.DataColumn("exercise", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnexercise);
                 this.columnnum_11_caption = new global::System.Data.DataColumn("num_11_caption", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnnum_11_caption);
                 this.columnnum_12_caption = new global::System.Data.DataColumn("num_12_caption", typeof(string), null, global::System.Data.MappingType.Element);
@@ -30318,38 +23278,16 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnnum_18_caption);
                 this.columnnum_19_caption = new global::System.Data.DataColumn("num_19_caption", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnnum_19_caption);
-                this.columnnum_1_caption = new global::System.Data.DataColumn("num_1_caption", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnum_1_caption);
                 this.columnnum_20_caption = new global::System.Data.DataColumn("num_20_caption", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnnum_20_caption);
-                this.columnnum_2_caption = new global::System.Data.DataColumn("num_2_caption", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnum_2_caption);
-                this.columnnum_3_caption = new global::System.Data.DataColumn("num_3_caption", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnum_3_caption);
-                this.columnnum_4_caption = new global::System.Data.DataColumn("num_4_caption", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnum_4_caption);
-                this.columnnum_5_caption = new global::System.Data.DataColumn("num_5_caption", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnum_5_caption);
-                this.columnnum_6_caption = new global::System.Data.DataColumn("num_6_caption", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnum_6_caption);
-                this.columnnum_7_caption = new global::System.Data.DataColumn("num_7_caption", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnum_7_caption);
-                this.columnnum_8_caption = new global::System.Data.DataColumn("num_8_caption", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnum_8_caption);
-                this.columnnum_9_caption = new global::System.Data.DataColumn("num_9_caption", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnum_9_caption);
-                this.columnonline_edit = new global::System.Data.DataColumn("online_edit", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnonline_edit);
-                this.columnonline_visible = new global::System.Data.DataColumn("online_visible", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnonline_visible);
-                this.columntest_type_id = new global::System.Data.DataColumn("test_type_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntest_type_id);
                 this.columnvisceral_fat = new global::System.Data.DataColumn("visceral_fat", typeof(bool), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvisceral_fat);
-                this.columnvo2max = new global::System.Data.DataColumn("vo2max", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnvo2max);
-                this.columnweight = new global::System.Data.DataColumn("weight", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnweight);
+                this.columnfluid = new global::System.Data.DataColumn("fluid", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnfluid);
+                this.columnmuscle = new global::System.Data.DataColumn("muscle", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmuscle);
+                this.columnmetabolic_age = new global::System.Data.DataColumn("metabolic_age", typeof(bool), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmetabolic_age);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columntest_type_id}, true));
                 this.columntest_type_id.AutoIncrement = true;
@@ -30437,17 +23375,17 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool bmi {
+            public int test_type_id {
                 get {
                     try {
-                        return ((bool)(this[this.tableSTTESTTYPE.bmiColumn]));
+                        return ((int)(this[this.tableSTTESTTYPE.test_type_idColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'bmi\' in table \'STTESTTYPE\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'test_type_id\' in table \'STTESTTYPE\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTTESTTYPE.bmiColumn] = value;
+                    this[this.tableSTTESTTYPE.test_type_idColumn] = value;
                 }
             }
 
@@ -30469,17 +23407,17 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool exercise {
+            public bool vo2max {
                 get {
                     try {
-                        return ((bool)(this[this.tableSTTESTTYPE.exerciseColumn]));
+                        return ((bool)(this[this.tableSTTESTTYPE.vo2maxColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'exercise\' in table \'STTESTTYPE\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'vo2max\' in table \'STTESTTYPE\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTTESTTYPE.exerciseColumn] = value;
+                    this[this.tableSTTESTTYPE.vo2maxColumn] = value;
                 }
             }
 
@@ -30501,17 +23439,113 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool fluid {
+            public bool weight {
                 get {
                     try {
-                        return ((bool)(this[this.tableSTTESTTYPE.fluidColumn]));
+                        return ((bool)(this[this.tableSTTESTTYPE.weightColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'fluid\' in table \'STTESTTYPE\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'weight\' in table \'STTESTTYPE\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTTESTTYPE.fluidColumn] = value;
+                    this[this.tableSTTESTTYPE.weightColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool bmi {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTTESTTYPE.bmiColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'bmi\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.bmiColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool info_1 {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTTESTTYPE.info_1Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'info_1\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.info_1Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool info_2 {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTTESTTYPE.info_2Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'info_2\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.info_2Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool info_3 {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTTESTTYPE.info_3Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'info_3\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.info_3Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool info_4 {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTTESTTYPE.info_4Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'info_4\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.info_4Column] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool info_5 {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTTESTTYPE.info_5Column]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'info_5\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.info_5Column] = value;
                 }
             }
 
@@ -30533,22 +23567,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int info_1_width {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTTESTTYPE.info_1_widthColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'info_1_width\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.info_1_widthColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public string info_2_caption {
                 get {
                     try {
@@ -30560,22 +23578,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTTESTTYPE.info_2_captionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int info_2_width {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTTESTTYPE.info_2_widthColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'info_2_width\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.info_2_widthColumn] = value;
                 }
             }
 
@@ -30597,22 +23599,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int info_3_width {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTTESTTYPE.info_3_widthColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'info_3_width\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.info_3_widthColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public string info_4_caption {
                 get {
                     try {
@@ -30629,22 +23615,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int info_4_width {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTTESTTYPE.info_4_widthColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'info_4_width\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.info_4_widthColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public string info_5_caption {
                 get {
                     try {
@@ -30656,6 +23626,150 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTTESTTYPE.info_5_captionColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int info_1_type {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTTESTTYPE.info_1_typeColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'info_1_type\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.info_1_typeColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int info_2_type {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTTESTTYPE.info_2_typeColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'info_2_type\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.info_2_typeColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int info_3_type {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTTESTTYPE.info_3_typeColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'info_3_type\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.info_3_typeColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int info_4_type {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTTESTTYPE.info_4_typeColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'info_4_type\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.info_4_typeColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int info_5_type {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTTESTTYPE.info_5_typeColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'info_5_type\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.info_5_typeColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int info_1_width {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTTESTTYPE.info_1_widthColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'info_1_width\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.info_1_widthColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int info_2_width {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTTESTTYPE.info_2_widthColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'info_2_width\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.info_2_widthColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int info_3_width {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTTESTTYPE.info_3_widthColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'info_3_width\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.info_3_widthColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int info_4_width {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTTESTTYPE.info_4_widthColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'info_4_width\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.info_4_widthColumn] = value;
                 }
             }
 
@@ -30693,33 +23807,337 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool metabolic_age {
+            public string num_1_caption {
                 get {
                     try {
-                        return ((bool)(this[this.tableSTTESTTYPE.metabolic_ageColumn]));
+                        return ((string)(this[this.tableSTTESTTYPE.num_1_captionColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'metabolic_age\' in table \'STTESTTYPE\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_1_caption\' in table \'STTESTTYPE\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTTESTTYPE.metabolic_ageColumn] = value;
+                    this[this.tableSTTESTTYPE.num_1_captionColumn] = value;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool muscle {
+            public string num_2_caption {
                 get {
                     try {
-                        return ((bool)(this[this.tableSTTESTTYPE.muscleColumn]));
+                        return ((string)(this[this.tableSTTESTTYPE.num_2_captionColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'muscle\' in table \'STTESTTYPE\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_2_caption\' in table \'STTESTTYPE\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTTESTTYPE.muscleColumn] = value;
+                    this[this.tableSTTESTTYPE.num_2_captionColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_3_caption {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_3_captionColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_3_caption\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_3_captionColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_4_caption {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_4_captionColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_4_caption\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_4_captionColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_5_caption {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_5_captionColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_5_caption\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_5_captionColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_1_formula {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_1_formulaColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_1_formula\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_1_formulaColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_2_formula {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_2_formulaColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_2_formula\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_2_formulaColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_3_formula {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_3_formulaColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_3_formula\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_3_formulaColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_4_formula {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_4_formulaColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_4_formula\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_4_formulaColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_5_formula {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_5_formulaColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_5_formula\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_5_formulaColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_6_caption {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_6_captionColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_6_caption\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_6_captionColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_7_caption {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_7_captionColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_7_caption\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_7_captionColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_8_caption {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_8_captionColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_8_caption\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_8_captionColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_9_caption {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_9_captionColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_9_caption\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_9_captionColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_10_caption {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_10_captionColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_10_caption\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_10_captionColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_6_formula {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_6_formulaColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_6_formula\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_6_formulaColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_7_formula {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_7_formulaColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_7_formula\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_7_formulaColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_8_formula {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_8_formulaColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_8_formula\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_8_formulaColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_9_formula {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_9_formulaColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_9_formula\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_9_formulaColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string num_10_formula {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTTESTTYPE.num_10_formulaColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'num_10_formula\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.num_10_formulaColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool online_visible {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTTESTTYPE.online_visibleColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'online_visible\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.online_visibleColumn] = value;
                 }
             }
 
@@ -30741,17 +24159,33 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string num_10_caption {
+            public bool online_edit {
                 get {
                     try {
-                        return ((string)(this[this.tableSTTESTTYPE.num_10_captionColumn]));
+                        return ((bool)(this[this.tableSTTESTTYPE.online_editColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'num_10_caption\' in table \'STTESTTYPE\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'online_edit\' in table \'STTESTTYPE\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTTESTTYPE.num_10_captionColumn] = value;
+                    this[this.tableSTTESTTYPE.online_editColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool exercise {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTTESTTYPE.exerciseColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'exercise\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.exerciseColumn] = value;
                 }
             }
 
@@ -30901,22 +24335,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string num_1_caption {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTTESTTYPE.num_1_captionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'num_1_caption\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.num_1_captionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public string num_20_caption {
                 get {
                     try {
@@ -30928,182 +24346,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTTESTTYPE.num_20_captionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string num_2_caption {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTTESTTYPE.num_2_captionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'num_2_caption\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.num_2_captionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string num_3_caption {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTTESTTYPE.num_3_captionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'num_3_caption\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.num_3_captionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string num_4_caption {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTTESTTYPE.num_4_captionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'num_4_caption\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.num_4_captionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string num_5_caption {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTTESTTYPE.num_5_captionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'num_5_caption\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.num_5_captionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string num_6_caption {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTTESTTYPE.num_6_captionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'num_6_caption\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.num_6_captionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string num_7_caption {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTTESTTYPE.num_7_captionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'num_7_caption\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.num_7_captionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string num_8_caption {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTTESTTYPE.num_8_captionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'num_8_caption\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.num_8_captionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string num_9_caption {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTTESTTYPE.num_9_captionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'num_9_caption\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.num_9_captionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool online_edit {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTTESTTYPE.online_editColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'online_edit\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.online_editColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool online_visible {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTTESTTYPE.online_visibleColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'online_visible\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.online_visibleColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int test_type_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTTESTTYPE.test_type_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'test_type_id\' in table \'STTESTTYPE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTTESTTYPE.test_type_idColumn] = value;
                 }
             }
 
@@ -31125,250 +24367,50 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool vo2max {
+            public bool fluid {
                 get {
                     try {
-                        return ((bool)(this[this.tableSTTESTTYPE.vo2maxColumn]));
+                        return ((bool)(this[this.tableSTTESTTYPE.fluidColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'vo2max\' in table \'STTESTTYPE\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'fluid\' in table \'STTESTTYPE\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTTESTTYPE.vo2maxColumn] = value;
+                    this[this.tableSTTESTTYPE.fluidColumn] = value;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool weight {
+            public bool muscle {
                 get {
                     try {
-                        return ((bool)(this[this.tableSTTESTTYPE.weightColumn]));
+                        return ((bool)(this[this.tableSTTESTTYPE.muscleColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'weight\' in table \'STTESTTYPE\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'muscle\' in table \'STTESTTYPE\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTTESTTYPE.weightColumn] = value;
+                    this[this.tableSTTESTTYPE.muscleColumn] = value;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsbmiNull() {
-                return this.IsNull(this.tableSTTESTTYPE.bmiColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetbmiNull() {
-                this[this.tableSTTESTTYPE.bmiColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdescriptionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.descriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdescriptionNull() {
-                this[this.tableSTTESTTYPE.descriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsexerciseNull() {
-                return this.IsNull(this.tableSTTESTTYPE.exerciseColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetexerciseNull() {
-                this[this.tableSTTESTTYPE.exerciseColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsfatNull() {
-                return this.IsNull(this.tableSTTESTTYPE.fatColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetfatNull() {
-                this[this.tableSTTESTTYPE.fatColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsfluidNull() {
-                return this.IsNull(this.tableSTTESTTYPE.fluidColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetfluidNull() {
-                this[this.tableSTTESTTYPE.fluidColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isinfo_1_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.info_1_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setinfo_1_captionNull() {
-                this[this.tableSTTESTTYPE.info_1_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isinfo_1_widthNull() {
-                return this.IsNull(this.tableSTTESTTYPE.info_1_widthColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setinfo_1_widthNull() {
-                this[this.tableSTTESTTYPE.info_1_widthColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isinfo_2_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.info_2_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setinfo_2_captionNull() {
-                this[this.tableSTTESTTYPE.info_2_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isinfo_2_widthNull() {
-                return this.IsNull(this.tableSTTESTTYPE.info_2_widthColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setinfo_2_widthNull() {
-                this[this.tableSTTESTTYPE.info_2_widthColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isinfo_3_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.info_3_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setinfo_3_captionNull() {
-                this[this.tableSTTESTTYPE.info_3_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isinfo_3_widthNull() {
-                return this.IsNull(this.tableSTTESTTYPE.info_3_widthColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setinfo_3_widthNull() {
-                this[this.tableSTTESTTYPE.info_3_widthColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isinfo_4_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.info_4_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setinfo_4_captionNull() {
-                this[this.tableSTTESTTYPE.info_4_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isinfo_4_widthNull() {
-                return this.IsNull(this.tableSTTESTTYPE.info_4_widthColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setinfo_4_widthNull() {
-                this[this.tableSTTESTTYPE.info_4_widthColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isinfo_5_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.info_5_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setinfo_5_captionNull() {
-                this[this.tableSTTESTTYPE.info_5_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isinfo_5_widthNull() {
-                return this.IsNull(this.tableSTTESTTYPE.info_5_widthColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setinfo_5_widthNull() {
-                this[this.tableSTTESTTYPE.info_5_widthColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IslengthNull() {
-                return this.IsNull(this.tableSTTESTTYPE.lengthColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetlengthNull() {
-                this[this.tableSTTESTTYPE.lengthColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismetabolic_ageNull() {
-                return this.IsNull(this.tableSTTESTTYPE.metabolic_ageColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmetabolic_ageNull() {
-                this[this.tableSTTESTTYPE.metabolic_ageColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsmuscleNull() {
-                return this.IsNull(this.tableSTTESTTYPE.muscleColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetmuscleNull() {
-                this[this.tableSTTESTTYPE.muscleColumn] = global::System.Convert.DBNull;
+            public bool metabolic_age {
+                get {
+                    try {
+                        return ((bool)(this[this.tableSTTESTTYPE.metabolic_ageColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'metabolic_age\' in table \'STTESTTYPE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTESTTYPE.metabolic_ageColumn] = value;
+                }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -31381,318 +24423,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetnoteNull() {
                 this[this.tableSTTESTTYPE.noteColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_10_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_10_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_10_captionNull() {
-                this[this.tableSTTESTTYPE.num_10_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_11_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_11_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_11_captionNull() {
-                this[this.tableSTTESTTYPE.num_11_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_12_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_12_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_12_captionNull() {
-                this[this.tableSTTESTTYPE.num_12_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_13_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_13_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_13_captionNull() {
-                this[this.tableSTTESTTYPE.num_13_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_14_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_14_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_14_captionNull() {
-                this[this.tableSTTESTTYPE.num_14_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_15_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_15_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_15_captionNull() {
-                this[this.tableSTTESTTYPE.num_15_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_16_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_16_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_16_captionNull() {
-                this[this.tableSTTESTTYPE.num_16_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_17_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_17_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_17_captionNull() {
-                this[this.tableSTTESTTYPE.num_17_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_18_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_18_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_18_captionNull() {
-                this[this.tableSTTESTTYPE.num_18_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_19_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_19_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_19_captionNull() {
-                this[this.tableSTTESTTYPE.num_19_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_1_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_1_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_1_captionNull() {
-                this[this.tableSTTESTTYPE.num_1_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_20_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_20_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_20_captionNull() {
-                this[this.tableSTTESTTYPE.num_20_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_2_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_2_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_2_captionNull() {
-                this[this.tableSTTESTTYPE.num_2_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_3_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_3_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_3_captionNull() {
-                this[this.tableSTTESTTYPE.num_3_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_4_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_4_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_4_captionNull() {
-                this[this.tableSTTESTTYPE.num_4_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_5_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_5_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_5_captionNull() {
-                this[this.tableSTTESTTYPE.num_5_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_6_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_6_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_6_captionNull() {
-                this[this.tableSTTESTTYPE.num_6_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_7_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_7_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_7_captionNull() {
-                this[this.tableSTTESTTYPE.num_7_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_8_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_8_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_8_captionNull() {
-                this[this.tableSTTESTTYPE.num_8_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnum_9_captionNull() {
-                return this.IsNull(this.tableSTTESTTYPE.num_9_captionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnum_9_captionNull() {
-                this[this.tableSTTESTTYPE.num_9_captionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isonline_editNull() {
-                return this.IsNull(this.tableSTTESTTYPE.online_editColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setonline_editNull() {
-                this[this.tableSTTESTTYPE.online_editColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isonline_visibleNull() {
-                return this.IsNull(this.tableSTTESTTYPE.online_visibleColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setonline_visibleNull() {
-                this[this.tableSTTESTTYPE.online_visibleColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istest_type_idNull() {
-                return this.IsNull(this.tableSTTESTTYPE.test_type_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settest_type_idNull() {
-                this[this.tableSTTESTTYPE.test_type_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isvisceral_fatNull() {
-                return this.IsNull(this.tableSTTESTTYPE.visceral_fatColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setvisceral_fatNull() {
-                this[this.tableSTTESTTYPE.visceral_fatColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isvo2maxNull() {
-                return this.IsNull(this.tableSTTESTTYPE.vo2maxColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setvo2maxNull() {
-                this[this.tableSTTESTTYPE.vo2maxColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsweightNull() {
-                return this.IsNull(this.tableSTTESTTYPE.weightColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetweightNull() {
-                this[this.tableSTTESTTYPE.weightColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -32175,54 +24905,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_idNull() {
-                return this.IsNull(this.tableSTMEMBERPOINTS.member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_idNull() {
-                this[this.tableSTMEMBERPOINTS.member_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isafter_pointsNull() {
-                return this.IsNull(this.tableSTMEMBERPOINTS.after_pointsColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setafter_pointsNull() {
-                this[this.tableSTMEMBERPOINTS.after_pointsColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isbefore_pointsNull() {
-                return this.IsNull(this.tableSTMEMBERPOINTS.before_pointsColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setbefore_pointsNull() {
-                this[this.tableSTMEMBERPOINTS.before_pointsColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ischange_pointsNull() {
-                return this.IsNull(this.tableSTMEMBERPOINTS.change_pointsColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setchange_pointsNull() {
-                this[this.tableSTMEMBERPOINTS.change_pointsColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Iscreated_byNull() {
                 return this.IsNull(this.tableSTMEMBERPOINTS.created_byColumn);
             }
@@ -32255,30 +24937,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetnoteNull() {
                 this[this.tableSTMEMBERPOINTS.noteColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ispoints_sequence_idNull() {
-                return this.IsNull(this.tableSTMEMBERPOINTS.points_sequence_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setpoints_sequence_idNull() {
-                this[this.tableSTMEMBERPOINTS.points_sequence_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ispoints_typeNull() {
-                return this.IsNull(this.tableSTMEMBERPOINTS.points_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setpoints_typeNull() {
-                this[this.tableSTMEMBERPOINTS.points_typeColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -32330,8 +24988,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnlast_used;
 
             private global::System.Data.DataColumn columntype;
-
-            private global::System.Data.DataColumn columndescription;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERBARCODERowChangeEventHandler STMEMBERBARCODERowChanging;
@@ -32405,14 +25061,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn descriptionColumn {
-                get {
-                    return this.columndescription;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -32469,7 +25117,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnbarcode = base.Columns["barcode"];
                 this.columnlast_used = base.Columns["last_used"];
                 this.columntype = base.Columns["type"];
-                this.columndescription = base.Columns["description"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -32483,8 +25130,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnlast_used);
                 this.columntype = new global::System.Data.DataColumn("type", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columntype);
-                this.columndescription = new global::System.Data.DataColumn("description", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columndescription);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnmember_id,
                             this.columnbarcode}, true));
@@ -32632,46 +25277,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string description {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERBARCODE.descriptionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'description\' in table \'STMEMBERBARCODE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERBARCODE.descriptionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_idNull() {
-                return this.IsNull(this.tableSTMEMBERBARCODE.member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_idNull() {
-                this[this.tableSTMEMBERBARCODE.member_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsbarcodeNull() {
-                return this.IsNull(this.tableSTMEMBERBARCODE.barcodeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetbarcodeNull() {
-                this[this.tableSTMEMBERBARCODE.barcodeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Islast_usedNull() {
                 return this.IsNull(this.tableSTMEMBERBARCODE.last_usedColumn);
             }
@@ -32680,30 +25285,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setlast_usedNull() {
                 this[this.tableSTMEMBERBARCODE.last_usedColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstypeNull() {
-                return this.IsNull(this.tableSTMEMBERBARCODE.typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettypeNull() {
-                this[this.tableSTMEMBERBARCODE.typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdescriptionNull() {
-                return this.IsNull(this.tableSTMEMBERBARCODE.descriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdescriptionNull() {
-                this[this.tableSTMEMBERBARCODE.descriptionColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -33045,30 +25626,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ischild_member_idNull() {
-                return this.IsNull(this.tableSTMEMBERCHIP.child_member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setchild_member_idNull() {
-                this[this.tableSTMEMBERCHIP.child_member_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ischip_idNull() {
-                return this.IsNull(this.tableSTMEMBERCHIP.chip_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setchip_idNull() {
-                this[this.tableSTMEMBERCHIP.chip_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Islocker_idNull() {
                 return this.IsNull(this.tableSTMEMBERCHIP.locker_idColumn);
             }
@@ -33077,18 +25634,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setlocker_idNull() {
                 this[this.tableSTMEMBERCHIP.locker_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_idNull() {
-                return this.IsNull(this.tableSTMEMBERCHIP.member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_idNull() {
-                this[this.tableSTMEMBERCHIP.member_idColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -33571,30 +26116,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issub_idNull() {
-                return this.IsNull(this.tableSTSUBOPTION.sub_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsub_idNull() {
-                this[this.tableSTSUBOPTION.sub_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isoption_idNull() {
-                return this.IsNull(this.tableSTSUBOPTION.option_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setoption_idNull() {
-                this[this.tableSTSUBOPTION.option_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsamountNull() {
                 return this.IsNull(this.tableSTSUBOPTION.amountColumn);
             }
@@ -33603,30 +26124,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetamountNull() {
                 this[this.tableSTSUBOPTION.amountColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsexclusiveNull() {
-                return this.IsNull(this.tableSTSUBOPTION.exclusiveColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetexclusiveNull() {
-                this[this.tableSTSUBOPTION.exclusiveColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTSUBOPTION.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTSUBOPTION.owner_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -33643,18 +26140,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issequence_noNull() {
-                return this.IsNull(this.tableSTSUBOPTION.sequence_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsequence_noNull() {
-                this[this.tableSTSUBOPTION.sequence_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsvatNull() {
                 return this.IsNull(this.tableSTSUBOPTION.vatColumn);
             }
@@ -33663,18 +26148,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetvatNull() {
                 this[this.tableSTSUBOPTION.vatColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweb_visibleNull() {
-                return this.IsNull(this.tableSTSUBOPTION.web_visibleColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweb_visibleNull() {
-                this[this.tableSTSUBOPTION.web_visibleColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -33728,10 +26201,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnoption_name;
 
             private global::System.Data.DataColumn columnpicture_hash;
-
-            private global::System.Data.DataColumn columnpicture;
-
-            private global::System.Data.DataColumn columnhash;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STOPTIONRowChangeEventHandler STOPTIONRowChanging;
@@ -33813,22 +26282,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn pictureColumn {
-                get {
-                    return this.columnpicture;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn hashColumn {
-                get {
-                    return this.columnhash;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -33879,8 +26332,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnnote = base.Columns["note"];
                 this.columnoption_name = base.Columns["option_name"];
                 this.columnpicture_hash = base.Columns["picture_hash"];
-                this.columnpicture = base.Columns["picture"];
-                this.columnhash = base.Columns["hash"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -33896,10 +26347,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnoption_name);
                 this.columnpicture_hash = new global::System.Data.DataColumn("picture_hash", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnpicture_hash);
-                this.columnpicture = new global::System.Data.DataColumn("picture", typeof(byte[]), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpicture);
-                this.columnhash = new global::System.Data.DataColumn("hash", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnhash);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnoption_id}, true));
                 this.columnoption_id.AutoIncrement = true;
@@ -34067,50 +26514,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public byte[] picture {
-                get {
-                    try {
-                        return ((byte[])(this[this.tableSTOPTION.pictureColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'picture\' in table \'STOPTION\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTOPTION.pictureColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string hash {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTOPTION.hashColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'hash\' in table \'STOPTION\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTOPTION.hashColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isoption_idNull() {
-                return this.IsNull(this.tableSTOPTION.option_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setoption_idNull() {
-                this[this.tableSTOPTION.option_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isaccess_idNull() {
                 return this.IsNull(this.tableSTOPTION.access_idColumn);
             }
@@ -34135,18 +26538,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isoption_nameNull() {
-                return this.IsNull(this.tableSTOPTION.option_nameColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setoption_nameNull() {
-                this[this.tableSTOPTION.option_nameColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Ispicture_hashNull() {
                 return this.IsNull(this.tableSTOPTION.picture_hashColumn);
             }
@@ -34155,30 +26546,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setpicture_hashNull() {
                 this[this.tableSTOPTION.picture_hashColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IspictureNull() {
-                return this.IsNull(this.tableSTOPTION.pictureColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetpictureNull() {
-                this[this.tableSTOPTION.pictureColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IshashNull() {
-                return this.IsNull(this.tableSTOPTION.hashColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SethashNull() {
-                this[this.tableSTOPTION.hashColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -34577,18 +26944,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ispay_sequence_noNull() {
-                return this.IsNull(this.tableSTMEMBERPAYOPTION.pay_sequence_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setpay_sequence_noNull() {
-                this[this.tableSTMEMBERPAYOPTION.pay_sequence_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsamountNull() {
                 return this.IsNull(this.tableSTMEMBERPAYOPTION.amountColumn);
             }
@@ -34601,30 +26956,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isoption_idNull() {
-                return this.IsNull(this.tableSTMEMBERPAYOPTION.option_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setoption_idNull() {
-                this[this.tableSTMEMBERPAYOPTION.option_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_byNull() {
-                return this.IsNull(this.tableSTMEMBERPAYOPTION.created_byColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_byNull() {
-                this[this.tableSTMEMBERPAYOPTION.created_byColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IspercNull() {
                 return this.IsNull(this.tableSTMEMBERPAYOPTION.percColumn);
             }
@@ -34633,18 +26964,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetpercNull() {
                 this[this.tableSTMEMBERPAYOPTION.percColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_onNull() {
-                return this.IsNull(this.tableSTMEMBERPAYOPTION.created_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_onNull() {
-                this[this.tableSTMEMBERPAYOPTION.created_onColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -34696,8 +27015,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnowner_id;
 
             private global::System.Data.DataColumn columnsales;
-
-            private global::System.Data.DataColumn columncheck_in;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STSUBOWNERRowChangeEventHandler STSUBOWNERRowChanging;
@@ -34771,14 +27088,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn check_inColumn {
-                get {
-                    return this.columncheck_in;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -34835,7 +27144,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columncheckin = base.Columns["checkin"];
                 this.columnowner_id = base.Columns["owner_id"];
                 this.columnsales = base.Columns["sales"];
-                this.columncheck_in = base.Columns["check_in"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -34849,8 +27157,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnowner_id);
                 this.columnsales = new global::System.Data.DataColumn("sales", typeof(bool), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsales);
-                this.columncheck_in = new global::System.Data.DataColumn("check_in", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncheck_in);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnsub_id,
                             this.columnowner_id}, true));
@@ -34994,82 +27300,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 set {
                     this[this.tableSTSUBOWNER.salesColumn] = value;
                 }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool check_in {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTSUBOWNER.check_inColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'check_in\' in table \'STSUBOWNER\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSUBOWNER.check_inColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issub_idNull() {
-                return this.IsNull(this.tableSTSUBOWNER.sub_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsub_idNull() {
-                this[this.tableSTSUBOWNER.sub_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IscheckinNull() {
-                return this.IsNull(this.tableSTSUBOWNER.checkinColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetcheckinNull() {
-                this[this.tableSTSUBOWNER.checkinColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTSUBOWNER.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTSUBOWNER.owner_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IssalesNull() {
-                return this.IsNull(this.tableSTSUBOWNER.salesColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetsalesNull() {
-                this[this.tableSTSUBOWNER.salesColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ischeck_inNull() {
-                return this.IsNull(this.tableSTSUBOWNER.check_inColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcheck_inNull() {
-                this[this.tableSTSUBOWNER.check_inColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -35403,42 +27633,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 set {
                     this[this.tableSTSUBGROUP.webshop_seq_noColumn] = value;
                 }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdescriptionNull() {
-                return this.IsNull(this.tableSTSUBGROUP.descriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdescriptionNull() {
-                this[this.tableSTSUBGROUP.descriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isgroup_idNull() {
-                return this.IsNull(this.tableSTSUBGROUP.group_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setgroup_idNull() {
-                this[this.tableSTSUBGROUP.group_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTSUBGROUP.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTSUBGROUP.owner_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -35904,18 +28098,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_idNull() {
-                return this.IsNull(this.tableSTMEMBERATTACHMENT.member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_idNull() {
-                this[this.tableSTMEMBERATTACHMENT.member_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isattachment_hashNull() {
                 return this.IsNull(this.tableSTMEMBERATTACHMENT.attachment_hashColumn);
             }
@@ -35924,18 +28106,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setattachment_hashNull() {
                 this[this.tableSTMEMBERATTACHMENT.attachment_hashColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isattachment_sequence_idNull() {
-                return this.IsNull(this.tableSTMEMBERATTACHMENT.attachment_sequence_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setattachment_sequence_idNull() {
-                this[this.tableSTMEMBERATTACHMENT.attachment_sequence_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -35960,30 +28130,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setcreated_onNull() {
                 this[this.tableSTMEMBERATTACHMENT.created_onColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdescriptionNull() {
-                return this.IsNull(this.tableSTMEMBERATTACHMENT.descriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdescriptionNull() {
-                this[this.tableSTMEMBERATTACHMENT.descriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsfilenameNull() {
-                return this.IsNull(this.tableSTMEMBERATTACHMENT.filenameColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetfilenameNull() {
-                this[this.tableSTMEMBERATTACHMENT.filenameColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -36245,7 +28391,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnowner_id);
                 this.columnsuspend_sequence = new global::System.Data.DataColumn("suspend_sequence", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsuspend_sequence);
-                this.columnvalue_type = new global::System.Data.DataColumn("value_type", typeof(int), null, global::System.Data.MappingType.Element);
+                this.columnvalue_type = new global::System.Data.DataColumn("value_type", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvalue_type);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnhistory_sequence}, true));
@@ -36462,10 +28608,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int value_type {
+            public string value_type {
                 get {
                     try {
-                        return ((int)(this[this.tableSTMEMBERSUSPENDHISTORY.value_typeColumn]));
+                        return ((string)(this[this.tableSTMEMBERSUSPENDHISTORY.value_typeColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'value_type\' in table \'STMEMBERSUSPENDHISTORY\' is DBNull.", e);
@@ -36478,18 +28624,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_idNull() {
-                return this.IsNull(this.tableSTMEMBERSUSPENDHISTORY.member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_idNull() {
-                this[this.tableSTMEMBERSUSPENDHISTORY.member_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isemp_nameNull() {
                 return this.IsNull(this.tableSTMEMBERSUSPENDHISTORY.emp_nameColumn);
             }
@@ -36498,30 +28632,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setemp_nameNull() {
                 this[this.tableSTMEMBERSUSPENDHISTORY.emp_nameColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ishistory_sequenceNull() {
-                return this.IsNull(this.tableSTMEMBERSUSPENDHISTORY.history_sequenceColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Sethistory_sequenceNull() {
-                this[this.tableSTMEMBERSUSPENDHISTORY.history_sequenceColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Islogged_onNull() {
-                return this.IsNull(this.tableSTMEMBERSUSPENDHISTORY.logged_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setlogged_onNull() {
-                this[this.tableSTMEMBERSUSPENDHISTORY.logged_onColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -36546,30 +28656,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setold_valueNull() {
                 this[this.tableSTMEMBERSUSPENDHISTORY.old_valueColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTMEMBERSUSPENDHISTORY.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTMEMBERSUSPENDHISTORY.owner_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issuspend_sequenceNull() {
-                return this.IsNull(this.tableSTMEMBERSUSPENDHISTORY.suspend_sequenceColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsuspend_sequenceNull() {
-                this[this.tableSTMEMBERSUSPENDHISTORY.suspend_sequenceColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -36705,10 +28791,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnweb_active;
 
             private global::System.Data.DataColumn columnwednesday;
-
-            private global::System.Data.DataColumn columndescription;
-
-            private global::System.Data.DataColumn columnis_null_or_empty;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STACTIONRowChangeEventHandler STACTIONRowChanging;
@@ -37070,22 +29152,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn descriptionColumn {
-                get {
-                    return this.columndescription;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn is_null_or_emptyColumn {
-                get {
-                    return this.columnis_null_or_empty;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -37171,8 +29237,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnvalid_to = base.Columns["valid_to"];
                 this.columnweb_active = base.Columns["web_active"];
                 this.columnwednesday = base.Columns["wednesday"];
-                this.columndescription = base.Columns["description"];
-                this.columnis_null_or_empty = base.Columns["is_null_or_empty"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -37258,10 +29322,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnweb_active);
                 this.columnwednesday = new global::System.Data.DataColumn("wednesday", typeof(bool), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnwednesday);
-                this.columndescription = new global::System.Data.DataColumn("description", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columndescription);
-                this.columnis_null_or_empty = new global::System.Data.DataColumn("is_null_or_empty", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnis_null_or_empty);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnaction_id}, true));
                 this.columnaction_id.AutoIncrement = true;
@@ -37989,62 +30049,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string description {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTACTION.descriptionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'description\' in table \'STACTION\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTACTION.descriptionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string is_null_or_empty {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTACTION.is_null_or_emptyColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'is_null_or_empty\' in table \'STACTION\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTACTION.is_null_or_emptyColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isaction_idNull() {
-                return this.IsNull(this.tableSTACTION.action_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setaction_idNull() {
-                this[this.tableSTACTION.action_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isaction_nameNull() {
-                return this.IsNull(this.tableSTACTION.action_nameColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setaction_nameNull() {
-                this[this.tableSTACTION.action_nameColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isbirthday_days_afterNull() {
                 return this.IsNull(this.tableSTACTION.birthday_days_afterColumn);
             }
@@ -38105,18 +30109,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isclient_activeNull() {
-                return this.IsNull(this.tableSTACTION.client_activeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setclient_activeNull() {
-                this[this.tableSTACTION.client_activeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Iscreated_byNull() {
                 return this.IsNull(this.tableSTACTION.created_byColumn);
             }
@@ -38125,18 +30117,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setcreated_byNull() {
                 this[this.tableSTACTION.created_byColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_onNull() {
-                return this.IsNull(this.tableSTACTION.created_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_onNull() {
-                this[this.tableSTACTION.created_onColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -38185,18 +30165,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setfixed_priceNull() {
                 this[this.tableSTACTION.fixed_priceColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsfridayNull() {
-                return this.IsNull(this.tableSTACTION.fridayColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetfridayNull() {
-                this[this.tableSTACTION.fridayColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -38261,18 +30229,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsmondayNull() {
-                return this.IsNull(this.tableSTACTION.mondayColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetmondayNull() {
-                this[this.tableSTACTION.mondayColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Ismulti_set_idNull() {
                 return this.IsNull(this.tableSTACTION.multi_set_idColumn);
             }
@@ -38281,30 +30237,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setmulti_set_idNull() {
                 this[this.tableSTACTION.multi_set_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsnoteNull() {
-                return this.IsNull(this.tableSTACTION.noteColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetnoteNull() {
-                this[this.tableSTACTION.noteColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTACTION.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTACTION.owner_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -38333,18 +30265,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IssaturdayNull() {
-                return this.IsNull(this.tableSTACTION.saturdayColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetsaturdayNull() {
-                this[this.tableSTACTION.saturdayColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isset_idNull() {
                 return this.IsNull(this.tableSTACTION.set_idColumn);
             }
@@ -38353,18 +30273,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setset_idNull() {
                 this[this.tableSTACTION.set_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issingle_useNull() {
-                return this.IsNull(this.tableSTACTION.single_useColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsingle_useNull() {
-                this[this.tableSTACTION.single_useColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -38381,42 +30289,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IssundayNull() {
-                return this.IsNull(this.tableSTACTION.sundayColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetsundayNull() {
-                this[this.tableSTACTION.sundayColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsthursdayNull() {
-                return this.IsNull(this.tableSTACTION.thursdayColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetthursdayNull() {
-                this[this.tableSTACTION.thursdayColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstuesdayNull() {
-                return this.IsNull(this.tableSTACTION.tuesdayColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettuesdayNull() {
-                this[this.tableSTACTION.tuesdayColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isused_onNull() {
                 return this.IsNull(this.tableSTACTION.used_onColumn);
             }
@@ -38425,30 +30297,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setused_onNull() {
                 this[this.tableSTACTION.used_onColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isvalid_allNull() {
-                return this.IsNull(this.tableSTACTION.valid_allColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setvalid_allNull() {
-                this[this.tableSTACTION.valid_allColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isvalid_all_articlesNull() {
-                return this.IsNull(this.tableSTACTION.valid_all_articlesColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setvalid_all_articlesNull() {
-                this[this.tableSTACTION.valid_all_articlesColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -38473,54 +30321,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setvalid_toNull() {
                 this[this.tableSTACTION.valid_toColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isweb_activeNull() {
-                return this.IsNull(this.tableSTACTION.web_activeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setweb_activeNull() {
-                this[this.tableSTACTION.web_activeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IswednesdayNull() {
-                return this.IsNull(this.tableSTACTION.wednesdayColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetwednesdayNull() {
-                this[this.tableSTACTION.wednesdayColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdescriptionNull() {
-                return this.IsNull(this.tableSTACTION.descriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdescriptionNull() {
-                this[this.tableSTACTION.descriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isis_null_or_emptyNull() {
-                return this.IsNull(this.tableSTACTION.is_null_or_emptyColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setis_null_or_emptyNull() {
-                this[this.tableSTACTION.is_null_or_emptyColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -38568,8 +30368,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnitem_id;
 
             private global::System.Data.DataColumn columnitem_type;
-
-            private global::System.Data.DataColumn columntype;
 
             private global::System.Data.DataColumn columnaction_id;
 
@@ -38624,14 +30422,6 @@ namespace Drabezo.TorveNo.DataLayer {
             public global::System.Data.DataColumn item_typeColumn {
                 get {
                     return this.columnitem_type;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn typeColumn {
-                get {
-                    return this.columntype;
                 }
             }
 
@@ -38692,7 +30482,6 @@ namespace Drabezo.TorveNo.DataLayer {
             internal void InitVars() {
                 this.columnitem_id = base.Columns["item_id"];
                 this.columnitem_type = base.Columns["item_type"];
-                this.columntype = base.Columns["type"];
                 this.columnaction_id = base.Columns["action_id"];
             }
 
@@ -38703,8 +30492,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnitem_id);
                 this.columnitem_type = new global::System.Data.DataColumn("item_type", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnitem_type);
-                this.columntype = new global::System.Data.DataColumn("type", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype);
                 this.columnaction_id = new global::System.Data.DataColumn("action_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnaction_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
@@ -38826,22 +30613,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int type {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTACTIONITEM.typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type\' in table \'STACTIONITEM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTACTIONITEM.typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int action_id {
                 get {
                     try {
@@ -38854,54 +30625,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 set {
                     this[this.tableSTACTIONITEM.action_idColumn] = value;
                 }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isitem_idNull() {
-                return this.IsNull(this.tableSTACTIONITEM.item_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setitem_idNull() {
-                this[this.tableSTACTIONITEM.item_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isitem_typeNull() {
-                return this.IsNull(this.tableSTACTIONITEM.item_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setitem_typeNull() {
-                this[this.tableSTACTIONITEM.item_typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstypeNull() {
-                return this.IsNull(this.tableSTACTIONITEM.typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettypeNull() {
-                this[this.tableSTACTIONITEM.typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isaction_idNull() {
-                return this.IsNull(this.tableSTACTIONITEM.action_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setaction_idNull() {
-                this[this.tableSTACTIONITEM.action_idColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -39208,42 +30931,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
             }
 
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isaction_idNull() {
-                return this.IsNull(this.tableSTSUBACTION.action_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setaction_idNull() {
-                this[this.tableSTSUBACTION.action_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issub_idNull() {
-                return this.IsNull(this.tableSTSUBACTION.sub_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsub_idNull() {
-                this[this.tableSTSUBACTION.sub_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTSUBACTION.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTSUBACTION.owner_idColumn] = global::System.Convert.DBNull;
-            }
-
         }
 
         /// <summary>
@@ -39301,14 +30988,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnfile_name;
 
             private global::System.Data.DataColumn columnstart_date;
-
-            private global::System.Data.DataColumn columnowner_id;
-
-            private global::System.Data.DataColumn columnstop_date;
-
-            private global::System.Data.DataColumn columncontract_pdf;
-
-            private global::System.Data.DataColumn columnfilename;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERCONTRACTRowChangeEventHandler STMEMBERCONTRACTRowChanging;
@@ -39414,38 +31093,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn owner_idColumn {
-                get {
-                    return this.columnowner_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn stop_dateColumn {
-                get {
-                    return this.columnstop_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn contract_pdfColumn {
-                get {
-                    return this.columncontract_pdf;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn filenameColumn {
-                get {
-                    return this.columnfilename;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -39499,10 +31146,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnend_date = base.Columns["end_date"];
                 this.columnfile_name = base.Columns["file_name"];
                 this.columnstart_date = base.Columns["start_date"];
-                this.columnowner_id = base.Columns["owner_id"];
-                this.columnstop_date = base.Columns["stop_date"];
-                this.columncontract_pdf = base.Columns["contract_pdf"];
-                this.columnfilename = base.Columns["filename"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -39524,14 +31167,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnfile_name);
                 this.columnstart_date = new global::System.Data.DataColumn("start_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnstart_date);
-                this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnowner_id);
-                this.columnstop_date = new global::System.Data.DataColumn("stop_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnstop_date);
-                this.columncontract_pdf = new global::System.Data.DataColumn("contract_pdf", typeof(byte[]), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncontract_pdf);
-                this.columnfilename = new global::System.Data.DataColumn("filename", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfilename);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnmember_id}, true));
                 this.columnmember_id.AutoIncrement = true;
@@ -39747,82 +31382,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int owner_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERCONTRACT.owner_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'owner_id\' in table \'STMEMBERCONTRACT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERCONTRACT.owner_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime stop_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTMEMBERCONTRACT.stop_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'stop_date\' in table \'STMEMBERCONTRACT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERCONTRACT.stop_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public byte[] contract_pdf {
-                get {
-                    try {
-                        return ((byte[])(this[this.tableSTMEMBERCONTRACT.contract_pdfColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'contract_pdf\' in table \'STMEMBERCONTRACT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERCONTRACT.contract_pdfColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string filename {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTMEMBERCONTRACT.filenameColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'filename\' in table \'STMEMBERCONTRACT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERCONTRACT.filenameColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_idNull() {
-                return this.IsNull(this.tableSTMEMBERCONTRACT.member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_idNull() {
-                this[this.tableSTMEMBERCONTRACT.member_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IscontractNull() {
                 return this.IsNull(this.tableSTMEMBERCONTRACT.contractColumn);
             }
@@ -39835,54 +31394,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscontract_idNull() {
-                return this.IsNull(this.tableSTMEMBERCONTRACT.contract_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcontract_idNull() {
-                this[this.tableSTMEMBERCONTRACT.contract_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_byNull() {
-                return this.IsNull(this.tableSTMEMBERCONTRACT.created_byColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_byNull() {
-                this[this.tableSTMEMBERCONTRACT.created_byColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_onNull() {
-                return this.IsNull(this.tableSTMEMBERCONTRACT.created_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_onNull() {
-                this[this.tableSTMEMBERCONTRACT.created_onColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isend_dateNull() {
-                return this.IsNull(this.tableSTMEMBERCONTRACT.end_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setend_dateNull() {
-                this[this.tableSTMEMBERCONTRACT.end_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isfile_nameNull() {
                 return this.IsNull(this.tableSTMEMBERCONTRACT.file_nameColumn);
             }
@@ -39891,66 +31402,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setfile_nameNull() {
                 this[this.tableSTMEMBERCONTRACT.file_nameColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isstart_dateNull() {
-                return this.IsNull(this.tableSTMEMBERCONTRACT.start_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setstart_dateNull() {
-                this[this.tableSTMEMBERCONTRACT.start_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTMEMBERCONTRACT.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTMEMBERCONTRACT.owner_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isstop_dateNull() {
-                return this.IsNull(this.tableSTMEMBERCONTRACT.stop_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setstop_dateNull() {
-                this[this.tableSTMEMBERCONTRACT.stop_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscontract_pdfNull() {
-                return this.IsNull(this.tableSTMEMBERCONTRACT.contract_pdfColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcontract_pdfNull() {
-                this[this.tableSTMEMBERCONTRACT.contract_pdfColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsfilenameNull() {
-                return this.IsNull(this.tableSTMEMBERCONTRACT.filenameColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetfilenameNull() {
-                this[this.tableSTMEMBERCONTRACT.filenameColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -40018,10 +31469,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnowner_id;
 
             private global::System.Data.DataColumn columnretention_status_id;
-
-            private global::System.Data.DataColumn columnemployee_id;
-
-            private global::System.Data.DataColumn columnmessage;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STFEEDRowChangeEventHandler STFEEDRowChanging;
@@ -40159,22 +31606,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn employee_idColumn {
-                get {
-                    return this.columnemployee_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn messageColumn {
-                get {
-                    return this.columnmessage;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -40232,8 +31663,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnmember_id = base.Columns["member_id"];
                 this.columnowner_id = base.Columns["owner_id"];
                 this.columnretention_status_id = base.Columns["retention_status_id"];
-                this.columnemployee_id = base.Columns["employee_id"];
-                this.columnmessage = base.Columns["message"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -40263,10 +31692,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnowner_id);
                 this.columnretention_status_id = new global::System.Data.DataColumn("retention_status_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnretention_status_id);
-                this.columnemployee_id = new global::System.Data.DataColumn("employee_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemployee_id);
-                this.columnmessage = new global::System.Data.DataColumn("message", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmessage);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnfeed_id}, true));
                 this.columnfeed_id.AutoIncrement = true;
@@ -40546,50 +31971,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int employee_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTFEED.employee_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'employee_id\' in table \'STFEED\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTFEED.employee_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string message {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTFEED.messageColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'message\' in table \'STFEED\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTFEED.messageColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isfeed_idNull() {
-                return this.IsNull(this.tableSTFEED.feed_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setfeed_idNull() {
-                this[this.tableSTFEED.feed_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isparent_feed_idNull() {
                 return this.IsNull(this.tableSTFEED.parent_feed_idColumn);
             }
@@ -40598,30 +31979,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setparent_feed_idNull() {
                 this[this.tableSTFEED.parent_feed_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_byNull() {
-                return this.IsNull(this.tableSTFEED.created_byColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_byNull() {
-                this[this.tableSTFEED.created_byColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_onNull() {
-                return this.IsNull(this.tableSTFEED.created_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_onNull() {
-                this[this.tableSTFEED.created_onColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -40650,30 +32007,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isfeed_messageNull() {
-                return this.IsNull(this.tableSTFEED.feed_messageColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setfeed_messageNull() {
-                this[this.tableSTFEED.feed_messageColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isfeed_typeNull() {
-                return this.IsNull(this.tableSTFEED.feed_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setfeed_typeNull() {
-                this[this.tableSTFEED.feed_typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsfullnameNull() {
                 return this.IsNull(this.tableSTFEED.fullnameColumn);
             }
@@ -40698,18 +32031,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTFEED.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTFEED.owner_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isretention_status_idNull() {
                 return this.IsNull(this.tableSTFEED.retention_status_idColumn);
             }
@@ -40718,30 +32039,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setretention_status_idNull() {
                 this[this.tableSTFEED.retention_status_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isemployee_idNull() {
-                return this.IsNull(this.tableSTFEED.employee_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setemployee_idNull() {
-                this[this.tableSTFEED.employee_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsmessageNull() {
-                return this.IsNull(this.tableSTFEED.messageColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetmessageNull() {
-                this[this.tableSTFEED.messageColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -41137,42 +32434,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isfeed_idNull() {
-                return this.IsNull(this.tableSTFEEDLIKE.feed_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setfeed_idNull() {
-                this[this.tableSTFEEDLIKE.feed_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_byNull() {
-                return this.IsNull(this.tableSTFEEDLIKE.created_byColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_byNull() {
-                this[this.tableSTFEEDLIKE.created_byColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_onNull() {
-                return this.IsNull(this.tableSTFEEDLIKE.created_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_onNull() {
-                this[this.tableSTFEEDLIKE.created_onColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isemp_idNull() {
                 return this.IsNull(this.tableSTFEEDLIKE.emp_idColumn);
             }
@@ -41181,18 +32442,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setemp_idNull() {
                 this[this.tableSTFEEDLIKE.emp_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isfeed_like_idNull() {
-                return this.IsNull(this.tableSTFEEDLIKE.feed_like_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setfeed_like_idNull() {
-                this[this.tableSTFEEDLIKE.feed_like_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -41253,8 +32502,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columncount;
 
-            private global::System.Data.DataColumn columnowner_id;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERLOGAnalyticsRowChangeEventHandler STMEMBERLOGAnalyticsRowChanging;
 
@@ -41311,14 +32558,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn owner_idColumn {
-                get {
-                    return this.columnowner_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -41366,7 +32605,6 @@ namespace Drabezo.TorveNo.DataLayer {
             internal void InitVars() {
                 this.columnmember_id = base.Columns["member_id"];
                 this.columncount = base.Columns["count"];
-                this.columnowner_id = base.Columns["owner_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -41376,8 +32614,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnmember_id);
                 this.columncount = new global::System.Data.DataColumn("count", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncount);
-                this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnowner_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnmember_id}, true));
                 this.columnmember_id.AutoIncrement = true;
@@ -41495,58 +32731,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
             }
 
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int owner_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERLOGAnalytics.owner_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'owner_id\' in table \'STMEMBERLOGAnalytics\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERLOGAnalytics.owner_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_idNull() {
-                return this.IsNull(this.tableSTMEMBERLOGAnalytics.member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_idNull() {
-                this[this.tableSTMEMBERLOGAnalytics.member_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IscountNull() {
-                return this.IsNull(this.tableSTMEMBERLOGAnalytics.countColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetcountNull() {
-                this[this.tableSTMEMBERLOGAnalytics.countColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTMEMBERLOGAnalytics.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTMEMBERLOGAnalytics.owner_idColumn] = global::System.Convert.DBNull;
-            }
-
         }
 
         /// <summary>
@@ -41591,9 +32775,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnage;
 
-            private global::System.Data.DataColumn columnmale;
+            private global::System.Data.DataColumn columncount;
 
-            private global::System.Data.DataColumn columnid;
+            private global::System.Data.DataColumn columnmale;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERAGEGROUPRowChangeEventHandler STMEMBERAGEGROUPRowChanging;
@@ -41643,17 +32827,17 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn maleColumn {
+            public global::System.Data.DataColumn countColumn {
                 get {
-                    return this.columnmale;
+                    return this.columncount;
                 }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn idColumn {
+            public global::System.Data.DataColumn maleColumn {
                 get {
-                    return this.columnid;
+                    return this.columnmale;
                 }
             }
 
@@ -41682,13 +32866,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STMEMBERAGEGROUPRow FindByid(int id) {
-                return ((STMEMBERAGEGROUPRow)(this.Rows.Find(new object[] {
-                            id})));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public override global::System.Data.DataTable Clone() {
                 STMEMBERAGEGROUPDataTable cln = ((STMEMBERAGEGROUPDataTable)(base.Clone()));
                 cln.InitVars();
@@ -41705,26 +32882,19 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             internal void InitVars() {
                 this.columnage = base.Columns["age"];
+                this.columncount = base.Columns["count"];
                 this.columnmale = base.Columns["male"];
-                this.columnid = base.Columns["id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             private void InitClass() {
-                this.columnage = new global::System.Data.DataColumn("age", typeof(string), null, global::System.Data.MappingType.Element);
+                this.columnage = new global::System.Data.DataColumn("age", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnage);
+                this.columncount = new global::System.Data.DataColumn("count", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncount);
                 this.columnmale = new global::System.Data.DataColumn("male", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnmale);
-                this.columnid = new global::System.Data.DataColumn("id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnid);
-                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnid}, true));
-                this.columnid.AutoIncrement = true;
-                this.columnid.AutoIncrementSeed = -1;
-                this.columnid.AutoIncrementStep = -1;
-                this.columnid.AllowDBNull = false;
-                this.columnid.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -41805,10 +32975,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string age {
+            public int age {
                 get {
                     try {
-                        return ((string)(this[this.tableSTMEMBERAGEGROUP.ageColumn]));
+                        return ((int)(this[this.tableSTMEMBERAGEGROUP.ageColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'age\' in table \'STMEMBERAGEGROUP\' is DBNull.", e);
@@ -41816,6 +32986,22 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTMEMBERAGEGROUP.ageColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int count {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMEMBERAGEGROUP.countColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'count\' in table \'STMEMBERAGEGROUP\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMEMBERAGEGROUP.countColumn] = value;
                 }
             }
 
@@ -41837,22 +33023,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERAGEGROUP.idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'id\' in table \'STMEMBERAGEGROUP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERAGEGROUP.idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsageNull() {
                 return this.IsNull(this.tableSTMEMBERAGEGROUP.ageColumn);
             }
@@ -41865,6 +33035,18 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IscountNull() {
+                return this.IsNull(this.tableSTMEMBERAGEGROUP.countColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetcountNull() {
+                this[this.tableSTMEMBERAGEGROUP.countColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsmaleNull() {
                 return this.IsNull(this.tableSTMEMBERAGEGROUP.maleColumn);
             }
@@ -41873,18 +33055,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetmaleNull() {
                 this[this.tableSTMEMBERAGEGROUP.maleColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsidNull() {
-                return this.IsNull(this.tableSTMEMBERAGEGROUP.idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetidNull() {
-                this[this.tableSTMEMBERAGEGROUP.idColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -41932,8 +33102,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnmember_id;
 
             private global::System.Data.DataColumn columncount;
-
-            private global::System.Data.DataColumn columnowner_id;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERSETAnalyticsRowChangeEventHandler STMEMBERSETAnalyticsRowChanging;
@@ -41991,14 +33159,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn owner_idColumn {
-                get {
-                    return this.columnowner_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -42046,7 +33206,6 @@ namespace Drabezo.TorveNo.DataLayer {
             internal void InitVars() {
                 this.columnmember_id = base.Columns["member_id"];
                 this.columncount = base.Columns["count"];
-                this.columnowner_id = base.Columns["owner_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -42056,8 +33215,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnmember_id);
                 this.columncount = new global::System.Data.DataColumn("count", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncount);
-                this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnowner_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnmember_id}, true));
                 this.columnmember_id.AutoIncrement = true;
@@ -42173,58 +33330,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 set {
                     this[this.tableSTMEMBERSETAnalytics.countColumn] = value;
                 }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int owner_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSETAnalytics.owner_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'owner_id\' in table \'STMEMBERSETAnalytics\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSETAnalytics.owner_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_idNull() {
-                return this.IsNull(this.tableSTMEMBERSETAnalytics.member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_idNull() {
-                this[this.tableSTMEMBERSETAnalytics.member_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IscountNull() {
-                return this.IsNull(this.tableSTMEMBERSETAnalytics.countColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetcountNull() {
-                this[this.tableSTMEMBERSETAnalytics.countColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTMEMBERSETAnalytics.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTMEMBERSETAnalytics.owner_idColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -42529,42 +33634,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 set {
                     this[this.tableSTSUBACCESS.owner_idColumn] = value;
                 }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issub_idNull() {
-                return this.IsNull(this.tableSTSUBACCESS.sub_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsub_idNull() {
-                this[this.tableSTSUBACCESS.sub_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isdisplay_idNull() {
-                return this.IsNull(this.tableSTSUBACCESS.display_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setdisplay_idNull() {
-                this[this.tableSTSUBACCESS.display_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTSUBACCESS.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTSUBACCESS.owner_idColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -43071,42 +34140,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isaccess_detail_idNull() {
-                return this.IsNull(this.tableSTSUBACCESSDETAIL.access_detail_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setaccess_detail_idNull() {
-                this[this.tableSTSUBACCESSDETAIL.access_detail_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsactiveNull() {
-                return this.IsNull(this.tableSTSUBACCESSDETAIL.activeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetactiveNull() {
-                this[this.tableSTSUBACCESSDETAIL.activeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isday_of_weekNull() {
-                return this.IsNull(this.tableSTSUBACCESSDETAIL.day_of_weekColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setday_of_weekNull() {
-                this[this.tableSTSUBACCESSDETAIL.day_of_weekColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isdisplay_idNull() {
                 return this.IsNull(this.tableSTSUBACCESSDETAIL.display_idColumn);
             }
@@ -43127,18 +34160,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setend_timeNull() {
                 this[this.tableSTSUBACCESSDETAIL.end_timeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTSUBACCESSDETAIL.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTSUBACCESSDETAIL.owner_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -43662,42 +34683,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issuspend_sequenceNull() {
-                return this.IsNull(this.tableSTMEMBERSUSPENDPAY.suspend_sequenceColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsuspend_sequenceNull() {
-                this[this.tableSTMEMBERSUSPENDPAY.suspend_sequenceColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ispay_sequenceNull() {
-                return this.IsNull(this.tableSTMEMBERSUSPENDPAY.pay_sequenceColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setpay_sequenceNull() {
-                this[this.tableSTMEMBERSUSPENDPAY.pay_sequenceColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnew_amountNull() {
-                return this.IsNull(this.tableSTMEMBERSUSPENDPAY.new_amountColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnew_amountNull() {
-                this[this.tableSTMEMBERSUSPENDPAY.new_amountColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isnew_enddateNull() {
                 return this.IsNull(this.tableSTMEMBERSUSPENDPAY.new_enddateColumn);
             }
@@ -43706,30 +34691,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setnew_enddateNull() {
                 this[this.tableSTMEMBERSUSPENDPAY.new_enddateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnew_options_amountNull() {
-                return this.IsNull(this.tableSTMEMBERSUSPENDPAY.new_options_amountColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnew_options_amountNull() {
-                this[this.tableSTMEMBERSUSPENDPAY.new_options_amountColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnew_prorata_amountNull() {
-                return this.IsNull(this.tableSTMEMBERSUSPENDPAY.new_prorata_amountColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnew_prorata_amountNull() {
-                this[this.tableSTMEMBERSUSPENDPAY.new_prorata_amountColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -43832,8 +34793,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnsetting_type;
 
-            private global::System.Data.DataColumn columntype_id;
-
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STMEMBERSETTINGSRowChangeEventHandler STMEMBERSETTINGSRowChanging;
 
@@ -43914,14 +34873,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn type_idColumn {
-                get {
-                    return this.columntype_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -43972,7 +34923,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columncreated_on = base.Columns["created_on"];
                 this.columnsetting = base.Columns["setting"];
                 this.columnsetting_type = base.Columns["setting_type"];
-                this.columntype_id = base.Columns["type_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -43988,8 +34938,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnsetting);
                 this.columnsetting_type = new global::System.Data.DataColumn("setting_type", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsetting_type);
-                this.columntype_id = new global::System.Data.DataColumn("type_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnmember_id}, true));
                 this.columnmember_id.AutoIncrement = true;
@@ -44153,94 +35101,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 set {
                     this[this.tableSTMEMBERSETTINGS.setting_typeColumn] = value;
                 }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int type_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTMEMBERSETTINGS.type_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type_id\' in table \'STMEMBERSETTINGS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTMEMBERSETTINGS.type_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_idNull() {
-                return this.IsNull(this.tableSTMEMBERSETTINGS.member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_idNull() {
-                this[this.tableSTMEMBERSETTINGS.member_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_byNull() {
-                return this.IsNull(this.tableSTMEMBERSETTINGS.created_byColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_byNull() {
-                this[this.tableSTMEMBERSETTINGS.created_byColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_onNull() {
-                return this.IsNull(this.tableSTMEMBERSETTINGS.created_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_onNull() {
-                this[this.tableSTMEMBERSETTINGS.created_onColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IssettingNull() {
-                return this.IsNull(this.tableSTMEMBERSETTINGS.settingColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetsettingNull() {
-                this[this.tableSTMEMBERSETTINGS.settingColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issetting_typeNull() {
-                return this.IsNull(this.tableSTMEMBERSETTINGS.setting_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsetting_typeNull() {
-                this[this.tableSTMEMBERSETTINGS.setting_typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istype_idNull() {
-                return this.IsNull(this.tableSTMEMBERSETTINGS.type_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settype_idNull() {
-                this[this.tableSTMEMBERSETTINGS.type_idColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -44547,42 +35407,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
             }
 
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdescriptionNull() {
-                return this.IsNull(this.tableSTSUSPENDTYPE.descriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdescriptionNull() {
-                this[this.tableSTSUSPENDTYPE.descriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issuspend_type_idNull() {
-                return this.IsNull(this.tableSTSUSPENDTYPE.suspend_type_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsuspend_type_idNull() {
-                this[this.tableSTSUSPENDTYPE.suspend_type_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsactiveNull() {
-                return this.IsNull(this.tableSTSUSPENDTYPE.activeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetactiveNull() {
-                this[this.tableSTSUSPENDTYPE.activeColumn] = global::System.Convert.DBNull;
-            }
-
         }
 
         /// <summary>
@@ -44628,6 +35452,8 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnaction_id;
 
             private global::System.Data.DataColumn columnmember_id;
+
+            private global::System.Data.DataColumn columnuse_id;
 
             private global::System.Data.DataColumn columnused_on;
 
@@ -44682,6 +35508,14 @@ namespace Drabezo.TorveNo.DataLayer {
             public global::System.Data.DataColumn member_idColumn {
                 get {
                     return this.columnmember_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn use_idColumn {
+                get {
+                    return this.columnuse_id;
                 }
             }
 
@@ -44742,6 +35576,7 @@ namespace Drabezo.TorveNo.DataLayer {
             internal void InitVars() {
                 this.columnaction_id = base.Columns["action_id"];
                 this.columnmember_id = base.Columns["member_id"];
+                this.columnuse_id = base.Columns["use_id"];
                 this.columnused_on = base.Columns["used_on"];
             }
 
@@ -44752,6 +35587,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnaction_id);
                 this.columnmember_id = new global::System.Data.DataColumn("member_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnmember_id);
+                this.columnuse_id = new global::System.Data.DataColumn("use_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnuse_id);
                 this.columnused_on = new global::System.Data.DataColumn("used_on", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnused_on);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
@@ -44873,6 +35710,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int use_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTACTIONUSE.use_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'use_id\' in table \'STACTIONUSE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTACTIONUSE.use_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public System.DateTime used_on {
                 get {
                     try {
@@ -44885,42 +35738,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 set {
                     this[this.tableSTACTIONUSE.used_onColumn] = value;
                 }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isaction_idNull() {
-                return this.IsNull(this.tableSTACTIONUSE.action_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setaction_idNull() {
-                this[this.tableSTACTIONUSE.action_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_idNull() {
-                return this.IsNull(this.tableSTACTIONUSE.member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_idNull() {
-                this[this.tableSTACTIONUSE.member_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isused_onNull() {
-                return this.IsNull(this.tableSTACTIONUSE.used_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setused_onNull() {
-                this[this.tableSTACTIONUSE.used_onColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -44965,6 +35782,8 @@ namespace Drabezo.TorveNo.DataLayer {
         [global::System.Serializable()]
         public partial class GETMEMBERCOUNTSDataTable : global::System.Data.TypedTableBase<GETMEMBERCOUNTSRow> {
 
+            private global::System.Data.DataColumn columnvalue;
+
             private global::System.Data.DataColumn columnid;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
@@ -45003,6 +35822,14 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 this.Prefix = table.Prefix;
                 this.MinimumCapacity = table.MinimumCapacity;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn valueColumn {
+                get {
+                    return this.columnvalue;
+                }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -45060,12 +35887,15 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             internal void InitVars() {
+                this.columnvalue = base.Columns["value"];
                 this.columnid = base.Columns["id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             private void InitClass() {
+                this.columnvalue = new global::System.Data.DataColumn("value", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnvalue);
                 this.columnid = new global::System.Data.DataColumn("id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnid);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
@@ -45155,6 +35985,22 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int @value {
+                get {
+                    try {
+                        return ((int)(this[this.tableGETMEMBERCOUNTS.valueColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'value\' in table \'GETMEMBERCOUNTS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableGETMEMBERCOUNTS.valueColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int id {
                 get {
                     try {
@@ -45171,14 +36017,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsidNull() {
-                return this.IsNull(this.tableGETMEMBERCOUNTS.idColumn);
+            public bool IsvalueNull() {
+                return this.IsNull(this.tableGETMEMBERCOUNTS.valueColumn);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetidNull() {
-                this[this.tableGETMEMBERCOUNTS.idColumn] = global::System.Convert.DBNull;
+            public void SetvalueNull() {
+                this[this.tableGETMEMBERCOUNTS.valueColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -45425,18 +36271,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 set {
                     this[this.tableSTMEMBERSEARCH.member_idColumn] = value;
                 }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_idNull() {
-                return this.IsNull(this.tableSTMEMBERSEARCH.member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_idNull() {
-                this[this.tableSTMEMBERSEARCH.member_idColumn] = global::System.Convert.DBNull;
             }
 
         }

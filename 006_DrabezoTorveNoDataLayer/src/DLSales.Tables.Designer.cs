@@ -7,6 +7,8 @@ namespace Drabezo.TorveNo.DataLayer {
     [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.DataSet")]
     public partial class DLSales : global::System.Data.DataSet {
 
+        private STSALEDataTable tableSTSALE;
+
         private LeadReferralDataTable tableLeadReferral;
 
         private STCALENDARDataTable tableSTCALENDAR;
@@ -18,8 +20,6 @@ namespace Drabezo.TorveNo.DataLayer {
         private STCONFIGDataTable tableSTCONFIG;
 
         private STSALEDASHBOARDDataTable tableSTSALEDASHBOARD;
-
-        private STSALEDataTable tableSTSALE;
 
         private STSALEHISTORYDataTable tableSTSALEHISTORY;
 
@@ -53,6 +53,16 @@ namespace Drabezo.TorveNo.DataLayer {
             this.BeginInit();
             this.InitClass();
             this.EndInit();
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        [global::System.ComponentModel.Browsable(false)]
+        [global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Content)]
+        public STSALEDataTable STSALE {
+            get {
+                return this.tableSTSALE;
+            }
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -112,16 +122,6 @@ namespace Drabezo.TorveNo.DataLayer {
         public STSALEDASHBOARDDataTable STSALEDASHBOARD {
             get {
                 return this.tableSTSALEDASHBOARD;
-            }
-        }
-
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        [global::System.ComponentModel.Browsable(false)]
-        [global::System.ComponentModel.DesignerSerializationVisibility(global::System.ComponentModel.DesignerSerializationVisibility.Content)]
-        public STSALEDataTable STSALE {
-            get {
-                return this.tableSTSALE;
             }
         }
 
@@ -272,6 +272,12 @@ namespace Drabezo.TorveNo.DataLayer {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         internal void InitVars(bool initTable) {
+            this.tableSTSALE = ((STSALEDataTable)(base.Tables["STSALE"]));
+            if ((initTable == true)) {
+                if ((this.tableSTSALE != null)) {
+                    this.tableSTSALE.InitVars();
+                }
+            }
             this.tableLeadReferral = ((LeadReferralDataTable)(base.Tables["LeadReferral"]));
             if ((initTable == true)) {
                 if ((this.tableLeadReferral != null)) {
@@ -306,12 +312,6 @@ namespace Drabezo.TorveNo.DataLayer {
             if ((initTable == true)) {
                 if ((this.tableSTSALEDASHBOARD != null)) {
                     this.tableSTSALEDASHBOARD.InitVars();
-                }
-            }
-            this.tableSTSALE = ((STSALEDataTable)(base.Tables["STSALE"]));
-            if ((initTable == true)) {
-                if ((this.tableSTSALE != null)) {
-                    this.tableSTSALE.InitVars();
                 }
             }
             this.tableSTSALEHISTORY = ((STSALEHISTORYDataTable)(base.Tables["STSALEHISTORY"]));
@@ -402,6 +402,8 @@ namespace Drabezo.TorveNo.DataLayer {
             this.Namespace = "http://tempuri.org/DLSales.xsd";
             this.EnforceConstraints = true;
             this.SchemaSerializationMode = global::System.Data.SchemaSerializationMode.IncludeSchema;
+            this.tableSTSALE = new STSALEDataTable();
+            base.Tables.Add(this.tableSTSALE);
             this.tableLeadReferral = new LeadReferralDataTable();
             base.Tables.Add(this.tableLeadReferral);
             this.tableSTCALENDAR = new STCALENDARDataTable();
@@ -414,8 +416,6 @@ namespace Drabezo.TorveNo.DataLayer {
             base.Tables.Add(this.tableSTCONFIG);
             this.tableSTSALEDASHBOARD = new STSALEDASHBOARDDataTable();
             base.Tables.Add(this.tableSTSALEDASHBOARD);
-            this.tableSTSALE = new STSALEDataTable();
-            base.Tables.Add(this.tableSTSALE);
             this.tableSTSALEHISTORY = new STSALEHISTORYDataTable();
             base.Tables.Add(this.tableSTSALEHISTORY);
             this.tableSTSALESTEP = new STSALESTEPDataTable();
@@ -445,6 +445,9 @@ namespace Drabezo.TorveNo.DataLayer {
         }
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public delegate void STSALERowChangeEventHandler(object sender, STSALERowChangeEvent e);
+
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public delegate void LeadReferralRowChangeEventHandler(object sender, LeadReferralRowChangeEvent e);
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
@@ -461,9 +464,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public delegate void STSALEDASHBOARDRowChangeEventHandler(object sender, STSALEDASHBOARDRowChangeEvent e);
-
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public delegate void STSALERowChangeEventHandler(object sender, STSALERowChangeEvent e);
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public delegate void STSALEHISTORYRowChangeEventHandler(object sender, STSALEHISTORYRowChangeEvent e);
@@ -503,6 +503,1509 @@ namespace Drabezo.TorveNo.DataLayer {
 
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public delegate void ToRowChangeEventHandler(object sender, ToRowChangeEvent e);
+
+        /// <summary>
+        ///Represents the strongly named DataTable class.
+        ///</summary>
+        [global::System.Serializable()]
+        public partial class STSALEDataTable : global::System.Data.TypedTableBase<STSALERow> {
+
+            private global::System.Data.DataColumn columnsale_id;
+
+            private global::System.Data.DataColumn columnfirstname;
+
+            private global::System.Data.DataColumn columnlastname;
+
+            private global::System.Data.DataColumn columnstreet;
+
+            private global::System.Data.DataColumn columncity;
+
+            private global::System.Data.DataColumn columnzip;
+
+            private global::System.Data.DataColumn columnbirthday;
+
+            private global::System.Data.DataColumn columntelephone_nbr;
+
+            private global::System.Data.DataColumn columnmobile_nbr;
+
+            private global::System.Data.DataColumn columnemail_address;
+
+            private global::System.Data.DataColumn columnmale;
+
+            private global::System.Data.DataColumn columnowner_id;
+
+            private global::System.Data.DataColumn columncreated_by;
+
+            private global::System.Data.DataColumn columncreated_on;
+
+            private global::System.Data.DataColumn columnremarks;
+
+            private global::System.Data.DataColumn columnref_sale_id;
+
+            private global::System.Data.DataColumn columnref_relation;
+
+            private global::System.Data.DataColumn columnsale_status;
+
+            private global::System.Data.DataColumn columnsale_source;
+
+            private global::System.Data.DataColumn columnsale_result;
+
+            private global::System.Data.DataColumn columnprospect_source;
+
+            private global::System.Data.DataColumn columnprospect_sub_source;
+
+            private global::System.Data.DataColumn columnmember_id;
+
+            private global::System.Data.DataColumn columncampaign;
+
+            private global::System.Data.DataColumn columnreason;
+
+            private global::System.Data.DataColumn columnsub_reason;
+
+            private global::System.Data.DataColumn columnlang_id;
+
+            private global::System.Data.DataColumn columnpicture;
+
+            private global::System.Data.DataColumn columnpicture_hash;
+
+            private global::System.Data.DataColumn columnnational_id;
+
+            private global::System.Data.DataColumn columnlast_modified;
+
+            private global::System.Data.DataColumn columnemp_id;
+
+            private global::System.Data.DataColumn columnleadgains_id;
+
+            private global::System.Data.DataColumn columncountry_code;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STSALERowChangeEventHandler STSALERowChanging;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STSALERowChangeEventHandler STSALERowChanged;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STSALERowChangeEventHandler STSALERowDeleting;
+
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public event STSALERowChangeEventHandler STSALERowDeleted;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSALEDataTable() {
+                this.TableName = "STSALE";
+                this.BeginInit();
+                this.InitClass();
+                this.EndInit();
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal STSALEDataTable(global::System.Data.DataTable table) {
+                this.TableName = table.TableName;
+                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
+                    this.CaseSensitive = table.CaseSensitive;
+                }
+                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
+                    this.Locale = table.Locale;
+                }
+                if ((table.Namespace != table.DataSet.Namespace)) {
+                    this.Namespace = table.Namespace;
+                }
+                this.Prefix = table.Prefix;
+                this.MinimumCapacity = table.MinimumCapacity;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sale_idColumn {
+                get {
+                    return this.columnsale_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn firstnameColumn {
+                get {
+                    return this.columnfirstname;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn lastnameColumn {
+                get {
+                    return this.columnlastname;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn streetColumn {
+                get {
+                    return this.columnstreet;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn cityColumn {
+                get {
+                    return this.columncity;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn zipColumn {
+                get {
+                    return this.columnzip;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn birthdayColumn {
+                get {
+                    return this.columnbirthday;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn telephone_nbrColumn {
+                get {
+                    return this.columntelephone_nbr;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn mobile_nbrColumn {
+                get {
+                    return this.columnmobile_nbr;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn email_addressColumn {
+                get {
+                    return this.columnemail_address;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn maleColumn {
+                get {
+                    return this.columnmale;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn owner_idColumn {
+                get {
+                    return this.columnowner_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn created_byColumn {
+                get {
+                    return this.columncreated_by;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn created_onColumn {
+                get {
+                    return this.columncreated_on;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn remarksColumn {
+                get {
+                    return this.columnremarks;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn ref_sale_idColumn {
+                get {
+                    return this.columnref_sale_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn ref_relationColumn {
+                get {
+                    return this.columnref_relation;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sale_statusColumn {
+                get {
+                    return this.columnsale_status;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sale_sourceColumn {
+                get {
+                    return this.columnsale_source;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sale_resultColumn {
+                get {
+                    return this.columnsale_result;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn prospect_sourceColumn {
+                get {
+                    return this.columnprospect_source;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn prospect_sub_sourceColumn {
+                get {
+                    return this.columnprospect_sub_source;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn member_idColumn {
+                get {
+                    return this.columnmember_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn campaignColumn {
+                get {
+                    return this.columncampaign;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn reasonColumn {
+                get {
+                    return this.columnreason;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sub_reasonColumn {
+                get {
+                    return this.columnsub_reason;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn lang_idColumn {
+                get {
+                    return this.columnlang_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn pictureColumn {
+                get {
+                    return this.columnpicture;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn picture_hashColumn {
+                get {
+                    return this.columnpicture_hash;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn national_idColumn {
+                get {
+                    return this.columnnational_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn last_modifiedColumn {
+                get {
+                    return this.columnlast_modified;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn emp_idColumn {
+                get {
+                    return this.columnemp_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn leadgains_idColumn {
+                get {
+                    return this.columnleadgains_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn country_codeColumn {
+                get {
+                    return this.columncountry_code;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            [global::System.ComponentModel.Browsable(false)]
+            public int Count {
+                get {
+                    return this.Rows.Count;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSALERow this[int index] {
+                get {
+                    return ((STSALERow)(this.Rows[index]));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void AddSTSALERow(STSALERow row) {
+                this.Rows.Add(row);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSALERow FindBysale_id(int sale_id) {
+                return ((STSALERow)(this.Rows.Find(new object[] {
+                            sale_id})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public override global::System.Data.DataTable Clone() {
+                STSALEDataTable cln = ((STSALEDataTable)(base.Clone()));
+                cln.InitVars();
+                return cln;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Data.DataTable CreateInstance() {
+                return new STSALEDataTable();
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal void InitVars() {
+                this.columnsale_id = base.Columns["sale_id"];
+                this.columnfirstname = base.Columns["firstname"];
+                this.columnlastname = base.Columns["lastname"];
+                this.columnstreet = base.Columns["street"];
+                this.columncity = base.Columns["city"];
+                this.columnzip = base.Columns["zip"];
+                this.columnbirthday = base.Columns["birthday"];
+                this.columntelephone_nbr = base.Columns["telephone_nbr"];
+                this.columnmobile_nbr = base.Columns["mobile_nbr"];
+                this.columnemail_address = base.Columns["email_address"];
+                this.columnmale = base.Columns["male"];
+                this.columnowner_id = base.Columns["owner_id"];
+                this.columncreated_by = base.Columns["created_by"];
+                this.columncreated_on = base.Columns["created_on"];
+                this.columnremarks = base.Columns["remarks"];
+                this.columnref_sale_id = base.Columns["ref_sale_id"];
+                this.columnref_relation = base.Columns["ref_relation"];
+                this.columnsale_status = base.Columns["sale_status"];
+                this.columnsale_source = base.Columns["sale_source"];
+                this.columnsale_result = base.Columns["sale_result"];
+                this.columnprospect_source = base.Columns["prospect_source"];
+                this.columnprospect_sub_source = base.Columns["prospect_sub_source"];
+                this.columnmember_id = base.Columns["member_id"];
+                this.columncampaign = base.Columns["campaign"];
+                this.columnreason = base.Columns["reason"];
+                this.columnsub_reason = base.Columns["sub_reason"];
+                this.columnlang_id = base.Columns["lang_id"];
+                this.columnpicture = base.Columns["picture"];
+                this.columnpicture_hash = base.Columns["picture_hash"];
+                this.columnnational_id = base.Columns["national_id"];
+                this.columnlast_modified = base.Columns["last_modified"];
+                this.columnemp_id = base.Columns["emp_id"];
+                this.columnleadgains_id = base.Columns["leadgains_id"];
+                this.columncountry_code = base.Columns["country_code"];
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            private void InitClass() {
+                this.columnsale_id = new global::System.Data.DataColumn("sale_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsale_id);
+                this.columnfirstname = new global::System.Data.DataColumn("firstname", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnfirstname);
+                this.columnlastname = new global::System.Data.DataColumn("lastname", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnlastname);
+                this.columnstreet = new global::System.Data.DataColumn("street", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnstreet);
+                this.columncity = new global::System.Data.DataColumn("city", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncity);
+                this.columnzip = new global::System.Data.DataColumn("zip", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnzip);
+                this.columnbirthday = new global::System.Data.DataColumn("birthday", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnbirthday);
+                this.columntelephone_nbr = new global::System.Data.DataColumn("telephone_nbr", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntelephone_nbr);
+                this.columnmobile_nbr = new global::System.Data.DataColumn("mobile_nbr", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmobile_nbr);
+                this.columnemail_address = new global::System.Data.DataColumn("email_address", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnemail_address);
+                this.columnmale = new global::System.Data.DataColumn("male", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmale);
+                this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnowner_id);
+                this.columncreated_by = new global::System.Data.DataColumn("created_by", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncreated_by);
+                this.columncreated_on = new global::System.Data.DataColumn("created_on", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncreated_on);
+                this.columnremarks = new global::System.Data.DataColumn("remarks", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnremarks);
+                this.columnref_sale_id = new global::System.Data.DataColumn("ref_sale_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnref_sale_id);
+                this.columnref_relation = new global::System.Data.DataColumn("ref_relation", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnref_relation);
+                this.columnsale_status = new global::System.Data.DataColumn("sale_status", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsale_status);
+                this.columnsale_source = new global::System.Data.DataColumn("sale_source", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsale_source);
+                this.columnsale_result = new global::System.Data.DataColumn("sale_result", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsale_result);
+                this.columnprospect_source = new global::System.Data.DataColumn("prospect_source", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnprospect_source);
+                this.columnprospect_sub_source = new global::System.Data.DataColumn("prospect_sub_source", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnprospect_sub_source);
+                this.columnmember_id = new global::System.Data.DataColumn("member_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmember_id);
+                this.columncampaign = new global::System.Data.DataColumn("campaign", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncampaign);
+                this.columnreason = new global::System.Data.DataColumn("reason", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnreason);
+                this.columnsub_reason = new global::System.Data.DataColumn("sub_reason", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsub_reason);
+                this.columnlang_id = new global::System.Data.DataColumn("lang_id", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnlang_id);
+                this.columnpicture = new global::System.Data.DataColumn("picture", typeof(byte[]), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnpicture);
+                this.columnpicture_hash = new global::System.Data.DataColumn("picture_hash", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnpicture_hash);
+                this.columnnational_id = new global::System.Data.DataColumn("national_id", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnational_id);
+                this.columnlast_modified = new global::System.Data.DataColumn("last_modified", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnlast_modified);
+                this.columnemp_id = new global::System.Data.DataColumn("emp_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnemp_id);
+                this.columnleadgains_id = new global::System.Data.DataColumn("leadgains_id", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnleadgains_id);
+                this.columncountry_code = new global::System.Data.DataColumn("country_code", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncountry_code);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnsale_id}, true));
+                this.columnsale_id.AutoIncrement = true;
+                this.columnsale_id.AutoIncrementSeed = -1;
+                this.columnsale_id.AutoIncrementStep = -1;
+                this.columnsale_id.AllowDBNull = false;
+                this.columnsale_id.Unique = true;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSALERow NewSTSALERow() {
+                return ((STSALERow)(this.NewRow()));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Data.DataRow NewRowFromBuilder(global::System.Data.DataRowBuilder builder) {
+                return new STSALERow(builder);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override global::System.Type GetRowType() {
+                return typeof(STSALERow);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowChanged(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowChanged(e);
+                if ((this.STSALERowChanged != null)) {
+                    this.STSALERowChanged(this, new STSALERowChangeEvent(((STSALERow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowChanging(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowChanging(e);
+                if ((this.STSALERowChanging != null)) {
+                    this.STSALERowChanging(this, new STSALERowChangeEvent(((STSALERow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowDeleted(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowDeleted(e);
+                if ((this.STSALERowDeleted != null)) {
+                    this.STSALERowDeleted(this, new STSALERowChangeEvent(((STSALERow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            protected override void OnRowDeleting(global::System.Data.DataRowChangeEventArgs e) {
+                base.OnRowDeleting(e);
+                if ((this.STSALERowDeleting != null)) {
+                    this.STSALERowDeleting(this, new STSALERowChangeEvent(((STSALERow)(e.Row)), e.Action));
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void RemoveSTSALERow(STSALERow row) {
+                this.Rows.Remove(row);
+            }
+
+        }
+
+        /// <summary>
+        ///Represents strongly named DataRow class.
+        ///</summary>
+        public partial class STSALERow : global::System.Data.DataRow {
+
+            private STSALEDataTable tableSTSALE;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            internal STSALERow(global::System.Data.DataRowBuilder rb) : 
+                    base(rb) {
+                this.tableSTSALE = ((STSALEDataTable)(this.Table));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sale_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSALE.sale_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sale_id\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.sale_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string firstname {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSALE.firstnameColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'firstname\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.firstnameColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string lastname {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSALE.lastnameColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'lastname\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.lastnameColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string street {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSALE.streetColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'street\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.streetColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string city {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSALE.cityColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'city\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.cityColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string zip {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSALE.zipColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'zip\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.zipColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.DateTime birthday {
+                get {
+                    try {
+                        return ((System.DateTime)(this[this.tableSTSALE.birthdayColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'birthday\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.birthdayColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string telephone_nbr {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSALE.telephone_nbrColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'telephone_nbr\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.telephone_nbrColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string mobile_nbr {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSALE.mobile_nbrColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'mobile_nbr\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.mobile_nbrColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string email_address {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSALE.email_addressColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'email_address\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.email_addressColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int male {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSALE.maleColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'male\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.maleColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int owner_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSALE.owner_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'owner_id\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.owner_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string created_by {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSALE.created_byColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'created_by\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.created_byColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.DateTime created_on {
+                get {
+                    try {
+                        return ((System.DateTime)(this[this.tableSTSALE.created_onColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'created_on\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.created_onColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string remarks {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSALE.remarksColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'remarks\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.remarksColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int ref_sale_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSALE.ref_sale_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'ref_sale_id\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.ref_sale_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string ref_relation {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSALE.ref_relationColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'ref_relation\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.ref_relationColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sale_status {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSALE.sale_statusColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sale_status\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.sale_statusColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sale_source {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSALE.sale_sourceColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sale_source\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.sale_sourceColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sale_result {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSALE.sale_resultColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sale_result\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.sale_resultColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string prospect_source {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSALE.prospect_sourceColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'prospect_source\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.prospect_sourceColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string prospect_sub_source {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSALE.prospect_sub_sourceColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'prospect_sub_source\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.prospect_sub_sourceColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int member_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSALE.member_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'member_id\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.member_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string campaign {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSALE.campaignColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'campaign\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.campaignColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string reason {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSALE.reasonColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'reason\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.reasonColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string sub_reason {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSALE.sub_reasonColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sub_reason\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.sub_reasonColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string lang_id {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSALE.lang_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'lang_id\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.lang_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public byte[] picture {
+                get {
+                    try {
+                        return ((byte[])(this[this.tableSTSALE.pictureColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'picture\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.pictureColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string picture_hash {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSALE.picture_hashColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'picture_hash\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.picture_hashColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string national_id {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSALE.national_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'national_id\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.national_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public System.DateTime last_modified {
+                get {
+                    try {
+                        return ((System.DateTime)(this[this.tableSTSALE.last_modifiedColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'last_modified\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.last_modifiedColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int emp_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTSALE.emp_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'emp_id\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.emp_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string leadgains_id {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSALE.leadgains_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'leadgains_id\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.leadgains_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string country_code {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTSALE.country_codeColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'country_code\' in table \'STSALE\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTSALE.country_codeColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsfirstnameNull() {
+                return this.IsNull(this.tableSTSALE.firstnameColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetfirstnameNull() {
+                this[this.tableSTSALE.firstnameColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IslastnameNull() {
+                return this.IsNull(this.tableSTSALE.lastnameColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetlastnameNull() {
+                this[this.tableSTSALE.lastnameColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsstreetNull() {
+                return this.IsNull(this.tableSTSALE.streetColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetstreetNull() {
+                this[this.tableSTSALE.streetColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IscityNull() {
+                return this.IsNull(this.tableSTSALE.cityColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetcityNull() {
+                this[this.tableSTSALE.cityColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IszipNull() {
+                return this.IsNull(this.tableSTSALE.zipColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetzipNull() {
+                this[this.tableSTSALE.zipColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsbirthdayNull() {
+                return this.IsNull(this.tableSTSALE.birthdayColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetbirthdayNull() {
+                this[this.tableSTSALE.birthdayColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Istelephone_nbrNull() {
+                return this.IsNull(this.tableSTSALE.telephone_nbrColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Settelephone_nbrNull() {
+                this[this.tableSTSALE.telephone_nbrColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ismobile_nbrNull() {
+                return this.IsNull(this.tableSTSALE.mobile_nbrColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setmobile_nbrNull() {
+                this[this.tableSTSALE.mobile_nbrColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isemail_addressNull() {
+                return this.IsNull(this.tableSTSALE.email_addressColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setemail_addressNull() {
+                this[this.tableSTSALE.email_addressColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsremarksNull() {
+                return this.IsNull(this.tableSTSALE.remarksColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetremarksNull() {
+                this[this.tableSTSALE.remarksColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isref_sale_idNull() {
+                return this.IsNull(this.tableSTSALE.ref_sale_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setref_sale_idNull() {
+                this[this.tableSTSALE.ref_sale_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issale_sourceNull() {
+                return this.IsNull(this.tableSTSALE.sale_sourceColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsale_sourceNull() {
+                this[this.tableSTSALE.sale_sourceColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issale_resultNull() {
+                return this.IsNull(this.tableSTSALE.sale_resultColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsale_resultNull() {
+                this[this.tableSTSALE.sale_resultColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isprospect_sourceNull() {
+                return this.IsNull(this.tableSTSALE.prospect_sourceColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setprospect_sourceNull() {
+                this[this.tableSTSALE.prospect_sourceColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isprospect_sub_sourceNull() {
+                return this.IsNull(this.tableSTSALE.prospect_sub_sourceColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setprospect_sub_sourceNull() {
+                this[this.tableSTSALE.prospect_sub_sourceColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ismember_idNull() {
+                return this.IsNull(this.tableSTSALE.member_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setmember_idNull() {
+                this[this.tableSTSALE.member_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IscampaignNull() {
+                return this.IsNull(this.tableSTSALE.campaignColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetcampaignNull() {
+                this[this.tableSTSALE.campaignColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsreasonNull() {
+                return this.IsNull(this.tableSTSALE.reasonColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetreasonNull() {
+                this[this.tableSTSALE.reasonColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Issub_reasonNull() {
+                return this.IsNull(this.tableSTSALE.sub_reasonColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setsub_reasonNull() {
+                this[this.tableSTSALE.sub_reasonColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Islang_idNull() {
+                return this.IsNull(this.tableSTSALE.lang_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setlang_idNull() {
+                this[this.tableSTSALE.lang_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Ispicture_hashNull() {
+                return this.IsNull(this.tableSTSALE.picture_hashColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setpicture_hashNull() {
+                this[this.tableSTSALE.picture_hashColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isnational_idNull() {
+                return this.IsNull(this.tableSTSALE.national_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setnational_idNull() {
+                this[this.tableSTSALE.national_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isemp_idNull() {
+                return this.IsNull(this.tableSTSALE.emp_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setemp_idNull() {
+                this[this.tableSTSALE.emp_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isleadgains_idNull() {
+                return this.IsNull(this.tableSTSALE.leadgains_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setleadgains_idNull() {
+                this[this.tableSTSALE.leadgains_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Iscountry_codeNull() {
+                return this.IsNull(this.tableSTSALE.country_codeColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setcountry_codeNull() {
+                this[this.tableSTSALE.country_codeColumn] = global::System.Convert.DBNull;
+            }
+
+        }
+
+        /// <summary>
+        ///Row event argument class
+        ///</summary>
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public class STSALERowChangeEvent : global::System.EventArgs {
+
+            private STSALERow eventRow;
+
+            private global::System.Data.DataRowAction eventAction;
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSALERowChangeEvent(STSALERow row, global::System.Data.DataRowAction action) {
+                this.eventRow = row;
+                this.eventAction = action;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STSALERow Row {
+                get {
+                    return this.eventRow;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataRowAction Action {
+                get {
+                    return this.eventAction;
+                }
+            }
+        }
 
         /// <summary>
         ///Represents the strongly named DataTable class.
@@ -700,18 +2203,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
             }
 
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsSaleIdNull() {
-                return this.IsNull(this.tableLeadReferral.SaleIdColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetSaleIdNull() {
-                this[this.tableLeadReferral.SaleIdColumn] = global::System.Convert.DBNull;
-            }
-
         }
 
         /// <summary>
@@ -754,13 +2245,7 @@ namespace Drabezo.TorveNo.DataLayer {
         [global::System.Serializable()]
         public partial class STCALENDARDataTable : global::System.Data.TypedTableBase<STCALENDARRow> {
 
-            private global::System.Data.DataColumn columncal_id;
-
-            private global::System.Data.DataColumn columnsale_id;
-
             private global::System.Data.DataColumn columnowner_id;
-
-            private global::System.Data.DataColumn columndescription;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STCALENDARRowChangeEventHandler STCALENDARRowChanging;
@@ -802,33 +2287,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn cal_idColumn {
-                get {
-                    return this.columncal_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sale_idColumn {
-                get {
-                    return this.columnsale_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn owner_idColumn {
                 get {
                     return this.columnowner_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn descriptionColumn {
-                get {
-                    return this.columndescription;
                 }
             }
 
@@ -857,9 +2318,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STCALENDARRow FindBycal_id(int cal_id) {
+            public STCALENDARRow FindByowner_id(int owner_id) {
                 return ((STCALENDARRow)(this.Rows.Find(new object[] {
-                            cal_id})));
+                            owner_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -879,30 +2340,21 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             internal void InitVars() {
-                this.columncal_id = base.Columns["cal_id"];
-                this.columnsale_id = base.Columns["sale_id"];
                 this.columnowner_id = base.Columns["owner_id"];
-                this.columndescription = base.Columns["description"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             private void InitClass() {
-                this.columncal_id = new global::System.Data.DataColumn("cal_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncal_id);
-                this.columnsale_id = new global::System.Data.DataColumn("sale_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsale_id);
                 this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnowner_id);
-                this.columndescription = new global::System.Data.DataColumn("description", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columndescription);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columncal_id}, true));
-                this.columncal_id.AutoIncrement = true;
-                this.columncal_id.AutoIncrementSeed = -1;
-                this.columncal_id.AutoIncrementStep = -1;
-                this.columncal_id.AllowDBNull = false;
-                this.columncal_id.Unique = true;
+                            this.columnowner_id}, true));
+                this.columnowner_id.AutoIncrement = true;
+                this.columnowner_id.AutoIncrementSeed = -1;
+                this.columnowner_id.AutoIncrementStep = -1;
+                this.columnowner_id.AllowDBNull = false;
+                this.columnowner_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -983,38 +2435,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int cal_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDAR.cal_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'cal_id\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.cal_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sale_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDAR.sale_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sale_id\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.sale_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int owner_id {
                 get {
                     try {
@@ -1027,70 +2447,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 set {
                     this[this.tableSTCALENDAR.owner_idColumn] = value;
                 }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string description {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTCALENDAR.descriptionColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'description\' in table \'STCALENDAR\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDAR.descriptionColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscal_idNull() {
-                return this.IsNull(this.tableSTCALENDAR.cal_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcal_idNull() {
-                this[this.tableSTCALENDAR.cal_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issale_idNull() {
-                return this.IsNull(this.tableSTCALENDAR.sale_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsale_idNull() {
-                this[this.tableSTCALENDAR.sale_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTCALENDAR.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTCALENDAR.owner_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdescriptionNull() {
-                return this.IsNull(this.tableSTCALENDAR.descriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdescriptionNull() {
-                this[this.tableSTCALENDAR.descriptionColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -1139,7 +2495,7 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnvisible;
 
-            private global::System.Data.DataColumn columncalendar_id;
+            private global::System.Data.DataColumn columnsale_cal_id;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STCALENDAREMPLOYEERowChangeEventHandler STCALENDAREMPLOYEERowChanging;
@@ -1197,9 +2553,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn calendar_idColumn {
+            public global::System.Data.DataColumn sale_cal_idColumn {
                 get {
-                    return this.columncalendar_id;
+                    return this.columnsale_cal_id;
                 }
             }
 
@@ -1228,6 +2584,13 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public STCALENDAREMPLOYEERow FindBysale_cal_idemp_id(int sale_cal_id, int emp_id) {
+                return ((STCALENDAREMPLOYEERow)(this.Rows.Find(new object[] {
+                            sale_cal_id, emp_id})));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STCALENDAREMPLOYEERow FindByemp_id(int emp_id) {
                 return ((STCALENDAREMPLOYEERow)(this.Rows.Find(new object[] {
                             emp_id})));
@@ -1252,7 +2615,7 @@ namespace Drabezo.TorveNo.DataLayer {
             internal void InitVars() {
                 this.columnemp_id = base.Columns["emp_id"];
                 this.columnvisible = base.Columns["visible"];
-                this.columncalendar_id = base.Columns["calendar_id"];
+                this.columnsale_cal_id = base.Columns["sale_cal_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -1262,15 +2625,11 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnemp_id);
                 this.columnvisible = new global::System.Data.DataColumn("visible", typeof(bool), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvisible);
-                this.columncalendar_id = new global::System.Data.DataColumn("calendar_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncalendar_id);
+                this.columnsale_cal_id = new global::System.Data.DataColumn("sale_cal_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsale_cal_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnsale_cal_id,
                             this.columnemp_id}, true));
-                this.columnemp_id.AutoIncrement = true;
-                this.columnemp_id.AutoIncrementSeed = -1;
-                this.columnemp_id.AutoIncrementStep = -1;
-                this.columnemp_id.AllowDBNull = false;
-                this.columnemp_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -1383,54 +2742,18 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int calendar_id {
+            public int sale_cal_id {
                 get {
                     try {
-                        return ((int)(this[this.tableSTCALENDAREMPLOYEE.calendar_idColumn]));
+                        return ((int)(this[this.tableSTCALENDAREMPLOYEE.sale_cal_idColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'calendar_id\' in table \'STCALENDAREMPLOYEE\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'sale_cal_id\' in table \'STCALENDAREMPLOYEE\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTCALENDAREMPLOYEE.calendar_idColumn] = value;
+                    this[this.tableSTCALENDAREMPLOYEE.sale_cal_idColumn] = value;
                 }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isemp_idNull() {
-                return this.IsNull(this.tableSTCALENDAREMPLOYEE.emp_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setemp_idNull() {
-                this[this.tableSTCALENDAREMPLOYEE.emp_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsvisibleNull() {
-                return this.IsNull(this.tableSTCALENDAREMPLOYEE.visibleColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetvisibleNull() {
-                this[this.tableSTCALENDAREMPLOYEE.visibleColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscalendar_idNull() {
-                return this.IsNull(this.tableSTCALENDAREMPLOYEE.calendar_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcalendar_idNull() {
-                this[this.tableSTCALENDAREMPLOYEE.calendar_idColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -1504,34 +2827,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnstart_date;
 
             private global::System.Data.DataColumn columnstop_date;
-
-            private global::System.Data.DataColumn columnfrom;
-
-            private global::System.Data.DataColumn columnto;
-
-            private global::System.Data.DataColumn columnemployee_id;
-
-            private global::System.Data.DataColumn columncalendar;
-
-            private global::System.Data.DataColumn columnjoin;
-
-            private global::System.Data.DataColumn columnowner_id;
-
-            private global::System.Data.DataColumn columndate;
-
-            private global::System.Data.DataColumn columnadd_days;
-
-            private global::System.Data.DataColumn columncal_id;
-
-            private global::System.Data.DataColumn columncalendar_id;
-
-            private global::System.Data.DataColumn columnstart_time;
-
-            private global::System.Data.DataColumn columnstop_time;
-
-            private global::System.Data.DataColumn columncolor_id;
-
-            private global::System.Data.DataColumn columnfull_name;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STCALENDARITEMRowChangeEventHandler STCALENDARITEMRowChanging;
@@ -1693,118 +2988,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn fromColumn {
-                get {
-                    return this.columnfrom;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn toColumn {
-                get {
-                    return this.columnto;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn employee_idColumn {
-                get {
-                    return this.columnemployee_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn calendarColumn {
-                get {
-                    return this.columncalendar;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn joinColumn {
-                get {
-                    return this.columnjoin;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn owner_idColumn {
-                get {
-                    return this.columnowner_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn dateColumn {
-                get {
-                    return this.columndate;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn add_daysColumn {
-                get {
-                    return this.columnadd_days;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn cal_idColumn {
-                get {
-                    return this.columncal_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn calendar_idColumn {
-                get {
-                    return this.columncalendar_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn start_timeColumn {
-                get {
-                    return this.columnstart_time;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn stop_timeColumn {
-                get {
-                    return this.columnstop_time;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn color_idColumn {
-                get {
-                    return this.columncolor_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn full_nameColumn {
-                get {
-                    return this.columnfull_name;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -1865,20 +3048,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnsale_id = base.Columns["sale_id"];
                 this.columnstart_date = base.Columns["start_date"];
                 this.columnstop_date = base.Columns["stop_date"];
-                this.columnfrom = base.Columns["from"];
-                this.columnto = base.Columns["to"];
-                this.columnemployee_id = base.Columns["employee_id"];
-                this.columncalendar = base.Columns["calendar"];
-                this.columnjoin = base.Columns["join"];
-                this.columnowner_id = base.Columns["owner_id"];
-                this.columndate = base.Columns["date"];
-                this.columnadd_days = base.Columns["add_days"];
-                this.columncal_id = base.Columns["cal_id"];
-                this.columncalendar_id = base.Columns["calendar_id"];
-                this.columnstart_time = base.Columns["start_time"];
-                this.columnstop_time = base.Columns["stop_time"];
-                this.columncolor_id = base.Columns["color_id"];
-                this.columnfull_name = base.Columns["full_name"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -1914,34 +3083,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnstart_date);
                 this.columnstop_date = new global::System.Data.DataColumn("stop_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnstop_date);
-                this.columnfrom = new global::System.Data.DataColumn("from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfrom);
-                this.columnto = new global::System.Data.DataColumn("to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnto);
-                this.columnemployee_id = new global::System.Data.DataColumn("employee_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemployee_id);
-                this.columncalendar = new global::System.Data.DataColumn("calendar", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncalendar);
-                this.columnjoin = new global::System.Data.DataColumn("join", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnjoin);
-                this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnowner_id);
-                this.columndate = new global::System.Data.DataColumn("date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columndate);
-                this.columnadd_days = new global::System.Data.DataColumn("add_days", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnadd_days);
-                this.columncal_id = new global::System.Data.DataColumn("cal_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncal_id);
-                this.columncalendar_id = new global::System.Data.DataColumn("calendar_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncalendar_id);
-                this.columnstart_time = new global::System.Data.DataColumn("start_time", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnstart_time);
-                this.columnstop_time = new global::System.Data.DataColumn("stop_time", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnstop_time);
-                this.columncolor_id = new global::System.Data.DataColumn("color_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncolor_id);
-                this.columnfull_name = new global::System.Data.DataColumn("full_name", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfull_name);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columncal_item_id}, true));
                 this.columncal_item_id.AutoIncrement = true;
@@ -2269,242 +3410,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime @from {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTCALENDARITEM.fromColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'from\' in table \'STCALENDARITEM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARITEM.fromColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime to {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTCALENDARITEM.toColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'to\' in table \'STCALENDARITEM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARITEM.toColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int employee_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARITEM.employee_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'employee_id\' in table \'STCALENDARITEM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARITEM.employee_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int calendar {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARITEM.calendarColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'calendar\' in table \'STCALENDARITEM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARITEM.calendarColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string join {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTCALENDARITEM.joinColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'join\' in table \'STCALENDARITEM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARITEM.joinColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int owner_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARITEM.owner_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'owner_id\' in table \'STCALENDARITEM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARITEM.owner_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTCALENDARITEM.dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'date\' in table \'STCALENDARITEM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARITEM.dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime add_days {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTCALENDARITEM.add_daysColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'add_days\' in table \'STCALENDARITEM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARITEM.add_daysColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int cal_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARITEM.cal_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'cal_id\' in table \'STCALENDARITEM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARITEM.cal_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int calendar_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARITEM.calendar_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'calendar_id\' in table \'STCALENDARITEM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARITEM.calendar_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime start_time {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTCALENDARITEM.start_timeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'start_time\' in table \'STCALENDARITEM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARITEM.start_timeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime stop_time {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTCALENDARITEM.stop_timeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'stop_time\' in table \'STCALENDARITEM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARITEM.stop_timeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int color_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTCALENDARITEM.color_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'color_id\' in table \'STCALENDARITEM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARITEM.color_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string full_name {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTCALENDARITEM.full_nameColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'full_name\' in table \'STCALENDARITEM\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTCALENDARITEM.full_nameColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscal_item_idNull() {
-                return this.IsNull(this.tableSTCALENDARITEM.cal_item_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcal_item_idNull() {
-                this[this.tableSTCALENDARITEM.cal_item_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IscolorNull() {
                 return this.IsNull(this.tableSTCALENDARITEM.colorColumn);
             }
@@ -2517,18 +3422,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_byNull() {
-                return this.IsNull(this.tableSTCALENDARITEM.created_byColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_byNull() {
-                this[this.tableSTCALENDARITEM.created_byColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsdescriptionNull() {
                 return this.IsNull(this.tableSTCALENDARITEM.descriptionColumn);
             }
@@ -2537,42 +3430,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetdescriptionNull() {
                 this[this.tableSTCALENDARITEM.descriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isemp_idNull() {
-                return this.IsNull(this.tableSTCALENDARITEM.emp_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setemp_idNull() {
-                this[this.tableSTCALENDARITEM.emp_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Islast_modified_byNull() {
-                return this.IsNull(this.tableSTCALENDARITEM.last_modified_byColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setlast_modified_byNull() {
-                this[this.tableSTCALENDARITEM.last_modified_byColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Islast_modified_onNull() {
-                return this.IsNull(this.tableSTCALENDARITEM.last_modified_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setlast_modified_onNull() {
-                this[this.tableSTCALENDARITEM.last_modified_onColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -2613,30 +3470,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IspresentNull() {
-                return this.IsNull(this.tableSTCALENDARITEM.presentColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetpresentNull() {
-                this[this.tableSTCALENDARITEM.presentColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issale_cal_idNull() {
-                return this.IsNull(this.tableSTCALENDARITEM.sale_cal_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsale_cal_idNull() {
-                this[this.tableSTCALENDARITEM.sale_cal_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Issale_idNull() {
                 return this.IsNull(this.tableSTCALENDARITEM.sale_idColumn);
             }
@@ -2645,198 +3478,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setsale_idNull() {
                 this[this.tableSTCALENDARITEM.sale_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isstart_dateNull() {
-                return this.IsNull(this.tableSTCALENDARITEM.start_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setstart_dateNull() {
-                this[this.tableSTCALENDARITEM.start_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isstop_dateNull() {
-                return this.IsNull(this.tableSTCALENDARITEM.stop_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setstop_dateNull() {
-                this[this.tableSTCALENDARITEM.stop_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsfromNull() {
-                return this.IsNull(this.tableSTCALENDARITEM.fromColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetfromNull() {
-                this[this.tableSTCALENDARITEM.fromColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstoNull() {
-                return this.IsNull(this.tableSTCALENDARITEM.toColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettoNull() {
-                this[this.tableSTCALENDARITEM.toColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isemployee_idNull() {
-                return this.IsNull(this.tableSTCALENDARITEM.employee_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setemployee_idNull() {
-                this[this.tableSTCALENDARITEM.employee_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IscalendarNull() {
-                return this.IsNull(this.tableSTCALENDARITEM.calendarColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetcalendarNull() {
-                this[this.tableSTCALENDARITEM.calendarColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsjoinNull() {
-                return this.IsNull(this.tableSTCALENDARITEM.joinColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetjoinNull() {
-                this[this.tableSTCALENDARITEM.joinColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTCALENDARITEM.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTCALENDARITEM.owner_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdateNull() {
-                return this.IsNull(this.tableSTCALENDARITEM.dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdateNull() {
-                this[this.tableSTCALENDARITEM.dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isadd_daysNull() {
-                return this.IsNull(this.tableSTCALENDARITEM.add_daysColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setadd_daysNull() {
-                this[this.tableSTCALENDARITEM.add_daysColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscal_idNull() {
-                return this.IsNull(this.tableSTCALENDARITEM.cal_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcal_idNull() {
-                this[this.tableSTCALENDARITEM.cal_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscalendar_idNull() {
-                return this.IsNull(this.tableSTCALENDARITEM.calendar_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcalendar_idNull() {
-                this[this.tableSTCALENDARITEM.calendar_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isstart_timeNull() {
-                return this.IsNull(this.tableSTCALENDARITEM.start_timeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setstart_timeNull() {
-                this[this.tableSTCALENDARITEM.start_timeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isstop_timeNull() {
-                return this.IsNull(this.tableSTCALENDARITEM.stop_timeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setstop_timeNull() {
-                this[this.tableSTCALENDARITEM.stop_timeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscolor_idNull() {
-                return this.IsNull(this.tableSTCALENDARITEM.color_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcolor_idNull() {
-                this[this.tableSTCALENDARITEM.color_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isfull_nameNull() {
-                return this.IsNull(this.tableSTCALENDARITEM.full_nameColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setfull_nameNull() {
-                this[this.tableSTCALENDARITEM.full_nameColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -3230,78 +3871,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
             }
 
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsactiveNull() {
-                return this.IsNull(this.tableSTCONFIG.activeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetactiveNull() {
-                this[this.tableSTCONFIG.activeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isconfig_idNull() {
-                return this.IsNull(this.tableSTCONFIG.config_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setconfig_idNull() {
-                this[this.tableSTCONFIG.config_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isconfig_typeNull() {
-                return this.IsNull(this.tableSTCONFIG.config_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setconfig_typeNull() {
-                this[this.tableSTCONFIG.config_typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_byNull() {
-                return this.IsNull(this.tableSTCONFIG.created_byColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_byNull() {
-                this[this.tableSTCONFIG.created_byColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_onNull() {
-                return this.IsNull(this.tableSTCONFIG.created_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_onNull() {
-                this[this.tableSTCONFIG.created_onColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdescriptionNull() {
-                return this.IsNull(this.tableSTCONFIG.descriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdescriptionNull() {
-                this[this.tableSTCONFIG.descriptionColumn] = global::System.Convert.DBNull;
-            }
-
         }
 
         /// <summary>
@@ -3401,8 +3970,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columntelephone_nbr;
 
             private global::System.Data.DataColumn columnzip;
-
-            private global::System.Data.DataColumn columnadd_days;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STSALEDASHBOARDRowChangeEventHandler STSALEDASHBOARDRowChanging;
@@ -3676,14 +4243,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn add_daysColumn {
-                get {
-                    return this.columnadd_days;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -3751,7 +4310,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnsub_reason = base.Columns["sub_reason"];
                 this.columntelephone_nbr = base.Columns["telephone_nbr"];
                 this.columnzip = base.Columns["zip"];
-                this.columnadd_days = base.Columns["add_days"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -3815,8 +4373,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columntelephone_nbr);
                 this.columnzip = new global::System.Data.DataColumn("zip", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnzip);
-                this.columnadd_days = new global::System.Data.DataColumn("add_days", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnadd_days);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -4361,22 +4917,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime add_days {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSALEDASHBOARD.add_daysColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'add_days\' in table \'STSALEDASHBOARD\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALEDASHBOARD.add_daysColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsbirthdayNull() {
                 return this.IsNull(this.tableSTSALEDASHBOARD.birthdayColumn);
             }
@@ -4397,30 +4937,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetcityNull() {
                 this[this.tableSTSALEDASHBOARD.cityColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_byNull() {
-                return this.IsNull(this.tableSTSALEDASHBOARD.created_byColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_byNull() {
-                this[this.tableSTSALEDASHBOARD.created_byColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_onNull() {
-                return this.IsNull(this.tableSTSALEDASHBOARD.created_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_onNull() {
-                this[this.tableSTSALEDASHBOARD.created_onColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -4509,18 +5025,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismale1Null() {
-                return this.IsNull(this.tableSTSALEDASHBOARD.male1Column);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmale1Null() {
-                this[this.tableSTSALEDASHBOARD.male1Column] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Ismember_idNull() {
                 return this.IsNull(this.tableSTSALEDASHBOARD.member_idColumn);
             }
@@ -4541,18 +5045,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setmobile_nbrNull() {
                 this[this.tableSTSALEDASHBOARD.mobile_nbrColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTSALEDASHBOARD.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTSALEDASHBOARD.owner_idColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -4629,18 +5121,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issale_idNull() {
-                return this.IsNull(this.tableSTSALEDASHBOARD.sale_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsale_idNull() {
-                this[this.tableSTSALEDASHBOARD.sale_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Issale_resultNull() {
                 return this.IsNull(this.tableSTSALEDASHBOARD.sale_resultColumn);
             }
@@ -4661,18 +5141,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setsale_sourceNull() {
                 this[this.tableSTSALEDASHBOARD.sale_sourceColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issale_statusNull() {
-                return this.IsNull(this.tableSTSALEDASHBOARD.sale_statusColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsale_statusNull() {
-                this[this.tableSTSALEDASHBOARD.sale_statusColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -4723,18 +5191,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this[this.tableSTSALEDASHBOARD.zipColumn] = global::System.Convert.DBNull;
             }
 
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isadd_daysNull() {
-                return this.IsNull(this.tableSTSALEDASHBOARD.add_daysColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setadd_daysNull() {
-                this[this.tableSTSALEDASHBOARD.add_daysColumn] = global::System.Convert.DBNull;
-            }
-
         }
 
         /// <summary>
@@ -4775,1535 +5231,6 @@ namespace Drabezo.TorveNo.DataLayer {
         ///Represents the strongly named DataTable class.
         ///</summary>
         [global::System.Serializable()]
-        public partial class STSALEDataTable : global::System.Data.TypedTableBase<STSALERow> {
-
-            private global::System.Data.DataColumn columnfirstname;
-
-            private global::System.Data.DataColumn columnlastname;
-
-            private global::System.Data.DataColumn columnsale_id;
-
-            private global::System.Data.DataColumn columnsale_result;
-
-            private global::System.Data.DataColumn columnsale_status;
-
-            private global::System.Data.DataColumn columnbirthday;
-
-            private global::System.Data.DataColumn columncampaign;
-
-            private global::System.Data.DataColumn columncity;
-
-            private global::System.Data.DataColumn columncountry_code;
-
-            private global::System.Data.DataColumn columncreated_by;
-
-            private global::System.Data.DataColumn columncreated_on;
-
-            private global::System.Data.DataColumn columnemail_address;
-
-            private global::System.Data.DataColumn columnemp_id;
-
-            private global::System.Data.DataColumn columnlang_id;
-
-            private global::System.Data.DataColumn columnlast_modified;
-
-            private global::System.Data.DataColumn columnleadgains_id;
-
-            private global::System.Data.DataColumn columnmale;
-
-            private global::System.Data.DataColumn columnmember_id;
-
-            private global::System.Data.DataColumn columnmobile_nbr;
-
-            private global::System.Data.DataColumn columnnational_id;
-
-            private global::System.Data.DataColumn columnowner_id;
-
-            private global::System.Data.DataColumn columnpicture_hash;
-
-            private global::System.Data.DataColumn columnprospect_source;
-
-            private global::System.Data.DataColumn columnprospect_sub_source;
-
-            private global::System.Data.DataColumn columnreason;
-
-            private global::System.Data.DataColumn columnref_sale_id;
-
-            private global::System.Data.DataColumn columnremarks;
-
-            private global::System.Data.DataColumn columnsale_source;
-
-            private global::System.Data.DataColumn columnstreet;
-
-            private global::System.Data.DataColumn columnsub_reason;
-
-            private global::System.Data.DataColumn columntelephone_nbr;
-
-            private global::System.Data.DataColumn columnzip;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STSALERowChangeEventHandler STSALERowChanging;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STSALERowChangeEventHandler STSALERowChanged;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STSALERowChangeEventHandler STSALERowDeleting;
-
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public event STSALERowChangeEventHandler STSALERowDeleted;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSALEDataTable() {
-                this.TableName = "STSALE";
-                this.BeginInit();
-                this.InitClass();
-                this.EndInit();
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal STSALEDataTable(global::System.Data.DataTable table) {
-                this.TableName = table.TableName;
-                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
-                    this.CaseSensitive = table.CaseSensitive;
-                }
-                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
-                    this.Locale = table.Locale;
-                }
-                if ((table.Namespace != table.DataSet.Namespace)) {
-                    this.Namespace = table.Namespace;
-                }
-                this.Prefix = table.Prefix;
-                this.MinimumCapacity = table.MinimumCapacity;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn firstnameColumn {
-                get {
-                    return this.columnfirstname;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn lastnameColumn {
-                get {
-                    return this.columnlastname;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sale_idColumn {
-                get {
-                    return this.columnsale_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sale_resultColumn {
-                get {
-                    return this.columnsale_result;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sale_statusColumn {
-                get {
-                    return this.columnsale_status;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn birthdayColumn {
-                get {
-                    return this.columnbirthday;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn campaignColumn {
-                get {
-                    return this.columncampaign;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn cityColumn {
-                get {
-                    return this.columncity;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn country_codeColumn {
-                get {
-                    return this.columncountry_code;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn created_byColumn {
-                get {
-                    return this.columncreated_by;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn created_onColumn {
-                get {
-                    return this.columncreated_on;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn email_addressColumn {
-                get {
-                    return this.columnemail_address;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn emp_idColumn {
-                get {
-                    return this.columnemp_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn lang_idColumn {
-                get {
-                    return this.columnlang_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn last_modifiedColumn {
-                get {
-                    return this.columnlast_modified;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn leadgains_idColumn {
-                get {
-                    return this.columnleadgains_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn maleColumn {
-                get {
-                    return this.columnmale;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn member_idColumn {
-                get {
-                    return this.columnmember_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn mobile_nbrColumn {
-                get {
-                    return this.columnmobile_nbr;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn national_idColumn {
-                get {
-                    return this.columnnational_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn owner_idColumn {
-                get {
-                    return this.columnowner_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn picture_hashColumn {
-                get {
-                    return this.columnpicture_hash;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn prospect_sourceColumn {
-                get {
-                    return this.columnprospect_source;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn prospect_sub_sourceColumn {
-                get {
-                    return this.columnprospect_sub_source;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn reasonColumn {
-                get {
-                    return this.columnreason;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn ref_sale_idColumn {
-                get {
-                    return this.columnref_sale_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn remarksColumn {
-                get {
-                    return this.columnremarks;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sale_sourceColumn {
-                get {
-                    return this.columnsale_source;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn streetColumn {
-                get {
-                    return this.columnstreet;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sub_reasonColumn {
-                get {
-                    return this.columnsub_reason;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn telephone_nbrColumn {
-                get {
-                    return this.columntelephone_nbr;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn zipColumn {
-                get {
-                    return this.columnzip;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            [global::System.ComponentModel.Browsable(false)]
-            public int Count {
-                get {
-                    return this.Rows.Count;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSALERow this[int index] {
-                get {
-                    return ((STSALERow)(this.Rows[index]));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void AddSTSALERow(STSALERow row) {
-                this.Rows.Add(row);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSALERow FindBysale_id(int sale_id) {
-                return ((STSALERow)(this.Rows.Find(new object[] {
-                            sale_id})));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public override global::System.Data.DataTable Clone() {
-                STSALEDataTable cln = ((STSALEDataTable)(base.Clone()));
-                cln.InitVars();
-                return cln;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Data.DataTable CreateInstance() {
-                return new STSALEDataTable();
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal void InitVars() {
-                this.columnfirstname = base.Columns["firstname"];
-                this.columnlastname = base.Columns["lastname"];
-                this.columnsale_id = base.Columns["sale_id"];
-                this.columnsale_result = base.Columns["sale_result"];
-                this.columnsale_status = base.Columns["sale_status"];
-                this.columnbirthday = base.Columns["birthday"];
-                this.columncampaign = base.Columns["campaign"];
-                this.columncity = base.Columns["city"];
-                this.columncountry_code = base.Columns["country_code"];
-                this.columncreated_by = base.Columns["created_by"];
-                this.columncreated_on = base.Columns["created_on"];
-                this.columnemail_address = base.Columns["email_address"];
-                this.columnemp_id = base.Columns["emp_id"];
-                this.columnlang_id = base.Columns["lang_id"];
-                this.columnlast_modified = base.Columns["last_modified"];
-                this.columnleadgains_id = base.Columns["leadgains_id"];
-                this.columnmale = base.Columns["male"];
-                this.columnmember_id = base.Columns["member_id"];
-                this.columnmobile_nbr = base.Columns["mobile_nbr"];
-                this.columnnational_id = base.Columns["national_id"];
-                this.columnowner_id = base.Columns["owner_id"];
-                this.columnpicture_hash = base.Columns["picture_hash"];
-                this.columnprospect_source = base.Columns["prospect_source"];
-                this.columnprospect_sub_source = base.Columns["prospect_sub_source"];
-                this.columnreason = base.Columns["reason"];
-                this.columnref_sale_id = base.Columns["ref_sale_id"];
-                this.columnremarks = base.Columns["remarks"];
-                this.columnsale_source = base.Columns["sale_source"];
-                this.columnstreet = base.Columns["street"];
-                this.columnsub_reason = base.Columns["sub_reason"];
-                this.columntelephone_nbr = base.Columns["telephone_nbr"];
-                this.columnzip = base.Columns["zip"];
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            private void InitClass() {
-                this.columnfirstname = new global::System.Data.DataColumn("firstname", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfirstname);
-                this.columnlastname = new global::System.Data.DataColumn("lastname", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnlastname);
-                this.columnsale_id = new global::System.Data.DataColumn("sale_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsale_id);
-                this.columnsale_result = new global::System.Data.DataColumn("sale_result", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsale_result);
-                this.columnsale_status = new global::System.Data.DataColumn("sale_status", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsale_status);
-                this.columnbirthday = new global::System.Data.DataColumn("birthday", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnbirthday);
-                this.columncampaign = new global::System.Data.DataColumn("campaign", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncampaign);
-                this.columncity = new global::System.Data.DataColumn("city", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncity);
-                this.columncountry_code = new global::System.Data.DataColumn("country_code", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncountry_code);
-                this.columncreated_by = new global::System.Data.DataColumn("created_by", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncreated_by);
-                this.columncreated_on = new global::System.Data.DataColumn("created_on", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncreated_on);
-                this.columnemail_address = new global::System.Data.DataColumn("email_address", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemail_address);
-                this.columnemp_id = new global::System.Data.DataColumn("emp_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemp_id);
-                this.columnlang_id = new global::System.Data.DataColumn("lang_id", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnlang_id);
-                this.columnlast_modified = new global::System.Data.DataColumn("last_modified", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnlast_modified);
-                this.columnleadgains_id = new global::System.Data.DataColumn("leadgains_id", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnleadgains_id);
-                this.columnmale = new global::System.Data.DataColumn("male", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmale);
-                this.columnmember_id = new global::System.Data.DataColumn("member_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmember_id);
-                this.columnmobile_nbr = new global::System.Data.DataColumn("mobile_nbr", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnmobile_nbr);
-                this.columnnational_id = new global::System.Data.DataColumn("national_id", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnational_id);
-                this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnowner_id);
-                this.columnpicture_hash = new global::System.Data.DataColumn("picture_hash", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnpicture_hash);
-                this.columnprospect_source = new global::System.Data.DataColumn("prospect_source", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnprospect_source);
-                this.columnprospect_sub_source = new global::System.Data.DataColumn("prospect_sub_source", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnprospect_sub_source);
-                this.columnreason = new global::System.Data.DataColumn("reason", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnreason);
-                this.columnref_sale_id = new global::System.Data.DataColumn("ref_sale_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnref_sale_id);
-                this.columnremarks = new global::System.Data.DataColumn("remarks", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnremarks);
-                this.columnsale_source = new global::System.Data.DataColumn("sale_source", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsale_source);
-                this.columnstreet = new global::System.Data.DataColumn("street", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnstreet);
-                this.columnsub_reason = new global::System.Data.DataColumn("sub_reason", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsub_reason);
-                this.columntelephone_nbr = new global::System.Data.DataColumn("telephone_nbr", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntelephone_nbr);
-                this.columnzip = new global::System.Data.DataColumn("zip", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnzip);
-                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnsale_id}, true));
-                this.columnsale_id.AutoIncrement = true;
-                this.columnsale_id.AutoIncrementSeed = -1;
-                this.columnsale_id.AutoIncrementStep = -1;
-                this.columnsale_id.AllowDBNull = false;
-                this.columnsale_id.Unique = true;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSALERow NewSTSALERow() {
-                return ((STSALERow)(this.NewRow()));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Data.DataRow NewRowFromBuilder(global::System.Data.DataRowBuilder builder) {
-                return new STSALERow(builder);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override global::System.Type GetRowType() {
-                return typeof(STSALERow);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowChanged(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanged(e);
-                if ((this.STSALERowChanged != null)) {
-                    this.STSALERowChanged(this, new STSALERowChangeEvent(((STSALERow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowChanging(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanging(e);
-                if ((this.STSALERowChanging != null)) {
-                    this.STSALERowChanging(this, new STSALERowChangeEvent(((STSALERow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowDeleted(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleted(e);
-                if ((this.STSALERowDeleted != null)) {
-                    this.STSALERowDeleted(this, new STSALERowChangeEvent(((STSALERow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            protected override void OnRowDeleting(global::System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleting(e);
-                if ((this.STSALERowDeleting != null)) {
-                    this.STSALERowDeleting(this, new STSALERowChangeEvent(((STSALERow)(e.Row)), e.Action));
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void RemoveSTSALERow(STSALERow row) {
-                this.Rows.Remove(row);
-            }
-
-        }
-
-        /// <summary>
-        ///Represents strongly named DataRow class.
-        ///</summary>
-        public partial class STSALERow : global::System.Data.DataRow {
-
-            private STSALEDataTable tableSTSALE;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            internal STSALERow(global::System.Data.DataRowBuilder rb) : 
-                    base(rb) {
-                this.tableSTSALE = ((STSALEDataTable)(this.Table));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string firstname {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSALE.firstnameColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'firstname\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.firstnameColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string lastname {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSALE.lastnameColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'lastname\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.lastnameColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sale_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSALE.sale_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sale_id\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.sale_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sale_result {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSALE.sale_resultColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sale_result\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.sale_resultColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sale_status {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSALE.sale_statusColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sale_status\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.sale_statusColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime birthday {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSALE.birthdayColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'birthday\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.birthdayColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string campaign {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSALE.campaignColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'campaign\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.campaignColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string city {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSALE.cityColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'city\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.cityColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string country_code {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSALE.country_codeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'country_code\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.country_codeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string created_by {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSALE.created_byColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'created_by\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.created_byColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime created_on {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSALE.created_onColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'created_on\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.created_onColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string email_address {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSALE.email_addressColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'email_address\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.email_addressColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int emp_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSALE.emp_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'emp_id\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.emp_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string lang_id {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSALE.lang_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'lang_id\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.lang_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime last_modified {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSALE.last_modifiedColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'last_modified\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.last_modifiedColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string leadgains_id {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSALE.leadgains_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'leadgains_id\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.leadgains_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int male {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSALE.maleColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'male\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.maleColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int member_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSALE.member_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'member_id\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.member_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string mobile_nbr {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSALE.mobile_nbrColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'mobile_nbr\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.mobile_nbrColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string national_id {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSALE.national_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'national_id\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.national_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int owner_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSALE.owner_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'owner_id\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.owner_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string picture_hash {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSALE.picture_hashColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'picture_hash\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.picture_hashColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string prospect_source {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSALE.prospect_sourceColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'prospect_source\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.prospect_sourceColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string prospect_sub_source {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSALE.prospect_sub_sourceColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'prospect_sub_source\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.prospect_sub_sourceColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string reason {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSALE.reasonColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'reason\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.reasonColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int ref_sale_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSALE.ref_sale_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'ref_sale_id\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.ref_sale_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string remarks {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSALE.remarksColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'remarks\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.remarksColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sale_source {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSALE.sale_sourceColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sale_source\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.sale_sourceColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string street {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSALE.streetColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'street\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.streetColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string sub_reason {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSALE.sub_reasonColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sub_reason\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.sub_reasonColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string telephone_nbr {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSALE.telephone_nbrColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'telephone_nbr\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.telephone_nbrColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string zip {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSALE.zipColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'zip\' in table \'STSALE\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALE.zipColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsfirstnameNull() {
-                return this.IsNull(this.tableSTSALE.firstnameColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetfirstnameNull() {
-                this[this.tableSTSALE.firstnameColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IslastnameNull() {
-                return this.IsNull(this.tableSTSALE.lastnameColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetlastnameNull() {
-                this[this.tableSTSALE.lastnameColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issale_idNull() {
-                return this.IsNull(this.tableSTSALE.sale_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsale_idNull() {
-                this[this.tableSTSALE.sale_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issale_resultNull() {
-                return this.IsNull(this.tableSTSALE.sale_resultColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsale_resultNull() {
-                this[this.tableSTSALE.sale_resultColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issale_statusNull() {
-                return this.IsNull(this.tableSTSALE.sale_statusColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsale_statusNull() {
-                this[this.tableSTSALE.sale_statusColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsbirthdayNull() {
-                return this.IsNull(this.tableSTSALE.birthdayColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetbirthdayNull() {
-                this[this.tableSTSALE.birthdayColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IscampaignNull() {
-                return this.IsNull(this.tableSTSALE.campaignColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetcampaignNull() {
-                this[this.tableSTSALE.campaignColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IscityNull() {
-                return this.IsNull(this.tableSTSALE.cityColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetcityNull() {
-                this[this.tableSTSALE.cityColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscountry_codeNull() {
-                return this.IsNull(this.tableSTSALE.country_codeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcountry_codeNull() {
-                this[this.tableSTSALE.country_codeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_byNull() {
-                return this.IsNull(this.tableSTSALE.created_byColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_byNull() {
-                this[this.tableSTSALE.created_byColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_onNull() {
-                return this.IsNull(this.tableSTSALE.created_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_onNull() {
-                this[this.tableSTSALE.created_onColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isemail_addressNull() {
-                return this.IsNull(this.tableSTSALE.email_addressColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setemail_addressNull() {
-                this[this.tableSTSALE.email_addressColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isemp_idNull() {
-                return this.IsNull(this.tableSTSALE.emp_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setemp_idNull() {
-                this[this.tableSTSALE.emp_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Islang_idNull() {
-                return this.IsNull(this.tableSTSALE.lang_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setlang_idNull() {
-                this[this.tableSTSALE.lang_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Islast_modifiedNull() {
-                return this.IsNull(this.tableSTSALE.last_modifiedColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setlast_modifiedNull() {
-                this[this.tableSTSALE.last_modifiedColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isleadgains_idNull() {
-                return this.IsNull(this.tableSTSALE.leadgains_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setleadgains_idNull() {
-                this[this.tableSTSALE.leadgains_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsmaleNull() {
-                return this.IsNull(this.tableSTSALE.maleColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetmaleNull() {
-                this[this.tableSTSALE.maleColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismember_idNull() {
-                return this.IsNull(this.tableSTSALE.member_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmember_idNull() {
-                this[this.tableSTSALE.member_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ismobile_nbrNull() {
-                return this.IsNull(this.tableSTSALE.mobile_nbrColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setmobile_nbrNull() {
-                this[this.tableSTSALE.mobile_nbrColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnational_idNull() {
-                return this.IsNull(this.tableSTSALE.national_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnational_idNull() {
-                this[this.tableSTSALE.national_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTSALE.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTSALE.owner_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ispicture_hashNull() {
-                return this.IsNull(this.tableSTSALE.picture_hashColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setpicture_hashNull() {
-                this[this.tableSTSALE.picture_hashColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isprospect_sourceNull() {
-                return this.IsNull(this.tableSTSALE.prospect_sourceColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setprospect_sourceNull() {
-                this[this.tableSTSALE.prospect_sourceColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isprospect_sub_sourceNull() {
-                return this.IsNull(this.tableSTSALE.prospect_sub_sourceColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setprospect_sub_sourceNull() {
-                this[this.tableSTSALE.prospect_sub_sourceColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsreasonNull() {
-                return this.IsNull(this.tableSTSALE.reasonColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetreasonNull() {
-                this[this.tableSTSALE.reasonColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isref_sale_idNull() {
-                return this.IsNull(this.tableSTSALE.ref_sale_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setref_sale_idNull() {
-                this[this.tableSTSALE.ref_sale_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsremarksNull() {
-                return this.IsNull(this.tableSTSALE.remarksColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetremarksNull() {
-                this[this.tableSTSALE.remarksColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issale_sourceNull() {
-                return this.IsNull(this.tableSTSALE.sale_sourceColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsale_sourceNull() {
-                this[this.tableSTSALE.sale_sourceColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsstreetNull() {
-                return this.IsNull(this.tableSTSALE.streetColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetstreetNull() {
-                this[this.tableSTSALE.streetColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issub_reasonNull() {
-                return this.IsNull(this.tableSTSALE.sub_reasonColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsub_reasonNull() {
-                this[this.tableSTSALE.sub_reasonColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Istelephone_nbrNull() {
-                return this.IsNull(this.tableSTSALE.telephone_nbrColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Settelephone_nbrNull() {
-                this[this.tableSTSALE.telephone_nbrColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IszipNull() {
-                return this.IsNull(this.tableSTSALE.zipColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetzipNull() {
-                this[this.tableSTSALE.zipColumn] = global::System.Convert.DBNull;
-            }
-
-        }
-
-        /// <summary>
-        ///Row event argument class
-        ///</summary>
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public class STSALERowChangeEvent : global::System.EventArgs {
-
-            private STSALERow eventRow;
-
-            private global::System.Data.DataRowAction eventAction;
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSALERowChangeEvent(STSALERow row, global::System.Data.DataRowAction action) {
-                this.eventRow = row;
-                this.eventAction = action;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSALERow Row {
-                get {
-                    return this.eventRow;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataRowAction Action {
-                get {
-                    return this.eventAction;
-                }
-            }
-        }
-
-        /// <summary>
-        ///Represents the strongly named DataTable class.
-        ///</summary>
-        [global::System.Serializable()]
         public partial class STSALEHISTORYDataTable : global::System.Data.TypedTableBase<STSALEHISTORYRow> {
 
             private global::System.Data.DataColumn columnemp_name;
@@ -6321,8 +5248,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnsale_id;
 
             private global::System.Data.DataColumn columnvalue_type;
-
-            private global::System.Data.DataColumn columnupdated_by;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STSALEHISTORYRowChangeEventHandler STSALEHISTORYRowChanging;
@@ -6428,14 +5353,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn updated_byColumn {
-                get {
-                    return this.columnupdated_by;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -6489,7 +5406,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnowner_id = base.Columns["owner_id"];
                 this.columnsale_id = base.Columns["sale_id"];
                 this.columnvalue_type = base.Columns["value_type"];
-                this.columnupdated_by = base.Columns["updated_by"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -6501,18 +5417,16 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnhistory_sequence_no);
                 this.columnlogged_on = new global::System.Data.DataColumn("logged_on", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnlogged_on);
-                this.columnnew_value = new global::System.Data.DataColumn("new_value", typeof(decimal), null, global::System.Data.MappingType.Element);
+                this.columnnew_value = new global::System.Data.DataColumn("new_value", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnnew_value);
-                this.columnold_value = new global::System.Data.DataColumn("old_value", typeof(decimal), null, global::System.Data.MappingType.Element);
+                this.columnold_value = new global::System.Data.DataColumn("old_value", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnold_value);
                 this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnowner_id);
                 this.columnsale_id = new global::System.Data.DataColumn("sale_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsale_id);
-                this.columnvalue_type = new global::System.Data.DataColumn("value_type", typeof(int), null, global::System.Data.MappingType.Element);
+                this.columnvalue_type = new global::System.Data.DataColumn("value_type", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvalue_type);
-                this.columnupdated_by = new global::System.Data.DataColumn("updated_by", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnupdated_by);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnhistory_sequence_no}, true));
                 this.columnhistory_sequence_no.AutoIncrement = true;
@@ -6648,10 +5562,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal new_value {
+            public string new_value {
                 get {
                     try {
-                        return ((decimal)(this[this.tableSTSALEHISTORY.new_valueColumn]));
+                        return ((string)(this[this.tableSTSALEHISTORY.new_valueColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'new_value\' in table \'STSALEHISTORY\' is DBNull.", e);
@@ -6664,10 +5578,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public decimal old_value {
+            public string old_value {
                 get {
                     try {
-                        return ((decimal)(this[this.tableSTSALEHISTORY.old_valueColumn]));
+                        return ((string)(this[this.tableSTSALEHISTORY.old_valueColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'old_value\' in table \'STSALEHISTORY\' is DBNull.", e);
@@ -6712,10 +5626,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int value_type {
+            public string value_type {
                 get {
                     try {
-                        return ((int)(this[this.tableSTSALEHISTORY.value_typeColumn]));
+                        return ((string)(this[this.tableSTSALEHISTORY.value_typeColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'value_type\' in table \'STSALEHISTORY\' is DBNull.", e);
@@ -6724,58 +5638,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 set {
                     this[this.tableSTSALEHISTORY.value_typeColumn] = value;
                 }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string updated_by {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSALEHISTORY.updated_byColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'updated_by\' in table \'STSALEHISTORY\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALEHISTORY.updated_byColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isemp_nameNull() {
-                return this.IsNull(this.tableSTSALEHISTORY.emp_nameColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setemp_nameNull() {
-                this[this.tableSTSALEHISTORY.emp_nameColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Ishistory_sequence_noNull() {
-                return this.IsNull(this.tableSTSALEHISTORY.history_sequence_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Sethistory_sequence_noNull() {
-                this[this.tableSTSALEHISTORY.history_sequence_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Islogged_onNull() {
-                return this.IsNull(this.tableSTSALEHISTORY.logged_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setlogged_onNull() {
-                this[this.tableSTSALEHISTORY.logged_onColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -6804,30 +5666,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTSALEHISTORY.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTSALEHISTORY.owner_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issale_idNull() {
-                return this.IsNull(this.tableSTSALEHISTORY.sale_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsale_idNull() {
-                this[this.tableSTSALEHISTORY.sale_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isvalue_typeNull() {
                 return this.IsNull(this.tableSTSALEHISTORY.value_typeColumn);
             }
@@ -6836,18 +5674,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setvalue_typeNull() {
                 this[this.tableSTSALEHISTORY.value_typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isupdated_byNull() {
-                return this.IsNull(this.tableSTSALEHISTORY.updated_byColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setupdated_byNull() {
-                this[this.tableSTSALEHISTORY.updated_byColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -6922,33 +5748,7 @@ namespace Drabezo.TorveNo.DataLayer {
 
             private global::System.Data.DataColumn columnclose_overdue_planned_steps;
 
-            private global::System.Data.DataColumn columnfrom;
-
-            private global::System.Data.DataColumn columnto;
-
-            private global::System.Data.DataColumn columnemployee;
-
-            private global::System.Data.DataColumn columnowner_id;
-
             private global::System.Data.DataColumn columnlast_id;
-
-            private global::System.Data.DataColumn columndate;
-
-            private global::System.Data.DataColumn columnadd_days;
-
-            private global::System.Data.DataColumn columnfrom_date;
-
-            private global::System.Data.DataColumn columnto_date;
-
-            private global::System.Data.DataColumn columnstep;
-
-            private global::System.Data.DataColumn columncolor_id;
-
-            private global::System.Data.DataColumn columnresult;
-
-            private global::System.Data.DataColumn columnemployee_id;
-
-            private global::System.Data.DataColumn columnsale_step_id;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STSALESTEPRowChangeEventHandler STSALESTEPRowChanging;
@@ -7110,113 +5910,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn fromColumn {
-                get {
-                    return this.columnfrom;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn toColumn {
-                get {
-                    return this.columnto;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn employeeColumn {
-                get {
-                    return this.columnemployee;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn owner_idColumn {
-                get {
-                    return this.columnowner_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn last_idColumn {
                 get {
                     return this.columnlast_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn dateColumn {
-                get {
-                    return this.columndate;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn add_daysColumn {
-                get {
-                    return this.columnadd_days;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn from_dateColumn {
-                get {
-                    return this.columnfrom_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn to_dateColumn {
-                get {
-                    return this.columnto_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn stepColumn {
-                get {
-                    return this.columnstep;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn color_idColumn {
-                get {
-                    return this.columncolor_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn resultColumn {
-                get {
-                    return this.columnresult;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn employee_idColumn {
-                get {
-                    return this.columnemployee_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn sale_step_idColumn {
-                get {
-                    return this.columnsale_step_id;
                 }
             }
 
@@ -7282,20 +5978,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnnote = base.Columns["note"];
                 this.columnresult_id = base.Columns["result_id"];
                 this.columnclose_overdue_planned_steps = base.Columns["close_overdue_planned_steps"];
-                this.columnfrom = base.Columns["from"];
-                this.columnto = base.Columns["to"];
-                this.columnemployee = base.Columns["employee"];
-                this.columnowner_id = base.Columns["owner_id"];
                 this.columnlast_id = base.Columns["last_id"];
-                this.columndate = base.Columns["date"];
-                this.columnadd_days = base.Columns["add_days"];
-                this.columnfrom_date = base.Columns["from_date"];
-                this.columnto_date = base.Columns["to_date"];
-                this.columnstep = base.Columns["step"];
-                this.columncolor_id = base.Columns["color_id"];
-                this.columnresult = base.Columns["result"];
-                this.columnemployee_id = base.Columns["employee_id"];
-                this.columnsale_step_id = base.Columns["sale_step_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -7331,34 +6014,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnresult_id);
                 this.columnclose_overdue_planned_steps = new global::System.Data.DataColumn("close_overdue_planned_steps", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnclose_overdue_planned_steps);
-                this.columnfrom = new global::System.Data.DataColumn("from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfrom);
-                this.columnto = new global::System.Data.DataColumn("to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnto);
-                this.columnemployee = new global::System.Data.DataColumn("employee", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemployee);
-                this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnowner_id);
                 this.columnlast_id = new global::System.Data.DataColumn("last_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnlast_id);
-                this.columndate = new global::System.Data.DataColumn("date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columndate);
-                this.columnadd_days = new global::System.Data.DataColumn("add_days", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnadd_days);
-                this.columnfrom_date = new global::System.Data.DataColumn("from_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfrom_date);
-                this.columnto_date = new global::System.Data.DataColumn("to_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnto_date);
-                this.columnstep = new global::System.Data.DataColumn("step", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnstep);
-                this.columncolor_id = new global::System.Data.DataColumn("color_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncolor_id);
-                this.columnresult = new global::System.Data.DataColumn("result", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnresult);
-                this.columnemployee_id = new global::System.Data.DataColumn("employee_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnemployee_id);
-                this.columnsale_step_id = new global::System.Data.DataColumn("sale_step_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnsale_step_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnsalestep_id}, true));
                 this.columnsalestep_id.AutoIncrement = true;
@@ -7686,70 +6343,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime @from {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSALESTEP.fromColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'from\' in table \'STSALESTEP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEP.fromColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime to {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSALESTEP.toColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'to\' in table \'STSALESTEP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEP.toColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string employee {
-                get {
-                    try {
-                        return ((string)(this[this.tableSTSALESTEP.employeeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'employee\' in table \'STSALESTEP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEP.employeeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int owner_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSALESTEP.owner_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'owner_id\' in table \'STSALESTEP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEP.owner_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int last_id {
                 get {
                     try {
@@ -7761,150 +6354,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
                 set {
                     this[this.tableSTSALESTEP.last_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSALESTEP.dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'date\' in table \'STSALESTEP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEP.dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime add_days {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSALESTEP.add_daysColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'add_days\' in table \'STSALESTEP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEP.add_daysColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime from_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSALESTEP.from_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'from_date\' in table \'STSALESTEP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEP.from_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime to_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSALESTEP.to_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'to_date\' in table \'STSALESTEP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEP.to_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int step {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSALESTEP.stepColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'step\' in table \'STSALESTEP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEP.stepColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int color_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSALESTEP.color_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'color_id\' in table \'STSALESTEP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEP.color_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int result {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSALESTEP.resultColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'result\' in table \'STSALESTEP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEP.resultColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int employee_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSALESTEP.employee_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'employee_id\' in table \'STSALESTEP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEP.employee_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int sale_step_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSALESTEP.sale_step_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'sale_step_id\' in table \'STSALESTEP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEP.sale_step_idColumn] = value;
                 }
             }
 
@@ -7958,54 +6407,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issale_idNull() {
-                return this.IsNull(this.tableSTSALESTEP.sale_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsale_idNull() {
-                this[this.tableSTSALESTEP.sale_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issalestep_idNull() {
-                return this.IsNull(this.tableSTSALESTEP.salestep_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsalestep_idNull() {
-                this[this.tableSTSALESTEP.salestep_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isstep_idNull() {
-                return this.IsNull(this.tableSTSALESTEP.step_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setstep_idNull() {
-                this[this.tableSTSALESTEP.step_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IscancelledNull() {
-                return this.IsNull(this.tableSTSALESTEP.cancelledColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetcancelledNull() {
-                this[this.tableSTSALESTEP.cancelledColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IscolorNull() {
                 return this.IsNull(this.tableSTSALESTEP.colorColumn);
             }
@@ -8014,30 +6415,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetcolorNull() {
                 this[this.tableSTSALESTEP.colorColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_byNull() {
-                return this.IsNull(this.tableSTSALESTEP.created_byColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_byNull() {
-                this[this.tableSTSALESTEP.created_byColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_onNull() {
-                return this.IsNull(this.tableSTSALESTEP.created_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_onNull() {
-                this[this.tableSTSALESTEP.created_onColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -8074,186 +6451,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setresult_idNull() {
                 this[this.tableSTSALESTEP.result_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isclose_overdue_planned_stepsNull() {
-                return this.IsNull(this.tableSTSALESTEP.close_overdue_planned_stepsColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setclose_overdue_planned_stepsNull() {
-                this[this.tableSTSALESTEP.close_overdue_planned_stepsColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsfromNull() {
-                return this.IsNull(this.tableSTSALESTEP.fromColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetfromNull() {
-                this[this.tableSTSALESTEP.fromColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstoNull() {
-                return this.IsNull(this.tableSTSALESTEP.toColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettoNull() {
-                this[this.tableSTSALESTEP.toColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsemployeeNull() {
-                return this.IsNull(this.tableSTSALESTEP.employeeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetemployeeNull() {
-                this[this.tableSTSALESTEP.employeeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTSALESTEP.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTSALESTEP.owner_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Islast_idNull() {
-                return this.IsNull(this.tableSTSALESTEP.last_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setlast_idNull() {
-                this[this.tableSTSALESTEP.last_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdateNull() {
-                return this.IsNull(this.tableSTSALESTEP.dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdateNull() {
-                this[this.tableSTSALESTEP.dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isadd_daysNull() {
-                return this.IsNull(this.tableSTSALESTEP.add_daysColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setadd_daysNull() {
-                this[this.tableSTSALESTEP.add_daysColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isfrom_dateNull() {
-                return this.IsNull(this.tableSTSALESTEP.from_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setfrom_dateNull() {
-                this[this.tableSTSALESTEP.from_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isto_dateNull() {
-                return this.IsNull(this.tableSTSALESTEP.to_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setto_dateNull() {
-                this[this.tableSTSALESTEP.to_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsstepNull() {
-                return this.IsNull(this.tableSTSALESTEP.stepColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetstepNull() {
-                this[this.tableSTSALESTEP.stepColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscolor_idNull() {
-                return this.IsNull(this.tableSTSALESTEP.color_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcolor_idNull() {
-                this[this.tableSTSALESTEP.color_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsresultNull() {
-                return this.IsNull(this.tableSTSALESTEP.resultColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetresultNull() {
-                this[this.tableSTSALESTEP.resultColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isemployee_idNull() {
-                return this.IsNull(this.tableSTSALESTEP.employee_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setemployee_idNull() {
-                this[this.tableSTSALESTEP.employee_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issale_step_idNull() {
-                return this.IsNull(this.tableSTSALESTEP.sale_step_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsale_step_idNull() {
-                this[this.tableSTSALESTEP.sale_step_idColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -8315,16 +6512,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnresult;
 
             private global::System.Data.DataColumn columnsale_id;
-
-            private global::System.Data.DataColumn columnfrom;
-
-            private global::System.Data.DataColumn columnto;
-
-            private global::System.Data.DataColumn columnresult_type;
-
-            private global::System.Data.DataColumn columnowner_id;
-
-            private global::System.Data.DataColumn columnlead_id;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STSALESTEPREPORTRowChangeEventHandler STSALESTEPREPORTRowChanging;
@@ -8438,46 +6625,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn fromColumn {
-                get {
-                    return this.columnfrom;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn toColumn {
-                get {
-                    return this.columnto;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn result_typeColumn {
-                get {
-                    return this.columnresult_type;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn owner_idColumn {
-                get {
-                    return this.columnowner_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn lead_idColumn {
-                get {
-                    return this.columnlead_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -8525,11 +6672,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnplanned_for_emp = base.Columns["planned_for_emp"];
                 this.columnresult = base.Columns["result"];
                 this.columnsale_id = base.Columns["sale_id"];
-                this.columnfrom = base.Columns["from"];
-                this.columnto = base.Columns["to"];
-                this.columnresult_type = base.Columns["result_type"];
-                this.columnowner_id = base.Columns["owner_id"];
-                this.columnlead_id = base.Columns["lead_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -8553,16 +6695,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnresult);
                 this.columnsale_id = new global::System.Data.DataColumn("sale_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsale_id);
-                this.columnfrom = new global::System.Data.DataColumn("from", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfrom);
-                this.columnto = new global::System.Data.DataColumn("to", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnto);
-                this.columnresult_type = new global::System.Data.DataColumn("result_type", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnresult_type);
-                this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnowner_id);
-                this.columnlead_id = new global::System.Data.DataColumn("lead_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnlead_id);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -8787,122 +6919,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime @from {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSALESTEPREPORT.fromColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'from\' in table \'STSALESTEPREPORT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEPREPORT.fromColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime to {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSALESTEPREPORT.toColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'to\' in table \'STSALESTEPREPORT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEPREPORT.toColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int result_type {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSALESTEPREPORT.result_typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'result_type\' in table \'STSALESTEPREPORT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEPREPORT.result_typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int owner_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSALESTEPREPORT.owner_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'owner_id\' in table \'STSALESTEPREPORT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEPREPORT.owner_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int lead_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSALESTEPREPORT.lead_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'lead_id\' in table \'STSALESTEPREPORT\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALESTEPREPORT.lead_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Is_stepNull() {
-                return this.IsNull(this.tableSTSALESTEPREPORT._stepColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Set_stepNull() {
-                this[this.tableSTSALESTEPREPORT._stepColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IscancelledNull() {
-                return this.IsNull(this.tableSTSALESTEPREPORT.cancelledColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetcancelledNull() {
-                this[this.tableSTSALESTEPREPORT.cancelledColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_onNull() {
-                return this.IsNull(this.tableSTSALESTEPREPORT.created_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_onNull() {
-                this[this.tableSTSALESTEPREPORT.created_onColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isfinished_by_empNull() {
                 return this.IsNull(this.tableSTSALESTEPREPORT.finished_by_empColumn);
             }
@@ -8959,78 +6975,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetresultNull() {
                 this[this.tableSTSALESTEPREPORT.resultColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issale_idNull() {
-                return this.IsNull(this.tableSTSALESTEPREPORT.sale_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsale_idNull() {
-                this[this.tableSTSALESTEPREPORT.sale_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsfromNull() {
-                return this.IsNull(this.tableSTSALESTEPREPORT.fromColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetfromNull() {
-                this[this.tableSTSALESTEPREPORT.fromColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstoNull() {
-                return this.IsNull(this.tableSTSALESTEPREPORT.toColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettoNull() {
-                this[this.tableSTSALESTEPREPORT.toColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isresult_typeNull() {
-                return this.IsNull(this.tableSTSALESTEPREPORT.result_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setresult_typeNull() {
-                this[this.tableSTSALESTEPREPORT.result_typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTSALESTEPREPORT.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTSALESTEPREPORT.owner_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Islead_idNull() {
-                return this.IsNull(this.tableSTSALESTEPREPORT.lead_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setlead_idNull() {
-                this[this.tableSTSALESTEPREPORT.lead_idColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -9102,8 +7046,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnstep_id;
 
             private global::System.Data.DataColumn columnstep_type;
-
-            private global::System.Data.DataColumn columntype;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STSTEPRowChangeEventHandler STSTEPRowChanging;
@@ -9257,14 +7199,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn typeColumn {
-                get {
-                    return this.columntype;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -9324,7 +7258,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnpopup_text = base.Columns["popup_text"];
                 this.columnstep_id = base.Columns["step_id"];
                 this.columnstep_type = base.Columns["step_type"];
-                this.columntype = base.Columns["type"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -9358,8 +7291,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnstep_id);
                 this.columnstep_type = new global::System.Data.DataColumn("step_type", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnstep_type);
-                this.columntype = new global::System.Data.DataColumn("type", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columntype);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnstep_id}, true));
                 this.columnstep_id.AutoIncrement = true;
@@ -9671,22 +7602,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int type {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSTEP.typeColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'type\' in table \'STSTEP\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSTEP.typeColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Iscall_scriptNull() {
                 return this.IsNull(this.tableSTSTEP.call_scriptColumn);
             }
@@ -9695,18 +7610,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setcall_scriptNull() {
                 this[this.tableSTSTEP.call_scriptColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdescriptionNull() {
-                return this.IsNull(this.tableSTSTEP.descriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdescriptionNull() {
-                this[this.tableSTSTEP.descriptionColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -9735,78 +7638,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isis_beginNull() {
-                return this.IsNull(this.tableSTSTEP.is_beginColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setis_beginNull() {
-                this[this.tableSTSTEP.is_beginColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isis_endNull() {
-                return this.IsNull(this.tableSTSTEP.is_endColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setis_endNull() {
-                this[this.tableSTSTEP.is_endColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isis_planningNull() {
-                return this.IsNull(this.tableSTSTEP.is_planningColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setis_planningNull() {
-                this[this.tableSTSTEP.is_planningColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isis_referralNull() {
-                return this.IsNull(this.tableSTSTEP.is_referralColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setis_referralNull() {
-                this[this.tableSTSTEP.is_referralColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isis_tour_executionNull() {
-                return this.IsNull(this.tableSTSTEP.is_tour_executionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setis_tour_executionNull() {
-                this[this.tableSTSTEP.is_tour_executionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isis_trial_lessonNull() {
-                return this.IsNull(this.tableSTSTEP.is_trial_lessonColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setis_trial_lessonNull() {
-                this[this.tableSTSTEP.is_trial_lessonColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Ismail_idNull() {
                 return this.IsNull(this.tableSTSTEP.mail_idColumn);
             }
@@ -9827,42 +7658,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setpopup_textNull() {
                 this[this.tableSTSTEP.popup_textColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isstep_idNull() {
-                return this.IsNull(this.tableSTSTEP.step_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setstep_idNull() {
-                this[this.tableSTSTEP.step_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isstep_typeNull() {
-                return this.IsNull(this.tableSTSTEP.step_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setstep_typeNull() {
-                this[this.tableSTSTEP.step_typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IstypeNull() {
-                return this.IsNull(this.tableSTSTEP.typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SettypeNull() {
-                this[this.tableSTSTEP.typeColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -10045,7 +7840,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnconfig_type);
                 this.columninfo_id = new global::System.Data.DataColumn("info_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columninfo_id);
-                this.columnmandatory = new global::System.Data.DataColumn("mandatory", typeof(string), null, global::System.Data.MappingType.Element);
+                this.columnmandatory = new global::System.Data.DataColumn("mandatory", typeof(bool), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnmandatory);
                 this.columnstep_id = new global::System.Data.DataColumn("step_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnstep_id);
@@ -10168,10 +7963,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string mandatory {
+            public bool mandatory {
                 get {
                     try {
-                        return ((string)(this[this.tableSTSTEPINFO.mandatoryColumn]));
+                        return ((bool)(this[this.tableSTSTEPINFO.mandatoryColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'mandatory\' in table \'STSTEPINFO\' is DBNull.", e);
@@ -10196,54 +7991,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 set {
                     this[this.tableSTSTEPINFO.step_idColumn] = value;
                 }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isconfig_typeNull() {
-                return this.IsNull(this.tableSTSTEPINFO.config_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setconfig_typeNull() {
-                this[this.tableSTSTEPINFO.config_typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isinfo_idNull() {
-                return this.IsNull(this.tableSTSTEPINFO.info_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setinfo_idNull() {
-                this[this.tableSTSTEPINFO.info_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsmandatoryNull() {
-                return this.IsNull(this.tableSTSTEPINFO.mandatoryColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetmandatoryNull() {
-                this[this.tableSTSTEPINFO.mandatoryColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isstep_idNull() {
-                return this.IsNull(this.tableSTSTEPINFO.step_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setstep_idNull() {
-                this[this.tableSTSTEPINFO.step_idColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -10900,30 +8647,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsactiveNull() {
-                return this.IsNull(this.tableSTSTEPRESULT.activeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetactiveNull() {
-                this[this.tableSTSTEPRESULT.activeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdescriptionNull() {
-                return this.IsNull(this.tableSTSTEPRESULT.descriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdescriptionNull() {
-                this[this.tableSTSTEPRESULT.descriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsdurationNull() {
                 return this.IsNull(this.tableSTSTEPRESULT.durationColumn);
             }
@@ -10932,78 +8655,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetdurationNull() {
                 this[this.tableSTSTEPRESULT.durationColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isis_appointmentNull() {
-                return this.IsNull(this.tableSTSTEPRESULT.is_appointmentColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setis_appointmentNull() {
-                this[this.tableSTSTEPRESULT.is_appointmentColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isis_callNull() {
-                return this.IsNull(this.tableSTSTEPRESULT.is_callColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setis_callNull() {
-                this[this.tableSTSTEPRESULT.is_callColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isis_moveNull() {
-                return this.IsNull(this.tableSTSTEPRESULT.is_moveColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setis_moveNull() {
-                this[this.tableSTSTEPRESULT.is_moveColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isis_reachedNull() {
-                return this.IsNull(this.tableSTSTEPRESULT.is_reachedColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setis_reachedNull() {
-                this[this.tableSTSTEPRESULT.is_reachedColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isis_show_upNull() {
-                return this.IsNull(this.tableSTSTEPRESULT.is_show_upColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setis_show_upNull() {
-                this[this.tableSTSTEPRESULT.is_show_upColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isis_signupNull() {
-                return this.IsNull(this.tableSTSTEPRESULT.is_signupColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setis_signupNull() {
-                this[this.tableSTSTEPRESULT.is_signupColumn] = global::System.Convert.DBNull;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -11028,54 +8679,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setpopup_textNull() {
                 this[this.tableSTSTEPRESULT.popup_textColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isreporting_seq_noNull() {
-                return this.IsNull(this.tableSTSTEPRESULT.reporting_seq_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setreporting_seq_noNull() {
-                this[this.tableSTSTEPRESULT.reporting_seq_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isresult_idNull() {
-                return this.IsNull(this.tableSTSTEPRESULT.result_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setresult_idNull() {
-                this[this.tableSTSTEPRESULT.result_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isresult_typeNull() {
-                return this.IsNull(this.tableSTSTEPRESULT.result_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setresult_typeNull() {
-                this[this.tableSTSTEPRESULT.result_typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isstep_idNull() {
-                return this.IsNull(this.tableSTSTEPRESULT.step_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setstep_idNull() {
-                this[this.tableSTSTEPRESULT.step_idColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -11304,9 +8907,9 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columndescription);
                 this.columnduration = new global::System.Data.DataColumn("duration", typeof(global::System.TimeSpan), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnduration);
-                this.columngoal = new global::System.Data.DataColumn("goal", typeof(string), null, global::System.Data.MappingType.Element);
+                this.columngoal = new global::System.Data.DataColumn("goal", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columngoal);
-                this.columngoal_unit = new global::System.Data.DataColumn("goal_unit", typeof(string), null, global::System.Data.MappingType.Element);
+                this.columngoal_unit = new global::System.Data.DataColumn("goal_unit", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columngoal_unit);
                 this.columnhelp_text = new global::System.Data.DataColumn("help_text", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnhelp_text);
@@ -11449,10 +9052,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string goal {
+            public int goal {
                 get {
                     try {
-                        return ((string)(this[this.tableSTSTEPRESULTTYPE.goalColumn]));
+                        return ((int)(this[this.tableSTSTEPRESULTTYPE.goalColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'goal\' in table \'STSTEPRESULTTYPE\' is DBNull.", e);
@@ -11465,10 +9068,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string goal_unit {
+            public int goal_unit {
                 get {
                     try {
-                        return ((string)(this[this.tableSTSTEPRESULTTYPE.goal_unitColumn]));
+                        return ((int)(this[this.tableSTSTEPRESULTTYPE.goal_unitColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'goal_unit\' in table \'STSTEPRESULTTYPE\' is DBNull.", e);
@@ -11529,30 +9132,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdashboardNull() {
-                return this.IsNull(this.tableSTSTEPRESULTTYPE.dashboardColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdashboardNull() {
-                this[this.tableSTSTEPRESULTTYPE.dashboardColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdescriptionNull() {
-                return this.IsNull(this.tableSTSTEPRESULTTYPE.descriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdescriptionNull() {
-                this[this.tableSTSTEPRESULTTYPE.descriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IsdurationNull() {
                 return this.IsNull(this.tableSTSTEPRESULTTYPE.durationColumn);
             }
@@ -11597,30 +9176,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Sethelp_textNull() {
                 this[this.tableSTSTEPRESULTTYPE.help_textColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isreporting_seq_noNull() {
-                return this.IsNull(this.tableSTSTEPRESULTTYPE.reporting_seq_noColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setreporting_seq_noNull() {
-                this[this.tableSTSTEPRESULTTYPE.reporting_seq_noColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isresult_typeNull() {
-                return this.IsNull(this.tableSTSTEPRESULTTYPE.result_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setresult_typeNull() {
-                this[this.tableSTSTEPRESULTTYPE.result_typeColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -12014,78 +9569,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
             }
 
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsactiveNull() {
-                return this.IsNull(this.tableSTSUBCONFIG.activeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetactiveNull() {
-                this[this.tableSTSUBCONFIG.activeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isconfig_idNull() {
-                return this.IsNull(this.tableSTSUBCONFIG.config_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setconfig_idNull() {
-                this[this.tableSTSUBCONFIG.config_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_byNull() {
-                return this.IsNull(this.tableSTSUBCONFIG.created_byColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_byNull() {
-                this[this.tableSTSUBCONFIG.created_byColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_onNull() {
-                return this.IsNull(this.tableSTSUBCONFIG.created_onColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_onNull() {
-                this[this.tableSTSUBCONFIG.created_onColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsdescriptionNull() {
-                return this.IsNull(this.tableSTSUBCONFIG.descriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetdescriptionNull() {
-                this[this.tableSTSUBCONFIG.descriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issub_config_idNull() {
-                return this.IsNull(this.tableSTSUBCONFIG.sub_config_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsub_config_idNull() {
-                this[this.tableSTSUBCONFIG.sub_config_idColumn] = global::System.Convert.DBNull;
-            }
-
         }
 
         /// <summary>
@@ -12131,12 +9614,6 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columncount;
 
             private global::System.Data.DataColumn columnitem_description;
-
-            private global::System.Data.DataColumn columnfrom_date;
-
-            private global::System.Data.DataColumn columnto_date;
-
-            private global::System.Data.DataColumn columnowner_id;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STSALEANALYTICSRowChangeEventHandler STSALEANALYTICSRowChanging;
@@ -12194,30 +9671,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn from_dateColumn {
-                get {
-                    return this.columnfrom_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn to_dateColumn {
-                get {
-                    return this.columnto_date;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn owner_idColumn {
-                get {
-                    return this.columnowner_id;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -12258,9 +9711,6 @@ namespace Drabezo.TorveNo.DataLayer {
             internal void InitVars() {
                 this.columncount = base.Columns["count"];
                 this.columnitem_description = base.Columns["item_description"];
-                this.columnfrom_date = base.Columns["from_date"];
-                this.columnto_date = base.Columns["to_date"];
-                this.columnowner_id = base.Columns["owner_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -12270,12 +9720,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columncount);
                 this.columnitem_description = new global::System.Data.DataColumn("item_description", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnitem_description);
-                this.columnfrom_date = new global::System.Data.DataColumn("from_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfrom_date);
-                this.columnto_date = new global::System.Data.DataColumn("to_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnto_date);
-                this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnowner_id);
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -12388,54 +9832,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime from_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSALEANALYTICS.from_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'from_date\' in table \'STSALEANALYTICS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALEANALYTICS.from_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public System.DateTime to_date {
-                get {
-                    try {
-                        return ((System.DateTime)(this[this.tableSTSALEANALYTICS.to_dateColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'to_date\' in table \'STSALEANALYTICS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALEANALYTICS.to_dateColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int owner_id {
-                get {
-                    try {
-                        return ((int)(this[this.tableSTSALEANALYTICS.owner_idColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'owner_id\' in table \'STSALEANALYTICS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTSALEANALYTICS.owner_idColumn] = value;
-                }
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool IscountNull() {
                 return this.IsNull(this.tableSTSALEANALYTICS.countColumn);
             }
@@ -12444,54 +9840,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void SetcountNull() {
                 this[this.tableSTSALEANALYTICS.countColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isitem_descriptionNull() {
-                return this.IsNull(this.tableSTSALEANALYTICS.item_descriptionColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setitem_descriptionNull() {
-                this[this.tableSTSALEANALYTICS.item_descriptionColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isfrom_dateNull() {
-                return this.IsNull(this.tableSTSALEANALYTICS.from_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setfrom_dateNull() {
-                this[this.tableSTSALEANALYTICS.from_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isto_dateNull() {
-                return this.IsNull(this.tableSTSALEANALYTICS.to_dateColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setto_dateNull() {
-                this[this.tableSTSALEANALYTICS.to_dateColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isowner_idNull() {
-                return this.IsNull(this.tableSTSALEANALYTICS.owner_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setowner_idNull() {
-                this[this.tableSTSALEANALYTICS.owner_idColumn] = global::System.Convert.DBNull;
             }
 
         }
@@ -12784,42 +10132,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 }
             }
 
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isconfig_typeNull() {
-                return this.IsNull(this.tableSTSALESTEPINFO.config_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setconfig_typeNull() {
-                this[this.tableSTSALESTEPINFO.config_typeColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Issale_idNull() {
-                return this.IsNull(this.tableSTSALESTEPINFO.sale_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setsale_idNull() {
-                this[this.tableSTSALESTEPINFO.sale_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IsvalueNull() {
-                return this.IsNull(this.tableSTSALESTEPINFO.valueColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetvalueNull() {
-                this[this.tableSTSALESTEPINFO.valueColumn] = global::System.Convert.DBNull;
-            }
-
         }
 
         /// <summary>
@@ -12991,7 +10303,7 @@ namespace Drabezo.TorveNo.DataLayer {
             private void InitClass() {
                 this.columncnt = new global::System.Data.DataColumn("cnt", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncnt);
-                this.columnfinished_by_emp_id = new global::System.Data.DataColumn("finished_by_emp_id", typeof(string), null, global::System.Data.MappingType.Element);
+                this.columnfinished_by_emp_id = new global::System.Data.DataColumn("finished_by_emp_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnfinished_by_emp_id);
                 this.columnresult_id = new global::System.Data.DataColumn("result_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnresult_id);
@@ -13093,10 +10405,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string finished_by_emp_id {
+            public int finished_by_emp_id {
                 get {
                     try {
-                        return ((string)(this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.finished_by_emp_idColumn]));
+                        return ((int)(this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.finished_by_emp_idColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'finished_by_emp_id\' in table \'STSTEPRESULTTYPEREPORTDETAIL\' is DBNull.", e);
@@ -13141,18 +10453,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool IscntNull() {
-                return this.IsNull(this.tableSTSTEPRESULTTYPEREPORTDETAIL.cntColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void SetcntNull() {
-                this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.cntColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public bool Isfinished_by_emp_idNull() {
                 return this.IsNull(this.tableSTSTEPRESULTTYPEREPORTDETAIL.finished_by_emp_idColumn);
             }
@@ -13161,30 +10461,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setfinished_by_emp_idNull() {
                 this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.finished_by_emp_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isresult_idNull() {
-                return this.IsNull(this.tableSTSTEPRESULTTYPEREPORTDETAIL.result_idColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setresult_idNull() {
-                this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.result_idColumn] = global::System.Convert.DBNull;
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isresult_typeNull() {
-                return this.IsNull(this.tableSTSTEPRESULTTYPEREPORTDETAIL.result_typeColumn);
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setresult_typeNull() {
-                this[this.tableSTSTEPRESULTTYPEREPORTDETAIL.result_typeColumn] = global::System.Convert.DBNull;
             }
 
         }

@@ -136,17 +136,6 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             tableMapping.ColumnMappings.Add("set_sequence_no", "set_sequence_no");
             tableMapping.ColumnMappings.Add("subject", "subject");
             tableMapping.ColumnMappings.Add("sale_id", "sale_id");
-            tableMapping.ColumnMappings.Add("add_hours", "add_hours");
-            tableMapping.ColumnMappings.Add("from", "from");
-            tableMapping.ColumnMappings.Add("to", "to");
-            tableMapping.ColumnMappings.Add("from_date", "from_date");
-            tableMapping.ColumnMappings.Add("to_date", "to_date");
-            tableMapping.ColumnMappings.Add("body", "body");
-            tableMapping.ColumnMappings.Add("outbox_email", "outbox_email");
-            tableMapping.ColumnMappings.Add("employee_id", "employee_id");
-            tableMapping.ColumnMappings.Add("template_email_id", "template_email_id");
-            tableMapping.ColumnMappings.Add("order_id", "order_id");
-            tableMapping.ColumnMappings.Add("reservation_id", "reservation_id");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
@@ -155,7 +144,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_set_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "set_sequence_no", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Planner.STSENTITEMS (attachment_name, bcc_recipients, cal_id, cc_recipients, emp_id, file_id, invoice_id, member_id, message, message_out_id, owner_id, read_on, recipient_address, sender, sent_on, subject, sale_id, add_hours, from, to, from_date, to_date, body, outbox_email, employee_id, template_email_id, order_id, reservation_id) VALUES (@attachment_name, @bcc_recipients, @cal_id, @cc_recipients, @emp_id, @file_id, @invoice_id, @member_id, @message, @message_out_id, @owner_id, @read_on, @recipient_address, @sender, @sent_on, @subject, @sale_id, @add_hours, @from, @to, @from_date, @to_date, @body, @outbox_email, @employee_id, @template_email_id, @order_id, @reservation_id); SELECT * FROM Planner.STSENTITEMS WHERE (set_sequence_no = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Planner.STSENTITEMS (attachment_name, bcc_recipients, cal_id, cc_recipients, emp_id, file_id, invoice_id, member_id, message, message_out_id, owner_id, read_on, recipient_address, sender, sent_on, subject, sale_id) VALUES (@attachment_name, @bcc_recipients, @cal_id, @cc_recipients, @emp_id, @file_id, @invoice_id, @member_id, @message, @message_out_id, @owner_id, @read_on, @recipient_address, @sender, @sent_on, @subject, @sale_id); SELECT * FROM Planner.STSENTITEMS WHERE (set_sequence_no = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@attachment_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "attachment_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@bcc_recipients", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "bcc_recipients", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -174,20 +163,9 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sent_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sent_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@subject", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "subject", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sale_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sale_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@add_hours", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "add_hours", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@from", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "from", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@to", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "to", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@from_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "from_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@to_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "to_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@body", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "body", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@outbox_email", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "outbox_email", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@employee_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "employee_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@template_email_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "template_email_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@order_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "order_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@reservation_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "reservation_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Planner.STSENTITEMS SET attachment_name = @attachment_name, bcc_recipients = @bcc_recipients, cal_id = @cal_id, cc_recipients = @cc_recipients, emp_id = @emp_id, file_id = @file_id, invoice_id = @invoice_id, member_id = @member_id, message = @message, message_out_id = @message_out_id, owner_id = @owner_id, read_on = @read_on, recipient_address = @recipient_address, sender = @sender, sent_on = @sent_on, subject = @subject, sale_id = @sale_id, add_hours = @add_hours, from = @from, to = @to, from_date = @from_date, to_date = @to_date, body = @body, outbox_email = @outbox_email, employee_id = @employee_id, template_email_id = @template_email_id, order_id = @order_id, reservation_id = @reservation_id WHERE (set_sequence_no = @Original_set_sequence_no)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Planner.STSENTITEMS SET attachment_name = @attachment_name, bcc_recipients = @bcc_recipients, cal_id = @cal_id, cc_recipients = @cc_recipients, emp_id = @emp_id, file_id = @file_id, invoice_id = @invoice_id, member_id = @member_id, message = @message, message_out_id = @message_out_id, owner_id = @owner_id, read_on = @read_on, recipient_address = @recipient_address, sender = @sender, sent_on = @sent_on, subject = @subject, sale_id = @sale_id WHERE (set_sequence_no = @Original_set_sequence_no)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@attachment_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "attachment_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@bcc_recipients", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "bcc_recipients", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -206,17 +184,6 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sent_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sent_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@subject", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "subject", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sale_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sale_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@add_hours", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "add_hours", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@from", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "from", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@to", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "to", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@from_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "from_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@to_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "to_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@body", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "body", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@outbox_email", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "outbox_email", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@employee_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "employee_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@template_email_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "template_email_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@order_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "order_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@reservation_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "reservation_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_set_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "set_sequence_no", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
@@ -344,7 +311,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int CountMessagesSince(global::System.DateTime add_hours, string message, int member_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Planner.STSENTITEMS WHERE ([add_hours] = @add_hours) AND ([message] = @message) AND ([member_id] = @member_id)", "@add_hours", add_hours, "@message", message, "@member_id", member_id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Planner.STSENTITEMS WHERE ([message] = @message) AND ([member_id] = @member_id)", "@add_hours", add_hours, "@message", message, "@member_id", member_id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return default(int);
@@ -355,7 +322,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int DeleteAll(global::System.DateTime @from, global::System.DateTime to, int owner_id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STSENTITEMS WHERE ([from] = @from) AND ([to] = @to) AND ([owner_id] = @owner_id)", "@from", @from, "@to", to, "@owner_id", owner_id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STSENTITEMS WHERE ([read_on] >= @from) AND ([read_on] < DATEADD(day, 1, CONVERT(date, @to))) AND ([owner_id] = @owner_id)", "@from", @from, "@to", to, "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -391,7 +358,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLPlanner.STSENTITEMSDataTable GetDataByDates(global::System.DateTime from_date, global::System.DateTime to_date, int owner_id) {
             DLPlanner.STSENTITEMSDataTable dataTable = new DLPlanner.STSENTITEMSDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSENTITEMS WHERE ([from_date] = @from_date) AND ([to_date] = @to_date) AND ([owner_id] = @owner_id)", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSENTITEMS WHERE ([read_on] >= @from_date) AND ([read_on] < DATEADD(day, 1, CONVERT(date, @to_date))) AND ([owner_id] = @owner_id)", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
             return dataTable;
         }
 
@@ -405,8 +372,8 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Insert(string recipient_address, string body, string empty, global::System.DateTime p3, int outbox_email, string empty2, int member_id, int owner_id, string p8, int employee_id, int sale_id, string p11, string p12, int template_email_id, string p14, string p15, int order_id, string sender, int cal_id, int reservation_id) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STSENTITEMS ([recipient_address], [body], [outbox_email], [member_id], [owner_id], [employee_id], [sale_id], [template_email_id], [order_id], [sender], [cal_id], [reservation_id]) VALUES (@recipient_address, @body, @outbox_email, @member_id, @owner_id, @employee_id, @sale_id, @template_email_id, @order_id, @sender, @cal_id, @reservation_id)", "@recipient_address", recipient_address, "@body", body, "@empty", empty, "@p3", p3, "@outbox_email", outbox_email, "@empty2", empty2, "@member_id", member_id, "@owner_id", owner_id, "@p8", p8, "@employee_id", employee_id, "@sale_id", sale_id, "@p11", p11, "@p12", p12, "@template_email_id", template_email_id, "@p14", p14, "@p15", p15, "@order_id", order_id, "@sender", sender, "@cal_id", cal_id, "@reservation_id", reservation_id));
+        public virtual int Insert(string recipient_address, string body, string empty, global::System.DateTime p3, int outbox_email, string empty2, int member_id, int owner_id, string p8, int? emp_id, int? sale_id, string p11, string p12, int? template_email_id, string p14, string p15, int? order_id, string sender, int? cal_id, int? reservation_id) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STSENTITEMS ([recipient_address], [member_id], [owner_id], [emp_id], [sale_id], [sender], [cal_id]) VALUES (@recipient_address, @member_id, @owner_id, @emp_id, @sale_id, @sender, @cal_id)", "@recipient_address", recipient_address, "@body", body, "@empty", empty, "@p3", p3, "@outbox_email", outbox_email, "@empty2", empty2, "@member_id", member_id, "@owner_id", owner_id, "@p8", p8, "@emp_id", emp_id, "@sale_id", sale_id, "@p11", p11, "@p12", p12, "@template_email_id", template_email_id, "@p14", p14, "@p15", p15, "@order_id", order_id, "@sender", sender, "@cal_id", cal_id, "@reservation_id", reservation_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
