@@ -419,6 +419,33 @@ namespace ClubCheckIn
         private async void App_DoneEvent(object sender, EventArgs e)
         {
             await Task.Delay(2000);
+            // A failed logon stops here; LForm_Closed then ends the process.
+            if (lForm.ConnectedUser is null)
+                return;
+            ConnectedUser = lForm.ConnectedUser;
+            My.MyProject.Application.ClientDisplay = ConnectedUser.ClientDisplays.FindById(My.MyProject.Application.ClientSettings.CheckinDisplayId);
+            // The display's screen settings, as the second-person form applies them.
+            if (My.MyProject.Application.ClientDisplay.Maximize)
+                WindowState = FormWindowState.Maximized;
+            if (!My.MyProject.Application.ClientDisplay.Maximize & !My.MyProject.Application.ClientDisplay.HideTaskbar)
+                FormBorderStyle = FormBorderStyle.Sizable;
+            if (My.MyProject.Application.ClientDisplay.HideTaskbar)
+                HideTheTaskBar(false);
+
+            ConnectCOMPort();
+            ConnectMiFare();
+            ConnectSmartCard();
+            ConnectFingerPrint();
+            ConnectRelays();
+            StartListening();
+            RegisterHidNotification();
+            MainApplicationTimer.Interval = 1000;
+            MainApplicationTimer.Start();
+            AutoRoomPlannerText.Interval = 60000;
+            if (My.MyProject.Application.ClientDisplay.AutoPlannerRoomId > 0)
+                AutoRoomPlannerText.Start();
+            SetReady();
+            lForm.Close();
         }
 
         private void LForm_Closed(object sender, EventArgs e)

@@ -233,7 +233,7 @@ namespace ClubCheckIn
             ShowMessageDialog(information + "\r\n" + mConnectedText, true, 2500);
         }
 
-        private void ShowMessageDialog(string aMessage, bool aAutoCloseFast = true, int autoCloseTime = 2500)
+        private void ShowMessageDialog(string aMessage, bool aTouchScreen = true, int autoCloseTime = 2500)
         {
             AddDebugLog(aMessage);
             TouchDialog dialog = new TouchDialog(aMessage, true, false, 800, 0, autoCloseTime);
@@ -573,7 +573,7 @@ namespace ClubCheckIn
                 AddLog("Upgrade Started");
                 AddLog(ConnectedUser.UpgradeTorveNoClients(Application.StartupPath, ConnectedUser.ClientEdition.CheckIn));
                 TouchDialog dialog = new TouchDialog("Upgrade Started", true, false, 800, 0, 2500);
-                dialog.Timer1.Interval = 4000;
+                dialog.Timer2.Interval = 4000;
                 dialog.Show();
             }
             return false;
