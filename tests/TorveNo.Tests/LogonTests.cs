@@ -1,0 +1,26 @@
+using System;
+using System.IO;
+using Drabezo.TorveNo.Logon;
+using Xunit;
+
+namespace TorveNo.Tests
+{
+    public class LogonTests
+    {
+        [Fact]
+        public void ClientSettingsWritesASettingToTheMachineIniFileAndReadsItBack()
+        {
+            string lIniFile = new ClientSettings(false).IniFilePath;
+            if (File.Exists(lIniFile)) File.Delete(lIniFile);
+
+            // The start path creates the file with its defaults, then a program changes one setting.
+            ClientSettings lSettings = new ClientSettings();
+            Assert.Equal(1, lSettings.PosPointId);
+            lSettings.PosPointId = 4;
+
+            Assert.Equal(4, new ClientSettings().PosPointId);
+            Assert.Contains("pospointid=4", File.ReadAllText(lIniFile));
+            Assert.EndsWith(Environment.MachineName + ".ini", lIniFile);
+        }
+    }
+}
