@@ -7,6 +7,9 @@ namespace Drabezo.TorveNo.Logon
     {
         Off,
         On,
-        LogMode
+        LogMode,
+        // Club Server's names for Off and On.
+        DebugOff = Off,
+        DebugOn = On
     }
 }

@@ -96,7 +96,7 @@ namespace Drabezo.TorveNo.Logon.Customs
                     case PosLayoutShapeKind.Ellipse:
                         dc.DrawEllipse(fill, stroke, new Point(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2), bounds.Width / 2, bounds.Height / 2);
                         break;
-                    case PosLayoutShapeKind.RoundRect:
+                    case PosLayoutShapeKind.RoundedRect:
                         dc.DrawRoundedRectangle(fill, stroke, bounds, shape.Radius, shape.Radius);
                         break;
                     case PosLayoutShapeKind.Path:
