@@ -919,7 +919,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
 
             using (MemoryStream lMemoryStream = new MemoryStream())
             {
-                Document lDocument = new Document(PageSize.A4, 40f // page margin left
+                iTextSharp.text.Document lDocument = new iTextSharp.text.Document(PageSize.A4, 40f // page margin left
                     , 40f // page margin right
                     , 40f // page margin top
                     , 30f // page margin bottom
@@ -969,7 +969,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
                     lMemGrid.SpacingAfter = 10f;
                     lDocument.Add(lMemGrid);
 
-                    var line = new LineSeparator(1f, 100, BaseColor.BLACK, Element.ALIGN_LEFT, 1);
+                    var line = new LineSeparator(1f, 100, BaseColor.Black, Element.ALIGN_LEFT, 1);
                     lDocument.Add(line);
 
                     var lGrid = new PdfPTable(1);
