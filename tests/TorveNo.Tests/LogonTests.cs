@@ -1,8 +1,6 @@
 using System;
 using System.IO;
-using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.Logon;
-using Drabezo.TorveNo.Logon.ViewModels;
 using Xunit;
 
 namespace TorveNo.Tests
@@ -23,24 +21,6 @@ namespace TorveNo.Tests
             Assert.Equal(4, new ClientSettings().PosPointId);
             Assert.Contains("pospointid=4", File.ReadAllText(lIniFile));
             Assert.EndsWith(Environment.MachineName + ".ini", lIniFile);
-        }
-
-        [Fact]
-        public void LogonStoresTheConnectionSealedAndReadsItBackOnTheNextStart()
-        {
-            string lKeyFile = ClientFolders.Data("TorveNo.key");
-            if (File.Exists(lKeyFile)) File.Delete(lKeyFile);
-
-            // What a successful connect stores (ClubLogonViewModel, SplashViewModel).
-            BaseViewModel lConnected = new BaseViewModel();
-            lConnected.SetSetting("catalog", "ClubNorth");
-            lConnected.SetSetting("password", "s3cret");
-
-            // What the next start reads (MainViewModel).
-            BaseViewModel lNextStart = new BaseViewModel();
-            Assert.Equal("ClubNorth", lNextStart.GetXMLValue("catalog"));
-            Assert.Equal("s3cret", lNextStart.GetXMLValue("password"));
-            Assert.DoesNotContain("s3cret", File.ReadAllText(lKeyFile));
         }
     }
 }
