@@ -1,10 +1,12 @@
 /*
- * Stand-in for the Windows kernel32 profile (ini file) calls on Linux under Mono:
+ * Stand-in for the Windows kernel32 calls on Linux under Mono: the profile (ini file) calls
  * GetPrivateProfileStringW and WritePrivateProfileStringW, written from the project's callers
- * (008 ClientSettings). Strings arrive as UTF-16 (CharSet.Unicode); the file is kept as UTF-8 text
+ * (008 ClientSettings), and the module calls LoadLibraryExW and GetModuleHandleW that 012 (Ctep) makes to load
+ * its native bridge, handed to the system loader. Strings arrive as UTF-16 (CharSet.Unicode); the file is kept as UTF-8 text
  * with [section] headers and key=value lines. Built by stubs/win32/win32.targets into
  * libkernel32stub.so and mapped with <dllmap dll="kernel32"> in the calling assembly's .dll.config.
  */
+#include <dlfcn.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -349,4 +351,26 @@ int WritePrivateProfileStringW(const wchar16 *lpAppName, const wchar16 *lpKeyNam
     free(key);
     free(value);
     return ok;
+}
+
+/* ---- modules ---- */
+
+static void *open_module(const wchar16 *name, int flags)
+{
+    char *path = to_utf8(name);
+    void *h = path != NULL ? dlopen(path, flags) : NULL;
+    free(path);
+    return h;
+}
+
+void *LoadLibraryExW(const wchar16 *path, void *file, uint32_t flags)
+{
+    (void)file; (void)flags;
+    return open_module(path, RTLD_NOW | RTLD_GLOBAL);
+}
+
+/* A module counts as loaded only if the process already holds it; nothing is loaded here. */
+void *GetModuleHandleW(const wchar16 *moduleName)
+{
+    return open_module(moduleName, RTLD_NOW | RTLD_NOLOAD);
 }
