@@ -1,0 +1,39 @@
+using System;
+using Drabezo.TorveNo.DataLayer;
+using Microsoft.Data.SqlClient;
+using Xunit;
+
+namespace TorveNo.Tests
+{
+    /// <summary>
+    /// The data layer's own SQL against the SQL Server stand-in, through Microsoft.Data.SqlClient as the programs use it.
+    /// </summary>
+    [Collection("Database")]
+    public class DataLayerTests
+    {
+        private readonly SqlServerFixture mDatabase;
+
+        public DataLayerTests(SqlServerFixture aDatabase)
+        {
+            mDatabase = aDatabase;
+        }
+
+        [Fact]
+        public void Coupons_GetTheNextNumber_AndKeepTheirPosItemLink()
+        {
+            using (var lConnection = new SqlConnection(mDatabase.ConnectionString))
+            {
+                lConnection.Open();
+                var lFirst = DLCoupons.InsertNumbered(lConnection, DateTime.Today, "tests", 25m, "gift", DateTime.Today.AddYears(1), null, 1, "k1", null);
+                var lSecond = DLCoupons.InsertNumbered(lConnection, DateTime.Today, "tests", 10m, "gift", DateTime.Today.AddYears(1), null, 1, "k2", null);
+
+                Assert.Equal(lFirst.coupon_nbr + 1, lSecond.coupon_nbr);
+                Assert.Equal(lSecond.coupon_id, DLCoupons.SelectLastCouponId(lConnection));
+
+                Assert.Equal(1, DLCoupons.UpdatePosItemId(lConnection, 77, lFirst.coupon_id));
+                Assert.Equal(77, DLCoupons.SelectPosItemId(lConnection, lFirst.coupon_id));
+                Assert.Null(DLCoupons.SelectPosItemId(lConnection, lSecond.coupon_id));
+            }
+        }
+    }
+}
