@@ -9,6 +9,9 @@ namespace Drabezo.TorveNo.BusinessLayer
     /// </summary>
     public class ActivityPopupValue : BaseEntity, IEntity
     {
+        /// <summary>This entity has no description of its own.</summary>
+        public override string Description { get => string.Empty; set { } }
+
         private readonly STSETPOPUPVALUERow mRow;
 
         public int Id => mRow.popup_id;

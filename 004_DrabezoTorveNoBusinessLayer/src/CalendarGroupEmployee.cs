@@ -6,6 +6,21 @@ namespace Drabezo.TorveNo.BusinessLayer
 {
     public partial class CalendarGroupEmployee : BaseEntity, IEntity
     {
+        /// <summary>This entity has no description of its own.</summary>
+        public override string Description { get => string.Empty; set { } }
+
+        int IEntity.Id => EmployeeId;
+
+        /// <summary>Deletes this row.</summary>
+        public override bool Delete(string aEmployee = "")
+        {
+            _row.Delete();
+            using (var lAdapter = TableAdapters.CalendarGroupEmployeeTableAdapter)
+                lAdapter.Update(_row);
+            IsDeleted = true;
+            return true;
+        }
+
         private readonly STCALENDARGROUPEMPLOYEERow _row;
 
         /// <summary>

@@ -13,6 +13,9 @@ namespace Drabezo.TorveNo.BusinessLayer
   /// </summary>
   public class CalendarGroupMirror : BaseEntity, IEntity
   {
+      /// <summary>This entity has no description of its own.</summary>
+      public override string Description { get => string.Empty; set { } }
+
     private readonly STCALENDARGROUPMIRRORRow _row;
 
     public CalendarGroupMirror(ConnectedUser aConnectedUser, STCALENDARGROUPMIRRORRow aRow)

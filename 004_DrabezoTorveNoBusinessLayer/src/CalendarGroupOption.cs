@@ -11,6 +11,19 @@ namespace Drabezo.TorveNo.BusinessLayer
   /// </summary>
   public class CalendarGroupOption : BaseEntity
   {
+      /// <summary>This entity has no description of its own.</summary>
+      public override string Description { get => string.Empty; set { } }
+
+      /// <summary>Deletes this row.</summary>
+      public override bool Delete(string aEmployee = "")
+      {
+          _row.Delete();
+          using (var lAdapter = TableAdapters.CalendarGroupOptionAccessTableAdapter)
+              lAdapter.Update(_row);
+          IsDeleted = true;
+          return true;
+      }
+
     private readonly STCALENDARGROUPOPTIONACCESSRow _row;
 
     public CalendarGroupOption(ConnectedUser aConnectedUser, STCALENDARGROUPOPTIONACCESSRow aRow)

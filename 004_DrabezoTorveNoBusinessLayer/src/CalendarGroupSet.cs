@@ -6,6 +6,19 @@ namespace Drabezo.TorveNo.BusinessLayer
 {
   public class CalendarGroupSet : BaseEntity
   {
+      /// <summary>This entity has no description of its own.</summary>
+      public override string Description { get => string.Empty; set { } }
+
+      /// <summary>Deletes this row.</summary>
+      public override bool Delete(string aEmployee = "")
+      {
+          mRow.Delete();
+          using (var lAdapter = TableAdapters.CalendarGroupSetTableAdapter)
+              lAdapter.Update(mRow);
+          IsDeleted = true;
+          return true;
+      }
+
     private STCALENDARGROUPSETRow mRow;
 
     public CalendarGroupSet(ConnectedUser aConnectedUser, STCALENDARGROUPSETRow aRow)

@@ -8,6 +8,21 @@ namespace Drabezo.TorveNo.BusinessLayer
     /// </summary>
     public class CalendarGroupSub : BaseEntity, IEntity
     {
+        /// <summary>This entity has no description of its own.</summary>
+        public override string Description { get => string.Empty; set { } }
+
+        int IEntity.Id => SubscriptionId;
+
+        /// <summary>Deletes this row.</summary>
+        public override bool Delete(string aEmployee = "")
+        {
+            _row.Delete();
+            using (var lAdapter = TableAdapters.CalendarGroupAccessTableAdapter)
+                lAdapter.Update(_row);
+            IsDeleted = true;
+            return true;
+        }
+
         /// <summary>
         /// Every property reads and writes this row directly, so changes stay pending until Update
         /// writes them.

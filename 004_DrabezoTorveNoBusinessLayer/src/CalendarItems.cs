@@ -1,12 +1,10 @@
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLFlow;
 using static Drabezo.TorveNo.DataLayer.DLPlanner;
 using Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using static Drabezo.TorveNo.BusinessLayer.Curtain;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {

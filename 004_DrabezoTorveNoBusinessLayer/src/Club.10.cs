@@ -14,13 +14,10 @@ using static iTextSharp.text.pdf.AcroFields;
 using System.Drawing.Printing;
 using Drabezo.TorveNo.BusinessLayer;
 using static Drabezo.TorveNo.BusinessLayer.CommonHelper;
-using Drabezo.TorveNo.DataLayer.Enums;
-using static Drabezo.TorveNo.DataLayer.Enums.ZoneEnums;
 using Drabezo.TorveNo.DataLayer;
 using Microsoft.IdentityModel.Tokens;
 using System.Data.Common;
 using Drabezo.TorveNo.BusinessLayer.Sales;
-using tuple = System.Tuple<System.Collections.Generic.List<Drabezo.TorveNo.BusinessLayer.AccessManagement.AccessManagerZones>, int, int, string>;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {

@@ -9,24 +9,12 @@ namespace Drabezo.TorveNo.BusinessLayer
     using System.Globalization;
     using System.Linq;
     using Drabezo.TorveNo.DataLayer;
-    using Drabezo.TorveNo.DataLayer.DLBase;
     using static Drabezo.TorveNo.DataLayer.DLGeneral;
-    using Drabezo.TorveNo.DataLayer.DLTools;
-    using Drabezo.TorveNo.DataLayer.DLShared;
-    using Drabezo.TorveNo.DataLayer.DLDocuments;
     using static Drabezo.TorveNo.DataLayer.DLSales;
-    using Drabezo.TorveNo.DataLayer.DLKpi;
-    using Drabezo.TorveNo.DataLayer.DLCalendar;
-    using Drabezo.TorveNo.DataLayer.DLInvoice;
     using BLGeneral = Drabezo.TorveNo.BusinessLayer.General;
-    using BLTools = Drabezo.TorveNo.BusinessLayer.Tools;
     using ApplicationException = System.ApplicationException;
-    using BLKpi = Drabezo.TorveNo.BusinessLayer.Kpi;
     using BLInvoice = Drabezo.TorveNo.BusinessLayer.Invoice;
-    using BLShared = Drabezo.TorveNo.BusinessLayer.Shared;
-    using BLPrs = Drabezo.TorveNo.BusinessLayer.Prs;
     using BLDocuments = Drabezo.TorveNo.BusinessLayer.Documents;
-    using Drabezo.TorveNo.DataLayer.DLFactUm;
     using Microsoft.Data.SqlClient;
 
 

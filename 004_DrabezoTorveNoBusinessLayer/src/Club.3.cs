@@ -5,7 +5,6 @@ using Microsoft.Data.SqlClient;
 using System.Linq;
 using Drabezo.TorveNo.DataLayer;
 using static Drabezo.TorveNo.DataLayer.DLMember;
-using DLMemberTableAdapters = Drabezo.TorveNo.DataLayer.DLMemberTableAdapters;
 using Newtonsoft.Json;
 
 namespace Drabezo.TorveNo.BusinessLayer

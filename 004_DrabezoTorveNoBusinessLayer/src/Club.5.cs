@@ -14,9 +14,6 @@ using DnsClient;
 using Microsoft.WindowsAzure.Storage;
 using Drabezo.TorveNo.DataLayer;
 using static Drabezo.TorveNo.DataLayer.DLGeneral;
-using Drabezo.TorveNo.DataLayer.DLGetSet;
-using Drabezo.TorveNo.DataLayer.DLProcedures;
-using Drabezo.TorveNo.DataLayer.MessageProcessor;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {

@@ -19,6 +19,9 @@ namespace Drabezo.TorveNo.BusinessLayer
     /// </summary>
     public class ClubAccessGate : BusinessObject, IEntity
     {
+        /// <summary>This entity has no description of its own.</summary>
+        public string Description { get => string.Empty; set { } }
+
         private readonly STCLUBACCESSGATERow _row;
 
         public int Id => _row.club_access_gate_id;

@@ -1,6 +1,5 @@
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters;
-using DLGeneralTableAdapters = Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters;
 using Peppol = Drabezo.TorveNo.BusinessLayer.Integrations.Peppol;
 using Ibanity.Apis.Client.Products.eInvoicing.Models;
 using Microsoft.Data.SqlClient;

@@ -338,7 +338,6 @@ namespace Drabezo.TorveNo.BusinessLayer
 
         #region Factories
         public BillFactory BillFactory => new BillFactory(this);
-        public BankBatchFactory BankBatchFactory => new BankBatchFactory(this);
         public EmailFileFactory EmailFileFactory => new EmailFileFactory(this);
         public WhatsAppFactory WhatsAppFactory => new WhatsAppFactory(this);
         public PontoFactory PontoFactory => new PontoFactory(this);

@@ -1035,6 +1035,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
     public enum SubType
     {
+        stNone = 0,
         Subscription = 1,
         VisitsLimited = 2,
         Cost = 3,
@@ -1222,6 +1223,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
     public enum WebShopPageItemType
     {
+        stNone = 0,
         Subscription = 1,
         PosItem = 2,
     }

@@ -10,6 +10,9 @@ namespace Drabezo.TorveNo.BusinessLayer
 	/// </summary>
 	public class Day : BusinessObject, IEntity
 	{
+	    /// <summary>This entity has no description of its own.</summary>
+	    public string Description { get => string.Empty; set { } }
+
         #region Private members
         private int _ownerId;
         private DateTime? _validFrom;

@@ -1,7 +1,6 @@
 using System;
 using Drabezo.TorveNo.DataLayer;
 using DLEmployee = Drabezo.TorveNo.DataLayer.DLEmployee;
-using DLEmployeeTableAdapters = Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {

@@ -1,6 +1,5 @@
 using System;
 using DLEmployee = Drabezo.TorveNo.DataLayer.DLEmployee;
-using DLEmployeeTableAdapters = Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {

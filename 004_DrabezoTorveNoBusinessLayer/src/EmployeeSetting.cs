@@ -10,6 +10,9 @@ namespace Drabezo.TorveNo.BusinessLayer
     /// </summary>
     public class EmployeeSetting : BaseEntity, IEntity
     {
+        /// <summary>This entity has no description of its own.</summary>
+        public override string Description { get => string.Empty; set { } }
+
 
         /// <summary>
         /// All properties read and write this row directly; changes reach the database only through

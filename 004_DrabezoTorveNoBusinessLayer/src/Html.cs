@@ -11,6 +11,9 @@ namespace Drabezo.TorveNo.BusinessLayer
     {
         private readonly STHTMLRow mRow;
 
+        /// <summary>A text is keyed by HtmlId and language, not by a number.</summary>
+        int IEntity.Id => 0;
+
         //---------------
         public string TextFromHTML => ClubUtilities.HTMLToText(HTML);
 

@@ -19,7 +19,6 @@ using Drabezo.TorveNo.BusinessLayer.Codabox;
 using Drabezo.TorveNo.BusinessLayer.General.Models;
 using Newtonsoft.Json;
 using Drabezo.TorveNo.BusinessLayer.General.Mail;
-using iTextSharp.text.pdf.qrcode;
 using Drabezo.TorveNo.BusinessLayer.Integrations.Peppol;
 using Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters;
 using Drabezo.TorveNo.DataLayer.DLPosTableAdapters;

@@ -97,6 +97,19 @@ namespace Drabezo.TorveNo.BusinessLayer
         }
         #endregion
 
+        /// <summary>An image carries no description of its own.</summary>
+        public override string Description { get => string.Empty; set { } }
+
+        public override bool IsInUse() => false;
+
+        /// <summary>Stores the new picture; its hash is cleared so the next ImageHash read recomputes it.</summary>
+        public override void UpdateImage()
+        {
+            mRow.image_content = _picture;
+            mRow.Setpicture_hashNull();
+            Update();
+        }
+
         #region IEntity
         public override ReturnModel Update(string aEmployee = "")
         {

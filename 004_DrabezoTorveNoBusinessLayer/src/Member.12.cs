@@ -10,19 +10,13 @@ using MailKit.Net.Smtp;
 using MailKit;
 using MimeKit;
 using System.Runtime.InteropServices;
-using static Drabezo.TorveNo.BusinessLayer.AppLink;
-using static Drabezo.TorveNo.BusinessLayer.Mid;
-using static Drabezo.TorveNo.BusinessLayer.PostcodeNLData.PostcodeNLFunctions;
-using static Drabezo.TorveNo.DataLayer.cDBConnection;
 using System.CodeDom;
 using Azure.Storage.Blobs.Models;
 using Microsoft.WindowsAzure.Storage.Blob;
 using System.Runtime.InteropServices.ComTypes;
 using System.Reflection.Emit;
-using static Drabezo.TorveNo.BusinessLayer.AppTranslations.Translates;
 using DocumentFormat.OpenXml.Office2010.Excel;
 using Drabezo.TorveNo.BusinessLayer.Retention;
-using OfficeOpenXml.Attributes;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {

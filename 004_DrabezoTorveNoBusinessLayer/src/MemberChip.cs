@@ -9,6 +9,8 @@ namespace Drabezo.TorveNo.BusinessLayer;
 /// </summary>
 public class MemberChip : BusinessObject, IEntity
 {
+    public int Id => _row.chip_id;
+
     private readonly STMEMBERCHIPRow _row;
 
     public MemberChip(ConnectedUser aConnectedUser, STMEMBERCHIPRow aRow)

@@ -9,6 +9,18 @@ namespace Drabezo.TorveNo.BusinessLayer;
 /// </summary>
 public class MemberLink : BusinessObject, IEntity
 {
+    /// <summary>This entity has no description of its own.</summary>
+    public string Description { get => string.Empty; set { } }
+
+    /// <summary>Deletes this link.</summary>
+    public bool Delete(string aEmployee = "")
+    {
+        _row.Delete();
+        using (var adapter = TableAdapters.MemberLinkTableAdapter)
+            adapter.Update(_row);
+        return true;
+    }
+
     private readonly DLMember.STMEMBERLINKRow _row;
 
     public int Id => _row.member_id;

@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.BusinessLayer.Automation;
 using Microsoft.Data.SqlClient;
-using DLMemberTableAdapters = Drabezo.TorveNo.DataLayer.DLMemberTableAdapters;
 
 
 namespace Drabezo.TorveNo.BusinessLayer

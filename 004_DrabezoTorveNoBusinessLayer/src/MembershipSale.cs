@@ -2,10 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.Members;
-using Drabezo.TorveNo.DataLayer.Subscriptions;
-using Drabezo.TorveNo.DataLayer.UserManagement;
-using Drabezo.Generic.DataLayer;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {

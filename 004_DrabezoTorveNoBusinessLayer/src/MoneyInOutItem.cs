@@ -1,6 +1,5 @@
 using System;
 using DLPos = Drabezo.TorveNo.DataLayer.DLPos;
-using DLPosTableAdapters = Drabezo.TorveNo.DataLayer.DLPosTableAdapters;
 
 namespace Drabezo.TorveNo.BusinessLayer {
     /// <summary>

@@ -12,6 +12,8 @@ namespace Drabezo.TorveNo.BusinessLayer
 {
     public class MultiActivity : BaseImageEntity, IImageEntity
     {
+        public override bool IsInUse() => false;
+
         private STMULTISETRow _row;
 
         protected override ImageFormat _imageFormat => ImageFormat;

@@ -4,7 +4,6 @@ using System.Net.Http;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
-using BusinessModels = Drabezo.TorveNo.BusinessModels;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {

@@ -115,6 +115,24 @@ namespace Drabezo.TorveNo.BusinessLayer
 
     public int Id { get { return _row.points_sequence_id; } }
 
+    /// <summary>The note is the description of a points line.</summary>
+    public string Description { get => Note; set => Note = value; }
+
+    public ReturnModel Update(string aEmployee = "")
+    {
+      using (var lAdapter = TableAdapters.MemberPointsTableAdapter)
+        lAdapter.Update(_row);
+      return new ReturnModel();
+    }
+
+    public bool Delete(string aEmployee = "")
+    {
+      _row.Delete();
+      using (var lAdapter = TableAdapters.MemberPointsTableAdapter)
+        lAdapter.Update(_row);
+      return true;
+    }
+
     public MemberPoint(ConnectedUser aConnectedUser, STMEMBERPOINTSRow aRow)
     {
       ConnectedUser = aConnectedUser;

@@ -1,7 +1,6 @@
 using Drabezo.TorveNo.DataLayer;
 using static Drabezo.TorveNo.DataLayer.DLEmployee;
 using Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters;
-using Drabezo.TorveNo.DataLayer.Schedule;
 
 using System;
 

@@ -1,4 +1,3 @@
-using Drabezo.TorveNo.DataLayer.DLBase;
 using Drabezo.TorveNo.DataLayer;
 using static Drabezo.TorveNo.DataLayer.DLGeneral;
 using Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters;

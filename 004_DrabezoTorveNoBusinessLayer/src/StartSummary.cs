@@ -1,5 +1,4 @@
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLWeb;
 using Drabezo.TorveNo.DataLayer.DLMemberTableAdapters;
 using Microsoft.Data.SqlClient;
 using System;

@@ -12,6 +12,30 @@ namespace Drabezo.TorveNo.BusinessLayer
         public int ItemId => mRow.item_id;
         public int OwnerId => mRow.owner;
 
+        int IEntity.Id => ItemId;
+
+        /// <summary>The item's name; it is not changed through a stock line.</summary>
+        public string Description { get => PosItemName; set { } }
+
+        /// <summary>Saves stock and minimum stock, creating the stock row of this item and club when there is none.</summary>
+        public ReturnModel Update(string aEmployee = "")
+        {
+            using (var lConnection = ConnectedUser.GetConnection())
+            {
+                if ((DataLayer.DLStock.CountExists(lConnection, ItemId, OwnerId) ?? 0) == 0)
+                    DataLayer.DLStock.InsertStock(lConnection, ItemId, OwnerId, StockValue, Now, MinimumStock);
+                else
+                    DataLayer.DLStock.UpdateStock2(lConnection, StockValue, Now, MinimumStock, ItemId, OwnerId);
+            }
+            return new ReturnModel();
+        }
+
+        /// <summary>Stock lines are not deleted, as in StockLines.Delete.</summary>
+        public bool Delete(string aEmployee = "")
+        {
+            return false;
+        }
+
         public StockLine(STSTOCKRow aRow)
         {
             mRow = aRow;

@@ -10,6 +10,9 @@ namespace Drabezo.TorveNo.BusinessLayer
     /// </summary>
     public class SubscriptionAccessDetail : BusinessObject, IEntity
     {
+        /// <summary>This entity has no description of its own.</summary>
+        public string Description { get => string.Empty; set { } }
+
         readonly DLMember.STSUBACCESSDETAILRow mData;
 
         public int Id

@@ -7,11 +7,6 @@ using Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters;
 using Drabezo.TorveNo.DataLayer.DLPosTableAdapters;
 using Drabezo.TorveNo.DataLayer.DLSalesTableAdapters;
 using System;
-using DLGeneralTableAdapters = Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters;
-using DLMemberTableAdapters = Drabezo.TorveNo.DataLayer.DLMemberTableAdapters;
-using DLPlannerTableAdapters = Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters;
-using DLPosTableAdapters = Drabezo.TorveNo.DataLayer.DLPosTableAdapters;
-using DLSalesTableAdapters = Drabezo.TorveNo.DataLayer.DLSalesTableAdapters;
 
 namespace Drabezo.TorveNo.BusinessLayer {
 

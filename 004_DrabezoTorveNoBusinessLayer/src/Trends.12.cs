@@ -7,7 +7,6 @@ using System.Net.Http;
 using System.Net.Mail;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
-using iTextSharp.awt.geom;
 using QRCoder;
 using System.Dynamic;
 using System.Drawing.Printing;

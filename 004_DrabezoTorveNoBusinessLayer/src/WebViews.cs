@@ -6,7 +6,6 @@ using System.Linq;
 using System.Web;
 using Drabezo.TorveNo.BusinessLayer.API.Models;
 using Drabezo.TorveNo.DataLayer;
-using DLGeneralTableAdapters = Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {

@@ -248,6 +248,16 @@ CREATE TABLE [Sales].[STSTEPRESULTTYPE] (
 );
 GO
 
+CREATE TABLE [Sales].[STCONFIG] (
+    [active] bit NOT NULL DEFAULT ((1)),
+    [config_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [config_type] int NOT NULL,
+    [created_by] nvarchar(250) NULL,
+    [created_on] datetime NULL DEFAULT (getdate()),
+    [description] nvarchar(max) NULL
+);
+GO
+
 CREATE TABLE [Sales].[STSUBCONFIG] (
     [active] bit NOT NULL DEFAULT ((1)),
     [config_id] int NULL,

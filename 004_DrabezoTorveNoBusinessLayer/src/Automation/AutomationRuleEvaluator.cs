@@ -1,5 +1,4 @@
 using Drabezo.TorveNo.BusinessLayer.Automation;
-using Drabezo.TorveNo.DataLayer.Shared;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json.Linq;
 using System;

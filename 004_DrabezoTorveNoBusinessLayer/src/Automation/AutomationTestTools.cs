@@ -1,4 +1,3 @@
-using Drabezo.TorveNo.DataLayer.DataFactory.Generic.AIForecasting;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;

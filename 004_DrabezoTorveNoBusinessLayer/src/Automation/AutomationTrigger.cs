@@ -1,5 +1,3 @@
-using Drabezo.TorveNo.DataLayer.DataFactory.Generic.AIForecasting;
-using Drabezo.TorveNo.DataLayer.DataFactory.Generic.Member;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;

@@ -118,7 +118,7 @@ namespace Drabezo.TorveNo.BusinessLayer.BlobStorage
             var contenttype = string.IsNullOrEmpty(ContentType) ? GetImageContentType(fileName) : ContentType;
 
             // image resize
-            fileStream = ResizeImage(fileStream, maxWidth, maxHeight, GetSKEncodeForm(contenttype), SKFilterQuality.High, jpegQuality);
+            fileStream = ResizeImage(fileStream, maxWidth, maxHeight, GetSKEncodeForm(contenttype), new SKSamplingOptions(SKCubicResampler.Mitchell), jpegQuality);
 
             // set as blobcontenttype
             blockBlob.Properties.ContentType = contenttype;
@@ -1090,7 +1090,7 @@ namespace Drabezo.TorveNo.BusinessLayer.BlobStorage
         /// <param name="maxWidth">The maxWidth<see cref="int"/>.</param>
         /// <param name="maxHeight">The maxHeight<see cref="int"/>.</param>
         /// <param name="encoding">The encoding<see cref="SKEncodedImageFormat"/>.</param>
-        /// <param name="quality">The quality<see cref="SKFilterQuality"/>.</param>
+        /// <param name="quality">The quality<see cref="SKSamplingOptions"/>.</param>
         /// <param name="jpegQuality">The jpegQuality<see cref="int"/>.</param>
         /// <returns>The <see cref="Stream"/>.</returns>
         private Stream ResizeImage(
@@ -1098,7 +1098,7 @@ namespace Drabezo.TorveNo.BusinessLayer.BlobStorage
             int maxWidth,
             int maxHeight,
             SKEncodedImageFormat encoding = SKEncodedImageFormat.Jpeg,
-            SKFilterQuality quality = SKFilterQuality.High,
+            SKSamplingOptions? quality = null,
             int jpegQuality = 100)
         {
             // Read from the first byte
@@ -1134,7 +1134,7 @@ namespace Drabezo.TorveNo.BusinessLayer.BlobStorage
                         var newWidth = Convert.ToInt32(width * ratio);
 
                         // Resize image
-                        using (var resizedbitmap = bitmap.Resize(new SKImageInfo(newWidth, newHeight), quality))
+                        using (var resizedbitmap = bitmap.Resize(new SKImageInfo(newWidth, newHeight), quality ?? new SKSamplingOptions(SKCubicResampler.Mitchell)))
                         {
                             // and save it to byte array
                             using (SKImage img = SKImage.FromBitmap(resizedbitmap))

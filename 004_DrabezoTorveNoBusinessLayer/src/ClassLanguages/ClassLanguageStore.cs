@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Drabezo.TorveNo.DataLayer.ConnectedUser;
 using Microsoft.Data.SqlClient;
 using Newtonsoft.Json;
 

@@ -1,12 +1,10 @@
 using Drabezo.TorveNo.BusinessLayer.General.Mail;
 using Drabezo.TorveNo.BusinessLayer.Integrations.Ponto;
-using Drabezo.TorveNo.DataLayer.Security;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Timers;
-using static Drabezo.TorveNo.BusinessLayer.Systems.KeyValuePairFactory.KeyValuePair;
 
 namespace Drabezo.TorveNo.BusinessLayer.Interfaces
 {

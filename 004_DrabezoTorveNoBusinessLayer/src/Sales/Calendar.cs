@@ -9,6 +9,7 @@ using Drabezo.TorveNo.DataLayer.DLSalesTableAdapters;
 using System.Linq;
 using static Drabezo.TorveNo.DataLayer.DLPlanner;
 using Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters;
+using STCALENDARRow = Drabezo.TorveNo.DataLayer.DLSales.STCALENDARRow;
 
 namespace Drabezo.TorveNo.BusinessLayer.Sales
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Type = Drabezo.TorveNo.BusinessLayer.Mappings.Type;
 
 namespace Drabezo.TorveNo.BusinessLayer.API.Models
 {

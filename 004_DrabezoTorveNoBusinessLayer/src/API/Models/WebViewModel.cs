@@ -1,7 +1,3 @@
-using Drabezo.TorveNo.BusinessLayer.Update.Db1366;
-using Drabezo.TorveNo.BusinessLayer.Update.Db1377;
-using Drabezo.TorveNo.BusinessLayer.Update.Db1469;
-using InviteTokenGetDTO = Drabezo.TorveNo.BusinessLayer.API.Models.General.InviteTokenGetDTO;
 using System.Collections.Generic;
 using System.Linq;
 

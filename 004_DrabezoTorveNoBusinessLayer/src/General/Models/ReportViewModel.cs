@@ -30,7 +30,7 @@ namespace Drabezo.TorveNo.BusinessLayer.General.Models
 
     public class ReportParameterFieldsResponse
     {
-        public API.ReturnCodes StatusCode { get; set; }
+        public ReturnCodes StatusCode { get; set; }
         public string Message { get; set; }
 
         public ReportParameterFields Parameters { get; set; }
@@ -40,7 +40,7 @@ namespace Drabezo.TorveNo.BusinessLayer.General.Models
 
     public class ReportParameterResponse
     {
-        public API.ReturnCodes StatusCode { get; set; }
+        public ReturnCodes StatusCode { get; set; }
         public string Message { get; set; }
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace Drabezo.TorveNo.BusinessLayer.General.Models
 
     public class ReportResponse
     {
-        public API.ReturnCodes StatusCode { get; set; }
+        public ReturnCodes StatusCode { get; set; }
         public string Message { get; set; }
         public byte[] FileBytes { get; set; }
 

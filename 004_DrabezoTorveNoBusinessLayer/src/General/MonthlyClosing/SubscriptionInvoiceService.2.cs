@@ -1,5 +1,4 @@
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.DLInvoice;
 using static Drabezo.TorveNo.DataLayer.DLMember;
 using Microsoft.Data.SqlClient;
 using System;

@@ -99,14 +99,14 @@ namespace Drabezo.TorveNo.BusinessLayer.Integrations.Ponto
         /// A row with no interface type reads as Disabled. The setter stores the enum's integer
         /// value.
         /// </summary>
-        public global::BusinessLayer.FinancialInterfaceMode Mode
+        public global::FinancialInterfaceMode Mode
         {
             get
             {
                 if (!this.mRow.Isinterface_typeNull())
-                    return (global::BusinessLayer.FinancialInterfaceMode)this.mRow.interface_type;
+                    return (global::FinancialInterfaceMode)this.mRow.interface_type;
                 else
-                    return global::BusinessLayer.FinancialInterfaceMode.Disabled;
+                    return global::FinancialInterfaceMode.Disabled;
             }
             set
             {

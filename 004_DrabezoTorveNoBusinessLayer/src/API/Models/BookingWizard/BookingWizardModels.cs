@@ -10,9 +10,9 @@ namespace Drabezo.TorveNo.BusinessLayer.API.Models.BookingWizard
     /// </summary>
     public class BookingWizardCalendarReservationPopupTypeDT
     {
-        public DALCore.PopupType PopupType { get; set; }
+        public PopupType PopupType { get; set; }
         public string PopupQuestion { get; set; }
-        public List<DALCore.PopupTypeValuesModel> PopupValues { get; set; }
+        public List<PopupTypeValuesModel> PopupValues { get; set; }
     }
 
     public class BookingWizardCalendarDisableDatesDT
