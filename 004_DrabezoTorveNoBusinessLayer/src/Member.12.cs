@@ -357,7 +357,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 						lHolderValue = this.EInvoiceUrl;
 						break;
 					case "INVITEURL":
-						this.SetInviteStatus(Member.InviteStatusTypes.Invited);
+						this.SetInviteStatus(InviteStatusTypes.Invited);
 						lHolderValue = this.InviteUrl(0);
 						break;
 					case "UNSUBSCRIBEURL":
