@@ -190,7 +190,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 // This day match is the same one HasAccessToday uses. A change to one should be
                 // mirrored in the other, or the two results can disagree.
                 if (
-                    lItem.DayOfWeek == DayType.Everyday
+                    lItem.DayOfWeek == DayType.AllDays
                     ||
                     (lItem.DayOfWeek == DayType.Weekdays && (this.Now.Date.DayOfWeek == DayOfWeek.Monday || this.Now.Date.DayOfWeek == DayOfWeek.Tuesday || this.Now.Date.DayOfWeek == DayOfWeek.Wednesday || this.Now.Date.DayOfWeek == DayOfWeek.Thursday || this.Now.Date.DayOfWeek == DayOfWeek.Friday))
                     ||
@@ -272,7 +272,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             foreach (AccessGroupClubAccess lItem in lAccess)
             {
                 if (
-                    lItem.DayOfWeek == DayType.Everyday
+                    lItem.DayOfWeek == DayType.AllDays
                     ||
                     (lItem.DayOfWeek == DayType.Weekdays && (this.Now.Date.DayOfWeek == DayOfWeek.Monday || this.Now.Date.DayOfWeek == DayOfWeek.Tuesday || this.Now.Date.DayOfWeek == DayOfWeek.Wednesday || this.Now.Date.DayOfWeek == DayOfWeek.Thursday || this.Now.Date.DayOfWeek == DayOfWeek.Friday))
                     ||

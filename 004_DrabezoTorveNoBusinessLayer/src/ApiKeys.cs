@@ -406,14 +406,14 @@ namespace Drabezo.TorveNo.BusinessLayer
             row.api_key_hash = ApiKey.ComputeHash(raw);
             row.api_key_hint = raw.Length <= 6 ? raw : raw.Substring(0, 6);
             row.description = "Migrated from web_interface_token";
-            row.general_access = (int)ApiAccessLevel.Edit;
-            row.employee_access = (int)ApiAccessLevel.Edit;
-            row.members_access = (int)ApiAccessLevel.Edit;
-            row.planner_access = (int)ApiAccessLevel.Edit;
-            row.leads_access = (int)ApiAccessLevel.Edit;
-            row.financial_access = (int)ApiAccessLevel.Edit;
-            row.checkin_access = (int)ApiAccessLevel.Edit;
-            row.io_access = (int)ApiAccessLevel.Edit;
+            row.general_access = (int)ApiAccessLevel.Write;
+            row.employee_access = (int)ApiAccessLevel.Write;
+            row.members_access = (int)ApiAccessLevel.Write;
+            row.planner_access = (int)ApiAccessLevel.Write;
+            row.leads_access = (int)ApiAccessLevel.Write;
+            row.financial_access = (int)ApiAccessLevel.Write;
+            row.checkin_access = (int)ApiAccessLevel.Write;
+            row.io_access = (int)ApiAccessLevel.Write;
             // chat and coach stay None for the legacy token.
             row.chat_access = (int)ApiAccessLevel.None;
             row.coach_access = (int)ApiAccessLevel.None;

@@ -220,7 +220,7 @@ namespace Drabezo.TorveNo.BusinessLayer {
         /// <param name="aFileName">File name only</param>
         public bool ExistsFileName(string aFileName) {
 		    using (SqlConnection connection = this.ConnectedUser.GetConnection()) {
-			    int? count = DataLayer.DLBankBatches.CountImportedBatches(connection, aFileName);
+			    int? count = (int?)DataLayer.DLBankBatches.CountImportedBatches(connection, aFileName);
 			    return count.HasValue && count > 0;
 		    }
 	    }

@@ -411,7 +411,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     {
                         using (SqlConnection lConnection = this.ConnectedUser.GetConnection())
                         {
-                            lMaxPlusmin = DLCalendarGroups.SelectMaxDaysUpfrontByMemberId(lConnection, aMemberId, Now.Date, Id);
+                            lMaxPlusmin = (int?)DLCalendarGroups.SelectMaxDaysUpfrontByMemberId(lConnection, aMemberId, Now.Date, Id);
                         }
 
                         // When the cache reaches 2000 entries it is cleared completely, not
@@ -2753,7 +2753,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         {
             // In during-activity mode the booking limit is ignored and slots from now on count.
             var lMinimumTime = this.BookingWizardDuringActivity ? this.Now : this.Now.AddMinutes(this.ReservationUntilMinutes);
-            return this.TableAdapters.CalendarTableAdapter.SelectFirstStartDate(lMinimumTime, this.Id);
+            return (DateTime?)this.TableAdapters.CalendarTableAdapter.SelectFirstStartDate(lMinimumTime, this.Id);
         }
 
 

@@ -1070,7 +1070,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
                         string lTitle = $"{Description} {StartTime:dd-MM-yyyy HH:mm}: {mbr.Translate("lblcancelled")}";
                         var lPushData = JsonConvert.SerializeObject(new { CalendarGroupId, Id, StartTime, mbr.MemberId, mbr.OwnerId });
-                        mbr.SendPushMessage(lTitle, Description, -1, Notifications.NotificationType.ReservationCancelled, null, lPushData);
+                        mbr.SendPushMessage(lTitle, Description, -1, Notifications.NotificationType.CancelReservation, null, lPushData);
                         // The automatic job sends its own mail through SendCancellationEmail
                         // instead of these.
                         if (aSendMail && mbr.HasValidEmail && GetParameterValue("cancel_send_mail", CalendarGroup.OwnerId) != "0" && !aFromAutoCancelJob)
@@ -1112,7 +1112,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     string enote = $"{Description} {StartTime:dd-MM-yyyy HH:mm}: {mbr.Translate("lblcancelled")}";
                     string dnote = Description;
                     var pushData = JsonConvert.SerializeObject(new { CalendarGroupId, Id, StartTime, mbr.MemberId, mbr.OwnerId });
-                    mbr.SendPushMessage(enote, dnote, -1, Notifications.NotificationType.ReservationCancelled, null, pushData);
+                    mbr.SendPushMessage(enote, dnote, -1, Notifications.NotificationType.CancelReservation, null, pushData);
                     if (aSendMail && mbr.HasValidEmail && GetParameterValue("cancel_send_mail", CalendarGroup.OwnerId) != "0") {
                         string mess = null;
                         if (aHtmlContent != null) {
@@ -2352,7 +2352,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         {
             if (Id <= 0) return null;
             using (var lTableAdapter = TableAdapters.CalendarTableAdapter)
-                return lTableAdapter.SelectLastModifiedOnCalId(Id);
+                return (DateTime?)lTableAdapter.SelectLastModifiedOnCalId(Id);
         }
 
         #endregion
@@ -3331,7 +3331,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         {
             using (STMEMBERSETTableAdapter lReservations = TableAdapters.MemberSetTableAdapter)
             {
-                return lReservations.SumReservations(member.Id, Id) ?? 0;
+                return (int?)lReservations.SumReservations(member.Id, Id) ?? 0;
             }
         }
 

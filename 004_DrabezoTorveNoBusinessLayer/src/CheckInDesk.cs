@@ -121,7 +121,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
             using (var lAdapter = TableAdapters.Create<STEMPTableAdapter>())
             {
-                return lAdapter.GetEmpIdByBarcode(aBarcode);
+                return (int?)lAdapter.GetEmpIdByBarcode(aBarcode);
             }
         }
 

@@ -119,7 +119,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                         using (var adapterSeq = ConnectedUser.TableAdapters.Create<DLMemberTableAdapters.STMEMBERLOGTableAdapter>())
                         {
                             var lReservationResult = lVisit.Result;
-                            lReservationResult.SequenceNo = adapterSeq.GetLastSequenceNo(lCheckInClub.Id, 0, ConnectedUser.Today) ?? 0;
+                            lReservationResult.SequenceNo = (int?)adapterSeq.GetLastSequenceNo(lCheckInClub.Id, 0, ConnectedUser.Today) ?? 0;
                             if (signal == 1)
                             {
                                 await SendSignal(aSendSignal, owner, lVisit.Result);
@@ -1077,7 +1077,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             catch (BLException exp)
             {
                 string lQRError = ConnectedUser.LanguageResources.Translate(@"msgunknowncardorcode");
-                if (ConnectedUser.LoggingMode != LoggingMode.NoLogging)
+                if (ConnectedUser.LoggingMode != LoggingMode.Disabled)
                 {
                     InsertLoggingInformation(@"Member with ID <" + uid + @"> not found", "ProcessCheckin");
                     InsertLoggingInformation(exp.ErrorCode.ToString(), "ProcessCheckin");
@@ -1230,7 +1230,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             }
             catch (BLException exp)
             {
-                if (ConnectedUser.LoggingMode != LoggingMode.NoLogging)
+                if (ConnectedUser.LoggingMode != LoggingMode.Disabled)
                 {
                     InsertLoggingInformation(@"Member with ID " + uid + @" not found", "ProcessCheckout");
                     InsertLoggingInformation(exp.ErrorCode.ToString(), "ProcessCheckout");

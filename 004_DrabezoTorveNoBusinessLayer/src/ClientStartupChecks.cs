@@ -15,7 +15,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             using (STMEMBERHISTORYTableAdapter adapter = aConnectedUser.TableAdapters.MemberHistoryTableAdapter)
             {
                 // Null when there is no logged member history.
-                return adapter.SelectLastLoggedOn();
+                return (DateTime?)adapter.SelectLastLoggedOn();
             }
         }
     }

@@ -113,7 +113,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     var lStepsBySale = GetSaleStepsBySaleIds(dtLeads.AsEnumerable()
                         .Select(row => Convert.ToInt32(row["sale_id"])));
 
-                    Dictionary<int, DataTable> lStepResults = GetStepResultsByIds(lStepsBySale.Values
+                    var lStepResults = GetStepResultsByIds(lStepsBySale.Values
                         .SelectMany(steps => steps)
                         .Where(s => s.ResultId.HasValue)
                         .Select(s => s.ResultId.Value));
@@ -202,7 +202,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 cmd.Parameters.AddWithValue("@OwnerId", Id);
                 // Only finished sales count; the query also requires a linked member and a first
                 // paid membership starting on or after the lead's creation date.
-                cmd.Parameters.AddWithValue("@FinishedStatus", (int)Sale.EStatus.Finished);
+                cmd.Parameters.AddWithValue("@FinishedStatus", (int)Sales.SaleStatusType.Finished);
 
                 using (SqlDataAdapter da = new SqlDataAdapter(cmd))
                 {

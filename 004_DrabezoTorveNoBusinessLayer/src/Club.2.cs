@@ -80,7 +80,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         {
             using (DLMemberTableAdapters.STMEMBERTableAdapter oDA = TableAdapters.MemberTableAdapter)
             {
-                return oDA.CountCreatedOnAfter(Id, ConnectedUser.Today) ?? 0;
+                return (int?)oDA.CountCreatedOnAfter(Id, ConnectedUser.Today) ?? 0;
             }
         }
 
@@ -89,7 +89,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             using (DLMemberTableAdapters.STMEMBERTableAdapter oDA = TableAdapters.MemberTableAdapter)
             {
                 // The time of day is dropped, so the whole start day is included.
-                return oDA.CountCreatedOnAfter(Id, aDate.Date) ?? 0;
+                return (int?)oDA.CountCreatedOnAfter(Id, aDate.Date) ?? 0;
             }
         }
 
@@ -97,7 +97,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         {
             using (var oConn = ConnectedUser.GetConnection())
             {
-                return DLMembers.GetCount(oConn, Id) ?? 0;
+                return (int?)DLMembers.GetCount(oConn, Id) ?? 0;
             }
         }
 
@@ -113,7 +113,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 int? value;
                 if (aOnlyMale)
                 {
-                    value = oDA.CountActiveMaleMembers(1, this.Id);
+                    value = (int?)oDA.CountActiveMaleMembers(1, this.Id);
                 }
                 else
                 {
@@ -171,8 +171,8 @@ namespace Drabezo.TorveNo.BusinessLayer
                 var appOSObj = new List<object>();
                 using (DLMemberTableAdapters.STMEMBERTableAdapter oDA = TableAdapters.MemberTableAdapter)
                 {
-                    int iosCount = oDA.CountByActiveAppOsInfo(this.Id, "ios") ?? 0;
-                    int gcmCount = oDA.CountByActiveAppOsInfo(this.Id, "gcm") ?? 0;
+                    int iosCount = (int?)oDA.CountByActiveAppOsInfo(this.Id, "ios") ?? 0;
+                    int gcmCount = (int?)oDA.CountByActiveAppOsInfo(this.Id, "gcm") ?? 0;
 
                     int total = ActiveUsers();
                     int nonMobile = total - (iosCount + gcmCount);

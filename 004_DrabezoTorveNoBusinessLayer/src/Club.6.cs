@@ -483,7 +483,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 			using (var lAdp = this.TableAdapters.MemberTableAdapter)
 			{
 
-				return lAdp.CountCheckInActiveBeforeDays(this.Id, aDays);
+				return (int?)lAdp.CountCheckInActiveBeforeDays(this.Id, aDays);
 
 			}
 		}

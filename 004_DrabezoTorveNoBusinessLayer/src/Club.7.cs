@@ -42,7 +42,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             foreach (ClubAccess access in opensOnDday)
             {
 
-                if (access.DayOfWeek == DayType.Everyday
+                if (access.DayOfWeek == DayType.AllDays
                    || (access.DayOfWeek == DayType.Weekdays && (Now.Date.DayOfWeek == DayOfWeek.Monday || Now.Date.DayOfWeek == DayOfWeek.Tuesday || Now.Date.DayOfWeek == DayOfWeek.Wednesday || Now.Date.DayOfWeek == DayOfWeek.Thursday || Now.Date.DayOfWeek == DayOfWeek.Friday))
                    || (access.DayOfWeek == DayType.Weekend && (Now.Date.DayOfWeek == DayOfWeek.Saturday || Now.Date.DayOfWeek == DayOfWeek.Sunday))
                    || (access.DayOfWeek == DayType.Monday && Now.Date.DayOfWeek == DayOfWeek.Monday)
@@ -280,7 +280,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             foreach (ClubAccess access in opensOnDday)
             {
 
-                if (access.DayOfWeek == DayType.Everyday
+                if (access.DayOfWeek == DayType.AllDays
                    || (access.DayOfWeek == DayType.Weekdays && (Now.Date.DayOfWeek == DayOfWeek.Monday || Now.Date.DayOfWeek == DayOfWeek.Tuesday || Now.Date.DayOfWeek == DayOfWeek.Wednesday || Now.Date.DayOfWeek == DayOfWeek.Thursday || Now.Date.DayOfWeek == DayOfWeek.Friday))
                    || (access.DayOfWeek == DayType.Weekend && (Now.Date.DayOfWeek == DayOfWeek.Saturday || Now.Date.DayOfWeek == DayOfWeek.Sunday))
                    || (access.DayOfWeek == DayType.Monday && Now.Date.DayOfWeek == DayOfWeek.Monday)

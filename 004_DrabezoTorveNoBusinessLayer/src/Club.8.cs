@@ -122,7 +122,7 @@ namespace Drabezo.TorveNo.BusinessLayer {
         /// A logged member visit is counted once per club per day.
         /// </summary>
         public int GetTotalVisitsInPeriod(DateTime fromDate, DateTime toDate) {
-            const string lQuery = @"
+            string lQuery = @"
             SELECT
                 (SELECT COUNT(*)
                  FROM Member.STMEMBERSET ms

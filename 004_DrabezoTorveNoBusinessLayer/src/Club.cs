@@ -1398,9 +1398,9 @@ END;";
                     // all owners (0) are counted. Any error yields 0 rather than propagating.
                     if (GetParameterValue("multi_club_type", 0) == "2")
                     {
-                        return DLMembers.SelectUsersOnlineToday(lConnection, Now, aOwnerId) ?? 0;
+                        return (int?)DLMembers.SelectUsersOnlineToday(lConnection, Now, aOwnerId) ?? 0;
                     }
-                    return DLMembers.SelectUsersOnlineToday(lConnection, Now, 0) ?? 0;
+                    return (int?)DLMembers.SelectUsersOnlineToday(lConnection, Now, 0) ?? 0;
                 }
             }
             catch

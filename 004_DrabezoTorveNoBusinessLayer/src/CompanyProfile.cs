@@ -445,7 +445,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             }
             using (var connection = ConnectedUser.GetConnection())
             {
-                _picture = DLCompanyProfiles.SelectPicture(connection, Id);
+                _picture = (byte[])DLCompanyProfiles.SelectPicture(connection, Id);
             }
             mPictureLoaded = true;
             if (_picture != null && !HasImage)

@@ -79,6 +79,9 @@ namespace Drabezo.TorveNo.BusinessLayer
         /// </summary>
         public bool IsMultiClubMode => !IsSingleClub;
 
+        /// <summary>Multi-club mode with the parameter multi_club_type set to 2.</summary>
+        public bool IsMultiClubModeType2 => IsMultiClubMode && Parameters.GetParameterValue("multi_club_type", 0, false) == "2";
+
         /// <summary>
         /// The gender a new member gets: male unless the club set default_gender_male to 0.
         /// </summary>

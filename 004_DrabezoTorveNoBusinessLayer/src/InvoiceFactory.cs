@@ -976,7 +976,7 @@ namespace Drabezo.TorveNo.BusinessLayer
          int? lId;
          using (Microsoft.Data.SqlClient.SqlConnection lConnection = ConnectedUser.GetConnection())
          {
-            lId = DataLayer.DLInvoices.SelectMaxInvoiceId(lConnection, RelationId);
+            lId = (int?)DataLayer.DLInvoices.SelectMaxInvoiceId(lConnection, RelationId);
          }
 
          if (lId.HasValue) return lId.Value;
@@ -1116,7 +1116,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
          using (Microsoft.Data.SqlClient.SqlConnection lConnection = ConnectedUser.GetConnection())
          {
-            lMaxInvoiceId = DataLayer.DLInvoices.SelectMaxInvoiceId(lConnection, RelationId);
+            lMaxInvoiceId = (int?)DataLayer.DLInvoices.SelectMaxInvoiceId(lConnection, RelationId);
          }
          
 
@@ -1151,7 +1151,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                   {
                      // The prefix is the format rendered with an empty counter, so only ids of the
                      // current period are considered when the year is part of the format.
-                     lNextInvoiceNumber = DataLayer.DLInvoices.SelectMaxInvoiceIdFilter(lConnection, string.Format(lFormat, ConnectedUser.Now, "") + lZeros);
+                     lNextInvoiceNumber = (int?)DataLayer.DLInvoices.SelectMaxInvoiceIdFilter(lConnection, string.Format(lFormat, ConnectedUser.Now, "") + lZeros);
                   }
                }
                else {
@@ -1159,7 +1159,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                   {
                      // Without a fixed width the counter is matched with a trailing "%" after a
                      // rendered "0", so any length is accepted.
-                     lNextInvoiceNumber = DataLayer.DLInvoices.SelectMaxInvoiceIdFilter(lConnection, string.Format(lFormat, ConnectedUser.Now, "0") + "%");
+                     lNextInvoiceNumber = (int?)DataLayer.DLInvoices.SelectMaxInvoiceIdFilter(lConnection, string.Format(lFormat, ConnectedUser.Now, "0") + "%");
                   }
                }
 
@@ -1231,7 +1231,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
          using Microsoft.Data.SqlClient.SqlConnection lConnection = ConnectedUser.GetConnection();
          // The year plus six underscores matches exactly the ten-digit ids of the current year.
-         int? lMaxYearId = DataLayer.DLInvoices.SelectMaxInvoiceIdFilter(lConnection, string.Format("{0}______", DateTime.Today.Year));
+         int? lMaxYearId = (int?)DataLayer.DLInvoices.SelectMaxInvoiceIdFilter(lConnection, string.Format("{0}______", DateTime.Today.Year));
          return lMaxYearId.HasValue ? lMaxYearId.Value + 1 : aCandidate;
       }
       
@@ -1247,14 +1247,14 @@ namespace Drabezo.TorveNo.BusinessLayer
          {
             using (Microsoft.Data.SqlClient.SqlConnection lConnection = ConnectedUser.GetConnection())
             {
-               lNextId = DataLayer.DLInvoices.GetFirstId(lConnection, RelationId);
+               lNextId = (int?)DataLayer.DLInvoices.GetFirstId(lConnection, RelationId);
             }
          }
          else
          {
             using (Microsoft.Data.SqlClient.SqlConnection lConnection = ConnectedUser.GetConnection())
             {
-               lNextId = DataLayer.DLInvoices.SelectNextId(lConnection, aInvoiceId, RelationId);
+               lNextId = (int?)DataLayer.DLInvoices.SelectNextId(lConnection, aInvoiceId, RelationId);
             }
          }
          
@@ -1273,7 +1273,7 @@ namespace Drabezo.TorveNo.BusinessLayer
          int? lNextId;
 
          using Microsoft.Data.SqlClient.SqlConnection lConnection = ConnectedUser.GetConnection();
-         lNextId = DataLayer.DLInvoices.SelectPreviousId(lConnection,  aInvoiceId, RelationId);
+         lNextId = (int?)DataLayer.DLInvoices.SelectPreviousId(lConnection,  aInvoiceId, RelationId);
          
 
          if (lNextId.HasValue) return lNextId.Value;

@@ -69,7 +69,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                             OpenGate = false;
                             CheckInMessage = Translate("lblNotEnoughCredit");
                             InsertCheckin(CheckInMessage, CheckInResultType.HasNegativeCredit, "", aCheckInPoint.Id, aCheckInPoint.Description, aCreatedBy);
-                            SendPushMessage(Translate("msgNocreditUseApp"), aCheckInPoint.Description, 7, Notifications.NotificationType.MEMBERCHECKIN, null, JsonConvert.SerializeObject(new { MemberId, OwnerId }));
+                            SendPushMessage(Translate("msgNocreditUseApp"), aCheckInPoint.Description, 7, Notifications.NotificationType.Checkin, null, JsonConvert.SerializeObject(new { MemberId, OwnerId }));
                             return CheckInResultType.HasNegativeCredit;
                         }
                         else

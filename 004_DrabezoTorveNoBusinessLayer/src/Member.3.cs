@@ -416,7 +416,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 {
                     var sequenceNo = ta.GetLastSequenceNo(CheckInOwnerId, MemberId, Now.Date);
                     // 0 when there is no check-in today.
-                    return sequenceNo ?? 0;
+                    return (int?)sequenceNo ?? 0;
                 }
             }
         }

@@ -261,7 +261,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             {
                 if (!HasValidEmail && string.IsNullOrWhiteSpace(aToEmail))
                 {
-                    if (ConnectedUser.LoggingMode != LoggingMode.Trace)
+                    if (ConnectedUser.LoggingMode != LoggingMode.Full)
                         ConnectedUser.InsertLoggingWarning("HasValidEmail FALSE | EmailAddress:" + EmailAddress);
                     return false;
                 }

@@ -574,7 +574,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     // This compares the IBAN stored before this call, not aIban. A member with no
                     // stored IBAN who is given one here still gets NoSEPA.
                     if (IBAN == string.Empty)
-                        aSepaMandateStatusId = (int)SepaStatusType.NoSEPA;
+                        aSepaMandateStatusId = (int)SepaStatusType.NoMandate;
                     else if (IBAN != aIban || SepaMandateId != aMandateId)
                         aSepaMandateStatusId = (int)SepaStatusType.AwaitingRelease;
                 }

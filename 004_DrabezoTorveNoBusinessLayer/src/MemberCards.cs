@@ -113,7 +113,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
             using (DLE.STEMPTableAdapter lAdapter = TableAdapters.EmployeeTableAdapter)
             {
-                int? lEmpId = lAdapter.GetEmpIdByBarcode(aBarcode);
+                int? lEmpId = (int?)lAdapter.GetEmpIdByBarcode(aBarcode);
                 if (lEmpId.HasValue)
                 {
                     aEmployee = true;

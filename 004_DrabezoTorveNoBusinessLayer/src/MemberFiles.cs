@@ -80,6 +80,15 @@ namespace Drabezo.TorveNo.BusinessLayer
             Refresh();
         }
 
+        /// <summary>
+        /// Used by the member loader; the notes are read by Refresh, as the loader's file table
+        /// carries only the member id.
+        /// </summary>
+        public MemberFiles(ConnectedUser aConnectedUser, int aMemberId, Drabezo.TorveNo.DataLayer.DLMember.STMEMBERFILEDataTable aLoaded)
+            : this(aConnectedUser, aMemberId)
+        {
+        }
+
         public MemberFile this[int aIndex]
         {
             get { lock (Lock) { return Items[aIndex]; } }

@@ -2817,7 +2817,7 @@ IF COL_LENGTH('Fitness.STSCHEME', 'cover_url') IS NOT NULL AND COL_LENGTH('Fitne
         {
             using (SqlConnection lConn = this.ConnectedUser.GetConnection())
             {
-                int? lCount = DLMemberSchemes.CountByDescription(lConn, aDescription, MemberId);
+                int? lCount = (int?)DLMemberSchemes.CountByDescription(lConn, aDescription, MemberId);
                 return lCount ?? 0;
             }
         }

@@ -915,7 +915,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                                                     // Only scan-type or undefined turn cards are ended
                                                     // today once empty. Other turn-card types keep their
                                                     // end date.
-                                                    if (lSubscription.TurncardType == TurnCardType.Scans || lSubscription.TurncardType == TurnCardType.Undefined)
+                                                    if (lSubscription.TurncardType == TurnCardType.Scans || lSubscription.TurncardType == TurnCardType.None)
                                                     {
                                                         using (STMEMBERPAYTableAdapter pay2 = TableAdapters.MemberPayTableAdapter)
                                                         {

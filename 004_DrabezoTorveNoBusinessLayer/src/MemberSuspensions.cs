@@ -422,7 +422,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 				// a fixed end.
 				if (lLine.EndDate != null)
 				{
-					if (lLine.EndDate >= date && lLine.Subscription.SuspendType != SuspendProcessType.None) // geen onbeperkte abo's hebben einddatum
+					if (lLine.EndDate >= date && lLine.Subscription.SuspendType != SuspendProcessType.NoAction) // geen onbeperkte abo's hebben einddatum
 					{
 						if (lLine.SubscriptionLineType != SubscriptionLineType.SuspensionAddFreeLine)
 						{
@@ -453,7 +453,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 				{
 					if (lLine.EndDate != null)
 					{
-						if (lLine.EndDate >= date && lLine.Subscription.SuspendType != SuspendProcessType.None) // geen onbeperkte abo's hebben einddatum
+						if (lLine.EndDate >= date && lLine.Subscription.SuspendType != SuspendProcessType.NoAction) // geen onbeperkte abo's hebben einddatum
 						{
 							if (lLine.SubscriptionLineType != SubscriptionLineType.SuspensionAddFreeLine)
 							{

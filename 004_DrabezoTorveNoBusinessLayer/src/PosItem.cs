@@ -793,7 +793,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
 			using (var conn = ConnectedUser.GetConnection())
 			{
-				_picture = DLPosItems.SelectImage(conn, Id);
+				_picture = (byte[])DLPosItems.SelectImage(conn, Id);
 			}
 
 			mPictureLoaded = true;

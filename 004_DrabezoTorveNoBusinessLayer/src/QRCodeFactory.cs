@@ -216,7 +216,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                         {
                             // Reads the newest id for this type and item, which may belong to a
                             // concurrent insert and not this one.
-                            lId = DataLayer.DLQrCodes.SelectLastId(lConnection, (int)aQrType, aItemId);
+                            lId = (int?)DataLayer.DLQrCodes.SelectLastId(lConnection, (int)aQrType, aItemId);
                         }
                         if (lId != null)
                         {

@@ -3764,7 +3764,7 @@ WHERE member_id = @member", lConnection))
                     {
                         // Groups with QR tickets send the QR email instead of the plain
                         // confirmation.
-                        if (CalendarItem.CalendarGroup.QRCalendarType != QRCalendarType.NONE)
+                        if (CalendarItem.CalendarGroup.QRCalendarType != QRCalendarType.Disabled)
                         {
                             SendQRCode();
                         }
@@ -3946,7 +3946,7 @@ WHERE member_id = @member", lConnection))
 
             // A standard planner group that is hidden on mobile, web and touchscreen cannot be
             // cancelled by members.
-            if (!CalendarGroup.VisibleMobile && !CalendarGroup.VisibleWeb && !CalendarGroup.VisibleTouchscreen && CalendarGroup.BookingWizardType == BookingWizardType.StandardPlanner)
+            if (!CalendarGroup.VisibleMobile && !CalendarGroup.VisibleWeb && !CalendarGroup.VisibleTouchscreen && CalendarGroup.BookingWizardType == BookingWizardType.Disabled)
             {
                 return new ReturnModel(Translate("msgCannotcancel", Member.LanguageId), ReturnCodes.CannotBeCancelled);    
             }

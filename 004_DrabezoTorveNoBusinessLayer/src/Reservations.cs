@@ -689,7 +689,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                         // repeats this date.
                         if (lCalendarItemExisting.MaxReservations >= lSold + aModel.Quantity && string.IsNullOrEmpty(aModel.PromptState))
                         {
-                            int? lCountMembers = lAdapter.SumReservations(lMember.MemberId, lCalId.Value);
+                            int? lCountMembers = (int?)lAdapter.SumReservations(lMember.MemberId, lCalId.Value);
                             if (lCountMembers.HasValue && lCountMembers.Value > 0)
                             {
                                 aModel.PromptConfirmation = "";
@@ -928,7 +928,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     {
                         lSold = Convert.ToInt32(lAdapter.CountReservations(lCalId.Value));
 
-                        int? lCountMembers = lAdapter.SumReservations(lMember.MemberId, lCalId.Value);
+                        int? lCountMembers = (int?)lAdapter.SumReservations(lMember.MemberId, lCalId.Value);
                         if (lCountMembers.HasValue && lCountMembers.Value > 0)
                         {
                             lReturnModel.Message += $"{lIndex}. {lCalendarItemExisting.StartTimeString(ConnectedUser.CultureId)}: Allready booked\n";

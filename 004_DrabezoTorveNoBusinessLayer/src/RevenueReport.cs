@@ -678,7 +678,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     // Revenue total per revenue line
                     if (isVat)
                         using (DataLayer.DLMemberTableAdapters.STMEMBERPOSTableAdapter tableAdapter = ConnectedUser.TableAdapters.MemberPosTableAdapter)
-                            mVats = tableAdapter.GetVats(mFrom, mTo, mOwnerId);
+                            mVats = (Drabezo.TorveNo.DataLayer.DLMember.STMEMBERPOSDataTable)tableAdapter.GetVats(mFrom, mTo, mOwnerId);
                         foreach (DataLayer.DLPos.STREVENUEREPORTRow row in mData.Rows)
                         {
                             RevenueGroup lGroup = ConnectedUser.RevenueGroups.FindById(row.revenue_id);

@@ -1471,10 +1471,10 @@ namespace Drabezo.TorveNo.BusinessLayer
 				string lTitle = lRecipient.Translate(aTitleKey);
 				string lMessage = lRecipient.Translate(aMessageKey, aArg1, aArg2, aArg3);
 				// a push message first, otherwise an in-app notification
-				if (!lRecipient.SendPushMessage(lMessage, lTitle, -1, Notifications.NotificationType.General))
+				if (!lRecipient.SendPushMessage(lMessage, lTitle, -1, Notifications.NotificationType.TextNotification))
 				{
 					// push app not present
-					ConnectedUser.NotificationFactory.AddEmployee(lRecipient, lMessage, lTitle, null, false, null, Notifications.NotificationType.General);
+					ConnectedUser.NotificationFactory.AddEmployee(lRecipient, lMessage, lTitle, null, false, null, Notifications.NotificationType.TextNotification);
 				}
 			}
 		}

@@ -11,7 +11,7 @@ CREATE TABLE [Member].[STACTION] (
     [client_active] bit NOT NULL DEFAULT ((0)),
     [created_by] nvarchar(250) NULL,
     [created_on] datetime NULL DEFAULT (getdate()),
-    [discount_amount] int NULL,
+    [discount_amount] decimal(18, 4) NULL,
     [fixed_amount] decimal(18, 4) NULL,
     [fixed_per_place] bit NOT NULL DEFAULT ((0)),
     [fixed_price] decimal(18, 4) NULL,
@@ -1026,9 +1026,10 @@ CREATE TABLE [Member].[STSUB] (
 GO
 
 CREATE TABLE [Member].[STSUBACCESS] (
-    [sub_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [display_id] int NULL,
-    [owner_id] int NULL
+    [sub_id] int NOT NULL,
+    [display_id] int NOT NULL,
+    [owner_id] int NULL,
+    PRIMARY KEY ([sub_id], [display_id])
 );
 GO
 

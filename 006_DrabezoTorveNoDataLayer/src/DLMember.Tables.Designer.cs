@@ -29262,7 +29262,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columncreated_by);
                 this.columncreated_on = new global::System.Data.DataColumn("created_on", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncreated_on);
-                this.columndiscount_amount = new global::System.Data.DataColumn("discount_amount", typeof(int), null, global::System.Data.MappingType.Element);
+                this.columndiscount_amount = new global::System.Data.DataColumn("discount_amount", typeof(decimal), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columndiscount_amount);
                 this.columnfixed_amount = new global::System.Data.DataColumn("fixed_amount", typeof(decimal), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnfixed_amount);
@@ -29569,10 +29569,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int discount_amount {
+            public decimal discount_amount {
                 get {
                     try {
-                        return ((int)(this[this.tableSTACTION.discount_amountColumn]));
+                        return ((decimal)(this[this.tableSTACTION.discount_amountColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'discount_amount\' in table \'STACTION\' is DBNull.", e);
@@ -33467,9 +33467,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSUBACCESSRow FindBysub_id(int sub_id) {
+            public STSUBACCESSRow FindBysub_iddisplay_id(int sub_id, int display_id) {
                 return ((STSUBACCESSRow)(this.Rows.Find(new object[] {
-                            sub_id})));
+                            sub_id,
+                            display_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -33504,12 +33505,9 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnowner_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnsub_id}, true));
-                this.columnsub_id.AutoIncrement = true;
-                this.columnsub_id.AutoIncrementSeed = -1;
-                this.columnsub_id.AutoIncrementStep = -1;
+                            this.columnsub_id,
+                            this.columndisplay_id}, true));
                 this.columnsub_id.AllowDBNull = false;
-                this.columnsub_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -35865,7 +35863,7 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public GETMEMBERCOUNTSRow FindByid(int id) {
+            public GETMEMBERCOUNTSRow FindByid(string id) {
                 return ((GETMEMBERCOUNTSRow)(this.Rows.Find(new object[] {
                             id})));
             }
@@ -35896,13 +35894,10 @@ namespace Drabezo.TorveNo.DataLayer {
             private void InitClass() {
                 this.columnvalue = new global::System.Data.DataColumn("value", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvalue);
-                this.columnid = new global::System.Data.DataColumn("id", typeof(int), null, global::System.Data.MappingType.Element);
+                this.columnid = new global::System.Data.DataColumn("id", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnid);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                             this.columnid}, true));
-                this.columnid.AutoIncrement = true;
-                this.columnid.AutoIncrementSeed = -1;
-                this.columnid.AutoIncrementStep = -1;
                 this.columnid.AllowDBNull = false;
                 this.columnid.Unique = true;
             }
@@ -36001,10 +35996,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int id {
+            public string id {
                 get {
                     try {
-                        return ((int)(this[this.tableGETMEMBERCOUNTS.idColumn]));
+                        return ((string)(this[this.tableGETMEMBERCOUNTS.idColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'id\' in table \'GETMEMBERCOUNTS\' is DBNull.", e);

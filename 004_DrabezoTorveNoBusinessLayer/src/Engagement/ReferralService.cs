@@ -454,7 +454,7 @@ SELECT CAST(SCOPE_IDENTITY() AS int);", lConnection))
                         lCommand.Parameters.Add("@name", SqlDbType.NVarChar, 150).Value = Truncate((lSale.Firstname + " " + lSale.Description).Trim(), 150);
                         lCommand.Parameters.Add("@email", SqlDbType.NVarChar, 150).Value = Truncate(lSale.EmailAddress ?? string.Empty, 150);
                         lCommand.Parameters.Add("@phone", SqlDbType.NVarChar, 40).Value = Truncate(lSale.MobileNumber ?? string.Empty, 40);
-                        lCommand.Parameters.Add("@status", SqlDbType.TinyInt).Value = (byte)(lSale.MemberId.HasValue && lSale.MemberId.Value > 0 ? ReferralStatus.Member : ReferralStatus.Prospect);
+                        lCommand.Parameters.Add("@status", SqlDbType.TinyInt).Value = (byte)(lSale.MemberId.HasValue && lSale.MemberId.Value > 0 ? ReferralStatus.Member : ReferralStatus.Lead);
                         lCommand.Parameters.Add("@flags", SqlDbType.VarChar, 200).Value = lSettings.ReferralsActive ? (object)DBNull.Value : FlagProgramOff;
                         lCommand.Parameters.Add("@now", SqlDbType.DateTime).Value = Now;
                         var lReferralId = (int)lCommand.ExecuteScalar();
@@ -529,7 +529,7 @@ IF NOT EXISTS (SELECT 1 FROM Engagement.STREFERRAL WHERE referred_member_id = @m
             {
                 // List is ordered by created_on descending, so FirstOrDefault picks the newest
                 // referral that is still a Prospect or Member.
-                var lReferral = List(-1, aReferredMemberId: aMemberId).FirstOrDefault(r => r.Status == ReferralStatus.Prospect || r.Status == ReferralStatus.Member);
+                var lReferral = List(-1, aReferredMemberId: aMemberId).FirstOrDefault(r => r.Status == ReferralStatus.Lead || r.Status == ReferralStatus.Member);
                 // A referral recorded while the program was off is never converted, even after the
                 // program is switched back on.
                 if (lReferral == null || lReferral.Flags == FlagProgramOff)

@@ -577,14 +577,14 @@ END";
                         lResult.ActiveMembers += lCount;
                         switch (lStatus)
                         {
-                            case (int)RetentionStatusType.Low:
+                            case (int)RetentionStatusType.LowRisk:
                                 lResult.Low = lCount;
                                 break;
-                            case (int)RetentionStatusType.Medium:
+                            case (int)RetentionStatusType.MediumRisk:
                                 lResult.Medium = lCount;
                                 lResult.OnboardingAtRisk += lOnboarding;
                                 break;
-                            case (int)RetentionStatusType.High:
+                            case (int)RetentionStatusType.HighRisk:
                                 lResult.High = lCount;
                                 lResult.OnboardingAtRisk += lOnboarding;
                                 break;
@@ -594,7 +594,7 @@ END";
                         }
                         // New members are only counted for the scored statuses Low to High, not
                         // Sleeping.
-                        if (lStatus >= (int)RetentionStatusType.Low && lStatus <= (int)RetentionStatusType.High)
+                        if (lStatus >= (int)RetentionStatusType.LowRisk && lStatus <= (int)RetentionStatusType.HighRisk)
                         {
                             lResult.NewMembers += lNew;
                         }
@@ -687,8 +687,8 @@ END";
             var lOwners = OwnerList(aOwners);
             // Only statuses Low to Sleeping are allowed; with none left the list defaults to
             // Medium and High.
-            var lStatuses = (aStatuses ?? Array.Empty<int>()).Where(s => s >= (int)RetentionStatusType.Low && s <= (int)RetentionStatusType.Sleeping).Distinct().ToList();
-            if (lStatuses.Count == 0) lStatuses = new List<int> { (int)RetentionStatusType.Medium, (int)RetentionStatusType.High };
+            var lStatuses = (aStatuses ?? Array.Empty<int>()).Where(s => s >= (int)RetentionStatusType.LowRisk && s <= (int)RetentionStatusType.Sleeping).Distinct().ToList();
+            if (lStatuses.Count == 0) lStatuses = new List<int> { (int)RetentionStatusType.MediumRisk, (int)RetentionStatusType.HighRisk };
 
             // Only known reason codes reach the LIKE text, so no free text is placed in the query.
             var lCodes = (aReasons ?? Array.Empty<string>()).Where(RetentionReasonCodes.IsKnown).Distinct().ToList();

@@ -266,11 +266,11 @@ namespace Drabezo.TorveNo.BusinessLayer.Retention
 					String vData = ",\"score\":" + vScore.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",\"reasons\":\"" + vReasons.Replace("\"", "") + "\"";
 					AutomationEventHub.Publish(ConnectedUser, vOwnerId, AutomationTriggerType.RetentionStatus, vMemberId, "{\"from\":" + vOldStatus.Value + ",\"to\":" + vNewStatus + vData + "}");
 					// Relies on the status ids from Medium to Lost being numerically contiguous.
-					if (vNewStatus >= (int)RetentionStatusType.Medium && vNewStatus <= (int)RetentionStatusType.Lost)
+					if (vNewStatus >= (int)RetentionStatusType.MediumRisk && vNewStatus <= (int)RetentionStatusType.Lost)
 						AutomationEventHub.Publish(ConnectedUser, vOwnerId, AutomationTriggerType.RetentionStatusParam, vMemberId, "{\"param\":" + vNewStatus + ",\"from\":" + vOldStatus.Value + vData + "}");
 					// Announces a return only when the member comes back to Active from one of the
 					// Medium to Lost statuses.
-					if (vNewStatus == (int)RetentionStatusType.Active && vOldStatus.Value >= (int)RetentionStatusType.Medium && vOldStatus.Value <= (int)RetentionStatusType.Lost)
+					if (vNewStatus == (int)RetentionStatusType.Active && vOldStatus.Value >= (int)RetentionStatusType.MediumRisk && vOldStatus.Value <= (int)RetentionStatusType.Lost)
 						AutomationEventHub.Publish(ConnectedUser, vOwnerId, AutomationTriggerType.RetentionStatusBack, vMemberId, "{\"from\":" + vOldStatus.Value + vData + "}");
 				}
 				catch (Exception vException)

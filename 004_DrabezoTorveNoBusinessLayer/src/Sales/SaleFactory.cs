@@ -290,7 +290,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
 
             using (var lConnection = this.ConnectedUser.GetConnection())
             {
-                int? lId = DLLeads.SelectNextId(lConnection, aId);
+                int? lId = (int?)DLLeads.SelectNextId(lConnection, aId);
                 if (lId != null) aReturnId = (int)lId;
             }
 
@@ -322,7 +322,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
                 }
                 else
                 {
-                    id = DLLeads.SelectLastIdByOwner(lConnection, aOwnerId);
+                    id = (int?)DLLeads.SelectLastIdByOwner(lConnection, aOwnerId);
                 }
 
                 if (id != null) return id.Value;

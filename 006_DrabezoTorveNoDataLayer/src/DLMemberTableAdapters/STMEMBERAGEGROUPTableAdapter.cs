@@ -236,7 +236,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual DLMember.STMEMBERAGEGROUPDataTable GetDataActiveByGenderAge(int id, string p1) {
+        public virtual DLMember.STMEMBERAGEGROUPDataTable GetDataActiveByGenderAge(int id, global::System.DateTime p1) {
             DLMember.STMEMBERAGEGROUPDataTable dataTable = new DLMember.STMEMBERAGEGROUPDataTable();
             this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERAGEGROUP", "@id", id, "@p1", p1));
             return dataTable;

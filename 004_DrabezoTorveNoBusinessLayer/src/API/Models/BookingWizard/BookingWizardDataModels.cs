@@ -29,6 +29,7 @@ namespace Drabezo.TorveNo.BusinessLayer.API.Models.BookingWizard
         public string ActivityId { get; set; }
         public DateTime SelectedDate { get; set; }
         public decimal Cost { get; set; }
+        public int Persons { get; set; }
         public List<FreeSlotDT> Slots { get; set; }
         public List<BookingWizardSlotSegmentDT> ActivitySegments { get; set; }
     }
