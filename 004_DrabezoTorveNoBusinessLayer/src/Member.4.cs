@@ -738,7 +738,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 {
                         get
                         {
-                                return BusinessObject.GetCultureInfo(LanguageId);
+                                return base.GetCultureInfo(LanguageId);
                         }
                 }
 

@@ -72,11 +72,11 @@ namespace Drabezo.TorveNo.BusinessLayer
         }
         public bool AddTag(string aTag, Employee aEmployee)
         {
-            return new MemberTags(ConnectedUser).Add(MemberId, aTag, aEmployee) > 0;
+            return new MemberTags(ConnectedUser).Add(new[] { MemberId }, aTag, aEmployee) > 0;
         }
         public bool RemoveTag(string aTag, Employee aEmployee)
         {
-            return new MemberTags(ConnectedUser).Remove(MemberId, aTag, aEmployee) > 0;
+            return new MemberTags(ConnectedUser).Remove(new[] { MemberId }, aTag, aEmployee) > 0;
         }
 
         public void UpdateMobile(string aMobile, string aUpdatedBy)

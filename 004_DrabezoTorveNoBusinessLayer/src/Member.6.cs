@@ -644,7 +644,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             {
                 using (var lAdapter = TableAdapters.SentItemsTableAdapter)
                 {
-                    return lAdapter.CountByMemberId(MemberId) ?? 0;
+                    return (int?)lAdapter.CountByMemberId(MemberId) ?? 0;
                 }
             }
         }

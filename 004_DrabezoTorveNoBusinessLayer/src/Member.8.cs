@@ -314,7 +314,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             using (var lAdapter = TableAdapters.MemberFingerPrintTableAdapter)
             {
                 // A null count from the adapter counts as 0.
-                return Convert.ToInt32(lAdapter.CountPrintsByMemberId(MemberId) ?? 0);
+                return Convert.ToInt32((int?)lAdapter.CountPrintsByMemberId(MemberId) ?? 0);
             }
         }
 
