@@ -66,6 +66,56 @@ namespace Drabezo.TorveNo.BusinessLayer
         public int Id => _row.batch_id;
         public string Name => _row.batch_name;
 
+        public decimal TotalAmount
+        {
+            get => _row.IsNull("total_amount") ? 0m : _row.total_amount;
+            set => _row.total_amount = value;
+        }
+
+        public DateTime ExecutedOn
+        {
+            get => _row.IsNull("executed_on") ? DateTime.MinValue : _row.executed_on;
+            set => _row.executed_on = value;
+        }
+
+        public BankBatchType BatchType => (BankBatchType)_row.batch_type;
+
+        public string Status => _row.IsNull("status") ? string.Empty : _row.status;
+
+        /// <summary>Number of lines of the batch, as stored on it.</summary>
+        public int CountTransactions
+        {
+            get => _row.IsNull("tx_count") ? 0 : _row.tx_count;
+            set => _row.tx_count = value;
+        }
+
+        /// <summary>Stores the status and the time it changed.</summary>
+        public void SetStatus(string aStatus)
+        {
+            _row.status = aStatus;
+            _row.last_status_change = Now;
+            using (var lConnection = ConnectedUser.GetConnection())
+                DLBankBatches.UpdateStatus(lConnection, aStatus, Now, Id);
+        }
+
+        /// <summary>Stores the file (SEPA XML, CODA or Ponto data) of the batch.</summary>
+        public void UpdateFileContent(string aContent)
+        {
+            using (var lConnection = ConnectedUser.GetConnection())
+            using (var lCommand = new Microsoft.Data.SqlClient.SqlCommand("UPDATE Member.STBANKBATCH SET file_content = @file_content WHERE batch_id = @batch_id", lConnection))
+            {
+                lCommand.Parameters.AddWithValue("@file_content", (object)aContent ?? DBNull.Value);
+                lCommand.Parameters.AddWithValue("@batch_id", Id);
+                lCommand.ExecuteNonQuery();
+            }
+        }
+
+        /// <summary>Counts the lines of the batch again; reading the lines stores a count that differs.</summary>
+        public void ReCountTransations()
+        {
+            ConnectedUser.BankBatchFactory.GetLines(this);
+        }
+
         public string Description
         {
             get => _row.batch_name;

@@ -18,6 +18,7 @@ namespace Drabezo.TorveNo.BusinessLayer
     public class MemberReservations : BaseEnumerable<Reservation>
     {
         private readonly Member _member;
+        private ConnectedUser _connectedUser => ConnectedUser;
         /// <summary>
         /// Source rows for Items. Every Refresh overload replaces this table and rebuilds Items
         /// from it, so the two must always be changed together.

@@ -433,7 +433,7 @@ namespace Drabezo.TorveNo.BusinessLayer
     public string NodeId { get; set; } = string.Empty;
     public string Type { get; set; } = string.Empty;
     public string Detail { get; set; } = string.Empty;
-    public int State { get; set; }
+    public MemberJourneyStepState State { get; set; }
     public DateTime? On { get; set; }
   }
 

@@ -1244,7 +1244,7 @@ SELECT @owner_id, run_id, @node_id, 'trigger', @now, 3, @reason FROM @run;", lCo
                 case "notify_staff":
                 {
                     int lEmpId = lCfg.Value<int?>("empId") ?? 0;
-                    Employees.Employee lEmployee = lEmpId > 0 ? ConnectedUser.Employees.FindById(lEmpId) : null;
+                    Employee lEmployee = lEmpId > 0 ? ConnectedUser.Employees.FindById(lEmpId) : null;
                     if (lEmployee == null)
                     {
                         LogRunStep(aOwnerId, aRun.RunId, aNode.Id, aNode.Type, AutomationRunStepStatus.Skipped, "No staff member configured");
@@ -1252,7 +1252,7 @@ SELECT @owner_id, run_id, @node_id, 'trigger', @now, 3, @reason FROM @run;", lCo
                     }
                     string lText = aRun.IsLead
                         ? (LoadLead(aRun.SaleId)?.ReplaceWithMemberInfo(lCfg.Value<string>("text") ?? "") ?? lCfg.Value<string>("text") ?? "")
-                        : new Members.Member(ConnectedUser, aRun.MemberId).ReplaceWithMemberInfo(lCfg.Value<string>("text") ?? "");
+                        : new Member(ConnectedUser, aRun.MemberId).ReplaceWithMemberInfo(lCfg.Value<string>("text") ?? "");
                     ConnectedUser.NotificationFactory.AddEmployee(lEmployee, lText, aAutomation.Name, null, false, null, Notifications.NotificationType.ManuallyGenerated, null, null, "");
                     LogRunStep(aOwnerId, aRun.RunId, aNode.Id, aNode.Type, AutomationRunStepStatus.Done, "Notified " + lEmployee.FullName);
                     return StepOutcome.Continue();
@@ -1262,7 +1262,7 @@ SELECT @owner_id, run_id, @node_id, 'trigger', @now, 3, @reason FROM @run;", lCo
                 {
                     // one task per run and node
                     int lEmpId = lCfg.Value<int?>("empId") ?? 0;
-                    Employees.Employee lEmployee = lEmpId > 0 ? ConnectedUser.Employees.FindById(lEmpId) : null;
+                    Employee lEmployee = lEmpId > 0 ? ConnectedUser.Employees.FindById(lEmpId) : null;
                     if (lEmployee == null)
                     {
                         LogRunStep(aOwnerId, aRun.RunId, aNode.Id, aNode.Type, AutomationRunStepStatus.Skipped, "No staff member configured");
@@ -1289,7 +1289,7 @@ SELECT @owner_id, run_id, @node_id, 'trigger', @now, 3, @reason FROM @run;", lCo
                     }
                     else
                     {
-                        Members.Member lMember = new Members.Member(ConnectedUser, aRun.MemberId);
+                        Member lMember = new Member(ConnectedUser, aRun.MemberId);
                         lTaskBody = lMember.ReplaceWithMemberInfo(lCfg.Value<string>("text") ?? "");
                         lTel = lMember.TelephoneNumber; lGsm = lMember.MobileNumber; lMail = lMember.EmailAddress;
                     }
@@ -1464,7 +1464,7 @@ SELECT @owner_id, run_id, @node_id, 'trigger', @now, 3, @reason FROM @run;", lCo
                 return StepOutcome.Retry(lDelayUntil.Value);
             }
 
-            Members.Member lMember = null;
+            Member lMember = null;
             Sales.Sale lLead = null;
             if (aRun.IsLead)
             {
@@ -1484,7 +1484,7 @@ SELECT @owner_id, run_id, @node_id, 'trigger', @now, 3, @reason FROM @run;", lCo
             }
             else
             {
-                lMember = new Members.Member(ConnectedUser, aRun.MemberId);
+                lMember = new Member(ConnectedUser, aRun.MemberId);
                 if (!mGuard.HasConsent(lCategory, lMember.NewsLetter))
                 {
                     LogRunStep(aOwnerId, aRun.RunId, aNode.Id, aNode.Type, AutomationRunStepStatus.Skipped,
@@ -1768,7 +1768,7 @@ WHERE pay_sequence = @pay_sequence AND deleted IS NULL AND ISNULL(remainder, 0) 
             {
                 return StepOutcome.Continue();
             }
-            Members.Member lMember = new Members.Member(ConnectedUser, aRun.MemberId);
+            Member lMember = new Member(ConnectedUser, aRun.MemberId);
             JObject lContext = LoadRunContext(aRun.RunId);
             // The sender label is capped at 35 characters of the journey name.
             string lSentFrom = "Automation: " + (aAutomation.Name.Length > 35 ? aAutomation.Name.Substring(0, 35) : aAutomation.Name);
@@ -1779,7 +1779,7 @@ WHERE pay_sequence = @pay_sequence AND deleted IS NULL AND ISNULL(remainder, 0) 
                 {
                     // a code the member redeems later; a later message step reads it through [AUTOMATIONCODE]
                     int lActionId = lCfg.Value<int?>("actionId") ?? 0;
-                    Actions.ClubAction lAction = ConnectedUser.Actions.FindById(lActionId);
+                    ClubAction lAction = ConnectedUser.Actions.FindById(lActionId);
                     if (lAction == null || string.IsNullOrWhiteSpace(lAction.PromoCode))
                     {
                         LogRunStep(aOwnerId, aRun.RunId, aNode.Id, aNode.Type, AutomationRunStepStatus.Skipped,

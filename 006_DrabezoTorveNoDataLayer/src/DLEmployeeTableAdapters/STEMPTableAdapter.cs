@@ -596,13 +596,13 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual object GetEmpIdByBarcode(string barcode) {
+        public virtual global::System.Nullable<int> GetEmpIdByBarcode(string barcode) {
             object returnValue = this.RunQuery(this.NewQueryCommand("SELECT TOP 1 emp_id FROM Employee.STEMP WHERE ([barcode] = @barcode)", "@barcode", barcode), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
             }
-            return returnValue;
+            return new global::System.Nullable<int>(global::System.Convert.ToInt32(returnValue));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

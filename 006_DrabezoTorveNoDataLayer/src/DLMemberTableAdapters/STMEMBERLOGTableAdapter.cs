@@ -339,13 +339,13 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual object GetLastSequenceNo(int check_in_owner_id, int member_id, global::System.DateTime p2) {
+        public virtual global::System.Nullable<int> GetLastSequenceNo(int check_in_owner_id, int member_id, global::System.DateTime p2) {
             object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MAX(sequence_no) FROM Member.STMEMBERLOG WHERE ([member_id] = @member_id)", "@check_in_owner_id", check_in_owner_id, "@member_id", member_id, "@p2", p2), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
             }
-            return returnValue;
+            return new global::System.Nullable<int>(global::System.Convert.ToInt32(returnValue));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

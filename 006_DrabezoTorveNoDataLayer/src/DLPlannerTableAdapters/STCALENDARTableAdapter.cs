@@ -498,13 +498,13 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual object SelectLastCalId(int @group) {
+        public virtual global::System.Nullable<int> SelectLastCalId(int @group) {
             object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MAX(cal_id) FROM Planner.STCALENDAR", "@group", @group), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
             }
-            return returnValue;
+            return new global::System.Nullable<int>(global::System.Convert.ToInt32(returnValue));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

@@ -336,13 +336,13 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual object SelectLastCalId(int calendar_id) {
+        public virtual global::System.Nullable<int> SelectLastCalId(int calendar_id) {
             object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MAX(cal_item_id) FROM Sales.STCALENDARITEM", "@calendar_id", calendar_id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
             }
-            return returnValue;
+            return new global::System.Nullable<int>(global::System.Convert.ToInt32(returnValue));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

@@ -89,7 +89,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Integrations.SMS
          if (lOwnerId <= 0 && aChannel == AgentChannel.WhatsApp)
          {
             var lWhatsAppClub = aConnectedUser.Clubs
-               .Cast<Clubs.Club>()
+               .Cast<Club>()
                .FirstOrDefault(c => c.Active && aConnectedUser.WhatsAppFactory.IsConfigured(c.Id));
             lOwnerId = lWhatsAppClub == null ? 0 : lWhatsAppClub.Id;
          }

@@ -451,7 +451,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Integrations.SMS
             return lOwner;
          }
 
-         var lClubCount = aConnectedUser.Clubs.Cast<Clubs.Club>().Count(c => c.Id > 0);
+         var lClubCount = aConnectedUser.Clubs.Cast<Club>().Count(c => c.Id > 0);
          aConnectedUser.InsertLoggingWarning(
             string.Format("SMS queued without club (owner 0) in multiclub database {0} ({1} clubs): ",
                aConnectedUser.DatabaseName, lClubCount) +
@@ -477,7 +477,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Integrations.SMS
          if (aOwnerId > 0) return aOwnerId;
 
          // Take(2) is enough to tell one club from several without counting them all.
-         var lClubs = aConnectedUser.Clubs.Cast<Clubs.Club>().Where(c => c.Id > 0).Take(2).ToList();
+         var lClubs = aConnectedUser.Clubs.Cast<Club>().Where(c => c.Id > 0).Take(2).ToList();
          if (lClubs.Count != 1) return 0;
 
          return lClubs[0].Id;
