@@ -168,7 +168,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
         #region Generic Api call methods
 
-        public async Task<HttpAPIResponse<T>> GenericAPICallHandler<T>(string endpoint, RequestTypeDT requestType, dynamic data, Dictionary<string, string> headers)
+        public async Task<HttpAPIResponse<T>> GenericAPICallHandler<T>(string endpoint, RequestTypeDT requestType, dynamic data, Dictionary<string, string> headers = null)
         {
             // Adds the Accept header and any extra headers to the shared client on every call, so
             // they accumulate.

@@ -562,7 +562,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 			{
 				// only initiate when needed
 				if (mSchemes is null)
-					mSchemes = new MemberSchemes(ConnectedUser, MemberId, aActiveOnly: false);
+					mSchemes = new MemberSchemes(ConnectedUser, MemberId, aOnlyActive: false);
 
 				return mSchemes;
 			}
@@ -574,7 +574,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 			{
 				// only initiate when needed
 				if (mActiveSchemes is null)
-					mActiveSchemes = new MemberSchemes(ConnectedUser, MemberId, aActiveOnly: true);
+					mActiveSchemes = new MemberSchemes(ConnectedUser, MemberId, aOnlyActive: true);
 
 				return mActiveSchemes;
 			}

@@ -138,7 +138,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 						lHolderValue = CurrentSub;
 						break;
 					case "MEMBERSUBTYPE":
-						lHolderValue = CurrentSubscription == null ? string.Empty : CurrentSubscription.SubscriptionType == Subscription.SubType.Subscription ? Translate("lblSubscription") : CurrentSubscription.SubscriptionType == Subscription.SubType.VisitsLimited ? Translate("lblTurnCard") : CurrentSubscription.SubscriptionType == Subscription.SubType.Cost ? Translate("lblcost") : "";
+						lHolderValue = CurrentSubscription == null ? string.Empty : CurrentSubscription.SubscriptionType == SubType.Subscription ? Translate("lblSubscription") : CurrentSubscription.SubscriptionType == SubType.VisitsLimited ? Translate("lblTurnCard") : CurrentSubscription.SubscriptionType == SubType.Cost ? Translate("lblcost") : "";
 						break;
 					case "MEMBERCREDIT":
 						lHolderValue = Credit.ToString();
@@ -183,16 +183,16 @@ namespace Drabezo.TorveNo.BusinessLayer
 						lHolderValue = this.SubscriptionRemainder.ToString();
 						break;
 					case "MEMBERALLREMAINDER":
-						lHolderValue = GetRemainderAllSubscriptions(0).ToString();
+						lHolderValue = get_GetRemainderAllSubscriptions(0).ToString();
 						break;
 					case "MEMBEROPENBALANCE":
 						lHolderValue = this.Subscriptions.DueRemainder().ToString();
 						break;
 					case "MEMBERALLSUBAMOUNT":
-						lHolderValue = GetSubAllAmounts(false).ToString();
+						lHolderValue = get_GetSubAllAmounts(false).ToString();
 						break;
 					case "MEMBERALLSUBAMOUNTCURRENT":
-						lHolderValue = GetSubAllAmounts(true).ToString();
+						lHolderValue = get_GetSubAllAmounts(true).ToString();
 						break;
 					case "MEMBERALLSUBPAID":
 						lHolderValue = GetSubAllPaid.ToString();

@@ -146,8 +146,8 @@ namespace Drabezo.TorveNo.BusinessLayer
         public void ClearPassword()
         {
             ConnectedUser.WithConnection<int>(cn => DLMembers.UpdatePassword(cn
-                                                       , aPassword: null
-                                                       , aSalt: null
+                                                       , password: null
+                                                       , salt: null
                                                        , MemberId));
             _row.SetpasswordNull();
         }
@@ -163,7 +163,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             _row.salt = "";
             ConnectedUser.WithConnection<int>(cn => DLMembers.UpdatePassword(cn
                                                        , aPassword
-                                                       , aSalt: ""
+                                                       , salt: ""
                                                        , MemberId));
         }
 

@@ -614,7 +614,7 @@ FROM (
 
 		#region Retention / personal data (AVG)
 
-		private (string Email, string PhoneNumber1, string PhoneNumber2)? mRetentionTokens;
+		private (string Retention, string Score, string Reason)? mRetentionTokens;
 
 		#endregion
 	}

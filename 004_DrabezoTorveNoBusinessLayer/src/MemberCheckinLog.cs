@@ -8,10 +8,13 @@ namespace Drabezo.TorveNo.BusinessLayer
         /// <summary>
         /// Writes a check-in of the member at a check-in point into the visit log
         /// (Member.STMEMBERLOG): the message shown, the result, extra information such as the
-        /// amount charged, and who registered it.
+        /// amount charged, and who registered it. A position (the spot booked in the room) is
+        /// added to the information.
         /// </summary>
-        public void InsertCheckin(string aMessage, CheckInResultType aResult, string aInfo, int aCheckInPointId, string aCheckInPointName, string aCreatedBy)
+        public void InsertCheckin(string aMessage, CheckInResultType aResult, string aInfo, int aCheckInPointId, string aCheckInPointName, string aCreatedBy, string aPosition = "")
         {
+            if (!string.IsNullOrEmpty(aPosition))
+                aInfo = string.IsNullOrEmpty(aInfo) ? aPosition : aInfo + " " + aPosition;
             int lOwnerId = CheckInOwnerId > 0 ? CheckInOwnerId : OwnerId;
             using (SqlConnection lConnection = ConnectedUser.GetConnection())
             using (var lCommand = new SqlCommand(@"INSERT INTO Member.STMEMBERLOG

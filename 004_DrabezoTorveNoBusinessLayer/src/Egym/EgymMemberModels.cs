@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+
 namespace Drabezo.TorveNo.BusinessLayer.Egym
 {
     /// <summary>A member's eGym account as the member calls return it.</summary>
@@ -45,5 +48,38 @@ namespace Drabezo.TorveNo.BusinessLayer.Egym
         public string membershipType { get; set; }
         public string membershipSubType { get; set; }
         public string referringMemberId { get; set; }
+    }
+
+    /// <summary>The body eGym returns with 409 Conflict, e.g. errorCode membershipExists with the existing account.</summary>
+    public class EgymConflictResponse
+    {
+        public string errorCode { get; set; }
+        public EgymConflictMetadata metadata { get; set; }
+    }
+
+    public class EgymConflictMetadata
+    {
+        public string accountId { get; set; }
+    }
+
+    /// <summary>An RFID tag of a member's eGym account.</summary>
+    public class RFID
+    {
+        public string rfid { get; set; }
+        public string tagFormat { get; set; }
+    }
+
+    /// <summary>The tags sent with an RFID upload.</summary>
+    public class RFIDData
+    {
+        public List<RFID> rfids { get; set; }
+    }
+
+    /// <summary>A product on a member's eGym account, with the period it runs.</summary>
+    public class EgymProductItem
+    {
+        public string ProductId { get; set; }
+        public DateTime? StartDate { get; set; }
+        public DateTime? EndDate { get; set; }
     }
 }

@@ -350,8 +350,8 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Insert(int member_id, global::System.DateTime start_time, string p2, string get_status_description, int p4, int member_payment, string translate, int p7, string empty, string p9, int club_id, string pass_name, int id, string employee, string empty2) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERLOG ([member_id], [sequence_no]) VALUES (@member_id, @id)", "@member_id", member_id, "@start_time", start_time, "@p2", p2, "@get_status_description", get_status_description, "@p4", p4, "@member_payment", member_payment, "@translate", translate, "@p7", p7, "@empty", empty, "@p9", p9, "@club_id", club_id, "@pass_name", pass_name, "@id", id, "@employee", employee, "@empty2", empty2));
+        public virtual int Insert(int member_id, global::System.DateTime start_time, string p2, string get_status_description, int p4, int? member_payment, string translate, int p7, string empty, byte[] p9, int club_id, string pass_name, int id, string employee, string empty2) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERLOG ([member_id], [visit_date], [checkin_message], [checkin_status], [pay_sequence], [checkin_info], [checkin_point_id], [checkin_point_name], [owner_id], [subscription], [reservation_id], [created_by]) VALUES (@member_id, @start_time, @get_status_description, @p4, @member_payment, @translate, @p7, @empty, @club_id, @pass_name, @id, @employee)", "@member_id", member_id, "@start_time", start_time, "@get_status_description", get_status_description, "@p4", p4, "@member_payment", member_payment, "@translate", translate, "@p7", p7, "@empty", empty, "@club_id", club_id, "@pass_name", pass_name, "@id", id, "@employee", employee));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
