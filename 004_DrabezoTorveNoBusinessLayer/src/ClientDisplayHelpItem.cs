@@ -3,6 +3,7 @@ using System.Drawing.Imaging;
 using static Drabezo.TorveNo.DataLayer.DLGeneral;
 using Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters;
 using Microsoft.Data.SqlClient;
+using Drabezo.TorveNo.DataLayer;
 
 namespace Drabezo.TorveNo.BusinessLayer;
 

@@ -196,7 +196,7 @@ ORDER BY c.start_date DESC";
             {
                 return new ReturnModel(Translate("msgEmployeeNoAccess", _sale.LanguageId), ReturnCodes.NoAccessEmployee);
             }
-            CalendarItem aCalendarItem = new CalendarItem(ConnectedUser, aCalId, 0);
+            BusinessLayer.CalendarItem aCalendarItem = new BusinessLayer.CalendarItem(ConnectedUser, aCalId, 0);
             if (aCalendarItem.Cancelled)
             {
                 return new ReturnModel(Translate("LBLCANCELLED", _sale.LanguageId), ReturnCodes.CannotBookCalItemCancelled);
@@ -353,7 +353,7 @@ ORDER BY ss.planned_date DESC";
                 aResult.ReturnCode = ReturnCodes.NoAccessEmployee;
                 return aResult;
             }
-            CalendarItem aCalendarItem = new CalendarItem(ConnectedUser, aCalId, 0);
+            BusinessLayer.CalendarItem aCalendarItem = new BusinessLayer.CalendarItem(ConnectedUser, aCalId, 0);
             if (aCalendarItem.Cancelled)
             {
                 aResult.Message = Translate("LBLCANCELLED", _sale.LanguageId);
@@ -443,7 +443,7 @@ ORDER BY ss.planned_date DESC";
         /// <summary>
         /// Send the reservation confirmation mail to the lead.
         /// </summary>
-        private void SendConfirmationEmail(int aReservationId, CalendarItem aCalendarItem)
+        private void SendConfirmationEmail(int aReservationId, BusinessLayer.CalendarItem aCalendarItem)
         {
             // Leads without a valid email address get no confirmation, and the booking still
             // counts as a success.
@@ -497,7 +497,7 @@ ORDER BY ss.planned_date DESC";
             _sale.SendEmail(aSubject, aMessage, "", aFileId, Translate("btnReservation", _sale.LanguageId) + ".ics", aIcs, aTemplateId > 0 ? aTemplateId : (int?)null, "", aBcc);
         }
 
-        private static string ReplaceWithReservationInfo(string aText, CalendarItem aCalendarItem)
+        private static string ReplaceWithReservationInfo(string aText, BusinessLayer.CalendarItem aCalendarItem)
         {
             if (string.IsNullOrEmpty(aText))
             {
@@ -524,7 +524,7 @@ ORDER BY ss.planned_date DESC";
         /// <summary>
         /// Create a valid RFC 5545 calendar event (ICS file)
         /// </summary>
-        private byte[] CreateICSFile(int aReservationId, CalendarItem aCalendarItem)
+        private byte[] CreateICSFile(int aReservationId, BusinessLayer.CalendarItem aCalendarItem)
         {
             string aTimeZone = GetParameterValue("timezone", 0);
             // An empty setting, or that one Windows zone name, maps to the IANA id

@@ -196,7 +196,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
         /// Returns false without saving when a positive employee id is not part of the activity's
         /// calendar group. A room outside the group is ignored and the old room is kept.
         /// </summary>
-        public bool MoveActivity(CalendarItem aItem, DateTime aStart, DateTime aEnd, int aEmployeeId, int aRoomId,
+        public bool MoveActivity(BusinessLayer.CalendarItem aItem, DateTime aStart, DateTime aEnd, int aEmployeeId, int aRoomId,
                                  string aEmployee)
         {
             if (aItem.CalendarGroup.Rooms.Contains(aRoomId))
