@@ -1,6 +1,5 @@
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters;
-using DLGeneralTableAdapters = Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters;
 using Peppol = Drabezo.TorveNo.BusinessLayer.Integrations.Peppol;
 using Ibanity.Apis.Client.Products.eInvoicing.Models;
 using Microsoft.Data.SqlClient;
@@ -446,7 +445,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             }
             using (var connection = ConnectedUser.GetConnection())
             {
-                _picture = DLCompanyProfiles.SelectPicture(connection, Id);
+                _picture = (byte[])DLCompanyProfiles.SelectPicture(connection, Id);
             }
             mPictureLoaded = true;
             if (_picture != null && !HasImage)

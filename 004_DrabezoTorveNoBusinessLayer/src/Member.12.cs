@@ -10,19 +10,13 @@ using MailKit.Net.Smtp;
 using MailKit;
 using MimeKit;
 using System.Runtime.InteropServices;
-using static Drabezo.TorveNo.BusinessLayer.AppLink;
-using static Drabezo.TorveNo.BusinessLayer.Mid;
-using static Drabezo.TorveNo.BusinessLayer.PostcodeNLData.PostcodeNLFunctions;
-using static Drabezo.TorveNo.DataLayer.cDBConnection;
 using System.CodeDom;
 using Azure.Storage.Blobs.Models;
 using Microsoft.WindowsAzure.Storage.Blob;
 using System.Runtime.InteropServices.ComTypes;
 using System.Reflection.Emit;
-using static Drabezo.TorveNo.BusinessLayer.AppTranslations.Translates;
 using DocumentFormat.OpenXml.Office2010.Excel;
 using Drabezo.TorveNo.BusinessLayer.Retention;
-using OfficeOpenXml.Attributes;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {
@@ -144,7 +138,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 						lHolderValue = CurrentSub;
 						break;
 					case "MEMBERSUBTYPE":
-						lHolderValue = CurrentSubscription == null ? string.Empty : CurrentSubscription.SubscriptionType == Subscription.SubType.Subscription ? Translate("lblSubscription") : CurrentSubscription.SubscriptionType == Subscription.SubType.VisitsLimited ? Translate("lblTurnCard") : CurrentSubscription.SubscriptionType == Subscription.SubType.Cost ? Translate("lblcost") : "";
+						lHolderValue = CurrentSubscription == null ? string.Empty : CurrentSubscription.SubscriptionType == SubType.Subscription ? Translate("lblSubscription") : CurrentSubscription.SubscriptionType == SubType.VisitsLimited ? Translate("lblTurnCard") : CurrentSubscription.SubscriptionType == SubType.Cost ? Translate("lblcost") : "";
 						break;
 					case "MEMBERCREDIT":
 						lHolderValue = Credit.ToString();
@@ -189,16 +183,16 @@ namespace Drabezo.TorveNo.BusinessLayer
 						lHolderValue = this.SubscriptionRemainder.ToString();
 						break;
 					case "MEMBERALLREMAINDER":
-						lHolderValue = GetRemainderAllSubscriptions(0).ToString();
+						lHolderValue = get_GetRemainderAllSubscriptions(0).ToString();
 						break;
 					case "MEMBEROPENBALANCE":
 						lHolderValue = this.Subscriptions.DueRemainder().ToString();
 						break;
 					case "MEMBERALLSUBAMOUNT":
-						lHolderValue = GetSubAllAmounts(false).ToString();
+						lHolderValue = get_GetSubAllAmounts(false).ToString();
 						break;
 					case "MEMBERALLSUBAMOUNTCURRENT":
-						lHolderValue = GetSubAllAmounts(true).ToString();
+						lHolderValue = get_GetSubAllAmounts(true).ToString();
 						break;
 					case "MEMBERALLSUBPAID":
 						lHolderValue = GetSubAllPaid.ToString();
@@ -363,7 +357,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 						lHolderValue = this.EInvoiceUrl;
 						break;
 					case "INVITEURL":
-						this.SetInviteStatus(Member.InviteStatusTypes.Invited);
+						this.SetInviteStatus(InviteStatusTypes.Invited);
 						lHolderValue = this.InviteUrl(0);
 						break;
 					case "UNSUBSCRIBEURL":

@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.BusinessLayer.Automation;
 using Microsoft.Data.SqlClient;
-using DLMemberTableAdapters = Drabezo.TorveNo.DataLayer.DLMemberTableAdapters;
 
 
 namespace Drabezo.TorveNo.BusinessLayer
@@ -19,6 +18,7 @@ namespace Drabezo.TorveNo.BusinessLayer
     public class MemberReservations : BaseEnumerable<Reservation>
     {
         private readonly Member _member;
+        private ConnectedUser _connectedUser => ConnectedUser;
         /// <summary>
         /// Source rows for Items. Every Refresh overload replaces this table and rebuilds Items
         /// from it, so the two must always be changed together.

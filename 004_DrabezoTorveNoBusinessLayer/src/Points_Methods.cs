@@ -115,6 +115,24 @@ namespace Drabezo.TorveNo.BusinessLayer
 
     public int Id { get { return _row.points_sequence_id; } }
 
+    /// <summary>The note is the description of a points line.</summary>
+    public string Description { get => Note; set => Note = value; }
+
+    public ReturnModel Update(string aEmployee = "")
+    {
+      using (var lAdapter = TableAdapters.MemberPointsTableAdapter)
+        lAdapter.Update(_row);
+      return new ReturnModel();
+    }
+
+    public bool Delete(string aEmployee = "")
+    {
+      _row.Delete();
+      using (var lAdapter = TableAdapters.MemberPointsTableAdapter)
+        lAdapter.Update(_row);
+      return true;
+    }
+
     public MemberPoint(ConnectedUser aConnectedUser, STMEMBERPOINTSRow aRow)
     {
       ConnectedUser = aConnectedUser;
@@ -415,7 +433,7 @@ namespace Drabezo.TorveNo.BusinessLayer
     public string NodeId { get; set; } = string.Empty;
     public string Type { get; set; } = string.Empty;
     public string Detail { get; set; } = string.Empty;
-    public int State { get; set; }
+    public MemberJourneyStepState State { get; set; }
     public DateTime? On { get; set; }
   }
 

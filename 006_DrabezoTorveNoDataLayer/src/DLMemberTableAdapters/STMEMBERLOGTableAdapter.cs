@@ -339,19 +339,19 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual object GetLastSequenceNo(int check_in_owner_id, int member_id, global::System.DateTime p2) {
+        public virtual global::System.Nullable<int> GetLastSequenceNo(int check_in_owner_id, int member_id, global::System.DateTime p2) {
             object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MAX(sequence_no) FROM Member.STMEMBERLOG WHERE ([member_id] = @member_id)", "@check_in_owner_id", check_in_owner_id, "@member_id", member_id, "@p2", p2), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
             }
-            return returnValue;
+            return new global::System.Nullable<int>(global::System.Convert.ToInt32(returnValue));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Insert(int member_id, global::System.DateTime start_time, string p2, string get_status_description, int p4, int member_payment, string translate, int p7, string empty, string p9, int club_id, string pass_name, int id, string employee, string empty2) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERLOG ([member_id], [sequence_no]) VALUES (@member_id, @id)", "@member_id", member_id, "@start_time", start_time, "@p2", p2, "@get_status_description", get_status_description, "@p4", p4, "@member_payment", member_payment, "@translate", translate, "@p7", p7, "@empty", empty, "@p9", p9, "@club_id", club_id, "@pass_name", pass_name, "@id", id, "@employee", employee, "@empty2", empty2));
+        public virtual int Insert(int member_id, global::System.DateTime start_time, string p2, string get_status_description, int p4, int? member_payment, string translate, int p7, string empty, byte[] p9, int club_id, string pass_name, int id, string employee, string empty2) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERLOG ([member_id], [visit_date], [checkin_message], [checkin_status], [pay_sequence], [checkin_info], [checkin_point_id], [checkin_point_name], [owner_id], [subscription], [reservation_id], [created_by]) VALUES (@member_id, @start_time, @get_status_description, @p4, @member_payment, @translate, @p7, @empty, @club_id, @pass_name, @id, @employee)", "@member_id", member_id, "@start_time", start_time, "@get_status_description", get_status_description, "@p4", p4, "@member_payment", member_payment, "@translate", translate, "@p7", p7, "@empty", empty, "@club_id", club_id, "@pass_name", pass_name, "@id", id, "@employee", employee));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
