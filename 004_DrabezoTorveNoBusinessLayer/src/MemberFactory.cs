@@ -130,7 +130,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                         lId = Scalar<int>("SELECT ISNULL(MAX(member_id), 0) + 1 FROM Member.STMEMBER");
                     }
 
-                    var lColumns = new List<string> { "member_id", "barcode", "firstname", "name", "street", "zip", "city", "birthday", "telephone_nbr", "mobile_nbr",
+                    var lColumns = new List<string> { "member_id", "barcode", "surname", "name", "street", "zip", "city", "birthday", "telephone_nbr", "mobile_nbr",
                         "email_address", "note", "lang_id", "male", "created_by", "created_on", "owner", "status_id", "parent_member_id", "national_id",
                         "country_code", "newsletter", "active", "Guid" };
                     var lValues = new List<object> { lId, string.IsNullOrWhiteSpace(aBarcode) ? (object)DBNull.Value : aBarcode.Trim(), aFirstName ?? string.Empty, aName ?? string.Empty,

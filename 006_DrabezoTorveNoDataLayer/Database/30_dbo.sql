@@ -1,0 +1,27 @@
+CREATE TYPE dbo.IdTableType AS TABLE (ID int NOT NULL);
+GO
+CREATE SEQUENCE dbo.TicketNoSequence AS bigint START WITH 1 INCREMENT BY 1;
+GO
+CREATE SEQUENCE dbo.FileIdSequence AS bigint START WITH 1 INCREMENT BY 1;
+GO
+-- The club's local date and time.
+CREATE FUNCTION dbo.datenow() RETURNS datetime
+AS
+BEGIN
+    RETURN GETDATE();
+END
+GO
+-- A member's full name, first name first (as Member.FullName).
+CREATE FUNCTION dbo.GETNAME(@member_id int) RETURNS nvarchar(510)
+AS
+BEGIN
+    RETURN (SELECT LTRIM(RTRIM(ISNULL(surname, '') + ' ' + ISNULL(name, ''))) FROM Member.STMEMBER WHERE member_id = @member_id);
+END
+GO
+-- The places booked on a calendar item: the quantities of its reservations that are not cancelled.
+CREATE FUNCTION dbo.GETCALBOOKINGS(@cal_id int) RETURNS int
+AS
+BEGIN
+    RETURN (SELECT ISNULL(SUM(ISNULL(quantity, 1)), 0) FROM Member.STMEMBERSET WHERE cal_id = @cal_id AND cancelled = 0);
+END
+GO
