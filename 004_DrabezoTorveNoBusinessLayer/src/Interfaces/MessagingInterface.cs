@@ -18,6 +18,7 @@ using iTextSharp.text.pdf;
 using iTextSharp.text.pdf.draw;
 using Microsoft.Data.SqlClient;
 using Microsoft.Graph;
+using Microsoft.Graph.Models;
 using Newtonsoft.Json;
 using QRCoder;
 using System.Text.RegularExpressions;
@@ -1296,12 +1297,12 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
             GraphServiceClient lGraphClient = this.ConnectedUser.GraphServiceClientTorveNo;
             try
             {
-                MailFolder lInbox = await lGraphClient.Users["prospects@fitsuite.example"].MailFolders["Inbox"].Request().GetAsync();
+                MailFolder lInbox = await lGraphClient.Users["prospects@fitsuite.example"].MailFolders["Inbox"].GetAsync();
                 await ProcessFolderLeads(aClub, aAddress, lInbox);
                 
                 try
                 {
-                    MailFolder lJunk = await lGraphClient.Users["prospects@fitsuite.example"].MailFolders["JunkEmail"].Request().GetAsync();
+                    MailFolder lJunk = await lGraphClient.Users["prospects@fitsuite.example"].MailFolders["JunkEmail"].GetAsync();
                     await ProcessFolderLeads(aClub, aAddress, lJunk);
                 }
                 catch (Exception exx)
@@ -1329,14 +1330,14 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
             GraphServiceClient lGraphClientCP = this.ConnectedUser.GraphServiceClientTorveNo;
             var lEmailMessages = new List<Message>();
 
-            var lMessages = await lGraphClientCP.Users["prospects@fitsuite.example"].MailFolders[inbox.Id].Messages.Request().Select("id,subject,body,from,toRecipients,ccRecipients,bccRecipients,internetMessageHeaders").GetAsync();
-            lEmailMessages.AddRange(lMessages.CurrentPage);
+            var lMessages = await lGraphClientCP.Users["prospects@fitsuite.example"].MailFolders[inbox.Id].Messages.GetAsync(rc => rc.QueryParameters.Select = new[] { "id", "subject", "body", "from", "toRecipients", "ccRecipients", "bccRecipients", "internetMessageHeaders" });
+            lEmailMessages.AddRange(lMessages.Value);
 
             
-            while (lMessages.NextPageRequest != null)
+            while (lMessages.OdataNextLink != null)
             {
-                lMessages = await lMessages.NextPageRequest.GetAsync();
-                lEmailMessages.AddRange(lMessages.CurrentPage);
+                lMessages = await lGraphClientCP.Users["prospects@fitsuite.example"].MailFolders[inbox.Id].Messages.WithUrl(lMessages.OdataNextLink).GetAsync();
+                lEmailMessages.AddRange(lMessages.Value);
             }
 
             int? lSaleId = null;
@@ -1627,7 +1628,6 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
                         // import is not retried from the mailbox.
                         await lGraphClientCP.Users["prospects@fitsuite.example"]
                             .Messages[lMessage.Id]
-                            .Request()
                             .DeleteAsync();
                     }
                     catch (Exception ex)

@@ -1,4 +1,6 @@
 using Microsoft.Graph;
+using Microsoft.Graph.Models;
+using Microsoft.Kiota.Http.HttpClientLibrary.Middleware.Options;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -32,7 +34,7 @@ namespace Drabezo.TorveNo.BusinessLayer.General.Mail
 
                 if (aFileAttachment != null && aFileAttachment.Length > 0 && !string.IsNullOrWhiteSpace(aFileAttachmentName))
                 {
-                    lMessage.Attachments = new MessageAttachmentsCollectionPage
+                    lMessage.Attachments = new List<Attachment>
                     {
                         new FileAttachment
                         {
@@ -79,12 +81,12 @@ namespace Drabezo.TorveNo.BusinessLayer.General.Mail
                 // above.
                 if (aInlineImages != null && aInlineImages.Count > 0)
                 {
-                    var lAttachments = new MessageAttachmentsCollectionPage();
+                    var lAttachments = new List<Attachment>();
                     foreach (var lImage in aInlineImages)
                     {
                         lAttachments.Add(new FileAttachment
                         {
-                            ODataType = "#microsoft.graph.fileAttachment",
+                            OdataType = "#microsoft.graph.fileAttachment",
                             Name = string.IsNullOrEmpty(lImage.Name) ? lImage.ContentId : lImage.Name,
                             ContentType = lImage.ContentType,
                             ContentBytes = lImage.Bytes,
@@ -100,14 +102,14 @@ namespace Drabezo.TorveNo.BusinessLayer.General.Mail
                 // kept.
                 if (aOnOutboundMessageId != null)
                 {
-                    var lDraft = await lClient.Users[aMailbox].Messages.Request().AddAsync(lMessage);
+                    var lDraft = await lClient.Users[aMailbox].Messages.PostAsync(lMessage);
 
                     string lOutboundId = await ResolveOutboundMessageId(aConnectedUser, lClient, aMailbox, lDraft);
 
                     try
                     {
                         // Retries are off so a send is never repeated automatically.
-                        await lClient.Users[aMailbox].Messages[lDraft.Id].Send().Request().WithMaxRetry(0).PostAsync();
+                        await lClient.Users[aMailbox].Messages[lDraft.Id].Send.PostAsync(rc => rc.Options.Add(new RetryHandlerOption { MaxRetry = 0 }));
                     }
                     catch (Exception)
                     {
@@ -122,7 +124,7 @@ namespace Drabezo.TorveNo.BusinessLayer.General.Mail
                     return true;
                 }
 
-                await lClient.Users[aMailbox].SendMail(lMessage, true).Request().WithMaxRetry(0).PostAsync();
+                await lClient.Users[aMailbox].SendMail.PostAsync(new Microsoft.Graph.Users.Item.SendMail.SendMailPostRequestBody { Message = lMessage, SaveToSentItems = true }, rc => rc.Options.Add(new RetryHandlerOption { MaxRetry = 0 }));
                 return true;
             }
             catch (Exception ex)
@@ -148,7 +150,7 @@ namespace Drabezo.TorveNo.BusinessLayer.General.Mail
 
             try
             {
-                var lPatched = await aClient.Users[aMailbox].Messages[aDraft.Id].Request().Select("internetMessageId").GetAsync();
+                var lPatched = await aClient.Users[aMailbox].Messages[aDraft.Id].GetAsync(rc => rc.QueryParameters.Select = new[] { "internetMessageId" });
                 return (lPatched?.InternetMessageId ?? string.Empty).Trim();
             }
             catch (Exception eResolve)
@@ -167,7 +169,7 @@ namespace Drabezo.TorveNo.BusinessLayer.General.Mail
             if (string.IsNullOrEmpty(aDraftId)) return;
             try
             {
-                await aClient.Users[aMailbox].Messages[aDraftId].Request().DeleteAsync();
+                await aClient.Users[aMailbox].Messages[aDraftId].DeleteAsync();
             }
             catch (Exception)
             {

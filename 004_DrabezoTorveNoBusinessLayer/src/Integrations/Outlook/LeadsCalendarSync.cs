@@ -5,6 +5,8 @@ using System.Text;
 using System.Threading.Tasks;
 using Microsoft.Data.SqlClient;
 using Microsoft.Graph;
+using Microsoft.Graph.Models;
+using Microsoft.Kiota.Http.HttpClientLibrary.Middleware.Options;
 
 namespace Drabezo.TorveNo.BusinessLayer.Integrations.Outlook
 {
@@ -293,9 +295,9 @@ namespace Drabezo.TorveNo.BusinessLayer.Integrations.Outlook
 
             if (lExisting.EventId.Length > 0)
             {
-                // WithMaxRetry(0) means a failed update is not retried here. The failure surfaces
+                // MaxRetry = 0 means a failed update is not retried here. The failure surfaces
                 // in Dispatch's log and the mapping stays as it was.
-                Event lUpdated = await lClient.Users[aAppointment.Mailbox].Events[lExisting.EventId].Request().WithMaxRetry(0).UpdateAsync(lEvent);
+                Event lUpdated = await lClient.Users[aAppointment.Mailbox].Events[lExisting.EventId].PatchAsync(lEvent, rc => rc.Options.Add(new RetryHandlerOption { MaxRetry = 0 }));
                 this.SaveMapping(aAppointment.ItemType, aAppointment.ItemId, aAppointment.Mailbox, lExisting.EventId,
                     lUpdated?.OnlineMeeting?.JoinUrl ?? lExisting.JoinUrl, lInvite);
                 this.InsertLoggingInformation("LeadsCalendarSync updated event for " + DescribeItem(aAppointment.ItemType, aAppointment.ItemId) + " in " + aAppointment.Mailbox + InviteSuffix(lInvite), "PushAsync");
@@ -304,7 +306,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Integrations.Outlook
 
             // No retry on create: a retried create could leave duplicate events in the calendar,
             // and only one of them would be recorded in the mapping.
-            Event lCreated = await lClient.Users[aAppointment.Mailbox].Events.Request().WithMaxRetry(0).AddAsync(lEvent);
+            Event lCreated = await lClient.Users[aAppointment.Mailbox].Events.PostAsync(lEvent, rc => rc.Options.Add(new RetryHandlerOption { MaxRetry = 0 }));
             // A null result saves no mapping, so the next push attempts a create again.
             if (lCreated == null)
             {
@@ -333,9 +335,9 @@ namespace Drabezo.TorveNo.BusinessLayer.Integrations.Outlook
         {
             try
             {
-                await aClient.Users[aMailbox].Events[aEventId].Request().DeleteAsync();
+                await aClient.Users[aMailbox].Events[aEventId].DeleteAsync();
             }
-            catch (ServiceException lException) when (lException.StatusCode == HttpStatusCode.NotFound)
+            catch (Microsoft.Kiota.Abstractions.ApiException lException) when (lException.ResponseStatusCode == (int)HttpStatusCode.NotFound)
             {
             }
         }
