@@ -733,11 +733,11 @@ namespace Drabezo.TorveNo.BusinessLayer
         /// <summary>
         /// A push message to the employee's app through the club's web portal.
         /// </summary>
-        public bool SendPushMessage(string aText, string aTitle = "", int aDays = -1, Notifications.NotificationType aType = Notifications.NotificationType.TextNotification, int? aRefId = null)
+        public bool SendPushMessage(string aText, string aTitle = "", int aDays = -1, Notifications.NotificationType aType = Notifications.NotificationType.TextNotification, int? aRefId = null, string data = "", int aSaveSentItems = -1, int? aEmailId = null)
         {
             try
             {
-                var lModel = new { Message = (aText ?? string.Empty).Replace(Environment.NewLine, "\\r\\n"), EmployeeId = Id, Title = aTitle, Days = aDays, Type = (int)aType, RefId = aRefId };
+                var lModel = new { Message = (aText ?? string.Empty).Replace(Environment.NewLine, "\\r\\n"), EmployeeId = Id, Title = aTitle, Days = aDays, Type = (int)aType, RefId = aRefId, Payload = data, SaveSentItems = aSaveSentItems, EmailId = aEmailId };
                 var lClient = new HttpClientHelper(s_pushClient, ConnectedUser.GetBaseUrlCore(OwnerId));
                 HttpResponseMessage lResponse = Task.Run(async () => await lClient.Post(lModel, "/api/v1/notification/pushmessage/employee/send")).Result;
                 return lResponse.IsSuccessStatusCode;
