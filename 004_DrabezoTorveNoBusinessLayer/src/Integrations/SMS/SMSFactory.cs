@@ -23,7 +23,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Integrations.SMS
          # endregion
          // The return value is discarded, so this line has no effect on the request.
          Tools.ReturnObjectToString("json", request);
-         var mHTTPClient = new API.Helpers.HttpClientHelper(ClubHttp.CreateClient(), lBaseUrl);
+         var mHTTPClient = new HttpClientHelper(ClubHttp.CreateClient(), lBaseUrl);
 
          var response = await mHTTPClient.Post(request, lUrl);
          var lJson = await response.Content.ReadAsStringAsync();
