@@ -128,6 +128,18 @@ namespace Drabezo.TorveNo.BusinessLayer
         public decimal Refund  { get; set; }
     }
 
+    public class InvoiceListResult
+    {
+        public int Total { get; set; }
+        public List<InvoiceListRow> Rows { get; set; } = [];
+        public List<int> Ids { get; set; } = [];
+        public Dictionary<string, InvoiceTabTotal> Tabs { get; set; } = [];
+        public Dictionary<string, int> DocTypeCounts { get; set; } = [];
+        public Dictionary<string, int> DossierCounts { get; set; } = [];
+        public int OverdueCount { get; set; }
+        public decimal OverdueAmount { get; set; }
+    }
+
     public class InvoiceListRow
     {
         public int Id { get; set; }
