@@ -910,7 +910,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             if (lEmployee != null)
             {
                 string lTitle = $"{Description} {StartTime:dd-MM-yyyy HH:mm}: {lEmployee.Translate("lblcancelled")}";
-                lEmployee.SendPushMessage(lTitle, "", -1, Notifications.NotificationType.TextNotification, null, "");
+                lEmployee.SendPushMessage(lTitle, "", -1, Notifications.NotificationType.TextNotification, null);
                 if (lEmployee.HasValidEmail && GetParameterValue("cancel_send_mail", CalendarGroup.OwnerId) != "0")
                 {
                     string lBody = CalendarGroup.Owner.HtmlEmail(lEmployee.Translate("lblcancelled"), lEmployee.FirstName,
@@ -946,7 +946,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 if (lEmployee != null)
                 {
                     string lTitle = $"{Description} {StartTime:dd-MM-yyyy HH:mm}: {lEmployee.Translate("lblUncancelActivity")}";
-                    lEmployee.SendPushMessage(lTitle, "", -1, Notifications.NotificationType.TextNotification, null, "");
+                    lEmployee.SendPushMessage(lTitle, "", -1, Notifications.NotificationType.TextNotification, null);
                     if (lEmployee.HasValidEmail && GetParameterValue("cancel_send_mail", CalendarGroup.OwnerId) != "0")
                     {
                         string lBody = CalendarGroup.Owner.HtmlEmail(lEmployee.Translate("lblUncancelActivity"), lEmployee.FirstName, lTitle, "", "", "");
@@ -1722,7 +1722,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                                     lCheckWaitToLateMessage += (lCheckWaitToLateMessage.Length > 0 ? " #BREAK# " : "") + message;
                                     string titlePushBet = lMember.Translate("lblWaitList") + " " + Description;
                                     var pushData = JsonConvert.SerializeObject(new { CalendarGroupId, Id, StartTime, lMember.MemberId, lMember.OwnerId });
-                                    lMember.SendPushMessage(message, titlePushBet, lActDueIn, Notifications.NotificationType.OnWaitlistShiftToReservation, null, pushData);
+                                    lMember.SendPushMessage(message, titlePushBet, lActDueIn, Notifications.NotificationType.ConfirmReservation, null, pushData);
                                 }
                                 else {
                                     var lErrMessage = returnModel.Message;
@@ -1734,7 +1734,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                                         if (DLNotifications.CountMessageContent(lConn, lWaitingListItem.MemberId, lErrMessage) == 0) {
                                             lCheckWaitToLateMessage += (lCheckWaitToLateMessage.Length > 0 ? " #BREAK# " : "") + lErrMessage;
                                             var pushData = JsonConvert.SerializeObject(new { CalendarGroupId, Id, StartTime, lMember.MemberId, lMember.OwnerId });
-                                            lMember.SendPushMessage(lErrMessage, title, lActDueIn, Notifications.NotificationType.WaitlistShiftNoFreePlace, null, pushData);
+                                            lMember.SendPushMessage(lErrMessage, title, lActDueIn, Notifications.NotificationType.CanNotShiftWaitlist, null, pushData);
                                         }
                                     }
                                 }
@@ -1811,7 +1811,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                                         if (lSendItemCount.Value == 0) {
                                             lCheckWaitToLateMessage += (lCheckWaitToLateMessage.Length > 0 ? " #BREAK# " : "") + lMessage;
                                             var pushData = JsonConvert.SerializeObject(new { CalendarGroupId, Id, StartTime, lMember.MemberId, lMember.OwnerId });
-                                            lMember.SendPushMessage(lMessage, title, lActDueIn, Notifications.NotificationType.WaitlistPlaceFreed, null, pushData);
+                                            lMember.SendPushMessage(lMessage, title, lActDueIn, Notifications.NotificationType.WaitlistPlaceFree, null, pushData);
                                         }
                                     }
                                 }

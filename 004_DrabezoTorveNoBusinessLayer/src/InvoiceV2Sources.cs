@@ -120,7 +120,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         {
           foreach (MemberOption lOption in lSubscription.Options)
           {
-            decimal lOptionVat = lProduct.GetOptionVat(lOption.OptionId, lSubscription.OwnerId);
+            decimal lOptionVat = lProduct.get_GetOptionVat(lOption.OptionId, lSubscription.OwnerId);
             AddLine(lDraft, AmountExVat(lOption.Amount, lOptionVat) * (lSubscription.OptionsAmount / lOptionsAmount), lOption.Description, lOptionVat);
           }
         }

@@ -681,7 +681,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
             // On a credit note, payments read as refunds. Transfers from a pro forma keep their
             // own kind either way.
-            bool lIsCredit = (aRow.DocType == (int)DocumentType.CreditInvoice);
+            bool lIsCredit = (aRow.DocType == (int)InvoiceType.CreditNote);
             foreach (InvoiceV2Payment lPayment in aPayments)
             {
                 string lWhat = (lPayment.SourceInvoiceId != null ? Tx("lblInvoiceV2TransferredFrom", "Overgeboekt van pro forma {0}", lPayment.SourceInvoiceId.Value)
@@ -721,15 +721,15 @@ namespace Drabezo.TorveNo.BusinessLayer
         {
             switch (aDocType)
             {
-                case (int)DocumentType.CreditInvoice:
+                case (int)InvoiceType.CreditNote:
                     return Tx("lblInvoiceV2CreditNote", "Creditnota", Array.Empty<object>());
-                case (int)DocumentType.ProFormaInvoice:
+                case (int)InvoiceType.Proforma:
                     return Tx("lblInvoiceV2Proforma", "Pro forma", Array.Empty<object>());
-                case (int)DocumentType.Quote:
+                case (int)InvoiceType.Quote:
                     return Tx("lblquote", "Offerte", Array.Empty<object>());
-                case (int)DocumentType.Order:
+                case (int)InvoiceType.Other:
                     return Tx("lblInvoiceV2Order", "Order", Array.Empty<object>());
-                case (int)DocumentType.SelfBillingInvoice:
+                case (int)InvoiceType.SelfBilling:
                     return Tx("lblInvoiceV2SelfBilling", "Self-billing", Array.Empty<object>());
                 default:
                     return Tx("lblinvoice", "Factuur", Array.Empty<object>());
@@ -949,7 +949,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                         Kind = "payment",
                         SourceInvoiceId = lId,
                         SourceNumber = lId.ToString(),
-                        SourceDocType = (int)DocumentType.ProFormaInvoice,
+                        SourceDocType = (int)InvoiceType.Proforma,
                         PaymentId = Convert.ToInt32(lRow["payment_id"]),
                         Amount = aAmount,
                         ReceivedOn = Convert.ToDateTime(lRow["created_on"]),

@@ -1737,7 +1737,7 @@ ORDER BY CASE
                 // the subscription part.
                 foreach (MemberOption lOption in Options)
                 {
-                    var lVat = Subscription.GetOptionVat(lOption.OptionId, OwnerId);
+                    var lVat = Subscription.get_GetOptionVat(lOption.OptionId, OwnerId);
                     if (lVatAdditionalAmount == null && lVatAdditionalAmount2 == null)
                     {
                         lVatAdditionalAmount = lOption.Amount * lValue;
@@ -1767,7 +1767,7 @@ ORDER BY CASE
             {
                 foreach (MemberOption lOption in Options)
                 {
-                    var lVat = Subscription.GetOptionVat(lOption.OptionId, OwnerId);
+                    var lVat = Subscription.get_GetOptionVat(lOption.OptionId, OwnerId);
                     lVatAdditionalAmount = OptionsAmount;
                     lVat1 = lVat;
                     lOptionsAmount += OptionsAmount;
@@ -3642,7 +3642,7 @@ ORDER BY CASE
                         return lNextSubscription.RunAutoExtend(employee, aDryRun);
                     }
 
-                    lAmount = Subscription.Amount;
+                    lAmount = Subscription.get_Amount();
                 }
 
                 // when no pay id is specified, use the one of the prolonged pay_id

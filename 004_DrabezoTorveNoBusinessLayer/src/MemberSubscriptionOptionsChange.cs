@@ -138,7 +138,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
         private decimal OptionVat(int aOptionId)
         {
-            return _subscription?.GetOptionVat(aOptionId, _member.OwnerId) ?? decimal.Zero;
+            return _subscription?.get_GetOptionVat(aOptionId, _member.OwnerId) ?? decimal.Zero;
         }
 
         /// <summary>

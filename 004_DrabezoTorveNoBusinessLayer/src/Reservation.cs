@@ -2917,7 +2917,7 @@ WHERE member_id = @member", lConnection))
                                memberId        = MemberId,
                                clubId          = Member.OwnerId
                            };
-            Member.SendPushMessage(lMessage, lSubject, -1, Notifications.NotificationType.ReservationCreated, null, JsonConvert.SerializeObject(lData), -1, null);
+            Member.SendPushMessage(lMessage, lSubject, -1, Notifications.NotificationType.ConfirmReservation, null, JsonConvert.SerializeObject(lData), -1, null);
         }
 
         public byte[] CreateICSFile(bool aCancellation = false)

@@ -109,7 +109,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         private List<int> GetPublicClubGroupIds(int aClubId)
         {
             var lGroupIds = new List<int>();
-            foreach (CalendarGroup lGroup in this.ConnectedUser.CalendarGroups.CalendarGroupList(aClubId))
+            foreach (CalendarGroup lGroup in this.ConnectedUser.CalendarGroups.get_CalendarGroupList(aClubId))
             {
                 // A group passes if either rule holds, so a group that is visible on the web but
                 // reachable only by link still counts as public.
@@ -127,7 +127,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         private List<int> GetAuthorisedClubGroupIds(Employee aEmployee, int aClubId)
         {
             var lGroupIds = new List<int>();
-            foreach (CalendarGroup lGroup in this.ConnectedUser.CalendarGroups.CalendarGroupList(aClubId))
+            foreach (CalendarGroup lGroup in this.ConnectedUser.CalendarGroups.get_CalendarGroupList(aClubId))
             {
                 // This uses the same access rule as the wizard, so the catalog never lists an
                 // activity whose sessions the member could not book.
@@ -185,7 +185,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         public List<int> GetLeadBookingClubGroupIds(int aClubId)
         {
             var lGroupIds = new List<int>();
-            foreach (CalendarGroup lGroup in this.ConnectedUser.CalendarGroups.CalendarGroupList(aClubId))
+            foreach (CalendarGroup lGroup in this.ConnectedUser.CalendarGroups.get_CalendarGroupList(aClubId))
             {
                 if (lGroup.AllowsLeadBookings)
                     lGroupIds.Add(lGroup.Id);
@@ -199,7 +199,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         /// </summary>
         public bool HasLeadBookingGroups(int aClubId)
         {
-            foreach (CalendarGroup lGroup in this.ConnectedUser.CalendarGroups.CalendarGroupList(aClubId))
+            foreach (CalendarGroup lGroup in this.ConnectedUser.CalendarGroups.get_CalendarGroupList(aClubId))
             {
                 if (lGroup.AllowsLeadBookings)
                     return true;
