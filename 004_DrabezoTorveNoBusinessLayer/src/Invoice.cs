@@ -33,6 +33,8 @@ namespace Drabezo.TorveNo.BusinessLayer
     {
         #region Instance variables
         private readonly DLPos.STINVOICERow _row;
+        // The footer logo resource as base64, the form the footer page event reads.
+        private static string InvoiceFooterLogo => Convert.ToBase64String(ClubUtilities.ImageToBytes(Properties.Resources.InvoiceFooterLogo, System.Drawing.Imaging.ImageFormat.Png));
         private List<InvoicePayment> _payments;
         private List<InvoiceLine> mListLines;
         private DLPos.STINVOICEPAYMENTDataTable _data_payments;
@@ -3692,7 +3694,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             {
                 try
                 {
-                    Image lQr = new BarcodeQRCode(lQrText, 100, 100, null).GetImage();
+                    Image lQr = Image.GetInstance(new QRCoder.PngByteQRCode(new QRCoder.QRCodeGenerator().CreateQrCode(lQrText, QRCoder.QRCodeGenerator.ECCLevel.L)).GetGraphic(4));
                     lQr.ScaleAbsolute(95f, 95f);
                     PdfPTable lQrCol = new PdfPTable(1);
                     lQrCol.TotalWidth = 95f;
@@ -3841,7 +3843,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         /// <param name="statuscode"></param>
         /// <param name="status"></param>
         /// <param name="id"></param>
-        public void UpdatePeppolStatus(string statuscode, string status, string id)
+        public void UpdatePeppolStatus(string statuscode, string status, string id = "")
         {
             DateTime? lPeppolSentOn = null;
             // The sent date is set only the first time "sent" arrives, so later status polls keep

@@ -235,7 +235,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                         int lId = Convert.ToInt32(lReader[0]);
                         // A mode byte that is not a defined enum value falls back to
                         // OnlyConditions instead of throwing.
-                        lSettings[lId] = new WebAccessSettings { SubscriptionId = lId, Show = Convert.ToBoolean(lReader[1]), Mode = Enum.IsDefined(typeof(WebAccessDisplayMode), Convert.ToByte(lReader[2])) ? (WebAccessDisplayMode)Convert.ToByte(lReader[2]) : WebAccessDisplayMode.OnlyConditions };
+                        lSettings[lId] = new WebAccessSettings { SubscriptionId = lId, Show = Convert.ToBoolean(lReader[1]), Mode = Enum.IsDefined(typeof(WebAccessDisplayMode), Convert.ToByte(lReader[2])) ? (WebAccessDisplayMode)Convert.ToByte(lReader[2]) : WebAccessDisplayMode.Auto };
                     }
                     lReader.NextResult();
                     while (lReader.Read())
@@ -311,8 +311,8 @@ namespace Drabezo.TorveNo.BusinessLayer
 
         private WebAccessView BuildView(Subscription aSubscription, int aOwnerId, string aLanguage, WebAccessSettings aSettings, Snapshot aSnapshot)
         {
-            // In OnlyConditions mode the custom text is ignored even when one exists.
-            string lCustomText = aSettings.Mode == WebAccessDisplayMode.OnlyConditions ? string.Empty : CustomText(aSettings, aSubscription.Id, aLanguage);
+            // In Auto mode the custom text is ignored even when one exists.
+            string lCustomText = aSettings.Mode == WebAccessDisplayMode.Auto ? string.Empty : CustomText(aSettings, aSubscription.Id, aLanguage);
             string lShortText = FirstLine(lCustomText);
 
             if (aSettings.Mode == WebAccessDisplayMode.TextOnly)

@@ -68,4 +68,22 @@ namespace Drabezo.TorveNo.BusinessLayer.Integrations.Peppol
       Message = message;
     }
   }
+
+  /// <summary>
+  /// Lookup of a customer in the Peppol directory by its participant reference.
+  /// </summary>
+  public class PeppolCustomerSearch
+  {
+    public string CustomerReference { get; set; }
+  }
+
+  /// <summary>
+  /// State of a sent Peppol document as the e-invoicing service reports it.
+  /// </summary>
+  public class PeppolInvoice
+  {
+    public Guid Id { get; set; }
+    public string Status { get; set; }
+    public object Errors { get; set; }
+  }
 }
