@@ -80,6 +80,14 @@ namespace Drabezo.TorveNo.BusinessLayer.API.Models.Mollie
         public PaymentOrderMemberDT Member { get; set; }
     }
 
+    /// <summary>
+    /// The member a payment order belongs to.
+    /// </summary>
+    public class PaymentOrderMemberDT
+    {
+        public int MemberId { get; set; }
+    }
+
     public class TerminalPaymentReqestDTO
     {
         public int Id { get; set; }
