@@ -710,7 +710,7 @@ WHERE member_id = @member", lConnection))
                 if (lService.IsEnabled(lClubId))
                 {
                     lService.RecordVisit(MemberId, lClubId,
-                        Engagement.VisitSource.Reservation, visitDate: StartTime.Date);
+                        Engagement.VisitSource.Reservation, aVisitDate: StartTime.Date);
                 }
             }
             catch (Exception ex)
@@ -1804,7 +1804,7 @@ WHERE member_id = @member", lConnection))
 
             RefundRequest lRefundRequest = new RefundRequest
             {
-                Amount = new Mollie.Api.Models.Amount(Currency.EUR, aAmount),
+                Amount = new Mollie.Api.Models.Amount(Mollie.Api.Models.Currency.EUR, aAmount),
                 Description = $"Refund for reservation {Id} - {Description}",
             };
 
@@ -3995,7 +3995,7 @@ WHERE member_id = @member", lConnection))
                 }
                 else
                 {
-                    lMessage = Member.Translate("lblCancelNotAllowed", lSpan.Hours, lSpan.Minutes);
+                    lMessage = Member.Translate("lblCancelNotAllowed", lSpan.Hours, lSpan.Minutes.ToString());
                 }
 
                 // Drops zero parts from the message. Example: "1 Day 0 h 0 min." becomes "1 day".

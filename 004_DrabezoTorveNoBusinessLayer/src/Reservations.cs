@@ -793,7 +793,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                         {
                             using (var lAdapterWaiting = ConnectedUser.TableAdapters.MemberSetWaitTableAdapter)
                             {
-                                lAdapterWaiting.InsertSet(DateTime.Now, lMember.MemberId, lMember.FullName, aModel.Quantity, lCalId.Value, 0, "");
+                                lAdapterWaiting.InsertSet(DateTime.Now, lMember.MemberId, lMember.FullName, aModel.Quantity, lCalId.Value, 0, "", null);
                             }
                         }
                         lCounterNo++;
@@ -942,7 +942,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                         }
                         else
                         {
-                            ReturnModel waitListResult = lMember.Reservations.AddWaitingList(lCalId.Value);
+                            ReturnModel waitListResult = lMember.Reservations.AddWaitingList(lCalId.Value, LogType.Manual);
                             lReturnModel.Message += $"{lIndex}. {lCalendarItemExisting.StartTimeString(ConnectedUser.CultureId)}: {waitListResult.Message}\n";
                             lCounterNo++;
                         }
