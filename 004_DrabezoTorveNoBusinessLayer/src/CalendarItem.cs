@@ -1299,7 +1299,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             get
             {
                 using (STMEMBERSETWAITTableAdapter lWaitList = TableAdapters.MemberSetWaitTableAdapter)
-                    return lWaitList.CountByCalId(Id) ?? 0;
+                    return lWaitList.CountByCalId(Id);
             }
         }
 

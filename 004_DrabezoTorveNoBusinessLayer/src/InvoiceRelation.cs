@@ -256,7 +256,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 		public InvoiceType TypeForCopy(InvoiceType aSourceType)
 		{
 			if (IsCreditNoteDossier)
-				return InvoiceType.CreditNote;
+				return BusinessLayer.InvoiceType.CreditNote;
 			return aSourceType;
 		}
 

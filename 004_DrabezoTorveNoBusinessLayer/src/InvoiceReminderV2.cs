@@ -76,7 +76,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 aInvoiceId, lInvoicingClub?.Email ?? string.Empty, aEmployee?.EmployeeId);
 
             // 3) Herinneringsniveau en verzenddatum bijwerken en in de historiek loggen
-            _ = lStore.Execute(
+            lStore.Execute(
                 @"UPDATE Pos.STINVOICE SET reminder_level = @level,
                 reminder1_sent_on = CASE WHEN @level = 1 THEN dbo.datenow() ELSE reminder1_sent_on END,
                 reminder2_sent_on = CASE WHEN @level = 2 THEN dbo.datenow() ELSE reminder2_sent_on END,

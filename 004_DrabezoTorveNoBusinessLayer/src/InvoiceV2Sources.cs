@@ -217,7 +217,7 @@ namespace Drabezo.TorveNo.BusinessLayer
       foreach (Reservation lReservation in lReservations.Where(r => r.CostPrice.HasValue))
       {
         int lQuantity = Math.Max(1, lReservation.Quantity);
-        Entities.CalendarItem lItem = lReservation.CalendarItem;
+        CalendarItem lItem = lReservation.CalendarItem;
         string lName = Activity.InvoiceTextForSet(ConnectedUser, lItem?.SetId, lReservation.CalendarId);
         string lText = (lName.Length > 0 ? lName : lReservation.Description) + " " + lReservation.StartTime.ToString("dd/MM/yyyy H:mm");
         decimal lVat = lItem != null && lItem.HasProgram ? lItem.Program.Vat : 0;

@@ -2706,11 +2706,12 @@ ORDER BY CASE
                 }
 
                 DateTime? lRestored = null;
+                DateTime lParsed = default;
                 // "-" in the log means there was no end date before, so the end is cleared. An
                 // unparseable value leaves the line as it is.
                 if (lLoggedDate != "-" &&
                     !(DateTime.TryParseExact(lLoggedDate, "dd/MM/yyyy", CultureInfo.InvariantCulture,
-                         DateTimeStyles.None, out var lParsed)))
+                         DateTimeStyles.None, out lParsed)))
                 {
                     return;
                 }

@@ -273,7 +273,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     GenderType.Male, Source, _booker.OwnerId, null, null, null, null, null, aGuest.CountryCode, false, null, false);
             // Any failure of AddMember leaves the person out of the list without stopping the
             // save.
-            if(lResult == null || lResult.ReturnCode != BLResult.OK || lMemberId == null)
+            if(lResult == null || lResult.ReturnCode != ReturnCodes.OK || lMemberId == null)
                 return null;
             return new Member(_connectedUser, lMemberId.Value, false, 0);
             }

@@ -1714,7 +1714,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 NotifyChanged();
                 foreach (var l in lChanges)
                 {
-                    WriteHistory(aUpdatedBy, l.Field, l.OldValue, l.NewValue);
+                    WriteHistory(aUpdatedBy, l.ValueType, l.OldValue, l.NewValue);
                 }
                 return new ReturnModel();
             }
