@@ -339,8 +339,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                aQuantity: lLine.Quantity,
                aDescription: lLine.Description,
                aShortCode: string.Empty,
-               aReductionPerc: 0,
-               aUser: string.Empty);
+               reductionPerc: 0);
          }
 
          // Totals are recalculated after the lines so the payments below are set against the real

@@ -25877,7 +25877,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnexclusive);
                 this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnowner_id);
-                this.columnperc = new global::System.Data.DataColumn("perc", typeof(int), null, global::System.Data.MappingType.Element);
+                this.columnperc = new global::System.Data.DataColumn("perc", typeof(decimal), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnperc);
                 this.columnsequence_no = new global::System.Data.DataColumn("sequence_no", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsequence_no);
@@ -26052,10 +26052,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int perc {
+            public decimal perc {
                 get {
                     try {
-                        return ((int)(this[this.tableSTSUBOPTION.percColumn]));
+                        return ((decimal)(this[this.tableSTSUBOPTION.percColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
                         throw new global::System.Data.StrongTypingException("The value for column \'perc\' in table \'STSUBOPTION\' is DBNull.", e);
