@@ -152,7 +152,7 @@ SELECT set_sequence_no, member_id, sale_id, cal_id FROM @claimed;", lConnection)
         // Superlinks of the calendar item are replaced first, then the lead's own fields, in that
         // order.
         var lRendered = CalendarGroupMessageSettings.Render(ConnectedUser, aCalendar.ReminderMailId, lLead.LanguageId, t => lLead.ReplaceWithMemberInfo(lItem.ReplaceSuperlinks(t)));
-        if (lRendered != null && lLead.SendEmail(lRendered.Value.Subject, lRendered.Value.Body, aMailId: aCalendar.ReminderMailId))
+        if (lRendered != null && lLead.SendEmail(lRendered.Value.Subject, lRendered.Value.Body, aTemplateEmailId: aCalendar.ReminderMailId))
           lSent = true;
       }
 
