@@ -265,7 +265,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 body = body.Replace("[CONTRACT_SIGN_URL]", url);
                 List<EmailAttachment> attachments = null;
                 var subject = template.GetSubjectForLanguage(member.LanguageId);
-                this.ConnectedUser.OutboxFactory.Add(subject, body, member.EmailAddress, ref attachments, this.ConnectedUser.ComputerName, mail: true, memberId: MemberId, ownerId: member.OwnerId, sourceId: templateId);
+                this.ConnectedUser.OutboxFactory.Add(subject, body, member.EmailAddress, ref attachments, this.ConnectedUser.ComputerName, SaveCopy: true, MemberId: MemberId, OwnerId: member.OwnerId, EmailId: templateId);
                 this.ConnectedUser.RefreshMyTorveNo("OUTBOX");
                 return true;
             }
@@ -316,7 +316,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 return;
             }
 
-            this.ConnectedUser.NotificationFactory.AddEmployee(aEmployee, aEmployee.Translate("msgContractSignedBy", Member.FullName), aEmployee.Translate("lblcontract"), DateTime.Today.AddDays(30), sourceId: Id, type: Notifications.NotificationType.Contract, targetId: MemberId.ToString());
+            this.ConnectedUser.NotificationFactory.AddEmployee(aEmployee, aEmployee.Translate("msgContractSignedBy", Member.FullName), aEmployee.Translate("lblcontract"), DateTime.Today.AddDays(30), aReferenceId: Id, aType: Notifications.NotificationType.Contract, Payload: MemberId.ToString());
         }
 
         public Employee SalesEmployee
