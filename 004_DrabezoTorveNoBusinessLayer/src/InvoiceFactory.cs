@@ -459,15 +459,15 @@ namespace Drabezo.TorveNo.BusinessLayer
             // The invoice is queued before it is marked as sent; if marking fails the mail still
             // leaves.
             ConnectedUser.OutboxFactory.Add(
-               aSubject: lSubject,
-               aMessage: lMessage,
-               aAddress: aInvoice.Email,
-               aIsHtml: true,
-               aMemberId: aInvoice.MemberId > 0 ? aInvoice.MemberId : 0,
-               aOwnerId: aInvoice.OwnerId,
-               aInvoiceId: aInvoice.Id,
-               aEmailAddress: lOwner?.Email ?? string.Empty,
-               aOrderId: aOrderId);
+               Subject: lSubject,
+               Message: lMessage,
+               RecipientAddress: aInvoice.Email,
+               SaveCopy: true,
+               MemberId: aInvoice.MemberId > 0 ? aInvoice.MemberId : 0,
+               OwnerId: aInvoice.OwnerId,
+               InvoiceId: aInvoice.Id,
+               FromAddress: lOwner?.Email ?? string.Empty,
+               orderId: aOrderId);
 
             // Mark the invoice as sent by e-mail; it is flagged for CodaBox when its
             // status is auto-sent with CodaBox
