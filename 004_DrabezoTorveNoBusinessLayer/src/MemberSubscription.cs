@@ -265,7 +265,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 body = body.Replace("[CONTRACT_SIGN_URL]", url);
                 List<EmailAttachment> attachments = null;
                 var subject = template.GetSubjectForLanguage(member.LanguageId);
-                this.ConnectedUser.OutboxFactory.Add(subject, body, member.EmailAddress, ref attachments, this.ConnectedUser.ComputerName, mail: true, memberId: MemberId, ownerId: member.OwnerId, sourceId: templateId);
+                this.ConnectedUser.OutboxFactory.Add(subject, body, member.EmailAddress, ref attachments, this.ConnectedUser.ComputerName, SaveCopy: true, MemberId: MemberId, OwnerId: member.OwnerId, EmailId: templateId);
                 this.ConnectedUser.RefreshMyTorveNo("OUTBOX");
                 return true;
             }
@@ -316,7 +316,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 return;
             }
 
-            this.ConnectedUser.NotificationFactory.AddEmployee(aEmployee, aEmployee.Translate("msgContractSignedBy", Member.FullName), aEmployee.Translate("lblcontract"), DateTime.Today.AddDays(30), sourceId: Id, type: Notifications.NotificationType.Contract, targetId: MemberId.ToString());
+            this.ConnectedUser.NotificationFactory.AddEmployee(aEmployee, aEmployee.Translate("msgContractSignedBy", Member.FullName), aEmployee.Translate("lblcontract"), DateTime.Today.AddDays(30), aReferenceId: Id, aType: Notifications.NotificationType.Contract, Payload: MemberId.ToString());
         }
 
         public Employee SalesEmployee
@@ -1737,7 +1737,7 @@ ORDER BY CASE
                 // the subscription part.
                 foreach (MemberOption lOption in Options)
                 {
-                    var lVat = Subscription.GetOptionVat(lOption.OptionId, OwnerId);
+                    var lVat = Subscription.get_GetOptionVat(lOption.OptionId, OwnerId);
                     if (lVatAdditionalAmount == null && lVatAdditionalAmount2 == null)
                     {
                         lVatAdditionalAmount = lOption.Amount * lValue;
@@ -1767,7 +1767,7 @@ ORDER BY CASE
             {
                 foreach (MemberOption lOption in Options)
                 {
-                    var lVat = Subscription.GetOptionVat(lOption.OptionId, OwnerId);
+                    var lVat = Subscription.get_GetOptionVat(lOption.OptionId, OwnerId);
                     lVatAdditionalAmount = OptionsAmount;
                     lVat1 = lVat;
                     lOptionsAmount += OptionsAmount;
@@ -2706,11 +2706,12 @@ ORDER BY CASE
                 }
 
                 DateTime? lRestored = null;
+                DateTime lParsed = default;
                 // "-" in the log means there was no end date before, so the end is cleared. An
                 // unparseable value leaves the line as it is.
                 if (lLoggedDate != "-" &&
                     !(DateTime.TryParseExact(lLoggedDate, "dd/MM/yyyy", CultureInfo.InvariantCulture,
-                         DateTimeStyles.None, out var lParsed)))
+                         DateTimeStyles.None, out lParsed)))
                 {
                     return;
                 }
@@ -3642,7 +3643,7 @@ ORDER BY CASE
                         return lNextSubscription.RunAutoExtend(employee, aDryRun);
                     }
 
-                    lAmount = Subscription.Amount;
+                    lAmount = Subscription.get_Amount();
                 }
 
                 // when no pay id is specified, use the one of the prolonged pay_id
