@@ -79,9 +79,9 @@ namespace Drabezo.TorveNo.BusinessLayer
                 {
                     string title = Translate("msgFirstVisitClub", Firstname, ConnectedUser.Clubs.FindByClubId(CheckInOwnerId).Description, "");
                     string message = Translate("LBLCHECKIN");
-                    // Sound 7 is passed on unchanged with the silent general notification type.
+                    // Sound 7 is passed on unchanged with the general text notification type.
                     int notificationSound = 7;
-                    int notificationType = (int)NotificationType.GeneralSilent;
+                    int notificationType = (int)NotificationType.TextNotification;
                     // The payload carries the member and the owner ids, for example
                     // {"memberId":12,"ownerId":3}.
                     var dataString = JsonConvert.SerializeObject(
@@ -99,7 +99,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
             // Hook een event in voor de Automatisering, de eerste of herhaalde check-in van een lid
             AutomationEventHub.Publish(ConnectedUser, CheckInOwnerId > 0 ? CheckInOwnerId : OwnerId,
-                                      CountVisits == 1 ? AutomationTriggerType.FirstCheckIn : AutomationTriggerType.RepeatCheckIn,
+                                      CountVisits == 1 ? AutomationTriggerType.FirstCheckIn : AutomationTriggerType.CheckInMilestone,
                                       MemberId, $"{{\"param\":{CountVisits}}}");
         }
 

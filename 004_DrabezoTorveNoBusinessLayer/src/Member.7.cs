@@ -241,7 +241,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             int templateId = this.ConnectedUser.EmailTemplates.GetTemplateId(
                 "newsletter_unsubscribe_mail_id",
                 aLanguageId: LanguageId,
-                aCreate: false,
+                aSendErrorWhenMissing: false,
                 this.OwnerId);
             if (templateId == 0 || !this.HasValidEmail || !this.ConnectedUser.EmailTemplates.Contains(templateId))
                 return false;

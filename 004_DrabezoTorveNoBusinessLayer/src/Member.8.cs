@@ -388,7 +388,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
 			InsertLoggingWarning(string.Format("Removed MemberId: {0} Name: {1} Employee: {2}", MemberId, FullName, employee.FullName), "Delete");
 
-            lReturnModel.Message = employee.Translate("msgmemberdeleted",Id);
+            lReturnModel.Message = employee.Translate("msgmemberdeleted", employee.LanguageId, Id.ToString());
             return lReturnModel;
 		}
 
@@ -576,7 +576,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     if (IBAN == string.Empty)
                         aSepaMandateStatusId = (int)SepaStatusType.NoMandate;
                     else if (IBAN != aIban || SepaMandateId != aMandateId)
-                        aSepaMandateStatusId = (int)SepaStatusType.AwaitingRelease;
+                        aSepaMandateStatusId = (int)SepaStatusType.NewMandate;
                 }
 
                 // A null argument means "leave unchanged". An empty string differs from a stored

@@ -725,7 +725,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 }
 
                 ConnectedUser.OutboxFactory.Add(sSubject, sBody, this.EmailAddress, ref aAttachments, ComputerName, true, MemberId, club.Id,
-                                        aMobileNumber: club.Email);
+                                        FromAddress: club.Email);
                 // The status becomes Invited only after the mail has been queued in the outbox. An
                 // invalid address returns a message and changes nothing.
                 SetInviteStatus(InviteStatusTypes.Invited);
