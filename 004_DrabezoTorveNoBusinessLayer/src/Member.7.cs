@@ -305,6 +305,14 @@ namespace Drabezo.TorveNo.BusinessLayer
             }
         }
 
+        /// <summary>
+        /// A template mail; a system message is sent from the given system address.
+        /// </summary>
+        public bool SendEmail(string aSubject, string aText, string aFromEmail, int? templateId, bool systemMessage, string systemEmail)
+        {
+            return SendEmail(aSubject, aText, systemMessage && !string.IsNullOrEmpty(systemEmail) ? systemEmail : aFromEmail, aTemplateEmailId: templateId);
+        }
+
         public void SendEmailAsync(EmailModel aEmailModel)
         {
             try

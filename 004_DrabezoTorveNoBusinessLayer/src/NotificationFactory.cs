@@ -32,6 +32,14 @@ namespace Drabezo.TorveNo.BusinessLayer
             }
         }
 
+        /// <summary>
+        /// A notification for an employee about a record (sourceId) of another one (targetId, passed as payload).
+        /// </summary>
+        public void AddEmployee(Employee aEmployee, string NotificationMessage, string aNotificationTitle, DateTime? aValidUntil, int? sourceId, Notifications.NotificationType type, string targetId)
+        {
+            AddEmployee(aEmployee, NotificationMessage, aNotificationTitle, aValidUntil, aType: type, aReferenceId: sourceId, Payload: targetId ?? "");
+        }
+
         public void AddEmployee(Employee aEmployee, string NotificationMessage, string aNotificationTitle, DateTime? aValidUntil = null, bool aSaveInSentItems = false, int? aEmailId = null, Notifications.NotificationType aType = Notifications.NotificationType.TextNotification, int? aReferenceId = null,int? orderid=null,string Payload="")
         {
             using (STNOTIFICATIONTableAdapter ta = new STNOTIFICATIONTableAdapter(ConnectedUser.ConnectionString))

@@ -244,6 +244,14 @@ namespace Drabezo.TorveNo.BusinessLayer.General.Mail
         /// <param name="orderId"></param>
         /// <param name="CalId"></param>
         /// <param name="SetSequenceNo"></param>
+        /// <summary>
+        /// A member's mail made from a template: mail keeps a copy, sourceId is the template's email id.
+        /// </summary>
+        public void Add(string Subject, string Message, string RecipientAddress, ref List<EmailAttachment> Attachments, string ClientPC, bool mail, int memberId, int ownerId, int? sourceId)
+        {
+            Add(Subject, Message, RecipientAddress, ref Attachments, ClientPC, mail, memberId, ownerId, EmailId: sourceId);
+        }
+
         public void Add(string Subject, string Message, string RecipientAddress, ref List<EmailAttachment> Attachments, string ClientPC, bool SaveCopy, int MemberId, int OwnerId, int? InvoiceId = null, string FromAddress = "", int? EmployeeId = null, int? SaleId = null, DateTime? SendOn = null, int? EmailId = null, string CCRecipients = "", string BCCRecipients = "", bool Priority = false, int? orderId = null, int? CalId = null, int? SetSequenceNo = null)
         {
             // All new attachments in one call share a single file id and are told apart by their
