@@ -30,6 +30,38 @@ namespace Drabezo.TorveNo.BusinessLayer
         }
 
         /// <summary>
+        /// True when the member holds a current subscription on the date (see get_HasSubscription).
+        /// </summary>
+        public bool HasSubscription(DateTime date, int subId = 0, bool removeVisitsEmpty = true)
+        {
+            return get_HasSubscription(date, subId, removeVisitsEmpty);
+        }
+
+        /// <summary>
+        /// A class booked after the member checked in today is added to the information of that
+        /// visit, so the check-in lists show it. Errors are logged, not thrown.
+        /// </summary>
+        public void AddReservationToRecentCheckIn(int aCalId)
+        {
+            try
+            {
+                var lItem = new CalendarItem(ConnectedUser, aCalId);
+                string lText = string.Format("{0} {1:H:mm}", lItem.Description, lItem.StartTime);
+                using (var cn = ConnectedUser.GetConnection())
+                using (var cmd = new Microsoft.Data.SqlClient.SqlCommand(@"
+UPDATE Member.STMEMBERLOG SET checkin_info = CASE WHEN ISNULL(checkin_info, '') = '' THEN @text ELSE checkin_info + ', ' + @text END
+WHERE sequence_no = (SELECT MAX(sequence_no) FROM Member.STMEMBERLOG WHERE member_id = @member_id AND visit_date >= @today);", cn))
+                {
+                    cmd.Parameters.AddWithValue("@text", lText);
+                    cmd.Parameters.AddWithValue("@member_id", MemberId);
+                    cmd.Parameters.AddWithValue("@today", Now.Date);
+                    cmd.ExecuteNonQuery();
+                }
+            }
+            catch (Exception ex) { InsertLoggingError(ex, "AddReservationToRecentCheckIn", ""); }
+        }
+
+        /// <summary>
         /// The check-in rules. With aCheckInprocess true only the check-in information is worked out
         /// (result, visits left, validity, costs, message); with false the check-in is also carried
         /// out: the visit is counted, a visit is debited from a visit card unless aNoVisitDebit, and
