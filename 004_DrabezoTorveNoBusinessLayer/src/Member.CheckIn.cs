@@ -65,9 +65,11 @@ WHERE sequence_no = (SELECT MAX(sequence_no) FROM Member.STMEMBERLOG WHERE membe
         /// The check-in rules. With aCheckInprocess true only the check-in information is worked out
         /// (result, visits left, validity, costs, message); with false the check-in is also carried
         /// out: the visit is counted, a visit is debited from a visit card unless aNoVisitDebit, and
-        /// the visit is written to the visit log of the check-in point.
+        /// the visit is written to the visit log of the check-in point. A calendar item narrows the
+        /// subscriptions to those that give access to it; aForReservation marks an entry for a
+        /// booked class, whose visit the booking already counted, so none is debited at the door.
         /// </summary>
-        public CheckInResultType CheckIn(bool aCheckInprocess = true, int aSubscriptionId = 0, ClientDisplay aClientDisplayRow = null, Club aCheckClub = null, CalendarItem aCalendarItem = null, bool aFilterCalendarItem = false, string aCreatedBy = "", int? aNbrPersons = null, int? aChildMemberId = null, bool aNoVisitDebit = false)
+        public CheckInResultType CheckIn(bool aCheckInprocess = true, int aSubscriptionId = 0, ClientDisplay aClientDisplayRow = null, Club aCheckClub = null, CalendarItem aCalendarItem = null, bool aForReservation = false, string aCreatedBy = "", int? aNbrPersons = null, int? aChildMemberId = null, bool aNoVisitDebit = false)
         {
             bool lInfoOnly = aCheckInprocess;
             if (aCheckClub != null)
@@ -100,7 +102,7 @@ WHERE sequence_no = (SELECT MAX(sequence_no) FROM Member.STMEMBERLOG WHERE membe
                     lRow.Delete();
                 mMemberPay.AcceptChanges();
             }
-            FilterByFirstTurncard(aFilterCalendarItem ? aCalendarItem : null);
+            FilterByFirstTurncard(aCalendarItem);
             var lSub = mCurrentMemberSubscription;
 
             if (CheckInBlocked)
@@ -163,9 +165,10 @@ WHERE sequence_no = (SELECT MAX(sequence_no) FROM Member.STMEMBERLOG WHERE membe
                     if (aClientDisplayRow != null)
                         SetReservationsPresent(CheckInOwnerId, aClientDisplayRow.Id);
                     UpdateVisitInfo();
-                    if (!aNoVisitDebit && lSub != null && lSub.HoldsVisits && mVisitsLimitedType == TurnCardType.Visits)
+                    if (!aNoVisitDebit && !aForReservation && lSub != null && lSub.HoldsVisits
+                        && (mVisitsLimitedType == TurnCardType.Visits || mVisitsLimitedType == TurnCardType.Scans))
                     {
-                        Subscriptions.SubstractVisits(aNbrPersons ?? 1, false, aCreatedBy, lSub.SubscriptionId);
+                        Subscriptions.SubstractVisits(aNbrPersons ?? 1, false, aCreatedBy, lSub.SubscriptionId, lSub.Id);
                         VisitsLeft = Math.Max(0, VisitsLeft - (aNbrPersons ?? 1));
                     }
                 }
