@@ -172,7 +172,7 @@ WHERE sequence_no = (SELECT MAX(sequence_no) FROM Member.STMEMBERLOG WHERE membe
                         VisitsLeft = Math.Max(0, VisitsLeft - (aNbrPersons ?? 1));
                     }
                 }
-                InsertCheckin(mCheckInMessage, mCheckinResult, mCurrentSub,
+                InsertCheckin(mCheckInMessage, mCheckinResult, string.Empty,
                               aClientDisplayRow?.Id ?? 0, aClientDisplayRow?.Description ?? string.Empty, aCreatedBy);
                 RecordEngagementVisit(aClientDisplayRow?.Id ?? 0);
             }
