@@ -241,7 +241,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             int templateId = this.ConnectedUser.EmailTemplates.GetTemplateId(
                 "newsletter_unsubscribe_mail_id",
                 aLanguageId: LanguageId,
-                aCreate: false,
+                aSendErrorWhenMissing: false,
                 this.OwnerId);
             if (templateId == 0 || !this.HasValidEmail || !this.ConnectedUser.EmailTemplates.Contains(templateId))
                 return false;
@@ -303,6 +303,14 @@ namespace Drabezo.TorveNo.BusinessLayer
                 InsertLoggingError(ex);
                 return false;
             }
+        }
+
+        /// <summary>
+        /// A template mail; a system message is sent from the given system address.
+        /// </summary>
+        public bool SendEmail(string aSubject, string aText, string aFromEmail, int? templateId, bool systemMessage, string systemEmail)
+        {
+            return SendEmail(aSubject, aText, systemMessage && !string.IsNullOrEmpty(systemEmail) ? systemEmail : aFromEmail, aTemplateEmailId: templateId);
         }
 
         public void SendEmailAsync(EmailModel aEmailModel)
