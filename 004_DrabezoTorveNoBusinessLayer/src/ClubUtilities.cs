@@ -720,7 +720,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         /// <summary>
         /// Turns a photo upright as its EXIF orientation says, and drops that tag.
         /// </summary>
-        public static void ExifRotate(Image aImage)
+        public static void ExifRotate(this Image aImage)
         {
             const int cOrientation = 0x0112;
             if (aImage == null || !aImage.PropertyIdList.Contains(cOrientation)) return;
