@@ -35,7 +35,7 @@ namespace Drabezo.TorveNo.BusinessLayer
     /// </summary>
     public static readonly int[] NoVisitStatuses = { -100, -4, -3, -2, -1, 7, 1, 14, 15 };
 
-    public static bool IsVisit(int aStatus)
+    public static bool IsVisit(this int aStatus)
     {
       return Array.IndexOf(NoVisitStatuses, aStatus) < 0;
     }

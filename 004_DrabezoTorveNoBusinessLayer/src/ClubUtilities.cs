@@ -692,6 +692,22 @@ namespace Drabezo.TorveNo.BusinessLayer
         }
 
         /// <summary>
+        /// The picture bytes scaled down to at most the given size, keeping the proportions, and
+        /// encoded in aFormat.
+        /// </summary>
+        public static byte[] ResizeImage(byte[] aPicture, int aMaxWidth, int aMaxHeight, ImageFormat aFormat)
+        {
+            using (var lStream = new MemoryStream(aPicture))
+            using (Image lImage = Image.FromStream(lStream))
+            using (Image lResized = ResizeImage(lImage, new Size(Math.Min(aMaxWidth, lImage.Width), Math.Min(aMaxHeight, lImage.Height))))
+            using (var lOut = new MemoryStream())
+            {
+                lResized.Save(lOut, aFormat);
+                return lOut.ToArray();
+            }
+        }
+
+        /// <summary>
         /// The image filled into the size, centred and cut, with rounded corners.
         /// </summary>
         public static Image CreateSmoothRoundedCenteredImage(Image aImage, int aWidth, int aHeight, float aRadius)

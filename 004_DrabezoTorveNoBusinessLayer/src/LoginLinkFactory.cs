@@ -30,7 +30,7 @@ namespace Drabezo.TorveNo.BusinessLayer {
             try {
                 // Only rows with both info_6 and info_7 filled are loaded, since BuildCustomerClub
                 // needs them as server and database; rows missing either can never become a club.
-                STMEMBERDataTable lBase= ConnectedUser.MemberFactory.GetMembers("ISNULL(info_6, '') <> '' AND ISNULL(info_7, '') <> ''","member_id, name",0);
+                STMEMBERRow[] lBase= ConnectedUser.MemberFactory.GetMembers("ISNULL(info_6, '') <> '' AND ISNULL(info_7, '') <> ''","member_id, name",0);
                 var lMatches= new List<KeyValuePair<int,int>>();
                 foreach (STMEMBERRow lMember in lBase) {
                     string lOwner= Normalise(lMember.IsnameNull() ? String.Empty : lMember.name);

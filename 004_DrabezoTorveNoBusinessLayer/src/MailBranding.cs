@@ -79,7 +79,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 return own;
             }
 
-            BLClub club = aUser.Clubs.FindByClubId(aOwnerId);
+            Club club = aUser.Clubs.FindByClubId(aOwnerId);
             return club != null && club.HasImage ? ClubLogoToken : string.Empty;
         }
 

@@ -127,7 +127,7 @@ ELSE
                 // and a signature date, not revoked and not expired. Any other mandate returns
                 // null before the database is queried.
                 if (string.IsNullOrWhiteSpace(aMember.IBAN) || string.IsNullOrWhiteSpace(aMember.SepaMandateId) || !aMember.HasSepaSignatureDate ||
-                    aMember.SepaMandateStatus == SepaStatusType.Revoked || aMember.SepaMandateStatus == SepaStatusType.Expired)
+                    aMember.SepaMandateStatus == SepaStatusType.Invalid)
                 {
                     return null;
                 }

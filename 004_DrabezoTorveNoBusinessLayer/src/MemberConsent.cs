@@ -138,5 +138,5 @@ IF OBJECT_ID('Member.STMEMBERCONSENT', 'U') IS NOT NULL
     }
 
     private static string Truncate(string aText, int aLength) =>
-        aText.Length > aLength ? aText[..aLength] : aText;
+        aText.Length > aLength ? aText.Substring(0, aLength) : aText;
 }

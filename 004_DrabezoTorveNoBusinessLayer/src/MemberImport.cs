@@ -363,7 +363,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 			// stays empty.
 			if (aIBAN.Length > 0 && aBIC.Length == 0) {
 				ReturnModel result = ClubUtilities.ConvertBBAN2BIC(aIBAN);
-				if (result.ReturnCode == ReturnCode.OK) aBIC = result.Message;
+				if (result.ReturnCode == ReturnCodes.OK) aBIC = result.Message;
 			}
 			// The bank data is stored only when the IBAN differs from the member's, with the id as
 			// mandate and today as date.

@@ -194,7 +194,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             HashSet<string> lSeen = new HashSet<string>();
             // Any status other than Active counts as ended; ended runs later drop their never-run
             // steps.
-            bool lEnded = aRun.Status != Automation.AutomationRunStatus.Active;
+            bool lEnded = aRun.Status != Automation.AutomationRunStatus.InProgress;
 
             // The seen set stops the walk at the first node reached twice, so a looping flow ends
             // instead of running forever.
@@ -205,14 +205,14 @@ namespace Drabezo.TorveNo.BusinessLayer
                 (string NodeId, string StepType, byte Status, string Detail, DateTime ExecutedOn) lOutcome;
                 if (lDone.TryGetValue(lNode.Id, out lOutcome))
                 {
-                    switch ((Automation.AutomationRunStepResult)lOutcome.Status)
+                    switch ((Automation.AutomationRunStepStatus)lOutcome.Status)
                     {
-                        case Automation.AutomationRunStepResult.Executed:
-                        case Automation.AutomationRunStepResult.GoalReached:
+                        case Automation.AutomationRunStepStatus.Done:
+                        case Automation.AutomationRunStepStatus.Sent:
                         {
                             lStep.State = MemberJourneyStepState.Done; break;
                         }
-                        case Automation.AutomationRunStepResult.Waiting:
+                        case Automation.AutomationRunStepStatus.Waiting:
                         {
                             lStep.State = MemberJourneyStepState.Wait; break;
                         }

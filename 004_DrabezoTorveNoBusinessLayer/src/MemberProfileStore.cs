@@ -25,7 +25,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
 		public static bool ExpiryRequired(MemberDocumentType aType)
 		{
-			return aType == MemberDocumentType.MedicalForm || aType == MemberDocumentType.Identity;
+			return aType == MemberDocumentType.Medical || aType == MemberDocumentType.Identity;
 		}
 	}
 

@@ -512,7 +512,7 @@ ORDER BY created_on DESC";
 
                 // Only steps in state 1 that have a time and were sent by email, SMS or push
                 // become lines.
-                foreach (MemberJourneyStep lStep in lRun.Steps.Where(s => s.State == 1 && s.On.HasValue
+                foreach (MemberJourneyStep lStep in lRun.Steps.Where(s => s.State == MemberJourneyStepState.Wait && s.On.HasValue
                     && (s.Type == "email" || s.Type == "sms" || s.Type == "push")))
                 {
                     string lChannel;
@@ -533,7 +533,7 @@ ORDER BY created_on DESC";
 
                 // A run that is still going gets no end line, and neither does one without a
                 // finish time.
-                if (lRun.Status != AutomationRunStatus.Running && lRun.FinishedOn.HasValue)
+                if (lRun.Status != AutomationRunStatus.InProgress && lRun.FinishedOn.HasValue)
                 {
                     string lOutcome;
                     switch (lRun.Status)

@@ -196,7 +196,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
             // A signed request wins over the computed date, even if its date lies outside the
             // checks above.
-            if (lRequest != null && lRequest.Status == StopSignatureStatus.Signed)
+            if (lRequest != null && lRequest.Status == StopRequestStatus.Signed)
             {
                 // De ondertekende aanvraag bepaalt de stopdatum
                 lStop = lRequest.StopDate.Date;
@@ -210,7 +210,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             lSignature.MarkProcessed(lRequest, lRun.Current, aCreatedBy);
 
             lResult.EndsOn = lStop;
-            lResult.StoppedWithoutSignature = lRequest?.Status == StopSignatureStatus.WaivedOnSite;
+            lResult.StoppedWithoutSignature = lRequest?.Status == StopRequestStatus.Override;
 
             // Wat er na de stopdatum van deze dienst overblijft
             MemberSubscriptions lAfterStop = new MemberSubscriptions(ConnectedUser, aMember);

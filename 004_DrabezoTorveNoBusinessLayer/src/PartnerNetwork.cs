@@ -495,7 +495,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             if (lRefusal != null)
             {
                 lAnswer.CheckInMessage = lRefusal;
-                lAnswer.CheckInResultId = (int)CheckInResultType.NoValidSubscription;
+                lAnswer.CheckInResultId = (int)CheckInResultType.NoSubScription;
                 return lAnswer;
             }
 

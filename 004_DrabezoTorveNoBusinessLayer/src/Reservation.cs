@@ -1219,7 +1219,7 @@ WHERE member_id = @member", lConnection))
             }
         }
 
-        public bool HasPaymentDeadline => (LogType != LogType.None);
+        public bool HasPaymentDeadline => (LogType != LogType.Manual);
 
         /// <summary>
         /// The cost of the reservation (before possible reductions through receivingMemberCategories)

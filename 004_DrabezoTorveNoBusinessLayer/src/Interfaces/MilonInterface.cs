@@ -183,7 +183,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
 
                 var loMilonSendResult = aMember.Send2Milon(loIgnoreActivationDate, mClub);
 
-                if (loMilonSendResult.ReturnCode == ReturnModel.ReturnCodes.Success)
+                if (loMilonSendResult.ReturnCode == ReturnCodes.Success)
                 {
 
                     AddServiceLog("Member Exported On MilonCare: " + aMember.FullName);

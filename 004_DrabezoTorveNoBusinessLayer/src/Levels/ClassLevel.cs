@@ -25,7 +25,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Levels
 			return Selectable.Contains((ClassLevel)aValue);
 		}
 
-		public static ClassLevel FromValue(int aValue)
+		public static ClassLevel FromValue(this int aValue)
 		{
 			return IsValid(aValue) ? (ClassLevel)aValue : ClassLevel.None;
 		}

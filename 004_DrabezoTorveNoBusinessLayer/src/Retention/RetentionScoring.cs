@@ -264,14 +264,14 @@ namespace Drabezo.TorveNo.BusinessLayer.Retention
 					// Quotes are stripped from the reasons because the JSON is built by
 					// concatenation; an embedded quote would end the string early.
 					String vData = ",\"score\":" + vScore.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",\"reasons\":\"" + vReasons.Replace("\"", "") + "\"";
-					AutomationEventHub.Publish(ConnectedUser, vOwnerId, AutomationTriggerType.RetentionStatus, vMemberId, "{\"from\":" + vOldStatus.Value + ",\"to\":" + vNewStatus + vData + "}");
+					AutomationEventHub.Publish(ConnectedUser, vOwnerId, AutomationTriggerType.RetentionStatusChanged, vMemberId, "{\"from\":" + vOldStatus.Value + ",\"to\":" + vNewStatus + vData + "}");
 					// Relies on the status ids from Medium to Lost being numerically contiguous.
-					if (vNewStatus >= (int)RetentionStatusType.MediumRisk && vNewStatus <= (int)RetentionStatusType.Lost)
-						AutomationEventHub.Publish(ConnectedUser, vOwnerId, AutomationTriggerType.RetentionStatusParam, vMemberId, "{\"param\":" + vNewStatus + ",\"from\":" + vOldStatus.Value + vData + "}");
+					if (vNewStatus >= (int)RetentionStatusType.MediumRisk && vNewStatus <= (int)RetentionStatusType.Sleeping)
+						AutomationEventHub.Publish(ConnectedUser, vOwnerId, AutomationTriggerType.RetentionStatusReached, vMemberId, "{\"param\":" + vNewStatus + ",\"from\":" + vOldStatus.Value + vData + "}");
 					// Announces a return only when the member comes back to Active from one of the
 					// Medium to Lost statuses.
-					if (vNewStatus == (int)RetentionStatusType.Active && vOldStatus.Value >= (int)RetentionStatusType.MediumRisk && vOldStatus.Value <= (int)RetentionStatusType.Lost)
-						AutomationEventHub.Publish(ConnectedUser, vOwnerId, AutomationTriggerType.RetentionStatusBack, vMemberId, "{\"from\":" + vOldStatus.Value + vData + "}");
+					if (vNewStatus == (int)RetentionStatusType.LowRisk && vOldStatus.Value >= (int)RetentionStatusType.MediumRisk && vOldStatus.Value <= (int)RetentionStatusType.Sleeping)
+						AutomationEventHub.Publish(ConnectedUser, vOwnerId, AutomationTriggerType.RetentionBackToLow, vMemberId, "{\"from\":" + vOldStatus.Value + vData + "}");
 				}
 				catch (Exception vException)
 				{

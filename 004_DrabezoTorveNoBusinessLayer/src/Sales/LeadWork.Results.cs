@@ -39,7 +39,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
             bool vPlanningOpen = aLastSaleStep != null && aLastSaleStep.PlannedDate != null && !aLastSaleStep.Cancelled;
             LeadPhase vReached = ReachedPhase(aSale, aLastSaleStep);
             // a step that waits for a call: at least reached
-            if (vReached == LeadPhase.None && IsCallStep(aCurrentStep.Id))
+            if (vReached == LeadPhase.New && IsCallStep(aCurrentStep.Id))
                 vReached = LeadPhase.Contacted;
             int vMaxAttempts = MaxCallbackAttempts;
             foreach (StepResult vResult in aCurrentStep.Results)
@@ -61,7 +61,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
                     NextStepId = vErrorStep?.Id,
                     NextStepLabel = (vErrorStep?.DescriptionTranslation(ConnectedUser.CultureId) ?? string.Empty).Trim(),
                     Kind = vKind,
-                    TargetPhase = Max(vReached, vErrorStep != null ? LeadPhases.For(vErrorStep.Id, vErrorStep.IsEnd ? (int)SaleStatus.Cancelled : 0) : vReached),
+                    TargetPhase = Max(vReached, vErrorStep != null ? LeadPhases.For(vErrorStep.Id, vErrorStep.IsEnd ? (int)SaleStatusType.Finished : 0) : vReached),
                     Duration = vResult.Duration ?? vErrorStep?.Duration ?? aCurrentStep.Duration ?? ClosedDays
                 };
                 // last attempt: only reachable results

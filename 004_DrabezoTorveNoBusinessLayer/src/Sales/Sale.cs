@@ -892,7 +892,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
             // The lead is new again only when there is no step left, or when the remaining step is
             // a begin step without a result; otherwise it is interrupted.
             var lNew = (lLastStep == null || (lLastStep.Step?.IsBegin == true && lLastStep.ResultId == null));
-            Status = lNew ? SaleStatusType.New : SaleStatusType.Interrupted;
+            Status = lNew ? SaleStatusType.Created : SaleStatusType.Interrupted;
             this.SaleResult = null;
             this.Update();
 
