@@ -685,6 +685,14 @@ namespace Drabezo.TorveNo.BusinessLayer
         }
 
         /// <summary>
+        /// The text in the employee's language with a number filled in.
+        /// </summary>
+        public string Translate(string aId, int aArg1, string aArg2 = "", string aArg3 = "")
+        {
+            return base.Translate(aId, LanguageId, aArg1.ToString(), aArg2, aArg3);
+        }
+
+        /// <summary>
         /// Fills the club's placeholders and those of the employee in a text.
         /// </summary>
         public string ReplaceWithEmployeeInfo(string aText)

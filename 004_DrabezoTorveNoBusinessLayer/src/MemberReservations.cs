@@ -661,7 +661,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                         {
                             if (aPopupId.HasValue)
                             {
-                                PopupValue lPopValue = lCalendarItem.Program.PopupValues.FindById(lCalendarItem.Program.SetId, aPopupId.Value);
+                                ActivityPopupValue lPopValue = lCalendarItem.Program.PopupValues.FindById(lCalendarItem.Program.SetId, aPopupId.Value);
                                 if (lPopValue != null)
                                 {
                                     if (lPopValue.MaxAvailable != null)
@@ -2827,7 +2827,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
         public ReturnModel DeleteMemberFromWaitingList(int aCalId, ReservationDeleteSource aSource)
         {
-            new ReservationDeletion(ConnectedUser).DeleteWaitListPlaces(aCalId, _member.MemberId, _member.FullName, aSource);
+            new ReservationDeletion(ConnectedUser).DeleteWaitListPlaces(aCalId, _member.MemberId, _member.FullName, aSource, false);
             return new ReturnModel(Member.Translate("lblreservationremovedwaitlist"), ReturnCodes.Success);
         }
 

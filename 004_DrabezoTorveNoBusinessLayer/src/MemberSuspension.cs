@@ -548,7 +548,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 return retVal;}
             
             // validation for freezing on the freezeline itself is not allowed
-            if (!memberSubscription.Member.HasSubscription(BeginDate, ignoreFreeze: true)) {
+            if (!memberSubscription.Member.HasSubscription(BeginDate)) {
                 retVal.ReturnCode = ReturnCodes.Error;
                 retVal.Message = employeeOrMemberTranslate("msgnovalidsubfoundondate", BeginDate.ToString("dd/MM/yyyy"));
                     return retVal;}
@@ -577,7 +577,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 // gives 1/6 to 10/6.
                 var lRet = memberSubscription.Member.Subscriptions.AddSubscription(memberSubscription.SubscriptionId, memberSubscription.OwnerId, 0,
                     null, 0, lDate, lDate.AddDays(lWholeDuration - 1), string.Empty, string.Empty, 0, lCreatedBy, false, null, -1, -1, null, null, string.Empty,
-                    subscriptionLineType: SubscriptionLineType.SuspensionAddFreeLine, aEmployee: aEmployee);
+                    aSubscriptionLineType: SubscriptionLineType.SuspensionAddFreeLine, employee: aEmployee);
                 if (lRet.ReturnCode != ReturnCodes.Success) { return lRet; }
                 var lLine = (MemberSubscription) lRet.BusinessObjectCreated;
                 foreach (var lOptLine in memberSubscription.Options) { lLine.AddOption(0, lOptLine.OptionId, lCreatedBy); }

@@ -138,7 +138,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 // A birth date of 1900 or earlier is treated as unknown and is not passed to the
                 // action rules.
                 var lBirthDate = aMember.BirthDate.Year > 1900 ? (DateTime?)aMember.BirthDate : null;
-                var lAllowed = ConnectedUser.Actions.GetActions(aSubscription.Id, lStart, aOwnerId, onlineSale: false, lBirthDate).Any(a => a.Id == aAction.Id)
+                var lAllowed = ConnectedUser.Actions.GetActions(aSubscription.Id, lStart, aOwnerId, online: false, lBirthDate).Any(a => a.Id == aAction.Id)
                     && aSubscription.ActionCodeValid(aAction, aMember.MemberId);
                 if (!lAllowed)
                 {

@@ -17,7 +17,7 @@ namespace Drabezo.TorveNo.BusinessLayer {
             }
             using (var TA = TableAdapters.PosMoneyTableAdapter) {
                 // The row records the current time and the employee's full name, not an id.
-                TA.Insert(aAmount, aPosPointId, Now, aEmployee.FullName, aNote, aClub.Id);
+                TA.Insert(aAmount, aPosPointId, Now, aEmployee.FullName, aNote, aClub.Id, null);
                 return new ReturnModel();
             }
         }

@@ -35,7 +35,7 @@ namespace Drabezo.TorveNo.BusinessLayer
       if (aItem.HasActivity && !aItem.Activity.UseSubscription) return null;
 
       lSubstractVisit = lGroup.SubstractVisitImmediate;
-      lHasSub = aMember.HasSubscription(aItem.StartTime.Date, SubType.stNone, lSubstractVisit);
+      lHasSub = aMember.HasSubscription(aItem.StartTime.Date, 0, lSubstractVisit);
 
       // Membership or card checks apply only when the member parameter is set to something other
       // than its default of -1.

@@ -27,5 +27,10 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             }
             return dataTable;
         }
+
+        /// <summary>One option of a member subscription, with its percentage.</summary>
+        public virtual int Insert(int pay_sequence_no, int option_id, decimal perc, decimal amount, global::System.DateTime created_on, string created_by) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERPAYOPTION ([pay_sequence_no], [option_id], [perc], [amount], [created_on], [created_by]) VALUES (@pay_sequence_no, @option_id, @perc, @amount, @created_on, @created_by)", "@pay_sequence_no", pay_sequence_no, "@option_id", option_id, "@perc", perc, "@amount", amount, "@created_on", created_on, "@created_by", created_by));
+        }
     }
 }
