@@ -1,4 +1,5 @@
 using static Drabezo.TorveNo.DataLayer.DLFitness;
+using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters;
 using System.Collections.Generic;
 using System.Data;

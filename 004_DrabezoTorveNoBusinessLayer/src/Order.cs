@@ -741,7 +741,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 // any other body status returns the body's message as an error.
                 if (apiResponse.StatusCode == HttpStatusCode.OK)
                 {
-                    if (apiResponse.Data.StatusCode == MollieResponseModelDT.EnumStatusCode.OK)
+                    if (apiResponse.Data.StatusCode == MollieResponseCodeEnum.Success)
                     {
                         return new ReturnModel(apiResponse.Data.Message, ReturnCodes.Success);
                     }

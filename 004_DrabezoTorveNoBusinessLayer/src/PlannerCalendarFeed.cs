@@ -100,7 +100,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             DataLayer.DLMember.STMEMBERSETWAITDataTable waitingTable = memberSetWaitTable;
             // Waiting entries are counted per activity id; an activity with no entry shows 0.
             Dictionary<int, int> waitingPerItem = waitingTable.Rows.Cast<DataLayer.DLMember.STMEMBERSETWAITRow>().GroupBy(r => r.cal_id).ToDictionary(g => g.Key, g => g.Count());
-            HashSet<int> doubleBooked = calendarTable.Count > 0 ? new CoachDoubleBooking(ConnectedUser).DoubleBooked(aFrom, aTo, aGroup.Id) : new HashSet<int>();
+            HashSet<int> doubleBooked = calendarTable.Count > 0 ? new CoachDoubleBooking(ConnectedUser).DoubleBooked(aFrom, aTo, new[] { aGroup.Id }) : new HashSet<int>();
             foreach (PlannerDL.STCALENDARRow calendarRow in calendarTable.Rows)
             {
                 PlannerFeedItem item = new PlannerFeedItem()
@@ -369,8 +369,8 @@ namespace Drabezo.TorveNo.BusinessLayer
         {
             using (DataLayer.DLMemberTableAdapters.STMEMBERSETTableAdapter adapter = TableAdapters.MemberSetTableAdapter)
             {
-                // A null count from the query is read as 0.
-                return Convert.ToInt32(adapter.CountReservations(aItem.Id) ?? 0);
+                // The adapter reads a null count as 0.
+                return Convert.ToInt32(adapter.CountReservations(aItem.Id));
             }
         }
 

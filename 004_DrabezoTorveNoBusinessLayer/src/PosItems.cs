@@ -266,7 +266,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 myRecord.stock_item_id = 0;
                 myRecord.show_price = false;
                 //(Nu is dit in sommige specifieke gevallen nodig, anders stond er 0 voor al de al toegevoegde pos_items)
-                myRecord.picture_sizemode = (int)PosItemPictureSizeMode.Square;
+                myRecord.picture_sizemode = (int)PosItem.SizeMode.Zoom;
                 myRecord.ask_price = false;
                 myRecord.web_visible = false;
                 myRecord.owner_id = 0;
@@ -312,7 +312,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             myRecord.stock_item_id = 0;
             myRecord.popup = false;
             myRecord.show_price = false;
-            myRecord.picture_sizemode = (int)PosItemPictureSizeMode.FullHeight;
+            myRecord.picture_sizemode = (int)PosItem.SizeMode.Stretch;
             myRecord.ask_price = false;
             myRecord.is_coupon = false;
             myRecord.web_visible = false;

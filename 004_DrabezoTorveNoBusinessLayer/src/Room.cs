@@ -270,7 +270,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 return;
             }
             if (HasImage)
-                ClubUtilities.StorePictureInCache(this.ImageHash, "Room", this.Image, this.ImageFormat);
+                ClubUtilities.StorePictureInCache(this.ImageHash, "Room", this.Image, ImageFormat);
            
         }
 
