@@ -475,7 +475,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
                 using (var lTableAdapter = this.TableAdapters.SentItemsTableAdapter)
                 {
                     var lCount = lTableAdapter.CountBySaleId(Id);
-                    return lCount ?? 0;
+                    return lCount;
                 }
             }
         }
@@ -1080,7 +1080,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
                 }
                 using (var lOutBoxTableAdapter = this.TableAdapters.OutBoxTableAdapter)
                 {
-                    lOutBoxTableAdapter.Insert(null, lSubject, lText, this.EmailAddress, this.Now, aFileName, this.ComputerName, true, 0, "", this.OwnerId, null, lFrom, false, null, null, false, Id, aFileId, null, aTemplateEmailId, aCCRecipients, aBCCRecipients, null, null, null, null, ConnectedUser.CurrentEmployee?.FullName);
+                    lOutBoxTableAdapter.Insert(0, lSubject, lText, this.EmailAddress, this.Now, aFileName, this.ComputerName, true, 0, "", this.OwnerId, null, lFrom, false, null, null, false, Id, aFileId, null, aTemplateEmailId, aCCRecipients, aBCCRecipients, null, null, null, null, ConnectedUser.CurrentEmployee?.FullName);
                 }
             }
             catch (Exception ex)
@@ -1098,13 +1098,13 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
             if (this.MobileNumber.Length > 3)
             {
                 // Links in de tekst inkorten en registreren voor deze lead.
-                aText = new Drabezo.TorveNo.BusinessLayer.Engagement.ShortLink(ConnectedUser)
+                aText = new Drabezo.TorveNo.BusinessLayer.ShortLink(ConnectedUser)
                     .ShortenLinksInText(
                         aText,
-                        Drabezo.TorveNo.BusinessLayer.Embedded.ShortLinkSubject.Lead,
+                        Drabezo.TorveNo.BusinessLayer.ShortLinkSubject.Lead,
                         Id,
                         OwnerId,
-                        Drabezo.TorveNo.BusinessLayer.Embedded.ShortLinkChannel.Sms,
+                        Drabezo.TorveNo.BusinessLayer.ShortLinkChannel.Sms,
                         ComputerName);
 
                 using (var lOutBoxTableAdapter = this.TableAdapters.OutBoxTableAdapter)
@@ -1127,7 +1127,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
                 {
                     using (var lOutBoxTableAdapter = this.TableAdapters.OutBoxTableAdapter)
                     {
-                        lOutBoxTableAdapter.Insert(null, lSubject, lText, this.EmailAddress, this.Now, "", aSentFrom, true, 0, "", this.OwnerId, null, this.ClubOwner.Email, false, null, null, false, Id, null, null, aTemplateEmailId, "", "", null, null, null, null, ConnectedUser.CurrentEmployee?.FullName);
+                        lOutBoxTableAdapter.Insert(0, lSubject, lText, this.EmailAddress, this.Now, "", aSentFrom, true, 0, "", this.OwnerId, null, this.ClubOwner.Email, false, null, null, false, Id, null, null, aTemplateEmailId, "", "", null, null, null, null, ConnectedUser.CurrentEmployee?.FullName);
                     }
                     return LastOutboxId(EmailAddress);
                 }
@@ -1146,12 +1146,12 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
                 // The ?? guard also covers a null number. Three characters or fewer count as no
                 // number, and the SMS is skipped with result 0.
                 if ((MobileNumber ?? "").Length <= 3) { return 0; }
-                aText = new Drabezo.TorveNo.BusinessLayer.Engagement.ShortLink(ConnectedUser).ShortenLinksInText(
+                aText = new Drabezo.TorveNo.BusinessLayer.ShortLink(ConnectedUser).ShortenLinksInText(
                     ReplaceWithMemberInfo(aText),
-                    Drabezo.TorveNo.BusinessLayer.Embedded.ShortLinkSubject.Lead,
+                    Drabezo.TorveNo.BusinessLayer.ShortLinkSubject.Lead,
                     Id,
                     OwnerId,
-                    Drabezo.TorveNo.BusinessLayer.Embedded.ShortLinkChannel.Sms,
+                    Drabezo.TorveNo.BusinessLayer.ShortLinkChannel.Sms,
                     aSentFrom);
                 lock (OutboxQueueLock)
                 {
