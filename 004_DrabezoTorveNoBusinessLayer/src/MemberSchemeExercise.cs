@@ -897,7 +897,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 				// 2..8 units.
 				SaveExtraUnitsIfDirty();
 				// Per-side flags are flushed last, after the row itself has been saved.
-				WorkoutPerSide.Flush(ConnectedUser, mRow);
+				WorkoutPerSide.Flush(ConnectedUser, new DataRow[] { mRow });
 			}
 		}
 
