@@ -410,7 +410,7 @@ internal static class LeadBotClubFacts
             }
             // The sold-out check is only made when MaximumActive is set; an item without a cap is
             // never marked sold out.
-            if (lSubscription.MaximumActive != null && lSubscription.CanBeSold(null, true).ReturnCode != FairHelper.ResultCode.Ok)
+            if (lSubscription.MaximumActive != null && lSubscription.CanBeSold(null, true).ReturnCode != ReturnCodes.OK)
             {
                 lTerms.Add("SOLD OUT");
             }

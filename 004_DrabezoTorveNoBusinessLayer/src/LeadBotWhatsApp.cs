@@ -227,7 +227,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             // A member id of 0 stands for no member.
             aConnectedUser.OutboxFactory.Add("", lMessage,
                 WhatsAppFactory.ToOutboxAddress(aNumber), true, aMemberId ?? 0, aOwnerId,
-                aSaleId: aSaleId);
+                SaleId: aSaleId);
             MessagingInterface.Kick();
         }
 

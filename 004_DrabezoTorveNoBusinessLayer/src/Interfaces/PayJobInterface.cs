@@ -1008,8 +1008,8 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
                                 {
                                     using (Member lUpdateMember = new Member(ConnectedUser, lMember.MemberId, false))
                                     {
-                                        if (lUpdateMember.SepaMandateStatus == SepaMandateStatus.PostNotSend)
-                                            lUpdateMember.UpdateSepaMandateStatus(SepaMandateStatus.PostSend);
+                                        if (lUpdateMember.SepaMandateStatus == SepaStatusType.NoMandate)
+                                            lUpdateMember.UpdateSepaMandateStatus((int)SepaStatusType.Valid);
                                     }
                                 });
                             }

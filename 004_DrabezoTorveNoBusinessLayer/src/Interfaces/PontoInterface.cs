@@ -306,9 +306,9 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
                             Environment.MachineName,
                             true,
                             0,
-                            ownerId: account.OwnerId,
-                            ccMailRecipients: account.CCMailRecipients,
-                            bccMailRecipients: account.BCCMailRecipients);
+                            OwnerId: account.OwnerId,
+                            CCRecipients: account.CCMailRecipients,
+                            BCCRecipients: account.BCCMailRecipients);
                     }
                 }
             }
