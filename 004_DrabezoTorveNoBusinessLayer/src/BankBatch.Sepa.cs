@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Xml;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {
@@ -55,6 +57,117 @@ namespace Drabezo.TorveNo.BusinessLayer
         {
             string lDescription;
             return aCode != null && UnpaidSepaReasons.TryGetValue(aCode.Trim(), out lDescription) ? lDescription : "UNKOWN";
+        }
+
+        /// <summary>The ISO 20022 direct-debit message (pain.008.001.02) the batch files are written in.</summary>
+        private const string SepaDirectDebitNamespace = "urn:iso:std:iso:20022:tech:xsd:pain.008.001.02";
+
+        /// <summary>
+        /// The element that holds a bank's BIC inside FinInstnId in the message version the files
+        /// are written in.
+        /// </summary>
+        public static string SepaBicElementName(ConnectedUser aConnectedUser, int aClubId)
+        {
+            return "BIC";
+        }
+
+        /// <summary>The namespace attributes of the Document element.</summary>
+        public void SepaWriteDocumentAttributes(XmlWriter aXML)
+        {
+            aXML.WriteAttributeString("xmlns", SepaDirectDebitNamespace);
+            aXML.WriteAttributeString("xmlns", "xsi", null, "http://www.w3.org/2001/XMLSchema-instance");
+        }
+
+        /// <summary>
+        /// The group header: the batch as message id, the number of transactions, the batch total
+        /// as control sum and the club as initiating party.
+        /// </summary>
+        public void SepaWriteGroupHeader(XmlWriter aXML, int aCountTransactions)
+        {
+            Club lClub = _row.IsNull("owner_id") ? ConnectedUser.CurrentClub : ConnectedUser.Clubs.FindByClubId(_row.owner_id) ?? ConnectedUser.CurrentClub;
+            aXML.WriteStartElement("GrpHdr");
+            aXML.WriteElementString("MsgId", ClubUtilities.MakeSepaText(Id.ToString("000000") + " " + Name, 35));
+            aXML.WriteElementString("CreDtTm", Now.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture));
+            aXML.WriteElementString("NbOfTxs", aCountTransactions.ToString(CultureInfo.InvariantCulture));
+            aXML.WriteElementString("CtrlSum", TotalAmount.ToString("0.00", CultureInfo.InvariantCulture));
+            aXML.WriteStartElement("InitgPty");
+            aXML.WriteElementString("Nm", ClubUtilities.MakeSepaText(lClub?.SepaNameANSI ?? string.Empty, 70));
+            aXML.WriteEndElement();
+            aXML.WriteEndElement();
+        }
+
+        /// <summary>
+        /// One direct-debit transaction. An amended mandate is marked as the same mandate with a
+        /// new debtor account (SMNDA); a missing BIC is written as NOTPROVIDED.
+        /// </summary>
+        public void SepaWriteTransaction(XmlWriter aXML, int aLineNbr, string aName, SepaAddress aAddress, decimal aAmount, string aMandateId,
+            DateTime aSignatureDate, bool aAmendment, string aIban, string aBic, string aDescription)
+        {
+            aXML.WriteStartElement("DrctDbtTxInf");
+            aXML.WriteStartElement("PmtId");
+            aXML.WriteElementString("EndToEndId", ClubUtilities.MakeSepaText(Id.ToString("000000") + "-" + aLineNbr.ToString(CultureInfo.InvariantCulture), 35));
+            aXML.WriteEndElement();
+            aXML.WriteStartElement("InstdAmt");
+            aXML.WriteAttributeString("Ccy", "EUR");
+            aXML.WriteString(aAmount.ToString("0.00", CultureInfo.InvariantCulture));
+            aXML.WriteEndElement();
+            aXML.WriteStartElement("DrctDbtTx");
+            aXML.WriteStartElement("MndtRltdInf");
+            aXML.WriteElementString("MndtId", ClubUtilities.MakeSepaText(aMandateId, 35));
+            aXML.WriteElementString("DtOfSgntr", aSignatureDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
+            aXML.WriteElementString("AmdmntInd", aAmendment ? "true" : "false");
+            if (aAmendment)
+            {
+                aXML.WriteStartElement("AmdmntInfDtls");
+                aXML.WriteStartElement("OrgnlDbtrAcct");
+                aXML.WriteStartElement("Id");
+                aXML.WriteStartElement("Othr");
+                aXML.WriteElementString("Id", "SMNDA");
+                aXML.WriteEndElement();
+                aXML.WriteEndElement();
+                aXML.WriteEndElement();
+                aXML.WriteEndElement();
+            }
+            aXML.WriteEndElement();
+            aXML.WriteEndElement();
+            aXML.WriteStartElement("DbtrAgt");
+            aXML.WriteStartElement("FinInstnId");
+            string lBic = (aBic ?? string.Empty).Replace(" ", "");
+            if (lBic.Length > 0)
+            {
+                aXML.WriteElementString(SepaBicElementName(ConnectedUser, _row.IsNull("owner_id") ? 0 : _row.owner_id), lBic);
+            }
+            else
+            {
+                aXML.WriteStartElement("Othr");
+                aXML.WriteElementString("Id", "NOTPROVIDED");
+                aXML.WriteEndElement();
+            }
+            aXML.WriteEndElement();
+            aXML.WriteEndElement();
+            aXML.WriteStartElement("Dbtr");
+            aXML.WriteElementString("Nm", ClubUtilities.MakeSepaText(aName, 70));
+            if (aAddress != null && (aAddress.Street.Length > 0 || aAddress.ZipAndCity.Length > 0))
+            {
+                aXML.WriteStartElement("PstlAdr");
+                if (aAddress.CountryCode.Length > 0)
+                    aXML.WriteElementString("Ctry", aAddress.CountryCode.ToUpperInvariant());
+                if (aAddress.Street.Length > 0)
+                    aXML.WriteElementString("AdrLine", ClubUtilities.MakeSepaText(aAddress.Street, 70));
+                if (aAddress.ZipAndCity.Length > 0)
+                    aXML.WriteElementString("AdrLine", ClubUtilities.MakeSepaText(aAddress.ZipAndCity, 70));
+                aXML.WriteEndElement();
+            }
+            aXML.WriteEndElement();
+            aXML.WriteStartElement("DbtrAcct");
+            aXML.WriteStartElement("Id");
+            aXML.WriteElementString("IBAN", (aIban ?? string.Empty).Replace(" ", "").ToUpperInvariant());
+            aXML.WriteEndElement();
+            aXML.WriteEndElement();
+            aXML.WriteStartElement("RmtInf");
+            aXML.WriteElementString("Ustrd", ClubUtilities.MakeSepaText(aDescription, 140));
+            aXML.WriteEndElement();
+            aXML.WriteEndElement();
         }
     }
 }
