@@ -19,6 +19,9 @@ namespace Drabezo.TorveNo.BusinessLayer
 {
     public class CalendarGroup : BaseImageEntity, IImageEntity, IEntity
     {
+        /// <summary>The slot length stored in the group's timespan column (the planner reads the same flags).</summary>
+        public enum TimeSpan { OneHour = 256, ThirtyMin = 512, TwentyMin = 1024, FifteenMin = 2048, TenMin = 4096, FiveMin = 16384 }
+
         private STCALENDARGROUPRow _row;
 
 
@@ -277,7 +280,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         // Leesbare naam voor een spiegel-bron; een clubkalendergroep wordt via de id opgezocht.
         private string MirrorName(MirrorSourceType aSourceType, int aSourceCalId)
         {
-            if (aSourceType == MirrorSourceType.ClubCalendarGroup)
+            if (aSourceType == MirrorSourceType.Planner)
             {
                 CalendarGroup lSource = this.ConnectedUser.CalendarGroups.FindById(aSourceCalId);
                 // A source group that no longer exists is shown by its id.
@@ -298,7 +301,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 foreach (STCALENDARGROUPMIRRORRow lRow in adapter.GetData())
                 {
                     bool lHost = lRow.host_type == (int)MirrorHostType.Planner && lRow.cal_group_id == Id;
-                    bool lSource = lRow.source_type == (int)MirrorSourceType.ClubCalendarGroup && lRow.source_cal_id == Id;
+                    bool lSource = lRow.source_type == (int)MirrorSourceType.Planner && lRow.source_cal_id == Id;
                     if (lHost || lSource) adapter.Delete(lRow.mirror_id);
                 }
                 mMirrors = null;
@@ -1804,11 +1807,11 @@ namespace Drabezo.TorveNo.BusinessLayer
             if (!this.Employees.Contains(aEmpId))
                 return false;
 
-            using (STCALENDARTableAdapter lCalendarAdapter = this.TableAdapters.CalendarTableAdapter)
+            using (DLPlannerTableAdapters.STCALENDARTableAdapter lCalendarAdapter = this.TableAdapters.CalendarTableAdapter)
             {
-                STCALENDARDataTable lCalendarTable = new STCALENDARDataTable();
+                DLPlanner.STCALENDARDataTable lCalendarTable = new DLPlanner.STCALENDARDataTable();
                 lCalendarAdapter.FillBy(lCalendarTable, aFrom, aTo, this.Id);
-                foreach (STCALENDARRow lRow in lCalendarTable)
+                foreach (DLPlanner.STCALENDARRow lRow in lCalendarTable)
                 {
                     if (!lRow.Iscal_emp_idNull() && lRow.cal_emp_id == aEmpId && !lRow.cancelled)
                     {
@@ -1828,11 +1831,11 @@ namespace Drabezo.TorveNo.BusinessLayer
             if (!this.Rooms.Contains(aRoomId))
                 return false;
 
-            STCALENDARDataTable lCalendarTable = new STCALENDARDataTable();
-            using (STCALENDARTableAdapter lCalendarAdapter = this.TableAdapters.CalendarTableAdapter)
+            DLPlanner.STCALENDARDataTable lCalendarTable = new DLPlanner.STCALENDARDataTable();
+            using (DLPlannerTableAdapters.STCALENDARTableAdapter lCalendarAdapter = this.TableAdapters.CalendarTableAdapter)
             {
                 lCalendarAdapter.FillBy(lCalendarTable, aFrom, aTo, this.Id);
-                foreach (STCALENDARRow lRow in lCalendarTable)
+                foreach (DLPlanner.STCALENDARRow lRow in lCalendarTable)
                 {
                     if (lRow.room_id == aRoomId && !lRow.cancelled)
                     {
@@ -1899,7 +1902,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 if (!_row.Issend_qrcode_typeNull())
                     return (QRCalendarType)_row.send_qrcode_type;
                 else
-                    return this.GetParameterValue("online_reservation_send_qr_code", OwnerId: 0) == "1" ? QRCalendarType.ReservationQR : QRCalendarType.Disabled;
+                    return this.GetParameterValue("online_reservation_send_qr_code", aOwnerId: 0) == "1" ? QRCalendarType.ReservationQR : QRCalendarType.Disabled;
             }
             set { _row.send_qrcode_type = (int)value; }
         }
@@ -1948,13 +1951,13 @@ namespace Drabezo.TorveNo.BusinessLayer
                 {
                     // Without a stored flag, the club-wide parameter and the per-group parameter
                     // decide. "0" on either means online only, and that is checked before "2".
-                    if (this.GetParameterValue("wizard_allow_pay_later", OwnerId: 0) == "0" || 
-                        this.GetParameterValue(string.Format("wizard_allow_pay_later_{0}", Id), OwnerId: 0) == "0")
+                    if (this.GetParameterValue("wizard_allow_pay_later", aOwnerId: 0) == "0" || 
+                        this.GetParameterValue(string.Format("wizard_allow_pay_later_{0}", Id), aOwnerId: 0) == "0")
                     {
                         return WizardPayOptions.Online;
                     }
-                    else if (this.GetParameterValue("wizard_allow_pay_later", OwnerId: 0) == "2" || 
-                             this.GetParameterValue(string.Format("wizard_allow_pay_later_{0}", Id), OwnerId: 0) == "2")
+                    else if (this.GetParameterValue("wizard_allow_pay_later", aOwnerId: 0) == "2" || 
+                             this.GetParameterValue(string.Format("wizard_allow_pay_later_{0}", Id), aOwnerId: 0) == "2")
                     {
                         return WizardPayOptions.Offline;
                     }
@@ -2021,7 +2024,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             {
                 if (_row.Iswizard_settingsNull() || _row.wizard_settings.Length < 7)
                 {
-                    return this.GetParameterValue("webshopwizard_hide_note", OwnerId: 0) == "0" ? 0 : 1;
+                    return this.GetParameterValue("webshopwizard_hide_note", aOwnerId: 0) == "0" ? 0 : 1;
                 }
                 else
                 {
@@ -2200,7 +2203,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 return lList;
 
             CalendarItems lCalendarItems = new CalendarItems(this.ConnectedUser, aDate, aDate.AddDays(1), Id, true);
-            var lShowAll = GetParameterValue("booking_wizard_show_all_slots", OwnerId: 0) == "1";
+            var lShowAll = GetParameterValue("booking_wizard_show_all_slots", aOwnerId: 0) == "1";
             DateTime lDate = aDate;
             DateTime lStart = lDate.Date.Add(new System.TimeSpan(StartHour, StartMinute, 0));
             DateTime lEnd = lDate.Date.Add(new System.TimeSpan(StopHour, StopMinute, 0));
@@ -2346,7 +2349,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                         if (lMinutesBetween == 0
                             || lPreviousMinutes == 0
                             || lPreviousMinutes >= lMinutesBetween
-                            || GetParameterValue("booking_wizard_enable_shortslots", OwnerId: 0) == "1")
+                            || GetParameterValue("booking_wizard_enable_shortslots", aOwnerId: 0) == "1")
                         {
                             lList.Add(new FreeSlotModel
                             {
@@ -2417,8 +2420,8 @@ namespace Drabezo.TorveNo.BusinessLayer
 
             CalendarItems lCalendarItems = new CalendarItems(this.ConnectedUser, aDate, aDate.AddDays(1), Id, true);
             List<CalendarItem> lItems = lCalendarItems.GetItems.Where(x => !x.Cancelled).ToList();
-            var lShowAll = GetParameterValue("booking_wizard_show_all_slots", OwnerId: 0) == "1";
-            var lShortSlots = GetParameterValue("booking_wizard_enable_shortslots", OwnerId: 0) == "1";
+            var lShowAll = GetParameterValue("booking_wizard_show_all_slots", aOwnerId: 0) == "1";
+            var lShortSlots = GetParameterValue("booking_wizard_enable_shortslots", aOwnerId: 0) == "1";
 
             STSALESTEPDataTable lSalesSteps = new STSALESTEPDataTable();
             if (ShowMirrorSales)
@@ -2568,7 +2571,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     ta.FillByPlannerCalGroupId(datasalesteps, Id, OwnerId, aDate, aDate.AddDays(1));
             }
             int lGapMin = MinMinutesBetweenInSotWizard();
-            bool lShortSlots = GetParameterValue("booking_wizard_enable_shortslots", OwnerId: 0) == "1";
+            bool lShortSlots = GetParameterValue("booking_wizard_enable_shortslots", aOwnerId: 0) == "1";
             var lBySlotGrid = RestartSlotGridAfterBlock;
             while (lStart.AddMinutes(lDurationMin) <= lEnd)
             {
@@ -2688,7 +2691,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         /// </summary>
         private bool RestartSlotGridAfterBlock
         {
-            get { return GetParameterValue("booking_wizard_restart_after_block", OwnerId: 0) == "1"; }
+            get { return GetParameterValue("booking_wizard_restart_after_block", aOwnerId: 0) == "1"; }
         }
 
         /// <summary>
@@ -2807,7 +2810,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         {
             // An empty club-wide parameter turns the check off. The stored procedure name then
             // comes from the owner's value of the same parameter.
-            string lPreFunction = this.GetParameterValue("pre_function_slotwizard", OwnerId: 0);
+            string lPreFunction = this.GetParameterValue("pre_function_slotwizard", aOwnerId: 0);
 
             if (lPreFunction.Length == 0)
                 return new ReturnModel("", ReturnCodes.Success);

@@ -507,7 +507,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     lChoice.Allowed = false;
                     lChoice.Reason = lAccess.Message;
                 }
-                else if (!lSub.HasClubAccessCheckIn(aClubId))
+                else if (!lSub.get_HasClubAccessCheckIn(aClubId))
                 {
                     lChoice.Allowed = false;
                     lChoice.Reason = ConnectedUser.LanguageResources.Translate("msgMultiClubNotAllowed", aLanguageId, ConnectedUser.Clubs.SafeClubDescription(aClubId));

@@ -1067,7 +1067,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
                 // als de parameter app wordt aangezet om push notifications te ontvangen,
                 // willen we daar de inhoud van de push notificaties in zien
-                if (GetParameterValue("checkin_push_message", aRefClubId: 0) == @"1")
+                if (GetParameterValue("checkin_push_message", aOwnerId: 0) == @"1")
                 {
                     ConnectedUser.RefreshMyTorveNo("OUTBOXPUSHNOTIFICATION");
                 }

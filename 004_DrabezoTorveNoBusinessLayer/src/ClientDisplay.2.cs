@@ -145,7 +145,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 var httpClient = new System.Net.Http.HttpClient();
                 HttpClientHelper server = new HttpClientHelper(httpClient, this.ConnectedUser.GetBaseUrlCore(clubId, true));
                 HttpAPIResponse<CoreAPIResponseDT> response = await server.GenericAPICallHandler<CoreAPIResponseDT>(
-                    path: "/api/v1/notification/signalcheckin",
+                    endpoint: "/api/v1/notification/signalcheckin",
                     RequestTypeDT.POST,
                     requestModel);
                 // A failed HTTP status is logged and returned as an error, not thrown; the status

@@ -98,7 +98,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         /// <summary>
         /// A hash without the characters that are not allowed in a file name or an address.
         /// </summary>
-        public static string RemoveReservedCharacters(string aText)
+        public static string RemoveReservedCharacters(this string aText)
         {
             if (string.IsNullOrEmpty(aText)) return string.Empty;
             var lBuilder = new StringBuilder(aText.Length);
@@ -556,7 +556,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         /// <summary>
         /// The SHA-1 of the bytes in base 64; null for no bytes.
         /// </summary>
-        public static string Hash(byte[] aData)
+        public static string Hash(this byte[] aData)
         {
             if (aData == null) return null;
             using (SHA1 lSha = SHA1.Create())

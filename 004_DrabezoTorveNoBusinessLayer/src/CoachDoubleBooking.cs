@@ -130,7 +130,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
       throw new BLException(ReturnCodes.EmployeeAlreadyPlanned, lMessage)
       {
-        Detail = new CoachClashDetail(lPlans.Count, lClashes.Select(c => c.Plan.Start))
+        Detail = new CoachClashDetail(lPlans.Count, lClashes.Select(c => c.Plan.Start), false)
       };
     }
 

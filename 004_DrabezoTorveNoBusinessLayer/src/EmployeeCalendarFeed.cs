@@ -307,7 +307,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
         void AddClasses(List<FeedEvent> aEvents, Employee aEmployee, DateTime aFrom, DateTime aTo, HashSet<int> aAddedIds)
         {
-            STCALENDARDataTable lTable = new STCALENDARDataTable();
+            DLPlanner.STCALENDARDataTable lTable = new DLPlanner.STCALENDARDataTable();
             DLCalendarSearch lSearch = new DLCalendarSearch(ConnectedUser.ConnectionString);
             // start_date < to and stop_date >= from selects every meeting overlapping the window,
             // including one that started before it.
@@ -319,7 +319,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
             Rooms lRooms = ConnectedUser.Rooms;
 
-            foreach (STCALENDARRow lRow in lTable.Rows)
+            foreach (DLPlanner.STCALENDARRow lRow in lTable.Rows)
             {
                 string lLocation = string.Empty;
                 if (lRow.room_id > 0)
@@ -359,7 +359,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 return;
             }
 
-            STCALENDARDataTable lTable = new STCALENDARDataTable();
+            DLPlanner.STCALENDARDataTable lTable = new DLPlanner.STCALENDARDataTable();
             DLCalendarSearch lSearch = new DLCalendarSearch(ConnectedUser.ConnectionString);
             string lParms = "WHERE stop_date >= " + SqlDate(aFrom)
                           + " AND start_date < " + SqlDate(aTo)
@@ -370,7 +370,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             Rooms lRooms = ConnectedUser.Rooms;
             CalendarGroups lGroups = ConnectedUser.CalendarGroups;
 
-            foreach (STCALENDARRow lRow in lTable.Rows)
+            foreach (DLPlanner.STCALENDARRow lRow in lTable.Rows)
             {
                 if (aAddedIds.Contains(lRow.cal_id))
                 {

@@ -96,7 +96,7 @@ namespace Drabezo.TorveNo.BusinessLayer.ClassLanguages
                         aCalendarItem.StartTime.ToString("dd-MM-yyyy HH:mm"),
                         now);
 
-                    member.SendPushMessage(message, aCalendarItem.Description, -1, NotificationType.Coach, null,
+                    member.SendPushMessage(message, aCalendarItem.Description, -1, NotificationType.TextNotification, null,
                         JsonConvert.SerializeObject(new
                         {
                             calendargroupid = aCalendarItem.CalendarGroupId,
