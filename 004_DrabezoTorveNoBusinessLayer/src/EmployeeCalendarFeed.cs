@@ -609,7 +609,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
                 string lSummary = lAbsence.AbsenceType == EmployeeAbsence.AbsenceTypeType.Sick ? lSickLabel : lLeaveLabel;
 
-                if (lAbsence.Part == EmployeeAbsence.AbsencePartType.wholeday)
+                if (lAbsence.Part == EmployeeAbsence.AbsencePartType.Full)
                 {
                     aEvents.Add(new FeedEvent
                     {

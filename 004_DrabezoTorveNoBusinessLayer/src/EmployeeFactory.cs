@@ -263,7 +263,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
                 } // lock
 
-                this.ConnectedUser.FeedFactory.Add(Translate("btnNewEmployee") + " " + lEmployee.FullName, null, aEmployeeId, "", aCreatedBy.FullName, Feed.FeedType.Employee, aOwnerId);
+                this.ConnectedUser.FeedFactory.Add(Translate("btnNewEmployee") + " " + lEmployee.FullName, null, aEmployeeId, "", aCreatedBy.FullName, Feed.FeedType.Dashboard, aOwnerId);
 
                 lReturn.Message = Translate("msgadded", this.ConnectedUser.CultureId, lEmployee.FullName);
                 lReturn.BusinessObjectCreated = lEmployee;

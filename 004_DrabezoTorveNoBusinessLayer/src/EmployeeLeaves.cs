@@ -25,7 +25,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
             double lDays = (lEffectiveTo - lEffectiveFrom).TotalDays + 1;
 
-            if (aFrom.Date == aTo.Date && aPart != EmployeeAbsence.AbsencePartType.DayPart)
+            if (aFrom.Date == aTo.Date && aPart != EmployeeAbsence.AbsencePartType.Full)
             {
                 lDays = 0.5;
             }
@@ -137,7 +137,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
                 decimal lDays = CountDays(lRow.from_date, lRow.to_date, (EmployeeAbsence.AbsencePartType)lRow.absence_part, aYear);
 
-                if (lRow.absence_type == (int)EmployeeAbsence.AbsenceReasonType.Sickness)
+                if (lRow.absence_type == (int)EmployeeAbsence.AbsenceTypeType.Sick)
                 {
                     lSummary.SickDays += lDays;
                     continue;

@@ -517,7 +517,7 @@ namespace Drabezo.TorveNo.BusinessLayer {
         if (mChildFeeds == null) {
           using (DLMemberTableAdapters.STFEEDTableAdapter ta1 = TableAdapters.FeedTableAdapter) {
             DLMember.STFEEDDataTable data = ta1.GetDataByParentFeedId(this.Id);
-            mChildFeeds = new Feeds(ConnectedUser, data);
+            mChildFeeds = new Feeds(ConnectedUser, data, OwnerId);
           }
         }
         return mChildFeeds;

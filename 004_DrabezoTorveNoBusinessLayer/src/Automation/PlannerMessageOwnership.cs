@@ -129,7 +129,7 @@ WHERE a.owner_id = @owner_id AND a.status = 1 AND a.trigger_type IN (@made, @fir
                 { CommandTimeout = 30 }) {
                 lCmd.Parameters.AddWithValue("@owner_id", aOwnerId);
                 lCmd.Parameters.AddWithValue("@made", (int)AutomationTriggerType.ReservationMade);
-                lCmd.Parameters.AddWithValue("@first", (int)AutomationTriggerType.FirstLessonReservation);
+                lCmd.Parameters.AddWithValue("@first", (int)AutomationTriggerType.FirstReservation);
                 lCmd.Parameters.AddWithValue("@cancelled", (int)AutomationTriggerType.ReservationCancelledByMember);
                 lCmd.Parameters.AddWithValue("@before", (int)AutomationTriggerType.ReservationBeforeStart);
                 // Only active journeys are read, using the flow of their live version, not any

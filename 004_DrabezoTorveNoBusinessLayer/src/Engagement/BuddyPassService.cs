@@ -704,7 +704,7 @@ WHERE pass_id = @id AND status = 1";
                         InsertLoggingError(ex2, "CheckIn", string.Empty);
                     }
 
-                    Drabezo.TorveNo.BusinessLayer.Automation.AutomationEventHub.PublishLead(ConnectedUser, pass.OwnerId, Drabezo.TorveNo.BusinessLayer.Automation.AutomationTriggerType.BuddyPassUsed,
+                    Drabezo.TorveNo.BusinessLayer.Automation.AutomationEventHub.PublishLead(ConnectedUser, pass.OwnerId, Drabezo.TorveNo.BusinessLayer.Automation.AutomationTriggerType.BuddyVisited,
                                                                                              pass.SaleId.Value, Newtonsoft.Json.JsonConvert.SerializeObject(new { PassId = pass.PassId, MemberId = pass.MemberId }));
                 }
 

@@ -772,7 +772,7 @@ WHERE referral_id = @id;", lConnection))
             AutomationEventHub.Publish(ConnectedUser, lReferral.OwnerId, AutomationTriggerType.ReferralConverted, lReferral.ReferrerMemberId, lPayload);
             if (lReferral.ReferredMemberId.HasValue && lReferral.ReferredMemberId.Value > 0)
             {
-                AutomationEventHub.Publish(ConnectedUser, lReferral.OwnerId, AutomationTriggerType.ReferralConverted2, lReferral.ReferredMemberId.Value, lPayload);
+                AutomationEventHub.Publish(ConnectedUser, lReferral.OwnerId, AutomationTriggerType.ReferralConverted, lReferral.ReferredMemberId.Value, lPayload);
             }
 
             // a reward is a reason to look at streaks and badges again

@@ -47,7 +47,7 @@ public class FormActions : BusinessObject
     // code, attaches it to the new sale so the code owner gets the recruit award.
     if (!lAnonymous && lResult.SaleId.HasValue && !string.IsNullOrWhiteSpace(aContext.ReferralCode))
       Try(() => new ReferralService(ConnectedUser).AttachLead(lResult.SaleId.Value, aContext.ReferralCode,
-        ReferralChannel.Signup, aContext.Form.OwnerId));
+        ReferralChannel.Link, aContext.Form.OwnerId));
     else if (!lAnonymous && aContext.SaleId.HasValue)
       lResult.SaleId = aContext.SaleId;
 

@@ -51,11 +51,11 @@ namespace Drabezo.TorveNo.BusinessLayer.General
                 lItems = Items.ToList();
             }
             decimal finalResult = 0.0M;
-            if (aFilter == ChartDateFilterEnum.last24hrs || aFilter == ChartDateFilterEnum.last7days)
+            if (aFilter == ChartDateFilterEnum.today || aFilter == ChartDateFilterEnum.last7days)
             {
                 // Comparison is by date only, so last24hrs covers today's calendar date, not a
                 // rolling 24 hours.
-                DateTime lStart = aFilter == ChartDateFilterEnum.last24hrs ? DateTime.Now : DateTime.Now.AddDays(-7);
+                DateTime lStart = aFilter == ChartDateFilterEnum.today ? DateTime.Now : DateTime.Now.AddDays(-7);
                 finalResult = ConnectedUser.RoundMoney(lItems.Where((TrendRevenue x) => x.CreatedOn.Date >= lStart.Date && x.CreatedOn.Date <= DateTime.Now.Date).Sum((TrendRevenue y) => y.Amount));
             }
             else if (aFilter == ChartDateFilterEnum.thismonth || aFilter == ChartDateFilterEnum.previousmonth || aFilter == ChartDateFilterEnum.last30days || aFilter == ChartDateFilterEnum.last1year)
@@ -84,9 +84,9 @@ namespace Drabezo.TorveNo.BusinessLayer.General
             finalResult.ChartId = "";
             int[] ActiveClubIds = ConnectedUser.Clubs.GetActiveAndCurrentClubs();
             finalResult.Data = ConnectedUser.Currency;
-            if (afilter == ChartDateFilterEnum.last24hrs || afilter == ChartDateFilterEnum.last7days)
+            if (afilter == ChartDateFilterEnum.today || afilter == ChartDateFilterEnum.last7days)
             {
-                int i = ((afilter == ChartDateFilterEnum.last24hrs) ? 1 : 7);
+                int i = ((afilter == ChartDateFilterEnum.today) ? 1 : 7);
                 for (int j = 1; j <= i; j++)
                 {
                     if (afilter == ChartDateFilterEnum.last7days)

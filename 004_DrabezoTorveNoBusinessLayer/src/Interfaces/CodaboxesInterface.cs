@@ -179,7 +179,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
                             try
                             {
                                 // Sanity check
-                                if (lInterface.Mode == FinancialInterfaceMode.Disabled || lInterface.Mode == FinancialInterfaceMode.CreatedOnly) { continue; }
+                                if (lInterface.Mode == FinancialInterfaceMode.Disabled || lInterface.Mode == FinancialInterfaceMode.Manual) { continue; }
                                 // Per-owner switch for a single interface: skip it but keep processing the
                                 // other interfaces
                                 if (lInterface.OwnerId > 0 && lInterface.OwnerId != mClub.Id && IsSwitchedOff(ConnectedUser, lInterface.OwnerId)) { continue; }

@@ -329,11 +329,11 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int CountByAll(int owner_id, global::System.DateTime from_date, global::System.DateTime to_date) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Planner.STOUTBOX WHERE ([created_on] >= @from_date) AND ([created_on] < DATEADD(day, 1, CONVERT(date, @to_date))) AND ([owner_id] = @owner_id)", "@owner_id", owner_id, "@from_date", from_date, "@to_date", to_date), true);
+        public virtual int? CountByAll(int owner_id, global::System.DateTime? from_date, global::System.DateTime? to_date) {
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Planner.STOUTBOX WHERE (@from_date IS NULL OR [created_on] >= @from_date) AND (@to_date IS NULL OR [created_on] < DATEADD(day, 1, CONVERT(date, @to_date))) AND ([owner_id] = @owner_id)", "@owner_id", owner_id, "@from_date", from_date, "@to_date", to_date), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
-                return default(int);
+                return null;
             }
             return ((int)(global::System.Convert.ChangeType(returnValue, typeof(int))));
         }

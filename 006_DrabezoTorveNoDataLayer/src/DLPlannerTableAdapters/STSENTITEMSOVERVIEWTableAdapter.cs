@@ -278,11 +278,11 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int CountByDates(global::System.DateTime from_date, global::System.DateTime to_date, int owner_id) {
+        public virtual int? CountByDates(global::System.DateTime from_date, global::System.DateTime to_date, int owner_id) {
             object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Planner.STSENTITEMSOVERVIEW WHERE ([read_on] >= @from_date) AND ([read_on] < DATEADD(day, 1, CONVERT(date, @to_date)))", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
-                return default(int);
+                return null;
             }
             return ((int)(global::System.Convert.ChangeType(returnValue, typeof(int))));
         }

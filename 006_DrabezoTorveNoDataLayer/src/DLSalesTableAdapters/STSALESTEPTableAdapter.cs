@@ -305,8 +305,8 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int FillByDates(DLSales.STSALESTEPDataTable dataTable, global::System.DateTime @from, global::System.DateTime to, string employee, int owner_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEP WHERE ([created_on] >= @from) AND ([created_on] < DATEADD(day, 1, CONVERT(date, @to)))", "@from", @from, "@to", to, "@employee", employee, "@owner_id", owner_id));
+        public virtual int FillByDates(DLSales.STSALESTEPDataTable dataTable, global::System.DateTime @from, global::System.DateTime to, int employee, int owner_id) {
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEP WHERE ([planned_date] >= @from) AND ([planned_date] < DATEADD(day, 1, CONVERT(date, @to))) AND (@employee = 0 OR [planned_for_emp_id] = @employee)", "@from", @from, "@to", to, "@employee", employee, "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

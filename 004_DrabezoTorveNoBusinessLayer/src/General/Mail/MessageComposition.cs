@@ -471,7 +471,7 @@ namespace Drabezo.TorveNo.BusinessLayer.General.Mail
 					OutboxFactory.QueueResult lSmsResult = ConnectedUser.OutboxFactory.QueueMessage(lBody, OutboxAddress(lAddress, aMessage), CurrentClubId, string.Empty, aMessage.SaveCopy, lTarget.MemberId, 0, lTarget.EmployeeId, aMessage.SendOn, aMessage.Priority, null, aMessage.UseHomeClub, aMessage.CheckSmsDailyLimit);
 					// Results other than Success and DailyLimitReached are neither counted nor
 					// listed as invalid.
-					if (lSmsResult == OutboxFactory.QueueResult.Success) { lResult.Queued++; }
+					if (lSmsResult == OutboxFactory.QueueResult.Queued) { lResult.Queued++; }
 					else if (lSmsResult == OutboxFactory.QueueResult.DailyLimitReached) { lResult.DailyLimited++; }
 				}
 				catch (Exception lEx)

@@ -52,7 +52,7 @@ namespace Drabezo.TorveNo.BusinessLayer.General.MonthlyClosing
             {
                 // Steps are checked in list order, which is enum declaration order, so a Failed
                 // step earlier in the enum wins over a later NotStarted one.
-                return this.Steps.FirstOrDefault(s => s.Status == MonthlyClosingStepStatus.NotStarted || s.Status == MonthlyClosingStepStatus.Failed)?.Step
+                return this.Steps.FirstOrDefault(s => s.Status == MonthlyClosingStepStatus.Open || s.Status == MonthlyClosingStepStatus.Failed)?.Step
                     ?? MonthlyClosingStep.Close;
             }
         }

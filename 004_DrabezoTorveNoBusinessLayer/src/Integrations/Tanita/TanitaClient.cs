@@ -74,8 +74,8 @@ namespace Drabezo.TorveNo.BusinessLayer.Integrations.Tanita
                     return new ReturnModel(lBody, ReturnCodes.Error);
                 }
 
-                // The successful reply body is logged in every mode except silent.
-                if (ConnectedUser.LoggingMode != LoggingMode.Silent)
+                // The successful reply body is logged in every mode except disabled.
+                if (ConnectedUser.LoggingMode != LoggingMode.Disabled)
                     ConnectedUser.InsertLoggingInformation(lBody, "Tanita");
                 return new ReturnModel(lBody, ReturnCodes.Success);
             }
