@@ -188,7 +188,8 @@ namespace Drabezo.TorveNo.BusinessLayer
         public ApiKeys ApiKeys { get => mApiKeys ?? (mApiKeys = new ApiKeys(this)); set => mApiKeys = value; }
 
         private InfoFields mInfoFields;
-        public InfoFields InfoFields { get => mInfoFields ?? (mInfoFields = new InfoFields(this)); set => mInfoFields = value; }
+        /// <summary>The values of one free member field, taken from the club's list of all field values (loaded once).</summary>
+        public InfoFields InfoFields(int aInfoFieldId) => new InfoFields(this, aInfoFieldId, (DLMember.STINFOFIELDSDataTable)(mInfoFields ?? (mInfoFields = new InfoFields(this))).GetData());
 
         private LockerTerminals mLockerTerminals;
         public LockerTerminals LockerTerminals { get => mLockerTerminals ?? (mLockerTerminals = new LockerTerminals(this)); set => mLockerTerminals = value; }

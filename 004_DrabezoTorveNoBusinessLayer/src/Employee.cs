@@ -22,7 +22,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         public static readonly ImageFormat ImageFormat = ImageFormat.Jpeg;
         public const int ImageMaxSize = 400;
 
-        private DLEmployee.STEMPRow _row;
+        internal DLEmployee.STEMPRow _row;
         private AccessGroup mAccessGroup;
         private EmployeeSettings mEmployeeSettings;
         private EmployeeTasks mTasks;

@@ -224,7 +224,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 return;
 
             foreach (string vSubject in vNewSubjects)
-                ConnectedUser.TaskOverviewFactory.NotifyAssignment(0, aBy, vSubject);
+                ConnectedUser.TaskOverviewFactory.NotifyAssignment(0, aBy, vSubject, 1);
         }
 
         /// <summary>
@@ -254,7 +254,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     EmployeeId = vEmpId,
                     Start = vStart,
                     End = vStart?.Add(EmployeeTask.DefaultPlannedLength),
-                    Recurrence = aModel.HasRecurringTask ? (int)TaskRecurrenceType.PerTask : (int)TaskRecurrenceType.None,
+                    Recurrence = aModel.HasRecurringTask ? (int)RecurrenceType.Interval : (int)RecurrenceType.None,
                     RecurrenceUnit = (TimeUnit)aModel.RecurringTimeUnit,
                     RecurrenceEvery = aModel.RecurringTimeQuantity,
                     RecurrenceUntil = aModel.RecurringEndDate,

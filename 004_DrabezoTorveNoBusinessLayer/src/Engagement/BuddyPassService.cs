@@ -652,7 +652,7 @@ ORDER BY p.created_on DESC";
                 if (club != null)
                 {
                     ReturnModel access = club.HasAccess(aLanguageId);
-                    if (access != null && access.ReturnCode != ApiReturnCode.Success)
+                    if (access != null && access.ReturnCode != ReturnCodes.Success)
                         return Refuse(res, null, access.Message);
                 }
 

@@ -33,6 +33,20 @@ namespace Drabezo.TorveNo.BusinessLayer.Engagement
 		Staff = 3
 	}
 
+	// Who made a buddy pass (STBUDDYPASS.source); the member's own passes are counted against the limit.
+	public enum BuddyPassSource
+	{
+		Member = 1,
+		Staff = 2
+	}
+
+	// STREFERRAL.review_state: 1 waits for a review (2 approved, 3 rejected are written by the review).
+	public enum ReferralReviewState
+	{
+		None = 0,
+		Pending = 1
+	}
+
 	public enum ReferralConversionEvent
 	{
 		Registered = 1,

@@ -99,7 +99,7 @@ public class FormActions : BusinessObject
       string lKey = lBlock.Value<string>("key");
       if (string.IsNullOrEmpty(lKey)) continue;
       if (lType != "scale" && lType != "rating" && lType != "nps") continue;
-      JToken lToken = lAnswers[lKey];
+      JToken lToken = aAnswers[lKey];
       if (lToken == null ||
           (lToken.Type != JTokenType.Integer && lToken.Type != JTokenType.Float)) continue;
       lRated++;

@@ -59,4 +59,10 @@ namespace Drabezo.TorveNo.BusinessLayer.Forms
 			return (aConnectedUser.GetBaseUrlCore(aOwnerId, true) ?? "").TrimEnd('/') + "/f/" + aPublicId;
 		}
 	}
+
+	/// <summary>The kind of person a form link or invite is for (person_type); 1 is a member.</summary>
+	public enum VerificationType
+	{
+		Member = 1
+	}
 }

@@ -266,13 +266,8 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual object CheckOutToday(string p0, int emp_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Employee.STEMPLOYEELOG WHERE ([emp_id] = @emp_id)", "@p0", p0, "@emp_id", emp_id), true);
-            if (((returnValue == null) 
-                        || (returnValue.GetType() == typeof(global::System.DBNull)))) {
-                return null;
-            }
-            return returnValue;
+        public virtual int CheckOutToday(global::System.DateTime now, int emp_id) {
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Employee.STEMPLOYEELOG SET [check_out] = @now WHERE ([emp_id] = @emp_id) AND ([check_out] IS NULL) AND (CONVERT(date, [visit_date]) = CONVERT(date, @now))", "@now", now, "@emp_id", emp_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
