@@ -44,7 +44,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         {
             using (SqlConnection lConnection = ConnectedUser.GetConnection())
             {
-                var v = DLEmployees.GetEmployeeIdByGlobalId(lConnection, aGlobalId);                
+                object v = DLEmployees.GetEmployeeIdByGlobalId(lConnection, aGlobalId);                
                 int? lId = v != null && v != System.DBNull.Value ? Convert.ToInt32(v) : default(int?);
 
                 return (lId == null) ? (int?)null : (int?)lId.Value;

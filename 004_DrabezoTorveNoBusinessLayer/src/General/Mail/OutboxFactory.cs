@@ -245,11 +245,11 @@ namespace Drabezo.TorveNo.BusinessLayer.General.Mail
         /// <param name="CalId"></param>
         /// <param name="SetSequenceNo"></param>
         /// <summary>
-        /// A member's mail made from a template: mail keeps a copy, sourceId is the template's email id.
+        /// A member's mail made from a template: insertHeader keeps a copy, templateId is the template's email id.
         /// </summary>
-        public void Add(string Subject, string Message, string RecipientAddress, ref List<EmailAttachment> Attachments, string ClientPC, bool mail, int memberId, int ownerId, int? sourceId)
+        public void Add(string Subject, string Message, string RecipientAddress, ref List<EmailAttachment> Attachments, string ClientPC, bool insertHeader, int memberId, int ownerId, int? templateId)
         {
-            Add(Subject, Message, RecipientAddress, ref Attachments, ClientPC, mail, memberId, ownerId, EmailId: sourceId);
+            Add(Subject, Message, RecipientAddress, ref Attachments, ClientPC, insertHeader, memberId, ownerId, EmailId: templateId);
         }
 
         public void Add(string Subject, string Message, string RecipientAddress, ref List<EmailAttachment> Attachments, string ClientPC, bool SaveCopy, int MemberId, int OwnerId, int? InvoiceId = null, string FromAddress = "", int? EmployeeId = null, int? SaleId = null, DateTime? SendOn = null, int? EmailId = null, string CCRecipients = "", string BCCRecipients = "", bool Priority = false, int? orderId = null, int? CalId = null, int? SetSequenceNo = null)

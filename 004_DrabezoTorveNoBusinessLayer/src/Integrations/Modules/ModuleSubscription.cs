@@ -53,7 +53,7 @@ public static class ModuleSubscription
 
             // Runs synchronously, so the caller blocks for up to the 30 s token; a timeout
             // surfaces as a cancellation exception.
-            using (var vResponse = ConnectedUser.httpClient.SendAsync(vRequestMessage, vCts.Token).GetAwaiter().GetResult())
+            using (var vResponse = aConnectedUser.httpClient.SendAsync(vRequestMessage, vCts.Token).GetAwaiter().GetResult())
             {
                 var vBody = vResponse.Content.ReadAsStringAsync().GetAwaiter().GetResult();
 
