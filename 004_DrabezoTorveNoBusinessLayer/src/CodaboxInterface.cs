@@ -21,7 +21,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
         public int Id => mRow.interface_id;
 
-        public string Description { get => mRow.IsdescriptionNull() ? string.Empty : mRow.description; set => mRow.description = value; }
+        public string Description { get => mRow.Isinterface_nameNull() ? string.Empty : mRow.interface_name; set => mRow.interface_name = value; }
 
         public int OwnerId { get => mRow.Isowner_idNull() ? 0 : mRow.owner_id; set => mRow.owner_id = value; }
 

@@ -29,7 +29,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 // The name is inserted into query text, so single quotes are doubled to keep it
                 // one SQL string literal. Rows with an empty server (info_6) are left out.
                 string aWhere = "ISNULL(info_6, '') <> '' AND info_7 = '" + aName.Replace("'", "''") + "'";   // info_7 = databasenaam
-                STMEMBERDataTable aMembers = ConnectedUser.MemberFactory.GetMembers(aWhere, "member_id, name, info_6", 0);
+                STMEMBERRow[] aMembers = ConnectedUser.MemberFactory.GetMembers(aWhere, "member_id, name, info_6", 0);
 
                 List<STMEMBERRow> aCandidates = new List<STMEMBERRow>();
                 foreach (STMEMBERRow aMember in aMembers)

@@ -226,7 +226,8 @@ CREATE TABLE [General].[STCODABOX] (
     [last_run_timestamp] datetime NULL,
     [interface_type] int NULL,
     [owner_id] int NULL,
-    [last_error] nvarchar(250) NULL
+    [last_error] nvarchar(250) NULL,
+    [last_reminder_timestamp] datetime NULL
 );
 
 CREATE TABLE [General].[STCOMPANYPROFILE] (

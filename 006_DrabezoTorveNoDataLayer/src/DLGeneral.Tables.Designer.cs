@@ -21208,6 +21208,8 @@ namespace Drabezo.TorveNo.DataLayer {
             private global::System.Data.DataColumn columnmail_recipients;
             
             private global::System.Data.DataColumn columnlast_run_timestamp;
+
+            private global::System.Data.DataColumn columnlast_reminder_timestamp;
             
             private global::System.Data.DataColumn columninterface_type;
             
@@ -21301,6 +21303,14 @@ namespace Drabezo.TorveNo.DataLayer {
             public global::System.Data.DataColumn last_run_timestampColumn {
                 get {
                     return this.columnlast_run_timestamp;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn last_reminder_timestampColumn {
+                get {
+                    return this.columnlast_reminder_timestamp;
                 }
             }
             
@@ -21414,6 +21424,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnpassword = base.Columns["password"];
                 this.columnmail_recipients = base.Columns["mail_recipients"];
                 this.columnlast_run_timestamp = base.Columns["last_run_timestamp"];
+                this.columnlast_reminder_timestamp = base.Columns["last_reminder_timestamp"];
                 this.columninterface_type = base.Columns["interface_type"];
                 this.columnowner_id = base.Columns["owner_id"];
                 this.columnlast_error = base.Columns["last_error"];
@@ -21436,6 +21447,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnmail_recipients);
                 this.columnlast_run_timestamp = new global::System.Data.DataColumn("last_run_timestamp", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnlast_run_timestamp);
+                this.columnlast_reminder_timestamp = new global::System.Data.DataColumn("last_reminder_timestamp", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnlast_reminder_timestamp);
                 this.columninterface_type = new global::System.Data.DataColumn("interface_type", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columninterface_type);
                 this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
@@ -21633,6 +21646,22 @@ namespace Drabezo.TorveNo.DataLayer {
                     this[this.tableSTCODABOX.last_run_timestampColumn] = value;
                 }
             }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.DateTime last_reminder_timestamp {
+                get {
+                    try {
+                        return ((global::System.DateTime)(this[this.tableSTCODABOX.last_reminder_timestampColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'last_reminder_timestamp\' in table \'STCODABOX\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTCODABOX.last_reminder_timestampColumn] = value;
+                }
+            }
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
@@ -21752,6 +21781,18 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setlast_run_timestampNull() {
                 this[this.tableSTCODABOX.last_run_timestampColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Islast_reminder_timestampNull() {
+                return this.IsNull(this.tableSTCODABOX.last_reminder_timestampColumn);
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setlast_reminder_timestampNull() {
+                this[this.tableSTCODABOX.last_reminder_timestampColumn] = global::System.Convert.DBNull;
             }
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

@@ -138,6 +138,7 @@ namespace Ibanity.Apis.Client.Products.PontoConnect.Models
         public string CounterpartReference { get; set; }
         public DateTimeOffset ValueDate { get; set; }
         public DateTimeOffset ExecutionDate { get; set; }
+        public DateTimeOffset CreatedAt { get; set; }
     }
 
     public class SynchronizationRequest
@@ -283,6 +284,7 @@ namespace Ibanity.Apis.Client.Products.eInvoicing.Models
         public string EnterpriseNumber { get; set; }
         public string VatNumber { get; set; }
         public string KvkNumber { get; set; }
+        public List<string> VatNumbers { get; set; }
         public string NationalIdentificationNumber { get; set; }
     }
 }

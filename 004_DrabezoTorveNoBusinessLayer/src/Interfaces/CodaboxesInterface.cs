@@ -345,7 +345,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
                 {
                     var responseStream = await httpResponse.Content.ReadAsStreamAsync();
                     System.IO.StreamReader sr = new System.IO.StreamReader(responseStream);
-                    Feeds lFeeds = JsonConvert.DeserializeObject<Feeds>(sr.ReadToEnd());
+                    Codabox.Feeds lFeeds = JsonConvert.DeserializeObject<Codabox.Feeds>(sr.ReadToEnd());
                     // FindByClubId is used on its result without a null check, so an owner id with
                     // no matching club makes this log line throw, and the whole feed ends up in
                     // the catch below.
