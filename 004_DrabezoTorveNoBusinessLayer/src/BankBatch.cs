@@ -98,6 +98,43 @@ namespace Drabezo.TorveNo.BusinessLayer
                 DLBankBatches.UpdateStatus(lConnection, aStatus, Now, Id);
         }
 
+        /// <summary>SQL condition on the batch alias: its file was taken for the bank (downloaded).</summary>
+        public static string SentEvidenceSql(string aAlias)
+        {
+            return "(" + aAlias + ".downloaded_on IS NOT NULL)";
+        }
+
+        /// <summary>SQL condition on the batch alias: the batch went to the bank, so its lines were offered.
+        /// A reverted batch never counts; a created one only with evidence that it was sent.</summary>
+        public static string CountsAsOfferedSql(string aAlias)
+        {
+            return "(ISNULL(" + aAlias + ".status, '') <> 'REVERTED' AND (ISNULL(" + aAlias + ".status, '') <> 'CREATED' OR " + SentEvidenceSql(aAlias) + "))";
+        }
+
+        /// <summary>SQL condition on the batch alias: created and not (yet) shown to be sent.</summary>
+        public static string IsOpenBatchSql(string aAlias)
+        {
+            return "(ISNULL(" + aAlias + ".status, '') = 'CREATED' AND NOT " + SentEvidenceSql(aAlias) + ")";
+        }
+
+        public int OwnerId => _row.IsNull("owner_id") ? 0 : _row.owner_id;
+
+        public DateTime CreatedOn => _row.IsNull("created_on") ? DateTime.MinValue : _row.created_on;
+
+        /// <summary>The stored file of the batch, read from the database; empty when there is none.</summary>
+        public string FileContent
+        {
+            get
+            {
+                using (var lConnection = ConnectedUser.GetConnection())
+                using (var lCommand = new Microsoft.Data.SqlClient.SqlCommand("SELECT file_content FROM Member.STBANKBATCH WHERE batch_id = @batch_id", lConnection))
+                {
+                    lCommand.Parameters.AddWithValue("@batch_id", Id);
+                    return lCommand.ExecuteScalar() as string ?? string.Empty;
+                }
+            }
+        }
+
         /// <summary>Stores the file (SEPA XML, CODA or Ponto data) of the batch.</summary>
         public void UpdateFileContent(string aContent)
         {

@@ -86,7 +86,8 @@ CREATE TABLE [Member].[STBANKBATCH] (
     [status] nvarchar(250) NULL,
     [last_status_change] datetime NULL,
     [tx_count] int NULL,
-    [file_content] nvarchar(max) NULL
+    [file_content] nvarchar(max) NULL,
+    [downloaded_on] datetime NULL
 );
 GO
 

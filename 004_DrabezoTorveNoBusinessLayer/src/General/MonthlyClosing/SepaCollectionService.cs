@@ -606,15 +606,13 @@ namespace Drabezo.TorveNo.BusinessLayer.General.MonthlyClosing
                                               ? aRequest.PosDate.Date.AddHours(vNow.Hour).AddMinutes(vNow.Minute)
                                               : vNow;
 
-                vMemberSubscription.SetPaid(aPaymethod: vPayMethod,
-                                            aOwnerid: vMember.OwnerId,
+                vMemberSubscription.SetPaid(aPayMethod: vPayMethod,
+                                            aClubId: vMember.OwnerId,
                                             aEmployee: aRequest.Employee,
-                                            aDateTime: vPayedDateTime,
-                                            aComment: aBatch.Name,
-                                            aBillReceiptId: aBatch.Id,
-                                            aOrigin: Translate("BTNSETPAYED"),
-                                            aPosPointId: null,
-                                            aSessionId: null,
+                                            aPOSDate: vPayedDateTime,
+                                            aNote: aBatch.Name,
+                                            aBatchId: aBatch.Id,
+                                            aHistoryType: Translate("BTNSETPAYED"),
                                             aBillId: vBill.Id);
 
                 // The mandate status is set to 2 after a successful settle only from status 0 or
@@ -898,15 +896,13 @@ namespace Drabezo.TorveNo.BusinessLayer.General.MonthlyClosing
                                               ? aRequest.PosDate.Date.AddHours(vNow.Hour).AddMinutes(vNow.Minute)
                                               : vNow;
 
-                vMemberSubscription.SetPaid(aPaymethod: vPayMethod,
-                                            aOwnerid: vMember.OwnerId,
+                vMemberSubscription.SetPaid(aPayMethod: vPayMethod,
+                                            aClubId: vMember.OwnerId,
                                             aEmployee: aRequest.Employee,
-                                            aDateTime: vPayedDateTime,
-                                            aComment: aBatch.Name,
-                                            aBillReceiptId: aBatch.Id,
-                                            aOrigin: Translate("BTNSETPAYED"),
-                                            aPosPointId: null,
-                                            aSessionId: null,
+                                            aPOSDate: vPayedDateTime,
+                                            aNote: aBatch.Name,
+                                            aBatchId: aBatch.Id,
+                                            aHistoryType: Translate("BTNSETPAYED"),
                                             aBillId: vBill.Id);
 
                 // These are the same status transitions as in SettleLines. Only status 0 or 1, or
