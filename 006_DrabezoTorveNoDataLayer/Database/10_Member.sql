@@ -105,7 +105,7 @@ CREATE TABLE [Member].[STBANKBATCHLINE] (
     [line_type] int NULL,
     [member_id] int NULL,
     [owner_id] int NULL,
-    [pay_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [pay_sequence_no] int NULL,
     [processed] bit NOT NULL DEFAULT ((0)),
     [transaction_code] nvarchar(250) NULL
 );
