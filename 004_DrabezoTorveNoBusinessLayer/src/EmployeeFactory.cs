@@ -44,7 +44,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         {
             using (SqlConnection lConnection = ConnectedUser.GetConnection())
             {
-                var v = DLEmployees.GetEmployeeIdByGlobalId(lConnection, aGlobalId);                
+                object v = DLEmployees.GetEmployeeIdByGlobalId(lConnection, aGlobalId);                
                 int? lId = v != null && v != System.DBNull.Value ? Convert.ToInt32(v) : default(int?);
 
                 return (lId == null) ? (int?)null : (int?)lId.Value;
@@ -263,7 +263,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
                 } // lock
 
-                this.ConnectedUser.FeedFactory.Add(Translate("btnNewEmployee") + " " + lEmployee.FullName, null, aEmployeeId, "", aCreatedBy.FullName, Feed.FeedType.Employee, aOwnerId);
+                this.ConnectedUser.FeedFactory.Add(Translate("btnNewEmployee") + " " + lEmployee.FullName, null, aEmployeeId, "", aCreatedBy.FullName, Feed.FeedType.Dashboard, aOwnerId);
 
                 lReturn.Message = Translate("msgadded", this.ConnectedUser.CultureId, lEmployee.FullName);
                 lReturn.BusinessObjectCreated = lEmployee;

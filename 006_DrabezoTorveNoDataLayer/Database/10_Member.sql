@@ -86,7 +86,8 @@ CREATE TABLE [Member].[STBANKBATCH] (
     [status] nvarchar(250) NULL,
     [last_status_change] datetime NULL,
     [tx_count] int NULL,
-    [file_content] nvarchar(max) NULL
+    [file_content] nvarchar(max) NULL,
+    [downloaded_on] datetime NULL
 );
 GO
 
@@ -104,7 +105,7 @@ CREATE TABLE [Member].[STBANKBATCHLINE] (
     [line_type] int NULL,
     [member_id] int NULL,
     [owner_id] int NULL,
-    [pay_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [pay_sequence_no] int NULL,
     [processed] bit NOT NULL DEFAULT ((0)),
     [transaction_code] nvarchar(250) NULL
 );

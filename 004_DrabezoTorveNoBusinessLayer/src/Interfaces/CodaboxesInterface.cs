@@ -179,7 +179,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
                             try
                             {
                                 // Sanity check
-                                if (lInterface.Mode == FinancialInterfaceMode.Disabled || lInterface.Mode == FinancialInterfaceMode.CreatedOnly) { continue; }
+                                if (lInterface.Mode == FinancialInterfaceMode.Disabled || lInterface.Mode == FinancialInterfaceMode.Manual) { continue; }
                                 // Per-owner switch for a single interface: skip it but keep processing the
                                 // other interfaces
                                 if (lInterface.OwnerId > 0 && lInterface.OwnerId != mClub.Id && IsSwitchedOff(ConnectedUser, lInterface.OwnerId)) { continue; }
@@ -345,7 +345,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
                 {
                     var responseStream = await httpResponse.Content.ReadAsStreamAsync();
                     System.IO.StreamReader sr = new System.IO.StreamReader(responseStream);
-                    Feeds lFeeds = JsonConvert.DeserializeObject<Feeds>(sr.ReadToEnd());
+                    Codabox.Feeds lFeeds = JsonConvert.DeserializeObject<Codabox.Feeds>(sr.ReadToEnd());
                     // FindByClubId is used on its result without a null check, so an owner id with
                     // no matching club makes this log line throw, and the whole feed ends up in
                     // the catch below.
