@@ -422,7 +422,7 @@ WHERE r.member_id = @member_id AND a.trigger_type IN (@expiring, @visits)
                 lCommand.CommandTimeout = 60;
                 lCommand.Parameters.AddWithValue("@member_id", aMemberId);
                 lCommand.Parameters.AddWithValue("@expiring", (int)AutomationTriggerType.MembershipExpiring);
-                lCommand.Parameters.AddWithValue("@visits", (int)AutomationTriggerType.VisitsCountReached);
+                lCommand.Parameters.AddWithValue("@visits", (int)AutomationTriggerType.VisitsLeftLow);
                 lCommand.Parameters.AddWithValue("@now", aNow);
                 lCommand.Parameters.AddWithValue("@option_like", "%" + PurchaseOwnProductsKey + "%");
                 using (SqlDataReader lReader = lCommand.ExecuteReader())

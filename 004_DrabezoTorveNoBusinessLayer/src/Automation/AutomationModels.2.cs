@@ -48,6 +48,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Automation
 
 	public enum PlannerMessageMoment : byte
 	{
+		None = 0,
 		Confirmation = 1,
 		Reminder = 2,
 		Cancellation = 3

@@ -434,7 +434,7 @@ WHERE queue_id > @queue_id AND owner_id = @owner_id AND member_id = @member_id A
             lCmd.Parameters.AddWithValue("@member_id", aEvent.MemberId);
             lCmd.Parameters.AddWithValue("@owner_id", aOwnerId);
             lCmd.Parameters.AddWithValue("@queue_id", aEvent.QueueId);
-            lCmd.Parameters.AddWithValue("@trigger_type", (int)AutomationTriggerType.VisitPackUsed);
+            lCmd.Parameters.AddWithValue("@trigger_type", (int)AutomationTriggerType.VisitsLeftLow);
             lCmd.Parameters.AddWithValue("@now", Now);
             int lLeft = 0;
             using SqlDataReader lDraws = lCmd.ExecuteReader();
@@ -683,8 +683,8 @@ WHERE queue_id > @queue_id AND owner_id = @owner_id AND member_id = @member_id A
 
             // a journey may be tuned to one or more forms; an event from another form, or with
             // no resolved form, does not enrol it
-            bool lFormTrigger = aAutomation.TriggerType == AutomationTriggerType.FeedbackSubmitted
-                || aAutomation.TriggerType == AutomationTriggerType.MembershipEnquiry;
+            bool lFormTrigger = aAutomation.TriggerType == AutomationTriggerType.FormSubmitted
+                || aAutomation.TriggerType == AutomationTriggerType.LeadFormSubmitted;
             if (lFormTrigger)
             {
                 JArray lFormIds = lTriggerCfg["formIds"] as JArray;

@@ -165,9 +165,9 @@ FROM (SELECT TOP 3 job_name FROM General.STJOB
                      lEventId == (int)AutomationTriggerType.ContactNoProgress ||
                      lEventId == (int)AutomationTriggerType.MilestoneReached ||
                      lEventId == (int)AutomationTriggerType.SurveyAnswerReceived ||
-                     lEventId == (int)AutomationTriggerType.BenefitAvailable || lEventId == (int)AutomationTriggerType.ActivityUpcoming ||
-                     lEventId == (int)AutomationTriggerType.NoBookingForDays || lEventId == (int)AutomationTriggerType.NoShowPolicyTriggered ||
-                     lEventId == (int)AutomationTriggerType.LateCancellationsReached || lEventId == (int)AutomationTriggerType.BookingCountReached ||
+                     lEventId == (int)AutomationTriggerType.BenefitAvailable || lEventId == (int)AutomationTriggerType.ReservationBeforeStart ||
+                     lEventId == (int)AutomationTriggerType.NoReservationXDays || lEventId == (int)AutomationTriggerType.NoShowsWithinDays ||
+                     lEventId == (int)AutomationTriggerType.LateCancelsWithinDays || lEventId == (int)AutomationTriggerType.ReservationMilestone ||
                      lEventId == (int)AutomationTriggerType.LastBookingDaysAgo) &&
                     lParam.HasValue && lParam.Value < 1)
                 {
@@ -235,9 +235,9 @@ FROM (SELECT TOP 3 job_name FROM General.STJOB
 
             //zonder kalender, activiteitstype of activiteit komt elke boeking van de club in de journey
             if (lReservationStep && !AutomationReservationEvents.IsMemberLevel(lTriggerType) &&
-                lTriggerType != AutomationTriggerType.NoBookingForDays &&
-                lTriggerType != AutomationTriggerType.NoShowPolicyTriggered &&
-                lTriggerType != AutomationTriggerType.LateCancellationsReached &&
+                lTriggerType != AutomationTriggerType.NoReservationXDays &&
+                lTriggerType != AutomationTriggerType.NoShowsWithinDays &&
+                lTriggerType != AutomationTriggerType.LateCancelsWithinDays &&
                 (!(lTrigger.Cfg["calGroupIds"] is JArray lFilterGroupIds) || lFilterGroupIds.Count <= 0) &&
                 (!(lTrigger.Cfg["setGroupIds"] is JArray lFilterSetGroupIds) || lFilterSetGroupIds.Count <= 0) &&
                 (!(lTrigger.Cfg["setIds"] is JArray lFilterSetIds) || lFilterSetIds.Count <= 0))
@@ -262,8 +262,8 @@ FROM (SELECT TOP 3 job_name FROM General.STJOB
             switch (lEventValue)
             {
                 case (int)AutomationTriggerType.BookingCreated:
-                case (int)AutomationTriggerType.ReservationCreated: lMoment = PlannerMessageMoment.Confirmation; break;
-                case (int)AutomationTriggerType.BookingCancelled: lMoment = PlannerMessageMoment.Cancellation; break;
+                case (int)AutomationTriggerType.ReservationMade: lMoment = PlannerMessageMoment.Confirmation; break;
+                case (int)AutomationTriggerType.ReservationCancelledByMember: lMoment = PlannerMessageMoment.Cancellation; break;
                 default: lMoment = PlannerMessageMoment.None; break;
             }
 
@@ -320,7 +320,7 @@ FROM (SELECT TOP 3 job_name FROM General.STJOB
 
             // Both the ActivityUpcoming trigger and a negative reservation_start offset count as a
             // reminder that runs before the session.
-            if (lHasMessageStep && (lEventValue == (int)AutomationTriggerType.ActivityUpcoming || lHasHoursBeforeWait))
+            if (lHasMessageStep && (lEventValue == (int)AutomationTriggerType.ReservationBeforeStart || lHasHoursBeforeWait))
             {
                 string lJobs = ReservationReminderJobs();
 
@@ -350,15 +350,15 @@ FROM (SELECT TOP 3 job_name FROM General.STJOB
                         $"The database job {lJobs} also reminds members of their reservations, so they may get two reminders. Stop that job (Settings > Database jobs) or leave the reminder out of this journey."));
             }
 
-            if (lHasMessageStep && (lEventValue == (int)AutomationTriggerType.WaitingListOpened || lEventValue == (int)AutomationTriggerType.ActivityCancelled))
+            if (lHasMessageStep && (lEventValue == (int)AutomationTriggerType.WaitlistPromoted || lEventValue == (int)AutomationTriggerType.ActivityCancelledByClub))
                 lFindings.Add(Warning("W025", aFlow.TriggerNode?.Id,
                     "The planner sends a message here too",
-                    lEventValue == (int)AutomationTriggerType.WaitingListOpened
+                    lEventValue == (int)AutomationTriggerType.WaitlistPromoted
                         ? "When a place comes free, the planner already sends its own push, sms and mail (waiting list settings). Use this journey for what comes after, or switch the planner's message off."
                         : "When the club cancels an activity, the planner already mails (and texts, when set on the calendar) every booking. Use this journey for the follow-up, such as a rebooking offer."));
 
             //een no-show is alleen te zien in sessies waar aanwezigheid wordt bijgehouden
-            if (lTriggerType == AutomationTriggerType.NoShow || lTriggerType == AutomationTriggerType.NoShowPolicyTriggered)
+            if (lTriggerType == AutomationTriggerType.ReservationNoShow || lTriggerType == AutomationTriggerType.NoShowsWithinDays)
             {
                 try
                 {

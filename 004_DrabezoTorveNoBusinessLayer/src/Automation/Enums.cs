@@ -18,6 +18,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Automation
         /// Fires a set number of days before a lead's appointment.
         /// </summary>
         LeadAppointmentBeforeStart = 105, // Appointment of a lead, N days before start
+        AgeReached = 106,
 
         // Visit
         NoCheckInXDays = 200,          // No check-in within Days
@@ -53,6 +54,9 @@ namespace Drabezo.TorveNo.BusinessLayer.Automation
         FormSubmitted = 403,
         LeadFormSubmitted = 404,
         HealthFormExpired = 405,       // Health-consent form past expiry
+        SurveyAnswerReceived = 406,
+        ContactXMinutesLow = 407,
+        ContactNoProgress = 408,
 
         // Gamification — streak events
         StreakPeriodMet = 500,
@@ -68,6 +72,9 @@ namespace Drabezo.TorveNo.BusinessLayer.Automation
         ReferralConverted = 510,
         BuddyPassCreated = 511,
         BuddyVisited = 512,
+        WorkoutThresholdReached = 513,
+        MilestoneReached = 514,
+        BenefitAvailable = 515,
 
         // Booking
         ReservationMade        = 600,
@@ -87,6 +94,11 @@ namespace Drabezo.TorveNo.BusinessLayer.Automation
         NoFutureReservation        = 614,
         ActivityCancelledByClub    = 615,
         ReservationMoved           = 616,
+        ReservationCappedUse       = 617,
+        ReservationCappedLastUse   = 618,
+        LastMinuteBookingsWithinDays = 619,
+        BookingCreated             = 620,
+        LastBookingDaysAgo         = 621,
     }
 
     /// <summary>
