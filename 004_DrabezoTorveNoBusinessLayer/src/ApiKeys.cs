@@ -366,9 +366,9 @@ namespace Drabezo.TorveNo.BusinessLayer
          STAPIKEYRow row = _data.NewSTAPIKEYRow();
          row.description = string.Empty;
          row.active = true;
-         row.logging_mode = (int)LoggingMode.None;
+         row.logging_mode = (int)LoggingMode.Disabled;
          row.owner_id = 0;
-         row.general_access = (int)ApiAccessLevel.ReadOnly;
+         row.general_access = (int)ApiAccessLevel.Read;
          row.employee_access = (int)ApiAccessLevel.None;
          row.members_access = (int)ApiAccessLevel.None;
          row.planner_access = (int)ApiAccessLevel.None;

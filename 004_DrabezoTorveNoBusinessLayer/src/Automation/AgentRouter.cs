@@ -86,7 +86,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Automation
                 int lVendorId = lActive?.OwnerId ?? aOwnerId;
                 if (lVendorId > 0)
                 {
-                    lStore.OptOut(lVendorId, lAddress, AgentChannel.Unknown, lActive?.MemberId ?? aMemberId, "STOP keyword");
+                    lStore.OptOut(lVendorId, lAddress, AgentChannel.All, lActive?.MemberId ?? aMemberId, "STOP keyword");
                 }
 
                 if (lActive != null && lActive.IsOpen)

@@ -467,9 +467,9 @@ ORDER BY sent_on", lConnection) { CommandTimeout = 120 })
             lResult.Add(new AgentThreadMessage
             {
               On = lSentOn,
-              From = lInbound ? AgentMessageFrom.Inbound : (lSentOn <= lAgentUntil ? AgentMessageFrom.Agent : AgentMessageFrom.Employee),
-              Channel = lInbound ? (lMedium == "WhatsApp" ? AgentChannel.WhatsApp : AgentChannel.Email)
-                     : (lMedium.StartsWith("whatsapp:", StringComparison.OrdinalIgnoreCase) ? AgentChannel.WhatsApp : AgentChannel.Email),
+              From = lInbound ? AgentMessageFrom.Member : (lSentOn <= lAgentUntil ? AgentMessageFrom.Agent : AgentMessageFrom.Club),
+              Channel = lInbound ? (lMedium == "WhatsApp" ? AgentChannel.WhatsApp : AgentChannel.Sms)
+                     : (lMedium.StartsWith("whatsapp:", StringComparison.OrdinalIgnoreCase) ? AgentChannel.WhatsApp : AgentChannel.Sms),
               Text = lReader.IsDBNull(2) ? "" : lReader.GetString(2).Trim(),
               EmployeeId = lReader.IsDBNull(4) ? (int?)null : lReader.GetInt32(4),
               Sender = lReader.GetString(5).Trim(),

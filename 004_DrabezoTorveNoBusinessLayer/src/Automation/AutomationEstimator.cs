@@ -525,7 +525,7 @@ WHERE m.owner = @owner_id AND m.block = 0 AND EXISTS (SELECT 1 FROM Member.STMEM
             string lScanRange = aTrigger switch
             {
                 //the reservation a promotion granted
-                AutomationTriggerType.WaitlistPromoted => lScanFilter + " AND ms.log_type = " + ((int) Calender.SetLogType.set_from_wait_list).ToString(),
+                AutomationTriggerType.WaitlistPromoted => lScanFilter + " AND ms.log_type = " + ((int) LogType.WaitingList).ToString(),
                 AutomationTriggerType.ActivityCancelledByClub => lScanFilter + " AND c.cancelled = 1",
                 AutomationTriggerType.ReservationCancelledByMember => lScanFilter + " AND ms.cancelled = 1 AND ISNULL(ms.cancelled_by, 0) = 0"
                     + (lWithinHours > 0 ? " AND DATEDIFF(minute, ms.cancelled_on, c.start_date) <= " + (lWithinHours * 60).ToString() : ""),

@@ -1253,7 +1253,7 @@ SELECT @owner_id, run_id, @node_id, 'trigger', @now, 3, @reason FROM @run;", lCo
                     string lText = aRun.IsLead
                         ? (LoadLead(aRun.SaleId)?.ReplaceWithMemberInfo(lCfg.Value<string>("text") ?? "") ?? lCfg.Value<string>("text") ?? "")
                         : new Member(ConnectedUser, aRun.MemberId).ReplaceWithMemberInfo(lCfg.Value<string>("text") ?? "");
-                    ConnectedUser.NotificationFactory.AddEmployee(lEmployee, lText, aAutomation.Name, null, false, null, Notifications.NotificationType.ManuallyGenerated, null, null, "");
+                    ConnectedUser.NotificationFactory.AddEmployee(lEmployee, lText, aAutomation.Name, null, false, null, Notifications.NotificationType.TextNotification, null, null, "");
                     LogRunStep(aOwnerId, aRun.RunId, aNode.Id, aNode.Type, AutomationRunStepStatus.Done, "Notified " + lEmployee.FullName);
                     return StepOutcome.Continue();
                 }
@@ -1317,9 +1317,9 @@ SELECT @owner_id, run_id, @node_id, 'trigger', @now, 3, @reason FROM @run;", lCo
         private StepOutcome ExecuteAgentStep(int aOwnerId, ActiveAutomation aAutomation, DueRun aRun, AutomationFlowNode aNode, AutomationSettings aSettings, ref AutomationMemberFacts aFacts)
         {
             JObject lCfg = aNode.Cfg ?? new JObject();
-            Agent.AgentThreadStore lStore = new Agent.AgentThreadStore(ConnectedUser);
-            Agent.ReactivationAgent lAgent = new Agent.ReactivationAgent(ConnectedUser);
-            Agent.AgentThread lThread = lStore.FindByRun(aRun.RunId);
+            AgentThreadStore lStore = new AgentThreadStore(ConnectedUser);
+            ReactivationAgent lAgent = new ReactivationAgent(ConnectedUser);
+            AgentThread lThread = lStore.FindByRun(aRun.RunId);
             // A thread opened by a different agent node of the same run is ignored, so each agent
             // node gets its own conversation.
             if (lThread != null && lThread.NodeId != aNode.Id)
@@ -1366,7 +1366,7 @@ SELECT @owner_id, run_id, @node_id, 'trigger', @now, 3, @reason FROM @run;", lCo
                 // this node.
                 return StepOutcome.Retry(Now.AddMinutes(AgentPollMinutes));
             }
-            if (lThread.IsOpen && lThread.Outcome == AgentOutcome.Open)
+            if (lThread.IsOpen && lThread.Outcome == AgentOutcome.None)
             {
                 int lTimeout = lCfg.Value<int?>("timeoutDays") ?? AgentSettings.Load(ConnectedUser, aOwnerId).NoReplyDays;
                 // The no-reply timeout counts from the latest inbound message, else the latest
@@ -1447,7 +1447,7 @@ SELECT @owner_id, run_id, @node_id, 'trigger', @now, 3, @reason FROM @run;", lCo
             if (lDelayUntil != null && AutomationReservationEvents.IsReservationTrigger(aAutomation.TriggerType))
             {
                 var lRef = AutomationReservationEvents.ContextIds(LoadRunContext(aRun.RunId)["reservation"] as JObject);
-                DateTime? lStart = AutomationReservationEvents.GetTimes(ConnectedUser, lRef.ResId, lRef.WaitId)?.Start;
+                DateTime? lStart = AutomationReservationEvents.GetTimes(ConnectedUser, lRef.ResId, lRef.CalId)?.First;
                 // Example: quiet hours end at 08:00 but the class starts at 07:30. The hold is
                 // dropped and the message goes out now.
                 if (lStart.HasValue && lStart.Value > Now && lDelayUntil.Value >= lStart.Value)
@@ -1825,7 +1825,7 @@ WHERE pay_sequence = @pay_sequence AND deleted IS NULL AND ISNULL(remainder, 0) 
                     // free is the default; otherwise the product is sold at its catalogue price
                     bool lFree = lCfg.Value<bool?>("free") ?? true;
                     int lSubId = lCfg.Value<int?>("subId") ?? 0;
-                    Classes.Subscription lSub = ConnectedUser.Subscriptions.FindSubscriptionById(lSubId);
+                    Subscription lSub = ConnectedUser.Subscriptions.FindSubscriptionById(lSubId);
                     if (lSub == null)
                     {
                         LogRunStep(aOwnerId, aRun.RunId, aNode.Id, aNode.Type, AutomationRunStepStatus.Skipped, "The chosen product no longer exists");
@@ -1865,7 +1865,7 @@ WHERE pay_sequence = @pay_sequence AND deleted IS NULL AND ISNULL(remainder, 0) 
                     {
                         AutomationEventHub.SuppressPurchaseEvent = false;
                     }
-                    if (lResult == null || lResult.ReturnCode != ApplicationException.ExceptionCode.None)
+                    if (lResult == null || lResult.ReturnCode != ReturnCodes.Success)
                     {
                         LogRunStep(aOwnerId, aRun.RunId, aNode.Id, aNode.Type, AutomationRunStepStatus.Failed, "Failed: " + (lResult?.Message ?? "the product could not be added"));
                         return StepOutcome.Continue();
@@ -1883,13 +1883,13 @@ WHERE pay_sequence = @pay_sequence AND deleted IS NULL AND ISNULL(remainder, 0) 
                 case "workout":
                 {
                     int lSchemeId = lCfg.Value<int?>("schemeId") ?? 0;
-                    Classes.Scheme lScheme = ConnectedUser.Schemes.FindById(lSchemeId);
+                    Scheme lScheme = ConnectedUser.Schemes.FindById(lSchemeId);
                     if (lScheme == null)
                     {
                         LogRunStep(aOwnerId, aRun.RunId, aNode.Id, aNode.Type, AutomationRunStepStatus.Skipped, "The chosen workout no longer exists");
                         return StepOutcome.Continue();
                     }
-                    Members.MemberSchemes lSchemes = new Members.MemberSchemes(ConnectedUser, aRun.MemberId, false);
+                    MemberSchemes lSchemes = new MemberSchemes(ConnectedUser, aRun.MemberId, false);
                     lSchemes.AddScheme(lScheme.Id, lSentFrom, "", 0, 0, 1, "", 0, null, null, null);
                     // a later message step reads the workout name from the run context
                     lContext["workout"] = lScheme.Description;
@@ -1941,7 +1941,7 @@ WHERE pay_sequence = @pay_sequence AND deleted IS NULL AND ISNULL(remainder, 0) 
                     int lBadgeId = lCfg.Value<int?>("badgeId") ?? 0;
                     var lEngagement = new Engagement.EngagementService(ConnectedUser);
                     Engagement.BadgeModel lBadge = Engagement.EngagementService.IsModuleEnabled(ConnectedUser)
-                        ? lEngagement.GetBadges(aOwnerId).FirstOrDefault(b => b.BadgeId == lBadgeId) : null;
+                        ? lEngagement.GetBadges(aOwnerId, true).FirstOrDefault(b => b.BadgeId == lBadgeId) : null;
                     if (lBadge == null)
                     {
                         LogRunStep(aOwnerId, aRun.RunId, aNode.Id, aNode.Type, AutomationRunStepStatus.Skipped, "The chosen badge no longer exists");
@@ -2068,7 +2068,7 @@ WHERE pay_sequence = @pay_sequence AND deleted IS NULL AND ISNULL(remainder, 0) 
         private (string Subject, string Body) ApplyReservationCodes(string aSubject, string aBody, int aRunId, bool aHtml)
         {
             var lRef = AutomationReservationEvents.ContextIds(LoadRunContext(aRunId)["reservation"] as JObject);
-            Dictionary<string, string> lValues = AutomationReservationEvents.ResolveFieldCodes(ConnectedUser, lRef.ResId, lRef.WaitId);
+            Dictionary<string, string> lValues = AutomationReservationEvents.ResolveFieldCodes(ConnectedUser, lRef.ResId, lRef.CalId);
             string lSubject = aSubject ?? "";
             string lBody = aBody ?? "";
             foreach (var lValue in lValues)
@@ -2343,8 +2343,8 @@ SELECT CASE WHEN EXISTS (SELECT 1 FROM General.STLOGIN l
             if (lField == "reservation_start" || lField == "reservation_end")
             {
                 var lRef = AutomationReservationEvents.ContextIds(LoadRunContext(aRun.RunId)["reservation"] as JObject);
-                var lTimes = AutomationReservationEvents.GetTimes(ConnectedUser, lRef.ResId, lRef.WaitId);
-                DateTime? lOn = lField == "reservation_start" ? lTimes?.Start : lTimes?.End;
+                var lTimes = AutomationReservationEvents.GetTimes(ConnectedUser, lRef.ResId, lRef.CalId);
+                DateTime? lOn = lField == "reservation_start" ? lTimes?.First : lTimes?.Last;
                 if (lOn == null) return null;
                 return lOn.Value.AddHours(aCfg.Value<double?>("offsetHours") ?? 0);
             }

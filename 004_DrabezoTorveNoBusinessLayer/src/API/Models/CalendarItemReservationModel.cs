@@ -227,7 +227,7 @@ namespace Drabezo.TorveNo.BusinessLayer.API.Models
                     // Sub only + costs nothing -> needs sub or Sub-only entitlement
                     if (BookerPlayer.Blocking && i.Cost == 0)
                     {
-                        returnModel = member.Reservations.Add(i.Id, places, LogType.Reservation, member.FullName, false, i, false, "");
+                        returnModel = member.Reservations.Add(i.Id, places, LogType.App, member.FullName, false, i, false, "");
                         if (b && returnModel.ReturnCode.IsBlockedBySubscription())
                         {
                             BookingQuestion = returnModel.ReturnCode.IsTurncardExhausted()
@@ -244,7 +244,7 @@ namespace Drabezo.TorveNo.BusinessLayer.API.Models
                     // PPU -> needs ppu or club balance
                     else if (BookerPlayer.Blocking && i.Cost > 0 && !member.Blocked && !member.IsReservationBlocked)
                     {
-                        returnModel = member.Reservations.Add(i.Id, places, LogType.Reservation, member.FullName, false, i);
+                        returnModel = member.Reservations.Add(i.Id, places, LogType.App, member.FullName, false, i);
                         // if c (PPU) & b (Sub) -> needs ppu or clubcredit or Sub
                         if (c && b && returnModel.ReturnCode.IsBlockedBySubscription())
                         {
@@ -287,7 +287,7 @@ namespace Drabezo.TorveNo.BusinessLayer.API.Models
                 {
                     if (member.Credit >= TotalAmount && d)
                     {
-                        returnModel = member.Reservations.Add(i.Id, places, LogType.Reservation, member.FullName, false, i);
+                        returnModel = member.Reservations.Add(i.Id, places, LogType.App, member.FullName, false, i);
                         if (returnModel.ReturnCode == ReturnCodes.Success)
                         {
                             BookingQuestion = member.Translate("msgDeductCredit", connectedUser.RoundMoneyCurrency(TotalAmount), "", "");
@@ -314,7 +314,7 @@ namespace Drabezo.TorveNo.BusinessLayer.API.Models
                         TotalAmount = connectedUser.RoundMoney(TotalAmount + connectedUser.TransactionCost(i.CalendarGroup.OwnerId));
                         if (d)
                         {
-                            returnModel = member.Reservations.Add(i.Id, places, LogType.Reservation, member.FullName, false, i);
+                            returnModel = member.Reservations.Add(i.Id, places, LogType.App, member.FullName, false, i);
                             if (b && returnModel.ReturnCode.IsTurncardExhausted())
                             {
                                 BookingQuestion = member.Translate("msgNoVisitsLeftUsePPU", connectedUser.RoundMoneyCurrency(TotalAmount), "", "");
@@ -328,7 +328,7 @@ namespace Drabezo.TorveNo.BusinessLayer.API.Models
                         }
                         else
                         {
-                            returnModel = member.Reservations.Add(i.Id, places, LogType.Reservation, member.FullName, false, i);
+                            returnModel = member.Reservations.Add(i.Id, places, LogType.App, member.FullName, false, i);
                             if (b && returnModel.ReturnCode.IsBlockedBySubscription())
                             {
                                 BookingQuestion = member.Translate(returnModel.ReturnCode.IsTurncardExhausted()

@@ -18,5 +18,7 @@ namespace Drabezo.TorveNo.BusinessLayer.API.Models
         Company,
         IBAN,
         Picture,
+        Zip,
+        City,
     }
 }
