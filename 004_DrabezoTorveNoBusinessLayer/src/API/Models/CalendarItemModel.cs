@@ -1,6 +1,7 @@
 using Drabezo.TorveNo.DataLayer;
 using System;
 using System.Collections.Generic;
+using Drabezo.TorveNo.BusinessLayer.Levels;
 
 namespace Drabezo.TorveNo.BusinessLayer.API.Models
 {

@@ -171,7 +171,7 @@ namespace Drabezo.TorveNo.BusinessLayer.API.Models
             }
             else if (!i.HasProgram || ((i.Program.PopupType != PopupType.FreeTextMandatory || !(PopupAnswer == string.Empty)) && (i.Program.PopupType != PopupType.ListOfValues || PopupId.HasValue)))
             {
-                BookerPlayer = i.GetBookingModel(member, places);
+                BookerPlayer = i.GetBookingModel(member, places, true);
                 // When the server already resolved the per-person category totals
                 // (booking wizard with an available-categories list), use that so
                 // the dialog total matches the wizard total.

@@ -104,7 +104,7 @@ public class Html
         return new ImageInfo
         {
             Url = string.Format("type={0}&data={1}&format=png", "club_about_extra", url),
-            HashSha1 = Helpers.Sha1HashHelpers.Hash(System.Text.Encoding.Default.GetBytes(url))
+            HashSha1 = ClubUtilities.Hash(System.Text.Encoding.Default.GetBytes(url))
         };
     }
 

@@ -156,21 +156,21 @@ namespace Drabezo.TorveNo.BusinessLayer.API.Models
                 // a missing entry.
                 for (int i = 1; i <= 8; i++)
                 {
-                    bool hasSets = e.HasSets(i);
+                    bool hasSets = e.get_HasSets(i);
                     HasSetsArray.Add(hasSets);
-                    Sets.Add(hasSets ? e.Sets(i) : 0);
-                    bool hasWeight = e.HasWeight(i);
+                    Sets.Add(hasSets ? e.get_Sets(i) : 0);
+                    bool hasWeight = e.get_HasWeight(i);
                     HasWeightArray.Add(hasWeight);
-                    Weight.Add(hasWeight ? e.Weight(i) : 0.0M);
-                    bool hasRepeats = e.HasRepeats(i);
+                    Weight.Add(hasWeight ? e.get_Weight(i) : 0.0M);
+                    bool hasRepeats = e.get_HasRepeats(i);
                     HasRepeatsArray.Add(hasRepeats);
-                    Repeats.Add(hasRepeats ? e.Repeats(i) : string.Empty);
-                    Types.Add(e.Type(i));
-                    var restTime = e.RestTime(i);
+                    Repeats.Add(hasRepeats ? e.get_Repeats(i) : string.Empty);
+                    Types.Add(e.get_Type(i));
+                    var restTime = e.get_RestTime(i);
                     RestSeconds.Add(restTime.HasValue ? (int?)restTime.Value.TotalSeconds : null);
-                    RepUnit.Add(e.RepUnit(i));
-                    WeightUnit.Add(e.WeightUnit(i));
-                    PerSide.Add(e.PerSide(i));
+                    RepUnit.Add(e.get_RepUnit(i));
+                    WeightUnit.Add(e.get_WeightUnit(i));
+                    PerSide.Add(e.get_PerSide(i));
 
                     // RepeatList is not aligned with the other slot lists, because it gets an
                     // entry only for slots with repeats. If slots 1 and 3 have repeats, RepeatList
@@ -179,25 +179,25 @@ namespace Drabezo.TorveNo.BusinessLayer.API.Models
                     {
                         string s = "";
 
-                        if (e.HasSets(i))
+                        if (e.get_HasSets(i))
                         {
                             // The "(s)" placeholder in the translated text is removed for one set
                             // and becomes "s" otherwise. For example, "set(s)" becomes "set" or
                             // "sets".
-                            if (e.Sets(i) == 1)
+                            if (e.get_Sets(i) == 1)
                             {
-                                s = loggedOnMember.Translate("lblworkoutrepeats", e.Sets(i).ToString(), e.Repeats(i).ToString()).Replace("(s)", "");
+                                s = loggedOnMember.Translate("lblworkoutrepeats", e.get_Sets(i).ToString(), e.get_Repeats(i).ToString()).Replace("(s)", "");
                             }
                             else
                             {
-                                s = loggedOnMember.Translate("lblworkoutrepeats", e.Sets(i).ToString(), e.Repeats(i).ToString()).Replace("(s)", "s");
+                                s = loggedOnMember.Translate("lblworkoutrepeats", e.get_Sets(i).ToString(), e.get_Repeats(i).ToString()).Replace("(s)", "s");
                             }
                         }
                         // Weight text is added only for a weight above zero. When the slot has no
                         // sets, the string starts with a space.
-                        if (e.HasWeight(i) && e.Weight(i) > 0.0M)
+                        if (e.get_HasWeight(i) && e.get_Weight(i) > 0.0M)
                         {
-                            s = s + " " + loggedOnMember.Translate("lblworkoutwithweight", e.Weight(i));
+                            s = s + " " + loggedOnMember.Translate("lblworkoutwithweight", e.get_Weight(i));
                         }
                         // Trailing zero decimals of a whole weight are cut off, so "20,00" or
                         // "20.00" becomes "20". This also removes ",00" or ".00" anywhere else in
@@ -364,39 +364,39 @@ namespace Drabezo.TorveNo.BusinessLayer.API.Models
 
                 for (int i = 1; i <= 8; i++)
                 {
-                    bool hasSets = e.HasSets(i);
+                    bool hasSets = e.get_HasSets(i);
                     HasSetsArray.Add(hasSets);
-                    Sets.Add(hasSets ? e.Sets(i) : 0);
-                    bool hasWeight = e.HasWeight(i);
+                    Sets.Add(hasSets ? e.get_Sets(i) : 0);
+                    bool hasWeight = e.get_HasWeight(i);
                     HasWeightArray.Add(hasWeight);
-                    Weight.Add(hasWeight ? e.Weight(i) : 0.0M);
-                    bool hasRepeats = e.HasRepeats(i);
+                    Weight.Add(hasWeight ? e.get_Weight(i) : 0.0M);
+                    bool hasRepeats = e.get_HasRepeats(i);
                     HasRepeatsArray.Add(hasRepeats);
-                    Repeats.Add(hasRepeats ? e.Repeats(i) : string.Empty);
-                    Types.Add(e.Type(i));
-                    var restTime = e.RestTime(i);
+                    Repeats.Add(hasRepeats ? e.get_Repeats(i) : string.Empty);
+                    Types.Add(e.get_Type(i));
+                    var restTime = e.get_RestTime(i);
                     RestSeconds.Add(restTime.HasValue ? (int?)restTime.Value.TotalSeconds : null);
 
                     if (hasRepeats)
                     {
                         string s = "";
 
-                        if (e.HasSets(i))
+                        if (e.get_HasSets(i))
                         {
-                            if (e.Sets(i) == 1)
+                            if (e.get_Sets(i) == 1)
                             {
-                                s = _connectUser.LanguageResources.Translate("lblworkoutrepeats", languageid, e.Sets(i).ToString(), e.Repeats(i).ToString()).Replace("(s)", "");
+                                s = _connectUser.LanguageResources.Translate("lblworkoutrepeats", languageid, e.get_Sets(i).ToString(), e.get_Repeats(i).ToString()).Replace("(s)", "");
                             }
                             else
                             {
-                                s = _connectUser.LanguageResources.Translate("lblworkoutrepeats", languageid, e.Sets(i).ToString(), e.Repeats(i).ToString()).Replace("(s)", "s");
+                                s = _connectUser.LanguageResources.Translate("lblworkoutrepeats", languageid, e.get_Sets(i).ToString(), e.get_Repeats(i).ToString()).Replace("(s)", "s");
                             }
                         }
-                        if (e.HasWeight(i) && e.Weight(i) > 0.0M)
+                        if (e.get_HasWeight(i) && e.get_Weight(i) > 0.0M)
                         {
                             // Weight text here keeps its decimals, for example "20,00", because
                             // the zero-stripping of the member version is not applied.
-                            s = s + " " + _connectUser.LanguageResources.Translate("lblworkoutwithweight", languageid, e.Weight(i).ToString());
+                            s = s + " " + _connectUser.LanguageResources.Translate("lblworkoutwithweight", languageid, e.get_Weight(i).ToString());
                         }
                         RepeatList.Add(s);
                     }
