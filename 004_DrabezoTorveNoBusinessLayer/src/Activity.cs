@@ -692,7 +692,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             {
                 if (_employee == null)
                 {
-                    _employee = new Planner.Employees(ConnectedUser, _row.set_id, 0, 0);
+                    _employee = new Employees(ConnectedUser, _row.set_id, 0, 0);
                 }
                 return _employee;
             }
@@ -705,11 +705,11 @@ namespace Drabezo.TorveNo.BusinessLayer
             {
                 if(aCalendarGroup > 0)
                 {
-                    _rooms = new Planner.Rooms(ConnectedUser, aCalendarGroup, _row.set_id);
+                    _rooms = new Rooms(ConnectedUser, aCalendarGroup, _row.set_id);
                 }
                 else
                 {
-                    _rooms = new Planner.Rooms(ConnectedUser, _row.set_id);
+                    _rooms = new Rooms(ConnectedUser, _row.set_id);
                 }
             }
             return _rooms;
