@@ -1,0 +1,237 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.Data.SqlClient;
+
+namespace Drabezo.TorveNo.BusinessLayer
+{
+    /// <summary>
+    /// Read-only figures for the in-app assistant tools, each answered from the club's own tables
+    /// with its values passed as parameters.
+    /// </summary>
+    public class AssistantAnalytics : BusinessObject
+    {
+        public AssistantAnalytics(ConnectedUser aConnectedUser)
+        {
+            ConnectedUser = aConnectedUser;
+        }
+
+        /// <summary>
+        /// The club the member belongs to; 0 when no member has that id.
+        /// </summary>
+        public int GetMemberOwner(int aMemberId)
+        {
+            using (SqlConnection lConnection = ConnectedUser.GetConnection())
+            using (SqlCommand lCommand = new SqlCommand("SELECT ISNULL(owner, 0) FROM Member.STMEMBER WHERE member_id = @member_id", lConnection))
+            {
+                lCommand.Parameters.AddWithValue("@member_id", aMemberId);
+                object lValue = lCommand.ExecuteScalar();
+                return lValue == null || lValue == DBNull.Value ? 0 : Convert.ToInt32(lValue);
+            }
+        }
+
+        public class BirthdayRow
+        {
+            public int MemberId { get; set; }
+            public string FullName { get; set; }
+            public DateTime BirthDate { get; set; }
+            public DateTime Birthday { get; set; }
+            public int TurnsAge { get; set; }
+            public bool ActiveSubscription { get; set; }
+            public string ClubName { get; set; }
+        }
+
+        public class BirthdayResult
+        {
+            public List<int> ClubIds { get; set; } = new List<int>();
+            public List<BirthdayRow> Rows { get; set; } = new List<BirthdayRow>();
+            public int Total { get; set; }
+            public int WithoutBirthDate { get; set; }
+        }
+
+        /// <summary>
+        /// Members of the clubs whose birthday (month and day) falls from aFrom to aTo, in date
+        /// order, at most aMax rows; birth dates that are empty, before 1901 or less than a year
+        /// before aNow are counted apart.
+        /// </summary>
+        public BirthdayResult GetBirthdays(List<int> aClubIds, DateTime aNow, DateTime aFrom, DateTime aTo, bool aActiveOnly, int aMax)
+        {
+            BirthdayResult rResult = new BirthdayResult { ClubIds = aClubIds.ToList() };
+            if (aClubIds.Count == 0) return rResult;
+
+            List<string> lNames = aClubIds.Select((c, i) => "@club" + i).ToList();
+            string lSql = @"
+SELECT m.member_id, LTRIM(RTRIM(ISNULL(m.name, '') + ' ' + ISNULL(m.surname, ''))), m.birthday, ISNULL(m.owner, 0),
+       CASE WHEN EXISTS (SELECT 1 FROM Member.STMEMBERPAY p WHERE p.member_id = m.member_id AND p.deleted IS NULL
+                         AND (p.sub_begin IS NULL OR p.sub_begin <= @now) AND (p.sub_end IS NULL OR p.sub_end >= @now)) THEN 1 ELSE 0 END
+FROM Member.STMEMBER m
+WHERE m.owner IN (" + string.Join(", ", lNames) + ")";
+            using (SqlConnection lConnection = ConnectedUser.GetConnection())
+            using (SqlCommand lCommand = new SqlCommand(lSql, lConnection))
+            {
+                lCommand.CommandTimeout = 60;
+                lCommand.Parameters.AddWithValue("@now", aNow.Date);
+                for (int i = 0; i < aClubIds.Count; i++)
+                    lCommand.Parameters.AddWithValue(lNames[i], aClubIds[i]);
+
+                using (SqlDataReader lReader = lCommand.ExecuteReader())
+                {
+                    while (lReader.Read())
+                    {
+                        bool lActive = lReader.GetInt32(4) == 1;
+                        if (aActiveOnly && !lActive) continue;
+                        if (lReader.IsDBNull(2))
+                        {
+                            rResult.WithoutBirthDate++;
+                            continue;
+                        }
+                        DateTime lBorn = lReader.GetDateTime(2).Date;
+                        if (lBorn.Year <= 1900 || lBorn > aNow.Date.AddYears(-1))
+                        {
+                            rResult.WithoutBirthDate++;
+                            continue;
+                        }
+                        DateTime? lDay = BirthdayWithin(lBorn, aFrom.Date, aTo.Date);
+                        if (!lDay.HasValue) continue;
+
+                        rResult.Rows.Add(new BirthdayRow
+                        {
+                            MemberId = lReader.GetInt32(0),
+                            FullName = lReader.GetString(1),
+                            BirthDate = lBorn,
+                            Birthday = lDay.Value,
+                            TurnsAge = lDay.Value.Year - lBorn.Year,
+                            ActiveSubscription = lActive,
+                            ClubName = ClubName(lReader.GetInt32(3))
+                        });
+                    }
+                }
+            }
+            rResult.Total = rResult.Rows.Count;
+            rResult.Rows = rResult.Rows.OrderBy(r => r.Birthday).ThenBy(r => r.FullName).Take(aMax).ToList();
+            return rResult;
+        }
+
+        // the first birthday from aFrom to aTo, a 29 February falling on 28 February in other years
+        private static DateTime? BirthdayWithin(DateTime aBorn, DateTime aFrom, DateTime aTo)
+        {
+            for (int lYear = aFrom.Year; lYear <= aTo.Year; lYear++)
+            {
+                int lDayOfMonth = Math.Min(aBorn.Day, DateTime.DaysInMonth(lYear, aBorn.Month));
+                DateTime lDay = new DateTime(lYear, aBorn.Month, lDayOfMonth);
+                if (lDay >= aFrom && lDay <= aTo) return lDay;
+            }
+            return null;
+        }
+
+        private string ClubName(int aClubId)
+        {
+            Club lClub = ConnectedUser.Clubs?.FindByClubId(aClubId);
+            return lClub != null && !string.IsNullOrWhiteSpace(lClub.Description) ? lClub.Description.Trim() : "club " + aClubId;
+        }
+
+        /// <summary>
+        /// Cancelled reservations of the last aDays days per reason, most frequent first, as
+        /// "reason: count" lines; aUnset counts those cancelled without a reason.
+        /// </summary>
+        public List<string> GetCancellationReasons(int aClubId, int aDays, out int aUnset)
+        {
+            List<string> rLines = new List<string>();
+            aUnset = 0;
+            const string lSql = @"
+SELECT NULLIF(LTRIM(RTRIM(ISNULL(ms.cancel_reason, ct.description))), ''), COUNT(*)
+FROM Member.STMEMBERSET ms
+LEFT JOIN Planner.STCANCELTYPE ct ON ct.cancel_type_id = ms.cancel_reason_id
+WHERE ms.owner_id = @owner_id AND ms.cancelled = 1 AND ms.cancelled_on >= @since
+GROUP BY NULLIF(LTRIM(RTRIM(ISNULL(ms.cancel_reason, ct.description))), '')
+ORDER BY COUNT(*) DESC";
+            using (SqlConnection lConnection = ConnectedUser.GetConnection())
+            using (SqlCommand lCommand = new SqlCommand(lSql, lConnection))
+            {
+                lCommand.CommandTimeout = 60;
+                lCommand.Parameters.AddWithValue("@owner_id", aClubId);
+                lCommand.Parameters.AddWithValue("@since", ConnectedUser.Today.AddDays(-aDays));
+                using (SqlDataReader lReader = lCommand.ExecuteReader())
+                {
+                    while (lReader.Read())
+                    {
+                        int lCount = lReader.GetInt32(1);
+                        if (lReader.IsDBNull(0))
+                            aUnset += lCount;
+                        else
+                            rLines.Add(lReader.GetString(0) + ": " + lCount);
+                    }
+                }
+            }
+            return rLines;
+        }
+
+        public class ClassSession
+        {
+            public int CalendarItemId { get; set; }
+            public DateTime Start { get; set; }
+            public string Activity { get; set; }
+            public int Reserved { get; set; }
+            public int Present { get; set; }
+            public int Capacity { get; set; }
+        }
+
+        public class ClassReservationsResult
+        {
+            public DateTime From { get; set; }
+            public DateTime To { get; set; }
+            public List<ClassSession> Sessions { get; set; } = new List<ClassSession>();
+            public int TotalReserved => Sessions.Sum(s => s.Reserved);
+            public int TotalPresent => Sessions.Sum(s => s.Present);
+        }
+
+        /// <summary>
+        /// The planned (not cancelled) sessions of the club from aFrom to aTo inclusive, with the
+        /// places reserved and marked present; aActivity filters on the name, aWeekday (0 monday
+        /// .. 6 sunday) on the day.
+        /// </summary>
+        public ClassReservationsResult GetClassReservations(int aClubId, string aActivity, DateTime aFrom, DateTime aTo, int? aWeekday)
+        {
+            ClassReservationsResult rResult = new ClassReservationsResult { From = aFrom.Date, To = aTo.Date };
+            const string lSql = @"
+SELECT c.cal_id, c.start_date, ISNULL(NULLIF(c.description, ''), ISNULL(c.cal_description, '')), ISNULL(c.max_items, 0),
+       ISNULL(SUM(CASE WHEN ms.cancelled = 0 THEN ISNULL(ms.quantity, 1) END), 0),
+       ISNULL(SUM(CASE WHEN ms.cancelled = 0 AND ms.present = 1 THEN ISNULL(ms.quantity, 1) END), 0)
+FROM Planner.STCALENDAR c
+LEFT JOIN Member.STMEMBERSET ms ON ms.cal_id = c.cal_id
+WHERE c.owner_id = @owner_id AND c.cancelled = 0 AND c.start_date >= @from AND c.start_date < @to
+  AND (@activity = '' OR c.description LIKE @like OR c.cal_description LIKE @like)
+GROUP BY c.cal_id, c.start_date, c.description, c.cal_description, c.max_items
+ORDER BY c.start_date";
+            using (SqlConnection lConnection = ConnectedUser.GetConnection())
+            using (SqlCommand lCommand = new SqlCommand(lSql, lConnection))
+            {
+                lCommand.CommandTimeout = 60;
+                lCommand.Parameters.AddWithValue("@owner_id", aClubId);
+                lCommand.Parameters.AddWithValue("@from", aFrom.Date);
+                lCommand.Parameters.AddWithValue("@to", aTo.Date.AddDays(1));
+                lCommand.Parameters.AddWithValue("@activity", aActivity ?? "");
+                lCommand.Parameters.AddWithValue("@like", "%" + (aActivity ?? "") + "%");
+                using (SqlDataReader lReader = lCommand.ExecuteReader())
+                {
+                    while (lReader.Read())
+                    {
+                        DateTime lStart = lReader.GetDateTime(1);
+                        // DayOfWeek counts from sunday; the weekday asked for counts from monday.
+                        if (aWeekday.HasValue && ((int)lStart.DayOfWeek + 6) % 7 != aWeekday.Value) continue;
+                        rResult.Sessions.Add(new ClassSession
+                        {
+                            CalendarItemId = lReader.GetInt32(0),
+                            Start = lStart,
+                            Activity = lReader.GetString(2).Trim(),
+                            Capacity = lReader.GetInt32(3),
+                            Reserved = lReader.GetInt32(4),
+                            Present = lReader.GetInt32(5)
+                        });
+                    }
+                }
+            }
+            return rResult;
+        }
+    }
+}
