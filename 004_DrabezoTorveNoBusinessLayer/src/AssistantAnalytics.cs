@@ -233,5 +233,126 @@ ORDER BY c.start_date";
             }
             return rResult;
         }
+        public class NoShowResult
+        {
+            public string PeriodLabel { get; set; }
+            public int Reservations { get; set; }
+            public int NoShows { get; set; }
+            public double Pct => Reservations == 0 ? 0 : NoShows * 100.0 / Reservations;
+            public List<string> RepeatOffenders { get; set; } = new List<string>();
+            public List<string> WorstClasses { get; set; } = new List<string>();
+        }
+
+        /// <summary>
+        /// Bookings (not cancelled) on sessions of the last aDays days that already ran, and those
+        /// not marked present; members with two or more no-shows and the five activities with the
+        /// highest rate (at least five bookings) are listed.
+        /// </summary>
+        public NoShowResult GetNoShows(int aClubId, int aDays)
+        {
+            NoShowResult rResult = new NoShowResult { PeriodLabel = "last " + aDays + " days" };
+            const string lSql = @"
+SELECT ms.member_id, LTRIM(RTRIM(ISNULL(m.name, '') + ' ' + ISNULL(m.surname, ''))),
+       ISNULL(NULLIF(c.description, ''), ISNULL(c.cal_description, '')), ms.present
+FROM Member.STMEMBERSET ms
+JOIN Planner.STCALENDAR c ON c.cal_id = ms.cal_id
+LEFT JOIN Member.STMEMBER m ON m.member_id = ms.member_id
+WHERE c.owner_id = @owner_id AND c.cancelled = 0 AND ms.cancelled = 0 AND c.start_date >= @since AND c.start_date < @now";
+            var lRows = new List<(int MemberId, string Name, string Activity, bool Present)>();
+            using (SqlConnection lConnection = ConnectedUser.GetConnection())
+            using (SqlCommand lCommand = new SqlCommand(lSql, lConnection))
+            {
+                lCommand.CommandTimeout = 60;
+                lCommand.Parameters.AddWithValue("@owner_id", aClubId);
+                lCommand.Parameters.AddWithValue("@since", ConnectedUser.Today.AddDays(-aDays));
+                lCommand.Parameters.AddWithValue("@now", ConnectedUser.Now);
+                using (SqlDataReader lReader = lCommand.ExecuteReader())
+                {
+                    while (lReader.Read())
+                        lRows.Add((lReader.IsDBNull(0) ? 0 : lReader.GetInt32(0), lReader.IsDBNull(1) ? "" : lReader.GetString(1), lReader.GetString(2).Trim(), lReader.GetBoolean(3)));
+                }
+            }
+            rResult.Reservations = lRows.Count;
+            rResult.NoShows = lRows.Count(r => !r.Present);
+            rResult.RepeatOffenders = lRows.Where(r => !r.Present && r.MemberId > 0).GroupBy(r => new { r.MemberId, r.Name })
+                .Where(g => g.Count() >= 2).OrderByDescending(g => g.Count()).Take(10)
+                .Select(g => g.Key.Name + " (member_id " + g.Key.MemberId + "): " + g.Count() + " no-shows").ToList();
+            rResult.WorstClasses = lRows.GroupBy(r => r.Activity).Where(g => g.Count() >= 5)
+                .Select(g => new { g.Key, Total = g.Count(), Missed = g.Count(r => !r.Present) })
+                .Where(g => g.Missed > 0).OrderByDescending(g => g.Missed * 1.0 / g.Total).Take(5)
+                .Select(g => g.Key + ": " + g.Missed + " of " + g.Total + " (" + (g.Missed * 100.0 / g.Total).ToString("0.0") + "%)").ToList();
+            return rResult;
+        }
+
+        public class WaitlistResult
+        {
+            public int TotalWaiting { get; set; }
+            public List<string> Classes { get; set; } = new List<string>();
+        }
+
+        /// <summary>
+        /// Waiting-list entries on the club's sessions of the last aWeeks weeks per activity, most
+        /// waiting first.
+        /// </summary>
+        public WaitlistResult GetWaitlistPressure(int aClubId, int aWeeks)
+        {
+            WaitlistResult rResult = new WaitlistResult();
+            const string lSql = @"
+SELECT ISNULL(NULLIF(c.description, ''), ISNULL(c.cal_description, '')), SUM(ISNULL(w.quantity, 1)), COUNT(DISTINCT c.cal_id)
+FROM Member.STMEMBERSETWAIT w
+JOIN Planner.STCALENDAR c ON c.cal_id = w.cal_id
+WHERE c.owner_id = @owner_id AND c.start_date >= @since AND c.start_date < @until
+GROUP BY ISNULL(NULLIF(c.description, ''), ISNULL(c.cal_description, ''))
+ORDER BY SUM(ISNULL(w.quantity, 1)) DESC";
+            using (SqlConnection lConnection = ConnectedUser.GetConnection())
+            using (SqlCommand lCommand = new SqlCommand(lSql, lConnection))
+            {
+                lCommand.CommandTimeout = 60;
+                lCommand.Parameters.AddWithValue("@owner_id", aClubId);
+                lCommand.Parameters.AddWithValue("@since", ConnectedUser.Today.AddDays(-7 * aWeeks));
+                lCommand.Parameters.AddWithValue("@until", ConnectedUser.Today.AddDays(1));
+                using (SqlDataReader lReader = lCommand.ExecuteReader())
+                {
+                    while (lReader.Read())
+                    {
+                        int lWaiting = lReader.GetInt32(1);
+                        rResult.TotalWaiting += lWaiting;
+                        rResult.Classes.Add(lReader.GetString(0).Trim() + ": " + lWaiting + " waiting over " + lReader.GetInt32(2) + " session(s)");
+                    }
+                }
+            }
+            return rResult;
+        }
+
+        /// <summary>
+        /// The subscription types the club has sold, most sold first, as "name — n sold" lines;
+        /// aFilter keeps the names that contain it.
+        /// </summary>
+        public List<string> GetSubscriptionTypes(int aClubId, string aFilter, int aMax)
+        {
+            List<string> rLines = new List<string>();
+            const string lSql = @"
+SELECT TOP (@max) s.description, COUNT(*), COUNT(DISTINCT p.member_id)
+FROM Member.STMEMBERPAY p
+JOIN Member.STSUB s ON s.sub_id = p.sub_id
+WHERE p.owner_id = @owner_id AND p.deleted IS NULL AND (@filter = '' OR s.description LIKE @like)
+GROUP BY s.description
+ORDER BY COUNT(*) DESC";
+            using (SqlConnection lConnection = ConnectedUser.GetConnection())
+            using (SqlCommand lCommand = new SqlCommand(lSql, lConnection))
+            {
+                lCommand.CommandTimeout = 60;
+                lCommand.Parameters.AddWithValue("@max", aMax);
+                lCommand.Parameters.AddWithValue("@owner_id", aClubId);
+                lCommand.Parameters.AddWithValue("@filter", aFilter ?? "");
+                lCommand.Parameters.AddWithValue("@like", "%" + (aFilter ?? "") + "%");
+                using (SqlDataReader lReader = lCommand.ExecuteReader())
+                {
+                    while (lReader.Read())
+                        rLines.Add("\"" + (lReader.IsDBNull(0) ? "" : lReader.GetString(0).Trim()) + "\" — " + lReader.GetInt32(1) + " sold to " + lReader.GetInt32(2) + " member(s)");
+                }
+            }
+            return rLines;
+        }
     }
 }
