@@ -354,5 +354,52 @@ ORDER BY COUNT(*) DESC";
             }
             return rLines;
         }
+        /// <summary>
+        /// Active exercises of the club (and those shared by all clubs, owner 0), filtered on a
+        /// muscle and a material name and on the highest level, as one line each with the level,
+        /// muscles and material.
+        /// </summary>
+        public List<string> GetExerciseLibrary(int aClubId, string aMuscle, string aMaterial, int aMaxLevel, int aMax)
+        {
+            List<string> rLines = new List<string>();
+            const string lSql = @"
+SELECT TOP (@max) e.exercise_id, ISNULL(e.description, ''), e.level,
+       ISNULL(STUFF((SELECT ', ' + mu.description FROM Fitness.STEXERCISEMUSCLE em JOIN Fitness.STMUSCLE mu ON mu.muscle_id = em.muscle_id
+                     WHERE em.exercise_id = e.exercise_id FOR XML PATH('')), 1, 2, ''), ''),
+       ISNULL(STUFF((SELECT ', ' + ma.description FROM Fitness.STEXERCISEMATERIAL emt JOIN Fitness.STMATERIAL ma ON ma.material_id = emt.material_id
+                     WHERE emt.exercise_id = e.exercise_id FOR XML PATH('')), 1, 2, ''), '')
+FROM Fitness.STEXERCISE e
+WHERE e.active = 1 AND ISNULL(e.owner_id, 0) IN (0, @owner_id)
+  AND (@max_level <= 0 OR ISNULL(e.level, 0) <= @max_level)
+  AND (@muscle = '' OR EXISTS (SELECT 1 FROM Fitness.STEXERCISEMUSCLE em JOIN Fitness.STMUSCLE mu ON mu.muscle_id = em.muscle_id
+                              WHERE em.exercise_id = e.exercise_id AND mu.description LIKE @muscle_like))
+  AND (@material = '' OR EXISTS (SELECT 1 FROM Fitness.STEXERCISEMATERIAL emt JOIN Fitness.STMATERIAL ma ON ma.material_id = emt.material_id
+                                WHERE emt.exercise_id = e.exercise_id AND ma.description LIKE @material_like))
+ORDER BY e.description";
+            using (SqlConnection lConnection = ConnectedUser.GetConnection())
+            using (SqlCommand lCommand = new SqlCommand(lSql, lConnection))
+            {
+                lCommand.CommandTimeout = 60;
+                lCommand.Parameters.AddWithValue("@max", aMax);
+                lCommand.Parameters.AddWithValue("@owner_id", aClubId);
+                lCommand.Parameters.AddWithValue("@max_level", aMaxLevel);
+                lCommand.Parameters.AddWithValue("@muscle", aMuscle ?? "");
+                lCommand.Parameters.AddWithValue("@muscle_like", "%" + (aMuscle ?? "") + "%");
+                lCommand.Parameters.AddWithValue("@material", aMaterial ?? "");
+                lCommand.Parameters.AddWithValue("@material_like", "%" + (aMaterial ?? "") + "%");
+                using (SqlDataReader lReader = lCommand.ExecuteReader())
+                {
+                    while (lReader.Read())
+                    {
+                        string lLine = lReader.GetString(1).Trim() + " [exercise_id " + lReader.GetInt32(0) + "]";
+                        if (!lReader.IsDBNull(2)) lLine += ", level " + lReader.GetInt32(2);
+                        if (lReader.GetString(3).Length > 0) lLine += ", muscles: " + lReader.GetString(3);
+                        if (lReader.GetString(4).Length > 0) lLine += ", material: " + lReader.GetString(4);
+                        rLines.Add(lLine);
+                    }
+                }
+            }
+            return rLines;
+        }
     }
 }
