@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Microsoft.Data.SqlClient;
 
@@ -400,6 +401,131 @@ ORDER BY e.description";
                 }
             }
             return rLines;
+        }
+        public class SubscriptionMixRow
+        {
+            public string Name { get; set; }
+            public int Lines { get; set; }
+            public int Members { get; set; }
+        }
+
+        public class SubscriptionMixResult
+        {
+            public string PeriodLabel { get; set; }
+            public List<SubscriptionMixRow> Rows { get; set; } = new List<SubscriptionMixRow>();
+            public int OtherTypes { get; set; }
+            public int OtherLines { get; set; }
+            public int OtherMembers { get; set; }
+            public int TotalLines { get; set; }
+            public int TotalMembers { get; set; }
+        }
+
+        /// <summary>
+        /// Per subscription type either what was sold from aFrom to aTo (aSold) or who held a valid
+        /// subscription on aAsOf; the aMax largest types are listed and the rest summed.
+        /// </summary>
+        public SubscriptionMixResult GetSubscriptionMix(int aClubId, bool aSold, DateTime aAsOf, DateTime aFrom, DateTime aTo, int aMax)
+        {
+            SubscriptionMixResult rResult = new SubscriptionMixResult
+            {
+                PeriodLabel = aSold ? aFrom.ToString("yyyy-MM-dd") + " and " + aTo.ToString("yyyy-MM-dd") : aAsOf.ToString("yyyy-MM-dd")
+            };
+            string lWhere = aSold
+                ? "p.created_on >= @from AND p.created_on < @to"
+                : "(p.sub_begin IS NULL OR p.sub_begin < @as_of_next) AND (p.sub_end IS NULL OR p.sub_end >= @as_of)";
+            string lSql = @"
+SELECT ISNULL(s.description, ''), p.member_id
+FROM Member.STMEMBERPAY p
+JOIN Member.STSUB s ON s.sub_id = p.sub_id
+WHERE p.owner_id = @owner_id AND p.deleted IS NULL AND " + lWhere;
+            var lRows = new List<(string Name, int MemberId)>();
+            using (SqlConnection lConnection = ConnectedUser.GetConnection())
+            using (SqlCommand lCommand = new SqlCommand(lSql, lConnection))
+            {
+                lCommand.CommandTimeout = 60;
+                lCommand.Parameters.AddWithValue("@owner_id", aClubId);
+                lCommand.Parameters.AddWithValue("@from", aFrom.Date);
+                lCommand.Parameters.AddWithValue("@to", aTo.Date.AddDays(1));
+                lCommand.Parameters.AddWithValue("@as_of", aAsOf.Date);
+                lCommand.Parameters.AddWithValue("@as_of_next", aAsOf.Date.AddDays(1));
+                using (SqlDataReader lReader = lCommand.ExecuteReader())
+                {
+                    while (lReader.Read())
+                        lRows.Add((lReader.GetString(0).Trim(), lReader.IsDBNull(1) ? 0 : lReader.GetInt32(1)));
+                }
+            }
+            var lTypes = lRows.GroupBy(r => r.Name)
+                .Select(g => new SubscriptionMixRow { Name = g.Key, Lines = g.Count(), Members = g.Select(r => r.MemberId).Distinct().Count() })
+                .OrderByDescending(r => aSold ? r.Lines : r.Members).ThenBy(r => r.Name).ToList();
+            rResult.Rows = lTypes.Take(aMax).ToList();
+            List<string> lOther = lTypes.Skip(aMax).Select(r => r.Name).ToList();
+            rResult.OtherTypes = lOther.Count;
+            rResult.OtherLines = lRows.Count(r => lOther.Contains(r.Name));
+            rResult.OtherMembers = lRows.Where(r => lOther.Contains(r.Name)).Select(r => r.MemberId).Distinct().Count();
+            rResult.TotalLines = lRows.Count;
+            rResult.TotalMembers = lRows.Select(r => r.MemberId).Distinct().Count();
+            return rResult;
+        }
+
+        public class MrrResult
+        {
+            public decimal Current { get; set; }
+            public int ActiveSubscriptions { get; set; }
+            public decimal AveragePerMember { get; set; }
+            public List<string> History { get; set; } = new List<string>();
+            public string Definition { get; set; }
+        }
+
+        /// <summary>
+        /// Monthly recurring revenue of the club today and at the start of each of the last
+        /// aMonths months: every paid subscription valid on that day counts its amount spread over
+        /// its months, an open-ended one its amount as one month.
+        /// </summary>
+        public MrrResult GetMrr(int aClubId, int aMonths)
+        {
+            MrrResult rResult = new MrrResult
+            {
+                Definition = "a subscription's amount divided by its length in whole months (at least 1); a subscription without an end date counts its amount as one month"
+            };
+            const string lSql = @"
+SELECT p.member_id, p.amount, p.sub_begin, p.sub_end
+FROM Member.STMEMBERPAY p
+WHERE p.owner_id = @owner_id AND p.deleted IS NULL AND ISNULL(p.amount, 0) > 0";
+            var lRows = new List<(int MemberId, decimal Monthly, DateTime? Begin, DateTime? End)>();
+            using (SqlConnection lConnection = ConnectedUser.GetConnection())
+            using (SqlCommand lCommand = new SqlCommand(lSql, lConnection))
+            {
+                lCommand.CommandTimeout = 60;
+                lCommand.Parameters.AddWithValue("@owner_id", aClubId);
+                using (SqlDataReader lReader = lCommand.ExecuteReader())
+                {
+                    while (lReader.Read())
+                    {
+                        DateTime? lBegin = lReader.IsDBNull(2) ? (DateTime?)null : lReader.GetDateTime(2);
+                        DateTime? lEnd = lReader.IsDBNull(3) ? (DateTime?)null : lReader.GetDateTime(3);
+                        int lMonths = lBegin.HasValue && lEnd.HasValue
+                            ? Math.Max(1, (int)Math.Round((lEnd.Value - lBegin.Value).TotalDays / (365.25 / 12)))
+                            : 1;
+                        lRows.Add((lReader.IsDBNull(0) ? 0 : lReader.GetInt32(0), lReader.GetDecimal(1) / lMonths, lBegin, lEnd));
+                    }
+                }
+            }
+            Func<DateTime, List<(int MemberId, decimal Monthly, DateTime? Begin, DateTime? End)>> lValidOn =
+                d => lRows.Where(r => (!r.Begin.HasValue || r.Begin.Value.Date <= d) && (!r.End.HasValue || r.End.Value.Date >= d)).ToList();
+
+            CultureInfo lCulture = CultureInfo.GetCultureInfo("nl-BE");
+            var lToday = lValidOn(ConnectedUser.Today);
+            rResult.Current = Math.Round(lToday.Sum(r => r.Monthly), 2);
+            rResult.ActiveSubscriptions = lToday.Count;
+            int lMembers = lToday.Select(r => r.MemberId).Distinct().Count();
+            rResult.AveragePerMember = lMembers == 0 ? 0 : Math.Round(rResult.Current / lMembers, 2);
+            DateTime lMonthStart = new DateTime(ConnectedUser.Today.Year, ConnectedUser.Today.Month, 1);
+            for (int i = aMonths - 1; i >= 0; i--)
+            {
+                DateTime lDay = lMonthStart.AddMonths(-i);
+                rResult.History.Add(lDay.ToString("yyyy-MM") + " " + lValidOn(lDay).Sum(r => r.Monthly).ToString("C", lCulture));
+            }
+            return rResult;
         }
     }
 }
