@@ -527,5 +527,214 @@ WHERE p.owner_id = @owner_id AND p.deleted IS NULL AND ISNULL(p.amount, 0) > 0";
             }
             return rResult;
         }
+        public class ShopGroup
+        {
+            public string Name { get; set; }
+            public decimal Revenue { get; set; }
+            public int Quantity { get; set; }
+        }
+
+        public class ShopRevenueResult
+        {
+            public string PeriodLabel { get; set; }
+            public int Lines { get; set; }
+            public decimal Total { get; set; }
+            public List<ShopGroup> Groups { get; set; } = new List<ShopGroup>();
+            public string TopItem { get; set; }
+            public int TopItemQty { get; set; }
+        }
+
+        /// <summary>
+        /// The paid point-of-sale lines (a payment method set) of the club over the last aDays
+        /// days, per product group, largest first, and the item sold most.
+        /// </summary>
+        public ShopRevenueResult GetShopRevenue(int aClubId, int aDays)
+        {
+            ShopRevenueResult rResult = new ShopRevenueResult { PeriodLabel = "last " + aDays + " days" };
+            const string lSql = @"
+SELECT ISNULL(g.group_name, '(no group)'), ISNULL(p.item_name, ''), ISNULL(p.amount, 0), ISNULL(p.quantity, 1)
+FROM Member.STMEMBERPOS p
+LEFT JOIN Pos.STPOSITEM i ON i.item_id = p.item_id
+LEFT JOIN Pos.STPOSGROUP g ON g.group_id = i.group_id
+WHERE p.owner_id = @owner_id AND p.pay_id > 0 AND p.created_on >= @since";
+            var lRows = new List<(string Group, string Item, decimal Amount, int Quantity)>();
+            using (SqlConnection lConnection = ConnectedUser.GetConnection())
+            using (SqlCommand lCommand = new SqlCommand(lSql, lConnection))
+            {
+                lCommand.CommandTimeout = 60;
+                lCommand.Parameters.AddWithValue("@owner_id", aClubId);
+                lCommand.Parameters.AddWithValue("@since", ConnectedUser.Today.AddDays(-aDays));
+                using (SqlDataReader lReader = lCommand.ExecuteReader())
+                {
+                    while (lReader.Read())
+                        lRows.Add((lReader.GetString(0), lReader.GetString(1).Trim(), lReader.GetDecimal(2), lReader.GetInt32(3)));
+                }
+            }
+            rResult.Lines = lRows.Count;
+            rResult.Total = lRows.Sum(r => r.Amount);
+            rResult.Groups = lRows.GroupBy(r => r.Group)
+                .Select(g => new ShopGroup { Name = g.Key, Revenue = g.Sum(r => r.Amount), Quantity = g.Sum(r => r.Quantity) })
+                .OrderByDescending(g => g.Revenue).ToList();
+            var lTop = lRows.Where(r => r.Item.Length > 0).GroupBy(r => r.Item).OrderByDescending(g => g.Sum(r => r.Quantity)).FirstOrDefault();
+            if (lTop != null)
+            {
+                rResult.TopItem = lTop.Key;
+                rResult.TopItemQty = lTop.Sum(r => r.Quantity);
+            }
+            return rResult;
+        }
+
+        public class ItemSalesRow
+        {
+            public string ClubName { get; set; }
+            public string ItemName { get; set; }
+            public int Quantity { get; set; }
+            public int Lines { get; set; }
+            public decimal Revenue { get; set; }
+            public DateTime? LastSale { get; set; }
+        }
+
+        public class ItemSalesResult
+        {
+            public List<ItemSalesRow> Rows { get; set; } = new List<ItemSalesRow>();
+            public List<string> Suggestions { get; set; } = new List<string>();
+            public int TotalQuantity { get; set; }
+            public int TotalLines { get; set; }
+            public decimal TotalRevenue { get; set; }
+            public DateTime? FirstSale { get; set; }
+            public DateTime? LastSale { get; set; }
+        }
+
+        /// <summary>
+        /// The paid sale lines of one article (the exact name, or names containing it) in the
+        /// clubs from aFrom to aTo, per club and item name; with no line, up to ten sold names
+        /// that share a word with it.
+        /// </summary>
+        public ItemSalesResult GetItemSales(List<int> aClubIds, string aName, bool aExact, DateTime? aFrom, DateTime? aTo)
+        {
+            ItemSalesResult rResult = new ItemSalesResult();
+            if (aClubIds.Count == 0) return rResult;
+            List<string> lClubs = aClubIds.Select((c, i) => "@club" + i).ToList();
+            string lSql = @"
+SELECT p.owner_id, ISNULL(p.item_name, ''), ISNULL(p.quantity, 1), ISNULL(p.amount, 0), p.created_on
+FROM Member.STMEMBERPOS p
+WHERE p.owner_id IN (" + string.Join(", ", lClubs) + @") AND p.pay_id > 0
+  AND (@from IS NULL OR p.created_on >= @from) AND (@to IS NULL OR p.created_on < @to)
+  AND " + (aExact ? "p.item_name = @name" : "p.item_name LIKE @like");
+            var lRows = new List<(int Club, string Item, int Quantity, decimal Amount, DateTime? On)>();
+            using (SqlConnection lConnection = ConnectedUser.GetConnection())
+            using (SqlCommand lCommand = new SqlCommand(lSql, lConnection))
+            {
+                lCommand.CommandTimeout = 60;
+                for (int i = 0; i < aClubIds.Count; i++)
+                    lCommand.Parameters.AddWithValue(lClubs[i], aClubIds[i]);
+                lCommand.Parameters.AddWithValue("@from", (object)aFrom?.Date ?? DBNull.Value);
+                lCommand.Parameters.AddWithValue("@to", (object)aTo?.Date.AddDays(1) ?? DBNull.Value);
+                lCommand.Parameters.AddWithValue("@name", aName ?? "");
+                lCommand.Parameters.AddWithValue("@like", "%" + (aName ?? "") + "%");
+                using (SqlDataReader lReader = lCommand.ExecuteReader())
+                {
+                    while (lReader.Read())
+                        lRows.Add((lReader.IsDBNull(0) ? 0 : lReader.GetInt32(0), lReader.GetString(1).Trim(), lReader.GetInt32(2), lReader.GetDecimal(3),
+                            lReader.IsDBNull(4) ? (DateTime?)null : lReader.GetDateTime(4)));
+                }
+            }
+            rResult.Rows = lRows.GroupBy(r => new { r.Club, r.Item })
+                .Select(g => new ItemSalesRow
+                {
+                    ClubName = ClubName(g.Key.Club),
+                    ItemName = g.Key.Item,
+                    Quantity = g.Sum(r => r.Quantity),
+                    Lines = g.Count(),
+                    Revenue = g.Sum(r => r.Amount),
+                    LastSale = g.Max(r => r.On)
+                })
+                .OrderByDescending(r => r.Quantity).ToList();
+            rResult.TotalQuantity = lRows.Sum(r => r.Quantity);
+            rResult.TotalLines = lRows.Count;
+            rResult.TotalRevenue = lRows.Sum(r => r.Amount);
+            rResult.FirstSale = lRows.Min(r => r.On);
+            rResult.LastSale = lRows.Max(r => r.On);
+            if (lRows.Count == 0)
+                rResult.Suggestions = SimilarItemNames(lClubs, aClubIds, aName);
+            return rResult;
+        }
+
+        private List<string> SimilarItemNames(List<string> aClubNames, List<int> aClubIds, string aName)
+        {
+            List<string> lWords = (aName ?? "").Split(new[] { ' ', '-', '/', '.' }, StringSplitOptions.RemoveEmptyEntries)
+                .Where(w => w.Length >= 3).Take(5).ToList();
+            if (lWords.Count == 0) return new List<string>();
+            List<string> lLikes = lWords.Select((w, i) => "p.item_name LIKE @word" + i).ToList();
+            string lSql = @"
+SELECT TOP 10 p.item_name
+FROM Member.STMEMBERPOS p
+WHERE p.owner_id IN (" + string.Join(", ", aClubNames) + ") AND p.pay_id > 0 AND (" + string.Join(" OR ", lLikes) + @")
+GROUP BY p.item_name
+ORDER BY COUNT(*) DESC";
+            List<string> rNames = new List<string>();
+            using (SqlConnection lConnection = ConnectedUser.GetConnection())
+            using (SqlCommand lCommand = new SqlCommand(lSql, lConnection))
+            {
+                for (int i = 0; i < aClubIds.Count; i++)
+                    lCommand.Parameters.AddWithValue(aClubNames[i], aClubIds[i]);
+                for (int i = 0; i < lWords.Count; i++)
+                    lCommand.Parameters.AddWithValue("@word" + i, "%" + lWords[i] + "%");
+                using (SqlDataReader lReader = lCommand.ExecuteReader())
+                {
+                    while (lReader.Read())
+                        if (!lReader.IsDBNull(0)) rNames.Add(lReader.GetString(0).Trim());
+                }
+            }
+            return rNames;
+        }
+
+        /// <summary>
+        /// The takings of one day per payment method, as "method: amount (n line(s))" lines, from
+        /// the paid point-of-sale lines; aExpected is the cash the tills should hold (start
+        /// amounts, takings by methods that open the drawer and cash movements), aCounted what was
+        /// counted at closing.
+        /// </summary>
+        public List<string> GetDayClosing(int aClubId, DateTime aDay, out decimal aExpected, out decimal aCounted)
+        {
+            List<string> rLines = new List<string>();
+            aExpected = 0;
+            aCounted = 0;
+            const string lSql = @"
+SELECT ISNULL(pm.description, 'payment method ' + CAST(p.pay_id AS nvarchar(20))), SUM(ISNULL(p.amount, 0)), COUNT(*), ISNULL(pm.open_drawer, 0)
+FROM Member.STMEMBERPOS p
+LEFT JOIN General.STPAY pm ON pm.pay_id = p.pay_id
+WHERE p.owner_id = @owner_id AND p.pay_id > 0 AND p.created_on >= @day AND p.created_on < @next
+GROUP BY ISNULL(pm.description, 'payment method ' + CAST(p.pay_id AS nvarchar(20))), ISNULL(pm.open_drawer, 0)
+ORDER BY SUM(ISNULL(p.amount, 0)) DESC;
+SELECT ISNULL(SUM(start_amount), 0) FROM Pos.STBALANCE WHERE owner_id = @owner_id AND start_date >= @day AND start_date < @next;
+SELECT ISNULL(SUM(end_amount), 0) FROM Pos.STBALANCE WHERE owner_id = @owner_id AND end_date >= @day AND end_date < @next;
+SELECT ISNULL(SUM(amount), 0) FROM Pos.STMONEY WHERE owner_id = @owner_id AND created_on >= @day AND created_on < @next;";
+            CultureInfo lCulture = CultureInfo.GetCultureInfo("nl-BE");
+            using (SqlConnection lConnection = ConnectedUser.GetConnection())
+            using (SqlCommand lCommand = new SqlCommand(lSql, lConnection))
+            {
+                lCommand.CommandTimeout = 60;
+                lCommand.Parameters.AddWithValue("@owner_id", aClubId);
+                lCommand.Parameters.AddWithValue("@day", aDay.Date);
+                lCommand.Parameters.AddWithValue("@next", aDay.Date.AddDays(1));
+                using (SqlDataReader lReader = lCommand.ExecuteReader())
+                {
+                    while (lReader.Read())
+                    {
+                        decimal lAmount = lReader.GetDecimal(1);
+                        rLines.Add(lReader.GetString(0).Trim() + ": " + lAmount.ToString("C", lCulture) + " (" + lReader.GetInt32(2) + " line(s))");
+                        if (Convert.ToBoolean(lReader.GetValue(3))) aExpected += lAmount;
+                    }
+                    lReader.NextResult();
+                    if (lReader.Read()) aExpected += lReader.GetDecimal(0);
+                    lReader.NextResult();
+                    if (lReader.Read()) aCounted = lReader.GetDecimal(0);
+                    lReader.NextResult();
+                    if (lReader.Read()) aExpected += lReader.GetDecimal(0);
+                }
+            }
+            return rLines;
+        }
     }
 }
