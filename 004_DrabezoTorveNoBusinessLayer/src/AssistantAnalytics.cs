@@ -736,5 +736,141 @@ SELECT ISNULL(SUM(amount), 0) FROM Pos.STMONEY WHERE owner_id = @owner_id AND cr
             }
             return rLines;
         }
+        /// <summary>
+        /// Members checked in now (not checked out, the visit started today) against the average
+        /// number checked in at this hour on the same weekday over the last aWeeks weeks.
+        /// </summary>
+        public string GetBusyness(int aClubId, int aWeeks)
+        {
+            DateTime lNow = ConnectedUser.Now;
+            const string lSql = @"
+SELECT COUNT(*) FROM Member.STMEMBERLOG
+WHERE owner_id = @owner_id AND visit_date >= @today AND visit_date <= @now AND check_out IS NULL;
+SELECT visit_date, check_out FROM Member.STMEMBERLOG
+WHERE owner_id = @owner_id AND visit_date >= @since AND visit_date < @today;";
+            int lInside;
+            var lHistory = new List<(DateTime In, DateTime? Out)>();
+            using (SqlConnection lConnection = ConnectedUser.GetConnection())
+            using (SqlCommand lCommand = new SqlCommand(lSql, lConnection))
+            {
+                lCommand.CommandTimeout = 60;
+                lCommand.Parameters.AddWithValue("@owner_id", aClubId);
+                lCommand.Parameters.AddWithValue("@today", lNow.Date);
+                lCommand.Parameters.AddWithValue("@now", lNow);
+                lCommand.Parameters.AddWithValue("@since", lNow.Date.AddDays(-7 * aWeeks));
+                using (SqlDataReader lReader = lCommand.ExecuteReader())
+                {
+                    lReader.Read();
+                    lInside = lReader.GetInt32(0);
+                    lReader.NextResult();
+                    while (lReader.Read())
+                        lHistory.Add((lReader.GetDateTime(0), lReader.IsDBNull(1) ? (DateTime?)null : lReader.GetDateTime(1)));
+                }
+            }
+            // A past visit counts as present at the same moment of its day when it began before it
+            // and ended after it; one without a check-out counts only for the hour it began in.
+            List<int> lPerWeek = new List<int>();
+            for (int lWeek = 1; lWeek <= aWeeks; lWeek++)
+            {
+                DateTime lMoment = lNow.AddDays(-7 * lWeek);
+                lPerWeek.Add(lHistory.Count(v => v.In <= lMoment && v.In.Date == lMoment.Date
+                    && (v.Out.HasValue ? v.Out.Value > lMoment : v.In > lMoment.AddHours(-1))));
+            }
+            double lAverage = lPerWeek.Count == 0 ? 0 : lPerWeek.Average();
+            return "Checked in right now: " + lInside + ". Normal for " + lNow.ToString("dddd", CultureInfo.InvariantCulture) + " around "
+                + lNow.ToString("HH:mm") + " (average over the last " + aWeeks + " weeks): " + lAverage.ToString("0.0", CultureInfo.InvariantCulture) + ".";
+        }
+
+        /// <summary>
+        /// How long visits from aFrom to aTo lasted, from check-in to check-out: average, median,
+        /// a distribution, the average per weekday and the share of visits with a check-out.
+        /// </summary>
+        public string GetVisitDuration(int aClubId, DateTime aFrom, DateTime aTo)
+        {
+            const string lSql = @"
+SELECT visit_date, check_out FROM Member.STMEMBERLOG
+WHERE owner_id = @owner_id AND visit_date >= @from AND visit_date < @to";
+            int lVisits = 0;
+            var lDurations = new List<(DateTime In, double Minutes)>();
+            using (SqlConnection lConnection = ConnectedUser.GetConnection())
+            using (SqlCommand lCommand = new SqlCommand(lSql, lConnection))
+            {
+                lCommand.CommandTimeout = 60;
+                lCommand.Parameters.AddWithValue("@owner_id", aClubId);
+                lCommand.Parameters.AddWithValue("@from", aFrom.Date);
+                lCommand.Parameters.AddWithValue("@to", aTo.Date.AddDays(1));
+                using (SqlDataReader lReader = lCommand.ExecuteReader())
+                {
+                    while (lReader.Read())
+                    {
+                        if (lReader.IsDBNull(0)) continue;
+                        lVisits++;
+                        if (lReader.IsDBNull(1)) continue;
+                        double lMinutes = (lReader.GetDateTime(1) - lReader.GetDateTime(0)).TotalMinutes;
+                        // a check-out before the check-in or more than a day later is a registration slip
+                        if (lMinutes > 0 && lMinutes <= 24 * 60) lDurations.Add((lReader.GetDateTime(0), lMinutes));
+                    }
+                }
+            }
+            string lPeriod = aFrom.ToString("yyyy-MM-dd") + " to " + aTo.ToString("yyyy-MM-dd");
+            if (lDurations.Count == 0)
+                return "No visits with a check-out between " + lPeriod + " (" + lVisits + " check-in(s) in total), so no duration can be given.";
+
+            List<double> lSorted = lDurations.Select(d => d.Minutes).OrderBy(m => m).ToList();
+            double lMedian = lSorted.Count % 2 == 1 ? lSorted[lSorted.Count / 2] : (lSorted[lSorted.Count / 2 - 1] + lSorted[lSorted.Count / 2]) / 2;
+            Func<double, string> lAsTime = m => ((int)m / 60) + "h" + ((int)m % 60).ToString("00");
+            var lText = new System.Text.StringBuilder();
+            lText.Append("Visit duration ").Append(lPeriod).Append(": ").Append(lDurations.Count).Append(" visit(s) with a check-out of ")
+                .Append(lVisits).Append(" check-in(s) (").Append((lDurations.Count * 100.0 / lVisits).ToString("0.0", CultureInfo.InvariantCulture)).Append("%).\n");
+            lText.Append("Average ").Append(lAsTime(lSorted.Average())).Append(", median ").Append(lAsTime(lMedian)).Append(".\n");
+            lText.Append("Distribution: under 1 h ").Append(lSorted.Count(m => m < 60))
+                .Append(", 1-2 h ").Append(lSorted.Count(m => m >= 60 && m < 120))
+                .Append(", 2-3 h ").Append(lSorted.Count(m => m >= 120 && m < 180))
+                .Append(", 3 h or more ").Append(lSorted.Count(m => m >= 180)).Append(".\n");
+            lText.Append("Average per weekday: ").Append(string.Join(", ", lDurations.GroupBy(d => ((int)d.In.DayOfWeek + 6) % 7).OrderBy(g => g.Key)
+                .Select(g => g.First().In.ToString("dddd", CultureInfo.InvariantCulture) + " " + lAsTime(g.Average(d => d.Minutes))))).Append('.');
+            return lText.ToString();
+        }
+
+        /// <summary>
+        /// One line per club on the same definitions: members with a subscription valid today,
+        /// the average monthly subscription value (as in GetMrr) and check-ins per active member
+        /// over the last 30 days.
+        /// </summary>
+        public List<string> CompareClubs(List<int> aClubIds)
+        {
+            List<string> rLines = new List<string>();
+            CultureInfo lCulture = CultureInfo.GetCultureInfo("nl-BE");
+            foreach (int lClubId in aClubIds)
+            {
+                MrrResult lMrr = GetMrr(lClubId, 0);
+                int lActive;
+                int lCheckIns;
+                const string lSql = @"
+SELECT COUNT(DISTINCT p.member_id) FROM Member.STMEMBERPAY p
+WHERE p.owner_id = @owner_id AND p.deleted IS NULL AND (p.sub_begin IS NULL OR p.sub_begin < @tomorrow) AND (p.sub_end IS NULL OR p.sub_end >= @today);
+SELECT COUNT(*) FROM Member.STMEMBERLOG WHERE owner_id = @owner_id AND visit_date >= @since AND visit_date < @tomorrow;";
+                using (SqlConnection lConnection = ConnectedUser.GetConnection())
+                using (SqlCommand lCommand = new SqlCommand(lSql, lConnection))
+                {
+                    lCommand.CommandTimeout = 60;
+                    lCommand.Parameters.AddWithValue("@owner_id", lClubId);
+                    lCommand.Parameters.AddWithValue("@today", ConnectedUser.Today);
+                    lCommand.Parameters.AddWithValue("@tomorrow", ConnectedUser.Today.AddDays(1));
+                    lCommand.Parameters.AddWithValue("@since", ConnectedUser.Today.AddDays(-30));
+                    using (SqlDataReader lReader = lCommand.ExecuteReader())
+                    {
+                        lReader.Read();
+                        lActive = lReader.GetInt32(0);
+                        lReader.NextResult();
+                        lReader.Read();
+                        lCheckIns = lReader.GetInt32(0);
+                    }
+                }
+                rLines.Add(ClubName(lClubId) + ": " + lActive + " active member(s), average monthly value " + lMrr.AveragePerMember.ToString("C", lCulture)
+                    + ", " + (lActive == 0 ? 0 : lCheckIns * 1.0 / lActive).ToString("0.0", CultureInfo.InvariantCulture) + " check-in(s) per active member (30 days)");
+            }
+            return rLines;
+        }
     }
 }
