@@ -872,5 +872,163 @@ SELECT COUNT(*) FROM Member.STMEMBERLOG WHERE owner_id = @owner_id AND visit_dat
             }
             return rLines;
         }
+        private static string EmployeeName(SqlDataReader aReader, int aFirst, int aLast)
+        {
+            string lFirst = aReader.IsDBNull(aFirst) ? "" : aReader.GetString(aFirst).Trim();
+            string lLast = aReader.IsDBNull(aLast) ? "" : aReader.GetString(aLast).Trim();
+            return (lFirst + " " + lLast).Trim();
+        }
+
+        public class StaffScheduleResult
+        {
+            public string DayLabel { get; set; }
+            public List<string> Shifts { get; set; } = new List<string>();
+            public int NotClockedIn { get; set; }
+        }
+
+        /// <summary>
+        /// The shifts planned at the club on aDay, in start order, each with whether the employee
+        /// has clocked in on that day; NotClockedIn counts the shifts already begun without one.
+        /// </summary>
+        public StaffScheduleResult GetStaffSchedule(int aClubId, DateTime aDay)
+        {
+            StaffScheduleResult rResult = new StaffScheduleResult { DayLabel = aDay.ToString("dddd yyyy-MM-dd", CultureInfo.InvariantCulture) };
+            const string lSql = @"
+SELECT s.start_date, s.stop_date, e.firstname, e.name, ISNULL(s.description, ''),
+       CASE WHEN EXISTS (SELECT 1 FROM Employee.STEMPLOYEELOG l WHERE l.emp_id = s.emp_id AND l.owner_id = s.owner_id
+                         AND l.visit_date >= @day AND l.visit_date < @next) THEN 1 ELSE 0 END
+FROM Employee.STSCHEDULE s
+LEFT JOIN Employee.STEMP e ON e.emp_id = s.emp_id
+WHERE s.owner_id = @owner_id AND s.start_date >= @day AND s.start_date < @next
+ORDER BY s.start_date";
+            using (SqlConnection lConnection = ConnectedUser.GetConnection())
+            using (SqlCommand lCommand = new SqlCommand(lSql, lConnection))
+            {
+                lCommand.CommandTimeout = 60;
+                lCommand.Parameters.AddWithValue("@owner_id", aClubId);
+                lCommand.Parameters.AddWithValue("@day", aDay.Date);
+                lCommand.Parameters.AddWithValue("@next", aDay.Date.AddDays(1));
+                using (SqlDataReader lReader = lCommand.ExecuteReader())
+                {
+                    while (lReader.Read())
+                    {
+                        DateTime lStart = lReader.GetDateTime(0);
+                        string lName = EmployeeName(lReader, 2, 3);
+                        bool lClocked = lReader.GetInt32(5) == 1;
+                        string lLine = lStart.ToString("HH:mm") + (lReader.IsDBNull(1) ? "" : "-" + lReader.GetDateTime(1).ToString("HH:mm")) + " "
+                            + (lName.Length > 0 ? lName : "(open shift)")
+                            + (lReader.GetString(4).Trim().Length > 0 ? " — " + lReader.GetString(4).Trim() : "")
+                            + (lClocked ? ", clocked in" : ", not clocked in");
+                        rResult.Shifts.Add(lLine);
+                        if (!lClocked && lStart <= ConnectedUser.Now) rResult.NotClockedIn++;
+                    }
+                }
+            }
+            return rResult;
+        }
+
+        public class WorkedHoursResult
+        {
+            public bool Found { get; set; }
+            public string EmployeeName { get; set; }
+            public string PeriodLabel { get; set; }
+            public double PlannedHours { get; set; }
+            public int ShiftsPlanned { get; set; }
+            public double WorkedHours { get; set; }
+            public int SessionsLogged { get; set; }
+            public double Difference => WorkedHours - PlannedHours;
+            public int OpenClockOuts { get; set; }
+        }
+
+        /// <summary>
+        /// The hours one employee was planned and registered (clock-in to clock-out) at the club
+        /// over the last aDays days; clock-ins without a clock-out are counted apart.
+        /// </summary>
+        public WorkedHoursResult GetWorkedHours(int aClubId, int aEmployeeId, int aDays)
+        {
+            WorkedHoursResult rResult = new WorkedHoursResult { PeriodLabel = "last " + aDays + " days" };
+            const string lSql = @"
+SELECT firstname, name FROM Employee.STEMP WHERE emp_id = @emp_id;
+SELECT start_date, stop_date FROM Employee.STSCHEDULE
+WHERE emp_id = @emp_id AND owner_id = @owner_id AND start_date >= @since AND start_date < @now;
+SELECT visit_date, check_out FROM Employee.STEMPLOYEELOG
+WHERE emp_id = @emp_id AND owner_id = @owner_id AND visit_date >= @since AND visit_date < @now;";
+            using (SqlConnection lConnection = ConnectedUser.GetConnection())
+            using (SqlCommand lCommand = new SqlCommand(lSql, lConnection))
+            {
+                lCommand.CommandTimeout = 60;
+                lCommand.Parameters.AddWithValue("@emp_id", aEmployeeId);
+                lCommand.Parameters.AddWithValue("@owner_id", aClubId);
+                lCommand.Parameters.AddWithValue("@since", ConnectedUser.Today.AddDays(-aDays));
+                lCommand.Parameters.AddWithValue("@now", ConnectedUser.Now);
+                using (SqlDataReader lReader = lCommand.ExecuteReader())
+                {
+                    if (!lReader.Read()) return rResult;
+                    rResult.Found = true;
+                    rResult.EmployeeName = EmployeeName(lReader, 0, 1);
+                    lReader.NextResult();
+                    while (lReader.Read())
+                    {
+                        rResult.ShiftsPlanned++;
+                        if (!lReader.IsDBNull(0) && !lReader.IsDBNull(1))
+                            rResult.PlannedHours += Math.Max(0, (lReader.GetDateTime(1) - lReader.GetDateTime(0)).TotalHours);
+                    }
+                    lReader.NextResult();
+                    while (lReader.Read())
+                    {
+                        if (lReader.IsDBNull(0)) continue;
+                        if (lReader.IsDBNull(1))
+                        {
+                            rResult.OpenClockOuts++;
+                            continue;
+                        }
+                        rResult.SessionsLogged++;
+                        rResult.WorkedHours += Math.Max(0, (lReader.GetDateTime(1) - lReader.GetDateTime(0)).TotalHours);
+                    }
+                }
+            }
+            return rResult;
+        }
+
+        /// <summary>
+        /// Over the last aDays days: clock-ins of an earlier day that were never closed, and
+        /// shifts that already ended without any clock-in of that employee on that day.
+        /// </summary>
+        public List<string> GetTimeRegistrationIssues(int aClubId, int aDays)
+        {
+            List<string> rIssues = new List<string>();
+            const string lSql = @"
+SELECT l.visit_date, e.firstname, e.name
+FROM Employee.STEMPLOYEELOG l
+LEFT JOIN Employee.STEMP e ON e.emp_id = l.emp_id
+WHERE l.owner_id = @owner_id AND l.check_out IS NULL AND l.visit_date >= @since AND l.visit_date < @today
+ORDER BY l.visit_date;
+SELECT s.start_date, s.stop_date, e.firstname, e.name
+FROM Employee.STSCHEDULE s
+JOIN Employee.STEMP e ON e.emp_id = s.emp_id
+WHERE s.owner_id = @owner_id AND s.start_date >= @since AND s.stop_date < @now
+  AND NOT EXISTS (SELECT 1 FROM Employee.STEMPLOYEELOG l WHERE l.emp_id = s.emp_id AND l.owner_id = s.owner_id
+                  AND l.visit_date >= CAST(s.start_date AS date) AND l.visit_date < DATEADD(day, 1, CAST(s.start_date AS date)))
+ORDER BY s.start_date;";
+            using (SqlConnection lConnection = ConnectedUser.GetConnection())
+            using (SqlCommand lCommand = new SqlCommand(lSql, lConnection))
+            {
+                lCommand.CommandTimeout = 60;
+                lCommand.Parameters.AddWithValue("@owner_id", aClubId);
+                lCommand.Parameters.AddWithValue("@since", ConnectedUser.Today.AddDays(-aDays));
+                lCommand.Parameters.AddWithValue("@today", ConnectedUser.Today);
+                lCommand.Parameters.AddWithValue("@now", ConnectedUser.Now);
+                using (SqlDataReader lReader = lCommand.ExecuteReader())
+                {
+                    while (lReader.Read())
+                        rIssues.Add(EmployeeName(lReader, 1, 2) + ": clocked in " + lReader.GetDateTime(0).ToString("yyyy-MM-dd HH:mm") + " and never clocked out");
+                    lReader.NextResult();
+                    while (lReader.Read())
+                        rIssues.Add(EmployeeName(lReader, 2, 3) + ": shift " + lReader.GetDateTime(0).ToString("yyyy-MM-dd HH:mm") + "-"
+                            + lReader.GetDateTime(1).ToString("HH:mm") + " without any clock registration");
+                }
+            }
+            return rIssues;
+        }
     }
 }
