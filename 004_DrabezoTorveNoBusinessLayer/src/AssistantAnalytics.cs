@@ -1030,5 +1030,100 @@ ORDER BY s.start_date;";
             }
             return rIssues;
         }
+        public class TrialConversionResult
+        {
+            public string PeriodLabel { get; set; }
+            public int Trials { get; set; }
+            public int Converted { get; set; }
+            public double Pct => Trials == 0 ? 0 : Converted * 100.0 / Trials;
+            public List<string> PerEmployee { get; set; } = new List<string>();
+            public bool PerEmployeeWithheld { get; set; }
+        }
+
+        /// <summary>
+        /// Trial lessons (finished sales steps of a trial-lesson step) of the club's leads over
+        /// the last aDays days, and how many of those leads bought a subscription after it; the
+        /// split per employee who held the lesson only when aShowEmployees.
+        /// </summary>
+        public TrialConversionResult GetTrialConversion(int aClubId, int aDays, bool aShowEmployees)
+        {
+            TrialConversionResult rResult = new TrialConversionResult { PeriodLabel = "last " + aDays + " days" };
+            const string lSql = @"
+SELECT e.firstname, e.name,
+       CASE WHEN s.member_id > 0 AND EXISTS (SELECT 1 FROM Member.STMEMBERPAY p WHERE p.member_id = s.member_id AND p.deleted IS NULL
+                                             AND p.created_on >= CAST(ss.finished_date AS date)) THEN 1 ELSE 0 END
+FROM Sales.STSALESTEP ss
+JOIN Sales.STSTEP st ON st.step_id = ss.step_id
+JOIN Sales.STSALE s ON s.sale_id = ss.sale_id
+LEFT JOIN Employee.STEMP e ON e.emp_id = ss.finished_by_emp_id
+WHERE st.is_trial_lesson = 1 AND ss.cancelled = 0 AND s.owner_id = @owner_id AND ss.finished_date >= @since AND ss.finished_date < @now";
+            var lRows = new List<(string Employee, bool Converted)>();
+            using (SqlConnection lConnection = ConnectedUser.GetConnection())
+            using (SqlCommand lCommand = new SqlCommand(lSql, lConnection))
+            {
+                lCommand.CommandTimeout = 60;
+                lCommand.Parameters.AddWithValue("@owner_id", aClubId);
+                lCommand.Parameters.AddWithValue("@since", ConnectedUser.Today.AddDays(-aDays));
+                lCommand.Parameters.AddWithValue("@now", ConnectedUser.Now);
+                using (SqlDataReader lReader = lCommand.ExecuteReader())
+                {
+                    while (lReader.Read())
+                        lRows.Add((EmployeeName(lReader, 0, 1), lReader.GetInt32(2) == 1));
+                }
+            }
+            rResult.Trials = lRows.Count;
+            rResult.Converted = lRows.Count(r => r.Converted);
+            if (!aShowEmployees)
+                rResult.PerEmployeeWithheld = lRows.Count > 0;
+            else
+                rResult.PerEmployee = lRows.GroupBy(r => r.Employee.Length > 0 ? r.Employee : "(nobody registered)")
+                    .OrderByDescending(g => g.Count())
+                    .Select(g => g.Key + ": " + g.Count(r => r.Converted) + " of " + g.Count() + " ("
+                        + (g.Count(r => r.Converted) * 100.0 / g.Count()).ToString("0.0", CultureInfo.InvariantCulture) + "%)").ToList();
+            return rResult;
+        }
+
+        /// <summary>
+        /// Per lead source, over the leads created more than six months ago: the leads, how many
+        /// became a member, the conversion rate and, of the members whose first subscription began
+        /// more than six months ago, the share that still held a valid one six months later.
+        /// </summary>
+        public List<string> GetSourceRetention(int aClubId)
+        {
+            const string lSql = @"
+SELECT ISNULL(NULLIF(LTRIM(RTRIM(s.prospect_source)), ''), '(unknown)'), ISNULL(s.member_id, 0), f.first_begin,
+       CASE WHEN f.first_begin IS NOT NULL AND EXISTS (SELECT 1 FROM Member.STMEMBERPAY p2 WHERE p2.member_id = s.member_id AND p2.deleted IS NULL
+            AND (p2.sub_begin IS NULL OR p2.sub_begin <= DATEADD(month, 6, f.first_begin))
+            AND (p2.sub_end IS NULL OR p2.sub_end >= DATEADD(month, 6, f.first_begin))) THEN 1 ELSE 0 END
+FROM Sales.STSALE s
+OUTER APPLY (SELECT MIN(ISNULL(p.sub_begin, p.created_on)) AS first_begin FROM Member.STMEMBERPAY p
+             WHERE s.member_id > 0 AND p.member_id = s.member_id AND p.deleted IS NULL) f
+WHERE s.owner_id = @owner_id AND s.created_on < @cutoff";
+            DateTime lCutoff = ConnectedUser.Today.AddMonths(-6);
+            var lRows = new List<(string Source, bool Member, DateTime? FirstBegin, bool Retained)>();
+            using (SqlConnection lConnection = ConnectedUser.GetConnection())
+            using (SqlCommand lCommand = new SqlCommand(lSql, lConnection))
+            {
+                lCommand.CommandTimeout = 60;
+                lCommand.Parameters.AddWithValue("@owner_id", aClubId);
+                lCommand.Parameters.AddWithValue("@cutoff", lCutoff);
+                using (SqlDataReader lReader = lCommand.ExecuteReader())
+                {
+                    while (lReader.Read())
+                        lRows.Add((lReader.GetString(0), lReader.GetInt32(1) > 0, lReader.IsDBNull(2) ? (DateTime?)null : lReader.GetDateTime(2), lReader.GetInt32(3) == 1));
+                }
+            }
+            return lRows.GroupBy(r => r.Source).OrderByDescending(g => g.Count()).Select(g =>
+            {
+                int lLeads = g.Count();
+                int lMembers = g.Count(r => r.Member && r.FirstBegin.HasValue);
+                var lCohort = g.Where(r => r.FirstBegin.HasValue && r.FirstBegin.Value <= lCutoff).ToList();
+                string lRetention = lCohort.Count == 0 ? "no member old enough to measure"
+                    : (lCohort.Count(r => r.Retained) * 100.0 / lCohort.Count).ToString("0.0", CultureInfo.InvariantCulture) + "% still active after six months ("
+                      + lCohort.Count(r => r.Retained) + " of " + lCohort.Count + ")";
+                return g.Key + ": " + lLeads + " lead(s), " + lMembers + " became member ("
+                    + (lMembers * 100.0 / lLeads).ToString("0.0", CultureInfo.InvariantCulture) + "%), " + lRetention;
+            }).ToList();
+        }
     }
 }
