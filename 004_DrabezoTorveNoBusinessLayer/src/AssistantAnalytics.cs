@@ -31,25 +31,6 @@ namespace Drabezo.TorveNo.BusinessLayer
             }
         }
 
-        public class BirthdayRow
-        {
-            public int MemberId { get; set; }
-            public string FullName { get; set; }
-            public DateTime BirthDate { get; set; }
-            public DateTime Birthday { get; set; }
-            public int TurnsAge { get; set; }
-            public bool ActiveSubscription { get; set; }
-            public string ClubName { get; set; }
-        }
-
-        public class BirthdayResult
-        {
-            public List<int> ClubIds { get; set; } = new List<int>();
-            public List<BirthdayRow> Rows { get; set; } = new List<BirthdayRow>();
-            public int Total { get; set; }
-            public int WithoutBirthDate { get; set; }
-        }
-
         /// <summary>
         /// Members of the clubs whose birthday (month and day) falls from aFrom to aTo, in date
         /// order, at most aMax rows; birth dates that are empty, before 1901 or less than a year
@@ -57,7 +38,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         /// </summary>
         public BirthdayResult GetBirthdays(List<int> aClubIds, DateTime aNow, DateTime aFrom, DateTime aTo, bool aActiveOnly, int aMax)
         {
-            BirthdayResult rResult = new BirthdayResult { ClubIds = aClubIds.ToList() };
+            BirthdayResult rResult = new BirthdayResult { ClubIds = aClubIds.ToList(), From = aFrom.Date, To = aTo.Date };
             if (aClubIds.Count == 0) return rResult;
 
             List<string> lNames = aClubIds.Select((c, i) => "@club" + i).ToList();
@@ -103,6 +84,7 @@ WHERE m.owner IN (" + string.Join(", ", lNames) + ")";
                             Birthday = lDay.Value,
                             TurnsAge = lDay.Value.Year - lBorn.Year,
                             ActiveSubscription = lActive,
+                            ClubId = lReader.GetInt32(3),
                             ClubName = ClubName(lReader.GetInt32(3))
                         });
                     }
@@ -167,25 +149,6 @@ ORDER BY COUNT(*) DESC";
             return rLines;
         }
 
-        public class ClassSession
-        {
-            public int CalendarItemId { get; set; }
-            public DateTime Start { get; set; }
-            public string Activity { get; set; }
-            public int Reserved { get; set; }
-            public int Present { get; set; }
-            public int Capacity { get; set; }
-        }
-
-        public class ClassReservationsResult
-        {
-            public DateTime From { get; set; }
-            public DateTime To { get; set; }
-            public List<ClassSession> Sessions { get; set; } = new List<ClassSession>();
-            public int TotalReserved => Sessions.Sum(s => s.Reserved);
-            public int TotalPresent => Sessions.Sum(s => s.Present);
-        }
-
         /// <summary>
         /// The planned (not cancelled) sessions of the club from aFrom to aTo inclusive, with the
         /// places reserved and marked present; aActivity filters on the name, aWeekday (0 monday
@@ -220,7 +183,7 @@ ORDER BY c.start_date";
                         DateTime lStart = lReader.GetDateTime(1);
                         // DayOfWeek counts from sunday; the weekday asked for counts from monday.
                         if (aWeekday.HasValue && ((int)lStart.DayOfWeek + 6) % 7 != aWeekday.Value) continue;
-                        rResult.Sessions.Add(new ClassSession
+                        rResult.Sessions.Add(new ClassSessionRow
                         {
                             CalendarItemId = lReader.GetInt32(0),
                             Start = lStart,
@@ -234,16 +197,6 @@ ORDER BY c.start_date";
             }
             return rResult;
         }
-        public class NoShowResult
-        {
-            public string PeriodLabel { get; set; }
-            public int Reservations { get; set; }
-            public int NoShows { get; set; }
-            public double Pct => Reservations == 0 ? 0 : NoShows * 100.0 / Reservations;
-            public List<string> RepeatOffenders { get; set; } = new List<string>();
-            public List<string> WorstClasses { get; set; } = new List<string>();
-        }
-
         /// <summary>
         /// Bookings (not cancelled) on sessions of the last aDays days that already ran, and those
         /// not marked present; members with two or more no-shows and the five activities with the
@@ -285,19 +238,13 @@ WHERE c.owner_id = @owner_id AND c.cancelled = 0 AND ms.cancelled = 0 AND c.star
             return rResult;
         }
 
-        public class WaitlistResult
-        {
-            public int TotalWaiting { get; set; }
-            public List<string> Classes { get; set; } = new List<string>();
-        }
-
         /// <summary>
         /// Waiting-list entries on the club's sessions of the last aWeeks weeks per activity, most
         /// waiting first.
         /// </summary>
         public WaitlistResult GetWaitlistPressure(int aClubId, int aWeeks)
         {
-            WaitlistResult rResult = new WaitlistResult();
+            WaitlistResult rResult = new WaitlistResult { WindowWeeks = aWeeks };
             const string lSql = @"
 SELECT ISNULL(NULLIF(c.description, ''), ISNULL(c.cal_description, '')), SUM(ISNULL(w.quantity, 1)), COUNT(DISTINCT c.cal_id)
 FROM Member.STMEMBERSETWAIT w
@@ -402,24 +349,6 @@ ORDER BY e.description";
             }
             return rLines;
         }
-        public class SubscriptionMixRow
-        {
-            public string Name { get; set; }
-            public int Lines { get; set; }
-            public int Members { get; set; }
-        }
-
-        public class SubscriptionMixResult
-        {
-            public string PeriodLabel { get; set; }
-            public List<SubscriptionMixRow> Rows { get; set; } = new List<SubscriptionMixRow>();
-            public int OtherTypes { get; set; }
-            public int OtherLines { get; set; }
-            public int OtherMembers { get; set; }
-            public int TotalLines { get; set; }
-            public int TotalMembers { get; set; }
-        }
-
         /// <summary>
         /// Per subscription type either what was sold from aFrom to aTo (aSold) or who held a valid
         /// subscription on aAsOf; the aMax largest types are listed and the rest summed.
@@ -428,6 +357,7 @@ ORDER BY e.description";
         {
             SubscriptionMixResult rResult = new SubscriptionMixResult
             {
+                Sold = aSold,
                 PeriodLabel = aSold ? aFrom.ToString("yyyy-MM-dd") + " and " + aTo.ToString("yyyy-MM-dd") : aAsOf.ToString("yyyy-MM-dd")
             };
             string lWhere = aSold
@@ -467,26 +397,14 @@ WHERE p.owner_id = @owner_id AND p.deleted IS NULL AND " + lWhere;
             return rResult;
         }
 
-        public class MrrResult
-        {
-            public decimal Current { get; set; }
-            public int ActiveSubscriptions { get; set; }
-            public decimal AveragePerMember { get; set; }
-            public List<string> History { get; set; } = new List<string>();
-            public string Definition { get; set; }
-        }
-
         /// <summary>
         /// Monthly recurring revenue of the club today and at the start of each of the last
-        /// aMonths months: every paid subscription valid on that day counts its amount spread over
-        /// its months, an open-ended one its amount as one month.
+        /// aMonths months, oldest first: every paid subscription valid on that day counts its
+        /// amount normalised to 30 days over its own period.
         /// </summary>
         public MrrResult GetMrr(int aClubId, int aMonths)
         {
-            MrrResult rResult = new MrrResult
-            {
-                Definition = "a subscription's amount divided by its length in whole months (at least 1); a subscription without an end date counts its amount as one month"
-            };
+            MrrResult rResult = new MrrResult();
             const string lSql = @"
 SELECT p.member_id, p.amount, p.sub_begin, p.sub_end
 FROM Member.STMEMBERPAY p
@@ -503,10 +421,10 @@ WHERE p.owner_id = @owner_id AND p.deleted IS NULL AND ISNULL(p.amount, 0) > 0";
                     {
                         DateTime? lBegin = lReader.IsDBNull(2) ? (DateTime?)null : lReader.GetDateTime(2);
                         DateTime? lEnd = lReader.IsDBNull(3) ? (DateTime?)null : lReader.GetDateTime(3);
-                        int lMonths = lBegin.HasValue && lEnd.HasValue
-                            ? Math.Max(1, (int)Math.Round((lEnd.Value - lBegin.Value).TotalDays / (365.25 / 12)))
-                            : 1;
-                        lRows.Add((lReader.IsDBNull(0) ? 0 : lReader.GetInt32(0), lReader.GetDecimal(1) / lMonths, lBegin, lEnd));
+                        // the amount normalised to 30 days over the subscription's own period; one
+                        // without both dates counts as a 30-day period
+                        double lDays = lBegin.HasValue && lEnd.HasValue ? Math.Max(1, (lEnd.Value.Date - lBegin.Value.Date).TotalDays + 1) : 30;
+                        lRows.Add((lReader.IsDBNull(0) ? 0 : lReader.GetInt32(0), lReader.GetDecimal(1) * 30 / (decimal)lDays, lBegin, lEnd));
                     }
                 }
             }
@@ -517,33 +435,14 @@ WHERE p.owner_id = @owner_id AND p.deleted IS NULL AND ISNULL(p.amount, 0) > 0";
             var lToday = lValidOn(ConnectedUser.Today);
             rResult.Current = Math.Round(lToday.Sum(r => r.Monthly), 2);
             rResult.ActiveSubscriptions = lToday.Count;
-            int lMembers = lToday.Select(r => r.MemberId).Distinct().Count();
-            rResult.AveragePerMember = lMembers == 0 ? 0 : Math.Round(rResult.Current / lMembers, 2);
             DateTime lMonthStart = new DateTime(ConnectedUser.Today.Year, ConnectedUser.Today.Month, 1);
             for (int i = aMonths - 1; i >= 0; i--)
             {
                 DateTime lDay = lMonthStart.AddMonths(-i);
-                rResult.History.Add(lDay.ToString("yyyy-MM") + " " + lValidOn(lDay).Sum(r => r.Monthly).ToString("C", lCulture));
+                rResult.History.Add(lDay.ToString("MMM/yyyy", CultureInfo.InvariantCulture) + ": " + lValidOn(lDay).Sum(r => r.Monthly).ToString("C", lCulture));
             }
             return rResult;
         }
-        public class ShopGroup
-        {
-            public string Name { get; set; }
-            public decimal Revenue { get; set; }
-            public int Quantity { get; set; }
-        }
-
-        public class ShopRevenueResult
-        {
-            public string PeriodLabel { get; set; }
-            public int Lines { get; set; }
-            public decimal Total { get; set; }
-            public List<ShopGroup> Groups { get; set; } = new List<ShopGroup>();
-            public string TopItem { get; set; }
-            public int TopItemQty { get; set; }
-        }
-
         /// <summary>
         /// The paid point-of-sale lines (a payment method set) of the club over the last aDays
         /// days, per product group, largest first, and the item sold most.
@@ -573,7 +472,7 @@ WHERE p.owner_id = @owner_id AND p.pay_id > 0 AND p.created_on >= @since";
             rResult.Lines = lRows.Count;
             rResult.Total = lRows.Sum(r => r.Amount);
             rResult.Groups = lRows.GroupBy(r => r.Group)
-                .Select(g => new ShopGroup { Name = g.Key, Revenue = g.Sum(r => r.Amount), Quantity = g.Sum(r => r.Quantity) })
+                .Select(g => new ShopRevenueGroup { Name = g.Key, Revenue = g.Sum(r => r.Amount), Quantity = g.Sum(r => r.Quantity) })
                 .OrderByDescending(g => g.Revenue).ToList();
             var lTop = lRows.Where(r => r.Item.Length > 0).GroupBy(r => r.Item).OrderByDescending(g => g.Sum(r => r.Quantity)).FirstOrDefault();
             if (lTop != null)
@@ -582,27 +481,6 @@ WHERE p.owner_id = @owner_id AND p.pay_id > 0 AND p.created_on >= @since";
                 rResult.TopItemQty = lTop.Sum(r => r.Quantity);
             }
             return rResult;
-        }
-
-        public class ItemSalesRow
-        {
-            public string ClubName { get; set; }
-            public string ItemName { get; set; }
-            public int Quantity { get; set; }
-            public int Lines { get; set; }
-            public decimal Revenue { get; set; }
-            public DateTime? LastSale { get; set; }
-        }
-
-        public class ItemSalesResult
-        {
-            public List<ItemSalesRow> Rows { get; set; } = new List<ItemSalesRow>();
-            public List<string> Suggestions { get; set; } = new List<string>();
-            public int TotalQuantity { get; set; }
-            public int TotalLines { get; set; }
-            public decimal TotalRevenue { get; set; }
-            public DateTime? FirstSale { get; set; }
-            public DateTime? LastSale { get; set; }
         }
 
         /// <summary>
@@ -642,11 +520,13 @@ WHERE p.owner_id IN (" + string.Join(", ", lClubs) + @") AND p.pay_id > 0
             rResult.Rows = lRows.GroupBy(r => new { r.Club, r.Item })
                 .Select(g => new ItemSalesRow
                 {
+                    ClubId = g.Key.Club,
                     ClubName = ClubName(g.Key.Club),
                     ItemName = g.Key.Item,
                     Quantity = g.Sum(r => r.Quantity),
                     Lines = g.Count(),
                     Revenue = g.Sum(r => r.Amount),
+                    FirstSale = g.Min(r => r.On),
                     LastSale = g.Max(r => r.On)
                 })
                 .OrderByDescending(r => r.Quantity).ToList();
@@ -834,7 +714,7 @@ WHERE owner_id = @owner_id AND visit_date >= @from AND visit_date < @to";
 
         /// <summary>
         /// One line per club on the same definitions: members with a subscription valid today,
-        /// the average monthly subscription value (as in GetMrr) and check-ins per active member
+        /// the average monthly subscription value (as in GetMrr, per subscription) and check-ins per active member
         /// over the last 30 days.
         /// </summary>
         public List<string> CompareClubs(List<int> aClubIds)
@@ -879,13 +759,6 @@ SELECT COUNT(*) FROM Member.STMEMBERLOG WHERE owner_id = @owner_id AND visit_dat
             return (lFirst + " " + lLast).Trim();
         }
 
-        public class StaffScheduleResult
-        {
-            public string DayLabel { get; set; }
-            public List<string> Shifts { get; set; } = new List<string>();
-            public int NotClockedIn { get; set; }
-        }
-
         /// <summary>
         /// The shifts planned at the club on aDay, in start order, each with whether the employee
         /// has clocked in on that day; NotClockedIn counts the shifts already begun without one.
@@ -925,19 +798,6 @@ ORDER BY s.start_date";
                 }
             }
             return rResult;
-        }
-
-        public class WorkedHoursResult
-        {
-            public bool Found { get; set; }
-            public string EmployeeName { get; set; }
-            public string PeriodLabel { get; set; }
-            public double PlannedHours { get; set; }
-            public int ShiftsPlanned { get; set; }
-            public double WorkedHours { get; set; }
-            public int SessionsLogged { get; set; }
-            public double Difference => WorkedHours - PlannedHours;
-            public int OpenClockOuts { get; set; }
         }
 
         /// <summary>
@@ -1030,16 +890,6 @@ ORDER BY s.start_date;";
             }
             return rIssues;
         }
-        public class TrialConversionResult
-        {
-            public string PeriodLabel { get; set; }
-            public int Trials { get; set; }
-            public int Converted { get; set; }
-            public double Pct => Trials == 0 ? 0 : Converted * 100.0 / Trials;
-            public List<string> PerEmployee { get; set; } = new List<string>();
-            public bool PerEmployeeWithheld { get; set; }
-        }
-
         /// <summary>
         /// Trial lessons (finished sales steps of a trial-lesson step) of the club's leads over
         /// the last aDays days, and how many of those leads bought a subscription after it; the
@@ -1078,8 +928,8 @@ WHERE st.is_trial_lesson = 1 AND ss.cancelled = 0 AND s.owner_id = @owner_id AND
             else
                 rResult.PerEmployee = lRows.GroupBy(r => r.Employee.Length > 0 ? r.Employee : "(nobody registered)")
                     .OrderByDescending(g => g.Count())
-                    .Select(g => g.Key + ": " + g.Count(r => r.Converted) + " of " + g.Count() + " ("
-                        + (g.Count(r => r.Converted) * 100.0 / g.Count()).ToString("0.0", CultureInfo.InvariantCulture) + "%)").ToList();
+                    .Select(g => g.Key + " " + g.Count(r => r.Converted) + "/" + g.Count() + " ("
+                        + (g.Count(r => r.Converted) * 100.0 / g.Count()).ToString("0", CultureInfo.InvariantCulture) + "%)").ToList();
             return rResult;
         }
 
