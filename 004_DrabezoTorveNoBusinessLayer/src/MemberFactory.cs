@@ -381,5 +381,208 @@ JOIN Member.STMEMBER m ON m.member_id = x.member_id WHERE x.member_id <> @id", (
         {
             return "(ISNULL(" + aCreatedByColumn + ", '') <> '' AND " + aCreatedByColumn + " NOT IN ('WEB', 'WEBSHOP', 'APP', 'API', 'TABLET', 'Club Tablet', 'Club Kiosk'))";
         }
+        #region assistant figures
+        // A member's subscriptions at a club merged into spells: overlapping or adjoining ones
+        // (at most one day apart) are one spell; a subscription without an end runs on.
+        private List<(int MemberId, DateTime Begin, DateTime? End)> SubscriptionSpells(int aOwnerId)
+        {
+            var lRows = List("SELECT member_id, ISNULL(sub_begin, created_on), sub_end FROM Member.STMEMBERPAY WHERE owner_id = @owner_id AND deleted IS NULL AND member_id IS NOT NULL AND ISNULL(sub_begin, created_on) IS NOT NULL",
+                r => (MemberId: r.GetInt32(0), Begin: r.GetDateTime(1).Date, End: r.IsDBNull(2) ? (DateTime?)null : r.GetDateTime(2).Date),
+                ("@owner_id", aOwnerId));
+            var rSpells = new List<(int MemberId, DateTime Begin, DateTime? End)>();
+            foreach (var lMember in lRows.GroupBy(r => r.MemberId))
+            {
+                DateTime? lBegin = null, lEnd = null;
+                bool lOpen = false;
+                foreach (var lRow in lMember.OrderBy(r => r.Begin))
+                {
+                    if (lBegin.HasValue && (lOpen || lRow.Begin <= lEnd.Value.AddDays(1)))
+                    {
+                        if (!lRow.End.HasValue) lOpen = true;
+                        else if (!lOpen && lRow.End.Value > lEnd.Value) lEnd = lRow.End;
+                        continue;
+                    }
+                    if (lBegin.HasValue) rSpells.Add((lMember.Key, lBegin.Value, lOpen ? (DateTime?)null : lEnd));
+                    lBegin = lRow.Begin;
+                    lOpen = !lRow.End.HasValue;
+                    lEnd = lRow.End ?? lRow.Begin;
+                }
+                if (lBegin.HasValue) rSpells.Add((lMember.Key, lBegin.Value, lOpen ? (DateTime?)null : lEnd));
+            }
+            return rSpells;
+        }
+
+        private static int ActiveOn(List<(int MemberId, DateTime Begin, DateTime? End)> aSpells, DateTime aDay)
+        {
+            return aSpells.Where(s => s.Begin <= aDay && (!s.End.HasValue || s.End.Value >= aDay)).Select(s => s.MemberId).Distinct().Count();
+        }
+
+        // members whose spell ended within the month (and before today)
+        private int Leavers(List<(int MemberId, DateTime Begin, DateTime? End)> aSpells, DateTime aMonth)
+        {
+            DateTime lNext = aMonth.AddMonths(1);
+            return aSpells.Where(s => s.End.HasValue && s.End.Value >= aMonth && s.End.Value < lNext && s.End.Value < ConnectedUser.Today)
+                .Select(s => s.MemberId).Distinct().Count();
+        }
+
+        private static DateTime MonthStart(DateTime aDay) => new DateTime(aDay.Year, aDay.Month, 1);
+
+        /// <summary>
+        /// Members of the club who left during the month against those active on its first day,
+        /// and the same month a year earlier.
+        /// </summary>
+        public ChurnRateResult GetChurnRate(int aOwnerId, DateTime aMonth)
+        {
+            DateTime lMonth = MonthStart(aMonth);
+            var lSpells = SubscriptionSpells(aOwnerId);
+            return new ChurnRateResult
+            {
+                MonthLabel = lMonth.ToString("MMMM yyyy", System.Globalization.CultureInfo.InvariantCulture),
+                Leavers = Leavers(lSpells, lMonth),
+                BaseAtStart = ActiveOn(lSpells, lMonth),
+                YoyLabel = lMonth.AddYears(-1).ToString("MMMM yyyy", System.Globalization.CultureInfo.InvariantCulture),
+                YoyLeavers = Leavers(lSpells, lMonth.AddYears(-1)),
+                YoyBaseAtStart = ActiveOn(lSpells, lMonth.AddYears(-1))
+            };
+        }
+
+        /// <summary>
+        /// Joiners (a spell that began in the month: new, back within a year of their last spell,
+        /// or back after longer) and leavers of the month, the month before and a year earlier.
+        /// </summary>
+        public MembershipGrowthResult GetNetGrowth(int aOwnerId, DateTime aMonth)
+        {
+            DateTime lMonth = MonthStart(aMonth);
+            var lSpells = SubscriptionSpells(aOwnerId);
+            Func<DateTime, List<(int MemberId, DateTime Begin, DateTime? End)>> lJoined = m =>
+                lSpells.Where(s => s.Begin >= m && s.Begin < m.AddMonths(1)).ToList();
+            var lNow = lJoined(lMonth);
+            var lResult = new MembershipGrowthResult
+            {
+                MonthLabel = lMonth.ToString("MMMM yyyy", System.Globalization.CultureInfo.InvariantCulture),
+                Joiners = lNow.Select(s => s.MemberId).Distinct().Count(),
+                Leavers = Leavers(lSpells, lMonth),
+                PrevLabel = lMonth.AddMonths(-1).ToString("MMMM yyyy", System.Globalization.CultureInfo.InvariantCulture),
+                PrevJoiners = lJoined(lMonth.AddMonths(-1)).Select(s => s.MemberId).Distinct().Count(),
+                PrevLeavers = Leavers(lSpells, lMonth.AddMonths(-1)),
+                YoyLabel = lMonth.AddYears(-1).ToString("MMMM yyyy", System.Globalization.CultureInfo.InvariantCulture),
+                YoyJoiners = lJoined(lMonth.AddYears(-1)).Select(s => s.MemberId).Distinct().Count(),
+                YoyLeavers = Leavers(lSpells, lMonth.AddYears(-1))
+            };
+            foreach (var lSpell in lNow.GroupBy(s => s.MemberId).Select(g => g.OrderBy(s => s.Begin).First()))
+            {
+                DateTime? lLastEnd = lSpells.Where(s => s.MemberId == lSpell.MemberId && s.Begin < lSpell.Begin && s.End.HasValue)
+                    .Select(s => s.End).DefaultIfEmpty(null).Max();
+                if (!lLastEnd.HasValue) lResult.NewJoiners++;
+                else if (lLastEnd.Value >= lSpell.Begin.AddYears(-1)) lResult.Rejoiners++;
+                else lResult.ExJoiners++;
+            }
+            return lResult;
+        }
+
+        private MemberQueryResult MemberList(string aSql, int aSample, int aLimit, params (string Name, object Value)[] aParameters)
+        {
+            var lRows = List(aSql, r => new MemberQueryRow
+            {
+                MemberId = r.GetInt32(0),
+                FullName = r.IsDBNull(1) ? "" : r.GetString(1).Trim(),
+                City = r.IsDBNull(2) ? "" : r.GetString(2).Trim(),
+                Email = r.IsDBNull(3) ? "" : r.GetString(3).Trim(),
+                Extra = r.IsDBNull(4) ? "" : r.GetString(4)
+            }, aParameters);
+            return new MemberQueryResult
+            {
+                Total = lRows.Count,
+                Ids = lRows.Take(aLimit).Select(r => r.MemberId).ToList(),
+                Sample = lRows.Take(aSample).ToList()
+            };
+        }
+
+        private const string ListColumns = "m.member_id, LTRIM(RTRIM(ISNULL(m.name, '') + ' ' + ISNULL(m.surname, ''))), m.city, m.email_address";
+        private const string PayingNow = "EXISTS (SELECT 1 FROM Member.STMEMBERPAY p WHERE p.member_id = m.member_id AND p.owner_id = @owner_id AND p.deleted IS NULL AND ISNULL(p.amount, 0) > 0 AND (p.sub_begin IS NULL OR p.sub_begin <= @now) AND (p.sub_end IS NULL OR p.sub_end >= @today))";
+
+        /// <summary>
+        /// Paying members (a paid subscription valid today) who never checked in and never
+        /// booked, newest first.
+        /// </summary>
+        public MemberQueryResult GetNeverActiveMembers(int aOwnerId, int aSample, int aLimit)
+        {
+            string lSql = "SELECT TOP (@limit) " + ListColumns + @", 'member since ' + CONVERT(nvarchar(10), m.created_on, 120)
+FROM Member.STMEMBER m
+WHERE m.owner = @owner_id AND " + PayingNow + @"
+  AND NOT EXISTS (SELECT 1 FROM Member.STMEMBERLOG l WHERE l.member_id = m.member_id)
+  AND NOT EXISTS (SELECT 1 FROM Member.STMEMBERSET s WHERE s.member_id = m.member_id)
+ORDER BY m.created_on DESC";
+            var rResult = MemberList(lSql, aSample, aLimit, ("@limit", aLimit), ("@owner_id", aOwnerId), ("@now", ConnectedUser.Now), ("@today", ConnectedUser.Today));
+            int lRecent = List("SELECT m.member_id FROM Member.STMEMBER m WHERE m.owner = @owner_id AND m.created_on >= @since AND m.member_id IN (" + string.Join(",", rResult.Ids.DefaultIfEmpty(0)) + ")",
+                r => r.GetInt32(0), ("@owner_id", aOwnerId), ("@since", ConnectedUser.Today.AddDays(-30))).Count;
+            rResult.Summary = lRecent + " of them joined in the last 30 days.";
+            return rResult;
+        }
+
+        /// <summary>
+        /// Members of the club whose 18th birthday falls from today to aMonths months ahead.
+        /// </summary>
+        public MemberQueryResult GetMembersTurning18(int aOwnerId, int aMonths, int aSample, int aLimit)
+        {
+            string lSql = "SELECT TOP (@limit) " + ListColumns + @", 'turns 18 on ' + CONVERT(nvarchar(10), DATEADD(year, 18, m.birthday), 120)
+FROM Member.STMEMBER m
+WHERE m.owner = @owner_id AND m.birthday IS NOT NULL AND DATEADD(year, 18, m.birthday) >= @today AND DATEADD(year, 18, m.birthday) < @until
+ORDER BY m.birthday";
+            return MemberList(lSql, aSample, aLimit, ("@limit", aLimit), ("@owner_id", aOwnerId), ("@today", ConnectedUser.Today), ("@until", ConnectedUser.Today.AddMonths(aMonths)));
+        }
+
+        /// <summary>
+        /// Members whose subscription ends within aDays days with none that runs on after it.
+        /// </summary>
+        public MemberQueryResult GetExpiringSubscriptions(int aOwnerId, int aDays, int aSample, int aLimit)
+        {
+            string lSql = "SELECT TOP (@limit) " + ListColumns + @", MAX(ISNULL(s.description, '')) + ' ends ' + CONVERT(nvarchar(10), MAX(p.sub_end), 120)
+FROM Member.STMEMBER m
+JOIN Member.STMEMBERPAY p ON p.member_id = m.member_id AND p.owner_id = @owner_id AND p.deleted IS NULL
+LEFT JOIN Member.STSUB s ON s.sub_id = p.sub_id
+WHERE p.sub_end >= @today AND p.sub_end < @until
+  AND NOT EXISTS (SELECT 1 FROM Member.STMEMBERPAY n WHERE n.member_id = m.member_id AND n.owner_id = @owner_id AND n.deleted IS NULL
+                  AND (n.sub_end IS NULL OR n.sub_end >= @until))
+GROUP BY m.member_id, m.name, m.surname, m.city, m.email_address
+ORDER BY MAX(p.sub_end)";
+            return MemberList(lSql, aSample, aLimit, ("@limit", aLimit), ("@owner_id", aOwnerId), ("@today", ConnectedUser.Today), ("@until", ConnectedUser.Today.AddDays(aDays + 1)));
+        }
+
+        /// <summary>
+        /// Paying members whose last check-in is at least aMinWeeks weeks ago (or who never
+        /// checked in), longest away first.
+        /// </summary>
+        public MemberQueryResult GetInactivePayingMembers(int aOwnerId, int aMinWeeks, int aSample, int aLimit)
+        {
+            string lSql = "SELECT TOP (@limit) " + ListColumns + @", ISNULL('last visit ' + CONVERT(nvarchar(10), v.last_visit, 120), 'never visited')
+FROM Member.STMEMBER m
+OUTER APPLY (SELECT MAX(l.visit_date) AS last_visit FROM Member.STMEMBERLOG l WHERE l.member_id = m.member_id) v
+WHERE m.owner = @owner_id AND " + PayingNow + @" AND (v.last_visit IS NULL OR v.last_visit < @before)
+ORDER BY v.last_visit";
+            return MemberList(lSql, aSample, aLimit, ("@limit", aLimit), ("@owner_id", aOwnerId), ("@now", ConnectedUser.Now), ("@today", ConnectedUser.Today),
+                ("@before", ConnectedUser.Today.AddDays(-7 * aMinWeeks)));
+        }
+
+        /// <summary>
+        /// Members with a subscription that has begun and still has an open remainder, largest
+        /// amount first; the summary gives the amount open in total.
+        /// </summary>
+        public MemberQueryResult GetUnpaidSubscriptions(int aOwnerId, int aSample, int aLimit)
+        {
+            string lSql = "SELECT TOP (@limit) " + ListColumns + @", CONVERT(nvarchar(30), CAST(SUM(p.remainder) AS decimal(18, 2))) + ' open on ' + MAX(ISNULL(s.description, ''))
+FROM Member.STMEMBER m
+JOIN Member.STMEMBERPAY p ON p.member_id = m.member_id AND p.owner_id = @owner_id AND p.deleted IS NULL
+LEFT JOIN Member.STSUB s ON s.sub_id = p.sub_id
+WHERE ISNULL(p.remainder, 0) > 0 AND p.sub_begin <= @now
+GROUP BY m.member_id, m.name, m.surname, m.city, m.email_address
+ORDER BY SUM(p.remainder) DESC";
+            var rResult = MemberList(lSql, aSample, aLimit, ("@limit", aLimit), ("@owner_id", aOwnerId), ("@now", ConnectedUser.Now));
+            decimal lOpen = Scalar<decimal>("SELECT ISNULL(SUM(remainder), 0) FROM Member.STMEMBERPAY WHERE owner_id = @owner_id AND deleted IS NULL AND ISNULL(remainder, 0) > 0 AND sub_begin <= @now",
+                ("@owner_id", aOwnerId), ("@now", ConnectedUser.Now));
+            rResult.Summary = "Open in total: " + lOpen.ToString("C", System.Globalization.CultureInfo.GetCultureInfo("nl-BE")) + ".";
+            return rResult;
+        }
+        #endregion
     }
 }
