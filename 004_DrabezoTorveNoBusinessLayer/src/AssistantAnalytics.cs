@@ -43,7 +43,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
             List<string> lNames = aClubIds.Select((c, i) => "@club" + i).ToList();
             string lSql = @"
-SELECT m.member_id, LTRIM(RTRIM(ISNULL(m.name, '') + ' ' + ISNULL(m.surname, ''))), m.birthday, ISNULL(m.owner, 0),
+SELECT m.member_id, LTRIM(RTRIM(ISNULL(m.surname, '') + ' ' + ISNULL(m.name, ''))), m.birthday, ISNULL(m.owner, 0),
        CASE WHEN EXISTS (SELECT 1 FROM Member.STMEMBERPAY p WHERE p.member_id = m.member_id AND p.deleted IS NULL
                          AND (p.sub_begin IS NULL OR p.sub_begin <= @now) AND (p.sub_end IS NULL OR p.sub_end >= @now)) THEN 1 ELSE 0 END
 FROM Member.STMEMBER m
@@ -206,7 +206,7 @@ ORDER BY c.start_date";
         {
             NoShowResult rResult = new NoShowResult { PeriodLabel = "last " + aDays + " days" };
             const string lSql = @"
-SELECT ms.member_id, LTRIM(RTRIM(ISNULL(m.name, '') + ' ' + ISNULL(m.surname, ''))),
+SELECT ms.member_id, LTRIM(RTRIM(ISNULL(m.surname, '') + ' ' + ISNULL(m.name, ''))),
        ISNULL(NULLIF(c.description, ''), ISNULL(c.cal_description, '')), ms.present
 FROM Member.STMEMBERSET ms
 JOIN Planner.STCALENDAR c ON c.cal_id = ms.cal_id

@@ -498,7 +498,7 @@ JOIN Member.STMEMBER m ON m.member_id = x.member_id WHERE x.member_id <> @id", (
             };
         }
 
-        private const string ListColumns = "m.member_id, LTRIM(RTRIM(ISNULL(m.name, '') + ' ' + ISNULL(m.surname, ''))), m.city, m.email_address";
+        private const string ListColumns = "m.member_id, LTRIM(RTRIM(ISNULL(m.surname, '') + ' ' + ISNULL(m.name, ''))), m.city, m.email_address";
         private const string PayingNow = "EXISTS (SELECT 1 FROM Member.STMEMBERPAY p WHERE p.member_id = m.member_id AND p.owner_id = @owner_id AND p.deleted IS NULL AND ISNULL(p.amount, 0) > 0 AND (p.sub_begin IS NULL OR p.sub_begin <= @now) AND (p.sub_end IS NULL OR p.sub_end >= @today))";
 
         /// <summary>
