@@ -583,6 +583,164 @@ ORDER BY SUM(p.remainder) DESC";
             rResult.Summary = "Open in total: " + lOpen.ToString("C", System.Globalization.CultureInfo.GetCultureInfo("nl-BE")) + ".";
             return rResult;
         }
+        /// <summary>
+        /// Members of the club that match the assistant's criteria: city (is, is_not, contains),
+        /// membership state on the reference date (active, none, never, former), a subscription
+        /// bought by name and date, and whether nothing was bought after it.
+        /// </summary>
+        public MemberQueryResult QueryMembersForAssistant(MemberQueryCriteria aCriteria, int aSample, int aLimit)
+        {
+            var lWhere = new List<string> { "m.owner = @owner_id" };
+            DateTime lAsOf = (aCriteria.AsOfDate ?? ConnectedUser.Today).Date;
+            const string lValid = "EXISTS (SELECT 1 FROM Member.STMEMBERPAY a WHERE a.member_id = m.member_id AND a.owner_id = @owner_id AND a.deleted IS NULL AND (a.sub_begin IS NULL OR a.sub_begin < @as_of_next) AND (a.sub_end IS NULL OR a.sub_end >= @as_of))";
+            const string lAnyBought = "EXISTS (SELECT 1 FROM Member.STMEMBERPAY a WHERE a.member_id = m.member_id AND a.owner_id = @owner_id AND a.deleted IS NULL)";
+            switch ((aCriteria.CityOperator ?? "").Trim().ToLowerInvariant())
+            {
+                case "is": lWhere.Add("LTRIM(RTRIM(ISNULL(m.city, ''))) = @city"); break;
+                case "is_not": lWhere.Add("LTRIM(RTRIM(ISNULL(m.city, ''))) <> @city"); break;
+                case "contains": lWhere.Add("m.city LIKE @city_like"); break;
+            }
+            switch ((aCriteria.Subscription ?? "").Trim().ToLowerInvariant())
+            {
+                case "active": lWhere.Add(lValid); break;
+                case "none": lWhere.Add("NOT " + lValid); break;
+                case "never": lWhere.Add("NOT " + lAnyBought); break;
+                case "former": lWhere.Add(lAnyBought + " AND NOT " + lValid); break;
+            }
+            bool lByName = !string.IsNullOrEmpty(aCriteria.SubscriptionName) || aCriteria.BoughtFrom.HasValue || aCriteria.BoughtTo.HasValue;
+            if (lByName)
+            {
+                string lBought = @"FROM Member.STMEMBERPAY b LEFT JOIN Member.STSUB bs ON bs.sub_id = b.sub_id
+WHERE b.member_id = m.member_id AND b.owner_id = @owner_id AND b.deleted IS NULL"
+                    + (string.IsNullOrEmpty(aCriteria.SubscriptionName) ? "" : aCriteria.SubscriptionNameMatch == "exact" ? " AND bs.description = @sub_name" : " AND bs.description LIKE @sub_like")
+                    + (aCriteria.BoughtFrom.HasValue ? " AND b.created_on >= @bought_from" : "")
+                    + (aCriteria.BoughtTo.HasValue ? " AND b.created_on < @bought_to" : "");
+                lWhere.Add("EXISTS (SELECT 1 " + lBought + ")");
+                if (aCriteria.NotRenewed)
+                    lWhere.Add("NOT EXISTS (SELECT 1 FROM Member.STMEMBERPAY n WHERE n.member_id = m.member_id AND n.owner_id = @owner_id AND n.deleted IS NULL AND n.created_on > (SELECT MAX(b.created_on) " + lBought + "))");
+            }
+            string lSql = "SELECT TOP (@limit) " + ListColumns + @", (SELECT TOP 1 s.description FROM Member.STMEMBERPAY p LEFT JOIN Member.STSUB s ON s.sub_id = p.sub_id
+                 WHERE p.member_id = m.member_id AND p.owner_id = @owner_id AND p.deleted IS NULL ORDER BY p.sub_begin DESC)
+FROM Member.STMEMBER m
+WHERE " + string.Join(" AND ", lWhere) + @"
+ORDER BY m.surname, m.name";
+            return MemberList(lSql, aSample, aLimit, ("@limit", aLimit), ("@owner_id", aCriteria.OwnerId), ("@as_of", lAsOf), ("@as_of_next", lAsOf.AddDays(1)),
+                ("@city", (aCriteria.CityValue ?? "").Trim()), ("@city_like", "%" + (aCriteria.CityValue ?? "").Trim() + "%"),
+                ("@sub_name", aCriteria.SubscriptionName ?? ""), ("@sub_like", "%" + (aCriteria.SubscriptionName ?? "") + "%"),
+                ("@bought_from", (object)aCriteria.BoughtFrom?.Date), ("@bought_to", (object)aCriteria.BoughtTo?.Date.AddDays(1)));
+        }
+
+        /// <summary>
+        /// One member for a briefing at the club: age, birthday, city, the current (or last)
+        /// subscription, visits and the open balance; Found is false for another club's member.
+        /// </summary>
+        public MemberBriefingResult GetMemberBriefing(int aMemberId, int aOwnerId)
+        {
+            var rResult = new MemberBriefingResult { MemberId = aMemberId };
+            DateTime lToday = ConnectedUser.Today;
+            const string lSql = @"
+SELECT LTRIM(RTRIM(ISNULL(m.surname, '') + ' ' + ISNULL(m.name, ''))), m.birthday, m.city, m.created_on,
+       (SELECT MAX(l.visit_date) FROM Member.STMEMBERLOG l WHERE l.member_id = m.member_id),
+       (SELECT COUNT(*) FROM Member.STMEMBERLOG l WHERE l.member_id = m.member_id AND l.visit_date >= @since),
+       (SELECT ISNULL(SUM(p.remainder), 0) FROM Member.STMEMBERPAY p WHERE p.member_id = m.member_id AND p.deleted IS NULL AND ISNULL(p.remainder, 0) > 0 AND p.sub_begin <= @today)
+FROM Member.STMEMBER m WHERE m.member_id = @member_id AND m.owner = @owner_id;
+SELECT TOP 1 s.description, p.sub_begin, p.sub_end, p.max_visits_left, p.max_visits
+FROM Member.STMEMBERPAY p LEFT JOIN Member.STSUB s ON s.sub_id = p.sub_id
+WHERE p.member_id = @member_id AND p.deleted IS NULL
+ORDER BY CASE WHEN (p.sub_begin IS NULL OR p.sub_begin <= @today) AND (p.sub_end IS NULL OR p.sub_end >= @today) THEN 0 ELSE 1 END, p.sub_end DESC;";
+            using (SqlConnection lConnection = ConnectedUser.GetConnection())
+            using (var lCommand = new SqlCommand(lSql, lConnection))
+            {
+                lCommand.Parameters.AddWithValue("@member_id", aMemberId);
+                lCommand.Parameters.AddWithValue("@owner_id", aOwnerId);
+                lCommand.Parameters.AddWithValue("@today", lToday);
+                lCommand.Parameters.AddWithValue("@since", lToday.AddDays(-90));
+                using (SqlDataReader lReader = lCommand.ExecuteReader())
+                {
+                    if (!lReader.Read()) return rResult;
+                    rResult.Found = true;
+                    rResult.FullName = lReader.GetString(0);
+                    if (!lReader.IsDBNull(1) && lReader.GetDateTime(1).Year > 1900)
+                    {
+                        DateTime lBorn = lReader.GetDateTime(1).Date;
+                        int lAge = lToday.Year - lBorn.Year - (lToday < lBorn.AddYears(lToday.Year - lBorn.Year) ? 1 : 0);
+                        rResult.Age = lAge;
+                        DateTime lNext = lBorn.AddYears(lAge + 1);
+                        DateTime lThisYear = lBorn.AddYears(lAge);
+                        rResult.DaysToBirthday = (int)((lThisYear == lToday ? lThisYear : lNext) - lToday).TotalDays;
+                    }
+                    rResult.City = lReader.IsDBNull(2) ? "" : lReader.GetString(2).Trim();
+                    rResult.MemberSince = lReader.IsDBNull(3) ? (DateTime?)null : lReader.GetDateTime(3);
+                    rResult.LastVisit = lReader.IsDBNull(4) ? (DateTime?)null : lReader.GetDateTime(4);
+                    rResult.Visits90d = lReader.GetInt32(5);
+                    rResult.Outstanding = lReader.GetDecimal(6);
+                    lReader.NextResult();
+                    if (lReader.Read())
+                    {
+                        rResult.SubscriptionName = lReader.IsDBNull(0) ? "" : lReader.GetString(0).Trim();
+                        rResult.SubBegin = lReader.IsDBNull(1) ? (DateTime?)null : lReader.GetDateTime(1);
+                        rResult.SubEnd = lReader.IsDBNull(2) ? (DateTime?)null : lReader.GetDateTime(2);
+                        // credits only mean something on a subscription limited in visits
+                        if (!lReader.IsDBNull(4) && lReader.GetInt32(4) > 0)
+                            rResult.CreditsLeft = lReader.IsDBNull(3) ? 0 : lReader.GetInt32(3);
+                    }
+                }
+            }
+            return rResult;
+        }
+
+        /// <summary>
+        /// Paying members scored on signs that they may leave: long away (40, or 25 after two
+        /// weeks), fewer visits than the month before (20), a subscription ending within 30 days
+        /// with nothing after it (30) and an open balance (10); the aTop highest, score first.
+        /// </summary>
+        public List<ChurnRiskMember> GetChurnRisk(int aOwnerId, int aTop)
+        {
+            DateTime lToday = ConnectedUser.Today;
+            string lSql = "SELECT " + ListColumns + @",
+       (SELECT MAX(l.visit_date) FROM Member.STMEMBERLOG l WHERE l.member_id = m.member_id),
+       (SELECT COUNT(*) FROM Member.STMEMBERLOG l WHERE l.member_id = m.member_id AND l.visit_date >= @d30),
+       (SELECT COUNT(*) FROM Member.STMEMBERLOG l WHERE l.member_id = m.member_id AND l.visit_date >= @d60 AND l.visit_date < @d30),
+       CASE WHEN NOT EXISTS (SELECT 1 FROM Member.STMEMBERPAY n WHERE n.member_id = m.member_id AND n.owner_id = @owner_id AND n.deleted IS NULL
+                             AND (n.sub_end IS NULL OR n.sub_end > @in30)) THEN 1 ELSE 0 END,
+       (SELECT ISNULL(SUM(p.remainder), 0) FROM Member.STMEMBERPAY p WHERE p.member_id = m.member_id AND p.deleted IS NULL AND ISNULL(p.remainder, 0) > 0 AND p.sub_begin <= @today)
+FROM Member.STMEMBER m
+WHERE m.owner = @owner_id AND " + PayingNow;
+            var lRows = List(lSql, r =>
+            {
+                var lMember = new ChurnRiskMember { MemberId = r.GetInt32(0), FullName = r.IsDBNull(1) ? "" : r.GetString(1).Trim() };
+                DateTime? lLast = r.IsDBNull(4) ? (DateTime?)null : r.GetDateTime(4);
+                int lDaysAway = lLast.HasValue ? (int)(lToday - lLast.Value.Date).TotalDays : -1;
+                if (!lLast.HasValue || lDaysAway >= 28)
+                {
+                    lMember.Score += 40;
+                    lMember.Reasons.Add(lLast.HasValue ? "no visit for " + lDaysAway + " days" : "never visited");
+                }
+                else if (lDaysAway >= 14)
+                {
+                    lMember.Score += 25;
+                    lMember.Reasons.Add("no visit for " + lDaysAway + " days");
+                }
+                int lRecent = r.GetInt32(5), lBefore = r.GetInt32(6);
+                if (lBefore > 0 && lRecent < lBefore)
+                {
+                    lMember.Score += 20;
+                    lMember.Reasons.Add("visits dropped from " + lBefore + " to " + lRecent + " a month");
+                }
+                if (r.GetInt32(7) == 1)
+                {
+                    lMember.Score += 30;
+                    lMember.Reasons.Add("subscription ends within 30 days, nothing after it");
+                }
+                if (r.GetDecimal(8) > 0)
+                {
+                    lMember.Score += 10;
+                    lMember.Reasons.Add("open balance " + r.GetDecimal(8).ToString("0.00"));
+                }
+                return lMember;
+            }, ("@owner_id", aOwnerId), ("@now", ConnectedUser.Now), ("@today", lToday), ("@d30", lToday.AddDays(-30)), ("@d60", lToday.AddDays(-60)), ("@in30", lToday.AddDays(30)));
+            return lRows.Where(m => m.Score > 0).OrderByDescending(m => m.Score).ThenBy(m => m.FullName).Take(aTop).ToList();
+        }
         #endregion
     }
 }
