@@ -741,6 +741,162 @@ WHERE m.owner = @owner_id AND " + PayingNow;
             }, ("@owner_id", aOwnerId), ("@now", ConnectedUser.Now), ("@today", lToday), ("@d30", lToday.AddDays(-30)), ("@d60", lToday.AddDays(-60)), ("@in30", lToday.AddDays(30)));
             return lRows.Where(m => m.Score > 0).OrderByDescending(m => m.Score).ThenBy(m => m.FullName).Take(aTop).ToList();
         }
+        /// <summary>
+        /// Open invoices of the club (a remainder left): the total, aged by invoice date, the
+        /// member owing most and how many of the owing members still hold a valid subscription.
+        /// </summary>
+        public OutstandingBalanceResult GetOutstandingBalance(int aOwnerId)
+        {
+            var rResult = new OutstandingBalanceResult();
+            DateTime lToday = ConnectedUser.Today;
+            var lRows = List(@"
+SELECT i.member_id, ISNULL(i.remainder, 0), ISNULL(i.created_on, i.valid_from),
+       LTRIM(RTRIM(ISNULL(m.surname, '') + ' ' + ISNULL(m.name, ''))), ISNULL(i.customer_name, ''),
+       CASE WHEN EXISTS (SELECT 1 FROM Member.STMEMBERPAY p WHERE p.member_id = i.member_id AND p.owner_id = @owner_id AND p.deleted IS NULL
+                         AND (p.sub_begin IS NULL OR p.sub_begin <= @today) AND (p.sub_end IS NULL OR p.sub_end >= @today)) THEN 1 ELSE 0 END
+FROM Pos.STINVOICE i
+LEFT JOIN Member.STMEMBER m ON m.member_id = i.member_id
+WHERE i.owner_id = @owner_id AND ISNULL(i.remainder, 0) > 0.005",
+                r => (MemberId: r.IsDBNull(0) ? 0 : r.GetInt32(0), Open: r.GetDecimal(1), On: r.IsDBNull(2) ? lToday : r.GetDateTime(2).Date,
+                      Name: r.GetString(3).Length > 0 ? r.GetString(3) : r.GetString(4), Active: r.GetInt32(5) == 1),
+                ("@owner_id", aOwnerId), ("@today", lToday));
+            rResult.InvoiceCount = lRows.Count;
+            rResult.Total = lRows.Sum(r => r.Open);
+            foreach (var lRow in lRows)
+            {
+                int lAge = (int)(lToday - lRow.On).TotalDays;
+                if (lAge <= 30) rResult.B0_30 += lRow.Open;
+                else if (lAge <= 60) rResult.B31_60 += lRow.Open;
+                else if (lAge <= 90) rResult.B61_90 += lRow.Open;
+                else rResult.B90Plus += lRow.Open;
+            }
+            var lMembers = lRows.Where(r => r.MemberId > 0).GroupBy(r => r.MemberId).ToList();
+            rResult.MemberCount = lMembers.Count;
+            rResult.StillHaveAccess = lMembers.Count(g => g.First().Active);
+            var lTop = lMembers.OrderByDescending(g => g.Sum(r => r.Open)).FirstOrDefault();
+            if (lTop != null)
+            {
+                rResult.TopMemberName = lTop.First().Name;
+                rResult.TopMemberAmount = lTop.Sum(r => r.Open);
+            }
+            return rResult;
+        }
+
+        /// <summary>
+        /// The club's rejected direct debits (bank lines of type 1 or 6 in a batch executed in
+        /// the month) per reason code, most frequent first, with what the code means and what to do.
+        /// </summary>
+        public SepaRejectionResult GetSepaRejections(int aOwnerId, DateTime aMonth)
+        {
+            DateTime lMonth = MonthStart(aMonth);
+            var rResult = new SepaRejectionResult { MonthLabel = lMonth.ToString("MMMM yyyy", System.Globalization.CultureInfo.InvariantCulture) };
+            var lRows = List(@"
+SELECT ISNULL(l.transaction_code, ''), ISNULL(l.description_1, ''), ISNULL(l.line_total, 0)
+FROM Member.STBANKBATCHLINE l
+JOIN Member.STBANKBATCH b ON b.batch_id = l.batch_id
+WHERE l.owner_id = @owner_id AND l.line_type IN (1, 6) AND b.executed_on >= @month AND b.executed_on < @next",
+                r => (Code: r.GetString(0).Trim(), Text: r.GetString(1), Amount: r.GetDecimal(2)),
+                ("@owner_id", aOwnerId), ("@month", lMonth), ("@next", lMonth.AddMonths(1)));
+            foreach (var lGroup in lRows.GroupBy(r => SepaReasonCode(r.Code, r.Text)).OrderByDescending(g => g.Count()))
+            {
+                var lMeaning = SepaReason(lGroup.Key);
+                rResult.Codes.Add(new SepaRejectionCode
+                {
+                    Code = lGroup.Key,
+                    Description = lMeaning.Description,
+                    Action = lMeaning.Action,
+                    Count = lGroup.Count(),
+                    Amount = Math.Abs(lGroup.Sum(r => r.Amount))
+                });
+            }
+            rResult.TotalCount = lRows.Count;
+            rResult.TotalAmount = Math.Abs(lRows.Sum(r => r.Amount));
+            return rResult;
+        }
+
+        // the line's code, else the first token of two capitals and two digits in its text
+        private static string SepaReasonCode(string aCode, string aText)
+        {
+            if (aCode.Length > 0) return aCode.ToUpperInvariant();
+            var lMatch = System.Text.RegularExpressions.Regex.Match(aText ?? "", @"\b([A-Z]{2}\d{2})\b");
+            return lMatch.Success ? lMatch.Groups[1].Value : "?";
+        }
+
+        // the ISO 20022 reason codes met with direct debits
+        private static (string Description, string Action) SepaReason(string aCode)
+        {
+            switch (aCode)
+            {
+                case "AM04": return ("insufficient funds", "collect again later or ask for another payment");
+                case "AC01": return ("incorrect account number", "ask the member for the correct IBAN");
+                case "AC04": return ("account closed", "ask the member for a new account and mandate");
+                case "AC06": return ("account blocked", "ask the member for another account");
+                case "AG01": return ("direct debit not allowed on this account", "ask for another account or payment method");
+                case "MD01": return ("no mandate", "have the member sign a mandate");
+                case "MD06": return ("refund requested by the debtor", "contact the member before collecting again");
+                case "MS02": return ("refused by the debtor", "contact the member");
+                case "MS03": return ("reason not specified", "contact the member");
+                case "SL01": return ("specific service by the debtor's bank", "contact the member about the bank's block");
+                default: return ("other reason", "check the bank line and contact the member");
+            }
+        }
+
+        /// <summary>
+        /// Leads of the club created in the last aDays days without any finished sales step, per
+        /// responsible employee, with those unassigned and those older than 48 hours.
+        /// </summary>
+        public LeadFollowupResult GetUnfollowedLeads(int aOwnerId, int aDays)
+        {
+            var rResult = new LeadFollowupResult { WindowDays = aDays };
+            DateTime lNow = ConnectedUser.Now;
+            var lRows = List(@"
+SELECT s.created_on, s.emp_id, LTRIM(RTRIM(ISNULL(e.firstname, '') + ' ' + ISNULL(e.name, '')))
+FROM Sales.STSALE s
+LEFT JOIN Employee.STEMP e ON e.emp_id = s.emp_id
+WHERE s.owner_id = @owner_id AND s.created_on >= @since AND ISNULL(s.member_id, 0) = 0
+  AND NOT EXISTS (SELECT 1 FROM Sales.STSALESTEP ss WHERE ss.sale_id = s.sale_id AND ss.finished_date IS NOT NULL)",
+                r => (On: r.IsDBNull(0) ? lNow : r.GetDateTime(0), EmpId: r.IsDBNull(1) ? 0 : r.GetInt32(1), Name: r.IsDBNull(2) ? "" : r.GetString(2)),
+                ("@owner_id", aOwnerId), ("@since", ConnectedUser.Today.AddDays(-aDays)));
+            rResult.Total = lRows.Count;
+            rResult.Unassigned = lRows.Count(r => r.EmpId <= 0);
+            rResult.OlderThan48h = lRows.Count(r => r.On < lNow.AddHours(-48));
+            rResult.ByResponsible = lRows.GroupBy(r => r.EmpId <= 0 ? "(unassigned)" : r.Name.Length > 0 ? r.Name : "employee " + r.EmpId)
+                .OrderByDescending(g => g.Count())
+                .Select(g => new LeadResponsibleRow { Name = g.Key, Count = g.Count() }).ToList();
+            return rResult;
+        }
+
+        /// <summary>
+        /// The club's sessions with a capacity over the last aWeeks weeks grouped per activity,
+        /// weekday and hour: the five fullest and the five emptiest slots by average fill.
+        /// </summary>
+        public ClassOccupancyResult GetClassOccupancy(int aOwnerId, int aWeeks)
+        {
+            DateTime lToday = ConnectedUser.Today;
+            var lSessions = List(@"
+SELECT c.start_date, ISNULL(NULLIF(c.description, ''), ISNULL(c.cal_description, '')), c.max_items,
+       (SELECT ISNULL(SUM(ISNULL(ms.quantity, 1)), 0) FROM Member.STMEMBERSET ms WHERE ms.cal_id = c.cal_id AND ms.cancelled = 0)
+FROM Planner.STCALENDAR c
+WHERE c.owner_id = @owner_id AND c.cancelled = 0 AND c.start_date >= @since AND c.start_date < @today AND ISNULL(c.max_items, 0) > 0",
+                r => (Start: r.GetDateTime(0), Activity: r.GetString(1).Trim(), Capacity: r.GetInt32(2), Booked: r.GetInt32(3)),
+                ("@owner_id", aOwnerId), ("@since", lToday.AddDays(-7 * aWeeks)), ("@today", lToday));
+            var lSlots = lSessions.GroupBy(s => new { s.Activity, Day = s.Start.DayOfWeek, s.Start.Hour })
+                .Where(g => g.Sum(s => s.Booked) > 0)
+                .Select(g => new ClassOccupancyRow
+                {
+                    Activity = g.Key.Activity,
+                    Weekday = g.Key.Day.ToString(),
+                    Hour = g.Key.Hour,
+                    Sessions = g.Count(),
+                    AvgBooked = Math.Round(g.Average(s => s.Booked), 1),
+                    Capacity = g.Max(s => s.Capacity),
+                    FillPct = Math.Round(100.0 * g.Sum(s => s.Booked) / g.Sum(s => s.Capacity), 1)
+                }).ToList();
+            var rResult = new ClassOccupancyResult { WindowWeeks = aWeeks };
+            rResult.Busy = lSlots.OrderByDescending(r => r.FillPct).Take(5).ToList();
+            rResult.Weak = lSlots.Except(rResult.Busy).OrderBy(r => r.FillPct).Take(5).ToList();
+            return rResult;
+        }
         #endregion
     }
 }
