@@ -7,9 +7,6 @@ namespace Drabezo.TorveNo.BusinessLayer
 {
     public partial class BankBatch
     {
-        /// <summary>When the batch was made.</summary>
-        public DateTime CreatedOn => _row.IsNull("created_on") ? DateTime.MinValue : _row.created_on;
-
         /// <summary>
         /// The first date a new direct debit can be collected: the next working day (Monday to
         /// Friday) after today.
@@ -61,15 +58,6 @@ namespace Drabezo.TorveNo.BusinessLayer
 
         /// <summary>The ISO 20022 direct-debit message (pain.008.001.02) the batch files are written in.</summary>
         private const string SepaDirectDebitNamespace = "urn:iso:std:iso:20022:tech:xsd:pain.008.001.02";
-
-        /// <summary>
-        /// The element that holds a bank's BIC inside FinInstnId in the message version the files
-        /// are written in.
-        /// </summary>
-        public static string SepaBicElementName(ConnectedUser aConnectedUser, int aClubId)
-        {
-            return "BIC";
-        }
 
         /// <summary>The namespace attributes of the Document element.</summary>
         public void SepaWriteDocumentAttributes(XmlWriter aXML)
