@@ -188,7 +188,14 @@ namespace Drabezo.TorveNo.BusinessLayer
         public ApiKeys ApiKeys { get => mApiKeys ?? (mApiKeys = new ApiKeys(this)); set => mApiKeys = value; }
 
         private InfoFields mInfoFields;
-        public InfoFields InfoFields { get => mInfoFields ?? (mInfoFields = new InfoFields(this)); set => mInfoFields = value; }
+        /// <summary>
+        /// The free member field's list of values (all fields are loaded once, then the one field is taken).
+        /// </summary>
+        public InfoFields InfoFields(int aFieldId)
+        {
+            if (mInfoFields == null) mInfoFields = new InfoFields(this);
+            return new InfoFields(this, aFieldId, (DLMember.STINFOFIELDSDataTable)mInfoFields.GetData());
+        }
 
         private LockerTerminals mLockerTerminals;
         public LockerTerminals LockerTerminals { get => mLockerTerminals ?? (mLockerTerminals = new LockerTerminals(this)); set => mLockerTerminals = value; }

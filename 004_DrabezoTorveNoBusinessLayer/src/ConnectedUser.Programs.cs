@@ -51,7 +51,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         /// </summary>
         public void SetInfoFields(InfoFields aInfoFields)
         {
-            InfoFields = aInfoFields;
+            mInfoFields = aInfoFields;
         }
 
         /// <summary>

@@ -57,7 +57,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             {
                 Granted = false,
                 TakeoverEligible = EditLock.Evaluate(
-                    lockedBy, expires, aEmployeeId, aConnectedUser.Now, takeover: false)
+                    lockedBy, expires, aEmployeeId, aConnectedUser.Now, aIsTakeover: false)
                     == LockDecision.TakeoverEligible,
                 LockedBy = Name(aConnectedUser, lockedBy),
                 ExpiresAt = expires,
@@ -75,7 +75,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             var now = aConnectedUser.Now;
             var (lockedBy, expires) = Read(aConnectedUser, aSchemeId);
             if (EditLock.Evaluate(lockedBy, expires, aEmployeeId, now, aTakeover)
-                != LockDecision.Grant)
+                != LockDecision.Granted)
             {
                 return Refused(aConnectedUser, aSchemeId, aEmployeeId);
             }
@@ -136,7 +136,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             // Unsaved schemes have no row yet, so there is nothing to look up.
             if (aSchemeId <= 0) return null;
             var (lockedBy, expires) = Read(aConnectedUser, aSchemeId);
-            return EditLock.Evaluate(lockedBy, expires, aEmployeeId, aConnectedUser.Now, takeover: false)
+            return EditLock.Evaluate(lockedBy, expires, aEmployeeId, aConnectedUser.Now, aIsTakeover: false)
                    == LockDecision.HeldByOther
                 ? Name(aConnectedUser, lockedBy)
                 : null;

@@ -16,10 +16,10 @@ namespace Drabezo.TorveNo.BusinessLayer
     {
         public int GetJoinersCount(ChartDateFilterEnum aFilter)
         {
-            if (aFilter == ChartDateFilterEnum.thisweek || aFilter == ChartDateFilterEnum.last7days)
+            if (aFilter == ChartDateFilterEnum.today || aFilter == ChartDateFilterEnum.last7days)
             {
-                // For this week the start is today, so only today's joiners are counted.
-                DateTime lStart = aFilter == ChartDateFilterEnum.thisweek ? DateTime.Now : DateTime.Now.AddDays(-7);
+                // For today the start is today, so only today's joiners are counted.
+                DateTime lStart = aFilter == ChartDateFilterEnum.today ? DateTime.Now : DateTime.Now.AddDays(-7);
                 return _data.Where(x => x.created_on.Date >= lStart.Date && x.created_on.Date <= DateTime.Now.Date).Sum(y => y.IsjoinersNull() ? 0 : y.joiners);
             }
 
@@ -131,12 +131,12 @@ namespace Drabezo.TorveNo.BusinessLayer
             }
             // Whole days between the two dates; any time of day is truncated.
             int lnoofdays = toDate.Subtract(fromDate).Days;
-            if (afilter == ChartDateFilterEnum.thisweek || afilter == ChartDateFilterEnum.last7days)
+            if (afilter == ChartDateFilterEnum.today || afilter == ChartDateFilterEnum.last7days)
             {
 
-                // This week covers a single day and last 7 days covers seven. Every other filter
+                // Today covers a single day and last 7 days covers seven. Every other filter
                 // keeps the day span computed from the two dates.
-                lnoofdays = afilter == ChartDateFilterEnum.thisweek ? 1 : 7;
+                lnoofdays = afilter == ChartDateFilterEnum.today ? 1 : 7;
 
             }
             else if (afilter == ChartDateFilterEnum.thismonth

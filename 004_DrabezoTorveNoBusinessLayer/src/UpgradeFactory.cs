@@ -86,7 +86,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     // is logged and returned as an error.
                     if (result.StatusCode == AppStatusCode.Success)
                     {
-                        if(ConnectedUser.LoggingMode != LoggingModes.None)
+                        if(ConnectedUser.LoggingMode != LoggingMode.Disabled)
                             ConnectedUser.InsertLoggingInformation(result.ResponseMessage.ToString(), "UpgradeResources");
                         return new ReturnModel(result.ResponseMessage.ToString(), ReturnCodes.Success);
                     }

@@ -202,7 +202,7 @@ public class WebView : BaseEntity, IEntity
             // Only one character is replaced, so the value must be a single-digit enum value (1 to
             // 4). The stored string is rebuilt from the padded Settings, so after any setter it is
             // at least 40 characters long.
-            mRow.settings = Settings[..4] +
+            mRow.settings = Settings.Substring(0, 4) +
                             ((int)value).ToString() +
                             Settings.Substring(5, Settings.Length - 5);
         }
@@ -213,7 +213,7 @@ public class WebView : BaseEntity, IEntity
         get { return (WebPageFieldAccessType)Convert.ToInt32(Settings.Substring(2, 1)); }
         set
         {
-            mRow.settings = Settings[..2] +
+            mRow.settings = Settings.Substring(0, 2) +
                             ((int)value).ToString() +
                             Settings.Substring(3, Settings.Length - 3);
         }
@@ -224,7 +224,7 @@ public class WebView : BaseEntity, IEntity
         get { return (WebPageFieldAccessType)Convert.ToInt32(Settings.Substring(1, 1)); }
         set
         {
-            mRow.settings = Settings[..1] +
+            mRow.settings = Settings.Substring(0, 1) +
                             ((int)value).ToString() +
                             Settings.Substring(2, Settings.Length - 2);
         }
@@ -235,7 +235,7 @@ public class WebView : BaseEntity, IEntity
         get { return (WebPageFieldAccessType)Convert.ToInt32(Settings.Substring(9, 1)); }
         set
         {
-            mRow.settings = Settings[..9] +
+            mRow.settings = Settings.Substring(0, 9) +
                             ((int)value).ToString() +
                             Settings.Substring(10, Settings.Length - 10);
         }
@@ -246,7 +246,7 @@ public class WebView : BaseEntity, IEntity
         get { return (WebPageFieldAccessType)Convert.ToInt32(Settings.Substring(10, 1)); }
         set
         {
-            mRow.settings = Settings[..10] +
+            mRow.settings = Settings.Substring(0, 10) +
                             ((int)value).ToString() +
                             Settings.Substring(11, Settings.Length - 11);
         }
@@ -257,7 +257,7 @@ public class WebView : BaseEntity, IEntity
         get { return (WebPageFieldAccessType)Convert.ToInt32(Settings.Substring(3, 1)); }
         set
         {
-            mRow.settings = Settings[..3] +
+            mRow.settings = Settings.Substring(0, 3) +
                             ((int)value).ToString() +
                             Settings.Substring(4, Settings.Length - 4);
         }
@@ -268,7 +268,7 @@ public class WebView : BaseEntity, IEntity
         get { return (WebPageFieldAccessType)Convert.ToInt32(Settings.Substring(13, 1)); }
         set
         {
-            mRow.settings = Settings[..13] +
+            mRow.settings = Settings.Substring(0, 13) +
                             ((int)value).ToString() +
                             Settings.Substring(14, Settings.Length - 14);
         }
@@ -279,7 +279,7 @@ public class WebView : BaseEntity, IEntity
         get { return (WebPageFieldAccessType)Convert.ToInt32(Settings.Substring(14, 1)); }
         set
         {
-            mRow.settings = Settings[..14] +
+            mRow.settings = Settings.Substring(0, 14) +
                             ((int)value).ToString() +
                             Settings.Substring(15, Settings.Length - 15);
         }
@@ -290,7 +290,7 @@ public class WebView : BaseEntity, IEntity
         get { return (WebPageFieldAccessType)Convert.ToInt32(Settings.Substring(15, 1)); }
         set
         {
-            mRow.settings = Settings[..15] +
+            mRow.settings = Settings.Substring(0, 15) +
                             ((int)value).ToString() +
                             Settings.Substring(16, Settings.Length - 16);
         }
@@ -301,7 +301,7 @@ public class WebView : BaseEntity, IEntity
         get { return (WebPageFieldAccessType)Convert.ToInt32(Settings.Substring(16, 1)); }
         set
         {
-            mRow.settings = Settings[..16] +
+            mRow.settings = Settings.Substring(0, 16) +
                             ((int)value).ToString() +
                             Settings.Substring(17, Settings.Length - 17);
         }
@@ -312,7 +312,7 @@ public class WebView : BaseEntity, IEntity
         get { return (WebPageFieldAccessType)Convert.ToInt32(Settings.Substring(17, 1)); }
         set
         {
-            mRow.settings = Settings[..17] +
+            mRow.settings = Settings.Substring(0, 17) +
                             ((int)value).ToString() +
                             Settings.Substring(18, Settings.Length - 18);
         }
@@ -323,7 +323,7 @@ public class WebView : BaseEntity, IEntity
         get { return (WebPageFieldAccessType)Convert.ToInt32(Settings.Substring(18, 1)); }
         set
         {
-            mRow.settings = Settings[..18] +
+            mRow.settings = Settings.Substring(0, 18) +
                             ((int)value).ToString() +
                             Settings.Substring(19, Settings.Length - 19);
         }
@@ -334,7 +334,7 @@ public class WebView : BaseEntity, IEntity
         get { return (WebPageFieldAccessType)Convert.ToInt32(Settings.Substring(19, 1)); }
         set
         {
-            mRow.settings = Settings[..19] +
+            mRow.settings = Settings.Substring(0, 19) +
                             ((int)value).ToString() +
                             Settings.Substring(20, Settings.Length - 20);
         }
@@ -412,7 +412,7 @@ public class WebView : BaseEntity, IEntity
     /// </summary>
     public void set_Info(int i, WebPageFieldAccessType value)
     {
-        mRow.settings = Settings[..(i + 19)]
+        mRow.settings = Settings.Substring(0, i + 19)
                         + ((int)value).ToString()
                         + Settings.Substring((i + 20), Settings.Length - (i + 20));
     }
@@ -493,7 +493,7 @@ public class WebView : BaseEntity, IEntity
             // Every "{0}" in the stored procedure text is replaced by the submitted record's id
             // before the text runs as SQL.
             var xPostFunction = mRow.post_function.Replace("{0}", aId.ToString());
-            if (ConnectedUser.LoggingMode != DataLayer.Enums.LoggingMode.Disabled)
+            if (ConnectedUser.LoggingMode != LoggingMode.Disabled)
                 InsertLoggingInformation(xPostFunction, nameof(ExecutePostFunction));
             ConnectedUser.ExecuteSQL(xPostFunction, true);
         }

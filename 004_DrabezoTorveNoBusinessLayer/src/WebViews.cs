@@ -135,7 +135,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     WebView.WebPageFieldAccessType lInfoField = WebView.WebPageFieldAccessType.NotVisible;
                     if (webView != null)
                     {
-                        lInfoField = webView.Info[i, ownerId];
+                        lInfoField = webView.get_Info(i, ownerId);
                     }
 
                     // An info field is only offered when its parameter text is set and it is not
