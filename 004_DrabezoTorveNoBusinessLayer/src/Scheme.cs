@@ -341,24 +341,24 @@ namespace Drabezo.TorveNo.BusinessLayer
                         // without a value are copied as null so positions stay aligned.
                         for (int i = 1; i <= 8; i++)
                         {
-                            if (schemeExercise.HasWeight(i))
-                                aWeights.Add(schemeExercise.Weight(i));
+                            if (schemeExercise.get_HasWeight(i))
+                                aWeights.Add(schemeExercise.get_Weight(i));
                             else
                                 aWeights.Add(null);
                         }
                         var aSets = new List<int?>();
                         for (int i = 1; i <= 8; i++)
                         {
-                            if (schemeExercise.HasSets(i))
-                                aSets.Add(schemeExercise.Sets(i));
+                            if (schemeExercise.get_HasSets(i))
+                                aSets.Add(schemeExercise.get_Sets(i));
                             else
                                 aSets.Add(null);
                         }
                         var aRepeats = new List<string>();
                         for (int i = 1; i <= 8; i++)
                         {
-                            if (schemeExercise.HasRepeats(i))
-                                aRepeats.Add(schemeExercise.Repeats(i));
+                            if (schemeExercise.get_HasRepeats(i))
+                                aRepeats.Add(schemeExercise.get_Repeats(i));
                             else
                                 aRepeats.Add(null);
                         }
@@ -366,8 +366,8 @@ namespace Drabezo.TorveNo.BusinessLayer
                         var aTypes = new List<string>();
                         for (int i = 1; i <= 8; i++)
                         {
-                            aRestTimes.Add(schemeExercise.RestTime(i));
-                            aTypes.Add(schemeExercise.Type(i));
+                            aRestTimes.Add(schemeExercise.get_RestTime(i));
+                            aTypes.Add(schemeExercise.get_Type(i));
                         }
 
                         int? aLevel = null;

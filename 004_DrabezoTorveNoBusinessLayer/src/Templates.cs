@@ -455,7 +455,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             if (aSendErrorWhenMissing && lMessageId == 0)
             {
                 // A missing online_contract_mail_id still returns 0 but sends no club error.
-                if (aParameterName != ParameterModel.Parameters.online_contract_mail_id.ToString())
+                if (aParameterName != "online_contract_mail_id")
                     ConnectedUser.SendClubError("Template [" + aParameterName + "] not configured", ComputerName);
             }
             return lMessageId;

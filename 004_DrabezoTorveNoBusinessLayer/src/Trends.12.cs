@@ -93,7 +93,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             }
 
             Result.ChartId = "";
-            Result.Data = new { currencySymbol = this.GetCurrencySymbol(this.ConnectedUser.Currency) };
+            Result.Data = new { currencySymbol = GetCurrencySymbol(this.ConnectedUser.Currency) };
             Result.Data = CommonHelper.AddNewPropertyInObject(Result.Data, "labels", CommonHelper.SerializeObject(mrrData.Labels.ToArray(), false));
             Result.Data = CommonHelper.AddNewPropertyInObject(Result.Data, "data", arpuData.ToArray());
             // "current" is the last month's ARPU, or 0 when the range produced no months.

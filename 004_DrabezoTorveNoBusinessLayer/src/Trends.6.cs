@@ -399,8 +399,8 @@ namespace Drabezo.TorveNo.BusinessLayer
 
             return new KpiChartData<int>
             {
-                Labels = lRows.Select(x => x.Label).ToList(),
-                Data = lRows.Select(x => x.Value).ToList()
+                Labels = lRows.Select(x => x.label).ToList(),
+                Data = lRows.Select(x => x.activeMembers).ToList()
             };
         }
 

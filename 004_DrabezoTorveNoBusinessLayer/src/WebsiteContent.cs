@@ -379,7 +379,7 @@ SELECT @blocks, @sections, @pages, @log;";
                 int lHeight = (int)Math.Round(lOriginal.Height * ((double)lWidth / lOriginal.Width));
                 // A picture not wider than 1920 is copied, not resized, so it is never enlarged;
                 // the copy lets both branches be disposed the same way.
-                using (SKBitmap lResized = lWidth == lOriginal.Width ? lOriginal.Copy() : lOriginal.Resize(new SKImageInfo(lWidth, lHeight), SKFilterQuality.High))
+                using (SKBitmap lResized = lWidth == lOriginal.Width ? lOriginal.Copy() : lOriginal.Resize(new SKImageInfo(lWidth, lHeight), new SKSamplingOptions(SKCubicResampler.Mitchell)))
                 using (SKImage lImage = SKImage.FromBitmap(lResized))
                 using (SKData lWebp = lImage.Encode(SKEncodedImageFormat.Webp, 82))
                 {

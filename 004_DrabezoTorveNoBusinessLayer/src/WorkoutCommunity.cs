@@ -67,7 +67,7 @@ END", lConn))
         {
             Club lClub = aMember.Owner;
             return lClub != null && lClub.CommunityEnabled
-                && lClub.Feeds[Feed.FeedType.Community].AllowFeedMemberPost(aMember.OwnerId);
+                && lClub.get_Feeds(Feed.FeedType.Community).AllowFeedMemberPost(aMember.OwnerId);
         }
 
         // Returns the new feed id or null.
@@ -122,7 +122,7 @@ END", lConn))
                 var lFeed = ConnectedUser.FeedFactory.Add(lComment, aMember.MemberId, null, string.Empty,
                     aMember.FullName, Feed.FeedType.Community, aMember.OwnerId, null);
                 // Refreshes the in-memory feed so the new post can be seen.
-                aMember.Owner.Feeds[Feed.FeedType.Community].Refresh();
+                aMember.Owner.get_Feeds(Feed.FeedType.Community).Refresh();
                 return lFeed == null ? null : (int?)lFeed.Id;
             }
             catch (Exception ex)

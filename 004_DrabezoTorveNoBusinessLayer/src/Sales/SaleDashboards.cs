@@ -134,7 +134,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
 
                         lModel.CountNew++;
                     }
-                    else if (record.Status == SaleStatusType.Started)
+                    else if (record.Status == SaleStatusType.Interrupted)
                     {
                         cardModel.Message = string.Format("[{0}] {1} {2}{3} {4}", record.Id, record.Firstname, record.LastName, Environment.NewLine, t_last_step);
                         lModel.Interrupted.Add(cardModel);

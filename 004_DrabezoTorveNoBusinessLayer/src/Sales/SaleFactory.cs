@@ -223,7 +223,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
             // Only when the begin step defines a Referral result is it recorded, the source set
             // from that result, and its next step queued. If there is no begin step, nothing of
             // this is done.
-            StepResult lResult = lStep?.Results.FirstOrDefault(r => r.ResultType == (int)ResultStepType.Referral);
+            StepResult lResult = lStep?.Results.FirstOrDefault(r => r.ResultType == (int)SaleSourceType.Referral);
             if (lResult != null)
             {
                 SaleStep lSaleStep = lSale.GetLastSaleStep();

@@ -128,6 +128,8 @@ namespace Drabezo.TorveNo.BusinessLayer.Spots
             // Rows sort by distance first, so rows at equal distance on both sides of the
             // instructor share one group; ties in the row go to the smaller X.
             var lOrdered = BookableSpots.OrderBy(s => Math.Abs(s.Y - lIy)).ThenBy(s => Math.Abs(s.X - lIx)).ThenBy(s => s.X).ToList();
+            // by number: spots in the order of their numbers, unnumbered ones last in distance order
+            if (aOrder == SpotFillOrder.NumberSequence) { return lOrdered.OrderBy(s => int.TryParse(s.Number, out int n) ? n : int.MaxValue).ToList(); }
             if (aOrder != SpotFillOrder.Spread) { return lOrdered; }
             // spread: every other seat of every other row first, then the remaining rows, then the skipped seats
             var lPrimary = new List<FloorPlanElement>();

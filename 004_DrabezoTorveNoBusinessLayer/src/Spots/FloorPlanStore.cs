@@ -363,8 +363,8 @@ FROM Planner.STFLOORPLANVERSION WHERE floorplan_id = @id ORDER BY version_no DES
             Room lRoom = ConnectedUser.Rooms.FindById(aRoomId);
             FloorPlanLayout lLayout = Template(aTemplate);
             // Only the mats20 template defaults to filling spots by number; every other template
-            // fills by placement.
-            SpotFillOrder lFillOrder = aTemplate == "mats20" ? SpotFillOrder.NumberSequence : SpotFillOrder.Placement;
+            // fills front first.
+            SpotFillOrder lFillOrder = aTemplate == "mats20" ? SpotFillOrder.NumberSequence : SpotFillOrder.FrontFirst;
             string lName = string.IsNullOrWhiteSpace(aName) ? lRoom?.Description ?? "Floor plan" : aName.Trim();
 
             using SqlConnection lConnection = ConnectedUser.GetConnection();

@@ -33,7 +33,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Spots
         /// </summary>
         public ActivitySpotSettings SettingsFor(CalendarItem aItem)
         {
-            return aItem == null ? ActivitySpotSettings.Off() : mStore.GetSettings(aItem.SetId);
+            return aItem == null ? ActivitySpotSettings.Off(null) : mStore.GetSettings(aItem.SetId);
         }
 
         /// <summary>

@@ -43,7 +43,8 @@ namespace Drabezo.TorveNo.BusinessLayer.Spots
 	public enum SpotFillOrder
 	{
 		FrontFirst = 0,
-		Spread = 1
+		Spread = 1,
+		NumberSequence = 2
 	}
 
 	public enum SpotHistoryAction
