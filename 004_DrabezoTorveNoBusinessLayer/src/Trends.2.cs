@@ -267,12 +267,12 @@ namespace Drabezo.TorveNo.BusinessLayer
                 }
             }
 
-            oCS.Add(new cs<string, int, int>(Translate("lblLowrisk"), r1, 1));
-            oCS.Add(new cs<string, int, int>(Translate("lblMediumrisk"), r2, 2));
-            oCS.Add(new cs<string, int, int>(Translate("lblhighrisk"), r3, 3));
-            oCS.Add(new cs<string, int, int>(Translate("lblSleeping"), r4, 4));
-            oCS.Add(new cs<string, int, int>(Translate("lblsuspended"), r5, -1));
-            oCS.Add(new cs<string, int, int>(Translate("lblvisitor"), r6, 5));
+            oCS.Add(new Tuple<string, int, int>(Translate("lblLowrisk"), r1, 1));
+            oCS.Add(new Tuple<string, int, int>(Translate("lblMediumrisk"), r2, 2));
+            oCS.Add(new Tuple<string, int, int>(Translate("lblhighrisk"), r3, 3));
+            oCS.Add(new Tuple<string, int, int>(Translate("lblSleeping"), r4, 4));
+            oCS.Add(new Tuple<string, int, int>(Translate("lblsuspended"), r5, -1));
+            oCS.Add(new Tuple<string, int, int>(Translate("lblvisitor"), r6, 5));
             return oCS;
         }
     }
