@@ -449,6 +449,16 @@ namespace Drabezo.TorveNo.BusinessLayer
             WriteLog(GeneralLogging.GeneralLogType.warning, aText, aModuleName);
         }
 
+        public void InsertLoggingInformation(string aText, string aModuleName, string aFile, int aLine)
+        {
+            WriteLog(GeneralLogging.GeneralLogType.info, aText + Environment.NewLine + aFile + ":" + aLine, aModuleName);
+        }
+
+        public void InsertLoggingWarning(string aText, string aModuleName, string aFile, int aLine)
+        {
+            WriteLog(GeneralLogging.GeneralLogType.warning, aText + Environment.NewLine + aFile + ":" + aLine, aModuleName);
+        }
+
         public void InsertLoggingError(string aText, string aModuleName = "", bool aSendError = false)
         {
             WriteLog(GeneralLogging.GeneralLogType.errors, aText, aModuleName);

@@ -361,7 +361,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
 			foreach (STSCHEDULERow lRow in lData.Rows)
 			{
-				if (lRow.Isemp_idNull() || !aEmpIds.Contains(lRow.emp_id) || lRow.schedule_type != ScheduleType.Available)
+				if (lRow.Isemp_idNull() || !aEmpIds.Contains(lRow.emp_id) || lRow.schedule_type != 1)
 				{
 					continue;
 				}
@@ -410,7 +410,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
 			// The part of the day only applies when the absence is a single day. Over several days
 			// every day counts as fully absent.
-			EmployeeAbsence.AbsencePartType lEffectivePart = aFrom.Date == aTo.Date ? aPart : EmployeeAbsence.AbsencePartType.FullDay;
+			EmployeeAbsence.AbsencePartType lEffectivePart = aFrom.Date == aTo.Date ? aPart : EmployeeAbsence.AbsencePartType.Full;
 			TimeSpan lWindowStart = EmployeeAbsence.WindowStartOf(lEffectivePart);
 			TimeSpan lWindowEnd = EmployeeAbsence.WindowEndOf(lEffectivePart);
 
@@ -653,7 +653,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 		{
 			using (DLEmployeeTableAdapters.STEMPABSENCETableAdapter lAdapter = TableAdapters.EmployeeAbsenceTableAdapter)
 			{
-				DLEmployee.STEMPABSENCERow lRow = lAdapter.GetData().FindByabsence_id(aAbsenceId);
+				DLEmployee.STEMPABSENCERow lRow = lAdapter.GetData().FirstOrDefault(r => r.absence_id == aAbsenceId);
 				if (lRow == null)
 				{
 					throw new BLException(ReturnCodes.EmployeeNotFound);
@@ -1160,7 +1160,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 					// stored part of the day.
 					EmployeeAbsence.AbsencePartType lPart = lAbsence.FromDate.Date == lAbsence.ToDate.Date
 						? (EmployeeAbsence.AbsencePartType)lAbsence.Part
-						: EmployeeAbsence.AbsencePartType.FullDay;
+						: EmployeeAbsence.AbsencePartType.Full;
 					if (aStart.Date + EmployeeAbsence.WindowStartOf(lPart) < lEnd &&
 						aStart.Date + EmployeeAbsence.WindowEndOf(lPart) > aStart)
 					{
