@@ -287,8 +287,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 		{
 			// The cached row is cleared only after the deletion call returns, so if that call
 			// throws, the item still reads as present.
-			new ReservationDeletion(ConnectedUser).DeleteWaitListPlace(Id, aDeletedBy, aSource,
-				syncPromotedReservation: true, silent: false);
+			new ReservationDeletion(ConnectedUser).DeleteWaitListPlace(Id, aDeletedBy, aSource);
 			_row = null;
 		}
 
@@ -370,28 +369,12 @@ namespace Drabezo.TorveNo.BusinessLayer
 					.Add(
 						this.CalendarId,
 						this.Quantity,
-						LogType.None,
+						LogType.WaitingList,
 						aEmployee.FullName,
-						IsWebLogType: tShowPopups,
-						IsSubstitute: false,
-						AdditionalSummary: "",
-						PaymentModelId: null,
-						VerifySubscriptionPeriodTime: false,
-						IsContra: false,
-						PopupAnswer: this.PopupAnswer,
-						PopupId: this.PopupId,
-						CanUseDesignationList: false,
-						IsDiscount: false,
-						AllowExpiredSubscriptions: false,
-						IgnoreSubscriptionCapacity: false,
-						TrainerComments: "",
-						TrainerRanking: false,
-						ManualCost: null,
-						AllowPlannerFallback: false,
-						SubscriptionRelationId: null,
-						AllowIncrease: false,
-						IsTempWaitinglistCheckout: false,
-						ForceInsert: aForceInsert
+						aPresent: tShowPopups,
+						aPopupAnswer: this.PopupAnswer,
+						aPopupId: this.PopupId,
+						aIgnoreCapacity: aForceInsert
 						);
 				// A failed reservation leaves the waiting-list place in place, and the attempt is
 				// logged in the calendar history.
@@ -416,10 +399,10 @@ namespace Drabezo.TorveNo.BusinessLayer
 				}
 			}
 
-			// The place is deleted only after the reservation has succeeded. The promoted
-			// reservation is not synced here because it was just created.
+			// The place is deleted only after the reservation has succeeded; its history tells of
+			// the move into the booking.
 			new ReservationDeletion(ConnectedUser).DeleteWaitListPlace(Id, aEmployee.FullName,
-				ReservationDeleteSource.Automatic, syncPromotedReservation: false, silent: false);
+				ReservationDeleteSource.Automatic, aBecauseBooked: true);
 
 			using (Member tMem = new Member(this.ConnectedUser, this.MemberId, false, 0))
 			{
@@ -493,7 +476,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 					MemberId = this.MemberId,
 					OwnerId = Member.OwnerId
 				};
-				tMem.SendPushMessage(tMessage, tEmailSubject, (int)tDays, NotificationType.FromWaitingListToReservationTrainerMessage,
+				tMem.SendPushMessage(tMessage, tEmailSubject, (int)tDays, NotificationType.ConfirmReservation,
 					null, Newtonsoft.Json.JsonConvert.SerializeObject(tData), -1);
 				// This overwrites the reservation's own return code, even though the notification
 				// steps above may not all have completed.

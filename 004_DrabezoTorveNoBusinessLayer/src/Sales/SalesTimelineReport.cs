@@ -93,9 +93,9 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
                 aReq.OwnerIds ?? new List<int>(),
                 aReq.EmployeeIds ?? new List<int>(),
                 lFrom, lTo,
-                prospectSource: aReq.ProspectSource,
-                saleSource: aReq.SaleSource,
-                funnelStage: aReq.FunnelStage);
+                aProspectSource: aReq.ProspectSource,
+                aSaleSource: aReq.SaleSource,
+                aFunnelStage: aReq.FunnelStage);
 
             SalesTimelineData lResult = new SalesTimelineData
             {
@@ -109,7 +109,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
             CultureInfo lCulture = string.IsNullOrEmpty(this.ConnectedUser.CultureId)
                 ? CultureInfo.CurrentCulture
                 : CultureInfo.GetCultureInfo(this.ConnectedUser.CultureId);
-            Calendar lCalendar = lCulture.Calendar;
+            System.Globalization.Calendar lCalendar = lCulture.Calendar;
 
             // Bucket-sleutel-functie
             DateTime DayBucket(DateTime d)
