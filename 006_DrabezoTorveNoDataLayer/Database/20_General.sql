@@ -729,7 +729,11 @@ CREATE TABLE [General].[STTRENDS] (
     [retention_high_risk] int NULL,
     [retention_sleeping] int NULL,
     [suspended] int NULL,
-    [retention_visitor] int NULL
+    [retention_visitor] int NULL,
+    [reservations] int NULL,
+    [reservations_no_shows] int NULL,
+    [debt_open_1m] int NULL,
+    [debt_open_2m] int NULL
 );
 
 CREATE TABLE [General].[STTRENDSUB] (

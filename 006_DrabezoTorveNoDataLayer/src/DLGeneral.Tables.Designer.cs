@@ -12523,6 +12523,14 @@ namespace Drabezo.TorveNo.DataLayer {
             
             private global::System.Data.DataColumn columnretention_visitor;
             
+            private global::System.Data.DataColumn columnreservations;
+            
+            private global::System.Data.DataColumn columnreservations_no_shows;
+            
+            private global::System.Data.DataColumn columndebt_open_1m;
+            
+            private global::System.Data.DataColumn columndebt_open_2m;
+            
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public STTRENDSDataTable() {
@@ -12718,6 +12726,38 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn reservationsColumn {
+                get {
+                    return this.columnreservations;
+                }
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn reservations_no_showsColumn {
+                get {
+                    return this.columnreservations_no_shows;
+                }
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn debt_open_1mColumn {
+                get {
+                    return this.columndebt_open_1m;
+                }
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn debt_open_2mColumn {
+                get {
+                    return this.columndebt_open_2m;
+                }
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             [global::System.ComponentModel.Browsable(false)]
             public int Count {
                 get {
@@ -12825,6 +12865,10 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnretention_sleeping = base.Columns["retention_sleeping"];
                 this.columnsuspended = base.Columns["suspended"];
                 this.columnretention_visitor = base.Columns["retention_visitor"];
+                this.columnreservations = base.Columns["reservations"];
+                this.columnreservations_no_shows = base.Columns["reservations_no_shows"];
+                this.columndebt_open_1m = base.Columns["debt_open_1m"];
+                this.columndebt_open_2m = base.Columns["debt_open_2m"];
             }
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -12870,6 +12914,14 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnsuspended);
                 this.columnretention_visitor = new global::System.Data.DataColumn("retention_visitor", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnretention_visitor);
+                this.columnreservations = new global::System.Data.DataColumn("reservations", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnreservations);
+                this.columnreservations_no_shows = new global::System.Data.DataColumn("reservations_no_shows", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnreservations_no_shows);
+                this.columndebt_open_1m = new global::System.Data.DataColumn("debt_open_1m", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columndebt_open_1m);
+                this.columndebt_open_2m = new global::System.Data.DataColumn("debt_open_2m", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columndebt_open_2m);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                                 this.columnsequence_no}, true));
                 this.columnsequence_no.AutoIncrement = true;
@@ -13496,6 +13548,118 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setretention_visitorNull() {
                 this[this.tableSTTRENDS.retention_visitorColumn] = global::System.Convert.DBNull;
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int reservations {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTTRENDS.reservationsColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'reservations\' in table \'STTRENDS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTRENDS.reservationsColumn] = value;
+                }
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsreservationsNull() {
+                return this.IsNull(this.tableSTTRENDS.reservationsColumn);
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetreservationsNull() {
+                this[this.tableSTTRENDS.reservationsColumn] = global::System.Convert.DBNull;
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int reservations_no_shows {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTTRENDS.reservations_no_showsColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'reservations_no_shows\' in table \'STTRENDS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTRENDS.reservations_no_showsColumn] = value;
+                }
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isreservations_no_showsNull() {
+                return this.IsNull(this.tableSTTRENDS.reservations_no_showsColumn);
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setreservations_no_showsNull() {
+                this[this.tableSTTRENDS.reservations_no_showsColumn] = global::System.Convert.DBNull;
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int debt_open_1m {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTTRENDS.debt_open_1mColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'debt_open_1m\' in table \'STTRENDS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTRENDS.debt_open_1mColumn] = value;
+                }
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isdebt_open_1mNull() {
+                return this.IsNull(this.tableSTTRENDS.debt_open_1mColumn);
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setdebt_open_1mNull() {
+                this[this.tableSTTRENDS.debt_open_1mColumn] = global::System.Convert.DBNull;
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int debt_open_2m {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTTRENDS.debt_open_2mColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'debt_open_2m\' in table \'STTRENDS\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTTRENDS.debt_open_2mColumn] = value;
+                }
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Isdebt_open_2mNull() {
+                return this.IsNull(this.tableSTTRENDS.debt_open_2mColumn);
+            }
+            
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setdebt_open_2mNull() {
+                this[this.tableSTTRENDS.debt_open_2mColumn] = global::System.Convert.DBNull;
             }
         }
         
