@@ -20,14 +20,14 @@ namespace Drabezo.TorveNo.BusinessLayer
         /// <summary>
         /// The cohort's first day as sort key; a cohort is completed once its join period has ended.
         /// </summary>
-        private (DateTime SortKey, bool IsCompleted) GetCohortMetadata(string aLabel, bool aQuarterly)
+        private static (DateTime SortKey, bool IsCompleted) GetCohortMetadata(string aLabel, bool aQuarterly)
         {
             int lYear = int.Parse(aLabel.Substring(0, 4), CultureInfo.InvariantCulture);
             int lMonth = aQuarterly
                 ? (int.Parse(aLabel.Substring(6), CultureInfo.InvariantCulture) - 1) * 3 + 1
                 : int.Parse(aLabel.Substring(5, 2), CultureInfo.InvariantCulture);
             DateTime lStart = new DateTime(lYear, lMonth, 1);
-            return (lStart, lStart.AddMonths(aQuarterly ? 3 : 1) <= ConnectedUser.Today.Date);
+            return (lStart, lStart.AddMonths(aQuarterly ? 3 : 1) <= DateTime.Today);
         }
 
         /// <summary>
