@@ -365,6 +365,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         public Sales.SaleFactory SaleSaleFactory => new Sales.SaleFactory(this);
         public Sales.CalendarFactory SalesCalendarFactory => new Sales.CalendarFactory(this);
         public MemberFactory MemberFactory => new MemberFactory(this);
+        public LeadBotFactory LeadBotFactory => new LeadBotFactory(this);
         #endregion
 
         #region Services

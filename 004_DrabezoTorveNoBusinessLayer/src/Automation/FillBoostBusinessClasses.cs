@@ -404,42 +404,4 @@ WHERE i.token = @token;", lConnection) { CommandTimeout = 30 }) {
       aList.Add (new FillBoostLookupItem () { Id = aId, Name = aName.Trim () });
     }
   }
-
-  public class FillBoostClassRow
-  {
-    public int CalId;
-    public DateTime Start;
-    public string Activity;
-    public string Coach;
-    public int Capacity;
-    public int BookedBefore;
-    public int BookedNow;
-    public int Invites;
-    public int Bookings;
-    public decimal Revenue;
-  }
-
-  public class FillBoostClassPanel
-  {
-    public FillBoostClass Class;
-    /// <summary>boosted, missed, excluded, full, late, hopeless, off, cancelled</summary>
-    public string State;
-    public string ExcludedBy;
-    public List<FillBoostInviteRow> Invites = new List<FillBoostInviteRow> ();
-    public int Invited;
-    public int Booked;
-    public bool CanBoostNow;
-  }
-
-  /// <summary>Wohin der Link aus der Einladung führt.</summary>
-  public class FillBoostLinkTarget
-  {
-    public int InviteId;
-    public int OwnerId;
-    public int MemberId;
-    public int CalId;
-    public int CalGroupId;
-    public DateTime Start;
-    public bool Expired;
-  }
 }

@@ -14,6 +14,6 @@ namespace Drabezo.TorveNo.BusinessLayer.API.Models
         public int Quantity { get; set; }
         public string FullName { get; set; }
         public string ShortName { get; set; }
-        public GetMemberResult MemberDetails { get; set; }
+        public GetMemberResultV1 MemberDetails { get; set; }
     }
 }
