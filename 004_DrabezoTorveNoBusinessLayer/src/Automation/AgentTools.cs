@@ -434,21 +434,21 @@ namespace Drabezo.TorveNo.BusinessLayer.Automation
 					// The planning step is closed with its primary result first, so the history
 					// reads planning step, result, then the next step.
 					lSale.InsertStep(lPlanningStep, lPrimary.Id, "Reactivation agent");
-					ReturnModel lMail = lSale.InsertStep(lTopic, noteCreatedBy: "Reactivation agent", plannedDate: lStart, plannedDateEnd: lEnd, plannedFor: lMatch.EmployeeId,
-						note: lNote, automationNotifyMode: MailMode.Auto, aCalendarItemConfirmed: true);
+					ReturnModel lMail = lSale.InsertStep(lTopic, null, "Reactivation agent", lStart, lEnd, lMatch.EmployeeId,
+						lNote, aMailMode: MailMode.Auto);
 					lMailNote = LeadBotTools.MailNote(lMail, lSale.EmailAddress);
 				}
 				else
 				{
-					ReturnModel lMail = lSale.InsertStep(lPlanningStep, noteCreatedBy: "Reactivation agent", plannedDate: lStart, plannedDateEnd: lEnd, plannedFor: lMatch.EmployeeId,
-						note: lNote, automationNotifyMode: MailMode.Auto, aCalendarItemConfirmed: true);
+					ReturnModel lMail = lSale.InsertStep(lPlanningStep, null, "Reactivation agent", lStart, lEnd, lMatch.EmployeeId,
+						lNote, aMailMode: MailMode.Auto);
 					lMailNote = LeadBotTools.MailNote(lMail, lSale.EmailAddress);
 				}
 			}
 			else
 			{
 				// Id 0 creates a new calendar item. Without a step, no step notification is sent.
-				CalendarItem lItem = new CalendarItem(lConnectedUser, 0);
+				Sales.CalendarItem lItem = new Sales.CalendarItem(lConnectedUser, 0);
 				lItem.CalendarId = lCalendar.Id;
 				lItem.SaleId = lSale.Id;
 				lItem.StartTime = lStart;
