@@ -561,10 +561,10 @@ namespace Drabezo.TorveNo.BusinessLayer
         int lAutomationId = lAutomationFactory.Create(aOwnerId, string.IsNullOrWhiteSpace(aName) ? LeadSource : aName.Trim(),
           lFlat.ToString(Formatting.None), aEmployeeId, null, null, 1, 0);
         ReturnModel lPublish = lAutomationFactory.Publish(aOwnerId, lAutomationId, aEmployeeId);
-        if (lPublish.ReturnCode != ReturnCode.Success)
+        if (lPublish.ReturnCode != ReturnCodes.Success)
           throw new Exception("Reactivation journey could not be published: " + lPublish.Message);
         ReturnModel lActivate = lAutomationFactory.Activate(aOwnerId, lAutomationId, aEmployeeId);
-        if (lActivate.ReturnCode != ReturnCode.Success)
+        if (lActivate.ReturnCode != ReturnCodes.Success)
           throw new Exception("Reactivation journey could not be activated: " + lActivate.Message);
         aCreated = true;
         return lAutomationId;

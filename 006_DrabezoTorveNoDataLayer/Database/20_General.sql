@@ -841,6 +841,20 @@ CREATE TABLE [General].[STASSISTANTCONV] (
     [updated] datetime NULL
 );
 
+CREATE TABLE [General].[STLEADBOTUSAGE] (
+    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [conversation_id] nvarchar(250) NULL,
+    [owner_id] int NULL,
+    [model] nvarchar(100) NULL,
+    [calls] int NULL,
+    [input_tokens] bigint NULL,
+    [output_tokens] bigint NULL,
+    [cache_write_tokens] bigint NULL,
+    [cache_read_tokens] bigint NULL,
+    [cost] decimal(18, 6) NULL,
+    [created_on] datetime NULL
+);
+
 CREATE TABLE [General].[STCHATBOTQA] (
     [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [answer] nvarchar(max) NULL,

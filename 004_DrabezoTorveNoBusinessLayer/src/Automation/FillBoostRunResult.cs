@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Drabezo.TorveNo.BusinessLayer.Automation
 {
     /// <summary>
@@ -6,12 +8,13 @@ namespace Drabezo.TorveNo.BusinessLayer.Automation
     /// </summary>
     public class FillBoostRunResult
     {
-        public long RunId { get; set; }
+        public int RunId { get; set; }
         public string State { get; set; } = string.Empty;
         public int ClassesEvaluated { get; set; }
         public int ClassesSelected { get; set; }
         public int MembersEvaluated { get; set; }
         public int InvitesSent { get; set; }
-        public int Skipped { get; set; }
+        /// <summary>Members passed over, counted per reason (FillBoostSkipReason).</summary>
+        public Dictionary<string, int> Skipped { get; set; } = new Dictionary<string, int>();
     }
 }
