@@ -208,7 +208,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             AssistantConversation lConversation = null;
             if (!string.IsNullOrEmpty(aPreviousId))
                 lConversation = lStore.Load(aPreviousId, 0);
-            lConversation ??= new AssistantConversation { EmployeeId = 0, ClubId = aOwnerId };
+            lConversation ??= new AssistantConversation { Id = aConversationId ?? "", EmployeeId = 0, ClubId = aOwnerId };
             lConversation.Messages.Add(new JObject { ["role"] = "user", ["content"] = aText ?? "" });
 
             Club lClub = ConnectedUser.Clubs.FindByClubId(aOwnerId);
@@ -246,6 +246,9 @@ namespace Drabezo.TorveNo.BusinessLayer
                 return lResult;
             }
             lConversation.Messages.Add(new JObject { ["role"] = "assistant", ["content"] = lContent });
+            LeadBotUsageTotals lUsage = new LeadBotUsageTotals();
+            lUsage.Add(JObject.Parse(lRaw)["usage"] as JObject);
+            lConversation.CostUsd += lUsage.CostUsd(lModel);
 
             string lReply = string.Concat(lContent.OfType<JObject>().Where(b => (string)b["type"] == "text").Select(b => (string)b["text"])).Trim();
             lResult.Suggestions = ExtractSuggestions(ref lReply);
@@ -253,7 +256,11 @@ namespace Drabezo.TorveNo.BusinessLayer
 
             if (!aPreview)
             {
-                try { lResult.ConversationId = lStore.Save(lConversation) ?? lResult.ConversationId; }
+                try
+                {
+                    lResult.ConversationId = lStore.Save(lConversation);
+                    new LeadBotUsageStore(ConnectedUser).Record(lResult.ConversationId, aOwnerId, lModel, lUsage);
+                }
                 catch (Exception lEx) { ConnectedUser.InsertLoggingError("LeadBot conversation not saved: " + lEx.Message, "LeadBotFactory.HandleMessageAsync"); }
             }
             return lResult;
