@@ -493,6 +493,37 @@ namespace Drabezo.TorveNo.BusinessLayer
             return new ReturnModel("BE" + lCheck.ToString("00") + lAccount, ReturnCodes.Success);
         }
 
+        // The protocol ranges of the Belgian bank codes (the first three digits of the account
+        // number) and the BIC of the bank that holds each range.
+        private static readonly (int From, int To, string Bic)[] BelgianBankCodes =
+        {
+            (0, 0, "BPOTBEB1"), (1, 49, "GEBABEBB"), (50, 99, "GKCCBEBB"), (103, 108, "NICABEBB"),
+            (200, 299, "GEBABEBB"), (300, 399, "BBRUBEBB"), (400, 499, "KREDBEBB"), (523, 523, "TRIOBEBB"),
+            (550, 569, "GKCCBEBB"), (630, 631, "BBRUBEBB"), (634, 636, "BNAGBEBB"), (645, 645, "JVBABE22"),
+            (647, 649, "GKCCBEBB"), (651, 651, "KEYTBEBB"), (679, 679, "PCHQBEBB"), (730, 749, "CREGBEBB"),
+            (750, 774, "AXABBE22"), (775, 799, "GKCCBEBB"), (850, 853, "NICABEBB"), (859, 863, "SPAABE22"),
+            (890, 899, "VDSPBE91"), (950, 959, "CTBKBEBX"), (970, 971, "BBRUBEBB"), (973, 973, "ARSPBE22"),
+            (975, 975, "AXABBE22"), (976, 976, "BBRUBEBB"), (978, 980, "ARSPBE22"),
+        };
+
+        /// <summary>
+        /// The BIC of a Belgian account, given as account number or as BE IBAN, found from its bank
+        /// code; the message holds the BIC or the error.
+        /// </summary>
+        public static ReturnModel ConvertBBAN2BIC(string aAccount)
+        {
+            string lAccount = Digits(aAccount);
+            if (lAccount.StartsWith("BE") && CheckIban(lAccount)) lAccount = lAccount.Substring(4);
+            if (!CheckAccount(lAccount)) return new ReturnModel("Invalid account number", ReturnCodes.Error);
+            int lBankCode = int.Parse(lAccount.Substring(0, 3));
+            foreach (var lRange in BelgianBankCodes)
+            {
+                if (lBankCode >= lRange.From && lBankCode <= lRange.To)
+                    return new ReturnModel(lRange.Bic, ReturnCodes.Success);
+            }
+            return new ReturnModel("No BIC known for bank code " + lAccount.Substring(0, 3), ReturnCodes.Error);
+        }
+
         public static bool CheckBIC(string aBic)
         {
             return !string.IsNullOrEmpty(aBic) && Regex.IsMatch(aBic.Trim().ToUpperInvariant(), "^[A-Z]{6}[A-Z0-9]{2}([A-Z0-9]{3})?$");
