@@ -40,5 +40,8 @@ namespace Drabezo.TorveNo.BusinessLayer
         public string ConfirmEmailUrl(string aEmailAddress) => MakeCoreAutoLogonUrl("ConfirmEmail:" + aEmailAddress, "Member");
 
         public string ConfirmMobileNumberUrl(string aMobileNumber) => MakeCoreAutoLogonUrl("ConfirmMobile:" + aMobileNumber, "Member");
+
+        /// <summary>The member's page to pay open card charges of a location or to put another card on file.</summary>
+        public string CardSwitchUrl(int aOwnerId) => MakeCoreAutoLogonUrl("CardSwitch:" + aOwnerId, "Member");
     }
 }

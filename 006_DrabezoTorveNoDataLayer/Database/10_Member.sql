@@ -111,6 +111,40 @@ CREATE TABLE [Member].[STBANKBATCHLINE] (
 );
 GO
 
+CREATE TABLE [Member].[STCARDCHARGE] (
+    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [pay_sequence] int NOT NULL,
+    [member_id] int NOT NULL,
+    [owner_id] int NOT NULL DEFAULT ((0)),
+    [mandate_row_id] int NULL,
+    [amount] decimal(18, 4) NOT NULL DEFAULT ((0)),
+    [charge_date] datetime NOT NULL,
+    [notified_on] datetime NULL,
+    [attempt] tinyint NOT NULL DEFAULT ((0)),
+    [retry_on] datetime NULL,
+    [payment_id] nvarchar(250) NULL,
+    [status] tinyint NOT NULL DEFAULT ((0)),
+    [failure_reason] nvarchar(max) NULL
+);
+GO
+
+CREATE TABLE [Member].[STCARDMANDATE] (
+    [id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [member_id] int NOT NULL,
+    [owner_id] int NOT NULL DEFAULT ((0)),
+    [customer_id] nvarchar(250) NULL,
+    [mandate_id] nvarchar(250) NULL,
+    [brand] nvarchar(250) NULL,
+    [last4] nvarchar(10) NULL,
+    [holder] nvarchar(250) NULL,
+    [expiry] datetime NULL,
+    [status] tinyint NOT NULL DEFAULT ((0)),
+    [is_default] bit NOT NULL DEFAULT ((0)),
+    [created_on] datetime NOT NULL,
+    [expiry_warned] tinyint NOT NULL DEFAULT ((0))
+);
+GO
+
 CREATE TABLE [Member].[STCONTACTOPTOUT] (
     [owner_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [address] nvarchar(max) NULL,

@@ -69,6 +69,7 @@ namespace Mollie.Api.Models.Payment.Request
         public Mollie.Api.Models.Amount Amount { get; set; }
         public string Description { get; set; }
         public string CustomerId { get; set; }
+        public string MandateId { get; set; }
         public string SequenceType { get; set; }
         public string WebhookUrl { get; set; }
         public string RedirectUrl { get; set; }
