@@ -1,7 +1,16 @@
 -- Tables of the schema Sales: the columns the typed DataSets and the inline SQL of 004 and 006 use.
 
 CREATE TABLE [Sales].[STCALENDAR] (
-    [owner_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY
+    [sale_cal_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [description] nvarchar(max) NULL,
+    [calendar_view] int NOT NULL DEFAULT ((0)),
+    [owner_id] int NOT NULL,
+    [cal_group_id] int NULL,
+    [start_hour] int NOT NULL DEFAULT ((9)),
+    [start_minute] int NOT NULL DEFAULT ((0)),
+    [stop_hour] int NOT NULL DEFAULT ((22)),
+    [stop_minute] int NOT NULL DEFAULT ((0)),
+    [timespan] int NULL
 );
 GO
 

@@ -2245,7 +2245,25 @@ namespace Drabezo.TorveNo.DataLayer {
         [global::System.Serializable()]
         public partial class STCALENDARDataTable : global::System.Data.TypedTableBase<STCALENDARRow> {
 
+            private global::System.Data.DataColumn columnsale_cal_id;
+
+            private global::System.Data.DataColumn columndescription;
+
+            private global::System.Data.DataColumn columncalendar_view;
+
             private global::System.Data.DataColumn columnowner_id;
+
+            private global::System.Data.DataColumn columncal_group_id;
+
+            private global::System.Data.DataColumn columnstart_hour;
+
+            private global::System.Data.DataColumn columnstart_minute;
+
+            private global::System.Data.DataColumn columnstop_hour;
+
+            private global::System.Data.DataColumn columnstop_minute;
+
+            private global::System.Data.DataColumn columntimespan;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public event STCALENDARRowChangeEventHandler STCALENDARRowChanging;
@@ -2287,9 +2305,81 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn sale_cal_idColumn {
+                get {
+                    return this.columnsale_cal_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn descriptionColumn {
+                get {
+                    return this.columndescription;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn calendar_viewColumn {
+                get {
+                    return this.columncalendar_view;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn owner_idColumn {
                 get {
                     return this.columnowner_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn cal_group_idColumn {
+                get {
+                    return this.columncal_group_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn start_hourColumn {
+                get {
+                    return this.columnstart_hour;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn start_minuteColumn {
+                get {
+                    return this.columnstart_minute;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn stop_hourColumn {
+                get {
+                    return this.columnstop_hour;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn stop_minuteColumn {
+                get {
+                    return this.columnstop_minute;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn timespanColumn {
+                get {
+                    return this.columntimespan;
                 }
             }
 
@@ -2318,9 +2408,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STCALENDARRow FindByowner_id(int owner_id) {
+            public STCALENDARRow FindBysale_cal_id(int sale_cal_id) {
                 return ((STCALENDARRow)(this.Rows.Find(new object[] {
-                            owner_id})));
+                            sale_cal_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -2340,21 +2430,54 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             internal void InitVars() {
+                this.columnsale_cal_id = base.Columns["sale_cal_id"];
+                this.columndescription = base.Columns["description"];
+                this.columncalendar_view = base.Columns["calendar_view"];
                 this.columnowner_id = base.Columns["owner_id"];
+                this.columncal_group_id = base.Columns["cal_group_id"];
+                this.columnstart_hour = base.Columns["start_hour"];
+                this.columnstart_minute = base.Columns["start_minute"];
+                this.columnstop_hour = base.Columns["stop_hour"];
+                this.columnstop_minute = base.Columns["stop_minute"];
+                this.columntimespan = base.Columns["timespan"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             private void InitClass() {
+                this.columnsale_cal_id = new global::System.Data.DataColumn("sale_cal_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnsale_cal_id);
+                this.columndescription = new global::System.Data.DataColumn("description", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columndescription);
+                this.columncalendar_view = new global::System.Data.DataColumn("calendar_view", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncalendar_view);
                 this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnowner_id);
+                this.columncal_group_id = new global::System.Data.DataColumn("cal_group_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columncal_group_id);
+                this.columnstart_hour = new global::System.Data.DataColumn("start_hour", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnstart_hour);
+                this.columnstart_minute = new global::System.Data.DataColumn("start_minute", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnstart_minute);
+                this.columnstop_hour = new global::System.Data.DataColumn("stop_hour", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnstop_hour);
+                this.columnstop_minute = new global::System.Data.DataColumn("stop_minute", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnstop_minute);
+                this.columntimespan = new global::System.Data.DataColumn("timespan", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columntimespan);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnowner_id}, true));
-                this.columnowner_id.AutoIncrement = true;
-                this.columnowner_id.AutoIncrementSeed = -1;
-                this.columnowner_id.AutoIncrementStep = -1;
+                            this.columnsale_cal_id}, true));
+                this.columnsale_cal_id.AutoIncrement = true;
+                this.columnsale_cal_id.AutoIncrementSeed = -1;
+                this.columnsale_cal_id.AutoIncrementStep = -1;
+                this.columnsale_cal_id.AllowDBNull = false;
+                this.columnsale_cal_id.Unique = true;
+                this.columncalendar_view.AllowDBNull = false;
                 this.columnowner_id.AllowDBNull = false;
-                this.columnowner_id.Unique = true;
+                this.columnstart_hour.AllowDBNull = false;
+                this.columnstart_minute.AllowDBNull = false;
+                this.columnstop_hour.AllowDBNull = false;
+                this.columnstop_minute.AllowDBNull = false;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -2435,6 +2558,54 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int sale_cal_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTCALENDAR.sale_cal_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'sale_cal_id\' in table \'STCALENDAR\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTCALENDAR.sale_cal_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public string description {
+                get {
+                    try {
+                        return ((string)(this[this.tableSTCALENDAR.descriptionColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'description\' in table \'STCALENDAR\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTCALENDAR.descriptionColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int calendar_view {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTCALENDAR.calendar_viewColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'calendar_view\' in table \'STCALENDAR\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTCALENDAR.calendar_viewColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int owner_id {
                 get {
                     try {
@@ -2447,6 +2618,138 @@ namespace Drabezo.TorveNo.DataLayer {
                 set {
                     this[this.tableSTCALENDAR.owner_idColumn] = value;
                 }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int cal_group_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTCALENDAR.cal_group_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'cal_group_id\' in table \'STCALENDAR\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTCALENDAR.cal_group_idColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int start_hour {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTCALENDAR.start_hourColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'start_hour\' in table \'STCALENDAR\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTCALENDAR.start_hourColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int start_minute {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTCALENDAR.start_minuteColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'start_minute\' in table \'STCALENDAR\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTCALENDAR.start_minuteColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int stop_hour {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTCALENDAR.stop_hourColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'stop_hour\' in table \'STCALENDAR\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTCALENDAR.stop_hourColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int stop_minute {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTCALENDAR.stop_minuteColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'stop_minute\' in table \'STCALENDAR\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTCALENDAR.stop_minuteColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int timespan {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTCALENDAR.timespanColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'timespan\' in table \'STCALENDAR\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTCALENDAR.timespanColumn] = value;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IsdescriptionNull() {
+                return this.IsNull(this.tableSTCALENDAR.descriptionColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SetdescriptionNull() {
+                this[this.tableSTCALENDAR.descriptionColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool Iscal_group_idNull() {
+                return this.IsNull(this.tableSTCALENDAR.cal_group_idColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void Setcal_group_idNull() {
+                this[this.tableSTCALENDAR.cal_group_idColumn] = global::System.Convert.DBNull;
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public bool IstimespanNull() {
+                return this.IsNull(this.tableSTCALENDAR.timespanColumn);
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public void SettimespanNull() {
+                this[this.tableSTCALENDAR.timespanColumn] = global::System.Convert.DBNull;
             }
 
         }

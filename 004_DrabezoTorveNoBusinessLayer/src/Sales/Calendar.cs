@@ -9,9 +9,9 @@ using Drabezo.TorveNo.DataLayer.DLSalesTableAdapters;
 using System.Linq;
 using static Drabezo.TorveNo.DataLayer.DLPlanner;
 using Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters;
-using STCALENDARRow = Drabezo.TorveNo.DataLayer.DLPlanner.STCALENDARRow;
-using STCALENDARDataTable = Drabezo.TorveNo.DataLayer.DLPlanner.STCALENDARDataTable;
-using STCALENDARTableAdapter = Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters.STCALENDARTableAdapter;
+using STCALENDARRow = Drabezo.TorveNo.DataLayer.DLSales.STCALENDARRow;
+using STCALENDARDataTable = Drabezo.TorveNo.DataLayer.DLSales.STCALENDARDataTable;
+using STCALENDARTableAdapter = Drabezo.TorveNo.DataLayer.DLSalesTableAdapters.STCALENDARTableAdapter;
 
 namespace Drabezo.TorveNo.BusinessLayer.Sales
 {
