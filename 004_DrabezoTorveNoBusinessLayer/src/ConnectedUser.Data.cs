@@ -358,6 +358,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         public LoginFactory LoginFactory => new LoginFactory(this);
         public QrCodeFactory QrCodeFactory => new QrCodeFactory(this);
         public RosterPatternFactory RosterPatternFactory => new RosterPatternFactory(this);
+        public StaffScheduleFactory StaffScheduleFactory => new StaffScheduleFactory(this);
         public UpgradeFactory UpgradeFactory => new UpgradeFactory(this);
         public EmployeeFactory EmployeeFactory => new EmployeeFactory(this);
         public VoucherFactory VoucherFactory => new VoucherFactory(this);

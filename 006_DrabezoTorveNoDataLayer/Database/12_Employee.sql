@@ -325,6 +325,14 @@ CREATE TABLE [Employee].[STROSTERPATTERNBLOCK] (
 );
 GO
 
+CREATE TABLE [Employee].[STROSTEREXCEPTION] (
+    [exc_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [pattern_id] int NOT NULL,
+    [emp_id] int NOT NULL,
+    [exc_date] date NOT NULL
+);
+GO
+
 CREATE TABLE [Employee].[STSCHEDULE] (
     [emp_id] int NULL,
     [schedule_type] int NULL,
