@@ -137,5 +137,20 @@ namespace Drabezo.TorveNo.BusinessLayer
                 return aShowErrors;
             }
         }
+
+        /// <summary>
+        /// Brings the database up to this build. Each schema step is one checkpoint line,
+        /// ExecuteSQL("ALTER TABLE ... ADD ...", true), in order before the return; the schema of
+        /// this build ships whole with the data layer, so no step is pending. Ends with the check
+        /// for skipped checkpoints. Returns whether a step changed the database.
+        /// </summary>
+        public bool UpgradeDatabase(bool aFromExeClient)
+        {
+            bool lUpgrade = false;
+            UpgradeLogging = "UpgradeDatabase " + ConnectedUser.DatabaseName;
+
+            UpgradeCheckpointGaps.RepairIfNeeded(this, aFromExeClient);
+            return lUpgrade;
+        }
     }
 }
