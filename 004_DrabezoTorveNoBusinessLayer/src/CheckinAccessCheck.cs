@@ -2,6 +2,7 @@ using Microsoft.Data.SqlClient;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Drabezo.TorveNo.DataLayer;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {

@@ -84,7 +84,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 // comparison with BookedOn is inclusive.
                 Reservation lBooking = lReservations.Items
                     .Where(r => r != null && !r.Cancelled && r.StartTime.Date == aDate.Date
-                        && r.LogType != ReservationLogType.Undefined && r.BookedOn <= lBookedBefore)
+                        && r.LogType != LogType.Undefined && r.BookedOn <= lBookedBefore)
                     .OrderByDescending(r => r.Quantity)
                     .FirstOrDefault();
                 // A booking with no units grants nothing.

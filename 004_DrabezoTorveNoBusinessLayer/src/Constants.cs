@@ -59,6 +59,7 @@ namespace Drabezo.TorveNo.BusinessLayer
     /// </summary>
     public enum LogType
     {
+        Undefined = -1,
         Manual = 0,
         Mobile = 1,
         Email = 2,

@@ -203,6 +203,7 @@ public class RevenueMembershipTypesModel
 // An article sold with nothing in the membership type field.
 public class RevenueUnassignedArticle
 {
+    public int ItemId { get; set; }
     public int RevenueId { get; set; }
     public string Name { get; set; } = string.Empty;
     public string RevenueName { get; set; } = string.Empty;
@@ -443,4 +444,33 @@ public class RevenueRegisterBalance
     public decimal Expected { get {
         // Same rule as the overall block, worked out for a single register.
         return Start.GetValueOrDefault() + CashReceived + Mutations; } }
+}
+
+// One payment method over the period, for the drill-down behind the payment totals.
+public class RevenuePayDetailModel
+{
+    public int PayId { get; set; }
+    public DateTime From { get; set; }
+    public DateTime To { get; set; }
+    public int OwnerId { get; set; }
+    public string Description { get; set; } = string.Empty;
+    public string ImageHash { get; set; } = string.Empty;
+    public bool IsCoupon { get; set; }
+    public int Count { get; set; }
+    public decimal Total { get; set; }
+    public decimal Average { get; set; }
+    // The revenue groups paid with it, largest first.
+    public List<RevenueGroupLine> Groups { get; set; } = new();
+    public List<RevenueSaleLine> LastLines { get; set; } = new();
+}
+
+// The journal bookings of a period, with what could not be mapped to an account.
+public class RevenueLedgerResult
+{
+    public List<RevenueLedgerBooking> Bookings { get; set; } = new();
+    public int BookingCount { get; set; }
+    public List<string> UnmappedGroups { get; set; } = new();
+    public List<string> UnmappedPayMethods { get; set; } = new();
+    // The VAT rates that occur in the bookings, ascending.
+    public List<decimal> Rates { get; set; } = new();
 }

@@ -1345,8 +1345,9 @@ namespace Drabezo.TorveNo.BusinessLayer
                 {
                     ItemId = Convert.ToInt32(lRow["item_id"]),
                     Name = lRow["pos_name"] is DBNull ? (lRow["item_name"] is DBNull ? string.Empty : Convert.ToString(lRow["item_name"])!) : Convert.ToString(lRow["pos_name"])!,
-                    Excl = lRow["excl"] is DBNull ? 0 : RoundMoney(Convert.ToDecimal(lRow["excl"])),
-                    Count = Convert.ToInt32(lRow["cnt"]),
+                    // The selected period is the last of the three years, as in GetMembershipTypes.
+                    Excl = new decimal[] { 0, 0, lRow["excl"] is DBNull ? 0 : RoundMoney(Convert.ToDecimal(lRow["excl"])) },
+                    Lines = new int[] { 0, 0, Convert.ToInt32(lRow["cnt"]) },
                 });
             }
             return lResult;

@@ -433,7 +433,9 @@ CREATE TABLE [Planner].[STMULTISETPOSITEM] (
 GO
 
 CREATE TABLE [Planner].[STMULTISETTAG] (
-    [tag_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY
+    [multi_set_id] int NOT NULL,
+    [tag_id] int NOT NULL,
+    PRIMARY KEY ([multi_set_id], [tag_id])
 );
 GO
 

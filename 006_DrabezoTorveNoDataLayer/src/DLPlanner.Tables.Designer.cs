@@ -15019,6 +15019,8 @@ namespace Drabezo.TorveNo.DataLayer {
         [global::System.Serializable()]
         public partial class STMULTISETTAGDataTable : global::System.Data.TypedTableBase<STMULTISETTAGRow> {
 
+            private global::System.Data.DataColumn columnmulti_set_id;
+
             private global::System.Data.DataColumn columntag_id;
 
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
@@ -15061,6 +15063,14 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public global::System.Data.DataColumn multi_set_idColumn {
+                get {
+                    return this.columnmulti_set_id;
+                }
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn tag_idColumn {
                 get {
                     return this.columntag_id;
@@ -15092,8 +15102,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STMULTISETTAGRow FindBytag_id(int tag_id) {
+            public STMULTISETTAGRow FindBymulti_set_idtag_id(int multi_set_id, int tag_id) {
                 return ((STMULTISETTAGRow)(this.Rows.Find(new object[] {
+                            multi_set_id,
                             tag_id})));
             }
 
@@ -15114,21 +15125,22 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             internal void InitVars() {
+                this.columnmulti_set_id = base.Columns["multi_set_id"];
                 this.columntag_id = base.Columns["tag_id"];
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             private void InitClass() {
+                this.columnmulti_set_id = new global::System.Data.DataColumn("multi_set_id", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnmulti_set_id);
                 this.columntag_id = new global::System.Data.DataColumn("tag_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columntag_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnmulti_set_id,
                             this.columntag_id}, true));
-                this.columntag_id.AutoIncrement = true;
-                this.columntag_id.AutoIncrementSeed = -1;
-                this.columntag_id.AutoIncrementStep = -1;
+                this.columnmulti_set_id.AllowDBNull = false;
                 this.columntag_id.AllowDBNull = false;
-                this.columntag_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -15205,6 +15217,22 @@ namespace Drabezo.TorveNo.DataLayer {
             internal STMULTISETTAGRow(global::System.Data.DataRowBuilder rb) : 
                     base(rb) {
                 this.tableSTMULTISETTAG = ((STMULTISETTAGDataTable)(this.Table));
+            }
+
+            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+            public int multi_set_id {
+                get {
+                    try {
+                        return ((int)(this[this.tableSTMULTISETTAG.multi_set_idColumn]));
+                    }
+                    catch (global::System.InvalidCastException e) {
+                        throw new global::System.Data.StrongTypingException("The value for column \'multi_set_id\' in table \'STMULTISETTAG\' is DBNull.", e);
+                    }
+                }
+                set {
+                    this[this.tableSTMULTISETTAG.multi_set_idColumn] = value;
+                }
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

@@ -118,22 +118,21 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             global::System.Data.Common.DataTableMapping tableMapping = new global::System.Data.Common.DataTableMapping();
             tableMapping.SourceTable = "Table";
             tableMapping.DataSetTable = "STMULTISETTAG";
+            tableMapping.ColumnMappings.Add("multi_set_id", "multi_set_id");
             tableMapping.ColumnMappings.Add("tag_id", "tag_id");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
-            this._adapter.DeleteCommand.CommandText = "DELETE FROM Planner.STMULTISETTAG WHERE (tag_id = @Original_tag_id)";
+            this._adapter.DeleteCommand.CommandText = "DELETE FROM Planner.STMULTISETTAG WHERE (multi_set_id = @Original_multi_set_id) AND (tag_id = @Original_tag_id)";
             this._adapter.DeleteCommand.CommandType = global::System.Data.CommandType.Text;
+            this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_multi_set_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "multi_set_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_tag_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "tag_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Planner.STMULTISETTAG () VALUES (); SELECT * FROM Planner.STMULTISETTAG WHERE (tag_id = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Planner.STMULTISETTAG (multi_set_id, tag_id) VALUES (@multi_set_id, @tag_id)";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
-            this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
-            this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Planner.STMULTISETTAG SET  WHERE (tag_id = @Original_tag_id)";
-            this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_tag_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "tag_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@multi_set_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "multi_set_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@tag_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "tag_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -248,14 +247,20 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int DeleteByMultiSetId(int tag_id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STMULTISETTAG WHERE ([tag_id] = @tag_id)", "@tag_id", tag_id));
+        public virtual int DeleteByMultiSetId(int multi_set_id) {
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STMULTISETTAG WHERE ([multi_set_id] = @multi_set_id)", "@multi_set_id", multi_set_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Insert(int tag_id, int tag_id2) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STMULTISETTAG ([tag_id]) VALUES (@tag_id)", "@tag_id", tag_id, "@tag_id2", tag_id2));
+        public virtual int Insert(int multi_set_id, int tag_id) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STMULTISETTAG ([multi_set_id], [tag_id]) VALUES (@multi_set_id, @tag_id)", "@multi_set_id", multi_set_id, "@tag_id", tag_id));
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
+        public virtual int FillById(DLPlanner.STMULTISETTAGDataTable dataTable, int multi_set_id) {
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STMULTISETTAG WHERE ([multi_set_id] = @multi_set_id)", "@multi_set_id", multi_set_id));
         }
 
     }
