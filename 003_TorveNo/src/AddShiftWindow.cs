@@ -206,20 +206,20 @@ namespace TorveNo
       // A preset of n weeks ends on the Sunday of the nth week; for n = 4 the end is Monday + 27
       // days.
       if (preset > 0)
-        return StaffScheduleFactory.RepeatDatedPlans(model, ShiftRepeatKind.EveryWeeks, 1, Monday.AddDays(preset * 7 - 1));
+        return StaffScheduleFactory.RepeatDatedPlans(model, ShiftRepeatKind.EveryNWeeks, 1, Monday.AddDays(preset * 7 - 1));
       if (preset < 0)   // tot einde van het jaar
-        return StaffScheduleFactory.RepeatDatedPlans(model, ShiftRepeatKind.EveryWeeks, 1, new DateTime(Monday.Year, 12, 31));
+        return StaffScheduleFactory.RepeatDatedPlans(model, ShiftRepeatKind.EveryNWeeks, 1, new DateTime(Monday.Year, 12, 31));
       // Without an end date the range stops at the start Monday, which limits the pattern to the
       // first week.
       DateTime until = _until.SelectedDate ?? Monday;
       if (_rWeekdays.IsChecked == true)
-        return StaffScheduleFactory.RepeatDatedPlans(model, ShiftRepeatKind.WeekdaysOnly, 1, until);
+        return StaffScheduleFactory.RepeatDatedPlans(model, ShiftRepeatKind.WeekdaysDaily, 1, until);
       if (_rMonthly.IsChecked == true)
         return StaffScheduleFactory.RepeatDatedPlans(model, ShiftRepeatKind.MonthlySameWeekday, 1, until);
       // N is clamped to 1..52; an empty or unparsable value, or a different option checked, gives
       // 1.
       int every = _rEveryN.IsChecked == true && int.TryParse(_everyN.Text, out int n) ? Math.Max(1, Math.Min(52, n)) : 1;
-      return StaffScheduleFactory.RepeatDatedPlans(model, ShiftRepeatKind.EveryWeeks, every, until);
+      return StaffScheduleFactory.RepeatDatedPlans(model, ShiftRepeatKind.EveryNWeeks, every, until);
     }
 
     private void UpdateSummary()
@@ -238,7 +238,7 @@ namespace TorveNo
         // A preview run in KeepBoth mode, so conflicting days are still counted; the real save can
         // add fewer shifts when days are skipped.
         AddShiftsResult preview = _view.User.StaffScheduleFactory.AddShifts(EmpId, _view.ClubId, dated,
-          AddShiftsConflictMode.KeepBothConflicts, _view.MyName, true, true);
+          AddShiftsConflictMode.KeepBoth, _view.MyName, true, true);
         // Counts the calendar weeks from the start Monday through the last planned date; a last
         // date 15 days after Monday gives ceil(16/7) = 3.
         int weeks = dated.Count == 0 ? 0 : (int)Math.Ceiling(((dated.Max(p => p.Date) - Monday).TotalDays + 1) / 7);

@@ -133,14 +133,14 @@ namespace TorveNo
             }
             else if (_monthly.IsChecked == true)
             {
-                all = StaffScheduleFactory.RepeatDatedPlans(m, ShiftRepeatKind.Monthly, 1, lUntil);
+                all = StaffScheduleFactory.RepeatDatedPlans(m, ShiftRepeatKind.MonthlySameWeekday, 1, lUntil);
             }
             else
             {
                 // A missing or non-numeric N falls back to 1, and N is clamped to 1..52; with "om
                 // de" checked and "0" typed, the series repeats weekly.
                 int lWeeks = _everyN.IsChecked == true && int.TryParse(_n.Text, out int n) ? Math.Max(1, Math.Min(52, n)) : 1;
-                all = StaffScheduleFactory.RepeatDatedPlans(m, ShiftRepeatKind.Weekly, lWeeks, lUntil);
+                all = StaffScheduleFactory.RepeatDatedPlans(m, ShiftRepeatKind.EveryNWeeks, lWeeks, lUntil);
             }
             // The series counts from the day itself, but that day already holds the shift, so only
             // later dates are copies.

@@ -87,7 +87,7 @@ namespace TorveNo
     {
       // With no conflicts there is nothing to ask; returning Skip lets the caller save directly
       // without showing a dialog.
-      if (aConflicts == null || aConflicts.Count == 0) return AddShiftsConflictMode.SkipConflicts;
+      if (aConflicts == null || aConflicts.Count == 0) return AddShiftsConflictMode.Skip;
 
       var win = new ShiftConflictWindow(aOwner, aConflicts, aName);
       // Closing or cancelling leaves DialogResult not true, so the caller gets null and must abort
@@ -99,9 +99,9 @@ namespace TorveNo
     {
       // Checked in the order replace, both, skip; any state without one of the first two falls
       // back to skipping.
-      Mode = _replace.IsChecked == true ? AddShiftsConflictMode.ReplaceConflicts
-           : _both.IsChecked == true ? AddShiftsConflictMode.KeepBothConflicts
-           : AddShiftsConflictMode.SkipConflicts;
+      Mode = _replace.IsChecked == true ? AddShiftsConflictMode.Replace
+           : _both.IsChecked == true ? AddShiftsConflictMode.KeepBoth
+           : AddShiftsConflictMode.Skip;
       DialogResult = true;
     }
   }
