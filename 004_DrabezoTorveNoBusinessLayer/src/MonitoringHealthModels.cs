@@ -3,16 +3,6 @@ using System.Collections.Generic;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {
-    /// <summary>Severity used by every status type in this monitoring surface.</summary>
-    public enum HealthStatus
-    {
-        /// <summary>
-        /// Order runs from best to worst, so the worst of several results is their maximum.
-        /// </summary>
-        Ok,
-        Warning,
-        Error
-    }
 
     /// <summary>
     /// One row of the database job health report.

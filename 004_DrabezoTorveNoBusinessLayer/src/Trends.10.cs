@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {
-    public class Trends : BaseEnumerable<Trend>
+    public partial class Trends : BaseEnumerable<Trend>
     {
         private DataTable GetSubscriptionRevenueBilledVsCollectedRows(DateTime fromDate, DateTime toDate, int clubId)
         {

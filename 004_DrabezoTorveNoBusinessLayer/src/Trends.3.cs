@@ -8,10 +8,8 @@ using static Drabezo.TorveNo.DataLayer.DLGeneral;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {
-    public class Trends : BaseEnumerable<Trend>
+    public partial class Trends : BaseEnumerable<Trend>
     {
-        readonly STTRENDSDataTable _data;
-
         /// <summary>
         /// Builds chart data for the chosen filter. The three lists grow in step, one entry per
         /// day, week or month bucket, so index i in each list refers to the same bucket.

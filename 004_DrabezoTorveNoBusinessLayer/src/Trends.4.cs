@@ -11,7 +11,7 @@ namespace Drabezo.TorveNo.BusinessLayer
     /// <summary>
     /// Chart data for members joining and leaving the user's active and current clubs.
     /// </summary>
-    public class Trends : BaseEnumerable<Trend>
+    public partial class Trends : BaseEnumerable<Trend>
     {
         /// <summary>
         /// Generating Data for InActive member analytic Chart

@@ -125,4 +125,29 @@ namespace Drabezo.TorveNo.BusinessLayer
         public string By { get; set; } = string.Empty;
         public string Text { get; set; } = string.Empty;
     }
+
+    /// <summary>One workout template of the library, as ListTemplates reads it.</summary>
+    public class WorkoutTemplateRow
+    {
+        public int Id { get; set; }
+        public string Name { get; set; } = string.Empty;
+        public int GroupId { get; set; }
+        public int Level { get; set; }
+        public int Days { get; set; }
+        public int Exercises { get; set; }
+        public int DurationMinutes { get; set; }
+        public string Source { get; set; } = string.Empty;           // mine | club | cp
+    }
+
+    /// <summary>One member holding a copy of a template, as PreviewApply checks it before overwriting.</summary>
+    public class TemplateApplyMember
+    {
+        public int MemberSchemeId { get; set; }
+        public int MemberId { get; set; }
+        public string Name { get; set; } = string.Empty;
+        public int? AssignedVersion { get; set; }
+        public bool BaselineKnown { get; set; }
+        public List<string> Incoming { get; set; } = new List<string>();
+        public List<string> OwnChanges { get; set; } = new List<string>();
+    }
 }

@@ -3,11 +3,6 @@ using System.Collections.Generic;
 
 namespace Drabezo.TorveNo.BusinessLayer.Coach.Domain
 {
-    /// <summary>
-    /// The value names are the stored protocol; renaming one changes what is serialised.
-    /// </summary>
-    public enum SetType { Single, Yourself, Time, Distance, MaxTime }
-
     public sealed class WorkoutSetDomain
     {
         public string Id { get; set; } = "";
