@@ -21,13 +21,13 @@ namespace Drabezo.TorveNo.BusinessLayer
             var AllMonths = new List<string>();
             var ActiveClubIds = ConnectedUser.Clubs.GetActiveAndCurrentClubs();
 
-            if (afilter == ChartDateFilterEnum.yesterday || afilter == ChartDateFilterEnum.last7days)
+            if (afilter == ChartDateFilterEnum.today || afilter == ChartDateFilterEnum.last7days)
             {
-                var lEndDate = afilter == ChartDateFilterEnum.yesterday ? 1 : 7;
+                var lEndDate = afilter == ChartDateFilterEnum.today ? 1 : 7;
                 for (int i = 1; i <= lEndDate; i++)
                 {
                     // For last7days the date moves forward before counting, so the buckets are
-                    // fromDate+1 through fromDate+7. For yesterday fromDate itself is counted.
+                    // fromDate+1 through fromDate+7. For today fromDate itself is counted.
                     if (afilter == ChartDateFilterEnum.last7days)
                         fromDate = fromDate.AddDays(1);
 

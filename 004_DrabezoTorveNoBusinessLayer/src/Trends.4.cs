@@ -28,11 +28,11 @@ namespace Drabezo.TorveNo.BusinessLayer
             decimal lsum = 0;
 
             var ActiveClubIds = ConnectedUser.Clubs.GetActiveAndCurrentClubs();
-            if (afilter == ChartDateFilterEnum.thisweek || afilter == ChartDateFilterEnum.last7days)
+            if (afilter == ChartDateFilterEnum.today || afilter == ChartDateFilterEnum.last7days)
             {
-                // This week yields a single daily bucket for fromDate only, and last 7 days yields
+                // Today yields a single daily bucket for fromDate only, and last 7 days yields
                 // seven daily buckets.
-                int? lDays = afilter == ChartDateFilterEnum.thisweek ? 1 : 7;
+                int? lDays = afilter == ChartDateFilterEnum.today ? 1 : 7;
                 if (afilter == ChartDateFilterEnum.last7days)
                 {
                     // For last 7 days the window starts the day after fromDate, so the seven

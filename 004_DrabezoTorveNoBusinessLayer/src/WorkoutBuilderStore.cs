@@ -622,19 +622,19 @@ ORDER BY x.description", lConnection))
 					try
 					{
 						// RD-301 (template): favorite = club workout, last_modified_on/by instead of valid_from/until.
-						string lSet = aTarget.Template
+						string lSetClause = aTarget.Template
 							? @"description = @name, group_id = ISNULL(@group, group_id), level = @level, weeks = @weeks, emp_id = @coach, progression = @progression,
                      note = @note, duration_minutes = @duration, archived = @archived, favorite = @club, last_modified_on = @now, last_modified_by = @by"
 							: @"description = @name, group_id = ISNULL(@group, group_id), level = @level, weeks = @weeks, emp_id = @coach, progression = @progression,
                     valid_from = @from, valid_until = @until, note = @note, duration_minutes = @duration, archived = @archived, last_modified_on = @now";
-						if (lHas.Contains("cover_url")) lSet += ", cover_url = @cover";
+						if (lHas.Contains("cover_url")) lSetClause += ", cover_url = @cover";
 						// RD-506: movements to avoid
-						if (lHas.Contains("avoid_movements")) lSet += ", avoid_movements = @avoid";
+						if (lHas.Contains("avoid_movements")) lSetClause += ", avoid_movements = @avoid";
 						// Days and exercises are deleted and reinserted rather than updated. Day
 						// numbers and exercise sequence numbers are always renumbered from 1 in
 						// model order.
 						using (SqlCommand lCommand = new SqlCommand(@"
-UPDATE " + aTarget.Header + @" SET " + lSet + @"
+UPDATE " + aTarget.Header + @" SET " + lSetClause + @"
 WHERE " + aTarget.Key + @" = @id" + (aTarget.Template ? "" : " AND member_id = @member_id") + @";
 DELETE FROM " + aTarget.ExerciseTable + " WHERE " + aTarget.Key + @" = @id;
 DELETE FROM " + aTarget.DayTable + " WHERE " + aTarget.Key + " = @id;", lConnection, lTransaction))

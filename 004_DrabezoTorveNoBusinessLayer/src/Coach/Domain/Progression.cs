@@ -13,14 +13,14 @@ namespace Drabezo.TorveNo.BusinessLayer.Coach.Domain
     {
         /// <summary>
         /// Applies one week's progression to the model in place. No change for
-        /// Kind.None, for a weight-kind on a set without a weight, or for a
+        /// Kind.Manual, for a weight-kind on a set without a weight, or for a
         /// reps-kind on a set without reps. Sets whose (ExerciseId, Order) is in
         /// <paramref name="manuallyEditedThisWeek"/> are left untouched.
         /// </summary>
         public static void ApplyWeek(WorkoutDomain workout, ProgressionKind kind,
             ISet<(string ExerciseId, int Order)> manuallyEditedThisWeek)
         {
-            if (kind == ProgressionKind.None)
+            if (kind == ProgressionKind.Manual)
             {
                 return;
             }
