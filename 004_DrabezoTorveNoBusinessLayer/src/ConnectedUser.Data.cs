@@ -18,6 +18,8 @@ namespace Drabezo.TorveNo.BusinessLayer
         private TableAdapters mTableAdapters;
         public TableAdapters TableAdapters => mTableAdapters ?? (mTableAdapters = new TableAdapters(this));
 
+        public DataLayerFunctions DataLayer => new DataLayerFunctions(this);
+
         private Parameters mParameters;
         public Parameters Parameters { get => mParameters ?? (mParameters = new Parameters(this)); set => mParameters = value; }
 
