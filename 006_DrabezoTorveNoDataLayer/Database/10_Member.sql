@@ -1097,11 +1097,12 @@ CREATE TABLE [Member].[STSUBOWNER] (
 GO
 
 CREATE TABLE [Member].[STSUBPRICESTEP] (
-    [sub_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [after_months] int NULL,
+    [sub_id] int NOT NULL,
+    [after_months] int NOT NULL,
     [amount] decimal(18, 4) NULL,
     [modified_on] datetime NULL,
-    [modified_by] nvarchar(250) NULL
+    [modified_by] nvarchar(250) NULL,
+    PRIMARY KEY ([sub_id], [after_months])
 );
 GO
 

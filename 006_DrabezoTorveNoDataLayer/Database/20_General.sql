@@ -926,8 +926,9 @@ CREATE TABLE [General].[STTRENDVISITMONTH] (
     [month_date] date NOT NULL,
     [owner_id] int NOT NULL,
     [sub_id] int NOT NULL,
+    [source] int NOT NULL DEFAULT (0),
     [visits] int NULL,
-    PRIMARY KEY ([month_date], [owner_id], [sub_id])
+    PRIMARY KEY ([month_date], [owner_id], [sub_id], [source])
 );
 
 CREATE TABLE [General].[STWEBWIDGET] (
@@ -947,4 +948,30 @@ CREATE TABLE [General].[STWEBWIDGETVIEW] (
     [views] int NULL,
     [web_widget_id] int NOT NULL,
     PRIMARY KEY ([web_widget_id], [view_date])
+);
+
+-- Devices (kiosks, check-in and bar clients) registered by dbo.sp_register_device, and their log.
+CREATE TABLE [General].[ATDEVICE] (
+    [device_id] nvarchar(100) NOT NULL PRIMARY KEY,
+    [device_name] nvarchar(250) NULL,
+    [device_version] nvarchar(100) NULL,
+    [device_config] nvarchar(max) NULL,
+    [device_info] nvarchar(max) NULL,
+    [ip_address] nvarchar(100) NULL,
+    [mac_address] nvarchar(100) NULL,
+    [first_startup] datetime NULL,
+    [last_startup] datetime NULL,
+    [last_heartbeat] datetime NULL,
+    [notification] bit NOT NULL DEFAULT ((0)),
+    [notification_customer] nvarchar(250) NULL,
+    [notification_customer_email] nvarchar(250) NULL
+);
+
+CREATE TABLE [General].[ATDEVICELOG] (
+    [log_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [device_id] nvarchar(100) NULL,
+    [log_type] nvarchar(100) NULL,
+    [log_method] nvarchar(250) NULL,
+    [log_message] nvarchar(max) NULL,
+    [logged_on] datetime NULL
 );
