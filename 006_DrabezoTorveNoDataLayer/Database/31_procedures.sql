@@ -64,7 +64,8 @@ RETURN
 GO
 
 -- Members who left in the month of @date: a membership line ending in that month that no
--- other line of the member continues (an open end counts as still covering).
+-- other line of the member continues (an open end, or an auto-extension before its auto_end,
+-- counts as still covering).
 CREATE FUNCTION dbo.f_leaver_members(@date datetime) RETURNS TABLE
 AS
 RETURN
@@ -79,6 +80,7 @@ RETURN
                         AND mp2.pay_sequence <> mp.pay_sequence
                         AND mp2.sub_begin <= DATEADD(day, 1, CONVERT(date, mp.sub_end))
                         AND (mp2.sub_end IS NULL OR mp2.sub_end > mp.sub_end))
+      AND NOT (mp.auto_extend = 1 AND (mp.auto_end IS NULL OR mp.auto_end > mp.sub_end))
 GO
 
 -- Per member the begin (@begin = 1) or end (@begin = 2) of the current membership line, or of
@@ -126,13 +128,13 @@ BEGIN
     SET NOCOUNT ON;
     DECLARE @today date = CONVERT(date, dbo.datenow());
     CREATE TABLE #score (member_id int, owner_id int, old_status_id int NULL, new_status_id int, score int, reasons nvarchar(250));
-    INSERT INTO #score (member_id, owner_id, old_status_id, new_status_id)
-    SELECT m.member_id, ISNULL(m.owner, 0), m.retention_status_id, dbo.f_get_retention(m.member_id)
+    INSERT INTO #score (member_id, owner_id, old_status_id, new_status_id, reasons)
+    SELECT m.member_id, ISNULL(m.owner, 0), m.retention_status_id, dbo.f_get_retention(m.member_id),
+           'days_since_last_visit=' + ISNULL(CONVERT(nvarchar(20),
+               DATEDIFF(day, (SELECT MAX(l.visit_date) FROM Member.STMEMBERLOG l WHERE l.member_id = m.member_id), @today)), '-')
     FROM Member.STMEMBER m
     WHERE (@member_id = 0 OR m.member_id = @member_id)
       AND (@owner_id = 0 OR m.owner = @owner_id);
-    UPDATE #score SET reasons = 'days_since_last_visit=' + ISNULL(CONVERT(nvarchar(20),
-        DATEDIFF(day, (SELECT MAX(l.visit_date) FROM Member.STMEMBERLOG l WHERE l.member_id = #score.member_id), @today)), '-');
     UPDATE #score SET score = CASE new_status_id WHEN 1 THEN 100 WHEN 2 THEN 60 WHEN 3 THEN 30 WHEN 4 THEN 10 ELSE 0 END;
 
     UPDATE Member.STMEMBER SET retention_status_id = s.new_status_id
@@ -385,9 +387,9 @@ BEGIN
     SET NOCOUNT ON;
     DECLARE @now datetime = dbo.datenow();
     CREATE TABLE #due (invoice_id int, relation_id int, member_id int, owner_id int, email nvarchar(250),
-                       remainder decimal(18, 2), due_date datetime, next_level int, cc nvarchar(250), bcc nvarchar(250), nr int);
-    INSERT INTO #due (invoice_id, relation_id, member_id, owner_id, email, remainder, due_date, next_level, cc, bcc, nr)
-    SELECT invoice_id, relation_id, member_id, owner_id, customer_email, remainder, due_date, next_level, cc, bcc,
+                       remainder decimal(18, 2), due_date datetime, next_level int, cc nvarchar(250), bcc nvarchar(250), max_per_run int, nr int);
+    INSERT INTO #due (invoice_id, relation_id, member_id, owner_id, email, remainder, due_date, next_level, cc, bcc, max_per_run, nr)
+    SELECT invoice_id, relation_id, member_id, owner_id, customer_email, remainder, due_date, next_level, cc, bcc, max_per_run,
            ROW_NUMBER() OVER (PARTITION BY relation_id ORDER BY due_date, invoice_id)
     FROM (
         SELECT i.invoice_id, i.relation_id, i.member_id, i.owner_id, i.customer_email, i.remainder,
@@ -403,7 +405,8 @@ BEGIN
                CONVERT(int, JSON_VALUE(r.reminder_config, '$.maxAgeDays')) AS max_age,
                ISNULL(CONVERT(decimal(18, 2), JSON_VALUE(r.reminder_config, '$.minAmount')), 0) AS min_amount,
                JSON_VALUE(r.reminder_config, '$.cc') AS cc,
-               JSON_VALUE(r.reminder_config, '$.bcc') AS bcc
+               JSON_VALUE(r.reminder_config, '$.bcc') AS bcc,
+               ISNULL(CONVERT(int, JSON_VALUE(r.reminder_config, '$.maxPerRun')), 0) AS max_per_run
         FROM Pos.STINVOICE i
         JOIN Pos.STINVOICERELATION r ON r.relation_id = i.relation_id
         WHERE ISJSON(r.reminder_config) = 1 AND JSON_VALUE(r.reminder_config, '$.enabled') = 'true'
@@ -415,9 +418,7 @@ BEGIN
       AND @now >= DATEADD(day, ISNULL(CASE next_level WHEN 1 THEN day1 WHEN 2 THEN day2 ELSE day3 END, 14), due_date)
       AND (next_level = 1 OR @now >= DATEADD(day, gap_days, last_sent));
 
-    DELETE FROM #due
-    WHERE nr > (SELECT CONVERT(int, JSON_VALUE(r.reminder_config, '$.maxPerRun')) FROM Pos.STINVOICERELATION r WHERE r.relation_id = #due.relation_id)
-      AND (SELECT CONVERT(int, JSON_VALUE(r.reminder_config, '$.maxPerRun')) FROM Pos.STINVOICERELATION r WHERE r.relation_id = #due.relation_id) > 0;
+    DELETE FROM #due WHERE max_per_run > 0 AND nr > max_per_run;
 
     IF @test = 1
     BEGIN
