@@ -223,7 +223,37 @@ namespace SqlServerStandIn
                 c.Parameters.AddWithValue("@t", table); c.Parameters.AddWithValue("@c", S(a[1]));
                 return Convert.ToInt64(c.ExecuteScalar()) > 0 ? (object)8L : null;
             });
-            Fn("isjson", a => a[0] == null ? null : (object)(System.Text.Json.JsonDocument.Parse(S(a[0])) is var _ ? 1L : 0L));
+            Fn("isjson", a => { if (a[0] == null) return null; try { using var d = System.Text.Json.JsonDocument.Parse(S(a[0])); return 1L; } catch (System.Text.Json.JsonException) { return 0L; } });
+            // JSON_VALUE: the scalar at the path as text (true/false for booleans), NULL for objects, arrays and missing paths
+            Fn("tsql_json_value", a =>
+            {
+                if (a[0] == null || a[1] == null) return null;
+                System.Text.Json.JsonDocument doc;
+                try { doc = System.Text.Json.JsonDocument.Parse(S(a[0])); } catch (System.Text.Json.JsonException) { return null; }
+                using (doc)
+                {
+                    var e = doc.RootElement;
+                    string path = Regex.Replace(S(a[1]).Trim(), "^(lax|strict)\\s+", "", RegexOptions.IgnoreCase);
+                    foreach (Match m in Regex.Matches(path.TrimStart('$'), "\\.\"([^\"]*)\"|\\.([^.\\[]+)|\\[(\\d+)\\]"))
+                    {
+                        if (m.Groups[3].Success)
+                        {
+                            int i = int.Parse(m.Groups[3].Value, Inv);
+                            if (e.ValueKind != System.Text.Json.JsonValueKind.Array || i >= e.GetArrayLength()) return null;
+                            e = e[i];
+                        }
+                        else if (e.ValueKind != System.Text.Json.JsonValueKind.Object || !e.TryGetProperty(m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value, out e)) return null;
+                    }
+                    switch (e.ValueKind)
+                    {
+                        case System.Text.Json.JsonValueKind.String: return e.GetString();
+                        case System.Text.Json.JsonValueKind.Number: return e.GetRawText();
+                        case System.Text.Json.JsonValueKind.True: return "true";
+                        case System.Text.Json.JsonValueKind.False: return "false";
+                        default: return null;
+                    }
+                }
+            });
             Fn("crypt_gen_random", a => { var b = new byte[(int)L(a[0])]; System.Security.Cryptography.RandomNumberGenerator.Fill(b); return b; });
             Fn("tsql_next_value", a =>
             {

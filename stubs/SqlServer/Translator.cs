@@ -148,7 +148,7 @@ namespace SqlServerStandIn
             ["POWER"] = "tsql_power", ["SQRT"] = "tsql_sqrt", ["STR"] = "tsql_str", ["REVERSE"] = "tsql_reverse",
             ["FORMAT"] = "tsql_format", ["DATALENGTH"] = "tsql_datalength", ["STUFF"] = "tsql_stuff", ["RAND"] = "tsql_rand",
             ["ISNUMERIC"] = "tsql_isnumeric", ["ISDATE"] = "tsql_isdate", ["ASCII"] = "unicode", ["NCHAR"] = "char",
-            ["PATINDEX"] = "tsql_patindex", ["LOG"] = "tsql_log", ["CONCAT"] = "tsql_concat", ["STRING_AGG"] = "group_concat", ["COUNT_BIG"] = "count", ["JSON_VALUE"] = "json_extract", ["JSON_QUERY"] = "json_extract",
+            ["PATINDEX"] = "tsql_patindex", ["LOG"] = "tsql_log", ["CONCAT"] = "tsql_concat", ["STRING_AGG"] = "group_concat", ["COUNT_BIG"] = "count", ["JSON_VALUE"] = "tsql_json_value", ["JSON_QUERY"] = "json_extract",
         };
 
         string TokenText(int i)
