@@ -512,3 +512,87 @@ BEGIN
     EXEC sp_updatestats;
 END
 GO
+
+-- The date part of a moment.
+CREATE FUNCTION dbo.Trunc(@date datetime) RETURNS datetime
+AS
+BEGIN
+    RETURN CONVERT(datetime, CONVERT(date, @date));
+END
+GO
+
+-- An employee's full name, first name first.
+CREATE FUNCTION dbo.getempname(@emp_id int) RETURNS nvarchar(510)
+AS
+BEGIN
+    RETURN (SELECT LTRIM(RTRIM(ISNULL(firstname, '') + ' ' + ISNULL(name, ''))) FROM Employee.STEMP WHERE emp_id = @emp_id);
+END
+GO
+
+-- The text of a resource in the club's active language, or the key itself when there is none.
+CREATE FUNCTION dbo.f_translate(@resource_id nvarchar(100)) RETURNS nvarchar(max)
+AS
+BEGIN
+    DECLARE @text nvarchar(max) = (SELECT TOP 1 r.text FROM General.STGUIRESOURCES r
+                                   JOIN General.STGUILANG l ON l.lang_id = r.lang_id
+                                   WHERE r.resource_id = @resource_id AND l.active = 1
+                                   ORDER BY r.lang_id);
+    RETURN ISNULL(@text, @resource_id);
+END
+GO
+
+-- The member's last membership line: the one that begins last.
+CREATE FUNCTION dbo.sub_last_pay(@member_id int) RETURNS int
+AS
+BEGIN
+    RETURN (SELECT TOP 1 pay_sequence FROM Member.STMEMBERPAY
+            WHERE member_id = @member_id AND deleted IS NULL AND sub_type IN (1, 2)
+            ORDER BY sub_begin DESC, pay_sequence DESC);
+END
+GO
+
+-- 1 when the member holds a running subscription, or a turn card with visits left, that gives
+-- access to the calendar group of the item.
+CREATE FUNCTION dbo.F_HasAccessReservation(@member_id int, @cal_id int) RETURNS int
+AS
+BEGIN
+    IF EXISTS (SELECT 1 FROM Planner.STCALENDAR c
+               JOIN Planner.STCALENDARGROUPACCESS a ON a.cal_group_id = c.cal_group_id
+               JOIN Member.STMEMBERPAY mp ON mp.sub_id = a.sub_id
+               WHERE c.cal_id = @cal_id AND mp.member_id = @member_id AND mp.deleted IS NULL
+                 AND (mp.sub_end IS NULL OR mp.sub_end >= CONVERT(date, dbo.datenow()))
+                 AND (ISNULL(mp.sub_type, 1) <> 2 OR ISNULL(mp.max_visits_left, 1) > 0))
+        RETURN 1;
+    RETURN 0;
+END
+GO
+
+-- 1 when a subscription of the member that gives access to the item's calendar group covers
+-- the day of the item, and the item lies within the days that may be booked ahead.
+CREATE FUNCTION dbo.F_HasAccessReservationDate(@member_id int, @cal_id int) RETURNS int
+AS
+BEGIN
+    IF EXISTS (SELECT 1 FROM Planner.STCALENDAR c
+               JOIN Planner.STCALENDARGROUPACCESS a ON a.cal_group_id = c.cal_group_id
+               JOIN Member.STMEMBERPAY mp ON mp.sub_id = a.sub_id
+               WHERE c.cal_id = @cal_id AND mp.member_id = @member_id AND mp.deleted IS NULL
+                 AND mp.sub_begin < DATEADD(day, 1, CONVERT(date, c.start_date))
+                 AND (mp.sub_end IS NULL OR mp.sub_end >= CONVERT(date, c.start_date))
+                 AND (ISNULL(mp.sub_type, 1) <> 2 OR ISNULL(mp.max_visits_left, 1) > 0)
+                 AND (a.days_upfront IS NULL OR c.start_date < DATEADD(day, a.days_upfront + 1, CONVERT(date, dbo.datenow()))))
+        RETURN 1;
+    RETURN 0;
+END
+GO
+
+-- The club figures the server mails to its info recipients: members, active members and the
+-- check-ins of today.
+CREATE FUNCTION dbo.ClubInfo() RETURNS nvarchar(max)
+AS
+BEGIN
+    DECLARE @today date = CONVERT(date, dbo.datenow());
+    RETURN 'Members: ' + CONVERT(nvarchar(20), (SELECT COUNT(*) FROM Member.STMEMBER))
+        + ' | Active: ' + CONVERT(nvarchar(20), (SELECT COUNT(*) FROM Member.STMEMBER WHERE dbo.f_active_member(member_id) = 1))
+        + ' | Check-ins today: ' + CONVERT(nvarchar(20), (SELECT COUNT(*) FROM Member.STMEMBERLOG WHERE visit_date >= @today AND visit_date < DATEADD(day, 1, @today)));
+END
+GO
