@@ -596,3 +596,42 @@ BEGIN
         + ' | Check-ins today: ' + CONVERT(nvarchar(20), (SELECT COUNT(*) FROM Member.STMEMBERLOG WHERE visit_date >= @today AND visit_date < DATEADD(day, 1, @today)));
 END
 GO
+
+-- Sales results of the finished steps in a period, per result type (and with @details = 1 per
+-- result beneath it) for the chosen result types and clubs; the second set counts them per
+-- result and employee.
+CREATE PROCEDURE dbo.GETSALESREPORT @result_types dbo.IdTableType READONLY, @owner_ids dbo.IdTableType READONLY,
+    @fromdate datetime, @todate datetime, @details int = 0, @showemp int = 0
+AS
+BEGIN
+    SET NOCOUNT ON;
+    CREATE TABLE #steps (result_id int, result_type int, finished_by_emp_id int NULL);
+    INSERT INTO #steps (result_id, result_type, finished_by_emp_id)
+    SELECT ss.result_id, r.result_type, ss.finished_by_emp_id
+    FROM Sales.STSALESTEP ss
+    JOIN Sales.STSTEPRESULT r ON r.result_id = ss.result_id
+    JOIN Sales.STSALE s ON s.sale_id = ss.sale_id
+    WHERE ss.cancelled = 0 AND ss.finished_date >= CONVERT(date, @fromdate) AND ss.finished_date < DATEADD(day, 1, CONVERT(date, @todate))
+      AND r.result_type IN (SELECT ID FROM @result_types)
+      AND s.owner_id IN (SELECT ID FROM @owner_ids);
+
+    SELECT description, total, ischild, result_id, result_type
+    FROM (
+        SELECT t.description, CONVERT(decimal(18, 2), (SELECT COUNT(*) FROM #steps st WHERE st.result_type = t.result_type)) AS total,
+               '0' AS ischild, NULL AS result_id, t.result_type, ISNULL(t.reporting_seq_no, t.result_type) AS seq, 0 AS sub_seq
+        FROM Sales.STSTEPRESULTTYPE t
+        WHERE t.result_type IN (SELECT ID FROM @result_types)
+        UNION ALL
+        SELECT r.description, CONVERT(decimal(18, 2), (SELECT COUNT(*) FROM #steps st WHERE st.result_id = r.result_id)),
+               '1', r.result_id, r.result_type, ISNULL(t.reporting_seq_no, t.result_type), ISNULL(r.reporting_seq_no, r.result_id)
+        FROM Sales.STSTEPRESULT r
+        JOIN Sales.STSTEPRESULTTYPE t ON t.result_type = r.result_type
+        WHERE @details = 1 AND r.result_type IN (SELECT ID FROM @result_types)
+    ) x
+    ORDER BY seq, result_type, sub_seq;
+
+    SELECT COUNT(*) AS cnt, finished_by_emp_id, result_id, result_type
+    FROM #steps
+    GROUP BY finished_by_emp_id, result_id, result_type;
+END
+GO
