@@ -1,0 +1,43 @@
+// Stand-in for Egelke.Eid.Client.Model (and .Model.Data): the identity and address records of a Belgian eID card.
+using System;
+
+namespace Egelke.Eid.Client.Model
+{
+    public enum Gender
+    {
+        Male,
+        Female
+    }
+
+    public class Identity
+    {
+        public string CardNr { get; set; }
+        public string NationalNr { get; set; }
+        public string Surname { get; set; }
+        public string FirstNames { get; set; }
+        public string Nationality { get; set; }
+        public string LocationOfBirth { get; set; }
+        public DateTime DateOfBirth { get; set; }
+        public Gender Gender { get; set; }
+    }
+
+    public class Address
+    {
+        public string StreetAndNumber { get; set; }
+        public string Zip { get; set; }
+        public string Municipality { get; set; }
+    }
+}
+
+namespace Egelke.Eid.Client.Model.Data
+{
+    /// <summary>
+    /// The files of an eID card by their place on the card; the callers name this namespace only.
+    /// </summary>
+    internal enum EidFile
+    {
+        Identity,
+        Address,
+        Picture
+    }
+}
