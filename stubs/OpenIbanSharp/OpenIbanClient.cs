@@ -9,17 +9,6 @@ namespace OpenIbanSharp.Clients
 {
     public class OpenIbanClient
     {
-        // IBAN lengths by country (ISO 13616 registry), for the SEPA countries and their neighbours.
-        private static readonly Dictionary<string, int> sLengths = new Dictionary<string, int>
-        {
-            { "AD", 24 }, { "AT", 20 }, { "BE", 16 }, { "BG", 22 }, { "CH", 21 }, { "CY", 28 }, { "CZ", 24 },
-            { "DE", 22 }, { "DK", 18 }, { "EE", 20 }, { "ES", 24 }, { "FI", 18 }, { "FR", 27 }, { "GB", 22 },
-            { "GI", 23 }, { "GR", 27 }, { "HR", 21 }, { "HU", 28 }, { "IE", 22 }, { "IS", 26 }, { "IT", 27 },
-            { "LI", 21 }, { "LT", 20 }, { "LU", 20 }, { "LV", 21 }, { "MC", 27 }, { "MT", 31 }, { "NL", 18 },
-            { "NO", 15 }, { "PL", 28 }, { "PT", 25 }, { "RO", 24 }, { "SE", 24 }, { "SI", 19 }, { "SK", 24 },
-            { "SM", 27 }, { "TR", 26 }, { "VA", 22 }
-        };
-
         public OpenIbanClient(string aBaseUrl)
         {
             BaseUrl = aBaseUrl;
@@ -82,7 +71,7 @@ namespace OpenIbanSharp.Clients
                 }
             }
 
-            if (sLengths.TryGetValue(aIban.Substring(0, 2), out int lLength) && aIban.Length != lLength)
+            if (IbanCountries.Lengths.TryGetValue(aIban.Substring(0, 2), out int lLength) && aIban.Length != lLength)
             {
                 return "Invalid IBAN: " + aIban.Substring(0, 2) + " takes " + lLength + " characters.";
             }
@@ -127,11 +116,17 @@ namespace OpenIbanSharp.Models
 
 namespace OpenIbanSharp
 {
-    /// <summary>
-    /// The service's address when none is given; the callers name this namespace only.
-    /// </summary>
-    internal static class OpenIbanDefaults
+    internal static class IbanCountries
     {
-        internal const string BaseUrl = "http://localhost";
+        // IBAN lengths by country (ISO 13616 registry), for the SEPA countries and their neighbours.
+        internal static readonly Dictionary<string, int> Lengths = new Dictionary<string, int>
+        {
+            { "AD", 24 }, { "AT", 20 }, { "BE", 16 }, { "BG", 22 }, { "CH", 21 }, { "CY", 28 }, { "CZ", 24 },
+            { "DE", 22 }, { "DK", 18 }, { "EE", 20 }, { "ES", 24 }, { "FI", 18 }, { "FR", 27 }, { "GB", 22 },
+            { "GI", 23 }, { "GR", 27 }, { "HR", 21 }, { "HU", 28 }, { "IE", 22 }, { "IS", 26 }, { "IT", 27 },
+            { "LI", 21 }, { "LT", 20 }, { "LU", 20 }, { "LV", 21 }, { "MC", 27 }, { "MT", 31 }, { "NL", 18 },
+            { "NO", 15 }, { "PL", 28 }, { "PT", 25 }, { "RO", 24 }, { "SE", 24 }, { "SI", 19 }, { "SK", 24 },
+            { "SM", 27 }, { "TR", 26 }, { "VA", 22 }
+        };
     }
 }
