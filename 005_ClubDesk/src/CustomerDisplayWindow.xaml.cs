@@ -9,6 +9,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.Logon;
+using ClientSettings = Drabezo.TorveNo.Logon.ClientSettings;
 
 namespace Club_Desk
 {

@@ -21,18 +21,6 @@ namespace Club_Desk
         MadeToOrder, OutOfStock, Low, InStock
     }
 
-    /// <summary>
-    /// Explicit values suggest these numbers are stored or exchanged outside the program; changing
-    /// them would misread existing slips.
-    /// </summary>
-    enum CashSlipKind
-    {
-        CashIn       = 0,
-        CashOut      = 1,
-        StartBalance = 2,
-        EndBalance   = 3
-    }
-
     enum DayCloseAction
     {
         None, PrintA4, PrintTicket, Pdf
@@ -313,20 +301,6 @@ namespace Club_Desk
     {
         public bool Paid;
         public string Brand;
-    }
-
-    /// <summary>
-    /// Outcomes of the ID-card matching dialog; Cancel is first so a default value means nothing
-    /// was chosen.
-    /// </summary>
-    internal enum EidChoice
-    {
-        Cancel,
-        CreateNew,
-        OpenMatched,
-        UpdateCurrent,
-        Merge,
-        AddAsGuest
     }
 
     public enum NumPadMode

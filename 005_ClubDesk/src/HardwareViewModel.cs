@@ -7,6 +7,7 @@ using System.Windows;
 using System.Windows.Input;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.Logon;
+using ClientSettings = Drabezo.TorveNo.Logon.ClientSettings;
 
 namespace Club_Desk
 {

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using Drabezo.TorveNo.BusinessLayer;
-using MessageBox = Club_Desk.XMessageBox;
 
 namespace Club_Desk
 {

@@ -8,7 +8,6 @@ using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Threading;
 using Drabezo.TorveNo.BusinessLayer;
-using Drabezo.TorveNo.DataLayer.Connections;
 using Drabezo.TorveNo.Logon.Customs;
 using Microsoft.Win32;
 

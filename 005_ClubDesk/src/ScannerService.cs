@@ -8,6 +8,7 @@ using Drabezo.TorveNo.Logon;
 using Drabezo.Utilities.Beid;
 using Drabezo.Utilities.SmartCard;
 using Net.Sf.Pkcs11;
+using ClientSettings = Drabezo.TorveNo.Logon.ClientSettings;
 
 namespace Club_Desk
 {

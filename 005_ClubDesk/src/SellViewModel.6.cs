@@ -1,4 +1,3 @@
-using Club_Desk.Players;
 using Drabezo.TorveNo.BusinessLayer;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using MessageBox = Club_Desk.XMessageBox;
 
 namespace Club_Desk
 {

@@ -165,7 +165,7 @@ namespace Club_Desk
     }
 
     /// <summary>Eén kolom in het kanban-board.</summary>
-    public class KanbanColumn : Drabezo.TorveNo.BusinessLayer.ObservableObject
+    public class KanbanColumn : ObservableObject
     {
         public string Id { get; set; }
         public string Name { get; set; }

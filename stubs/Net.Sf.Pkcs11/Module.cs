@@ -67,15 +67,3 @@ namespace Net.Sf.Pkcs11
         }
     }
 }
-
-namespace Net.Pkcs11
-{
-    /// <summary>
-    /// The callers name this namespace of the wrapper only; it holds the return values of the PKCS#11 calls.
-    /// </summary>
-    internal enum ReturnValue
-    {
-        Ok = 0,
-        TokenNotPresent = 0xE0
-    }
-}
