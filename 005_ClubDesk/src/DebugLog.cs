@@ -87,6 +87,12 @@ namespace Club_Desk
             Add(DebugLevel.Method, lCaller, detail ?? String.Empty);
         }
 
+        /// <summary>Source file of the calling code, for the file argument of <see cref="Method"/>.</summary>
+        public static String Here([CallerFilePath] String file = "") => file;
+
+        /// <summary>Same as <see cref="Here"/>: the calling code's source file.</summary>
+        public static String Caller([CallerFilePath] String file = "") => file;
+
         /// <summary>
         /// With no module given, the calling member name is used as the module.
         /// </summary>
