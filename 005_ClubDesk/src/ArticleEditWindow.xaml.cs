@@ -160,7 +160,7 @@ namespace Club_Desk
 
             // Stock is only shown for fixed-stock items; otherwise the field stays empty, which
             // saves as untracked.
-            if (item.StockMode == PosItem.StockModeType.FixedStock)
+            if (item.StockMode == PosItem.StockModeType.StockEnabled)
                 txtStock.Text = item.Stock.ToString(inv);
             txtMinStock.Text = item.MinimumStock.ToString(inv);
 

@@ -315,11 +315,10 @@ namespace Club_Desk
                         return false;
                 }
                 if (p.IsGuest || opt.Card == null ||
-                    opt.Card.SubscriptionType != SubType.PunchCard)
+                    opt.Card.SubscriptionType != SubType.VisitsLimited)
                     return true;
                 var calcType = opt.Card.Subscription?.TurncardType;
-                if (calcType != TurnCardType.SharedMember &&
-                    calcType != TurnCardType.SharedMemberAndGuests)
+                if (calcType != TurnCardType.Reservations)
                     return true;
                 // A shared punch card on a member who already booked a place
                 // uses that place.
@@ -374,7 +373,7 @@ namespace Club_Desk
                 foreach (var c in CurrentSubs(p, today).OrderBy(m => m.SubscriptionType == SubType.Subscription ? 0 : 1).ThenBy(m => m.BeginDate))
                 {
                     var label = c.Subscription?.Description ?? "Abonnement";
-                    if (c.SubscriptionType == SubType.PunchCard)
+                    if (c.SubscriptionType == SubType.VisitsLimited)
                     {
                         // A punch card with an unknown visit count counts as 0 and is not offered.
                         int left = c.MaxVisitsLeft ?? 0;
@@ -395,7 +394,7 @@ namespace Club_Desk
                 {
                     // Only the host's oldest punch card with visits left is offered.
                     var hostCard = CurrentSubs(host, today)
-                        .Where(m => m.SubscriptionType == SubType.PunchCard && (m.MaxVisitsLeft ?? 0) > 0)
+                        .Where(m => m.SubscriptionType == SubType.VisitsLimited && (m.MaxVisitsLeft ?? 0) > 0)
                         .OrderBy(m => m.BeginDate).FirstOrDefault();
                     if (hostCard != null)
                     {
@@ -422,7 +421,7 @@ namespace Club_Desk
                         foreach (var c in CurrentSubs(g, today).OrderBy(m => m.SubscriptionType == SubType.Subscription ? 0 : 1).ThenBy(m => m.BeginDate))
                         {
                             var label = c.Subscription?.Description ?? "Abonnement";
-                            if (c.SubscriptionType == SubType.PunchCard)
+                            if (c.SubscriptionType == SubType.VisitsLimited)
                             {
                                 int left = c.MaxVisitsLeft ?? 0;
                                 // Linked members follow the same rules as own cards: punch cards
@@ -602,7 +601,7 @@ namespace Club_Desk
                 }
                 // The checkin message is shown as info only when the result is not Ok or when the
                 // checkin went through access.
-                if (result != CheckInResultType.Ok || checkInMember.CheckInViaAccess)
+                if (result != CheckInResultType.Success || checkInMember.CheckInViaAccess)
                 {
                     if (!string.IsNullOrWhiteSpace(checkInMember.CheckInMessage))
                         info = checkInMember.CheckInMessage;

@@ -27,7 +27,7 @@ namespace Club_Desk
         {
             switch (aStatus)
             {
-                case CheckinStatus.Authorized:    return "good";
+                case CheckinStatus.Valid:    return "good";
                 case CheckinStatus.OpenBalance:   return "warn";
                 // Statuses other than Authorized and OpenBalance are neutral, not bad.
                 default:                          return "neutral";

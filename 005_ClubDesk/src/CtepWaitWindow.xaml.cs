@@ -113,14 +113,14 @@ namespace Club_Desk
                     if (_cancelRequested) desc = "Cancelled";
                     // The write is best effort: if it fails, the operator still sees the refusal
                     // and can retry or confirm by hand.
-                    try { _cu?.TransactionFactory.WriteResult(_transId, Transaction.TransactionStatus.Failed, string.Empty, string.Empty, desc, termId, model); } catch { }
+                    try { _cu?.TransactionFactory.WriteResult(_transId, Transaction.TransactionStatus.Reject, string.Empty, string.Empty, desc, termId, model); } catch { }
                     if (_cancelRequested) { Finish(false); return; }
                     Fail(string.IsNullOrWhiteSpace(desc) ? "Betaling niet gelukt." : $"Betaling niet gelukt: {desc}");
                     return;
                 }
                 string brand = result.CardBrandName ?? string.Empty;
                 string brandIdentifier = result.CardBrandIdentifier ?? string.Empty;
-                try { _cu?.TransactionFactory.WriteResult(_transId, Transaction.TransactionStatus.Succeeded, brand, brandIdentifier, string.Empty, termId, model); } catch { }
+                try { _cu?.TransactionFactory.WriteResult(_transId, Transaction.TransactionStatus.OK, brand, brandIdentifier, string.Empty, termId, model); } catch { }
                 Brand = brand;
                 DebugLog.Info($"C-TEP betaald · merk {brand}", "Terminal");
                 // The ticket prints before the late-approval notice. The notice waits for OK, and
@@ -198,7 +198,7 @@ namespace Club_Desk
             // Nothing is created before Send reaches CreateInProcessing, and in design mode
             // nothing is ever created, so there is nothing to mark.
             if (_transId <= 0 || _cu == null) return;
-            try { _cu.TransactionFactory.WriteResult(_transId, Transaction.TransactionStatus.Failed, string.Empty, string.Empty, "Cancelled", string.Empty, string.Empty); } catch { }
+            try { _cu.TransactionFactory.WriteResult(_transId, Transaction.TransactionStatus.Reject, string.Empty, string.Empty, "Cancelled", string.Empty, string.Empty); } catch { }
         }
 
         /// <summary>Asks the terminal to cancel the pending sale. Fire and forget: the outcome only goes to the log;

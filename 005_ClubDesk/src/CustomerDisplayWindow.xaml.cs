@@ -293,10 +293,8 @@ namespace Club_Desk
         {
             switch (aResult)
             {
-                case CheckInResultType.ScanOk: return BarOk;
-                case CheckInResultType.ScanFreeze: case CheckInResultType.ScanPreRegistered: return BarWarn;
-                case CheckInResultType.ScanSpecialActivity: case CheckInResultType.ScanVisitor:
-                case CheckInResultType.ManualPaperRegistration: return BarSpecial;
+                case CheckInResultType.Success: return BarOk;
+                case CheckInResultType.InGracePeriod: case CheckInResultType.WaitingForAdministration: return BarWarn;
                 default: return aResult.IsAccepted() ? BarWarn : BarRefused;
             }
         }
@@ -305,10 +303,7 @@ namespace Club_Desk
         {
             switch (aResult)
             {
-                case CheckInResultType.ScanOk: return "\uE668";
-                case CheckInResultType.ScanSpecialActivity: return "\uE897";
-                case CheckInResultType.ScanVisitor: return "\uEFD6";
-                case CheckInResultType.ManualPaperRegistration: return "\uEA5B";
+                case CheckInResultType.Success: return "\uE668";
                 default: return aResult.IsAccepted() ? "\uF083" : "\uF08C";
             }
         }
@@ -377,7 +372,7 @@ namespace Club_Desk
                 // Refusal: greet by first name only and refer to the reception.
                 lblGreeting.Text = L("lblCdHello").Replace("{0}", FirstName(aMember));
                 lblMessage.Text = L("");
-                SetBar(lResult == CheckInResultType.ScanSpecialActivity ? BarSpecial : BarRefused, "\uF08C",
+                SetBar(BarRefused, "\uF08C",
                     L("lblNoEntrance"), L("msgCdAskReception"));
             }
 

@@ -134,7 +134,7 @@ namespace Club_Desk
                 }
             }
             // The file is written outside the lock, so two threads can append in either order.
-            if (Mode == Logon.DebugModeType.UnderlyingWindowWithFile)
+            if (Mode == Logon.DebugModeType.LogMode)
             {
                 AppendFile(lEntry);
             }
@@ -191,7 +191,7 @@ namespace Club_Desk
             // Turning on only leaves a mode already set alone; mode 2 keeps its file logging.
             if (Mode == Logon.DebugModeType.Off)
             {
-                SetMode(Logon.DebugModeType.ActiveWindow);
+                SetMode(Logon.DebugModeType.On);
             }
             /// Zonder ClientSettings kan de mode niet bewaard worden.
             if (((App)System.Windows.Application.Current)?.ClientSettings == null)
@@ -217,7 +217,7 @@ namespace Club_Desk
         /// <summary>Opent het venster als mode 1 of ForcePreview aanstaat.</summary>
         public static void SyncWindow()
         {
-            if (Mode != Logon.DebugModeType.ActiveWindow && !ForcePreview)
+            if (Mode != Logon.DebugModeType.On && !ForcePreview)
             {
                 return;
             }

@@ -222,7 +222,7 @@ namespace Club_Desk
                 }
                 else
                 {
-                    ok = _password.Length > 0 && emp.LoginEmployee(_password, -1, AppType.Unknown, "", "", "7.0.0.90");
+                    ok = _password.Length > 0 && emp.LoginEmployee(_password, -1, AppType.UNKNOWN, "", "", "7.0.0.90");
                 }
             }
             catch { ok = false; }
@@ -245,11 +245,11 @@ namespace Club_Desk
                         // This is the binding login under the employee's own owner and computer;
                         // the auto check above only verifies the code.
                         ok = int.TryParse(_pin, out int code)
-                          && emp.LoginEmployeeCode(code, emp.OwnerId, AppType.BarTender, _user.ComputerName, "", "7.0.0.90");
+                          && emp.LoginEmployeeCode(code, emp.OwnerId, AppType.BARTENDER, _user.ComputerName, "", "7.0.0.90");
                     }
                     else
                     {
-                        ok = emp.LoginEmployee(_password ?? string.Empty, emp.OwnerId, AppType.BarTender, _user.ComputerName, "", "7.0.0.90");
+                        ok = emp.LoginEmployee(_password ?? string.Empty, emp.OwnerId, AppType.BARTENDER, _user.ComputerName, "", "7.0.0.90");
                     }
                 }
                 catch { ok = false; }

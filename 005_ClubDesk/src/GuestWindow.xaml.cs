@@ -306,7 +306,7 @@ namespace Club_Desk
                     (txtAddress.Text ?? string.Empty).Trim(), (txtZip.Text ?? string.Empty).Trim(),
                     (txtCity.Text ?? string.Empty).Trim(), birthdate, string.Empty,
                     (txtMobile.Text ?? string.Empty).Trim(), (txtEmail.Text ?? string.Empty).Trim(),
-                    string.Empty, _cu.CultureId, GenderType.M, clerk, _clubId,
+                    string.Empty, _cu.CultureId, GenderType.Male, clerk, _clubId,
                     null, null, status, null, null, "", true, null, false);
                 // Success needs an OK return code and an id written back through the ref
                 // parameter; otherwise the dialog stays open and shows the message.

@@ -52,7 +52,7 @@ namespace Club_Desk
                 id, 0, Name, string.Empty, Address, Zip, City, Vat, string.Empty,
                 DateTime.Today, DateTime.Today, employee, string.Empty, Reference,
                 0m, 0m, 0m, Mail, defaultTemplate, "BE",
-                MemberId, InvoiceType.Normal, clubId);
+                MemberId, InvoiceType.Invoice, clubId);
 
             // Saved only after the invoice exists, so a failing Add leaves the member untouched.
             // SaveCompanyData logs its own errors, so the invoice is still returned.

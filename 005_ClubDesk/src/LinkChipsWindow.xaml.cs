@@ -506,7 +506,7 @@ namespace Club_Desk
                     {
                         // The uid is also tried as a member card. An unknown uid makes the lookup
                         // throw, and that is accepted.
-                        var asCard = new Member(_cu, uid, IdType.Unknown, true);
+                        var asCard = new Member(_cu, uid, IdType.Barcode, true);
                         if (asCard != null && asCard.MemberId != _memberId && asCard.MemberId != _ownerTarget)
                         {
                             ShowError(T.Get("msgWristbandUsedAsMemberCard", asCard.MemberId));

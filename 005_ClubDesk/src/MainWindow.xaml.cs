@@ -186,7 +186,7 @@ namespace Club_Desk
                     _posShowBorder = posPoint.ShowBorder;
                     _posMaximize = posPoint.Maximize;
                     // Only the ReceptionAdmin type shows the desk screen. Any other type hides it.
-                    _showReception = posPoint.ReceptionType == ReceptionType.ReceptionAdmin;
+                    _showReception = posPoint.ReceptionType == ReceptionType.ShowReception;
                     _showOrders = posPoint.ShowOrders;
                 }
             }
@@ -807,7 +807,7 @@ namespace Club_Desk
                 ReturnModel result = cu.MoneyFactory.AddMoney(signed, employee, club, pointId, note);
                 // Without permission it returns before the drawer opens. Any other return code
                 // goes on as a success.
-                if (result != null && result.ReturnCode == ReturnCodes.NoPermission)
+                if (result != null && result.ReturnCode == ReturnCodes.NoAccessEmployee)
                 {
                     ShowToast(T.Get("msgNoRightsCashMovement")); return;
                 }

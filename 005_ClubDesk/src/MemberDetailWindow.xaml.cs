@@ -143,7 +143,7 @@ namespace Club_Desk
             {
                 // If the member cannot be loaded, _member stays null. The window still fills in
                 // from the row, and every member action checks for null.
-                try { _member = new Member(_cu, _row.MemberId, includeMemberLoader: false); }
+                try { _member = new Member(_cu, _row.MemberId, aCheckInInfoNeeded: false); }
                 catch (Exception ex) { ShowError(T.Get("msgLoadMemberFailed", ex.Message)); }
                 ShowMemberPhoto();
             }
@@ -427,7 +427,7 @@ namespace Club_Desk
                 // Partners that fail to load are skipped; the host and the other partners still
                 // get their reservations added.
                 foreach (var g in _group.Where(g => !g.IsHost && g.MemberId > 0))
-                    try { who.Add(new Member(_cu, g.MemberId, includeMemberLoader: false)); }
+                    try { who.Add(new Member(_cu, g.MemberId, aCheckInInfoNeeded: false)); }
                     catch { }
                 PosActivitiesLoader.AddTodaysReservations(_cu, _member, who, Employee);
             }
@@ -1014,7 +1014,7 @@ namespace Club_Desk
                 var target = _member;
                 if (!p.IsHost)
                 {
-                    try { target = new Member(_cu, p.MemberId, includeMemberLoader: false); }
+                    try { target = new Member(_cu, p.MemberId, aCheckInInfoNeeded: false); }
                     catch (Exception ex)
                     { BookError(T.Get("msgBookActivityFailed", a.Name, ex.Message)); return; }
                 }
@@ -1237,7 +1237,7 @@ namespace Club_Desk
                 if (ownerId > 0 && ownerId != _row.MemberId)
                 {
                     string againstName;
-                    try { againstName = new Member(_cu, ownerId, includeMemberLoader: false).FullName; }
+                    try { againstName = new Member(_cu, ownerId, aCheckInInfoNeeded: false).FullName; }
                     catch { againstName = "#" + ownerId; }
                     var clash = EidWindow.ForOwnedByOther(eid, againstName);
                     clash.Owner = this;
@@ -1300,7 +1300,7 @@ namespace Club_Desk
             System.Windows.Application.Current?.Dispatcher?.BeginInvoke(
                 new Action(() =>
                 {
-                    try { shell.OpenMemberFiche(new Member(cu, aMemberId, includeMemberLoader: false)); }
+                    try { shell.OpenMemberFiche(new Member(cu, aMemberId, aCheckInInfoNeeded: false)); }
                     catch (Exception ex)
                     { DebugLog.Warn("andere fiche openen mislukt: " + ex.Message, "Scanner"); }
                 }),
@@ -2487,7 +2487,7 @@ namespace Club_Desk
             var printFor = _member;
             if (b.MemberId > 0 && b.MemberId != _member.MemberId)
             {
-                try { printFor = new Member(_cu, b.MemberId, includeMemberLoader: false); }
+                try { printFor = new Member(_cu, b.MemberId, aCheckInInfoNeeded: false); }
                 catch (Exception ex)
                 {
                     DebugLog.Warn("gast " + b.MemberId + " laden mislukt: " + ex.Message, "MemberDetail");

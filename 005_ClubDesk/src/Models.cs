@@ -119,9 +119,9 @@ namespace Club_Desk
 				{
 					switch (Item.PictureSizeMode)
 					{
-						case PosItem.SizeMode.FillHeight:
+						case PosItem.SizeMode.Stretch:
 							return Stretch.Fill;
-						case PosItem.SizeMode.Original:
+						case PosItem.SizeMode.Center:
 							return Stretch.None;
 						default:
 							return Stretch.Uniform;

@@ -26,9 +26,9 @@ namespace Club_Desk
                 // De transacties rechtstreeks uit MEMBERPOS.
                 var filter = new List<FilterKeyValueOperator>
                 {
-                    new FilterKeyValueOperator("OWNERID", ownerId, FilterOperatorType.Equal),
-                    new FilterKeyValueOperator("CREATEDONFROM", today, FilterOperatorType.Equal),
-                    new FilterKeyValueOperator("POSPOINTID", posPointId, FilterOperatorType.Equal),
+                    new FilterKeyValueOperator("OWNERID", ownerId, FilterOperatorType.Equals),
+                    new FilterKeyValueOperator("CREATEDONFROM", today, FilterOperatorType.Equals),
+                    new FilterKeyValueOperator("POSPOINTID", posPointId, FilterOperatorType.Equals),
                 };
                 // The day is filtered through CREATEDONFROM with the Equal operator; OWNERID 0 is
                 // passed as is when no club is loaded.

@@ -61,7 +61,7 @@ namespace Club_Desk
                     // the tiles that are shown.
                     if (item == null || !item.Active) continue;
 
-                    bool store = item.StockMode == PosItem.StockModeType.Stock;
+                    bool store = item.StockMode == PosItem.StockModeType.StockEnabled;
                     // Row and column are 1-based with a default of 1; Row0/Col0 below convert them
                     // to 0-based.
                     int  r0 = li.Row    > 0 ? li.Row    : 1;

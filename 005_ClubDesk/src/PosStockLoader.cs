@@ -26,7 +26,7 @@ namespace Club_Desk
             foreach (var item in cu.PosItems.List)
             {
                 if (item == null || !item.Active)             continue;
-                if (item.StockMode != PosItem.StockModeType.Stock) continue;
+                if (item.StockMode != PosItem.StockModeType.StockEnabled) continue;
                 if (item.OwnerId != 0 && item.OwnerId != ownerId) continue;
 
                 // A club row replaces the item's own stock and minimum.

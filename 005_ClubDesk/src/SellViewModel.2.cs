@@ -53,14 +53,14 @@ namespace Club_Desk
                     InvoiceDescription = d.InvoiceLines ?? string.Empty,
                     MinimumStock = d.MinStock,
                     Popup = false,
-                    PictureSizeMode = PosItem.SizeMode.Landscape,
+                    PictureSizeMode = PosItem.SizeMode.Zoom,
                     PrintQRCode = d.PrintQr,
                     QRCodeAccess = d.QrAccess ?? "0",
                 };
                 if (d.Image != null) pi.Image = d.Image;
                 // Supplying a stock value switches the article to manual stock, and leaving it
                 // null puts it back to single mode.
-                if (d.StockValue != null) pi.StockMode = PosItem.StockModeType.Manual; else pi.StockMode = PosItem.StockModeType.Single;
+                if (d.StockValue != null) pi.StockMode = PosItem.StockModeType.StockEnabled; else pi.StockMode = PosItem.StockModeType.StockDisabled;
                 pi.Update("");
                 // Stock failures are swallowed here because the article is already saved by Update
                 // above, and the call still returns true. Without a stock value the owner id
@@ -116,7 +116,7 @@ namespace Club_Desk
                 pi.PrintQRCode = d.PrintQr;
                 pi.QRCodeAccess = d.QrAccess ?? "0";
                 if (d.Image != null) pi.Image = d.Image;
-                if (d.StockValue != null) pi.StockMode = PosItem.StockModeType.Manual; else pi.StockMode = PosItem.StockModeType.Single;
+                if (d.StockValue != null) pi.StockMode = PosItem.StockModeType.StockEnabled; else pi.StockMode = PosItem.StockModeType.StockDisabled;
                 pi.Update("");
                 // As in CreateArticle, a failed stock update does not undo the edit or make the
                 // method return false.

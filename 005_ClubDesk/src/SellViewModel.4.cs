@@ -109,7 +109,7 @@ namespace Club_Desk
         /// <summary>Koppeling badge → soort-icoon/kleur.</summary>
         private static string SubKind(Subscription s)
         {
-            if (s.SubscriptionType == SubType.Visits) return "visits";
+            if (s.SubscriptionType == SubType.VisitsLimited) return "visits";
             if (s.SubscriptionType == SubType.Cost) return "cost";
             return "sub";
         }
@@ -119,7 +119,7 @@ namespace Club_Desk
         {
             switch (s.SubscriptionType)
             {
-                case SubType.Visits:
+                case SubType.VisitsLimited:
                     return (s.MaximumVisits ?? 0) > 0 ? $"{s.MaximumVisits} beurten" : "Beurten";
                 case SubType.Cost:
                     return "Kost";
@@ -572,8 +572,8 @@ namespace Club_Desk
                     OpensDrawer = pm.OpenDrawer,
                     AskReceived = pm.AskReceived,
                     IsCoupon = pm.IsCoupon,
-                    SendTerminal = pm.SendTerminal && pm.TerminalType == PayMethod.TerminalTypes.BancontactWorld,
-                    IsShopMaster = pm.TerminalType == PayMethod.TerminalTypes.ManualWorld
+                    SendTerminal = pm.SendTerminal && pm.TerminalType == PayMethod.TerminalTypes.BankTerminal,
+                    IsShopMaster = pm.TerminalType == PayMethod.TerminalTypes.ShopMaster
                 });
             }
 

@@ -273,7 +273,7 @@ namespace Club_Desk
       // Stock and points are both best-effort. A failure in either one does not affect the sale.
       try
       {
-        if (pi.StockMode == PosItem.StockModeType.Tracked)
+        if (pi.StockMode == PosItem.StockModeType.StockEnabled)
           pi.SubstractStock(l.Qty, clubId);
       }
       catch { }

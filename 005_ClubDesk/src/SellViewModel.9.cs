@@ -63,7 +63,7 @@ namespace Club_Desk {
 
             // Items not found in the item list, or not stock-managed, count as prepared.
             Cart.Add(new CartLineVm {
-                Product = new ProductVm { Id = ln.ItemId.ToString(), Name = string.IsNullOrWhiteSpace(ln.ItemName) ? (posItem?.ShortDescription ?? "#" + ln.ItemId) : ln.ItemName, Price = single, Item = posItem, Prepared = posItem == null || posItem.StockMode != PosItem.StockModeType.OnStock },
+                Product = new ProductVm { Id = ln.ItemId.ToString(), Name = string.IsNullOrWhiteSpace(ln.ItemName) ? (posItem?.ShortDescription ?? "#" + ln.ItemId) : ln.ItemName, Price = single, Item = posItem, Prepared = posItem == null || posItem.StockMode != PosItem.StockModeType.StockEnabled },
                 Qty      = qty,
                 VatPercent = vat,
                 PaySequenceNo = hiddenPaySeq,

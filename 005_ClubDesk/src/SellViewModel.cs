@@ -452,7 +452,7 @@ namespace Club_Desk
 
                 // Only items with automatic stock adaptation get their stock looked up. Every
                 // other mode is shown as prepared, with stock and minimum left at 0.
-                bool prep = item.StockMode != Drabezo.TorveNo.BusinessLayer.PosItem.StockModeType.AUTOMATIC_ADAPT_STOCK;
+                bool prep = item.StockMode != Drabezo.TorveNo.BusinessLayer.PosItem.StockModeType.StockEnabled;
                 int stock = 0, min = 0;
                 if (!prep) PosStockLoader.StockOf(PosStockLoader.ClubStockLines(_connectedUser), item, out stock, out min);
 

@@ -120,7 +120,7 @@ namespace Club_Desk
                                 $"ShopMaster-debit {transId} gestart na annuleren → Cancel gestuurd", "Terminal");
                             try { _client.SendXml(ShopMasterClient.CancelXml()); } catch { /* finale poging */ }
                         }
-                        try { _cu.TransactionFactory.WriteResult(transId, Transaction.TransactionStatus.Cancelled, string.Empty, string.Empty, "Cancelled", string.Empty, Model); }
+                        try { _cu.TransactionFactory.WriteResult(transId, Transaction.TransactionStatus.Reject, string.Empty, string.Empty, "Cancelled", string.Empty, Model); }
                         catch { /* niet fataal */ }
                         return;
                     }
@@ -299,7 +299,7 @@ namespace Club_Desk
 
         private void RejectTransaction(string reason)
         {
-            try { _cu?.TransactionFactory.WriteResult(_transId, Transaction.TransactionStatus.Cancelled, string.Empty, string.Empty, reason ?? string.Empty, string.Empty, Model); }
+            try { _cu?.TransactionFactory.WriteResult(_transId, Transaction.TransactionStatus.Reject, string.Empty, string.Empty, reason ?? string.Empty, string.Empty, Model); }
             catch (Exception ex) { DebugLog.Warn($"ShopMaster-transactie Reject schrijven mislukt: {ex.Message}", "Terminal"); }
         }
 

@@ -28,7 +28,7 @@ namespace Club_Desk
         private decimal _actionDiscount;     // >0 wanneer een actie op de begindatum deze sub treft
         private string? _actionName;
         /// <summary>
-        /// -1 means the sub is not visit-based; only SubType.Visits subs hold a real count here.
+        /// -1 means the sub is not visit-based; only SubType.VisitsLimited subs hold a real count here.
         /// </summary>
         private int _visits = -1;
 
@@ -63,12 +63,12 @@ namespace Club_Desk
             // A caller price of zero or less falls back to the status price, which may itself be 0
             // when the lookup throws.
             _price = initialPrice > 0 ? initialPrice : SafePrice();
-            _visits = sub.SubscriptionType == SubType.Visits ? sub.MaximumVisits.GetValueOrDefault() : -1;
+            _visits = sub.SubscriptionType == SubType.VisitsLimited ? sub.MaximumVisits.GetValueOrDefault() : -1;
 
             // Toon optionele rijen alleen bij passende eigenschappen — geen lege labels getoond.
             rowAutoEnd.Visibility  = sub.HasPayPeriod ? Visibility.Visible : Visibility.Collapsed;
             rowProrata.Visibility  = sub.ProRata ? Visibility.Visible : Visibility.Collapsed;
-            rowVisits.Visibility   = sub.SubscriptionType == SubType.Visits ? Visibility.Visible : Visibility.Collapsed;
+            rowVisits.Visibility   = sub.SubscriptionType == SubType.VisitsLimited ? Visibility.Visible : Visibility.Collapsed;
 
             // Runs before the handler is attached, so the initial fill does not trigger a second
             // recompute.
@@ -245,7 +245,7 @@ namespace Club_Desk
             AutoEnd  = _sub!.HasPayPeriod ? dpAutoEnd.SelectedDate : null;
             Price    = _price;
             Prorata  = _prorata;
-            Visits   = _sub.SubscriptionType == SubType.Visits ? _visits : -1;
+            Visits   = _sub.SubscriptionType == SubType.VisitsLimited ? _visits : -1;
             DialogResult = true;
         }
 

@@ -199,7 +199,7 @@ namespace Club_Desk
                     if (_closed) return;
 
                     // A payment that completes after a cancel request is still booked.
-                    if (status == Order.OrderStatus.STATUS_PAYED.ToString())
+                    if (status == Order.OrderStatus.PAID.ToString())
                     {
                         _timer.Stop();
                         if (_cancelRequested)
@@ -213,10 +213,10 @@ namespace Club_Desk
                         }
                         Finish(true);
                     }
-                    else if (status == Order.OrderStatus.STATUS_ERROR.ToString()
-                             || status == Order.OrderStatus.STATUS_CANCELED.ToString()
-                             || status == Order.OrderStatus.STATUS_EXPIRED.ToString()
-                             || status == Order.OrderStatus.STATUS_FAILED.ToString())
+                    else if (status == Order.OrderStatus.ERROR.ToString()
+                             || status == Order.OrderStatus.CANCELLED.ToString()
+                             || status == Order.OrderStatus.EXPIRED.ToString()
+                             || status == Order.OrderStatus.FAILED.ToString())
                     {
                         _timer.Stop();
                         if (_cancelRequested)
