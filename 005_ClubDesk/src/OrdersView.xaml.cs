@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
+using Drabezo.TorveNo.BusinessLayer;
 
 namespace Club_Desk
 {
