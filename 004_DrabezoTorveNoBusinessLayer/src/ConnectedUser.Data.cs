@@ -94,7 +94,12 @@ namespace Drabezo.TorveNo.BusinessLayer
         /// <summary>
         /// A new adapter on the tabs of the POS layouts; the caller disposes it.
         /// </summary>
-        public STPOSLAYOUTGROUPTableAdapter PosLayoutGroups => TableAdapters.PosLayoutGroupTableAdapter;
+        private LayoutGroups mPosLayoutGroups;
+        public LayoutGroups PosLayoutGroups
+        {
+            get { return mPosLayoutGroups ?? (mPosLayoutGroups = new LayoutGroups(this)); }
+            set { mPosLayoutGroups = value; }
+        }
 
         private Rooms mRooms;
         public Rooms Rooms { get => mRooms ?? (mRooms = new Rooms(this)); set => mRooms = value; }
@@ -297,10 +302,10 @@ namespace Drabezo.TorveNo.BusinessLayer
             set { mCalendarGroupRooms = value; }
         }
 
-        private DLPos.STPOSLAYOUTGROUPITEMDataTable mPosLayoutGroupItems;
-        public DLPos.STPOSLAYOUTGROUPITEMDataTable PosLayoutGroupItems
+        private LayoutGroupItems mPosLayoutGroupItems;
+        public LayoutGroupItems PosLayoutGroupItems
         {
-            get { if (mPosLayoutGroupItems == null) { using (var lAdapter = TableAdapters.PosLayoutItemTableAdapter) { mPosLayoutGroupItems = lAdapter.GetData(); } } return mPosLayoutGroupItems; }
+            get { return mPosLayoutGroupItems ?? (mPosLayoutGroupItems = new LayoutGroupItems(this)); }
             set { mPosLayoutGroupItems = value; }
         }
 

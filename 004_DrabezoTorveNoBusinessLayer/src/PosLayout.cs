@@ -79,7 +79,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         {
             List<LayoutGroup> lReturn = new List<LayoutGroup>();
             // Layout groups are taken in tab order, filtered to this layout.
-            foreach (STPOSLAYOUTGROUPRow groupRow in this.ConnectedUser.PosLayoutGroups.GetData(Id).Select("", "tab_seq"))
+            foreach (STPOSLAYOUTGROUPRow groupRow in TableAdapters.PosLayoutGroupTableAdapter.GetData(Id).Select("", "tab_seq"))
             {
                 if (groupRow.layout_id == Id)
                 {

@@ -101,7 +101,7 @@ namespace Club_Desk
             {
                 try
                 {
-                    int id = _cu.TransactionFactory.Create(_memberId, _amount, _cu.CurrentClub?.Id ?? 0, _sendFrom, _terminalId);
+                    int id = _cu.TransactionFactory.Create(_memberId, _amount, _cu.CurrentClub?.Id ?? 0, _sendFrom, _terminalId, string.Empty);
                     UdpTerminalSignal.SendBanksysDebit(); // nudge the terminal over the LAN
                     // Checked off the UI thread after the create returns. A close during the
                     // create would otherwise leave an open row that no window polls any more.

@@ -12,6 +12,7 @@ using System.Windows.Interop;
 using System.Windows.Threading;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.Logon;
+using ClientSettings = Drabezo.TorveNo.Logon.ClientSettings;
 
 namespace Club_Desk
 {
@@ -690,7 +691,7 @@ namespace Club_Desk
             ConnectedUser cu = app.ConnectedUser;
             if (cu == null)
             {
-                var standalone = new BalanceWindow(isStart: true) { Owner = this };
+                var standalone = new BalanceWindow(start: true) { Owner = this };
                 bool saved = standalone.ShowDialog() == true;
                 if (saved) ShowToast(T.Get("msgOpeningBalanceAmount", Currency.Fmt(standalone.Total)));
                 return;
@@ -703,7 +704,7 @@ namespace Club_Desk
                 if (clubId <= 0 || employee == null) { ShowToast(T.Get("msgNotLoggedOn")); return; }
                 var open = cu.Balance.GetBalance(pointId, clubId, false).Item1;
                 if (open != null) { ShowToast(T.Get("msgRegisterAlreadyOpen")); return; }
-                var win = new BalanceWindow(isStart: true) { Owner = this };
+                var win = new BalanceWindow(start: true) { Owner = this };
                 // The lookup with true fills PreviousEnd for the dialog. If it fails, PreviousEnd
                 // is left unset and the start can still go ahead.
                 try { win.PreviousEnd = cu.Balance.GetBalance(pointId, clubId, true).Item1?.EndAmount; } catch { }
@@ -731,7 +732,7 @@ namespace Club_Desk
             ConnectedUser cu = app.ConnectedUser;
             if (cu == null)
             {
-                var standalone = new BalanceWindow(isStart: false) { Owner = this };
+                var standalone = new BalanceWindow(start: false) { Owner = this };
                 bool saved = standalone.ShowDialog() == true;
                 if (saved) ShowToast(T.Get("msgClosingBalanceAmount", Currency.Fmt(standalone.Total)));
                 return;
@@ -744,7 +745,7 @@ namespace Club_Desk
                 if (clubId <= 0 || employee == null) { ShowToast(T.Get("msgNotLoggedOn")); return; }
                 var open = cu.Balance.GetBalance(pointId, clubId, false).Item1;
                 if (open == null) { ShowToast(T.Get("msgNoOpenRegister")); return; }
-                var win = new BalanceWindow(isStart: false) { Owner = this };
+                var win = new BalanceWindow(start: false) { Owner = this };
                 if (win.ShowDialog() != true) return;
                 int balanceId = open.Id;
                 // Saved first. Loading the day report afterwards may fail on its own; then the
@@ -1495,7 +1496,7 @@ namespace Club_Desk
 
             DebugLog.Info("scan → inchecken lid " + m.MemberId, "Scanner");
             int pointId;
-            if (CheckinFlow.Run(this, cu, m, row, step => ShowToast(step), out pointId, skipCharges: true))
+            if (CheckinFlow.Run(this, cu, m, row, step => ShowToast(step), out pointId, aFromScan: true))
                 ShowToast(T.Get("msgCheckedInName", row.Name));
             if (pointId > 0) ReloadDesk();
             return true;

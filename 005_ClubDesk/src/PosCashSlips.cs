@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.Logon;
+using ClientSettings = Drabezo.TorveNo.Logon.ClientSettings;
 
 namespace Club_Desk
 {

@@ -53,7 +53,7 @@ namespace Club_Desk
                     GroupIdInt  = lg.GroupId,
                 };
 
-                var linesByGroup = cu.PosLayoutGroupItems.get_LayoutItems(layout.Id, lg.GroupId);
+                var linesByGroup = cu.PosLayoutGroupItems.LayoutItems(layout.Id, lg.GroupId);
                 foreach (var li in linesByGroup)
                 {
                     PosItem item = li?.PosItem;
@@ -136,7 +136,7 @@ namespace Club_Desk
 
                 // Unlike TryLoad, inactive or item-less tiles are kept here, so the editor shows
                 // every position.
-                foreach (var li in cu.PosLayoutGroupItems.get_LayoutItems(layout.Id, lg.GroupId))
+                foreach (var li in cu.PosLayoutGroupItems.LayoutItems(layout.Id, lg.GroupId))
                 {
                     if (li == null) continue;
                     PosItem item = li.PosItem;

@@ -124,7 +124,7 @@ namespace Club_Desk
                             int refusedScanParentId = 0;
                             var message = helper.RefuseUsedQrCode(qr,
                                 cu.CurrentClub.Id, displayId, pointName, cu.CurrentEmployee?.FullName,
-                                ref refusedMemberId, ref refusedMemberName, ref refusedScanParentId);
+                                out refusedMemberId, out refusedMemberName, out refusedScanParentId);
                             DebugLog.Info("scan '" + code + "' → QR al gebruikt: " + message, "Scanner");
                             try { Club_Desk.SoundService.Play("Error.wav"); } catch { }
                             shellWin.Toast(message);

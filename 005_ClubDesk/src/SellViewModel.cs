@@ -448,7 +448,7 @@ namespace Club_Desk
 
                 // The new link row is read back after Update so that the tile holds the stored
                 // layout item and later moves can persist.
-                var layout = _connectedUser.PosLayoutGroupItems.get_LayoutItems(cat.LayoutId, cat.GroupIdInt).FirstOrDefault(x => x != null && x.ItemId == item.Id);
+                var layout = _connectedUser.PosLayoutGroupItems.LayoutItems(cat.LayoutId, cat.GroupIdInt).FirstOrDefault(x => x != null && x.ItemId == item.Id);
 
                 // Only items with automatic stock adaptation get their stock looked up. Every
                 // other mode is shown as prepared, with stock and minimum left at 0.

@@ -543,8 +543,8 @@ namespace Club_Desk
         private static string TransmitGetUid(uint hCard)
         {
             // Both PCI headers assume T=1 whatever protocol SCardConnect actually negotiated.
-            SCARD_IO_REQUEST pioSend = new SCARD_IO_REQUEST { dwProtocol = ProtocolT1, cbPciLength = 8 };
-            SCARD_IO_REQUEST pioRecv = new SCARD_IO_REQUEST { dwProtocol = ProtocolT1, cbPciLength = 8 };
+            SCARD_IO_REQUEST pioSend = new SCARD_IO_REQUEST { dwProtocol = (int)ProtocolT1, cbPciLength = 8 };
+            SCARD_IO_REQUEST pioRecv = new SCARD_IO_REQUEST { dwProtocol = (int)ProtocolT1, cbPciLength = 8 };
             byte[] apdu = new byte[] { 0xFF, 0xCA, 0x00, 0x00, 0x00 };
             byte[] reply = new byte[256 + 2];
             // Asks for at most 255 bytes although the buffer holds 258.
