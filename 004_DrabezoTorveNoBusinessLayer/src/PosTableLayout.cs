@@ -26,6 +26,11 @@ namespace Drabezo.TorveNo.BusinessLayer
 
         private static readonly Dictionary<int, Spec> Specs;
 
+        /// <summary>A table drawn as a plain tile, without a built in picture.</summary>
+        public const int LayoutShapeNone = 0;
+        /// <summary>The round high table with stools around it ("Sta").</summary>
+        public const int LayoutShapeHighTable = 19;
+
         /// <summary>The order in which the editor offers the built in types.</summary>
         public static readonly int[] EditorOrder = { 1, 2, 3, 4, 5, 6, 7, 13, 14, 20, 21, 8, 9, 12, 15, 16, 17, 18, 19, 10, 11, 22, 23, 24, 25, 26, 27, 28 };
 

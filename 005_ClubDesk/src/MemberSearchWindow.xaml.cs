@@ -400,7 +400,7 @@ namespace Club_Desk
             code = code.Trim();
 
             // Eerst het expliciete kaarttype — lukt dat niet, dan probeert de keten hieronder verder.
-            try { return new Member(cu, code, IdType.MifareId); }
+            try { return new Member(cu, code, IdType.Barcode); }
             catch (BLException) { }
             catch (Exception) { }
 

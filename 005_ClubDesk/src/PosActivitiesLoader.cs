@@ -456,7 +456,7 @@ namespace Club_Desk
                 var ci = new CalendarItem(cu, aCalId);
                 // The booking is for 1 place by the logged-on employee. Places are changed
                 // afterwards through ChangeQuantity.
-                ReturnModel rm = aMember.Reservations.AddAsEmployee(ReservationByEmployeeType.ReservationByEmployee, ci, 1, emp, false, string.Empty, string.Empty, null, true, null, string.Empty, null, false);
+                ReturnModel rm = aMember.Reservations.AddAsEmployee(ReservationByEmployeeType.AddAsUnpaid, ci, 1, emp, false, string.Empty, string.Empty, null, true, null, string.Empty, null, false);
                 if (rm == null || rm.ReturnCode != ReturnCodes.Ok)
                 {
                     aError = string.IsNullOrWhiteSpace(rm?.Message) ? T.Get("msgReservationFailed") : rm.Message;

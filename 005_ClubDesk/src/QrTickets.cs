@@ -55,7 +55,7 @@ namespace Club_Desk
                         // anonymous POS code is made.
                         QrCode lQr = member != null && member.MemberId > 0
                             ? member.GetQrCode(employee, lValidity, lItem.Id)
-                            : cu.QrCodeFactory.Add(QrCode.QrTypes.PosNoMember, 0, employee,
+                            : cu.QrCodeFactory.Add(QrCode.QrTypes.CheckIn, 0, employee,
                                 cu.GetParameterValue("qr_code_single_use", 0) == "1",
                                 DateTime.Now.AddDays(-1), lValidity, lItem.Id);
 

@@ -443,7 +443,7 @@ namespace Club_Desk
             {
                 // The column comes before the row here. Both are 1-based, and a new tile always
                 // starts at 1x1.
-                _connectedUser.PosLayoutGroupItems.AddNew(cat.LayoutId, cat.GroupIdInt, item.Id, col0New + 1, row0New + 1, 1, 1, true);
+                _connectedUser.PosLayoutGroupItems.AddNew(cat.LayoutId, cat.GroupIdInt, item.Id, col0New + 1, row0New + 1, 1, 1, true, null, null);
                 _connectedUser.PosLayoutGroupItems.Update();
 
                 // The new link row is read back after Update so that the tile holds the stored

@@ -283,7 +283,7 @@ namespace Club_Desk
                     int? empId = _tableMode ? (int?)null : _tab.EmpId;
                     _bar.AddItem(item?.Id ?? 0, q.Product.Name, 1, q.Product.Price,
                         memberId, Employee,
-                        item?.Vat1 ?? 0m, item?.RevenueId ?? 0, string.Empty, string.Empty, clubId, empId);
+                        item?.Vat1 ?? 0m, item?.RevenueId ?? 0, string.Empty, string.Empty, clubId, empId, 0, string.Empty);
                     // A bar that was inactive is switched on and saved after its first added line.
                     if (!_bar.Active) { _bar.Active = true; _bar.Update(); }
                     // Unitouch promo push for lines without an employee; fire-and-forget, never breaks the add

@@ -119,7 +119,7 @@ namespace Club_Desk
                 {
                     order = _cu.OrderFactory.Add(_memberId, (int)(_cu.CurrentClub?.Id ?? 0),
                         string.Empty, "TERMINAL", "", "");
-                    order.AddOrderItem(Order.OrderItemType.Terminal, 0, 1, _amount, "Terminal");
+                    order.AddOrderItem(Order.OrderItemType.POSITEM, 0, 1, _amount, "Terminal");
                     order.Amount = _amount;
                     order.Update();
 

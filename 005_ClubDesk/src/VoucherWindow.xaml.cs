@@ -80,7 +80,7 @@ namespace Club_Desk
         {
             DebugLog.Method();
             ArticlePickerWindow? win = null;
-            win = new ArticlePickerWindow(_cu, onCheckout: (row, price) =>
+            win = new ArticlePickerWindow(_cu, onPick: (row, price) =>
             {
                 _item = row.Item;
                 _itemName = row.Name;
@@ -184,10 +184,8 @@ namespace Club_Desk
                 {
                     CreatedNumbers.Add(_cu.VoucherFactory.AddNew(
                         emp.FullName, _note, validFrom, validTo, _item.Id,
-                        block_cashdesk: true, block_pos: true, block_torder: true,
-                        block_internet: true, block_mobile: true, block_do: true,
-                        block_pos_use: true, block_pos_use_waitingreason: true,
-                        clubId: clubId));
+                        aSingleUse: true, aMonday: true, aTuesday: true, aWednesday: true, aThursday: true,
+                        aFriday: true, aSaturday: true, aSunday: true, aOwnerId: clubId));
                 }
                 catch (BLException)
                 {
