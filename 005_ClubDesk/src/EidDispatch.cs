@@ -220,7 +220,7 @@ namespace Club_Desk
                         eid.BirthDate, string.Empty, string.Empty,
                         aEmail: aEmail ?? string.Empty,
                         aNote: string.Empty, aLanguageId: cu.CultureId, aGender: eid.Gender,
-                        aCreatedBy: emp?.FullName ?? string.Empty, aOwnerId: clubId,
+                        aCreatedBy: emp, aOwnerId: clubId,
                         aNationalId: eid.NationalId, aCountryCode: "BE",
                         aPicture: photo);
 

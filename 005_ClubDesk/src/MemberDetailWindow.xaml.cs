@@ -551,7 +551,7 @@ namespace Club_Desk
                 // granted them.
                 bar.AddItem(item.Id, item.Description, remaining, item.TotalCost * remaining,
                             _row.MemberId, Employee, item.Vat1, item.RevenueId,
-                            itemType: string.Empty, subText: string.Empty, _cu.CurrentClub?.Id ?? 0, calId: fd.Reservation?.CalendarId);
+                            aPopup: string.Empty, aExtraInfo: string.Empty, _cu.CurrentClub?.Id ?? 0, aCalId: fd.Reservation?.CalendarId, aEmployeeId: null, aTicketNo: 0, aPrinter: string.Empty);
                 // An inactive bar table is switched on and saved so the new line is part of an
                 // open tab. The same step follows every add in this window.
                 if (!bar.Active) { bar.Active = true; bar.Update(); }
@@ -623,7 +623,7 @@ namespace Club_Desk
             DebugLog.Info("Unitouch-sync klaar: " + aImported + " lijn(en)", "MemberDetail");
             string when = DateTime.Now.ToString("HH:mm");
             ShowUtSync("\uf0be", "Good", aImported > 0
-                ? T.Get("msgKassaSyncedNew", when, aImported)
+                ? T.Get("msgKassaSyncedNew", when, aImported.ToString())
                 : T.Get("msgKassaSynced", when));
             // The tab is re-read only when lines were actually imported.
             if (aImported > 0) RefreshTab();
@@ -765,7 +765,7 @@ namespace Club_Desk
                 }
                 // The bar line is removed before the gift voucher or the reservation. If the
                 // removal fails, nothing outside the tab has been touched yet.
-                try { Bar.DeleteItem(l.SequenceNo, l.Name, _cu.CurrentEmployee, updateStock: true); }
+                try { Bar.DeleteItem(l.SequenceNo, l.Name, _cu.CurrentEmployee); }
                 catch (Exception ex) { Toast(T.Get("msgDeleteFailedReason", ex.Message)); return; }
                 if (l.IsSubscription) ReloadSubscriptions();
                 if (l.IsCoupon)
@@ -1073,10 +1073,10 @@ namespace Club_Desk
                     }
                     else
                     {
-                        bar.AddItem(itemId: item?.Id ?? 0, itemName: name, quantity: 1,
-                                    amount: price, memberId: _row.MemberId, empName: Employee,
-                                    vat: item?.Vat1 ?? 0m, revenueId: item?.RevenueId ?? 0,
-                                    itemType: string.Empty, subText: string.Empty, posPointId: posPointId);
+                        bar.AddItem(aItemId: item?.Id ?? 0, aItemName: name, aQuantity: 1,
+                                    aAmount: price, aMemberId: _row.MemberId, aEmpName: Employee,
+                                    aVat: item?.Vat1 ?? 0m, aRevenueId: item?.RevenueId ?? 0,
+                                    aPopup: string.Empty, aExtraInfo: string.Empty, aOwnerId: posPointId, aEmployeeId: null, aTicketNo: 0, aPrinter: string.Empty);
                     }
 
 
@@ -1104,7 +1104,7 @@ namespace Club_Desk
 
             if (!_suppressAddToast)
                 PtStatus(_lastAddMerged
-                    ? T.Get("msgItemAddedToAccountQty", name, Currency.Fmt(price), QtyOnTab(item, name))
+                    ? T.Get("msgItemAddedToAccountQty", name, Currency.Fmt(price), QtyOnTab(item, name).ToString())
                     : T.Get("msgItemAddedToAccount", name, Currency.Fmt(price)), ok: true);
         }
 
@@ -1139,11 +1139,11 @@ namespace Club_Desk
                     // partner's member id, and the partner's name in the label, record whose
                     // reservation the line belongs to.
                     string subText = forPartner ? "RES#" + p.MemberId : string.Empty;
-                    bar.AddItem(itemId: 0, itemName: label, quantity: 1, amount: price,
-                                memberId: _row.MemberId, empName: Employee,
-                                vat: a.Vat, revenueId: a.RevenueId,
-                                itemType: string.Empty, subText: subText, posPointId: posPointId,
-                                itemTypeCode: "RESERVATION", setId: a.SetId, calId: a.CalId);
+                    bar.AddItem(aItemId: 0, aItemName: label, aQuantity: 1, aAmount: price,
+                                aMemberId: _row.MemberId, aEmpName: Employee,
+                                aVat: a.Vat, aRevenueId: a.RevenueId,
+                                aPopup: string.Empty, aExtraInfo: subText, aOwnerId: posPointId,
+                                aPosSource: "RESERVATION", aSetId: a.SetId, aCalId: a.CalId, aEmployeeId: null, aTicketNo: 0, aPrinter: string.Empty);
                     if (!bar.Active) { bar.Active = true; bar.Update(); }
                 }
                 catch (Exception ex)
@@ -1173,7 +1173,7 @@ namespace Club_Desk
                     }
                     return string.IsNullOrWhiteSpace(msg) ? T.Get("msgCodeNotRecognisedCheckout", code) : msg; // blijf open
                 },
-                icon: "\ue8f6", multiline: false, min: null, max: null) { Owner = this };
+                glyph: "\ue8f6") { Owner = this };
 
             if (win.ShowDialog() == true && !string.IsNullOrWhiteSpace(success))
                 Toast(success);
@@ -1450,24 +1450,24 @@ namespace Club_Desk
             // UsedOn.
             if (v.SingleUse && v.UsedOn.HasValue)
             {
-                aMessage = T.Get("msgVoucherAlreadyUsedOn", v.Id, v.UsedOn.Value.ToString("dd/MM/yyyy HH:mm"));
+                aMessage = T.Get("msgVoucherAlreadyUsedOn", v.Id.ToString(), v.UsedOn.Value.ToString("dd/MM/yyyy HH:mm"));
                 return CodeResult.Rejected;
             }
             // Both bounds are compared by date, so the voucher is valid from the start of
             // ValidFrom to the end of ValidTo inclusive.
             if (v.ValidFrom.Date > DateTime.Today)
             {
-                aMessage = T.Get("msgVoucherValidFrom", v.Id, v.ValidFrom.ToString("dd/MM/yyyy"));
+                aMessage = T.Get("msgVoucherValidFrom", v.Id.ToString(), v.ValidFrom.ToString("dd/MM/yyyy"));
                 return CodeResult.Rejected;
             }
             if (v.ValidTo.Date < DateTime.Today)
             {
-                aMessage = T.Get("msgVoucherWasValidUntil", v.Id, v.ValidTo.ToString("dd/MM/yyyy"));
+                aMessage = T.Get("msgVoucherWasValidUntil", v.Id.ToString(), v.ValidTo.ToString("dd/MM/yyyy"));
                 return CodeResult.Rejected;
             }
             if (!SellViewModel.VoucherAllowedToday(v))
             {
-                aMessage = T.Get("msgVoucherNotOnThisDay", v.Id,
+                aMessage = T.Get("msgVoucherNotOnThisDay", v.Id.ToString(),
                     DateTime.Today.ToString("dddd", CultureInfo.GetCultureInfo("nl-BE")));
                 return CodeResult.Rejected;
             }
@@ -1524,7 +1524,7 @@ namespace Club_Desk
 
                 DebugLog.Warn("voucher afboeken mislukt: " + ex.Message, "MemberDetail");
             }
-            aMessage = T.Get("msgVoucherAdded", v.Id, item.ShortDescription);
+            aMessage = T.Get("msgVoucherAdded", v.Id.ToString(), item.ShortDescription);
             return CodeResult.Applied;
         }
 
@@ -1560,10 +1560,10 @@ namespace Club_Desk
                     }
                     else
                     {
-                        bar.AddItem(itemId: 0, itemName: name, quantity: 1, amount: price,
-                                    memberId: _row.MemberId, empName: Employee,
-                                    vat: g.Vat, revenueId: g.RevenueId,
-                                    itemType: string.Empty, subText: string.Empty, posPointId: posPointId);
+                        bar.AddItem(aItemId: 0, aItemName: name, aQuantity: 1, aAmount: price,
+                                    aMemberId: _row.MemberId, aEmpName: Employee,
+                                    aVat: g.Vat, aRevenueId: g.RevenueId,
+                                    aPopup: string.Empty, aExtraInfo: string.Empty, aOwnerId: posPointId, aEmployeeId: null, aTicketNo: 0, aPrinter: string.Empty);
                     }
                     if (!bar.Active) { bar.Active = true; bar.Update(); }
                 }
@@ -2061,25 +2061,25 @@ namespace Club_Desk
                 SellViewModel.GetSubscriptionAction(_cu, sub.Id, cfg.Begin, cfg.Price, out discount, out actionId, out actionName);
 
                 var res = _member.Subscriptions.AddSubscription(
-                    subscriptionId:   sub.Id,
-                    posPointId:       posPointId,
-                    price:            cfg.Price,
-                    options:          new MemberOptions(0m),
-                    prorata:          cfg.Prorata,
-                    beginDate:        cfg.Begin,
-                    endDate:          cfg.End,
-                    gender:           " ",
-                    invoiceText:      "",
-                    invoiceComments:  0,
-                    empName:          emp?.FullName ?? string.Empty,
-                    setExpiryDate:    sub.HasPayPeriod,
-                    autoEnd:          cfg.AutoEnd,
-                    places:           cfg.Visits,
-                    remainingPlaces:  cfg.Visits,
-                    siscountAmount:      discount,
-                    siscountId:          actionId,
-                    siscountDescription: "",
-                    employee:            emp);
+                    sub.Id,
+                    posPointId,
+                    cfg.Price,
+                    new MemberOptions(0m),
+                    cfg.Prorata,
+                    cfg.Begin,
+                    cfg.End,
+                    " ",
+                    "",
+                    0,
+                    emp?.FullName ?? string.Empty,
+                    sub.HasPayPeriod,
+                    cfg.AutoEnd,
+                    cfg.Visits,
+                    cfg.Visits,
+                    discount,
+                    actionId,
+                    "",
+                    employee: emp);
 
                 if (res == null || res.ReturnCode != ReturnCodes.Success)
                 {
@@ -2101,18 +2101,18 @@ namespace Club_Desk
                     // Table 1 is constructed when it is not in the cached tables.
                     var bar = _cu.PosTables?.FindById(1) ?? new PosTable(_cu, 1);
                     bar.AddItem(
-                        itemId: 0,
-                        itemName: desc,
-                        quantity: 1,
-                        amount: charge,
-                        memberId: _row.MemberId,
-                        empName: emp?.FullName ?? string.Empty,
-                        vat: sub.Vat1 ?? 0m,
-                        revenueId: sub.RevenueId,
-                        itemType: string.Empty,
-                        subText: string.Empty,
-                        posPointId: posPointId,
-                        mlSubId: newMsId);
+                        aItemId: 0,
+                        aItemName: desc,
+                        aQuantity: 1,
+                        aAmount: charge,
+                        aMemberId: _row.MemberId,
+                        aEmpName: emp?.FullName ?? string.Empty,
+                        aVat: sub.Vat1 ?? 0m,
+                        aRevenueId: sub.RevenueId,
+                        aPopup: string.Empty,
+                        aExtraInfo: string.Empty,
+                        aOwnerId: posPointId,
+                        aPaySequenceNo: newMsId, aEmployeeId: null, aTicketNo: 0, aPrinter: string.Empty);
                     if (!bar.Active)
                     {
                         bar.Active = true;
@@ -2185,17 +2185,17 @@ namespace Club_Desk
                 int posPointId = _cu?.CurrentClub?.Id ?? 0;
                 var bar = _cu.PosTables?.FindById(1) ?? new PosTable(_cu, 1);
                 bar.AddItem(
-                    itemId: 0,
-                    itemName: "Clubsaldo opladen",
-                    quantity: 1,
-                    amount: amount,
-                    memberId: _row.MemberId,
-                    empName: emp,
-                    vat: 0m,
-                    revenueId: 0,
-                    itemType: string.Empty,
-                    subText: string.Empty,
-                    posPointId: posPointId);
+                    aItemId: 0,
+                    aItemName: "Clubsaldo opladen",
+                    aQuantity: 1,
+                    aAmount: amount,
+                    aMemberId: _row.MemberId,
+                    aEmpName: emp,
+                    aVat: 0m,
+                    aRevenueId: 0,
+                    aPopup: string.Empty,
+                    aExtraInfo: string.Empty,
+                    aOwnerId: posPointId, aEmployeeId: null, aTicketNo: 0, aPrinter: string.Empty);
                 if (!bar.Active)
                 {
                     bar.Active = true;
@@ -2279,7 +2279,7 @@ namespace Club_Desk
         {
             try
             {
-                return new Member(_cu, code, IdType.Barcode, ignoreNotFound: true);
+                return new Member(_cu, code, IdType.Barcode);
             }
             catch { return null; }
         }

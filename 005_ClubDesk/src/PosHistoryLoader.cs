@@ -33,7 +33,7 @@ namespace Club_Desk
                 // The day is filtered through CREATEDONFROM with the Equal operator; OWNERID 0 is
                 // passed as is when no club is loaded.
                 DataTable dt = cu.PaymentFactory.GetDataByQuery(
-                    SearchPosMode.SalesAndCredit, filter, withgroupandpackagelines: false);
+                    SearchPosMode.SalesAndCredit, filter, false);
 
                 // Eerst alle rijen met sorteersleutel bouwen, dan omgekeerd op tijd (nieuwste bovenaan).
                 var rows = new List<KeyValuePair<DateTime, TxnVm>>();

@@ -214,16 +214,16 @@ namespace Club_Desk
 
                 // EXACTE prijs opleggen (standaardlid + status + actie); geen prorata in Verkopen.
                 var r = _member.Subscriptions.AddSubscription(
-                    subscriptionId: sub.Id, clubId: clubId, price: amount,
-                    memberOptions: new MemberOptions(0m),
-                    prorata: 0m, beginDate: DateTime.Today, endDate: null,
-                    doorNr: " ", possibility: "",
-                    rentalAdvancePayment: 0, employeeName: emp?.FullName ?? string.Empty,
-                    payPeriod: false, memberSubscriptionEndDate: null,
-                    visits: -1, maxVisits: -1,
-                    actionDiscount: actionDisc, actionDiscountId: actionId, actionDiscountName: "",
-                    billSubs: false, lineType: 0, employee: emp, 
-                    recalculatePrice: false, applyMemberChange:false);
+                    sub.Id, clubId, amount,
+                    new MemberOptions(0m),
+                    0m, DateTime.Today, null,
+                    " ", "",
+                    0, emp?.FullName ?? string.Empty,
+                    false, null,
+                    -1, -1,
+                    actionDisc, actionId, "",
+                    false, 0, emp, 
+                    false, false);
 
                 if (r == null || r.ReturnCode != ReturnCodes.Ok)
                 { Failed?.Invoke(!string.IsNullOrEmpty(r?.Message) ? T.Get("msgCreateSubscriptionFailedReason", r.Message) : T.Get("msgCreateSubscriptionFailed")); return; }
@@ -270,15 +270,15 @@ namespace Club_Desk
 
                 // audit: verkoop-employee = emp
                 var r = _member.Subscriptions.AddSubscription(
-                    subscriptionId: sub.Id, clubId: clubId, price: price,
-                    memberOptions: new MemberOptions(0m), prorata: prorata,
-                    beginDate: begin, endDate: end, doorNr: " ", possibility: "",
-                    rentalAdvancePayment: 0, employeeName: emp?.FullName ?? string.Empty,
-                    payPeriod: sub.HasPayPeriod, memberSubscriptionEndDate: autoEnd,
-                    visits: visits, maxVisits: visits,
-                    actionDiscount: actionDisc, actionDiscountId: actionId, actionDiscountName: "",
-                    billSubs: false, lineType: 0, employee: emp, 
-                    recalculatePrice: false, applyMemberChange: false);
+                    sub.Id, clubId, price,
+                    new MemberOptions(0m), prorata,
+                    begin, end, " ", "",
+                    0, emp?.FullName ?? string.Empty,
+                    sub.HasPayPeriod, autoEnd,
+                    visits, visits,
+                    actionDisc, actionId, "",
+                    false, 0, emp, 
+                    false, false);
 
                 if (r == null || r.ReturnCode != ReturnCodes.Ok)
                 { Failed?.Invoke(!string.IsNullOrEmpty(r?.Message) ? T.Get("msgCreateSubscriptionFailedReason", r.Message) : T.Get("msgCreateSubscriptionFailed")); return; }

@@ -90,7 +90,7 @@ namespace Club_Desk
                 // is assigned before ShowDialog, so it is set when the callback runs.
                 win!.Close();
                 UpdateCreate();
-            }, onBack: null, canEdit: true, canAdd: true) { Owner = this };
+            }) { Owner = this };
             win.ShowDialog();
         }
 
