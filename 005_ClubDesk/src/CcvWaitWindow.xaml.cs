@@ -57,7 +57,7 @@ namespace Club_Desk
             catch (Exception ex) { Fail(T.Get("msgSendToTerminalFailed", ex.Message, "", "")); return; }
             SetStatus("Wachten op de kaartbetaling…");
             _flowRunning = true;
-            Task.Run(() => RunFlow(CardServiceRequestType.Pairing, _amount));
+            Task.Run(() => RunFlow(CardServiceRequestType.CardPayment, _amount));
         }
 
         private void RunFlow(CardServiceRequestType type, decimal amount)
@@ -65,8 +65,8 @@ namespace Club_Desk
             try
             {
                 CardServiceResponse result = NewFlowManager("ccvOPI.log", 120, 4102).StartCardServiceFlow("POS1", type,
-                    LanguageCode.DutchBelgium, 0, 0, PrinterStatus.On, JournalPrinterStatus.On, EJournalStatus.On,
-                    RALSALIA.OPI.Message.Currency.Euro, amount);
+                    LanguageCode.nl, 0, 0, PrinterStatus.Available, JournalPrinterStatus.Available, EJournalStatus.Available,
+                    RALSALIA.OPI.Message.Currency.EUR, amount);
                 Dispatcher.Invoke(() => { _flowRunning = false; HandleResult(result); });
             }
             catch (Exception ex)
@@ -107,7 +107,7 @@ namespace Club_Desk
             if (_closed) return;
             string overall = result?.OverallResult ?? string.Empty;
             DebugLog.Info("CCV OverallResult " + overall, "Terminal");
-            if (overall == CardServiceResponseOverallResult.OK.ToString())
+            if (overall == CardServiceResponseOverallResult.Success.ToString())
             {
                 WriteResult(Transaction.TransactionStatus.OK, string.Empty);
                 Finish(true);
@@ -149,9 +149,9 @@ namespace Club_Desk
             SetStatus(PaxWaitWindow.StillProcessingText());
             Task.Run(() =>
             {
-                try { NewFlowManager("ccvOPI-abort.log", 30, 4104).StartCardServiceFlow("POS1", CardServiceRequestType.Abort,
-                        LanguageCode.DutchBelgium, 0, 0, PrinterStatus.On, JournalPrinterStatus.On, EJournalStatus.On,
-                        RALSALIA.OPI.Message.Currency.Euro, 0m); }
+                try { NewFlowManager("ccvOPI-abort.log", 30, 4104).StartCardServiceFlow("POS1", CardServiceRequestType.AbortRequest,
+                        LanguageCode.nl, 0, 0, PrinterStatus.Available, JournalPrinterStatus.Available, EJournalStatus.Available,
+                        RALSALIA.OPI.Message.Currency.EUR, 0m); }
                 catch (Exception ex) { DebugLog.Warn("CCV AbortRequest mislukt: " + ex.Message, "Terminal"); }
             });
         }
