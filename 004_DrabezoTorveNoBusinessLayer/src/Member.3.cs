@@ -36,12 +36,12 @@ namespace Drabezo.TorveNo.BusinessLayer
                 row = (STMEMBERPAYRow)mMemberPay.Rows[i];
                 if (row.sub_type == 1)
                 {
-                    row.Delete();
-                    rowsRemoved++;
-
                     // Try to keep one in...
                     if (mMemberPay.Rows.Count - rowsRemoved == 1)
                         break;
+
+                    row.Delete();
+                    rowsRemoved++;
                 }
             }
             // Committing here drops the deleted rows, so the later passes index only the rows

@@ -102,6 +102,7 @@ WHERE sequence_no = (SELECT MAX(sequence_no) FROM Member.STMEMBERLOG WHERE membe
                     lRow.Delete();
                 mMemberPay.AcceptChanges();
             }
+            HasDifferentKindsOfSubs = mMemberPay.Select(x => x.sub_type).Distinct().Count() > 1;
             FilterByFirstTurncard(aCalendarItem);
             var lSub = mCurrentMemberSubscription;
 

@@ -132,13 +132,13 @@ namespace Drabezo.TorveNo.BusinessLayer
 
                     var lColumns = new List<string> { "member_id", "barcode", "surname", "name", "street", "zip", "city", "birthday", "telephone_nbr", "mobile_nbr",
                         "email_address", "note", "lang_id", "male", "created_by", "created_on", "owner", "status_id", "parent_member_id", "national_id",
-                        "country_code", "newsletter", "active", "Guid" };
-                    var lValues = new List<object> { lId, string.IsNullOrWhiteSpace(aBarcode) ? (object)DBNull.Value : aBarcode.Trim(), aFirstName ?? string.Empty, aName ?? string.Empty,
+                        "country_code", "newsletter", "Guid" };
+                    var lValues = new List<object> { lId, aBarcode?.Trim() ?? string.Empty, aFirstName ?? string.Empty, aName ?? string.Empty,
                         aStreet ?? string.Empty, aZip ?? string.Empty, aCity ?? string.Empty, aBirthday.Year <= 1900 ? (object)DBNull.Value : aBirthday.Date,
                         aTelephone ?? string.Empty, aMobile ?? string.Empty, aEmail ?? string.Empty, aNote ?? string.Empty,
                         string.IsNullOrEmpty(aLanguageId) ? ConnectedUser.CultureId : aLanguageId, (int)aGender, Truncate(aCreatedBy ?? string.Empty, 50),
                         aCreatedOn ?? Now, aOwnerId, (object)aStatusId ?? DBNull.Value, (object)aParentId ?? DBNull.Value, aNationalId ?? string.Empty,
-                        aCountryCode ?? string.Empty, aNewsletter, true, Guid.NewGuid() };
+                        aCountryCode ?? string.Empty, aNewsletter, Guid.NewGuid() };
                     for (int i = 0; aInfo != null && i < aInfo.Length && i < 30; i++)
                     {
                         if (string.IsNullOrEmpty(aInfo[i])) continue;

@@ -1,0 +1,54 @@
+using System;
+using Drabezo.TorveNo.BusinessLayer;
+using Microsoft.Data.SqlClient;
+using Xunit;
+
+namespace TorveNo.Tests
+{
+    /// <summary>
+    /// 004's jobs behind the logon: a ConnectedUser on the SQL Server stand-in, as the programs hold it after ClubLogon.
+    /// </summary>
+    [Collection("Database")]
+    public class BusinessLayerTests
+    {
+        private readonly ConnectedUser mUser;
+
+        public BusinessLayerTests(SqlServerFixture aDatabase)
+        {
+            mUser = new ConnectedUser(aDatabase.ConnectionString, "Tests");
+        }
+
+        private int AddMember(string aFirstName, string aName, string aEmail)
+        {
+            int? lId = null;
+            var lResult = mUser.MemberFactory.AddMember(ref lId, "", aFirstName, aName, "Street 1", "9000", "Gent", new DateTime(1990, 5, 1),
+                "", "0470000000", aEmail, "", "nl", GenderType.Male, "tests", 1);
+            return lId.Value;
+        }
+
+        [Fact]
+        public void Member_IsRegisteredOnce_AndCheckedInOnlyWithASubscription()
+        {
+            int lId = AddMember("Ann", "Peeters", "ann@example.org");
+            try { new Member(mUser, lId, false); } catch (Exception ex) { throw new Exception(ex.ToString() + (ex is System.Data.ConstraintException ? "" : "")); }
+            var lMember = new Member(mUser, lId, false);
+            Assert.Equal("Peeters", lMember.Name);
+
+            Assert.Equal(ReturnCodes.Error, mUser.MemberFactory.CheckRegistration("Ann", "Other", "ann@example.org", 1).ReturnCode);
+            Assert.Equal(CheckInResultType.NoSubScription, lMember.CheckIn(false));
+
+            int lSubId;
+            using (SqlConnection lConnection = mUser.GetConnection())
+            using (var lCommand = new SqlCommand("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, vat) VALUES (@d, 1, 'm', 30, 1, 21); SELECT CAST(SCOPE_IDENTITY() AS int)", lConnection))
+            {
+                lCommand.Parameters.AddWithValue("@d", "Fitness month");
+                lSubId = (int)lCommand.ExecuteScalar();
+            }
+            var lAdd = lMember.Subscriptions.AddSubscription(lSubId, 1, 30m, new MemberOptions(0), 0, DateTime.Today, DateTime.Today.AddMonths(1), "", "", 1, "tests", false, null);
+            Assert.True(lAdd.ReturnCode == ReturnCodes.Success, lAdd.Message);
+
+            lMember = new Member(mUser, lId, false);
+            Assert.Equal(CheckInResultType.Success, lMember.CheckIn(false));
+        }
+    }
+}
