@@ -1698,9 +1698,9 @@ namespace ClubBarTender
 						// An end balance updates the existing record, so this branch depends on a
 						// balance row having been passed to the constructor.
 						withBlock.UpdateEndAmount(Amount, DateAndTime.Now, mLastEmployeeName, mBalanceRow.balance_id);
-						// For registers whose balance type is EndBalance, closing clears the
+						// For registers whose balance type is Mandatory, closing clears the
 						// checked flag, so a new start balance will be asked for.
-						if (ClubBarTender.My.MyProject.Forms.Main.mPosPoint.BalanceType == Balance.BalanceType.EndBalance)
+						if (ClubBarTender.My.MyProject.Forms.Main.mPosPoint.BalanceType == Balance.BalanceType.Mandatory)
 							ClubBarTender.My.MyProject.Forms.Main.mBalanceChecked = false;
 						ClubBarTender.My.MyProject.Forms.Main.SetInformation(this.Translate("msgNoStartbalance"));
 					}

@@ -382,15 +382,15 @@ namespace ClubBarTender
 
         /// <summary>
         /// Checks that the till balance for the selected sales point is in order before selling.
-        /// For OnePerDay the method returns true on every path, even after showing a missing start
-        /// or end balance message, so the caller is not blocked. For OnePeriod a missing or
+        /// For Warning the method returns true on every path, even after showing a missing start
+        /// or end balance message, so the caller is not blocked. For Mandatory a missing or
         /// unclosed balance returns false. Any other balance type is accepted at once.
         /// </summary>
         private bool SetCheckBalance()
         {
-            if (mPosPoint.BalanceType == BalanceType.OnePerDay)
+            if (mPosPoint.BalanceType == BalanceType.Warning)
             {
-                // The flag is set before any query, so for OnePerDay the check counts as done even
+                // The flag is set before any query, so for Warning the check counts as done even
                 // when a message is shown afterwards.
                 mBalanceChecked = true;
 
@@ -440,7 +440,7 @@ namespace ClubBarTender
                     return true;
                 }
             }
-            else if (mPosPoint.BalanceType == BalanceType.OnePeriod)
+            else if (mPosPoint.BalanceType == BalanceType.Mandatory)
             {
                 STBALANCEDataTable aBal = ConnectedUser.TableAdapters.BalanceTableAdapter.GetDataByStartDate(DateAndTime.Today, DateAndTime.Today.AddDays(1), mPosPoint.Id, Club.Id);
                 if (aBal.Rows.Count > 0)

@@ -267,7 +267,7 @@ namespace ClubBarTender
                     // The transaction description is capped at 250 characters.
                     if (s.Length > 250)
                         s = s.Substring(0, 250);
-                    object creditId = mMember.AddCredit(priceSum, aTransactionDescription: s, aMemberSubscriptionId: (int?)null, aEmployeeName: CurrentEmployee.FullName, aPosPointId: mPosPoint.Id, aClubId: Club.Id, aParentClubId: (int?)null, aPayMethodId: (int?)null);
+                    object creditId = mMember.AddCredit(priceSum, aPayId: (int?)null, aNote: s, aCreatedBy: CurrentEmployee.FullName, aPosPointId: mPosPoint.Id, aOwnerId: Club.Id);
                     priceSum = decimal.MinusOne * priceSum;
                     CheckPrintTicket();
                     // One bill is created for the whole sale, and every SellItem call below is

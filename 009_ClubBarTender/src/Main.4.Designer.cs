@@ -356,7 +356,7 @@ namespace ClubBarTender
             {
                 if (Operators.CompareString(GetParameterValue("bartender_signal"), "0", false) != 0)
                 {
-                    var starturl = string.Format("{0}/signalr", ConnectedUser.GetBaseUrlOld(Club.Id));
+                    var starturl = string.Format("{0}/signalr", ConnectedUser.GetBaseUrl(Club.Id));
                     AddDebugLog(string.Format("StartSignalR on: {0} for club {1}", starturl, Club.Description), default(Color));
                     var clubname = string.Format("{0}", Club.Id);
 
@@ -450,7 +450,7 @@ namespace ClubBarTender
             AddDebugLog(string.Format("CheckPrintOrders: Orders.Count {0}", mOrders.Count), default(Color));
             foreach (var mOrder in mOrders)
             {
-                if (!mOrder.Printed && mOrder.TableId.HasValue && (Operators.CompareString(mOrder.Status, Drabezo.TorveNo.BusinessLayer.Order.OrderStatus.Table.ToString(), false) == 0 | Operators.CompareString(mOrder.Status, Drabezo.TorveNo.BusinessLayer.Order.OrderStatus.Unpaid.ToString(), false) == 0))
+                if (!mOrder.Printed && mOrder.TableId.HasValue && (Operators.CompareString(mOrder.Status, Drabezo.TorveNo.BusinessLayer.Order.OrderStatus.PAYATRECEPTION.ToString(), false) == 0 | Operators.CompareString(mOrder.Status, Drabezo.TorveNo.BusinessLayer.Order.OrderStatus.OPEN.ToString(), false) == 0))
                 {
                     MyProject.Application.PlayWavResource(@".\sounds\Newmessage.wav");
                     PrintOrder(mOrder);
@@ -468,7 +468,7 @@ namespace ClubBarTender
             foreach (var item in aOrder.Items)
             {
                 mPrintTicket.TableId = aOrder.TableId.Value;
-                if (Operators.CompareString(aOrder.Status, Drabezo.TorveNo.BusinessLayer.Order.OrderStatus.Unpaid.ToString(), false) == 0)
+                if (Operators.CompareString(aOrder.Status, Drabezo.TorveNo.BusinessLayer.Order.OrderStatus.OPEN.ToString(), false) == 0)
                     mPrintTicket.CreatedBy = string.Format("{0} - PAID", aOrder.CreatedBy);
                 else
                 {

@@ -68,7 +68,7 @@ namespace ClubBarTender
       // skips both terminal paths and is booked straight away.
       if (Conversions.ToDecimal(Operators.SubtractObject(mTotalAmount, mBarlas)) > 0)
       {
-        if (mPayMethod.SendTerminal && mPayMethod.TerminalType == PayMethod.TerminalTypes.PayWorldTerminal)
+        if (mPayMethod.SendTerminal && mPayMethod.TerminalType == PayMethod.TerminalTypes.BankTerminal)
         {
           if (this.PayByTerminal((decimal)Operators.SubtractObject(mTotalAmount, mBarlas), ref mOrderNo))
           {
@@ -108,7 +108,7 @@ namespace ClubBarTender
             return;
           }
         }
-        else if (mPayMethod.SendTerminal && mPayMethod.TerminalType == PayMethod.TerminalTypes.ShopMasterTerminal && ClientSettings.ShopMasterUrl.Length > 0)
+        else if (mPayMethod.SendTerminal && mPayMethod.TerminalType == PayMethod.TerminalTypes.ShopMaster && ClientSettings.ShopMasterUrl.Length > 0)
         {
           var mForm = new ShopMasterForm(string.Format("Waiting for ShowMaster: {0}", ConnectedUser.RoundMoneyCurrency((decimal)Operators.SubtractObject(mTotalAmount, mBarlas))), (decimal)Operators.SubtractObject(mTotalAmount, mBarlas), mMember);
           if (mForm.ShowDialog() != DialogResult.OK)

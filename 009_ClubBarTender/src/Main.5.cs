@@ -265,7 +265,8 @@ namespace ClubBarTender
                                         coupon.Id,
                                         null,
                                         aTransactionId,
-                                        aBillId
+                                        aBillId,
+                                        null, null, null, null, null, null, null, null, null
                                     );
                                 }
                             }
@@ -316,7 +317,8 @@ namespace ClubBarTender
                         null,
                         null,
                         aTransactionId,
-                        aBillId
+                        aBillId,
+                        null, null, null, null, null, null, null, null, null
                     );
                 }
             }
@@ -541,13 +543,13 @@ namespace ClubBarTender
                                 // Each coupon is charged as a separate reservation payment, and a
                                 // paid message is sent after each one.
                                 var couponChargeTransaction = reservation.Pay(
-                                    amount: payAmountWithCoupon,
-                                    payMethodId: (int)aPayId,
-                                    executerId: CurrentEmployee.FullName,
-                                    remark: revenueRemark,
-                                    couponId: currentCoupon.Id,
-                                    posPointId: mPosPoint.Id,
-                                    billsId: aBillId);
+                                    aAmount: payAmountWithCoupon,
+                                    aPayId: (int)aPayId,
+                                    aCreatedBy: CurrentEmployee.FullName,
+                                    aNote: revenueRemark,
+                                    aCouponId: currentCoupon.Id,
+                                    aPosPointId: mPosPoint.Id,
+                                    aBillId: aBillId);
                                 SendMessageToTorveNo($"RESERVATION PAID {aSetSequenceNo}");
                             }
                         }
@@ -559,12 +561,12 @@ namespace ClubBarTender
                 if (aAmount - payedWithCoupon != 0)
                 {
                     var reservationChargeTransaction = reservation.Pay(
-                        amount: (aAmount - payedWithCoupon),
-                        payMethodId: (int)aPayId,
-                        executerId: CurrentEmployee.FullName,
-                        remark: revenueRemark,
-                        posPointId: mPosPoint.Id,
-                        billsId: aBillId);
+                        aAmount: (aAmount - payedWithCoupon),
+                        aPayId: (int)aPayId,
+                        aCreatedBy: CurrentEmployee.FullName,
+                        aNote: revenueRemark,
+                        aPosPointId: mPosPoint.Id,
+                        aBillId: aBillId);
                     SendMessageToTorveNo($"RESERVATION PAID {aSetSequenceNo}");
                 }
             }

@@ -91,7 +91,7 @@ namespace ClubBarTender
             // a null text would throw here.
             if (_text.Length == 0)
                 _text = string.Format("Order {0}", _order.Id);
-            _order.AddOrderItem(Order.OrderItemType.ITEM, 0, 1, System.Convert.ToDecimal(mBanksysAmount), _text, null, null, "", null);
+            _order.AddOrderItem(Order.OrderItemType.POSITEM, 0, 1, System.Convert.ToDecimal(mBanksysAmount), _text, null, null, "", null);
             // The double amount is converted to decimal for both the item and the order total,
             // e.g. 12.5 becomes 12.5m.
             _order.Amount = (decimal)mBanksysAmount;
@@ -111,7 +111,7 @@ namespace ClubBarTender
                 AddInfo(Translate("lblConnectedTo", GetParameterValue("mollie_terminal_id"), "", ""));
 
             }
-            if (return_model.ReturnCode != ReturnModel.ReturnValue.OK)
+            if (return_model.ReturnCode != ReturnCodes.OK)
             {
                 AddInfo(string.Format("Error: {0}", return_model.Message));
                 btnClose.Visible = true;

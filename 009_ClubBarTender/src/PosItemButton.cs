@@ -292,7 +292,7 @@ namespace ClubBarTender
 				}
 				// Disabling follows Active, matching the crossed-out paint.
 				Enabled = PosItem.Active;
-				if (PosItem.StockMode == Drabezo.TorveNo.BusinessLayer.PosItem.StockModeType.Tracked)
+				if (PosItem.StockMode == Drabezo.TorveNo.BusinessLayer.PosItem.StockModeType.StockEnabled)
 				{
 					// Stock is painted by a separate Paint handler, only for tracked stock.
 					Paint += button_Paint;

@@ -185,12 +185,12 @@ namespace ClubCheckIn
             var fingerTemplate = Array.CreateInstance(typeof(byte), 10000);
             var templateSize = fingerTemplate.Length;
             var result =
-                AxGrFingerXCtrl1.Extract(ref mFingerPrints.LastFingerPrint.img, mFingerPrints.LastFingerPrint.width, mFingerPrints.LastFingerPrint.height, mFingerPrints.LastFingerPrint.res, ref fingerTemplate, ref templateSize, 0);
+                AxGrFingerXCtrl1.Extract(ref mFingerPrints.LastFingerPrint.img, (int)mFingerPrints.LastFingerPrint.width, (int)mFingerPrints.LastFingerPrint.height, (int)mFingerPrints.LastFingerPrint.res, ref fingerTemplate, ref templateSize, 0);
             System.Drawing.Image bitmap = null;
             // The screen device context is only borrowed to render the raw image and is released
             // at the end of the method; an exception between these points would leave it held.
             var hdc = GetDC(0);
-            AxGrFingerXCtrl1.CapRawImageToHandle(ref mFingerPrints.LastFingerPrint.img, mFingerPrints.LastFingerPrint.width, mFingerPrints.LastFingerPrint.height, hdc, ref bitmap);
+            AxGrFingerXCtrl1.CapRawImageToHandle(ref mFingerPrints.LastFingerPrint.img, (int)mFingerPrints.LastFingerPrint.width, (int)mFingerPrints.LastFingerPrint.height, hdc, ref bitmap);
             PictureBoxFingerPrint.Visible = true;
             if (bitmap != null)
             {

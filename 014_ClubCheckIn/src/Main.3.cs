@@ -146,15 +146,15 @@ namespace ClubCheckIn
                 {
                     // Only the two known return codes get a translated message; any other non-OK
                     // code falls through to a generic dialog that shows the whole return object.
-                    var _tmp1 = mMember.Reservations.AddWaitingList(mCalendarItem.Id, LogType.CheckIn);
-                    if (_tmp1.ReturnCode == ReturnCodes.CALENDARITEM_MAXIMUM_RESERVATIONS_REACHED)
+                    var _tmp1 = mMember.Reservations.AddWaitingList(mCalendarItem.Id, LogType.ClientDisplay);
+                    if (_tmp1.ReturnCode == ReturnCodes.MaxPlacesReached)
                     {
                         _tmp = _tmp1.Message;
                         dm = new TouchDialog(_tmp, true, false, 800, 0, 2500);
                         dm.ShowDialog();
                         dm.Dispose();
                     }
-                    else if (_tmp1.ReturnCode == ReturnCodes.RESERVATION_WAIT_ALREADY_EXISTS)
+                    else if (_tmp1.ReturnCode == ReturnCodes.AllReadyAddedWaitingList)
                     {
                         _tmp = My.MyProject.Application.Translate("msgAlreadyAddedWaitingList");
                         dm = new TouchDialog(_tmp, true, false, 800, 0, 2500);
@@ -206,7 +206,7 @@ namespace ClubCheckIn
                                 confirmed = true;
                         }
 
-                        bResponseOK = mMember.Reservations.Add(mCalendarItem.Id, mNbrOfReservations, LogType.CheckIn, "Club Check-In", confirmed);
+                        bResponseOK = mMember.Reservations.Add(mCalendarItem.Id, mNbrOfReservations, LogType.ClientDisplay, "Club Check-In", confirmed);
                         string _tmp = bResponseOK.Message;
 
                         if (bResponseOK.ReturnCode == ReturnCodes.OK)
@@ -497,7 +497,7 @@ namespace ClubCheckIn
             // sequence number before deleting it.
             if (sequence < 0)
             {
-                mMember.Reservations.DeleteFromWaitList(checked(-1 * sequence));
+                mMember.Reservations.DeleteFromWaitList(checked(-1 * sequence), ReservationDeleteSource.Desktop);
                 SetMemberReservations();
             }
             else
@@ -505,7 +505,7 @@ namespace ClubCheckIn
                 var oReservation = new Reservation(ConnectedUser, sequence, mMember);
                 // CanBeCancelled is queried again for the message, so the check runs twice on
                 // refusal.
-                if (oReservation.CanBeCancelled().ReturnCode != ReturnCodes.RESERVATION_CAN_BE_CANCELLED)
+                if (oReservation.CanBeCancelled().ReturnCode != ReturnCodes.Yes)
                 {
                     string _tmp = oReservation.CanBeCancelled().Message;
                     var dm = new TouchDialog(_tmp, false, false, 800, 0, 2500);
@@ -534,7 +534,7 @@ namespace ClubCheckIn
                     // The member is filtered to this item before cancelling, as is also done
                     // before adding a booking.
                     mMember.FilterByCalendarItem(oReservation.CalendarItem);
-                    string _tmp = oReservation.Cancel("Club Check-In", ReservationCancelRefundType.Refund, true, true, ReservationCancelledBy.Member).Message;
+                    string _tmp = oReservation.Cancel("Club Check-In", ReservationCancelRefundType.AlwaysRefund, true, true, ReservationCancelledBy.Member).Message;
                     dl = new TouchDialog(_tmp, false, false, 800, 0, 2500);
                     dr = dl.ShowDialog();
                     SetMemberReservations();

@@ -492,7 +492,7 @@ namespace ClubCheckIn
 
                     // The member is loaded before CheckIn runs, so mMember matches the card during
                     // the check-in.
-                    mMember = new Drabezo.TorveNo.BusinessLayer.Member(ConnectedUser, barcode, Drabezo.TorveNo.BusinessLayer.IdType.Member, true);
+                    mMember = new Drabezo.TorveNo.BusinessLayer.Member(ConnectedUser, barcode, Drabezo.TorveNo.BusinessLayer.IdType.Barcode, true);
                     CheckIn(barcode, true);
                 }
                 catch (Exception ex)

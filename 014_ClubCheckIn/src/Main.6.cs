@@ -177,12 +177,12 @@ namespace ClubCheckIn
                 {
                     Close();
                 }
-                else if (My.MyProject.Application.ClientDisplay.AutoCloseTask == AutoCloseTask.Shutdown)
+                else if (My.MyProject.Application.ClientDisplay.AutoCloseTask == AutoCloseTask.ShutdownPC)
                 {
                     System.Diagnostics.Process.Start("Shutdown", "/s");
                     Close();
                 }
-                else if (My.MyProject.Application.ClientDisplay.AutoCloseTask == AutoCloseTask.Restart)
+                else if (My.MyProject.Application.ClientDisplay.AutoCloseTask == AutoCloseTask.RestartPC)
                 {
                     System.Diagnostics.Process.Start("Shutdown", "/r");
                     Close();

@@ -224,7 +224,7 @@ namespace ClubCheckIn
                     {
                         DialogCtrl1.txtDialog.Text = "Geen toegang tot " + mCalendarItem.CalendarGroup.Description + "\r\nGelieve u te melden aan de balie.";
                         AddLog(DialogCtrl1.txtDialog.Text);
-                        mMember.InsertCheckin("Geen toegang tot " + mCalendarItem.CalendarGroup.Description, CheckInResultType.DeniedWithNote, "", MyProject.Application.ClientDisplay.Id, MyProject.Application.ClientDisplay.Description, null, "");
+                        mMember.InsertCheckin("Geen toegang tot " + mCalendarItem.CalendarGroup.Description, CheckInResultType.NoAccessCheckInPoint, "", MyProject.Application.ClientDisplay.Id, MyProject.Application.ClientDisplay.Description, null, "");
                         DialogCtrl1.Visible = true;
                         return;
                     }
@@ -259,7 +259,7 @@ namespace ClubCheckIn
                             string lNoCardAccess = "Geen toegang met deze kaart tot " + mCalendarItem.SetId + "\r\nGelieve u te melden aan de balie.";
                             AddLog(lNoCardAccess);
                             DialogCtrl1.SetText(lNoCardAccess);
-                            mMember.InsertCheckin(lNoCardAccess, CheckInResultType.DeniedWithNote, "", MyProject.Application.ClientDisplay.Id, MyProject.Application.ClientDisplay.Description, null, "");
+                            mMember.InsertCheckin(lNoCardAccess, CheckInResultType.NoAccessCheckInPoint, "", MyProject.Application.ClientDisplay.Id, MyProject.Application.ClientDisplay.Description, null, "");
                             return;
                         }
                         mMember.FilterByCalendarItem(mCalendarItem);
@@ -275,7 +275,7 @@ namespace ClubCheckIn
                             string lMultipleSubs = "Meerdere abonnementen mogelijk\r\nGelieve u te melden aan de balie.";
                             DialogCtrl1.SetText(lMultipleSubs);
                             AddLog(lMultipleSubs);
-                            mMember.InsertCheckin(lMultipleSubs, CheckInResultType.DeniedWithNote, "", MyProject.Application.ClientDisplay.Id, MyProject.Application.ClientDisplay.Description, null, "");
+                            mMember.InsertCheckin(lMultipleSubs, CheckInResultType.NoAccessCheckInPoint, "", MyProject.Application.ClientDisplay.Id, MyProject.Application.ClientDisplay.Description, null, "");
                             return;
                         }
                     }
@@ -285,14 +285,14 @@ namespace ClubCheckIn
                         AddLog(mMember.Cost1Text);
                         touchDialog3.Show();
                         touchDialog3.BringToFront();
-                        mMember.InsertCheckin(mMember.Cost1Text, CheckInResultType.Bonus_Dalvezo, "", MyProject.Application.ClientDisplay.Id, MyProject.Application.ClientDisplay.Description, null, "");
+                        mMember.InsertCheckin(mMember.Cost1Text, CheckInResultType.NotAllCostsFound, "", MyProject.Application.ClientDisplay.Id, MyProject.Application.ClientDisplay.Description, null, "");
                         return;
                     }
                     MemberReservations reservations = mMember.Reservations;
                     int calendarItemId = lCalendarRow.cal_id;
                     // Books one place in the activity. Only an OK return goes on to the real
                     // check-in; any other return code is stored as the check-in result.
-                    ReturnModel lAddResult = reservations.Add(calendarItemId, 1, LogType.CheckIn, "Auto-Checkin", false, null);
+                    ReturnModel lAddResult = reservations.Add(calendarItemId, 1, LogType.ClientDisplay, "Auto-Checkin", false, null);
                     AddLog(lAddResult.Message);
                     if (lAddResult.ReturnCode == ReturnCodes.OK)
                     {
@@ -302,7 +302,7 @@ namespace ClubCheckIn
                     else
                     {
                         DialogCtrl1.SetText(lAddResult.Message);
-                        mMember.InsertCheckin(lAddResult.Message, lAddResult.ReturnCode, "", MyProject.Application.ClientDisplay.Id, MyProject.Application.ClientDisplay.Description, null, "");
+                        mMember.InsertCheckin(lAddResult.Message, (CheckInResultType)lAddResult.ReturnCode, "", MyProject.Application.ClientDisplay.Id, MyProject.Application.ClientDisplay.Description, null, "");
                         return;
                     }
                 }
@@ -310,9 +310,9 @@ namespace ClubCheckIn
                 {
                     lCheckinResult = mMember.CheckIn(!MyProject.Application.ClientDisplay.CheckInMember, 0, MyProject.Application.ClientDisplay, ConnectedUser.CurrentClub);
                 }
-                // Only OK and TimeLimitedOK count as valid. That controls the ticket button and
+                // Only Success and InGracePeriod count as valid. That controls the ticket button and
                 // the auto-printing further down.
-                mValid = ((lCheckinResult == CheckInResultType.OK) | (lCheckinResult == CheckInResultType.TimeLimitedOK));
+                mValid = ((lCheckinResult == CheckInResultType.Success) | (lCheckinResult == CheckInResultType.InGracePeriod));
                 // Club-specific behaviour tied to ClubMemberId 498: a greeting, a picture and
                 // confirmation of reservations in the window from 30 minutes ago to 120 minutes
                 // ahead.
@@ -454,20 +454,20 @@ namespace ClubCheckIn
                 btnTicket.Enabled = !mMember.Blocked;
                 AddLog("CheckInMessage: " + mMember.CheckInMessage);
                 // Picks the sound and decides whether the gate opens. Refusals play the NOK sound.
-                // OkWithNote opens the gate only when checkin_open_gate_with_remainder is "1".
-                // Bonus_Dalvezo plays NOK but can still open the gate.
+                // HasRemainderLeft opens the gate only when checkin_open_gate_with_remainder is "1".
+                // NotAllCostsFound plays NOK but can still open the gate.
                 switch (lCheckinResult)
                 {
-                    case CheckInResultType.DeniedWithNote:
-                    case CheckInResultType.SuspendedMembership:
+                    case CheckInResultType.NoAccessCheckInPoint:
+                    case CheckInResultType.Suspended:
                         lId = mSoundNok;
                         break;
-                    case CheckInResultType.NOK:
-                    case CheckInResultType.Overdue:
-                    case CheckInResultType.BlockAddMember:
+                    case CheckInResultType.NotCheckedIn:
+                    case CheckInResultType.HasNegativeCredit:
+                    case CheckInResultType.Blocked:
                         lId = mSoundNok;
                         break;
-                    case CheckInResultType.OkWithNote:
+                    case CheckInResultType.HasRemainderLeft:
                         if (Operators.CompareString(MyProject.Application.GetParameterValue("checkin_open_gate_with_remainder"), "1", false) == 0)
                         {
                             lId = mSoundOk;
@@ -488,7 +488,7 @@ namespace ClubCheckIn
                             lId = mSoundNok;
                         }
                         break;
-                    case CheckInResultType.Bonus_Dalvezo:
+                    case CheckInResultType.NotAllCostsFound:
                         lId = mSoundNok;
                         if (mMember.OpenGate)
                         {

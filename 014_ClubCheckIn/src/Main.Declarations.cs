@@ -13,12 +13,5 @@ namespace ClubCheckIn
         private delegate void UpdateProgressDelegateMessagingCheckIn(string aText);
         private delegate void CheckSmartCardDelegate(int aSmartcardReader);
         private delegate void AddLogDelegate(string aText, Color aColor);
-
-        /// <summary>PC/SC protocol control information for SCardTransmit.</summary>
-        public struct SCARD_IO_REQUEST
-        {
-            public int dwProtocol;
-            public int cbPciLength;
-        }
     }
 }

@@ -25,10 +25,10 @@ namespace ClubCheckIn
                 // An id longer than eight characters is treated as a business id even when it was
                 // not scanned as a barcode.
                 if (aIdBarcode | aId.Length > 8)
-                    mMember = new Member(ConnectedUser, aId, IdType.BusinessId);
+                    mMember = new Member(ConnectedUser, aId, IdType.Barcode);
                 else
                 {
-                    mMember = new Member(ConnectedUser, aId, IdType.MemberId);
+                    mMember = new Member(ConnectedUser, aId, IdType.Id);
                 }
 
                 // A member from another club is checked out against this club, so the visit is
@@ -227,7 +227,7 @@ namespace ClubCheckIn
                 if (!TestConnection.TestSqlConnection(false, false))
                     return;
                 if (aIsBarcode)
-                    mEmployee = new Employee(ConnectedUser, aId);
+                    mEmployee = ConnectedUser.Employees.FindByBarcode(aId);
                 else
                 {
                     int pId = Conversions.ToInteger(aId);

@@ -11,6 +11,7 @@ using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.DataLayer;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
+using Constants = Microsoft.VisualBasic.Constants;
 
 
 namespace ClubCheckIn
@@ -2433,7 +2434,7 @@ namespace ClubCheckIn
                 {
                     if (mNextCalendarItem != null)
                     {
-                        model2 = this.mMember.Reservations.Add(mNextCalendarItem.Id, 1, Drabezo.TorveNo.BusinessLayer.LogType.REGISTER, "Club Check-In");
+                        model2 = this.mMember.Reservations.Add(mNextCalendarItem.Id, 1, Drabezo.TorveNo.BusinessLayer.LogType.Registration, "Club Check-In");
                         line2 = model2.Message;
                     }
                 }
@@ -2466,11 +2467,11 @@ namespace ClubCheckIn
                 }
                 try
                 {
-                    model = oMember.Reservations.Add(this.mCalendarItem.Id, 1, Drabezo.TorveNo.BusinessLayer.LogType.REGISTER, "Club Check-In");
+                    model = oMember.Reservations.Add(this.mCalendarItem.Id, 1, Drabezo.TorveNo.BusinessLayer.LogType.Registration, "Club Check-In");
                     line = model.Message;
                     if (mNextCalendarItem != null)
                     {
-                        model2 = oMember.Reservations.Add(mNextCalendarItem.Id, 1, Drabezo.TorveNo.BusinessLayer.LogType.REGISTER, "Club Check-In");
+                        model2 = oMember.Reservations.Add(mNextCalendarItem.Id, 1, Drabezo.TorveNo.BusinessLayer.LogType.Registration, "Club Check-In");
                         line2 = model2.Message;
                     }
                 }
@@ -2516,11 +2517,11 @@ namespace ClubCheckIn
                         Member member = new Member(MyProject.Application.ConnectedUser, this.mSecondMemberId2);
                         try
                         {
-                            model = member.Reservations.Add(this.mCalendarItem.Id, 1, Drabezo.TorveNo.BusinessLayer.LogType.REGISTER, "Club Check-In");
+                            model = member.Reservations.Add(this.mCalendarItem.Id, 1, Drabezo.TorveNo.BusinessLayer.LogType.Registration, "Club Check-In");
                             line = model.Message;
                             if (mNextCalendarItem != null)
                             {
-                                model2 = member.Reservations.Add(mNextCalendarItem.Id, 1, Drabezo.TorveNo.BusinessLayer.LogType.REGISTER, "Club Check-In");
+                                model2 = member.Reservations.Add(mNextCalendarItem.Id, 1, Drabezo.TorveNo.BusinessLayer.LogType.Registration, "Club Check-In");
                                 line2 = model2.Message;
                             }
                         }
@@ -2566,11 +2567,11 @@ namespace ClubCheckIn
                         Member member2 = new Member(MyProject.Application.ConnectedUser, this.mSecondMemberId3);
                         try
                         {
-                            model = member2.Reservations.Add(this.mCalendarItem.Id, 1, Drabezo.TorveNo.BusinessLayer.LogType.REGISTER, "Club Check-In");
+                            model = member2.Reservations.Add(this.mCalendarItem.Id, 1, Drabezo.TorveNo.BusinessLayer.LogType.Registration, "Club Check-In");
                             line = model.Message;
                             if (mNextCalendarItem != null)
                             {
-                                model2 = member2.Reservations.Add(mNextCalendarItem.Id, 1, Drabezo.TorveNo.BusinessLayer.LogType.REGISTER, "Club Check-In");
+                                model2 = member2.Reservations.Add(mNextCalendarItem.Id, 1, Drabezo.TorveNo.BusinessLayer.LogType.Registration, "Club Check-In");
                                 line2 = model2.Message;
                             }
                         }
