@@ -288,8 +288,8 @@ namespace ClubBarTender
 
                 try
                 {
-                    // A failed SignalR start is only logged; the till keeps working without the
-                    // hub.
+                    // A failed set-up (MainAsync, which also starts the hub) is only logged; a
+                    // failed hub start alone is caught in StartSignalR and the till works without it.
                     await startSignalRAsync();
                 }
                 catch (Exception ex)

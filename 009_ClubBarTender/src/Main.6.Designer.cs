@@ -9,7 +9,7 @@ namespace ClubBarTender
     [global::Microsoft.VisualBasic.CompilerServices.DesignerGenerated()]
     public partial class Main : BaseForm, CTEPDotNetLib.IServiceListener
     {
-        private async void MainAsync()
+        private async System.Threading.Tasks.Task MainAsync()
         {
             if (lForm.ConnectedUser is object)
             {

@@ -25,12 +25,12 @@ namespace ClubBarTender
         /// <summary>
         /// Called by App_DoneEvent once the logon has a connected user: runs the set-up (MainAsync),
         /// which reports its progress on the logon window, starts the hub link (StartSignalR) and
-        /// closes the logon window. MainTimer retries the hub while it is down.
+        /// closes the logon window. MainTimer retries the hub while it is down. A set-up that
+        /// fails ends in App_DoneEvent's log, with the logon window still open.
         /// </summary>
         private Task startSignalRAsync()
         {
-            MainAsync();
-            return Task.CompletedTask;
+            return MainAsync();
         }
 
         private void btnLock_Click(object sender, EventArgs e)
