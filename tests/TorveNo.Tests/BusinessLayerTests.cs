@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Drabezo.TorveNo.BusinessLayer;
 using Microsoft.Data.SqlClient;
 using Xunit;
@@ -49,6 +50,27 @@ namespace TorveNo.Tests
 
             lMember = new Member(mUser, lId, false);
             Assert.Equal(CheckInResultType.Success, lMember.CheckIn(false));
+        }
+        [Fact]
+        public void BarSale_IsBilledOnce_WithEveryLineOnTheBill()
+        {
+            int lMemberId = AddMember("Bart", "Janssens", "bart@example.org");
+            Bill lBill = mUser.BillFactory.AddNewBill(7.5m, lMemberId, 1, 1, "tests");
+            lBill.InsertItem(lBill.Amount, "tests", 0, DateTime.Today, null, "", 1, null);
+            mUser.PaymentFactory.SellPosItem(lMemberId, 5m, null, 1, 1, 0, "Cola", 2, true, 1, 21m, 1, "tests", lBill.Id);
+            mUser.PaymentFactory.SellPosItem(lMemberId, 2.5m, null, 1, 1, 0, "Water", 1, true, 1, 21m, 1, "tests", lBill.Id);
+
+            lBill = new Bill(mUser, lBill.Id);
+            Assert.Equal(2, lBill.SaleLineCount);
+            Assert.Equal(lBill.Amount, lBill.SaleLineRows.Sum(x => x.amount));
+            Assert.Single(mUser.BillFactory.GetBills(1, DateTime.Today, DateTime.Today.AddDays(1), lMemberId));
+        }
+
+        [Fact]
+        public void FailingStatement_ComesBackAsSqlException_OrAsMinusOne()
+        {
+            Assert.Throws<SqlException>(() => mUser.ExecuteSQL("RAISERROR('stopped', 16, 1)", true));
+            Assert.Equal(-1, mUser.ExecuteSQL("SELECT * FROM Member.NOSUCHTABLE"));
         }
     }
 }
