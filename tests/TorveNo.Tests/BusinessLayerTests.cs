@@ -28,12 +28,14 @@ namespace TorveNo.Tests
         }
 
         [Fact]
-        public void Member_IsRegisteredOnce_AndCheckedInOnlyWithASubscription()
+        public void Member_IsRegisteredOnce_Updated_AndCheckedInOnlyWithASubscription()
         {
             int lId = AddMember("Ann", "Peeters", "ann@example.org");
             try { new Member(mUser, lId, false); } catch (Exception ex) { throw new Exception(ex.ToString() + (ex is System.Data.ConstraintException ? "" : "")); }
             var lMember = new Member(mUser, lId, false);
             Assert.Equal("Peeters", lMember.Name);
+            lMember.UpdateAddress("Kerkstraat 2", "Brugge", "8000", "tests");
+            Assert.Equal("Brugge", new Member(mUser, lId, false).City);
 
             Assert.Equal(ReturnCodes.Error, mUser.MemberFactory.CheckRegistration("Ann", "Other", "ann@example.org", 1).ReturnCode);
             Assert.Equal(CheckInResultType.NoSubScription, lMember.CheckIn(false));

@@ -269,8 +269,8 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int InsertLog(int member_id, string employee, string history_sequence_no, string old_value, string emp_name, int owner_id, global::System.DateTime now) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERHISTORY ([member_id], [history_sequence_no], [old_value], [emp_name], [owner_id]) VALUES (@member_id, @history_sequence_no, @old_value, @emp_name, @owner_id)", "@member_id", member_id, "@employee", employee, "@history_sequence_no", history_sequence_no, "@old_value", old_value, "@emp_name", emp_name, "@owner_id", owner_id, "@now", now));
+        public virtual int InsertLog(int member_id, string emp_name, string value_type, string old_value, string new_value, int owner_id, global::System.DateTime logged_on) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERHISTORY ([member_id], [emp_name], [value_type], [old_value], [new_value], [owner_id], [logged_on]) VALUES (@member_id, @emp_name, @value_type, @old_value, @new_value, @owner_id, @logged_on)", "@member_id", member_id, "@emp_name", emp_name, "@value_type", value_type, "@old_value", old_value, "@new_value", new_value, "@owner_id", owner_id, "@logged_on", logged_on));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
