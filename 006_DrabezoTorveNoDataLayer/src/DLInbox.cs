@@ -16,7 +16,7 @@ namespace Drabezo.TorveNo.DataLayer
         private const string InsertSql = @"INSERT INTO [Planner].[STINBOX] ([originator_address], [message], [subject], [received_on], [processed], [current_name], [parsed], [owner_id], [member_id], [emp_id], [sale_id]) VALUES (@originator_address, @message, @subject, @received_on, @processed, @current_name, @parsed, @owner_id, @member_id, @emp_id, @sale_id);
 SELECT message_id, originator_address, message, subject, received_on, processed, current_name, parsed, owner_id, member_id, emp_id, sale_id FROM Planner.STINBOX WHERE (message_id = SCOPE_IDENTITY())";
 
-        public static int Insert(SqlConnection aConnection, string originator_address, string message, string subject, DateTime? received_on, bool? processed, string current_name, bool? parsed, int owner_id, int? member_id, int? emp_id, int? sale_id)
+        public static int Insert(SqlConnection aConnection, string originator_address, string message, string subject, DateTime? received_on, bool? processed, string current_name, bool? parsed, int owner_id, int? member_id, int? emp_id, int? sale_id = null)
         {
             // Size 0 lets the provider derive each parameter's size from its value; a null
             // nullable argument is stored as NULL.

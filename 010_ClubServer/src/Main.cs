@@ -1064,7 +1064,7 @@ namespace ClubServer
             Cursor = Cursors.WaitCursor;
             try
             {
-                mMember = new Member(ConnectedUser, aSMS.OriginatorAddress.ToString(), IdType.ByMobile);
+                mMember = new Member(ConnectedUser, aSMS.OriginatorAddress.ToString(), IdType.Mobile);
                 lFullName = mMember.FullName;
 
                 // Check Disable SMS
@@ -1218,9 +1218,9 @@ namespace ClubServer
                             AddDebugLog("Checking: " + lClub.Description);
                             var lUpdateClub = new Drabezo.TorveNo.BusinessLayer.Club(ClubServer.My.MyProject.Application.ConnectedUser, lClub.Id);
                             ClubInfoReturn lResultClassEnum = lUpdateClub.SendHeartbeat();
-                            if (lResultClassEnum == ClubInfoReturn.NewTorveNoLicenseKeyInstalled)
+                            if (lResultClassEnum == ClubInfoReturn.LicenseDateChanged)
                                 AddLog("Webmanager: New license key installed for <" + lClub.Description + ">");
-                            else if (lResultClassEnum == ClubInfoReturn.PushingUpgrade)
+                            else if (lResultClassEnum == ClubInfoReturn.UpgradePushed)
                             {
                                 AddLog("Webmanager: Upgrade Pushed ");
                                 AddDebugLog(ConnectedUser.UpgradeTorveNoClients(System.Windows.Forms.Application.StartupPath, Drabezo.TorveNo.BusinessLayer.ConnectedUser.ClientEdition.TorveNo));
@@ -2057,7 +2057,7 @@ namespace ClubServer
 
                     // Check inbox
                     var MyMsg = objSMS.Inbox();
-                    MyMsg.Refresh(MessageType.All);
+                    MyMsg.Refresh(mCore.MessageType.All);
                     lMessages = MyMsg.Count;
                     AddLog(ClubServer.My.MyProject.Application.Translate("msgFoundMsg", lMessages.ToString()));
                     foreach (mCore.Message MyMessage in MyMsg)
@@ -2399,16 +2399,17 @@ namespace ClubServer
             {
                 try
                 {
-                    var lClubBackup = new ClubBackup();
-                    if (lClubBackup.mDevice == string.Empty)
+                    var lClubBackup = new DatabaseBackup(ConnectedUser);
+                    string lDevice = GetParameterValue("backup_device");
+                    if (lDevice == string.Empty)
                     {
                         ConnectedUser.SendClubError("Backup device not defined in Club Server for customer " + Club.Description, System.Environment.MachineName);
                         AddLogError("Backup device not defined!");
                     }
-                    else if (!lClubBackup.mDevice.ToUpper().Contains("NOBACKUP"))
+                    else if (!lDevice.ToUpper().Contains("NOBACKUP"))
                     {
-                        AddLog("Starting backup on " + lClubBackup.mDevice + "...");
-                        string lRet = lClubBackup.Backup();
+                        AddLog("Starting backup on " + lDevice + "...");
+                        string lRet = lClubBackup.Backup(lDevice);
                         if (lRet.Length > 0)
                         {
                             AddLog(lRet);

@@ -101,7 +101,7 @@ namespace ClubServer.My
 						{ClientSettings.ClubId = ConnectedUser.CurrentClub.ClubMemberId; }
 					}
 					catch (BLException blex)
-					{ if (blex.ErrorCode == ReturnCodes.UnableToLocateClubRecord){ClientSettings.DbOwner = 1; }
+					{ if (blex.ErrorCode == ReturnCodes.DBOwnerNotFound){ClientSettings.DbOwner = 1; }
 					ConnectedUser.CurrentClub = new Club(ConnectedUser,ClientSettings.DbOwner);
 					}
 					
