@@ -57,7 +57,7 @@ public partial class CheckoutScreen : UserControl
 
         _breakdown = WebshopScreen.ComputeBreakdown(_sub, app, culture);
 
-        var isRecurring = _sub.SubscriptionType == SubType.Recurring;
+        var isRecurring = _sub.SubscriptionType == SubType.Subscription;
         var hasExtras = _breakdown.ProRata > 0 || _breakdown.MandatoryExtras.Count > 0;
         var hasDiscount = _breakdown.OriginalBasePrice != _breakdown.BasePrice;
 

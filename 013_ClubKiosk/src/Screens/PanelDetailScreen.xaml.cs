@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Effects;
+using System.Windows.Media.Effects;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
@@ -218,7 +218,7 @@ namespace Club_Kiosk.Screens
             };
             card.Effect = new DropShadowEffect
             {
-                Color = Colors.Black,
+                Color = System.Windows.Media.Colors.Black,
                 Opacity = 0.06,
                 BlurRadius = 10,
                 ShadowDepth = 3

@@ -280,7 +280,7 @@ public partial class PaymentSuccessScreen : UserControl
         var autoEndDate = sub.CalculateAutoEndDate(beginDate);
         // For monthly pro-rata starting after the 1st the full price is zeroed, and the charge
         // comes only from the pro-rata amount computed below from that zero base.
-        if (sub.ProRata && sub.GetProRataType(app.Club) == ProRataType.EveryMonth && beginDate.Day > 1)
+        if (sub.ProRata && sub.GetProRataType(app.Club) == ProRataType.ProrataType2 && beginDate.Day > 1)
             amount = 0m;
         var proRata = sub.ProRata ? sub.CalculateProRata(beginDate, amount) : 0m;
 
@@ -292,7 +292,7 @@ public partial class PaymentSuccessScreen : UserControl
 
         var memberOptions = new MemberOptions(0m);
         ReturnModel r;
-        if (sub.SubscriptionType == SubType.Visits)
+        if (sub.SubscriptionType == SubType.VisitsLimited)
         {
             // Visit-based subscriptions get their visit count for both counter arguments; zero
             // when no maximum is set. Other types pass -1 for both.

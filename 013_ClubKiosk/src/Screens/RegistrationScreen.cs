@@ -369,7 +369,7 @@ namespace Club_Kiosk.Screens
                     street,
                     zip,
                     city,
-                    birthDate,
+                    birthDate ?? System.DateTime.MinValue, // no date is stored as NULL
                     "",                     // nationality
                     phone,                  // telephone
                     email,
