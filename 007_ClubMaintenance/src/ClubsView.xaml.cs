@@ -36,7 +36,7 @@ namespace ClubMaintenance
         {
             try
             {
-                DataTable lData = _user.Clubs.GetData(bindingRows: false);
+                DataTable lData = _user.Clubs.GetData(includeMultiClub: false);
                 DataView lView = lData.DefaultView;
                 lView.Sort = "owner";
                 grid.ItemsSource = lView;
@@ -77,7 +77,7 @@ namespace ClubMaintenance
             int lNew = 0;
             try
             {
-                foreach (DataRow r in _user.Clubs.GetData(bindingRows: false).Rows)
+                foreach (DataRow r in _user.Clubs.GetData(includeMultiClub: false).Rows)
                 {
                     // Deleted rows count by their original owner so a copy never reuses a deleted
                     // club's number.

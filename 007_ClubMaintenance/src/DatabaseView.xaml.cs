@@ -197,7 +197,7 @@ namespace ClubMaintenance
 		public HealthModule Module { get; set; }
 		public string Name => Module.ObjectName;
 		public string StatusText { get; set; }
-		public string Dot => Module.Status == HealthStatus.Critical ? "Bad" : (Module.Status == HealthStatus.Recommend ? "Warn" : "Good");
+		public string Dot => Module.Status == HealthStatus.Error ? "Bad" : (Module.Status == HealthStatus.Warning ? "Warn" : "Good");
 		public bool CanRepair { get; set; }
 	}
 }

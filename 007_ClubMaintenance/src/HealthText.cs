@@ -12,13 +12,13 @@ namespace ClubMaintenance {
         // Brush key of the status dot (Good/Warn/Bad, else Text3).
         public string Brush {
             get {
-                if (Status == HealthStatus.Good) {
+                if (Status == HealthStatus.Ok) {
                     return "Good";
                 }
-                if (Status == HealthStatus.Warn) {
+                if (Status == HealthStatus.Warning) {
                     return "Warn";
                 }
-                if (Status == HealthStatus.Bad) {
+                if (Status == HealthStatus.Error) {
                     return "Bad";
                 }
                 return "Text3";
@@ -30,14 +30,14 @@ namespace ClubMaintenance {
         // Rows orders worst state first; the sort is stable, so ties keep the input order.
         public static List<HealthRow> Rows(IEnumerable<HealthCheck> aChecks) {
             // Descending order puts the highest enum value first, so this reads worst first only
-            // while Bad has the largest HealthStatus value and Good the smallest.
+            // while Error has the largest HealthStatus value and Ok the smallest.
             return aChecks.Select(Row).OrderByDescending(r => r.Status).ToList();
         }
 
         public static HealthRow Row(HealthCheck c) {
             HealthRow vRow = new HealthRow { Status = c.Status, Title = Title(c.Key) };
             // A failed check with a message of its own: show the server's message as is.
-            if (c.Status == HealthStatus.Bad && !string.IsNullOrEmpty(c.Detail) && !HasOwnDetail(c.Key)) {
+            if (c.Status == HealthStatus.Error && !string.IsNullOrEmpty(c.Detail) && !HasOwnDetail(c.Key)) {
                 vRow.Detail = c.Detail;
             }
             else {
@@ -111,7 +111,7 @@ namespace ClubMaintenance {
             string vCount = c.Count.GetValueOrDefault().ToString();
             switch (c.Key) {
             case "modules":
-                return c.Status == HealthStatus.Good
+                return c.Status == HealthStatus.Ok
                     ? T.Get("msgHealthModulesOk")
                     : T.Get("msgHealthModulesBad", vCount, c.Detail);
             case "getdate_defaults":
@@ -128,17 +128,17 @@ namespace ClubMaintenance {
                 if (!c.When.HasValue) {
                     return T.Get("msgNightlyNever");
                 }
-                return c.Status != HealthStatus.Good
+                return c.Status != HealthStatus.Ok
                     ? T.Get("msgNightlyLate", Date(c.When), vCount)
                     : T.Get("msgNightlyOk", Date(c.When));
             case "daily_jobs_off":
                 return T.Get("msgNightlyOff");
             case "database_jobs":
-                return c.Status == HealthStatus.Good
+                return c.Status == HealthStatus.Ok
                     ? T.Get("msgHealthNone")
                     : T.Get("msgDatabaseJobsBad", vCount, c.Detail);
             case "token":
-                return c.Status == HealthStatus.Good ? T.Get("msgTokenOk", vCount) : T.Get("msgTokenShort", vCount);
+                return c.Status == HealthStatus.Ok ? T.Get("msgTokenOk", vCount) : T.Get("msgTokenShort", vCount);
             case "token_template":
                 return T.Get("msgTokenTemplate");
             case "token_empty":

@@ -120,7 +120,7 @@ namespace ClubMaintenance
             try
             {
                 lItems.AddRange(_user.EmailTemplates
-                    .Where(t => !t.IsDeleted && (t.Type != TemplateType.PrintedList))
+                    .Where(t => !t.IsDeleted && (t.Type != TemplateType.Folder))
                     .OrderBy(t => t.Description, StringComparer.CurrentCultureIgnoreCase)
                     .Select(t => new TemplateItem { Id = t.Id, Text = $"{t.Description} (#{t.Id})" }));
             }
