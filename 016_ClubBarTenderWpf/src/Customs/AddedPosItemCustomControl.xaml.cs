@@ -10,8 +10,6 @@ using System.Windows.Media.Animation;
 using System.ComponentModel;
 using Club_BarTender_Wpf.ViewsModel;
 using SecuGen.FDxSDKPro.Windows;
-using Club_BarTender_Wpf.DataServices;
-using Club_BarTender_Wpf.PageTabs.Keyboard;
 using System.Timers;
 using Timer = System.Windows.Forms.Timer;
 using SolidColorBrush = System.Windows.Media.SolidColorBrush;

@@ -1,5 +1,4 @@
 using Club_BarTender_Wpf.Views;
-using Club_BarTender_Wpf.ViewsFloatWindows;
 using System;
 using System.Reflection;
 using System.Windows;

@@ -1,4 +1,3 @@
-using Club_BarTender_Wpf.Views.Pos;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.DataLayer;
 using System.Windows.Controls;

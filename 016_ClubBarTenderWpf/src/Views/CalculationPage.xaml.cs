@@ -1,7 +1,6 @@
 using Club_BarTender_Wpf.Customs;
 using Club_BarTender_Wpf.Helpers;
 using Club_BarTender_Wpf.Models;
-using Club_BarTender_Wpf.Models.CalculationPrinterModels;
 using Club_BarTender_Wpf.ViewsModel;
 using Drabezo.TorveNo.BusinessLayer;
 using  System.Runtime;

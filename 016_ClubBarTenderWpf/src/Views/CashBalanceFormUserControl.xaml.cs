@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using Club_BarTender_Wpf.ViewsModel;
-using Club_BarTender_Wpf.Utilities;
 using static Drabezo.TorveNo.DataLayer.DLPos;
 
 namespace Club_BarTender_Wpf.Views

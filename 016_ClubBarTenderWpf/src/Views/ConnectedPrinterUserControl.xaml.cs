@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Club_BarTender_Wpf.Printers.Printer;
 using Club_BarTender_Wpf.ViewsModel;
 
 namespace Club_BarTender_Wpf.Views

@@ -1,5 +1,4 @@
 using Club_BarTender_Wpf.Customs;
-using Club_BarTender_Wpf.Resources.Language;
 using Club_BarTender_Wpf.ViewsModel;
 using System;
 using System.Windows;

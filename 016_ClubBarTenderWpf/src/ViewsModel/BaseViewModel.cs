@@ -2,8 +2,6 @@ using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.Logon;
 using Club_BarTender_Wpf.Customs;
-using Club_BarTender_Wpf.BacsServices;
-using Club_BarTender_Wpf.Notifications;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,6 +1,5 @@
 using Drabezo.TorveNo.BusinessLayer;
 using Club_BarTender_Wpf.Customs;
-using Club_BarTender_Wpf.Extensions;
 using Club_BarTender_Wpf.Models;
 using System;
 using System.Windows;

@@ -13,7 +13,6 @@ using Club_BarTender_Wpf.Helpers;
 using Club_BarTender_Wpf.Properties;
 using Drabezo.TorveNo.BusinessLayer;
 using System.Windows.Threading;
-using Drabezo.TorveNo.DataLayer.Constants;
 using Club_BarTender_Wpf.ViewsModel;
 using Drabezo.TorveNo.DataLayer;
 using Club_BarTender_Wpf.ViewsModel.Tables;

@@ -4,10 +4,8 @@ using AxGrFingerXLib;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.Logon;
-using Club_BarTender_Wpf.Controllers;
 using Club_BarTender_Wpf.Helpers;
 using Club_BarTender_Wpf.Models;
-using Club_BarTender_Wpf.UserControls;
 using Club_BarTender_Wpf.Views;
 using Club_BarTender_Wpf.Views.Tables;
 using Club_BarTender_Wpf.ViewsModel.Tables;
@@ -556,7 +554,7 @@ namespace Club_BarTender_Wpf.ViewsModel
             public int Bottom;
         }
 
-        private void Connect()
+        private void setSelectedPayMethod()
         {
             Application.Current.Dispatcher.Invoke(() =>
             {

@@ -14,7 +14,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Club_BarTender_Wpf.Models;
-using Club_BarTender_Wpf.Enums;
 using System.Runtime.CompilerServices;
 using Club_BarTender_Wpf.Customs;
 using Drabezo.TorveNo.BusinessLayer;
@@ -664,7 +663,6 @@ namespace Club_BarTender_Wpf.ViewsModel
             get => doCheckinCommand ?? (doCheckinCommand = new CommandHandler((param) => DoCheckinTxtMemberId(), true));
         }
 
-        private ObservableCollection<MemberInfoModel> memberList;
         public ObservableCollection<MemberInfoModel> MemberList
         {
             get => memberList;

@@ -19,23 +19,15 @@ using FlowDocument = System.Windows.Documents.FlowDocument;
 using PrintLine = Club_BarTender_Wpf.Models.PrintLine;
 using Font = System.Drawing.Font;
 using Club_BarTender_Wpf.Views;
-using Drabezo.TorveNo.BusinessLayer.Helpers;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.DataLayer.Helpers;
-using Drabezo.TorveNo.DataLayer.Helpers.Logging;
 using System.Collections.Generic;
-using Drabezo.TorveNo.DataLayer.Models.ConnectionParameters;
 using System.Reflection;
-using Drabezo.TorveNo.BusinessLayer.HtmlParsing.HtmlParameters;
-using Drabezo.TorveNo.BusinessLayer.Models;
 using Club_BarTender_Wpf.ViewsModel.Tables;
 using System.Data;
 using System.Windows.Controls.Primitives;
 using System.Linq.Expressions;
-using Club_BarTender_Wpf.TapGo.SignalR;
 using Microsoft.VisualBasic.Devices;
 using Club_BarTender_Wpf.Customs;
-using Club_BarTender_Wpf.TapGo;
 
 namespace Club_BarTender_Wpf.ViewsModel
 {

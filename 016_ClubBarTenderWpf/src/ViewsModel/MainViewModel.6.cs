@@ -34,8 +34,6 @@ using WpfAnimatedGif;
 using Resources = Club_BarTender_Wpf.Properties.Resources;
 using AForge.Video.DirectShow;
 using Drabezo.Utilities.SmartCard;
-using Club_BarTender_Wpf.Services;
-using Configuration = Drabezo.TorveNo.BusinessLayer.Configuration;
 using System.Windows.Threading;
 using Club_BarTender_Wpf.Views;
 using Microsoft.Data.SqlClient;

@@ -1,12 +1,7 @@
 using Drabezo.TorveNo.BusinessLayer;
-using Club_BarTender_Wpf.Commands;
 using Club_BarTender_Wpf.Customs;
 using Club_BarTender_Wpf.Models;
-using Club_BarTender_Wpf.Services;
 using Club_BarTender_Wpf.Views;
-using DataLayer.SqlClient;
-using DataLayer.SqlRepositories.InventoryManagement;
-using DataLayer.SqlRepositories.Rescue;
 using System;
 using System.Collections.Concurrent;
 using System.Data.SqlClient;
@@ -19,7 +14,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using BarTenderOrder = Drabezo.TorveNo.BusinessLayer.BarTender.Order;
 using Task = System.Threading.Tasks.Task;
 
 namespace Club_BarTender_Wpf.ViewsModel

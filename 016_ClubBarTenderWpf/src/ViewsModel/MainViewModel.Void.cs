@@ -423,7 +423,6 @@ namespace Club_BarTender_Wpf.ViewsModel
                 HandleGeneralError(ex, "DownButton");
             }
         }
-        private string _SelectedPaymentFilter;
 
         public string SelectedPaymentFilter
         {
@@ -435,7 +434,6 @@ namespace Club_BarTender_Wpf.ViewsModel
             }
         }
 
-        private string _SelectedEmployeeFilter;
 
         public string SelectedEmployeeFilter
         {
@@ -569,7 +567,6 @@ namespace Club_BarTender_Wpf.ViewsModel
             }
         }
 
-        private ICommand _ChangeThemeCommand;
 
         public ICommand ChangeThemeCommand
         {
@@ -580,7 +577,6 @@ namespace Club_BarTender_Wpf.ViewsModel
         }
 
 
-        private ICommand _AddGuestCommand;
 
         public ICommand AddGuestCommand
         {
@@ -596,7 +592,6 @@ namespace Club_BarTender_Wpf.ViewsModel
                 }, true));
             }
         }
-        private ICommand _AddSubscriptionCommand;
         public ICommand AddSubscriptionCommand
         {
             get
@@ -653,7 +648,6 @@ namespace Club_BarTender_Wpf.ViewsModel
                 }, true));
             }
         }
-        private ICommand _OpenAppConfigFlyoutPopupCommand;
 
         public ICommand OpenAppConfigFlyoutPopupCommand
         {
@@ -669,7 +663,6 @@ namespace Club_BarTender_Wpf.ViewsModel
             }
         }
 
-        private ICommand _OpenPosPointFlyoutPopupCommand;
 
         public ICommand OpenPosPointFlyoutPopupCommand
         {
@@ -683,7 +676,6 @@ namespace Club_BarTender_Wpf.ViewsModel
         }
 
 
-        private ICommand _OpenClubsFlyoutPopupCommand;
 
         public ICommand OpenClubsFlyoutPopupCommand
         {
@@ -693,7 +685,6 @@ namespace Club_BarTender_Wpf.ViewsModel
             }
         }
 
-        private ICommand _OpenLoginEmployeeFlyoutPopupCommand;
 
         public ICommand OpenLoginEmployeeFlyoutPopupCommand
         {

@@ -568,8 +568,6 @@ namespace Club_BarTender_Wpf.ViewsModel
 
         private string _MemberIdTextForCheckin;
         private bool _IsMemberIdTextBoxFocused;
-        private ICommand doCheckinCommand;
-        private MemberInfoModel selectedMember;
         private PosItem mQRPosItem;
         public bool SelectItemIsOption;
         private LayoutEditOp _layoutOp;

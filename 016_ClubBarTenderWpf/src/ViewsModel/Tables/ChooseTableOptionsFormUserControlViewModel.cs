@@ -1,6 +1,5 @@
 using Drabezo.TorveNo.BusinessLayer;
 using Club_BarTender_Wpf.Customs;
-using Club_BarTender_Wpf.FiscalizationApiService;
 using Club_BarTender_Wpf.Models;
 using Club_BarTender_Wpf.Views;
 using Club_BarTender_Wpf.Views.Tables;

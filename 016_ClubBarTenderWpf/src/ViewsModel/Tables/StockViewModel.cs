@@ -1,5 +1,4 @@
 using Drabezo.TorveNo.BusinessLayer;
-using Drabezo.Xa.Logon02;
 using Club_BarTender_Wpf.Customs;
 using Club_BarTender_Wpf.Helpers;
 using Club_BarTender_Wpf.Models;

@@ -2,7 +2,6 @@ using Drabezo.TorveNo.BusinessLayer;
 using Club_BarTender_Wpf.Customs;
 using Club_BarTender_Wpf.Helpers;
 using Club_BarTender_Wpf.Models;
-using Drabezo.Xa.Logon02;
 using System;
 using System.Collections.ObjectModel;
 using System.Reflection;

@@ -1,5 +1,4 @@
 using Club_BarTender_Wpf.Customs;
-using Club_BarTender_Wpf.Models.Common;
 using Club_BarTender_Wpf.Views;
 using Club_BarTender_Wpf.Views.Tables;
 using Drabezo.TorveNo.BusinessLayer;
