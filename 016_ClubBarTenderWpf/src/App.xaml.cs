@@ -96,7 +96,7 @@ namespace Club_BarTender_Wpf
             // new errors.
             try
             {
-                ClubLogon.ClientSettings.DebugMode = DebugModeType.Errors;
+                ClubLogon.ClientSettings.DebugMode = DebugModeType.On;
                 // Marking it handled keeps the till running after a UI-thread exception instead of
                 // closing it.
                 e.Handled = true;
@@ -116,7 +116,7 @@ namespace Club_BarTender_Wpf
 				{
 					Exception ex = (Exception)e.ExceptionObject;
 
-					ClubLogon.ClientSettings.DebugMode = DebugModeType.Errors;
+					ClubLogon.ClientSettings.DebugMode = DebugModeType.On;
 					AddDebugLog(ex, "CurrentDomain_UnhandledException");
                     ConnectedUser.InsertLoggingError(ex.Message, "CurrentDomain_UnhandledException",false);
                 }
@@ -130,7 +130,7 @@ namespace Club_BarTender_Wpf
 		{
             try
             {
-                ClubLogon.ClientSettings.DebugMode = DebugModeType.Errors;
+                ClubLogon.ClientSettings.DebugMode = DebugModeType.On;
                 AddDebugLog(e.Exception.Message);
                 // SetObserved stops the task exception from being treated as unhandled when the
                 // finalizer runs.
@@ -337,7 +337,7 @@ namespace Club_BarTender_Wpf
             {
                 // Returns early when DebugMode is None, so neither the window nor the log file is
                 // written. The unhandled-exception hooks change the mode first for that reason.
-                if (((App)Application.Current).ClubLogon.ClientSettings.DebugMode == DebugModeType.None)
+                if (((App)Application.Current).ClubLogon.ClientSettings.DebugMode == DebugModeType.Off)
                 {
                     return;
                 }

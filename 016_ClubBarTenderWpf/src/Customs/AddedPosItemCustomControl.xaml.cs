@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
+using Colors = System.Windows.Media.Colors;
 using System.Windows.Media.Imaging;
 using System.Windows.Media.Animation;
 using System.ComponentModel;

@@ -89,15 +89,15 @@ namespace Club_BarTender_Wpf.Views
                     // silently breaks this mapping.
                     if (tb.Name == "SubscriptionToggle")
                     {
-                        dataContext.subscriptionType = SubType.SUBSCRIPTION;
+                        dataContext.subscriptionType = SubType.Subscription;
                     }
                     else if (tb.Name == "TurnCardToggle")
                     {
-                        dataContext.subscriptionType = SubType.TURNCARD;
+                        dataContext.subscriptionType = SubType.VisitsLimited;
                     }
                     else if (tb.Name == "CostToggle")
                     {
-                        dataContext.subscriptionType = SubType.COST;
+                        dataContext.subscriptionType = SubType.Cost;
                     }
                 }
                 // <-- ToggleButton_Click

@@ -126,7 +126,7 @@ namespace Club_BarTender_Wpf.Views
 
         private void btnClose_Click(object sender, RoutedEventArgs e)
         {
-            ((App)Application.Current).ClubLogon.ClientSettings.DebugMode = DebugModeType.None;
+            ((App)Application.Current).ClubLogon.ClientSettings.DebugMode = DebugModeType.Off;
             Close();
         }
     }

@@ -96,7 +96,7 @@ namespace Club_BarTender_Wpf.Views
         {
             try
             {
-                ((App)Application.Current).ClubLogon.ClientSettings.DebugMode = Drabezo.TorveNo.Logon.DebugModeType.Default;
+                ((App)Application.Current).ClubLogon.ClientSettings.DebugMode = Drabezo.TorveNo.Logon.DebugModeType.Off;
                 if (this.Tag != null)
                 {
                     // The hosting popup is expected in Tag; if Tag holds anything else the panel

@@ -452,7 +452,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                 Subscription SelectedSubscription = ConnectedUser.Subscriptions.FindSubscriptionById(lSubscription.SubcriptionId);
                 // Only Duration, Months and Years subscriptions keep payment index 1. Every other
                 // unit is forced to index 0.
-                if (SelectedSubscription.DurationUnit != TimeTypes.Type.Duration
+                if (SelectedSubscription.DurationUnit != TimeTypes.Type.Always
                     && SelectedSubscription.DurationUnit != TimeTypes.Type.Months
                     && SelectedSubscription.DurationUnit != TimeTypes.Type.Years
                     )
@@ -475,7 +475,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                 {
                     this.VisitsLeft = SelectedSubscription.MaximumVisits.Value.ToString();
                 }
-                if (SelectedSubscription.DurationUnit == TimeTypes.Type.Duration)
+                if (SelectedSubscription.DurationUnit == TimeTypes.Type.Always)
                 {
                     Paid = "0.00";
                     if (SelectedSubscription.PayMethodId.HasValue)
@@ -725,10 +725,10 @@ namespace Club_BarTender_Wpf.ViewsModel
                     decimal.TryParse(this.txtProrata, out lProRata);
                     Subscription Sub = ConnectedUser.Subscriptions.FindSubscriptionById(selectedSubscription.SubcriptionId);
                     int lMaximuVisitsLeft = -1;
-                    // Visits are counted only for SubType.Number subscriptions that have a
+                    // Visits are counted only for SubType.VisitsLimited subscriptions that have a
                     // maximum. -1 marks an uncounted subscription. Convert.ToInt32 throws on a
                     // visit count that is not a number, and the catch below then reports it.
-                    if (Sub.HasMaximumVisits && Sub.SubscriptionType == SubType.Number)
+                    if (Sub.HasMaximumVisits && Sub.SubscriptionType == SubType.VisitsLimited)
                     {
                         lMaximuVisitsLeft = Convert.ToInt32(this.VisitsLeft);
                     }
@@ -746,7 +746,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                     #endregion
                     ReturnModel retModel = CurrentMainViewModel.mMember.Subscriptions.AddSubscription(this.selectedSubscription.SubcriptionId, Club.Id, lPrice, lOptionObject, lProRata,
                                   this.DatePayBegin.Date, this.DatePayEnd.Date, " ", "", lVisits,
-                                  ConnectedUser.CurrentEmployee.FullName, cmbPaymentSelectedIndex == 1, lPaymentDate, lMaximuVisitsLeft, lMaximuVisitsLeft, Convert.ToDecimal(this.txtDiscountAmount), 0, "", false, SubscriptionLineType.Normal, CurrentEmployee, false, false);
+                                  ConnectedUser.CurrentEmployee.FullName, cmbPaymentSelectedIndex == 1, lPaymentDate, lMaximuVisitsLeft, lMaximuVisitsLeft, Convert.ToDecimal(this.txtDiscountAmount), 0, "", false, SubscriptionLineType.NoType, CurrentEmployee, false, false);
                     // The dialog closes and the subscription data is refreshed before the item is
                     // added to the sale. The new record is reloaded by the id that AddSubscription
                     // returns.
@@ -882,7 +882,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                 Subscription SelSub = ConnectedUser.Subscriptions.FindSubscriptionById(Convert.ToInt32(selectedSubscription.SubcriptionId));
                 int lPeriod = 0;
                 int lPeriodMonth = 0;
-                if (SelSub.SubscriptionType == SubType.Number)
+                if (SelSub.SubscriptionType == SubType.VisitsLimited)
                 {
                     this.VisitsLeftVisibility = Visibility.Visible;
                     this.lblVisitsLeftVisibility = Visibility.Visible;
@@ -940,7 +940,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                         lPeriodMonth = SelSub.Quantity * 12;
                         this.DatePayEnd = this.DatePayBegin.AddYears(SelSub.Quantity).AddDays(-1);
                     }
-                    else if (SelSub.DurationUnit == TimeTypes.Type.Duration)
+                    else if (SelSub.DurationUnit == TimeTypes.Type.Always)
                     {
                         // A Duration subscription has no end date, so its end fields are hidden.
                         lPeriod = -1;

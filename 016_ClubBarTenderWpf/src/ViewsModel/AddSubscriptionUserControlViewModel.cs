@@ -30,7 +30,7 @@ public class AddSubscriptionUserControlViewModel : BaseViewModel
     private AddSubscriptionFormViewModel lAddSubscriptionFormViewModel;
 
     public event Action RequestClose;
-    SubType _subscriptionType = SubType.MembershipFees;
+    SubType _subscriptionType = SubType.Subscription;
 
     private ObservableCollection<SubscriptionItemGroup> _SubscriptionGroups;
 
@@ -45,9 +45,9 @@ public class AddSubscriptionUserControlViewModel : BaseViewModel
 
         // Each type is queried up front so its tab button can be hidden before the first list is
         // built. An empty type hides its button and stays hidden for the life of this control.
-        var membershipSubscriptions = ConnectedUser.Subscriptions.SubscriptionList.Where(x => x.Active && x.SubscriptionType == SubType.MembershipFees).GroupBy(x => x.GroupId).ToList();
-        var saleSubscriptions = ConnectedUser.Subscriptions.SubscriptionList.Where(x => x.Active && x.SubscriptionType == SubType.SubscriptionSale).GroupBy(x => x.GroupId).ToList();
-        var serviceSubscriptions = ConnectedUser.Subscriptions.SubscriptionList.Where(x => x.Active && x.SubscriptionType == SubType.PrestationOrService).GroupBy(x => x.GroupId).ToList();
+        var membershipSubscriptions = ConnectedUser.Subscriptions.SubscriptionList.Where(x => x.Active && x.SubscriptionType == SubType.Subscription).GroupBy(x => x.GroupId).ToList();
+        var saleSubscriptions = ConnectedUser.Subscriptions.SubscriptionList.Where(x => x.Active && x.SubscriptionType == SubType.VisitsLimited).GroupBy(x => x.GroupId).ToList();
+        var serviceSubscriptions = ConnectedUser.Subscriptions.SubscriptionList.Where(x => x.Active && x.SubscriptionType == SubType.Cost).GroupBy(x => x.GroupId).ToList();
 
         if (membershipSubscriptions == null || membershipSubscriptions.Count == 0)
         {
@@ -153,21 +153,21 @@ public class AddSubscriptionUserControlViewModel : BaseViewModel
 
             if (subscriptiongroups == null || subscriptiongroups.Count == 0)
             {
-                if (this.subscriptionType == SubType.MembershipFees)
+                if (this.subscriptionType == SubType.Subscription)
                 {
                     SubscriptonButtonVisibility = Visibility.Collapsed;
                     // Setting the property already calls this method again, and the explicit call
                     // below runs it a second time. The result is the same list built twice.
-                    this.subscriptionType = SubType.SubscriptionSale;
+                    this.subscriptionType = SubType.VisitsLimited;
                     SetSubscriptionsDropDown();
                 }
-                else if (this.subscriptionType == SubType.SubscriptionSale)
+                else if (this.subscriptionType == SubType.VisitsLimited)
                 {
                     TurnCardButtonVisibility = Visibility.Collapsed;
-                    this.subscriptionType = SubType.PrestationOrService;
+                    this.subscriptionType = SubType.Cost;
                     SetSubscriptionsDropDown();
                 }
-                else if (this.subscriptionType == SubType.PrestationOrService)
+                else if (this.subscriptionType == SubType.Cost)
                 {
                     CostButtonVisibility = Visibility.Collapsed;
                     DataNotFoundMessageVisibility = Visibility.Visible;

@@ -16,6 +16,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
+using Colors = System.Windows.Media.Colors;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using Club_BarTender_Wpf.Helpers;
@@ -458,7 +459,7 @@ namespace Club_BarTender_Wpf.ViewsModel
             {
                 // Looks up the client display that is set up in the settings for this
                 // application's id.
-                return ConnectedUser.ClientDisplays.FindById((ConnectedUser.ClientSettings[AppId.CLUB_BARTENDER_WPF]).Id);
+                return ConnectedUser.ClientDisplays.FindById((ConnectedUser.ClientSettings[AppId.BarTender]).Id);
             }
         }
 

@@ -1107,7 +1107,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                 if ((payAmount - couponCreditToSubstractAmount) > 0 && CurrentMainViewModel.mPayMethod.SendTerminal)
                 {
                     Loading = false;
-                    if (CurrentMainViewModel.mPayMethod.TerminalType == PayMethod.TerminalTypes.BANKSYS && payAmount > 0)
+                    if (CurrentMainViewModel.mPayMethod.TerminalType == PayMethod.TerminalTypes.BankTerminal && payAmount > 0)
                     {
                         Loading = false;
                         // A null result or a failed terminal payment cancels the whole sale before
@@ -1174,7 +1174,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                             return;
                         }
                     }
-                    else if (CurrentMainViewModel.mPayMethod.TerminalType == PayMethod.TerminalTypes.SHOP_MASTER && payAmount > 0 &&
+                    else if (CurrentMainViewModel.mPayMethod.TerminalType == PayMethod.TerminalTypes.ShopMaster && payAmount > 0 &&
                         ClubLogon.ClientSettings.ShopMasterUrl.Length > 0)
                     {
                         Loading = false;

@@ -4,6 +4,7 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using System.Windows.Controls;
 using System.Windows.Media;
+using Colors = System.Windows.Media.Colors;
 using System.Windows;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.Logon;
@@ -228,7 +229,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                     var stockTextBlock = new TextBlock
                     {
                         Text = items.HasStock ? items.Stock.ToString() : string.Empty,
-                        Foreground = items.StockMode == PosItem.StockModeType.Counter ? checkColourStatuscolour(items.Stock, items.MinimumStock) : new SolidColorBrush(Colors.Transparent),
+                        Foreground = items.StockMode == PosItem.StockModeType.StockEnabled ? checkColourStatuscolour(items.Stock, items.MinimumStock) : new SolidColorBrush(Colors.Transparent),
                         VerticalAlignment = VerticalAlignment.Center,
                         FontSize = 12,
                         Margin = new Thickness(5, 0, 0, 0)

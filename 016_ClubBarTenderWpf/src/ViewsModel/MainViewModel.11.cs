@@ -21,6 +21,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Interop;
 using System.Windows.Media;
+using Colors = System.Windows.Media.Colors;
 using Window = System.Windows.Window;
 using MessageBox = System.Windows.MessageBox;
 

@@ -8,6 +8,7 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using Colors = System.Windows.Media.Colors;
 
 namespace Club_BarTender_Wpf.ViewsModel;
 

@@ -494,7 +494,7 @@ public partial class MainViewModel : BaseViewModel
                 if (mPayMethod.SendTerminal)
                     switch (mPayMethod.TerminalType)
                     {
-                        case PayMethod.TerminalTypes.Basic:
+                        case PayMethod.TerminalTypes.BankTerminal:
                             //Interogation with Bank
                             var lTerminalResult = await PayByTerminal(lTotalPrice - lTotalCoupons);
                             if (lTerminalResult != null)

@@ -502,7 +502,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                 AddDebugLog(String.Format("Orders.Count {0}", lOrders.Count));
                 foreach (Order order in lOrders)
                 {
-                    if (!order.Printed && order.TableId.HasValue && (order.Status == Order.OrderStatus.New.ToString() | order.Status == Order.OrderStatus.Confirmed.ToString()))
+                    if (!order.Printed && order.TableId.HasValue && (order.Status == Order.OrderStatus.CREATED.ToString() | order.Status == Order.OrderStatus.OPEN.ToString()))
                     {
                         PlayWavResource("Newmessage.wav");
                         PrintOrder(order);

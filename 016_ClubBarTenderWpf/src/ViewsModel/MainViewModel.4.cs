@@ -35,7 +35,7 @@ namespace Club_BarTender_Wpf.ViewsModel
             try
             {
                 STBALANCEDataTable balances;
-                if (SelectedPosPoint.BalanceType == Drabezo.TorveNo.BusinessLayer.Balance.BalanceType.Day)
+                if (SelectedPosPoint.BalanceType == Drabezo.TorveNo.BusinessLayer.Balance.BalanceType.Mandatory)
                 {
                     mBalanceChecked = true;
                     balances = ConnectedUser.TableAdapters.BalanceTableAdapter.GetDataByStartDate(DateTime.Today, DateTime.Today.AddDays(1), SelectedPosPoint.Id, Club.Id);
@@ -100,7 +100,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                     }
                     return true;
                 }
-                else if (SelectedPosPoint.BalanceType == Drabezo.TorveNo.BusinessLayer.Balance.BalanceType.Undo)
+                else if (SelectedPosPoint.BalanceType == Drabezo.TorveNo.BusinessLayer.Balance.BalanceType.Warning)
                 {
                     mBalanceChecked = false;
                     balances = ConnectedUser.TableAdapters.BalanceTableAdapter.GetDataByStartDate(DateTime.Today, DateTime.Today.AddDays(1), SelectedPosPoint.Id, Club.Id);
@@ -438,16 +438,16 @@ namespace Club_BarTender_Wpf.ViewsModel
                 {
                     dispatcherTimer.Stop();
                     TimerMiFare.Stop();
-                    if (SelectedPosPoint.AutoCloseTask == Drabezo.TorveNo.BusinessLayer.AutoCloseTask.JustCloseApplication)
+                    if (SelectedPosPoint.AutoCloseTask == Drabezo.TorveNo.BusinessLayer.AutoCloseTask.CloseApplication)
                     {
                         Application.Current.Shutdown();
                     }
-                    else if (SelectedPosPoint.AutoCloseTask == Drabezo.TorveNo.BusinessLayer.AutoCloseTask.LogoffAndCloseApplication)
+                    else if (SelectedPosPoint.AutoCloseTask == Drabezo.TorveNo.BusinessLayer.AutoCloseTask.ShutdownPC)
                     {
                         System.Diagnostics.Process.Start("Shutdown", "/s");
                         Application.Current.Shutdown();
                     }
-                    else if (SelectedPosPoint.AutoCloseTask == Drabezo.TorveNo.BusinessLayer.AutoCloseTask.RebootAndCloseApplication)
+                    else if (SelectedPosPoint.AutoCloseTask == Drabezo.TorveNo.BusinessLayer.AutoCloseTask.RestartPC)
                     {
                         System.Diagnostics.Process.Start("Shutdown", "/r");
                         Application.Current.Shutdown();

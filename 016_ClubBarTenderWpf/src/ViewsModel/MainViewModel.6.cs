@@ -616,7 +616,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                         SetInformation(Translate("msgMemberNotFound", aId, string.Empty, string.Empty),
                             MessageType.Information, true);
 
-                    if (bLException.ErrorCode == ReturnCodes.DataNotFound ||
+                    if (bLException.ErrorCode == ReturnCodes.UIDNotFound ||
                         bLException.ErrorCode == ReturnCodes.MemberNotFound)
                     {
                         
@@ -739,7 +739,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                     }
                     catch (BLException ex)
                     {
-                        if (ex.ErrorCode == ReturnCodes.PosClubNotFound)
+                        if (ex.ErrorCode == ReturnCodes.DBOwnerNotFound)
                         {
                             //Change Clublogon settings
                             ClubLogon.ClientSettings.DbOwner = 1;

@@ -11,6 +11,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
+using Colors = System.Windows.Media.Colors;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
@@ -463,7 +464,7 @@ namespace Club_BarTender_Wpf.ViewsModel
 
                                         switch (item.PosItem.PictureSizeMode)
                                         {
-                                            case PosItem.SizeMode.ZoomCut:
+                                            case PosItem.SizeMode.Center:
                                                 image.Stretch = Stretch.UniformToFill;
                                                 break;
                                             case PosItem.SizeMode.Stretch:
@@ -532,7 +533,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                                     TextBlock txtiteemstock = new TextBlock()
                                     {
                                         Text = item.PosItem.HasStock ? item.PosItem.Stock.ToString() : string.Empty,
-                                        Foreground = item.PosItem.StockMode == PosItem.StockModeType.Check ? checkColourStatuscolour(item.PosItem.Stock, item.PosItem.MinimumStock) : new SolidColorBrush(Colors.Transparent),
+                                        Foreground = item.PosItem.StockMode == PosItem.StockModeType.StockEnabled ? checkColourStatuscolour(item.PosItem.Stock, item.PosItem.MinimumStock) : new SolidColorBrush(Colors.Transparent),
                                         VerticalAlignment = VerticalAlignment.Center,
                                         FontSize = 12,
                                         FontWeight = FontWeights.Medium,

@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
+using Colors = System.Windows.Media.Colors;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
@@ -232,13 +233,13 @@ public partial class MainViewModel : BaseViewModel
 
                     switch (item.PosItem.PictureSizeMode)
                     {
-                        case PosItem.SizeMode.FillAndCrop:
+                        case PosItem.SizeMode.Center:
                             imageControl.Stretch = Stretch.UniformToFill;
                             break;
                         case PosItem.SizeMode.Stretch:
                             imageControl.Stretch = Stretch.Fill;
                             break;
-                        case PosItem.SizeMode.FillWithoutCropping:
+                        case PosItem.SizeMode.Zoom:
                             imageControl.Stretch = Stretch.Uniform;
                             break;
                         default:
@@ -296,7 +297,7 @@ public partial class MainViewModel : BaseViewModel
                 var stockTextBlock = new TextBlock
                 {
                     Text = item.PosItem.HasStock ? item.PosItem.Stock.ToString() : string.Empty,
-                    Foreground = item.PosItem.StockMode == PosItem.StockModeType.StockOnRevenues
+                    Foreground = item.PosItem.StockMode == PosItem.StockModeType.StockEnabled
                         ? CheckColourStatusColour(item.PosItem.Stock, item.PosItem.MinimumStock)
                         : new SolidColorBrush(Colors.Transparent),
                     VerticalAlignment = VerticalAlignment.Center,

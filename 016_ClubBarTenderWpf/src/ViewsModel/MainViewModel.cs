@@ -1,3 +1,4 @@
+using Constants = Microsoft.VisualBasic.Constants;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.Logon;
@@ -24,6 +25,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
+using Colors = System.Windows.Media.Colors;
 using System.Windows.Media.Imaging;
 using System.Windows.Navigation;
 

@@ -172,7 +172,7 @@ namespace Club_BarTender_Wpf.ViewsModel
 
                 // One line for the whole amount; the double is cast to decimal for both the line
                 // and the order total.
-                _order.AddOrderItem(Order.OrderItemType.NormalArticle,
+                _order.AddOrderItem(Order.OrderItemType.POSITEM,
                     0, 1, (decimal)mBanksysAmount, _text);
                 _order.Amount = (decimal)mBanksysAmount;
                 _order.Update();
@@ -225,14 +225,14 @@ namespace Club_BarTender_Wpf.ViewsModel
                     // Reloads the order by id to see the status written by the payment provider
                     // side.
                     _order = new Order(ConnectedUser, _order.Id);
-                    if (_order.Status == Order.OrderStatus.Paid.ToString())
+                    if (_order.Status == Order.OrderStatus.PAID.ToString())
                     {
                         AddInfo("Transaction PAID");
                         IsOkButtonPressed = true;
                         Close();
                         return;
                     }
-                    if (_order.Status == Order.OrderStatus.Cancelled.ToString())
+                    if (_order.Status == Order.OrderStatus.CANCELLED.ToString())
                     {
                         AddInfo(Translate("LBLCANCELLED"));
                         _cancelled = true;

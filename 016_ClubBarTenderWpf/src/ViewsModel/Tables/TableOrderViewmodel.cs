@@ -378,13 +378,13 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
       {
         List<FilterKeyValueOperator> Filter = new List<FilterKeyValueOperator>();
          
-        Filter.Add(new FilterKeyValueOperator("OWNERID", Club.Id, FilterOperatorType.Equal));
+        Filter.Add(new FilterKeyValueOperator("OWNERID", Club.Id, FilterOperatorType.Equals));
         // Only rows created today on this club's configured pos point are loaded.
-        Filter.Add(new FilterKeyValueOperator("CREATEDONFROM", DateTime.Today, FilterOperatorType.Equal));
-        Filter.Add(new FilterKeyValueOperator("POSPOINTID", ClubLogon.ClientSettings.PosPointId, FilterOperatorType.Equal));
+        Filter.Add(new FilterKeyValueOperator("CREATEDONFROM", DateTime.Today, FilterOperatorType.Equals));
+        Filter.Add(new FilterKeyValueOperator("POSPOINTID", ClubLogon.ClientSettings.PosPointId, FilterOperatorType.Equals));
         // The raw table is kept in data because the print handler aggregates from it, not from the
         // filtered grid.
-        data = (STMEMBERPOSDataTable)new MemberPaymentFactory(ConnectedUser).GetDataByQuery(SearchPosMode.Detail, Filter);
+        data = (STMEMBERPOSDataTable)new MemberPaymentFactory(ConnectedUser).GetDataByQuery(SearchPosMode.Sales, Filter);
 
         Todaysdata = new ObservableCollection<Models.TodayOrder>();
         foreach (STMEMBERPOSRow lRow in data)
