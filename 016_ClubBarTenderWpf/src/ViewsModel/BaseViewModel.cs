@@ -468,6 +468,23 @@ namespace Club_BarTender_Wpf.ViewsModel
             ((App)Application.Current).AddDebugLog(aText, aColor, moduleName);
         }
 
+        /// <summary>
+        /// Plays one of the sounds shipped in Resources; a missing or unplayable sound is logged.
+        /// </summary>
+        public void PlayWavResource(string aFileName)
+        {
+            try
+            {
+                var lInfo = Application.GetResourceStream(new Uri("pack://application:,,,/Resources/" + aFileName, UriKind.Absolute));
+                using (var lPlayer = new System.Media.SoundPlayer(lInfo.Stream))
+                    lPlayer.Play();
+            }
+            catch (Exception ex)
+            {
+                AddDebugLog("PlayWavResource " + aFileName + ": " + ex.Message);
+            }
+        }
+
         public void AddDebugLog(Exception ex, [CallerMemberName] string moduleName = "")
         {
             string Msg;
