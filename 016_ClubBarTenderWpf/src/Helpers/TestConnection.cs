@@ -32,7 +32,7 @@ namespace Club_BarTender_Wpf.Helpers
             {
                 ((App)Application.Current).AddDebugLog(ex.Message, default(System.Drawing.Color), "TestSqlConnection");
                 ConnectionLostFormUserControl connectionLostForm = new ConnectionLostFormUserControl();
-                Window window = CustomPopupWindow.Create(connectionLostForm ,close:true);
+                Window window = CustomPopupWindow.Create(connectionLostForm, true);
                 connectionLostForm.Tag = window;
                 window.Show();
                 return false;

@@ -18,7 +18,7 @@ namespace Club_BarTender_Wpf.Views
         /// </summary>
         public ConnectedUser ConnectedUser => ((App)System.Windows.Application.Current).ConnectedUser;
         public ClubLogon ClubLogon => ((App)System.Windows.Application.Current).ClubLogon;
-        public Drabezo.TorveNo.BusinessLayer.ClientSettings ClientSettings => ConnectedUser.ClientSettings(AppId.BarTender);
+        public Drabezo.TorveNo.BusinessLayer.ClientSettings ClientSettings => new ClientSettingsFactory(ConnectedUser).Settings(Environment.MachineName, AppId.BarTender);
 
         
         /// <summary>

@@ -178,7 +178,7 @@ public class AddSubscriptionUserControlViewModel : BaseViewModel
             // this loop adds nothing on top of the list already built.
             foreach (var item in subscriptiongroups)
             {
-                var lSubscriptionTypeGroup = ConnectedUser?.SubscriptionGroups?.FindById(vId: item.Key)?.Description;
+                var lSubscriptionTypeGroup = ConnectedUser?.SubscriptionGroups?.FindById(item.Key)?.Description;
 
                 SubscriptionItemGroup grp = new SubscriptionItemGroup
                 {

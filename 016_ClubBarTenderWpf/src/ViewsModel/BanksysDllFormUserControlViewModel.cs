@@ -117,7 +117,7 @@ public class BanksysDllFormUserControlViewModel : BaseViewModel
         try
         {
             Message += Environment.NewLine + aText;
-            AddDebugLog(aText, addCode: nameof(AddInfo));
+            AddDebugLog(aText, moduleName: nameof(AddInfo));
         }
         catch (Exception ex)
         {
@@ -211,7 +211,7 @@ public class BanksysDllFormUserControlViewModel : BaseViewModel
         }
         catch (Exception ex)
         {
-            AddDebugLog(ex, addCode: nameof(UpdateTerminalInUIThread));
+            AddDebugLog(ex, moduleName: nameof(UpdateTerminalInUIThread));
         }
         SendAmount();
     }
@@ -351,7 +351,7 @@ public class BanksysDllFormUserControlViewModel : BaseViewModel
     /// </summary>
     private void SendAmount()
     {
-        AddDebugLog("SendAmount", addCode: nameof(SendAmount));
+        AddDebugLog("SendAmount", moduleName: nameof(SendAmount));
 
         try
         {
@@ -401,12 +401,12 @@ public class BanksysDllFormUserControlViewModel : BaseViewModel
                 if (lTransactionId != null)
                 {
                     mTransid = lTransactionId.Value;
-                    AddDebugLog("New transaction Id: " + mTransid.ToString(), addCode: nameof(SendAmount));
+                    AddDebugLog("New transaction Id: " + mTransid.ToString(), moduleName: nameof(SendAmount));
                 }
             }
             else
             {
-                AddDebugLog("Existing transaction Id: " + mTransid.ToString(), addCode: nameof(SendAmount));
+                AddDebugLog("Existing transaction Id: " + mTransid.ToString(), moduleName: nameof(SendAmount));
             }
 
             SaleTransaction t = new SaleTransaction();

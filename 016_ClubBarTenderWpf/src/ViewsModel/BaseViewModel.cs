@@ -459,7 +459,7 @@ namespace Club_BarTender_Wpf.ViewsModel
             {
                 // Looks up the client display that is set up in the settings for this
                 // application's id.
-                return ConnectedUser.ClientDisplays.FindById((ConnectedUser.ClientSettings[AppId.BarTender]).Id);
+                return ConnectedUser.ClientDisplays.FindById(new ClientSettingsFactory(ConnectedUser).Settings(Environment.MachineName, AppId.BarTender).Id);
             }
         }
 

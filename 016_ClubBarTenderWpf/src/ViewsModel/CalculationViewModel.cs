@@ -1250,7 +1250,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                 // One bill covers the full payAmount before vouchers, and each line written below
                 // points to it by mBill.Id. Needs a member checked in, because mMember is read
                 // without a null check.
-                Bill mBill = ConnectedUser.BillFactory.AddNewBill(payAmount, CurrentMainViewModel.mMember.MemberId, mPosPoint.Id, Club.Id);
+                Bill mBill = ConnectedUser.BillFactory.AddNewBill(payAmount, CurrentMainViewModel.mMember.MemberId, mPosPoint.Id, Club.Id, CurrentEmployee.FullName);
                 mBill.InsertItem(mBill.Amount, CurrentEmployee.FullName, CurrentMainViewModel.mPayMethod.Id, DateTime.Today, null, string.Empty, Club.Id);
 
 
@@ -1352,7 +1352,8 @@ namespace Club_BarTender_Wpf.ViewsModel
                         setCredit();
                         CurrentMainViewModel.SetCredit();
                         CurrentMainViewModel.RefreshToday();
-                        CurrentMainViewModel.SetInformation(CurrentMainViewModel.LastText + " [" + System.DateTime.Now.ToShortTimeString() + "]", MessageType.Information, true, () => ChildControl.CreditFormUserControlViewModel.CheckPrintTicket());
+                        CurrentMainViewModel.SetInformation(CurrentMainViewModel.LastText + " [" + System.DateTime.Now.ToShortTimeString() + "]", MessageType.Information, true);
+                        ChildControl.CreditFormUserControlViewModel.CheckPrintTicket();
                         string_amount = null;
 
                     }
@@ -2147,7 +2148,8 @@ namespace Club_BarTender_Wpf.ViewsModel
                                         amountUsed, aTime, aCreditSequence, GetPayMethodCoupon().Id, ClubLogon.ClientSettings.PosPointId, aItemId, aName, aQuantity,
                                         aNote, CurrentEmployee.FullName, aRevenue, SalesPaySequenceNo, aRevenueId,
                                         aVat1, aExtraInfo, ConnectedUser.CurrentClub.Id, null, null, null, null,
-                                        CostAmountUsed_1, CostAmountUsed_2, Vat2, null, null, null, item.Id, null, aTransactionId, aBillId.Value);
+                                        CostAmountUsed_1, CostAmountUsed_2, Vat2, null, null, null, item.Id, null, aTransactionId, aBillId.Value,
+                            null, null, null, null, null, null, null, null, null);
                             }
                         }
 
@@ -2161,7 +2163,8 @@ namespace Club_BarTender_Wpf.ViewsModel
                             aAmount - usedAmount, aTime, aCreditSequence, aPayId, ClubLogon.ClientSettings.PosPointId, aItemId, aName, aQuantity,
                             aNote, CurrentEmployee.FullName, aRevenue, SalesPaySequenceNo, aRevenueId,
                             aVat1, aExtraInfo, ConnectedUser.CurrentClub.Id, null, null, null, null,
-                            CostAmount_1, CostAmount_2, Vat2, null, null, null, null, null, aTransactionId, aBillId.Value);
+                            CostAmount_1, CostAmount_2, Vat2, null, null, null, null, null, aTransactionId, aBillId.Value,
+                            null, null, null, null, null, null, null, null, null);
                     }
                 }
 

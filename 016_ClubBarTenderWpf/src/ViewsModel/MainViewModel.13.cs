@@ -118,7 +118,8 @@ namespace Club_BarTender_Wpf.ViewsModel
                                                // coupon can be traced on its own.
                                                if (lCouponAmount > 0)
                                                       /* Betaling met coupon */
-                                                      ConnectedUser.TableAdapters.MemberPosTableAdapter.InsertItem(lMemberId, lPaidCouponAmount, aTime, aCreditSequence, GetPayMethodCoupon().Id, ClubLogon.ClientSettings.PosPointId, aItemId, aName, aQuantity, aNote, CurrentEmployee.FullName, aRevenue, lPayId, aRevenueId, aVat1, aExtraInfo, ConnectedUser.CurrentClub.Id, null, null, null, null, lPaidCouponCost1, lPaidCouponCost2, vat2, null, null, null, lCoupon.Id, null, aTransactionId, aBillId.Value);
+                                                      ConnectedUser.TableAdapters.MemberPosTableAdapter.InsertItem(lMemberId, lPaidCouponAmount, aTime, aCreditSequence, GetPayMethodCoupon().Id, ClubLogon.ClientSettings.PosPointId, aItemId, aName, aQuantity, aNote, CurrentEmployee.FullName, aRevenue, lPayId, aRevenueId, aVat1, aExtraInfo, ConnectedUser.CurrentClub.Id, null, null, null, null, lPaidCouponCost1, lPaidCouponCost2, vat2, null, null, null, lCoupon.Id, null, aTransactionId, aBillId.Value,
+                            null, null, null, null, null, null, null, null, null);
 
                                         }
                                  }
@@ -141,7 +142,8 @@ namespace Club_BarTender_Wpf.ViewsModel
                      // covered by coupons gets no extra row.
                      if (aAmount == 0 || aAmount - lCouponAmount != 0)
                      {
-                           ConnectedUser.TableAdapters.MemberPosTableAdapter.InsertItem(lMemberId, aAmount - lCouponAmount, aTime, aCreditSequence, aPayId, ClubLogon.ClientSettings.PosPointId, aItemId, aName, aQuantity, aNote, CurrentEmployee.FullName, aRevenue, lPayId, aRevenueId, aVat1, aExtraInfo, ConnectedUser.CurrentClub.Id, null, null, null, null, cost1, cost2, vat2, null, null, null, null, null, aTransactionId, aBillId.Value);
+                           ConnectedUser.TableAdapters.MemberPosTableAdapter.InsertItem(lMemberId, aAmount - lCouponAmount, aTime, aCreditSequence, aPayId, ClubLogon.ClientSettings.PosPointId, aItemId, aName, aQuantity, aNote, CurrentEmployee.FullName, aRevenue, lPayId, aRevenueId, aVat1, aExtraInfo, ConnectedUser.CurrentClub.Id, null, null, null, null, cost1, cost2, vat2, null, null, null, null, null, aTransactionId, aBillId.Value,
+                            null, null, null, null, null, null, null, null, null);
                      }
               }
 

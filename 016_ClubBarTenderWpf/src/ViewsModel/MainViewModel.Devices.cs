@@ -1,5 +1,6 @@
 using Club_BarTender_Wpf.Customs;
 using Club_BarTender_Wpf.Helpers;
+using TorveNo;
 using Drabezo.TorveNo.BusinessLayer;
 using CTEPDotNetLib;
 using System;
