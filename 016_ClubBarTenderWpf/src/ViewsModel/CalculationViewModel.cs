@@ -429,7 +429,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                 {
                     if (CurrentMainViewModel.mMember == null)
                     {
-                        CurrentMainViewModel.CheckIn(value.MemberId, true, checkItemSale: true);
+                        CurrentMainViewModel.CheckIn(value.MemberId, true);
                     }
                     else
                     {
@@ -437,7 +437,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                         // id is turned into text to compare.
                         if (value.MemberId != CurrentMainViewModel.mMember.MemberId.ToString())
                         {
-                            CurrentMainViewModel.CheckIn(value.MemberId, true, checkItemSale: true);
+                            CurrentMainViewModel.CheckIn(value.MemberId, true);
                         }
                     }
                 }

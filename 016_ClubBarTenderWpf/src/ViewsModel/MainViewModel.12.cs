@@ -243,7 +243,7 @@ public partial class MainViewModel : BaseViewModel
                                 // The returned task is discarded, so sale recording runs on
                                 // without being awaited, and any exception it raises does not
                                 // reach the catch below.
-                                _ = CurrentMainViewModel.CalculationPageViewModel.SellItemAsync(
+                                CurrentMainViewModel.CalculationPageViewModel.SellItemAsync(
                                         itemPrice,
                                         billCreatedDate,
                                         paymentId,
@@ -273,7 +273,7 @@ public partial class MainViewModel : BaseViewModel
                             }
                             else
                             {
-                                _ = ConnectedUser.PaymentFactory.PayPosItem(0, string.Format("{0} {1}", Translate("lblcoupon"), mCoupon.Id), 1, amount, 1, decimal.Zero, Club.Id, 0, CurrentEmployee.FullName, CurrentMainViewModel.SelectedPosPoint.Id, null, null, null, mCoupon.Id);
+                                ConnectedUser.PaymentFactory.PayPosItem(0, string.Format("{0} {1}", Translate("lblcoupon"), mCoupon.Id), 1, amount, 1, decimal.Zero, Club.Id, 0, CurrentEmployee.FullName, CurrentMainViewModel.SelectedPosPoint.Id, null, null, null, mCoupon.Id);
                             }
 
                             if (m.CouponFormUserControlViewModel != null)
@@ -363,7 +363,7 @@ public partial class MainViewModel : BaseViewModel
 
                                 var paymentId = CurrentMainViewModel.mMember.AddCredit(total, null, itemName, CurrentEmployee.FullName, CurrentMainViewModel.SelectedPosPoint.Id, Club.Id);
 
-                                _ = CurrentMainViewModel.CalculationPageViewModel.SellItemAsync(
+                                CurrentMainViewModel.CalculationPageViewModel.SellItemAsync(
                                     itemPrice,
                                     billCreatedDate,
                                     paymentId,

@@ -519,7 +519,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                 OnPropertyChanged(nameof(SelectedPosPoint));
                 // CurrentClub is raised here too, so the club display refreshes when the pos point
                 // changes.
-                OnPropertyChanged(nameof(CurrentClub));
+                OnPropertyChanged(nameof(CurrentClubString));
                 // ChangeLocation runs on every assignment, including null.
                 ChangeLocation();
             }

@@ -483,7 +483,7 @@ namespace Club_BarTender_Wpf.ViewsModel
 		public async Task<PayByTerminalResult> PayByTerminal(decimal amount)
 		{
 			PayByTerminalResult result = new PayByTerminalResult();
-			MainViewModel.AddDebugLog($"PayByTerminal: {amount}", default(Color), "PayByTerminal");
+			AddDebugLog($"PayByTerminal: {amount}", default(Color), "PayByTerminal");
 
 			try
 			{
@@ -491,7 +491,7 @@ namespace Club_BarTender_Wpf.ViewsModel
 
 				// A Mollie terminal id, either from client settings or from the parameter table,
 				// takes priority over both bank-terminal paths.
-				if (!string.IsNullOrEmpty(ClubLogon.ClientSettings.MollieTerminalId) || !string.IsNullOrEmpty(MainViewModel.GetParameterValue("mollie_terminal_id")))
+				if (!string.IsNullOrEmpty(ClubLogon.ClientSettings.MollieTerminalId) || !string.IsNullOrEmpty(GetParameterValue("mollie_terminal_id")))
 				{
 					result.IsSuccess = SendAmountToTerminal(amount);
 					return result;
@@ -519,7 +519,7 @@ namespace Club_BarTender_Wpf.ViewsModel
 				// method still reports success below.
 				if (result.TransactionId.HasValue)
 				{
-					MainViewModel.AddDebugLog($"TransactionId: {result.TransactionId.Value}", default(Color), "PayByTerminal");
+					AddDebugLog($"TransactionId: {result.TransactionId.Value}", default(Color), "PayByTerminal");
 					this.SendMessage("", "BANKSYS DEBIT", 11001);
 
 					this.mMessageFormBanksys = new BanksysMessageForm("Waiting for terminal: " + this.ConnectedUser.RoundMoneyCurrency(amount), result.TransactionId.Value);
@@ -578,7 +578,7 @@ namespace Club_BarTender_Wpf.ViewsModel
 			catch (Exception ex)
 			{
 				this.Loading = false;
-				MainViewModel.AddDebugLog("Error in PayByTerminal: " + ex.Message, default(Color), "PayByTerminal");
+				AddDebugLog("Error in PayByTerminal: " + ex.Message, default(Color), "PayByTerminal");
 				BlurOverlayCache.Hide();
 				Mouse.OverrideCursor = null;
 				result.IsSuccess = false;
@@ -590,8 +590,8 @@ namespace Club_BarTender_Wpf.ViewsModel
 		{
 			try
 			{
-				MainViewModel.AddDebugLog($"SendAmountToTerminal: {amount}", default(Color), "SendAmountToTerminal");
-				if (!string.IsNullOrEmpty(ClubLogon.ClientSettings.MollieTerminalId) || !string.IsNullOrEmpty(MainViewModel.GetParameterValue("mollie_terminal_id")))
+				AddDebugLog($"SendAmountToTerminal: {amount}", default(Color), "SendAmountToTerminal");
+				if (!string.IsNullOrEmpty(ClubLogon.ClientSettings.MollieTerminalId) || !string.IsNullOrEmpty(GetParameterValue("mollie_terminal_id")))
 				{
 					var article = string.Empty;
 					// The article text is only filled when the cart holds exactly one line;

@@ -547,7 +547,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                 }
                 else if (aIsBarcode || (aId.StartsWith("0") && aId != "0") || (!int.TryParse(aId, out int intId)))
                 {
-                    var member = new Member(ConnectedUser, aId);
+                    var member = new Member(ConnectedUser, aId, IdType.Barcode);
                     mMember = member;
                     if (member != null && CalculationPageViewModel != null)
                     {

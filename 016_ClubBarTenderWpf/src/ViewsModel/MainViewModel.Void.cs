@@ -125,7 +125,7 @@ namespace Club_BarTender_Wpf.ViewsModel
 
                 // When this point of sale has no transactions left today, the undo button is
                 // disabled, because there is nothing more to reverse.
-                vMemberPosTable = ConnectedUser.TableAdapters.MemberPosTableAdapter.GetDataByLastedTransactionToday(SelectedPosPoint.Id, Club.Id);
+                vMemberPosTable = ConnectedUser.PaymentFactory.GetDataByLatestTransaction(SelectedPosPoint.Id, Club.Id);
                 if (vMemberPosTable.Rows.Count == 0)
                 {
                     IsUnoButtonEnabled = false;
@@ -270,7 +270,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                 }
                 // Same rule as for plain sales: the undo button is disabled once today's list for
                 // this point of sale is empty.
-                vMemberPosTable = ConnectedUser.TableAdapters.MemberPosTableAdapter.GetDataByLastedTransactionToday(SelectedPosPoint.Id, Club.Id);
+                vMemberPosTable = ConnectedUser.PaymentFactory.GetDataByLatestTransaction(SelectedPosPoint.Id, Club.Id);
                 if (vMemberPosTable.Rows.Count == 0)
                 {
                     IsUnoButtonEnabled = false;
