@@ -12,7 +12,7 @@ namespace Club_BarTender_Wpf.Customs
         private readonly Action<object> _action;
         private readonly bool _canExecute;
 
-        public CommandHandler(Action<object> action, bool canExecute)
+        public CommandHandler(Action<object> action, bool canExecute = true)
         {
             _action = action;
             _canExecute = canExecute;

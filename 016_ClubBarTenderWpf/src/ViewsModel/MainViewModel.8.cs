@@ -420,7 +420,7 @@ public partial class MainViewModel : BaseViewModel
     /// member, or otherwise the given table. It builds one ticket as it goes, lowers stock, and
     /// then clears the order list.
     /// </summary>
-    public async void AddItemsToTable(PosTableItem aPosTableButton, Member aMember, Employee aEmployee)
+    public async void AddItemsToTable(PosTableItem aPosTableButton = null, Member aMember = null, Employee aEmployee = null)
     {
         try
         {

@@ -208,7 +208,7 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
                         {
                             // The named argument leaves the table and member parameters at their
                             // defaults.
-                            CurrentMainViewModel.AddItemsToTable(employee: mEmployee);
+                            CurrentMainViewModel.AddItemsToTable(aEmployee: mEmployee);
                             CurrentMainViewModel.MainTableViewModel?.setEmployees();
                         }
 
@@ -286,7 +286,7 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
                         int iQuantity = itemRow.quantity;
                         decimal decVat = itemRow.vat;
                         int iRevenue = itemRow.revenue_id;
-                        bool bPopUp = !itemRow.IspopupNull() ? itemRow.popup : false;
+                        bool bPopUp = !itemRow.IspopupNull() ? itemRow.popup.Length > 0 : false;
                         string extraInfo = "";
                         if (!itemRow.Isextra_infoNull()) extraInfo = itemRow.extra_info;
                         decimal discountPerc = (!itemRow.Isreduction_percNull() && itemRow.reduction_perc != 0) ? itemRow.reduction_perc : 0;
@@ -294,7 +294,7 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
                         // The item id must exist in ConnectedUser.PosItems, because pI is read
                         // without a null check.
                         PosItem pI = ConnectedUser.PosItems.FindById(iID);
-                        Revenue R = pI.Revenue;
+                        bool R = pI.Revenue;
 
                         AddedAskArticleTag tag = new AddedAskArticleTag() { Discription = pI.Description, AddedAskPrice = pI.PurchasePrice };
                         // For ask-price items with a VAT rate, the VAT part is taken out of the
@@ -357,13 +357,13 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
                             int iQuantity = itemRow.quantity;
                             decimal decVat = itemRow.vat;
                             int iRevenue = itemRow.revenue_id;
-                            bool bPopUp = !itemRow.IspopupNull() ? itemRow.popup : false;
+                            bool bPopUp = !itemRow.IspopupNull() ? itemRow.popup.Length > 0 : false;
                             string extraInfo = "";
                             if (!itemRow.Isextra_infoNull()) extraInfo = itemRow.extra_info;
                             decimal discountPerc = (!itemRow.Isreduction_percNull() && itemRow.reduction_perc != 0) ? itemRow.reduction_perc : 0;
 
                             PosItem pI = ConnectedUser.PosItems.FindById(iID);
-                            Revenue R = pI.Revenue;
+                            bool R = pI.Revenue;
 
                             AddedAskArticleTag tag = new AddedAskArticleTag() { Discription = pI.Description, AddedAskPrice = pI.PurchasePrice };
                             decimal priceExVat = pI.AskPrice == true && pI.Vat1 != 0 ? decUnitAmount - (decUnitAmount * pI.Vat1) / (pI.Vat1 + 100) : pI.TotalCostExVat;
@@ -409,13 +409,13 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
                             int iQuantity = itemRow.quantity;
                             decimal decVat = itemRow.vat;
                             int iRevenue = itemRow.revenue_id;
-                            bool bPopUp = !itemRow.IspopupNull() ? itemRow.popup : false;
+                            bool bPopUp = !itemRow.IspopupNull() ? itemRow.popup.Length > 0 : false;
                             string extraInfo = "";
                             if (!itemRow.Isextra_infoNull()) extraInfo = itemRow.extra_info;
                             decimal discountPerc = (!itemRow.Isreduction_percNull() && itemRow.reduction_perc != 0) ? itemRow.reduction_perc : 0;
 
                             PosItem pI = ConnectedUser.PosItems.FindById(iID);
-                            Revenue R = pI.Revenue;
+                            bool R = pI.Revenue;
 
                             AddedAskArticleTag tag = new AddedAskArticleTag() { Discription = pI.Description, AddedAskPrice = pI.PurchasePrice };
                             decimal priceExVat = pI.AskPrice == true && pI.Vat1 != 0 ? decUnitAmount - (decUnitAmount * pI.Vat1) / (pI.Vat1 + 100) : pI.TotalCostExVat;

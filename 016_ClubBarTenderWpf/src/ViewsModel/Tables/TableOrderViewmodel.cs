@@ -351,7 +351,7 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
     {
       try
       {
-        Orders orders = new Orders(ConnectedUser, Club.Id, Order.OrderTypes.TableBooker, "TABLEBOOKER");
+        Orders orders = new Orders(ConnectedUser, Club.Id, 24, "TABLEBOOKER");
 
         var datalist = orders.Items;
 
@@ -609,10 +609,7 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
             ev.Graphics.DrawString(ConnectedUser.RoundMoneyCurrency(SubAmount), app.FontTahoma8Regular, blueBrush, 180, y, f2);
           }
         }
-        BalanceTableAdapter BalanceTableAdapter = ConnectedUser.TableAdapters.BalanceTableAdapter;
-        // UseDatum is switched off before the query, presumably so the start/end dates passed next
-        // decide the range. The range is today 00:00 up to tomorrow 00:00.
-        BalanceTableAdapter.UseDatum = false;
+        // The range is today 00:00 up to tomorrow 00:00.
         STBALANCEDataTable lTable = ConnectedUser.TableAdapters.BalanceTableAdapter.GetDataByStartDate(DateTime.Today, DateTime.Today.AddDays(1), CurrentMainViewModel.SelectedPosPoint.Id, Club.Id);
         StringFormat shorten = new StringFormat(StringFormatFlags.NoWrap);
         if (lTable.Rows.Count > 0)
