@@ -1,0 +1,78 @@
+using System;
+using System.Linq;
+using Drabezo.TorveNo.BusinessLayer;
+using Microsoft.Data.SqlClient;
+using Xunit;
+
+namespace TorveNo.Tests
+{
+    /// <summary>
+    /// 004's jobs behind the logon: a ConnectedUser on the SQL Server stand-in, as the programs hold it after ClubLogon.
+    /// </summary>
+    [Collection("Database")]
+    public class BusinessLayerTests
+    {
+        private readonly ConnectedUser mUser;
+
+        public BusinessLayerTests(SqlServerFixture aDatabase)
+        {
+            mUser = new ConnectedUser(aDatabase.ConnectionString, "Tests");
+        }
+
+        private int AddMember(string aFirstName, string aName, string aEmail)
+        {
+            int? lId = null;
+            var lResult = mUser.MemberFactory.AddMember(ref lId, "", aFirstName, aName, "Street 1", "9000", "Gent", new DateTime(1990, 5, 1),
+                "", "0470000000", aEmail, "", "nl", GenderType.Male, "tests", 1);
+            return lId.Value;
+        }
+
+        [Fact]
+        public void Member_IsRegisteredOnce_Updated_AndCheckedInOnlyWithASubscription()
+        {
+            int lId = AddMember("Ann", "Peeters", "ann@example.org");
+            try { new Member(mUser, lId, false); } catch (Exception ex) { throw new Exception(ex.ToString() + (ex is System.Data.ConstraintException ? "" : "")); }
+            var lMember = new Member(mUser, lId, false);
+            Assert.Equal("Peeters", lMember.Name);
+            lMember.UpdateAddress("Kerkstraat 2", "Brugge", "8000", "tests");
+            Assert.Equal("Brugge", new Member(mUser, lId, false).City);
+
+            Assert.Equal(ReturnCodes.Error, mUser.MemberFactory.CheckRegistration("Ann", "Other", "ann@example.org", 1).ReturnCode);
+            Assert.Equal(CheckInResultType.NoSubScription, lMember.CheckIn(false));
+
+            int lSubId;
+            using (SqlConnection lConnection = mUser.GetConnection())
+            using (var lCommand = new SqlCommand("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, vat) VALUES (@d, 1, 'm', 30, 1, 21); SELECT CAST(SCOPE_IDENTITY() AS int)", lConnection))
+            {
+                lCommand.Parameters.AddWithValue("@d", "Fitness month");
+                lSubId = (int)lCommand.ExecuteScalar();
+            }
+            var lAdd = lMember.Subscriptions.AddSubscription(lSubId, 1, 30m, new MemberOptions(0), 0, DateTime.Today, DateTime.Today.AddMonths(1), "", "", 1, "tests", false, null);
+            Assert.True(lAdd.ReturnCode == ReturnCodes.Success, lAdd.Message);
+
+            lMember = new Member(mUser, lId, false);
+            Assert.Equal(CheckInResultType.Success, lMember.CheckIn(false));
+        }
+        [Fact]
+        public void BarSale_IsBilledOnce_WithEveryLineOnTheBill()
+        {
+            int lMemberId = AddMember("Bart", "Janssens", "bart@example.org");
+            Bill lBill = mUser.BillFactory.AddNewBill(7.5m, lMemberId, 1, 1, "tests");
+            lBill.InsertItem(lBill.Amount, "tests", 0, DateTime.Today, null, "", 1, null);
+            mUser.PaymentFactory.SellPosItem(lMemberId, 5m, null, 1, 1, 0, "Cola", 2, true, 1, 21m, 1, "tests", lBill.Id);
+            mUser.PaymentFactory.SellPosItem(lMemberId, 2.5m, null, 1, 1, 0, "Water", 1, true, 1, 21m, 1, "tests", lBill.Id);
+
+            lBill = new Bill(mUser, lBill.Id);
+            Assert.Equal(2, lBill.SaleLineCount);
+            Assert.Equal(lBill.Amount, lBill.SaleLineRows.Sum(x => x.amount));
+            Assert.Single(mUser.BillFactory.GetBills(1, DateTime.Today, DateTime.Today.AddDays(1), lMemberId));
+        }
+
+        [Fact]
+        public void FailingStatement_ComesBackAsSqlException_OrAsMinusOne()
+        {
+            Assert.Throws<SqlException>(() => mUser.ExecuteSQL("RAISERROR('stopped', 16, 1)", true));
+            Assert.Equal(-1, mUser.ExecuteSQL("SELECT * FROM Member.NOSUCHTABLE"));
+        }
+    }
+}
