@@ -10,13 +10,9 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Club_BarTender_Wpf.Customs;
-using Club_BarTender_Wpf.GlobalSettings;
 using Club_BarTender_Wpf.Helpers;
 using Club_BarTender_Wpf.Models;
-using Club_BarTender_Wpf.ReadIpMeliCard;
-using Club_BarTender_Wpf.SaveLogsMessage;
 using Club_BarTender_Wpf.Views;
-using Cybevan.Utilities;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.DataLayer;
 using static Drabezo.TorveNo.DataLayer.DLMember;
@@ -433,7 +429,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                 {
                     if (CurrentMainViewModel.mMember == null)
                     {
-                        CurrentMainViewModel.CheckIn(value.MemberId, true, checkItemSale: true);
+                        CurrentMainViewModel.CheckIn(value.MemberId, true);
                     }
                     else
                     {
@@ -441,7 +437,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                         // id is turned into text to compare.
                         if (value.MemberId != CurrentMainViewModel.mMember.MemberId.ToString())
                         {
-                            CurrentMainViewModel.CheckIn(value.MemberId, true, checkItemSale: true);
+                            CurrentMainViewModel.CheckIn(value.MemberId, true);
                         }
                     }
                 }
@@ -1111,7 +1107,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                 if ((payAmount - couponCreditToSubstractAmount) > 0 && CurrentMainViewModel.mPayMethod.SendTerminal)
                 {
                     Loading = false;
-                    if (CurrentMainViewModel.mPayMethod.TerminalType == PayMethod.TerminalTypes.BANKSYS && payAmount > 0)
+                    if (CurrentMainViewModel.mPayMethod.TerminalType == PayMethod.TerminalTypes.BankTerminal && payAmount > 0)
                     {
                         Loading = false;
                         // A null result or a failed terminal payment cancels the whole sale before
@@ -1178,7 +1174,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                             return;
                         }
                     }
-                    else if (CurrentMainViewModel.mPayMethod.TerminalType == PayMethod.TerminalTypes.SHOP_MASTER && payAmount > 0 &&
+                    else if (CurrentMainViewModel.mPayMethod.TerminalType == PayMethod.TerminalTypes.ShopMaster && payAmount > 0 &&
                         ClubLogon.ClientSettings.ShopMasterUrl.Length > 0)
                     {
                         Loading = false;
@@ -1254,7 +1250,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                 // One bill covers the full payAmount before vouchers, and each line written below
                 // points to it by mBill.Id. Needs a member checked in, because mMember is read
                 // without a null check.
-                Bill mBill = ConnectedUser.BillFactory.AddNewBill(payAmount, CurrentMainViewModel.mMember.MemberId, mPosPoint.Id, Club.Id);
+                Bill mBill = ConnectedUser.BillFactory.AddNewBill(payAmount, CurrentMainViewModel.mMember.MemberId, mPosPoint.Id, Club.Id, CurrentEmployee.FullName);
                 mBill.InsertItem(mBill.Amount, CurrentEmployee.FullName, CurrentMainViewModel.mPayMethod.Id, DateTime.Today, null, string.Empty, Club.Id);
 
 
@@ -1356,7 +1352,8 @@ namespace Club_BarTender_Wpf.ViewsModel
                         setCredit();
                         CurrentMainViewModel.SetCredit();
                         CurrentMainViewModel.RefreshToday();
-                        CurrentMainViewModel.SetInformation(CurrentMainViewModel.LastText + " [" + System.DateTime.Now.ToShortTimeString() + "]", MessageType.Information, true, () => ChildControl.CreditFormUserControlViewModel.CheckPrintTicket());
+                        CurrentMainViewModel.SetInformation(CurrentMainViewModel.LastText + " [" + System.DateTime.Now.ToShortTimeString() + "]", MessageType.Information, true);
+                        ChildControl.CreditFormUserControlViewModel.CheckPrintTicket();
                         string_amount = null;
 
                     }
@@ -2151,7 +2148,8 @@ namespace Club_BarTender_Wpf.ViewsModel
                                         amountUsed, aTime, aCreditSequence, GetPayMethodCoupon().Id, ClubLogon.ClientSettings.PosPointId, aItemId, aName, aQuantity,
                                         aNote, CurrentEmployee.FullName, aRevenue, SalesPaySequenceNo, aRevenueId,
                                         aVat1, aExtraInfo, ConnectedUser.CurrentClub.Id, null, null, null, null,
-                                        CostAmountUsed_1, CostAmountUsed_2, Vat2, null, null, null, item.Id, null, aTransactionId, aBillId.Value);
+                                        CostAmountUsed_1, CostAmountUsed_2, Vat2, null, null, null, item.Id, null, aTransactionId, aBillId.Value,
+                            null, null, null, null, null, null, null, null, null);
                             }
                         }
 
@@ -2165,7 +2163,8 @@ namespace Club_BarTender_Wpf.ViewsModel
                             aAmount - usedAmount, aTime, aCreditSequence, aPayId, ClubLogon.ClientSettings.PosPointId, aItemId, aName, aQuantity,
                             aNote, CurrentEmployee.FullName, aRevenue, SalesPaySequenceNo, aRevenueId,
                             aVat1, aExtraInfo, ConnectedUser.CurrentClub.Id, null, null, null, null,
-                            CostAmount_1, CostAmount_2, Vat2, null, null, null, null, null, aTransactionId, aBillId.Value);
+                            CostAmount_1, CostAmount_2, Vat2, null, null, null, null, null, aTransactionId, aBillId.Value,
+                            null, null, null, null, null, null, null, null, null);
                     }
                 }
 

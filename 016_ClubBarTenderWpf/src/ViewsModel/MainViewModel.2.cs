@@ -27,11 +27,7 @@ using CTEPDotNetLib;
 using MahApps.Metro;
 using MahApps.Metro.Controls;
 using Microsoft.AspNetCore.SignalR.Client;
-using DataFormat = Drabezo.TorveNo.BusinessLayer.DataFormat;
 using Employee = Drabezo.TorveNo.BusinessLayer.Employee;
-using RightPanel = Club_BarTender_Wpf.Models.RightPanel;
-using Order = Club_BarTender_Wpf.Models.Order;
-using MenuItem = Club_BarTender_Wpf.Models.MenuItem;
 using Club_BarTender_Wpf.Views;
 using Microsoft.Data.SqlClient;
 using Drabezo.Utilities.SmartCard;
@@ -523,7 +519,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                 OnPropertyChanged(nameof(SelectedPosPoint));
                 // CurrentClub is raised here too, so the club display refreshes when the pos point
                 // changes.
-                OnPropertyChanged(nameof(CurrentClub));
+                OnPropertyChanged(nameof(CurrentClubString));
                 // ChangeLocation runs on every assignment, including null.
                 ChangeLocation();
             }

@@ -34,8 +34,6 @@ using WpfAnimatedGif;
 using Resources = Club_BarTender_Wpf.Properties.Resources;
 using AForge.Video.DirectShow;
 using Drabezo.Utilities.SmartCard;
-using Club_BarTender_Wpf.Services;
-using Configuration = Drabezo.TorveNo.BusinessLayer.Configuration;
 using System.Windows.Threading;
 using Club_BarTender_Wpf.Views;
 using Microsoft.Data.SqlClient;
@@ -549,7 +547,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                 }
                 else if (aIsBarcode || (aId.StartsWith("0") && aId != "0") || (!int.TryParse(aId, out int intId)))
                 {
-                    var member = new Member(ConnectedUser, aId);
+                    var member = new Member(ConnectedUser, aId, IdType.Barcode);
                     mMember = member;
                     if (member != null && CalculationPageViewModel != null)
                     {
@@ -618,7 +616,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                         SetInformation(Translate("msgMemberNotFound", aId, string.Empty, string.Empty),
                             MessageType.Information, true);
 
-                    if (bLException.ErrorCode == ReturnCodes.DataNotFound ||
+                    if (bLException.ErrorCode == ReturnCodes.UIDNotFound ||
                         bLException.ErrorCode == ReturnCodes.MemberNotFound)
                     {
                         
@@ -741,7 +739,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                     }
                     catch (BLException ex)
                     {
-                        if (ex.ErrorCode == ReturnCodes.PosClubNotFound)
+                        if (ex.ErrorCode == ReturnCodes.DBOwnerNotFound)
                         {
                             //Change Clublogon settings
                             ClubLogon.ClientSettings.DbOwner = 1;

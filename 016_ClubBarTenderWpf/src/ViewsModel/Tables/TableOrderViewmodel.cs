@@ -1,5 +1,4 @@
 using Club_BarTender_Wpf.Customs;
-using Club_BarTender_Wpf.Models.Common;
 using Club_BarTender_Wpf.Views;
 using Club_BarTender_Wpf.Views.Tables;
 using Drabezo.TorveNo.BusinessLayer;
@@ -352,7 +351,7 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
     {
       try
       {
-        Orders orders = new Orders(ConnectedUser, Club.Id, Order.OrderTypes.TableBooker, "TABLEBOOKER");
+        Orders orders = new Orders(ConnectedUser, Club.Id, 24, "TABLEBOOKER");
 
         var datalist = orders.Items;
 
@@ -379,13 +378,13 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
       {
         List<FilterKeyValueOperator> Filter = new List<FilterKeyValueOperator>();
          
-        Filter.Add(new FilterKeyValueOperator("OWNERID", Club.Id, FilterOperatorType.Equal));
+        Filter.Add(new FilterKeyValueOperator("OWNERID", Club.Id, FilterOperatorType.Equals));
         // Only rows created today on this club's configured pos point are loaded.
-        Filter.Add(new FilterKeyValueOperator("CREATEDONFROM", DateTime.Today, FilterOperatorType.Equal));
-        Filter.Add(new FilterKeyValueOperator("POSPOINTID", ClubLogon.ClientSettings.PosPointId, FilterOperatorType.Equal));
+        Filter.Add(new FilterKeyValueOperator("CREATEDONFROM", DateTime.Today, FilterOperatorType.Equals));
+        Filter.Add(new FilterKeyValueOperator("POSPOINTID", ClubLogon.ClientSettings.PosPointId, FilterOperatorType.Equals));
         // The raw table is kept in data because the print handler aggregates from it, not from the
         // filtered grid.
-        data = (STMEMBERPOSDataTable)new MemberPaymentFactory(ConnectedUser).GetDataByQuery(SearchPosMode.Detail, Filter);
+        data = (STMEMBERPOSDataTable)new MemberPaymentFactory(ConnectedUser).GetDataByQuery(SearchPosMode.Sales, Filter);
 
         Todaysdata = new ObservableCollection<Models.TodayOrder>();
         foreach (STMEMBERPOSRow lRow in data)
@@ -610,10 +609,7 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
             ev.Graphics.DrawString(ConnectedUser.RoundMoneyCurrency(SubAmount), app.FontTahoma8Regular, blueBrush, 180, y, f2);
           }
         }
-        BalanceTableAdapter BalanceTableAdapter = ConnectedUser.TableAdapters.BalanceTableAdapter;
-        // UseDatum is switched off before the query, presumably so the start/end dates passed next
-        // decide the range. The range is today 00:00 up to tomorrow 00:00.
-        BalanceTableAdapter.UseDatum = false;
+        // The range is today 00:00 up to tomorrow 00:00.
         STBALANCEDataTable lTable = ConnectedUser.TableAdapters.BalanceTableAdapter.GetDataByStartDate(DateTime.Today, DateTime.Today.AddDays(1), CurrentMainViewModel.SelectedPosPoint.Id, Club.Id);
         StringFormat shorten = new StringFormat(StringFormatFlags.NoWrap);
         if (lTable.Rows.Count > 0)
