@@ -15,6 +15,7 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using BalanceTableAdapter = Drabezo.TorveNo.DataLayer.DLPosTableAdapters.STBALANCETableAdapter;
 
 namespace Club_BarTender_Wpf.ViewsModel.Tables
 {
@@ -609,7 +610,10 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
             ev.Graphics.DrawString(ConnectedUser.RoundMoneyCurrency(SubAmount), app.FontTahoma8Regular, blueBrush, 180, y, f2);
           }
         }
-        // The range is today 00:00 up to tomorrow 00:00.
+        BalanceTableAdapter BalanceTableAdapter = ConnectedUser.TableAdapters.BalanceTableAdapter;
+        // UseDatum is switched off before the query, presumably so the start/end dates passed next
+        // decide the range. The range is today 00:00 up to tomorrow 00:00.
+        BalanceTableAdapter.UseDatum = false;
         STBALANCEDataTable lTable = ConnectedUser.TableAdapters.BalanceTableAdapter.GetDataByStartDate(DateTime.Today, DateTime.Today.AddDays(1), CurrentMainViewModel.SelectedPosPoint.Id, Club.Id);
         StringFormat shorten = new StringFormat(StringFormatFlags.NoWrap);
         if (lTable.Rows.Count > 0)
