@@ -688,6 +688,8 @@ namespace Drabezo.TorveNo.BusinessLayer
         Warning = 2,
         Error = 3,
         Confirm = 4,
+        Success = 5,
+        Critical = 6,
     }
 
     public enum IdType

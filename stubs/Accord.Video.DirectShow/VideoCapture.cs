@@ -17,6 +17,18 @@ namespace Accord.Video
     }
 
     public delegate void NewFrameEventHandler(object sender, NewFrameEventArgs eventArgs);
+
+    /// <summary>A source of video frames that can be started and stopped.</summary>
+    public interface IVideoSource
+    {
+        event NewFrameEventHandler NewFrame;
+
+        bool IsRunning { get; }
+
+        void Start();
+
+        void SignalToStop();
+    }
 }
 
 namespace Accord.Video.DirectShow
@@ -60,7 +72,7 @@ namespace Accord.Video.DirectShow
     }
 
     /// <summary>A camera opened by its moniker string; with no camera attached, Start fails and no frame arrives.</summary>
-    public class VideoCaptureDevice
+    public class VideoCaptureDevice : IVideoSource
     {
         public VideoCaptureDevice(string deviceMoniker)
         {

@@ -1,4 +1,4 @@
-// Stand-in for Egelke.Eid.Client.Model (and .Model.Data): the identity and address records of a Belgian eID card.
+// Stand-in for Egelke.Eid.Client.Model: the identity and address records of a Belgian eID card.
 using System;
 
 namespace Egelke.Eid.Client.Model
@@ -26,18 +26,5 @@ namespace Egelke.Eid.Client.Model
         public string StreetAndNumber { get; set; }
         public string Zip { get; set; }
         public string Municipality { get; set; }
-    }
-}
-
-namespace Egelke.Eid.Client.Model.Data
-{
-    /// <summary>
-    /// The files of an eID card by their place on the card; the callers name this namespace only.
-    /// </summary>
-    internal enum EidFile
-    {
-        Identity,
-        Address,
-        Picture
     }
 }

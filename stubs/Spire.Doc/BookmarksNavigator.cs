@@ -106,15 +106,3 @@ namespace Spire.Doc.Documents
         }
     }
 }
-
-namespace Spire.Doc.Fields
-{
-    /// <summary>
-    /// The callers name this namespace only; it holds the kinds of field a document can carry.
-    /// </summary>
-    internal enum FieldKind
-    {
-        Text,
-        Bookmark
-    }
-}

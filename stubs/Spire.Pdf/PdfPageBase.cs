@@ -180,14 +180,3 @@ namespace Spire.Pdf.Exporting
         public int Index { get; }
     }
 }
-
-namespace Spire.Pdf.Exporting.XPS.Schema
-{
-    /// <summary>
-    /// The callers name this namespace only; it holds the page kinds an XPS export could write.
-    /// </summary>
-    internal enum XpsPageKind
-    {
-        FixedPage
-    }
-}

@@ -10,6 +10,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
+using Colors = System.Windows.Media.Colors;
 
 namespace ClubTablet.Base
 {

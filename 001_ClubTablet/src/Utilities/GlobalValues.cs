@@ -9,9 +9,12 @@ using System.Windows.Media;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.DataLayer;
 using ClubTablet.Helpers;
+using Language = ClubTablet.Helpers.Language;
+using PayMethod = ClubTablet.Helpers.PayMethod;
 using static Drabezo.TorveNo.BusinessLayer.TimeTypes;
 using System.Xml.Linq;
 using ClubTablet.Utilities;
+using PayMethods = ClubTablet.Helpers.PayMethods;
 
 namespace ClubTablet.Utilities
 {

@@ -6,8 +6,10 @@ using System.Windows.Controls;
 using Drabezo.TorveNo.BusinessLayer;
 using System.Windows;
 using ClubTablet.Helpers;
+using PayMethod = ClubTablet.Helpers.PayMethod;
 using static Drabezo.TorveNo.BusinessLayer.TimeTypes;
 using System.Windows.Media.Animation;
+using PayMethods = ClubTablet.Helpers.PayMethods;
 using static ClubTablet.Views.MemberChoice;
 
 namespace ClubTablet.Utilities

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Spire.Doc;
 using Spire.Doc.Documents;
-using Spire.Doc.Fields;
 using Spire.Pdf.Graphics;
 using Spire.Pdf;
 using System.IO;
@@ -14,6 +13,7 @@ using Ghostscript.NET.Processor;
 using static ClubTablet.Views.MemberChoice;
 using static ClubTablet.Utilities.SavePDF;
 using Spire.Pdf.Exporting;
+using Document = Spire.Doc.Document;
 namespace ClubTablet.Utilities
 {
 

@@ -1,4 +1,5 @@
 using ClubTablet.Helpers;
+using Language = ClubTablet.Helpers.Language;
 using static ClubTablet.Views.MemberChoice;
 using System;
 using System.Collections.Generic;
@@ -19,7 +20,6 @@ using static Drabezo.TorveNo.DataLayer.DLPos;
 using System.Windows;
 using System.Windows.Data;
 using System.Globalization;
-using Click_and_Close;
 
 namespace ClubTablet.Utilities
 {
@@ -455,7 +455,7 @@ namespace ClubTablet.Utilities
         }
 
         // PAYMETHODS
-        public static PayMethod GetPayMethod(int id)
+        public static Drabezo.TorveNo.BusinessLayer.PayMethod GetPayMethod(int id)
         {
             return user.PayMethods.FindById(id);
         }

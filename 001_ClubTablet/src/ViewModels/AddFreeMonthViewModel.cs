@@ -2,7 +2,6 @@ using Accord.Video.DirectShow;
 using Drabezo.TorveNo.BusinessLayer;
 using ClubTablet.Base;
 using ClubTablet.Customs;
-using ClubTablet.Enums;
 using ClubTablet.Helpers;
 using ClubTablet.Utilities;
 using ClubTablet.Views;

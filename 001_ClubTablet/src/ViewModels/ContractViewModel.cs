@@ -2,8 +2,8 @@ using ClubTablet.Base;
 using ClubTablet.Customs;
 using ClubTablet.Helpers;
 using ClubTablet.Utilities;
+using Signature = ClubTablet.Utilities.Signature;
 using ClubTablet.Views;
-using static ClubTablet.Views.MemberChoice;
 using Drabezo.TorveNo.BusinessLayer;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
@@ -24,16 +24,18 @@ using System.Linq;
 using ClubTablet.Properties;
 using WpfAnimatedGif;
 using ClubTablet.Helpers;
-using static ClubTablet.Views.MemberKiosk.GetNecessaryInformationResult;
 using Drabezo.TorveNo.DataLayer;
 using System.Windows.Markup;
 using System.Windows.Controls.Primitives;
 using PdfSharp.Drawing;
 using System.Windows.Threading;
 using System.ComponentModel;
+using InputType = ClubTablet.Helpers.InputType;
 
 namespace ClubTablet.ViewModels
 {
+    // Inside the namespace, so GlobalValues names the shared session before the type of that name.
+    using static ClubTablet.Views.MemberChoice;
     /// <summary>
     /// View model for one contract page: the member signs on a canvas, the signature is stamped
     /// onto the contract PDF, saved to the signed path and recorded against the subscription, then

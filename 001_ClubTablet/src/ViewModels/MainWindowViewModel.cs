@@ -49,7 +49,7 @@ namespace ClubTablet.ViewModels
             mainWindow = CurrentMainWindow;
 
             //set information
-            CurrentMainViewModel?.SetInformation("starting kiosk on " + Environment.MachineName, MessageType.Info);
+            CurrentMainViewModel?.SetInformation("starting kiosk on " + Environment.MachineName, MessageType.Information);
 
             //after loding
             MainWindow_Loaded();
@@ -138,13 +138,13 @@ namespace ClubTablet.ViewModels
         /// switched first, so an empty Critical call changes the icon even though nothing is
         /// visible.
         /// </summary>
-        public void SetInformation(string aInfo, MessageType messageType = MessageType.Info, bool PlayWavResource = true)
+        public void SetInformation(string aInfo, MessageType messageType = MessageType.Information, bool PlayWavResource = true)
         {
             try
             {
                 // Each call builds a new BitmapImage from the pack URI. A MessageType other than
                 // these three leaves the previous icon in place.
-                if (messageType == MessageType.Info) { InfoIcon = new BitmapImage(new Uri("pack://application:,,,/Resources/info.png")); }
+                if (messageType == MessageType.Information) { InfoIcon = new BitmapImage(new Uri("pack://application:,,,/Resources/info.png")); }
                 else if (messageType == MessageType.Critical) { InfoIcon = new BitmapImage(new Uri("pack://application:,,,/Resources/Error.png")); }
                 else if (messageType == MessageType.Warning) { InfoIcon = new BitmapImage(new Uri("pack://application:,,,/Resources/warning.png")); }
 

@@ -12,6 +12,7 @@ using ClubTablet.Utilities;
 using ClubTablet.Views;
 using Egelke.Eid.Client;
 using AButton = System.Windows.Controls.Button;
+using InputType = ClubTablet.Helpers.InputType;
 
 namespace ClubTablet.ViewModels
 {

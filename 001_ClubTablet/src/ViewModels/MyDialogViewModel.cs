@@ -1,6 +1,7 @@
 using ClubTablet.Base;
 using ClubTablet.Customs;
 using ClubTablet.Helpers;
+using InputType = ClubTablet.Helpers.InputType;
 using ClubTablet.Utilities;
 using ClubTablet.Views;
 using System;

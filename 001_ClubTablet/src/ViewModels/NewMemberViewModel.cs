@@ -14,14 +14,11 @@ using System.Windows.Media.Effects;
 using System.Windows.Navigation;
 using System.Data;
 using System.Windows.Threading;
-using Egelke.Eid.Client.Model.Data;
 using ClubTablet.Utilities;
 using Drabezo.TorveNo.BusinessLayer;
 using Egelke.Eid.Client.Model;
 using ClubTablet.Customs;
 using System.Windows.Input;
-using Onova.Models;
-using ClubTablet.Pages;
 using System.Windows.Media.Imaging;
 using ClubTablet.Base;
 using ClubTablet.Models;
@@ -32,7 +29,7 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using ClubTablet.Entities;
+using InputType = ClubTablet.Helpers.InputType;
 
 namespace ClubTablet.ViewModels
 {

@@ -15,6 +15,7 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using InputType = ClubTablet.Helpers.InputType;
 namespace ClubTablet.ViewModels
 {
     /// <summary>

@@ -5,11 +5,8 @@ using System.Net.Http;
 using System.Windows;
 
 using Drabezo.TorveNo.BusinessLayer;
-using Drabezo.TorveNo.BusinessLayer.Models;
 using ClubTablet.Views;
 using ClubTablet.Customs;
-using static ClubTablet.Views.OnlinePaymentsWindow;
-using ClubTablet.Enum;
 
 namespace ClubTablet.ViewModels
 {

@@ -15,9 +15,12 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 using static ClubTablet.Utilities.TorveNoUtility;
-using static ClubTablet.Views.MemberChoice;
+using PayMethod = ClubTablet.Helpers.PayMethod;
+using PayMethods = ClubTablet.Helpers.PayMethods;
 
 namespace ClubTablet.ViewModels;
+// Inside the namespace, so GlobalValues names the shared session before the type of that name.
+using static ClubTablet.Views.MemberChoice;
 
 public class PaymentViewModel : Base.BaseViewModel
 {
@@ -231,7 +234,7 @@ public class PaymentViewModel : Base.BaseViewModel
                 // chosen. This happens before the branch tests below, so it decides whether the
                 // Cash/Bancontact branch is taken.
                 if (GlobalValues.SubPayMethod == PayMethod.Cash)
-                    GlobalValues.SubPayMethod = GlobalValues.PayNowMethod == PayMethod.None ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod;
+                    GlobalValues.SubPayMethod = GlobalValues.PayNowMethod == PayMethod.Empty ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod;
 
                 // Branch for option id 1 paid by Cash or Bancontact. Only the first chosen option
                 // and the first chosen subscription are inspected.
@@ -260,7 +263,7 @@ public class PaymentViewModel : Base.BaseViewModel
                             // when one was chosen. Every later one uses SubPayMethod. Only that
                             // first id goes into paynowabo, which the QR dialog and the remainder
                             // list use to tell paid-now rows apart.
-                            var paymethod = allpaid ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod != PayMethod.None ? GlobalValues.PayNowMethod : GlobalValues.SubPayMethod;
+                            var paymethod = allpaid ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod != PayMethod.Empty ? GlobalValues.PayNowMethod : GlobalValues.SubPayMethod;
                             var result = GlobalValues.CurrentMember.Subscriptions.AddSubscription(sub.Id, GlobalValues.currentOwner, 792, new MemberOptions(OptionsToPay), 0, BeginOne, EndOne, "", "", (int)paymethod, GlobalValues.CreatedBy, true);
                             if (!allpaid)
                                 paynowabo.Add(result.IdCreated);
@@ -287,7 +290,7 @@ public class PaymentViewModel : Base.BaseViewModel
 
                         foreach (var sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Basic))
                         {
-                            var paymethod = allpaid ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod != PayMethod.None ? GlobalValues.PayNowMethod : GlobalValues.SubPayMethod;
+                            var paymethod = allpaid ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod != PayMethod.Empty ? GlobalValues.PayNowMethod : GlobalValues.SubPayMethod;
                             var result = GlobalValues.CurrentMember.Subscriptions.AddSubscription(38, GlobalValues.currentOwner, 1392, new MemberOptions(OptionsToPay), 0, BeginOne, EndOne, "", "", (int)paymethod, GlobalValues.CreatedBy, true);
                             if (!allpaid)
                                 paynowabo.Add(result.IdCreated);
@@ -323,7 +326,7 @@ public class PaymentViewModel : Base.BaseViewModel
                     var OptionsToPay = GlobalValues.CurrentSubs[0].DefaultCostTotal * 12 - SelectedOptions;
                     foreach (var sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Basic))
                     {
-                        var paymethod = allpaid ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod != PayMethod.None ? GlobalValues.PayNowMethod : GlobalValues.SubPayMethod;
+                        var paymethod = allpaid ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod != PayMethod.Empty ? GlobalValues.PayNowMethod : GlobalValues.SubPayMethod;
                         // Options price times quantity, less 5%, less OptionsToPay. Example: 100 ×
                         // 12 = 1200, less 60, less 60 gives 1080.
                         MemberOptions options = new MemberOptions(GlobalValues.optionsprice * GlobalValues.currentsub.Quantity - GlobalValues.optionsprice * GlobalValues.currentsub.Quantity / 100 * 5 - OptionsToPay);
@@ -366,7 +369,7 @@ public class PaymentViewModel : Base.BaseViewModel
                     var OptionsToPay = GlobalValues.CurrentSubs[0].DefaultCostTotal * 24 - SelectedOptions;
                     foreach (var sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Basic))
                     {
-                        var paymethod = allpaid ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod != PayMethod.None ? GlobalValues.PayNowMethod : GlobalValues.SubPayMethod;
+                        var paymethod = allpaid ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod != PayMethod.Empty ? GlobalValues.PayNowMethod : GlobalValues.SubPayMethod;
                         MemberOptions options = new MemberOptions(GlobalValues.optionsprice * GlobalValues.currentsub.Quantity - GlobalValues.optionsprice * GlobalValues.currentsub.Quantity / 100 * 5 - OptionsToPay);
                         var result = GlobalValues.CurrentMember.Subscriptions.AddSubscription(sub.Id, GlobalValues.currentOwner, (GlobalValues.CurrentSubs[0].DefaultCostTotal * 24), options, 0, Begin, End, $"Extra Korting totaalBetaler!! {OptionsToPay}", "", (int)paymethod, GlobalValues.CreatedBy, false, DateTime.Now.AddDays(1));
                         if (!allpaid)
@@ -395,7 +398,7 @@ public class PaymentViewModel : Base.BaseViewModel
                         {
                             foreach (var sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Basic))
                             {
-                                var paymethod = allpaid ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod != PayMethod.None ? GlobalValues.PayNowMethod : GlobalValues.SubPayMethod;
+                                var paymethod = allpaid ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod != PayMethod.Empty ? GlobalValues.PayNowMethod : GlobalValues.SubPayMethod;
                                 MemberOptions options = new MemberOptions(GlobalValues.alloptionsprice);
                                 // 87 and 134 are always recorded as 37 here, and 88 and 135 as 38
                                 // below. The row's end date comes from sub, while the next start
@@ -426,7 +429,7 @@ public class PaymentViewModel : Base.BaseViewModel
                         {
                             foreach (var sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Basic))
                             {
-                                var paymethod = allpaid ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod != PayMethod.None ? GlobalValues.PayNowMethod : GlobalValues.SubPayMethod;
+                                var paymethod = allpaid ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod != PayMethod.Empty ? GlobalValues.PayNowMethod : GlobalValues.SubPayMethod;
                                 MemberOptions options = new MemberOptions(GlobalValues.alloptionsprice);
                                 var result = GlobalValues.CurrentMember.Subscriptions.AddSubscription(38, GlobalValues.currentOwner,
                                     GlobalValues.currentsub.get_Amount(true), options,
@@ -452,7 +455,7 @@ public class PaymentViewModel : Base.BaseViewModel
                         {
                             foreach (var sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Basic))
                             {
-                                var paymethod = allpaid ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod != PayMethod.None ? GlobalValues.PayNowMethod : GlobalValues.SubPayMethod;
+                                var paymethod = allpaid ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod != PayMethod.Empty ? GlobalValues.PayNowMethod : GlobalValues.SubPayMethod;
                                 MemberOptions options = new MemberOptions(GlobalValues.alloptionsprice);
                                 var result = GlobalValues.CurrentMember.Subscriptions.AddSubscription(sub.Id, GlobalValues.currentOwner,
                                     GlobalValues.currentsub.get_Amount(true), options,
@@ -483,7 +486,7 @@ public class PaymentViewModel : Base.BaseViewModel
                     var result = GlobalValues.CurrentMember.Subscriptions.AddSubscription(instapsub.Id, GlobalValues.currentOwner, GlobalValues.overrideextrakost ?? instapsub.get_Amount(false) - GlobalValues.extrainstapdiscount,
                        options, 0,
                        GlobalValues.subbegin, GlobalValues.subbegin, string.Join(Environment.NewLine, GlobalValues.ExtraSubMessage),
-                       "", (int)(GlobalValues.PayNowMethod != PayMethod.None ? GlobalValues.PayNowMethod : GlobalValues.SubPayMethod), GlobalValues.CreatedBy);
+                       "", (int)(GlobalValues.PayNowMethod != PayMethod.Empty ? GlobalValues.PayNowMethod : GlobalValues.SubPayMethod), GlobalValues.CreatedBy);
                     // d holds only the intro fee. It feeds the "EntryFee" note line, which appears
                     // only when d is above 0.
                     d += GlobalValues.overrideextrakost ?? instapsub.get_Amount(false) - GlobalValues.extrainstapdiscount;
@@ -509,7 +512,7 @@ public class PaymentViewModel : Base.BaseViewModel
                     // month after that date. Example: valid until 31 March gives 1 April to 30
                     // April, because AddMonths clamps to the month's last day.
                     GlobalValues.CurrentMember.Subscriptions.AddSubscription(377, GlobalValues.currentOwner,
-                    0, options, 0, GlobalValues.CurrentMember.LastSubscriptionValidUntil.AddDays(1), GlobalValues.CurrentMember.LastSubscriptionValidUntil.AddMonths(1), "Promo - Gratis Maand bij Aanbrengen Bestaand Lid", "", (int)(GlobalValues.PayNowMethod != PayMethod.None ? GlobalValues.PayNowMethod : GlobalValues.SubPayMethod), GlobalValues.CreatedBy);
+                    0, options, 0, GlobalValues.CurrentMember.LastSubscriptionValidUntil.AddDays(1), GlobalValues.CurrentMember.LastSubscriptionValidUntil.AddMonths(1), "Promo - Gratis Maand bij Aanbrengen Bestaand Lid", "", (int)(GlobalValues.PayNowMethod != PayMethod.Empty ? GlobalValues.PayNowMethod : GlobalValues.SubPayMethod), GlobalValues.CreatedBy);
 
                     GlobalValues.CurrentMember.Note += $"Gratis Maand Promo bij aanbrengen Nieuw Lid";
                     GlobalValues.CurrentMember.Update("Kiosk");

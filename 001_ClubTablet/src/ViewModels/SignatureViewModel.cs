@@ -1,6 +1,4 @@
-using Drabezo.TorveNo.BusinessLayer.CustomClasses;
 using ClubTablet.Base;
-using ClubTablet.CustomControls;
 using ClubTablet.Customs;
 using ClubTablet.Utilities;
 using System;

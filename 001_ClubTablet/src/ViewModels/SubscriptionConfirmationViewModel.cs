@@ -1,12 +1,8 @@
 using Drabezo.TorveNo.BusinessLayer;
-using Drabezo.TorveNo.BusinessLayer.Helpers;
 using ClubTablet.Base;
 using ClubTablet.Helpers;
 using ClubTablet.Utilities;
-using ClubTablet.Utilities.Validation;
 using ClubTablet.Views;
-using static ClubTablet.Views.MemberChoice;
-using ClubTablet.Views.MemberChoice.Options.Subscriptions;
 using OpenIbanSharp.Models;
 using System;
 using System.Collections.Generic;
@@ -16,10 +12,14 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Navigation;
 using System.Windows.Threading;
-using static ClubTablet.Utilities.ContractSignatureUtility;
+using InputType = ClubTablet.Helpers.InputType;
+using PayMethod = ClubTablet.Helpers.PayMethod;
+using Signature = ClubTablet.Utilities.Signature;
 
 namespace ClubTablet.ViewModels
 {
+    // Inside the namespace, so GlobalValues names the shared session before the type of that name.
+    using static ClubTablet.Views.MemberChoice;
     public class SubscriptionConfirmationViewModel : BaseViewModel
     {
         public bool dateselected = false;
@@ -559,7 +559,7 @@ namespace ClubTablet.ViewModels
                     // The promo subscription covers one calendar month from subbegin minus a day.
                     // For example, subbegin 15/03 gives 15/03 to 14/04. Its cost is 0, and it is
                     // paid by PayNowMethod when one was chosen, otherwise by SubPayMethod.
-                    var values = GlobalValues.CurrentMember.Subscriptions.AddSubscription(GlobalValues.currentsub.Id, GlobalValues.currentOwner, 0, lvl1, 0, GlobalValues.subbegin, GlobalValues.subbegin.AddMonths(1).AddDays(-1), GlobalValues.currentpromo, " ", (int)(GlobalValues.PayNowMethod == PayMethod.none ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod), GlobalValues.CreatedBy, languageId: lang);
+                    var values = GlobalValues.CurrentMember.Subscriptions.AddSubscription(GlobalValues.currentsub.Id, GlobalValues.currentOwner, 0, lvl1, 0, GlobalValues.subbegin, GlobalValues.subbegin.AddMonths(1).AddDays(-1), GlobalValues.currentpromo, " ", (int)(GlobalValues.PayNowMethod == PayMethod.Empty ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod), GlobalValues.CreatedBy, languageId: lang);
 
                     if (values.IdCreated > 0)
                     {
@@ -593,8 +593,8 @@ namespace ClubTablet.ViewModels
                                                                 {
                                                                     Description = "Member/membre",
                                                                     member = GlobalValues.CurrentMember,
-                                                                    y = 1460,
-                                                                    x = 430,
+                                                                    dy = 1460,
+                                                                    dx = 430,
                                                                 },
 
                                                             },
@@ -626,7 +626,7 @@ namespace ClubTablet.ViewModels
             {
                 MemberOptions lvl1 = new(0);
                 var currentsub = GlobalValues.currentsub;
-                var values = GlobalValues.CurrentMember.Subscriptions.AddSubscription(currentsub.Id, GlobalValues.currentOwner, 0, lvl1, 0, GlobalValues.subbegin, GlobalValues.subbegin.AddMonths(1).AddDays(-1), GlobalValues.currentpromo, "", (int)(GlobalValues.PayNowMethod == PayMethod.none ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod), GlobalValues.CreatedBy);
+                var values = GlobalValues.CurrentMember.Subscriptions.AddSubscription(currentsub.Id, GlobalValues.currentOwner, 0, lvl1, 0, GlobalValues.subbegin, GlobalValues.subbegin.AddMonths(1).AddDays(-1), GlobalValues.currentpromo, "", (int)(GlobalValues.PayNowMethod == PayMethod.Empty ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod), GlobalValues.CreatedBy);
 
                 if (values.IdCreated > 0)
                 {
@@ -660,8 +660,8 @@ namespace ClubTablet.ViewModels
                                                                 {
                                                                     Description = "Member/membre",
                                                                     member = GlobalValues.CurrentMember,
-                                                                    y = 1460,
-                                                                    x = 430,
+                                                                    dy = 1460,
+                                                                    dx = 430,
                                                                 },
 
                                                             },
@@ -719,7 +719,7 @@ namespace ClubTablet.ViewModels
                             {
                                 // The first subscription created uses SubPayMethod. Later ones use
                                 // PayNowMethod when set, otherwise SubPayMethod again.
-                                PayMethod paym = !createddom ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod == PayMethod.none ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod;
+                                PayMethod paym = !createddom ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod == PayMethod.Empty ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod;
                                 MemberOptions lvl12 = new(totaloptions);
                                 var values = GlobalValues.CurrentMember.Subscriptions.AddSubscription(sub.Id, GlobalValues.currentOwner, GlobalValues.CurrentSubs[0].DefaultCostTotal * 12, lvl12, 0, begindate.Value, enddate, "", "", (int)paym, GlobalValues.CreatedBy, expires: false);
                                 if (values.IdCreated > 0)
@@ -754,8 +754,8 @@ namespace ClubTablet.ViewModels
                                                                 {
                                                                     Description = "Member/membre",
                                                                     member = GlobalValues.CurrentMember,
-                                                                    y = 1460,
-                                                                    x = 430,
+                                                                    dy = 1460,
+                                                                    dx = 430,
                                                                 },
 
                                                             },
@@ -800,7 +800,7 @@ namespace ClubTablet.ViewModels
                             var enddate = begindate.Value.AddYears(2).AddDays(-1);
                             foreach (Subscription sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Normal))
                             {
-                                PayMethod paym = !createddom ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod == PayMethod.none ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod;
+                                PayMethod paym = !createddom ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod == PayMethod.Empty ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod;
                                 MemberOptions lvl12 = new(totaloptions);
                                 var values = GlobalValues.CurrentMember.Subscriptions.AddSubscription(38, GlobalValues.currentOwner, GlobalValues.CurrentSubs[0].DefaultCostTotal * 24, lvl12, 0, begindate.Value, enddate, "", "", (int)paym, GlobalValues.CreatedBy, expires: false);
 
@@ -836,8 +836,8 @@ namespace ClubTablet.ViewModels
                                                                 {
                                                                     Description = "Member/membre",
                                                                     member = GlobalValues.CurrentMember,
-                                                                    y = 1460,
-                                                                    x = 430,
+                                                                    dy = 1460,
+                                                                    dx = 430,
                                                                 },
 
                                                             },
@@ -895,7 +895,7 @@ namespace ClubTablet.ViewModels
 
                     foreach (Subscription sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Normal))
                     {
-                        PayMethod paym = !createddom ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod == PayMethod.none ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod;
+                        PayMethod paym = !createddom ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod == PayMethod.Empty ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod;
                         // This value is optionsprice times quantity, less 5%, less the discount.
                         // For example, 10 × 12 = 120 less 6 less 48 gives 66. The /100*5 works in
                         // decimal, so no integer truncation occurs.
@@ -935,8 +935,8 @@ namespace ClubTablet.ViewModels
                                                                 {
                                                                     Description = "Member/membre",
                                                                     member = GlobalValues.CurrentMember,
-                                                                    y = 1460,
-                                                                    x = 430,
+                                                                    dy = 1460,
+                                                                    dx = 430,
                                                                 },
 
                                                             },
@@ -989,7 +989,7 @@ namespace ClubTablet.ViewModels
 
                     foreach (Subscription sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Normal))
                     {
-                        PayMethod paym = !createddom ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod == PayMethod.none ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod;
+                        PayMethod paym = !createddom ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod == PayMethod.Empty ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod;
                         MemberOptions lvl13 = new((GlobalValues.optionsprice * GlobalValues.currentsub.Quantity) - ((GlobalValues.optionsprice * GlobalValues.currentsub.Quantity) / 100 * 5) - totalGratisOptie);
                         var values = GlobalValues.CurrentMember.Subscriptions.AddSubscription(sub.Id, GlobalValues.currentOwner, GlobalValues.CurrentSubs[0].DefaultCostTotal * 24, lvl13, 0, begindate.Value, enddate, $"Extra Korting totaalBetaler!! {totalGratisOptie}", "", (int)paym, GlobalValues.CreatedBy, expires: false, freestartdate: DateTime.Now.AddDays(1));
 
@@ -1025,8 +1025,8 @@ namespace ClubTablet.ViewModels
                                                                 {
                                                                     Description = "Member/membre",
                                                                     member = GlobalValues.CurrentMember,
-                                                                    y = 1460,
-                                                                    x = 430,
+                                                                    dy = 1460,
+                                                                    dx = 430,
                                                                 },
 
                                                             },
@@ -1069,7 +1069,7 @@ namespace ClubTablet.ViewModels
                         {
                             foreach (Subscription sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Normal))
                             {
-                                PayMethod paym = !createddom ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod == PayMethod.none ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod;
+                                PayMethod paym = !createddom ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod == PayMethod.Empty ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod;
                                 MemberOptions lvl12 = new(GlobalValues.alloptionsprice);
                                 // The id is always 37 here, whichever of 87 or 134 was selected;
                                 // the end date still comes from the selected sub.
@@ -1106,8 +1106,8 @@ namespace ClubTablet.ViewModels
                                                                 {
                                                                     Description = "Member/membre",
                                                                     member = GlobalValues.CurrentMember,
-                                                                    y = 1460,
-                                                                    x = 430,
+                                                                    dy = 1460,
+                                                                    dx = 430,
                                                                 },
 
                                                             },
@@ -1147,7 +1147,7 @@ namespace ClubTablet.ViewModels
                         {
                             foreach (Subscription sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Normal))
                             {
-                                PayMethod paym = !createddom ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod == PayMethod.none ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod;
+                                PayMethod paym = !createddom ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod == PayMethod.Empty ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod;
                                 MemberOptions lvl12 = new(GlobalValues.alloptionsprice);
                                 // The id is always 38 here for 88 or 135.
                                 var values = GlobalValues.CurrentMember.Subscriptions.AddSubscription(38, GlobalValues.currentOwner, GlobalValues.currentsub.get_Amount(true), lvl12, 0, begindate.Value, CleanDateTime(sub.CalculateEndDate(begindate.Value, GlobalValues.CurrentMember.OwnerId)).Date, "", "", (int)paym, GlobalValues.CreatedBy, expires: false);
@@ -1184,8 +1184,8 @@ namespace ClubTablet.ViewModels
                                                                 {
                                                                     Description = "Member/membre",
                                                                     member = GlobalValues.CurrentMember,
-                                                                    y = 1460,
-                                                                    x = 430,
+                                                                    dy = 1460,
+                                                                    dx = 430,
                                                                 },
 
                                                             },
@@ -1222,7 +1222,7 @@ namespace ClubTablet.ViewModels
                     {
                         foreach (Subscription sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Normal))
                         {
-                            PayMethod paym = !createddom ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod == PayMethod.none ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod;
+                            PayMethod paym = !createddom ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod == PayMethod.Empty ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod;
                             MemberOptions lvl12 = new(GlobalValues.alloptionsprice);
                             var values = GlobalValues.CurrentMember.Subscriptions.AddSubscription(sub.Id, GlobalValues.currentOwner, GlobalValues.currentsub.get_Amount(true), lvl12, 0, begindate.Value, CleanDateTime(sub.CalculateEndDate(begindate.Value, GlobalValues.CurrentMember.OwnerId)).Date, "", "", (int)paym, GlobalValues.CreatedBy, expires: false);
 
@@ -1258,8 +1258,8 @@ namespace ClubTablet.ViewModels
                                                                 {
                                                                     Description = "Member/membre",
                                                                     member = GlobalValues.CurrentMember,
-                                                                    y = 1460,
-                                                                    x = 430,
+                                                                    dy = 1460,
+                                                                    dx = 430,
                                                                 },
 
                                                             },
@@ -1299,7 +1299,7 @@ namespace ClubTablet.ViewModels
                 MemberOptions lvl1 = new(0);
                 // The entry-fee record starts and ends on the same day; ExtraSubMessage lines are
                 // joined into its description.
-                var values = GlobalValues.CurrentMember.Subscriptions.AddSubscription(instap.Id, GlobalValues.currentOwner, GlobalValues.overrideextrakost ?? instap.get_Amount(includevat: false) - GlobalValues.extrainstapdiscount, lvl1, 0, GlobalValues.subbegin, GlobalValues.subbegin, String.Join(Environment.NewLine, GlobalValues.ExtraSubMessage), "", (int)(GlobalValues.PayNowMethod == PayMethod.none ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod), GlobalValues.CreatedBy, expires: false);
+                var values = GlobalValues.CurrentMember.Subscriptions.AddSubscription(instap.Id, GlobalValues.currentOwner, GlobalValues.overrideextrakost ?? instap.get_Amount(includevat: false) - GlobalValues.extrainstapdiscount, lvl1, 0, GlobalValues.subbegin, GlobalValues.subbegin, String.Join(Environment.NewLine, GlobalValues.ExtraSubMessage), "", (int)(GlobalValues.PayNowMethod == PayMethod.Empty ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod), GlobalValues.CreatedBy, expires: false);
 
                 if (values.IdCreated > 0)
                 {
@@ -1333,8 +1333,8 @@ namespace ClubTablet.ViewModels
                                                                 {
                                                                     Description = "Member/membre",
                                                                     member = GlobalValues.CurrentMember,
-                                                                    y = 1460,
-                                                                    x = 430,
+                                                                    dy = 1460,
+                                                                    dx = 430,
                                                                 },
 
                                                             },
@@ -1375,7 +1375,7 @@ namespace ClubTablet.ViewModels
                 MemberSubscription newSub = new(TorveNoUtility.user, 377);
                 // The free month starts the day after the member's last valid subscription and
                 // runs one month from that date.
-                GlobalValues.CurrentMember.Subscriptions.AddSubscription(377, GlobalValues.currentOwner, 0, lvl1, 0, GlobalValues.CurrentMember.LastSubscriptionValidUntil.AddDays(1), GlobalValues.CurrentMember.LastSubscriptionValidUntil.AddMonths(1), "Promo - Gratis Maand bij Aanbrengen Bestaand Lid", "", (int)(GlobalValues.PayNowMethod == PayMethod.none ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod), GlobalValues.CreatedBy, expires: false);
+                GlobalValues.CurrentMember.Subscriptions.AddSubscription(377, GlobalValues.currentOwner, 0, lvl1, 0, GlobalValues.CurrentMember.LastSubscriptionValidUntil.AddDays(1), GlobalValues.CurrentMember.LastSubscriptionValidUntil.AddMonths(1), "Promo - Gratis Maand bij Aanbrengen Bestaand Lid", "", (int)(GlobalValues.PayNowMethod == PayMethod.Empty ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod), GlobalValues.CreatedBy, expires: false);
 
                 if (newSub != null)
                 {
@@ -1405,8 +1405,8 @@ namespace ClubTablet.ViewModels
                                                                 {
                                                                     Description = "Member/membre",
                                                                     member = GlobalValues.CurrentMember,
-                                                                    y = 1460,
-                                                                    x = 430,
+                                                                    dy = 1460,
+                                                                    dx = 430,
                                                                 },
 
                                                             },

@@ -5,7 +5,6 @@ using ClubTablet.Helpers;
 using ClubTablet.Models;
 using ClubTablet.Utilities;
 using ClubTablet.Views;
-using Spire.Pdf.Exporting.XPS.Schema;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

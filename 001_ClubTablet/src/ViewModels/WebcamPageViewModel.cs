@@ -23,6 +23,7 @@ using PixelFormats = System.Windows.Media.PixelFormats;
 using Point = System.Windows.Point;
 using RadioButton = System.Windows.Controls.RadioButton;
 using Size = System.Windows.Size;
+using InputType = ClubTablet.Helpers.InputType;
 
 
 namespace ClubTablet.ViewModels

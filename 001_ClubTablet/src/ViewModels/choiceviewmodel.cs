@@ -8,6 +8,7 @@ using System;
 using System.Data.SqlClient;
 using System.Windows;
 using System.Windows.Input;
+using InputType = ClubTablet.Helpers.InputType;
 
 namespace ClubTablet.ViewModels
 {

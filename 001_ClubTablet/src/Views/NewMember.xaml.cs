@@ -1,6 +1,5 @@
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.DataLayer;
-using ClubTablet.ModelPopup;
 using ClubTablet.Models;
 using ClubTablet.Utilities;
 using ClubTablet.ViewModels;

@@ -1,12 +1,12 @@
 using ClubTablet.ViewModels;
 using Drabezo.TorveNo.BusinessLayer;
-using MemberChoice;
 using Microsoft.Web.WebView2.Core;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Windows;
+using static ClubTablet.Views.MemberChoice;
 
 namespace ClubTablet.Views
 { /// <summary>

@@ -1,11 +1,11 @@
 using Drabezo.TorveNo.BusinessLayer;
 using ClubTablet.Helpers;
 using ClubTablet.ViewModels;
-using MemberChoice;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using static ClubTablet.Views.MemberChoice;
 
 namespace ClubTablet.Views
 {

@@ -8,6 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
+using InputType = ClubTablet.Helpers.InputType;
 
 namespace ClubTablet.Views
 {
