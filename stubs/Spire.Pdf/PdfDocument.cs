@@ -1,5 +1,5 @@
 // Stand-in for Spire.Pdf: a PDF loaded into memory with iTextSharp.LGPLv2.Core; pages can take templates of other
-// documents' pages and have their images replaced or recompressed, and the result is written by a PdfStamper.
+// documents' pages and have their images replaced or recompressed, and the result is written by a PdfStamper; pages are rendered to images by the Ghostscript program.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -66,6 +66,11 @@ namespace Spire.Pdf
 
         public PdfDocument()
         {
+        }
+
+        public PdfDocument(string aFileName)
+        {
+            LoadFromFile(aFileName);
         }
 
         public PdfFileInfo FileInfo { get; } = new PdfFileInfo();
@@ -149,6 +154,72 @@ namespace Spire.Pdf
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Renders one page (from 0) of the loaded file at the given resolution, through the Ghostscript
+        /// program on the PATH; throws when none is installed.
+        /// </summary>
+        public System.Drawing.Image SaveAsImage(int aPageIndex, int aDpiX, int aDpiY)
+        {
+            if (mFileName == null)
+            {
+                throw new InvalidOperationException("No document loaded.");
+            }
+
+            if (aPageIndex < 0 || aPageIndex >= Pages.Count)
+            {
+                throw new ArgumentOutOfRangeException(nameof(aPageIndex));
+            }
+
+            string lOutput = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
+            string lArguments = "-q -dNOPAUSE -dBATCH -dSAFER -sDEVICE=png16m -r" + aDpiX + "x" + aDpiY
+                + " -dFirstPage=" + (aPageIndex + 1) + " -dLastPage=" + (aPageIndex + 1)
+                + " -sOutputFile=\"" + lOutput + "\" \"" + mFileName + "\"";
+            ProcessStartInfo lStart = new ProcessStartInfo(FindGhostscript(), lArguments)
+            {
+                UseShellExecute = false,
+                CreateNoWindow = true,
+                RedirectStandardError = true
+            };
+            try
+            {
+                using (Process lProcess = Process.Start(lStart))
+                {
+                    string lError = lProcess.StandardError.ReadToEnd();
+                    lProcess.WaitForExit();
+                    if (lProcess.ExitCode != 0 || !File.Exists(lOutput))
+                    {
+                        throw new InvalidOperationException("Rendering page " + (aPageIndex + 1) + " failed: " + lError.Trim());
+                    }
+                }
+
+                // Loaded from memory, so the temporary file can go at once.
+                return System.Drawing.Image.FromStream(new MemoryStream(File.ReadAllBytes(lOutput)));
+            }
+            finally
+            {
+                if (File.Exists(lOutput))
+                {
+                    File.Delete(lOutput);
+                }
+            }
+        }
+
+        private static string FindGhostscript()
+        {
+            foreach (string lName in new[] { "gswin64c.exe", "gswin32c.exe", "gs" })
+            {
+                foreach (string lFolder in (Environment.GetEnvironmentVariable("PATH") ?? string.Empty).Split(Path.PathSeparator))
+                {
+                    if (lFolder.Length > 0 && File.Exists(Path.Combine(lFolder.Trim('"'), lName)))
+                    {
+                        return Path.Combine(lFolder.Trim('"'), lName);
+                    }
+                }
+            }
+
+            throw new InvalidOperationException("Ghostscript is not installed: pages cannot be rendered.");
         }
 
         public void Close()

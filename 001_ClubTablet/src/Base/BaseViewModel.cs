@@ -24,7 +24,7 @@ namespace ClubTablet.Base
         private bool _Loading { get; set; }
         private Popup loaderPopup { get; set; }
         public event PropertyChangedEventHandler PropertyChanged;
-        protected void OnPropertyChanged(string propertyName)
+        protected void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             if (PropertyChanged != null)
             {

@@ -109,10 +109,10 @@ namespace ClubTablet.Utilities
                 {
                     switch (currentsub.DurationUnit)
                     {
-                        case TimeTypes.Type.Day:return subbegin.AddDays(Math.Abs(periodlength.Value)).Add(PromoPeriod).AddDays(-1);
-                        case TimeTypes.Type.Month: return subbegin.AddMonths(Math.Abs(periodlength.Value)).Add(PromoPeriod).AddDays(-1);
-                        case TimeTypes.Type.Week: return subbegin.AddDays(Math.Abs(periodlength.Value) * 7).Add(PromoPeriod).AddDays(-1);
-                        case TimeTypes.Type.Year: return subbegin.AddYears(Math.Abs(periodlength.Value)).Add(PromoPeriod).AddDays(-1);
+                        case TimeTypes.Type.Days:return subbegin.AddDays(Math.Abs(periodlength.Value)).Add(PromoPeriod).AddDays(-1);
+                        case TimeTypes.Type.Months: return subbegin.AddMonths(Math.Abs(periodlength.Value)).Add(PromoPeriod).AddDays(-1);
+                        case TimeTypes.Type.Weeks: return subbegin.AddDays(Math.Abs(periodlength.Value) * 7).Add(PromoPeriod).AddDays(-1);
+                        case TimeTypes.Type.Years: return subbegin.AddYears(Math.Abs(periodlength.Value)).Add(PromoPeriod).AddDays(-1);
                     }
                 }
                 // A negative PayPeriodMonths with an Unknown unit gives a fixed 363 days plus
@@ -221,7 +221,7 @@ namespace ClubTablet.Utilities
                 // replaces that sum, zero included. IndexOf finds the first equal entry, so a
                 // later entry equal to the first is left out too.
                 if (ClubTablet.Views.MemberChoice.GlobalValues.overrideextrakost == null)
-                    return this.CurrentSubs.Where(t => this.CurrentSubs.IndexOf(t) > 0)?.Select(t => t.Amount(false)).Sum() ?? 0;
+                    return this.CurrentSubs.Where(t => this.CurrentSubs.IndexOf(t) > 0)?.Select(t => t.get_Amount(false)).Sum() ?? 0;
                 else
                     return ClubTablet.Views.MemberChoice.GlobalValues.overrideextrakost ?? 0;
             }

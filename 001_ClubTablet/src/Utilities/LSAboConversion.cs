@@ -24,7 +24,7 @@ namespace ClubTablet.Utilities
         {
             if (!PayMethods.PayNowMethods.Contains(payMethod)   && sub  != null)
             { 
-                return sub.HasPayPeriod ? sub.Amount(true) : 0;
+                return sub.HasPayPeriod ? sub.get_Amount(true) : 0;
             } else
             {
                 return 0;
@@ -49,12 +49,12 @@ namespace ClubTablet.Utilities
         {
             decimal addedCost = 0;
             decimal addedDiscount = 0;
-            decimal periodamount = sub.Amount(true);
+            decimal periodamount = sub.get_Amount(true);
             // Fixed-amount options sort first (false before true), so percentages apply to the
             // amount already raised by them. For example, 40 + fixed 10, then 10%: cost is 10 + 5.
             foreach (SubscriptionOption o in Options.OrderBy(t=>!t.HasAmount ))
             {
-                if (sub.DurationUnit == TimeTypes.Type.Year)
+                if (sub.DurationUnit == TimeTypes.Type.Years)
                 {
                     // && binds before ||, so any negative Percentage counts as a discount.
                     if(o.HasAmount && o.Amount<0 || o.Percentage < 0)
@@ -93,7 +93,7 @@ namespace ClubTablet.Utilities
         {
             decimal addedCost = 0;
             decimal addedDiscount = 0;
-            decimal periodamount = sub.Amount(true);
+            decimal periodamount = sub.get_Amount(true);
             foreach (SubscriptionOption o in Options.OrderBy(t => !t.HasAmount))
             {
                 if (o.HasAmount && o.Amount < 0 || o.Percentage < 0)
@@ -122,10 +122,10 @@ namespace ClubTablet.Utilities
         {
             if (sub.PayPeriodMonths < 0)
             {
-                return (sub.Amount(false) * 13)  + Entryfee(CurrentSubs);
+                return (sub.get_Amount(false) * 13)  + Entryfee(CurrentSubs);
             } else
             {
-                return sub.Amount(false) + Entryfee(CurrentSubs);
+                return sub.get_Amount(false) + Entryfee(CurrentSubs);
 
             }
         }
@@ -137,7 +137,7 @@ namespace ClubTablet.Utilities
         public static decimal Entryfee(List<Subscription> CurrentSubs)
         {
             if (ClubTablet.Views.MemberChoice.GlobalValues.overrideextrakost == null)
-                return CurrentSubs.Where(t => CurrentSubs.IndexOf(t) > 0)?.Select(t => t.Amount(false)).Sum() ?? 0;
+                return CurrentSubs.Where(t => CurrentSubs.IndexOf(t) > 0)?.Select(t => t.get_Amount(false)).Sum() ?? 0;
             else
                 return ClubTablet.Views.MemberChoice.GlobalValues.overrideextrakost ?? 0;
         }

@@ -789,7 +789,7 @@ namespace ClubTablet.Utilities
         /// </summary>
         private static MemberSubscription GetSub(Member member)
         {
-            return member.Subscriptions.Items.Where((MemberSubscription t) => t.BeginDate.Date <= DateTime.Now.Date).Where((MemberSubscription t) => t.SubscriptionAmount > 0.0M).Where((MemberSubscription t) => t.SubscriptionType == SubType.Sub).OrderByDescending((MemberSubscription t) => t.BeginDate)
+            return member.Subscriptions.Items.Where((MemberSubscription t) => t.BeginDate.Date <= DateTime.Now.Date).Where((MemberSubscription t) => t.SubscriptionAmount > 0.0M).Where((MemberSubscription t) => t.SubscriptionType == SubType.Subscription).OrderByDescending((MemberSubscription t) => t.BeginDate)
                 .FirstOrDefault();
 
 

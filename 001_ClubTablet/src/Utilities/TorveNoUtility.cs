@@ -73,7 +73,7 @@ namespace ClubTablet.Utilities
 
         // INSTAP PRORATA
 
-        public static Subscription GetInstap(Subscription selectedsub)
+        public static Subscription GetInstap(this Subscription selectedsub)
         {
             if (!ClubTablet.Properties.Settings.Default.AddInstap)
                 return null;
@@ -161,7 +161,7 @@ namespace ClubTablet.Utilities
             {
                 if (IsConnected())
                 {
-                    STMEMBERDataTable res = new MemberFactory(user).GetMembers($@" [parent_member_id] = '{memberid}' ", "");
+                    STMEMBERRow[] res = new MemberFactory(user).GetMembers($@" [parent_member_id] = '{memberid}' ", "", 0);
                     List<Member> lstmembers = new List<Member>();
                     foreach (STMEMBERRow memberrow in res)
                     {
@@ -183,15 +183,15 @@ namespace ClubTablet.Utilities
                 if (IsConnected())
                     if (!string.IsNullOrEmpty(eidnumber?.NationalNr))
                     {
-                        var res = new MemberFactory(user).GetMembers($@" [national_id] like '{EscapeSqlValue(eidnumber?.NationalNr)}' ");
-                        if (res.Rows.Count > 0)
+                        var res = new MemberFactory(user).GetMembers($@" [national_id] like '{EscapeSqlValue(eidnumber?.NationalNr)}' ", "", 0);
+                        if (res.Length > 0)
                         {
                             return new Member(user, res.Last().member_id);
                         }
                     }
 
-                var res2 = new MemberFactory(user).GetMembers($@" [surname] like '{EscapeSqlValue(eidnumber.Firstname)}' and [name] like '{EscapeSqlValue(eidnumber.Surname)}' and [street] like '{EscapeSqlValue(eidnumber.StreetAndNumber)}' ");
-                if (res2.Rows.Count > 0)
+                var res2 = new MemberFactory(user).GetMembers($@" [surname] like '{EscapeSqlValue(eidnumber.Firstname)}' and [name] like '{EscapeSqlValue(eidnumber.Surname)}' and [street] like '{EscapeSqlValue(eidnumber.StreetAndNumber)}' ", "", 0);
+                if (res2.Length > 0)
                 {
                     return new Member(user, res2.Last().member_id);
                 }
@@ -209,8 +209,8 @@ namespace ClubTablet.Utilities
             {
                 if (IsConnected())
                 {
-                    var res = new MemberFactory(user).GetMembers($@" [email_address] like '{EscapeSqlValue(aEmailAddress)}' ");
-                    if (res.Rows.Count > 0)
+                    var res = new MemberFactory(user).GetMembers($@" [email_address] like '{EscapeSqlValue(aEmailAddress)}' ", "", 0);
+                    if (res.Length > 0)
                     {
                         return new Member(user, res.Last().member_id);
                     }
@@ -229,8 +229,8 @@ namespace ClubTablet.Utilities
             {
                 if (IsConnected())
                 {
-                    var res = new MemberFactory(user).GetMembers($@" [name] like '{EscapeSqlValue(name)}' ");
-                    if (res.Rows.Count > 0)
+                    var res = new MemberFactory(user).GetMembers($@" [name] like '{EscapeSqlValue(name)}' ", "", 0);
+                    if (res.Length > 0)
                     {
                         return new Member(user, res.Last().member_id);
                     }
@@ -243,7 +243,7 @@ namespace ClubTablet.Utilities
             }
         }
 
-        public static STMEMBERDataTable GetMembersByName(string name)
+        public static STMEMBERRow[] GetMembersByName(string name)
         {
             try
             {
@@ -284,7 +284,7 @@ namespace ClubTablet.Utilities
 
                 var res = new MemberFactory(user).GetMembers(whereClause, "", 50);
 
-                return res.Rows.Count > 0 ? res : null;
+                return res.Length > 0 ? res : null;
             }
             catch
             {
@@ -293,30 +293,30 @@ namespace ClubTablet.Utilities
         }
 
 
-        public static Member CreateMember(string aFirstName, string aName, string aAddress, string aZip, string aCity, DateTime aBirthday, string aTelephone, string aMobileNumber, string aEmailAddress, string aNote, Language aLangId, GenderType thisgender, string aCreatedBy, int aOwnerId, string IBAN, string nationalid, string countrycode, Image picture)
+        public static Member CreateMember(string firstname, string lastname, string streetaddress, string zip, string city, DateTime birthdate, string landline, string mobile, string email, string country, Language language, GenderType gendertype, string createdby, int ownerid, string accountnbr, string nationalid, string countryisocode, Image Picture)
         {
             try
             {
                 if (IsConnected())
                 {
                     int? aMemberId2;
-                    var aMemberId = ClubTablet.Views.MemberChoice.GlobalValues.currentsub.ProvisionType == ProvisionType.OneTime;
+                    var aMemberId = ClubTablet.Views.MemberChoice.GlobalValues.currentsub.HasPayPeriod == false;
 
                     aMemberId2 = null;
 
-                    var resultModel = user.MemberFactory.AddMember(ref aMemberId2, null, aFirstName, aName, aAddress, aZip, aCity, aBirthday, Validate.GetInternationalNumber(aTelephone), Validate.GetInternationalNumber(aMobileNumber), aEmailAddress, aNote, aLangId.ToString(), thisgender, aCreatedBy, aOwnerId, new string[] { }, null, null, null, nationalid, countrycode, aMemberId, picture, false);
+                    var resultModel = user.MemberFactory.AddMember(ref aMemberId2, null, firstname, lastname, streetaddress, zip, city, birthdate, Validate.GetInternationalNumber(landline), Validate.GetInternationalNumber(mobile), email, country, language.ToString(), gendertype, createdby, ownerid, new string[] { }, null, null, null, nationalid, countryisocode, aMemberId, Picture, false);
 
                     if(resultModel.ReturnCode == ReturnCodes.Ok)
                     {
                         var memberret = resultModel.BusinessObjectCreated;
                         ClubTablet.Views.MemberChoice.GlobalValues.CreatedMembers.Add(memberret);
 
-                        if (!string.IsNullOrEmpty(IBAN))
+                        if (!string.IsNullOrEmpty(accountnbr))
                         {
-                            var resultiban = Validate.ParseIBAN(IBAN);
+                            var resultiban = Validate.ParseIBAN(accountnbr);
                             if (resultiban.IsValid && resultiban.BankData.TryGetValue("bic", out var bic))
                             {
-                                memberret.UpdateSepa(aMemberId2.ToString(), Validate.GetInternationalNumberNoSpaces(IBAN) + "", bic + "", false, DateTime.Now, true, GlobalValues.CreatedBy);
+                                memberret.UpdateSepa(aMemberId2.ToString(), Validate.GetInternationalNumberNoSpaces(accountnbr) + "", bic + "", false, DateTime.Now, true, GlobalValues.CreatedBy);
                             }
                         }
 
@@ -331,7 +331,7 @@ namespace ClubTablet.Utilities
             }
         }
 
-        public static Member CreateFamilyMember(string aFirstName, string aName, string aAddress, string aZip, string aCity, DateTime aBirthday, string aTelephone, string aMobileNumber, string aEmailAddress, string aNote, Language aLangId, GenderType aMale, string aCreatedBy, int aOwnerId, string IBAN, string nationalid, string countrycode, Image picture, int parentmember)
+        public static Member CreateFamilyMember(string firstname, string lastname, string streetaddress, string zip, string city, DateTime birthdate, string landline, string mobile, string email, string country, Language language, GenderType gendertype, string createdby, int ownerid, string accountnbr, string nationalid, string countryisocode, Image Picture, int parentid)
         {
             try
             {
@@ -341,24 +341,24 @@ namespace ClubTablet.Utilities
 
                     aMemberId2 = null;
 
-                    var resultModel = user.MemberFactory.AddMember(ref aMemberId2, null, aFirstName, aName, aAddress, aZip, aCity, aBirthday, Validate.GetInternationalNumber(aTelephone), Validate.GetInternationalNumber(aMobileNumber), aEmailAddress, aNote, aLangId.ToString(), aMale, aCreatedBy, aOwnerId, new string[] { }, null, null, null, nationalid, countrycode, true, picture, false);
+                    var resultModel = user.MemberFactory.AddMember(ref aMemberId2, null, firstname, lastname, streetaddress, zip, city, birthdate, Validate.GetInternationalNumber(landline), Validate.GetInternationalNumber(mobile), email, country, language.ToString(), gendertype, createdby, ownerid, new string[] { }, null, null, null, nationalid, countryisocode, true, Picture, false);
 
                     if (resultModel.ReturnCode == ReturnCodes.Ok)
                     {
                         var memberret = resultModel.BusinessObjectCreated;
                         ClubTablet.Views.MemberChoice.GlobalValues.CreatedMembers.Add(memberret);
 
-                        memberret.ParentMemberId = parentmember;
-                        memberret.Update(aCreatedBy);
+                        memberret.ParentMemberId = parentid;
+                        memberret.Update(createdby);
 
                         try
                         {
-                            if (!string.IsNullOrEmpty(IBAN))
+                            if (!string.IsNullOrEmpty(accountnbr))
                             {
-                                var resultiban = Validate.ParseIBAN(IBAN);
+                                var resultiban = Validate.ParseIBAN(accountnbr);
                                 if (resultiban.IsValid && resultiban.BankData.TryGetValue("bic", out var bic))
                                 {
-                                    memberret.UpdateSepa(aMemberId2.ToString(), Validate.GetInternationalNumberNoSpaces(IBAN) + "", bic + "", false, DateTime.Now, true, aCreatedBy);
+                                    memberret.UpdateSepa(aMemberId2.ToString(), Validate.GetInternationalNumberNoSpaces(accountnbr) + "", bic + "", false, DateTime.Now, true, createdby);
                                 }
                             }
                         }catch{ }
@@ -405,7 +405,7 @@ namespace ClubTablet.Utilities
         {
 
             if (IsConnected())
-                return user.Subscriptions.SubscriptionList.Where(t => HasSubAccessInClubs(selectedclubs, t) && t.SubscriptionType == SubType.MemberShip && t.Active && t.GetAmount(false)>0).ToList();
+                return user.Subscriptions.SubscriptionList.Where(t => HasSubAccessInClubs(selectedclubs, t) && t.SubscriptionType == SubType.Subscription && t.Active && t.get_Amount(false)>0).ToList();
             return null;
         }
 
@@ -413,7 +413,7 @@ namespace ClubTablet.Utilities
         {
             foreach (var item in clubs)
             {
-                if (!sub.HasClubAccessSales(item.Id))
+                if (!sub.get_HasClubAccessSales(item.Id))
                     return false;
             }
 
@@ -434,12 +434,12 @@ namespace ClubTablet.Utilities
         }
 
         // OPTIONS
-        public static List<SubscriptionOption> GetOptions(Subscription selectedsub)
+        public static List<SubscriptionOption> GetOptions(this Subscription selectedsub)
         {
             try
             {
                 if (IsConnected())
-                    return selectedsub.GetOptionListForMemberChoiceSubscription();
+                    return selectedsub.get_OptionList(GlobalValues.currentOwner);
                 return null;
             }
             catch (Exception ex)
@@ -450,7 +450,7 @@ namespace ClubTablet.Utilities
         public static SubscriptionOption GetOption(int id)
         {
             if (IsConnected())
-                return ClubTablet.Views.MemberChoice.GlobalValues.currentsub.GetOptionListForMemberChoiceSubscription().FirstOrDefault(t => t.OptionId == id);
+                return ClubTablet.Views.MemberChoice.GlobalValues.currentsub.get_OptionList(GlobalValues.currentOwner).FirstOrDefault(t => t.OptionId == id);
             return null;
         }
 
@@ -465,7 +465,7 @@ namespace ClubTablet.Utilities
         {
             try
             {
-                return user.Cities.GetCityData(city, CitySearchMode.All, true);
+                return user.Cities.GetCityData(city, CitySearchMode.CityName, true);
             }
             catch(Exception ex)
             {
@@ -476,7 +476,7 @@ namespace ClubTablet.Utilities
 
         public static string GetCityFromZip(string zip)
         {
-            var t = user.Cities.GetCityData(zip, CitySearchMode.Zipcode);
+            var t = user.Cities.GetCityData(zip, CitySearchMode.Zip);
             if (t == null)
                 return null;
             return t.FirstOrDefault();
@@ -526,7 +526,7 @@ namespace ClubTablet.Utilities
                     return _members;
                 else
                 {
-                    _members = new MemberFactory(user).GetMembers("", " member_id, name, surname ").ToList();
+                    _members = new MemberFactory(user).GetMembers("", " member_id, name, surname ", 0).ToList();
                     return _members;
                 }
             }

@@ -119,6 +119,14 @@ namespace ClubTablet.Utilities
             PhoneNumber phoneNumber = phoneNumberUtil.Parse(number, "BE");
             return phoneNumberUtil.Format(phoneNumber, PhoneNumberFormat.INTERNATIONAL);
         }
+        /// <summary>
+        /// The number as stored: without any spaces and in capitals, e.g. an IBAN typed in groups.
+        /// </summary>
+        public static string GetInternationalNumberNoSpaces(string number)
+        {
+            if (string.IsNullOrWhiteSpace(number)) return number;
+            return Regex.Replace(number, @"\s+", string.Empty).ToUpperInvariant();
+        }
         public static BankResponse ParseIBAN(string ibancode)
         {
             // Calls the public OpenIBAN web service synchronously, so this blocks on network I/O.

@@ -510,7 +510,7 @@ namespace ClubTablet.ViewModels
                 MemberOptions opts = new MemberOptions(0);
                 // The payment method is the pay-now method, or the subscription pay method when
                 // pay-now is direct debit.
-                thismember.Subscriptions.AddSubscription(377, GlobalValues.currentOwner, 0, opts, 0, EndDate.AddDays(1), EndDate.AddMonths(1), "Promo - Gratis Maand bij Aanbrengen Bestaand Lid", "", (int)((MemberChoice.GlobalValues.PayNowMethod == PayMethodtype.DirectDebit) ? MemberChoice.GlobalValues.SubPayMethod : MemberChoice.GlobalValues.PayNowMethod), GlobalValues.CreatedBy);
+                thismember.Subscriptions.AddSubscription(377, GlobalValues.currentOwner, 0, opts, 0, EndDate.AddDays(1), EndDate.AddMonths(1), "Promo - Gratis Maand bij Aanbrengen Bestaand Lid", "", (int)((MemberChoice.GlobalValues.PayNowMethod == ClubTablet.Helpers.PayMethod.Dom) ? MemberChoice.GlobalValues.SubPayMethod : MemberChoice.GlobalValues.PayNowMethod), GlobalValues.CreatedBy, false, null);
                 // The note text is appended without a separator, so it joins directly onto any
                 // existing note.
                 thismember.Note += "Gratis Maand Promo bij aanbrengen Nieuw Lid";

@@ -9,9 +9,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
+using InputType = ClubTablet.Helpers.InputType;
 
 namespace ClubTablet.ViewModels
 {
+    // Inside the namespace, so GlobalValues names the shared session before the type of that name.
+    using static ClubTablet.Views.MemberChoice;
     /// <summary>
     /// View model for picking a freeze period: choosing a start date fills in an end date one week
     /// later, enables the end date field and shows the next button.

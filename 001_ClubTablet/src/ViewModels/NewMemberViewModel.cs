@@ -1433,11 +1433,11 @@ namespace ClubTablet.ViewModels
                     // Gender is left at the enum default unless IsMale is set; the female choice
                     // relies on that default.
                     GenderType gender = default;
-                    if (IsMale) gender = GenderType.Masculine;
+                    if (IsMale) gender = GenderType.Male;
                     System.Drawing.Image image =null;
                     if (eidpicture!= null)
                     {
-                        image = GeneralManager.ConvertByteArrayToImage(eidpicture);
+                        image = ClubUtilities.ByteArrayToImage(eidpicture);
                     }
                     // An existing member is updated in place. Fields this page does not edit, such
                     // as the twenty info slots, note, barcode, status and visit count, are passed

@@ -257,14 +257,14 @@ public class PaymentViewModel : Base.BaseViewModel
                         // February next year.
                         var EndOne = BeginOne.AddYears(1).AddDays(-1);
 
-                        foreach (var sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Basic))
+                        foreach (var sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Subscription))
                         {
                             // Only the first Basic subscription created takes the pay-now method,
                             // when one was chosen. Every later one uses SubPayMethod. Only that
                             // first id goes into paynowabo, which the QR dialog and the remainder
                             // list use to tell paid-now rows apart.
                             var paymethod = allpaid ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod != PayMethod.Empty ? GlobalValues.PayNowMethod : GlobalValues.SubPayMethod;
-                            var result = GlobalValues.CurrentMember.Subscriptions.AddSubscription(sub.Id, GlobalValues.currentOwner, 792, new MemberOptions(OptionsToPay), 0, BeginOne, EndOne, "", "", (int)paymethod, GlobalValues.CreatedBy, true);
+                            var result = GlobalValues.CurrentMember.Subscriptions.AddSubscription(sub.Id, GlobalValues.currentOwner, 792, new MemberOptions(OptionsToPay), 0, BeginOne, EndOne, "", "", (int)paymethod, GlobalValues.CreatedBy, true, null);
                             if (!allpaid)
                                 paynowabo.Add(result.IdCreated);
                             allpaid = true;
@@ -288,10 +288,10 @@ public class PaymentViewModel : Base.BaseViewModel
                         var BeginOne = GlobalValues.subbegin;
                         var EndOne = BeginOne.AddYears(2).AddDays(-1);
 
-                        foreach (var sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Basic))
+                        foreach (var sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Subscription))
                         {
                             var paymethod = allpaid ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod != PayMethod.Empty ? GlobalValues.PayNowMethod : GlobalValues.SubPayMethod;
-                            var result = GlobalValues.CurrentMember.Subscriptions.AddSubscription(38, GlobalValues.currentOwner, 1392, new MemberOptions(OptionsToPay), 0, BeginOne, EndOne, "", "", (int)paymethod, GlobalValues.CreatedBy, true);
+                            var result = GlobalValues.CurrentMember.Subscriptions.AddSubscription(38, GlobalValues.currentOwner, 1392, new MemberOptions(OptionsToPay), 0, BeginOne, EndOne, "", "", (int)paymethod, GlobalValues.CreatedBy, true, null);
                             if (!allpaid)
                                 paynowabo.Add(result.IdCreated);
                             allpaid = true;
@@ -324,7 +324,7 @@ public class PaymentViewModel : Base.BaseViewModel
                     // Difference between 12 periods of the mapped subscription and the chosen
                     // total. Example: 30 × 12 = 360 minus 300 gives 60.
                     var OptionsToPay = GlobalValues.CurrentSubs[0].DefaultCostTotal * 12 - SelectedOptions;
-                    foreach (var sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Basic))
+                    foreach (var sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Subscription))
                     {
                         var paymethod = allpaid ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod != PayMethod.Empty ? GlobalValues.PayNowMethod : GlobalValues.SubPayMethod;
                         // Options price times quantity, less 5%, less OptionsToPay. Example: 100 ×
@@ -367,7 +367,7 @@ public class PaymentViewModel : Base.BaseViewModel
                     }
 
                     var OptionsToPay = GlobalValues.CurrentSubs[0].DefaultCostTotal * 24 - SelectedOptions;
-                    foreach (var sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Basic))
+                    foreach (var sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Subscription))
                     {
                         var paymethod = allpaid ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod != PayMethod.Empty ? GlobalValues.PayNowMethod : GlobalValues.SubPayMethod;
                         MemberOptions options = new MemberOptions(GlobalValues.optionsprice * GlobalValues.currentsub.Quantity - GlobalValues.optionsprice * GlobalValues.currentsub.Quantity / 100 * 5 - OptionsToPay);
@@ -396,7 +396,7 @@ public class PaymentViewModel : Base.BaseViewModel
                         // after currentDate. A null end makes CleanDateTime throw.
                         while (currentDate < GlobalValues.subend)
                         {
-                            foreach (var sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Basic))
+                            foreach (var sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Subscription))
                             {
                                 var paymethod = allpaid ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod != PayMethod.Empty ? GlobalValues.PayNowMethod : GlobalValues.SubPayMethod;
                                 MemberOptions options = new MemberOptions(GlobalValues.alloptionsprice);
@@ -406,7 +406,7 @@ public class PaymentViewModel : Base.BaseViewModel
                                 var result = GlobalValues.CurrentMember.Subscriptions.AddSubscription(37, GlobalValues.currentOwner,
                                     GlobalValues.currentsub.get_Amount(true), options,
                                     0, currentDate, CleanDateTime(sub.CalculateEndDate(currentDate, GlobalValues.CurrentMember.OwnerId)).Date,
-                                    "", "", (int)paymethod, GlobalValues.CreatedBy, true);
+                                    "", "", (int)paymethod, GlobalValues.CreatedBy, true, null);
                                 // The periodic branches never add ids to paynowabo, so the QR
                                 // dialog's remainder list keeps all of these rows.
                                 allpaid = true;
@@ -427,14 +427,14 @@ public class PaymentViewModel : Base.BaseViewModel
                         var currentDate = GlobalValues.subbegin;
                         while (currentDate < GlobalValues.subend)
                         {
-                            foreach (var sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Basic))
+                            foreach (var sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Subscription))
                             {
                                 var paymethod = allpaid ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod != PayMethod.Empty ? GlobalValues.PayNowMethod : GlobalValues.SubPayMethod;
                                 MemberOptions options = new MemberOptions(GlobalValues.alloptionsprice);
                                 var result = GlobalValues.CurrentMember.Subscriptions.AddSubscription(38, GlobalValues.currentOwner,
                                     GlobalValues.currentsub.get_Amount(true), options,
                                     0, currentDate, CleanDateTime(sub.CalculateEndDate(currentDate, GlobalValues.CurrentMember.OwnerId)).Date,
-                                    "", "", (int)paymethod, GlobalValues.CreatedBy, true);
+                                    "", "", (int)paymethod, GlobalValues.CreatedBy, true, null);
                                 allpaid = true;
 
                                 foreach (var opt in GlobalValues.CurrentOptions)
@@ -453,14 +453,14 @@ public class PaymentViewModel : Base.BaseViewModel
                         var currentDate = GlobalValues.subbegin;
                         while (currentDate < GlobalValues.subend)
                         {
-                            foreach (var sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Basic))
+                            foreach (var sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Subscription))
                             {
                                 var paymethod = allpaid ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod != PayMethod.Empty ? GlobalValues.PayNowMethod : GlobalValues.SubPayMethod;
                                 MemberOptions options = new MemberOptions(GlobalValues.alloptionsprice);
                                 var result = GlobalValues.CurrentMember.Subscriptions.AddSubscription(sub.Id, GlobalValues.currentOwner,
                                     GlobalValues.currentsub.get_Amount(true), options,
                                     0, currentDate, CleanDateTime(sub.CalculateEndDate(currentDate, GlobalValues.CurrentMember.OwnerId)).Date,
-                                    "", "", (int)paymethod, GlobalValues.CreatedBy, true);
+                                    "", "", (int)paymethod, GlobalValues.CreatedBy, true, null);
                                 allpaid = true;
 
                                 foreach (var opt in GlobalValues.CurrentOptions)
@@ -486,7 +486,7 @@ public class PaymentViewModel : Base.BaseViewModel
                     var result = GlobalValues.CurrentMember.Subscriptions.AddSubscription(instapsub.Id, GlobalValues.currentOwner, GlobalValues.overrideextrakost ?? instapsub.get_Amount(false) - GlobalValues.extrainstapdiscount,
                        options, 0,
                        GlobalValues.subbegin, GlobalValues.subbegin, string.Join(Environment.NewLine, GlobalValues.ExtraSubMessage),
-                       "", (int)(GlobalValues.PayNowMethod != PayMethod.Empty ? GlobalValues.PayNowMethod : GlobalValues.SubPayMethod), GlobalValues.CreatedBy);
+                       "", (int)(GlobalValues.PayNowMethod != PayMethod.Empty ? GlobalValues.PayNowMethod : GlobalValues.SubPayMethod), GlobalValues.CreatedBy, false, null);
                     // d holds only the intro fee. It feeds the "EntryFee" note line, which appears
                     // only when d is above 0.
                     d += GlobalValues.overrideextrakost ?? instapsub.get_Amount(false) - GlobalValues.extrainstapdiscount;
@@ -512,7 +512,7 @@ public class PaymentViewModel : Base.BaseViewModel
                     // month after that date. Example: valid until 31 March gives 1 April to 30
                     // April, because AddMonths clamps to the month's last day.
                     GlobalValues.CurrentMember.Subscriptions.AddSubscription(377, GlobalValues.currentOwner,
-                    0, options, 0, GlobalValues.CurrentMember.LastSubscriptionValidUntil.AddDays(1), GlobalValues.CurrentMember.LastSubscriptionValidUntil.AddMonths(1), "Promo - Gratis Maand bij Aanbrengen Bestaand Lid", "", (int)(GlobalValues.PayNowMethod != PayMethod.Empty ? GlobalValues.PayNowMethod : GlobalValues.SubPayMethod), GlobalValues.CreatedBy);
+                    0, options, 0, GlobalValues.CurrentMember.LastSubscriptionValidUntil.AddDays(1), GlobalValues.CurrentMember.LastSubscriptionValidUntil.AddMonths(1), "Promo - Gratis Maand bij Aanbrengen Bestaand Lid", "", (int)(GlobalValues.PayNowMethod != PayMethod.Empty ? GlobalValues.PayNowMethod : GlobalValues.SubPayMethod), GlobalValues.CreatedBy, false, null);
 
                     GlobalValues.CurrentMember.Note += $"Gratis Maand Promo bij aanbrengen Nieuw Lid";
                     GlobalValues.CurrentMember.Update("Kiosk");
@@ -725,7 +725,7 @@ public class PaymentViewModel : Base.BaseViewModel
             // Only subscriptions starting on or after subbegin count. Ordering by a bool puts
             // false first, so non-Basic rows (such as the intro fee) are paid before Basic ones,
             // and within each group the earliest begin date comes first.
-            foreach (MemberSubscription abo in GlobalValues.CurrentMember.Subscriptions.Items.Where(t => t.BeginDate >= GlobalValues.subbegin).OrderBy(t => t.SubscriptionType == SubType.Basic).ThenBy(t => t.BeginDate))
+            foreach (MemberSubscription abo in GlobalValues.CurrentMember.Subscriptions.Items.Where(t => t.BeginDate >= GlobalValues.subbegin).OrderBy(t => t.SubscriptionType == SubType.Subscription).ThenBy(t => t.BeginDate))
             {
                 // Spreads the paid total over the subscriptions in order. Each one gets the
                 // smaller of its remainder and what is left. Example: total 50, remainders 30 then
@@ -748,7 +748,7 @@ public class PaymentViewModel : Base.BaseViewModel
     {
         try
         {
-            UDPClient udpclient = new UDPClient();
+            UDPClient udpclient = new UDPClient(null);
             string string_IP = GlobalValues.CurrentMember.GetParameterValue("banksys_terminal_ipaddress", GlobalValues.currentOwner);
             string BCLOAD = "BANKSYS DEBIT";
             udpclient.Send(BCLOAD, string_IP, 11001);

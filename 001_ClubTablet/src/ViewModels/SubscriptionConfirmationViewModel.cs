@@ -559,7 +559,7 @@ namespace ClubTablet.ViewModels
                     // The promo subscription covers one calendar month from subbegin minus a day.
                     // For example, subbegin 15/03 gives 15/03 to 14/04. Its cost is 0, and it is
                     // paid by PayNowMethod when one was chosen, otherwise by SubPayMethod.
-                    var values = GlobalValues.CurrentMember.Subscriptions.AddSubscription(GlobalValues.currentsub.Id, GlobalValues.currentOwner, 0, lvl1, 0, GlobalValues.subbegin, GlobalValues.subbegin.AddMonths(1).AddDays(-1), GlobalValues.currentpromo, " ", (int)(GlobalValues.PayNowMethod == PayMethod.Empty ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod), GlobalValues.CreatedBy, languageId: lang);
+                    var values = GlobalValues.CurrentMember.Subscriptions.AddSubscription(GlobalValues.currentsub.Id, GlobalValues.currentOwner, 0, lvl1, 0, GlobalValues.subbegin, GlobalValues.subbegin.AddMonths(1).AddDays(-1), GlobalValues.currentpromo, " ", (int)(GlobalValues.PayNowMethod == PayMethod.Empty ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod), GlobalValues.CreatedBy, false, null, aLanguageId: lang);
 
                     if (values.IdCreated > 0)
                     {
@@ -574,9 +574,9 @@ namespace ClubTablet.ViewModels
                             if (!string.IsNullOrEmpty(tid))
                             {
 
-                                if (CommunicationHtml.HasHtml(tid, GlobalValues.GlobalLanguage.ToString(), newSub.OwnerId))
+                                if (HasHtml(tid, GlobalValues.GlobalLanguage.ToString(), newSub.OwnerId))
                                 {
-                                    string html = CommunicationHtml.GetHtml(tid, newSub.OwnerId);
+                                    string html = GetHtml(tid, newSub.OwnerId);
                                     subcontract = newSub.ReplaceWithSubscriptionInfo(html.ToString());
                                     if (!string.IsNullOrEmpty(subcontract))
                                     {
@@ -626,7 +626,7 @@ namespace ClubTablet.ViewModels
             {
                 MemberOptions lvl1 = new(0);
                 var currentsub = GlobalValues.currentsub;
-                var values = GlobalValues.CurrentMember.Subscriptions.AddSubscription(currentsub.Id, GlobalValues.currentOwner, 0, lvl1, 0, GlobalValues.subbegin, GlobalValues.subbegin.AddMonths(1).AddDays(-1), GlobalValues.currentpromo, "", (int)(GlobalValues.PayNowMethod == PayMethod.Empty ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod), GlobalValues.CreatedBy);
+                var values = GlobalValues.CurrentMember.Subscriptions.AddSubscription(currentsub.Id, GlobalValues.currentOwner, 0, lvl1, 0, GlobalValues.subbegin, GlobalValues.subbegin.AddMonths(1).AddDays(-1), GlobalValues.currentpromo, "", (int)(GlobalValues.PayNowMethod == PayMethod.Empty ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod), GlobalValues.CreatedBy, false, null);
 
                 if (values.IdCreated > 0)
                 {
@@ -641,9 +641,9 @@ namespace ClubTablet.ViewModels
                         if (!string.IsNullOrEmpty(tid))
                         {
 
-                            if (CommunicationHtml.HasHtml(tid, GlobalValues.GlobalLanguage.ToString(), newSub.OwnerId))
+                            if (HasHtml(tid, GlobalValues.GlobalLanguage.ToString(), newSub.OwnerId))
                             {
-                                string html = CommunicationHtml.GetHtml(tid, newSub.OwnerId);
+                                string html = GetHtml(tid, newSub.OwnerId);
                                 subcontract = newSub.ReplaceWithSubscriptionInfo(html.ToString());
                                 if (!string.IsNullOrEmpty(subcontract))
                                 {
@@ -715,13 +715,13 @@ namespace ClubTablet.ViewModels
                             // One full year ending the day before the anniversary, for example
                             // 01/02 to 31/01 of the next year.
                             var enddate = begindate.Value.AddYears(1).AddDays(-1);
-                            foreach (Subscription sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Normal))
+                            foreach (Subscription sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Subscription))
                             {
                                 // The first subscription created uses SubPayMethod. Later ones use
                                 // PayNowMethod when set, otherwise SubPayMethod again.
                                 PayMethod paym = !createddom ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod == PayMethod.Empty ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod;
                                 MemberOptions lvl12 = new(totaloptions);
-                                var values = GlobalValues.CurrentMember.Subscriptions.AddSubscription(sub.Id, GlobalValues.currentOwner, GlobalValues.CurrentSubs[0].DefaultCostTotal * 12, lvl12, 0, begindate.Value, enddate, "", "", (int)paym, GlobalValues.CreatedBy, expires: false);
+                                var values = GlobalValues.CurrentMember.Subscriptions.AddSubscription(sub.Id, GlobalValues.currentOwner, GlobalValues.CurrentSubs[0].DefaultCostTotal * 12, lvl12, 0, begindate.Value, enddate, "", "", (int)paym, GlobalValues.CreatedBy, aAutoExtend: false, aAutoEndDate: null);
                                 if (values.IdCreated > 0)
                                 {
                                     MemberSubscription newSub = new(TorveNoUtility.user, values.IdCreated);
@@ -735,9 +735,9 @@ namespace ClubTablet.ViewModels
                                         if (!string.IsNullOrEmpty(tid))
                                         {
 
-                                            if (CommunicationHtml.HasHtml(tid, GlobalValues.GlobalLanguage.ToString(), newSub.OwnerId))
+                                            if (HasHtml(tid, GlobalValues.GlobalLanguage.ToString(), newSub.OwnerId))
                                             {
-                                                string html = CommunicationHtml.GetHtml(tid, newSub.OwnerId);
+                                                string html = GetHtml(tid, newSub.OwnerId);
                                                 subcontract = newSub.ReplaceWithSubscriptionInfo(html.ToString());
                                                 if (!string.IsNullOrEmpty(subcontract))
                                                 {
@@ -798,11 +798,11 @@ namespace ClubTablet.ViewModels
                             var begindate = StartDate;
                             // Two full years, for example 01/02 to 31/01 two years later.
                             var enddate = begindate.Value.AddYears(2).AddDays(-1);
-                            foreach (Subscription sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Normal))
+                            foreach (Subscription sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Subscription))
                             {
                                 PayMethod paym = !createddom ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod == PayMethod.Empty ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod;
                                 MemberOptions lvl12 = new(totaloptions);
-                                var values = GlobalValues.CurrentMember.Subscriptions.AddSubscription(38, GlobalValues.currentOwner, GlobalValues.CurrentSubs[0].DefaultCostTotal * 24, lvl12, 0, begindate.Value, enddate, "", "", (int)paym, GlobalValues.CreatedBy, expires: false);
+                                var values = GlobalValues.CurrentMember.Subscriptions.AddSubscription(38, GlobalValues.currentOwner, GlobalValues.CurrentSubs[0].DefaultCostTotal * 24, lvl12, 0, begindate.Value, enddate, "", "", (int)paym, GlobalValues.CreatedBy, aAutoExtend: false, aAutoEndDate: null);
 
                                 if (values.IdCreated > 0)
                                 {
@@ -817,9 +817,9 @@ namespace ClubTablet.ViewModels
                                         if (!string.IsNullOrEmpty(tid))
                                         {
 
-                                            if (CommunicationHtml.HasHtml(tid, GlobalValues.GlobalLanguage.ToString(), newSub.OwnerId))
+                                            if (HasHtml(tid, GlobalValues.GlobalLanguage.ToString(), newSub.OwnerId))
                                             {
-                                                string html = CommunicationHtml.GetHtml(tid, newSub.OwnerId);
+                                                string html = GetHtml(tid, newSub.OwnerId);
                                                 subcontract = newSub.ReplaceWithSubscriptionInfo(html.ToString());
                                                 if (!string.IsNullOrEmpty(subcontract))
                                                 {
@@ -893,7 +893,7 @@ namespace ClubTablet.ViewModels
                     // example, 12 × 40 = 480 minus 432 gives 48.
                     var totalGratisOptie = (GlobalValues.CurrentSubs[0].DefaultCostTotal * 12) - cur;
 
-                    foreach (Subscription sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Normal))
+                    foreach (Subscription sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Subscription))
                     {
                         PayMethod paym = !createddom ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod == PayMethod.Empty ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod;
                         // This value is optionsprice times quantity, less 5%, less the discount.
@@ -901,7 +901,7 @@ namespace ClubTablet.ViewModels
                         // decimal, so no integer truncation occurs.
                         MemberOptions lvl13 = new((GlobalValues.optionsprice * GlobalValues.currentsub.Quantity) - ((GlobalValues.optionsprice * GlobalValues.currentsub.Quantity) / 100 * 5) - totalGratisOptie);
                         // freestartdate is tomorrow whatever StartDate is.
-                        var values = GlobalValues.CurrentMember.Subscriptions.AddSubscription(sub.Id, GlobalValues.currentOwner, GlobalValues.CurrentSubs[0].DefaultCostTotal * 12, lvl13, 0, begindate.Value, enddate, "Extra Korting totaalBetaler!!", "", (int)paym, GlobalValues.CreatedBy, expires: false, freestartdate: DateTime.Now.AddDays(1));
+                        var values = GlobalValues.CurrentMember.Subscriptions.AddSubscription(sub.Id, GlobalValues.currentOwner, GlobalValues.CurrentSubs[0].DefaultCostTotal * 12, lvl13, 0, begindate.Value, enddate, "Extra Korting totaalBetaler!!", "", (int)paym, GlobalValues.CreatedBy, aAutoExtend: false, aAutoEndDate: DateTime.Now.AddDays(1));
 
                         if (values.IdCreated > 0)
                         {
@@ -916,9 +916,9 @@ namespace ClubTablet.ViewModels
                                 if (!string.IsNullOrEmpty(tid))
                                 {
 
-                                    if (CommunicationHtml.HasHtml(tid, GlobalValues.GlobalLanguage.ToString(), newSub.OwnerId))
+                                    if (HasHtml(tid, GlobalValues.GlobalLanguage.ToString(), newSub.OwnerId))
                                     {
-                                        string html = CommunicationHtml.GetHtml(tid, newSub.OwnerId);
+                                        string html = GetHtml(tid, newSub.OwnerId);
                                         subcontract = newSub.ReplaceWithSubscriptionInfo(html.ToString());
                                         if (!string.IsNullOrEmpty(subcontract))
                                         {
@@ -987,11 +987,11 @@ namespace ClubTablet.ViewModels
                     // minus 864 gives 96.
                     var totalGratisOptie = (GlobalValues.CurrentSubs[0].DefaultCostTotal * 24) - cur;
 
-                    foreach (Subscription sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Normal))
+                    foreach (Subscription sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Subscription))
                     {
                         PayMethod paym = !createddom ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod == PayMethod.Empty ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod;
                         MemberOptions lvl13 = new((GlobalValues.optionsprice * GlobalValues.currentsub.Quantity) - ((GlobalValues.optionsprice * GlobalValues.currentsub.Quantity) / 100 * 5) - totalGratisOptie);
-                        var values = GlobalValues.CurrentMember.Subscriptions.AddSubscription(sub.Id, GlobalValues.currentOwner, GlobalValues.CurrentSubs[0].DefaultCostTotal * 24, lvl13, 0, begindate.Value, enddate, $"Extra Korting totaalBetaler!! {totalGratisOptie}", "", (int)paym, GlobalValues.CreatedBy, expires: false, freestartdate: DateTime.Now.AddDays(1));
+                        var values = GlobalValues.CurrentMember.Subscriptions.AddSubscription(sub.Id, GlobalValues.currentOwner, GlobalValues.CurrentSubs[0].DefaultCostTotal * 24, lvl13, 0, begindate.Value, enddate, $"Extra Korting totaalBetaler!! {totalGratisOptie}", "", (int)paym, GlobalValues.CreatedBy, aAutoExtend: false, aAutoEndDate: DateTime.Now.AddDays(1));
 
                         if (values.IdCreated > 0)
                         {
@@ -1006,9 +1006,9 @@ namespace ClubTablet.ViewModels
                                 if (!string.IsNullOrEmpty(tid))
                                 {
 
-                                    if (CommunicationHtml.HasHtml(tid, GlobalValues.GlobalLanguage.ToString(), newSub.OwnerId))
+                                    if (HasHtml(tid, GlobalValues.GlobalLanguage.ToString(), newSub.OwnerId))
                                     {
-                                        string html = CommunicationHtml.GetHtml(tid, newSub.OwnerId);
+                                        string html = GetHtml(tid, newSub.OwnerId);
                                         subcontract = newSub.ReplaceWithSubscriptionInfo(html.ToString());
                                         if (!string.IsNullOrEmpty(subcontract))
                                         {
@@ -1067,13 +1067,13 @@ namespace ClubTablet.ViewModels
                         // not move forward, the loop does not end.
                         while (begindate < GlobalValues.subend)
                         {
-                            foreach (Subscription sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Normal))
+                            foreach (Subscription sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Subscription))
                             {
                                 PayMethod paym = !createddom ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod == PayMethod.Empty ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod;
                                 MemberOptions lvl12 = new(GlobalValues.alloptionsprice);
                                 // The id is always 37 here, whichever of 87 or 134 was selected;
                                 // the end date still comes from the selected sub.
-                                var values = GlobalValues.CurrentMember.Subscriptions.AddSubscription(37, GlobalValues.currentOwner, GlobalValues.currentsub.get_Amount(true), lvl12, 0, begindate.Value, CleanDateTime(sub.CalculateEndDate(begindate.Value, GlobalValues.CurrentMember.OwnerId)).Date, "", "", (int)paym, GlobalValues.CreatedBy, expires: false);
+                                var values = GlobalValues.CurrentMember.Subscriptions.AddSubscription(37, GlobalValues.currentOwner, GlobalValues.currentsub.get_Amount(true), lvl12, 0, begindate.Value, CleanDateTime(sub.CalculateEndDate(begindate.Value, GlobalValues.CurrentMember.OwnerId)).Date, "", "", (int)paym, GlobalValues.CreatedBy, aAutoExtend: false, aAutoEndDate: null);
                                 if (values.IdCreated > 0)
                                 {
                                     MemberSubscription newSub = new(TorveNoUtility.user, values.IdCreated);
@@ -1087,9 +1087,9 @@ namespace ClubTablet.ViewModels
                                         if (!string.IsNullOrEmpty(tid))
                                         {
 
-                                            if (CommunicationHtml.HasHtml(tid, GlobalValues.GlobalLanguage.ToString(), newSub.OwnerId))
+                                            if (HasHtml(tid, GlobalValues.GlobalLanguage.ToString(), newSub.OwnerId))
                                             {
-                                                string html = CommunicationHtml.GetHtml(tid, newSub.OwnerId);
+                                                string html = GetHtml(tid, newSub.OwnerId);
                                                 subcontract = newSub.ReplaceWithSubscriptionInfo(html.ToString());
                                                 if (!string.IsNullOrEmpty(subcontract))
                                                 {
@@ -1145,12 +1145,12 @@ namespace ClubTablet.ViewModels
                         var begindate = StartDate;
                         while (begindate < GlobalValues.subend)
                         {
-                            foreach (Subscription sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Normal))
+                            foreach (Subscription sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Subscription))
                             {
                                 PayMethod paym = !createddom ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod == PayMethod.Empty ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod;
                                 MemberOptions lvl12 = new(GlobalValues.alloptionsprice);
                                 // The id is always 38 here for 88 or 135.
-                                var values = GlobalValues.CurrentMember.Subscriptions.AddSubscription(38, GlobalValues.currentOwner, GlobalValues.currentsub.get_Amount(true), lvl12, 0, begindate.Value, CleanDateTime(sub.CalculateEndDate(begindate.Value, GlobalValues.CurrentMember.OwnerId)).Date, "", "", (int)paym, GlobalValues.CreatedBy, expires: false);
+                                var values = GlobalValues.CurrentMember.Subscriptions.AddSubscription(38, GlobalValues.currentOwner, GlobalValues.currentsub.get_Amount(true), lvl12, 0, begindate.Value, CleanDateTime(sub.CalculateEndDate(begindate.Value, GlobalValues.CurrentMember.OwnerId)).Date, "", "", (int)paym, GlobalValues.CreatedBy, aAutoExtend: false, aAutoEndDate: null);
 
                                 if (values.IdCreated > 0)
                                 {
@@ -1165,9 +1165,9 @@ namespace ClubTablet.ViewModels
                                         if (!string.IsNullOrEmpty(tid))
                                         {
 
-                                            if (CommunicationHtml.HasHtml(tid, GlobalValues.GlobalLanguage.ToString(), newSub.OwnerId))
+                                            if (HasHtml(tid, GlobalValues.GlobalLanguage.ToString(), newSub.OwnerId))
                                             {
-                                                string html = CommunicationHtml.GetHtml(tid, newSub.OwnerId);
+                                                string html = GetHtml(tid, newSub.OwnerId);
                                                 subcontract = newSub.ReplaceWithSubscriptionInfo(html.ToString());
                                                 if (!string.IsNullOrEmpty(subcontract))
                                                 {
@@ -1220,11 +1220,11 @@ namespace ClubTablet.ViewModels
                     // subscription per period until subend.
                     while (begindate < GlobalValues.subend)
                     {
-                        foreach (Subscription sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Normal))
+                        foreach (Subscription sub in GlobalValues.CurrentSubs.Where(t => t.SubscriptionType == SubType.Subscription))
                         {
                             PayMethod paym = !createddom ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod == PayMethod.Empty ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod;
                             MemberOptions lvl12 = new(GlobalValues.alloptionsprice);
-                            var values = GlobalValues.CurrentMember.Subscriptions.AddSubscription(sub.Id, GlobalValues.currentOwner, GlobalValues.currentsub.get_Amount(true), lvl12, 0, begindate.Value, CleanDateTime(sub.CalculateEndDate(begindate.Value, GlobalValues.CurrentMember.OwnerId)).Date, "", "", (int)paym, GlobalValues.CreatedBy, expires: false);
+                            var values = GlobalValues.CurrentMember.Subscriptions.AddSubscription(sub.Id, GlobalValues.currentOwner, GlobalValues.currentsub.get_Amount(true), lvl12, 0, begindate.Value, CleanDateTime(sub.CalculateEndDate(begindate.Value, GlobalValues.CurrentMember.OwnerId)).Date, "", "", (int)paym, GlobalValues.CreatedBy, aAutoExtend: false, aAutoEndDate: null);
 
                             if (values.IdCreated > 0)
                             {
@@ -1239,9 +1239,9 @@ namespace ClubTablet.ViewModels
                                     if (!string.IsNullOrEmpty(tid))
                                     {
 
-                                        if (CommunicationHtml.HasHtml(tid, GlobalValues.GlobalLanguage.ToString(), newSub.OwnerId))
+                                        if (HasHtml(tid, GlobalValues.GlobalLanguage.ToString(), newSub.OwnerId))
                                         {
-                                            string html = CommunicationHtml.GetHtml(tid, newSub.OwnerId);
+                                            string html = GetHtml(tid, newSub.OwnerId);
                                             subcontract = newSub.ReplaceWithSubscriptionInfo(html.ToString());
                                             if (!string.IsNullOrEmpty(subcontract))
                                             {
@@ -1299,7 +1299,7 @@ namespace ClubTablet.ViewModels
                 MemberOptions lvl1 = new(0);
                 // The entry-fee record starts and ends on the same day; ExtraSubMessage lines are
                 // joined into its description.
-                var values = GlobalValues.CurrentMember.Subscriptions.AddSubscription(instap.Id, GlobalValues.currentOwner, GlobalValues.overrideextrakost ?? instap.get_Amount(includevat: false) - GlobalValues.extrainstapdiscount, lvl1, 0, GlobalValues.subbegin, GlobalValues.subbegin, String.Join(Environment.NewLine, GlobalValues.ExtraSubMessage), "", (int)(GlobalValues.PayNowMethod == PayMethod.Empty ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod), GlobalValues.CreatedBy, expires: false);
+                var values = GlobalValues.CurrentMember.Subscriptions.AddSubscription(instap.Id, GlobalValues.currentOwner, GlobalValues.overrideextrakost ?? instap.get_Amount(false) - GlobalValues.extrainstapdiscount, lvl1, 0, GlobalValues.subbegin, GlobalValues.subbegin, String.Join(Environment.NewLine, GlobalValues.ExtraSubMessage), "", (int)(GlobalValues.PayNowMethod == PayMethod.Empty ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod), GlobalValues.CreatedBy, aAutoExtend: false, aAutoEndDate: null);
 
                 if (values.IdCreated > 0)
                 {
@@ -1314,9 +1314,9 @@ namespace ClubTablet.ViewModels
                         if (!string.IsNullOrEmpty(tid))
                         {
 
-                            if (CommunicationHtml.HasHtml(tid, GlobalValues.GlobalLanguage.ToString(), newSub.OwnerId))
+                            if (HasHtml(tid, GlobalValues.GlobalLanguage.ToString(), newSub.OwnerId))
                             {
-                                string html = CommunicationHtml.GetHtml(tid, newSub.OwnerId);
+                                string html = GetHtml(tid, newSub.OwnerId);
                                 subcontract = newSub.ReplaceWithSubscriptionInfo(html.ToString());
                                 if (!string.IsNullOrEmpty(subcontract))
                                 {
@@ -1352,7 +1352,7 @@ namespace ClubTablet.ViewModels
 
                 // This repeats the fee computed above, so the note shows the same amount that was
                 // recorded.
-                entryfeetE = entryfeetE + (GlobalValues.overrideextrakost ?? instap.get_Amount(includevat: false) - GlobalValues.extrainstapdiscount);
+                entryfeetE = entryfeetE + (GlobalValues.overrideextrakost ?? instap.get_Amount(false) - GlobalValues.extrainstapdiscount);
                 paynowabo.Add(values.IdCreated);
             }
 
@@ -1375,7 +1375,7 @@ namespace ClubTablet.ViewModels
                 MemberSubscription newSub = new(TorveNoUtility.user, 377);
                 // The free month starts the day after the member's last valid subscription and
                 // runs one month from that date.
-                GlobalValues.CurrentMember.Subscriptions.AddSubscription(377, GlobalValues.currentOwner, 0, lvl1, 0, GlobalValues.CurrentMember.LastSubscriptionValidUntil.AddDays(1), GlobalValues.CurrentMember.LastSubscriptionValidUntil.AddMonths(1), "Promo - Gratis Maand bij Aanbrengen Bestaand Lid", "", (int)(GlobalValues.PayNowMethod == PayMethod.Empty ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod), GlobalValues.CreatedBy, expires: false);
+                GlobalValues.CurrentMember.Subscriptions.AddSubscription(377, GlobalValues.currentOwner, 0, lvl1, 0, GlobalValues.CurrentMember.LastSubscriptionValidUntil.AddDays(1), GlobalValues.CurrentMember.LastSubscriptionValidUntil.AddMonths(1), "Promo - Gratis Maand bij Aanbrengen Bestaand Lid", "", (int)(GlobalValues.PayNowMethod == PayMethod.Empty ? GlobalValues.SubPayMethod : GlobalValues.PayNowMethod), GlobalValues.CreatedBy, aAutoExtend: false, aAutoEndDate: null);
 
                 if (newSub != null)
                 {
@@ -1386,9 +1386,9 @@ namespace ClubTablet.ViewModels
                     if (!string.IsNullOrEmpty(tid))
                     {
 
-                        if (CommunicationHtml.HasHtml(tid, GlobalValues.GlobalLanguage.ToString(), newSub.OwnerId))
+                        if (HasHtml(tid, GlobalValues.GlobalLanguage.ToString(), newSub.OwnerId))
                         {
-                            string html = CommunicationHtml.GetHtml(tid, newSub.OwnerId);
+                            string html = GetHtml(tid, newSub.OwnerId);
                             subcontract = newSub.ReplaceWithSubscriptionInfo(html.ToString());
                             if (!string.IsNullOrEmpty(subcontract))
                             {

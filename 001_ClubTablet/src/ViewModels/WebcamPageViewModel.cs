@@ -188,7 +188,7 @@ namespace ClubTablet.ViewModels
             }
             catch (Exception errorException)
             {
-                HandleGeneralError(errorException, "GetVideoDevices", null);
+                HandleGeneralError(errorException, "GetVideoDevices");
             }
         }
         #region Button Click Events
@@ -217,7 +217,7 @@ namespace ClubTablet.ViewModels
             }
             catch (Exception errorException)
             {
-                HandleGeneralError(errorException, "btnBack_Click", null);
+                HandleGeneralError(errorException, "btnBack_Click");
             }
         }
         /// <summary>
@@ -259,7 +259,7 @@ namespace ClubTablet.ViewModels
             }
             catch (Exception errorException)
             {
-                HandleGeneralError(errorException, "btnNext_Click", null);
+                HandleGeneralError(errorException, "btnNext_Click");
             }
         }
         private void ExitForm(string returnvalue = null)
@@ -300,7 +300,7 @@ namespace ClubTablet.ViewModels
             }
             catch (Exception errorException)
             {
-                HandleGeneralError(errorException, "ExitForm", null);
+                HandleGeneralError(errorException, "ExitForm");
             }
         }
         private void btnHome_Click()
@@ -314,7 +314,7 @@ namespace ClubTablet.ViewModels
             }
             catch (Exception errorException)
             {
-                HandleGeneralError(errorException, "btnHome_Click", null);
+                HandleGeneralError(errorException, "btnHome_Click");
             }
         }
         /// <summary>
@@ -369,7 +369,7 @@ namespace ClubTablet.ViewModels
             }
             catch (Exception errorException)
             {
-                HandleGeneralError(errorException, "btnTakePicture_Click", null);
+                HandleGeneralError(errorException, "btnTakePicture_Click");
             }
         }
         /// <summary>
@@ -409,7 +409,7 @@ namespace ClubTablet.ViewModels
             }
             catch (Exception errorException)
             {
-                HandleGeneralError(errorException, "btnRefusePicture_Click", null);
+                HandleGeneralError(errorException, "btnRefusePicture_Click");
             }
 
         }
@@ -467,7 +467,7 @@ namespace ClubTablet.ViewModels
             }
             catch (Exception errorException)
             {
-                HandleGeneralError(errorException, "StopCamera", null);
+                HandleGeneralError(errorException, "StopCamera");
             }
         }
 
@@ -479,7 +479,7 @@ namespace ClubTablet.ViewModels
             }
             catch (Exception errorException)
             {
-                HandleGeneralError(errorException, "thrashOldCamera", null);
+                HandleGeneralError(errorException, "thrashOldCamera");
             }
         }
         /// <summary>
@@ -555,7 +555,7 @@ namespace ClubTablet.ViewModels
             }
             catch (Exception errorException)
             {
-                HandleGeneralError(errorException, "StartCamera", null);
+                HandleGeneralError(errorException, "StartCamera");
             }
         }
         #endregion

@@ -40,7 +40,7 @@ namespace ClubTablet.Views
             }
             catch (Exception ex)
             {
-                dataContext?.HandleGeneralError(ex, methodname: nameof(Page_Loaded));
+                dataContext?.HandleGeneralError(ex, moduleName: nameof(Page_Loaded));
             }
         }
 
@@ -77,7 +77,7 @@ namespace ClubTablet.Views
             }
             catch (Exception ex)
             {
-                dataContext?.HandleGeneralError(ex, methodname: nameof(ComboBox_SelectionChanged));
+                dataContext?.HandleGeneralError(ex, moduleName: nameof(ComboBox_SelectionChanged));
             }
         }
 

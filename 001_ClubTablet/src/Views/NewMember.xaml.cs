@@ -493,7 +493,7 @@ namespace ClubTablet.Views
                 // as they were.
                 if (sender is TextBox tb && !string.IsNullOrWhiteSpace(tb.Text))
                 {
-                    DLMember.STMEMBERDataTable members = TorveNoUtility.GetMembersByName(tb.Text);
+                    DLMember.STMEMBERRow[] members = TorveNoUtility.GetMembersByName(tb.Text);
                     if (members != null && members.Any())
                     {
                         // A fresh collection is built for every search, so results never pile up

@@ -44,7 +44,7 @@ namespace ClubTablet.Views
             {
                 // Any camera start failure is shown to the user as the full exception text in an
                 // OK dialog; the discard ignores the dialog result.
-                _ = MyDialogViewModel.Prompt(ex.ToString(), "", "", InputType.Ok, null, false);
+                MyDialogViewModel.Prompt(ex.ToString(), "", "", InputType.Ok, null, false);
             }
         }
     }
