@@ -1,4 +1,3 @@
-using ClubTablet.Utilities;
 using ClubTablet.ViewModels;
 using System.Windows.Controls;
 
@@ -15,10 +14,6 @@ namespace ClubTablet.Views
         {
             InitializeComponent();
             DataContext = dataContext = new ChoiceViewModel();
-            NewSubLabel.Text = Translate.TranslateNow("LabelNewSubscription", GlobalValues.GlobalLanguage);
-            UpgradeSubLabel.Text = Translate.TranslateNow("LabelUpgradeSubscription", GlobalValues.GlobalLanguage);
-            FreezeSubLabel.Text = Translate.TranslateNow("LabelFreezeSubscription", GlobalValues.GlobalLanguage);
-            BackLabel.Text = Translate.TranslateNow("BackLabel", GlobalValues.GlobalLanguage);
         }
     }
 }
