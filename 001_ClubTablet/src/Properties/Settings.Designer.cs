@@ -1,5 +1,5 @@
 // The tablet's settings: connection, colours, pricing and session options read through Settings.Default.
-// Defaults point at this machine's database; a site changes them in ClubTablet.exe.config.
+// Defaults point at this machine's database; a site changes them in ClubTablet.exe.config (App.config).
 namespace ClubTablet.Properties
 {
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
