@@ -1,7 +1,5 @@
 using System.Drawing.Printing;
 using System.Runtime.InteropServices.ComTypes;
-using Ghostscript.NET.Processor;
-using Spire.Doc;
 using Spire.Pdf;
 
 namespace ClubTablet.Utilities

@@ -12,7 +12,6 @@ using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.DataLayer.DLPosTableAdapters;
 using Microsoft.Data.SqlClient;
-using OpenIbanSharp.Models;
 using System.Windows.Threading;
 using static ClubTablet.ViewModels.MyDialogViewModel;
 using static Drabezo.TorveNo.DataLayer.DLMember;

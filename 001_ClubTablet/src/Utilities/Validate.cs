@@ -3,7 +3,6 @@ using System.Linq;
 using System.Net.Mail;
 using System.Text;
 using System.Text.RegularExpressions;
-using OpenIbanSharp;
 using OpenIbanSharp.Clients;
 using OpenIbanSharp.Models;
 using PhoneNumbers;

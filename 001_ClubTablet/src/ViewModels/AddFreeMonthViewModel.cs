@@ -1,4 +1,3 @@
-using Accord.Video.DirectShow;
 using Drabezo.TorveNo.BusinessLayer;
 using ClubTablet.Base;
 using ClubTablet.Customs;

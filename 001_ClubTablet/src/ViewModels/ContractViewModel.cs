@@ -22,7 +22,6 @@ using System.Windows.Shapes;
 using ClubTablet.Views;
 using System.Linq;
 using ClubTablet.Properties;
-using WpfAnimatedGif;
 using ClubTablet.Helpers;
 using Drabezo.TorveNo.DataLayer;
 using System.Windows.Markup;

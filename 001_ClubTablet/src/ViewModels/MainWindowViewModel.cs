@@ -13,13 +13,11 @@ using ClubTablet.Services;
 using ClubTablet.Utilities;
 using Drabezo.TorveNo.DataLayer;
 using Egelke.Eid.Client;
-using Spire.Pdf;
 using ImageFormat = System.Drawing.Imaging.ImageFormat;
 using Application = System.Windows.Application;
 using ClubTablet.Views;
 using System.Windows.Input;
 using System.Windows.Media;
-using WpfAnimatedGif;
 using Brushes = System.Windows.Media.Brushes;
 
 namespace ClubTablet.ViewModels

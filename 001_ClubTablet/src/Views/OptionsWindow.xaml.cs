@@ -1,7 +1,6 @@
 using ClubTablet.Models;
 using ClubTablet.ViewModels;
 using Drabezo.TorveNo.BusinessLayer;
-using Spire.Doc.Documents;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
