@@ -10,6 +10,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
+using Colors = System.Windows.Media.Colors;
 
 namespace ClubTablet.Base
 {
@@ -23,7 +24,7 @@ namespace ClubTablet.Base
         private bool _Loading { get; set; }
         private Popup loaderPopup { get; set; }
         public event PropertyChangedEventHandler PropertyChanged;
-        protected void OnPropertyChanged(string propertyName)
+        protected void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             if (PropertyChanged != null)
             {

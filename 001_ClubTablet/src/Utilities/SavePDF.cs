@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Spire.Doc;
 using Spire.Doc.Documents;
-using Spire.Doc.Fields;
 using Spire.Pdf.Graphics;
 using Spire.Pdf;
 using System.IO;
@@ -14,6 +13,7 @@ using Ghostscript.NET.Processor;
 using static ClubTablet.Views.MemberChoice;
 using static ClubTablet.Utilities.SavePDF;
 using Spire.Pdf.Exporting;
+using Document = Spire.Doc.Document;
 namespace ClubTablet.Utilities
 {
 
@@ -789,7 +789,7 @@ namespace ClubTablet.Utilities
         /// </summary>
         private static MemberSubscription GetSub(Member member)
         {
-            return member.Subscriptions.Items.Where((MemberSubscription t) => t.BeginDate.Date <= DateTime.Now.Date).Where((MemberSubscription t) => t.SubscriptionAmount > 0.0M).Where((MemberSubscription t) => t.SubscriptionType == SubType.Sub).OrderByDescending((MemberSubscription t) => t.BeginDate)
+            return member.Subscriptions.Items.Where((MemberSubscription t) => t.BeginDate.Date <= DateTime.Now.Date).Where((MemberSubscription t) => t.SubscriptionAmount > 0.0M).Where((MemberSubscription t) => t.SubscriptionType == SubType.Subscription).OrderByDescending((MemberSubscription t) => t.BeginDate)
                 .FirstOrDefault();
 
 

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Net.Mail;
 using System.Text;
 using System.Text.RegularExpressions;
-using OpenIbanSharp;
 using OpenIbanSharp.Clients;
 using OpenIbanSharp.Models;
 using PhoneNumbers;
@@ -118,6 +117,14 @@ namespace ClubTablet.Utilities
             // Unlike IsPhoneNumber, parse errors are not caught here and reach the caller.
             PhoneNumber phoneNumber = phoneNumberUtil.Parse(number, "BE");
             return phoneNumberUtil.Format(phoneNumber, PhoneNumberFormat.INTERNATIONAL);
+        }
+        /// <summary>
+        /// The number as stored: without any spaces and in capitals, e.g. an IBAN typed in groups.
+        /// </summary>
+        public static string GetInternationalNumberNoSpaces(string number)
+        {
+            if (string.IsNullOrWhiteSpace(number)) return number;
+            return Regex.Replace(number, @"\s+", string.Empty).ToUpperInvariant();
         }
         public static BankResponse ParseIBAN(string ibancode)
         {

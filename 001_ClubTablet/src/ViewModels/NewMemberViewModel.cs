@@ -14,14 +14,11 @@ using System.Windows.Media.Effects;
 using System.Windows.Navigation;
 using System.Data;
 using System.Windows.Threading;
-using Egelke.Eid.Client.Model.Data;
 using ClubTablet.Utilities;
 using Drabezo.TorveNo.BusinessLayer;
 using Egelke.Eid.Client.Model;
 using ClubTablet.Customs;
 using System.Windows.Input;
-using Onova.Models;
-using ClubTablet.Pages;
 using System.Windows.Media.Imaging;
 using ClubTablet.Base;
 using ClubTablet.Models;
@@ -32,7 +29,7 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using ClubTablet.Entities;
+using InputType = ClubTablet.Helpers.InputType;
 
 namespace ClubTablet.ViewModels
 {
@@ -1436,11 +1433,11 @@ namespace ClubTablet.ViewModels
                     // Gender is left at the enum default unless IsMale is set; the female choice
                     // relies on that default.
                     GenderType gender = default;
-                    if (IsMale) gender = GenderType.Masculine;
+                    if (IsMale) gender = GenderType.Male;
                     System.Drawing.Image image =null;
                     if (eidpicture!= null)
                     {
-                        image = GeneralManager.ConvertByteArrayToImage(eidpicture);
+                        image = ClubUtilities.ByteArrayToImage(eidpicture);
                     }
                     // An existing member is updated in place. Fields this page does not edit, such
                     // as the twenty info slots, note, barcode, status and visit count, are passed

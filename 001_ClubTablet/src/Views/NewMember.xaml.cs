@@ -1,6 +1,5 @@
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.DataLayer;
-using ClubTablet.ModelPopup;
 using ClubTablet.Models;
 using ClubTablet.Utilities;
 using ClubTablet.ViewModels;
@@ -494,7 +493,7 @@ namespace ClubTablet.Views
                 // as they were.
                 if (sender is TextBox tb && !string.IsNullOrWhiteSpace(tb.Text))
                 {
-                    DLMember.STMEMBERDataTable members = TorveNoUtility.GetMembersByName(tb.Text);
+                    DLMember.STMEMBERRow[] members = TorveNoUtility.GetMembersByName(tb.Text);
                     if (members != null && members.Any())
                     {
                         // A fresh collection is built for every search, so results never pile up

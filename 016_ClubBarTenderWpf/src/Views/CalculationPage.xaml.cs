@@ -1,7 +1,6 @@
 using Club_BarTender_Wpf.Customs;
 using Club_BarTender_Wpf.Helpers;
 using Club_BarTender_Wpf.Models;
-using Club_BarTender_Wpf.Models.CalculationPrinterModels;
 using Club_BarTender_Wpf.ViewsModel;
 using Drabezo.TorveNo.BusinessLayer;
 using  System.Runtime;
@@ -15,6 +14,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
+using Colors = System.Windows.Media.Colors;
 
 namespace Club_BarTender_Wpf.Views
 {

@@ -2,8 +2,6 @@ using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.Logon;
 using Club_BarTender_Wpf.Customs;
-using Club_BarTender_Wpf.BacsServices;
-using Club_BarTender_Wpf.Notifications;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -18,6 +16,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
+using Colors = System.Windows.Media.Colors;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using Club_BarTender_Wpf.Helpers;
@@ -460,13 +459,30 @@ namespace Club_BarTender_Wpf.ViewsModel
             {
                 // Looks up the client display that is set up in the settings for this
                 // application's id.
-                return ConnectedUser.ClientDisplays.FindById((ConnectedUser.ClientSettings[AppId.CLUB_BARTENDER_WPF]).Id);
+                return ConnectedUser.ClientDisplays.FindById(new ClientSettingsFactory(ConnectedUser).Settings(Environment.MachineName, AppId.BarTender).Id);
             }
         }
 
         public void AddDebugLog(string aText, System.Drawing.Color aColor = default, [CallerMemberName] string moduleName = "")
         {
             ((App)Application.Current).AddDebugLog(aText, aColor, moduleName);
+        }
+
+        /// <summary>
+        /// Plays one of the sounds shipped in Resources; a missing or unplayable sound is logged.
+        /// </summary>
+        public void PlayWavResource(string aFileName)
+        {
+            try
+            {
+                var lInfo = Application.GetResourceStream(new Uri("pack://application:,,,/Resources/" + aFileName, UriKind.Absolute));
+                using (var lPlayer = new System.Media.SoundPlayer(lInfo.Stream))
+                    lPlayer.Play();
+            }
+            catch (Exception ex)
+            {
+                AddDebugLog("PlayWavResource " + aFileName + ": " + ex.Message);
+            }
         }
 
         public void AddDebugLog(Exception ex, [CallerMemberName] string moduleName = "")

@@ -1,5 +1,4 @@
 using Club_BarTender_Wpf.Customs;
-using Club_BarTender_Wpf.Models.Common;
 using Club_BarTender_Wpf.Views;
 using Club_BarTender_Wpf.Views.Tables;
 using Drabezo.TorveNo.BusinessLayer;
@@ -16,6 +15,7 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using BalanceTableAdapter = Drabezo.TorveNo.DataLayer.DLPosTableAdapters.STBALANCETableAdapter;
 
 namespace Club_BarTender_Wpf.ViewsModel.Tables
 {
@@ -352,7 +352,7 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
     {
       try
       {
-        Orders orders = new Orders(ConnectedUser, Club.Id, Order.OrderTypes.TableBooker, "TABLEBOOKER");
+        Orders orders = new Orders(ConnectedUser, Club.Id, 24, "TABLEBOOKER");
 
         var datalist = orders.Items;
 
@@ -379,13 +379,13 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
       {
         List<FilterKeyValueOperator> Filter = new List<FilterKeyValueOperator>();
          
-        Filter.Add(new FilterKeyValueOperator("OWNERID", Club.Id, FilterOperatorType.Equal));
+        Filter.Add(new FilterKeyValueOperator("OWNERID", Club.Id, FilterOperatorType.Equals));
         // Only rows created today on this club's configured pos point are loaded.
-        Filter.Add(new FilterKeyValueOperator("CREATEDONFROM", DateTime.Today, FilterOperatorType.Equal));
-        Filter.Add(new FilterKeyValueOperator("POSPOINTID", ClubLogon.ClientSettings.PosPointId, FilterOperatorType.Equal));
+        Filter.Add(new FilterKeyValueOperator("CREATEDONFROM", DateTime.Today, FilterOperatorType.Equals));
+        Filter.Add(new FilterKeyValueOperator("POSPOINTID", ClubLogon.ClientSettings.PosPointId, FilterOperatorType.Equals));
         // The raw table is kept in data because the print handler aggregates from it, not from the
         // filtered grid.
-        data = (STMEMBERPOSDataTable)new MemberPaymentFactory(ConnectedUser).GetDataByQuery(SearchPosMode.Detail, Filter);
+        data = (STMEMBERPOSDataTable)new MemberPaymentFactory(ConnectedUser).GetDataByQuery(SearchPosMode.Sales, Filter);
 
         Todaysdata = new ObservableCollection<Models.TodayOrder>();
         foreach (STMEMBERPOSRow lRow in data)
