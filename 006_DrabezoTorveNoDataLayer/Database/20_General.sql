@@ -830,7 +830,7 @@ CREATE TABLE [General].[STAILOG] (
 );
 
 CREATE TABLE [General].[STASSISTANTCONV] (
-    [conversation_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [conversation_id] nvarchar(100) NOT NULL PRIMARY KEY,
     [club_id] int NULL,
     [cost] decimal(18, 2) NULL,
     [created] datetime NULL,
@@ -860,7 +860,7 @@ CREATE TABLE [General].[STCHATBOTQA] (
     [answer] nvarchar(max) NULL,
     [answered_by] nvarchar(250) NULL,
     [answered_on] datetime NULL,
-    [conversation_id] int NULL,
+    [conversation_id] nvarchar(100) NULL,
     [created_on] datetime NULL DEFAULT (getdate()),
     [lang_id] nvarchar(100) NULL,
     [mailed_on] datetime NULL,

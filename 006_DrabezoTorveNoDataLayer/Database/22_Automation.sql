@@ -5,7 +5,7 @@ CREATE TABLE [Automation].[STAGENTTHREAD] (
     [channel] nvarchar(250) NULL,
     [close_reason] nvarchar(250) NULL,
     [closed_on] datetime NULL,
-    [conversation_id] int NULL,
+    [conversation_id] nvarchar(100) NULL,
     [created_by] nvarchar(250) NULL,
     [expires_on] datetime NULL,
     [handed_over_emp_id] int NULL,
