@@ -38,9 +38,9 @@ namespace ClubTablet.Utilities
             get
             {
                 // The owner id comes from the first four characters of the machine name,
-                // upper-cased. An unknown prefix falls back to owner 1. A machine name shorter
-                // than four characters makes Substring throw.
-                switch (Environment.MachineName.Substring(0, 4).ToUpper())
+                // upper-cased. An unknown prefix, or a name shorter than four characters, falls
+                // back to owner 1.
+                switch (Environment.MachineName.PadRight(4).Substring(0, 4).ToUpper())
                 {
                     case "LSKE": return 8;
                     case "LSAA": return 4;
@@ -280,7 +280,7 @@ namespace ClubTablet.Utilities
         public static bool promptstudent = false;
         private static Language StartingDefaultLanguage()
         {
-            switch (Environment.MachineName.Substring(0, 4).ToUpper())
+            switch (Environment.MachineName.PadRight(4).Substring(0, 4).ToUpper())
             {
                 case "LSKE":
                 case "LSKA":

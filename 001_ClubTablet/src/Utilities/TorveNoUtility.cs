@@ -299,7 +299,8 @@ namespace ClubTablet.Utilities
                 if (IsConnected())
                 {
                     int? aMemberId2;
-                    var aMemberId = ClubTablet.Views.MemberChoice.GlobalValues.currentsub.HasPayPeriod == false;
+                    // The member is saved before the subscription page, when no subscription is chosen yet.
+                    var aMemberId = ClubTablet.Views.MemberChoice.GlobalValues.CurrentSubs?.FirstOrDefault()?.HasPayPeriod == false;
 
                     aMemberId2 = null;
 
