@@ -263,8 +263,8 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Insert(int option_id, int option_id2, string percentage, decimal amount, global::System.DateTime p4, string created_by) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERPAYOPTION ([option_id], [amount], [created_by]) VALUES (@option_id, @amount, @created_by)", "@option_id", option_id, "@option_id2", option_id2, "@percentage", percentage, "@amount", amount, "@p4", p4, "@created_by", created_by));
+        public virtual int Insert(int pay_sequence_no, int option_id, string percentage, decimal amount, global::System.DateTime created_on, string created_by) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERPAYOPTION ([pay_sequence_no], [option_id], [perc], [amount], [created_on], [created_by]) VALUES (@pay_sequence_no, @option_id, @perc, @amount, @created_on, @created_by)", "@pay_sequence_no", pay_sequence_no, "@option_id", option_id, "@perc", percentage, "@amount", amount, "@created_on", created_on, "@created_by", created_by));
         }
 
     }
