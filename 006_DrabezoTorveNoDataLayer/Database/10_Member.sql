@@ -411,9 +411,9 @@ CREATE TABLE [Member].[STMEMBERCONSENT] (
 GO
 
 CREATE TABLE [Member].[STMEMBERCONTRACT] (
-    [member_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [member_id] int NOT NULL,
     [contract] varbinary(max) NULL,
-    [contract_id] int NULL,
+    [contract_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [created_by] nvarchar(250) NULL,
     [created_on] datetime NULL DEFAULT (getdate()),
     [end_date] datetime NULL,

@@ -31116,9 +31116,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STMEMBERCONTRACTRow FindBymember_id(int member_id) {
+            public STMEMBERCONTRACTRow FindBycontract_id(int contract_id) {
                 return ((STMEMBERCONTRACTRow)(this.Rows.Find(new object[] {
-                            member_id})));
+                            contract_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -31168,12 +31168,12 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnstart_date = new global::System.Data.DataColumn("start_date", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnstart_date);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnmember_id}, true));
-                this.columnmember_id.AutoIncrement = true;
-                this.columnmember_id.AutoIncrementSeed = -1;
-                this.columnmember_id.AutoIncrementStep = -1;
-                this.columnmember_id.AllowDBNull = false;
-                this.columnmember_id.Unique = true;
+                            this.columncontract_id}, true));
+                this.columncontract_id.AutoIncrement = true;
+                this.columncontract_id.AutoIncrementSeed = -1;
+                this.columncontract_id.AutoIncrementStep = -1;
+                this.columncontract_id.AllowDBNull = false;
+                this.columncontract_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
