@@ -1,0 +1,179 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using ClubTablet.Helpers;
+using ClubTablet.Utilities;
+using Drabezo.TorveNo.BusinessLayer;
+using Microsoft.Data.SqlClient;
+using Xunit;
+using PayMethod = ClubTablet.Helpers.PayMethod;
+
+namespace TorveNo.Tests
+{
+    /// <summary>
+    /// The sign-up tablet's jobs behind its logon (TorveNoUtility.Login), calling 004 as the tablet's pages do. The
+    /// pages themselves are WPF and do not load here, so the calls repeat the arguments the tablet joins.
+    /// </summary>
+    [Collection("Database")]
+    public class TabletTests
+    {
+        private const string CreatedBy = "Club Tablet";
+        private const int Owner = 1;
+        private readonly SqlServerFixture mDatabase;
+
+        public TabletTests(SqlServerFixture aDatabase)
+        {
+            mDatabase = aDatabase;
+        }
+
+        // The state TorveNoUtility.Login leaves; Login itself is not JIT-compiled under Mono, as its error prompt goes
+        // through WPF's Dispatcher.Invoke(Action).
+        private ConnectedUser Login()
+        {
+            TorveNoUtility.user = new ConnectedUser(mDatabase.ConnectionString, "Club Tablet");
+            typeof(TorveNoUtility).GetField("isconnected", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+            return TorveNoUtility.user;
+        }
+
+        private int Scalar(string aSql, params (string, object)[] aParameters)
+        {
+            using (SqlConnection lConnection = new SqlConnection(mDatabase.ConnectionString))
+            using (var lCommand = new SqlCommand(aSql, lConnection))
+            {
+                lConnection.Open();
+                foreach (var (lName, lValue) in aParameters) lCommand.Parameters.AddWithValue(lName, lValue);
+                return Convert.ToInt32(lCommand.ExecuteScalar());
+            }
+        }
+
+        // TorveNoUtility.CreateMember as NewMemberViewModel.btnSave calls it for a new member.
+        private Member SignUp(ConnectedUser aUser, string aFirstName, string aName, string aEmail)
+        {
+            int? lId = null;
+            var lResult = aUser.MemberFactory.AddMember(ref lId, null, aFirstName, aName, "Kerkstraat 12", "9000", "Gent", new DateTime(1991, 3, 4),
+                Validate.GetInternationalNumber(""), Validate.GetInternationalNumber("0470 12 34 56"), aEmail, "", ClubTablet.Helpers.Language.NL.ToString(),
+                GenderType.Female, CreatedBy, Owner, new string[] { }, null, null, null, "", "BE", false, null, false);
+            Assert.True(lResult.ReturnCode == ReturnCodes.Ok, lResult.Message);
+            return lResult.BusinessObjectCreated;
+        }
+
+        // A monthly subscription sold in club 1 with one option of 5 a month, as the subscription page lists them.
+        private (int SubId, int OptionId) MonthlySubscriptionWithOption(string aName)
+        {
+            int lSubId = Scalar("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, vat, pay_period_months) VALUES (@d, 12, 'm', 40, 1, 21, 1); SELECT CAST(SCOPE_IDENTITY() AS int)", ("@d", aName));
+            Scalar("INSERT INTO Member.STSUBOWNER (sub_id, owner_id, sales, checkin) VALUES (@s, 1, 1, 1); SELECT 0", ("@s", lSubId));
+            int lOptionId = Scalar("INSERT INTO Member.STOPTION (option_name) VALUES (@n); SELECT CAST(SCOPE_IDENTITY() AS int)", ("@n", aName + " sauna"));
+            Scalar("INSERT INTO Member.STSUBOPTION (sub_id, option_id, amount, owner_id) VALUES (@s, @o, 5, 0); SELECT 0", ("@s", lSubId), ("@o", lOptionId));
+            return (lSubId, lOptionId);
+        }
+
+        [Fact]
+        public void NewMember_IsSignedUp_AndFoundByItsEmail()
+        {
+            ConnectedUser lUser = Login();
+            Member lMember = SignUp(lUser, "Lies", "Tabletlid", "lies.tablet@example.org");
+
+            Member lFound = TorveNoUtility.GetMember("lies.tablet@example.org");
+            Assert.NotNull(lFound);
+            Assert.Equal(lMember.MemberId, lFound.MemberId);
+            Assert.Equal("Tabletlid", lFound.Name);
+            Assert.Equal("Lies", lFound.Firstname);
+            Assert.Equal("+32 470 12 34 56", lFound.MobileNumber);
+        }
+
+        [Fact]
+        public void MemberSearch_FindsByNameAndFirstName_AndById()
+        {
+            ConnectedUser lUser = Login();
+            Member lMember = SignUp(lUser, "Wout", "Zoekertje", "wout.zoek@example.org");
+
+            Assert.Contains(TorveNoUtility.GetMembersByName("Zoekertje"), r => r.member_id == lMember.MemberId);
+            Assert.Contains(TorveNoUtility.GetMembersByName("Wout Zoekertje"), r => r.member_id == lMember.MemberId);
+            Assert.Equal("Zoekertje", TorveNoUtility.GetMember(lMember.MemberId).Name);
+        }
+
+        [Fact]
+        public void SepaMandate_IsStoredOnTheMember()
+        {
+            ConnectedUser lUser = Login();
+            Member lMember = SignUp(lUser, "Sep", "Mandaat", "sep.mandaat@example.org");
+
+            // SubscriptionConfirmationViewModel.AskIBAN with the IBAN the member typed and the bank's BIC.
+            lMember.UpdateSepa(lMember.MemberId.ToString(), "BE68539007547034", "GKCCBEBB", false, DateTime.Now, true, CreatedBy);
+
+            Member lRead = TorveNoUtility.GetMember(lMember.MemberId);
+            Assert.Equal("BE68539007547034", lRead.IBAN);
+            Assert.Equal("GKCCBEBB", lRead.BIC);
+            Assert.Equal(lMember.MemberId.ToString(), lRead.SepaMandateId);
+        }
+
+        [Fact]
+        public void ChosenSubscription_IsAddedWithItsOptionsAndPayMethod_AndItsContractSaved()
+        {
+            var (lSubId, lOptionId) = MonthlySubscriptionWithOption("Tablet monthly");
+            ConnectedUser lUser = Login();
+            Member lMember = SignUp(lUser, "Abo", "Nement", "abo.nement@example.org");
+
+            // NewSubscriptionViewModel: the chosen subscription and its options.
+            Subscription lSub = TorveNoUtility.GetSubscription(lSubId);
+            Assert.NotNull(lSub);
+            SubscriptionOption lOption = Assert.Single(lSub.GetOptions(), o => o.OptionId == lOptionId);
+
+            // SubscriptionConfirmationViewModel.ft, promo month paid by direct debit.
+            DateTime lBegin = DateTime.Today;
+            var lValues = lMember.Subscriptions.AddSubscription(lSub.Id, Owner, 0, new MemberOptions(0), 0, lBegin, lBegin.AddMonths(1).AddDays(-1),
+                "Promo", "", (int)PayMethod.Dom, CreatedBy, false, null);
+            Assert.True(lValues.ReturnCode == ReturnCodes.Ok, lValues.Message);
+            MemberSubscription lNewSub = new MemberSubscription(lUser, lValues.IdCreated);
+            lNewSub.Contract();
+            lMember.Subscriptions.AddOption(lValues.IdCreated, Owner, 0, lOption.OptionId, CreatedBy);
+
+            // ContractViewModel.AddImageToPDF once the contract is signed.
+            lNewSub.InsertContract(lNewSub.BeginDate, lNewSub.Subscription.CalculateContractEndDate(lNewSub.BeginDate), "SignContract", null, "");
+
+            MemberSubscription lRead = new MemberSubscription(lUser, lValues.IdCreated);
+            Assert.Equal(lSubId, lRead.SubscriptionId);
+            Assert.Equal((int)PayMethod.Dom, lRead.PayMethodId);
+            Assert.Equal(lBegin.AddMonths(1).AddDays(-1), lRead.EndDate);
+            Assert.Contains(lRead.Options, o => o.OptionId == lOptionId);
+            Assert.True(lRead.ContractId.HasValue);
+        }
+
+        [Fact]
+        public void Upgrade_AddsAndRemovesAnOption_WithTheOptionsAmount()
+        {
+            var (lSubId, lOptionId) = MonthlySubscriptionWithOption("Tablet upgrade");
+            ConnectedUser lUser = Login();
+            Member lMember = SignUp(lUser, "Up", "Grade", "up.grade@example.org");
+            var lValues = lMember.Subscriptions.AddSubscription(lSubId, Owner, 40, new MemberOptions(0), 0, DateTime.Today, DateTime.Today.AddMonths(1).AddDays(-1),
+                "", "", (int)PayMethod.Dom, CreatedBy, false, null);
+            Assert.True(lValues.ReturnCode == ReturnCodes.Ok, lValues.Message);
+            SubscriptionOption lOption = TorveNoUtility.GetSubscription(lSubId).GetOptions().Single(o => o.OptionId == lOptionId);
+
+            // UpgradeWindowViewModel.btnNext_Click: the options chosen are added ...
+            MemberSubscription lSub = new MemberSubscription(lUser, lValues.IdCreated);
+            lSub.AddOption(lOption.Amount, lOption.OptionId, CreatedBy, false);
+            decimal lOptAmount = lOption.Amount;
+            lMember.Subscriptions.AddFutureOption(lSubId, lOption.OptionId, lOptAmount, lSub.BeginDate, CreatedBy);
+            lOptAmount += lSub.OptionsAmount;
+            lSub.UpdateSubscription(lSub.SubscriptionAmount, lOptAmount, lSub.ProRataAmount, lSub.BeginDate, lSub.EndDate, lSub.Note, lSub.Reference, lSub.PayMethodId,
+                CreatedBy, lSub.AutoExtend, lSub.AutoEndDate, lSub.MaxVisitsLeft, lSub.ActionDiscount, lSub.ActionId);
+
+            MemberSubscription lRead = new MemberSubscription(lUser, lValues.IdCreated);
+            Assert.Contains(lRead.Options, o => o.OptionId == lOptionId);
+            Assert.Equal(5m, lRead.OptionsAmount);
+
+            // ... and the ones taken off are deleted.
+            lOptAmount = lRead.OptionsAmount;
+            lRead.DeleteOption(lOption.OptionId);
+            lOptAmount -= lOption.Amount;
+            lMember.Subscriptions.DeleteFutureOptions(lSubId, lOption.OptionId, lRead.BeginDate, CreatedBy);
+            lRead.UpdateSubscription(lRead.SubscriptionAmount, lOptAmount, lRead.ProRataAmount, lRead.BeginDate, lRead.EndDate, lRead.Note, lRead.Reference, lRead.PayMethodId,
+                CreatedBy, lRead.AutoExtend, lRead.AutoEndDate, lRead.MaxVisitsLeft, lRead.ActionDiscount, lRead.ActionId);
+
+            lRead = new MemberSubscription(lUser, lValues.IdCreated);
+            Assert.DoesNotContain(lRead.Options, o => o.OptionId == lOptionId);
+            Assert.Equal(0m, lRead.OptionsAmount);
+        }
+    }
+}
