@@ -57,10 +57,11 @@ namespace TorveNo.Tests
             return lResult.BusinessObjectCreated;
         }
 
-        // A monthly subscription sold in club 1 with one option of 5 a month, as the subscription page lists them.
+        // A monthly subscription sold in club 1 (the tablet's club) with one option of 5 a month.
         private (int SubId, int OptionId) MonthlySubscriptionWithOption(string aName)
         {
-            int lSubId = Scalar("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, vat, pay_period_months) VALUES (@d, 12, 'm', 40, 1, 21, 1); SELECT CAST(SCOPE_IDENTITY() AS int)", ("@d", aName));
+            Scalar("IF NOT EXISTS (SELECT 1 FROM General.STDBPROFILE WHERE owner = 1) INSERT INTO General.STDBPROFILE (owner, name, active) VALUES (1, 'Club 1', 1); SELECT 0");
+            int lSubId = Scalar("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, vat, pay_period_months) VALUES (@d, 12, '3', 40, 1, 21, 1); SELECT CAST(SCOPE_IDENTITY() AS int)", ("@d", aName));
             Scalar("INSERT INTO Member.STSUBOWNER (sub_id, owner_id, sales, checkin) VALUES (@s, 1, 1, 1); SELECT 0", ("@s", lSubId));
             int lOptionId = Scalar("INSERT INTO Member.STOPTION (option_name) VALUES (@n); SELECT CAST(SCOPE_IDENTITY() AS int)", ("@n", aName + " sauna"));
             Scalar("INSERT INTO Member.STSUBOPTION (sub_id, option_id, amount, owner_id) VALUES (@s, @o, 5, 0); SELECT 0", ("@s", lSubId), ("@o", lOptionId));
@@ -114,9 +115,10 @@ namespace TorveNo.Tests
             ConnectedUser lUser = Login();
             Member lMember = SignUp(lUser, "Abo", "Nement", "abo.nement@example.org");
 
-            // NewSubscriptionViewModel: the chosen subscription and its options.
+            // NewSubscriptionViewModel.FillAbos/FillOptions: a subscription sold in the tablet's club (the rule
+            // GetMinimumSubscription lists by), and the chosen one's options.
             Subscription lSub = TorveNoUtility.GetSubscription(lSubId);
-            Assert.NotNull(lSub);
+            Assert.True(lSub.get_HasClubAccessSales(GlobalValues.currentClub.Id) && lSub.get_Amount(false) > 0);
             SubscriptionOption lOption = Assert.Single(lSub.GetOptions(), o => o.OptionId == lOptionId);
 
             // SubscriptionConfirmationViewModel.ft, promo month paid by direct debit.
