@@ -90,7 +90,20 @@ namespace TorveNo.Tests
 
             Assert.Contains(TorveNoUtility.GetMembersByName("Zoekertje"), r => r.member_id == lMember.MemberId);
             Assert.Contains(TorveNoUtility.GetMembersByName("Wout Zoekertje"), r => r.member_id == lMember.MemberId);
-            Assert.Equal("Zoekertje", TorveNoUtility.GetMember(lMember.MemberId).Name);
+            Member lFound = TorveNoUtility.GetMember(lMember.MemberId);
+            Assert.Equal("Zoekertje", lFound.Name);
+
+            // NewMemberViewModel.btnSave for the member found: the changed fields, the rest passed back as they were.
+            string[] lInfo = { lFound.Info1, lFound.Info2, lFound.Info3, lFound.Info4, lFound.Info5, lFound.Info6, lFound.Info7, lFound.Info8, lFound.Info9, lFound.Info10,
+                lFound.Info11, lFound.Info12, lFound.Info13, lFound.Info14, lFound.Info15, lFound.Info16, lFound.Info17, lFound.Info18, lFound.Info19, lFound.Info20 };
+            lFound.Update("Zoekertje", "Wout", "Veldstraat 3", "Gent", "9000", lFound.BirthDate, lFound.TelephoneNumber, "0471 22 33 44", "wout.nieuw@example.org",
+                lFound.Note, GenderType.Male, lFound.Barcode, CreatedBy, lFound.CreatedOn, lFound.CountVisits, lInfo, lFound.StatusId,
+                ClubTablet.Helpers.Language.FR.ToString(), "", Owner, lFound.NewsLetter, lFound.ParentMemberId, lFound.CreatedBy, "BE");
+
+            Member lRead = TorveNoUtility.GetMember("wout.nieuw@example.org");
+            Assert.Equal(lMember.MemberId, lRead.MemberId);
+            Assert.Equal("Veldstraat 3", lRead.AddressLine);
+            Assert.Equal("FR", lRead.LanguageId);
         }
 
         [Fact]
