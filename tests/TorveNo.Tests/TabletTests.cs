@@ -155,6 +155,36 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void CashPayment_SettlesTheNewSubscription()
+        {
+            Scalar("IF NOT EXISTS (SELECT 1 FROM General.STPAY WHERE pay_id = 4) BEGIN SET IDENTITY_INSERT General.STPAY ON; INSERT INTO General.STPAY (pay_id, description, immediate, is_revenue) VALUES (4, 'Cash', 1, 1); SET IDENTITY_INSERT General.STPAY OFF; END; SELECT 0");
+            var (lSubId, _) = MonthlySubscriptionWithOption("Tablet cash");
+            ConnectedUser lUser = Login();
+            Member lMember = SignUp(lUser, "Cas", "Betaler", "cas.betaler@example.org");
+            DateTime lBegin = DateTime.Today;
+            var lValues = lMember.Subscriptions.AddSubscription(lSubId, Owner, 40, new MemberOptions(0), 0, lBegin, lBegin.AddMonths(1).AddDays(-1),
+                "", "", (int)PayMethod.Cash, CreatedBy, false, null);
+            Assert.True(lValues.ReturnCode == ReturnCodes.Ok, lValues.Message);
+
+            // PaymentViewModel.PaymentSucceeded: the total paid now spread over the lines from subbegin on.
+            decimal lTotal = 40m;
+            lMember = TorveNoUtility.GetMember(lMember.MemberId);
+            foreach (MemberSubscription lAbo in lMember.Subscriptions.Items.Where(t => t.BeginDate >= lBegin).OrderBy(t => t.SubscriptionType == SubType.Subscription).ThenBy(t => t.BeginDate))
+            {
+                Assert.Equal(40m, lAbo.Remainder);
+                decimal lAmountToPay = lAbo.Remainder < lTotal ? lAbo.Remainder : lTotal;
+                lTotal -= lAmountToPay;
+                if (lTotal >= 0)
+                    lAbo.AddPayment(ClubTablet.Helpers.PayMethods.ToTorveNo(PayMethod.Cash), Owner, CreatedBy, lAmountToPay, DateTime.Now, CreatedBy);
+            }
+
+            MemberSubscription lRead = new MemberSubscription(lUser, lValues.IdCreated);
+            Assert.Equal(0m, lRead.Remainder);
+            Assert.Equal(40m, lRead.PaidAmount);
+            Assert.Equal(2, Scalar("SELECT COUNT(*) FROM Member.STMEMBERPAYHISTORY WHERE pay_sequence_no = @id", ("@id", lValues.IdCreated)));
+        }
+
+        [Fact]
         public void Upgrade_AddsAndRemovesAnOption_WithTheOptionsAmount()
         {
             var (lSubId, lOptionId) = MonthlySubscriptionWithOption("Tablet upgrade");
