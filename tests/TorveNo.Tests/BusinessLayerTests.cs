@@ -42,7 +42,7 @@ namespace TorveNo.Tests
 
             int lSubId;
             using (SqlConnection lConnection = mUser.GetConnection())
-            using (var lCommand = new SqlCommand("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, vat) VALUES (@d, 1, 'm', 30, 1, 21); SELECT CAST(SCOPE_IDENTITY() AS int)", lConnection))
+            using (var lCommand = new SqlCommand("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, vat) VALUES (@d, 1, '3', 30, 1, 21); SELECT CAST(SCOPE_IDENTITY() AS int)", lConnection))
             {
                 lCommand.Parameters.AddWithValue("@d", "Fitness month");
                 lSubId = (int)lCommand.ExecuteScalar();
