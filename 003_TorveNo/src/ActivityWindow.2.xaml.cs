@@ -16,8 +16,6 @@ using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.BusinessLayer.Sales;
 using Drabezo.TorveNo.BusinessLayer.UserRightsfunctionality;
 using Drabezo.TorveNo.Logon;
-using TorveNo.BusinessLayer.Sales;
-using TorveNo.Controls;
 using TorveNo.Helpers;
 using Microsoft.Win32;
 

@@ -1,7 +1,6 @@
 using Drabezo.TorveNo.BusinessLayer;
 using static Drabezo.TorveNo.DataLayer.DLEmployee;
 using static Drabezo.TorveNo.DataLayer.DLPlanner;
-using Drabezo.TorveNo.DataLayer.DLRoom;
 using Drabezo.TorveNo.Logon;
 using MahApps.Metro.IconPacks;
 using System;

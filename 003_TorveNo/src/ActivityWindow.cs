@@ -9,10 +9,8 @@ using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.Logon;
 using MahApps.Metro.IconPacks;
 using Drabezo.Utilities.General;
-using TorveNo.Converters;
 using TorveNo.Resources.Styles;
 using Drabezo.TorveNo.Ctep;
-using Drabezo.TorveNo.Logon.LogonServiceReference;
 
 using System.Windows.Controls;
 

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using Drabezo.TorveNo.BusinessLayer;
-using Drabezo.TorveNo.BusinessLayer.Communication;
 using Drabezo.TorveNo.DataLayer;
 
 namespace TorveNo;

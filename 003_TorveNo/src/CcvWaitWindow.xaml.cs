@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 using System.Windows;
 using Drabezo.TorveNo.BusinessLayer;
-using Drabezo.TorveNo.BusinessLayer.Transaction;
+using static Drabezo.TorveNo.BusinessLayer.Transaction;
 using Drabezo.TorveNo.Logon;
 
 namespace TorveNo

@@ -1,4 +1,3 @@
-using TorveNo.Infrastructuur;
 using TorveNo.ViewModel;
 using MahApps.Metro.IconPacks;
 using System;

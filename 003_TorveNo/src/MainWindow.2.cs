@@ -7,7 +7,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 using Drabezo.TorveNo.BusinessLayer;
-using Drabezo.TorveNo.BusinessLayer.Bartender;
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.Utilities;
 using Drabezo.Utilities.General;

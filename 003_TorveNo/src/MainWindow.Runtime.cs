@@ -8,9 +8,8 @@ using System.Windows.Threading;
 using static Drabezo.TorveNo.BusinessLayer.WebCalls;
 using Newtonsoft.Json;
 using Drabezo.TorveNo.BusinessLayer;
-using Drabezo.TorveNo.BusinessLayer.BusinessModels;
+using static Drabezo.TorveNo.BusinessLayer.BusinessModels;
 using Drabezo.TorveNo.Logon;
-using TorveNo.Forms;
 using TorveNo.Helpers;
 
 namespace TorveNo

@@ -10,9 +10,6 @@ using TorveNo.Planner;
 using TorveNo.ViewModels;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.Logon;
-using static Drabezo.TorveNo.BusinessLayer.InvoiceLines;
-using static Drabezo.TorveNo.DataLayer.DataHelper;
-using static TorveNo.Helpers.Card;
 using static TorveNo.Helpers.FingerPrintReader;
 
 namespace TorveNo

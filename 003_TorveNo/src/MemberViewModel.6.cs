@@ -7,7 +7,7 @@ using Drabezo.TorveNo.DataLayer;
 
 namespace TorveNo
 {
-    public partial class MemberViewModel : ObservableObject, TorveNo.Services.IRecordPhoto
+    public partial class MemberViewModel : ObservableObject, IRecordPhoto
     {
         public event Action StateChanged;
         public event Action Deleted;

@@ -12,7 +12,6 @@ using Drabezo.TorveNo.Logon;
 using System.Drawing;
 using System.Windows.Interop;
 using Drabezo.TorveNo;
-using TorveNo.Controls;
 
 namespace TorveNo {
      public partial class MemberViewModel : ObservableObject, IRecordPhoto {

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Interop;
 using Drabezo.TorveNo.BusinessLayer;
-using Drabezo.TorveNo.DataLayer.DataSets;
 using Drabezo.TorveNo.Logon;
 using Drabezo.TorveNo.Ctep;
 using Drabezo.Utilities.Beid;

@@ -1,5 +1,5 @@
 using Drabezo.TorveNo.BusinessLayer;
-using Drabezo.TorveNo.BusinessLayer.Notifications;
+using static Drabezo.TorveNo.BusinessLayer.Notifications;
 using Drabezo.TorveNo.BusinessLayer.Sales;
 using ClubUtilities = Drabezo.TorveNo.BusinessLayer.ClubUtilities;
 

@@ -7,7 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using MahApps.Metro.IconPacks;
 using Drabezo.TorveNo.BusinessLayer;
-using Drabezo.TorveNo.BusinessLayer.BusinessModels;
+using static Drabezo.TorveNo.BusinessLayer.BusinessModels;
 
 namespace TorveNo
 {

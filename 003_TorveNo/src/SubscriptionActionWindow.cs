@@ -15,7 +15,7 @@ using System.Windows.Threading;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.DataLayer;
 using static Drabezo.TorveNo.DataLayer.DLMember;
-using ConfigForm = TorveNo.ConfigControls.ConfigForm;
+using ConfigForm = TorveNo.ConfigForm;
 
 namespace TorveNo
 {

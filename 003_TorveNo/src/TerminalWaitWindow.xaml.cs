@@ -7,7 +7,6 @@ using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.BusinessLayer.Integrations.Mollie;
 using Drabezo.TorveNo.Ctep;
 using Drabezo.TorveNo.Logon;
-using TorveNo.Dialogs;
 
 namespace TorveNo
 {

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using Drabezo.TorveNo.BusinessLayer;
-using Drabezo.TorveNo.BusinessLayer.BusinessModels;
+using static Drabezo.TorveNo.BusinessLayer.BusinessModels;
 using Drabezo.TorveNo.Ctep;
 using static Drabezo.TorveNo.DataLayer.DLGeneral;
 using Drabezo.TorveNo.Logon;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TorveNo.Localization;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.Utilities.SmartCard;

@@ -1,0 +1,10 @@
+namespace TorveNo
+{
+    /// <summary>Which tasks the task list shows.</summary>
+    public enum EmployeeTasksFilter
+    {
+        Open,
+        Done,
+        All
+    }
+}

@@ -1,0 +1,7 @@
+namespace TorveNo
+{
+    /// <summary>A widget of the start screen.</summary>
+    public interface IStartWidget
+    {
+    }
+}
