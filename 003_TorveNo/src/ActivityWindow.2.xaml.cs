@@ -13,6 +13,7 @@ using System.Windows.Threading;
 using MahApps.Metro.IconPacks;
 using TorveNo.WebOrders;
 using Drabezo.TorveNo.BusinessLayer;
+using CalendarItem = Drabezo.TorveNo.BusinessLayer.CalendarItem;
 using Drabezo.TorveNo.BusinessLayer.Sales;
 using Drabezo.TorveNo.BusinessLayer.UserRightsfunctionality;
 using Drabezo.TorveNo.Logon;

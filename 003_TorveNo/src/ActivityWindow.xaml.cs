@@ -9,6 +9,7 @@ using System.Windows.Media;
 using System.Windows.Media.Effects;
 using System.Windows.Threading;
 using Drabezo.TorveNo.BusinessLayer;
+using CalendarItem = Drabezo.TorveNo.BusinessLayer.CalendarItem;
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.Logon;
 using Drabezo.Utilities.General;

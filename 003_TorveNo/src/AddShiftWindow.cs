@@ -274,7 +274,7 @@ namespace TorveNo
       foreach (DayPlanBlockModel b in p.Blocks)
         plan.Blocks.Add(new DayPlanEditor.BlockVm
         {
-          Kind = b.IsMemo ? DayPlanEditor.BlockKind.Memo : (b.IsBreak ? DayPlanEditor.BlockKind.Break : DayPlanEditor.BlockKind.Work),
+          Kind = b.IsMemo ? DayPlanEditor.BlockKind.Memo : (b.IsBreak ? DayPlanEditor.BlockKind.Break : DayPlanEditor.BlockKind.Shift),
           Start = b.Start, End = b.End
         });
       return DayPlanEditor.PlanMinutes(plan);

@@ -59,11 +59,11 @@ namespace TorveNo
                 ClientDisplay lPoint = CheckInPoint(aUser);
                 // With no in/out point, the employee is still clocked, using an empty description
                 // and id 0.
-                Employee.CheckinTypes lResult = lPoint != null
+                BusinessModels.CheckInResultInternalModel lResult = lPoint != null
                     ? aEmployee.CheckInOut(lPoint.Description, lPoint.Id, lClub, "TorveNo", CheckInResultType.AutoCalculation)
                     : aEmployee.CheckInOut("", 0, lClub, "TorveNo", CheckInResultType.AutoCalculation);
 
-                if (lResult == Employee.CheckinTypes.Failed)
+                if (lResult == null || lResult.CheckInResult != CheckInResultType.Success)
                 {
                     // On failure the cached employee list is cleared before returning false.
                     aUser.Employees = null;
@@ -82,13 +82,10 @@ namespace TorveNo
             }
         }
 
-        public static string ClockedText(Employee aEmployee, Employee.CheckinTypes aResult)
+        public static string ClockedText(Employee aEmployee, BusinessModels.CheckInResultInternalModel aResult)
         {
-            if (aEmployee == null) return null;
-            if (aResult == Employee.CheckinTypes.CheckedIn) return aEmployee.FullName + ": " + T.Get("LBLCHECKIN");
-            if (aResult == Employee.CheckinTypes.CheckedOut) return aEmployee.FullName + ": " + T.Get("LBLCHeckout");
-            // Any other result, such as no change, gives null, so no line is shown.
-            return null;
+            if (aEmployee == null || aResult == null) return null;
+            return aEmployee.FullName + ": " + T.Get(aResult.IsCheckOut ? "LBLCHeckout" : "LBLCHECKIN");
         }
 
         public static void PlaySound()

@@ -8,6 +8,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
 using Drabezo.TorveNo.BusinessLayer;
+using CalendarItem = Drabezo.TorveNo.BusinessLayer.CalendarItem;
 using Drabezo.TorveNo.DataLayer;
 using MahApps.Metro.IconPacks;
 
