@@ -53,7 +53,7 @@ public partial class HomeView
         foreach (var lWidget in Vm.Widgets.ToList())
         {
             // Only widgets not yet loaded are started; previews never load content.
-            if (lWidget.State != WidgetListState.NotAvailable || lWidget.IsPreview)
+            if (lWidget.State != WidgetState.Waiting || lWidget.IsPreview)
                 continue;
 
             if (widgetList.ItemContainerGenerator.ContainerFromItem(lWidget) is not FrameworkElement lContainer
@@ -226,7 +226,7 @@ public partial class HomeView
 
     private void Size_Click(object sender, RoutedEventArgs e)
     {
-        // CommandParameter holds a WidgetSize name, as in the XAML ("Small", "Medium", "Large");
+        // CommandParameter holds a WidgetSize name, as in the XAML ("S", "M", "L");
         // other text is ignored.
         if (sender is Button lButton && lButton.CommandParameter is string lName
             && Enum.TryParse(lName, out WidgetSize lSize))
