@@ -4,13 +4,11 @@ using System.Data;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
-using TorveNo.Ticketing;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.Logon;
 using MahApps.Metro.IconPacks;
 using Drabezo.Utilities.General;
 using TorveNo.Converters;
-using TorveNo.Resources.Styles;
 using Drabezo.TorveNo.Ctep;
 using Drabezo.TorveNo.Logon.LogonServiceReference;
 

@@ -9,7 +9,6 @@ using System.Runtime.InteropServices;
 using System.Windows;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.BusinessLayer.General.Mail;
-using Drabezo.TorveNo.BusinessLayer.General.ValueObjects;
 using Drabezo.TorveNo.DataLayer;
 
 namespace TorveNo;

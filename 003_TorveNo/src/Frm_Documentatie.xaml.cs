@@ -1,5 +1,4 @@
 using TorveNo.Infrastructuur;
-using TorveNo.ViewModel;
 using MahApps.Metro.IconPacks;
 using System;
 using System.Windows;

@@ -10,7 +10,6 @@ using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.BusinessLayer.General.Mail;
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.Logon;
-using Drabezo.TorveNo.UI.Entities;
 
 namespace TorveNo;
 

@@ -1,5 +1,4 @@
 using Drabezo.TorveNo.BusinessLayer;
-using Drabezo.TorveNo.BusinessLayer.Members;
 using Drabezo.TorveNo.BusinessLayer.Sales;
 using Drabezo.TorveNo.BusinessLayer.General.Mail;
 using Drabezo.TorveNo.Logon;

@@ -9,12 +9,10 @@ using System.Windows.Media;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.BusinessLayer.Bartender;
 using Drabezo.TorveNo.DataLayer;
-using Drabezo.TorveNo.Utilities;
 using Drabezo.Utilities.General;
 using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Web.WebView2.Core;
 using Microsoft.Web.WebView2.Wpf;
-using P = TorveNo.Properties.Settings;
 
 namespace TorveNo
 {

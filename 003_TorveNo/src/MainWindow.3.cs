@@ -18,12 +18,10 @@ using Microsoft.Win32;
 using Newtonsoft.Json;
 using static Drabezo.TorveNo.BusinessLayer.CalendarGroups;
 using static Drabezo.TorveNo.BusinessLayer.InvoiceLines;
-using static Drabezo.TorveNo.BusinessLayer.WebCalls;
 using static Drabezo.TorveNo.DataLayer.DataHelper;
 using static Drabezo.TorveNo.Logon.ClientSettings;
 using static TorveNo.Helpers.Card;
 using static TorveNo.Helpers.FingerPrintReader;
-using static TorveNo.Helpers.MailGun;
 
 namespace TorveNo
 {

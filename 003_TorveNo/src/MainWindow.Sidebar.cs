@@ -6,8 +6,6 @@ using System.Windows.Input;
 using Microsoft.Win32;
 using MahApps.Metro.IconPacks;
 using TorveNo.Helpers;
-using TorveNo.Planner;
-using TorveNo.ViewModels;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.Logon;
 using static Drabezo.TorveNo.BusinessLayer.InvoiceLines;

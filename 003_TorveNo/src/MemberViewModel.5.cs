@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Data;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using TorveNo.Properties;
 using Drabezo.TorveNo.BusinessLayer;
 using static Drabezo.TorveNo.DataLayer.DLMember;
 

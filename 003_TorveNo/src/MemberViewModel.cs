@@ -7,7 +7,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using Drabezo.TorveNo.BusinessLayer;
-using Drabezo.TorveNo.BusinessLayer.QueryBuilding;
 using Drabezo.TorveNo.Logon;
 using System.Drawing;
 using System.Windows.Interop;

@@ -1,4 +1,3 @@
-using TorveNo.Windows;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -1,0 +1,5 @@
+namespace TorveNo
+{
+    // The channel a message goes out on.
+    public enum MailChannel { Email, Sms, Push }
+}

@@ -1,0 +1,5 @@
+namespace TorveNo
+{
+    // What MessageComposer sends: an e-mail or an SMS.
+    public enum MessageKind { Email, Sms }
+}

@@ -1,0 +1,5 @@
+namespace TorveNo
+{
+    // The groups the web order statuses fall in.
+    public enum OrderStatusGroup { Open, Paid, Failed }
+}

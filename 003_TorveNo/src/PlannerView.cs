@@ -1,0 +1,5 @@
+namespace TorveNo
+{
+    // The views of the planner calendar.
+    public enum PlannerView { Day, Week, Month, Scheduler }
+}

@@ -1,0 +1,5 @@
+namespace TorveNo
+{
+    // The kinds of roster entries.
+    public enum RosterKind { Shift, Memo, Leave, Sick, OrphanBreak }
+}

@@ -1,0 +1,5 @@
+namespace TorveNo
+{
+    // The answer of SaleStepDeletionWindow.
+    public enum SaleStepDeletionChoice { Cancel, Interrupt, Move, Replan }
+}

@@ -1,0 +1,5 @@
+namespace TorveNo
+{
+    // The state of a voucher.
+    public enum VoucherStatus { Valid, Used, Expired }
+}
