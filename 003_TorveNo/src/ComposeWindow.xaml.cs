@@ -6,6 +6,7 @@ using Drabezo.TorveNo.BusinessLayer.General.Mail;
 using Drabezo.TorveNo.BusinessLayer.Integrations.SMS;
 using Html = Drabezo.TorveNo.BusinessLayer.Html;
 using Member = Drabezo.TorveNo.BusinessLayer.Member;
+using Sales = Drabezo.TorveNo.BusinessLayer.Sales;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

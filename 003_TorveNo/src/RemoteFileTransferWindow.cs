@@ -165,7 +165,7 @@ namespace TorveNo
             {
                 // An empty path asks for the drive list, and any other path asks for that folder's
                 // contents. The remote side uses the same command text.
-                string lAnswer = RemoteFileTransfer.Answer(aPath.Length == 0 ? "drives;" : "list=" + aPath, lRoot);
+                string lAnswer = Helpers.FileTransfer.Answer(aPath.Length == 0 ? "drives;" : "list=" + aPath, lRoot);
                 Post(() => aDone(lAnswer));
             });
         }
@@ -296,7 +296,7 @@ namespace TorveNo
                     {
                         // Every frame carries the batch id, the file count and the file's index,
                         // so the receiver can match frames across files.
-                        foreach (byte[] lFrame in RemoteFileTransfer.Encode(lBatch, lInfos.Count, i, lInfos[i], lFolder, lInfos[i].Name, lOverwrite))
+                        foreach (byte[] lFrame in Helpers.FileTransfer.Encode(lBatch, lInfos.Count, i, lInfos[i], lFolder, lInfos[i].Name, lOverwrite))
                         {
                             // Closing the window ends the loop without the final Busy(false),
                             // which no longer matters because no UI is left.
@@ -357,7 +357,7 @@ namespace TorveNo
             // Every Ask callback runs on the UI thread, so this counter is changed without a lock.
             int lLeft = lFiles.Count;
             string lOnWay = T.Or("msgfilesonway", "Onderweg…");
-            foreach (RemoteFileTransfer.Entry lFile in lFiles)
+            foreach (Helpers.FileTransfer.Entry lFile in lFiles)
             {
                 string lPath = lFile.Path;
                 // Fields are separated by '|'. A path that itself contains '|' is sent unchanged.
@@ -374,7 +374,7 @@ namespace TorveNo
             }
         }
 
-        private bool Confirm(List<RemoteFileTransfer.Entry> aFiles, string aFolder, out bool aOverwrite)
+        private bool Confirm(List<Helpers.FileTransfer.Entry> aFiles, string aFolder, out bool aOverwrite)
         {
             aOverwrite = false;
             // One file is named, and several files are shown only as a count.
@@ -411,7 +411,7 @@ namespace TorveNo
             if (_closed) return;
             // The folder check runs inside Receive, so pieces for folders that were never
             // registered are rejected.
-            RemoteFileTransfer.Piece lPiece = RemoteFileTransfer.Receive(aPayload, aFolder =>
+            Helpers.FileTransfer.Piece lPiece = Helpers.FileTransfer.Receive(aPayload, aFolder =>
             {
                 // Called from the session's thread while Download adds folders on the UI thread,
                 // so the set is locked. A null folder is never allowed.
@@ -482,7 +482,7 @@ namespace TorveNo
         private readonly TextBlock _message = new TextBlock { Margin = new Thickness(8), TextWrapping = TextWrapping.Wrap, Visibility = Visibility.Collapsed };
         private readonly Action<string, Action<string>> _read;
         private readonly Action<string, Action<string>> _makeFolder;
-        private List<RemoteFileTransfer.Entry> _entries = new List<RemoteFileTransfer.Entry>();
+        private List<Helpers.FileTransfer.Entry> _entries = new List<Helpers.FileTransfer.Entry>();
 
         public RemoteFileTransferPane(Window aOwner, string aTitle, Action<string, Action<string>> aRead, Action<string, Action<string>> aMakeFolder)
         {
@@ -548,17 +548,17 @@ namespace TorveNo
             // row count.
             if (MemberExtrasUi.FindParent<DataGridRow>(e.OriginalSource as DependencyObject) == null) return;
             // Falls back to the selected item when no cell is current.
-            var lEntry = (_list.CurrentItem as RemoteFileTransfer.Entry) ?? (_list.SelectedItem as RemoteFileTransfer.Entry);
+            var lEntry = (_list.CurrentItem as Helpers.FileTransfer.Entry) ?? (_list.SelectedItem as Helpers.FileTransfer.Entry);
             if (lEntry == null) return;
             e.Handled = true;
             if (lEntry.Folder) Go(lEntry.Path);
             else FilePicked?.Invoke();
         }
 
-        public List<RemoteFileTransfer.Entry> SelectedFiles()
+        public List<Helpers.FileTransfer.Entry> SelectedFiles()
         {
             // Folders in a mixed selection are skipped without any notice.
-            return _list.SelectedItems.OfType<RemoteFileTransfer.Entry>().Where(e => !e.Folder).ToList();
+            return _list.SelectedItems.OfType<Helpers.FileTransfer.Entry>().Where(e => !e.Folder).ToList();
         }
 
         public void Refresh()
@@ -570,7 +570,7 @@ namespace TorveNo
         {
             // The listing's own "up" entry decides the parent. Without one, the pane goes back to
             // the drive list.
-            RemoteFileTransfer.Entry lUp = _entries.Find(e => e.Up);
+            Helpers.FileTransfer.Entry lUp = _entries.Find(e => e.Up);
             if (lUp != null) { Go(lUp.Path); return; }
             if (Path.Length > 0) Go(string.Empty);
         }
@@ -591,7 +591,7 @@ namespace TorveNo
                 // old folder.
                 Path = lAsked;
                 _pathBox.Text = lAsked;
-                _entries = RemoteFileTransfer.ReadListing(lAnswer);
+                _entries = Helpers.FileTransfer.ReadListing(lAnswer);
                 _list.ItemsSource = _entries;
                 _message.Visibility = Visibility.Collapsed;
             });

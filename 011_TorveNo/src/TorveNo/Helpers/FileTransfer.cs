@@ -304,6 +304,12 @@ namespace TorveNo.Helpers
       public string Path;
       public long Size;
       public DateTime? Modified;
+
+      // What the desktop's file list shows: the name (".." for up), folders in bold, size and date.
+      public string Caption => Up ? ".." : Name;
+      public System.Windows.FontWeight Weight => Folder ? System.Windows.FontWeights.SemiBold : System.Windows.FontWeights.Normal;
+      public string SizeText => Folder ? string.Empty : Size < 1024 ? Size + " B" : Size < 1048576 ? (Size / 1024.0).ToString("0.#") + " KB" : (Size / 1048576.0).ToString("0.#") + " MB";
+      public string ModifiedText => Modified.HasValue ? Modified.Value.ToString("g") : string.Empty;
     }
   }
 }
