@@ -14,8 +14,6 @@ using MahApps.Metro.IconPacks;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.BusinessLayer.Sales;
 using Drabezo.TorveNo.Logon;
-using TorveNo.BusinessLayer.Sales;
-using TorveNo.Controls;
 using TorveNo.Helpers;
 using Microsoft.Win32;
 

@@ -8,9 +8,7 @@ using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.Logon;
 using MahApps.Metro.IconPacks;
 using Drabezo.Utilities.General;
-using TorveNo.Converters;
 using Drabezo.TorveNo.Ctep;
-using Drabezo.TorveNo.Logon.LogonServiceReference;
 
 using System.Windows.Controls;
 

@@ -1,4 +1,3 @@
-using TorveNo.Infrastructuur;
 using MahApps.Metro.IconPacks;
 using System;
 using System.Windows;

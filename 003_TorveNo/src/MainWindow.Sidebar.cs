@@ -8,9 +8,6 @@ using MahApps.Metro.IconPacks;
 using TorveNo.Helpers;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.Logon;
-using static Drabezo.TorveNo.BusinessLayer.InvoiceLines;
-using static Drabezo.TorveNo.DataLayer.DataHelper;
-using static TorveNo.Helpers.Card;
 using static TorveNo.Helpers.FingerPrintReader;
 
 namespace TorveNo
