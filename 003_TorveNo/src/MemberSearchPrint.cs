@@ -490,7 +490,7 @@ namespace TorveNo
 				{
 					// Yes filters on the column equal to 1; any other choice filters on the column
 					// being null.
-					f.Add(new FilterKeyValueOperator(lId, "1", lValue == 1 ? FilterOperatorType.Equal : FilterOperatorType.IsNULL));
+					f.Add(new FilterKeyValueOperator(lId, "1", lValue == 1 ? FilterOperatorType.Equals : FilterOperatorType.IsNULL));
 				}
 				return;
 			}
@@ -498,7 +498,7 @@ namespace TorveNo
 			{
 				// The date always uses day/month/year with slashes; the current culture's date
 				// separator still takes the place of the slash.
-				if (_date.HasValue) { f.Add(new FilterKeyValueOperator(lId, _date.Value.ToString("dd/MM/yyyy"), FilterOperatorType.Equal)); }
+				if (_date.HasValue) { f.Add(new FilterKeyValueOperator(lId, _date.Value.ToString("dd/MM/yyyy"), FilterOperatorType.Equals)); }
 				return;
 			}
 			// List choices are also filtered here as text with Like; the empty first option adds

@@ -102,9 +102,9 @@ namespace TorveNo
             if (_birthBetween && _birthFrom.HasValue && _birthTo.HasValue)
             {
                 f.Add(new FilterKeyValueOperator(
-                    "BIRTHDAYDAYFROM", _birthFrom.Value.Date, FilterOperatorType.GreaterThanOrEqual));
+                    "BIRTHDAYDAYFROM", _birthFrom.Value.Date, FilterOperatorType.GreaterThanEqual));
                 f.Add(new FilterKeyValueOperator(
-                    "BIRTHDAYDAYTO", _birthTo.Value.Date, FilterOperatorType.LessThanOrEqual));
+                    "BIRTHDAYDAYTO", _birthTo.Value.Date, FilterOperatorType.LessThanEqual));
             }
             AddPeriod(f, "SUBBEGIN", SubBeginPeriod);
             // SUBENDAUTO is sent only together with a sub-end range. Ticking PerPayment alone adds
@@ -113,7 +113,7 @@ namespace TorveNo
             {
                 AddPeriod(f, "SUBEND", SubEndPeriod);
                 if (_perPayment)
-                    f.Add(new FilterKeyValueOperator("SUBENDAUTO", 1, FilterOperatorType.Equal));
+                    f.Add(new FilterKeyValueOperator("SUBENDAUTO", 1, FilterOperatorType.Equals));
             }
         }
 
@@ -128,7 +128,7 @@ namespace TorveNo
             // selects members with one.
             bool lNo = lValue == "0" || lValue == T.Or("lblno", "Nee").ToLower()
                 || lValue == "false";
-            f.Add(new FilterKeyValueOperator("PICTURE", lNo ? 0 : 1, FilterOperatorType.Equal));
+            f.Add(new FilterKeyValueOperator("PICTURE", lNo ? 0 : 1, FilterOperatorType.Equals));
             return true;
         }
 
@@ -208,7 +208,7 @@ namespace TorveNo
                     return;
                 var lFilters = new List<FilterKeyValueOperator>
                 {
-                    new FilterKeyValueOperator("MEMBERID", aRow.Id.ToString(), FilterOperatorType.Equal)
+                    new FilterKeyValueOperator("MEMBERID", aRow.Id.ToString(), FilterOperatorType.Equals)
                 };
                 // The same optional columns as the main search are requested, minus PASSWORD, so
                 // the refreshed row carries the same fields as the others.
@@ -499,7 +499,7 @@ namespace TorveNo
         {
             var lFilters = new List<FilterKeyValueOperator>();
             if (_name.Trim().Length > 0)
-                lFilters.Add(new FilterKeyValueOperator("NAME", _name.Trim(), FilterOperatorType.Contains));
+                lFilters.Add(new FilterKeyValueOperator("NAME", _name.Trim(), FilterOperatorType.Like));
             string lTypes = SearchViewModelBase<MemberSearchRow>.InList(TypeItems);
             if (lTypes != null)
                 lFilters.Add(new FilterKeyValueOperator("TYPES", lTypes, FilterOperatorType.In));
@@ -517,7 +517,7 @@ namespace TorveNo
                     : _addressKind == AddressKinds[2] ? "STREET"
                     : _addressKind == AddressKinds[3] ? "ZIP" : null;
                 if (lAddressField != null)
-                    lFilters.Add(new FilterKeyValueOperator(lAddressField, _address.Trim(), FilterOperatorType.Contains));
+                    lFilters.Add(new FilterKeyValueOperator(lAddressField, _address.Trim(), FilterOperatorType.Like));
             }
             string lStatuses = SearchViewModelBase<MemberSearchRow>.InList(StatusItems);
             if (lStatuses != null)
@@ -525,7 +525,7 @@ namespace TorveNo
             // Only string ids filter on language. The blank choice has a null id and adds nothing.
             string lLanguage = _language?.Id as string;
             if (lLanguage != null)
-                lFilters.Add(new FilterKeyValueOperator("LANG", lLanguage, FilterOperatorType.Equal));
+                lFilters.Add(new FilterKeyValueOperator("LANG", lLanguage, FilterOperatorType.Equals));
             // When the text kind is PICTURE, the picture filter replaces the text filter, even if
             // the text box is empty.
             if (!AddPictureFilter(lFilters) && _text.Trim().Length > 0)
@@ -537,8 +537,8 @@ namespace TorveNo
                     // and "<>" flips either form to its negation.
                     bool lExact = lKind == "SEPAID" || lKind == "BARCODE";
                     FilterOperatorType lType = _textOp == "<>"
-                        ? (lExact ? FilterOperatorType.NotEqual : FilterOperatorType.NotContains)
-                        : (lExact ? FilterOperatorType.Equal : FilterOperatorType.Contains);
+                        ? (lExact ? FilterOperatorType.NotEquals : FilterOperatorType.NotLike)
+                        : (lExact ? FilterOperatorType.Equals : FilterOperatorType.Like);
                     lFilters.Add(new FilterKeyValueOperator(lKind, _text.Trim(), lType));
                 }
             }
@@ -558,7 +558,7 @@ namespace TorveNo
             // The blank gender choice has a null id and is skipped. The value -1 for unknown is
             // still sent as a filter.
             if (_gender?.Id is int lGenderValue)
-                lFilters.Add(new FilterKeyValueOperator("GENDER", lGenderValue, FilterOperatorType.Equal));
+                lFilters.Add(new FilterKeyValueOperator("GENDER", lGenderValue, FilterOperatorType.Equals));
             string lSepa = SearchViewModelBase<MemberSearchRow>.InList(SepaItems);
             if (lSepa != null)
                 lFilters.Add(new FilterKeyValueOperator("SEPASTATUS", lSepa, FilterOperatorType.In));
@@ -570,7 +570,7 @@ namespace TorveNo
                 // Limiting to the last subscription only makes sense together with a subscription
                 // selection.
                 if (_subLast)
-                    lFilters.Add(new FilterKeyValueOperator("SUBLAST", 1, FilterOperatorType.Equal));
+                    lFilters.Add(new FilterKeyValueOperator("SUBLAST", 1, FilterOperatorType.Equals));
             }
             string lGroups = SearchViewModelBase<MemberSearchRow>.InList(GroupItems);
             if (lGroups != null)

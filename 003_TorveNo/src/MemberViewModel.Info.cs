@@ -175,7 +175,7 @@ namespace TorveNo
             Dictionary<int, string> lPosPoints = SearchSources.Names(SearchSources.PosPoints(_user));
             var lCriteria = new List<FilterKeyValueOperator>
             {
-                new FilterKeyValueOperator("MEMBERID", _member.Id, FilterOperatorType.EqualsTo)
+                new FilterKeyValueOperator("MEMBERID", _member.Id, FilterOperatorType.Equals)
             };
 
             foreach (DataRow lRow in SearchQueries.Bills(_user, ClubId, lCriteria,
@@ -267,7 +267,7 @@ namespace TorveNo
 
             var lCriteria = new List<FilterKeyValueOperator>
             {
-                new FilterKeyValueOperator("MEMBERID", _member.Id, FilterOperatorType.EqualsTo)
+                new FilterKeyValueOperator("MEMBERID", _member.Id, FilterOperatorType.Equals)
             };
             try
             {

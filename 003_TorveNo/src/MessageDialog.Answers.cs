@@ -1,9 +1,7 @@
+using System.Windows;
+
 // The desktop uses the maintenance program's MessageDialog (linked from 007); this part adds the
 // question with the caller's own answers that only the desktop asks.
-global using MessageDialog = ClubMaintenance.MessageDialog;
-global using T = TorveNo.T;
-
-using System.Windows;
 
 namespace ClubMaintenance
 {

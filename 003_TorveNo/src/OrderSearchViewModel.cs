@@ -120,8 +120,8 @@ namespace TorveNo
             if (this.Period.HasRange)
             {
                 (DateTime from, DateTime to) r = this.Period.Range();
-                filters.Add(new FilterKeyValueOperator("CREATEDONFROM", r.from, FilterOperatorType.BiggerThanEquals));
-                filters.Add(new FilterKeyValueOperator("CREATEDONTO", r.to, FilterOperatorType.SmallerThanEquals));
+                filters.Add(new FilterKeyValueOperator("CREATEDONFROM", r.from, FilterOperatorType.GreaterThanEqual));
+                filters.Add(new FilterKeyValueOperator("CREATEDONTO", r.to, FilterOperatorType.LessThanEqual));
             }
 
             // Club, employee and factory are read here on the calling thread, so the returned

@@ -591,8 +591,8 @@ namespace TorveNo
             if (Created.HasRange)
             {
                 var lRange = Created.Range();
-                lFilters.Add(new FilterKeyValueOperator("CREATEDONFROM", lRange.Item1, FilterOperatorType.GreaterEqual));
-                lFilters.Add(new FilterKeyValueOperator("CREATEDONTO", lRange.Item2, FilterOperatorType.LessThen));
+                lFilters.Add(new FilterKeyValueOperator("CREATEDONFROM", lRange.Item1, FilterOperatorType.GreaterThanEqual));
+                lFilters.Add(new FilterKeyValueOperator("CREATEDONTO", lRange.Item2, FilterOperatorType.LessThan));
             }
 
             AddMemberId(lFilters, _memberOp, _memberId, _memberId2, false, "MEMBERID");

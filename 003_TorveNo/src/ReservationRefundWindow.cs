@@ -359,7 +359,7 @@ namespace TorveNo
             finally { Mouse.OverrideCursor = null; }
             MessageDialog.Info(this, result.Message);
             // On failure the window stays open for another attempt and Saved stays false.
-            if (result.ReturnCode == ReturnCode.Failure) return;
+            if (result.ReturnCode == ReturnCodes.Error) return;
             Saved = true;
             Close();
         }

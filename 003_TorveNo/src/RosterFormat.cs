@@ -200,7 +200,7 @@ namespace TorveNo
         public static string AbsenceTitle(TaskAbsenceBand aBand)
         {
             if (aBand == null) return string.Empty;
-            if (aBand.Kind == TaskKind.Sickness) return T.Or("lblTasksSickness", "Ziekte");
+            if (aBand.Kind == (int)EmployeeAbsence.AbsenceTypeType.Sick) return T.Or("lblTasksSickness", "Ziekte");
             switch ((EmployeeAbsence.AbsenceSubType)aBand.Sub)
             {
                 case EmployeeAbsence.AbsenceSubType.Recup:     return T.Or("lblTasksRecup", "Recup / overuren");
@@ -458,7 +458,7 @@ namespace TorveNo
                 {
                     // The span is half-open, so To is the first day not shown.
                     if (lDay < From || lDay >= To) continue;
-                    RosterKind lLeave = lBand.Kind == TaskKind.Sickness ? RosterKind.Sick : RosterKind.Leave;
+                    RosterKind lLeave = lBand.Kind == (int)EmployeeAbsence.AbsenceTypeType.Sick ? RosterKind.Sick : RosterKind.Leave;
                     Add(new RosterEntry
                     {
                         Kind = lLeave, EmployeeId = lBand.EmployeeId, Day = lDay, Absence = lBand,

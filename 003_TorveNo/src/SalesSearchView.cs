@@ -362,7 +362,7 @@ namespace TorveNo
                 var lIn = InList(ClubItems);
                 if (lIn != null)
                 {
-                    lFilters.Add(new FilterKeyValueOperator("OWNERID", lIn, FilterOperatorType.InList));
+                    lFilters.Add(new FilterKeyValueOperator("OWNERID", lIn, FilterOperatorType.In));
                 }
             }
             // Only the first ticked employee is used, even when several are ticked.
@@ -394,12 +394,12 @@ namespace TorveNo
             if (lStatuses.Count > 0)
             {
                 lFilters.Add(new FilterKeyValueOperator("STATUS", "(" + string.Join(",", lStatuses) + ")",
-                    FilterOperatorType.InList));
+                    FilterOperatorType.In));
             }
             if (MultiText.Length > 0 && MultiKind.Length > 0)
             {
                 // Only "<>" gives NotEqual; both "=" and an empty operator search with Like.
-                var lOperator = MultiOperator == "<>" ? FilterOperatorType.NotEqual : FilterOperatorType.Like;
+                var lOperator = MultiOperator == "<>" ? FilterOperatorType.NotEquals : FilterOperatorType.Like;
                 string[] lColumns = { null, "CAMPAIGN", "NOTE", "EMAIL", "MOBILE", "TELEPHONE", "SOURCE", "REASON" };
                 var lIndex = MultiKinds.IndexOf(MultiKind);
                 // IndexOf returns -1 for an unknown kind and 0 for empty, so neither adds a

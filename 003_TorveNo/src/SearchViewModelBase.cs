@@ -100,12 +100,12 @@ namespace TorveNo
             switch (aOp)
             {
                 case ">": return FilterOperatorType.GreaterThan;
-                case ">=": return FilterOperatorType.GreaterThanOrEqual;
-                case "<=": return FilterOperatorType.LessThanOrEqual;
+                case ">=": return FilterOperatorType.GreaterThanEqual;
+                case "<=": return FilterOperatorType.LessThanEqual;
                 case "<": return FilterOperatorType.LessThan;
-                case "<>": return FilterOperatorType.NotEqual;
+                case "<>": return FilterOperatorType.NotEquals;
                 // An unknown or empty operator becomes "=".
-                default: return FilterOperatorType.Equal;
+                default: return FilterOperatorType.Equals;
             }
         }
 
@@ -120,8 +120,8 @@ namespace TorveNo
                 if (aOp == "..")
                 {
                     if (!TryAmount(aText2, out decimal to)) return;
-                    f.Add(new FilterKeyValueOperator(aKey, from, FilterOperatorType.GreaterThanOrEqual));
-                    f.Add(new FilterKeyValueOperator(aKey, to, FilterOperatorType.LessThanOrEqual));
+                    f.Add(new FilterKeyValueOperator(aKey, from, FilterOperatorType.GreaterThanEqual));
+                    f.Add(new FilterKeyValueOperator(aKey, to, FilterOperatorType.LessThanEqual));
                     return;
                 }
                 f.Add(new FilterKeyValueOperator(aKey, from, Op(aOp)));
@@ -133,8 +133,8 @@ namespace TorveNo
             if (aOp == "..")
             {
                 if (!long.TryParse((aText2 ?? "").Trim(), out long number2)) return;
-                f.Add(new FilterKeyValueOperator(aKey, number.ToString(), FilterOperatorType.GreaterThanOrEqual));
-                f.Add(new FilterKeyValueOperator(aKey, number2.ToString(), FilterOperatorType.LessThanOrEqual));
+                f.Add(new FilterKeyValueOperator(aKey, number.ToString(), FilterOperatorType.GreaterThanEqual));
+                f.Add(new FilterKeyValueOperator(aKey, number2.ToString(), FilterOperatorType.LessThanEqual));
                 return;
             }
             f.Add(new FilterKeyValueOperator(aKey, number.ToString(), Op(aOp)));
@@ -151,8 +151,8 @@ namespace TorveNo
                 if (!int.TryParse((aText2 ?? "").Trim(), out int id2)) return;
                 // Bounds are swapped when given the wrong way round: "..", 50 and 20 becomes >= 20
                 // and <= 50.
-                f.Add(new FilterKeyValueOperator(aKey, Math.Min(id, id2), FilterOperatorType.GreaterThanOrEqual));
-                f.Add(new FilterKeyValueOperator(aKey, Math.Max(id, id2), FilterOperatorType.LessThanOrEqual));
+                f.Add(new FilterKeyValueOperator(aKey, Math.Min(id, id2), FilterOperatorType.GreaterThanEqual));
+                f.Add(new FilterKeyValueOperator(aKey, Math.Max(id, id2), FilterOperatorType.LessThanEqual));
                 return;
             }
             // A bare 0 usually means an empty field, so "= 0" is dropped unless asked for; "> 0"
@@ -173,7 +173,7 @@ namespace TorveNo
             if (aMode == "<")
                 f.Add(new FilterKeyValueOperator("TIMEBEFORE", from, FilterOperatorType.LessThan));
             else
-                f.Add(new FilterKeyValueOperator("TIMEFROM", from, FilterOperatorType.GreaterThanOrEqual));
+                f.Add(new FilterKeyValueOperator("TIMEFROM", from, FilterOperatorType.GreaterThanEqual));
             // The end time is only added for "..", and silently left off when it cannot be read,
             // leaving just the start.
             if (aMode == ".." && TimeFilterField.TryTime(aTo, out DateTime to))
@@ -184,8 +184,8 @@ namespace TorveNo
         {
             if (aPeriod == null || !aPeriod.HasRange) return;
             var (from, to) = aPeriod.Range();
-            f.Add(new FilterKeyValueOperator(aKey + "FROM", from, FilterOperatorType.GreaterThanOrEqual));
-            f.Add(new FilterKeyValueOperator(aKey + "TO", to, FilterOperatorType.LessThanOrEqual));
+            f.Add(new FilterKeyValueOperator(aKey + "FROM", from, FilterOperatorType.GreaterThanEqual));
+            f.Add(new FilterKeyValueOperator(aKey + "TO", to, FilterOperatorType.LessThanEqual));
         }
 
         //De aangevinkte keuzes als "(1,2,3)", of null als er niets is aangevinkt.

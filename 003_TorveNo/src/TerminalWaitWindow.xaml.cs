@@ -282,7 +282,7 @@ namespace TorveNo
                         if (_closed) return;
                         // A null result counts as sent; only an explicit Error return code fails
                         // here.
-                        if (lRet != null && lRet.ReturnCode == Tools.ReturnCodes.Error)
+                        if (lRet != null && lRet.ReturnCode == ReturnCodes.Error)
                         {
                             Fail("Versturen naar de terminal mislukt: " + lRet.Message);
                             return;
