@@ -4,12 +4,10 @@ using System.Data;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
-using TorveNo.Ticketing;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.Logon;
 using MahApps.Metro.IconPacks;
 using Drabezo.Utilities.General;
-using TorveNo.Resources.Styles;
 using Drabezo.TorveNo.Ctep;
 
 using System.Windows.Controls;

@@ -1,4 +1,3 @@
-using TorveNo.ViewModel;
 using MahApps.Metro.IconPacks;
 using System;
 using System.Windows;

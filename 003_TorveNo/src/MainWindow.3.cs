@@ -16,10 +16,8 @@ using Microsoft.Web.WebView2.Core;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using static Drabezo.TorveNo.BusinessLayer.CalendarGroups;
-using static Drabezo.TorveNo.BusinessLayer.WebCalls;
 using static Drabezo.TorveNo.Logon.ClientSettings;
 using static TorveNo.Helpers.FingerPrintReader;
-using static TorveNo.Helpers.MailGun;
 
 namespace TorveNo
 {
