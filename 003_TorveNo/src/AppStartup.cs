@@ -270,7 +270,7 @@ namespace TorveNo
                 {
                     // A club missing from the database resets the owner to 1 before the club is
                     // built; other BL errors retry with the unchanged owner.
-                    if (ex.ErrorCode == ReturnCodes.clubNotInDatabase) aSettings.DbOwner = 1;
+                    if (ex.ErrorCode == ReturnCodes.DBOwnerNotFound) aSettings.DbOwner = 1;
                     try { aUser.CurrentClub = new Club(aUser, aSettings.DbOwner); }
                     catch (Exception ex2) { Log(aUser, ex2, "club"); }
                 }

@@ -37,16 +37,10 @@ namespace TorveNo
                 // plain ticket.
                 if (TryNumber(Param(aUser, "checkin_auto_ticket_membercard_id"), out lMembercardId))
                 {
-                    // The card is skipped, and only logged, for any of these results or when the
+                    // The card is skipped, and only logged, for a refused result or when the
                     // member has no subscription today; no error message is returned for this
                     // case.
-                    if (aResult == CheckInResultType.password_not_changed
-                        || aResult == CheckInResultType.password_expired
-                        || aResult == CheckInResultType.password_updated
-                        || aResult == CheckInResultType.not_allowed
-                        || aResult == CheckInResultType.not_present_in_waiting_list
-                        || aResult == CheckInResultType.club_closed
-                        || aResult == CheckInResultType.access_restricted
+                    if (!aResult.IsAccepted()
                         || !aMember.HasSubscription(DateTime.Today, 0, true))
                         DebugLog.Info("Will not print, invalid member status: " + aResult.ToString(), "CheckIn");
                     else

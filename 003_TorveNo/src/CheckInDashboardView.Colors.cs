@@ -14,7 +14,7 @@ namespace TorveNo
         // True = the classic colors.
         private static bool? _classic;
 
-        public static SolidColorBrush Neutral => Back(CheckInResultType.OK);
+        public static SolidColorBrush Neutral => Back(CheckInResultType.Success);
 
         /*
          * The full background tint. Classic look: Colors.GetColor; otherwise Colors.GetColorWeb,

@@ -18,25 +18,21 @@ namespace TorveNo
         {
             switch (aResult)
             {
-                case CheckInResultType.OK:
+                case CheckInResultType.Success:
                     return CheckInVisualState.Ok;
 
-                case CheckInResultType.WARNING:
-                case CheckInResultType.DEELNEMING_NOK:
+                case CheckInResultType.InGracePeriod:
+                case CheckInResultType.WaitingForAdministration:
                     return CheckInVisualState.Warning;
 
-                case CheckInResultType.FROZEN:
-                case CheckInResultType.REFUSED:
-                case CheckInResultType.BEYOND_CLUB:
+                case CheckInResultType.Suspended:
+                case CheckInResultType.Blocked:
+                case CheckInResultType.MultiClubNotAllowed:
                     return CheckInVisualState.Special;
 
-                case CheckInResultType.DATA_ENTRY:
-                case CheckInResultType.NO_CARD:
-                case CheckInResultType.NOT_APPLICABLE:
-                case CheckInResultType.UNKNOWN:
-                case CheckInResultType.GATE_OPEN:
-                case CheckInResultType.PENDING:
-                case CheckInResultType.CHECKED_OUT:
+                case CheckInResultType.MemberNotFound:
+                case CheckInResultType.GateOpened:
+                case CheckInResultType.NotCheckedIn:
                     return CheckInVisualState.Neutral;
 
                 // Any result not listed, including values added later, falls into Refused, so a
@@ -56,16 +52,16 @@ namespace TorveNo
         {
             switch (aResult)
             {
-                case CheckInResultType.UNKNOWN:
+                case CheckInResultType.MemberNotFound:
                     return T.Or("lblCheckInNotFound", "Niet gevonden");
 
-                case CheckInResultType.FROZEN:
+                case CheckInResultType.Suspended:
                     return T.Or("lblFrozen", "Bevroren");
 
-                case CheckInResultType.GATE_OPEN:
+                case CheckInResultType.GateOpened:
                     return T.Or("lblCheckInGateOpened", "Poort geopend");
 
-                case CheckInResultType.CHECKED_OUT:
+                case CheckInResultType.NotCheckedIn:
                     return T.Or("lblCheckInOut", "Uitgecheckt");
             }
 
@@ -90,12 +86,11 @@ namespace TorveNo
                     return Word(aResult);
 
                 case CheckInVisualState.Neutral:
-                    // Within Neutral only gate-open and checked-out show a plain word and unknown
-                    // gets a "?"; data entry, no card, not applicable and pending read as
-                    // rejected.
-                    return aResult == CheckInResultType.GATE_OPEN || aResult == CheckInResultType.CHECKED_OUT
+                    // Within Neutral gate-open and checked-out show a plain word and unknown gets
+                    // a "?".
+                    return aResult == CheckInResultType.GateOpened || aResult == CheckInResultType.NotCheckedIn
                         ? Word(aResult)
-                        : aResult == CheckInResultType.UNKNOWN ? "? " + Word(aResult) : "✕ " + T.Or("lblRejected", "Geweigerd");
+                        : aResult == CheckInResultType.MemberNotFound ? "? " + Word(aResult) : "✕ " + T.Or("lblRejected", "Geweigerd");
 
                 default:
                     return "✕ " + T.Or("lblRejected", "Geweigerd");
@@ -107,13 +102,13 @@ namespace TorveNo
             // Special results get their own icon before the state-based choice.
             switch (aResult)
             {
-                case CheckInResultType.FROZEN:
+                case CheckInResultType.Suspended:
                     return MahApps.Metro.IconPacks.PackIconLucideKind.Snowflake;
 
-                case CheckInResultType.REFUSED:
+                case CheckInResultType.Blocked:
                     return MahApps.Metro.IconPacks.PackIconLucideKind.CircleX;
 
-                case CheckInResultType.BEYOND_CLUB:
+                case CheckInResultType.MultiClubNotAllowed:
                     return MahApps.Metro.IconPacks.PackIconLucideKind.DoorOpen;
             }
 

@@ -59,7 +59,7 @@ namespace TorveNo
         public string ChipText => CheckInVisual.Chip((CheckInResultType)_status);
 
         /* The refusal read: the refused state, or refused / frozen. */
-        public bool IsRefused => State == CheckInVisualState.Refused || _status == (int)CheckInResultType.REFUSED || _status == (int)CheckInResultType.FROZEN;
+        public bool IsRefused => State == CheckInVisualState.Refused || _status == (int)CheckInResultType.Blocked || _status == (int)CheckInResultType.Suspended;
 
         public string TimeText => CheckIn.ToString("HH:mm:ss");
 

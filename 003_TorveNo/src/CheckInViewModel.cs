@@ -333,7 +333,7 @@ namespace TorveNo
             CardBrush = CheckInColors.Back(_member.mCheckinResult);
             // De statuskaart volgt het echte resultaat van het lid.
             SetResult(_member.mCheckinResult, _member.CheckInMessage);
-            StatusIcon = _member.mCheckinResult == CheckInResultType.Allowed ? CheckInIcons.Get("Accept32.png") : null;
+            StatusIcon = _member.mCheckinResult == CheckInResultType.Success ? CheckInIcons.Get("Accept32.png") : null;
         }
         #endregion
         #region Visits, check-in, check-out and gate
@@ -429,7 +429,7 @@ namespace TorveNo
             _scanSource = aShowOnly ? string.Empty : T.Or("lblCheckInViaScanner", "via scanner");
             string lSound = string.Empty;
             bool lShowFile = false, lGate = false, lHasResult = false;
-            CheckInResultType lResult = CheckInResultType.Allowed;
+            CheckInResultType lResult = CheckInResultType.Success;
             
             int lLogSeqNo = 0; 
             StatusIcon = null;
@@ -475,13 +475,13 @@ namespace TorveNo
                         string lRefusedMessage = _desk.RefuseUsedQrCode(lCheckInCode, ClubId,
                             _settings?.TorveNoDisplayId ?? 0, lRefusedPoint?.Description,
                             Employee?.FullName, out int lRefusedMemberId, out string lRefusedName, out int lRefusedSeqNo);
-                        AddLoggingRow(lRefusedMemberId, lRefusedMessage, (int)CheckInResultType.QrAlreadyUsed,
+                        AddLoggingRow(lRefusedMemberId, lRefusedMessage, (int)CheckInResultType.AlreadyCheckedIn,
                             lRefusedName, lRefusedSeqNo);
                         _member = null;
                         ResetCard();
                         EmptyTitle = (lRefusedName ?? string.Empty).Trim();
                         EmptyText = lRefusedMessage;
-                        SetResult(CheckInResultType.QrAlreadyUsed, lRefusedMessage,
+                        SetResult(CheckInResultType.AlreadyCheckedIn, lRefusedMessage,
                             aSource: T.Or("lblCheckInViaQr", "via app (QR)"));
                         StatusIcon = CheckInIcons.Get("stop_icon.png");
                         PlayFile(Param("checkin_sound_nok"));
@@ -490,11 +490,11 @@ namespace TorveNo
                     }
 
                     lCheckInCode.SetUsed(); _scanSource = T.Or("lblCheckInViaQr", "via app (QR)");
-                    if (lCheckInCode.QrType == QrCode.QrTypes.Table) 
+                    if (lCheckInCode.QrType == QrCode.QrTypes.Member) 
                         aId = lCheckInCode.ItemId.ToString();
                    }
                 else {
-                    aId = _desk.Normalize(aId, ClubId, ref lIsMemberDirect);
+                    aId = _desk.Normalize(aId, ClubId, out lIsMemberDirect);
                     if (aIsBarcode) 
                         lIsMemberDirect = true; 
                 }
@@ -535,7 +535,7 @@ namespace TorveNo
                 }
                 lResult = _member.CheckIn(OnlyCheck || aShowOnly, lSubDescriptionId, Point, Club, null, false, Employee?.FullName ?? string.Empty);
                 if (aSendSignalR) 
-                    _member.SendSignalRMessage(_member.CheckInMessage, _member.GetGreeting(), lResult == CheckInResultType.Allowed || _member.OpenGate ? MessageType.Member_Allowed : MessageType.Member_Refused);
+                    _member.SendSignalRMessage(_member.CheckInMessage, _member.GetGreeting(), lResult == CheckInResultType.Success || _member.OpenGate ? MessageType.Information : MessageType.Warning);
                 var lCheckInTicketPoint = Point; 
                 if (!aShowOnly && lCheckInTicketPoint?.AutoPrintTicket == true) CheckInTickets.PrintReservations(_user, _settings, lCheckInTicketPoint, _member);
                 lHasResult = true;
@@ -569,25 +569,23 @@ namespace TorveNo
                 if (!OnlyCheck) lSound = Param("checkin_sound_ok");
                 switch (lResult)
                 {
-                    case CheckInResultType.NoSubscriptionFound:
+                    case CheckInResultType.NoSubScription:
                         ValidUntil = "-";
                         ShowContractInValidUntil(null);
                         Sub = T.Get("msgNoSubScription"); lSound = Param("checkin_sound_nok");
                         StatusIcon = CheckInIcons.Get("stop_icon.png");
                         break;
-                    case CheckInResultType.Allowed:
-                    case CheckInResultType.OverruledByEmployee:
+                    case CheckInResultType.Success:
                         lGate = true;
                         ValidUntil = ValidUntilText();
                         break;
-                    case CheckInResultType.GracePeriod:
+                    case CheckInResultType.InGracePeriod:
                         lGate = true;
                         ValidUntil = ValidUntilText();
                         // Eigen geluid voor de gratieperiode.
                         if (Param("checkin_sound_graceperiod").Length > 0) lSound = Param("checkin_sound_graceperiod");
                         break;
-                    case CheckInResultType.MemberInactive:
-                    case CheckInResultType.parent_Subscription_TimeOut:
+                    case CheckInResultType.Blocked:
                         lSound = Param("checkin_sound_nok"); lGate = _member.OpenGate;
                         ValidUntil = ValidUntilText();
                         break;
@@ -636,28 +634,28 @@ namespace TorveNo
                     EmployeeScanned?.Invoke(lEmployeeId.Value);
                     return _user.CurrentEmployee?.OpenGate ?? false;
                 }
-                if (lEx.ErrorCode == ReturnCodes.MemberAccountNotFound) Status = T.Get("msgMemberNotFound", aId);
-                if (lEx.ErrorCode == ReturnCodes.NotFoundInConnectedDomain || lEx.ErrorCode == ReturnCodes.MemberAccountNotFound)
+                if (lEx.ErrorCode == ReturnCodes.MemberNotFound) Status = T.Get("msgMemberNotFound", aId);
+                if (lEx.ErrorCode == ReturnCodes.UIDNotFound || lEx.ErrorCode == ReturnCodes.MemberNotFound)
                 {
                     // De echte "Niet gevonden": niet de ruwe BL-tekst maar een duidelijke kaart.
                     ResetCard();
                     EmptyTitle = T.Or("lblCheckInNotFound", "Niet gevonden");
                     EmptyText = T.Get("msgBarcodeNotFound", aId);
-                    CardBrush = CheckInColors.Back(CheckInResultType.Unknown);
+                    CardBrush = CheckInColors.Back(CheckInResultType.MemberNotFound);
                     SetResult(CheckInResultType.MemberNotFound, T.Get("msgBarcodeNotFound", aId));
                     try { _desk.StoreUnknownUid(aId, ClubId); } catch (Exception lStoreEx) { _user.InsertLoggingError(lStoreEx, "CheckIn", "D:\\Git\\wt-release-7090\\TorveNo\\Screens\\CheckIn\\CheckInViewModel.cs", 717); }
                     CustomerDisplay.ShowUnknownId();
                 }
-                else if (lEx.ErrorCode != ReturnCodes.MemberAccountNotFound) 
+                else if (lEx.ErrorCode != ReturnCodes.MemberNotFound) 
                 {
-                    SetResult(CheckInResultType.ApplicationError, lEx.Message);
+                    SetResult(CheckInResultType.Error, lEx.Message);
                 }
                 StatusIcon = CheckInIcons.Get("stop_icon.png");
                 lSound = Param("checkin_sound_nok");
             }
             catch (Exception ex) 
             {
-                SetResult(CheckInResultType.ApplicationError , ex.Message);
+                SetResult(CheckInResultType.Error , ex.Message);
                 try
                 {
                     _user.InsertLoggingError(ex, "CheckIn", "D:\\Git\\wt-release-7090\\TorveNo\\Screens\\CheckIn\\CheckInViewModel.cs", 728);

@@ -79,10 +79,10 @@ internal static class DebugConsole
         // any window handling.
         AppendFile(lNow, aLevel, lModule, aText);
 
-        if (lMode == DebugModeType.Window) EnsureWindow();
+        if (lMode == DebugModeType.On) EnsureWindow();
         // In Log mode nothing is queued unless a window already exists, so the queue only fills
         // when something can drain it.
-        if (_window == null && lMode != DebugModeType.Window) return;
+        if (_window == null && lMode != DebugModeType.On) return;
         if (string.IsNullOrEmpty(aText)) return;
 
         // Lines with empty text are written to the file but never reach the window.
@@ -101,8 +101,8 @@ internal static class DebugConsole
 
         DebugModeType lMode = Mode;
         // Log mode is left unchanged here, so toggling from Log just shows the window.
-        if (lMode == DebugModeType.Window) Mode = DebugModeType.Off;
-        else if (lMode == DebugModeType.Off) Mode = DebugModeType.Window;
+        if (lMode == DebugModeType.On) Mode = DebugModeType.Off;
+        else if (lMode == DebugModeType.Off) Mode = DebugModeType.On;
 
         if (Mode != DebugModeType.Off) ShowWindow();
         else CloseWindow();
@@ -116,7 +116,7 @@ internal static class DebugConsole
 
     public static void LogMode()
     {
-        Mode = DebugModeType.Log;
+        Mode = DebugModeType.LogMode;
         try
         {
             _window?.Hide();
@@ -177,7 +177,7 @@ internal static class DebugConsole
                 _showQueued = 0;
                 // Mode is checked again because it may have changed to Off or Log before the
                 // dispatcher ran this.
-                if (Mode == DebugModeType.Window) ShowWindow();
+                if (Mode == DebugModeType.On) ShowWindow();
             }));
         }
         catch

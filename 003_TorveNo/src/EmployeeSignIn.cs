@@ -60,8 +60,8 @@ namespace TorveNo
                 // With no in/out point, the employee is still clocked, using an empty description
                 // and id 0.
                 BusinessModels.CheckInResultInternalModel lResult = lPoint != null
-                    ? aEmployee.CheckInOut(lPoint.Description, lPoint.Id, lClub, "TorveNo", CheckInResultType.AutoCalculation)
-                    : aEmployee.CheckInOut("", 0, lClub, "TorveNo", CheckInResultType.AutoCalculation);
+                    ? aEmployee.CheckInOut(lPoint.Description, lPoint.Id, lClub, "TorveNo", CheckInResultType.Success)
+                    : aEmployee.CheckInOut("", 0, lClub, "TorveNo", CheckInResultType.Success);
 
                 if (lResult == null || lResult.CheckInResult != CheckInResultType.Success)
                 {

@@ -128,7 +128,7 @@ namespace TorveNo
         protected override object Read(bool aForce)
         {
             DateTime l_day = Context.Now.Date;
-            RevenueOverviewModel l_model = new RevenueOverview(Context.User, l_day, l_day, Context.ClubId).Build();
+            RevenueOverviewModel l_model = new RevenueOverview(Context.User, l_day, l_day, Context.ClubId, RevenueSeriesView.Month).Build();
             // A model without a Kpi gives a total of 0 rather than failing.
             Data l_data = new Data{Total = l_model.Kpi?.Incl ?? 0};
             // Alleen wat er vandaag was, grootste eerst
@@ -247,7 +247,7 @@ namespace TorveNo
         {
             StartContext context = Context;
             string l_language = T.LanguageId;
-            Feeds l_feeds = new Feeds(context.User, Feed.FeedType.Members, context.ClubId, Days);
+            Feeds l_feeds = new Feeds(context.User, Feed.FeedType.Dashboard, context.ClubId, Days);
             List<RecentRegistrationRow> l_rows = new List<RecentRegistrationRow>();
 
             // Dezelfde persoon maar één keer: de eerste vermelding telt

@@ -1,7 +1,7 @@
 namespace Drabezo.TorveNo.Logon
 {
     /// <summary>
-    /// Values follow declaration order: Off 0, On 1, LogMode 2.
+    /// Values follow declaration order: Off 0, On 1, LogMode 2, OnFirstOfTheMonth 3.
     /// </summary>
     public enum DebugModeType
     {
@@ -10,6 +10,8 @@ namespace Drabezo.TorveNo.Logon
         LogMode,
         // Club Server's names for Off and On.
         DebugOff = Off,
-        DebugOn = On
+        DebugOn = On,
+        // The desktop's mode that switches itself off on the first of the month.
+        OnFirstOfTheMonth = 3
     }
 }

@@ -1,0 +1,43 @@
+using System;
+using Microsoft.Data.SqlClient;
+
+namespace Drabezo.TorveNo.BusinessLayer
+{
+    /// <summary>
+    /// What the desktop (003) reads of the session beyond the other programs.
+    /// </summary>
+    public partial class ConnectedUser
+    {
+        private DateTime? mCreatedOn;
+
+        /// <summary>
+        /// When the database was created; default when it can't be read.
+        /// </summary>
+        public DateTime CreatedOn
+        {
+            get
+            {
+                if (mCreatedOn == null)
+                {
+                    try
+                    {
+                        mCreatedOn = WithConnection(cn =>
+                        {
+                            using (var lCommand = new SqlCommand("SELECT create_date FROM sys.databases WHERE name = @name", cn))
+                            {
+                                lCommand.Parameters.AddWithValue("@name", DatabaseName);
+                                object lValue = lCommand.ExecuteScalar();
+                                return lValue == null || lValue == DBNull.Value ? default(DateTime) : Convert.ToDateTime(lValue);
+                            }
+                        });
+                    }
+                    catch
+                    {
+                        mCreatedOn = default(DateTime);
+                    }
+                }
+                return mCreatedOn.Value;
+            }
+        }
+    }
+}
