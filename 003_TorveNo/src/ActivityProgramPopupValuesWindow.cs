@@ -321,7 +321,7 @@ namespace TorveNo
             // The save button's enabled state doubles as the dirty flag; Window_Closing and the
             // save shortcut read it.
             _save.IsEnabled = aDirty;
-            RecordState = aDirty ? ConfigRecordState.Edit : ConfigRecordState.Browse;
+            RecordState = aDirty ? ConfigRecordState.Dirty : ConfigRecordState.Saved;
         }
 
         // ------------------------------------------------------------------

@@ -135,7 +135,7 @@ namespace TorveNo
 
 		private void SyncRecordState()
 		{
-			RecordState = _vm.IsNew ? ConfigRecordState.ingave : _vm.IsDirty ? ConfigRecordState.wijziging : ConfigRecordState.opgeslagen;
+			RecordState = _vm.IsNew ? ConfigRecordState.New : _vm.IsDirty ? ConfigRecordState.Dirty : ConfigRecordState.Saved;
 		}
 
 		private void Window_Closing(object sender, CancelEventArgs e)

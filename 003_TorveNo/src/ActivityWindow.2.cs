@@ -14,6 +14,7 @@ using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.DataLayer;
 using MahApps.Metro.IconPacks;
 using Drabezo.TorveNo.Ctep;
+using CalendarItem = Drabezo.TorveNo.BusinessLayer.CalendarItem;
 
 namespace TorveNo
 {

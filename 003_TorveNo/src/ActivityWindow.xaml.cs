@@ -14,6 +14,7 @@ using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.Logon;
 using Drabezo.Utilities.General;
 using Member = Drabezo.TorveNo.BusinessLayer.Member;
+using Colors = System.Windows.Media.Colors;
 
 namespace TorveNo
 {

@@ -319,7 +319,7 @@ namespace TorveNo
             catch { lEdited = false; }
             _edited = lEdited;
             _save.IsEnabled = lEdited;
-            RecordState = lEdited ? ConfigRecordState.Edited : ConfigRecordState.None;
+            RecordState = lEdited ? ConfigRecordState.Dirty : ConfigRecordState.None;
         }
 
         private void SetButtonsLater()

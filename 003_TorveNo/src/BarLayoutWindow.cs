@@ -860,7 +860,7 @@ namespace TorveNo
 		private void SetButtons()
 		{
 			_save.IsEnabled = _licensed && IsChanged;
-			RecordState = IsChanged ? ConfigRecordState.Changed : ConfigRecordState.Saved;
+			RecordState = IsChanged ? ConfigRecordState.Dirty : ConfigRecordState.Saved;
 		}
 
 		private void CommitEdits()

@@ -279,7 +279,7 @@ namespace TorveNo {
             bool changed; try { changed = ConfigChanges.HasRealChanges(_table); } catch { changed = false; }
             _edited = changed;
             _save.IsEnabled = changed;
-            RecordState = changed ? ConfigRecordState.Changed : ConfigRecordState.None;
+            RecordState = changed ? ConfigRecordState.Dirty : ConfigRecordState.None;
         }
 
         private void SetButtonsLater() {

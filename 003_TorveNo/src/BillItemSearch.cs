@@ -106,11 +106,11 @@ namespace TorveNo
             AddMemberId(lFilter, _memberOp, _memberId, _memberId2);
             // A bill number that does not parse as an integer, such as an empty field, adds no
             // filter.
-            if (int.TryParse(_billId, out var lBill)) lFilter.Add(new FilterKeyValueOperator("BILLID", lBill, FilterOperatorType.Equal));
+            if (int.TryParse(_billId, out var lBill)) lFilter.Add(new FilterKeyValueOperator("BILLID", lBill, FilterOperatorType.Equals));
             // The pattern match skips PAYID when InList gives null.
             if (InList(PayItems) is { } lPay) lFilter.Add(new FilterKeyValueOperator("PAYID", lPay, FilterOperatorType.In));
-            if (_invoice?.Id is int lInvoice) lFilter.Add(new FilterKeyValueOperator("INVOICE", lInvoice, FilterOperatorType.Equal));
-            if (_credit) lFilter.Add(new FilterKeyValueOperator("CREDIT", 1, FilterOperatorType.Equal));
+            if (_invoice?.Id is int lInvoice) lFilter.Add(new FilterKeyValueOperator("INVOICE", lInvoice, FilterOperatorType.Equals));
+            if (_credit) lFilter.Add(new FilterKeyValueOperator("CREDIT", 1, FilterOperatorType.Equals));
             AddPeriod(lFilter, "BOOKDATE", BookDate);
 
             var lUser = User;

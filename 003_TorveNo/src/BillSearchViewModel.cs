@@ -77,10 +77,10 @@ namespace TorveNo
             // that does not parse as an integer adds no filter.
             AddMemberId(lFilters, _memberOp, _memberId, _memberId2, aEntity: true);
             int lId;
-            if (int.TryParse(_billId, out lId)) lFilters.Add(new FilterKeyValueOperator("BILLID", lId, FilterOperatorType.Equal));
+            if (int.TryParse(_billId, out lId)) lFilters.Add(new FilterKeyValueOperator("BILLID", lId, FilterOperatorType.Equals));
             // A choice without an int Id, such as the first entry set by ClearFilters, means no
             // revenue filter.
-            if (_revenue?.Id is int lRevenue) lFilters.Add(new FilterKeyValueOperator("REVENUE", lRevenue, FilterOperatorType.Equal));
+            if (_revenue?.Id is int lRevenue) lFilters.Add(new FilterKeyValueOperator("REVENUE", lRevenue, FilterOperatorType.Equals));
             AddPeriod(lFilters, "BOOKDATE", BookDate);
 
             // User and ClubId are copied into locals so the returned delegate does not read
@@ -168,7 +168,7 @@ namespace TorveNo
                 var lNames = _payNames;
                 var lPayments = await Task.Run(() =>
                 {
-                    var lFilters = new List<FilterKeyValueOperator> { new FilterKeyValueOperator("BILLID", lBillId, FilterOperatorType.Equal) };
+                    var lFilters = new List<FilterKeyValueOperator> { new FilterKeyValueOperator("BILLID", lBillId, FilterOperatorType.Equals) };
                     return SearchQueries.BillItems(lUser, lClub, lFilters).Rows.Cast<System.Data.DataRow>()
                         .Select(r =>
                         {

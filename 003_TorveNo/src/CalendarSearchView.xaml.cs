@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using CalendarItem = Drabezo.TorveNo.BusinessLayer.CalendarItem;
 
 namespace TorveNo
 {

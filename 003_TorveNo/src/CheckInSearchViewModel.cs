@@ -93,13 +93,13 @@ namespace TorveNo
 			// Non-numeric or negative input adds no member filter; a missing kind falls back to
 			// member id.
 			if (int.TryParse(_number, out var wId) && wId >= 0)
-				wFilters.Add(new FilterKeyValueOperator((string)(NumberKind?.Id ?? "MEMBERID"), wId, FilterOperatorType.Equal));
+				wFilters.Add(new FilterKeyValueOperator((string)(NumberKind?.Id ?? "MEMBERID"), wId, FilterOperatorType.Equals));
 			if (_message.Trim().Length > 0) wFilters.Add(new FilterKeyValueOperator("MESSAGE", _message.Trim(), FilterOperatorType.Like));
 			var wLocations = InList(LocationItems);
 			if (wLocations != null) wFilters.Add(new FilterKeyValueOperator("LOCATION", wLocations, FilterOperatorType.In));
 			var wDays = InList(WeekdayItems);
 			if (wDays != null) wFilters.Add(new FilterKeyValueOperator("WEEKDAY", wDays, FilterOperatorType.In));
-			if (_noSub) wFilters.Add(new FilterKeyValueOperator("NOSUB", 1, FilterOperatorType.Equal));
+			if (_noSub) wFilters.Add(new FilterKeyValueOperator("NOSUB", 1, FilterOperatorType.Equals));
 			// The count filter needs both an operator and a number that parses; one without the
 			// other is ignored.
 			if (_countOp.Length > 0 && int.TryParse(_count, out var wCount)) wFilters.Add(new FilterKeyValueOperator("COUNT", wCount, Op(_countOp)));

@@ -8,6 +8,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
 using Drabezo.TorveNo.BusinessLayer;
+using Colors = System.Windows.Media.Colors;
 
 namespace TorveNo
 {

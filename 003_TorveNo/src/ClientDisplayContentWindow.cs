@@ -658,7 +658,7 @@ namespace TorveNo
             // Save is enabled when either the table rows or any picture have changes. Pictures are
             // held outside the DataTable until Write, so the table alone would miss them.
             _save.IsEnabled = IsChanged || _pictures.Values.Any(delegate (ClientDisplayContentPicture aP) { return aP.Changed; });
-            RecordState = _save.IsEnabled ? ConfigRecordState.Changed : ConfigRecordState.NoChanges;
+            RecordState = _save.IsEnabled ? ConfigRecordState.Dirty : ConfigRecordState.Saved;
         }
 
         private void MarkEdited()

@@ -274,7 +274,7 @@ namespace TorveNo {
 
         private void SetButtons() {
             btnSave.IsEnabled = _changed || (_balances?.IsChanged ?? false);
-            RecordState = btnSave.IsEnabled ? ConfigRecordState.Dirty : ConfigRecordState.Empty;
+            RecordState = btnSave.IsEnabled ? ConfigRecordState.Dirty : ConfigRecordState.Saved;
             btnAdd.IsEnabled = btnAddEmpty.IsEnabled = _balances != null;
         }
 

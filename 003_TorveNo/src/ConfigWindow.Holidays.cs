@@ -228,7 +228,7 @@ namespace TorveNo
 			bool lDbDirty;
 			try { lDbDirty = _days.IsChanged; } catch { lDbDirty = false; }
 			_save.IsEnabled = lDbDirty || _edited;
-			RecordState = _save.IsEnabled ? ConfigRecordState.Dirty : ConfigRecordState.Clean;
+			RecordState = _save.IsEnabled ? ConfigRecordState.Dirty : ConfigRecordState.Saved;
 		}
 
 		private void Changed()

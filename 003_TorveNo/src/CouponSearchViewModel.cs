@@ -88,7 +88,7 @@ namespace TorveNo
             AddDecimal(lFilter, "REMAINDER", _remainderOp, _remainder, _remainder2);
             // The pattern match skips the filter when no choice is set or the choice has no
             // integer Id.
-            if (_expired?.Id is int lExpired) lFilter.Add(new FilterKeyValueOperator("EXPIRED", lExpired, FilterOperatorType.Equal));
+            if (_expired?.Id is int lExpired) lFilter.Add(new FilterKeyValueOperator("EXPIRED", lExpired, FilterOperatorType.Equals));
             AddPeriod(lFilter, "CREATED", Created);
 
             // User is copied into a local before the lambda is built, so the deferred query uses

@@ -560,7 +560,7 @@ namespace TorveNo
             // Save is enabled whenever the table holds any pending change, on any row, not just
             // the shown coupon. Deleting a new row that was never stored leaves no change.
             btnSave.IsEnabled = _canEdit && _table.GetChanges() != null;
-            RecordState = btnSave.IsEnabled ? ConfigRecordState.Changed : ConfigRecordState.Unchanged;
+            RecordState = btnSave.IsEnabled ? ConfigRecordState.Dirty : ConfigRecordState.Saved;
         }
 
         // ---------- acties ----------

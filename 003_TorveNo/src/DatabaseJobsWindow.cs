@@ -889,7 +889,7 @@ namespace TorveNo
         {
             _save.IsEnabled = _dirty;
             _undo.IsEnabled = _dirty;
-            RecordState = _dirty ? ConfigRecordState.Changed : ConfigRecordState.Saved;
+            RecordState = _dirty ? ConfigRecordState.Dirty : ConfigRecordState.Saved;
         }
 
         // ------------------------------------------------------------------ lijst

@@ -548,7 +548,7 @@ namespace TorveNo {
             try { lChanged = ConfigChanges.HasRealChanges(_table); }
             catch { lChanged = false; }
             _save.IsEnabled = lChanged;
-            RecordState = _save.IsEnabled ? ConfigRecordState.Save : ConfigRecordState.Ready;
+            RecordState = _save.IsEnabled ? ConfigRecordState.Dirty : ConfigRecordState.Saved;
         }
 
         private void MarkEdited() { SetButtons(); }

@@ -1875,7 +1875,7 @@ namespace TorveNo
             var lDirty = IsDirty;
             _save.IsEnabled = lDirty && !_busy;
             _undo.IsEnabled = lDirty && !_busy;
-            RecordState = lDirty ? ConfigRecordState.Dirty : ConfigRecordState.Ok;
+            RecordState = lDirty ? ConfigRecordState.Dirty : ConfigRecordState.Saved;
             // de reden waarom verwijderen niet kan, als tooltip
             string lInUse = null;
             // With nothing selected the reason is an empty string: not null, so the button is off,

@@ -139,15 +139,15 @@ namespace TorveNo
         {
             var lFilters = new List<FilterKeyValueOperator>();
             // Whitespace only counts as no name filter; the trimmed text is what is matched.
-            if (_name.Trim().Length > 0) lFilters.Add(new FilterKeyValueOperator("NAME", _name.Trim(), FilterOperatorType.StartWith));
+            if (_name.Trim().Length > 0) lFilters.Add(new FilterKeyValueOperator("NAME", _name.Trim() + "%", FilterOperatorType.Like));
             AddNumber(lFilters, "EMPID", _idOp, _id, _id2);
             // InList gives null when nothing is ticked, and then no filter is added, so an empty
             // selection means every access right rather than none.
             string lAccess = InList(AccessItems);
-            if (lAccess != null) lFilters.Add(new FilterKeyValueOperator("ACCESSID", lAccess, FilterOperatorType.InList));
+            if (lAccess != null) lFilters.Add(new FilterKeyValueOperator("ACCESSID", lAccess, FilterOperatorType.In));
             string lGroup = InList(GroupItems);
-            if (lGroup != null) lFilters.Add(new FilterKeyValueOperator("GROUPID", lGroup, FilterOperatorType.InList));
-            if (_onlyActive) lFilters.Add(new FilterKeyValueOperator("ACTIVE", 1, FilterOperatorType.Equal));
+            if (lGroup != null) lFilters.Add(new FilterKeyValueOperator("GROUPID", lGroup, FilterOperatorType.In));
+            if (_onlyActive) lFilters.Add(new FilterKeyValueOperator("ACTIVE", 1, FilterOperatorType.Equals));
 
             // Copied to locals so the returned query uses the user and club of the moment of
             // searching, even if they change before it runs.

@@ -22,9 +22,9 @@ public class EmployeeTaskVm : ObservableObject
 
 	public string CreatedBy => Task.CreatedBy;
 
-	public bool IsWarning => Task.TaskType == EmployeeTask.TaskTypeType.Warning;
+	public bool IsWarning => Task.TaskType == EmployeeTask.TaskTypeType.Popup;
 
-	public bool IsFinished => Task.TaskStatus == EmployeeTask.TaskStatusType.Completed;
+	public bool IsFinished => Task.TaskStatus == EmployeeTask.TaskStatusType.Finished;
 
 	/// <summary>
 	/// A status value of -1 means recurring; the enum does not name it, so the cast is needed.

@@ -1,3 +1,4 @@
+using System.Linq;
 using Drabezo.TorveNo.BusinessLayer;
 
 namespace TorveNo
@@ -43,7 +44,7 @@ namespace TorveNo
         public static bool ShouldPopUpAfterSignIn(ConnectedUser aUser)
         {
             if (!IsAvailable(aUser)) return false;
-            try { return aUser.CurrentEmployee.get_CountPendingTasksWarning(ClubId(aUser)) > 0; }
+            try { return new EmployeeTasks(aUser, aUser.CurrentEmployee.Id, ClubId(aUser)).Cast<EmployeeTask>().Any(t => t.TaskType == EmployeeTask.TaskTypeType.Popup && t.TaskStatus == EmployeeTask.TaskStatusType.Ongoing); }
             catch (System.Exception ex) { DebugLog.Warn("taken: pop-up tellen: " + ex.Message, "Tasks"); return false; }
         }
 

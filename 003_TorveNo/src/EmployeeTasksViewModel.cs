@@ -458,11 +458,11 @@ namespace TorveNo
     /// <summary>Taak als popup tonen.</summary>
     public bool IsPopup
     {
-      get { return Task.TaskType == EmployeeTask.TaskTypeType.Checked; }
+      get { return Task.TaskType == EmployeeTask.TaskTypeType.Popup; }
       set
       {
         // Turning the popup off makes the task a routine task.
-        EmployeeTask.TaskTypeType lType = value ? EmployeeTask.TaskTypeType.Checked : EmployeeTask.TaskTypeType.RoutineTask;
+        EmployeeTask.TaskTypeType lType = value ? EmployeeTask.TaskTypeType.Popup : EmployeeTask.TaskTypeType.Normal;
         if (lType == Task.TaskType) { return; }
 
         Task.TaskType = lType;
@@ -586,7 +586,7 @@ namespace TorveNo
 
     public string CreatedBy { get { return Task.CreatedBy; } }
 
-    public bool IsFinished { get { return Task.TaskStatus == EmployeeTask.TaskStatusType.Completed; } }
+    public bool IsFinished { get { return Task.TaskStatus == EmployeeTask.TaskStatusType.Finished; } }
 
     /// <summary>Tooltip van de statusknop.</summary>
     public string StatusToolTip

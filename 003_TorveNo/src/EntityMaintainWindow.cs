@@ -11,6 +11,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using Drabezo.TorveNo.BusinessLayer;
+using Condition = System.Windows.Condition;
 
 namespace TorveNo
 {
@@ -452,7 +453,7 @@ namespace TorveNo
 			// Save stays enabled when the collection reports no real changes but an add or remove
 			// happened here, since _edited is never reset.
 			_save.IsEnabled = _dirty || _edited;
-			RecordState = _save.IsEnabled ? ConfigRecordState.Dirty : ConfigRecordState.Clean;
+			RecordState = _save.IsEnabled ? ConfigRecordState.Dirty : ConfigRecordState.Saved;
 		}
 
 		private void SetButtonsLater()

@@ -68,7 +68,7 @@ namespace TorveNo
                 _changed = value;
                 // Keeps the base window's record state in step with the flag, so the edited look
                 // always matches what Window_Closing will ask about.
-                RecordState = value ? ConfigRecordState.Edited : ConfigRecordState.Stored;
+                RecordState = value ? ConfigRecordState.Dirty : ConfigRecordState.Saved;
             }
         }
 

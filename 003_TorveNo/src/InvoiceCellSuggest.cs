@@ -8,6 +8,7 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using Drabezo.TorveNo.BusinessLayer;
+using Colors = System.Windows.Media.Colors;
 
 namespace TorveNo
 {

@@ -163,7 +163,7 @@ namespace TorveNo
 			// Only the first ticked employee is used, matched by name prefix, so several ticks act
 			// as one.
 			if (wEmployee != null) wFilters.Add(new FilterKeyValueOperator("CREATEDBY", wEmployee.Text, FilterOperatorType.StartsWith));
-			if (_code.Trim().Length > 0) wFilters.Add(new FilterKeyValueOperator("INVOICECODE", _code.Trim(), FilterOperatorType.Equal));
+			if (_code.Trim().Length > 0) wFilters.Add(new FilterKeyValueOperator("INVOICECODE", _code.Trim(), FilterOperatorType.Equals));
 			// The amount may hold decimals, the invoice number may not, and only the invoice
 			// number takes a second bound.
 			AddNumber(wFilters, "AMOUNT", _amountOp, _amount, null, true);

@@ -297,11 +297,11 @@ namespace TorveNo
             // value is ignored.
             if (_codabox.HasValue && ShowCodabox)
                 lFilters.Add(new FilterKeyValueOperator(
-                    "INTERFACED", _codabox.Value ? 1 : 0, FilterOperatorType.Equal));
+                    "INTERFACED", _codabox.Value ? 1 : 0, FilterOperatorType.Equals));
 
             // Expired takes precedence over a date range; the two are never sent together.
             if (Period.Period == SearchPeriod.Expired)
-                lFilters.Add(new FilterKeyValueOperator("EXPIRED", string.Empty, FilterOperatorType.Equal));
+                lFilters.Add(new FilterKeyValueOperator("EXPIRED", string.Empty, FilterOperatorType.Equals));
             else if (Period.HasRange)
             {
                 (DateTime lFrom, DateTime lTo) = Period.Range();
@@ -476,7 +476,7 @@ namespace TorveNo
             {
                 List<FilterKeyValueOperator> lFilters = new List<FilterKeyValueOperator>
                 {
-                    new FilterKeyValueOperator("INVOICEID", aId.ToString(), FilterOperatorType.Equal)
+                    new FilterKeyValueOperator("INVOICEID", aId.ToString(), FilterOperatorType.Equals)
                 };
                 STINVOICEDataTable lTable = User.InvoiceFactory.GetDataByQuery(User.CurrentClub, Emp, lFilters, true);
                 // The id is matched again on the returned table before the row is used.

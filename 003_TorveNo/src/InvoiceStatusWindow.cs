@@ -438,7 +438,7 @@ namespace TorveNo
             // until an edit.
             bool lChanged; try { lChanged = _statusses.IsChanged; } catch { lChanged = false; }
             _save.IsEnabled = lChanged;
-            RecordState = lChanged ? ConfigRecordState.Dirty : ConfigRecordState.Clean;
+            RecordState = lChanged ? ConfigRecordState.Dirty : ConfigRecordState.Saved;
         }
 
         /// <summary>Een wijziging: de opslaan-knop aan en de toestand "gewijzigd".</summary>

@@ -10,6 +10,7 @@ using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.BusinessLayer.General.Mail;
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.Logon;
+using Colors = System.Windows.Media.Colors;
 
 namespace TorveNo;
 

@@ -12,6 +12,7 @@ using Drabezo.TorveNo.BusinessLayer;
 using static Drabezo.TorveNo.DataLayer.DLGeneral;
 using Drabezo.TorveNo.Logon;
 using MahApps.Metro.IconPacks;
+using Colors = System.Windows.Media.Colors;
 
 namespace TorveNo
 {

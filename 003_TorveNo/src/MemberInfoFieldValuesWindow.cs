@@ -243,7 +243,7 @@ namespace TorveNo
       try { lChanged = ConfigChanges.HasRealChanges(_values.GetData()); }
       catch { lChanged = true; }
       _save.IsEnabled = lChanged;
-      RecordState = lChanged ? ConfigRecordState.Edited : ConfigRecordState.Unchanged;
+      RecordState = lChanged ? ConfigRecordState.Dirty : ConfigRecordState.Saved;
     }
 
     private void MarkEditedLater()

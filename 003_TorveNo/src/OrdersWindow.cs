@@ -1133,7 +1133,7 @@ namespace TorveNo
         {
             bool lChanged = _orders?.IsChanged == true;
             _save.Visibility = lChanged ? Visibility.Visible : Visibility.Collapsed;
-            RecordState = lChanged ? ConfigRecordState.Dirty : ConfigRecordState.Clean;
+            RecordState = lChanged ? ConfigRecordState.Dirty : ConfigRecordState.Saved;
         }
 
         private void AskSaveChanges()

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using Colors = System.Windows.Media.Colors;
 
 namespace TorveNo
 {

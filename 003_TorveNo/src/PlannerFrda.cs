@@ -3,6 +3,7 @@ namespace TorveNo {
     using System.Collections.Generic;
     using System.Windows.Media;
     using Drabezo.TorveNo.BusinessLayer;
+    using Colors = System.Windows.Media.Colors;
 
     /// <summary>
     /// Une ressource du planning (une rangée d'axe).

@@ -11,6 +11,7 @@ namespace TorveNo
     using System.Windows.Media;
     using System.Windows.Threading;
     using Drabezo.TorveNo.BusinessLayer;
+    using Colors = System.Windows.Media.Colors;
 
     public sealed class PlannerSurface : FrameworkElement, IScrollInfo
     {

@@ -376,7 +376,7 @@ internal sealed class PopupValuesMaintainWindow : ConfigWindow
     private void SetDirty(bool aDirty)
     {
         _save.IsEnabled = aDirty;
-        RecordState = aDirty ? ConfigRecordState.Changed : ConfigRecordState.None;
+        RecordState = aDirty ? ConfigRecordState.Dirty : ConfigRecordState.None;
     }
 
     private void CommitEdits()

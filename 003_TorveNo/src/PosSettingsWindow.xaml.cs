@@ -38,7 +38,7 @@ namespace TorveNo
                 _changed = value;
                 // The record state follows the flag, so the window shows edit state exactly while
                 // there are unsaved changes.
-                RecordState = value ? ConfigRecordState.Edit : ConfigRecordState.None;
+                RecordState = value ? ConfigRecordState.Dirty : ConfigRecordState.None;
             }
         }
 

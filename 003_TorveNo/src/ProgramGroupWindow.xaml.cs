@@ -240,7 +240,7 @@ namespace TorveNo
     {
       var lDirty = _tiles.Any(t => t.IsDirty);
       btnSave.IsEnabled = lDirty;
-      RecordState = lDirty ? ConfigRecordState.Modified : ConfigRecordState.Saved;
+      RecordState = lDirty ? ConfigRecordState.Dirty : ConfigRecordState.Saved;
     }
 
     private void Select(ActivityGroupTile aTile)

@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Threading;
+using CalendarItem = Drabezo.TorveNo.BusinessLayer.CalendarItem;
 
 namespace TorveNo
 {

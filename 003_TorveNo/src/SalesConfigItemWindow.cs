@@ -180,7 +180,7 @@ namespace TorveNo
 			_save.IsEnabled = lDirty;
 			// RecordState follows the button, so the base window's close handling sees the same
 			// dirty flag as the user.
-			RecordState = _save.IsEnabled ? ConfigRecordState.Dirty : ConfigRecordState.Synchronized;
+			RecordState = _save.IsEnabled ? ConfigRecordState.Dirty : ConfigRecordState.Saved;
 		}
 
 		private void SetButtonsLater()

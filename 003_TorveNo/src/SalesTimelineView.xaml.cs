@@ -9,6 +9,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.BusinessLayer.Sales;
+using Colors = System.Windows.Media.Colors;
 
 namespace TorveNo
 {

@@ -999,7 +999,7 @@ namespace TorveNo
       // The save button reflects only real changes in the table, and Ctrl+S and the close question
       // both rely on that state.
       _save.IsEnabled = ConfigChanges.HasRealChanges(_table);
-      RecordState = _save.IsEnabled ? ConfigRecordState.Dirty : ConfigRecordState.Clean;
+      RecordState = _save.IsEnabled ? ConfigRecordState.Dirty : ConfigRecordState.Saved;
     }
 
     private void MarkEdited() {

@@ -915,7 +915,7 @@ namespace TorveNo
             // open.
             _position.Text = _roomIndex >= 0 ? (_roomIndex + 1) + " / " + _rooms.Count : string.Empty;
             _sameSizeHint.Visibility = _sameSizeMode ? Visibility.Visible : Visibility.Collapsed;
-            RecordState = _changed ? ConfigRecordState.Changed : ConfigRecordState.None;
+            RecordState = _changed ? ConfigRecordState.Dirty : ConfigRecordState.None;
 
             int lInUse = 0;
             int lDisabled = 0;

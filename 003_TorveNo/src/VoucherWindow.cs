@@ -506,7 +506,7 @@ namespace TorveNo
             // GetChanges returns null when no row is added, modified or deleted. That null is what
             // disables Save and puts the record state back to Browse.
             btnSave.IsEnabled = _canEdit && _table.GetChanges() != null;
-            RecordState = btnSave.IsEnabled ? ConfigRecordState.Modified : ConfigRecordState.Browse;
+            RecordState = btnSave.IsEnabled ? ConfigRecordState.Dirty : ConfigRecordState.Saved;
         }
 
         private void Save_Click(object sender, RoutedEventArgs e)

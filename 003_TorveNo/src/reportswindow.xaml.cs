@@ -191,7 +191,7 @@ namespace TorveNo
     {
       btnSave.IsEnabled = HasChanges;
       // RecordState follows the same test as the save button.
-      RecordState = HasChanges ? ConfigRecordState.Changed : ConfigRecordState.None;
+      RecordState = HasChanges ? ConfigRecordState.Dirty : ConfigRecordState.None;
       UpdateSelectionButtons();
     }
 

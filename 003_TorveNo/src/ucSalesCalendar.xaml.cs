@@ -7,6 +7,7 @@ using System.Windows.Automation;
 using System.Windows.Threading;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.BusinessLayer.Sales;
+using CalendarItem = Drabezo.TorveNo.BusinessLayer.Sales.CalendarItem;
 
 namespace TorveNo
 {
