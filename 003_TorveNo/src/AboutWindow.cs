@@ -636,7 +636,7 @@ namespace TorveNo
         {
             DockPanel lFooter = new();
 
-            Button lClose = DialogButton(T.Or("btnClose", "Sluiten"), (_, _) => Close(), accent: true);
+            Button lClose = DialogButton(T.Or("btnClose", "Sluiten"), (_, _) => Close(), aPrimary: true);
             DockPanel.SetDock(lClose, Dock.Right);
             lFooter.Children.Add(lClose);
 

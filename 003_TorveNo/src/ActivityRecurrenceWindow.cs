@@ -362,7 +362,7 @@ namespace TorveNo
             catch (Exception ex)
             {
                 DebugLog.Warn("reservatie herhalen: " + ex, "Activity");
-                lResult = new ReturnModel(ex.Message, ReturnCodes.Exception);
+                lResult = new ReturnModel(ex.Message, ReturnCodes.Error);
             }
             finally
             {
@@ -411,7 +411,7 @@ namespace TorveNo
             SetRunning(true, 0, false);
             try
             {
-                var lResult = await Task.Run(() => new Reservations(lUser).DeleteAllRecurrenceReservations(lModel, lBy, ReservationDeleteSource.Calendar, lReturnVisits.Value));
+                var lResult = await Task.Run(() => new Reservations(lUser).DeleteAllRecurrenceReservations(lModel, lBy, ReservationDeleteSource.Desktop, lReturnVisits.Value));
                 // Set before checking the result, so the caller refreshes even after a partial
                 // failure.
                 Changed = true;

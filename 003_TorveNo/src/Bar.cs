@@ -248,7 +248,7 @@ namespace TorveNo
 
         public bool HasHint { get { return this.HintText != null; } }
 
-        public bool ShowStock { get { return this.Item.StockMode == PosItem.StockModeType.Yes; } }
+        public bool ShowStock { get { return this.Item.StockMode == PosItem.StockModeType.StockEnabled; } }
         public string StockText { get { return this.Item.Stock.ToString(); } }
 
         public bool ShowStockLabel
@@ -414,11 +414,11 @@ namespace TorveNo
                 {
                     // Any other size mode keeps Uniform. A failure reading the mode also leaves
                     // Uniform in place and keeps the decoded image.
-                    if (this.Item.PictureSizeMode == PosItem.SizeMode.Streched)
+                    if (this.Item.PictureSizeMode == PosItem.SizeMode.Stretch)
                     {
                         this.ImageStretch = Stretch.Fill;
                     }
-                    else if (this.Item.PictureSizeMode == PosItem.SizeMode.NoSizeMode)
+                    else if (this.Item.PictureSizeMode == PosItem.SizeMode.Center)
                     {
                         this.ImageStretch = Stretch.None;
                     }

@@ -1629,11 +1629,11 @@ namespace TorveNo
 				Stretch lStretch = Stretch.Uniform;
 				try
 				{
-					if (aItem.PictureSizeMode == PosItem.SizeMode.Fill)
+					if (aItem.PictureSizeMode == PosItem.SizeMode.Stretch)
 					{
 						lStretch = Stretch.Fill;
 					}
-					else if (aItem.PictureSizeMode == PosItem.SizeMode.Keep)
+					else if (aItem.PictureSizeMode == PosItem.SizeMode.Zoom)
 					{
 						lStretch = Stretch.None;
 					}

@@ -321,7 +321,7 @@ namespace TorveNo {
             if (aRemove) {
                 room.BackgroundImage = null;
             } else {
-                string path = PosStockUi.PickPicture(this);
+                string path = PosStockUi.PickPicture(this, null);
                 if (path == null) return;
                 Mouse.OverrideCursor = Cursors.Wait;
                 try {
@@ -363,7 +363,7 @@ namespace TorveNo {
             try {
                 // The stream is disposed when the using block ends, so the cropped image returned
                 // by CropImage must not depend on it.
-                using (MemoryStream memory = new MemoryStream(blob)) using (Image raw = Image.FromStream(memory)) source = RecordPhotoWindow.CropImage(this, raw);
+                using (MemoryStream memory = new MemoryStream(blob)) using (Image raw = Image.FromStream(memory)) source = RecordPhotoWindow.CropImage(this, raw, null);
             } catch (Exception ex) {
                 DebugLog.Warn("barlocatie: achtergrond aanpassen: " + ex.Message, "PosStock");
                 MessageDialog.Warn(this, ex.Message);

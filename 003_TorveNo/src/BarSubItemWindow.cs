@@ -50,7 +50,7 @@ namespace TorveNo
                 grid.Children.Add(overlay);
                 // Only quantity-tracked items get a badge, and a negative minimum counts as 0. For
                 // example, minimum 3 and stock 2 gives orange; stock -1 gives red.
-                if (current.StockMode == PosItem.StockModeType.Quantity && current.Stock <= Math.Max(0, current.MinimumStock))
+                if (current.StockMode == PosItem.StockModeType.StockEnabled && current.Stock <= Math.Max(0, current.MinimumStock))
                 {
                     Border badge = new Border
                     {

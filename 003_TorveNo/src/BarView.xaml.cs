@@ -1114,7 +1114,7 @@ namespace TorveNo
             // A ShopMaster terminal type takes its own path and never falls through to the generic
             // gateway below; an unconfigured URL returns an empty result, which counts as not
             // paid.
-            if (aPay.TerminalType == PayMethod.TerminalTypes.ShopMasterPos)
+            if (aPay.TerminalType == PayMethod.TerminalTypes.ShopMaster)
             {
                 if (!ShopMasterWaitWindow.IsConfigured())
                 {

@@ -160,12 +160,12 @@ namespace TorveNo
                 EmployeeId = (_emp.SelectedItem as ComboBoxItem)?.Tag is int id ? id : 0,
                 FromDate = f, ToDate = t, Days = _days.Selected,
                 Action = _rDelete.IsChecked == true ? BulkEditAction.Delete
-                       : _rMemo.IsChecked == true ? BulkEditAction.SetMemo : BulkEditAction.SetTimes,
+                       : _rMemo.IsChecked == true ? BulkEditAction.ChangeMemo : BulkEditAction.ChangeTimes,
                 DryRun = aDryRun
             };
             // Only the fields of the chosen action are filled; the others stay at their defaults.
-            if (m.Action == BulkEditAction.SetTimes) { m.NewStart = RosterUi.ParseTime(_newFrom.Text); m.NewEnd = RosterUi.ParseTime(_newTo.Text); }
-            if (m.Action == BulkEditAction.SetMemo) m.NewMemo = _newMemo.Text.Trim();
+            if (m.Action == BulkEditAction.ChangeTimes) { m.NewStart = RosterUi.ParseTime(_newFrom.Text); m.NewEnd = RosterUi.ParseTime(_newTo.Text); }
+            if (m.Action == BulkEditAction.ChangeMemo) m.NewMemo = _newMemo.Text.Trim();
             return m;
         }
 

@@ -318,11 +318,11 @@ namespace TorveNo
             // The prompt lists at most 20 refused items; choosing OverrideAll resaves all of them,
             // including the ones not listed.
             if (lRefused.Count > 0
-                && CoachClashPrompt.Ask(this, _user, T.Or("msgNsetNotChangedCoach", "Niet aangepast:"), false, string.Join(Environment.NewLine, lRefusedLines.Take(20))) == CoachClashMode.OverrideAll)
+                && CoachClashPrompt.Ask(this, _user, T.Or("msgNsetNotChangedCoach", "Niet aangepast:"), false, string.Join(Environment.NewLine, lRefusedLines.Take(20))) == CoachClashMode.Allow)
             {
                 // The override stays active only inside this using block, around the second save
                 // of the refused items.
-                using (CoachDoubleBooking.Override(_user.CurrentEmployee, CoachClashMode.OverrideAll))
+                using (CoachDoubleBooking.Override(_user.CurrentEmployee, CoachClashMode.Allow))
                     foreach (CalendarItem lItem in lRefused)
                     {
                         try { lItem.Update(lEmp); Saved = true; }

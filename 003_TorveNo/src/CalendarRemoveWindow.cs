@@ -26,7 +26,7 @@ namespace TorveNo
         private readonly CheckBox _onlyEmpty = InvoiceCreateUi.Switch(false);
         private readonly TextBlock _count = new TextBlock { FontSize = 12.5, TextWrapping = TextWrapping.Wrap };
         private readonly Border _countNotice;
-        private readonly PlannerSeriesUi.Progress _progress = new PlannerSeriesUi.Progress();
+        private readonly PlannerSeriesUi.Progress _progress = new PlannerSeriesUi.Progress(null);
         private readonly DispatcherTimer _countTimer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(400) };
         private readonly Button _remove;
         private readonly Button _cancel;
@@ -366,7 +366,7 @@ namespace TorveNo
             catch { }
             _remove.IsEnabled = false;
             _cancel.IsEnabled = false;
-            _progress.Set(_items.Count > 1, _items.Count);
+            _progress.Set(_items.Count > 1, _items.Count, false);
             System.Windows.Input.Mouse.OverrideCursor = System.Windows.Input.Cursors.Wait;
 
             List<string> aErrors = new List<string>();
@@ -403,7 +403,7 @@ namespace TorveNo
                 System.Windows.Input.Mouse.OverrideCursor = null;
                 _running = false;
                 _cancel.IsEnabled = true;
-                _progress.Set(false, 0);
+                _progress.Set(false, 0, false);
                 Validate();
             }
 

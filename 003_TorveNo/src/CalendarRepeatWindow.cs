@@ -421,7 +421,7 @@ namespace TorveNo
             bool lIncl = _inclReservations.IsChecked == true;
             Employee lEmployee = _user.CurrentEmployee;
             ConnectedUser lUser = _user;
-            CoachClashMode lCoachMode = CoachClashMode.None;
+            CoachClashMode lCoachMode = CoachClashMode.Refuse;
 
             List<int> lIds = _items.Select(i => i.Id).ToList();
 
@@ -445,7 +445,7 @@ namespace TorveNo
             if (lClashMessage != null)
             {
                 lCoachMode = CoachClashPrompt.Ask(this, _user, lClashMessage, true);
-                if (lCoachMode == CoachClashMode.None) { return; }
+                if (lCoachMode == CoachClashMode.Refuse) { return; }
             }
 
             // The progress bar counts one step per selected activity, so its maximum is the
@@ -546,8 +546,8 @@ namespace TorveNo
             try
             {
                 ReturnModel lReturn = await Task.Run(() => lCheck.Undo(lIds, lDeleteItems, aEmployee,
-                    ReservationDeleteSource.UndoRepeat));
-                Log(lReturn.Message, lReturn.ReturnCode == ReturnCodes.SUCCEEDED ? null : "ChipRedText");
+                    ReservationDeleteSource.Desktop));
+                Log(lReturn.Message, lReturn.ReturnCode == ReturnCodes.Success ? null : "ChipRedText");
             }
             catch (Exception iEx)
             {

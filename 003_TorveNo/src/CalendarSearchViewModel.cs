@@ -73,12 +73,12 @@ namespace TorveNo
         protected override Func<IEnumerable<CalendarSearchRow>> PrepareQuery()
         {
             var lFilters = new List<FilterKeyValueOperator>();
-            if (_description.Trim().Length > 0) lFilters.Add(new FilterKeyValueOperator("DESCRIPTION", _description.Trim(), FilterOperatorType.contains));
-            if (_note.Trim().Length > 0) lFilters.Add(new FilterKeyValueOperator("NOTE", _note.Trim(), FilterOperatorType.contains));
-            if (InList(CalendarItems) is string lGroups) lFilters.Add(new FilterKeyValueOperator("CALGROUPID", lGroups, FilterOperatorType.isin));
-            if (InList(RoomItems) is string lRooms) lFilters.Add(new FilterKeyValueOperator("ROOMID", lRooms, FilterOperatorType.isin));
-            if (InList(EmployeeItems) is string lEmployees) lFilters.Add(new FilterKeyValueOperator("EMPID", lEmployees, FilterOperatorType.isin));
-            if (InList(WeekdayItems) is string lDays) lFilters.Add(new FilterKeyValueOperator("WEEKDAY", lDays, FilterOperatorType.isin));
+            if (_description.Trim().Length > 0) lFilters.Add(new FilterKeyValueOperator("DESCRIPTION", "%" + _description.Trim() + "%", FilterOperatorType.Like));
+            if (_note.Trim().Length > 0) lFilters.Add(new FilterKeyValueOperator("NOTE", "%" + _note.Trim() + "%", FilterOperatorType.Like));
+            if (InList(CalendarItems) is string lGroups) lFilters.Add(new FilterKeyValueOperator("CALGROUPID", lGroups, FilterOperatorType.In));
+            if (InList(RoomItems) is string lRooms) lFilters.Add(new FilterKeyValueOperator("ROOMID", lRooms, FilterOperatorType.In));
+            if (InList(EmployeeItems) is string lEmployees) lFilters.Add(new FilterKeyValueOperator("EMPID", lEmployees, FilterOperatorType.In));
+            if (InList(WeekdayItems) is string lDays) lFilters.Add(new FilterKeyValueOperator("WEEKDAY", lDays, FilterOperatorType.In));
             if (_reservations?.Id is int lRes) lFilters.Add(new FilterKeyValueOperator("HASRESERVATIONS", lRes));
             // The cancelled filter is always sent, so a search returns either only cancelled or
             // only non-cancelled items, never both.

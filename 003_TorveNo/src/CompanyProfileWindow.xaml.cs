@@ -507,7 +507,7 @@ namespace TorveNo
       catch (Exception ex)
       {
         DebugLog.Warn("bedrijfsprofiel: Peppol aanmaken: " + ex, "Settings");
-        lModel = new ReturnModel(ex.Message, ReturnCodes.UnknownError);
+        lModel = new ReturnModel(ex.Message, ReturnCodes.Error);
       }
       finally
       {

@@ -136,7 +136,7 @@ namespace TorveNo
 			lYearly.Click += (s, e) => { aDay.IsYearly = lYearly.IsChecked == true; MarkEdited(); };
 			Button lDelete = ClubRuleList.BinButton();
 			lDelete.Click += (s, e) => Remove(aDay);
-			Border lRow = ClubRuleList.Row(_widths, lClub, lFrom, lUntil, lStart, lEnd, lYearly, lDelete);
+			Border lRow = ClubRuleList.Row(_widths, new UIElement[] { lClub, lFrom, lUntil, lStart, lEnd, lYearly, lDelete });
 			lRow.Opacity = Expired(aDay) ? 0.5 : 1d;
 			// Een nieuwe einddatum maakt de periode mogelijk weer toekomstig.
 			lUntil.SelectedDateChanged += (s, e) =>

@@ -139,7 +139,7 @@ namespace TorveNo
             // Enabled only when the current employee may both delete at the till and edit coupons;
             // with no current employee it stays disabled.
             m.Item("BtnRemove", "Verwijderen", "Search/remove18.png", () => _vm.Delete(screen.Selected<CouponSearchRow>()),
-                enabled: e?.AllowPosDelete == true && (e?.AllowCouponEdit ?? false));
+                aEnabled: e?.AllowPosDelete == true && (e?.AllowCouponEdit ?? false));
         }
 
         // Each selected coupon's PDF is written into the user's Downloads folder and opened.

@@ -27,7 +27,7 @@ namespace TorveNo
         {
             System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<SortMode, string>> attModes = new System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<SortMode, string>>
             {
-                new System.Collections.Generic.KeyValuePair<SortMode, string>(SortMode.None, T.Or("lblnone", "Geen")),
+                new System.Collections.Generic.KeyValuePair<SortMode, string>(SortMode.Disabled, T.Or("lblnone", "Geen")),
                 new System.Collections.Generic.KeyValuePair<SortMode, string>(SortMode.PriceAscending, T.Or("lblpriceascending", "Prijs oplopend")),
                 new System.Collections.Generic.KeyValuePair<SortMode, string>(SortMode.PriceDescending, T.Or("lblpricedescending", "Prijs aflopend"))
             };

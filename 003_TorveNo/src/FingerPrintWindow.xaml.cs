@@ -249,7 +249,7 @@ namespace TorveNo
                 // was used.
                 int lNb = _member != null
                     ? _member.CountFingerPrints()
-                    : _employee.CountFingerPrints();
+                    : _employee.CountFingerPrints;
                 ShowCount(ClubUtilities.ResolvePlural(
                     T.Get("lblPrintsFound", lNb), lNb));
             }

@@ -305,7 +305,7 @@ namespace TorveNo
       };
       if (lDialog.ShowDialog(this) != true)
         return;
-      string lCropped = RecordPhotoWindow.CropFile(this, lDialog.FileName);
+      string lCropped = RecordPhotoWindow.CropFile(this, lDialog.FileName, null);
       if (lCropped == null)
         return;
       byte[] lPng;
@@ -361,7 +361,7 @@ namespace TorveNo
         // inside both using blocks.
         using (System.IO.MemoryStream lMem = new System.IO.MemoryStream(lItem.Logo))
         using (Image lOriginal = Image.FromStream(lMem))
-          lSource = RecordPhotoWindow.CropImage(this, lOriginal);
+          lSource = RecordPhotoWindow.CropImage(this, lOriginal, null);
       }
       catch (Exception ex)
       {

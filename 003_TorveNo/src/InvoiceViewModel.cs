@@ -1463,7 +1463,7 @@ public class InvoiceViewModel : ObservableObject
                 _invoice.InvoiceType = lType;
                 if (lMemberId > 0) _invoice.MemberId = lMemberId; else _invoice.ClearMemberId();
                 ReturnModel? lUpdate = _invoice.Update(lEmployeeName);
-                if (lUpdate != null && lUpdate.ReturnCode != ReturnCodes.SuccessfulReturn)
+                if (lUpdate != null && lUpdate.ReturnCode != ReturnCodes.Success)
                 { Warn?.Invoke(lUpdate.Message); return false; }
             }
 
@@ -1515,7 +1515,7 @@ public class InvoiceViewModel : ObservableObject
         ReturnModel? lResult;
         try { lResult = _invoice.Delete(Emp); }
         catch (Exception lEx) { Warn?.Invoke(lEx.Message); return; }
-        if (lResult != null && lResult.ReturnCode != ReturnCodes.SuccessfulReturn)
+        if (lResult != null && lResult.ReturnCode != ReturnCodes.Success)
         { Warn?.Invoke(lResult.Message); return; }
         _dirty = false;
         ShellLinks.RaiseInvoiceRemoved(_invoice.Id);
@@ -1749,7 +1749,7 @@ public class InvoiceViewModel : ObservableObject
             // The status update is awaited. If the user moved to another document meanwhile, the
             // old result must not overwrite what is shown.
             if (!ReferenceEquals(lInvoice, _invoice)) return;
-            if (lUpdate != null && lUpdate.ReturnCode != ReturnCodes.SuccessfulReturn)
+            if (lUpdate != null && lUpdate.ReturnCode != ReturnCodes.Success)
             {
                 _peppolText = string.Empty; _peppolTip = lUpdate.Message ?? string.Empty; _peppolIcon = "Invoices/Error64.png";
                 RaisePeppol();
@@ -1781,7 +1781,7 @@ public class InvoiceViewModel : ObservableObject
         try
         {
             ReturnModel lCheck = await lInvoice.CheckPeppolRegistration();
-            if (lCheck.ReturnCode != ReturnCodes.SuccessfulReturn)
+            if (lCheck.ReturnCode != ReturnCodes.Success)
             {
                 LoadPeppol();
                 Warn?.Invoke(PeppolCheckFailedText(lCheck));
@@ -1798,7 +1798,7 @@ public class InvoiceViewModel : ObservableObject
             ReturnModel lSend = await lInvoice.Send2Peppol(lPdf);
             LoadPeppol();
             ShellLinks.RaiseInvoiceChanged(lInvoice.Id);
-            if (lSend.ReturnCode != ReturnCodes.SuccessfulReturn) { Warn?.Invoke(lSend.Message); }
+            if (lSend.ReturnCode != ReturnCodes.Success) { Warn?.Invoke(lSend.Message); }
         }
         catch (Exception lEx) { Warn?.Invoke(lEx.Message); }
         finally { _peppolSending = false; RaisePeppol(); }

@@ -42,7 +42,7 @@ namespace TorveNo
             {
                 var filters = new List<FilterKeyValueOperator>
                 {
-                    new FilterKeyValueOperator("NAMEOREMAIL", text, FilterOperatorType.Contains)
+                    new FilterKeyValueOperator("NAMEOREMAIL", "%" + text + "%", FilterOperatorType.Like)
                 };
                 // Only the first 15 matching rows become suggestions; a null name part counts as
                 // empty.

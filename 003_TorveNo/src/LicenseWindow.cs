@@ -324,10 +324,10 @@ namespace TorveNo
             var lFooter = new DockPanel { LastChildFill = true };
 
             var lLeft = new StackPanel { Orientation = Orientation.Horizontal };
-            var lSave = DialogButton(T.Or("btnSaveAndClose", "Opslaan en sluiten"), (s, e) => Save(), primary: true);
+            var lSave = DialogButton(T.Or("btnSaveAndClose", "Opslaan en sluiten"), (s, e) => Save(), aPrimary: true);
             lSave.Margin = new Thickness(0);
             lLeft.Children.Add(lSave);
-            lLeft.Children.Add(DialogButton(T.Or("btnNeoCancel", "Annuleren"), (s, e) => Close(), primary: false));
+            lLeft.Children.Add(DialogButton(T.Or("btnNeoCancel", "Annuleren"), (s, e) => Close(), aPrimary: false));
             DockPanel.SetDock(lLeft, Dock.Left);
             lFooter.Children.Add(lLeft);
 
@@ -750,7 +750,7 @@ namespace TorveNo
                 // entered.
                 TakeClubId();
                 var lResult = _club.SendHeartbeat();
-                if (lResult == ClubInfoReturn.SuccessWithLicence)
+                if (lResult == ClubInfoReturn.LicenseDateChanged)
                 {
                     // _storedCode is set before SetCode, so the fetched code counts as unchanged
                     // and is not rejected by Save.
