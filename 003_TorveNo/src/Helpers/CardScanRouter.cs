@@ -159,7 +159,7 @@ namespace TorveNo.Helpers
                         }
                         else if (!lVisit.Allowed)
                         {
-                            ShowRefusal(lVisit.Message, CheckInResultType.OutboundCheckinIgnored);
+                            ShowRefusal(lVisit.Message, CheckInResultType.OutboundCheckIn);
                         }
 
                         CheckInScreen?.Invoke()?.ReloadFromOutside();
@@ -169,7 +169,7 @@ namespace TorveNo.Helpers
 
                     if (lScan.IsForeign && lField.Length == 0)
                     {
-                        ShowRefusal(T.Get("msgCheckInOtherClubQr", lScan.ClubNr.ToString(), "", ""), CheckInResultType.Refused);
+                        ShowRefusal(T.Get("msgCheckInOtherClubQr", lScan.ClubNr.ToString(), "", ""), CheckInResultType.Blocked);
                         return;
                     }
                 }
@@ -179,7 +179,7 @@ namespace TorveNo.Helpers
                     string lRefusal = new CheckInPartnerFactory(lUser).Refusal(lUser.CurrentClub.Id, lPartnerNr);
                     if (lRefusal != null)
                     {
-                        ShowRefusal(lRefusal, CheckInResultType.Refused);
+                        ShowRefusal(lRefusal, CheckInResultType.Blocked);
                         return;
                     }
 
@@ -230,7 +230,7 @@ namespace TorveNo.Helpers
                         }
                         else
                         {
-                            ShowRefusal(lResponse, CheckInResultType.Refused);
+                            ShowRefusal(lResponse, CheckInResultType.Blocked);
                         }
                         return;
                     }
@@ -323,19 +323,19 @@ namespace TorveNo.Helpers
                 Club lClub = lUser.CurrentClub;
 
                 bool lAccessViaApi = Param("torveno_checkin_via_api") == "1"
-                    && string.Equals(lUser.GetBaseUrlApi(), lUser.GetBaseUrlCore(0, false), StringComparison.OrdinalIgnoreCase);
+                    && string.Equals(lUser.GetBaseUrl(), lUser.GetBaseUrlCore(0, false), StringComparison.OrdinalIgnoreCase);
 
                 ReturnModel lAccess = lAccessViaApi ? new ReturnModel { ReturnCode = 0 } : lClub.HasAccess(T.LanguageId);
 
                 if ((int)lAccess.ReturnCode == 730)
                 {
-                    ShowRefusal(lAccess.Message, CheckInResultType.InformOutsideMembersHome);
+                    ShowRefusal(lAccess.Message, CheckInResultType.MultiClubNotAllowed);
                     return;
                 }
 
                 if (lAccess.ReturnCode != 0)
                 {
-                    ShowRefusal(lAccess.Message, CheckInResultType.AccountDisabled);
+                    ShowRefusal(lAccess.Message, CheckInResultType.Blocked);
                     return;
                 }
 
@@ -381,7 +381,7 @@ namespace TorveNo.Helpers
                     if (lAccess.ReturnCode != 0)
                     {
                         ShowRefusal(lAccess.Message, (int)lAccess.ReturnCode == 730
-                            ? CheckInResultType.InformOutsideMembersHome : CheckInResultType.AccountDisabled);
+                            ? CheckInResultType.MultiClubNotAllowed : CheckInResultType.Blocked);
                         return;
                     }
                 }
@@ -521,7 +521,7 @@ namespace TorveNo.Helpers
 
             if (!lResult.Item1)
             {
-                ShowRefusal(lResult.Item2, CheckInResultType.Refused);
+                ShowRefusal(lResult.Item2, CheckInResultType.Blocked);
                 return;
             }
 
@@ -535,9 +535,9 @@ namespace TorveNo.Helpers
             string lRow = "Outbound CheckIn " + lModel.FullName + ": " + lModel.CheckInMessage;
 
             if (!string.IsNullOrEmpty(lModel.ClubName))
-                lUser.CurrentClub.InsertCheckIn(0, lRow, CheckInResultType.RemoteCheckin, lModel.ClubName, lUser.CurrentEmployee, lSubscription, "");
+                lUser.CurrentClub.InsertCheckIn(0, lRow, CheckInResultType.OutboundCheckIn, lModel.ClubName, lUser.CurrentEmployee, lSubscription, "");
             else
-                lUser.CurrentClub.InsertCheckIn(0, lRow, CheckInResultType.RemoteCheckin, CheckInPoint, lUser.CurrentEmployee, lSubscription);
+                lUser.CurrentClub.InsertCheckIn(0, lRow, CheckInResultType.OutboundCheckIn, CheckInPoint, lUser.CurrentEmployee, lSubscription);
 
             lWindow?.ReloadFromOutside();
             AutoFocus();
@@ -545,7 +545,7 @@ namespace TorveNo.Helpers
 
         /// <summary>De aanmeldroute, via de internettoegang van de club zelf.</summary>
         static string CheckInApiUrl(string aCode) =>
-            User.GetBaseUrlApi() + "/api/CheckInApp/CheckIn?token=" + WebUtility.UrlEncode(Param("web_interface_token"))
+            User.GetBaseUrl() + "/api/CheckInApp/CheckIn?token=" + WebUtility.UrlEncode(Param("web_interface_token"))
           + "&uid=" + WebUtility.UrlEncode(aCode) + "&checkInPointId=" + (Settings?.TorveNoDisplayId ?? 0)
           + "&owner=" + User.CurrentClub.Id + "&signal=1";
 
