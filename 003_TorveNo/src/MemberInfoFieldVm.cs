@@ -84,11 +84,11 @@ namespace TorveNo {
     public bool Red { get { return _red; } set { Set(ref _red, value); } }
 
     public bool IsText { get { return !IsCombo && !IsList && !IsCheck && !IsDate && !IsMulti; } }
-    public bool IsCombo { get { return Layout == MemberFieldLayout.Combo; } }
+    public bool IsCombo { get { return Layout == MemberFieldLayout.Combobox; } }
     public bool IsList { get { return Layout == MemberFieldLayout.List; } }
-    public bool IsCheck { get { return Layout == MemberFieldLayout.Check; } }
-    public bool IsDate { get { return Layout == MemberFieldLayout.Date; } }
-    public bool IsMulti { get { return Layout == MemberFieldLayout.Multi; } }
+    public bool IsCheck { get { return Layout == MemberFieldLayout.CheckBox; } }
+    public bool IsDate { get { return Layout == MemberFieldLayout.Datebox; } }
+    public bool IsMulti { get { return Layout == MemberFieldLayout.MultiSelect; } }
     //A web reference shows compactly, as a link.
     public bool IsLink { get { return IsText && (_value.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || _value.StartsWith("https://", StringComparison.OrdinalIgnoreCase)); } }
     public List<string> Options { get; set; } = new List<string>();

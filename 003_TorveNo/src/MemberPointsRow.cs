@@ -37,10 +37,10 @@ namespace TorveNo
 			{
 				switch (Type)
 				{
-					case PointsType.Birthday: return "Blue";
+					case PointsType.PointsViaBirthday: return "Blue";
 					case PointsType.Monthly: return "Green";
-					case PointsType.Birth: return "Orange";
-					case PointsType.Manual: return "Purple";
+					case PointsType.PointsViaBirthday: return "Orange";
+					case PointsType.PointsManualyAdded: return "Purple";
 					default: return "Grey";
 				}
 			}

@@ -199,7 +199,7 @@ namespace TorveNo
             if (_isSubtract) amount = -amount;
             try
             {
-                _member.AddPoints(amount, Drabezo.TorveNo.BusinessLayer.PointsType.Manual, _memo, Employee);
+                _member.AddPoints(amount, Drabezo.TorveNo.BusinessLayer.PointsType.PointsManualyAdded, _memo, Employee);
             }
             catch (Exception exc) { DebugLog.Warn("punten: toevoegen: " + exc, "Member"); MessageDialog.Warn(Owner, exc.Message); return; }
 
@@ -244,7 +244,7 @@ namespace TorveNo
             {
                 // Points are taken off first, then credit is added, both with the same employee
                 // and the same point count in the note.
-                _member.AddPoints(-1 * amount, Drabezo.TorveNo.BusinessLayer.PointsType.Manual, T.Get("BTNRAISECREDIT") + ": " + amountText + " " + ClubUtilities.ResolvePlural(T.Get("lblpoints"), amount), employee);
+                _member.AddPoints(-1 * amount, Drabezo.TorveNo.BusinessLayer.PointsType.PointsManualyAdded, T.Get("BTNRAISECREDIT") + ": " + amountText + " " + ClubUtilities.ResolvePlural(T.Get("lblpoints"), amount), employee);
                 _member.AddCredit(credit, null, amountText + " " + ClubUtilities.ResolvePlural(T.Get("lblpoints"), amount), employee, 0, ClubId);
                 CreditRaised = true;
             }
@@ -330,11 +330,11 @@ namespace TorveNo
         {
             switch (aType)
             {
-                case PointsType.Manual:          return T.Get("lblmanual");
-                case PointsType.Checkin:         return T.Get("lblcheckin");
-                case PointsType.Bartender:       return T.Get("Bartender");
-                case PointsType.Reservation:     return T.Get("lblreservations");
-                case PointsType.Subscription:    return T.Get("lblsubscription");
+                case PointsType.PointsManualyAdded:          return T.Get("lblmanual");
+                case PointsType.PointsViaCheckin:         return T.Get("lblcheckin");
+                case PointsType.PointsViaPOSItem:       return T.Get("Bartender");
+                case PointsType.PointsViaReservation:     return T.Get("lblreservations");
+                case PointsType.PointsViaSubscription:    return T.Get("lblsubscription");
             }
             return string.Empty;
         }

@@ -404,12 +404,12 @@ namespace TorveNo
 
 		public bool IsCheck
 		{
-			get { return _layout == MemberFieldLayout.Check; }
+			get { return _layout == MemberFieldLayout.CheckBox; }
 		}
 
 		public bool IsDate
 		{
-			get { return _layout == MemberFieldLayout.Date; }
+			get { return _layout == MemberFieldLayout.Datebox; }
 		}
 
 		public bool IsList

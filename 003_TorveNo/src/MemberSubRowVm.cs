@@ -34,6 +34,17 @@ namespace TorveNo
         public string Reference { get; set; }
         /// <summary>The date the line is judged against; today when not set.</summary>
         public DateTime Today { get; set; } = DateTime.Today;
+        /// <summary>The contract the line belongs to, when it is shown in the contracts view.</summary>
+        public MemberContractGroupVm Contract { get; set; }
 
+        /// <summary>Begin – end; with an open end the dash stays, which callers trim.</summary>
+        public string PeriodText => Begin.ToString("dd/MM/yyyy") + " – " + (End.HasValue ? End.Value.ToString("dd/MM/yyyy") : string.Empty);
+
+        /// <summary>Who made a line, as shown: the name with its spaces collapsed, a dash when unknown.</summary>
+        public static string Who(string aCreatedBy)
+        {
+            string lName = System.Text.RegularExpressions.Regex.Replace(aCreatedBy ?? string.Empty, @"\s+", " ").Trim();
+            return lName.Length == 0 ? "—" : lName;
+        }
     }
 }

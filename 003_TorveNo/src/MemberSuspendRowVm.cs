@@ -4,7 +4,7 @@ using Drabezo.TorveNo.BusinessLayer;
 namespace TorveNo
 {
     /// <summary>One suspension of the member's suspension grid.</summary>
-    public class MemberSuspendRowVm
+    public class MemberSuspendRowVm : ObservableObject
     {
         public MemberSuspension Suspension { get; set; }
         public int Id { get; set; }
@@ -20,5 +20,9 @@ namespace TorveNo
         public int ProcessKind { get; set; }
         public string SourceText { get; set; }
         public string UserNote { get; set; }
+
+        private bool _overlap;
+        /// <summary>Whether the suspension shares days with another one.</summary>
+        public bool Overlap { get { return _overlap; } set { Set(ref _overlap, value); } }
     }
 }

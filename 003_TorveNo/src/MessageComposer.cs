@@ -119,7 +119,7 @@ namespace TorveNo
 				// an empty string.
 				if (mobile.Length > 4)
 				{
-					window.SmsTargets = new List<ComposedSmsTarget> { new ComposedSmsTarget { Address = mobile, MemberId = lMember.MemberId, Replace = ComposedSmsReplace.Yes } };
+					window.SmsTargets = new List<ComposedSmsTarget> { new ComposedSmsTarget { Address = mobile, MemberId = lMember.MemberId, Replace = ComposedSmsReplace.Member } };
 					window.SmsCheckDailyLimit = true;
 				}
 				if (aAttachments != null)
@@ -144,7 +144,7 @@ namespace TorveNo
 			w.SmsCheckDailyLimit = true;
 			// Replace is only Yes when a member is known, since there is no member data to
 			// substitute otherwise.
-			w.SmsTargets = new List<ComposedSmsTarget> { new ComposedSmsTarget { Address = number, MemberId = lMember?.MemberId ?? 0, Replace = lMember != null ? ComposedSmsReplace.Yes : ComposedSmsReplace.No } };
+			w.SmsTargets = new List<ComposedSmsTarget> { new ComposedSmsTarget { Address = number, MemberId = lMember?.MemberId ?? 0, Replace = lMember != null ? ComposedSmsReplace.Member : ComposedSmsReplace.None } };
 
 			return Show(w);
 		}
@@ -284,7 +284,7 @@ namespace TorveNo
 							// HashSet.Add returns false for a number already seen, so members
 							// sharing a mobile receive one SMS. That SMS carries the first such
 							// member's id.
-							if (number.Length > 4 && smsAdded.Add(number)) smsTargets.Add(new ComposedSmsTarget { Address = number, MemberId = m.MemberId, Replace = ComposedSmsReplace.Yes });
+							if (number.Length > 4 && smsAdded.Add(number)) smsTargets.Add(new ComposedSmsTarget { Address = number, MemberId = m.MemberId, Replace = ComposedSmsReplace.Member });
 						}
 					}
 					catch (System.Exception ex)
@@ -345,7 +345,7 @@ namespace TorveNo
 			// In e-mail mode aAddress is the mail address, so the SMS number always comes from the
 			// employee record. In SMS mode aAddress overrides that number.
 			string number = (aKind == MessageKind.Email ? employee.MobileNumber : (aAddress ?? employee.MobileNumber)) ?? string.Empty;
-			ComposedSmsTarget target = new ComposedSmsTarget { Address = number.Trim(), EmployeeId = aEmployeeId, Replace = ComposedSmsReplace.EmployeeOnly };
+			ComposedSmsTarget target = new ComposedSmsTarget { Address = number.Trim(), EmployeeId = aEmployeeId, Replace = ComposedSmsReplace.Employee };
 
 			if (aKind == MessageKind.Email)
 			{
@@ -427,7 +427,7 @@ namespace TorveNo
 				{
 					// Employee numbers are trimmed but not reduced to digits, and duplicates are
 					// not removed, unlike the member path.
-					targets.Add(new ComposedSmsTarget { Address = number, EmployeeId = id, Replace = ComposedSmsReplace.No });
+					targets.Add(new ComposedSmsTarget { Address = number, EmployeeId = id, Replace = ComposedSmsReplace.None });
 				}
 			}
 
@@ -573,7 +573,7 @@ namespace TorveNo
 							// An SMS target is added for every reservation whose member loads,
 							// even when the number is empty, so the target list can be longer than
 							// smsList.
-							smsTargets.Add(new ComposedSmsTarget { Address = number, MemberId = lMember.MemberId, Replace = ComposedSmsReplace.Yes });
+							smsTargets.Add(new ComposedSmsTarget { Address = number, MemberId = lMember.MemberId, Replace = ComposedSmsReplace.Member });
 						}
 					}
 					catch (System.Exception ex)

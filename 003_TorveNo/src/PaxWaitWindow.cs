@@ -13,6 +13,9 @@ namespace TorveNo
         /// <summary>The terminal transaction booked; none, as nothing is paid here.</summary>
         public int? TransactionId { get; private set; }
 
+        /// <summary>A transaction already open for this payment, taken over from another workstation.</summary>
+        public int ExistingTransactionId { get; set; }
+
         public PaxWaitWindow(ConnectedUser cu, int memberId, decimal amount, string terminal)
         {
             Title = "PAX " + (terminal ?? string.Empty);

@@ -465,7 +465,7 @@ namespace TorveNo
 						if (lAbsence == null) { continue; }
 
 						lCaptions.Add(new PlannerCaption { Resource = lResource, At = lDay, Text = AbsenceCaption(lAbsence),
-							IsAbsence = true, Sick = lAbsence.AbsenceType == EmployeeAbsence.AbsenceTypeType.Sickness });
+							IsAbsence = true, Sick = lAbsence.AbsenceType == EmployeeAbsence.AbsenceTypeType.Sick });
 					}
 				}
 			}
@@ -477,7 +477,7 @@ namespace TorveNo
 		/// <summary>"Ziekte" of "Verlof", plus "(voormiddag)" of "(namiddag)", plus "?" bij een aanvraag.</summary>
 		internal static string AbsenceCaption(EmployeeAbsence aAbsence)
 		{
-			string lText = aAbsence.AbsenceType == EmployeeAbsence.AbsenceTypeType.Sickness
+			string lText = aAbsence.AbsenceType == EmployeeAbsence.AbsenceTypeType.Sick
 				? T.Or("lblTasksSickness", "Ziekte") : T.Or("lblTasksLeave", "Verlof");
 			if (aAbsence.Part == EmployeeAbsence.AbsencePartType.Morning)
 				lText += " (" + T.Or("lblTasksMorning", "voormiddag").ToLowerInvariant() + ")";

@@ -394,19 +394,19 @@ namespace TorveNo
                 // else, including closing the dialog, counts as cancel.
                 switch (MessageDialog.AskAnswers(aOwner, aMessage, aText, lSkip, lPlanAll, lCancel))
                 {
-                    case 2: return CoachClashMode.PlanAll;
+                    case 2: return CoachClashMode.Allow;
                     case 1: return CoachClashMode.Skip;
-                    default: return CoachClashMode.Cancel;
+                    default: return CoachClashMode.Refuse;
                 }
             }
 
             // Only plan anyway and cancel.
             if (MessageDialog.AskAnswers(aOwner, aMessage, aText, lPlanAll, null, lCancel) != 1)
             {
-                return CoachClashMode.Cancel;
+                return CoachClashMode.Refuse;
             }
 
-            return CoachClashMode.PlanAll;
+            return CoachClashMode.Allow;
         }
 
         public static CoachClashMode Ask(Window aOwner, ConnectedUser aUser, BLException aRefusal)
@@ -431,7 +431,7 @@ namespace TorveNo
             catch (BLException lError) when ((int)lError.ErrorCode == 761)
             {
                 CoachClashMode lMode = Ask(aOwner, aUser, lError);
-                if (lMode == CoachClashMode.Cancel)
+                if (lMode == CoachClashMode.Refuse)
                 {
                     return false;
                 }
@@ -460,7 +460,7 @@ namespace TorveNo
             catch (BLException lError) when ((int)lError.ErrorCode == 761)
             {
                 CoachClashMode lMode = Ask(aOwner, aUser, lError);
-                if (lMode == CoachClashMode.Cancel)
+                if (lMode == CoachClashMode.Refuse)
                 {
                     return false;
                 }

@@ -367,9 +367,9 @@ namespace TorveNo
                 RacketSportStatus lStatus = _item.RacketsportStatus;
                 // Three of the statuses include balls; WithBallsAndRackets counts as balls with no
                 // rented racket here.
-                chkBall.IsChecked = lStatus == RacketSportStatus.WithBallsAndRackets || lStatus == RacketSportStatus.Rackets2WithBalls || lStatus == RacketSportStatus.Rackets1WithBalls;
-                chkRacket1.IsChecked = lStatus == RacketSportStatus.Rackets1 || lStatus == RacketSportStatus.Rackets1WithBalls;
-                chkRacket2.IsChecked = lStatus == RacketSportStatus.Rackets2 || lStatus == RacketSportStatus.Rackets2WithBalls;
+                chkBall.IsChecked = lStatus == RacketSportStatus.WithBallsAndRackets || lStatus == RacketSportStatus.BallTwoRackets || lStatus == RacketSportStatus.BallOneRacket;
+                chkRacket1.IsChecked = lStatus == RacketSportStatus.OneRacketNoBall || lStatus == RacketSportStatus.BallOneRacket;
+                chkRacket2.IsChecked = lStatus == RacketSportStatus.TwoRacketsNoBall || lStatus == RacketSportStatus.BallTwoRackets;
                 SyncRacketSegments();
 
                 _changed = false;                           // wat we op het scherm zetten is geen wijziging
@@ -437,8 +437,8 @@ namespace TorveNo
                 bool lBall = chkBall.IsChecked == true;
                 // Two rackets wins when both boxes are checked.
                 int lRacket = chkRacket2.IsChecked == true ? 2 : (chkRacket1.IsChecked == true ? 1 : 0);
-                if (lRacket == 1) return lBall ? RacketSportStatus.Rackets1WithBalls : RacketSportStatus.Rackets1;
-                if (lRacket == 2) return lBall ? RacketSportStatus.Rackets2WithBalls : RacketSportStatus.Rackets2;
+                if (lRacket == 1) return lBall ? RacketSportStatus.BallOneRacket : RacketSportStatus.OneRacketNoBall;
+                if (lRacket == 2) return lBall ? RacketSportStatus.BallTwoRackets : RacketSportStatus.TwoRacketsNoBall;
                 return lBall ? RacketSportStatus.WithBallsAndRackets : RacketSportStatus.WithoutBallsAndRackets;
             }
         }
