@@ -371,7 +371,7 @@ namespace TorveNo
 			paneWeb.Visibility = Visibility.Collapsed;
 			try
 			{
-				var lConversation = new AssistantConversationStore( _user ).Load( aRow.ConversationId );
+				var lConversation = new AssistantConversationStore( _user ).Load( aRow.ConversationId, _user.CurrentEmployee?.Id ?? 0 );
 				paneChatItems.ItemsSource = lConversation == null ? null : ChatBubble.From( LeadBotChatTranscript.ToDisplayMessages( lConversation.Messages ) );
 				paneText.Visibility = Visibility.Collapsed;
 				paneChat.Visibility = Visibility.Visible;
@@ -460,7 +460,7 @@ namespace TorveNo
 				// that, an exception would leave the override cursor stuck for the whole
 				// application.
 				Mouse.OverrideCursor = Cursors.Wait;
-				var lConversation = new AssistantConversationStore( _user ).Load( aRow.ConversationId );
+				var lConversation = new AssistantConversationStore( _user ).Load( aRow.ConversationId, _user.CurrentEmployee?.Id ?? 0 );
 				Mouse.OverrideCursor = null;
 
 				// A conversation that belongs to another club than the current one is not shown;

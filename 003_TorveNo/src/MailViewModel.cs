@@ -534,7 +534,7 @@ namespace TorveNo
         {
             Employee lEmployee = null;
             try { lEmployee = _user.Employees.FindById(aEmployeeId); } catch { return null; }
-            return lEmployee?.Male;
+            return lEmployee == null ? (bool?)null : lEmployee.Male == (int)GenderType.Male;
         }
 
         private void OnProcessedChanged(InboxRowVm aRow)
@@ -651,7 +651,7 @@ namespace TorveNo
             {
                 int lCount = 0;
                 foreach (var lTarget in lTargets)
-                    if (_user.OutboxFactory.QueueMessage(aText, lTarget.Address, _clubId, string.Empty, aSaveCopy, lTarget.MemberId, 0, null, null, false, null, aUseHomeClub, true) == OutboxFactory.QueueResult.LimitReached) lCount++;
+                    if (_user.OutboxFactory.QueueMessage(aText, lTarget.Address, _clubId, string.Empty, aSaveCopy, lTarget.MemberId, 0, null, null, false, null, aUseHomeClub, true) == OutboxFactory.QueueResult.DailyLimitReached) lCount++;
                 return lCount;
             });
             try { _user.RefreshMyTorveNo("OUTBOX"); } catch { }

@@ -22,10 +22,10 @@ namespace TorveNo {
       get {
         switch (Kind) {
           case MemberCredit.CreditKind.TopUp: return T.Or("lblcredittopup", "Opwaardering");
-          case MemberCredit.CreditKind.Webshop: return T.Or("lblcreditwebshop", "Webshop-aankoop");
+          case MemberCredit.CreditKind.WebshopPurchase: return T.Or("lblcreditwebshop", "Webshop-aankoop");
           case MemberCredit.CreditKind.Reservation: return T.Or("lblReservation", "Reservatie");
           case MemberCredit.CreditKind.Cancellation: return T.Or("lblCancellation", "Annulatie");
-          case MemberCredit.CreditKind.Register: return T.Or("lblRegister", "Kassa");
+          case MemberCredit.CreditKind.PosSale: return T.Or("lblRegister", "Kassa");
           case MemberCredit.CreditKind.Machine: return T.Or("lblcreditmachine", "Automaat");
           // Every kind not listed, including future ones, shows as a correction.
           default: return T.Or("lblAdjusting", "Correctie");

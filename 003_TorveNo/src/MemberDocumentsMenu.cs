@@ -137,7 +137,7 @@ namespace TorveNo {
             }
             if (lDocuments != null && lDocuments.Count > 0) {
                 int lClubId = ClubId(aUser);
-                bool lType1(Document d) => d.Active && d.DocumentType == DocumentType.Type1
+                bool lType1(Document d) => d.Active && d.DocumentType == DocumentType.Document
                     && (d.OwnerId == 0 || d.OwnerId == lClubId);
                 var lAll = lDocuments.Cast<Document>().ToList();
                 // eerst de mappen in lijstvolgorde, dan de loshangende documenten

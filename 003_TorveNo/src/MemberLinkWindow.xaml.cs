@@ -267,7 +267,7 @@ namespace TorveNo
 				aRow.Name = member.FullName;
 				// Niet-aanmelden gelinkt lid (bv. kind dat via het kaartje van een ouder mee
 				// het complex in mag) mag niet met eigen inschrijving aan de kassa verschijnen.
-				aRow.CanCheckIn = member.CheckIn(true) != CheckInResultType.NoCheckIn;
+				aRow.CanCheckIn = member.CheckIn(true) != CheckInResultType.NotCheckedIn;
 			}
 			catch (System.Exception ex)
 			{

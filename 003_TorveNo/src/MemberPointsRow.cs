@@ -39,7 +39,7 @@ namespace TorveNo
 				{
 					case PointsType.PointsViaBirthday: return "Blue";
 					case PointsType.Monthly: return "Green";
-					case PointsType.PointsViaBirthday: return "Orange";
+					case PointsType.Birth: return "Orange";
 					case PointsType.PointsManualyAdded: return "Purple";
 					default: return "Grey";
 				}

@@ -192,7 +192,7 @@ namespace TorveNo
                 // current club.
                 bool IsForClub(Document d)
                 {
-                    return d.Active && d.DocumentType == DocumentType.WordDocument
+                    return d.Active && d.DocumentType == DocumentType.Document
                         && (d.OwnerId == 0 || d.OwnerId == lClubId);
                 }
                 List<string> folders;

@@ -15,7 +15,7 @@ namespace TorveNo
         private void LoadInvoices()
         {
             InvoiceRows.Clear();
-            int lRelation = _invoiceRelation?.Id ?? 0;
+            int lRelation = Convert.ToInt32(_invoiceRelation?.Id ?? 0);
             DateTime lNow = DateTime.Today;
             // The window runs from 20 years back to 100 years ahead. On a day in 2024 that is 2004
             // to 2124, so future-dated invoices are included. Rows are sorted by descending Id.

@@ -376,7 +376,7 @@ namespace TorveNo
 					: System.Windows.Media.Color.FromRgb((byte)(c.R * lFactor), (byte)(c.G * lFactor), (byte)(c.B * lFactor)));
 			}
 		}
-		public string CheckInPillIcon { get { try { return _member != null && _member.mCheckinResult == CheckInResultType.Ok ? "CircleCheck" : "TriangleAlert"; } catch { return "TriangleAlert"; } } }
+		public string CheckInPillIcon { get { try { return _member != null && _member.mCheckinResult == CheckInResultType.Success ? "CircleCheck" : "TriangleAlert"; } catch { return "TriangleAlert"; } } }
 		public void RefreshCheckInPill() { OnPropertyChanged("CheckInPillFore"); OnPropertyChanged("CheckInPillBorder"); }
 		/// <summary>
 		/// Brushes are frozen so they can be shared and are cheaper to render.

@@ -238,7 +238,7 @@ namespace TorveNo
             Genders.Add(new SearchChoice { Id = GenderType.Unknown, Text = T.Get("lblUnknown") });
             Genders.Add(new SearchChoice { Id = GenderType.Female, Text = T.Get("chkFemale") });
             Genders.Add(new SearchChoice { Id = GenderType.Male, Text = T.Get("chkMale") });
-            Genders.Add(new SearchChoice { Id = GenderType.Other, Text = T.Get("lblothers") });
+            Genders.Add(new SearchChoice { Id = GenderType.Others, Text = T.Get("lblothers") });
             if (_user == null) return;
             try
             {

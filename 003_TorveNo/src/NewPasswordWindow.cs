@@ -200,7 +200,7 @@ namespace TorveNo
                         MarkRed(T.Get("msgPwdMinLengthOnline").Replace("5", lMinLength.ToString()));
                         return;
                     }
-                    _employee.Password = lPassword;
+                    _employee.SetPassword(lPassword);
                     _employee.Update("");
                 }
             }

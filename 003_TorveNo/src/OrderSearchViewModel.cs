@@ -138,7 +138,7 @@ namespace TorveNo
         protected override Object KeyOf(OrderSearchRow r) => r.Id;
         protected override IEnumerable<OrderSearchRow> Sort(IEnumerable<OrderSearchRow> aRows) => aRows.OrderByDescending(r => r.Id);
 
-        protected override String Totals(IList<OrderSearchRow> aSelected) => OrderSearchViewModel.AmountTotals(aSelected, r => r.Total);
+        protected override String Totals(IList<OrderSearchRow> aSelected) => AmountTotals(aSelected, r => r.Total);
 
         private OrderSearchRow ToRow(DataRow r)
         {

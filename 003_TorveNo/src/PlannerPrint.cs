@@ -32,7 +32,7 @@ namespace TorveNo
                 //chronological
                 List<PlannerBlock> aBlocks = aOnly == null
                     ? aVm.Blocks
-                        .Where(aB => aB.Feed.Kind == PlannerFeedKind.Bookings && aB.Start.Date == aDate.Date)
+                        .Where(aB => aB.Feed.Kind == PlannerFeedKind.Activity && aB.Start.Date == aDate.Date)
                         .OrderBy(aB => aB.Start)
                         .ToList()
                     : new List<PlannerBlock> { aOnly };

@@ -641,7 +641,7 @@ namespace TorveNo
                 lFilters.Add(new FilterKeyValueOperator("AMOUNT", lAmount, Op(TotalOp)));
             }
 
-            SearchPosMode lMode = SearchPosMode.With;
+            SearchPosMode lMode = SearchPosMode.SalesAndCredit;
             if (lType == TypeSales)
             {
                 string lPays = InList(PayItems);
@@ -677,12 +677,12 @@ namespace TorveNo
                 // Payment and filter options apply to sales only.
                 if (!OptionItems[2].IsChecked)
                 {
-                    lMode = SearchPosMode.Without;
+                    lMode = SearchPosMode.Sales;
                 }
             }
             else
             {
-                lMode = lType == TypeCash ? SearchPosMode.Payments : SearchPosMode.Tables;
+                lMode = lType == TypeCash ? SearchPosMode.CashInOut : SearchPosMode.Tables;
             }
 
             // The type is recorded when the query is prepared, so rights such as CanCounterbook

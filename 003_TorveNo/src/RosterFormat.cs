@@ -143,7 +143,7 @@ namespace TorveNo
         public bool NotBookable { get { return Kind == RosterKind.Shift && Block != null && !Block.Bookable; } }
 
         /// <summary>A request an employee sent that nobody has decided yet</summary>
-        public bool Pending { get { return Absence != null && Absence.Status == AbsenceStatus.Pending; } }
+        public bool Pending { get { return Absence != null && Absence.Status == (int)EmployeeAbsence.AbsenceStatusType.Pending; } }
 
         /// <summary>The shift overlaps another shift, or falls during an approved absence.</summary>
         public bool Conflict { get; set; }
@@ -467,7 +467,7 @@ namespace TorveNo
                     });
                     // Only approved absences mark days for conflicts. A pending request is shown
                     // but never flags a shift.
-                    if (lBand.Status == AbsenceStatus.Approved)
+                    if (lBand.Status == (int)EmployeeAbsence.AbsenceStatusType.Approved)
                     {
                         lApproved.Add(Tuple.Create(lBand.EmployeeId, lDay));
                     }

@@ -428,10 +428,10 @@ namespace TorveNo
             {
                 // Sales follow the linked calendar's layout, appointments their own source's, and
                 // every other kind goes to an employee column.
-                case PlannerFeedKind.Sale:
+                case PlannerFeedKind.SaleStep:
                     lByEmployee = Linked?.EmployeeView ?? false;
                     break;
-                case PlannerFeedKind.Appointment:
+                case PlannerFeedKind.SalesCalendarItem:
                     lByEmployee = f.SourceEmployeeView;
                     break;
                 default:

@@ -123,9 +123,9 @@ namespace TorveNo
 			TranslationType lType;
 			// Only three combinations have a translation: Step with CALLSCRIPT, Step with
 			// POPUPTEXT and StepResult with POPUPTEXT.
-			if (_step is Step && _type == "CALLSCRIPT") lType = TranslationType.Sales_CallScript;
-			else if (_step is Step && _type == "POPUPTEXT") lType = TranslationType.Sales_PopupTextText;
-			else if (_step is StepResult && _type == "POPUPTEXT") lType = TranslationType.Sales_PopupTextAnswer;
+			if (_step is Step && _type == "CALLSCRIPT") lType = TranslationType.SaleCallScript;
+			else if (_step is Step && _type == "POPUPTEXT") lType = TranslationType.SalePopupText;
+			else if (_step is StepResult && _type == "POPUPTEXT") lType = TranslationType.SaleResultPopupText;
 			else return; // andere combinaties hebben geen vertaling
 			// The step is cast to IEntity for its Id, and the current, possibly unsaved text is
 			// passed along.

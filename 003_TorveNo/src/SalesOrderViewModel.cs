@@ -1062,7 +1062,7 @@ namespace TorveNo
 				Warn?.Invoke(ex.Message);
 				return;
 			}
-			if (lResult != null && lResult.ReturnCode != ReturnCodes.None)
+			if (lResult != null && lResult.ReturnCode != ReturnCodes.Success)
 			{
 				Warn?.Invoke(lResult.Message);
 				return;

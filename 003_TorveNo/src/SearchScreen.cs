@@ -129,7 +129,7 @@ namespace TorveNo
         /// <summary>Het weergaveregime van dit zoekscherm: bepaalt via
         /// <see cref="TorveNo.SearchColumns"/> welke kolommen het resultaatgrid toont.</summary>
         public static readonly DependencyProperty LayoutViewProperty = DependencyProperty.Register(
-            nameof(LayoutView), typeof(ViewType), typeof(SearchScreen), new PropertyMetadata(ViewType.View_Standard));
+            nameof(LayoutView), typeof(ViewType), typeof(SearchScreen), new PropertyMetadata(ViewType.NoLayout));
 
         private Button? _add;
         private Button? _remove;

@@ -168,7 +168,7 @@ namespace TorveNo
             _grid.Columns.Add(OpenColumn());
             GridValueFilter.Attach(_grid);
             // Rechtsklik op een kolomtitel om te kiezen welke kolommen zichtbaar zijn.
-            SearchColumns.Attach(_grid, ViewType.Activity, _user, false);
+            SearchColumns.Attach(_grid, ViewType.CalendarItem, _user, false);
             _grid.MouseDoubleClick += Grid_MouseDoubleClick;
             // One handler for all buttons in the grid; the "open" Tag set in OpenColumn tells the
             // open button apart from other buttons that can raise Click.

@@ -210,7 +210,7 @@ namespace TorveNo
                         try
                         {
                             _cu.TransactionFactory.WriteResult(
-                                _transId, TransactionStatus.TRANSACTION_OK,
+                                _transId, TransactionStatus.OK,
                                 string.Empty, string.Empty, string.Empty, string.Empty, Model);
                         }
                         catch (Exception ex)
@@ -297,7 +297,7 @@ namespace TorveNo
             try
             {
                 _cu?.TransactionFactory.WriteResult(
-                    _transId, TransactionStatus.TRANSACTION_REJECT,
+                    _transId, TransactionStatus.Reject,
                     string.Empty, string.Empty, reason ?? string.Empty, string.Empty, Model);
             }
             catch (Exception ex)

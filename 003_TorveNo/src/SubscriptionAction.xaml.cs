@@ -421,7 +421,7 @@ namespace TorveNo
 			// Relies on the combo order matching the enum values; Max guards the -1 of no
 			// selection.
 			ActionBirthdayMode lMode = (ActionBirthdayMode)Math.Max(0, _mode.SelectedIndex);
-			bool lDayMode = lMode == ActionBirthdayMode.DAY;
+			bool lDayMode = lMode == ActionBirthdayMode.Day;
 			_action.BirthdayMode = lMode;
 			// Days are reset to 0 for week, month and none so a leftover day window is never
 			// stored with another mode.

@@ -188,7 +188,7 @@ namespace TorveNo
             {
                 // If loading fails partway, the lists keep what was read so far. The rows are
                 // still shown, and saving would write that partial state.
-                foreach (int lId in _action.GetTargetIds(ActionTargetType.Item))
+                foreach (int lId in _action.GetTargetIds(ActionTargetType.Article))
                     _articles.Add(new SubscriptionActionTargetRow { ItemId = lId });
                 foreach (int lId in _action.GetTargetIds(ActionTargetType.Activity))
                     _activities.Add(new SubscriptionActionTargetRow { ItemId = lId });
@@ -348,7 +348,7 @@ namespace TorveNo
             {
                 // The items are written before the activities. If the second call throws, the item
                 // targets may already be stored while Saved stays false.
-                _action.SetTargetIds(ActionTargetType.Item, _articles.Select(r => r.ItemId));
+                _action.SetTargetIds(ActionTargetType.Article, _articles.Select(r => r.ItemId));
                 _action.SetTargetIds(ActionTargetType.Activity, _activities.Select(r => r.ItemId));
             }
             catch (Exception lEx)

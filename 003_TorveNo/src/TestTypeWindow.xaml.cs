@@ -58,7 +58,7 @@ namespace TorveNo
                 ? WindowStartupLocation.CenterOwner
                 : WindowStartupLocation.CenterScreen;
             _testTypes = new TestTypes(aUser);
-            _table = _testTypes.GetData();
+            _table = _testTypes.GetData(false);
 
             // Titel en ondertitel uit het businessobject.
             try

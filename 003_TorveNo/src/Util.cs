@@ -499,7 +499,7 @@ namespace TorveNo
         aGrid.RowHeaderStyle = RowNumberStyle();
       }
 
-      if (aView == ViewType.None || aUser == null)
+      if (aView == ViewType.NoLayout || aUser == null)
       {
         return;
       }

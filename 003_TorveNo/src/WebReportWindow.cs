@@ -193,7 +193,7 @@ namespace TorveNo
             // The server calls run on a worker thread so the UI stays responsive; the continuation
             // resumes on the UI thread, where the dialog is created.
             ReportParameterFieldsResponse lResponse = await System.Threading.Tasks.Task.Run(() => aReport.GetReportParams());
-            if (lResponse == null || lResponse.StatusCode != ReturnCodes.RcOk)
+            if (lResponse == null || lResponse.StatusCode != ReturnCodes.Success)
             {
                 Mouse.OverrideCursor = null;
                 MessageDialog.Warn(aOwner, aReport.Description, "Something went wrong: " + lResponse?.Message);
@@ -234,7 +234,7 @@ namespace TorveNo
             ReportResponse lReport = await System.Threading.Tasks.Task.Run(() => aReport.GetReport(lParams));
             Mouse.OverrideCursor = null;
             // A response without file bytes is treated as a failure even when the status is OK.
-            if (lReport == null || lReport.StatusCode != ReturnCodes.RcOk || lReport.FileBytes == null)
+            if (lReport == null || lReport.StatusCode != ReturnCodes.Success || lReport.FileBytes == null)
             {
                 MessageDialog.Warn(aOwner, aReport.Description, lReport?.Message ?? string.Empty);
                 return;
