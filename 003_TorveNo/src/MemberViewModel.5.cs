@@ -66,7 +66,7 @@ public partial class MemberViewModel : ObservableObject, IRecordPhoto
         }
         OnPropertyChanged(nameof(ShowDiscount));
         // Recalc runs even without an action, so clearing the action also updates the totals.
-        Recalc();
+        Recalc(false);
     }
 
     /// <summary>
@@ -102,7 +102,7 @@ public partial class MemberViewModel : ObservableObject, IRecordPhoto
             decimal total = Dec(_subPrice) + Dec(_subOptions) + Dec(_subProRata) - Dec(_subDiscount);
             SubRemainder = Money(total - lPaid);
             // Treated as a user edit so the restored paid amount drives the recalculation.
-            Recalc(userEdit: true);
+            Recalc(true);
         }
     }
 
@@ -161,7 +161,7 @@ public partial class MemberViewModel : ObservableObject, IRecordPhoto
             // Periodic payment is only offered for these duration units, or when the subscription
             // is unknown. For other units the periodic flag is forced off.
             _payTypeAllowed = lSub == null
-                || lSub.DurationUnit == TimeTypes.Type.Year
+                || lSub.DurationUnit == TimeTypes.Type.Years
                 || lSub.DurationUnit == TimeTypes.Type.Weeks
                 || lSub.DurationUnit == TimeTypes.Type.Months
                 || lSub.DurationUnit == TimeTypes.Type.Years;
@@ -200,7 +200,7 @@ public partial class MemberViewModel : ObservableObject, IRecordPhoto
             SubPaid      = Money(aRow.Amount + aRow.Options + aRow.ProRata - lDiscountAmount - aRow.Remainder);
 
             LoadActions();
-            Recalc();
+            Recalc(false);
             ShowPayments(aRow);
             // Cleared last, after Recalc and the payments, which may set it while filling.
             _subChanged = false;

@@ -498,8 +498,8 @@ namespace TorveNo
             Subscription lSub = CurrentSub;
             if (lSub == null) return;
             _subShowVisits = lSub.SubscriptionType == SubType.Course;
-            _payTypeAllowed = lSub.DurationUnit == TimeTypes.Type.Month
-                           || lSub.DurationUnit == TimeTypes.Type.Year
+            _payTypeAllowed = lSub.DurationUnit == TimeTypes.Type.Months
+                           || lSub.DurationUnit == TimeTypes.Type.Years
                            || lSub.DurationUnit == TimeTypes.Type.Boeken;
             // Periodic billing is only allowed for durations in months, years or Boeken. Any other
             // unit is forced to prepaid.

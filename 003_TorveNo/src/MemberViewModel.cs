@@ -370,18 +370,18 @@ namespace TorveNo {
             try
             {
                 var lGroups = _member.Suspensions.OverlapDays();
-                var lOverlapIds = new HashSet<int>(lGroups.SelectMany(d => d.Suspensions.Select(x => x.Id)));
+                var lOverlapIds = new HashSet<int>(lGroups.SelectMany(d => d.Item2.Select(x => x.Id)));
                 foreach (var lRow in SuspendRows) { lRow.Overlap = lOverlapIds.Contains(lRow.Id); }
                 // Overlap days are grouped by their ids joined in descending order, so the same
                 // set of suspensions gives the same key whatever order the ids come in, for
                 // example "12, 7".
-                foreach (var lGroup in lGroups.GroupBy(d => string.Join(", ", d.Suspensions.Select(x => x.Id).OrderByDescending(x => x))))
+                foreach (var lGroup in lGroups.GroupBy(d => string.Join(", ", d.Item2.Select(x => x.Id).OrderByDescending(x => x))))
                 {
-                    var lDates = lGroup.Select(d => d.OverlapDate).OrderBy(d => d).ToList();
+                    var lDates = lGroup.Select(d => d.Item1).OrderBy(d => d).ToList();
                     // A single shared day is shown as one date, otherwise as the range from the
                     // earliest to the latest shared date.
                     var lPeriod = lDates.Count == 1 ? lDates[0].ToString("dd/MM/yyyy") : lDates[0].ToString("dd/MM/yyyy") + " – " + lDates[lDates.Count - 1].ToString("dd/MM/yyyy");
-                    var lCount = lGroup.First().Suspensions.Count;
+                    var lCount = lGroup.First().Item2.Count;
                     lMessages.Add(ClubUtilities.ResolvePlural(T.Or("msgsuspendoverlap", "{0} bevriezingen overlappen op {1} ({2})"), lCount).Replace("{0}", lCount.ToString()).Replace("{1}", lPeriod).Replace("{2}", lGroup.Key));
                 }
             }

@@ -145,7 +145,7 @@ namespace TorveNo
       return vNote;
     }
 
-    internal static Button ConfigSave(string aText, bool aEnabled)
+    internal static Button ConfigSave(string aText, bool aEnabled = true)
     {
       Button vButton = new Button() { Margin = new Thickness(0, 0, 16, 0), IsEnabled = aEnabled, Focusable = true, FocusVisualStyle = null };
       vButton.SetResourceReference(FrameworkElement.StyleProperty, "ConfigPrimary");

@@ -320,7 +320,7 @@ namespace TorveNo
 		}
 
 		/// <summary>Kiest een afbeeldingsbestand en snijdt het bij tot de gevraagde verhouding; retour pad of null.</summary>
-		public static string PickPicture( Window aOwner, double? aAspect )
+		public static string PickPicture( Window aOwner, double? aAspect = null )
 		{
 			OpenFileDialog lDialog = new OpenFileDialog
 			{

@@ -133,7 +133,7 @@ namespace TorveNo
 		/// Returns the input path when it is empty or unreadable, and null when the dialog is
 		/// cancelled. Each result goes into its own temp folder, so names never collide.
 		/// </summary>
-		public static string CropFile(Window aOwner, string aFile, double? aAspect)
+		public static string CropFile(Window aOwner, string aFile, double? aAspect = null)
 		{
 			if (string.IsNullOrEmpty(aFile))
 			{
@@ -196,7 +196,7 @@ namespace TorveNo
 			return lWin._applied ? lResult : null;
 		}
 
-		public static Drawing.Image CropImage(Window aOwner, Drawing.Image aCurrent, double? aAspect)
+		public static Drawing.Image CropImage(Window aOwner, Drawing.Image aCurrent, double? aAspect = null)
 		{
 			if (aCurrent == null)
 			{
@@ -245,7 +245,7 @@ namespace TorveNo
 		/// Goes through PNG so alpha survives the conversion. The temporary GDI+ copy is disposed
 		/// after the crop.
 		/// </summary>
-		public static Drawing.Image CropImage(Window aOwner, ImageSource aCurrent, double? aAspect)
+		public static Drawing.Image CropImage(Window aOwner, ImageSource aCurrent, double? aAspect = null)
 		{
 			BitmapSource lPhoto = aCurrent as BitmapSource;
 			if (lPhoto == null)

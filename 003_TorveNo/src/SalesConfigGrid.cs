@@ -164,7 +164,7 @@ namespace TorveNo
         /// <summary>A text column; EditingElementStyle carries the field's maximum length.
         /// A read-only column never goes into edit mode.</summary>
         public static DataGridTextColumn TextColumn(
-            string aHeader, string aField, double aWidth, bool aReadOnly,
+            string aHeader, string aField, double aWidth, bool aReadOnly = false,
             int aMaxLength = 0, bool aRight = false, string aFormat = null)
         {
             var col = new DataGridTextColumn
@@ -196,7 +196,7 @@ namespace TorveNo
         }
 
         /// <summary>A text column that takes up the remaining width; MinWidth keeps it readable.</summary>
-        public static DataGridTextColumn FillColumn(string aHeader, string aField, double aMinWidth, int aMaxLength)
+        public static DataGridTextColumn FillColumn(string aHeader, string aField, double aMinWidth, int aMaxLength = 0)
         {
             var col = TextColumn(aHeader, aField, 0, false, aMaxLength);
             // Width 0 is passed above so the fixed-width step is skipped; the star width then
@@ -300,7 +300,7 @@ namespace TorveNo
         /// <summary>"One click switches the checkbox": a click anywhere in an editable checkbox cell
         /// flips its value at once. A click on the box itself is left to the box.
         /// After the flip the screen's callback runs.</summary>
-        public static void OneClickChecks(DataGrid aGrid, Action aChanged)
+        public static void OneClickChecks(DataGrid aGrid, Action aChanged = null)
         {
             aGrid.PreviewMouseLeftButtonDown += (s, e) =>
             {

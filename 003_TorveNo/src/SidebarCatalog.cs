@@ -922,7 +922,7 @@ namespace TorveNo
             => ItemLiteral(aGroup, aKey, T.Get(aTextId), aIcon, aTooltipId);
 
         private static void ItemLiteral(SidebarGroupVm aGroup, string aKey, string aText, string aIcon,
-            string aTooltipId, ImageSource aImage = null)
+            string aTooltipId = null, ImageSource aImage = null)
         {
             // An explicit image takes the place of the glyph lookup. Without a tooltip id, the
             // tooltip repeats the item text.

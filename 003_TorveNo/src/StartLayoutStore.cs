@@ -635,7 +635,7 @@ namespace TorveNo
 
         public CounterWidget(StartWidgetDef d, StartContext c,
             System.Func<StartContext, Drabezo.TorveNo.BusinessLayer.StartFigure> aRead,
-            string aLinkKey, System.Func<DateTime, string> aCompareText, bool aWithHistory = false) : base(d, c)
+            string aLinkKey, System.Func<DateTime, string> aCompareText = null, bool aWithHistory = false) : base(d, c)
         {
             _read = aRead;
             _linkKey = aLinkKey;
