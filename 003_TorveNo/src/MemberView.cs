@@ -595,7 +595,7 @@ namespace TorveNo
     {
       try
       {
-        EmployeeSetting aSetting = _user?.CurrentEmployee?.EmployeeSettings?.FindByType(EmployeeSettingsType.MemberCardLayout);
+        EmployeeSetting aSetting = _user?.CurrentEmployee?.EmployeeSettings?.FindByType(EmployeeSettingsType.DesktopMemberLayout);
         if (aSetting != null && !string.IsNullOrWhiteSpace(aSetting.Value))
           return Complete(JsonConvert.DeserializeObject<MemberCardLayout>(aSetting.Value));
       }
@@ -638,7 +638,7 @@ namespace TorveNo
       if (aEmployee == null) return;
       try
       {
-        aEmployee.EmployeeSettings.AddSetting(EmployeeSettingsType.MemberCardLayout,
+        aEmployee.EmployeeSettings.AddSetting(EmployeeSettingsType.DesktopMemberLayout,
           JsonConvert.SerializeObject(_layout), aEmployee.FullName);
       }
       catch (Exception anEx)

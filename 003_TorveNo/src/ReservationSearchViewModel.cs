@@ -127,28 +127,28 @@ namespace TorveNo
             // Zero, negative or non-numeric input adds no number filter at all. When no kind is
             // chosen, the number is matched as a member id.
             if (int.TryParse(_number, out int lNumber) && lNumber > 0)
-                lFilter.Add(new FilterKeyValueOperator(_numberKind?.Id as string ?? "MEMBERID", lNumber, FilterOperatorType.Int));
+                lFilter.Add(new FilterKeyValueOperator(_numberKind?.Id as string ?? "MEMBERID", lNumber, FilterOperatorType.Equals));
 
             string lCalendars = InList(CalendarItems);
-            if (lCalendars != null) lFilter.Add(new FilterKeyValueOperator("CALGROUPID", lCalendars, FilterOperatorType.Adds));
+            if (lCalendars != null) lFilter.Add(new FilterKeyValueOperator("CALGROUPID", lCalendars, FilterOperatorType.In));
             string lRooms = InList(RoomItems);
-            if (lRooms != null) lFilter.Add(new FilterKeyValueOperator("ROOMID", lRooms, FilterOperatorType.Adds));
+            if (lRooms != null) lFilter.Add(new FilterKeyValueOperator("ROOMID", lRooms, FilterOperatorType.In));
             string lEmployees = InList(EmployeeItems);
-            if (lEmployees != null) lFilter.Add(new FilterKeyValueOperator("EMPID", lEmployees, FilterOperatorType.Adds));
+            if (lEmployees != null) lFilter.Add(new FilterKeyValueOperator("EMPID", lEmployees, FilterOperatorType.In));
             string lWeekdays = InList(WeekdayItems);
-            if (lWeekdays != null) lFilter.Add(new FilterKeyValueOperator("WEEKDAY", lWeekdays, FilterOperatorType.Adds));
+            if (lWeekdays != null) lFilter.Add(new FilterKeyValueOperator("WEEKDAY", lWeekdays, FilterOperatorType.In));
             string lTypes = InList(TypeItems);
-            if (lTypes != null) lFilter.Add(new FilterKeyValueOperator("TYPES", lTypes, FilterOperatorType.Adds));
+            if (lTypes != null) lFilter.Add(new FilterKeyValueOperator("TYPES", lTypes, FilterOperatorType.In));
 
             if (_description.Trim().Length > 0)
-                lFilter.Add(new FilterKeyValueOperator("DESCRIPTION", _description.Trim(), FilterOperatorType.Search));
+                lFilter.Add(new FilterKeyValueOperator("DESCRIPTION", _description.Trim(), FilterOperatorType.Like));
             // The empty first choice has a null Id, so leaving it selected adds no attendance
             // filter.
             if (_present?.Id is int lPresent)
-                lFilter.Add(new FilterKeyValueOperator("PRESENT", lPresent, FilterOperatorType.Int));
+                lFilter.Add(new FilterKeyValueOperator("PRESENT", lPresent, FilterOperatorType.Equals));
             // The cancelled filter is always sent, so unticked means only rows that are not
             // cancelled, never both kinds.
-            lFilter.Add(new FilterKeyValueOperator("CANCELLED", _cancelled ? 1 : 0, FilterOperatorType.Int));
+            lFilter.Add(new FilterKeyValueOperator("CANCELLED", _cancelled ? 1 : 0, FilterOperatorType.Equals));
 
             AddTime(lFilter, _timeMode, _timeFrom, _timeTo);
             AddPeriod(lFilter, "START", Period);
@@ -312,9 +312,9 @@ namespace TorveNo
                 try
                 {
                     if (r.IsWaitingList)
-                        new WaitingListItem(User, r.Id).Delete(lBy, ReservationDeleteSource.DeleteButton);
+                        new WaitingListItem(User, r.Id).Delete(lBy, ReservationDeleteSource.Desktop);
                     else if (lReservations.TryGetValue(r.Id, out Reservation lReservation))
-                        lReservation.Delete(lBy, ReservationDeleteSource.DeleteButton, lReturnVisits);
+                        lReservation.Delete(lBy, ReservationDeleteSource.Desktop, lReturnVisits);
                     // Reached also for a stale reservation that was never deleted, so that row
                     // disappears from the list anyway.
                     Rows.Remove(r);

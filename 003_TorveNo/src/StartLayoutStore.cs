@@ -16,7 +16,7 @@ namespace TorveNo
 
         public static StartLayout Read(ConnectedUser aUser)
         {
-            EmployeeSetting lSetting = aUser?.CurrentEmployee?.EmployeeSettings?.FindByType(EmployeeSettingsType.HomeLayout);
+            EmployeeSetting lSetting = aUser?.CurrentEmployee?.EmployeeSettings?.FindByType(EmployeeSettingsType.DesktopStartLayout);
             if (lSetting == null || string.IsNullOrWhiteSpace(lSetting.Value))
                 return null;
 
@@ -36,7 +36,7 @@ namespace TorveNo
         public static void Write(ConnectedUser aUser, StartLayout aLayout)
         {
             Employee lEmp = aUser.CurrentEmployee;
-            lEmp.EmployeeSettings.AddSetting(EmployeeSettingsType.HomeLayout,
+            lEmp.EmployeeSettings.AddSetting(EmployeeSettingsType.DesktopStartLayout,
                 JsonConvert.SerializeObject(aLayout), lEmp.FullName);
         }
 
@@ -463,7 +463,7 @@ namespace TorveNo
             // Sort order: tasks with a planned date come first, earliest first, then tasks without
             // one; creation date breaks ties. Only the first eight are kept.
             foreach (EmployeeTask lTask in lData.Tasks.Cast<EmployeeTask>()
-                .Where(t => t.TaskStatus == EmployeeTask.TaskStatusType.Open
+                .Where(t => t.TaskStatus == EmployeeTask.TaskStatusType.Ongoing
                     && (t.PlannedDate == null || t.PlannedDate.Value.Date <= lToday))
                 .OrderBy(t => t.PlannedDate == null ? 1 : 0)
                 .ThenBy(t => t.PlannedDate).ThenBy(t => t.CreatedOn).Take(8))
@@ -513,7 +513,7 @@ namespace TorveNo
                 _tasks.ToggleStatus(aRow.Task, Context.Employee.EmployeeId);
                 // IsDone is read back from the task status after ToggleStatus, so the row shows
                 // the status the business layer set.
-                aRow.IsDone = aRow.Task.TaskStatus == EmployeeTask.TaskStatusType.Done;
+                aRow.IsDone = aRow.Task.TaskStatus == EmployeeTask.TaskStatusType.Finished;
                 return true;
             }
             catch (System.Exception lEx)
@@ -545,10 +545,10 @@ namespace TorveNo
 
             List<FilterKeyValueOperator> lFilter = new List<FilterKeyValueOperator>
             {
-                new FilterKeyValueOperator("CALGROUPID", "(" + string.Join(",", lC.Calendars) + ")", FilterOperatorType.StringIn),
-                new FilterKeyValueOperator("CANCELLED", 0, FilterOperatorType.Integer),
-                new FilterKeyValueOperator("STARTFROM", lToday, FilterOperatorType.DateAfterEqualThen),
-                new FilterKeyValueOperator("STARTTO", lToday.AddDays(1).AddSeconds(-1), FilterOperatorType.DateBefore)
+                new FilterKeyValueOperator("CALGROUPID", "(" + string.Join(",", lC.Calendars) + ")", FilterOperatorType.In),
+                new FilterKeyValueOperator("CANCELLED", 0, FilterOperatorType.Equals),
+                new FilterKeyValueOperator("STARTFROM", lToday, FilterOperatorType.GreaterThanEqual),
+                new FilterKeyValueOperator("STARTTO", lToday.AddDays(1).AddSeconds(-1), FilterOperatorType.LessThan)
             };
             // namen van ruimten en medewerkers uit de zoekbronnen
             var lRoomColumn = SearchSources.Rooms(lC.User);

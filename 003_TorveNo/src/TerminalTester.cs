@@ -98,10 +98,10 @@ namespace TorveNo
                 {
                     // StartCardServiceFlow blokkeert tot de terminal antwoordt (OPI/TCP op poort 4100).
                     var lFlow = NewCcvFlowManager(aIp);
-                    var lResponse = lFlow.StartCardServiceFlow("POS1", RALSALIA.OPI.Message.CardServiceRequestType.Payment,
-                        RALSALIA.OPI.Message.LanguageCode.NL, 0, 0,
-                        RALSALIA.OPI.Message.PrinterStatus.On_line, RALSALIA.OPI.Message.JournalPrinterStatus.On_line,
-                        RALSALIA.OPI.Message.EJournalStatus.On_line, RALSALIA.OPI.Message.Currency.Euro, CcvTestAmount);
+                    var lResponse = lFlow.StartCardServiceFlow("POS1", RALSALIA.OPI.Message.CardServiceRequestType.CardPayment,
+                        RALSALIA.OPI.Message.LanguageCode.nl, 0, 0,
+                        RALSALIA.OPI.Message.PrinterStatus.Available, RALSALIA.OPI.Message.JournalPrinterStatus.Available,
+                        RALSALIA.OPI.Message.EJournalStatus.Available, RALSALIA.OPI.Message.Currency.EUR, CcvTestAmount);
                     // A null response becomes an empty string, which matches none of the known
                     // results and is shown as a failure with empty text.
                     lResult = lResponse?.OverallResult ?? string.Empty;
@@ -115,15 +115,15 @@ namespace TorveNo
                 aRow.SetTestBusy(false, false);
                 if (lError != null)
                     aRow.SetStatus(Fail(lError));
-                else if (lResult == RALSALIA.OPI.Message.CardServiceResponseOverallResult.Abort.ToString())
+                else if (lResult == RALSALIA.OPI.Message.CardServiceResponseOverallResult.Aborted.ToString())
                     aRow.SetStatus(Ok(T.Or("msgCcvTestAborted", "de terminal toonde het bedrag en de betaling werd geannuleerd")));
-                else if (lResult == RALSALIA.OPI.Message.CardServiceResponseOverallResult.OK.ToString())
+                else if (lResult == RALSALIA.OPI.Message.CardServiceResponseOverallResult.Success.ToString())
                     aRow.SetStatus(Ok(T.Or("msgCcvTestPaidForReal", "koppeling werkt. Let op: de € 0,01 werd wél effectief betaald")));
-                else if (lResult == RALSALIA.OPI.Message.CardServiceResponseOverallResult.NoConnectionToDevice.ToString()
-                      || lResult == RALSALIA.OPI.Message.CardServiceResponseOverallResult.Timeout.ToString())
+                else if (lResult == RALSALIA.OPI.Message.CardServiceResponseOverallResult.ConnectionError.ToString()
+                      || lResult == RALSALIA.OPI.Message.CardServiceResponseOverallResult.TimedOut.ToString())
                     aRow.SetStatus(Fail(T.Or("msgTerminalNotReachableAt", "geen verbinding met de terminal op ") + aIp));
-                else if (lResult == RALSALIA.OPI.Message.CardServiceResponseOverallResult.EquipmentDoesNotRespond.ToString()
-                      || lResult == RALSALIA.OPI.Message.CardServiceResponseOverallResult.ECRTimeout.ToString())
+                else if (lResult == RALSALIA.OPI.Message.CardServiceResponseOverallResult.DeviceUnavailable.ToString()
+                      || lResult == RALSALIA.OPI.Message.CardServiceResponseOverallResult.FlowTimedOut.ToString())
                     aRow.SetStatus(Fail(T.Or("msgTerminalReachedButTimedOut", "terminal bereikt, maar de testbetaling verliep (time-out)")));
                 else
                     aRow.SetStatus(Fail(lResult));
@@ -146,9 +146,9 @@ namespace TorveNo
                     // collide with the device channel of the test payment that is still blocking;
                     // it also writes to its own log file.
                     NewCcvFlowManager(lIp, "ccvOPI_test-abort.log", 4104).StartCardServiceFlow(
-                        "POS1", RALSALIA.OPI.Message.CardServiceRequestType.Abort, RALSALIA.OPI.Message.LanguageCode.NL, 0, 0,
-                        RALSALIA.OPI.Message.PrinterStatus.On_line, RALSALIA.OPI.Message.JournalPrinterStatus.On_line,
-                        RALSALIA.OPI.Message.EJournalStatus.On_line, RALSALIA.OPI.Message.Currency.Euro, 0);
+                        "POS1", RALSALIA.OPI.Message.CardServiceRequestType.AbortRequest, RALSALIA.OPI.Message.LanguageCode.nl, 0, 0,
+                        RALSALIA.OPI.Message.PrinterStatus.Available, RALSALIA.OPI.Message.JournalPrinterStatus.Available,
+                        RALSALIA.OPI.Message.EJournalStatus.Available, RALSALIA.OPI.Message.Currency.EUR, 0);
                 }
                 catch (Exception ex) {
                     DebugLog.Warn("CCV abort mislukt: " + ex.Message, "Hardware");
@@ -176,9 +176,9 @@ namespace TorveNo
                     // Only an input-string request is answered, with "value unknown" and false, so
                     // the flow gets an answer instead of waiting for input; any other display
                     // request is just accepted.
-                    if ((e.DeviceRequest?.Command ?? string.Empty) == RALSALIA.OPI.Message.DeviceRequestCommand.RequestInputString.ToString())
+                    if ((e.DeviceRequest?.Command ?? string.Empty) == RALSALIA.OPI.Message.DeviceRequestCommand.GetChar.ToString())
                     {
-                        e.DeviceResponseInputType = RALSALIA.OPI.Message.DeviceResponseInputType.ValueUnknown;
+                        e.DeviceResponseInputType = RALSALIA.OPI.Message.DeviceResponseInputType.None;
                         e.DeviceResponseInBoolean = false;
                     }
                 }
