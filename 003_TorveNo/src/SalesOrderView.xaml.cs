@@ -60,7 +60,7 @@ namespace TorveNo
 			Vm.PropertyChanged += Vm_PropertyChanged;
 			DataContext = Vm;
 			colDiscount.Header = T.Get("lblDiscount") + " %";
-			SearchColumns.Attach(gridLines);
+			SearchColumns.Attach(gridLines, ViewType.NoLayout, _user);
 		}
 
 		private void Vm_PropertyChanged(object sender, PropertyChangedEventArgs e)

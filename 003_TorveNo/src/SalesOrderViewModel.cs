@@ -332,7 +332,7 @@ namespace TorveNo
 				foreach (Employee lEmp in _user.Employees)
 				{
 					// Oud-personeel valt weg uit de lijst, maar staat een order er nog op, dan blijft de naam zichtbaar.
-					if (lEmp.Active && lEmp.HasClubAccess(ClubId, false))
+					if (lEmp.Active && lEmp.HasClubAccess(ClubId))
 					{
 						Employees.Add(lEmp.FullName);
 					}

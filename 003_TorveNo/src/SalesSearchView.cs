@@ -369,7 +369,7 @@ namespace TorveNo
             var lEmployee = EmployeeItems.FirstOrDefault(i => i.IsChecked);
             if (lEmployee != null)
             {
-                lFilters.Add(new FilterKeyValueOperator("EMPLOYEEID", (int)lEmployee.Id));
+                lFilters.Add(new FilterKeyValueOperator("EMPLOYEEID", (int)lEmployee.Id, FilterOperatorType.Equals));
             }
             if (Name.Length > 0)
             {
@@ -412,8 +412,8 @@ namespace TorveNo
             if (Created.HasRange)
             {
                 var (lFrom, lTo) = Created.Range();
-                lFilters.Add(new FilterKeyValueOperator("CREATEDONFROM", lFrom, FilterOperatorType.Exclusive));
-                lFilters.Add(new FilterKeyValueOperator("CREATEDONTO", lTo, FilterOperatorType.InclusiveOr));
+                lFilters.Add(new FilterKeyValueOperator("CREATEDONFROM", lFrom, FilterOperatorType.GreaterThanEqual));
+                lFilters.Add(new FilterKeyValueOperator("CREATEDONTO", lTo, FilterOperatorType.LessThanEqual));
             }
             var lFactory = User.SaleSaleFactory;
             // Filters are captured now but the query only runs when the returned function is

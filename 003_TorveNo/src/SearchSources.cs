@@ -24,7 +24,7 @@ namespace TorveNo
                     // Ids of zero or below are skipped in every list that filters on Id.
                     if (club.Id > 0 && club.Active)
                     {
-                        if (employee == null || employee.HasClubAccess(club.Id, false))
+                        if (employee == null || employee.HasClubAccess(club.Id))
                             items.Add(new MultiSelectItem { Id = club.Id, Text = club.Description });
                     }
                 }
