@@ -79,10 +79,10 @@ namespace TorveNo
             if (InList(RoomItems) is string lRooms) lFilters.Add(new FilterKeyValueOperator("ROOMID", lRooms, FilterOperatorType.In));
             if (InList(EmployeeItems) is string lEmployees) lFilters.Add(new FilterKeyValueOperator("EMPID", lEmployees, FilterOperatorType.In));
             if (InList(WeekdayItems) is string lDays) lFilters.Add(new FilterKeyValueOperator("WEEKDAY", lDays, FilterOperatorType.In));
-            if (_reservations?.Id is int lRes) lFilters.Add(new FilterKeyValueOperator("HASRESERVATIONS", lRes));
+            if (_reservations?.Id is int lRes) lFilters.Add(new FilterKeyValueOperator("HASRESERVATIONS", lRes, FilterOperatorType.Equals));
             // The cancelled filter is always sent, so a search returns either only cancelled or
             // only non-cancelled items, never both.
-            lFilters.Add(new FilterKeyValueOperator("CANCELLED", _cancelled ? 1 : 0));
+            lFilters.Add(new FilterKeyValueOperator("CANCELLED", _cancelled ? 1 : 0, FilterOperatorType.Equals));
             AddTime(lFilters, _timeMode, _timeFrom, _timeTo);
             AddPeriod(lFilters, "START", Period);
 

@@ -187,7 +187,7 @@ namespace TorveNo
 				}
 				else
 				{
-					ok = _password.Length > 0 && emp.LoginEmployee(_password, -1, AppType.Planner, "", "", "7.0.0.90");
+					ok = _password.Length > 0 && emp.LoginEmployee(_password, -1, AppType.TORVENO, "", "", "7.0.0.90");
 				}
 			}
 			catch { ok = false; }
@@ -225,11 +225,11 @@ namespace TorveNo
 				{
 					if (_mode == "pin")
 					{
-						int code; ok = int.TryParse(_pin, out code) && e.LoginEmployeeCode(code, ClubId, AppType.Kasa, _user.ComputerName, "", "7.0.0.90");
+						int code; ok = int.TryParse(_pin, out code) && e.LoginEmployeeCode(code, ClubId, AppType.BARTENDER, _user.ComputerName, "", "7.0.0.90");
 					}
 					else
 					{
-						ok = e.LoginEmployee(_password ?? string.Empty, ClubId, AppType.Kasa, _user.ComputerName, "", "7.0.0.90");
+						ok = e.LoginEmployee(_password ?? string.Empty, ClubId, AppType.BARTENDER, _user.ComputerName, "", "7.0.0.90");
 					}
 				}
 				catch { ok = false; }

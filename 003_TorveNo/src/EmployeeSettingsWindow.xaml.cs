@@ -107,7 +107,7 @@ namespace TorveNo
             cmbEmployee.ItemsSource = items;
             cmbEmployee.SelectedIndex = 0;
 
-            try { _leaveAllowanceLoaded = new EmployeeLeaves(_user).ClubDefaultAllowance(_clubId); }
+            try { _leaveAllowanceLoaded = new EmployeeLeaves(_user, 0).ClubDefaultAllowance(_clubId); }
             catch (Exception aEx) { DebugLog.Warn("personeel instellingen: verlofrecht: " + aEx.Message, "Employee"); _leaveAllowanceLoaded = 20m; }
             _leaveTextLoaded = FormatLeave(ClampLeave(_leaveAllowanceLoaded));
             txtLeaveAllowance.Text = _leaveTextLoaded;

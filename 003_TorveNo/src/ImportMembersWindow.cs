@@ -624,7 +624,7 @@ namespace TorveNo {
         }
         // Error is red, Warning gold, and any other non-default kind green; the foreground is
         // always the same dark colour on these light backgrounds.
-        return lKind == MemberImportLogKind.Error ? Error : lKind == MemberImportLogKind.Warning ? Gold : Green;
+        return lKind == MemberImportLogKind.Error ? Error : lKind == MemberImportLogKind.NewSubscriptionType ? Gold : Green;
       }
       public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) {
         return Binding.DoNothing;
