@@ -130,6 +130,9 @@ namespace TorveNo
             Show(string.Empty, null, lEmployee?.FullName ?? string.Empty, T.Or("lblWelcome", "Welkom"), CheckInColors.Neutral);
         }
 
+        /// <summary>Back to the standby text once a sale is done.</summary>
+        public void ClearClientArea() => SetStandby();
+
         public void SetTopText(string aText) => _top.Text = aText ?? string.Empty;
 
         public void ShowFingerPrint(ImageSource aImage)

@@ -74,7 +74,7 @@ namespace TorveNo
 			colDiscount.Header = T.Get("lblDiscount") + " %";
 			colPriceIncl.Header = T.Or("lblUnitPrice", "Stukprijs") + " " + T.Or("lblincl", "incl.");
 			Loaded += (s, e) => ApplyDetailsCollapsed(DetailsCollapsedSetting);
-			SearchColumns.Attach(gridLines);
+			SearchColumns.Attach(gridLines, ViewType.NoLayout, _user);
 			// column headers only, no row headers
 			gridLines.HeadersVisibility = DataGridHeadersVisibility.Column;
 			CityAutoComplete.Attach(txtCity, aUser, () => Vm.CanEditCustomer);
