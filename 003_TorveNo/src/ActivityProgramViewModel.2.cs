@@ -444,7 +444,7 @@ namespace TorveNo
 			int count = 0;
 			// Popup values are counted only for a stored activity whose stored popup type is a
 			// popup list; any error counts as 0.
-			if (!IsNew && _record.Id > 0 && _record.PopupType == Drabezo.TorveNo.BusinessLayer.PopupType.Popup)
+			if (!IsNew && _record.Id > 0 && _record.PopupType == Drabezo.TorveNo.BusinessLayer.PopupType.ListOfValues)
 			{
 				try { count = new ActivityPopupValues(_user, _record.SetId).Count(); }
 				catch (Exception ex) { DebugLog.Warn("activiteit: popup waarden tellen: " + ex.Message, "Activity"); }
@@ -774,11 +774,11 @@ namespace TorveNo
 				try
 				{
 					// Only HTML and e-mail templates are listed; folders give the group heading.
-					foreach (var template in _user.EmailTemplates.GetItemsInFolder(0).Where(x => x.Type == TemplateType.Html || x.Type == TemplateType.Email))
+					foreach (var template in _user.EmailTemplates.GetItemsInFolder(0).Where(x => x.Type == TemplateType.Email || x.Type == TemplateType.Email))
 						_templates.Add(new ActivityProgramTemplateOption { Id = template.Id, Display = template.Description, Group = string.Empty });
 					foreach (var folder in _user.EmailTemplates.Where(x => x.Type == TemplateType.Folder))
 					{
-						foreach (var template in _user.EmailTemplates.GetItemsInFolder(folder.Id).Where(x => x.Type == TemplateType.Html || x.Type == TemplateType.Email))
+						foreach (var template in _user.EmailTemplates.GetItemsInFolder(folder.Id).Where(x => x.Type == TemplateType.Email || x.Type == TemplateType.Email))
 							_templates.Add(new ActivityProgramTemplateOption { Id = template.Id, Display = template.Description, Group = folder.Description });
 					}
 				}
@@ -1093,7 +1093,7 @@ namespace TorveNo
 				Mandatory2nd = rec.Mandatory2ndMember;
 				// Type is already set at this point, so IsSeries picks the cost field that belongs
 				// to this type.
-				if (IsSeries) PayCalcSeries = rec.ActivityCostType == ActivityCostType.SeriesProRata ? 1 : 0;
+				if (IsSeries) PayCalcSeries = rec.ActivityCostType == ActivityCostType.PriceProrataSeries ? 1 : 0;
 				else PayCalc = rec.CostTypePerActivity ? 1 : 0;
 				// Maximum is clamped to 0–999 and minimum to 0–100, the same ranges Save uses.
 				Max = Math.Min(999, Math.Max(0, rec.Maximum)).ToString(CultureInfo.CurrentCulture);
@@ -1390,7 +1390,7 @@ namespace TorveNo
 			rec.MaxAge = ParseInt(_maxAge, 0, 120);
 			// A series stores its cost type in ActivityCostType, other types in
 			// CostTypePerActivity; only the one that fits the current type is written.
-			if (IsSeries) rec.ActivityCostType = _payCalcSeries == 1 ? ActivityCostType.SeriesProRata : ActivityCostType.SeriesFull;
+			if (IsSeries) rec.ActivityCostType = _payCalcSeries == 1 ? ActivityCostType.PriceProrataSeries : ActivityCostType.PriceFullSeries;
 			else rec.CostTypePerActivity = _payCalc == 1;
 			rec.RevenueId = _revenueId.GetValueOrDefault();
 			rec.InvoiceDescription = _invoiceDescription;

@@ -602,12 +602,12 @@ namespace TorveNo
             {
                 // Sjablonen in de hoofdmap
                 foreach (Template lTemplate in _user.EmailTemplates.GetItemsInFolder(0).Where(
-                    x => x.Type == TemplateType.HTMLEmailOrSMS || x.Type == TemplateType.Email))
+                    x => x.Type == TemplateType.Email || x.Type == TemplateType.Email))
                     _templates.Add(new TemplateOption() { Id = lTemplate.Id, Display = lTemplate.Description, Group = string.Empty });
                 foreach (Template lFolder in _user.EmailTemplates.Where(x => x.Type == TemplateType.Folder))
                 {
                     foreach (Template lTemplate in _user.EmailTemplates.GetItemsInFolder(lFolder.Id).Where(
-                        x => x.Type == TemplateType.HTMLEmailOrSMS || x.Type == TemplateType.Email))
+                        x => x.Type == TemplateType.Email || x.Type == TemplateType.Email))
                         _templates.Add(new TemplateOption() { Id = lTemplate.Id, Display = lTemplate.Description, Group = lFolder.Description });
                 }
             }
@@ -752,7 +752,7 @@ namespace TorveNo
                 IcsFile = lGroup.AddICSToEmail;
                 // Online maps to 0 and Both to 1. Every other option maps to 2 (at the counter).
                 PayManner = lGroup.BookingWizardPaymentOptions switch
-                { WizardPayOptions.Online => 0, WizardPayOptions.Both => 1, _ => 2 };
+                { WizardPayOptions.Online => 0, WizardPayOptions.OnlineAndOffline => 1, _ => 2 };
                 try { WizardUrl = string.Format("{0}/client/registration/bookingwizard/{1}", _user.GetBaseUrlCore(lGroup.OwnerId, true), lGroup.Id); }
                 catch (Exception ex) { DebugLog.Warn("kalender: wizard-url: " + ex.Message, "Planner"); }
 
@@ -1148,8 +1148,8 @@ namespace TorveNo
             switch (PayManner)
             {
                 case 0: lGroup.BookingWizardPaymentOptions = WizardPayOptions.Online; break;
-                case 1: lGroup.BookingWizardPaymentOptions = WizardPayOptions.Both; break;
-                case 2: lGroup.BookingWizardPaymentOptions = WizardPayOptions.Local; break;
+                case 1: lGroup.BookingWizardPaymentOptions = WizardPayOptions.OnlineAndOffline; break;
+                case 2: lGroup.BookingWizardPaymentOptions = WizardPayOptions.Offline; break;
             }
             // Everything after this line reads lGroup.Id once Update has run.
             lGroup.Update("");
@@ -1199,9 +1199,9 @@ namespace TorveNo
             List<int> lSel = (aSelected ?? Enumerable.Empty<int>()).ToList();
             List<int> lCur = _group.Mirrors.PlannerCalendarIds.ToList();
             foreach (int lAdd in lSel.Where(id => !lCur.Contains(id)).ToList())
-                _group.AddMirror(MirrorSourceType.CalendarGroup, lAdd);
+                _group.AddMirror(MirrorSourceType.Planner, lAdd);
             foreach (int lRemove in lCur.Where(id => !lSel.Contains(id)).ToList())
-                _group.RemoveMirror(MirrorSourceType.CalendarGroup, lRemove);
+                _group.RemoveMirror(MirrorSourceType.Planner, lRemove);
         }
 
         public static string TimeText(DateTime aTime)
@@ -1313,7 +1313,7 @@ namespace TorveNo
         internal static CalendarMessageChannel Channel(int aValue)
         {
             // Values outside Mail..Both fall back to Mail.
-            return aValue >= (int)CalendarMessageChannel.Mail && aValue <= (int)CalendarMessageChannel.Both
+            return aValue >= (int)CalendarMessageChannel.Mail && aValue <= (int)CalendarMessageChannel.MailAndSms
                 ? (CalendarMessageChannel)aValue : CalendarMessageChannel.Mail;
         }
     }

@@ -149,14 +149,14 @@ namespace TorveNo
 
                 var result = fm.StartCardServiceFlow(
                     "POS1",
-                    RALSALIA.OPI.Message.CardServiceRequestType.Pairing,
-                    RALSALIA.OPI.Message.LanguageCode.DutchBelgium,
+                    RALSALIA.OPI.Message.CardServiceRequestType.CardPayment,
+                    RALSALIA.OPI.Message.LanguageCode.nl,
                     0,
                     0,
-                    RALSALIA.OPI.Message.PrinterStatus.On,
-                    RALSALIA.OPI.Message.JournalPrinterStatus.On,
-                    RALSALIA.OPI.Message.EJournalStatus.On,
-                    RALSALIA.OPI.Message.Currency.Euro,
+                    RALSALIA.OPI.Message.PrinterStatus.Available,
+                    RALSALIA.OPI.Message.JournalPrinterStatus.Available,
+                    RALSALIA.OPI.Message.EJournalStatus.Available,
+                    RALSALIA.OPI.Message.Currency.EUR,
                     _amount);
 
                 // The result is handled on the UI thread because HandleResult updates controls and
@@ -206,9 +206,9 @@ namespace TorveNo
             try
             {
                 if ((e.DeviceRequest?.Command ?? string.Empty)
-                    == RALSALIA.OPI.Message.DeviceRequestCommand.Tilt.ToString())
+                    == RALSALIA.OPI.Message.DeviceRequestCommand.GetConfirmation.ToString())
                 {
-                    e.DeviceResponseInputType = RALSALIA.OPI.Message.DeviceResponseInputType.YesNo;
+                    e.DeviceResponseInputType = RALSALIA.OPI.Message.DeviceResponseInputType.Boolean;
                     // terminal-tekst als ja/nee-vraag aan de kassier tonen.
                     bool yes = false;
                     // The terminal's device request arrives on a background thread, so the yes/no
@@ -233,12 +233,12 @@ namespace TorveNo
             string original = string.Empty;
             try { original = result?.OriginalOverallResult ?? string.Empty; } catch { }
             DebugLog.Info("CCV OverallResult " + overall + " · " + original, "Terminal");
-            if (overall == RALSALIA.OPI.Message.CardServiceResponseOverallResult.OK.ToString())
+            if (overall == RALSALIA.OPI.Message.CardServiceResponseOverallResult.Success.ToString())
             {
                 try
                 {
                     _cu?.TransactionFactory.WriteResult(_transId,
-                        TransactionStatus.Approved, string.Empty, string.Empty, string.Empty, _serial,
+                        TransactionStatus.OK, string.Empty, string.Empty, string.Empty, _serial,
                         "CCV");
                 }
                 catch { }
@@ -259,7 +259,7 @@ namespace TorveNo
                 // the abort, so it is recorded as "Cancelled" and the window closes without
                 // offering retry.
                 if (_cancelRequested && (overall == RALSALIA.OPI.Message.CardServiceResponseOverallResult.Failure.ToString()
-                    || overall == RALSALIA.OPI.Message.CardServiceResponseOverallResult.FailureUnlockCard.ToString()))
+                    || overall == RALSALIA.OPI.Message.CardServiceResponseOverallResult.Failure.ToString()))
                 {
                     WriteReject("Cancelled");
                     Finish(false);
@@ -269,7 +269,7 @@ namespace TorveNo
                 // CardPresentRequest counts as a failed payment, and the cashier may reprint the
                 // last ticket before retrying. The reprint runs in the background, and its errors
                 // only reach the log.
-                if (overall == RALSALIA.OPI.Message.CardServiceResponseOverallResult.CardPresentRequest.ToString())
+                if (overall == RALSALIA.OPI.Message.CardServiceResponseOverallResult.PrintLastTicket.ToString())
                 {
                     // vragen of de laatste ticket opnieuw afgedrukt moet worden.
                     WriteReject(Trim50(overall));
@@ -302,13 +302,13 @@ namespace TorveNo
                 DebugLog.Method("trans " + _transId);
                 var fm = NewFlowManager();
                 fm.StartCardServiceFlow("POS1",
-                    RALSALIA.OPI.Message.CardServiceRequestType.TicketCopy,
-                    RALSALIA.OPI.Message.LanguageCode.DutchBelgium,
+                    RALSALIA.OPI.Message.CardServiceRequestType.TicketReprint,
+                    RALSALIA.OPI.Message.LanguageCode.nl,
                     0, 0,
-                    RALSALIA.OPI.Message.PrinterStatus.On,
-                    RALSALIA.OPI.Message.JournalPrinterStatus.On,
-                    RALSALIA.OPI.Message.EJournalStatus.On,
-                    RALSALIA.OPI.Message.Currency.Euro,
+                    RALSALIA.OPI.Message.PrinterStatus.Available,
+                    RALSALIA.OPI.Message.JournalPrinterStatus.Available,
+                    RALSALIA.OPI.Message.EJournalStatus.Available,
+                    RALSALIA.OPI.Message.Currency.EUR,
                     _amount);
             }
             catch (Exception ex)
@@ -324,7 +324,7 @@ namespace TorveNo
             // errors are swallowed so the result on screen is unaffected.
             if (_transId <= 0 || _cu == null) return; // ontwerp-modus
             try { _cu.TransactionFactory.WriteResult(_transId,
-                TransactionStatus.Rejected, string.Empty, string.Empty, message ?? string.Empty, _serial,
+                TransactionStatus.Reject, string.Empty, string.Empty, message ?? string.Empty, _serial,
                 "CCV"); }
             catch { }
         }
@@ -386,10 +386,10 @@ namespace TorveNo
                     // timeout and a separate log. This keeps it apart from the running payment
                     // flow on the default port 4102 and from that flow's log file.
                     try { NewFlowManager("ccvOPI-abort.log", 30, 4104).StartCardServiceFlow(
-                            "POS1", RALSALIA.OPI.Message.CardServiceRequestType.Abort,
-                            RALSALIA.OPI.Message.LanguageCode.DutchBelgium, 0, 0,
-                            RALSALIA.OPI.Message.PrinterStatus.On, RALSALIA.OPI.Message.JournalPrinterStatus.On,
-                            RALSALIA.OPI.Message.EJournalStatus.On, RALSALIA.OPI.Message.Currency.Euro, _amount);
+                            "POS1", RALSALIA.OPI.Message.CardServiceRequestType.AbortRequest,
+                            RALSALIA.OPI.Message.LanguageCode.nl, 0, 0,
+                            RALSALIA.OPI.Message.PrinterStatus.Available, RALSALIA.OPI.Message.JournalPrinterStatus.Available,
+                            RALSALIA.OPI.Message.EJournalStatus.Available, RALSALIA.OPI.Message.Currency.EUR, _amount);
                           DebugLog.Info("CCV AbortRequest verstuurd", "Terminal"); }
                     catch (Exception ex) { DebugLog.Warn("CCV AbortRequest mislukt: " + ex.Message, "Terminal"); }
                 });

@@ -94,7 +94,7 @@ namespace TorveNo
             _user = aUser;
             foreach (ClientDisplayAppType lType in Enum.GetValues(typeof(ClientDisplayAppType)))
             {
-                cmbType.Items.Add(lType == ClientDisplayAppType.None ? string.Empty : lType.ToString());
+                cmbType.Items.Add(lType == ClientDisplayAppType.Undefined ? string.Empty : lType.ToString());
             }
             // These handlers are attached to the whole card, so any checkbox, text box or combo
             // box inside it marks the form dirty unless a load is running.
@@ -432,8 +432,8 @@ namespace TorveNo
                 dateAction1Weekend.Text = lWeek.Contains(":") ? ShowTime(lWeek) : dateAction1.Text;
                 // Combo items are Geen, Uitschakelen, Slaapstand and Programma sluiten. Suspend
                 // maps to 2, Close to 3, and any other task to 1. Saving stores index minus one.
-                cmbAction1.SelectedIndex = aDisplay.AutoCloseTask == AutoCloseTask.Suspend ? 2
-                    : aDisplay.AutoCloseTask == AutoCloseTask.Close ? 3 : 1;
+                cmbAction1.SelectedIndex = aDisplay.AutoCloseTask == AutoCloseTask.ShutdownPC ? 2
+                    : aDisplay.AutoCloseTask == AutoCloseTask.CloseApplication ? 3 : 1;
                 dateAction1.IsEnabled = true;
                 dateAction1Weekend.IsEnabled = true;
             }
@@ -565,7 +565,7 @@ namespace TorveNo
         /// The combo index is the enum value, because the constructor adds one item per enum value
         /// in order, with None as the empty first item.
         /// </summary>
-        private ClientDisplayAppType SelectedType { get { return cmbType.SelectedIndex <= 0 ? ClientDisplayAppType.None : (ClientDisplayAppType)cmbType.SelectedIndex; } }
+        private ClientDisplayAppType SelectedType { get { return cmbType.SelectedIndex <= 0 ? ClientDisplayAppType.Undefined : (ClientDisplayAppType)cmbType.SelectedIndex; } }
 
         private void Type_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
@@ -607,10 +607,10 @@ namespace TorveNo
             ClientDisplayAppType lType = SelectedType;
             bool lKiosk = lType == ClientDisplayAppType.Kiosk;
             bool lMirorel = lType == ClientDisplayAppType.Mirorel;
-            bool lTablet = lType == ClientDisplayAppType.Tablet;
-            bool lDesk = lType == ClientDisplayAppType.CheckIn;
+            bool lTablet = lType == ClientDisplayAppType.Kiosk;
+            bool lDesk = lType == ClientDisplayAppType.ClubCheckInApp;
             SyncTypeCards();
-            lblNoType.Visibility = lType == ClientDisplayAppType.None ? Visibility.Visible : Visibility.Collapsed;
+            lblNoType.Visibility = lType == ClientDisplayAppType.Undefined ? Visibility.Visible : Visibility.Collapsed;
             SetVisible(rowMaximize, lKiosk || lDesk);
             SetVisible(rowHideTaskbar, lKiosk || lDesk);
             SetVisible(rowShowChecks, lKiosk || lDesk);
@@ -1386,9 +1386,9 @@ namespace TorveNo
                 switch (d.AppType)
                 {
                     case ClientDisplayAppType.Kiosk: Icon = MahApps.Metro.IconPacks.PackIconLucideKind.LaptopMinimalCheck; break;
-                    case ClientDisplayAppType.CheckIn: Icon = MahApps.Metro.IconPacks.PackIconLucideKind.ConciergeBell; break;
+                    case ClientDisplayAppType.ClubCheckInApp: Icon = MahApps.Metro.IconPacks.PackIconLucideKind.ConciergeBell; break;
                     case ClientDisplayAppType.Mirorel: Icon = MahApps.Metro.IconPacks.PackIconLucideKind.Fuel; break;
-                    case ClientDisplayAppType.Tablet: Icon = MahApps.Metro.IconPacks.PackIconLucideKind.Tablet; break;
+                    case ClientDisplayAppType.Kiosk: Icon = MahApps.Metro.IconPacks.PackIconLucideKind.Tablet; break;
                     default: Icon = MahApps.Metro.IconPacks.PackIconLucideKind.CheckCheck; break;
                 }
             }

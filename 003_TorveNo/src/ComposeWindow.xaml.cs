@@ -754,7 +754,7 @@ public partial class ComposeWindow : Window
         // Example: 3 parts to 20 recipients shows "× 20 = 60".
         if (recipients > 1)
             counter += string.Format(" × {0} = {1}", recipients, SmsUnits(parts * recipients));
-        if (SMSFactory.DetectEncoding(cleanBody) == SmsEncodings.Text_8Bit)
+        if (SMSFactory.DetectEncoding(cleanBody) == SmsEncodings.GSM0338)
             counter += " · " + T.Or("lblSmsSpecialChars", "speciale tekens: 70 per sms");
 
         lblSmsCount.Text = counter;
@@ -1069,7 +1069,7 @@ public partial class ComposeWindow : Window
         int count = 0;
         foreach (Template template in _user.EmailTemplates.GetItemsInFolder(aParentId))
         {
-            if (template.Type == TemplateType.Group)
+            if (template.Type == TemplateType.Folder)
             {
                 MenuItem submenu = new MenuItem
                 {
@@ -1087,7 +1087,7 @@ public partial class ComposeWindow : Window
             }
 
             // HTML templates cannot be used in an SMS and are left out of the menu.
-            if (_isSms && template.Type == TemplateType.Html)
+            if (_isSms && template.Type == TemplateType.Email)
                 continue;
 
             List<string> languages;
@@ -1107,8 +1107,8 @@ public partial class ComposeWindow : Window
             {
                 Header = header,
                 ToolTip = LazyTemplateToolTip(template, codes),
-                Icon = template.Type == TemplateType.Html ? this.Png("Search/internet.ico")
-                     : template.Type == TemplateType.Sms ? this.Png("Sales/SMS4.png") : null
+                Icon = template.Type == TemplateType.Email ? this.Png("Search/internet.ico")
+                     : template.Type == TemplateType.SMS ? this.Png("Sales/SMS4.png") : null
             };
             Template pick = template;
             item.Click += (s, e) => this.PickTemplate(pick);
@@ -1171,11 +1171,11 @@ public partial class ComposeWindow : Window
         string body = aTemplate.Message ?? string.Empty;
         // An SMS template switches to SMS only when the SMS type is available. Otherwise it is
         // loaded as an e-mail.
-        bool toMobile = aTemplate.Type == TemplateType.Sms && cmbType.Items.Count > TypeSms;
+        bool toMobile = aTemplate.Type == TemplateType.SMS && cmbType.Items.Count > TypeSms;
 
         // This runs before the SMS switch. An SMS template whose body looks like HTML still ends
         // in SMS mode.
-        if (aTemplate.Type == TemplateType.Html || IsHtml(body))
+        if (aTemplate.Type == TemplateType.Email || IsHtml(body))
             this.SetTypeQuiet(TypeHtml);
 
         if (toMobile)
@@ -1231,7 +1231,7 @@ public partial class ComposeWindow : Window
         if (string.IsNullOrWhiteSpace(aMessage))
             return;
 
-        TemplateType aType = _isSms ? TemplateType.Sms : (html ? TemplateType.Html : TemplateType.Plain);
+        TemplateType aType = _isSms ? TemplateType.SMS : (html ? TemplateType.Email : TemplateType.Text);
         // An SMS favourite is stored with its body text as its subject.
         string subject = _isSms ? txtBody.Text : txtSubject.Text;
         try
@@ -1262,8 +1262,8 @@ public partial class ComposeWindow : Window
             return false;
 
         TemplateType aType = cmbType.SelectedIndex == TypeText
-            ? TemplateType.Plain
-            : (cmbType.SelectedIndex == TypeSms ? TemplateType.Sms : TemplateType.Html);
+            ? TemplateType.Text
+            : (cmbType.SelectedIndex == TypeSms ? TemplateType.SMS : TemplateType.Email);
 
         try
         {

@@ -371,7 +371,7 @@ namespace TorveNo
         {
             var lMenu = new ContextMenu { PlacementTarget = _new, Placement = PlacementMode.Bottom };
             Item(T.Or("lblEmailTemplate", "E-mailsjabloon"), PackIconLucideKind.Mail, TemplateType.Email);
-            Item(T.Or("lblSmsTemplate", "Sms-sjabloon"), PackIconLucideKind.MessageSquare, TemplateType.Sms);
+            Item(T.Or("lblSmsTemplate", "Sms-sjabloon"), PackIconLucideKind.MessageSquare, TemplateType.SMS);
             Item(T.Or("lblFolder", "Map"), PackIconLucideKind.FolderPlus, TemplateType.Folder);
             lMenu.IsOpen = true;
 
@@ -944,7 +944,7 @@ namespace TorveNo
                     if (lTemplate.Type != TemplateType.Email && lTemplate.Type != TemplateType.Text) return false;
                     break;
                 case ListFilter.Sms:
-                    if (lTemplate.Type != TemplateType.Sms) return false;
+                    if (lTemplate.Type != TemplateType.SMS) return false;
                     break;
                 case ListFilter.Used:
                     if (!_usages.TryGetValue(lTemplate.Id, out var lUsages) || lUsages.Count == 0) return false;
@@ -1128,7 +1128,7 @@ namespace TorveNo
         {
             switch (aType)
             {
-                case TemplateType.Sms: return PackIconLucideKind.MessageSquare;
+                case TemplateType.SMS: return PackIconLucideKind.MessageSquare;
                 case TemplateType.Text: return PackIconLucideKind.FileText;
                 default: return PackIconLucideKind.Mail;
             }
@@ -1301,7 +1301,7 @@ namespace TorveNo
         // *** het gekozen sjabloon ***
 
         private bool IsEmail => _state != null && (_state.Type == TemplateType.Email || _state.Type == TemplateType.Text);
-        private bool IsSms => _state != null && _state.Type == TemplateType.Sms;
+        private bool IsSms => _state != null && _state.Type == TemplateType.SMS;
 
         /// <summary>
         /// Dirty means the screen state differs from the snapshot taken at load; with no template
@@ -1391,7 +1391,7 @@ namespace TorveNo
                 // BuildTabs, so no new version is built on data that could not be loaded.
                 _languagesAvailable = false;
             }
-            if (aTemplate.Type != TemplateType.Sms)
+            if (aTemplate.Type != TemplateType.SMS)
             {
                 try
                 {
@@ -1413,7 +1413,7 @@ namespace TorveNo
             if (_state == null) return;
             _name.Text = DisplayName(_state.Description);
             var lTypeLabel = _state.Type == TemplateType.Folder ? T.Or("lblFolder", "Map")
-                : _state.Type == TemplateType.Sms ? "SMS"
+                : _state.Type == TemplateType.SMS ? "SMS"
                 : _state.Type == TemplateType.Text ? T.Or("lblText", "Tekst")
                 : T.Or("lblemail", "E-mail");
             ((TextBlock)_chipType.Child).Text = lTypeLabel;
@@ -2024,7 +2024,7 @@ namespace TorveNo
             // The new item comes after its siblings: one more than the highest sequence number, or
             // 1 in an empty folder.
             var lNext = lSiblings.Count == 0 ? 1 : lSiblings.Max(n => n.Template.SequenceNo) + 1;
-            var lName = aType == TemplateType.Sms ? T.Or("lblNewSmsTemplate", "Nieuw sms-sjabloon")
+            var lName = aType == TemplateType.SMS ? T.Or("lblNewSmsTemplate", "Nieuw sms-sjabloon")
                 : aType == TemplateType.Folder ? T.Or("lblNewFolder", "Nieuwe map")
                 : T.Or("lblNewEmailTemplate", "Nieuw e-mailsjabloon");
             int lNewId;

@@ -152,11 +152,11 @@ namespace TorveNo
 		{
 			var wFilters = new List<FilterKeyValueOperator>();
 			var wRelations = InList(RelationItems);
-			if (wRelations != null) wFilters.Add(new FilterKeyValueOperator("RELATIONID", wRelations, FilterOperatorType.Isin));
+			if (wRelations != null) wFilters.Add(new FilterKeyValueOperator("RELATIONID", wRelations, FilterOperatorType.In));
 			var wStatus = InList(StatusItems);
-			if (wStatus != null) wFilters.Add(new FilterKeyValueOperator("STATUS", wStatus, FilterOperatorType.Isin));
+			if (wStatus != null) wFilters.Add(new FilterKeyValueOperator("STATUS", wStatus, FilterOperatorType.In));
 			var wClubs = InList(ClubItems);
-			if (wClubs != null) wFilters.Add(new FilterKeyValueOperator("OWNERID", wClubs, FilterOperatorType.Isin));
+			if (wClubs != null) wFilters.Add(new FilterKeyValueOperator("OWNERID", wClubs, FilterOperatorType.In));
 			// Leading and trailing blanks are ignored, and blank input adds no filter.
 			if (_description.Trim().Length > 0) wFilters.Add(new FilterKeyValueOperator("DESCRIPTION", _description.Trim(), FilterOperatorType.StartsWith));
 			var wEmployee = EmployeeItems.FirstOrDefault(i => i.IsChecked);
