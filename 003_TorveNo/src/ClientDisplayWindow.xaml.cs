@@ -607,7 +607,7 @@ namespace TorveNo
             ClientDisplayAppType lType = SelectedType;
             bool lKiosk = lType == ClientDisplayAppType.Kiosk;
             bool lMirorel = lType == ClientDisplayAppType.Mirorel;
-            bool lTablet = lType == ClientDisplayAppType.Kiosk;
+            bool lTablet = lType == ClientDisplayAppType.TorveNo;
             bool lDesk = lType == ClientDisplayAppType.ClubCheckInApp;
             SyncTypeCards();
             lblNoType.Visibility = lType == ClientDisplayAppType.Undefined ? Visibility.Visible : Visibility.Collapsed;
@@ -1388,7 +1388,7 @@ namespace TorveNo
                     case ClientDisplayAppType.Kiosk: Icon = MahApps.Metro.IconPacks.PackIconLucideKind.LaptopMinimalCheck; break;
                     case ClientDisplayAppType.ClubCheckInApp: Icon = MahApps.Metro.IconPacks.PackIconLucideKind.ConciergeBell; break;
                     case ClientDisplayAppType.Mirorel: Icon = MahApps.Metro.IconPacks.PackIconLucideKind.Fuel; break;
-                    case ClientDisplayAppType.Kiosk: Icon = MahApps.Metro.IconPacks.PackIconLucideKind.Tablet; break;
+                    case ClientDisplayAppType.TorveNo: Icon = MahApps.Metro.IconPacks.PackIconLucideKind.Tablet; break;
                     default: Icon = MahApps.Metro.IconPacks.PackIconLucideKind.CheckCheck; break;
                 }
             }

@@ -239,7 +239,7 @@ namespace TorveNo
 		/// <summary>
 		/// Tekstkolom; aFormat wordt in de huidige cultuur toegepast, null toont als lege tekst.
 		/// </summary>
-		public static DataGridTextColumn TextColumn(string aHeader, string aField, double aWidth, bool aReadOnly, bool aRight = false, string aFormat = null)
+		public static DataGridTextColumn TextColumn(string aHeader, string aField, double aWidth, bool aReadOnly = true, bool aRight = false, string aFormat = null)
 		{
 			DataGridTextColumn lColumn = new DataGridTextColumn
 			{

@@ -645,7 +645,7 @@ namespace TorveNo
                 Mouse.OverrideCursor = Cursors.Wait;
                 foreach (Member lMember in lMembers.Values)
                 {
-                    lMember.ReminderStatus = MemberReminderStatus.No;
+                    lMember.ReminderStatus = MemberReminderStatus.NoReminders;
                 }
                 Saved = true;
                 return true;
@@ -654,8 +654,8 @@ namespace TorveNo
             // Any mode other than off for the invoice or off for the customer means automatic
             // reminders.
             InvoiceReminderStatus lStatus = lMode == ReminderOffInvoice
-                ? InvoiceReminderStatus.No
-                : InvoiceReminderStatus.Auto;
+                ? InvoiceReminderStatus.Stopped
+                : InvoiceReminderStatus.Default;
             foreach (int lId in _ids)
             {
                 new Invoice(_user, lId).ReminderStatus = lStatus;

@@ -158,11 +158,11 @@ namespace TorveNo
 			var wClubs = InList(ClubItems);
 			if (wClubs != null) wFilters.Add(new FilterKeyValueOperator("OWNERID", wClubs, FilterOperatorType.In));
 			// Leading and trailing blanks are ignored, and blank input adds no filter.
-			if (_description.Trim().Length > 0) wFilters.Add(new FilterKeyValueOperator("DESCRIPTION", _description.Trim(), FilterOperatorType.StartsWith));
+			if (_description.Trim().Length > 0) wFilters.Add(new FilterKeyValueOperator("DESCRIPTION", _description.Trim() + "%", FilterOperatorType.Like));
 			var wEmployee = EmployeeItems.FirstOrDefault(i => i.IsChecked);
 			// Only the first ticked employee is used, matched by name prefix, so several ticks act
 			// as one.
-			if (wEmployee != null) wFilters.Add(new FilterKeyValueOperator("CREATEDBY", wEmployee.Text, FilterOperatorType.StartsWith));
+			if (wEmployee != null) wFilters.Add(new FilterKeyValueOperator("CREATEDBY", wEmployee.Text + "%", FilterOperatorType.Like));
 			if (_code.Trim().Length > 0) wFilters.Add(new FilterKeyValueOperator("INVOICECODE", _code.Trim(), FilterOperatorType.Equals));
 			// The amount may hold decimals, the invoice number may not, and only the invoice
 			// number takes a second bound.
@@ -173,8 +173,8 @@ namespace TorveNo
 			if (Period.HasRange)
 			{
 				var wRange = Period.Range();
-				wFilters.Add(new FilterKeyValueOperator("CREATEDONFROM", wRange.Item1, FilterOperatorType.GreaterThanOrEqual));
-				wFilters.Add(new FilterKeyValueOperator("CREATEDONTO", wRange.Item2, FilterOperatorType.LessThanOrEqual));
+				wFilters.Add(new FilterKeyValueOperator("CREATEDONFROM", wRange.Item1, FilterOperatorType.GreaterThanEqual));
+				wFilters.Add(new FilterKeyValueOperator("CREATEDONTO", wRange.Item2, FilterOperatorType.LessThanEqual));
 			}
 			// Club, employee and factory are read now, so the deferred query uses the state at the
 			// moment of the search and not when it runs.

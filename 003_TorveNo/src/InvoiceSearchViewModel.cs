@@ -305,8 +305,8 @@ namespace TorveNo
             else if (Period.HasRange)
             {
                 (DateTime lFrom, DateTime lTo) = Period.Range();
-                lFilters.Add(new FilterKeyValueOperator("CREATEDONFROM", lFrom, FilterOperatorType.GreaterEqual));
-                lFilters.Add(new FilterKeyValueOperator("CREATEDONTO", lTo, FilterOperatorType.LessEqual));
+                lFilters.Add(new FilterKeyValueOperator("CREATEDONFROM", lFrom, FilterOperatorType.GreaterThanEqual));
+                lFilters.Add(new FilterKeyValueOperator("CREATEDONTO", lTo, FilterOperatorType.LessThanEqual));
             }
 
             // The club, employee and factory are captured now, so the deferred query uses the

@@ -1834,13 +1834,13 @@ public class InvoiceViewModel : ObservableObject
             Member? lMember = null;
             try { lMember = _invoice.Member; } catch { }
             int lCount = 0; DateTime? lOn = null;
-            InvoiceReminderStatus lStatus = InvoiceReminderStatus.Automatic;
+            InvoiceReminderStatus lStatus = InvoiceReminderStatus.Default;
             try { lStatus = _invoice.GetReminderState(ref lCount, ref lOn); } catch { }
 
             // The customer-level switch wins over the invoice-level one. The ids 0, 1 and 2 match
             // the Reminders list filled in FillLists.
-            int lChoice = lMember != null && lMember.ReminderStatus == MemberReminderStatus.InActive ? 2
-                        : lStatus == InvoiceReminderStatus.DisabledForInvoice ? 1
+            int lChoice = lMember != null && lMember.ReminderStatus == MemberReminderStatus.NoReminders ? 2
+                        : lStatus == InvoiceReminderStatus.Stopped ? 1
                         : 0;
             _reminder = Reminders.FirstOrDefault(r => (int)r.Id == lChoice);
 
@@ -1869,7 +1869,7 @@ public class InvoiceViewModel : ObservableObject
         try
         {
             Member? lMember = _invoice.Member;
-            bool lMemberOff = lMember != null && lMember.ReminderStatus == MemberReminderStatus.InActive;
+            bool lMemberOff = lMember != null && lMember.ReminderStatus == MemberReminderStatus.NoReminders;
             int lChoice = (int)(_reminder?.Id ?? 0);
             // Turning reminders off for the customer affects all of that customer's documents, so
             // it is confirmed first.
@@ -1877,7 +1877,7 @@ public class InvoiceViewModel : ObservableObject
             {
                 if (lMember == null) { Warn?.Invoke(T.Or("msgnomemberoninvoice", "Deze factuur is niet aan een klantenfiche gekoppeld.")); LoadReminderState(); return; }
                 if (!(Ask?.Invoke(T.Or("msgreminderoffcustomer", "Dit schakelt de rappels uit voor ALLE facturen van deze klant, ook toekomstige. Doorgaan?")) ?? false)) { LoadReminderState(); return; }
-                lMember.ReminderStatus = MemberReminderStatus.InActive;
+                lMember.ReminderStatus = MemberReminderStatus.NoReminders;
             }
             else
             {
@@ -1886,9 +1886,9 @@ public class InvoiceViewModel : ObservableObject
                 if (lMemberOff)
                 {
                     if (!(Ask?.Invoke(T.Or("msgreminderoncustomer", "Dit zet de rappels weer aan voor ALLE facturen van deze klant. Doorgaan?")) ?? false)) { LoadReminderState(); return; }
-                    lMember.ReminderStatus = MemberReminderStatus.Active;
+                    lMember.ReminderStatus = MemberReminderStatus.Default;
                 }
-                _invoice.ReminderStatus = lChoice == 1 ? InvoiceReminderStatus.DisabledForInvoice : InvoiceReminderStatus.Automatic;
+                _invoice.ReminderStatus = lChoice == 1 ? InvoiceReminderStatus.Stopped : InvoiceReminderStatus.Default;
             }
         }
         catch (Exception lEx) { Warn?.Invoke(lEx.Message); }

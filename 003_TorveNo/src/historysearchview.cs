@@ -47,11 +47,11 @@ namespace TorveNo
         public HistorySearchViewModel(ConnectedUser aUser)
             : base(aUser)
         {
-            CategoryItems.Add(new MultiSelectItem { Id = HistoryCategories.Leden, Text = T.Or("LBLMEMBERS", "Leden") });
-            CategoryItems.Add(new MultiSelectItem { Id = HistoryCategories.Betalingen, Text = T.Or("NODEPAYS", "Betalingen") });
-            CategoryItems.Add(new MultiSelectItem { Id = HistoryCategories.Voorraad, Text = T.Or("lblStock", "Stock") });
-            CategoryItems.Add(new MultiSelectItem { Id = HistoryCategories.Facturen, Text = T.Or("lblInvoices", "Facturen") });
-            CategoryItems.Add(new MultiSelectItem { Id = HistoryCategories.Medewerkers, Text = T.Or("BTNEMPLOYEES", "Personeel") });
+            CategoryItems.Add(new MultiSelectItem { Id = HistoryCategories.Members, Text = T.Or("LBLMEMBERS", "Leden") });
+            CategoryItems.Add(new MultiSelectItem { Id = HistoryCategories.Pays, Text = T.Or("NODEPAYS", "Betalingen") });
+            CategoryItems.Add(new MultiSelectItem { Id = HistoryCategories.Stock, Text = T.Or("lblStock", "Stock") });
+            CategoryItems.Add(new MultiSelectItem { Id = HistoryCategories.Invoices, Text = T.Or("lblInvoices", "Facturen") });
+            CategoryItems.Add(new MultiSelectItem { Id = HistoryCategories.Employees, Text = T.Or("BTNEMPLOYEES", "Personeel") });
             // Applies the defaults through the setters, so every category starts checked.
             ClearFilters();
         }
@@ -182,9 +182,9 @@ namespace TorveNo
                     EmpName = c.EmpName,
 
                     // stock and invoice changes are prefixed with their category
-                    ValueType = c.Category == HistoryCategories.Voorraad
+                    ValueType = c.Category == HistoryCategories.Stock
                         ? lStock + " · " + c.Detail
-                        : c.Category == HistoryCategories.Facturen
+                        : c.Category == HistoryCategories.Invoices
                         ? (string.IsNullOrEmpty(c.Detail) ? lInvoice : lInvoice + " · " + c.Detail)
                         : c.Detail,
                     OldValue = c.OldValue,
