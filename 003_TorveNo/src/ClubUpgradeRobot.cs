@@ -139,7 +139,7 @@ namespace TorveNo
                             string lUrl = lInfo10 + "/api/general/version";
                             try
                             {
-                                lVersion = await ConnectedUser.httpClient.GetStringAsync(lUrl);
+                                lVersion = await _user.httpClient.GetStringAsync(lUrl);
                                 if (lVersion.ToUpper().Contains("CLUBCLOUD04"))
                                     lServer = "webmanagercloud7";
                                 else if (lVersion.ToUpper().Contains("CLUBCLOUD03"))
@@ -169,7 +169,7 @@ namespace TorveNo
                                     // The server's reply is written only to the debug log; a
                                     // failure is shown in the window and the run still reads the
                                     // version again.
-                                    DebugLog.Info(await ConnectedUser.httpClient.GetStringAsync(lUrl), "UpgradeRobot");
+                                    DebugLog.Info(await _user.httpClient.GetStringAsync(lUrl), "UpgradeRobot");
                                 }
                                 catch (Exception aE)
                                 {
@@ -182,7 +182,7 @@ namespace TorveNo
                                 AddLog(lUrl);
                                 try
                                 {
-                                    lVersion = await ConnectedUser.httpClient.GetStringAsync(lUrl);
+                                    lVersion = await _user.httpClient.GetStringAsync(lUrl);
                                     AddLog("RUNNING " + lVersion.Replace("\"", ""));
                                 }
                                 catch (Exception aE)
@@ -293,7 +293,7 @@ namespace TorveNo
                     if (lYearSubscription != null
                         && !MessageDialog.Ask(aOwner, lYearSubscription.Description,
                             lYearSubscription.Description + " toevoegen aan "
-                            + Math.Round(lYearSubscription.Amount, lMap)
+                            + Math.Round(lYearSubscription.DefaultCostTotal, lMap)
                             + " EUR voor elke herinnering ?"))
                     {
                         lYearSubscription = null;
@@ -355,7 +355,7 @@ namespace TorveNo
                     // The configured subscription is charged today and added to the reminder.
                     if (lYearSubscription != null)
                     {
-                        decimal lAmountSub = lYearSubscription.Amount;
+                        decimal lAmountSub = lYearSubscription.DefaultCostTotal;
                         // This charge is saved on the member as soon as it is made, before the
                         // user confirms the summary below. Its note uses the last monthly line
                         // built so far in the run, which can come from an earlier member.
@@ -379,7 +379,7 @@ namespace TorveNo
                             null,
                             "",
                             false,
-                            SubscriptionLineType.Regular,
+                            SubscriptionLineType.NoType,
                             aUser.CurrentEmployee,
                             false,
                             false);

@@ -58,7 +58,7 @@ namespace TorveNo
             CommandBar = SepaUi.Bar(_selection, _go, cancel);
 
             var stack = new System.Windows.Controls.StackPanel();
-            stack.Children.Add(SepaUi.TotalCard(_amount, _amountSub));
+            stack.Children.Add(SepaUi.TotalCard(_amount, _amountSub, null));
             stack.Children.Add(SepaUi.Card(
                 T.Or("lblBatch", "Batch"),
                 SepaUi.Columns(new GridLength[] { new GridLength(1, GridUnitType.Star), new GridLength(150) }
@@ -393,7 +393,7 @@ namespace TorveNo
 
         readonly CheckBox _chkStatus = InvoiceCreateUi.Switch(true);
         readonly ComboBox _cmbStatus = InvoiceCreateUi.ConfigComboBox(240);
-        readonly CheckBox _chkReminders = InvoiceCreateUi.Switch();
+        readonly CheckBox _chkReminders = InvoiceCreateUi.Switch(false);
         readonly ComboBox _cmbReminders = InvoiceCreateUi.ConfigComboBox(240);
 
         private InvoiceUpdateWindow(Window aOwner, ConnectedUser aUser, List<int> aInvoiceIds)

@@ -561,7 +561,7 @@ namespace TorveNo
                 try
                 {
                     string lUrl = (lWebsite + "/api/v1/utils/build/version").Replace("//api", "/api");
-                    string lResponse = await ConnectedUser.httpClient.GetStringAsync(lUrl);
+                    string lResponse = await _user.httpClient.GetStringAsync(lUrl);
                     // The version answer names the machine it runs on: CLUBCLOUD04 is CLOUD7, CLUBCLOUD08 is CLOUD8.
                     string lServer = "";
                     if (lResponse.ToUpper().Contains("CLUBCLOUD04")) { lServer = "CLOUD7"; }
@@ -928,7 +928,7 @@ namespace TorveNo
                 AddLog(lUrl);
                 try
                 {
-                    string lResponse = await ConnectedUser.httpClient.GetStringAsync(lUrl);
+                    string lResponse = await _user.httpClient.GetStringAsync(lUrl);
                     AddLog(lResponse);
                     SetStatus(icoUpgradeLastMYCP, StepState.Ok);
                 }
@@ -1101,7 +1101,7 @@ namespace TorveNo
                     // The old version is read from the stored address, not the text box. It is
                     // compared after the update to see when the site restarted.
                     string lVersionUrl = (S(_member.Info16) + "/api/v1/utils/build/version").Replace("//api", "/api");
-                    lOldVersion = await ConnectedUser.httpClient.GetStringAsync(lVersionUrl);
+                    lOldVersion = await _user.httpClient.GetStringAsync(lVersionUrl);
                 }
                 catch (Exception) { /* site not answering yet: nothing to compare with */ }
                 string lWebsite = txtCore.Text.ToLower() + ".torveno.app";
@@ -1118,7 +1118,7 @@ namespace TorveNo
                 string lVersion = ParseVersion(lOldVersion);
                 try
                 {
-                    string lResponse = await ConnectedUser.httpClient.GetStringAsync(lUrl);
+                    string lResponse = await _user.httpClient.GetStringAsync(lUrl);
                     AddLog(lResponse);
                     SetStatus(aIcon, StepState.Ok);
                     await RefreshCoreAfterUpdateAsync(lVersion);
@@ -1320,13 +1320,13 @@ namespace TorveNo
         }
 
         /// <summary>Version answered by aUrl, empty when it doesn't answer.</summary>
-        private static async Task<string> GetVersionAsync(string aUrl)
+        private async Task<string> GetVersionAsync(string aUrl)
         {
             try 
             {
                 // A double slash before "api" is collapsed, e.g. ".app//api/..." becomes
                 // ".app/api/...". Any failure yields "".
-                return ParseVersion(await ConnectedUser.httpClient.GetStringAsync(aUrl.Replace("//api", "/api")));
+                return ParseVersion(await _user.httpClient.GetStringAsync(aUrl.Replace("//api", "/api")));
             }
             catch (Exception) { }
             return "";
