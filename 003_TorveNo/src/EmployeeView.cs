@@ -1,0 +1,134 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+using System.Windows.Media;
+using Drabezo.TorveNo.BusinessLayer;
+
+namespace TorveNo
+{
+    /// <summary>
+    /// The employee record: names, contact, address, club, group, access, contract and note, with save, new and
+    /// delete; the record tab of the employees screen.
+    /// </summary>
+    public class EmployeeView : UserControl, IRecordTab
+    {
+        private readonly Grid _form = new Grid { Margin = new Thickness(16) };
+
+        public EmployeeViewModel Vm { get; }
+
+        /// <summary>A part of the record that this desktop does not offer yet.</summary>
+        public event Action<string> NotAvailable;
+
+        public event Action NewRequested;
+
+        public event Action Deleted;
+
+        public EmployeeView(ConnectedUser aUser, ClientSettings aSettings)
+        {
+            Vm = new EmployeeViewModel(aUser, aSettings)
+            {
+                Ask = aText => MessageDialog.Ask(Window.GetWindow(this), aText),
+                Warn = aText => MessageDialog.Warn(Window.GetWindow(this), aText),
+                Info = aText => MessageDialog.Info(Window.GetWindow(this), aText),
+                NotAvailable = aText => NotAvailable?.Invoke(aText)
+            };
+            Vm.Deleted += () => Deleted?.Invoke();
+            DataContext = Vm;
+
+            _form.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(170) });
+            _form.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star), MaxWidth = 420 });
+            Text(T.Or("lblFirstName", "Voornaam"), nameof(Vm.FirstName));
+            Text(T.Or("lblLastName", "Naam"), nameof(Vm.LastName));
+            Choice(T.Or("lblGender", "Geslacht"), nameof(Vm.Genders), nameof(Vm.Gender));
+            Field(T.Or("lblBirthDate", "Geboortedatum"), Bound(new DatePicker(), DatePicker.SelectedDateProperty, nameof(Vm.BirthDate)));
+            Choice(T.Or("lblLanguage", "Taal"), nameof(Vm.Languages), nameof(Vm.Language));
+            Text(T.Or("lblEmail", "E-mail"), nameof(Vm.Email));
+            Text(T.Or("lblMobile", "Gsm"), nameof(Vm.Mobile));
+            Text(T.Or("lblPhone", "Telefoon"), nameof(Vm.Phone));
+            Text(T.Or("lblStreet", "Straat"), nameof(Vm.Street));
+            Text(T.Or("lblZip", "Postcode"), nameof(Vm.Zip));
+            Text(T.Or("lblCity", "Gemeente"), nameof(Vm.City));
+            Text(T.Or("lblCountry", "Land"), nameof(Vm.Country));
+            Choice(T.Or("lblClub", "Club"), nameof(Vm.Clubs), nameof(Vm.Club));
+            Choice(T.Or("lblGroup", "Groep"), nameof(Vm.Groups), nameof(Vm.Group));
+            Choice(T.Or("lblAccess", "Toegang"), nameof(Vm.AccessGroups), nameof(Vm.Access));
+            Text(T.Or("lblBarcode", "Barcode"), nameof(Vm.Barcode));
+            Text(T.Or("lblLoginCode", "Inlogcode"), nameof(Vm.LoginCode));
+            Field(T.Or("lblActive", "Actief"), Bound(new CheckBox(), ToggleButtonChecked, nameof(Vm.Active)));
+            Field(T.Or("lblEmployedSince", "In dienst sinds"), Bound(new DatePicker(), DatePicker.SelectedDateProperty, nameof(Vm.EmployedSince)));
+            Text(T.Or("lblContractHours", "Contracturen"), nameof(Vm.ContractHours));
+            Text(T.Or("lblNote", "Memo"), nameof(Vm.Note));
+
+            var lButtons = new StackPanel { Orientation = Orientation.Horizontal, Margin = new Thickness(16, 0, 16, 16) };
+            lButtons.Children.Add(Button(T.Or("btnSave", "Opslaan"), () => Vm.Save(), nameof(Vm.CanSave)));
+            lButtons.Children.Add(Button(T.Or("btnNew", "Nieuw"), () => NewRequested?.Invoke(), nameof(Vm.CanUpdate)));
+            lButtons.Children.Add(Button(T.Or("btnDelete", "Verwijderen"), () => Vm.Delete(), nameof(Vm.CanDelete)));
+
+            var lRoot = new DockPanel();
+            var lTitle = new TextBlock { FontSize = 18, FontWeight = FontWeights.Bold, Margin = new Thickness(16, 16, 16, 0) };
+            lTitle.SetBinding(TextBlock.TextProperty, new Binding(nameof(Vm.HeaderTitle)));
+            DockPanel.SetDock(lTitle, Dock.Top);
+            lRoot.Children.Add(lTitle);
+            DockPanel.SetDock(lButtons, Dock.Bottom);
+            lRoot.Children.Add(lButtons);
+            lRoot.Children.Add(new ScrollViewer { Content = _form, VerticalScrollBarVisibility = ScrollBarVisibility.Auto });
+            Content = lRoot;
+        }
+
+        private static readonly DependencyProperty ToggleButtonChecked = System.Windows.Controls.Primitives.ToggleButton.IsCheckedProperty;
+
+        private static T Bound<T>(T aControl, DependencyProperty aProperty, string aPath) where T : FrameworkElement
+        {
+            aControl.SetBinding(aProperty, new Binding(aPath) { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
+            return aControl;
+        }
+
+        private void Text(string aCaption, string aPath) => Field(aCaption, Bound(new TextBox(), TextBox.TextProperty, aPath));
+
+        private void Choice(string aCaption, string aItems, string aSelected)
+        {
+            var lCombo = new ComboBox { DisplayMemberPath = nameof(SearchChoice.Text) };
+            lCombo.SetBinding(ItemsControl.ItemsSourceProperty, new Binding(aItems));
+            Field(aCaption, Bound(lCombo, System.Windows.Controls.Primitives.Selector.SelectedItemProperty, aSelected));
+        }
+
+        private void Field(string aCaption, FrameworkElement aEditor)
+        {
+            int lRow = _form.RowDefinitions.Count;
+            _form.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            var lLabel = new TextBlock { Text = aCaption, VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(0, 4, 8, 4) };
+            aEditor.Margin = new Thickness(0, 4, 0, 4);
+            aEditor.SetBinding(IsEnabledProperty, new Binding(nameof(Vm.CanUpdate)));
+            Grid.SetRow(lLabel, lRow);
+            Grid.SetRow(aEditor, lRow);
+            Grid.SetColumn(aEditor, 1);
+            _form.Children.Add(lLabel);
+            _form.Children.Add(aEditor);
+        }
+
+        private static Button Button(string aText, Action aClick, string aEnabledPath)
+        {
+            var lButton = new Button { Content = aText, MinWidth = 100, Margin = new Thickness(0, 0, 8, 0) };
+            lButton.SetBinding(IsEnabledProperty, new Binding(aEnabledPath));
+            lButton.Click += (s, e) => aClick();
+            return lButton;
+        }
+
+        object IRecordTab.RecordKey => Vm.HasEmployee ? (object)Vm.EmployeeId : null;
+
+        string IRecordTab.TabCaption => Vm.TabCaption;
+
+        Brush IRecordTab.TabDot => null;
+
+        string IRecordTab.TabInitials => Vm.TabInitials;
+
+        event Action IRecordTab.TabChanged
+        {
+            add { Vm.StateChanged += value; }
+            remove { Vm.StateChanged -= value; }
+        }
+
+        bool IRecordTab.CanClose() => Vm.CheckChanged();
+    }
+}
