@@ -149,7 +149,7 @@ namespace TorveNo
         {
             Genders.Add(new SearchChoice { Id = GenderType.Male, Text = T.Get("chkMale") });
             Genders.Add(new SearchChoice { Id = GenderType.Female, Text = T.Get("chkFemale") });
-            Genders.Add(new SearchChoice { Id = GenderType.TransGender, Text = T.Get("lblothers") });
+            Genders.Add(new SearchChoice { Id = GenderType.Others, Text = T.Get("lblothers") });
             Genders.Add(new SearchChoice { Id = GenderType.Unknown, Text = T.Get("lblUnknown") });
 
             // The gender list above needs no connection; everything below reads from the user.
@@ -416,7 +416,7 @@ namespace TorveNo
             set { if (Set(ref _hourlyWage, value ?? "")) Dirty(); }
         }
 
-        public string CreatedOnText => _employee == null ? string.Empty : _employee.CreatedOn.ToString("dd/MM/yyyy HH:mm");
+        public string CreatedOnText => _employee == null ? string.Empty : (_employee.CreatedOn?.ToString("dd/MM/yyyy HH:mm") ?? string.Empty);
 
         /// <summary>At most three characters, from the initials or else from the names.</summary>
         public string PhotoInitials
@@ -437,9 +437,9 @@ namespace TorveNo
         //  Contact and address
         // ================================================================
         public string LastVisitText =>
-            _employee == null || _employee.LastVisit.Year <= 1900
+            _employee == null || (_employee.LastVisit?.Year ?? 0) <= 1900
                 ? string.Empty
-                : _employee.LastVisit.ToString("dd/MM/yyyy HH:mm");
+                : _employee.LastVisit.Value.ToString("dd/MM/yyyy HH:mm");
 
         int _colorId;
         public int ColorId
@@ -656,7 +656,7 @@ namespace TorveNo
         }
 
         public string CreatedHeaderText =>
-            _employee == null ? string.Empty : (T.Or("lblCreated", "Aangemaakt").ToLower()) + " " + _employee.CreatedOn.ToString("dd/MM/yyyy");
+            _employee == null ? string.Empty : (T.Or("lblCreated", "Aangemaakt").ToLower()) + " " + _employee.CreatedOn?.ToString("dd/MM/yyyy");
 
         public string SectionContact => (T.Or("lblContactInfo", "Contactgegevens")).ToUpper();
         public string SectionAddress => (T.Or("lbladdress", "Adres")).ToUpper();
@@ -761,7 +761,7 @@ namespace TorveNo
                 Initials = lEmployee.Initials;
                 Gender = Genders.FirstOrDefault(g => (GenderType)g.Id == lEmployee.Gender) ?? Genders[0];
                 // Dates in 1900 or earlier mean "not set" and are shown as an empty field.
-                BirthDate = lEmployee.BirthDate.Year > 1900 ? lEmployee.BirthDate : (DateTime?)null;
+                BirthDate = lEmployee.BirthDate?.Year > 1900 ? lEmployee.BirthDate : (DateTime?)null;
                 Language = LanguageFor(lEmployee.LanguageId);
                 Email = lEmployee.EmailAddress;
                 DisplayName = lEmployee.EmailDisplayName;
@@ -807,7 +807,7 @@ namespace TorveNo
                 // The set of club ids linked to the employee decides which rows are ticked; rows
                 // not in the set are cleared.
                 HashSet<int> lClubs = new HashSet<int>();
-                try { foreach (var lCl in lEmployee.Clubs) lClubs.Add(lCl.owner_id); } catch { }
+                try { foreach (var lCl in lEmployee.Clubs) lClubs.Add(lCl); } catch { }
                 foreach (EmployeeClubVm lRow in ClubRows) lRow.IsChecked = lClubs.Contains(lRow.Id);
             }
             finally { _loading = false; }
@@ -910,7 +910,7 @@ namespace TorveNo
                     if (_employedSince.HasValue || lHours.HasValue || (CanSeeWage && lWage.HasValue))
                     {
                         ApplyEmployment(lHours, lWage);
-                        _employee.Update(Emp?.Id ?? 0, ClubId, "");
+                        _employee.Update(Emp?.FullName ?? string.Empty);
                     }
                 }
                 else
@@ -946,7 +946,7 @@ namespace TorveNo
                     _employee.AccessGroupId = lAccess;
                     _employee.Active = _active;
                     ApplyEmployment(lHours, lWage);
-                    _employee.Update(Emp?.Id ?? 0, ClubId, "");
+                    _employee.Update(Emp?.FullName ?? string.Empty);
                 }
 
                 if (_pictureChanged)
@@ -995,8 +995,8 @@ namespace TorveNo
             // Only a user who may see the wage can change it; for other users the stored wage is
             // left as it is.
             _employee.EmployedSince = _employedSince?.Date;
-            _employee.ContractHours = aHours;
-            if (CanSeeWage) _employee.HourlyWage = aWage;
+            _employee.ContractHours = aHours ?? 0m;
+            if (CanSeeWage) _employee.HourlyWage = aWage ?? 0m;
         }
 
         /// <summary>A number box may be empty, and a wage of a million is not serious.</summary>
@@ -1438,7 +1438,7 @@ namespace TorveNo
 
         static string AbsenceTypeText(EmployeeAbsence a)
         {
-            string lText = a.AbsenceType == EmployeeAbsence.AbsenceTypeType.Ill
+            string lText = a.AbsenceType == EmployeeAbsence.AbsenceTypeType.Sick
                 ? (T.Or("lblTasksSickness", "Ziekte"))
                 : ((a.SubType == EmployeeAbsence.AbsenceSubType.Recup) ? (T.Or("lblTasksRecup", "Recup / overuren"))
                     : (a.SubType == EmployeeAbsence.AbsenceSubType.Unpaid ? (T.Or("lblTasksUnpaid", "Onbetaald verlof")) : (T.Or("lblTasksVacation", "Vakantie"))));
