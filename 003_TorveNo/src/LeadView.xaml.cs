@@ -55,7 +55,7 @@ namespace TorveNo
                     MessageDialog.Info(Window.GetWindow(this), text);
                 }
             };
-            Vm.PlanSlot = (sale, step) => SaleStepPlanner.Plan(Window.GetWindow(this), _user, sale, step);
+            Vm.PlanSlot = (sale, step) => SaleStepPlanner.Plan(Window.GetWindow(this), _user, sale, step, false);
             Vm.ReferralsSaved += () => ReferralsChanged?.Invoke();
             Vm.FocusField += FocusMissing;
             // Same planner as PlanSlot, with true for replanning an existing step.

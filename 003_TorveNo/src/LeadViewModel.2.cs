@@ -158,7 +158,7 @@ public class LeadViewModel : ObservableObject, IRecordPhoto
         Genders.Add(new LeadOption { Id = GenderType.Unknown, Text = T.Get("lblUnknown") });
         Genders.Add(new LeadOption { Id = GenderType.Female, Text = T.Get("chkFemale") });
         Genders.Add(new LeadOption { Id = GenderType.Male, Text = T.Get("chkMale") });
-        Genders.Add(new LeadOption { Id = GenderType.Other, Text = T.Get("lblothers") });
+        Genders.Add(new LeadOption { Id = GenderType.Others, Text = T.Get("lblothers") });
 
         try
         {
@@ -658,7 +658,7 @@ public class LeadViewModel : ObservableObject, IRecordPhoto
     {
         if (!CheckChanged())
             return;
-        int lId = HasList ? _list[_list.Count - 1] : SafeId(() => _user.SaleSaleFactory.SelectLastId());
+        int lId = HasList ? _list[_list.Count - 1] : SafeId(() => _user.SaleSaleFactory.SelectLastId(0));
         Load(lId);
     }
 
@@ -675,7 +675,7 @@ public class LeadViewModel : ObservableObject, IRecordPhoto
                 Load(_list[lPos - 1]);
             return;
         }
-        Load(_sale == null ? SafeId(() => _user.SaleSaleFactory.SelectLastId())
+        Load(_sale == null ? SafeId(() => _user.SaleSaleFactory.SelectLastId(0))
             : SafeId(() => _user.SaleSaleFactory.SelectPreviousId(_sale.Id)));
     }
 
@@ -690,7 +690,7 @@ public class LeadViewModel : ObservableObject, IRecordPhoto
                 Load(_list[lPos + 1]);
             return;
         }
-        Load(_sale == null ? SafeId(() => _user.SaleSaleFactory.SelectLastId())
+        Load(_sale == null ? SafeId(() => _user.SaleSaleFactory.SelectLastId(0))
             : SafeId(() => _user.SaleSaleFactory.SelectNextId(_sale.Id)));
     }
 
@@ -819,10 +819,10 @@ public class LeadViewModel : ObservableObject, IRecordPhoto
             _pictureChanged = false;
             ClearRed();
             // Mandatory e-mail for web form leads without a real address
-            EmailRed = _sale.SaleSource == SaleSourceType.OnlineForm && !_sale.EmailAddress.Contains("@");
+            EmailRed = _sale.SaleSource == SaleSourceType.MailIn && !_sale.EmailAddress.Contains("@");
             // Phone and mobile are joined, so fewer than 6 characters in total marks the field red
             // for an outbound-call lead.
-            MobileRed = _sale.SaleSource == SaleSourceType.OutboundCall && (_sale.TelephoneNumber + _sale.MobileNumber).Length < 6;
+            MobileRed = _sale.SaleSource == SaleSourceType.Prospect && (_sale.TelephoneNumber + _sale.MobileNumber).Length < 6;
         }
         finally
         {
@@ -1088,7 +1088,7 @@ public class LeadViewModel : ObservableObject, IRecordPhoto
 
     public bool ShowSubSource => SubSources.Count > 1;
 
-    public bool ShowReason => _sale?.SaleResult == SaleResultType.Disqualified;
+    public bool ShowReason => _sale?.SaleResult == SaleResultType.NoInscription;
 
     public bool ShowSubReason => SubReasons.Count > 1;
 
@@ -1106,7 +1106,7 @@ public class LeadViewModel : ObservableObject, IRecordPhoto
                 return;
             _sale.ProspectSource = value?.Text ?? string.Empty;
             _sale.ProspectSubSource = string.Empty;
-            FillSub(SubSources, ConfigItemType.ProspectSource, value, null);
+            FillSub(SubSources, ConfigItemType.Source, value, null);
             // The backing field is set directly so the SubSource setter doesn't run while the main
             // source is still being applied. The new sub list always starts with its blank row.
             _subSource = SubSources.FirstOrDefault();
@@ -1148,7 +1148,7 @@ public class LeadViewModel : ObservableObject, IRecordPhoto
                 return;
             _sale.Reason = value?.Text ?? string.Empty;
             _sale.SubReason = string.Empty;
-            FillSub(SubReasons, ConfigItemType.DisqualificationReason, value, null);
+            FillSub(SubReasons, ConfigItemType.ReasonNotSignIn, value, null);
             _subReason = SubReasons.FirstOrDefault();
             OnPropertyChanged(nameof(SubReason));
             OnPropertyChanged(nameof(ShowSubReason));
@@ -1397,11 +1397,11 @@ public class LeadViewModel : ObservableObject, IRecordPhoto
             Sources.Clear();
             if (_sale != null)
             {
-                FillMain(Sources, ConfigItemType.ProspectSource, _sale.ProspectSource);
+                FillMain(Sources, ConfigItemType.Source, _sale.ProspectSource);
                 // The stored source text picks the option. Values that are no longer configured
                 // were appended by FillMain as id -1, so they still match.
                 _source = Sources.FirstOrDefault(s => s.Text == (_sale.ProspectSource ?? string.Empty)) ?? Sources.FirstOrDefault();
-                FillSub(SubSources, ConfigItemType.ProspectSource, _source, _sale.ProspectSubSource);
+                FillSub(SubSources, ConfigItemType.Source, _source, _sale.ProspectSubSource);
                 _subSource = SubSources.FirstOrDefault(s => s.Text == (_sale.ProspectSubSource ?? string.Empty)) ?? SubSources.FirstOrDefault();
             }
             else
@@ -1419,9 +1419,9 @@ public class LeadViewModel : ObservableObject, IRecordPhoto
             // reason from the previous lead lingers.
             if (ShowReason)
             {
-                FillMain(Reasons, ConfigItemType.DisqualificationReason, _sale.Reason);
+                FillMain(Reasons, ConfigItemType.ReasonNotSignIn, _sale.Reason);
                 _reason = Reasons.FirstOrDefault(s => s.Text == (_sale.Reason ?? string.Empty)) ?? Reasons.FirstOrDefault();
-                FillSub(SubReasons, ConfigItemType.DisqualificationReason, _reason, _sale.SubReason);
+                FillSub(SubReasons, ConfigItemType.ReasonNotSignIn, _reason, _sale.SubReason);
                 _subReason = SubReasons.FirstOrDefault(s => s.Text == (_sale.SubReason ?? string.Empty)) ?? SubReasons.FirstOrDefault();
             }
 
@@ -1705,7 +1705,7 @@ public class LeadViewModel : ObservableObject, IRecordPhoto
             // checkbox state is filed.
             bool? lInvite = InviteFor(lNext);
             var lMailInfo = _sale.InsertStep(lNext, null, Emp?.FullName ?? string.Empty,
-                _plannedDate, _plannedDateEnd, _plannedFor, _plannedNote, _plannedColor, false, MailMode.PermissionByClubSetting, null,
+                _plannedDate, _plannedDateEnd, _plannedFor, _plannedNote, _plannedColor, false, MailMode.Auto, null,
                 lInvite)?.BalloonInfo;
             if (!string.IsNullOrWhiteSpace(lMailInfo))
                 (Notify ?? Info)?.Invoke(lMailInfo);
@@ -1754,7 +1754,7 @@ public class LeadViewModel : ObservableObject, IRecordPhoto
         try
         {
             var lMails = new List<ComposedMail>();
-            ReturnModel lReturn = lStep.MoveAppointment(lFrom, lTo, lEmp, Emp, MailMode.AutomaticWithConfirmation, lMails);
+            ReturnModel lReturn = lStep.MoveAppointment(lFrom, lTo, lEmp, Emp, MailMode.Auto, lMails);
             if (!string.IsNullOrWhiteSpace(lReturn?.BalloonInfo))
                 (Notify ?? Info)?.Invoke(lReturn.BalloonInfo);
             // The drafted mails are handed to the shell even when the list is empty. The shell
@@ -2280,7 +2280,7 @@ public class LeadViewModel : ObservableObject, IRecordPhoto
     public string StepTypeText => _step?.StepType switch
     {
         StepType.Sale => T.Or("lblsteptypesale", "Verkoop"),
-        StepType.Referral => T.Or("lblsteptypereferral", "Doorverwijzing"),
+        StepType.Reference => T.Or("lblsteptypereferral", "Doorverwijzing"),
         StepType.ServiceCall => T.Or("lblsteptypeservicecall", "Servicecall"),
         StepType.ExitTalk => T.Or("lblsteptypeexittalk", "Exitgesprek"),
         _ => string.Empty
@@ -2608,7 +2608,7 @@ public class LeadViewModel : ObservableObject, IRecordPhoto
                             ?? (PlanEmployees.Count == 1 ? PlanEmployees[0] : null);
             _planDate = _user.Now.Date;
             // A step without a positive duration plans 30 minutes.
-            int lDuration = _step?.Duration > 0 ? _step.Duration : 30;
+            int lDuration = _step?.Duration > 0 ? _step.Duration.Value : 30;
             SetPlanDuration(lDuration);
             // Must come after SetPlanDuration, which doesn't set the flag itself. It is reset so
             // the result's own duration can still apply.
