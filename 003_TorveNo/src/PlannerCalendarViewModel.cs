@@ -483,7 +483,7 @@ namespace TorveNo
 				lText += " (" + T.Or("lblTasksMorning", "voormiddag").ToLowerInvariant() + ")";
 			else if (aAbsence.Part == EmployeeAbsence.AbsencePartType.Afternoon)
 				lText += " (" + T.Or("lblTasksAfternoon", "namiddag").ToLowerInvariant() + ")";
-			if (aAbsence.Status == EmployeeAbsence.AbsenceStatusType.Requested)
+			if (aAbsence.Status == EmployeeAbsence.AbsenceStatusType.Pending)
 				lText += " ?";
 			return lText;
 		}

@@ -250,7 +250,7 @@ namespace TorveNo
                         lGroupPicks.Add(new PosArticlePick { Id = Convert.ToInt32(lRow["group_id"]), Name = Convert.ToString(lRow["group_name"]) });
                 cmbItemGroup.ItemsSource = lGroupPicks;
 
-                ShowItemType(PosItemType.Normal);
+                ShowItemType(PosItemType.None);
 
                 cmbShortcut.ItemsSource = Shortcuts;
                 txtGate.Text = "1";
@@ -638,23 +638,23 @@ namespace TorveNo
             if (_user == null) return;
             // Printing a QR code turns a normal article into one with access; the other types are
             // left alone.
-            if (chkQRCode.IsChecked == true && SelectedItemType == PosItemType.Normal)
-                ShowItemType(PosItemType.NormalWithAccess);
+            if (chkQRCode.IsChecked == true && SelectedItemType == PosItemType.None)
+                ShowItemType(PosItemType.Access);
         }
 
         private PosItemType SelectedItemType
         {
             get
             {
-                if (segTypeAccess.IsChecked == true) return PosItemType.NormalWithAccess;
+                if (segTypeAccess.IsChecked == true) return PosItemType.Access;
                 if (segTypeHoreca.IsChecked == true) return PosItemType.EmployeeMeal;
-                return PosItemType.Normal;
+                return PosItemType.None;
             }
         }
 
         private void ShowItemType(PosItemType aType)
         {
-            if (aType == PosItemType.NormalWithAccess) { segTypeAccess.IsChecked = true; return; }
+            if (aType == PosItemType.Access) { segTypeAccess.IsChecked = true; return; }
             if (aType == PosItemType.EmployeeMeal) { segTypeHoreca.IsChecked = true; return; }
             segTypeNone.IsChecked = true;
         }
@@ -1064,7 +1064,7 @@ namespace TorveNo
                 ShowItemType(_posItem.ItemTypeOrDerived);
 
                 txtMinStock.Text = _posItem.MinimumStock.ToString();
-                if (_posItem.StockMode == PosItem.StockModeType.Enabled)
+                if (_posItem.StockMode == PosItem.StockModeType.StockEnabled)
                 {
                     // de getoonde voorraad onthouden
                     chkStock.IsChecked = true;
@@ -1091,9 +1091,9 @@ namespace TorveNo
                 SelectPick(cmbItemGroup, _posItem.GroupId, clearWhenNotFound: true);
                 switch (_posItem.PictureSizeMode)
                 {
-                    case PosItem.SizeMode.FullPicture: SetPictureMode(0); break;
-                    case PosItem.SizeMode.ScaledPicture: SetPictureMode(1); break;
-                    case PosItem.SizeMode.CenteredPicture: SetPictureMode(2); break;
+                    case PosItem.SizeMode.Stretch: SetPictureMode(0); break;
+                    case PosItem.SizeMode.Zoom: SetPictureMode(1); break;
+                    case PosItem.SizeMode.Center: SetPictureMode(2); break;
                 }
                 ApplyPictureMode();
                 // Index 0 is Multi-Club. SelectPick is called without clearing, so an OwnerId of
@@ -1767,16 +1767,16 @@ namespace TorveNo
                 // Stock is clamped to −99999999..9999999; text that does not parse is saved as 0.
                 lStock = IntOf(txtStock.Text, -99999999, 9999999);
                 // voorraad niet gewijzigd sinds het inladen: de actuele waarde opnieuw ophalen
-                if (!_posItem.IsNew && _stockShownFor == _posItem.Id && txtStock.Text == _stockShown && _posItem.StockMode == PosItem.StockModeType.Enabled)
+                if (!_posItem.IsNew && _stockShownFor == _posItem.Id && txtStock.Text == _stockShown && _posItem.StockMode == PosItem.StockModeType.StockEnabled)
                 {
                     var lRefreshed = _posItem.RefreshStock(ClubId);
                     if (lRefreshed != null) lStock = lRefreshed.Value;
                 }
-                _posItem.StockMode = PosItem.StockModeType.Enabled;
+                _posItem.StockMode = PosItem.StockModeType.StockEnabled;
             }
             else
             {
-                _posItem.StockMode = PosItem.StockModeType.Disabled;
+                _posItem.StockMode = PosItem.StockModeType.StockDisabled;
             }
 
             _posItem.Printer = cmbTicketPrinter.SelectedItem as string ?? string.Empty;
@@ -1811,9 +1811,9 @@ namespace TorveNo
             _posItem.QRCodeAccess = PickId(cmbQrAccess).ToString();
             switch (_pictureMode)
             {
-                case 0: _posItem.PictureSizeMode = PosItem.SizeMode.FullPicture; break;
-                case 1: _posItem.PictureSizeMode = PosItem.SizeMode.ScaledPicture; break;
-                case 2: _posItem.PictureSizeMode = PosItem.SizeMode.CenteredPicture; break;
+                case 0: _posItem.PictureSizeMode = PosItem.SizeMode.Stretch; break;
+                case 1: _posItem.PictureSizeMode = PosItem.SizeMode.Zoom; break;
+                case 2: _posItem.PictureSizeMode = PosItem.SizeMode.Center; break;
             }
 
             // Update runs before the stock, extras, sub-articles and statuses, which are all keyed
@@ -1958,7 +1958,7 @@ namespace TorveNo
                 chkCoupon.IsChecked = false;
                 chkVoucher.IsChecked = false;
                 chkQRCode.IsChecked = false;
-                ShowItemType(PosItemType.Normal);
+                ShowItemType(PosItemType.None);
                 txtPopupDefault.Clear();
                 chkPopup.IsChecked = false;
                 txtPopupDefault.IsEnabled = false;

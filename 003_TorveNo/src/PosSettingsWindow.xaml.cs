@@ -326,8 +326,8 @@ namespace TorveNo
 
                 switch (_posPoint.BalanceType)
                 {
-                    case BusinessLayer.Balance.BalanceType.ProposeBalanceStart: segBalanceWarn.IsChecked = true; break;
-                    case BusinessLayer.Balance.BalanceType.ForceBalanceStart: segBalanceMandatory.IsChecked = true; break;
+                    case BusinessLayer.Balance.BalanceType.Warning: segBalanceWarn.IsChecked = true; break;
+                    case BusinessLayer.Balance.BalanceType.Mandatory: segBalanceMandatory.IsChecked = true; break;
                     default: segBalanceNone.IsChecked = true; break;
                 }
 
@@ -686,9 +686,9 @@ namespace TorveNo
                 _posPoint.AutoCloseTask = lTask;
                 _posPoint.AutocloseApplicationString = lHasAt;
                 _posPoint.AutocloseApplicationWeekEndString = lHasAtWeekend;
-                _posPoint.BalanceType = segBalanceMandatory.IsChecked == true ? BusinessLayer.Balance.BalanceType.ForceBalanceStart
-                    : segBalanceWarn.IsChecked == true ? BusinessLayer.Balance.BalanceType.ProposeBalanceStart
-                    : BusinessLayer.Balance.BalanceType.NoPosBalance;
+                _posPoint.BalanceType = segBalanceMandatory.IsChecked == true ? BusinessLayer.Balance.BalanceType.Mandatory
+                    : segBalanceWarn.IsChecked == true ? BusinessLayer.Balance.BalanceType.Warning
+                    : BusinessLayer.Balance.BalanceType.NoAction;
                 _posPoint.Update(_user.CurrentEmployee?.FullName ?? string.Empty);
                 Saved = true;
             }

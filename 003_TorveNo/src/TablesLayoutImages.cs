@@ -21,17 +21,17 @@ namespace TorveNo {
                 foreach (var layoutType in PosTableLayout.EditorOrder) {
                     string label = PosTableLayout.CaptionOf(layoutType);
                     var decoration = PosTableLayout.Get(layoutType)?.Decoration
-                        ?? PosTableDecoration.NONE;
+                        ?? PosTableDecoration.None;
                     switch (decoration) {
-                        case PosTableDecoration.FLOWER: label = T.Or("lblLayoutFlower", "Bloem"); break;
-                        case PosTableDecoration.PLANT: label = T.Or("lblLayoutPlant", "Plant"); break;
-                        case PosTableDecoration.TREE: label = T.Or("lblLayoutTree", "Boom"); break;
-                        case PosTableDecoration.PLANTER: label = T.Or("lblLayoutPlanter", "Bak"); break;
-                        case PosTableDecoration.COLUMN: label = T.Or("lblLayoutPillar", "Zuil"); break;
-                        case PosTableDecoration.SOFA: label = T.Or("lblLayoutSofa", "Zetel"); break;
-                        case PosTableDecoration.COUNTER: label = T.Or("lblLayoutCounter", "Toog"); break;
-                        case PosTableDecoration.WALL: label = T.Or("lblLayoutWall", "Muur"); break;
-                        case PosTableDecoration.DOOR: label = T.Or("lblLayoutDoor", "Deur"); break;
+                        case PosTableDecoration.Flower: label = T.Or("lblLayoutFlower", "Bloem"); break;
+                        case PosTableDecoration.Plant: label = T.Or("lblLayoutPlant", "Plant"); break;
+                        case PosTableDecoration.Tree: label = T.Or("lblLayoutTree", "Boom"); break;
+                        case PosTableDecoration.Planter: label = T.Or("lblLayoutPlanter", "Bak"); break;
+                        case PosTableDecoration.Pillar: label = T.Or("lblLayoutPillar", "Zuil"); break;
+                        case PosTableDecoration.Sofa: label = T.Or("lblLayoutSofa", "Zetel"); break;
+                        case PosTableDecoration.Counter: label = T.Or("lblLayoutCounter", "Toog"); break;
+                        case PosTableDecoration.Wall: label = T.Or("lblLayoutWall", "Muur"); break;
+                        case PosTableDecoration.Door: label = T.Or("lblLayoutDoor", "Deur"); break;
                     }
                     // Layout type 19 always gets the high-table label, even when its decoration
                     // has already set one.
