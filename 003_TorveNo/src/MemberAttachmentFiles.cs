@@ -140,7 +140,7 @@ namespace TorveNo
                 if (lPicture == null) return false;
                 try
                 {
-                    byte[] lBytes = ClubUtilities.ResizeImage(lPicture, 2028, 2028, ImageFormat.Jpeg);
+                    byte[] lBytes = ClubUtilities.ResizeImage(ClubUtilities.ImageToBytes(lPicture, ImageFormat.Jpeg), 2028, 2028, ImageFormat.Jpeg);
                     aMember.Attachments.AddAttachment(lBytes, $"Camera_{aUser.Now:ddMMyyy_HHmmss}.jpg",
                         aUser.CurrentEmployee?.FullName ?? string.Empty, "");
                     return true;

@@ -270,8 +270,8 @@ namespace TorveNo
 
 		private sealed class MemberCreditPrint
 		{
-			private static readonly Font F9 = new Font("Segoe UI", 9f, FontStyle.Regular, GraphicsUnit.Point);
-			private static readonly Font F9Bold = new Font("Segoe UI", 9f, FontStyle.Bold, GraphicsUnit.Point);
+			private static readonly Font F9 = new Font("Segoe UI", 9f, System.Drawing.FontStyle.Regular, GraphicsUnit.Point);
+			private static readonly Font F9Bold = new Font("Segoe UI", 9f, System.Drawing.FontStyle.Bold, GraphicsUnit.Point);
 			private readonly ConnectedUser _user;
 			private readonly Member _member;
 			private readonly List<MemberCreditRowVm> _rows;

@@ -811,7 +811,7 @@ namespace TorveNo
         {
             try
             {
-                STPAYDataTable table = _pays.GetData() as STPAYDataTable;
+                STPAYDataTable table = _pays.GetData(false) as STPAYDataTable;
                 // Any failure while looking up the row counts as "not new", so the Clubs button
                 // stays enabled.
                 return table?.FindBypay_id(aPay.Id)?.RowState == DataRowState.Added;

@@ -183,7 +183,7 @@ public partial class PosSearchView
         // Passing rows as null leaves the choice of rows to print to SearchGridPrint, while the
         // total is always the sum of every loaded row, selected or not.
         SearchGridPrint.Print(Window.GetWindow(this), T.Get("NODESALES"), screen.Results as DataGrid,
-            rows: null, new SearchGridPrintOptions
+            aRows: null, new SearchGridPrintOptions
             {
                 DocumentName = _vm.ExportName,
                 TotalText = T.Get("lblTotal") + " " + SearchGridPrint.Money(_vm.Rows.Sum(r => r.Amount))

@@ -91,13 +91,13 @@ namespace TorveNo
             {
                 case ConfigItemType.Source:
                     return T.Or("lblSalesSubSources", "Sub-Bronnen");
-                case ConfigItemType.EntryReason:
-                case ConfigItemType.TerminateReason:
-                case ConfigItemType.SpecialTerminateReason:
+                case ConfigItemType.ReasonNotSignIn:
+                case ConfigItemType.ReasonForExit:
+                case ConfigItemType.ReasonNotProlong:
                     return T.Or("lblSalesSubReasons", "Sub-Redenen");
-                case ConfigItemType.CallScript:
+                case ConfigItemType.CallScriptSales:
                     return T.Or("lblSalesCallScript", "Belscript verkoopsgesprek");
-                case ConfigItemType.ExitCallscript:
+                case ConfigItemType.CallScriptSignOut:
                     return T.Or("lblSalesExitCallScript", "Belscript Exitgesprek");
                 default:
                     // Any other kind, which includes the exit call, gets the exit call title.

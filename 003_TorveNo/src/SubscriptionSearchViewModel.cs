@@ -241,24 +241,24 @@ namespace TorveNo
             string lSepa = InList(SepaItems);
             // "<>" turns the SEPA status list into an exclusion. Any other operator keeps only the
             // listed statuses.
-            if (lSepa != null) lFilters.Add(new Drabezo.TorveNo.BusinessLayer.FilterKeyValueOperator("SEPASTATUS", lSepa, _sepaOp == "<>" ? Drabezo.TorveNo.BusinessLayer.FilterOperatorType.NotInnerJoin : Drabezo.TorveNo.BusinessLayer.FilterOperatorType.InnerJoin));
+            if (lSepa != null) lFilters.Add(new Drabezo.TorveNo.BusinessLayer.FilterKeyValueOperator("SEPASTATUS", lSepa, _sepaOp == "<>" ? Drabezo.TorveNo.BusinessLayer.FilterOperatorType.NotIn : Drabezo.TorveNo.BusinessLayer.FilterOperatorType.In));
             string lSubs = InList(SubItems);
-            if (lSubs != null) lFilters.Add(new Drabezo.TorveNo.BusinessLayer.FilterKeyValueOperator("SUBID", lSubs, Drabezo.TorveNo.BusinessLayer.FilterOperatorType.InnerJoin));
+            if (lSubs != null) lFilters.Add(new Drabezo.TorveNo.BusinessLayer.FilterKeyValueOperator("SUBID", lSubs, Drabezo.TorveNo.BusinessLayer.FilterOperatorType.In));
             string lOptions = InList(OptionItems);
-            if (lOptions != null) lFilters.Add(new Drabezo.TorveNo.BusinessLayer.FilterKeyValueOperator("OPTIONID", lOptions, Drabezo.TorveNo.BusinessLayer.FilterOperatorType.InnerJoin));
+            if (lOptions != null) lFilters.Add(new Drabezo.TorveNo.BusinessLayer.FilterKeyValueOperator("OPTIONID", lOptions, Drabezo.TorveNo.BusinessLayer.FilterOperatorType.In));
             string lTypes = InList(TypeItems);
-            if (lTypes != null) lFilters.Add(new Drabezo.TorveNo.BusinessLayer.FilterKeyValueOperator("SUBTYPE", lTypes, Drabezo.TorveNo.BusinessLayer.FilterOperatorType.InnerJoin));
+            if (lTypes != null) lFilters.Add(new Drabezo.TorveNo.BusinessLayer.FilterKeyValueOperator("SUBTYPE", lTypes, Drabezo.TorveNo.BusinessLayer.FilterOperatorType.In));
             string lPays = InList(PayItems);
-            if (lPays != null) lFilters.Add(new Drabezo.TorveNo.BusinessLayer.FilterKeyValueOperator("PAYID", lPays, Drabezo.TorveNo.BusinessLayer.FilterOperatorType.InnerJoin));
+            if (lPays != null) lFilters.Add(new Drabezo.TorveNo.BusinessLayer.FilterKeyValueOperator("PAYID", lPays, Drabezo.TorveNo.BusinessLayer.FilterOperatorType.In));
             string lGroups = InList(GroupItems);
-            if (lGroups != null) lFilters.Add(new Drabezo.TorveNo.BusinessLayer.FilterKeyValueOperator("GROUPID", lGroups, Drabezo.TorveNo.BusinessLayer.FilterOperatorType.InnerJoin));
+            if (lGroups != null) lFilters.Add(new Drabezo.TorveNo.BusinessLayer.FilterKeyValueOperator("GROUPID", lGroups, Drabezo.TorveNo.BusinessLayer.FilterOperatorType.In));
 
             // Sequences may be separated by commas, semicolons or spaces. Anything that is not a
             // positive integer is dropped, so "12; x, 0 ,15" becomes "(12,15)". If nothing valid
             // is left, no PAYSEQ filter is added.
             List<int> lSeqs = _paySeq.Split(',', ';', ' ').Select(x => int.TryParse(x.Trim(), out int n) ? n : 0).Where(n => n > 0).ToList();
             if (lSeqs.Count > 0)
-                lFilters.Add(new Drabezo.TorveNo.BusinessLayer.FilterKeyValueOperator("PAYSEQ", "(" + string.Join(",", lSeqs) + ")", Drabezo.TorveNo.BusinessLayer.FilterOperatorType.InnerJoin));
+                lFilters.Add(new Drabezo.TorveNo.BusinessLayer.FilterKeyValueOperator("PAYSEQ", "(" + string.Join(",", lSeqs) + ")", Drabezo.TorveNo.BusinessLayer.FilterOperatorType.In));
             // The text is trimmed and matched with Like on the chosen field, which defaults to the
             // payment reference.
             if (_text.Trim().Length > 0)
@@ -280,7 +280,7 @@ namespace TorveNo
             // the two fixed flags. For example, item Id 5 came from memberpay_cst_filter_3_text
             // and is sent as 3, giving "(3)" in CSTFILTER.
             List<int> lCst = FilterItems.Where(i => i.IsChecked && (int)i.Id > 2).Select(i => (int)i.Id - 2).ToList();
-            if (lCst.Count > 0) lFilters.Add(new Drabezo.TorveNo.BusinessLayer.FilterKeyValueOperator("CSTFILTER", "(" + string.Join(",", lCst) + ")", Drabezo.TorveNo.BusinessLayer.FilterOperatorType.InnerJoin));
+            if (lCst.Count > 0) lFilters.Add(new Drabezo.TorveNo.BusinessLayer.FilterKeyValueOperator("CSTFILTER", "(" + string.Join(",", lCst) + ")", Drabezo.TorveNo.BusinessLayer.FilterOperatorType.In));
             AddPeriod(lFilters, "BEGIN", Period);
             AddPeriod(lFilters, "CREATED", CreatedPeriod);
             AddPeriod(lFilters, "END", EndPeriod);

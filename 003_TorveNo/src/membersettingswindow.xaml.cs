@@ -915,7 +915,7 @@ namespace TorveNo
             }
         }
 
-        private static bool IsNum(string aText) => DecimalInput.TryParse(aText, out _);
+        private static bool IsNum(string aText) => DecimalInput.TryParse(aText, out decimal _);
 
         /// <summary>Point values are stored with the invariant culture.</summary>
         private static string PointsParam(TextBox aValue)

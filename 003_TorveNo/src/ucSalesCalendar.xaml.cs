@@ -26,7 +26,7 @@ namespace TorveNo
             if (lUser == null) return;
             // A single block is printed only when its source is a sale step or a calendar item;
             // anything else ends the preview without a message.
-            if (aOnly != null && !(aOnly.Feed?.Source is SaleStep) && !(aOnly.Feed?.Source is CalendarItem)) return;
+            if (aOnly != null && !(aOnly.Feed?.Source is SaleStep) && !(aOnly.Feed?.Source is Drabezo.TorveNo.BusinessLayer.Sales.CalendarItem)) return;
             ReservationPrintDocument lDocument;
             try
             {
@@ -34,7 +34,7 @@ namespace TorveNo
                 // Only blocks whose start falls on the calendar day of aDate are taken, sorted by
                 // start time; the time part of aDate is ignored.
                 if (aOnly == null)
-                    lBlocks = aVm.Blocks.Where(b => (b.Feed?.Source is SaleStep || b.Feed?.Source is CalendarItem) && b.Start.Date == aDate.Date).OrderBy(b => b.Start).ToList();
+                    lBlocks = aVm.Blocks.Where(b => (b.Feed?.Source is SaleStep || b.Feed?.Source is Drabezo.TorveNo.BusinessLayer.Sales.CalendarItem) && b.Start.Date == aDate.Date).OrderBy(b => b.Start).ToList();
                 else
                     lBlocks = new List<PlannerBlock> { aOnly };
                 // Each line keeps its block so the accent colour can still be taken from the block
@@ -96,7 +96,7 @@ namespace TorveNo
                 try { lLine.Name = new Sale(aUser, lStep.SaleId).FullName; } catch { }
                 return lLine;
             }
-            if (aSource is CalendarItem lItem)
+            if (aSource is Drabezo.TorveNo.BusinessLayer.Sales.CalendarItem lItem)
             {
                 SalesCalendarPrintLine lLine = new SalesCalendarPrintLine { Start = lItem.StartTime, Stop = lItem.StopTime, Description = lItem.Description ?? string.Empty, Note = lItem.Note ?? string.Empty };
                 try { lLine.Employee = aUser.Employees.FindById(lItem.EmployeeId)?.FullName ?? string.Empty; } catch { }

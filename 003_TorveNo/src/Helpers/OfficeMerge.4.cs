@@ -28,7 +28,7 @@ namespace TorveNo.Helpers
                     // Refreshing first picks up a subscription assigned just before the merge; if
                     // loading fails, the empty list means no question is asked.
                     aMember.Subscriptions.Refresh();                // evt. zojuist toegekend abo meenemen
-                    lOptions = aMember.Subscriptions.ItemsFilter(SubType.AbonnementBasis);
+                    lOptions = aMember.Subscriptions.ItemsFilter(SubType.Subscription);
                 }
                 catch (Exception ex)
                 {
