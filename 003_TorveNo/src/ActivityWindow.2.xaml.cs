@@ -12,6 +12,7 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using MahApps.Metro.IconPacks;
 using Drabezo.TorveNo.BusinessLayer;
+using CalendarItem = Drabezo.TorveNo.BusinessLayer.CalendarItem;
 using Drabezo.TorveNo.BusinessLayer.Sales;
 using Drabezo.TorveNo.Logon;
 using TorveNo.Helpers;
