@@ -17,7 +17,7 @@ namespace TorveNo
         private readonly RosterPatternModel _pattern;
         private readonly TextBox _name = RosterUi.TextField("");
         private readonly ComboBox _cycle = RosterUi.Combo();
-        private readonly ComboBox _template = RosterUi.Combo(w: 330);
+        private readonly ComboBox _template = RosterUi.Combo(aWidth: 330);
         private readonly StackPanel _tabs = new StackPanel { Orientation = Orientation.Horizontal, Margin = new Thickness(0, 0, 0, 12) };
         private readonly ContentControl _weekHost = new ContentControl { Focusable = false };
         private readonly List<DayPlanEditor> _weeks = new List<DayPlanEditor>();

@@ -16,7 +16,7 @@ internal static class RosterPrinter
 {
     public static bool PrintTable(Window aOwner, Drabezo.TorveNo.BusinessLayer.ConnectedUser aUser,
         string aTitle, string aSubtitle, string[] aHeads, float[] aWidths,
-        List<string[]> aLines, string aFooter, bool aLandscape, bool aPdf, string[]? aRight)
+        List<string[]> aLines, string aFooter, bool aLandscape, bool aPdf, string[]? aRight = null)
     {
         string? lFile = null;
         if (aPdf)

@@ -652,7 +652,7 @@ internal static class RosterUi
 	}
 
 	/// <summary>Het vinkje in de Exe-taal.</summary>
-	public static CheckBox Check(string aText, bool aChecked)
+	public static CheckBox Check(string aText, bool aChecked = false)
 	{
 		var c = new CheckBox { Content = aText, IsChecked = aChecked, VerticalContentAlignment = VerticalAlignment.Center };
 		c.SetResourceReference(Button.StyleProperty, "ExeCheckBox");

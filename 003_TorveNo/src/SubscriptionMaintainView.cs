@@ -252,12 +252,12 @@ namespace TorveNo
 
         // --- input masks -----------------------------------------------------
 
-        private static void Digits_PreviewTextInput(object sender, TextCompositionEventArgs e)
+        private void Digits_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
             e.Handled = !e.Text.All(char.IsDigit);
         }
 
-        private static void Decimal_PreviewTextInput(object sender, TextCompositionEventArgs e)
+        private void Decimal_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
             // Minus and both decimal separators pass character by character, so text like 1-2
             // still gets through; this only filters keystrokes.
@@ -265,7 +265,7 @@ namespace TorveNo
         }
 
         // An empty amount becomes 0 when focus leaves.
-        private static void Money_LostFocus(object sender, RoutedEventArgs e)
+        private void Money_LostFocus(object sender, RoutedEventArgs e)
         {
             TextBox lText = sender as TextBox;
             // Only blank or spaces-only text is replaced; other invalid input is left for
@@ -277,7 +277,7 @@ namespace TorveNo
         }
 
         // The first character typed into an empty description becomes upper case.
-        private static void Description_PreviewTextInput(object sender, TextCompositionEventArgs e)
+        private void Description_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
             TextBox lText = sender as TextBox;
             // Only the first keystroke into an empty box is changed; later typing and pasting are

@@ -367,7 +367,7 @@ namespace TorveNo
         var lResult = aUser?.SetWorkstationAccessMode(aUser.UniqueDatabaseKey, aUser.ComputerName, lMode);
         // A null result, when there is no user, is treated as success.
         if (lResult != null && lResult.ReturnCode != ReturnCodes.Ok)
-          return new ReturnModel(lResult.Message, ReturnCodes.NokFailure);
+          return new ReturnModel(lResult.Message, ReturnCodes.Error);
         return new ReturnModel("ClubAssist", ReturnCodes.Ok);
       }
       catch (Exception lException)
@@ -398,7 +398,7 @@ namespace TorveNo
         var lFolder = Folder;
         var lExe = Path.Combine(lFolder, ExeName);
         if (!File.Exists(lExe))
-          return new ReturnModel("ClubAssist.exe is not on this workstation yet. It comes with the next TorveNo update.", ReturnCodes.NokFailure);
+          return new ReturnModel("ClubAssist.exe is not on this workstation yet. It comes with the next TorveNo update.", ReturnCodes.Error);
 
         // An installed service returns Ok without rewriting the settings file.
         if (IsServiceInstalled())
@@ -420,7 +420,7 @@ namespace TorveNo
           ? "Administrator rights are needed to install ClubAssist as a Windows service."
           : string.Format("The ClubAssist service could not be installed (exit code {0}).", lExitCode);
         aUser?.InsertLoggingInformation("ClubAssist service install did not go through (" + lExitCode + ")", "ClubAssist");
-        return new ReturnModel(lReason, ReturnCodes.NokFailure);
+        return new ReturnModel(lReason, ReturnCodes.Error);
       }
       catch (Exception lException)
       {

@@ -43,7 +43,7 @@ namespace TorveNo
         private readonly ConfigRecordPicker _roomPicker = new ConfigRecordPicker { Margin = new Thickness(0, 0, 8, 0) };
         private readonly Button _save = ConfigCode.Primary("btnSave", "Opslaan");
         private readonly Button _addTable = ConfigCode.Add(T.Or("lblTable", "Tafel"));
-        private readonly Button _addDecoration = ConfigCode.Add(T.Or("lblDecoration", "Decoratie"), primary: false);
+        private readonly Button _addDecoration = ConfigCode.Add(T.Or("lblDecoration", "Decoratie"));
 
         private readonly StackPanel _roomPanel = new StackPanel { Margin = new Thickness(4, 14, 4, 0) };
         private readonly Button _pickBackground = ConfigCode.TextButton(T.Or("lblChoose", "Kiezen"));

@@ -126,7 +126,7 @@ namespace TorveNo
 
     private void LoadReports()
     {
-      ReportType lFilter = ReportType.StandardReport;
+      ReportType lFilter = ReportType.Report;
       _reports = new Reports(_user, ref lFilter);
       var lLastOpened = _reports.GetLastOpened();
       foreach (Report iReport in _reports)
@@ -386,12 +386,12 @@ namespace TorveNo
         // wait for Save.
         foreach (string iFile in lDialog.FileNames)
         {
-          _reports.Add(Path.GetFileNameWithoutExtension(iFile), string.Empty, ReportType.StandardReport, File.ReadAllBytes(iFile), Path.GetFileName(iFile), Employee);
+          _reports.Add(Path.GetFileNameWithoutExtension(iFile), string.Empty, ReportType.Report, File.ReadAllBytes(iFile), Path.GetFileName(iFile), Employee);
         }
 
         _user.RefreshMyTorveNo("REPORT");
         Changed = true;
-        ReportType lFilter = ReportType.StandardReport;
+        ReportType lFilter = ReportType.Report;
         _reports = new Reports(_user, ref lFilter);
         // Reports waiting in _deleted are counted as known, so reloading does not bring back a row
         // the user removed but has not yet saved.
@@ -537,7 +537,7 @@ namespace TorveNo
     private void OfferReportsFolder()
     {
       string lFolder = ClientFolders.Data("reports");
-      ReportType lFilter = ReportType.StandardReport;
+      ReportType lFilter = ReportType.Report;
       try
       {
         Reports lExisting = new Reports(_user, ref lFilter);
@@ -557,15 +557,15 @@ namespace TorveNo
             // Files in the "Invoices" subfolder are stored as invoice reports, without translation
             // and without a folder. They do not show up in this standard-report list.
             if (lName == "Invoices")
-              lExisting.Add(lReportName, string.Empty, ReportType.InvoiceReport, File.ReadAllBytes(iFile), Path.GetFileName(iFile), Employee);
+              lExisting.Add(lReportName, string.Empty, ReportType.Invoice, File.ReadAllBytes(iFile), Path.GetFileName(iFile), Employee);
             else
-              lExisting.Add(TranslateReportName(lReportName), lName.ToUpper() == "LEDEN" ? T.Get("LBLMEMBERS") : lName, ReportType.StandardReport, File.ReadAllBytes(iFile), Path.GetFileName(iFile), Employee);
+              lExisting.Add(TranslateReportName(lReportName), lName.ToUpper() == "LEDEN" ? T.Get("LBLMEMBERS") : lName, ReportType.Report, File.ReadAllBytes(iFile), Path.GetFileName(iFile), Employee);
           }
         }
         // Files directly in the reports folder get no folder.
         foreach (string iFile in Directory.GetFiles(lFolder, "*.rpt"))
         {
-          lExisting.Add(TranslateReportName(Path.GetFileNameWithoutExtension(iFile)), string.Empty, ReportType.StandardReport, File.ReadAllBytes(iFile), Path.GetFileName(iFile), Employee);
+          lExisting.Add(TranslateReportName(Path.GetFileNameWithoutExtension(iFile)), string.Empty, ReportType.Report, File.ReadAllBytes(iFile), Path.GetFileName(iFile), Employee);
         }
         _user.RefreshMyTorveNo("REPORT");
         Changed = true;

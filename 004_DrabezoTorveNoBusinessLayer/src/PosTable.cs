@@ -207,7 +207,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         /// <summary>
         /// Builds a detached row that is not yet stored; Update inserts it because IsNew is set.
         /// </summary>
-        public PosTable(ConnectedUser aConnectedUser, string aName, int aRoomId, int aWidth, int aHeight, int aX, int aY, bool aActive, int aColor, byte[] aPicture)
+        public PosTable(ConnectedUser aConnectedUser, string aName, int aRoomId, int aWidth, int aHeight, int aX, int aY, bool aActive = true, int aColor = 0, byte[] aPicture = null)
         {
             this.ConnectedUser = aConnectedUser;
             var tmp = new Drabezo.TorveNo.DataLayer.DLPos.STPOSTABLEDataTable();
