@@ -38,7 +38,7 @@ namespace TorveNo {
             set { if (Set(ref _value, value ?? "", nameof(Value))) Changed?.Invoke(); }
         }
 
-        internal void SetCaption(string aCaption, double aWidth) {
+        internal void SetCaption(string aCaption, double aWidth = double.NaN) {
             Caption = (aCaption ?? string.Empty).Trim();
             // A field is visible only when its trimmed caption is not empty.
             Visible = Caption.Length > 0;

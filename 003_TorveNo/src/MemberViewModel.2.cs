@@ -320,7 +320,7 @@ namespace TorveNo
 				return;
 			try
 			{
-				if (!_member.TryDeleteTableItem(lRow.Row, Emp, ref lMsg))
+				if (!_member.TryDeleteTableItem(lRow.Row, Emp, out lMsg))
 					Warn?.Invoke(T.Get(lMsg));
 			}
 			catch (Exception ex)

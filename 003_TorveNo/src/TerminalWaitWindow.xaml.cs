@@ -161,9 +161,9 @@ namespace TorveNo
                 // These five statuses are the ones Poll already acts on, so only an open or
                 // unknown state is logged. That includes "(no order)" and an unreadable status,
                 // because neither is in this list.
-                var lClosedByUs = lStatus == Order.OrderStatus.Paid.ToString() || lStatus == Order.OrderStatus.Completed.ToString()
-                               || lStatus == Order.OrderStatus.Failed.ToString() || lStatus == Order.OrderStatus.Canceled.ToString()
-                               || lStatus == Order.OrderStatus.New.ToString();
+                var lClosedByUs = lStatus == Order.OrderStatus.PAID.ToString() || lStatus == Order.OrderStatus.EXPIRED.ToString()
+                               || lStatus == Order.OrderStatus.FAILED.ToString() || lStatus == Order.OrderStatus.CANCELLED.ToString()
+                               || lStatus == Order.OrderStatus.CREATED.ToString();
                 if (!lClosedByUs)
                 {
                     var lResult = DialogResult.HasValue ? DialogResult.Value.ToString() : "none";
@@ -270,7 +270,7 @@ namespace TorveNo
                 {
                     // Create a dedicated order for this amount so its status can be tracked.
                     var lOrder = _cu.OrderFactory.Add(_memberId, _cu.CurrentClub?.Id ?? 0, string.Empty, "TERMINAL", "", "");
-                    lOrder.AddOrderItem(Order.OrderItemType.Terminal, 0, 1, _amount, "Terminal", null, null, "");
+                    lOrder.AddOrderItem(Order.OrderItemType.POSITEM, 0, 1, _amount, "Terminal", null, null, "");
                     lOrder.Amount = _amount;
                     lOrder.Update();
 
@@ -323,7 +323,7 @@ namespace TorveNo
                 {
                     _busy = false;
                     if (_closed) return;
-                    if (lStatus == Order.OrderStatus.Paid.ToString())
+                    if (lStatus == Order.OrderStatus.PAID.ToString())
                     {
                         _timer.Stop();
                         Finish(true);
@@ -331,10 +331,10 @@ namespace TorveNo
                     }
                     // New also counts as a failure: the order exists, but the terminal no longer
                     // has it in progress.
-                    if (lStatus == Order.OrderStatus.Failed.ToString()
-                        || lStatus == Order.OrderStatus.Canceled.ToString()
-                        || lStatus == Order.OrderStatus.Completed.ToString()
-                        || lStatus == Order.OrderStatus.New.ToString())
+                    if (lStatus == Order.OrderStatus.FAILED.ToString()
+                        || lStatus == Order.OrderStatus.CANCELLED.ToString()
+                        || lStatus == Order.OrderStatus.EXPIRED.ToString()
+                        || lStatus == Order.OrderStatus.CREATED.ToString())
                     {
                         _timer.Stop();
                         Fail("Betaling niet gelukt (" + lStatus.ToLowerInvariant() + "). Probeer opnieuw of kies een andere betaalwijze.");
@@ -558,7 +558,7 @@ namespace TorveNo
                     }
                     try
                     {
-                        _cu?.TransactionFactory.WriteResult(_transId, Transaction.TransactionStatus.Cancelled, string.Empty, string.Empty, lDesc, lTerminalId, lModel);
+                        _cu?.TransactionFactory.WriteResult(_transId, Transaction.TransactionStatus.Reject, string.Empty, string.Empty, lDesc, lTerminalId, lModel);
                     }
                     catch
                     {
@@ -574,7 +574,7 @@ namespace TorveNo
 
                 try
                 {
-                    _cu?.TransactionFactory.WriteResult(_transId, Transaction.TransactionStatus.Paid, lBrand, lPan, lComment, lTerminalId, lModel);
+                    _cu?.TransactionFactory.WriteResult(_transId, Transaction.TransactionStatus.OK, lBrand, lPan, lComment, lTerminalId, lModel);
                 }
                 catch
                 {
@@ -660,7 +660,7 @@ namespace TorveNo
             {
                 try
                 {
-                    _cu.TransactionFactory.WriteResult(_transId, Transaction.TransactionStatus.Cancelled, string.Empty, string.Empty, "Cancelled", string.Empty, string.Empty);
+                    _cu.TransactionFactory.WriteResult(_transId, Transaction.TransactionStatus.Reject, string.Empty, string.Empty, "Cancelled", string.Empty, string.Empty);
                 }
                 catch
                 {
