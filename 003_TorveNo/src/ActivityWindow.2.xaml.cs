@@ -11,13 +11,10 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Threading;
 using MahApps.Metro.IconPacks;
-using TorveNo.WebOrders;
 using Drabezo.TorveNo.BusinessLayer;
+using CalendarItem = Drabezo.TorveNo.BusinessLayer.CalendarItem;
 using Drabezo.TorveNo.BusinessLayer.Sales;
-using Drabezo.TorveNo.BusinessLayer.UserRightsfunctionality;
 using Drabezo.TorveNo.Logon;
-using TorveNo.BusinessLayer.Sales;
-using TorveNo.Controls;
 using TorveNo.Helpers;
 using Microsoft.Win32;
 

@@ -1,5 +1,4 @@
 using Drabezo.TorveNo.BusinessLayer;
-using Drabezo.TorveNo.BusinessLayer.Members;
 using Drabezo.TorveNo.BusinessLayer.Sales;
 using Drabezo.TorveNo.BusinessLayer.General.Mail;
 using Drabezo.TorveNo.Logon;
@@ -13,6 +12,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
+using CalendarItem = Drabezo.TorveNo.BusinessLayer.CalendarItem;
 
 namespace TorveNo
 {
@@ -55,7 +55,7 @@ namespace TorveNo
                     MessageDialog.Info(Window.GetWindow(this), text);
                 }
             };
-            Vm.PlanSlot = (sale, step) => SaleStepPlanner.Plan(Window.GetWindow(this), _user, sale, step);
+            Vm.PlanSlot = (sale, step) => SaleStepPlanner.Plan(Window.GetWindow(this), _user, sale, step, false);
             Vm.ReferralsSaved += () => ReferralsChanged?.Invoke();
             Vm.FocusField += FocusMissing;
             // Same planner as PlanSlot, with true for replanning an existing step.

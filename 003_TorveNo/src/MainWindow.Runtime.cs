@@ -5,12 +5,10 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
-using static Drabezo.TorveNo.BusinessLayer.WebCalls;
 using Newtonsoft.Json;
 using Drabezo.TorveNo.BusinessLayer;
-using Drabezo.TorveNo.BusinessLayer.BusinessModels;
+using static Drabezo.TorveNo.BusinessLayer.BusinessModels;
 using Drabezo.TorveNo.Logon;
-using TorveNo.Forms;
 using TorveNo.Helpers;
 
 namespace TorveNo

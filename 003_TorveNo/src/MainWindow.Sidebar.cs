@@ -6,13 +6,8 @@ using System.Windows.Input;
 using Microsoft.Win32;
 using MahApps.Metro.IconPacks;
 using TorveNo.Helpers;
-using TorveNo.Planner;
-using TorveNo.ViewModels;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.Logon;
-using static Drabezo.TorveNo.BusinessLayer.InvoiceLines;
-using static Drabezo.TorveNo.DataLayer.DataHelper;
-using static TorveNo.Helpers.Card;
 using static TorveNo.Helpers.FingerPrintReader;
 
 namespace TorveNo
