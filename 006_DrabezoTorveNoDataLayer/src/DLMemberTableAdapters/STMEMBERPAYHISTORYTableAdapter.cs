@@ -269,8 +269,8 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int InsertLog(int member_id, string updated_by, int history_sequence_no, string history_description, string old_value, string round_money_currency, int owner_id, global::System.DateTime p7) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERPAYHISTORY ([member_id], [history_sequence_no], [old_value], [owner_id]) VALUES (@member_id, @history_sequence_no, @old_value, @owner_id)", "@member_id", member_id, "@updated_by", updated_by, "@history_sequence_no", history_sequence_no, "@history_description", history_description, "@old_value", old_value, "@round_money_currency", round_money_currency, "@owner_id", owner_id, "@p7", p7));
+        public virtual int InsertLog(int member_id, string emp_name, int pay_sequence_no, string value_type, string old_value, string new_value, int owner_id, global::System.DateTime logged_on) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERPAYHISTORY ([member_id], [emp_name], [pay_sequence_no], [value_type], [old_value], [new_value], [owner_id], [logged_on]) VALUES (@member_id, @emp_name, @pay_sequence_no, @value_type, @old_value, @new_value, @owner_id, @logged_on)", "@member_id", member_id, "@emp_name", emp_name, "@pay_sequence_no", pay_sequence_no, "@value_type", value_type, "@old_value", old_value, "@new_value", new_value, "@owner_id", owner_id, "@logged_on", logged_on));
         }
 
     }

@@ -492,7 +492,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual object CheckIn(int id, global::System.DateTime p1, int checkin_reservation_minutes_before, int checkin_reservation_minutes_after) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Member.STMEMBERSET WHERE ([set_sequence_no] = @id)", "@id", id, "@p1", p1, "@checkin_reservation_minutes_before", checkin_reservation_minutes_before, "@checkin_reservation_minutes_after", checkin_reservation_minutes_after), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("UPDATE Member.STMEMBERSET SET [present] = 1 WHERE [cancelled] = 0 AND [present] = 0 AND [member_id] = @id AND [cal_id] IN (SELECT cal_id FROM Planner.STCALENDAR WHERE start_date <= DATEADD(n, @checkin_reservation_minutes_before, @p1) AND DATEADD(n, @checkin_reservation_minutes_after, stop_date) > @p1)", "@id", id, "@p1", p1, "@checkin_reservation_minutes_before", checkin_reservation_minutes_before, "@checkin_reservation_minutes_after", checkin_reservation_minutes_after), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
@@ -526,7 +526,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByReservationsForPoints(DLMember.STMEMBERSETDataTable dataTable, int id, global::System.DateTime p2, int checkin_reservation_minutes_before, int checkin_reservation_minutes_after) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE ([set_sequence_no] = @id)", "@id", id, "@p2", p2, "@checkin_reservation_minutes_before", checkin_reservation_minutes_before, "@checkin_reservation_minutes_after", checkin_reservation_minutes_after));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE [cancelled] = 0 AND [present] = 0 AND [member_id] = @id AND [cal_id] IN (SELECT cal_id FROM Planner.STCALENDAR WHERE start_date <= DATEADD(n, @checkin_reservation_minutes_before, @p2) AND DATEADD(n, @checkin_reservation_minutes_after, stop_date) > @p2)", "@id", id, "@p2", p2, "@checkin_reservation_minutes_before", checkin_reservation_minutes_before, "@checkin_reservation_minutes_after", checkin_reservation_minutes_after));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

@@ -1,0 +1,135 @@
+using System;
+using Drabezo.TorveNo.BusinessLayer;
+using Microsoft.Data.SqlClient;
+using Xunit;
+
+namespace TorveNo.Tests
+{
+    /// <summary>
+    /// The jobs of the check-in (014) and the kiosk (013) behind the logon, with the arguments their
+    /// screens pass to 004: a check-in point of General.STCLIENTDISPLAY and the club of this workstation.
+    /// </summary>
+    [Collection("Database")]
+    public class CheckInTests
+    {
+        private readonly ConnectedUser mUser;
+        private readonly ClientDisplay mDisplay;
+
+        public CheckInTests(SqlServerFixture aDatabase)
+        {
+            mUser = new ConnectedUser(aDatabase.ConnectionString, "Tests");
+            Sql("IF NOT EXISTS (SELECT 1 FROM General.STDBPROFILE WHERE owner = 1) INSERT INTO General.STDBPROFILE (owner, name, active) VALUES (1, 'Club', 1)");
+            int lDisplayId = (int)Sql("INSERT INTO General.STCLIENTDISPLAY (display_name, check_in_member, show_status) VALUES ('Entrance', 1, 1); SELECT CAST(SCOPE_IDENTITY() AS int)");
+            mDisplay = mUser.ClientDisplays.FindById(lDisplayId);
+        }
+
+        private object Sql(string aSql, params object[] aNamesAndValues)
+        {
+            using (SqlConnection lConnection = mUser.GetConnection())
+            using (var lCommand = new SqlCommand(aSql, lConnection))
+            {
+                for (int i = 0; i < aNamesAndValues.Length; i += 2)
+                    lCommand.Parameters.AddWithValue((string)aNamesAndValues[i], aNamesAndValues[i + 1]);
+                return lCommand.ExecuteScalar();
+            }
+        }
+
+        private Member AddMember(string aFirstName, string aName)
+        {
+            int? lId = null;
+            mUser.MemberFactory.AddMember(ref lId, "", aFirstName, aName, "Street 1", "9000", "Gent", new DateTime(1990, 5, 1),
+                "", "0470000000", aFirstName.ToLower() + "." + aName.ToLower() + "@example.org", "", "nl", GenderType.Male, "tests", 1);
+            return new Member(mUser, lId.Value, false);
+        }
+
+        /// <summary>A subscription type: sub_type 1 a period subscription, 2 a card of aVisits visits.</summary>
+        private int AddSubscriptionType(string aDescription, int aSubType, int aVisits = 0)
+        {
+            return (int)Sql("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, vat, max_visits, turncard_type) VALUES (@d, 1, 'm', 30, @t, 21, @v, 0); SELECT CAST(SCOPE_IDENTITY() AS int)",
+                "@d", aDescription, "@t", aSubType, "@v", aVisits);
+        }
+
+        private void GiveSubscription(Member aMember, int aSubId, int aVisits = -1)
+        {
+            var lAdd = aMember.Subscriptions.AddSubscription(aSubId, 1, 30m, new MemberOptions(0), 0, DateTime.Today, DateTime.Today.AddMonths(1), "", "", 1, "tests", false, null, aVisits, aVisits);
+            Assert.True(lAdd.ReturnCode == ReturnCodes.Success, lAdd.Message);
+        }
+
+        /// <summary>Main.CheckIn: a scanned member is checked in at this display for the workstation's club.</summary>
+        private CheckInResultType CheckInAtGate(int aMemberId)
+        {
+            var lMember = new Member(mUser, aMemberId, false);
+            return lMember.CheckIn(!mDisplay.CheckInMember, 0, mDisplay, mUser.CurrentClub);
+        }
+
+        [Fact]
+        public void VisitsCard_DebitsAVisitPerCheckIn_AndRefusesWhenNoneLeft()
+        {
+            Member lMember = AddMember("Vera", "Visits");
+            GiveSubscription(lMember, AddSubscriptionType("Card of 1", 2, 1), 1);
+
+            Assert.Equal(CheckInResultType.Success, CheckInAtGate(lMember.Id));
+            Assert.Equal(0, Convert.ToInt32(Sql("SELECT max_visits_left FROM Member.STMEMBERPAY WHERE member_id = @m", "@m", lMember.Id)));
+
+            Assert.Equal(CheckInResultType.NoTurnsLeft, CheckInAtGate(lMember.Id));
+            Assert.Equal(2, Convert.ToInt32(Sql("SELECT COUNT(*) FROM Member.STMEMBERLOG WHERE member_id = @m", "@m", lMember.Id)));
+        }
+
+        [Fact]
+        public void BlockedMember_IsRefusedWithTheBlockMessage()
+        {
+            Member lMember = AddMember("Bob", "Blocked");
+            GiveSubscription(lMember, AddSubscriptionType("Month", 1));
+            lMember.UpdateBlocked(true, "Unpaid invoice", "tests");
+
+            var lCheckIn = new Member(mUser, lMember.Id, false);
+            Assert.Equal(CheckInResultType.Blocked, lCheckIn.CheckIn(!mDisplay.CheckInMember, 0, mDisplay, mUser.CurrentClub));
+            Assert.Equal("Unpaid invoice", lCheckIn.CheckInMessage);
+            Assert.False(lCheckIn.OpenGate);
+        }
+
+        [Fact]
+        public void SuspendedMember_IsRefused()
+        {
+            Member lMember = AddMember("Sam", "Suspended");
+            GiveSubscription(lMember, AddSubscriptionType("Month", 1));
+            Sql("INSERT INTO Member.STMEMBERSUSPEND (member_id, suspend_from, suspend_to, created_by) VALUES (@m, @f, @t, 'tests')",
+                "@m", lMember.Id, "@f", DateTime.Today.AddDays(-1), "@t", DateTime.Today.AddDays(7));
+
+            Assert.Equal(CheckInResultType.Suspended, CheckInAtGate(lMember.Id));
+        }
+
+        [Fact]
+        public void CheckIn_DuringABookedClass_CountsTheReservationPresent()
+        {
+            Member lMember = AddMember("Rita", "Reserved");
+            GiveSubscription(lMember, AddSubscriptionType("Month", 1));
+            int lCalId = (int)Sql("INSERT INTO Planner.STCALENDAR (cal_description, start_date, stop_date) VALUES ('Spinning', @s, @e); SELECT CAST(SCOPE_IDENTITY() AS int)",
+                "@s", DateTime.Now.AddMinutes(-10), "@e", DateTime.Now.AddMinutes(50));
+            int lSetId = (int)Sql("INSERT INTO Member.STMEMBERSET (member_id, quantity, cal_id, start_date, stop_date) VALUES (@m, 1, @c, @s, @e); SELECT CAST(SCOPE_IDENTITY() AS int)",
+                "@m", lMember.Id, "@c", lCalId, "@s", DateTime.Now.AddMinutes(-10), "@e", DateTime.Now.AddMinutes(50));
+
+            Assert.Equal(CheckInResultType.Success, CheckInAtGate(lMember.Id));
+            Assert.True(Convert.ToBoolean(Sql("SELECT present FROM Member.STMEMBERSET WHERE set_sequence_no = @s", "@s", lSetId)));
+        }
+
+        [Fact]
+        public void Employee_ChecksInByBarcode_AndOut()
+        {
+            int lEmpId = (int)Sql("INSERT INTO Employee.STEMP (name, firstname, barcode, active, open_gate) VALUES ('Claes', 'Eva', 'EMP-4711', 1, 1); SELECT CAST(SCOPE_IDENTITY() AS int)");
+
+            // Main.CheckIn: a scanned code that is an employee's barcode goes to CheckInEmployee.
+            int? lFound = mUser.TableAdapters.EmployeeTableAdapter.GetEmpIdByBarcode("EMP-4711");
+            Assert.Equal(lEmpId, lFound);
+            Employee lEmployee = mUser.Employees.FindById(lFound.Value);
+            var lResult = lEmployee.CheckIn(mDisplay.Description, mDisplay.Id, mUser.CurrentClub.Id);
+            Assert.Equal(CheckInResultType.Success, lResult.CheckInResult);
+            Assert.True(lResult.OpenGate);
+            Assert.Equal(1, Convert.ToInt32(Sql("SELECT COUNT(*) FROM Employee.STEMPLOYEELOG WHERE emp_id = @e AND check_out IS NULL AND checkin_point_name = 'Entrance'", "@e", lEmpId)));
+
+            // btnEmpCheckOut_Click
+            lEmployee.CheckOut();
+            Assert.Equal(0, Convert.ToInt32(Sql("SELECT COUNT(*) FROM Employee.STEMPLOYEELOG WHERE emp_id = @e AND check_out IS NULL", "@e", lEmpId)));
+        }
+    }
+}
