@@ -635,3 +635,33 @@ BEGIN
     GROUP BY finished_by_emp_id, result_id, result_type;
 END
 GO
+
+-- The member card as MemberLoader maps it, by member id or by a scanned code (the barcode on the
+-- member, else one of the member's extra barcodes): the counts (id, value), the member, its
+-- subscription lines and its freezes; with @details = 1 also its files and attachments.
+CREATE PROCEDURE dbo.GetMemberDetails @details int, @member_id int, @uid nvarchar(50)
+AS
+BEGIN
+    SET NOCOUNT ON;
+    IF ISNULL(@uid, '') <> ''
+        SET @member_id = ISNULL((SELECT MAX(member_id) FROM Member.STMEMBER WHERE barcode = @uid),
+                                (SELECT MAX(member_id) FROM Member.STMEMBERBARCODE WHERE barcode = @uid));
+
+    SELECT 'membertests' AS id, (SELECT COUNT(*) FROM Member.STMEMBERTEST WHERE member_id = @member_id) AS value
+    UNION ALL SELECT 'memberset', (SELECT COUNT(*) FROM Member.STMEMBERSET WHERE member_id = @member_id AND cancelled = 0)
+    UNION ALL SELECT 'sentitems', (SELECT COUNT(*) FROM Planner.STSENTITEMS WHERE member_id = @member_id)
+    UNION ALL SELECT 'memberpayamountzero', (SELECT COUNT(*) FROM Member.STMEMBERPAY WHERE member_id = @member_id AND deleted IS NULL AND ISNULL(amount, 0) = 0)
+    UNION ALL SELECT 'memberchilds', (SELECT COUNT(*) FROM Member.STMEMBER WHERE parent_member_id = @member_id)
+    UNION ALL SELECT 'getsumopenremainders', (SELECT CONVERT(int, SUM(remainder)) FROM Member.STMEMBERPAY WHERE member_id = @member_id AND deleted IS NULL
+                                              AND CONVERT(date, sub_begin) <= CONVERT(date, dbo.datenow())
+                                              AND pay_id NOT IN (SELECT pay_id FROM General.STPAY WHERE check_remainder = 0));
+    SELECT * FROM Member.STMEMBER WHERE member_id = @member_id;
+    SELECT * FROM Member.STMEMBERPAY WHERE member_id = @member_id;
+    SELECT * FROM Member.STMEMBERSUSPEND WHERE member_id = @member_id;
+    IF @details = 1
+    BEGIN
+        SELECT * FROM Member.STMEMBERFILE WHERE member_id = @member_id;
+        SELECT * FROM Member.STMEMBERATTACHMENT WHERE member_id = @member_id;
+    END
+END
+GO

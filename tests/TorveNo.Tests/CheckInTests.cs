@@ -45,7 +45,7 @@ namespace TorveNo.Tests
         /// <summary>A subscription type: sub_type 1 a period subscription, 2 a card of aVisits visits.</summary>
         private int AddSubscriptionType(string aDescription, int aSubType, int aVisits = 0)
         {
-            return (int)Sql("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, vat, max_visits, turncard_type) VALUES (@d, 1, 'm', 30, @t, 21, @v, 0); SELECT CAST(SCOPE_IDENTITY() AS int)",
+            return (int)Sql("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, vat, max_visits, turncard_type) VALUES (@d, 1, '3', 30, @t, 21, @v, 0); SELECT CAST(SCOPE_IDENTITY() AS int)",
                 "@d", aDescription, "@t", aSubType, "@v", aVisits);
         }
 
@@ -55,11 +55,22 @@ namespace TorveNo.Tests
             Assert.True(lAdd.ReturnCode == ReturnCodes.Success, lAdd.Message);
         }
 
-        /// <summary>Main.CheckIn: a scanned member is checked in at this display for the workstation's club.</summary>
+        /// <summary>
+        /// Main.CheckIn: the member of a scanned id (a short one is a member id, a longer one a card or barcode)
+        /// is loaded and checked in at this display for the workstation's club.
+        /// </summary>
+        private CheckInResultType CheckInAtGate(string aId)
+        {
+            var lLoader = aId.Length <= 8 ? new MemberLoader(mUser, 0, Convert.ToInt32(aId)) : new MemberLoader(mUser, 0, 0, aId);
+            var lMember = new Member(mUser, lLoader);
+            if (lMember.OwnerId != mUser.CurrentClub.Id)
+                lMember.CheckInOwnerId = mUser.CurrentClub.Id;
+            return lMember.CheckIn(!mDisplay.CheckInMember, 0, mDisplay, mUser.CurrentClub);
+        }
+
         private CheckInResultType CheckInAtGate(int aMemberId)
         {
-            var lMember = new Member(mUser, aMemberId, false);
-            return lMember.CheckIn(!mDisplay.CheckInMember, 0, mDisplay, mUser.CurrentClub);
+            return CheckInAtGate(aMemberId.ToString());
         }
 
         [Fact]
@@ -67,8 +78,9 @@ namespace TorveNo.Tests
         {
             Member lMember = AddMember("Vera", "Visits");
             GiveSubscription(lMember, AddSubscriptionType("Card of 1", 2, 1), 1);
+            Sql("UPDATE Member.STMEMBER SET barcode = @b WHERE member_id = @m", "@b", "CARD-000" + lMember.Id, "@m", lMember.Id);
 
-            Assert.Equal(CheckInResultType.Success, CheckInAtGate(lMember.Id));
+            Assert.Equal(CheckInResultType.Success, CheckInAtGate("CARD-000" + lMember.Id));
             Assert.Equal(0, Convert.ToInt32(Sql("SELECT max_visits_left FROM Member.STMEMBERPAY WHERE member_id = @m", "@m", lMember.Id)));
 
             Assert.Equal(CheckInResultType.NoTurnsLeft, CheckInAtGate(lMember.Id));
@@ -130,6 +142,80 @@ namespace TorveNo.Tests
             // btnEmpCheckOut_Click
             lEmployee.CheckOut();
             Assert.Equal(0, Convert.ToInt32(Sql("SELECT COUNT(*) FROM Employee.STEMPLOYEELOG WHERE emp_id = @e AND check_out IS NULL", "@e", lEmpId)));
+        }
+        [Fact]
+        public void Member_ChecksOutAtTheGate_ClosingTodaysVisit()
+        {
+            Member lMember = AddMember("Otto", "Out");
+            GiveSubscription(lMember, AddSubscriptionType("Month", 1));
+            Assert.Equal(CheckInResultType.Success, CheckInAtGate(lMember.Id));
+
+            // Main.CheckOut: the scanned id, a short one read as a member id.
+            var lOut = new Member(mUser, lMember.Id.ToString(), IdType.Id);
+            if (lOut.OwnerId != mUser.CurrentClub.Id)
+                lOut.CheckInOwnerId = mUser.CurrentClub.Id;
+            lOut.CheckOut();
+            Assert.Equal(0, Convert.ToInt32(Sql("SELECT COUNT(*) FROM Member.STMEMBERLOG WHERE member_id = @m AND check_out IS NULL", "@m", lMember.Id)));
+        }
+
+        [Fact]
+        public void Member_BooksAClassAtTheScreen_PrintsItsTicket_AndCancelsIt()
+        {
+            Member lMember = AddMember("Carla", "Class");
+            int lSubId = AddSubscriptionType("Month", 1);
+            GiveSubscription(lMember, lSubId);
+            int lGroupId = (int)Sql("INSERT INTO Planner.STCALENDARGROUP (description, max_reservations, days_upfront, visible_customer, owner_id) VALUES ('Group lessons', 1, 7, 1, 1); SELECT CAST(SCOPE_IDENTITY() AS int)");
+            Sql("INSERT INTO Planner.STCALENDARGROUPACCESS (cal_group_id, sub_id) VALUES (@g, @s)", "@g", lGroupId, "@s", lSubId);
+            DateTime lStart = DateTime.Today.AddDays(1).AddHours(18);
+            int lCalId = (int)Sql("INSERT INTO Planner.STCALENDAR (cal_description, description, cal_group_id, start_date, stop_date, max_items, owner_id, room_id, plan_set_id) VALUES ('Yoga', 'Yoga', @g, @s, @e, 10, 1, 0, ''); SELECT CAST(SCOPE_IDENTITY() AS int)",
+                "@g", lGroupId, "@s", lStart, "@e", lStart.AddHours(1));
+
+            // btnReservation_Click: a class of another day is booked unconfirmed.
+            var lItem = new CalendarItem(mUser, lCalId, 0);
+            lMember.FilterByCalendarItem(lItem);
+            ReturnModel lBooked = lMember.Reservations.Add(lItem.Id, 1, LogType.ClientDisplay, "Club Check-In", false);
+            Assert.True(lBooked.ReturnCode == ReturnCodes.OK, lBooked.ReturnCode + " " + lBooked.Message);
+            Assert.Equal(1, Convert.ToInt32(Sql("SELECT COUNT(*) FROM Member.STMEMBERSET WHERE member_id = @m AND cal_id = @c AND cancelled = 0", "@m", lMember.Id, "@c", lCalId)));
+
+            // The member's bookings list: cancel with refund.
+            Reservation lReservation = null;
+            foreach (Reservation r in new Member(mUser, lMember.Id, false).Reservations)
+                if (r.CalendarId == lCalId)
+                    lReservation = r;
+            Assert.NotNull(lReservation);
+            Assert.Equal(1, lItem.CountMemberReservations(lMember));
+
+            // Its ticket, once printed, is not printed again.
+            lReservation.PrintTicket();
+            Assert.True(Convert.ToBoolean(Sql("SELECT ticket_printed FROM Member.STMEMBERSET WHERE set_sequence_no = @s", "@s", lReservation.Id)));
+
+            lReservation.Cancel("Club Check-In", ReservationCancelRefundType.AlwaysRefund, true, true, Drabezo.TorveNo.BusinessLayer.Automation.ReservationCancelledBy.Member);
+            Assert.Equal(0, Convert.ToInt32(Sql("SELECT COUNT(*) FROM Member.STMEMBERSET WHERE member_id = @m AND cal_id = @c AND cancelled = 0", "@m", lMember.Id, "@c", lCalId)));
+        }
+
+        [Fact]
+        public void Kiosk_BuysAVisitsCard_PaidAndUsableAtTheGate()
+        {
+            Member lMember = AddMember("Kim", "Kiosk");
+            int lSubId = AddSubscriptionType("Ten visits", 2, 10);
+            int lPayId = (int)Sql("INSERT INTO General.STPAY (description) VALUES ('Kiosk card'); SELECT CAST(SCOPE_IDENTITY() AS int)");
+            mUser.PayMethods.Refresh();
+
+            // PaymentSuccessScreen.CommitPurchase -> AddAndPay
+            int lOwnerId = mUser.CurrentClub.Id;
+            PayMethod lPayMethod = mUser.PayMethods.FindById(lPayId);
+            Subscription lSub = mUser.Subscriptions.FindSubscriptionById(lSubId);
+            DateTime lBegin = (lSub.FixedStartDate ?? DateTime.Now).Date;
+            decimal lAmount = lSub.get_WebCostDisplayed(lMember.StatusId);
+            int lVisits = lSub.HasMaximumVisits ? lSub.MaximumVisits.GetValueOrDefault() : 0;
+            ReturnModel lAdded = lMember.Subscriptions.AddSubscription(lSub.Id, lOwnerId, lAmount, new MemberOptions(0m), 0m, lBegin,
+                lSub.CalculateEndDate(lBegin, lOwnerId), string.Empty, "WEBSHOP WIZARD", lPayId, "WEBSHOP WIZARD", lSub.HasPayPeriod, lSub.CalculateAutoEndDate(lBegin), lVisits, lVisits);
+            Assert.True(lAdded.ReturnCode == ReturnCodes.NoError && lAdded.IdCreated > 0, lAdded.Message);
+            new MemberSubscription(mUser, lAdded.IdCreated).SetPaid(lPayMethod, lOwnerId, "WEBSHOP WIZARD", DateTime.Now, "");
+
+            Assert.Equal(0m, new MemberSubscription(mUser, lAdded.IdCreated).Remainder);
+            Assert.Equal(CheckInResultType.Success, CheckInAtGate(lMember.Id));
+            Assert.Equal(9, Convert.ToInt32(Sql("SELECT max_visits_left FROM Member.STMEMBERPAY WHERE pay_sequence = @p", "@p", lAdded.IdCreated)));
         }
     }
 }

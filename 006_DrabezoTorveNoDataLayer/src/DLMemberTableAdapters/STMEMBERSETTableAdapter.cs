@@ -503,7 +503,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int CountReservations(int id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Member.STMEMBERSET WHERE ([set_sequence_no] = @id)", "@id", id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT ISNULL(SUM(quantity), 0) FROM Member.STMEMBERSET WHERE ([cal_id] = @id) AND ([cancelled] = 0)", "@id", id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return default(int);
@@ -556,7 +556,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int PrintTicket(int id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERSET SET print_ticket = print_ticket WHERE ([set_sequence_no] = @id)", "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Member.STMEMBERSET SET [ticket_printed] = 1 WHERE ([set_sequence_no] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -574,7 +574,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual object SumReservations(int member_id, int id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT ISNULL(SUM(amount), 0) FROM Member.STMEMBERSET WHERE ([member_id] = @member_id) AND ([set_sequence_no] = @id)", "@member_id", member_id, "@id", id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT ISNULL(SUM(quantity), 0) FROM Member.STMEMBERSET WHERE ([member_id] = @member_id) AND ([cal_id] = @id) AND ([cancelled] = 0)", "@member_id", member_id, "@id", id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
