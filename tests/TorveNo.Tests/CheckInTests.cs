@@ -217,5 +217,22 @@ namespace TorveNo.Tests
             Assert.Equal(CheckInResultType.Success, CheckInAtGate(lMember.Id));
             Assert.Equal(9, Convert.ToInt32(Sql("SELECT max_visits_left FROM Member.STMEMBERPAY WHERE pay_sequence = @p", "@p", lAdded.IdCreated)));
         }
+        [Fact]
+        public void Kiosk_RegistersFromTheEidCard_AndKnowsTheCardNextTime()
+        {
+            // RegistrationScreen.CreateNewMember with the card's data.
+            int? lNewId = null;
+            Member lCreated = mUser.MemberFactory.AddMember(ref lNewId, "", "Eva", "Eidson", "Kerkstraat 1", "9000", "Gent", new DateTime(1985, 3, 2),
+                "", "", "eva.eidson@example.org", "", "nl", GenderType.Female, "Kiosk", 1, null, null, null, null,
+                "85.03.02-123.45", "", true, null, false)?.BusinessObjectCreated;
+            Assert.NotNull(lCreated);
+
+            // EidScreen.OnEidCardRead: the next read of the card finds the member, loaded with the check-in information the welcome shows.
+            int? lFound = mUser.MemberFactory.GetMemberIdByNationalId("85030212345");
+            Assert.Equal(lCreated.Id, lFound);
+            var lSession = new Member(mUser, lFound.Value, true, 0);
+            Assert.Equal("Eva", lSession.Firstname);
+            Assert.Equal(CheckInResultType.NoSubScription, lSession.mCheckinResult);
+        }
     }
 }
