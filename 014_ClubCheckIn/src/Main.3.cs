@@ -631,7 +631,7 @@ namespace ClubCheckIn
                 else if (MaskId.Text.Length == 0)
                     MaskId.Focus();
                 else if (ConnectedUser.TableAdapters.EmployeeTableAdapter.GetEmpIdByBarcode(MaskId.Text).HasValue)
-                    CheckInEmployee(MaskId.Text);
+                    CheckInEmployee(MaskId.Text, true);
                 else if (Operators.CompareString(MaskId.Text, My.MyProject.Application.OverruleCode, false) == 0)
                 {
                     Close();

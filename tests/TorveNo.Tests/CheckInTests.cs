@@ -134,6 +134,8 @@ namespace TorveNo.Tests
             int? lFound = mUser.TableAdapters.EmployeeTableAdapter.GetEmpIdByBarcode("EMP-4711");
             Assert.Equal(lEmpId, lFound);
             Employee lEmployee = mUser.Employees.FindById(lFound.Value);
+            // MaskId_KeyDown: the barcode typed in the id field.
+            Assert.Equal(lEmpId, mUser.Employees.FindByBarcode("EMP-4711").Id);
             var lResult = lEmployee.CheckIn(mDisplay.Description, mDisplay.Id, mUser.CurrentClub.Id);
             Assert.Equal(CheckInResultType.Success, lResult.CheckInResult);
             Assert.True(lResult.OpenGate);
