@@ -166,7 +166,7 @@ namespace TorveNo.Tests
             Member lMember = AddMember("Carla", "Class");
             int lSubId = AddSubscriptionType("Month", 1);
             GiveSubscription(lMember, lSubId);
-            int lGroupId = (int)Sql("INSERT INTO Planner.STCALENDARGROUP (description, max_reservations, days_upfront, visible_customer, owner_id) VALUES ('Group lessons', 1, 7, 1, 1); SELECT CAST(SCOPE_IDENTITY() AS int)");
+            int lGroupId = (int)Sql("INSERT INTO Planner.STCALENDARGROUP (cal_group_description, max_reservations, days_upfront, visible_customer, owner_id) VALUES ('Group lessons', 1, 7, 1, 1); SELECT CAST(SCOPE_IDENTITY() AS int)");
             Sql("INSERT INTO Planner.STCALENDARGROUPACCESS (cal_group_id, sub_id) VALUES (@g, @s)", "@g", lGroupId, "@s", lSubId);
             DateTime lStart = DateTime.Today.AddDays(1).AddHours(18);
             int lCalId = (int)Sql("INSERT INTO Planner.STCALENDAR (cal_description, description, cal_group_id, start_date, stop_date, max_items, owner_id, room_id, plan_set_id) VALUES ('Yoga', 'Yoga', @g, @s, @e, 10, 1, 0, ''); SELECT CAST(SCOPE_IDENTITY() AS int)",
@@ -235,6 +235,39 @@ namespace TorveNo.Tests
             var lSession = new Member(mUser, lFound.Value, true, 0);
             Assert.Equal("Eva", lSession.Firstname);
             Assert.Equal(CheckInResultType.NoSubScription, lSession.mCheckinResult);
+        }
+        [Fact]
+        public void RoomDisplay_BooksTheNextActivityInTheRoom_AndChecksTheMemberIn()
+        {
+            Member lMember = AddMember("Paul", "Planner");
+            int lSubId = AddSubscriptionType("Month", 1);
+            GiveSubscription(lMember, lSubId);
+            int lGroupId = (int)Sql("INSERT INTO Planner.STCALENDARGROUP (cal_group_description, max_reservations, days_upfront, owner_id) VALUES ('Cycling', 1, 7, 1); SELECT CAST(SCOPE_IDENTITY() AS int)");
+            Sql("INSERT INTO Planner.STCALENDARGROUPACCESS (cal_group_id, sub_id) VALUES (@g, @s)", "@g", lGroupId, "@s", lSubId);
+            int lRoomId = (int)Sql("INSERT INTO Planner.STROOM (room_name, owner_id) VALUES ('Cycling room', 1); SELECT CAST(SCOPE_IDENTITY() AS int)");
+            DateTime lStart = DateTime.Now.AddMinutes(10);
+            Sql("INSERT INTO Planner.STCALENDAR (cal_description, description, cal_group_id, start_date, stop_date, max_items, owner_id, room_id, plan_set_id) VALUES ('Earlier', 'Earlier', @g, @s, @e, 10, 1, @r, '')",
+                "@g", lGroupId, "@s", DateTime.Now.AddHours(-2), "@e", DateTime.Now.AddHours(-1), "@r", lRoomId);
+            int lCalId = (int)Sql("INSERT INTO Planner.STCALENDAR (cal_description, description, cal_group_id, start_date, stop_date, max_items, owner_id, room_id, plan_set_id) VALUES ('Cycling', 'Cycling', @g, @s, @e, 10, 1, @r, ''); SELECT CAST(SCOPE_IDENTITY() AS int)",
+                "@g", lGroupId, "@s", lStart, "@e", lStart.AddHours(1), "@r", lRoomId);
+            int lDisplayId = (int)Sql("INSERT INTO General.STCLIENTDISPLAY (display_name, check_in_member, auto_planner_room_id) VALUES ('Cycling room', 1, @r); SELECT CAST(SCOPE_IDENTITY() AS int)", "@r", lRoomId);
+            mUser.ClientDisplays.Refresh();
+            ClientDisplay lDisplay = mUser.ClientDisplays.FindById(lDisplayId);
+
+            // Main.CheckIn with a display bound to a room.
+            var lMember2 = new Member(mUser, new MemberLoader(mUser, 0, lMember.Id));
+            var lNext = new Drabezo.TorveNo.DataLayer.DLPlanner.STCALENDARDataTable();
+            mUser.TableAdapters.CalendarTableAdapter.FillByRoomIdNextActivity(lNext, lDisplay.AutoPlannerRoomId, DateTime.Now);
+            Assert.Equal(lCalId, lNext[0].cal_id);
+            var lItem = new CalendarItem(mUser, lNext[0]);
+            var lAccess = new Drabezo.TorveNo.DataLayer.DLPlanner().STCALENDAR;
+            mUser.TableAdapters.CalendarTableAdapter.FillByCalGroupDateWithAccess(lAccess, lItem.CalendarGroup.Id, DateTime.Today, lMember2.MemberId);
+            Assert.NotNull(lAccess.FindBycal_id(lItem.Id));
+
+            ReturnModel lBooked = lMember2.Reservations.Add(lCalId, 1, LogType.ClientDisplay, "Auto-Checkin", false, null);
+            Assert.True(lBooked.ReturnCode == ReturnCodes.OK, lBooked.ReturnCode + " " + lBooked.Message);
+            Assert.Equal(CheckInResultType.Success, lMember2.CheckIn(!lDisplay.CheckInMember, 0, lDisplay, null, lItem));
+            Assert.Equal(1, Convert.ToInt32(Sql("SELECT COUNT(*) FROM Member.STMEMBERSET WHERE member_id = @m AND cal_id = @c AND cancelled = 0", "@m", lMember.Id, "@c", lCalId)));
         }
     }
 }

@@ -369,7 +369,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByCalGroupDateWithAccess(DLPlanner.STCALENDARDataTable dataTable, int calendar_group_id, global::System.DateTime day, int member_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR", "@calendar_group_id", calendar_group_id, "@day", day, "@member_id", member_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE ([cal_group_id] = @calendar_group_id) AND ([cancelled] = 0) AND ([start_date] >= CONVERT(date, @day)) AND ([start_date] < DATEADD(day, 1, CONVERT(date, @day))) AND (dbo.F_HasAccessReservationDate(@member_id, [cal_id]) = 1) ORDER BY [start_date]", "@calendar_group_id", calendar_group_id, "@day", day, "@member_id", member_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -460,7 +460,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByRoomIdNextActivity(DLPlanner.STCALENDARDataTable dataTable, int auto_planner_room_id, global::System.DateTime p2) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR", "@auto_planner_room_id", auto_planner_room_id, "@p2", p2));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDAR WHERE ([room_id] = @auto_planner_room_id) AND ([cancelled] = 0) AND ([start_date] >= @p2) ORDER BY [start_date]", "@auto_planner_room_id", auto_planner_room_id, "@p2", p2));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
