@@ -552,21 +552,22 @@ namespace Drabezo.TorveNo.BusinessLayer
         }
 
         /// <summary>
-        /// Registers the employee at a check-in point.
+        /// Registers the employee at a check-in point. A refusal (inactive, or no access at this club)
+        /// comes back as NotCheckedIn, which the check-in program reads as refused.
         /// </summary>
         public BusinessModels.CheckInResultInternalModel CheckIn(string aCheckInPointName, int aCheckInPointId, int aOwnerId)
         {
             var lResult = new BusinessModels.CheckInResultInternalModel { Id = Id };
             if (!Active)
             {
-                lResult.CheckInResult = CheckInResultType.Error;
+                lResult.CheckInResult = CheckInResultType.NotCheckedIn;
                 lResult.Message = Translate("msgEmployeeNoAccess");
                 return lResult;
             }
             ReturnModel lAccess = AccessGroup?.HasAccess(LanguageId, aOwnerId) ?? new ReturnModel();
             if (lAccess.ReturnCode != ReturnCodes.Success)
             {
-                lResult.CheckInResult = CheckInResultType.Error;
+                lResult.CheckInResult = CheckInResultType.NotCheckedIn;
                 lResult.Message = lAccess.Message;
                 return lResult;
             }

@@ -269,5 +269,16 @@ namespace TorveNo.Tests
             Assert.Equal(CheckInResultType.Success, lMember2.CheckIn(!lDisplay.CheckInMember, 0, lDisplay, null, lItem));
             Assert.Equal(1, Convert.ToInt32(Sql("SELECT COUNT(*) FROM Member.STMEMBERSET WHERE member_id = @m AND cal_id = @c AND cancelled = 0", "@m", lMember.Id, "@c", lCalId)));
         }
+        [Fact]
+        public void InactiveEmployee_IsRefusedAtTheGate_WithoutAClockEntry()
+        {
+            int lEmpId = (int)Sql("INSERT INTO Employee.STEMP (name, firstname, barcode, active, open_gate) VALUES ('Gone', 'Gert', 'EMP-0815', 0, 1); SELECT CAST(SCOPE_IDENTITY() AS int)");
+
+            // CheckInEmployee reads -1 as refused: no gate, no greeting.
+            var lResult = mUser.Employees.FindById(lEmpId).CheckIn(mDisplay.Description, mDisplay.Id, mUser.CurrentClub.Id);
+            Assert.Equal(-1, (int)lResult.CheckInResult);
+            Assert.False(lResult.OpenGate);
+            Assert.Equal(0, Convert.ToInt32(Sql("SELECT COUNT(*) FROM Employee.STEMPLOYEELOG WHERE emp_id = @e", "@e", lEmpId)));
+        }
     }
 }
