@@ -280,5 +280,25 @@ namespace TorveNo.Tests
             Assert.False(lResult.OpenGate);
             Assert.Equal(0, Convert.ToInt32(Sql("SELECT COUNT(*) FROM Employee.STEMPLOYEELOG WHERE emp_id = @e", "@e", lEmpId)));
         }
+        [Fact]
+        public void ClassGroupScreen_ListsTheGroupsComingClassesOfToday()
+        {
+            int lGroupId = (int)Sql("INSERT INTO Planner.STCALENDARGROUP (cal_group_description, max_reservations, owner_id) VALUES ('Pilates', 1, 1); SELECT CAST(SCOPE_IDENTITY() AS int)");
+            int lOtherGroupId = (int)Sql("INSERT INTO Planner.STCALENDARGROUP (cal_group_description, max_reservations, owner_id) VALUES ('Boxing', 1, 1); SELECT CAST(SCOPE_IDENTITY() AS int)");
+            const string cInsert = "INSERT INTO Planner.STCALENDAR (cal_description, description, cal_group_id, start_date, stop_date, max_items, owner_id, room_id, plan_set_id, cancelled) VALUES (@d, @d, @g, @s, @e, 10, 1, 0, '', @c); SELECT CAST(SCOPE_IDENTITY() AS int)";
+            DateTime lLater = DateTime.Now.AddSeconds(30);
+            int lComing = (int)Sql(cInsert, "@d", "Pilates", "@g", lGroupId, "@s", lLater, "@e", lLater.AddMinutes(30), "@c", false);
+            Sql(cInsert, "@d", "Pilates cancelled", "@g", lGroupId, "@s", lLater, "@e", lLater.AddMinutes(30), "@c", true);
+            Sql(cInsert, "@d", "Pilates tomorrow", "@g", lGroupId, "@s", DateTime.Today.AddDays(1).AddHours(10), "@e", DateTime.Today.AddDays(1).AddHours(11), "@c", false);
+            Sql(cInsert, "@d", "Boxing", "@g", lOtherGroupId, "@s", lLater, "@e", lLater.AddMinutes(30), "@c", false);
+
+            // CalendarGroupDetailScreen: today's classes of the group from now on, cancelled ones left out.
+            var lItems = new CalendarItems(mUser, DateTime.Today, lGroupId, true, false).GetAvailableData();
+            var lIds = new System.Collections.Generic.List<int>();
+            foreach (Drabezo.TorveNo.DataLayer.DLPlanner.STCALENDARRow lRow in lItems.Rows)
+                if (lRow.RowState != System.Data.DataRowState.Deleted)
+                    lIds.Add(lRow.cal_id);
+            Assert.Equal(new[] { lComing }, lIds);
+        }
     }
 }
