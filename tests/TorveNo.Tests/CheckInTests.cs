@@ -300,5 +300,34 @@ namespace TorveNo.Tests
                     lIds.Add(lRow.cal_id);
             Assert.Equal(new[] { lComing }, lIds);
         }
+        [Fact]
+        public void FullClass_OffersTheWaitingList_OnceAndLeavesIt()
+        {
+            int lSubId = AddSubscriptionType("Month", 1);
+            int lCardId = AddSubscriptionType("Card of 5", 2, 5);
+            Member lFirst = AddMember("Fien", "First");
+            Member lSecond = AddMember("Sven", "Second");
+            GiveSubscription(lFirst, lSubId);
+            GiveSubscription(lSecond, lCardId, 5);
+            int lGroupId = (int)Sql("INSERT INTO Planner.STCALENDARGROUP (cal_group_description, max_reservations, days_upfront, owner_id) VALUES ('Crossfit', 1, 7, 1); SELECT CAST(SCOPE_IDENTITY() AS int)");
+            Sql("INSERT INTO Planner.STCALENDARGROUPACCESS (cal_group_id, sub_id) VALUES (@g, @s), (@g, @c)", "@g", lGroupId, "@s", lSubId, "@c", lCardId);
+            DateTime lStart = DateTime.Today.AddDays(2).AddHours(9);
+            int lCalId = (int)Sql("INSERT INTO Planner.STCALENDAR (cal_description, description, cal_group_id, start_date, stop_date, max_items, owner_id, room_id, plan_set_id) VALUES ('Crossfit', 'Crossfit', @g, @s, @e, 1, 1, 0, ''); SELECT CAST(SCOPE_IDENTITY() AS int)",
+                "@g", lGroupId, "@s", lStart, "@e", lStart.AddHours(1));
+
+            // btnReservation_Click: the one place goes to the first member; the second is offered the waiting list.
+            ReturnModel lBooked = lFirst.Reservations.Add(lCalId, 1, LogType.ClientDisplay, "Club Check-In", false);
+            Assert.True(lBooked.ReturnCode == ReturnCodes.OK, lBooked.ReturnCode + " " + lBooked.Message);
+            Assert.Equal(0, new CalendarItem(mUser, lCalId, 0).MaxReservations - new CalendarItem(mUser, lCalId, 0).CountCurrentReservations);
+            Assert.Equal(ReturnCodes.MaxPlacesReached, lSecond.Reservations.Add(lCalId, 1, LogType.ClientDisplay, "Club Check-In", false).ReturnCode);
+            ReturnModel lWaiting = lSecond.Reservations.AddWaitingList(lCalId, LogType.ClientDisplay);
+            Assert.True(lWaiting.ReturnCode == ReturnCodes.OK, lWaiting.ReturnCode + " " + lWaiting.Message);
+            Assert.Equal(ReturnCodes.AllReadyAddedWaitingList, lSecond.Reservations.AddWaitingList(lCalId, LogType.ClientDisplay).ReturnCode);
+
+            // btnCancel_Click on the waiting-list line.
+            int lWaitId = Convert.ToInt32(Sql("SELECT MAX(set_sequence_no) FROM Member.STMEMBERSETWAIT WHERE member_id = @m AND cal_id = @c", "@m", lSecond.Id, "@c", lCalId));
+            lSecond.Reservations.DeleteFromWaitList(lWaitId, ReservationDeleteSource.Desktop);
+            Assert.Equal(0, Convert.ToInt32(Sql("SELECT COUNT(*) FROM Member.STMEMBERSETWAIT WHERE member_id = @m AND cal_id = @c", "@m", lSecond.Id, "@c", lCalId)));
+        }
     }
 }

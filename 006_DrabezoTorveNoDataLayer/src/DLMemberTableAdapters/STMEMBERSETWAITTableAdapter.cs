@@ -298,8 +298,8 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int InsertSet(global::System.DateTime booked_on, int member_id, string fullname, int quantity, int member_id2, int log_type, string popup_answer, int? popup_id) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERSETWAIT ([booked_on], [member_id], [quantity], [log_type], [popup_answer], [popup_id]) VALUES (@booked_on, @member_id, @quantity, @log_type, @popup_answer, @popup_id)", "@booked_on", booked_on, "@member_id", member_id, "@fullname", fullname, "@quantity", quantity, "@member_id2", member_id2, "@log_type", log_type, "@popup_answer", popup_answer, "@popup_id", popup_id));
+        public virtual int InsertSet(global::System.DateTime booked_on, int member_id, string name, int quantity, int cal_id, int log_type, string popup_answer, int? popup_id) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERSETWAIT ([booked_on], [member_id], [name], [quantity], [cal_id], [log_type], [popup_answer], [popup_id]) VALUES (@booked_on, @member_id, @name, @quantity, @cal_id, @log_type, @popup_answer, @popup_id)", "@booked_on", booked_on, "@member_id", member_id, "@name", name, "@quantity", quantity, "@cal_id", cal_id, "@log_type", log_type, "@popup_answer", popup_answer, "@popup_id", popup_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
