@@ -635,3 +635,31 @@ BEGIN
     GROUP BY finished_by_emp_id, result_id, result_type;
 END
 GO
+
+-- One member for MemberLoader, by id or, when @uid is given, by the badge code on the member or in
+-- STMEMBERBARCODE: the counts (id, value), the member, its subscriptions and freezes, and with
+-- @details = 1 its files and attachments, in that order.
+CREATE PROCEDURE dbo.GetMemberDetails @details int, @member_id int, @uid nvarchar(50)
+AS
+BEGIN
+    SET NOCOUNT ON;
+    IF ISNULL(@uid, '') <> ''
+    BEGIN
+        SET @member_id = ISNULL((SELECT TOP 1 member_id FROM Member.STMEMBER WHERE barcode = @uid),
+                                (SELECT TOP 1 member_id FROM Member.STMEMBERBARCODE WHERE barcode = @uid));
+    END
+    SELECT 'memberset' AS id, (SELECT COUNT(*) FROM Member.STMEMBERSET WHERE member_id = @member_id) AS value
+    UNION ALL SELECT 'membertests', (SELECT COUNT(*) FROM Member.STMEMBERTEST WHERE member_id = @member_id)
+    UNION ALL SELECT 'sentitems', (SELECT COUNT(*) FROM Planner.STSENTITEMS WHERE member_id = @member_id)
+    UNION ALL SELECT 'memberchilds', (SELECT COUNT(*) FROM Member.STMEMBER WHERE parent_member_id = @member_id)
+    UNION ALL SELECT 'memberpayamountzero', (SELECT COUNT(*) FROM Member.STMEMBERPAY WHERE member_id = @member_id AND amount = 0);
+    SELECT Guid, app_os_info, barcode, birthday, block, block_message, block_reservations_end, city, company_address, company_city, company_email, company_info, company_name, company_zip, count_visits, country_code, created_by, created_on, credit, email_address, email_validated, fb_id, fin_account_nbr, fin_company, fin_dom_nbr, fin_vat_nbr, first_sepa, info_1, info_10, info_11, info_12, info_13, info_14, info_15, info_16, info_17, info_18, info_19, info_2, info_20, info_21, info_22, info_23, info_24, info_25, info_26, info_27, info_28, info_29, info_3, info_30, info_4, info_5, info_6, info_7, info_8, info_9, interfaced_member_id, lang_id, last_app_session, last_modified, last_visit, last_web_session, length, male, member_id, message, message_end, message_type, mobile_nbr, mobile_validated, name, national_id, newsletter, note, online_activated, online_status, owner, parent_member_id, password, picture_hash, points, reminder, retention_status_id, salt, sepa_amendment, sepa_mandate_code, sepa_mandate_id, sepa_mandate_status, sepa_mandate_status_timestamp, sepa_signature, settings, sportmed_number, status_id, street, surname, telephone_nbr, terms_agreement, tgs_interface_status, tgs_user_id, webshop_id, zip FROM Member.STMEMBER WHERE member_id = @member_id;
+    SELECT * FROM Member.STMEMBERPAY WHERE member_id = @member_id;
+    SELECT * FROM Member.STMEMBERSUSPEND WHERE member_id = @member_id;
+    IF @details = 1
+    BEGIN
+        SELECT * FROM Member.STMEMBERFILE WHERE member_id = @member_id;
+        SELECT * FROM Member.STMEMBERATTACHMENT WHERE member_id = @member_id;
+    END
+END
+GO

@@ -1,0 +1,113 @@
+using System;
+using System.Linq;
+using Drabezo.TorveNo.BusinessLayer;
+using Microsoft.Data.SqlClient;
+using Xunit;
+
+namespace TorveNo.Tests
+{
+    /// <summary>
+    /// The bar's jobs (016 ClubBarTenderWpf, 009 ClubBarTender) behind the logon: the 004 calls their view models and
+    /// forms make, with the arguments they pass, on a ConnectedUser over the SQL Server stand-in.
+    /// </summary>
+    [Collection("Database")]
+    public class BarTenderTests
+    {
+        private readonly SqlServerFixture mDatabase;
+        private readonly ConnectedUser mUser;
+
+        public BarTenderTests(SqlServerFixture aDatabase)
+        {
+            mDatabase = aDatabase;
+            mUser = new ConnectedUser(aDatabase.ConnectionString, "Tests");
+        }
+
+        private int Scalar(string aSql, params object[] aValues)
+        {
+            using (SqlConnection lConnection = mUser.GetConnection())
+            using (var lCommand = new SqlCommand(aSql, lConnection))
+            {
+                for (int i = 0; i < aValues.Length; i++)
+                    lCommand.Parameters.AddWithValue("@p" + i, aValues[i] ?? DBNull.Value);
+                return Convert.ToInt32(lCommand.ExecuteScalar());
+            }
+        }
+
+        private int AddEmployee(string aName, bool aBarTender, int? aLoginCode = null)
+        {
+            // Rights are one character per position of access_level; position 22 is the bar.
+            int lAccessId = Scalar("INSERT INTO Employee.STACCESS (access_level, description) VALUES (@p0, @p1); SELECT CAST(SCOPE_IDENTITY() AS int)",
+                new string('0', 22) + (aBarTender ? "1" : "0"), aName);
+            return Scalar("INSERT INTO Employee.STEMP (name, firstname, fullname, access_id, active, login_code) VALUES (@p0, 'Bar', @p1, @p2, 1, @p3); SELECT CAST(SCOPE_IDENTITY() AS int)",
+                aName, "Bar " + aName, lAccessId, aLoginCode);
+        }
+
+        private int AddMember(string aFirstName, string aName)
+        {
+            int? lId = null;
+            mUser.MemberFactory.AddMember(ref lId, "", aFirstName, aName, "Street 1", "9000", "Gent", new DateTime(1985, 3, 2),
+                "", "0470000001", aFirstName.ToLower() + "." + aName.ToLower() + "@example.org", "", "nl", GenderType.Female, "tests", 1);
+            return lId.Value;
+        }
+
+        [Fact]
+        public void Bartender_LogsInWithPasswordOrLoginCode_OnlyWithTheBarRight()
+        {
+            int lBarId = AddEmployee("Tapper", true, 4711);
+            int lDeskId = AddEmployee("Desk", false);
+            mUser.Employees.FindById(lBarId).SetPassword("tap-2024");
+            mUser.Employees.FindById(lDeskId).SetPassword("desk-2024");
+
+            // EmployeeLoginFormUserControlViewModel.CheckPassword / MainViewModel.CheckInEmployee with what was typed.
+            var lBar = new ConnectedUser(mDatabase.ConnectionString, "Tests");
+            Assert.Equal(lBarId, lBar.Employees.FindByPasswordBartender("tap-2024")?.EmployeeId);
+            Assert.Equal(lBarId, lBar.Employees.FindByPasswordBartender("4711")?.EmployeeId);
+            Assert.Null(lBar.Employees.FindByPasswordBartender("tap-2025"));
+            Assert.Null(lBar.Employees.FindByPasswordBartender("desk-2024"));
+        }
+
+        [Fact]
+        public void Credit_ToppedUp_ThenSpentOnASale_LeavesTheRest()
+        {
+            int lMemberId = AddMember("Lien", "Claes");
+            // CalculationViewModel (add-credit line paid with a pay method): the top-up.
+            var lMember = new Member(mUser, lMemberId);
+            lMember.AddCredit(25m, 1, " ", "Bar Tapper", 1, 1);
+
+            // MainViewModel.PayItemsWithCredit: the bill, a debit per article and its sale line on that credit sequence.
+            lMember = new Member(mUser, lMemberId);
+            Bill lBill = mUser.BillFactory.AddNewBill(7.5m, lMemberId, 1, 1, "Bar Tapper");
+            lBill.InsertItem(lBill.Amount, "Bar Tapper", 0, DateTime.Today, null, "", 1);
+            int lSequence = lMember.AddCredit(-7.5m, null, "Spritz", "Bar Tapper", 1, 1);
+            mUser.TableAdapters.MemberPosTableAdapter.InsertItem(lMemberId, 7.5m, DateTime.Now, lSequence, null, 1, 0, "Spritz", 1, "", "Bar Tapper", true, null, 1, 21m, "", 1,
+                null, null, null, null, 7.5m, null, null, null, null, null, null, null, null, lBill.Id, null, null, null, null, null, null, null, null, null);
+
+            Assert.Equal(17.5m, new Member(mUser, lMemberId).Credit);
+            Assert.Equal(new[] { 25m, -7.5m }, new MemberCredits(mUser, lMemberId).Items.OrderBy(c => c.Id).Select(c => c.Amount));
+            Assert.Equal(lSequence, Scalar("SELECT credit_sequence_no FROM Member.STMEMBERPOS WHERE member_id = @p0 AND bill_id = @p1", lMemberId, lBill.Id));
+        }
+
+        [Fact]
+        public void GiftCard_Bought_ThenSpentUntilItIsEmpty()
+        {
+            int lMemberId = AddMember("Tom", "Wouters");
+            // CalculationViewModel, gift-card line: the coupon, then its sale booked with the coupon as coupon_buy_id.
+            Bill lBill = mUser.BillFactory.AddNewBill(20m, lMemberId, 1, 1, "Bar Tapper");
+            Coupon lCoupon = mUser.CouponFactory.Add(20m, "Bar Tapper", "", null, 0, null, null, null);
+            mUser.PaymentFactory.PayPosItem(0, "Gift card", 1, 20m, 1, 0, 1, 1, "Bar Tapper", 1, null, null, null, lCoupon.Id, true, null, null, "coupon #" + lCoupon.Id, lBill.Id);
+            Assert.Equal("Gift card", Scalar("SELECT COUNT(*) FROM Member.STMEMBERPOS WHERE coupon_buy_id = @p0 AND item_name = 'Gift card' AND amount = 20", lCoupon.Id) == 1 ? "Gift card" : "no sale line");
+
+            // CouponUseFormUserControlViewModel.Verify reads the typed key; SellItemAsync spends it on a sale.
+            var lUsed = new Coupon(mUser, lCoupon.Key);
+            Assert.True(lUsed.ValidTo.Date >= DateTime.Today && lUsed.Remainder == 20m);
+            Assert.True(lUsed.SubstractAmount(7.5m));
+            int lCouponPay = mUser.PayMethods.GetPayMethodCoupon().Id;
+            mUser.TableAdapters.MemberPosTableAdapter.InsertItem(lMemberId, 7.5m, DateTime.Now, null, lCouponPay, 1, 0, "Spritz", 1, "", "Bar Tapper", true, null, 1, 21m, "", 1,
+                null, null, null, null, 7.5m, null, null, null, null, null, lUsed.Id, null, null, lBill.Id, null, null, null, null, null, null, null, null, null);
+
+            Assert.Equal(12.5m, new Coupon(mUser, lCoupon.Key).Remainder);
+            Assert.False(new Coupon(mUser, lCoupon.Key).SubstractAmount(15m));
+            Assert.Equal(lCouponPay, Scalar("SELECT pay_id FROM Member.STMEMBERPOS WHERE coupon_id = @p0", lCoupon.Id));
+        }
+    }
+}
