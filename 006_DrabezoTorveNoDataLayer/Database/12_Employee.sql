@@ -199,6 +199,18 @@ CREATE TABLE [Employee].[STEMPGROUP] (
 );
 GO
 
+-- What employees did outside the member screens (table lines removed, tables cleared, bookings
+-- deleted): who, what, the old and new value, when.
+CREATE TABLE [Employee].[STEMPHISTORY] (
+    [history_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [emp_name] nvarchar(250) NULL,
+    [description] nvarchar(250) NULL,
+    [old_value] nvarchar(max) NULL,
+    [new_value] nvarchar(max) NULL,
+    [logged_on] datetime NULL DEFAULT (getdate())
+);
+GO
+
 CREATE TABLE [Employee].[STEMPLANG] (
     [emp_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [lang_code] nvarchar(250) NULL,

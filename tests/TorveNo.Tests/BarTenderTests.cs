@@ -50,6 +50,12 @@ namespace TorveNo.Tests
             return lId.Value;
         }
 
+        private int AddPosItem(string aName, decimal aPrice, int aStock)
+        {
+            return Scalar("INSERT INTO Pos.STPOSITEM (pos_name, cost, cost1, vat1, revenue_id, stock, min_stock, stock_mode, active) VALUES (@p0, @p1, @p1, 21, 1, @p2, 0, 1, 1); SELECT CAST(SCOPE_IDENTITY() AS int)",
+                aName, aPrice, aStock);
+        }
+
         [Fact]
         public void Bartender_LogsInWithPasswordOrLoginCode_OnlyWithTheBarRight()
         {
@@ -108,6 +114,32 @@ namespace TorveNo.Tests
             Assert.Equal(12.5m, new Coupon(mUser, lCoupon.Key).Remainder);
             Assert.False(new Coupon(mUser, lCoupon.Key).SubstractAmount(15m));
             Assert.Equal(lCouponPay, Scalar("SELECT pay_id FROM Member.STMEMBERPOS WHERE coupon_id = @p0", lCoupon.Id));
+        }
+
+        [Fact]
+        public void TableOrder_KeptOnTheTableWithStockTaken_ThenMovedToTheCashier()
+        {
+            int lItemId = AddPosItem("Tripel", 4.5m, 24);
+            int lTableId = Scalar("INSERT INTO Pos.STPOSTABLE (table_name, room_id, active) VALUES ('T4', 1, 1); SELECT CAST(SCOPE_IDENTITY() AS int)");
+            int lEmpId = AddEmployee("Tables", true);
+            var lBar = new ConnectedUser(mDatabase.ConnectionString, "Tests");
+            Employee lEmployee = lBar.Employees.FindById(lEmpId);
+
+            // MainViewModel.SendToTable on a table button: the line, then the stock of the item.
+            var lTable = new PosTable(lBar, lTableId);
+            PosItem lItem = lBar.PosItems.FindById(lItemId);
+            lTable.AddItem(lItemId, "Tripel", 2, 4.5m * 2, 0, lEmployee.FullName, 21m, 1, "", "", 1, null, 7, "", null);
+            lItem.SubstractStock(2, 1);
+            Assert.Equal(22, new ConnectedUser(mDatabase.ConnectionString, "Tests").PosItems.FindById(lItemId).Stock);
+
+            // ChooseTableOptionsFormUserControlViewModel, to the cashier: the kept lines come back, then the table is cleared.
+            var lKept = new PosTable(lBar, lTableId);
+            Assert.True(lKept.HasItems);
+            var lLine = lKept.Items.Single();
+            Assert.Equal(new object[] { lItemId, "Tripel", 2, 9m }, new object[] { lLine.item_id, lLine.item_name, lLine.quantity, lLine.amount });
+            lKept.DeleteItems(lEmployee, "Tables - cashier");
+            Assert.False(new PosTable(lBar, lTableId).HasItems);
+            Assert.Equal(1, Scalar("SELECT COUNT(*) FROM Employee.STEMPHISTORY WHERE emp_name = @p0 AND description = 'Tables - cashier' AND old_value = @p1", lEmployee.FullName, lBar.RoundMoneyNoRuleCurrency(9m)));
         }
     }
 }

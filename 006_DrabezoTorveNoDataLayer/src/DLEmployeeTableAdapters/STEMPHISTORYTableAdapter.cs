@@ -234,13 +234,13 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByDates(DLEmployee.STEMPHISTORYDataTable dataTable, string emp_pattern, global::System.DateTime @from, global::System.DateTime to) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPHISTORY", "@emp_pattern", emp_pattern, "@from", @from, "@to", to));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPHISTORY WHERE emp_name LIKE @emp_pattern AND logged_on >= @from AND logged_on < DATEADD(day, 1, CONVERT(date, @to)) ORDER BY logged_on", "@emp_pattern", emp_pattern, "@from", @from, "@to", to));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Insert(string full_name, string translate, string article, string p3, global::System.DateTime p4) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Employee.STEMPHISTORY () VALUES ()", "@full_name", full_name, "@translate", translate, "@article", article, "@p3", p3, "@p4", p4));
+        public virtual int Insert(string emp_name, string description, string old_value, string new_value, global::System.DateTime logged_on) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Employee.STEMPHISTORY (emp_name, description, old_value, new_value, logged_on) VALUES (@emp_name, @description, @old_value, @new_value, @logged_on)", "@emp_name", emp_name, "@description", description, "@old_value", old_value, "@new_value", new_value, "@logged_on", logged_on));
         }
 
     }
