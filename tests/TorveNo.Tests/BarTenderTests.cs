@@ -141,5 +141,47 @@ namespace TorveNo.Tests
             Assert.False(new PosTable(lBar, lTableId).HasItems);
             Assert.Equal(1, Scalar("SELECT COUNT(*) FROM Employee.STEMPHISTORY WHERE emp_name = @p0 AND description = 'Tables - cashier' AND old_value = @p1", lEmployee.FullName, lBar.RoundMoneyNoRuleCurrency(9m)));
         }
+
+        [Fact]
+        public void DayBalance_StartedAndEnded_WithTheDaysSalesAndMoneyOnTheDayState()
+        {
+            const int lPosPoint = 41;
+            int lEmpId = AddEmployee("Closing", true);
+            var lBar = new ConnectedUser(mDatabase.ConnectionString, "Tests");
+            Employee lEmployee = lBar.Employees.FindById(lEmpId);
+            Scalar("IF NOT EXISTS (SELECT 1 FROM General.STDBPROFILE WHERE owner = 1) INSERT INTO General.STDBPROFILE (owner) VALUES (1); SELECT 0");
+            var lClub = new Club(lBar, 1);
+            var lBalances = lBar.TableAdapters.BalanceTableAdapter;
+
+            // CashBalanceFormUserControlViewModel.Ok, start: only while no balance of this point is open.
+            Assert.Empty(lBalances.GetDataByNoEndDate(lPosPoint, 1));
+            lBalances.InsertStartAmount(lPosPoint, 1, 150m, DateTime.Now, lEmployee.FullName);
+            var lOpen = lBalances.GetDataByNoEndDate(lPosPoint, 1).Single();
+
+            // A sale on this point and money in and out of the drawer (FreeFormUserControlViewModel).
+            int lMemberId = AddMember("Dag", "Staat");
+            Bill lBill = lBar.BillFactory.AddNewBill(9m, lMemberId, lPosPoint, 1, lEmployee.FullName);
+            lBar.TableAdapters.MemberPosTableAdapter.InsertItem(lMemberId, 9m, DateTime.Now, null, 1, lPosPoint, 0, "Tripel", 2, "", lEmployee.FullName, true, null, 1, 21m, "", 1,
+                null, null, null, null, 9m, null, null, null, null, null, null, null, null, lBill.Id, null, null, null, null, null, null, null, null, null);
+            Assert.Equal(ReturnCodes.Success, lBar.MoneyFactory.AddMoney(50m, lEmployee, lClub, lPosPoint, "Money in").ReturnCode);
+            Assert.Equal(ReturnCodes.Success, lBar.MoneyFactory.AddMoney(-20m, lEmployee, lClub, lPosPoint, "Money out").ReturnCode);
+
+            // TableOrderViewmodel.SetTodayData and the day-state ticket: today's lines of this point, money rows as credit sequence -2.
+            var lToday = new MemberPaymentFactory(lBar).GetDataByQuery(SearchPosMode.SalesAndCreditAndCashInOut, new System.Collections.Generic.List<FilterKeyValueOperator>
+            {
+                new FilterKeyValueOperator("OWNERID", 1, FilterOperatorType.Equals),
+                new FilterKeyValueOperator("CREATEDONFROM", DateTime.Today, FilterOperatorType.Equals),
+                new FilterKeyValueOperator("POSPOINTID", lPosPoint, FilterOperatorType.Equals),
+            });
+            Assert.Equal(30m, lToday.Where(r => !r.Iscredit_sequence_noNull() && r.credit_sequence_no == -2).Sum(r => r.amount));
+            Assert.Equal(9m, lToday.Where(r => !r.Ispay_idNull() && r.pay_id == 1 && r.Iscredit_sequence_noNull()).Sum(r => r.amount));
+
+            // End: the open balance is closed and the day's balances list it with both counts.
+            lBalances.UpdateEndAmount(189m, DateTime.Now, lEmployee.FullName, lOpen.balance_id);
+            Assert.Empty(lBalances.GetDataByNoEndDate(lPosPoint, 1));
+            lBalances.UseDatum = false;
+            var lDay = lBalances.GetDataByStartDate(DateTime.Today, DateTime.Today.AddDays(1), lPosPoint, 1).Single();
+            Assert.Equal(new object[] { 150m, 189m, lEmployee.FullName }, new object[] { lDay.start_amount, lDay.end_amount, lDay.end_created_by });
+        }
     }
 }

@@ -231,9 +231,9 @@ namespace Club_BarTender_Wpf.ViewsModel
                             else
                                 Note = Translate("lblMoneyOut").ToString();
                             CurrentMainViewModel?.SetInformation(ConnectedUser.RoundMoneyCurrency(FreeAmount) + " " + Translate("lblMoneyOut"), MessageType.Information, true);
-                            // Money out passes the same positive amount to AddMoney as money in;
-                            // only the note label tells them apart.
-                            ConnectedUser.MoneyFactory.AddMoney(FreeAmount, CurrentEmployee, Club, CurrentMainViewModel.SelectedPosPoint.Id, Note);
+                            // Money out is booked negative, so the day's money in/out and cash
+                            // balance drop by it.
+                            ConnectedUser.MoneyFactory.AddMoney(-1 * FreeAmount, CurrentEmployee, Club, CurrentMainViewModel.SelectedPosPoint.Id, Note);
                             CurrentMainViewModel.CheckPrintTicket(null);
                             CurrentMainViewModel.OpenDrawer();
                         }

@@ -385,7 +385,7 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
         Filter.Add(new FilterKeyValueOperator("POSPOINTID", ClubLogon.ClientSettings.PosPointId, FilterOperatorType.Equals));
         // The raw table is kept in data because the print handler aggregates from it, not from the
         // filtered grid.
-        data = (STMEMBERPOSDataTable)new MemberPaymentFactory(ConnectedUser).GetDataByQuery(SearchPosMode.Sales, Filter);
+        data = (STMEMBERPOSDataTable)new MemberPaymentFactory(ConnectedUser).GetDataByQuery(SearchPosMode.SalesAndCreditAndCashInOut, Filter);
 
         Todaysdata = new ObservableCollection<Models.TodayOrder>();
         foreach (STMEMBERPOSRow lRow in data)
