@@ -694,9 +694,9 @@ CREATE TABLE [Pos].[STPRICESUBSIDYLINE] (
 
 CREATE TABLE [Pos].[STSTOCK] (
     [item_id] int NOT NULL,
-    [last_update] nvarchar(250) NULL,
+    [last_update] datetime NULL,
     [min_stock] int NULL,
     [owner_id] int NOT NULL,
-    [stock_value] nvarchar(max) NULL,
+    [stock_value] int NULL,
     PRIMARY KEY ([item_id], [owner_id])
 );

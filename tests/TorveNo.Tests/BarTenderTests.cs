@@ -183,5 +183,25 @@ namespace TorveNo.Tests
             var lDay = lBalances.GetDataByStartDate(DateTime.Today, DateTime.Today.AddDays(1), lPosPoint, 1).Single();
             Assert.Equal(new object[] { 150m, 189m, lEmployee.FullName }, new object[] { lDay.start_amount, lDay.end_amount, lDay.end_created_by });
         }
+
+        [Fact]
+        public void Stock_AddedOnTheStockScreen_LessTheSale_ShowsOnTheStockLists()
+        {
+            int lItemId = AddPosItem("Kriek", 3.5m, 10);
+            var lBar = new ConnectedUser(mDatabase.ConnectionString, "Tests");
+            PosItem lItem = lBar.PosItems.FindById(lItemId);
+
+            // StockViewModel after AddStockUserControl: the value read before the popup plus what was added.
+            lItem.UpdateStockWithHistory("Bar Tapper", lItem.Stock + 12, 1, lItem.MinimumStock);
+            // SellItemAsync of three with stock kept.
+            lItem.SubstractStock(3, 1);
+
+            // 016 StockViewModel and 009 BarLayoutCtrl (FillStockList) read the stock back.
+            var lLine = new StockLines(new ConnectedUser(mDatabase.ConnectionString, "Tests"), 1).List.Single(l => l.ItemId == lItemId);
+            Assert.Equal(19, lLine.StockValue);
+            var lList = new Drabezo.TorveNo.DataLayer.DLPos.STPOSITEMDataTable();
+            lBar.TableAdapters.PosItemTableAdapter.FillStockList(lList, 1);
+            Assert.Equal(19, lList.Single(r => r.item_id == lItemId).stock);
+        }
     }
 }
