@@ -203,5 +203,43 @@ namespace TorveNo.Tests
             lBar.TableAdapters.PosItemTableAdapter.FillStockList(lList, 1);
             Assert.Equal(19, lList.Single(r => r.item_id == lItemId).stock);
         }
+
+        [Fact]
+        public void Undo_TakesBackOnlyTheLastSaleOfThePoint_WithItsCreditAndStock()
+        {
+            const int lPosPoint = 42;
+            int lItemId = AddPosItem("Duvel", 4m, 30);
+            int lMemberId = AddMember("Undo", "Janssen");
+            var lBar = new ConnectedUser(mDatabase.ConnectionString, "Tests");
+            var lMember = new Member(lBar, lMemberId);
+            lMember.AddCredit(20m, 1, " ", "Bar Tapper", lPosPoint, 1);
+            PosItem lItem = lBar.PosItems.FindById(lItemId);
+
+            // Two sales paid with credit (PayItemsWithCredit / SellItemAsync), a minute apart.
+            int lFirst = 0, lLast = 0;
+            foreach (var lTime in new[] { DateTime.Now.AddMinutes(-1), DateTime.Now })
+            {
+                Bill lBill = lBar.BillFactory.AddNewBill(8m, lMemberId, lPosPoint, 1, "Bar Tapper");
+                int lSequence = lMember.AddCredit(-8m, null, "Duvel", "Bar Tapper", lPosPoint, 1);
+                lBar.TableAdapters.MemberPosTableAdapter.InsertItem(lMemberId, 8m, lTime, lSequence, null, lPosPoint, lItemId, "Duvel", 2, "", "Bar Tapper", true, null, 1, 21m, "", 1,
+                    null, null, null, null, 8m, null, null, null, null, null, null, null, null, lBill.Id, null, null, null, null, null, null, null, null, null);
+                lItem.SubstractStock(2, 1);
+                if (lFirst == 0) lFirst = lSequence; else lLast = lSequence;
+            }
+            Assert.Equal(4m, new Member(lBar, lMemberId).Credit);
+
+            // MainViewModel.Undo: the latest transaction of this point; UndoItem per line: the line, its credit back, the stock back.
+            var lLatest = new MemberPaymentFactory(lBar).GetDataByLatestTransaction(lPosPoint, 1);
+            var lRow = Assert.Single(lLatest);
+            Assert.Equal(lLast, lRow.credit_sequence_no);
+            lBar.TableAdapters.MemberPosTableAdapter.DeletePositem(lRow.pos_sequence_id);
+            lBar.TableAdapters.MemberCreditTableAdapter.DeleteCredit(lRow.credit_sequence_no);
+            lBar.TableAdapters.MemberTableAdapter.RaiseCredit(lRow.amount, lRow.member_id);
+            lBar.PosItems.FindById(lRow.item_id).SubstractStock(-1 * lRow.quantity, 1);
+
+            Assert.Equal(12m, new Member(lBar, lMemberId).Credit);
+            Assert.Equal(28, new ConnectedUser(mDatabase.ConnectionString, "Tests").PosItems.FindById(lItemId).Stock);
+            Assert.Equal(lFirst, Assert.Single(new MemberPaymentFactory(lBar).GetDataByLatestTransaction(lPosPoint, 1)).credit_sequence_no);
+        }
     }
 }

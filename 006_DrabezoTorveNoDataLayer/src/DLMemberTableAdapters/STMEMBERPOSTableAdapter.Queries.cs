@@ -906,7 +906,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByLastedTransactionToday(DLMember.STMEMBERPOSDataTable dataTable, int pospointid, int clubid) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPOS", "@pospointid", pospointid, "@clubid", clubid));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERPOS WHERE pos_point_id = @pospointid AND owner_id = @clubid AND created_on = (SELECT MAX(created_on) FROM Member.STMEMBERPOS WHERE pos_point_id = @pospointid AND owner_id = @clubid AND created_on >= CONVERT(date, GETDATE()))", "@pospointid", pospointid, "@clubid", clubid));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
