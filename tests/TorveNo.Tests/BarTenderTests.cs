@@ -50,6 +50,15 @@ namespace TorveNo.Tests
             return lId.Value;
         }
 
+        /// <summary>A club of its own for the drawer tests (inactive, so the stock of the others stays per item).</summary>
+        private Club BarClub(ConnectedUser aUser)
+        {
+            Scalar("IF NOT EXISTS (SELECT 1 FROM General.STDBPROFILE WHERE owner = @p0) INSERT INTO General.STDBPROFILE (owner, name, active) VALUES (@p0, 'Bar club', 0); SELECT 0", BarClubId);
+            return new Club(aUser, BarClubId);
+        }
+
+        private const int BarClubId = 91;
+
         private int AddPosItem(string aName, decimal aPrice, int aStock)
         {
             return Scalar("INSERT INTO Pos.STPOSITEM (pos_name, cost, cost1, vat1, revenue_id, stock, min_stock, stock_mode, active) VALUES (@p0, @p1, @p1, 21, 1, @p2, 0, 1, 1); SELECT CAST(SCOPE_IDENTITY() AS int)",
@@ -149,19 +158,18 @@ namespace TorveNo.Tests
             int lEmpId = AddEmployee("Closing", true);
             var lBar = new ConnectedUser(mDatabase.ConnectionString, "Tests");
             Employee lEmployee = lBar.Employees.FindById(lEmpId);
-            Scalar("IF NOT EXISTS (SELECT 1 FROM General.STDBPROFILE WHERE owner = 1) INSERT INTO General.STDBPROFILE (owner) VALUES (1); SELECT 0");
-            var lClub = new Club(lBar, 1);
+            var lClub = BarClub(lBar);
             var lBalances = lBar.TableAdapters.BalanceTableAdapter;
 
             // CashBalanceFormUserControlViewModel.Ok, start: only while no balance of this point is open.
-            Assert.Empty(lBalances.GetDataByNoEndDate(lPosPoint, 1));
-            lBalances.InsertStartAmount(lPosPoint, 1, 150m, DateTime.Now, lEmployee.FullName);
-            var lOpen = lBalances.GetDataByNoEndDate(lPosPoint, 1).Single();
+            Assert.Empty(lBalances.GetDataByNoEndDate(lPosPoint, BarClubId));
+            lBalances.InsertStartAmount(lPosPoint, BarClubId, 150m, DateTime.Now, lEmployee.FullName);
+            var lOpen = lBalances.GetDataByNoEndDate(lPosPoint, BarClubId).Single();
 
             // A sale on this point and money in and out of the drawer (FreeFormUserControlViewModel).
             int lMemberId = AddMember("Dag", "Staat");
-            Bill lBill = lBar.BillFactory.AddNewBill(9m, lMemberId, lPosPoint, 1, lEmployee.FullName);
-            lBar.TableAdapters.MemberPosTableAdapter.InsertItem(lMemberId, 9m, DateTime.Now, null, 1, lPosPoint, 0, "Tripel", 2, "", lEmployee.FullName, true, null, 1, 21m, "", 1,
+            Bill lBill = lBar.BillFactory.AddNewBill(9m, lMemberId, lPosPoint, BarClubId, lEmployee.FullName);
+            lBar.TableAdapters.MemberPosTableAdapter.InsertItem(lMemberId, 9m, DateTime.Now, null, 1, lPosPoint, 0, "Tripel", 2, "", lEmployee.FullName, true, null, 1, 21m, "", BarClubId,
                 null, null, null, null, 9m, null, null, null, null, null, null, null, null, lBill.Id, null, null, null, null, null, null, null, null, null);
             Assert.Equal(ReturnCodes.Success, lBar.MoneyFactory.AddMoney(50m, lEmployee, lClub, lPosPoint, "Money in").ReturnCode);
             Assert.Equal(ReturnCodes.Success, lBar.MoneyFactory.AddMoney(-20m, lEmployee, lClub, lPosPoint, "Money out").ReturnCode);
@@ -169,7 +177,7 @@ namespace TorveNo.Tests
             // TableOrderViewmodel.SetTodayData and the day-state ticket: today's lines of this point, money rows as credit sequence -2.
             var lToday = new MemberPaymentFactory(lBar).GetDataByQuery(SearchPosMode.SalesAndCreditAndCashInOut, new System.Collections.Generic.List<FilterKeyValueOperator>
             {
-                new FilterKeyValueOperator("OWNERID", 1, FilterOperatorType.Equals),
+                new FilterKeyValueOperator("OWNERID", BarClubId, FilterOperatorType.Equals),
                 new FilterKeyValueOperator("CREATEDONFROM", DateTime.Today, FilterOperatorType.Equals),
                 new FilterKeyValueOperator("POSPOINTID", lPosPoint, FilterOperatorType.Equals),
             });
@@ -178,9 +186,9 @@ namespace TorveNo.Tests
 
             // End: the open balance is closed and the day's balances list it with both counts.
             lBalances.UpdateEndAmount(189m, DateTime.Now, lEmployee.FullName, lOpen.balance_id);
-            Assert.Empty(lBalances.GetDataByNoEndDate(lPosPoint, 1));
+            Assert.Empty(lBalances.GetDataByNoEndDate(lPosPoint, BarClubId));
             lBalances.UseDatum = false;
-            var lDay = lBalances.GetDataByStartDate(DateTime.Today, DateTime.Today.AddDays(1), lPosPoint, 1).Single();
+            var lDay = lBalances.GetDataByStartDate(DateTime.Today, DateTime.Today.AddDays(1), lPosPoint, BarClubId).Single();
             Assert.Equal(new object[] { 150m, 189m, lEmployee.FullName }, new object[] { lDay.start_amount, lDay.end_amount, lDay.end_created_by });
         }
 
@@ -240,6 +248,19 @@ namespace TorveNo.Tests
             Assert.Equal(12m, new Member(lBar, lMemberId).Credit);
             Assert.Equal(28, new ConnectedUser(mDatabase.ConnectionString, "Tests").PosItems.FindById(lItemId).Stock);
             Assert.Equal(lFirst, Assert.Single(new MemberPaymentFactory(lBar).GetDataByLatestTransaction(lPosPoint, 1)).credit_sequence_no);
+        }
+
+        [Fact]
+        public void MoneyInOut_ByAnEmployeeWithoutTheBarRight_IsRefusedAndNotBooked()
+        {
+            const int lPosPoint = 43;
+            int lEmpId = AddEmployee("Frontdesk", false);
+            var lBar = new ConnectedUser(mDatabase.ConnectionString, "Tests");
+
+            var lResult = lBar.MoneyFactory.AddMoney(40m, lBar.Employees.FindById(lEmpId), BarClub(lBar), lPosPoint, "Money in");
+
+            Assert.NotEqual(ReturnCodes.Success, lResult.ReturnCode);
+            Assert.Equal(0, Scalar("SELECT COUNT(*) FROM Pos.STMONEY WHERE pos_point_id = @p0", lPosPoint));
         }
     }
 }
