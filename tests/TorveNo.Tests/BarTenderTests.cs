@@ -262,5 +262,23 @@ namespace TorveNo.Tests
             Assert.NotEqual(ReturnCodes.Success, lResult.ReturnCode);
             Assert.Equal(0, Scalar("SELECT COUNT(*) FROM Pos.STMONEY WHERE pos_point_id = @p0", lPosPoint));
         }
+
+        [Fact]
+        public void TablesScreen_ListsTheMembersCheckedInWithinTheLastHours_OfTheBarsClubOrAll()
+        {
+            int lRecent = AddMember("Recent", "Visit"), lEarlier = AddMember("Earlier", "Visit"), lOther = AddMember("Other", "Club");
+            foreach (var lVisit in new[] { (lRecent, -1, 1), (lEarlier, -6, 1), (lOther, -1, 77) })
+                Scalar("INSERT INTO Member.STMEMBERLOG (member_id, owner_id, visit_date, fullname) VALUES (@p0, @p1, @p2, 'x'); SELECT 0", lVisit.Item1, lVisit.Item3, DateTime.Now.AddHours(lVisit.Item2));
+            var lLog = new Drabezo.TorveNo.DataLayer.DLMember.STMEMBERLOGDataTable();
+
+            // MainTableViewModel / BarLayoutCtrl: bar_show_checkin_hours back (3 by default), for the client's club or, with multi_club_bar 0, all.
+            mUser.TableAdapters.MemberLogTableAdapter.FillByLastHours(lLog, DateTime.Now.AddHours(-3), 1);
+            Assert.Contains(lRecent, lLog.Select(r => r.member_id));
+            Assert.DoesNotContain(lEarlier, lLog.Select(r => r.member_id));
+            Assert.DoesNotContain(lOther, lLog.Select(r => r.member_id));
+            lLog.Clear();
+            mUser.TableAdapters.MemberLogTableAdapter.FillByLastHours(lLog, DateTime.Now.AddHours(-3), 0);
+            Assert.Contains(lOther, lLog.Select(r => r.member_id));
+        }
     }
 }

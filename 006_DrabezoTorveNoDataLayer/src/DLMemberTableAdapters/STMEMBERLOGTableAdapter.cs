@@ -312,7 +312,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByLastHours(DLMember.STMEMBERLOGDataTable dataTable, global::System.DateTime add_hours, int owner_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERLOG WHERE ([owner_id] = @owner_id)", "@add_hours", add_hours, "@owner_id", owner_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERLOG WHERE ([visit_date] >= @add_hours) AND (@owner_id = 0 OR [owner_id] = @owner_id) ORDER BY [visit_date] DESC", "@add_hours", add_hours, "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
