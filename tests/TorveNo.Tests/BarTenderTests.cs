@@ -183,6 +183,8 @@ namespace TorveNo.Tests
             });
             Assert.Equal(30m, lToday.Where(r => !r.Iscredit_sequence_noNull() && r.credit_sequence_no == -2).Sum(r => r.amount));
             Assert.Equal(9m, lToday.Where(r => !r.Ispay_idNull() && r.pay_id == 1 && r.Iscredit_sequence_noNull()).Sum(r => r.amount));
+            // MainViewModel.SetSalesToday / 009 Main: the club's sales of the day.
+            Assert.Equal(9m, (decimal?)lBar.TableAdapters.MemberPosTableAdapter.SumToday(DateTime.Today, BarClubId));
 
             // End: the open balance is closed and the day's balances list it with both counts.
             lBalances.UpdateEndAmount(189m, DateTime.Now, lEmployee.FullName, lOpen.balance_id);
