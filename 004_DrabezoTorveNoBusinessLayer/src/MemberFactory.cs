@@ -235,8 +235,10 @@ WHERE national_id = @id OR REPLACE(REPLACE(REPLACE(national_id, '.', ''), '-', '
         {
             var lTable = new DLMember.STMEMBERDataTable();
             string lSql = "SELECT " + (aTop > 0 ? "TOP " + aTop + " " : string.Empty) + "* FROM Member.STMEMBER"
-                + (string.IsNullOrWhiteSpace(aWhere) ? string.Empty : " WHERE " + aWhere)
-                + " ORDER BY " + (string.IsNullOrWhiteSpace(aOrderBy) ? "member_id" : aOrderBy);
+                + (string.IsNullOrWhiteSpace(aWhere) ? string.Empty : " WHERE " + aWhere);
+            // The bar's search filters end in their own ORDER BY.
+            if (aWhere == null || aWhere.IndexOf("ORDER BY", StringComparison.OrdinalIgnoreCase) < 0)
+                lSql += " ORDER BY " + (string.IsNullOrWhiteSpace(aOrderBy) ? "member_id" : aOrderBy);
             using (SqlConnection lConnection = ConnectedUser.GetConnection())
             using (var lAdapter = new SqlDataAdapter(lSql, lConnection))
             {

@@ -282,5 +282,15 @@ namespace TorveNo.Tests
             mUser.TableAdapters.MemberLogTableAdapter.FillByLastHours(lLog, DateTime.Now.AddHours(-3), 0);
             Assert.Contains(lOther, lLog.Select(r => r.member_id));
         }
+
+        [Fact]
+        public void MemberSearch_ByNameOrId_AsTheBarsSearchBoxFiltersIt()
+        {
+            int lId = AddMember("Zoë", "Vermeulen");
+            // MainViewModel.SearchMemberInfoListAsync: the club, then id or name, and its own ORDER BY.
+            string lByName = " owner = 1 AND  ((surname + ' ' + name LIKE '%Vermeulen%') OR (COMPANY_NAME like '%Vermeulen%')) ORDER BY member_id";
+            Assert.Contains(lId, mUser.MemberFactory.GetMembers(lByName, "", 20).Select(r => r.member_id));
+            Assert.Equal(lId, mUser.MemberFactory.GetMembers(" owner = 1 AND   member_id= " + lId + " ORDER BY member_id", "", 20).Single().member_id);
+        }
     }
 }
