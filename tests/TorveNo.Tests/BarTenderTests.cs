@@ -292,5 +292,19 @@ namespace TorveNo.Tests
             Assert.Contains(lId, mUser.MemberFactory.GetMembers(lByName, "", 20).Select(r => r.member_id));
             Assert.Equal(lId, mUser.MemberFactory.GetMembers(" owner = 1 AND   member_id= " + lId + " ORDER BY member_id", "", 20).Single().member_id);
         }
+
+        [Fact]
+        public void MemberIdentified_ByTheBadgeOnTheMemberOrASecondBadge_UnknownBadgeIsUidNotFound()
+        {
+            int lId = AddMember("Badge", "Holder");
+            Scalar("UPDATE Member.STMEMBER SET barcode = '0400112233' WHERE member_id = @p0; SELECT 0", lId);
+            Scalar("INSERT INTO Member.STMEMBERBARCODE (member_id, barcode) VALUES (@p0, 'WATCH-77'); SELECT 0", lId);
+
+            // MainViewModel.CheckIn with a scanned code (a leading 0 or not a number counts as a badge).
+            Assert.Equal(lId, new Member(mUser, "0400112233", IdType.Barcode).MemberId);
+            Assert.Equal(lId, new Member(mUser, "WATCH-77", IdType.Barcode).MemberId);
+            // Not a member's badge: the bar tries it as an employee's barcode next.
+            Assert.Equal(ReturnCodes.UIDNotFound, Assert.Throws<BLException>(() => new Member(mUser, "0499999999", IdType.Barcode)).ErrorCode);
+        }
     }
 }

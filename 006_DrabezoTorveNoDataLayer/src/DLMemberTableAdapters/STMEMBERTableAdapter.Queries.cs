@@ -583,7 +583,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
-        public virtual int GetMemberIdByBarcode(string barcode) {
+        public virtual global::System.Nullable<int> GetMemberIdByBarcode(string barcode) {
             global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[17];
             ((global::System.Data.Common.DbParameter)(command.Parameters[0])).Value = (((object)(barcode)) ?? global::System.DBNull.Value);
             global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
@@ -602,7 +602,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             }
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
-                return default(int);
+                return null;
             }
             return ((int)(global::System.Convert.ChangeType(returnValue, typeof(int))));
         }
