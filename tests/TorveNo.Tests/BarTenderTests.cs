@@ -306,5 +306,28 @@ namespace TorveNo.Tests
             // Not a member's badge: the bar tries it as an employee's barcode next.
             Assert.Equal(ReturnCodes.UIDNotFound, Assert.Throws<BLException>(() => new Member(mUser, "0499999999", IdType.Barcode)).ErrorCode);
         }
+
+        [Fact]
+        public void CardPayment_ThroughTheMaster_OpenRowCancelledFirst_ThenPaidRowReadBack()
+        {
+            int lMemberId = AddMember("Card", "Payer");
+            var lTransactions = mUser.TableAdapters.TRANSACTIONTableAdapter;
+            // MainViewModel.PayByTerminal (no terminal of its own): earlier open requests of this machine are cancelled, the new one is stored.
+            lTransactions.Insert(lMemberId, 5m, DateTime.Now, "Bar Tapper", "BAR-PC-7", 1, null, "", "", "", "", 0, "", "T-1");
+            int lEarlier = lTransactions.SelectLastTransactionId().Value;
+            lTransactions.UpdateSetCancelled("BAR-PC-7");
+            lTransactions.Insert(lMemberId, 12.5m, DateTime.Now, "Bar Tapper", "BAR-PC-7", 1, null, "", "", "", "", 0, "", "T-1");
+            int lId = lTransactions.SelectLastTransactionId().Value;
+            Assert.NotEqual(lEarlier, lId);
+
+            // The master's terminal form books the result on the row; BanksysMessageFormViewModel.CheckTransaction reads it.
+            lTransactions.UpdateTransaction(DateTime.Now, "DESK-1", "Bancontact", "6703", "OK", 2, "T-1", "Yomani", lId);
+            var lRows = new Drabezo.TorveNo.DataLayer.DLPos.STTRANSACTIONDataTable();
+            lTransactions.FillById(lRows, lId);
+            Assert.Equal(new object[] { 2, "Bancontact", 12.5m }, new object[] { lRows.Single().transaction_status, lRows.Single().brand_name, lRows.Single().amount });
+            lRows.Clear();
+            lTransactions.FillById(lRows, lEarlier);
+            Assert.Equal(-1, lRows.Single().transaction_status);
+        }
     }
 }
