@@ -329,5 +329,20 @@ namespace TorveNo.Tests
             lTransactions.FillById(lRows, lEarlier);
             Assert.Equal(-1, lRows.Single().transaction_status);
         }
+
+        [Fact]
+        public void ArticleEdited_AtTheBar_KeepsItsNewNameAndPrice()
+        {
+            int lItemId = AddPosItem("Cola", 2.5m, 0);
+            var lBar = new ConnectedUser(mDatabase.ConnectionString, "Tests");
+            // EditArticleUserControlViewModel: description and total price, saved with the employee's name.
+            PosItem lItem = lBar.PosItems.FindById(lItemId);
+            lItem.Description = "Cola zero";
+            lItem.TotalCost = 2.8m;
+            lItem.Update("Bar Tapper");
+
+            PosItem lRead = new ConnectedUser(mDatabase.ConnectionString, "Tests").PosItems.FindById(lItemId);
+            Assert.Equal(new object[] { "Cola zero", 2.8m }, new object[] { lRead.Description, lRead.TotalCost });
+        }
     }
 }
