@@ -303,6 +303,8 @@ namespace TorveNo.Tests
             // MainViewModel.CheckIn with a scanned code (a leading 0 or not a number counts as a badge).
             Assert.Equal(lId, new Member(mUser, "0400112233", IdType.Barcode).MemberId);
             Assert.Equal(lId, new Member(mUser, "WATCH-77", IdType.Barcode).MemberId);
+            // The check-in processor loads a scanned badge in one call (GetMemberDetails by uid).
+            Assert.Equal(lId, new Member(mUser, new MemberLoader(mUser, 0, 0, "WATCH-77"), false).MemberId);
             // Not a member's badge: the bar tries it as an employee's barcode next.
             Assert.Equal(ReturnCodes.UIDNotFound, Assert.Throws<BLException>(() => new Member(mUser, "0499999999", IdType.Barcode)).ErrorCode);
         }
