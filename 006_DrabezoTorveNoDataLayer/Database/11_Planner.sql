@@ -455,7 +455,7 @@ CREATE TABLE [Planner].[STOUTBOX] (
     [invoice_id] int NULL,
     [member_id] int NULL,
     [message] nvarchar(max) NULL,
-    [message_id] int NULL,
+    [message_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [order_id] int NULL,
     [owner_id] int NULL,
     [recipient_address] nvarchar(max) NULL,
@@ -465,10 +465,11 @@ CREATE TABLE [Planner].[STOUTBOX] (
     [send_on] datetime NULL,
     [sender] nvarchar(250) NULL,
     [sending] datetime NULL,
-    [set_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [set_sequence_no] int NULL,
     [subject] nvarchar(250) NULL,
     [orginal_message_id] int NULL,
-    [priority] nvarchar(250) NULL
+    [priority] bit NOT NULL DEFAULT ((0)),
+    [attachment] varbinary(max) NULL
 );
 GO
 
@@ -543,18 +544,18 @@ CREATE TABLE [Planner].[STSENTITEMS] (
     [invoice_id] int NULL,
     [member_id] int NULL,
     [message] nvarchar(max) NULL,
-    [message_out_id] int NULL,
+    [message_out_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [owner_id] int NULL,
     [read_on] datetime NULL,
     [recipient_address] nvarchar(max) NULL,
     [sender] nvarchar(250) NULL,
     [sent_on] datetime NULL,
-    [set_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [set_sequence_no] int NULL,
     [subject] nvarchar(250) NULL,
     [sale_id] int NULL,
     [invoice_type] int NULL,
     [valid_to] nvarchar(250) NULL,
-    [attachment] nvarchar(max) NULL,
+    [attachment] varbinary(max) NULL,
     [original_message_id] int NULL,
     [email_id] int NULL,
     [order_id] int NULL

@@ -635,3 +635,15 @@ BEGIN
     GROUP BY finished_by_emp_id, result_id, result_type;
 END
 GO
+
+-- A changed value of a parameter with logging on is kept in its history (ParameterHistoryWindow).
+CREATE TRIGGER General.tr_STPARAMETER_history ON General.STPARAMETER AFTER UPDATE
+AS
+BEGIN
+    SET NOCOUNT ON;
+    INSERT INTO General.STPARAMETERHISTORY (name, owner_id, created_on, created_by, old_value, new_value)
+    SELECT i.name, i.owner_id, GETDATE(), i.last_modified_by, d.value, i.value
+    FROM inserted i JOIN deleted d ON d.name = i.name AND d.owner_id = i.owner_id
+    WHERE ISNULL(i.logging, 0) = 1 AND ISNULL(d.value, '') <> ISNULL(i.value, '');
+END
+GO

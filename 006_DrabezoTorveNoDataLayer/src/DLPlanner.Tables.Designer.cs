@@ -15636,9 +15636,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STOUTBOXRow FindByset_sequence_no(int set_sequence_no) {
+            public STOUTBOXRow FindBymessage_id(int message_id) {
                 return ((STOUTBOXRow)(this.Rows.Find(new object[] {
-                            set_sequence_no})));
+                            message_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -15748,12 +15748,12 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnorginal_message_id = new global::System.Data.DataColumn("orginal_message_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnorginal_message_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnset_sequence_no}, true));
-                this.columnset_sequence_no.AutoIncrement = true;
-                this.columnset_sequence_no.AutoIncrementSeed = -1;
-                this.columnset_sequence_no.AutoIncrementStep = -1;
-                this.columnset_sequence_no.AllowDBNull = false;
-                this.columnset_sequence_no.Unique = true;
+                            this.columnmessage_id}, true));
+                this.columnmessage_id.AutoIncrement = true;
+                this.columnmessage_id.AutoIncrementSeed = -1;
+                this.columnmessage_id.AutoIncrementStep = -1;
+                this.columnmessage_id.AllowDBNull = false;
+                this.columnmessage_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -17256,9 +17256,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSENTITEMSRow FindByset_sequence_no(int set_sequence_no) {
+            public STSENTITEMSRow FindBymessage_out_id(int message_out_id) {
                 return ((STSENTITEMSRow)(this.Rows.Find(new object[] {
-                            set_sequence_no})));
+                            message_out_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -17338,12 +17338,12 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnsale_id = new global::System.Data.DataColumn("sale_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsale_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnset_sequence_no}, true));
-                this.columnset_sequence_no.AutoIncrement = true;
-                this.columnset_sequence_no.AutoIncrementSeed = -1;
-                this.columnset_sequence_no.AutoIncrementStep = -1;
-                this.columnset_sequence_no.AllowDBNull = false;
-                this.columnset_sequence_no.Unique = true;
+                            this.columnmessage_out_id}, true));
+                this.columnmessage_out_id.AutoIncrement = true;
+                this.columnmessage_out_id.AutoIncrementSeed = -1;
+                this.columnmessage_out_id.AutoIncrementStep = -1;
+                this.columnmessage_out_id.AllowDBNull = false;
+                this.columnmessage_out_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

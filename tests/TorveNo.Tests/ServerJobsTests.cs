@@ -1,0 +1,229 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Mail;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using Drabezo.TorveNo.BusinessLayer;
+using Drabezo.TorveNo.BusinessLayer.General.Mail;
+using Drabezo.TorveNo.DataLayer;
+using Microsoft.Data.SqlClient;
+using Xunit;
+
+namespace TorveNo.Tests
+{
+    /// <summary>
+    /// The background jobs of ClubServer (010) and ClubMaintenance (007), behind the logon, with the arguments those
+    /// programs pass to the business and data layers.
+    /// </summary>
+    [Collection("Database")]
+    public class ServerJobsTests
+    {
+        private readonly ConnectedUser mUser;
+
+        public ServerJobsTests(SqlServerFixture aDatabase)
+        {
+            mUser = new ConnectedUser(aDatabase.ConnectionString, "Tests");
+        }
+
+        private object Scalar(string aSql, params (string, object)[] aParameters)
+        {
+            using (SqlConnection lConnection = mUser.GetConnection())
+            using (var lCommand = new SqlCommand(aSql, lConnection))
+            {
+                foreach (var (lName, lValue) in aParameters)
+                    lCommand.Parameters.AddWithValue(lName, lValue ?? DBNull.Value);
+                return lCommand.ExecuteScalar();
+            }
+        }
+
+        /// <summary>A one-message SMTP server on 127.0.0.1 that answers RCPT TO with aRcptReply.</summary>
+        private static Task<string> SmtpListener(string aRcptReply, out int aPort)
+        {
+            var lListener = new TcpListener(IPAddress.Loopback, 0);
+            lListener.Start();
+            aPort = ((IPEndPoint)lListener.LocalEndpoint).Port;
+            return Task.Run(() =>
+            {
+                var lData = new System.Text.StringBuilder();
+                using (TcpClient lClient = lListener.AcceptTcpClient())
+                using (NetworkStream lStream = lClient.GetStream())
+                using (var lReader = new StreamReader(lStream))
+                using (var lWriter = new StreamWriter(lStream) { AutoFlush = true, NewLine = "\r\n" })
+                {
+                    lWriter.WriteLine("220 localhost");
+                    bool lInData = false;
+                    string lLine;
+                    while ((lLine = lReader.ReadLine()) != null)
+                    {
+                        if (lInData)
+                        {
+                            if (lLine == ".") { lInData = false; lWriter.WriteLine("250 queued"); }
+                            else lData.AppendLine(lLine);
+                            continue;
+                        }
+                        string lVerb = lLine.Split(' ')[0].ToUpperInvariant();
+                        if (lVerb == "EHLO" || lVerb == "HELO") lWriter.WriteLine("250 localhost");
+                        else if (lVerb == "RCPT") lWriter.WriteLine(aRcptReply);
+                        else if (lVerb == "DATA") { lInData = true; lWriter.WriteLine("354 go ahead"); }
+                        else if (lVerb == "QUIT") { lWriter.WriteLine("221 bye"); break; }
+                        else lWriter.WriteLine("250 ok");
+                    }
+                }
+                lListener.Stop();
+                return lData.ToString();
+            });
+        }
+
+        /// <summary>InfoJob's insert, then ProcessMessagesOutBox's fill without a modem: the e-mail rows of the outbox.</summary>
+        private DLPlanner.STOUTBOXRow QueueAndFill(string aRecipient)
+        {
+            var lTable = new DLPlanner().STOUTBOX;
+            mUser.WithConnection(cn => DLOutbox.Insert(cn, null, "Club Info", "Members today: 12", aRecipient, DateTime.Now, string.Empty, Environment.MachineName, true, 0, string.Empty, 1));
+            mUser.WithConnection(cn => DLOutbox.FillByTop100ClubServer(cn, lTable, "@", "@", DateTime.Now));
+            return lTable.Rows.Cast<DLPlanner.STOUTBOXRow>().Single(r => r.recipient_address == aRecipient);
+        }
+
+        /// <summary>ProcessEmails for one row: the mail the server builds from the outbox item, sent by SmtpClient.</summary>
+        private static MailMessage Mail(OutboxItem aItem)
+        {
+            var lMail = new MailMessage { From = new MailAddress("club@example.org"), Subject = aItem.Subject, Body = aItem.Body };
+            lMail.To.Add(aItem.RecipientAddress);
+            return lMail;
+        }
+
+        [Fact]
+        public void OutboxEmail_IsSent_RemovedFromTheOutbox_AndKeptInSentItems()
+        {
+            DLPlanner.STOUTBOXRow lRow = QueueAndFill("info.sent@example.org");
+            var lItem = new OutboxItem(mUser, lRow.message_id);
+            Assert.True(lItem.StoreMessage);
+
+            Task<string> lServer = SmtpListener("250 ok", out int lPort);
+            new SmtpClient("127.0.0.1", lPort).Send(Mail(lItem));
+            Assert.Contains("Members today: 12", lServer.Result);
+
+            mUser.OutboxFactory.DeleteItem(lItem.Id);
+            mUser.WithConnection(cn => DLSentItems.Insert(cn, lItem.RecipientAddress, lItem.Body, lItem.Subject, DateTime.Now, lItem.Id, lItem.AttachmentName, lItem.MemberId, lItem.OwnerId, lItem.InvoiceId, lItem.EmployeeId, lItem.SaleId, lItem.FileId, null, lItem.TemplateEmailId));
+
+            Assert.Equal(0, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM Planner.STOUTBOX WHERE message_id = @id", ("@id", lItem.Id))));
+            Assert.Equal("Club Info", Scalar("SELECT subject FROM Planner.STSENTITEMS WHERE original_message_id = @id", ("@id", lItem.Id)));
+        }
+
+        [Fact]
+        public void OutboxEmail_RejectedRecipient_IsMarkedFailed_AndNotPickedUpAgain()
+        {
+            DLPlanner.STOUTBOXRow lRow = QueueAndFill("nobody.here@example.org");
+            var lItem = new OutboxItem(mUser, lRow.message_id);
+
+            Task<string> lServer = SmtpListener("550 5.1.1 user unknown", out int lPort);
+            // The reply is "550 5.1.1": ProcessEmails marks such an item failed instead of trying it again.
+            var lError = Assert.ThrowsAny<SmtpFailedRecipientException>(() => new SmtpClient("127.0.0.1", lPort).Send(Mail(lItem)));
+            mUser.OutboxFactory.SetFailed(lItem.Id, lError.Message, true);
+
+            var lTable = new DLPlanner().STOUTBOX;
+            mUser.WithConnection(cn => DLOutbox.FillByTop100ClubServer(cn, lTable, "@", "@", DateTime.Now));
+            Assert.DoesNotContain(lTable.Rows.Cast<DLPlanner.STOUTBOXRow>(), r => r.message_id == lItem.Id);
+            Assert.True(new OutboxItem(mUser, lItem.Id).Failed);
+        }
+
+        [Fact]
+        public void KitchenTicket_IsListedUntilPrinted()
+        {
+            int lTicketNo = 9001;
+            Scalar("INSERT INTO Pos.STPOSTABLEITEM (table_id, item_id, item_name, quantity, amount, member_id, owner_id, ticket_no, printer, printed, print_wait, created_on, created_by) VALUES (3, 1, 'Spaghetti', 2, 24, 0, 1, @t, 'KITCHEN', 0, 0, @d, 'tests')", ("@t", lTicketNo), ("@d", DateTime.Now));
+
+            var lPos = new DLPos();
+            mUser.WithConnection(cn => DLPosTableItems.FillNotPrinted(cn, lPos.STPOSTABLEITEM));
+            DLPos.STPOSTABLEITEMRow lRow = lPos.STPOSTABLEITEM.Rows.Cast<DLPos.STPOSTABLEITEMRow>().Single(r => r.ticket_no == lTicketNo);
+            Assert.Equal("KITCHEN", lRow.printer);
+
+            // PrintTicketKitchen_PrintPage reads the ticket's lines, then PrintTickets marks them printed.
+            var lTicketRows = new DLPos().STPOSTABLEITEM;
+            mUser.WithConnection(cn => DLPosTableItems.FillByTicketNo(cn, lTicketRows, lTicketNo, lRow.member_id));
+            Assert.Equal("Spaghetti", lTicketRows.Rows.Cast<DLPos.STPOSTABLEITEMRow>().Single().item_name);
+            mUser.WithConnection(cn => DLPosTableItems.SetTicketPrinted(cn, lRow.sequence_no));
+
+            mUser.WithConnection(cn => DLPosTableItems.FillNotPrinted(cn, lPos.STPOSTABLEITEM));
+            Assert.DoesNotContain(lPos.STPOSTABLEITEM.Rows.Cast<DLPos.STPOSTABLEITEMRow>(), r => r.ticket_no == lTicketNo);
+        }
+
+        [Fact]
+        public void Trends_AreInsertedForTheActiveClubs()
+        {
+            Scalar("IF NOT EXISTS (SELECT 1 FROM General.STDBPROFILE WHERE owner = 1) INSERT INTO General.STDBPROFILE (owner, name, active) VALUES (1, 'Club One', 1)");
+            Assert.True(mUser.Clubs.InsertTrends(true));
+            Assert.True(Convert.ToInt32(Scalar("SELECT COUNT(*) FROM General.STTRENDS WHERE owner_id = 1")) > 0);
+        }
+
+        [Fact]
+        public void CustomDatabaseJob_RunsTheSqlOfItsParameter()
+        {
+            mUser.Parameters.Insert("club_server_job", "UPDATE General.STPARAMETER SET value = 'done' WHERE name = 'club_server_job_result'", 0, "", "tests");
+            mUser.Parameters.Insert("club_server_job_result", "waiting", 0, "", "tests");
+            string lJob = mUser.Parameters.GetParameterValue("club_server_job").Trim();
+            mUser.ExecuteSQL(lJob, true);
+            Assert.Equal("done", mUser.Parameters.GetParameterValueFromDatabase("club_server_job_result"));
+        }
+
+        [Fact]
+        public void ScheduledJob_IsDue_RunsItsProcedure_AndLogsTheRun()
+        {
+            var lJob = new Job(mUser)
+            {
+                Description = "Retention tests",
+                JobContent = "dbo.sp_update_retention",
+                Active = true,
+                RunTimestamp = TimeSpan.Zero,
+                Monday = true, Tuesday = true, Wednesday = true, Thursday = true, Friday = true, Saturday = true, Sunday = true,
+            };
+            lJob.Interval = null;
+            lJob.SetValidFromEmpty();
+            lJob.SetValidUntilEmpty();
+            lJob.Update("Club Maintenance");
+
+            // ClubServer's ProcessJobs: every job that is due runs once.
+            Job lSaved = new Jobs(mUser).Single(j => j.Description == "Retention tests");
+            Assert.True(lSaved.ShouldRunNow);
+            lSaved.RunJob(Environment.MachineName);
+
+            lSaved = new Jobs(mUser).Single(j => j.Description == "Retention tests");
+            Assert.False(lSaved.LastRunFailed);
+            Assert.False(lSaved.ShouldRunNow);
+            Assert.Single(lSaved.GetHistory.Rows);
+        }
+
+        [Fact]
+        public void DailyDatabaseJob_CleansOldOutbox_AndStampsItsRun()
+        {
+            Scalar("IF NOT EXISTS (SELECT 1 FROM General.STDBPROFILE WHERE owner = 1) INSERT INTO General.STDBPROFILE (owner, name, active) VALUES (1, 'Club One', 1)");
+            mUser.WithConnection(cn => DLOutbox.Insert(cn, null, "Old", "Old", "old.mail@example.org", DateTime.Now.AddDays(-30), string.Empty, "tests", false, 0, string.Empty, 1, failed: true));
+
+            new Club(mUser, 1).DailyDatabaseJob("Club Server");
+
+            Assert.Equal(0, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM Planner.STOUTBOX WHERE recipient_address = 'old.mail@example.org'")));
+            Assert.Equal(DateTime.Today.ToString("dd/MM/yyyy"), mUser.Parameters.GetParameterValueFromDatabase("daily_jobs_last_run"));
+        }
+
+        [Fact]
+        public void MaintenanceHealthCheck_ReportsChecksAndModules()
+        {
+            var lHealth = new DatabaseHealth(mUser);
+            Assert.NotEmpty(lHealth.RunDatabaseChecks());
+            Assert.NotEmpty(lHealth.GetModules());
+        }
+
+        [Fact]
+        public void MaintenanceParameterChange_IsStored_AndShownInTheHistory()
+        {
+            // NewParameterWindow adds it with logging on, ParametersView's grid edit changes it.
+            Assert.True(mUser.Parameters.Insert("tests_history", "old", 0, "tests", "tests", true));
+            mUser.Parameters.Update("new", "tests_history", "Club Maintenance", 0);
+
+            Assert.Equal("new", mUser.Parameters.GetParameterValueFromDatabase("tests_history"));
+            Assert.Contains(mUser.Parameters.GetHistory(), h => h.Name == "tests_history" && h.OldValue == "old" && h.NewValue == "new");
+        }
+    }
+}
