@@ -441,7 +441,16 @@ namespace Drabezo.TorveNo.BusinessLayer
 
         public void InsertServiceLoggingInformation(string aText, string aModuleName = "")
         {
-            WriteLog(GeneralLogging.GeneralLogType.info, aText, "Service " + aModuleName);
+            // The service log (General.STSERVICELOGGING) is what ClubServer's logging window lists.
+            try
+            {
+                using (var lAdapter = new DataLayer.DLGeneralTableAdapters.STSERVICELOGGINGTableAdapter(ConnectionString))
+                    lAdapter.Insert(Now, ClubUtilities.Truncate(aModuleName ?? string.Empty, 250), ClubUtilities.Truncate(ComputerName ?? string.Empty, 250), aText);
+            }
+            catch
+            {
+                // A database that cannot be reached cannot take its own log either.
+            }
         }
 
         public void InsertLoggingWarning(string aText, string aModuleName = "")

@@ -77,6 +77,11 @@ namespace TorveNo.Tests
             });
         }
 
+        private void AddClubOne()
+        {
+            Scalar("IF NOT EXISTS (SELECT 1 FROM General.STDBPROFILE WHERE owner = 1) INSERT INTO General.STDBPROFILE (owner, name, active) VALUES (1, 'Club One', 1)");
+        }
+
         /// <summary>InfoJob's insert, then ProcessMessagesOutBox's fill without a modem: the e-mail rows of the outbox.</summary>
         private DLPlanner.STOUTBOXRow QueueAndFill(string aRecipient)
         {
@@ -105,6 +110,7 @@ namespace TorveNo.Tests
             new SmtpClient("127.0.0.1", lPort).Send(Mail(lItem));
             Assert.Contains("Members today: 12", lServer.Result);
 
+            lItem.Body = mUser.ApplyEmailBeacon(lItem.Body, lItem.Id, false);
             mUser.OutboxFactory.DeleteItem(lItem.Id);
             mUser.WithConnection(cn => DLSentItems.Insert(cn, lItem.RecipientAddress, lItem.Body, lItem.Subject, DateTime.Now, lItem.Id, lItem.AttachmentName, lItem.MemberId, lItem.OwnerId, lItem.InvoiceId, lItem.EmployeeId, lItem.SaleId, lItem.FileId, null, lItem.TemplateEmailId));
 
@@ -127,6 +133,20 @@ namespace TorveNo.Tests
             mUser.WithConnection(cn => DLOutbox.FillByTop100ClubServer(cn, lTable, "@", "@", DateTime.Now));
             Assert.DoesNotContain(lTable.Rows.Cast<DLPlanner.STOUTBOXRow>(), r => r.message_id == lItem.Id);
             Assert.True(new OutboxItem(mUser, lItem.Id).Failed);
+        }
+
+        [Fact]
+        public void InfoJob_QueuesTheClubInfoForEachRecipient()
+        {
+            AddClubOne();
+            mUser.Parameters.Insert("clubsms_function", "CAST({0} AS nvarchar(10)) + ' visits'", 0, "", "tests");
+            string lResult = new Club(mUser, 1).GetSMSInfo();
+            Assert.Equal("1 visits", lResult);
+            foreach (string lRecipient in "manager.info@example.org;+32470999888;".Split(';'))
+                if (lRecipient.Length > 3)
+                    mUser.WithConnection(cn => DLOutbox.Insert(cn, null, "Club Info", lResult, lRecipient, DateTime.Now, string.Empty, Environment.MachineName, true, 0, string.Empty, 1));
+
+            Assert.Equal(2, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM Planner.STOUTBOX WHERE message = '1 visits' AND subject = 'Club Info'")));
         }
 
         [Fact]
@@ -153,7 +173,7 @@ namespace TorveNo.Tests
         [Fact]
         public void Trends_AreInsertedForTheActiveClubs()
         {
-            Scalar("IF NOT EXISTS (SELECT 1 FROM General.STDBPROFILE WHERE owner = 1) INSERT INTO General.STDBPROFILE (owner, name, active) VALUES (1, 'Club One', 1)");
+            AddClubOne();
             Assert.True(mUser.Clubs.InsertTrends(true));
             Assert.True(Convert.ToInt32(Scalar("SELECT COUNT(*) FROM General.STTRENDS WHERE owner_id = 1")) > 0);
         }
@@ -198,13 +218,37 @@ namespace TorveNo.Tests
         [Fact]
         public void DailyDatabaseJob_CleansOldOutbox_AndStampsItsRun()
         {
-            Scalar("IF NOT EXISTS (SELECT 1 FROM General.STDBPROFILE WHERE owner = 1) INSERT INTO General.STDBPROFILE (owner, name, active) VALUES (1, 'Club One', 1)");
+            AddClubOne();
             mUser.WithConnection(cn => DLOutbox.Insert(cn, null, "Old", "Old", "old.mail@example.org", DateTime.Now.AddDays(-30), string.Empty, "tests", false, 0, string.Empty, 1, failed: true));
 
             new Club(mUser, 1).DailyDatabaseJob("Club Server");
 
+            // ServiceLoggingForm shows the run.
+            Assert.Contains(new ServiceLoggings(mUser, 1).GetData().Rows.Cast<System.Data.DataRow>(), r => r.ItemArray.Contains("DailyDatabaseJob"));
+
             Assert.Equal(0, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM Planner.STOUTBOX WHERE recipient_address = 'old.mail@example.org'")));
             Assert.Equal(DateTime.Today.ToString("dd/MM/yyyy"), mUser.Parameters.GetParameterValueFromDatabase("daily_jobs_last_run"));
+        }
+
+        [Fact]
+        public void MaintenanceClubAdded_IsStored_AndListed()
+        {
+            AddClubOne();
+            // ClubEditWindow.Save for a new club.
+            var lTable = (DLGeneral.STDBPROFILEDataTable)mUser.Clubs.GetData(false);
+            DLGeneral.STDBPROFILERow lRow = lTable.NewSTDBPROFILERow();
+            lRow.owner = lTable.Rows.Cast<DLGeneral.STDBPROFILERow>().Max(r => r.owner) + 1;
+            lRow.url = ""; lRow.email_display_name = ""; lRow.allow_add_members = true; lRow.allow_remove_members = true;
+            lRow.bank_account_nbr = ""; lRow.bank_bic = ""; lRow.bank_creditor_id = ""; lRow.fin_code = ""; lRow.vat = ""; lRow.allow_ticketdesk = false;
+            lRow.name = "Club Two"; lRow.address = "Dorp 1"; lRow.zip = "9000"; lRow.country = "BE"; lRow.telephone_nbr = ""; lRow.email_address = "two@example.org";
+            lRow.member_id_start = 20000; lRow.active = true;
+            lRow.allow_members = true; lRow.allow_checkin = true; lRow.allow_subs = true; lRow.allow_member_pays = true; lRow.allow_invoices = false;
+            lRow.allow_planner = true; lRow.allow_pos = true; lRow.allow_sales = false; lRow.allow_chatbot = false;
+            lTable.Rows.Add(lRow);
+            mUser.Clubs.Update();
+
+            Club lClub = new ConnectedUser(mUser.ConnectionString, "Tests").Clubs.FindByClubId(lRow.owner);
+            Assert.Equal("Club Two", lClub.Description);
         }
 
         [Fact]
