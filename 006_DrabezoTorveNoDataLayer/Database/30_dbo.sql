@@ -11,6 +11,14 @@ BEGIN
     RETURN GETDATE();
 END
 GO
+-- Whether the modem on @comport may send outbox message @message_id (ClubServer's fill for a local
+-- modem): one modem per database here, so every queued message may go through it.
+CREATE FUNCTION dbo.f_send_sms(@message_id int, @comport varchar(1024)) RETURNS bit
+AS
+BEGIN
+    RETURN 1;
+END
+GO
 -- A member's full name, first name first (as Member.FullName).
 CREATE FUNCTION dbo.GETNAME(@member_id int) RETURNS nvarchar(510)
 AS

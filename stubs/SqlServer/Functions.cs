@@ -361,7 +361,10 @@ namespace SqlServerStandIn
                             d = Math.Round(d, scale, MidpointRounding.AwayFromZero);
                             return scale == 0 ? (object)(long)d : (double)d;
                         }
-                    case SqlKind.Float: case SqlKind.Real: return D(v);
+                    case SqlKind.Float: case SqlKind.Real:
+                        // a datetime as float: days since 1900-01-01, the time as the fraction
+                        if (v is string fs && SqlType.TryParseDate(fs, out var fd)) return (fd - new DateTime(1900, 1, 1)).TotalDays;
+                        return D(v);
                     case SqlKind.Date: case SqlKind.DateTime: case SqlKind.DateTime2:
                         {
                             DateTime d;

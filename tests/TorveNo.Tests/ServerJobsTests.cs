@@ -150,6 +150,31 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void QueuedSms_IsPickedUpByTheModemsFill_AndRemovedOnceSent()
+        {
+            // Queued by the desktop; ProcessMessagesOutBox with the modem on a local COM port.
+            Assert.Equal(OutboxFactory.QueueResult.Queued, mUser.OutboxFactory.QueueMessage("Your class starts at 19:00", "+32 470 55 66 77", 1));
+            var lTable = new DLPlanner().STOUTBOX;
+            mUser.WithConnection(cn => DLOutbox.FillByCustomFunction(cn, lTable, string.Empty, DateTime.Now, "COM3"));
+            DLPlanner.STOUTBOXRow lRow = lTable.Rows.Cast<DLPlanner.STOUTBOXRow>().Single(r => r.recipient_address == "+32470556677");
+            Assert.Equal("Your class starts at 19:00", lRow.message);
+
+            // ProcessSMS after SendSMS returned.
+            mUser.WithConnection(cn => DLOutbox.DeleteMessage(cn, lRow.message_id));
+            mUser.WithConnection(cn => DLOutbox.FillByCustomFunction(cn, lTable, string.Empty, DateTime.Now, "COM3"));
+            Assert.DoesNotContain(lTable.Rows.Cast<DLPlanner.STOUTBOXRow>(), r => r.message_id == lRow.message_id);
+        }
+
+        [Fact]
+        public void Sms_PastTheDailyLimitOfAMobile_IsNotQueued()
+        {
+            for (int i = 0; i < 21; i++)
+                mUser.WithConnection(cn => DLSentItems.Insert(cn, "+32470000021", "Reminder", string.Empty, DateTime.Now, 0, string.Empty, 0, 1, null));
+            Assert.Equal(OutboxFactory.QueueResult.DailyLimitReached, mUser.OutboxFactory.QueueMessage("One more", "+32470000021", 1));
+            Assert.Equal(0, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM Planner.STOUTBOX WHERE recipient_address = '+32470000021'")));
+        }
+
+        [Fact]
         public void KitchenTicket_IsListedUntilPrinted()
         {
             int lTicketNo = 9001;
