@@ -11,6 +11,16 @@ BEGIN
     RETURN GETDATE();
 END
 GO
+-- Whether activity @cal_id switches a light (ClubServer's court lights): not cancelled, and its room
+-- or its set has a relay contact.
+CREATE FUNCTION dbo.F_SHOW_LIGHT(@cal_id int) RETURNS bit
+AS
+BEGIN
+    RETURN (SELECT CASE WHEN COUNT(*) > 0 THEN 1 ELSE 0 END FROM Planner.STCALENDAR c
+        LEFT JOIN Planner.STROOM r ON r.room_id = c.room_id LEFT JOIN Planner.STSET s ON s.set_id = c.plan_set_id
+        WHERE c.cal_id = @cal_id AND c.cancelled = 0 AND (ISNULL(r.contact_nbr, 0) > 0 OR ISNULL(s.contact_nbr, 0) > 0));
+END
+GO
 -- Whether the modem on @comport may send outbox message @message_id (ClubServer's fill for a local
 -- modem): one modem per database here, so every queued message may go through it.
 CREATE FUNCTION dbo.f_send_sms(@message_id int, @comport varchar(1024)) RETURNS bit

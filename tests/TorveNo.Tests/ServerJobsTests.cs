@@ -175,6 +175,21 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void CourtLights_OngoingBookingOfACourtWithARelay_IsRead()
+        {
+            Scalar("INSERT INTO Planner.STSET (set_id, contact_nbr) VALUES ('SQUASH3', 3)");
+            Scalar("INSERT INTO Planner.STCALENDAR (cal_description, plan_set_id, start_date, stop_date, max_items, cancelled) VALUES ('Squash court 3', 'SQUASH3', @a, @b, 2, 0)",
+                ("@a", DateTime.Now.AddMinutes(-10)), ("@b", DateTime.Now.AddMinutes(50)));
+
+            // RunSportcentrumZalvinix: what is booked now, and the relay contact of its court.
+            var lCalItems = new DLPlanner.STCALENDARDataTable();
+            mUser.WithConnection(cn => DLCalendarItems.FillByOngoing(cn, lCalItems, DateTime.Now, DateTime.Now));
+            var lCalItem = new CalendarItem(mUser, lCalItems.Rows.Cast<DLPlanner.STCALENDARRow>().Single(r => r.plan_set_id == "SQUASH3"));
+            Assert.True(lCalItem.HasProgram);
+            Assert.Equal(3, lCalItem.Program.ContactNumber);
+        }
+
+        [Fact]
         public void KitchenTicket_IsListedUntilPrinted()
         {
             int lTicketNo = 9001;
