@@ -187,6 +187,12 @@ namespace TorveNo.Tests
             var lCalItem = new CalendarItem(mUser, lCalItems.Rows.Cast<DLPlanner.STCALENDARRow>().Single(r => r.plan_set_id == "SQUASH3"));
             Assert.True(lCalItem.HasProgram);
             Assert.Equal(3, lCalItem.Program.ContactNumber);
+
+            // A timed bar item started on gate 5 (a billiard table) keeps its light on.
+            Scalar("INSERT INTO Pos.STPOSITEM (pos_name, timer, started, started_gate_nbr, started_member_id) VALUES ('Billiard 1', 1, @s, 5, 0)", ("@s", DateTime.Now.AddMinutes(-5)));
+            var lPosItems = new DLPos.STPOSITEMDataTable();
+            mUser.WithConnection(cn => DLPosItems.FillByStarted(cn, lPosItems));
+            Assert.Equal(5, lPosItems.Rows.Cast<DLPos.STPOSITEMRow>().Single(r => r.pos_name == "Billiard 1").started_gate_nbr);
         }
 
         [Fact]
