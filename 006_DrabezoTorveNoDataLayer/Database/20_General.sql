@@ -498,7 +498,7 @@ CREATE TABLE [General].[STLOGIN] (
     [member_id] int NULL,
     [emp_id] int NULL,
     [owner_id] int NULL,
-    [full_name] nvarchar(250) NULL,
+    [fullname] nvarchar(250) NULL,
     [app_name] nvarchar(250) NULL,
     [device_id] nvarchar(100) NULL,
     [created_on] datetime NULL DEFAULT (getdate()),
@@ -506,7 +506,7 @@ CREATE TABLE [General].[STLOGIN] (
     [success] bit NULL DEFAULT (0),
     [error_msg] nvarchar(250) NULL,
     [verification] nvarchar(250) NULL,
-    [id_used] nvarchar(250) NULL,
+    [login_used] nvarchar(250) NULL,
     [version] nvarchar(250) NULL
 );
 

@@ -28655,7 +28655,7 @@ namespace Drabezo.TorveNo.DataLayer {
             
             private global::System.Data.DataColumn columnowner_id;
             
-            private global::System.Data.DataColumn columnfull_name;
+            private global::System.Data.DataColumn columnfullname;
             
             private global::System.Data.DataColumn columnapp_name;
             
@@ -28671,7 +28671,7 @@ namespace Drabezo.TorveNo.DataLayer {
             
             private global::System.Data.DataColumn columnverification;
             
-            private global::System.Data.DataColumn columnid_used;
+            private global::System.Data.DataColumn columnlogin_used;
             
             private global::System.Data.DataColumn columnversion;
             
@@ -28742,9 +28742,9 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn full_nameColumn {
+            public global::System.Data.DataColumn fullnameColumn {
                 get {
-                    return this.columnfull_name;
+                    return this.columnfullname;
                 }
             }
             
@@ -28806,9 +28806,9 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn id_usedColumn {
+            public global::System.Data.DataColumn login_usedColumn {
                 get {
-                    return this.columnid_used;
+                    return this.columnlogin_used;
                 }
             }
             
@@ -28857,14 +28857,14 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STLOGINRow AddSTLOGINRow(int member_id, int emp_id, int owner_id, string full_name, string app_name, string device_id, global::System.DateTime created_on, bool overruled, bool success, string error_msg, string verification, string id_used, string version) {
+            public STLOGINRow AddSTLOGINRow(int member_id, int emp_id, int owner_id, string fullname, string app_name, string device_id, global::System.DateTime created_on, bool overruled, bool success, string error_msg, string verification, string login_used, string version) {
                 STLOGINRow rowSTLOGIN = ((STLOGINRow)(this.NewRow()));
                 object[] columnValuesArray = new object[] {
                         null,
                         member_id,
                         emp_id,
                         owner_id,
-                        full_name,
+                        fullname,
                         app_name,
                         device_id,
                         created_on,
@@ -28872,7 +28872,7 @@ namespace Drabezo.TorveNo.DataLayer {
                         success,
                         error_msg,
                         verification,
-                        id_used,
+                        login_used,
                         version};
                 rowSTLOGIN.ItemArray = columnValuesArray;
                 this.Rows.Add(rowSTLOGIN);
@@ -28907,7 +28907,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnmember_id = base.Columns["member_id"];
                 this.columnemp_id = base.Columns["emp_id"];
                 this.columnowner_id = base.Columns["owner_id"];
-                this.columnfull_name = base.Columns["full_name"];
+                this.columnfullname = base.Columns["fullname"];
                 this.columnapp_name = base.Columns["app_name"];
                 this.columndevice_id = base.Columns["device_id"];
                 this.columncreated_on = base.Columns["created_on"];
@@ -28915,7 +28915,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnsuccess = base.Columns["success"];
                 this.columnerror_msg = base.Columns["error_msg"];
                 this.columnverification = base.Columns["verification"];
-                this.columnid_used = base.Columns["id_used"];
+                this.columnlogin_used = base.Columns["login_used"];
                 this.columnversion = base.Columns["version"];
             }
             
@@ -28930,8 +28930,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnemp_id);
                 this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnowner_id);
-                this.columnfull_name = new global::System.Data.DataColumn("full_name", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnfull_name);
+                this.columnfullname = new global::System.Data.DataColumn("fullname", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnfullname);
                 this.columnapp_name = new global::System.Data.DataColumn("app_name", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnapp_name);
                 this.columndevice_id = new global::System.Data.DataColumn("device_id", typeof(string), null, global::System.Data.MappingType.Element);
@@ -28946,8 +28946,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnerror_msg);
                 this.columnverification = new global::System.Data.DataColumn("verification", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnverification);
-                this.columnid_used = new global::System.Data.DataColumn("id_used", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnid_used);
+                this.columnlogin_used = new global::System.Data.DataColumn("login_used", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnlogin_used);
                 this.columnversion = new global::System.Data.DataColumn("version", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnversion);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
@@ -29096,17 +29096,17 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string full_name {
+            public string fullname {
                 get {
                     try {
-                        return ((string)(this[this.tableSTLOGIN.full_nameColumn]));
+                        return ((string)(this[this.tableSTLOGIN.fullnameColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'full_name\' in table \'STLOGIN\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'fullname\' in table \'STLOGIN\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTLOGIN.full_nameColumn] = value;
+                    this[this.tableSTLOGIN.fullnameColumn] = value;
                 }
             }
             
@@ -29224,17 +29224,17 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string id_used {
+            public string login_used {
                 get {
                     try {
-                        return ((string)(this[this.tableSTLOGIN.id_usedColumn]));
+                        return ((string)(this[this.tableSTLOGIN.login_usedColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'id_used\' in table \'STLOGIN\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'login_used\' in table \'STLOGIN\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTLOGIN.id_usedColumn] = value;
+                    this[this.tableSTLOGIN.login_usedColumn] = value;
                 }
             }
             
@@ -29292,14 +29292,14 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isfull_nameNull() {
-                return this.IsNull(this.tableSTLOGIN.full_nameColumn);
+            public bool IsfullnameNull() {
+                return this.IsNull(this.tableSTLOGIN.fullnameColumn);
             }
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setfull_nameNull() {
-                this[this.tableSTLOGIN.full_nameColumn] = global::System.Convert.DBNull;
+            public void SetfullnameNull() {
+                this[this.tableSTLOGIN.fullnameColumn] = global::System.Convert.DBNull;
             }
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -29388,14 +29388,14 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isid_usedNull() {
-                return this.IsNull(this.tableSTLOGIN.id_usedColumn);
+            public bool Islogin_usedNull() {
+                return this.IsNull(this.tableSTLOGIN.login_usedColumn);
             }
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setid_usedNull() {
-                this[this.tableSTLOGIN.id_usedColumn] = global::System.Convert.DBNull;
+            public void Setlogin_usedNull() {
+                this[this.tableSTLOGIN.login_usedColumn] = global::System.Convert.DBNull;
             }
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

@@ -298,6 +298,24 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void MaintenanceSignIn_IsListedInTheLoginHistory()
+        {
+            AddClubOne();
+            int lEmpId = Convert.ToInt32(Scalar("INSERT INTO Employee.STEMP (name, firstname, active, password, allow_settings) VALUES ('Maes', 'Lore', 1, 'secret', 1); SELECT CAST(SCOPE_IDENTITY() AS int)"));
+            Employee lEmployee = mUser.Employees.FindById(lEmpId);
+
+            // SignInWindow: a wrong password, then the right one; LoginsView lists both.
+            Assert.False(lEmployee.LoginEmployee("guess", 1, AppType.CLUBMAINTENANCE, Environment.MachineName, "password", "1.0"));
+            Assert.True(lEmployee.LoginEmployee("secret", 1, AppType.CLUBMAINTENANCE, Environment.MachineName, "password", "1.0"));
+
+            System.Data.DataView lView = new Logins(mUser, DateTime.Today.AddDays(-14), 16).GetData().DefaultView;
+            lView.Sort = "seq_no DESC";
+            lView.RowFilter = "fullname LIKE '*Maes*' OR app_name LIKE '*Maes*' OR device_id LIKE '*Maes*' OR login_used LIKE '*Maes*' OR error_msg LIKE '*Maes*'";
+            Assert.Equal(2, lView.Count);
+            Assert.Equal("wrong password", lView[1]["error_msg"]);
+        }
+
+        [Fact]
         public void MaintenanceHealthCheck_ReportsChecksAndModules()
         {
             var lHealth = new DatabaseHealth(mUser);

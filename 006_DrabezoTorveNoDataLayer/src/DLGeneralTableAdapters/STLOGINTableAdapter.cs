@@ -142,7 +142,7 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
             tableMapping.ColumnMappings.Add("member_id", "member_id");
             tableMapping.ColumnMappings.Add("emp_id", "emp_id");
             tableMapping.ColumnMappings.Add("owner_id", "owner_id");
-            tableMapping.ColumnMappings.Add("full_name", "full_name");
+            tableMapping.ColumnMappings.Add("fullname", "fullname");
             tableMapping.ColumnMappings.Add("app_name", "app_name");
             tableMapping.ColumnMappings.Add("device_id", "device_id");
             tableMapping.ColumnMappings.Add("created_on", "created_on");
@@ -150,7 +150,7 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
             tableMapping.ColumnMappings.Add("success", "success");
             tableMapping.ColumnMappings.Add("error_msg", "error_msg");
             tableMapping.ColumnMappings.Add("verification", "verification");
-            tableMapping.ColumnMappings.Add("id_used", "id_used");
+            tableMapping.ColumnMappings.Add("login_used", "login_used");
             tableMapping.ColumnMappings.Add("version", "version");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new SqlCommand();
@@ -160,12 +160,12 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new SqlParameter("@Original_seq_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "seq_no", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO [General].[STLOGIN] ([member_id], [emp_id], [owner_id], [full_name], [app_name], [device_id], [created_on], [overruled], [success], [error_msg], [verification], [id_used], [version]) VALUES (@member_id, @emp_id, @owner_id, @full_name, @app_name, @device_id, @created_on, @overruled, @success, @error_msg, @verification, @id_used, @version);\r\nSELECT [seq_no], [member_id], [emp_id], [owner_id], [full_name], [app_name], [device_id], [created_on], [overruled], [success], [error_msg], [verification], [id_used], [version] FROM [General].[STLOGIN] WHERE ([seq_no] = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO [General].[STLOGIN] ([member_id], [emp_id], [owner_id], [fullname], [app_name], [device_id], [created_on], [overruled], [success], [error_msg], [verification], [login_used], [version]) VALUES (@member_id, @emp_id, @owner_id, @fullname, @app_name, @device_id, @created_on, @overruled, @success, @error_msg, @verification, @login_used, @version);\r\nSELECT [seq_no], [member_id], [emp_id], [owner_id], [fullname], [app_name], [device_id], [created_on], [overruled], [success], [error_msg], [verification], [login_used], [version] FROM [General].[STLOGIN] WHERE ([seq_no] = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@emp_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "emp_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@full_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "full_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@fullname", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "fullname", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@app_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "app_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@device_id", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "device_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@created_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -173,16 +173,16 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@success", global::System.Data.SqlDbType.Bit, 0, global::System.Data.ParameterDirection.Input, 0, 0, "success", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@error_msg", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "error_msg", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@verification", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "verification", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@id_used", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "id_used", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@login_used", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "login_used", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@version", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "version", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE [General].[STLOGIN] SET [member_id] = @member_id, [emp_id] = @emp_id, [owner_id] = @owner_id, [full_name] = @full_name, [app_name] = @app_name, [device_id] = @device_id, [created_on] = @created_on, [overruled] = @overruled, [success] = @success, [error_msg] = @error_msg, [verification] = @verification, [id_used] = @id_used, [version] = @version WHERE (([seq_no] = @Original_seq_no))";
+            this._adapter.UpdateCommand.CommandText = "UPDATE [General].[STLOGIN] SET [member_id] = @member_id, [emp_id] = @emp_id, [owner_id] = @owner_id, [fullname] = @fullname, [app_name] = @app_name, [device_id] = @device_id, [created_on] = @created_on, [overruled] = @overruled, [success] = @success, [error_msg] = @error_msg, [verification] = @verification, [login_used] = @login_used, [version] = @version WHERE (([seq_no] = @Original_seq_no))";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@emp_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "emp_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@full_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "full_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@fullname", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "fullname", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@app_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "app_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@device_id", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "device_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@created_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -190,7 +190,7 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@success", global::System.Data.SqlDbType.Bit, 0, global::System.Data.ParameterDirection.Input, 0, 0, "success", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@error_msg", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "error_msg", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@verification", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "verification", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@id_used", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "id_used", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@login_used", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "login_used", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@version", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "version", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@Original_seq_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "seq_no", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
@@ -207,17 +207,17 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
             this._commandCollection = new SqlCommand[3];
             this._commandCollection[0] = new SqlCommand();
             this._commandCollection[0].Connection = this.Connection;
-            this._commandCollection[0].CommandText = @"SELECT [seq_no], [member_id], [emp_id], [owner_id], [full_name], [app_name], [device_id], [created_on], [overruled], [success], [error_msg], [verification], [id_used], [version] FROM [General].[STLOGIN]";
+            this._commandCollection[0].CommandText = @"SELECT [seq_no], [member_id], [emp_id], [owner_id], [fullname], [app_name], [device_id], [created_on], [overruled], [success], [error_msg], [verification], [login_used], [version] FROM [General].[STLOGIN]";
             this._commandCollection[0].CommandType = global::System.Data.CommandType.Text;
             this._commandCollection[1] = new SqlCommand();
             this._commandCollection[1].Connection = this.Connection;
-            this._commandCollection[1].CommandText = @"SELECT [seq_no], [member_id], [emp_id], [owner_id], [full_name], [app_name], [device_id], [created_on], [overruled], [success], [error_msg], [verification], [id_used], [version] FROM [General].[STLOGIN] WHERE (created_on >= @date_from) AND (created_on < @date_to) ORDER BY created_on DESC";
+            this._commandCollection[1].CommandText = @"SELECT [seq_no], [member_id], [emp_id], [owner_id], [fullname], [app_name], [device_id], [created_on], [overruled], [success], [error_msg], [verification], [login_used], [version] FROM [General].[STLOGIN] WHERE (created_on >= @date_from) AND (created_on < @date_to) ORDER BY created_on DESC";
             this._commandCollection[1].CommandType = global::System.Data.CommandType.Text;
             this._commandCollection[1].Parameters.Add(new SqlParameter("@date_from", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._commandCollection[1].Parameters.Add(new SqlParameter("@date_to", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._commandCollection[2] = new SqlCommand();
             this._commandCollection[2].Connection = this.Connection;
-            this._commandCollection[2].CommandText = @"SELECT TOP (1) [seq_no], [member_id], [emp_id], [owner_id], [full_name], [app_name], [device_id], [created_on], [overruled], [success], [error_msg], [verification], [id_used], [version] FROM [General].[STLOGIN] WHERE (member_id = @member_id) AND (success = 1) ORDER BY created_on DESC";
+            this._commandCollection[2].CommandText = @"SELECT TOP (1) [seq_no], [member_id], [emp_id], [owner_id], [fullname], [app_name], [device_id], [created_on], [overruled], [success], [error_msg], [verification], [login_used], [version] FROM [General].[STLOGIN] WHERE (member_id = @member_id) AND (success = 1) ORDER BY created_on DESC";
             this._commandCollection[2].CommandType = global::System.Data.CommandType.Text;
             this._commandCollection[2].Parameters.Add(new SqlParameter("@member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
         }
@@ -320,7 +320,7 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
         [DebuggerNonUserCode()]
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [HelpKeyword("vs.data.TableAdapter")]
-        public virtual int Insert(global::System.Nullable<int> member_id, global::System.Nullable<int> emp_id, global::System.Nullable<int> owner_id, string full_name, string app_name, string device_id, global::System.Nullable<global::System.DateTime> created_on, global::System.Nullable<bool> overruled, global::System.Nullable<bool> success, string error_msg, string verification, string id_used, string version) {
+        public virtual int Insert(global::System.Nullable<int> member_id, global::System.Nullable<int> emp_id, global::System.Nullable<int> owner_id, string fullname, string app_name, string device_id, global::System.Nullable<global::System.DateTime> created_on, global::System.Nullable<bool> overruled, global::System.Nullable<bool> success, string error_msg, string verification, string login_used, string version) {
             if ((member_id.HasValue == true)) {
                 this.Adapter.InsertCommand.Parameters[0].Value = ((int)(member_id.Value));
             }
@@ -339,11 +339,11 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
             else {
                 this.Adapter.InsertCommand.Parameters[2].Value = global::System.DBNull.Value;
             }
-            if ((full_name == null)) {
+            if ((fullname == null)) {
                 this.Adapter.InsertCommand.Parameters[3].Value = global::System.DBNull.Value;
             }
             else {
-                this.Adapter.InsertCommand.Parameters[3].Value = ((string)(full_name));
+                this.Adapter.InsertCommand.Parameters[3].Value = ((string)(fullname));
             }
             if ((app_name == null)) {
                 this.Adapter.InsertCommand.Parameters[4].Value = global::System.DBNull.Value;
@@ -387,11 +387,11 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
             else {
                 this.Adapter.InsertCommand.Parameters[10].Value = ((string)(verification));
             }
-            if ((id_used == null)) {
+            if ((login_used == null)) {
                 this.Adapter.InsertCommand.Parameters[11].Value = global::System.DBNull.Value;
             }
             else {
-                this.Adapter.InsertCommand.Parameters[11].Value = ((string)(id_used));
+                this.Adapter.InsertCommand.Parameters[11].Value = ((string)(login_used));
             }
             if ((version == null)) {
                 this.Adapter.InsertCommand.Parameters[12].Value = global::System.DBNull.Value;
