@@ -300,14 +300,18 @@ CREATE TABLE [Employee].[STNEEDSCOVER] (
 GO
 
 CREATE TABLE [Employee].[STROSTERPATTERN] (
-    [emp_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [pattern_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [owner_id] int NULL,
+    [emp_id] int NULL,
     [name] nvarchar(250) NULL,
-    [cycle_weeks] nvarchar(250) NULL,
+    [cycle_weeks] int NULL,
     [start_date] datetime NULL,
     [end_date] datetime NULL,
+    [is_template] bit NOT NULL DEFAULT ((0)),
+    [created_by] nvarchar(250) NULL,
+    [created_on] datetime NULL,
     [changed_by] nvarchar(250) NULL,
     [changed_on] datetime NULL,
-    [pattern_id] int NULL,
     [deleted_on] datetime NULL,
     [generated_until] datetime NULL
 );

@@ -458,7 +458,7 @@ CREATE TABLE [General].[STJOBLOG] (
     [log_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [job_id] int NULL,
     [log_text] nvarchar(max) NULL,
-    [created_on] datetime NULL DEFAULT (getdate()),
+    [logged_on] datetime NULL DEFAULT (getdate()),
     [created_by] nvarchar(250) NULL
 );
 

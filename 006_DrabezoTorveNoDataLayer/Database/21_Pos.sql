@@ -572,11 +572,11 @@ CREATE TABLE [Pos].[STSALESORDERSTATUSFLOW] (
 
 CREATE TABLE [Pos].[STSTOCKHISTORY] (
     [history_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [created_by] nvarchar(250) NULL,
-    [item_description] nvarchar(250) NULL,
-    [old_stock] int NULL,
-    [new_stock] int NULL,
-    [created_on] datetime NULL DEFAULT (getdate())
+    [emp_name] nvarchar(250) NULL,
+    [pos_item_name] nvarchar(250) NULL,
+    [old_value] int NULL,
+    [new_value] int NULL,
+    [logged_on] datetime NULL DEFAULT (getdate())
 );
 
 CREATE TABLE [Pos].[STSTOCKITEM] (

@@ -19251,7 +19251,7 @@ namespace Drabezo.TorveNo.DataLayer {
             
             private global::System.Data.DataColumn columnlog_text;
             
-            private global::System.Data.DataColumn columncreated_on;
+            private global::System.Data.DataColumn columnlogged_on;
             
             private global::System.Data.DataColumn columncreated_by;
             
@@ -19314,9 +19314,9 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn created_onColumn {
+            public global::System.Data.DataColumn logged_onColumn {
                 get {
-                    return this.columncreated_on;
+                    return this.columnlogged_on;
                 }
             }
             
@@ -19365,13 +19365,13 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STJOBLOGRow AddSTJOBLOGRow(int job_id, string log_text, global::System.DateTime created_on, string created_by) {
+            public STJOBLOGRow AddSTJOBLOGRow(int job_id, string log_text, global::System.DateTime logged_on, string created_by) {
                 STJOBLOGRow rowSTJOBLOG = ((STJOBLOGRow)(this.NewRow()));
                 object[] columnValuesArray = new object[] {
                         null,
                         job_id,
                         log_text,
-                        created_on,
+                        logged_on,
                         created_by};
                 rowSTJOBLOG.ItemArray = columnValuesArray;
                 this.Rows.Add(rowSTJOBLOG);
@@ -19405,7 +19405,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnlog_id = base.Columns["log_id"];
                 this.columnjob_id = base.Columns["job_id"];
                 this.columnlog_text = base.Columns["log_text"];
-                this.columncreated_on = base.Columns["created_on"];
+                this.columnlogged_on = base.Columns["logged_on"];
                 this.columncreated_by = base.Columns["created_by"];
             }
             
@@ -19418,8 +19418,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnjob_id);
                 this.columnlog_text = new global::System.Data.DataColumn("log_text", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnlog_text);
-                this.columncreated_on = new global::System.Data.DataColumn("created_on", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncreated_on);
+                this.columnlogged_on = new global::System.Data.DataColumn("logged_on", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnlogged_on);
                 this.columncreated_by = new global::System.Data.DataColumn("created_by", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncreated_by);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
@@ -19552,17 +19552,17 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.DateTime created_on {
+            public global::System.DateTime logged_on {
                 get {
                     try {
-                        return ((global::System.DateTime)(this[this.tableSTJOBLOG.created_onColumn]));
+                        return ((global::System.DateTime)(this[this.tableSTJOBLOG.logged_onColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'created_on\' in table \'STJOBLOG\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'logged_on\' in table \'STJOBLOG\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTJOBLOG.created_onColumn] = value;
+                    this[this.tableSTJOBLOG.logged_onColumn] = value;
                 }
             }
             
@@ -19608,14 +19608,14 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_onNull() {
-                return this.IsNull(this.tableSTJOBLOG.created_onColumn);
+            public bool Islogged_onNull() {
+                return this.IsNull(this.tableSTJOBLOG.logged_onColumn);
             }
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_onNull() {
-                this[this.tableSTJOBLOG.created_onColumn] = global::System.Convert.DBNull;
+            public void Setlogged_onNull() {
+                this[this.tableSTJOBLOG.logged_onColumn] = global::System.Convert.DBNull;
             }
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

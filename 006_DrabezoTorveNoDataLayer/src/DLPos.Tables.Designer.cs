@@ -23091,15 +23091,15 @@ namespace Drabezo.TorveNo.DataLayer {
             
             private global::System.Data.DataColumn columnhistory_id;
             
-            private global::System.Data.DataColumn columncreated_by;
+            private global::System.Data.DataColumn columnemp_name;
             
-            private global::System.Data.DataColumn columnitem_description;
+            private global::System.Data.DataColumn columnpos_item_name;
             
-            private global::System.Data.DataColumn columnold_stock;
+            private global::System.Data.DataColumn columnold_value;
             
-            private global::System.Data.DataColumn columnnew_stock;
+            private global::System.Data.DataColumn columnnew_value;
             
-            private global::System.Data.DataColumn columncreated_on;
+            private global::System.Data.DataColumn columnlogged_on;
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
@@ -23144,41 +23144,41 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn created_byColumn {
+            public global::System.Data.DataColumn emp_nameColumn {
                 get {
-                    return this.columncreated_by;
+                    return this.columnemp_name;
                 }
             }
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn item_descriptionColumn {
+            public global::System.Data.DataColumn pos_item_nameColumn {
                 get {
-                    return this.columnitem_description;
+                    return this.columnpos_item_name;
                 }
             }
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn old_stockColumn {
+            public global::System.Data.DataColumn old_valueColumn {
                 get {
-                    return this.columnold_stock;
+                    return this.columnold_value;
                 }
             }
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn new_stockColumn {
+            public global::System.Data.DataColumn new_valueColumn {
                 get {
-                    return this.columnnew_stock;
+                    return this.columnnew_value;
                 }
             }
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn created_onColumn {
+            public global::System.Data.DataColumn logged_onColumn {
                 get {
-                    return this.columncreated_on;
+                    return this.columnlogged_on;
                 }
             }
             
@@ -23219,15 +23219,15 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSTOCKHISTORYRow AddSTSTOCKHISTORYRow(string created_by, string item_description, int old_stock, int new_stock, global::System.DateTime created_on) {
+            public STSTOCKHISTORYRow AddSTSTOCKHISTORYRow(string emp_name, string pos_item_name, int old_value, int new_value, global::System.DateTime logged_on) {
                 STSTOCKHISTORYRow rowSTSTOCKHISTORY = ((STSTOCKHISTORYRow)(this.NewRow()));
                 object[] columnValuesArray = new object[] {
                         null,
-                        created_by,
-                        item_description,
-                        old_stock,
-                        new_stock,
-                        created_on};
+                        emp_name,
+                        pos_item_name,
+                        old_value,
+                        new_value,
+                        logged_on};
                 rowSTSTOCKHISTORY.ItemArray = columnValuesArray;
                 this.Rows.Add(rowSTSTOCKHISTORY);
                 return rowSTSTOCKHISTORY;
@@ -23258,11 +23258,11 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             internal void InitVars() {
                 this.columnhistory_id = base.Columns["history_id"];
-                this.columncreated_by = base.Columns["created_by"];
-                this.columnitem_description = base.Columns["item_description"];
-                this.columnold_stock = base.Columns["old_stock"];
-                this.columnnew_stock = base.Columns["new_stock"];
-                this.columncreated_on = base.Columns["created_on"];
+                this.columnemp_name = base.Columns["emp_name"];
+                this.columnpos_item_name = base.Columns["pos_item_name"];
+                this.columnold_value = base.Columns["old_value"];
+                this.columnnew_value = base.Columns["new_value"];
+                this.columnlogged_on = base.Columns["logged_on"];
             }
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -23270,16 +23270,16 @@ namespace Drabezo.TorveNo.DataLayer {
             private void InitClass() {
                 this.columnhistory_id = new global::System.Data.DataColumn("history_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnhistory_id);
-                this.columncreated_by = new global::System.Data.DataColumn("created_by", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncreated_by);
-                this.columnitem_description = new global::System.Data.DataColumn("item_description", typeof(string), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnitem_description);
-                this.columnold_stock = new global::System.Data.DataColumn("old_stock", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnold_stock);
-                this.columnnew_stock = new global::System.Data.DataColumn("new_stock", typeof(int), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnnew_stock);
-                this.columncreated_on = new global::System.Data.DataColumn("created_on", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columncreated_on);
+                this.columnemp_name = new global::System.Data.DataColumn("emp_name", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnemp_name);
+                this.columnpos_item_name = new global::System.Data.DataColumn("pos_item_name", typeof(string), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnpos_item_name);
+                this.columnold_value = new global::System.Data.DataColumn("old_value", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnold_value);
+                this.columnnew_value = new global::System.Data.DataColumn("new_value", typeof(int), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnnew_value);
+                this.columnlogged_on = new global::System.Data.DataColumn("logged_on", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
+                base.Columns.Add(this.columnlogged_on);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
                                 this.columnhistory_id}, true));
                 this.columnhistory_id.AutoIncrement = true;
@@ -23378,142 +23378,142 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string created_by {
+            public string emp_name {
                 get {
                     try {
-                        return ((string)(this[this.tableSTSTOCKHISTORY.created_byColumn]));
+                        return ((string)(this[this.tableSTSTOCKHISTORY.emp_nameColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'created_by\' in table \'STSTOCKHISTORY\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'emp_name\' in table \'STSTOCKHISTORY\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTSTOCKHISTORY.created_byColumn] = value;
+                    this[this.tableSTSTOCKHISTORY.emp_nameColumn] = value;
                 }
             }
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public string item_description {
+            public string pos_item_name {
                 get {
                     try {
-                        return ((string)(this[this.tableSTSTOCKHISTORY.item_descriptionColumn]));
+                        return ((string)(this[this.tableSTSTOCKHISTORY.pos_item_nameColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'item_description\' in table \'STSTOCKHISTORY\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'pos_item_name\' in table \'STSTOCKHISTORY\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTSTOCKHISTORY.item_descriptionColumn] = value;
+                    this[this.tableSTSTOCKHISTORY.pos_item_nameColumn] = value;
                 }
             }
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int old_stock {
+            public int old_value {
                 get {
                     try {
-                        return ((int)(this[this.tableSTSTOCKHISTORY.old_stockColumn]));
+                        return ((int)(this[this.tableSTSTOCKHISTORY.old_valueColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'old_stock\' in table \'STSTOCKHISTORY\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'old_value\' in table \'STSTOCKHISTORY\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTSTOCKHISTORY.old_stockColumn] = value;
+                    this[this.tableSTSTOCKHISTORY.old_valueColumn] = value;
                 }
             }
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public int new_stock {
+            public int new_value {
                 get {
                     try {
-                        return ((int)(this[this.tableSTSTOCKHISTORY.new_stockColumn]));
+                        return ((int)(this[this.tableSTSTOCKHISTORY.new_valueColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'new_stock\' in table \'STSTOCKHISTORY\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'new_value\' in table \'STSTOCKHISTORY\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTSTOCKHISTORY.new_stockColumn] = value;
+                    this[this.tableSTSTOCKHISTORY.new_valueColumn] = value;
                 }
             }
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.DateTime created_on {
+            public global::System.DateTime logged_on {
                 get {
                     try {
-                        return ((global::System.DateTime)(this[this.tableSTSTOCKHISTORY.created_onColumn]));
+                        return ((global::System.DateTime)(this[this.tableSTSTOCKHISTORY.logged_onColumn]));
                     }
                     catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'created_on\' in table \'STSTOCKHISTORY\' is DBNull.", e);
+                        throw new global::System.Data.StrongTypingException("The value for column \'logged_on\' in table \'STSTOCKHISTORY\' is DBNull.", e);
                     }
                 }
                 set {
-                    this[this.tableSTSTOCKHISTORY.created_onColumn] = value;
+                    this[this.tableSTSTOCKHISTORY.logged_onColumn] = value;
                 }
             }
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_byNull() {
-                return this.IsNull(this.tableSTSTOCKHISTORY.created_byColumn);
+            public bool Isemp_nameNull() {
+                return this.IsNull(this.tableSTSTOCKHISTORY.emp_nameColumn);
             }
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_byNull() {
-                this[this.tableSTSTOCKHISTORY.created_byColumn] = global::System.Convert.DBNull;
+            public void Setemp_nameNull() {
+                this[this.tableSTSTOCKHISTORY.emp_nameColumn] = global::System.Convert.DBNull;
             }
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isitem_descriptionNull() {
-                return this.IsNull(this.tableSTSTOCKHISTORY.item_descriptionColumn);
+            public bool Ispos_item_nameNull() {
+                return this.IsNull(this.tableSTSTOCKHISTORY.pos_item_nameColumn);
             }
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setitem_descriptionNull() {
-                this[this.tableSTSTOCKHISTORY.item_descriptionColumn] = global::System.Convert.DBNull;
+            public void Setpos_item_nameNull() {
+                this[this.tableSTSTOCKHISTORY.pos_item_nameColumn] = global::System.Convert.DBNull;
             }
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isold_stockNull() {
-                return this.IsNull(this.tableSTSTOCKHISTORY.old_stockColumn);
+            public bool Isold_valueNull() {
+                return this.IsNull(this.tableSTSTOCKHISTORY.old_valueColumn);
             }
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setold_stockNull() {
-                this[this.tableSTSTOCKHISTORY.old_stockColumn] = global::System.Convert.DBNull;
+            public void Setold_valueNull() {
+                this[this.tableSTSTOCKHISTORY.old_valueColumn] = global::System.Convert.DBNull;
             }
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isnew_stockNull() {
-                return this.IsNull(this.tableSTSTOCKHISTORY.new_stockColumn);
+            public bool Isnew_valueNull() {
+                return this.IsNull(this.tableSTSTOCKHISTORY.new_valueColumn);
             }
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setnew_stockNull() {
-                this[this.tableSTSTOCKHISTORY.new_stockColumn] = global::System.Convert.DBNull;
+            public void Setnew_valueNull() {
+                this[this.tableSTSTOCKHISTORY.new_valueColumn] = global::System.Convert.DBNull;
             }
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Iscreated_onNull() {
-                return this.IsNull(this.tableSTSTOCKHISTORY.created_onColumn);
+            public bool Islogged_onNull() {
+                return this.IsNull(this.tableSTSTOCKHISTORY.logged_onColumn);
             }
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setcreated_onNull() {
-                this[this.tableSTSTOCKHISTORY.created_onColumn] = global::System.Convert.DBNull;
+            public void Setlogged_onNull() {
+                this[this.tableSTSTOCKHISTORY.logged_onColumn] = global::System.Convert.DBNull;
             }
         }
         

@@ -415,7 +415,8 @@ namespace SqlServerStandIn
             }
             if (spec is DeleteSpecification del)
             {
-                int next = FirstReal(toks, first + 1);
+                // DELETE TOP (n) FROM: the word after the removed TOP decides
+                int next = FirstReal(toks, (del.TopRowFilter?.LastTokenIndex ?? first) + 1);
                 if (toks[next].TokenType != TSqlTokenType.From) tr.Replace(first, first, () => "DELETE FROM");
                 if (del.FromClause != null && cteWhere == null) AliasTarget(tr, del.Target, del.FromClause, del.WhereClause, null, ctx, true);
             }

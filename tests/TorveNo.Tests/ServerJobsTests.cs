@@ -258,7 +258,10 @@ namespace TorveNo.Tests
             lSaved = new Jobs(mUser).Single(j => j.Description == "Retention tests");
             Assert.False(lSaved.LastRunFailed);
             Assert.False(lSaved.ShouldRunNow);
-            Assert.Single(lSaved.GetHistory.Rows);
+            // JobsView lists the history newest first.
+            System.Data.DataView lHistory = lSaved.GetHistory.DefaultView;
+            lHistory.Sort = "logged_on DESC";
+            Assert.StartsWith("Executed", Convert.ToString(lHistory[0]["log_text"]));
         }
 
         [Fact]
@@ -267,7 +270,10 @@ namespace TorveNo.Tests
             AddClubOne();
             mUser.WithConnection(cn => DLOutbox.Insert(cn, null, "Old", "Old", "old.mail@example.org", DateTime.Now.AddDays(-30), string.Empty, "tests", false, 0, string.Empty, 1, failed: true));
 
+            DateTime lStart = mUser.Now;
             new Club(mUser, 1).DailyDatabaseJob("Club Server");
+            // JobsView reports the errors the nightly steps logged (the licence heartbeat aside: no licence server here).
+            Assert.Equal(0, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM General.STLOGGING WHERE log_type = 1 AND logged_on >= @s AND source NOT LIKE '%Heartbeat%' AND source NOT LIKE 'SendClubError%'", ("@s", lStart))));
 
             // ServiceLoggingForm shows the run.
             Assert.Contains(new ServiceLoggings(mUser, 1).GetData().Rows.Cast<System.Data.DataRow>(), r => r.ItemArray.Contains("DailyDatabaseJob"));

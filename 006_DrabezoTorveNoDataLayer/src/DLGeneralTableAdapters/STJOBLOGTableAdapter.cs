@@ -141,7 +141,7 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
             tableMapping.ColumnMappings.Add("log_id", "log_id");
             tableMapping.ColumnMappings.Add("job_id", "job_id");
             tableMapping.ColumnMappings.Add("log_text", "log_text");
-            tableMapping.ColumnMappings.Add("created_on", "created_on");
+            tableMapping.ColumnMappings.Add("logged_on", "logged_on");
             tableMapping.ColumnMappings.Add("created_by", "created_by");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new SqlCommand();
@@ -151,19 +151,19 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new SqlParameter("@Original_log_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "log_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO [General].[STJOBLOG] ([job_id], [log_text], [created_on], [created_by]) VALUES (@job_id, @log_text, @created_on, @created_by);\r\nSELECT [log_id], [job_id], [log_text], [created_on], [created_by] FROM [General].[STJOBLOG] WHERE ([log_id] = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO [General].[STJOBLOG] ([job_id], [log_text], [logged_on], [created_by]) VALUES (@job_id, @log_text, @logged_on, @created_by);\r\nSELECT [log_id], [job_id], [log_text], [logged_on], [created_by] FROM [General].[STJOBLOG] WHERE ([log_id] = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@job_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "job_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@log_text", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "log_text", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@created_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@logged_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "logged_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@created_by", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_by", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE [General].[STJOBLOG] SET [job_id] = @job_id, [log_text] = @log_text, [created_on] = @created_on, [created_by] = @created_by WHERE (([log_id] = @Original_log_id))";
+            this._adapter.UpdateCommand.CommandText = "UPDATE [General].[STJOBLOG] SET [job_id] = @job_id, [log_text] = @log_text, [logged_on] = @logged_on, [created_by] = @created_by WHERE (([log_id] = @Original_log_id))";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@job_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "job_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@log_text", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "log_text", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@created_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@logged_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "logged_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@created_by", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_by", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@Original_log_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "log_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
@@ -180,11 +180,11 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
             this._commandCollection = new SqlCommand[2];
             this._commandCollection[0] = new SqlCommand();
             this._commandCollection[0].Connection = this.Connection;
-            this._commandCollection[0].CommandText = @"SELECT [log_id], [job_id], [log_text], [created_on], [created_by] FROM [General].[STJOBLOG]";
+            this._commandCollection[0].CommandText = @"SELECT [log_id], [job_id], [log_text], [logged_on], [created_by] FROM [General].[STJOBLOG]";
             this._commandCollection[0].CommandType = global::System.Data.CommandType.Text;
             this._commandCollection[1] = new SqlCommand();
             this._commandCollection[1].Connection = this.Connection;
-            this._commandCollection[1].CommandText = @"SELECT [log_id], [job_id], [log_text], [created_on], [created_by] FROM [General].[STJOBLOG] WHERE (job_id = @job_id) ORDER BY created_on DESC";
+            this._commandCollection[1].CommandText = @"SELECT [log_id], [job_id], [log_text], [logged_on], [created_by] FROM [General].[STJOBLOG] WHERE (job_id = @job_id) ORDER BY logged_on DESC";
             this._commandCollection[1].CommandType = global::System.Data.CommandType.Text;
             this._commandCollection[1].Parameters.Add(new SqlParameter("@job_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "job_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
         }
@@ -275,7 +275,7 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
         [DebuggerNonUserCode()]
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [HelpKeyword("vs.data.TableAdapter")]
-        public virtual int Insert(global::System.Nullable<int> job_id, string log_text, global::System.Nullable<global::System.DateTime> created_on, string created_by) {
+        public virtual int Insert(global::System.Nullable<int> job_id, string log_text, global::System.Nullable<global::System.DateTime> logged_on, string created_by) {
             if ((job_id.HasValue == true)) {
                 this.Adapter.InsertCommand.Parameters[0].Value = ((int)(job_id.Value));
             }
@@ -288,8 +288,8 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
             else {
                 this.Adapter.InsertCommand.Parameters[1].Value = ((string)(log_text));
             }
-            if ((created_on.HasValue == true)) {
-                this.Adapter.InsertCommand.Parameters[2].Value = ((global::System.DateTime)(created_on.Value));
+            if ((logged_on.HasValue == true)) {
+                this.Adapter.InsertCommand.Parameters[2].Value = ((global::System.DateTime)(logged_on.Value));
             }
             else {
                 this.Adapter.InsertCommand.Parameters[2].Value = global::System.DBNull.Value;

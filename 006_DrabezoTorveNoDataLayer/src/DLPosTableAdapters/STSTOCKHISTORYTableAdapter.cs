@@ -139,11 +139,11 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
             tableMapping.SourceTable = "Table";
             tableMapping.DataSetTable = "STSTOCKHISTORY";
             tableMapping.ColumnMappings.Add("history_id", "history_id");
-            tableMapping.ColumnMappings.Add("created_by", "created_by");
-            tableMapping.ColumnMappings.Add("item_description", "item_description");
-            tableMapping.ColumnMappings.Add("old_stock", "old_stock");
-            tableMapping.ColumnMappings.Add("new_stock", "new_stock");
-            tableMapping.ColumnMappings.Add("created_on", "created_on");
+            tableMapping.ColumnMappings.Add("emp_name", "emp_name");
+            tableMapping.ColumnMappings.Add("pos_item_name", "pos_item_name");
+            tableMapping.ColumnMappings.Add("old_value", "old_value");
+            tableMapping.ColumnMappings.Add("new_value", "new_value");
+            tableMapping.ColumnMappings.Add("logged_on", "logged_on");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
@@ -152,22 +152,22 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new SqlParameter("@Original_history_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "history_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO [Pos].[STSTOCKHISTORY] ([created_by], [item_description], [old_stock], [new_stock], [created_on]) VALUES (@created_by, @item_description, @old_stock, @new_stock, @created_on);\r\nSELECT [history_id], [created_by], [item_description], [old_stock], [new_stock], [created_on] FROM [Pos].[STSTOCKHISTORY] WHERE ([history_id] = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO [Pos].[STSTOCKHISTORY] ([emp_name], [pos_item_name], [old_value], [new_value], [logged_on]) VALUES (@emp_name, @pos_item_name, @old_value, @new_value, @logged_on);\r\nSELECT [history_id], [emp_name], [pos_item_name], [old_value], [new_value], [logged_on] FROM [Pos].[STSTOCKHISTORY] WHERE ([history_id] = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
-            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@created_by", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_by", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@item_description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "item_description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@old_stock", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "old_stock", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@new_stock", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "new_stock", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@created_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@emp_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "emp_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@pos_item_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "pos_item_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@old_value", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "old_value", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@new_value", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "new_value", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@logged_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "logged_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE [Pos].[STSTOCKHISTORY] SET [created_by] = @created_by, [item_description] = @item_description, [old_stock] = @old_stock, [new_stock] = @new_stock, [created_on] = @created_on WHERE (([history_id] = @Original_history_id))";
+            this._adapter.UpdateCommand.CommandText = "UPDATE [Pos].[STSTOCKHISTORY] SET [emp_name] = @emp_name, [pos_item_name] = @pos_item_name, [old_value] = @old_value, [new_value] = @new_value, [logged_on] = @logged_on WHERE (([history_id] = @Original_history_id))";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
-            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@created_by", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_by", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@item_description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "item_description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@old_stock", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "old_stock", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@new_stock", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "new_stock", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@created_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@emp_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "emp_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@pos_item_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "pos_item_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@old_value", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "old_value", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@new_value", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "new_value", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@logged_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "logged_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@Original_history_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "history_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
@@ -183,11 +183,11 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
             this._commandCollection = new SqlCommand[2];
             this._commandCollection[0] = new SqlCommand();
             this._commandCollection[0].Connection = this.Connection;
-            this._commandCollection[0].CommandText = @"SELECT [history_id], [created_by], [item_description], [old_stock], [new_stock], [created_on] FROM [Pos].[STSTOCKHISTORY]";
+            this._commandCollection[0].CommandText = @"SELECT [history_id], [emp_name], [pos_item_name], [old_value], [new_value], [logged_on] FROM [Pos].[STSTOCKHISTORY]";
             this._commandCollection[0].CommandType = global::System.Data.CommandType.Text;
             this._commandCollection[1] = new SqlCommand();
             this._commandCollection[1].Connection = this.Connection;
-            this._commandCollection[1].CommandText = @"SELECT [history_id], [created_by], [item_description], [old_stock], [new_stock], [created_on] FROM [Pos].[STSTOCKHISTORY] WHERE (created_on >= @date_from) AND (created_on < @date_to) ORDER BY created_on DESC";
+            this._commandCollection[1].CommandText = @"SELECT [history_id], [emp_name], [pos_item_name], [old_value], [new_value], [logged_on] FROM [Pos].[STSTOCKHISTORY] WHERE (logged_on >= @date_from) AND (logged_on < @date_to) ORDER BY logged_on DESC";
             this._commandCollection[1].CommandType = global::System.Data.CommandType.Text;
             this._commandCollection[1].Parameters.Add(new SqlParameter("@date_from", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._commandCollection[1].Parameters.Add(new SqlParameter("@date_to", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -282,33 +282,33 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
         [DebuggerNonUserCode()]
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [HelpKeyword("vs.data.TableAdapter")]
-        public virtual int Insert(string created_by, string item_description, global::System.Nullable<int> old_stock, global::System.Nullable<int> new_stock, global::System.Nullable<global::System.DateTime> created_on) {
-            if ((created_by == null)) {
+        public virtual int Insert(string emp_name, string pos_item_name, global::System.Nullable<int> old_value, global::System.Nullable<int> new_value, global::System.Nullable<global::System.DateTime> logged_on) {
+            if ((emp_name == null)) {
                 this.Adapter.InsertCommand.Parameters[0].Value = global::System.DBNull.Value;
             }
             else {
-                this.Adapter.InsertCommand.Parameters[0].Value = ((string)(created_by));
+                this.Adapter.InsertCommand.Parameters[0].Value = ((string)(emp_name));
             }
-            if ((item_description == null)) {
+            if ((pos_item_name == null)) {
                 this.Adapter.InsertCommand.Parameters[1].Value = global::System.DBNull.Value;
             }
             else {
-                this.Adapter.InsertCommand.Parameters[1].Value = ((string)(item_description));
+                this.Adapter.InsertCommand.Parameters[1].Value = ((string)(pos_item_name));
             }
-            if ((old_stock.HasValue == true)) {
-                this.Adapter.InsertCommand.Parameters[2].Value = ((int)(old_stock.Value));
+            if ((old_value.HasValue == true)) {
+                this.Adapter.InsertCommand.Parameters[2].Value = ((int)(old_value.Value));
             }
             else {
                 this.Adapter.InsertCommand.Parameters[2].Value = global::System.DBNull.Value;
             }
-            if ((new_stock.HasValue == true)) {
-                this.Adapter.InsertCommand.Parameters[3].Value = ((int)(new_stock.Value));
+            if ((new_value.HasValue == true)) {
+                this.Adapter.InsertCommand.Parameters[3].Value = ((int)(new_value.Value));
             }
             else {
                 this.Adapter.InsertCommand.Parameters[3].Value = global::System.DBNull.Value;
             }
-            if ((created_on.HasValue == true)) {
-                this.Adapter.InsertCommand.Parameters[4].Value = ((global::System.DateTime)(created_on.Value));
+            if ((logged_on.HasValue == true)) {
+                this.Adapter.InsertCommand.Parameters[4].Value = ((global::System.DateTime)(logged_on.Value));
             }
             else {
                 this.Adapter.InsertCommand.Parameters[4].Value = global::System.DBNull.Value;
