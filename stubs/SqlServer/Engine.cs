@@ -138,7 +138,9 @@ namespace SqlServerStandIn
             Raw("CREATE VIEW \"sys.databases\" AS SELECT 'TorveNo' AS name, 5 AS database_id, 150 AS compatibility_level, 'SIMPLE' AS recovery_model_desc, 0 AS is_read_only, 'ONLINE' AS state_desc");
             // catalogue views of server administration: present, and empty here
             Raw("CREATE VIEW \"sys.database_principals\" AS SELECT 'dbo' AS name, 'S' AS type, 1 AS principal_id WHERE 0");
-            Raw("CREATE VIEW \"sys.backup_devices\" AS SELECT '' AS name, '' AS physical_name, 2 AS type WHERE 0");
+            // backup devices: what sp_addumpdevice registers (BACKUP DATABASE writes a copy of the data there)
+            Raw("CREATE TABLE \"sys._backup_devices\" (name TEXT PRIMARY KEY COLLATE NOCASE, physical_name TEXT, type INTEGER)");
+            Raw("CREATE VIEW \"sys.backup_devices\" AS SELECT name, physical_name, type FROM \"sys._backup_devices\"");
             Raw("CREATE VIEW \"sys.partitions\" AS SELECT 0 AS object_id, 0 AS index_id, 0 AS partition_id, 0 AS rows WHERE 0");
             Raw("CREATE VIEW \"sys.allocation_units\" AS SELECT 0 AS container_id, 0 AS total_pages, 0 AS used_pages WHERE 0");
             Raw("CREATE VIEW \"sys.dm_db_partition_stats\" AS SELECT 0 AS object_id, 0 AS reserved_page_count, 0 AS row_count WHERE 0");

@@ -274,6 +274,17 @@ namespace SqlServerStandIn
                         ctx.Scope.Vars.Remove("@__t");
                         return Flow.Normal;
                     }
+                case BackupDatabaseStatement s:
+                    {
+                        // BACKUP DATABASE ... TO DISK = file: a full copy of the data in that file
+                        var dev = s.Devices.FirstOrDefault() ?? throw new TsqlError(3201, "No backup device given.");
+                        string file = dev.PhysicalDevice != null ? Convert.ToString(Eval(dev.PhysicalDevice, ctx))
+                            : Convert.ToString(Scalar(ctx, "SELECT physical_name FROM \"sys._backup_devices\" WHERE name = " + Translator.Literal(dev.LogicalDevice?.Identifier?.Value ?? Convert.ToString(Eval(dev.LogicalDevice.ValueExpression, ctx)))));
+                        if (string.IsNullOrEmpty(file)) throw new TsqlError(3201, "Cannot open backup device ''.");
+                        if (System.IO.File.Exists(file)) System.IO.File.Delete(file);
+                        Exec(ctx, "VACUUM INTO " + Translator.Literal(file));
+                        return Flow.Normal;
+                    }
                 default:
                     throw new TsqlError(50000, "The SQL Server stand-in does not run " + st.GetType().Name + " statements.");
             }
@@ -744,6 +755,17 @@ namespace SqlServerStandIn
                             _objects.Remove(table); _objects[target] = target;
                             if (_tables.Remove(table, out var ti)) { ti.Name = target; _tables[target] = ti; }
                         }
+                        return 0;
+                    }
+                case "sp_addumpdevice":
+                case "sp_dropdevice":
+                    {
+                        string Named(string n) => Convert.ToString(args.FirstOrDefault(a => a.Name != null && Norm(a.Name).Equals(n, StringComparison.OrdinalIgnoreCase))?.Value);
+                        ctx.Scope.Vars["@__n"] = new Var { Value = Named("@logicalname") };
+                        ctx.Scope.Vars["@__p"] = new Var { Value = Named("@physicalname") };
+                        Exec(ctx, bare.ToLowerInvariant() == "sp_dropdevice" ? "DELETE FROM \"sys._backup_devices\" WHERE name = @__n"
+                            : "INSERT INTO \"sys._backup_devices\" (name, physical_name, type) VALUES (@__n, @__p, 2)");
+                        ctx.Scope.Vars.Remove("@__n"); ctx.Scope.Vars.Remove("@__p");
                         return 0;
                     }
                 case "sp_getapplock": case "sp_releaseapplock": case "sp_setapprole": case "sp_recompile": case "sp_updatestats":

@@ -196,6 +196,29 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void Backup_IsWrittenToTheRegisteredDevice()
+        {
+            string lFolder = Path.Combine(Path.GetTempPath(), "torveno-backup-" + Guid.NewGuid().ToString("N"));
+            var lBackup = new DatabaseBackup(mUser);
+            // Registered once in the desktop's backup window; BackupDatabase runs it at start-up and every night.
+            string lPhysical = lBackup.AddDevice("ClubBackup", lFolder, "club.bak");
+            try
+            {
+                Assert.Contains("ClubBackup", lBackup.GetDevices());
+                string lFile = lBackup.Backup("ClubBackup");
+                Assert.EndsWith("_" + mUser.Now.DayOfWeek.ToString().ToLower() + ".bak", lFile);
+                Assert.True(new FileInfo(lFile).Length > 0);
+                File.Delete(lFile);
+            }
+            finally
+            {
+                lBackup.DropDevice("ClubBackup");
+                Directory.Delete(lFolder, true);
+            }
+            Assert.DoesNotContain("ClubBackup", lBackup.GetDevices());
+        }
+
+        [Fact]
         public void KitchenTicket_IsListedUntilPrinted()
         {
             int lTicketNo = 9001;
