@@ -103,19 +103,31 @@ namespace TorveNo.Tests
         public void OutboxEmail_IsSent_RemovedFromTheOutbox_AndKeptInSentItems()
         {
             DLPlanner.STOUTBOXRow lRow = QueueAndFill("info.sent@example.org");
+            // Member.SendEmail writes an attachment onto the newest outbox row of the address.
+            byte[] lPdf = { 37, 80, 68, 70, 45, 49 };
+            using (var lAdapter = new Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters.STOUTBOXTableAdapter(mUser.ConnectionString))
+                lAdapter.UpdateAttachment(lPdf, Convert.ToInt32(lAdapter.SelectMaxMessageId("info.sent@example.org", 0)));
+
             var lItem = new OutboxItem(mUser, lRow.message_id);
             Assert.True(lItem.StoreMessage);
+            MailMessage lMail = Mail(lItem);
+            lMail.Attachments.Add(new Attachment(new MemoryStream(lItem.Attachment), "invoice.pdf"));
 
             Task<string> lServer = SmtpListener("250 ok", out int lPort);
-            new SmtpClient("127.0.0.1", lPort).Send(Mail(lItem));
+            new SmtpClient("127.0.0.1", lPort).Send(lMail);
             Assert.Contains("Members today: 12", lServer.Result);
+            Assert.Contains("invoice.pdf", lServer.Result);
 
+            // ProcessEmails after a successful send.
             lItem.Body = mUser.ApplyEmailBeacon(lItem.Body, lItem.Id, false);
             mUser.OutboxFactory.DeleteItem(lItem.Id);
             mUser.WithConnection(cn => DLSentItems.Insert(cn, lItem.RecipientAddress, lItem.Body, lItem.Subject, DateTime.Now, lItem.Id, lItem.AttachmentName, lItem.MemberId, lItem.OwnerId, lItem.InvoiceId, lItem.EmployeeId, lItem.SaleId, lItem.FileId, null, lItem.TemplateEmailId));
+            int lSentId = (int)mUser.WithConnection(cn => DLSentItems.SelectLastMsgId(cn, lItem.RecipientAddress));
+            mUser.WithConnection(cn => DLSentItems.UpdateAttachment(cn, lItem.Attachment, lSentId));
 
             Assert.Equal(0, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM Planner.STOUTBOX WHERE message_id = @id", ("@id", lItem.Id))));
             Assert.Equal("Club Info", Scalar("SELECT subject FROM Planner.STSENTITEMS WHERE original_message_id = @id", ("@id", lItem.Id)));
+            Assert.Equal(lPdf, (byte[])Scalar("SELECT attachment FROM Planner.STSENTITEMS WHERE message_out_id = @id", ("@id", lSentId)));
         }
 
         [Fact]
