@@ -318,6 +318,21 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void MaintenanceParameter_IsRenamed_MovedToAClub_AndRemoved()
+        {
+            AddClubOne();
+            // ParametersView's grid edits of the name and club columns, then Remove.
+            Assert.True(mUser.Parameters.Insert("tests_rename", "x", 0, "", "tests", false));
+            Assert.True(mUser.Parameters.Rename("tests_rename", "tests_renamed", 0));
+            mUser.Parameters.UpdateOwnerId("tests_renamed", 0, 1);
+            Assert.Equal(1, Convert.ToInt32(Scalar("SELECT owner_id FROM General.STPARAMETER WHERE name = 'tests_renamed'")));
+            Assert.Equal(0, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM General.STPARAMETER WHERE name = 'tests_rename'")));
+
+            mUser.Parameters.Remove("tests_renamed", 1);
+            Assert.Equal(0, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM General.STPARAMETER WHERE name = 'tests_renamed'")));
+        }
+
+        [Fact]
         public void MaintenanceClubAdded_IsStored_AndListed()
         {
             AddClubOne();
