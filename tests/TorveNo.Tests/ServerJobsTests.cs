@@ -372,11 +372,33 @@ namespace TorveNo.Tests
         }
 
         [Fact]
-        public void MaintenanceHealthCheck_ReportsChecksAndModules()
+        public void MaintenanceClubCopied_IsStoredUnderTheNextNumber()
         {
-            var lHealth = new DatabaseHealth(mUser);
-            Assert.NotEmpty(lHealth.RunDatabaseChecks());
-            Assert.NotEmpty(lHealth.GetModules());
+            AddClubOne();
+            // ClubsView.Copy_Click: the copy takes the next free club number.
+            int lNew = mUser.Clubs.GetData(includeMultiClub: false).Rows.Cast<System.Data.DataRow>().Max(r => Convert.ToInt32(r["owner"])) + 1;
+            Assert.True(mUser.Clubs.CopyClub(1, lNew));
+            Assert.Contains("Club One", Convert.ToString(Scalar("SELECT name FROM General.STDBPROFILE WHERE owner = @o", ("@o", lNew))));
+        }
+
+        [Fact]
+        public void MaintenanceHealthCheck_ReportsAFailedDatabaseJob()
+        {
+            var lJob = new Job(mUser) { Description = "Missing procedure tests", JobContent = "dbo.sp_no_such_job", Active = true, RunTimestamp = TimeSpan.Zero,
+                Monday = true, Tuesday = true, Wednesday = true, Thursday = true, Friday = true, Saturday = true, Sunday = true };
+            lJob.Interval = null;
+            lJob.SetValidFromEmpty();
+            lJob.SetValidUntilEmpty();
+            lJob.Update("Club Maintenance");
+            Job lSaved = new Jobs(mUser).Single(j => j.Description == "Missing procedure tests");
+            Assert.ThrowsAny<Exception>(() => lSaved.RunJob(Environment.MachineName));
+
+            // DatabaseView's check: every check runs, and the failed job is named.
+            List<HealthCheck> lChecks = new DatabaseHealth(mUser).RunDatabaseChecks();
+            HealthCheck lJobs = lChecks.Single(c => c.Key == "database_jobs");
+            Assert.Equal(HealthStatus.Error, lJobs.Status);
+            Assert.Contains("Missing procedure tests", lJobs.Detail);
+            Assert.Contains(lChecks, c => c.Key == "modules");
         }
 
         [Fact]
