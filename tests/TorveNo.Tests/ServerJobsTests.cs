@@ -184,6 +184,9 @@ namespace TorveNo.Tests
                 mUser.WithConnection(cn => DLSentItems.Insert(cn, "+32470000021", "Reminder", string.Empty, DateTime.Now, 0, string.Empty, 0, 1, null));
             Assert.Equal(OutboxFactory.QueueResult.DailyLimitReached, mUser.OutboxFactory.QueueMessage("One more", "+32470000021", 1));
             Assert.Equal(0, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM Planner.STOUTBOX WHERE recipient_address = '+32470000021'")));
+            // The held-back text is kept in sent items, once per attempt.
+            Assert.Equal(OutboxFactory.QueueResult.DailyLimitReached, mUser.OutboxFactory.QueueMessage("One more", "+32470000021", 1));
+            Assert.Equal(2, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM Planner.STSENTITEMS WHERE recipient_address = '+32470000021' AND message = 'One more'")));
         }
 
         [Fact]

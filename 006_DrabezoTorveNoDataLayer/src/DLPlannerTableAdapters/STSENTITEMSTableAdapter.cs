@@ -328,13 +328,13 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int DeleteMessage(int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STSENTITEMS WHERE ([set_sequence_no] = @id)", "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STSENTITEMS WHERE ([message_out_id] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillById(DLPlanner.STSENTITEMSDataTable dataTable, int id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSENTITEMS WHERE ([set_sequence_no] = @id)", "@id", id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSENTITEMS WHERE ([message_out_id] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -346,7 +346,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual byte[] GetAttachment(int id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT TOP 1 set_sequence_no FROM Planner.STSENTITEMS WHERE ([set_sequence_no] = @id)", "@id", id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT TOP 1 attachment FROM Planner.STSENTITEMS WHERE ([message_out_id] = @id)", "@id", id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return default(byte[]);
@@ -373,19 +373,19 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(string recipient_address, string body, string empty, global::System.DateTime p3, int outbox_email, string empty2, int member_id, int owner_id, string p8, int? emp_id, int? sale_id, string p11, string p12, int? template_email_id, string p14, string p15, int? order_id, string sender, int? cal_id, int? reservation_id) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STSENTITEMS ([recipient_address], [member_id], [owner_id], [emp_id], [sale_id], [sender], [cal_id]) VALUES (@recipient_address, @member_id, @owner_id, @emp_id, @sale_id, @sender, @cal_id)", "@recipient_address", recipient_address, "@body", body, "@empty", empty, "@p3", p3, "@outbox_email", outbox_email, "@empty2", empty2, "@member_id", member_id, "@owner_id", owner_id, "@p8", p8, "@emp_id", emp_id, "@sale_id", sale_id, "@p11", p11, "@p12", p12, "@template_email_id", template_email_id, "@p14", p14, "@p15", p15, "@order_id", order_id, "@sender", sender, "@cal_id", cal_id, "@reservation_id", reservation_id));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STSENTITEMS ([recipient_address], [message], [subject], [sent_on], [original_message_id], [attachment_name], [member_id], [owner_id], [emp_id], [sale_id], [email_id], [order_id], [sender], [cal_id], [set_sequence_no]) VALUES (@recipient_address, @body, @empty, @p3, @outbox_email, @empty2, @member_id, @owner_id, @emp_id, @sale_id, @template_email_id, @order_id, @sender, @cal_id, @reservation_id)", "@recipient_address", recipient_address, "@body", body, "@empty", empty, "@p3", p3, "@outbox_email", outbox_email, "@empty2", empty2, "@member_id", member_id, "@owner_id", owner_id, "@p8", p8, "@emp_id", emp_id, "@sale_id", sale_id, "@p11", p11, "@p12", p12, "@template_email_id", template_email_id, "@p14", p14, "@p15", p15, "@order_id", order_id, "@sender", sender, "@cal_id", cal_id, "@reservation_id", reservation_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int UpdateReadOn(global::System.DateTime p0, int id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STSENTITEMS SET set_sequence_no = set_sequence_no WHERE ([set_sequence_no] = @id)", "@p0", p0, "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STSENTITEMS SET read_on = @p0 WHERE ([message_out_id] = @id)", "@p0", p0, "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int UpdateReadOnById(global::System.DateTime p0, int id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STSENTITEMS SET set_sequence_no = set_sequence_no WHERE ([set_sequence_no] = @id)", "@p0", p0, "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STSENTITEMS SET read_on = @p0 WHERE ([message_out_id] = @id)", "@p0", p0, "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
