@@ -58,7 +58,7 @@ namespace TorveNo
             CommandBar = SepaUi.Bar(_selection, _go, cancel);
 
             var stack = new System.Windows.Controls.StackPanel();
-            stack.Children.Add(SepaUi.TotalCard(_amount, _amountSub));
+            stack.Children.Add(SepaUi.TotalCard(_amount, _amountSub, null));
             stack.Children.Add(SepaUi.Card(
                 T.Or("lblBatch", "Batch"),
                 SepaUi.Columns(new GridLength[] { new GridLength(1, GridUnitType.Star), new GridLength(150) }
@@ -393,7 +393,7 @@ namespace TorveNo
 
         readonly CheckBox _chkStatus = InvoiceCreateUi.Switch(true);
         readonly ComboBox _cmbStatus = InvoiceCreateUi.ConfigComboBox(240);
-        readonly CheckBox _chkReminders = InvoiceCreateUi.Switch();
+        readonly CheckBox _chkReminders = InvoiceCreateUi.Switch(false);
         readonly ComboBox _cmbReminders = InvoiceCreateUi.ConfigComboBox(240);
 
         private InvoiceUpdateWindow(Window aOwner, ConnectedUser aUser, List<int> aInvoiceIds)
@@ -645,7 +645,7 @@ namespace TorveNo
                 Mouse.OverrideCursor = Cursors.Wait;
                 foreach (Member lMember in lMembers.Values)
                 {
-                    lMember.ReminderStatus = MemberReminderStatus.No;
+                    lMember.ReminderStatus = MemberReminderStatus.NoReminders;
                 }
                 Saved = true;
                 return true;
@@ -654,8 +654,8 @@ namespace TorveNo
             // Any mode other than off for the invoice or off for the customer means automatic
             // reminders.
             InvoiceReminderStatus lStatus = lMode == ReminderOffInvoice
-                ? InvoiceReminderStatus.No
-                : InvoiceReminderStatus.Auto;
+                ? InvoiceReminderStatus.Stopped
+                : InvoiceReminderStatus.Default;
             foreach (int lId in _ids)
             {
                 new Invoice(_user, lId).ReminderStatus = lStatus;

@@ -10,7 +10,7 @@ using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.BusinessLayer.General.Mail;
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.Logon;
-using Drabezo.TorveNo.UI.Entities;
+using Colors = System.Windows.Media.Colors;
 
 namespace TorveNo;
 
@@ -1463,7 +1463,7 @@ public class InvoiceViewModel : ObservableObject
                 _invoice.InvoiceType = lType;
                 if (lMemberId > 0) _invoice.MemberId = lMemberId; else _invoice.ClearMemberId();
                 ReturnModel? lUpdate = _invoice.Update(lEmployeeName);
-                if (lUpdate != null && lUpdate.ReturnCode != ReturnCodes.SuccessfulReturn)
+                if (lUpdate != null && lUpdate.ReturnCode != ReturnCodes.Success)
                 { Warn?.Invoke(lUpdate.Message); return false; }
             }
 
@@ -1515,7 +1515,7 @@ public class InvoiceViewModel : ObservableObject
         ReturnModel? lResult;
         try { lResult = _invoice.Delete(Emp); }
         catch (Exception lEx) { Warn?.Invoke(lEx.Message); return; }
-        if (lResult != null && lResult.ReturnCode != ReturnCodes.SuccessfulReturn)
+        if (lResult != null && lResult.ReturnCode != ReturnCodes.Success)
         { Warn?.Invoke(lResult.Message); return; }
         _dirty = false;
         ShellLinks.RaiseInvoiceRemoved(_invoice.Id);
@@ -1749,7 +1749,7 @@ public class InvoiceViewModel : ObservableObject
             // The status update is awaited. If the user moved to another document meanwhile, the
             // old result must not overwrite what is shown.
             if (!ReferenceEquals(lInvoice, _invoice)) return;
-            if (lUpdate != null && lUpdate.ReturnCode != ReturnCodes.SuccessfulReturn)
+            if (lUpdate != null && lUpdate.ReturnCode != ReturnCodes.Success)
             {
                 _peppolText = string.Empty; _peppolTip = lUpdate.Message ?? string.Empty; _peppolIcon = "Invoices/Error64.png";
                 RaisePeppol();
@@ -1781,7 +1781,7 @@ public class InvoiceViewModel : ObservableObject
         try
         {
             ReturnModel lCheck = await lInvoice.CheckPeppolRegistration();
-            if (lCheck.ReturnCode != ReturnCodes.SuccessfulReturn)
+            if (lCheck.ReturnCode != ReturnCodes.Success)
             {
                 LoadPeppol();
                 Warn?.Invoke(PeppolCheckFailedText(lCheck));
@@ -1798,7 +1798,7 @@ public class InvoiceViewModel : ObservableObject
             ReturnModel lSend = await lInvoice.Send2Peppol(lPdf);
             LoadPeppol();
             ShellLinks.RaiseInvoiceChanged(lInvoice.Id);
-            if (lSend.ReturnCode != ReturnCodes.SuccessfulReturn) { Warn?.Invoke(lSend.Message); }
+            if (lSend.ReturnCode != ReturnCodes.Success) { Warn?.Invoke(lSend.Message); }
         }
         catch (Exception lEx) { Warn?.Invoke(lEx.Message); }
         finally { _peppolSending = false; RaisePeppol(); }
@@ -1834,13 +1834,13 @@ public class InvoiceViewModel : ObservableObject
             Member? lMember = null;
             try { lMember = _invoice.Member; } catch { }
             int lCount = 0; DateTime? lOn = null;
-            InvoiceReminderStatus lStatus = InvoiceReminderStatus.Automatic;
+            InvoiceReminderStatus lStatus = InvoiceReminderStatus.Default;
             try { lStatus = _invoice.GetReminderState(ref lCount, ref lOn); } catch { }
 
             // The customer-level switch wins over the invoice-level one. The ids 0, 1 and 2 match
             // the Reminders list filled in FillLists.
-            int lChoice = lMember != null && lMember.ReminderStatus == MemberReminderStatus.InActive ? 2
-                        : lStatus == InvoiceReminderStatus.DisabledForInvoice ? 1
+            int lChoice = lMember != null && lMember.ReminderStatus == MemberReminderStatus.NoReminders ? 2
+                        : lStatus == InvoiceReminderStatus.Stopped ? 1
                         : 0;
             _reminder = Reminders.FirstOrDefault(r => (int)r.Id == lChoice);
 
@@ -1869,7 +1869,7 @@ public class InvoiceViewModel : ObservableObject
         try
         {
             Member? lMember = _invoice.Member;
-            bool lMemberOff = lMember != null && lMember.ReminderStatus == MemberReminderStatus.InActive;
+            bool lMemberOff = lMember != null && lMember.ReminderStatus == MemberReminderStatus.NoReminders;
             int lChoice = (int)(_reminder?.Id ?? 0);
             // Turning reminders off for the customer affects all of that customer's documents, so
             // it is confirmed first.
@@ -1877,7 +1877,7 @@ public class InvoiceViewModel : ObservableObject
             {
                 if (lMember == null) { Warn?.Invoke(T.Or("msgnomemberoninvoice", "Deze factuur is niet aan een klantenfiche gekoppeld.")); LoadReminderState(); return; }
                 if (!(Ask?.Invoke(T.Or("msgreminderoffcustomer", "Dit schakelt de rappels uit voor ALLE facturen van deze klant, ook toekomstige. Doorgaan?")) ?? false)) { LoadReminderState(); return; }
-                lMember.ReminderStatus = MemberReminderStatus.InActive;
+                lMember.ReminderStatus = MemberReminderStatus.NoReminders;
             }
             else
             {
@@ -1886,9 +1886,9 @@ public class InvoiceViewModel : ObservableObject
                 if (lMemberOff)
                 {
                     if (!(Ask?.Invoke(T.Or("msgreminderoncustomer", "Dit zet de rappels weer aan voor ALLE facturen van deze klant. Doorgaan?")) ?? false)) { LoadReminderState(); return; }
-                    lMember.ReminderStatus = MemberReminderStatus.Active;
+                    lMember.ReminderStatus = MemberReminderStatus.Default;
                 }
-                _invoice.ReminderStatus = lChoice == 1 ? InvoiceReminderStatus.DisabledForInvoice : InvoiceReminderStatus.Automatic;
+                _invoice.ReminderStatus = lChoice == 1 ? InvoiceReminderStatus.Stopped : InvoiceReminderStatus.Default;
             }
         }
         catch (Exception lEx) { Warn?.Invoke(lEx.Message); }

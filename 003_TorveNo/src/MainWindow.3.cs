@@ -8,22 +8,16 @@ using System.Windows.Documents;
 using System.Windows.Interop;
 using System.Windows.Threading;
 using Drabezo.TorveNo.BusinessLayer;
-using Drabezo.TorveNo.BusinessLayer.BusinessModels;
+using static Drabezo.TorveNo.BusinessLayer.BusinessModels;
 using Drabezo.TorveNo.Logon;
-using TorveNo.Forms;
 using TorveNo.Helpers;
 using MahApps.Metro.IconPacks;
 using Microsoft.Web.WebView2.Core;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using static Drabezo.TorveNo.BusinessLayer.CalendarGroups;
-using static Drabezo.TorveNo.BusinessLayer.InvoiceLines;
-using static Drabezo.TorveNo.BusinessLayer.WebCalls;
-using static Drabezo.TorveNo.DataLayer.DataHelper;
 using static Drabezo.TorveNo.Logon.ClientSettings;
-using static TorveNo.Helpers.Card;
 using static TorveNo.Helpers.FingerPrintReader;
-using static TorveNo.Helpers.MailGun;
 
 namespace TorveNo
 {

@@ -120,8 +120,8 @@ namespace TorveNo
             if (this.Period.HasRange)
             {
                 (DateTime from, DateTime to) r = this.Period.Range();
-                filters.Add(new FilterKeyValueOperator("CREATEDONFROM", r.from, FilterOperatorType.BiggerThanEquals));
-                filters.Add(new FilterKeyValueOperator("CREATEDONTO", r.to, FilterOperatorType.SmallerThanEquals));
+                filters.Add(new FilterKeyValueOperator("CREATEDONFROM", r.from, FilterOperatorType.GreaterThanEqual));
+                filters.Add(new FilterKeyValueOperator("CREATEDONTO", r.to, FilterOperatorType.LessThanEqual));
             }
 
             // Club, employee and factory are read here on the calling thread, so the returned
@@ -138,7 +138,7 @@ namespace TorveNo
         protected override Object KeyOf(OrderSearchRow r) => r.Id;
         protected override IEnumerable<OrderSearchRow> Sort(IEnumerable<OrderSearchRow> aRows) => aRows.OrderByDescending(r => r.Id);
 
-        protected override String Totals(IList<OrderSearchRow> aSelected) => OrderSearchViewModel.AmountTotals(aSelected, r => r.Total);
+        protected override String Totals(IList<OrderSearchRow> aSelected) => AmountTotals(aSelected, r => r.Total);
 
         private OrderSearchRow ToRow(DataRow r)
         {

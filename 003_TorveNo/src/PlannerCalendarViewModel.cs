@@ -7,6 +7,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using Colors = System.Windows.Media.Colors;
 
 namespace TorveNo
 {
@@ -465,7 +466,7 @@ namespace TorveNo
 						if (lAbsence == null) { continue; }
 
 						lCaptions.Add(new PlannerCaption { Resource = lResource, At = lDay, Text = AbsenceCaption(lAbsence),
-							IsAbsence = true, Sick = lAbsence.AbsenceType == EmployeeAbsence.AbsenceTypeType.Sickness });
+							IsAbsence = true, Sick = lAbsence.AbsenceType == EmployeeAbsence.AbsenceTypeType.Sick });
 					}
 				}
 			}
@@ -477,13 +478,13 @@ namespace TorveNo
 		/// <summary>"Ziekte" of "Verlof", plus "(voormiddag)" of "(namiddag)", plus "?" bij een aanvraag.</summary>
 		internal static string AbsenceCaption(EmployeeAbsence aAbsence)
 		{
-			string lText = aAbsence.AbsenceType == EmployeeAbsence.AbsenceTypeType.Sickness
+			string lText = aAbsence.AbsenceType == EmployeeAbsence.AbsenceTypeType.Sick
 				? T.Or("lblTasksSickness", "Ziekte") : T.Or("lblTasksLeave", "Verlof");
 			if (aAbsence.Part == EmployeeAbsence.AbsencePartType.Morning)
 				lText += " (" + T.Or("lblTasksMorning", "voormiddag").ToLowerInvariant() + ")";
 			else if (aAbsence.Part == EmployeeAbsence.AbsencePartType.Afternoon)
 				lText += " (" + T.Or("lblTasksAfternoon", "namiddag").ToLowerInvariant() + ")";
-			if (aAbsence.Status == EmployeeAbsence.AbsenceStatusType.Requested)
+			if (aAbsence.Status == EmployeeAbsence.AbsenceStatusType.Pending)
 				lText += " ?";
 			return lText;
 		}

@@ -143,7 +143,7 @@ namespace TorveNo
         public bool NotBookable { get { return Kind == RosterKind.Shift && Block != null && !Block.Bookable; } }
 
         /// <summary>A request an employee sent that nobody has decided yet</summary>
-        public bool Pending { get { return Absence != null && Absence.Status == AbsenceStatus.Pending; } }
+        public bool Pending { get { return Absence != null && Absence.Status == (int)EmployeeAbsence.AbsenceStatusType.Pending; } }
 
         /// <summary>The shift overlaps another shift, or falls during an approved absence.</summary>
         public bool Conflict { get; set; }
@@ -200,7 +200,7 @@ namespace TorveNo
         public static string AbsenceTitle(TaskAbsenceBand aBand)
         {
             if (aBand == null) return string.Empty;
-            if (aBand.Kind == TaskKind.Sickness) return T.Or("lblTasksSickness", "Ziekte");
+            if (aBand.Kind == (int)EmployeeAbsence.AbsenceTypeType.Sick) return T.Or("lblTasksSickness", "Ziekte");
             switch ((EmployeeAbsence.AbsenceSubType)aBand.Sub)
             {
                 case EmployeeAbsence.AbsenceSubType.Recup:     return T.Or("lblTasksRecup", "Recup / overuren");
@@ -458,7 +458,7 @@ namespace TorveNo
                 {
                     // The span is half-open, so To is the first day not shown.
                     if (lDay < From || lDay >= To) continue;
-                    RosterKind lLeave = lBand.Kind == TaskKind.Sickness ? RosterKind.Sick : RosterKind.Leave;
+                    RosterKind lLeave = lBand.Kind == (int)EmployeeAbsence.AbsenceTypeType.Sick ? RosterKind.Sick : RosterKind.Leave;
                     Add(new RosterEntry
                     {
                         Kind = lLeave, EmployeeId = lBand.EmployeeId, Day = lDay, Absence = lBand,
@@ -467,7 +467,7 @@ namespace TorveNo
                     });
                     // Only approved absences mark days for conflicts. A pending request is shown
                     // but never flags a shift.
-                    if (lBand.Status == AbsenceStatus.Approved)
+                    if (lBand.Status == (int)EmployeeAbsence.AbsenceStatusType.Approved)
                     {
                         lApproved.Add(Tuple.Create(lBand.EmployeeId, lDay));
                     }

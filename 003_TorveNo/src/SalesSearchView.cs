@@ -362,14 +362,14 @@ namespace TorveNo
                 var lIn = InList(ClubItems);
                 if (lIn != null)
                 {
-                    lFilters.Add(new FilterKeyValueOperator("OWNERID", lIn, FilterOperatorType.InList));
+                    lFilters.Add(new FilterKeyValueOperator("OWNERID", lIn, FilterOperatorType.In));
                 }
             }
             // Only the first ticked employee is used, even when several are ticked.
             var lEmployee = EmployeeItems.FirstOrDefault(i => i.IsChecked);
             if (lEmployee != null)
             {
-                lFilters.Add(new FilterKeyValueOperator("EMPLOYEEID", (int)lEmployee.Id));
+                lFilters.Add(new FilterKeyValueOperator("EMPLOYEEID", (int)lEmployee.Id, FilterOperatorType.Equals));
             }
             if (Name.Length > 0)
             {
@@ -394,12 +394,12 @@ namespace TorveNo
             if (lStatuses.Count > 0)
             {
                 lFilters.Add(new FilterKeyValueOperator("STATUS", "(" + string.Join(",", lStatuses) + ")",
-                    FilterOperatorType.InList));
+                    FilterOperatorType.In));
             }
             if (MultiText.Length > 0 && MultiKind.Length > 0)
             {
                 // Only "<>" gives NotEqual; both "=" and an empty operator search with Like.
-                var lOperator = MultiOperator == "<>" ? FilterOperatorType.NotEqual : FilterOperatorType.Like;
+                var lOperator = MultiOperator == "<>" ? FilterOperatorType.NotEquals : FilterOperatorType.Like;
                 string[] lColumns = { null, "CAMPAIGN", "NOTE", "EMAIL", "MOBILE", "TELEPHONE", "SOURCE", "REASON" };
                 var lIndex = MultiKinds.IndexOf(MultiKind);
                 // IndexOf returns -1 for an unknown kind and 0 for empty, so neither adds a
@@ -412,8 +412,8 @@ namespace TorveNo
             if (Created.HasRange)
             {
                 var (lFrom, lTo) = Created.Range();
-                lFilters.Add(new FilterKeyValueOperator("CREATEDONFROM", lFrom, FilterOperatorType.Exclusive));
-                lFilters.Add(new FilterKeyValueOperator("CREATEDONTO", lTo, FilterOperatorType.InclusiveOr));
+                lFilters.Add(new FilterKeyValueOperator("CREATEDONFROM", lFrom, FilterOperatorType.GreaterThanEqual));
+                lFilters.Add(new FilterKeyValueOperator("CREATEDONTO", lTo, FilterOperatorType.LessThanEqual));
             }
             var lFactory = User.SaleSaleFactory;
             // Filters are captured now but the query only runs when the returned function is

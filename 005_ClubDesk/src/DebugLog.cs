@@ -87,6 +87,12 @@ namespace Club_Desk
             Add(DebugLevel.Method, lCaller, detail ?? String.Empty);
         }
 
+        /// <summary>Source file of the calling code, for the file argument of <see cref="Method"/>.</summary>
+        public static String Here([CallerFilePath] String file = "") => file;
+
+        /// <summary>Same as <see cref="Here"/>: the calling code's source file.</summary>
+        public static String Caller([CallerFilePath] String file = "") => file;
+
         /// <summary>
         /// With no module given, the calling member name is used as the module.
         /// </summary>
@@ -128,7 +134,7 @@ namespace Club_Desk
                 }
             }
             // The file is written outside the lock, so two threads can append in either order.
-            if (Mode == Logon.DebugModeType.UnderlyingWindowWithFile)
+            if (Mode == Logon.DebugModeType.LogMode)
             {
                 AppendFile(lEntry);
             }
@@ -185,7 +191,7 @@ namespace Club_Desk
             // Turning on only leaves a mode already set alone; mode 2 keeps its file logging.
             if (Mode == Logon.DebugModeType.Off)
             {
-                SetMode(Logon.DebugModeType.ActiveWindow);
+                SetMode(Logon.DebugModeType.On);
             }
             /// Zonder ClientSettings kan de mode niet bewaard worden.
             if (((App)System.Windows.Application.Current)?.ClientSettings == null)
@@ -211,7 +217,7 @@ namespace Club_Desk
         /// <summary>Opent het venster als mode 1 of ForcePreview aanstaat.</summary>
         public static void SyncWindow()
         {
-            if (Mode != Logon.DebugModeType.ActiveWindow && !ForcePreview)
+            if (Mode != Logon.DebugModeType.On && !ForcePreview)
             {
                 return;
             }

@@ -53,7 +53,7 @@ namespace Club_Desk
                     GroupIdInt  = lg.GroupId,
                 };
 
-                var linesByGroup = cu.PosLayoutGroupItems.get_LayoutItems(layout.Id, lg.GroupId);
+                var linesByGroup = cu.PosLayoutGroupItems.LayoutItems(layout.Id, lg.GroupId);
                 foreach (var li in linesByGroup)
                 {
                     PosItem item = li?.PosItem;
@@ -61,7 +61,7 @@ namespace Club_Desk
                     // the tiles that are shown.
                     if (item == null || !item.Active) continue;
 
-                    bool store = item.StockMode == PosItem.StockModeType.Stock;
+                    bool store = item.StockMode == PosItem.StockModeType.StockEnabled;
                     // Row and column are 1-based with a default of 1; Row0/Col0 below convert them
                     // to 0-based.
                     int  r0 = li.Row    > 0 ? li.Row    : 1;
@@ -136,7 +136,7 @@ namespace Club_Desk
 
                 // Unlike TryLoad, inactive or item-less tiles are kept here, so the editor shows
                 // every position.
-                foreach (var li in cu.PosLayoutGroupItems.get_LayoutItems(layout.Id, lg.GroupId))
+                foreach (var li in cu.PosLayoutGroupItems.LayoutItems(layout.Id, lg.GroupId))
                 {
                     if (li == null) continue;
                     PosItem item = li.PosItem;

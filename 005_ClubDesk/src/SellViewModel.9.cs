@@ -13,15 +13,7 @@ using Drabezo.Utilities.Beid;
 using Drabezo.TorveNo.Ctep;
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.Logon.Customs;
-using Drabezo.TorveNo.Logon.Services;
 using Drabezo.Utilities.SmartCard;
-using ccvOPI.Container.Algemeen;
-using ccvOPI.Container.PosData;
-using ccvOPI.Container.PosData.SubStructuren;
-using ccvOPI.Container.Settings;
-using ccvOPI.Container.Settings.Kassa;
-using Net.Pkcs11;
-using PdfiumViewer;
 using MediaImageSource = System.Windows.Media.ImageSource;
 using MediaBrush = System.Windows.Media.Brush;
 using MessageBox = System.Windows.MessageBox;
@@ -71,7 +63,7 @@ namespace Club_Desk {
 
             // Items not found in the item list, or not stock-managed, count as prepared.
             Cart.Add(new CartLineVm {
-                Product = new ProductVm { Id = ln.ItemId.ToString(), Name = string.IsNullOrWhiteSpace(ln.ItemName) ? (posItem?.ShortDescription ?? "#" + ln.ItemId) : ln.ItemName, Price = single, Item = posItem, Prepared = posItem == null || posItem.StockMode != PosItem.StockModeType.OnStock },
+                Product = new ProductVm { Id = ln.ItemId.ToString(), Name = string.IsNullOrWhiteSpace(ln.ItemName) ? (posItem?.ShortDescription ?? "#" + ln.ItemId) : ln.ItemName, Price = single, Item = posItem, Prepared = posItem == null || posItem.StockMode != PosItem.StockModeType.StockEnabled },
                 Qty      = qty,
                 VatPercent = vat,
                 PaySequenceNo = hiddenPaySeq,

@@ -443,16 +443,16 @@ namespace Club_Desk
             {
                 // The column comes before the row here. Both are 1-based, and a new tile always
                 // starts at 1x1.
-                _connectedUser.PosLayoutGroupItems.AddNew(cat.LayoutId, cat.GroupIdInt, item.Id, col0New + 1, row0New + 1, 1, 1, true);
+                _connectedUser.PosLayoutGroupItems.AddNew(cat.LayoutId, cat.GroupIdInt, item.Id, col0New + 1, row0New + 1, 1, 1, true, null, null);
                 _connectedUser.PosLayoutGroupItems.Update();
 
                 // The new link row is read back after Update so that the tile holds the stored
                 // layout item and later moves can persist.
-                var layout = _connectedUser.PosLayoutGroupItems.get_LayoutItems(cat.LayoutId, cat.GroupIdInt).FirstOrDefault(x => x != null && x.ItemId == item.Id);
+                var layout = _connectedUser.PosLayoutGroupItems.LayoutItems(cat.LayoutId, cat.GroupIdInt).FirstOrDefault(x => x != null && x.ItemId == item.Id);
 
                 // Only items with automatic stock adaptation get their stock looked up. Every
                 // other mode is shown as prepared, with stock and minimum left at 0.
-                bool prep = item.StockMode != Drabezo.TorveNo.BusinessLayer.PosItem.StockModeType.AUTOMATIC_ADAPT_STOCK;
+                bool prep = item.StockMode != Drabezo.TorveNo.BusinessLayer.PosItem.StockModeType.StockEnabled;
                 int stock = 0, min = 0;
                 if (!prep) PosStockLoader.StockOf(PosStockLoader.ClubStockLines(_connectedUser), item, out stock, out min);
 

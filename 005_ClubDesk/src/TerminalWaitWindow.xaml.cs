@@ -119,7 +119,7 @@ namespace Club_Desk
                 {
                     order = _cu.OrderFactory.Add(_memberId, (int)(_cu.CurrentClub?.Id ?? 0),
                         string.Empty, "TERMINAL", "", "");
-                    order.AddOrderItem(Order.OrderItemType.Terminal, 0, 1, _amount, "Terminal");
+                    order.AddOrderItem(Order.OrderItemType.POSITEM, 0, 1, _amount, "Terminal");
                     order.Amount = _amount;
                     order.Update();
 
@@ -199,7 +199,7 @@ namespace Club_Desk
                     if (_closed) return;
 
                     // A payment that completes after a cancel request is still booked.
-                    if (status == Order.OrderStatus.STATUS_PAYED.ToString())
+                    if (status == Order.OrderStatus.PAID.ToString())
                     {
                         _timer.Stop();
                         if (_cancelRequested)
@@ -213,10 +213,10 @@ namespace Club_Desk
                         }
                         Finish(true);
                     }
-                    else if (status == Order.OrderStatus.STATUS_ERROR.ToString()
-                             || status == Order.OrderStatus.STATUS_CANCELED.ToString()
-                             || status == Order.OrderStatus.STATUS_EXPIRED.ToString()
-                             || status == Order.OrderStatus.STATUS_FAILED.ToString())
+                    else if (status == Order.OrderStatus.ERROR.ToString()
+                             || status == Order.OrderStatus.CANCELLED.ToString()
+                             || status == Order.OrderStatus.EXPIRED.ToString()
+                             || status == Order.OrderStatus.FAILED.ToString())
                     {
                         _timer.Stop();
                         if (_cancelRequested)
