@@ -139,12 +139,12 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.DeleteCommand.Connection = this.Connection;
-            this._adapter.DeleteCommand.CommandText = "DELETE FROM Planner.STSENTITEMS WHERE (set_sequence_no = @Original_set_sequence_no)";
+            this._adapter.DeleteCommand.CommandText = "DELETE FROM Planner.STSENTITEMS WHERE (message_out_id = @Original_message_out_id)";
             this._adapter.DeleteCommand.CommandType = global::System.Data.CommandType.Text;
-            this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_set_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "set_sequence_no", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
+            this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_message_out_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "message_out_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Planner.STSENTITEMS (attachment_name, bcc_recipients, cal_id, cc_recipients, emp_id, file_id, invoice_id, member_id, message, message_out_id, owner_id, read_on, recipient_address, sender, sent_on, subject, sale_id) VALUES (@attachment_name, @bcc_recipients, @cal_id, @cc_recipients, @emp_id, @file_id, @invoice_id, @member_id, @message, @message_out_id, @owner_id, @read_on, @recipient_address, @sender, @sent_on, @subject, @sale_id); SELECT * FROM Planner.STSENTITEMS WHERE (set_sequence_no = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Planner.STSENTITEMS (attachment_name, bcc_recipients, cal_id, cc_recipients, emp_id, file_id, invoice_id, member_id, message, set_sequence_no, owner_id, read_on, recipient_address, sender, sent_on, subject, sale_id) VALUES (@attachment_name, @bcc_recipients, @cal_id, @cc_recipients, @emp_id, @file_id, @invoice_id, @member_id, @message, @set_sequence_no, @owner_id, @read_on, @recipient_address, @sender, @sent_on, @subject, @sale_id); SELECT * FROM Planner.STSENTITEMS WHERE (message_out_id = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@attachment_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "attachment_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@bcc_recipients", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "bcc_recipients", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -155,7 +155,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@invoice_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "invoice_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@message", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "message", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@message_out_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "message_out_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@set_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "set_sequence_no", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@read_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "read_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@recipient_address", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "recipient_address", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -165,7 +165,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sale_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sale_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Planner.STSENTITEMS SET attachment_name = @attachment_name, bcc_recipients = @bcc_recipients, cal_id = @cal_id, cc_recipients = @cc_recipients, emp_id = @emp_id, file_id = @file_id, invoice_id = @invoice_id, member_id = @member_id, message = @message, message_out_id = @message_out_id, owner_id = @owner_id, read_on = @read_on, recipient_address = @recipient_address, sender = @sender, sent_on = @sent_on, subject = @subject, sale_id = @sale_id WHERE (set_sequence_no = @Original_set_sequence_no)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Planner.STSENTITEMS SET attachment_name = @attachment_name, bcc_recipients = @bcc_recipients, cal_id = @cal_id, cc_recipients = @cc_recipients, emp_id = @emp_id, file_id = @file_id, invoice_id = @invoice_id, member_id = @member_id, message = @message, set_sequence_no = @set_sequence_no, owner_id = @owner_id, read_on = @read_on, recipient_address = @recipient_address, sender = @sender, sent_on = @sent_on, subject = @subject, sale_id = @sale_id WHERE (message_out_id = @Original_message_out_id)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@attachment_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "attachment_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@bcc_recipients", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "bcc_recipients", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -176,7 +176,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@invoice_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "invoice_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@message", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "message", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@message_out_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "message_out_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@set_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "set_sequence_no", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@read_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "read_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@recipient_address", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "recipient_address", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -184,7 +184,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sent_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sent_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@subject", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "subject", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@sale_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "sale_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_set_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "set_sequence_no", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_message_out_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "message_out_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -328,13 +328,13 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int DeleteMessage(int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STSENTITEMS WHERE ([set_sequence_no] = @id)", "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STSENTITEMS WHERE ([message_out_id] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillById(DLPlanner.STSENTITEMSDataTable dataTable, int id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSENTITEMS WHERE ([set_sequence_no] = @id)", "@id", id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSENTITEMS WHERE ([message_out_id] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -346,7 +346,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual byte[] GetAttachment(int id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT TOP 1 set_sequence_no FROM Planner.STSENTITEMS WHERE ([set_sequence_no] = @id)", "@id", id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT TOP 1 attachment FROM Planner.STSENTITEMS WHERE ([message_out_id] = @id)", "@id", id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return default(byte[]);
@@ -373,19 +373,19 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(string recipient_address, string body, string empty, global::System.DateTime p3, int outbox_email, string empty2, int member_id, int owner_id, string p8, int? emp_id, int? sale_id, string p11, string p12, int? template_email_id, string p14, string p15, int? order_id, string sender, int? cal_id, int? reservation_id) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STSENTITEMS ([recipient_address], [member_id], [owner_id], [emp_id], [sale_id], [sender], [cal_id]) VALUES (@recipient_address, @member_id, @owner_id, @emp_id, @sale_id, @sender, @cal_id)", "@recipient_address", recipient_address, "@body", body, "@empty", empty, "@p3", p3, "@outbox_email", outbox_email, "@empty2", empty2, "@member_id", member_id, "@owner_id", owner_id, "@p8", p8, "@emp_id", emp_id, "@sale_id", sale_id, "@p11", p11, "@p12", p12, "@template_email_id", template_email_id, "@p14", p14, "@p15", p15, "@order_id", order_id, "@sender", sender, "@cal_id", cal_id, "@reservation_id", reservation_id));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STSENTITEMS ([recipient_address], [message], [subject], [sent_on], [original_message_id], [attachment_name], [member_id], [owner_id], [emp_id], [sale_id], [email_id], [order_id], [sender], [cal_id], [set_sequence_no]) VALUES (@recipient_address, @body, @empty, @p3, @outbox_email, @empty2, @member_id, @owner_id, @emp_id, @sale_id, @template_email_id, @order_id, @sender, @cal_id, @reservation_id)", "@recipient_address", recipient_address, "@body", body, "@empty", empty, "@p3", p3, "@outbox_email", outbox_email, "@empty2", empty2, "@member_id", member_id, "@owner_id", owner_id, "@p8", p8, "@emp_id", emp_id, "@sale_id", sale_id, "@p11", p11, "@p12", p12, "@template_email_id", template_email_id, "@p14", p14, "@p15", p15, "@order_id", order_id, "@sender", sender, "@cal_id", cal_id, "@reservation_id", reservation_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int UpdateReadOn(global::System.DateTime p0, int id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STSENTITEMS SET set_sequence_no = set_sequence_no WHERE ([set_sequence_no] = @id)", "@p0", p0, "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STSENTITEMS SET read_on = @p0 WHERE ([message_out_id] = @id)", "@p0", p0, "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int UpdateReadOnById(global::System.DateTime p0, int id) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STSENTITEMS SET set_sequence_no = set_sequence_no WHERE ([set_sequence_no] = @id)", "@p0", p0, "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Planner.STSENTITEMS SET read_on = @p0 WHERE ([message_out_id] = @id)", "@p0", p0, "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
