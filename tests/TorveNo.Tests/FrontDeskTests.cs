@@ -1,0 +1,251 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Drabezo.TorveNo.BusinessLayer;
+using Microsoft.Data.SqlClient;
+using Xunit;
+
+namespace TorveNo.Tests
+{
+    /// <summary>
+    /// 005 Club Desk's jobs behind the logon, through the 004 calls the desk makes with the arguments it passes
+    /// (EmployeeLoginViewModel, SellViewModel, MemberDetailWindow, MemberSearchWindow, MainWindow, CounterbookWindow).
+    /// </summary>
+    [Collection("Database")]
+    public class FrontDeskTests
+    {
+        private const int Club = 1;
+        private const int PosPoint = 1;
+        private readonly string mConnectionString;
+        private readonly ConnectedUser mUser;
+
+        public FrontDeskTests(SqlServerFixture aDatabase)
+        {
+            mConnectionString = aDatabase.ConnectionString;
+            mUser = new ConnectedUser(mConnectionString, "Tests");
+        }
+
+        private int Insert(string aSql, params (string, object)[] aParameters)
+        {
+            using (SqlConnection lConnection = mUser.GetConnection())
+            using (var lCommand = new SqlCommand(aSql + "; SELECT CAST(SCOPE_IDENTITY() AS int)", lConnection))
+            {
+                foreach (var (lName, lValue) in aParameters)
+                    lCommand.Parameters.AddWithValue(lName, lValue ?? DBNull.Value);
+                return (int)lCommand.ExecuteScalar();
+            }
+        }
+
+        private int AddEmployee(string aFirstName, string aName, int? aLoginCode)
+        {
+            return Insert("INSERT INTO Employee.STEMP (firstname, name, fullname, owner, active, allow_bartender, login_code) VALUES (@f, @n, @fn, @o, 1, 1, @c)",
+                ("@f", aFirstName), ("@n", aName), ("@fn", aFirstName + " " + aName), ("@o", Club), ("@c", aLoginCode));
+        }
+
+        private int AddMember(string aFirstName, string aName)
+        {
+            int? lId = null;
+            mUser.MemberFactory.AddMember(ref lId, "", aFirstName, aName, "Street 1", "9000", "Gent", new DateTime(1990, 5, 1),
+                "", "0470000000", aFirstName.ToLower() + "." + aName.ToLower() + "@example.org", "", "nl", GenderType.Female, "tests", Club);
+            return lId.Value;
+        }
+
+        /// <summary>A desk user as App holds it after ClubLogon, the club choice and the employee login.</summary>
+        private ConnectedUser DeskUser(int aEmployeeId)
+        {
+            var lUser = new ConnectedUser(mConnectionString, "Tests");
+            lUser.CurrentClub = new Club(lUser, Club);
+            lUser.CurrentEmployee = lUser.Employees.FindById(aEmployeeId);
+            return lUser;
+        }
+
+        [Fact]
+        public void EmployeeLogin_ByPasswordOrPin_IsLogged_AndOnlyASuccessCountsAsRecent()
+        {
+            int lLotte = AddEmployee("Lotte", "Maes", 4711);
+            int lJan = AddEmployee("Jan", "Wuyts", 1357);
+            mUser.Employees.FindById(lLotte).SetPassword("geheim");
+            var lUser = new ConnectedUser(mConnectionString, "Tests");
+            Employee lEmployee = lUser.Employees.FindById(lLotte);
+
+            // EmployeeLoginViewModel.SignIn: password mode, then PIN mode, under the employee's own club
+            Assert.False(lEmployee.LoginEmployee("fout", lEmployee.OwnerId, AppType.BARTENDER, lUser.ComputerName, "", "7.0.0.90"));
+            Assert.True(lEmployee.LoginEmployee("geheim", lEmployee.OwnerId, AppType.BARTENDER, lUser.ComputerName, "", "7.0.0.90"));
+            Assert.True(lEmployee.VerifyLoginCode(4711));
+            Assert.True(lEmployee.LoginEmployeeCode(4711, lEmployee.OwnerId, AppType.BARTENDER, lUser.ComputerName, "", "7.0.0.90"));
+            Employee lOther = lUser.Employees.FindById(lJan);
+            Assert.False(lOther.LoginEmployeeCode(4711, lOther.OwnerId, AppType.BARTENDER, lUser.ComputerName, "", "7.0.0.90"));
+
+            // LoadRecent: the accounts signed in within the last 8 hours
+            List<int> lRecent = lUser.LoginFactory.GetEmployeeIdsLoggedInSince(lUser.Now.AddHours(-8));
+            Assert.Contains(lLotte, lRecent);
+            Assert.DoesNotContain(lJan, lRecent);
+        }
+
+        [Fact]
+        public void MemberTab_KeptOnTheBarTable_IsCheckedOutIntoOneBill()
+        {
+            Insert("SET IDENTITY_INSERT Pos.STPOSTABLE ON; INSERT INTO Pos.STPOSTABLE (table_id, table_name, active) VALUES (1, 'Bar', 1); SET IDENTITY_INSERT Pos.STPOSTABLE OFF");
+            int lEmpId = AddEmployee("Tom", "Claes", null);
+            int lMemberId = AddMember("Eva", "Smets");
+            ConnectedUser lUser = DeskUser(lEmpId);
+            string lEmp = lUser.CurrentEmployee.FullName;
+
+            // SellViewModel.SendToBarTab: every cart line onto bar table 1 under the member
+            PosTable lBar = lUser.PosTables.FindById(1);
+            lBar.AddItem(0, "Cola", 2, 5m, lMemberId, lEmp, 21m, 0, string.Empty, string.Empty, Club, null, 0, string.Empty, null, null, null, null, null, null);
+            lBar.AddItem(0, "Sandwich", 1, 4.5m, lMemberId, lEmp, 6m, 0, string.Empty, string.Empty, Club, null, 0, string.Empty, null, null, null, null, null, null);
+            if (!lBar.Active) lBar.Active = true;
+            lBar.Update();
+
+            // PosTabsLoader.LoadOpenTabs, then SellViewModel.LoadTab: the member's lines come back and leave the table
+            lBar = new ConnectedUser(mConnectionString, "Tests").PosTables.FindById(1);
+            List<PosTableLine> lTab = lBar.GetLines().Where(l => !l.EmpId.HasValue && l.MemberId == lMemberId).ToList();
+            Assert.Equal(new[] { "Cola", "Sandwich" }, lTab.Select(l => l.ItemName).OrderBy(x => x));
+            Assert.Equal(9.5m, lTab.Sum(l => l.Amount));
+            lBar.DeleteMemberId(lMemberId, lUser.CurrentEmployee, "Tab naar kassa", Club);
+            lBar.RefreshItems();
+            Assert.DoesNotContain(lBar.GetLines(), l => l.MemberId == lMemberId);
+
+            // SellViewModel.Pay: one bill, its payment line and a sale line per tab line
+            Bill lBill = lUser.BillFactory.AddNewBill(9.5m, lMemberId, PosPoint, Club, lEmp);
+            lBill.InsertItem(9.5m, lEmp, 1, DateTime.Today, null, string.Empty, Club, null);
+            foreach (PosTableLine lLine in lTab)
+                lUser.PaymentFactory.SellPosItem(lMemberId, lLine.Amount, null, 1, PosPoint, 0, lLine.ItemName, lLine.Quantity, true, 0, lLine.Vat,
+                    Club, lEmp, lBill.Id, null, null, "", "", null, null, null, null, null, null, null);
+            lBill = new Bill(lUser, lBill.Id);
+            Assert.Equal(2, lBill.SaleLineCount);
+            Assert.Equal(9.5m, lBill.SaleLineRows.Sum(x => x.amount));
+        }
+
+        [Fact]
+        public void GiftVoucher_Sold_IsRedeemedByItsCode_UntilNothingIsLeft()
+        {
+            int lEmpId = AddEmployee("Ines", "Peeters", null);
+            int lMemberId = AddMember("Sara", "Goossens");
+            ConnectedUser lUser = DeskUser(lEmpId);
+            string lEmp = lUser.CurrentEmployee.FullName;
+
+            // SellViewModel.BookCouponSale on the sale's bill
+            Bill lBill = lUser.BillFactory.AddNewBill(25m, lMemberId, PosPoint, Club, lEmp);
+            Coupon lSold = lUser.CouponFactory.Add(25m, lEmp, "Cadeaubon", null, Club, lBill.Id, lMemberId, null, null);
+
+            // CouponWindow / SellViewModel.AddCoupon read it back by the code on the voucher; Pay deducts
+            Coupon lScanned = new Coupon(lUser, lSold.CustomerCode);
+            Assert.Equal(lSold.Id, lScanned.Id);
+            Assert.Equal(25m, lScanned.Remainder);
+            Assert.False(lScanned.IsExpired);
+            Assert.True(lScanned.SubstractAmount(20m));
+            Assert.False(new Coupon(lUser, lSold.Id).SubstractAmount(10m));
+            Assert.Equal(5m, new Coupon(lUser, lSold.Id).Remainder);
+
+            // RefundCoupons puts a burned amount back when the sale is abandoned
+            Assert.True(new Coupon(lUser, lSold.Id).SubstractAmount(-20m));
+            Assert.Equal(25m, new Coupon(lUser, lSold.Id).Remainder);
+        }
+
+        [Fact]
+        public void MemberCard_Linked_FindsTheMemberByBarcode_AndATakeOverLeavesThePreviousOwnerItsDefaultCard()
+        {
+            int lEmpId = AddEmployee("Wim", "Jacobs", null);
+            int lFirst = AddMember("Lien", "Mertens");
+            int lSecond = AddMember("Bram", "Willems");
+            ConnectedUser lUser = DeskUser(lEmpId);
+            const string lCard = "04A1B2C3D4";
+
+            // MemberDetailWindow.LinkCard_Click
+            var lMember = new Member(lUser, lFirst, false);
+            lMember.Barcode = lCard;
+            lMember.Update(lUser.CurrentEmployee);
+            Assert.Equal(lFirst, new Member(lUser, lCard, IdType.Barcode).MemberId);
+            // MemberSearchWindow.SearchHits
+            Assert.Equal(new[] { lFirst }, lUser.MemberFactory.Search(lCard, 0, 20, false).Select(m => m.Id));
+
+            // the card taken over by another member
+            var lExisting = new Member(lUser, lCard, IdType.Barcode);
+            lExisting.Barcode = (lExisting.GetParameterValue("idcard_barcode_prefix", lExisting.OwnerId) ?? string.Empty) + lExisting.MemberId;
+            lExisting.Update(lUser.CurrentEmployee);
+            var lNew = new Member(lUser, lSecond, false);
+            lNew.Barcode = lCard;
+            lNew.Update(lUser.CurrentEmployee);
+            Assert.Equal(lSecond, new Member(lUser, lCard, IdType.Barcode).MemberId);
+            Assert.Equal(lFirst.ToString(), new Member(lUser, lFirst, false).Barcode);
+        }
+
+        [Fact]
+        public void CashInAndOut_AndACashSale_AreWhatTheDrawerShouldHold()
+        {
+            int lCash = Insert("INSERT INTO General.STPAY (description, pos, open_drawer, is_revenue) VALUES ('Cash', 1, 1, 1)");
+            int lCard = Insert("INSERT INTO General.STPAY (description, pos, open_drawer, is_revenue) VALUES ('Bancontact', 1, 0, 1)");
+            const int lPoint = 7;
+            int lEmpId = AddEmployee("Els", "Dubois", null);
+            int lMemberId = AddMember("Kim", "Lambert");
+            ConnectedUser lUser = DeskUser(lEmpId);
+            string lEmp = lUser.CurrentEmployee.FullName;
+
+            // MainWindow cash in / cash out
+            Assert.Equal(ReturnCodes.Success, lUser.MoneyFactory.AddMoney(50m, lUser.CurrentEmployee, lUser.CurrentClub, lPoint, "wisselgeld").ReturnCode);
+            Assert.Equal(ReturnCodes.Success, lUser.MoneyFactory.AddMoney(-20m, lUser.CurrentEmployee, lUser.CurrentClub, lPoint, "afroming").ReturnCode);
+            // SellViewModel.Pay: one sale in cash, one by card
+            foreach (var (lPayId, lAmount) in new[] { (lCash, 12m), (lCard, 30m) })
+            {
+                Bill lBill = lUser.BillFactory.AddNewBill(lAmount, lMemberId, lPoint, Club, lEmp);
+                lBill.InsertItem(lAmount, lEmp, lPayId, DateTime.Today, null, string.Empty, Club, null);
+                lUser.PaymentFactory.SellPosItem(lMemberId, lAmount, null, lPayId, lPoint, 0, "Drank", 1, true, 0, 21m, Club, lEmp, lBill.Id,
+                    null, null, "", "", null, null, null, null, null, null, null);
+            }
+
+            // MainWindow.RefreshCashHeader and the day state on top of the POS pages
+            Assert.Equal(42m, lUser.DayStateFactory.CashInDrawer(lPoint, Club));
+            DayStateModel lDay = lUser.DayStateFactory.Get(lPoint, Club, DateTime.Today, null);
+            Assert.Equal(12m, lDay.CashSales);
+            Assert.Equal(30m, lDay.Pays.Single(p => p.PayId == lCard).Amount);
+        }
+
+        [Fact]
+        public void CashMovement_ByAnEmployeeWithoutBarAccess_IsRefusedAndNotCounted()
+        {
+            const int lPoint = 8;
+            int lEmpId = Insert("INSERT INTO Employee.STEMP (firstname, name, fullname, owner, active, allow_bartender) VALUES ('Guest', 'Coach', 'Guest Coach', 1, 1, 0)");
+            ConnectedUser lUser = DeskUser(lEmpId);
+
+            Assert.Equal(ReturnCodes.NoAccessEmployee, lUser.MoneyFactory.AddMoney(100m, lUser.CurrentEmployee, lUser.CurrentClub, lPoint, "").ReturnCode);
+            Assert.Equal(0m, lUser.DayStateFactory.CashInDrawer(lPoint, Club));
+        }
+
+        [Fact]
+        public void Counterbook_OfOneLineOfASale_RefundsItOnce()
+        {
+            int lCash = Insert("INSERT INTO General.STPAY (description, pos, open_drawer, is_revenue) VALUES ('Cash', 1, 1, 1)");
+            int lEmpId = AddEmployee("Nina", "Hermans", null);
+            int lMemberId = AddMember("Joris", "Aerts");
+            ConnectedUser lUser = DeskUser(lEmpId);
+            string lEmp = lUser.CurrentEmployee.FullName;
+
+            Bill lBill = lUser.BillFactory.AddNewBill(13m, lMemberId, PosPoint, Club, lEmp);
+            lBill.InsertItem(13m, lEmp, lCash, DateTime.Today, null, string.Empty, Club, null);
+            lUser.PaymentFactory.SellPosItem(lMemberId, 9m, null, lCash, PosPoint, 0, "Shake", 3, true, 0, 6m, Club, lEmp, lBill.Id,
+                null, null, "", "", null, null, null, null, null, null, null);
+            lUser.PaymentFactory.SellPosItem(lMemberId, 4m, null, lCash, PosPoint, 0, "Reep", 2, true, 0, 6m, Club, lEmp, lBill.Id,
+                null, null, "", "", null, null, null, null, null, null, null);
+            int lShake = lUser.PaymentFactory.GetCounterbookBill(new Bill(lUser, lBill.Id).SaleLineRows.First(r => r.item_name == "Shake").pos_sequence_id, Club)
+                .Lines.Single(l => l.ItemName == "Shake").PosSequenceId;
+
+            // CounterbookWindow.Open, then Confirm_Click for one shake back in cash
+            CounterbookBillModel lSource = lUser.PaymentFactory.GetCounterbookBill(lShake, Club);
+            Assert.True(lSource.SourceLine.CanCounterbook);
+            var lRequest = new CounterbookRequest
+            {
+                RefundToCredit = false, RefundPayId = lCash, RefundCouponId = 0, Reason = "Te warm",
+                EmployeeName = lEmp, OwnerId = Club, PosPointId = PosPoint
+            };
+            lRequest.Lines.Add(new KeyValuePair<int, int>(lShake, 1));
+            CounterbookResult lResult = lUser.PaymentFactory.Counterbook(lRequest);
+            Assert.Equal(3m, lResult.Amount);
+
+            CounterbookLineModel lAfter = lUser.PaymentFactory.GetCounterbookBill(lShake, Club).SourceLine;
+            Assert.Equal(2, lAfter.RemainingQuantity);
+            Assert.Equal(-3m, new Bill(lUser, lResult.BillId).Amount);
+        }
+    }
+}
