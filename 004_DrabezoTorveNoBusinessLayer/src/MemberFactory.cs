@@ -207,7 +207,7 @@ WHERE national_id = @id OR REPLACE(REPLACE(REPLACE(national_id, '.', ''), '-', '
         public int? GetMemberIdBySameName(string aName, string aFirstName, int aOwnerId = 0)
         {
             if (string.IsNullOrWhiteSpace(aName)) return null;
-            return Scalar<int?>("SELECT TOP 1 member_id FROM Member.STMEMBER WHERE LTRIM(RTRIM(name)) = @name AND LTRIM(RTRIM(ISNULL(firstname, ''))) = @firstname" + OwnerFilter(aOwnerId) + " ORDER BY member_id",
+            return Scalar<int?>("SELECT TOP 1 member_id FROM Member.STMEMBER WHERE LTRIM(RTRIM(name)) = @name AND LTRIM(RTRIM(ISNULL(surname, ''))) = @firstname" + OwnerFilter(aOwnerId) + " ORDER BY member_id",
                 ("@name", aName.Trim()), ("@firstname", (aFirstName ?? string.Empty).Trim()), ("@owner", aOwnerId));
         }
 
@@ -296,7 +296,7 @@ WHERE national_id = @id OR REPLACE(REPLACE(REPLACE(national_id, '.', ''), '-', '
         {
             if (string.IsNullOrWhiteSpace(aBarcode)) return null;
             string lCode = aBarcode.Trim();
-            string lMember = Scalar<string>(@"SELECT TOP 1 LTRIM(RTRIM(ISNULL(firstname, '') + ' ' + ISNULL(name, ''))) FROM (
+            string lMember = Scalar<string>(@"SELECT TOP 1 LTRIM(RTRIM(ISNULL(surname, '') + ' ' + ISNULL(name, ''))) FROM (
     SELECT member_id FROM Member.STMEMBER WHERE barcode = @code
     UNION ALL SELECT member_id FROM Member.STMEMBERBARCODE WHERE barcode = @code) x
 JOIN Member.STMEMBER m ON m.member_id = x.member_id WHERE x.member_id <> @id", ("@code", lCode), ("@id", aMemberId));
@@ -311,7 +311,7 @@ JOIN Member.STMEMBER m ON m.member_id = x.member_id WHERE x.member_id <> @id", (
             var lResult = new Dictionary<int, string>();
             List<int> lIds = (aMemberIds ?? Enumerable.Empty<int>()).Distinct().ToList();
             if (lIds.Count == 0) return lResult;
-            foreach (var lRow in List("SELECT member_id, LTRIM(RTRIM(ISNULL(firstname, '') + ' ' + ISNULL(name, ''))) FROM Member.STMEMBER WHERE member_id IN (" + string.Join(",", lIds) + ")",
+            foreach (var lRow in List("SELECT member_id, LTRIM(RTRIM(ISNULL(surname, '') + ' ' + ISNULL(name, ''))) FROM Member.STMEMBER WHERE member_id IN (" + string.Join(",", lIds) + ")",
                 r => (r.GetInt32(0), r.GetString(1))))
             {
                 lResult[lRow.Item1] = lRow.Item2;
@@ -345,7 +345,7 @@ JOIN Member.STMEMBER m ON m.member_id = x.member_id WHERE x.member_id <> @id", (
             };
         }
 
-        private const string SmallColumns = "member_id, LTRIM(RTRIM(ISNULL(firstname, '') + ' ' + ISNULL(name, ''))), ISNULL(owner, 0), ISNULL(block, 0), ISNULL(credit, 0), ISNULL(email_address, '')";
+        private const string SmallColumns = "member_id, LTRIM(RTRIM(ISNULL(surname, '') + ' ' + ISNULL(name, ''))), ISNULL(owner, 0), ISNULL(block, 0), ISNULL(credit, 0), ISNULL(email_address, '')";
 
         /// <summary>
         /// Members whose name holds the text (in the club, when given).
@@ -353,8 +353,8 @@ JOIN Member.STMEMBER m ON m.member_id = x.member_id WHERE x.member_id <> @id", (
         public List<MemberSmallModel> GetMembersByName(string aText, int aOwnerId)
         {
             if (string.IsNullOrWhiteSpace(aText)) return new List<MemberSmallModel>();
-            return List("SELECT TOP 50 " + SmallColumns + " FROM Member.STMEMBER WHERE (ISNULL(firstname, '') + ' ' + ISNULL(name, '') LIKE @like OR ISNULL(name, '') + ' ' + ISNULL(firstname, '') LIKE @like)"
-                + OwnerFilter(aOwnerId) + " ORDER BY name, firstname", ReadSmall, ("@like", "%" + aText.Trim() + "%"), ("@owner", aOwnerId));
+            return List("SELECT TOP 50 " + SmallColumns + " FROM Member.STMEMBER WHERE (ISNULL(surname, '') + ' ' + ISNULL(name, '') LIKE @like OR ISNULL(name, '') + ' ' + ISNULL(surname, '') LIKE @like)"
+                + OwnerFilter(aOwnerId) + " ORDER BY name, surname", ReadSmall, ("@like", "%" + aText.Trim() + "%"), ("@owner", aOwnerId));
         }
 
         /// <summary>
@@ -368,8 +368,8 @@ JOIN Member.STMEMBER m ON m.member_id = x.member_id WHERE x.member_id <> @id", (
             bool lIsId = int.TryParse(lQuery, out lId);
             string lWhere = aIdOnly
                 ? "(member_id = @id OR barcode = @text)"
-                : "(member_id = @id OR barcode = @text OR ISNULL(firstname, '') + ' ' + ISNULL(name, '') LIKE @like OR ISNULL(name, '') + ' ' + ISNULL(firstname, '') LIKE @like OR email_address LIKE @like OR mobile_nbr LIKE @like)";
-            return List("SELECT TOP " + Math.Max(1, aTop) + " " + SmallColumns + " FROM Member.STMEMBER WHERE " + lWhere + OwnerFilter(aOwnerId) + " ORDER BY name, firstname",
+                : "(member_id = @id OR barcode = @text OR ISNULL(surname, '') + ' ' + ISNULL(name, '') LIKE @like OR ISNULL(name, '') + ' ' + ISNULL(surname, '') LIKE @like OR email_address LIKE @like OR mobile_nbr LIKE @like)";
+            return List("SELECT TOP " + Math.Max(1, aTop) + " " + SmallColumns + " FROM Member.STMEMBER WHERE " + lWhere + OwnerFilter(aOwnerId) + " ORDER BY name, surname",
                 ReadSmall, ("@id", lIsId ? lId : -1), ("@text", lQuery), ("@like", "%" + lQuery + "%"), ("@owner", aOwnerId));
         }
 

@@ -32,14 +32,22 @@ namespace TorveNo.Tests
             {
                 foreach (var (lName, lValue) in aParameters)
                     lCommand.Parameters.AddWithValue(lName, lValue ?? DBNull.Value);
-                return (int)lCommand.ExecuteScalar();
+                return lCommand.ExecuteScalar() is int lId ? lId : 0;
             }
         }
 
         private int AddEmployee(string aFirstName, string aName, int? aLoginCode)
         {
-            return Insert("INSERT INTO Employee.STEMP (firstname, name, fullname, owner, active, allow_bartender, login_code) VALUES (@f, @n, @fn, @o, 1, 1, @c)",
-                ("@f", aFirstName), ("@n", aName), ("@fn", aFirstName + " " + aName), ("@o", Club), ("@c", aLoginCode));
+            return AddEmployee(aFirstName, aName, aLoginCode, true);
+        }
+
+        /// <summary>An employee in an access group of its own, with or without the right to use the bar/desk (position 22).</summary>
+        private int AddEmployee(string aFirstName, string aName, int? aLoginCode, bool aBarTender)
+        {
+            int lAccess = Insert("INSERT INTO Employee.STACCESS (access_level, description) VALUES (@l, 'Desk')",
+                ("@l", new string('0', 22) + (aBarTender ? "1" : "0") + new string('0', 20)));
+            return Insert("INSERT INTO Employee.STEMP (firstname, name, fullname, owner, active, access_id, login_code) VALUES (@f, @n, @fn, @o, 1, @a, @c)",
+                ("@f", aFirstName), ("@n", aName), ("@fn", aFirstName + " " + aName), ("@o", Club), ("@a", lAccess), ("@c", aLoginCode));
         }
 
         private int AddMember(string aFirstName, string aName)
@@ -53,8 +61,9 @@ namespace TorveNo.Tests
         /// <summary>A desk user as App holds it after ClubLogon, the club choice and the employee login.</summary>
         private ConnectedUser DeskUser(int aEmployeeId)
         {
+            Insert("IF NOT EXISTS (SELECT 1 FROM General.STDBPROFILE WHERE owner = @o) INSERT INTO General.STDBPROFILE (owner, name, active) VALUES (@o, 'Club', 1)", ("@o", Club));
             var lUser = new ConnectedUser(mConnectionString, "Tests");
-            lUser.CurrentClub = new Club(lUser, Club);
+            lUser.CurrentClub = lUser.Clubs?.FindByClubId(Club) ?? new Club(lUser, Club);
             lUser.CurrentEmployee = lUser.Employees.FindById(aEmployeeId);
             return lUser;
         }
@@ -156,7 +165,7 @@ namespace TorveNo.Tests
             // MemberDetailWindow.LinkCard_Click
             var lMember = new Member(lUser, lFirst, false);
             lMember.Barcode = lCard;
-            lMember.Update(lUser.CurrentEmployee);
+            lMember.Update(lUser.CurrentEmployee.FullName);
             Assert.Equal(lFirst, new Member(lUser, lCard, IdType.Barcode).MemberId);
             // MemberSearchWindow.SearchHits
             Assert.Equal(new[] { lFirst }, lUser.MemberFactory.Search(lCard, 0, 20, false).Select(m => m.Id));
@@ -164,10 +173,10 @@ namespace TorveNo.Tests
             // the card taken over by another member
             var lExisting = new Member(lUser, lCard, IdType.Barcode);
             lExisting.Barcode = (lExisting.GetParameterValue("idcard_barcode_prefix", lExisting.OwnerId) ?? string.Empty) + lExisting.MemberId;
-            lExisting.Update(lUser.CurrentEmployee);
+            lExisting.Update(lUser.CurrentEmployee.FullName);
             var lNew = new Member(lUser, lSecond, false);
             lNew.Barcode = lCard;
-            lNew.Update(lUser.CurrentEmployee);
+            lNew.Update(lUser.CurrentEmployee.FullName);
             Assert.Equal(lSecond, new Member(lUser, lCard, IdType.Barcode).MemberId);
             Assert.Equal(lFirst.ToString(), new Member(lUser, lFirst, false).Barcode);
         }
@@ -206,7 +215,7 @@ namespace TorveNo.Tests
         public void CashMovement_ByAnEmployeeWithoutBarAccess_IsRefusedAndNotCounted()
         {
             const int lPoint = 8;
-            int lEmpId = Insert("INSERT INTO Employee.STEMP (firstname, name, fullname, owner, active, allow_bartender) VALUES ('Guest', 'Coach', 'Guest Coach', 1, 1, 0)");
+            int lEmpId = AddEmployee("Guest", "Coach", null, false);
             ConnectedUser lUser = DeskUser(lEmpId);
 
             Assert.Equal(ReturnCodes.NoAccessEmployee, lUser.MoneyFactory.AddMoney(100m, lUser.CurrentEmployee, lUser.CurrentClub, lPoint, "").ReturnCode);
