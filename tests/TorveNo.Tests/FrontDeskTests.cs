@@ -256,5 +256,41 @@ namespace TorveNo.Tests
             Assert.Equal(2, lAfter.RemainingQuantity);
             Assert.Equal(-3m, new Bill(lUser, lResult.BillId).Amount);
         }
+        [Fact]
+        public void CreditToppedUp_ThenSpentAtTheDesk_LeavesTheRestOnTheMember()
+        {
+            int lCash = Insert("INSERT INTO General.STPAY (description, pos, open_drawer, is_revenue) VALUES ('Cash', 1, 1, 1)");
+            int lEmpId = AddEmployee("Roel", "Vermeulen", null);
+            int lMemberId = AddMember("Ilse", "Dewitte");
+            ConnectedUser lUser = DeskUser(lEmpId);
+            string lEmp = lUser.CurrentEmployee.FullName;
+
+            // SellViewModel.Pay with a top-up line: BookCreditTopUp on the cash bill
+            Bill lTopUp = lUser.BillFactory.AddNewBill(20m, lMemberId, PosPoint, Club, lEmp);
+            lTopUp.InsertItem(20m, lEmp, lCash, DateTime.Today, null, string.Empty, Club, null);
+            var lMember = new Member(lUser, lMemberId, false);
+            int lCreditId = lMember.AddCredit(20m, lCash, "Opladen", lEmp, PosPoint, Club, null, null);
+            lMember.SetCreditBill(lCreditId, lTopUp.Id, DateTime.Today);
+
+            // SellViewModel.Pay with the club credit as tender
+            lMember = new Member(lUser, lMemberId, false);
+            Assert.Equal(20m, lMember.Credit);
+            Bill lBill = lUser.BillFactory.AddNewBill(7.5m, lMemberId, PosPoint, Club, lEmp);
+            lBill.InsertItem(lBill.Amount, lEmp, 0, DateTime.Today, null, string.Empty, Club, null);
+            int lSpent = lMember.SubstractCredit(7.5m, "Smoothie", lEmp, PosPoint, Club, null);
+            lMember.SetCreditBill(lSpent, lBill.Id, DateTime.Today);
+            lUser.PaymentFactory.SellPosItem(lMemberId, 7.5m, lSpent, null, PosPoint, 0, "Smoothie", 1, true, 0, 6m, Club, lEmp, lBill.Id,
+                null, null, "", "", null, null, null, null, null, null, null);
+
+            Assert.Equal(12.5m, new Member(lUser, lMemberId, false).Credit);
+            using (SqlConnection lConnection = lUser.GetConnection())
+            using (var lCommand = new SqlCommand("SELECT COUNT(*) FROM Member.STMEMBERCREDIT WHERE member_id = @m AND bill_id IN (@t, @b)", lConnection))
+            {
+                lCommand.Parameters.AddWithValue("@m", lMemberId);
+                lCommand.Parameters.AddWithValue("@t", lTopUp.Id);
+                lCommand.Parameters.AddWithValue("@b", lBill.Id);
+                Assert.Equal(2, (int)lCommand.ExecuteScalar());
+            }
+        }
     }
 }

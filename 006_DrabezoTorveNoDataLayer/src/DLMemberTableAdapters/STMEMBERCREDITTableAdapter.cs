@@ -298,7 +298,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int DeleteCredit(int credit_sequence_no) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERCREDIT WHERE 1 = 0", "@credit_sequence_no", credit_sequence_no));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERCREDIT WHERE credit_sequence_id = @credit_sequence_no", "@credit_sequence_no", credit_sequence_no));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -314,8 +314,8 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-        public virtual int Insert(int id, decimal credit_sequence_id, global::System.DateTime p2, int? pay_id, string note, string created_by, int pos_point_id, int owner_id, int? web_order_id, int? set_sequence_no) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERCREDIT ([credit_sequence_id], [credit_sequence_id], [pay_id], [note], [created_by], [pos_point_id], [owner_id], [web_order_id], [set_sequence_no]) VALUES (@id, @credit_sequence_id, @pay_id, @note, @created_by, @pos_point_id, @owner_id, @web_order_id, @set_sequence_no)", "@id", id, "@credit_sequence_id", credit_sequence_id, "@p2", p2, "@pay_id", pay_id, "@note", note, "@created_by", created_by, "@pos_point_id", pos_point_id, "@owner_id", owner_id, "@web_order_id", web_order_id, "@set_sequence_no", set_sequence_no));
+        public virtual int Insert(int member_id, decimal amount, global::System.DateTime created_on, int? pay_id, string note, string created_by, int pos_point_id, int owner_id, int? web_order_id, int? set_sequence_no) {
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERCREDIT ([member_id], [amount], [created_on], [pay_id], [note], [created_by], [pos_point_id], [owner_id], [web_order_id], [set_sequence_no]) VALUES (@member_id, @amount, @created_on, @pay_id, @note, @created_by, @pos_point_id, @owner_id, @web_order_id, @set_sequence_no)", "@member_id", member_id, "@amount", amount, "@created_on", created_on, "@pay_id", pay_id, "@note", note, "@created_by", created_by, "@pos_point_id", pos_point_id, "@owner_id", owner_id, "@web_order_id", web_order_id, "@set_sequence_no", set_sequence_no));
         }
 
     }
