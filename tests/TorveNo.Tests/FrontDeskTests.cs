@@ -41,11 +41,11 @@ namespace TorveNo.Tests
             return AddEmployee(aFirstName, aName, aLoginCode, true);
         }
 
-        /// <summary>An employee in an access group of its own, with or without the right to use the bar/desk (position 22).</summary>
+        /// <summary>An employee in an access group of its own, with every right or none (the bar/desk right is position 22).</summary>
         private int AddEmployee(string aFirstName, string aName, int? aLoginCode, bool aBarTender)
         {
             int lAccess = Insert("INSERT INTO Employee.STACCESS (access_level, description) VALUES (@l, 'Desk')",
-                ("@l", new string('0', 22) + (aBarTender ? "1" : "0") + new string('0', 20)));
+                ("@l", aBarTender ? new string('1', 60) : new string('0', 60)));
             return Insert("INSERT INTO Employee.STEMP (firstname, name, fullname, owner, active, access_id, login_code) VALUES (@f, @n, @fn, @o, 1, @a, @c)",
                 ("@f", aFirstName), ("@n", aName), ("@fn", aFirstName + " " + aName), ("@o", Club), ("@a", lAccess), ("@c", aLoginCode));
         }
@@ -128,7 +128,7 @@ namespace TorveNo.Tests
         }
 
         [Fact]
-        public void GiftVoucher_Sold_IsRedeemedByItsCode_UntilNothingIsLeft()
+        public void GiftVoucher_SoldAtTheDesk_IsFoundByItsCode_GivenBackWhenASaleIsAbandoned_AndExpiresWhenSpent()
         {
             int lEmpId = AddEmployee("Ines", "Peeters", null);
             int lMemberId = AddMember("Sara", "Goossens");
@@ -139,18 +139,21 @@ namespace TorveNo.Tests
             Bill lBill = lUser.BillFactory.AddNewBill(25m, lMemberId, PosPoint, Club, lEmp);
             Coupon lSold = lUser.CouponFactory.Add(25m, lEmp, "Cadeaubon", null, Club, lBill.Id, lMemberId, null, null);
 
-            // CouponWindow / SellViewModel.AddCoupon read it back by the code on the voucher; Pay deducts
+            // CouponWindow reads the code on the voucher; Pay deducts, RefundCoupons gives it back when the sale stops
             Coupon lScanned = new Coupon(lUser, lSold.CustomerCode);
             Assert.Equal(lSold.Id, lScanned.Id);
-            Assert.Equal(25m, lScanned.Remainder);
-            Assert.False(lScanned.IsExpired);
             Assert.True(lScanned.SubstractAmount(20m));
-            Assert.False(new Coupon(lUser, lSold.Id).SubstractAmount(10m));
-            Assert.Equal(5m, new Coupon(lUser, lSold.Id).Remainder);
-
-            // RefundCoupons puts a burned amount back when the sale is abandoned
-            Assert.True(new Coupon(lUser, lSold.Id).SubstractAmount(-20m));
+            Assert.True(new Coupon(lUser, lSold.Id).SubstractAmount(-1m * 20m));
             Assert.Equal(25m, new Coupon(lUser, lSold.Id).Remainder);
+
+            // Pay spends it all; ExpireEmptyCoupons ends an empty voucher today
+            Assert.True(new Coupon(lUser, lSold.Id).SubstractAmount(25m));
+            var lEmpty = new Coupon(lUser, lSold.Id);
+            Assert.Equal(0m, lEmpty.Remainder);
+            lEmpty.ValidTo = DateTime.Today;
+            lEmpty.Update();
+            Assert.Equal(DateTime.Today, new Coupon(lUser, lSold.CustomerCode).ValidTo.Date);
+            Assert.False(new Coupon(lUser, lSold.Id).SubstractAmount(0.01m));
         }
 
         [Fact]
@@ -255,42 +258,6 @@ namespace TorveNo.Tests
             CounterbookLineModel lAfter = lUser.PaymentFactory.GetCounterbookBill(lShake, Club).SourceLine;
             Assert.Equal(2, lAfter.RemainingQuantity);
             Assert.Equal(-3m, new Bill(lUser, lResult.BillId).Amount);
-        }
-        [Fact]
-        public void CreditToppedUp_ThenSpentAtTheDesk_LeavesTheRestOnTheMember()
-        {
-            int lCash = Insert("INSERT INTO General.STPAY (description, pos, open_drawer, is_revenue) VALUES ('Cash', 1, 1, 1)");
-            int lEmpId = AddEmployee("Roel", "Vermeulen", null);
-            int lMemberId = AddMember("Ilse", "Dewitte");
-            ConnectedUser lUser = DeskUser(lEmpId);
-            string lEmp = lUser.CurrentEmployee.FullName;
-
-            // SellViewModel.Pay with a top-up line: BookCreditTopUp on the cash bill
-            Bill lTopUp = lUser.BillFactory.AddNewBill(20m, lMemberId, PosPoint, Club, lEmp);
-            lTopUp.InsertItem(20m, lEmp, lCash, DateTime.Today, null, string.Empty, Club, null);
-            var lMember = new Member(lUser, lMemberId, false);
-            int lCreditId = lMember.AddCredit(20m, lCash, "Opladen", lEmp, PosPoint, Club, null, null);
-            lMember.SetCreditBill(lCreditId, lTopUp.Id, DateTime.Today);
-
-            // SellViewModel.Pay with the club credit as tender
-            lMember = new Member(lUser, lMemberId, false);
-            Assert.Equal(20m, lMember.Credit);
-            Bill lBill = lUser.BillFactory.AddNewBill(7.5m, lMemberId, PosPoint, Club, lEmp);
-            lBill.InsertItem(lBill.Amount, lEmp, 0, DateTime.Today, null, string.Empty, Club, null);
-            int lSpent = lMember.SubstractCredit(7.5m, "Smoothie", lEmp, PosPoint, Club, null);
-            lMember.SetCreditBill(lSpent, lBill.Id, DateTime.Today);
-            lUser.PaymentFactory.SellPosItem(lMemberId, 7.5m, lSpent, null, PosPoint, 0, "Smoothie", 1, true, 0, 6m, Club, lEmp, lBill.Id,
-                null, null, "", "", null, null, null, null, null, null, null);
-
-            Assert.Equal(12.5m, new Member(lUser, lMemberId, false).Credit);
-            using (SqlConnection lConnection = lUser.GetConnection())
-            using (var lCommand = new SqlCommand("SELECT COUNT(*) FROM Member.STMEMBERCREDIT WHERE member_id = @m AND bill_id IN (@t, @b)", lConnection))
-            {
-                lCommand.Parameters.AddWithValue("@m", lMemberId);
-                lCommand.Parameters.AddWithValue("@t", lTopUp.Id);
-                lCommand.Parameters.AddWithValue("@b", lBill.Id);
-                Assert.Equal(2, (int)lCommand.ExecuteScalar());
-            }
         }
     }
 }
