@@ -259,5 +259,31 @@ namespace TorveNo.Tests
             Assert.Equal(2, lAfter.RemainingQuantity);
             Assert.Equal(-3m, new Bill(lUser, lResult.BillId).Amount);
         }
+        [Fact]
+        public void TerminalPayment_WaitedFor_IsCancelledWhenLeft_AndAManualConfirmationMarksItPaid()
+        {
+            int lEmpId = AddEmployee("Lars", "Peeters", null);
+            int lMemberId = AddMember("Nele", "Janssens");
+            ConnectedUser lUser = DeskUser(lEmpId);
+            const string lDesk = "DESK-TESTS";
+
+            // BanksysWaitWindow: an open transaction for the terminal, left (closed or timed out) with CancelOpen
+            int lLeft = lUser.TransactionFactory.Create(lMemberId, 30m, Club, lDesk, "T-0042", string.Empty);
+            Assert.True(lUser.TransactionFactory.Get(lLeft).IsPending);
+            lUser.TransactionFactory.CancelOpen(lDesk);
+            Assert.True(lUser.TransactionFactory.Get(lLeft).IsRejected);
+
+            // ManualTerminalConfirm.Run: a new transaction confirmed by the employee who saw the receipt
+            int lConfirmed = lUser.TransactionFactory.Create(lMemberId, 30m, Club, lDesk, "T-0042", "A920");
+            lUser.TransactionFactory.WriteResult(lConfirmed, Transaction.TransactionStatus.OK, string.Empty, string.Empty,
+                "MANUEEL BEVESTIGD door " + lUser.CurrentEmployee.FullName, "T-0042", "A920");
+            Transaction lPaid = lUser.TransactionFactory.Get(lConfirmed);
+            Assert.True(lPaid.IsPaid);
+            Assert.Equal(30m, lPaid.Amount);
+            Assert.Equal("MANUEEL BEVESTIGD door Lars Peeters", lPaid.ResultMessage);
+            // a later cancel of the desk's open transactions leaves the paid one alone
+            lUser.TransactionFactory.CancelOpen(lDesk);
+            Assert.True(lUser.TransactionFactory.Get(lConfirmed).IsPaid);
+        }
     }
 }
