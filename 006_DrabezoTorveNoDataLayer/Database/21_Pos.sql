@@ -634,6 +634,7 @@ CREATE TABLE [Pos].[STVOUCHER] (
 CREATE TABLE [Pos].[STFISCALEVENT] (
     [event_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [is_training] bit NULL DEFAULT (0),
+    [prepared_at] nvarchar(50) NULL,
     [owner_id] int NULL
 );
 

@@ -285,5 +285,32 @@ namespace TorveNo.Tests
             lUser.TransactionFactory.CancelOpen(lDesk);
             Assert.True(lUser.TransactionFactory.Get(lConfirmed).IsPaid);
         }
+        [Fact]
+        public void FailedSale_IsRolledBack_AndListedAsAVoidedBillInTheHistory()
+        {
+            int lCash = Insert("INSERT INTO General.STPAY (description, pos, open_drawer, is_revenue) VALUES ('Cash', 1, 1, 1)");
+            const int lPoint = 9;
+            int lEmpId = AddEmployee("Bert", "Hendrickx", null);
+            int lMemberId = AddMember("Lore", "Verbeke");
+            ConnectedUser lUser = DeskUser(lEmpId);
+            string lEmp = lUser.CurrentEmployee.FullName;
+
+            Bill lBill = lUser.BillFactory.AddNewBill(6m, lMemberId, lPoint, Club, lEmp);
+            lBill.InsertItem(6m, lEmp, lCash, DateTime.Today, null, string.Empty, Club, null);
+            lUser.PaymentFactory.SellPosItem(lMemberId, 6m, null, lCash, lPoint, 0, "Koffie", 2, true, 0, 6m, Club, lEmp, lBill.Id,
+                null, null, "", "", null, null, null, null, null, null, null);
+
+            // SellViewModel.Pay, catch: nothing else booked yet, so the bill is rolled back
+            lUser.PaymentFactory.DeleteByBillId(lBill.Id);
+            lBill.SetRevenue(false, "Afrekenen mislukt");
+
+            Assert.Equal(0, new Bill(lUser, lBill.Id).SaleLineCount);
+            // PosHistoryLoader lists it among today's voided bills with its reason
+            VoidedBill lVoided = lUser.BillFactory.GetVoidedBills(Club, lPoint, DateTime.Today).Single();
+            Assert.Equal(lBill.Id, lVoided.Id);
+            Assert.Equal("Afrekenen mislukt", lVoided.Reason);
+            Assert.Equal(6m, lVoided.Amount);
+            Assert.Equal(0m, lUser.DayStateFactory.Get(lPoint, Club, DateTime.Today, null).CashSales);
+        }
     }
 }
