@@ -94,7 +94,7 @@ namespace TorveNo.Tests
         [Fact]
         public void MemberTab_KeptOnTheBarTable_IsCheckedOutIntoOneBill()
         {
-            Insert("SET IDENTITY_INSERT Pos.STPOSTABLE ON; INSERT INTO Pos.STPOSTABLE (table_id, table_name, active) VALUES (1, 'Bar', 1); SET IDENTITY_INSERT Pos.STPOSTABLE OFF");
+            Insert("IF NOT EXISTS (SELECT 1 FROM Pos.STPOSTABLE WHERE table_id = 1) BEGIN SET IDENTITY_INSERT Pos.STPOSTABLE ON; INSERT INTO Pos.STPOSTABLE (table_id, table_name, active) VALUES (1, 'Bar', 1); SET IDENTITY_INSERT Pos.STPOSTABLE OFF; END");
             int lEmpId = AddEmployee("Tom", "Claes", null);
             int lMemberId = AddMember("Eva", "Smets");
             ConnectedUser lUser = DeskUser(lEmpId);
@@ -189,7 +189,7 @@ namespace TorveNo.Tests
         {
             int lCash = Insert("INSERT INTO General.STPAY (description, pos, open_drawer, is_revenue) VALUES ('Cash', 1, 1, 1)");
             int lCard = Insert("INSERT INTO General.STPAY (description, pos, open_drawer, is_revenue) VALUES ('Bancontact', 1, 0, 1)");
-            const int lPoint = 7;
+            const int lPoint = 57;
             int lEmpId = AddEmployee("Els", "Dubois", null);
             int lMemberId = AddMember("Kim", "Lambert");
             ConnectedUser lUser = DeskUser(lEmpId);
@@ -217,7 +217,7 @@ namespace TorveNo.Tests
         [Fact]
         public void CashMovement_ByAnEmployeeWithoutBarAccess_IsRefusedAndNotCounted()
         {
-            const int lPoint = 8;
+            const int lPoint = 58;
             int lEmpId = AddEmployee("Guest", "Coach", null, false);
             ConnectedUser lUser = DeskUser(lEmpId);
 
@@ -289,7 +289,7 @@ namespace TorveNo.Tests
         public void FailedSale_IsRolledBack_AndListedAsAVoidedBillInTheHistory()
         {
             int lCash = Insert("INSERT INTO General.STPAY (description, pos, open_drawer, is_revenue) VALUES ('Cash', 1, 1, 1)");
-            const int lPoint = 9;
+            const int lPoint = 59;
             int lEmpId = AddEmployee("Bert", "Hendrickx", null);
             int lMemberId = AddMember("Lore", "Verbeke");
             ConnectedUser lUser = DeskUser(lEmpId);
@@ -311,6 +311,47 @@ namespace TorveNo.Tests
             Assert.Equal("Afrekenen mislukt", lVoided.Reason);
             Assert.Equal(6m, lVoided.Amount);
             Assert.Equal(0m, lUser.DayStateFactory.Get(lPoint, Club, DateTime.Today, null).CashSales);
+        }
+        [Fact]
+        public void SaleWithAnInvoice_GetsTheNetLines_ThePaymentAndIsLinkedToTheBill()
+        {
+            int lCash = Insert("INSERT INTO General.STPAY (description, pos, open_drawer, is_revenue) VALUES ('Cash', 1, 1, 1)");
+            Insert("IF NOT EXISTS (SELECT 1 FROM Pos.STINVOICERELATION WHERE relation_id = 1) BEGIN SET IDENTITY_INSERT Pos.STINVOICERELATION ON; INSERT INTO Pos.STINVOICERELATION (relation_id, invoice_name, invoice_nbr_format) VALUES (1, 'Club', 'N'); SET IDENTITY_INSERT Pos.STINVOICERELATION OFF; END");
+            int lEmpId = AddEmployee("Sofie", "Wouters", null);
+            int lMemberId = AddMember("Dirk", "Martens");
+            ConnectedUser lUser = DeskUser(lEmpId);
+            string lEmp = lUser.CurrentEmployee.FullName;
+
+            Bill lBill = lUser.BillFactory.AddNewBill(121m, lMemberId, PosPoint, Club, lEmp);
+            lBill.InsertItem(121m, lEmp, lCash, DateTime.Today, null, string.Empty, Club, null);
+            lUser.PaymentFactory.SellPosItem(lMemberId, 121m, null, lCash, PosPoint, 0, "Personal training", 1, true, 0, 21m, Club, lEmp, lBill.Id,
+                null, null, "", "", null, null, null, null, null, null, null);
+
+            // InvoiceDetails.Create, then SellViewModel.CreateSaleInvoice for the one cart line at 21 %
+            var lFactory = new InvoiceFactory(lUser, 1);
+            Invoice lInvoice = lFactory.Add(lFactory.GetNextId(), 0, "Martens BV", string.Empty, "Markt 1", "9000", "Gent", "BE0123456749", string.Empty,
+                DateTime.Today, DateTime.Today, lEmp, string.Empty, "PO-7", 0m, 0m, 0m, "dirk@example.org", string.Empty, "BE", lMemberId, InvoiceType.Invoice, Club);
+            lInvoice.InsertLine(100m, 21m, 1m, "Personal training", "", 0, "");
+            var lSaved = new Bill(lUser, lBill.Id);
+            decimal lPaid = 0m;
+            foreach (BillInvoicePayment lPayment in lSaved.GetInvoicePayments(lSaved.Amount))
+            {
+                lInvoice.InsertPayment(lEmp, lPayment.Amount, lPayment.Note, lPayment.PayMethodId, lPayment.CreatedOn);
+                lPaid += lPayment.Amount;
+            }
+            lInvoice.Amount = lSaved.Amount;
+            lInvoice.VatAmount = 21m;
+            lInvoice.Remainder = Math.Max(0m, lSaved.Amount - lPaid);
+            lInvoice.RefOurs = "Bon Nr. " + lSaved.Id;
+            lInvoice.Update(lEmp);
+            lSaved.LinkToInvoice(lInvoice.Id);
+
+            var lRead = new Invoice(lUser, lInvoice.Id);
+            Assert.Equal(121m, lRead.Amount);
+            Assert.Equal(0m, lRead.Remainder);
+            Assert.Equal(100m, lRead.Lines.Single().UnitPriceExVat);
+            Assert.Equal(121m, lRead.Payments.Sum(p => p.Amount));
+            Assert.Equal(lInvoice.Id, new Bill(lUser, lBill.Id).InvoiceId);
         }
     }
 }
