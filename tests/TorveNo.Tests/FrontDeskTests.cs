@@ -353,5 +353,27 @@ namespace TorveNo.Tests
             Assert.Equal(121m, lRead.Payments.Sum(p => p.Amount));
             Assert.Equal(lInvoice.Id, new Bill(lUser, lBill.Id).InvoiceId);
         }
+        [Fact]
+        public void WebOrder_FromTheTableBooker_IsOnTheOrdersBoard_AndMarkedPaidOrCancelled()
+        {
+            int lEmpId = AddEmployee("Jens", "Wauters", null);
+            int lMemberId = AddMember("Emma", "Vos");
+            ConnectedUser lUser = DeskUser(lEmpId);
+            Order lPaid = lUser.OrderFactory.Add(lMemberId, Club, string.Empty, "TABLEBOOKER", "Tafel 4");
+            Order lCancelled = lUser.OrderFactory.Add(AddMember("Tim", "Vos"), Club, string.Empty, "TABLEBOOKER", "Tafel 5");
+
+            // PosOrdersLoader.LoadWebOrders: the last 24 hours of the club's table-booker orders
+            List<int> lBoard = new Orders(lUser, Club, 24, "TABLEBOOKER").Items.Select(o => o.Id).ToList();
+            Assert.Contains(lPaid.Id, lBoard);
+            Assert.Contains(lCancelled.Id, lBoard);
+
+            // OrdersViewModel: paid without a recorded pay method counts as cash; cancel
+            lPaid.SetPaid(string.IsNullOrWhiteSpace(lPaid.PaymentMethod) ? "CASH" : lPaid.PaymentMethod);
+            lCancelled.SetCancelled();
+            var lRead = new Orders(lUser, Club, 24, "TABLEBOOKER").Items;
+            Assert.Equal("PAID", lRead.Single(o => o.Id == lPaid.Id).Status);
+            Assert.Equal("CASH", lRead.Single(o => o.Id == lPaid.Id).PaymentMethod);
+            Assert.Equal("CANCELLED", lRead.Single(o => o.Id == lCancelled.Id).Status);
+        }
     }
 }
