@@ -298,7 +298,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int DeleteCredit(int credit_sequence_no) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERCREDIT WHERE 1 = 0", "@credit_sequence_no", credit_sequence_no));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERCREDIT WHERE credit_sequence_id = @credit_sequence_no", "@credit_sequence_no", credit_sequence_no));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
