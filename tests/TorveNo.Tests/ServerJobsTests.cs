@@ -381,7 +381,8 @@ namespace TorveNo.Tests
             // ClubsView.Copy_Click: the copy takes the next free club number.
             int lNew = mUser.Clubs.GetData(includeMultiClub: false).Rows.Cast<System.Data.DataRow>().Max(r => Convert.ToInt32(r["owner"])) + 1;
             Assert.True(mUser.Clubs.CopyClub(1, lNew));
-            Assert.Contains("Club One", Convert.ToString(Scalar("SELECT name FROM General.STDBPROFILE WHERE owner = @o", ("@o", lNew))));
+            string lName = Convert.ToString(Scalar("SELECT name FROM General.STDBPROFILE WHERE owner = 1"));
+            Assert.Contains(lName, Convert.ToString(Scalar("SELECT name FROM General.STDBPROFILE WHERE owner = @o", ("@o", lNew))));
         }
 
         [Fact]
