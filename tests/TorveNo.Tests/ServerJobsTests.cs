@@ -360,7 +360,7 @@ namespace TorveNo.Tests
         public void MaintenanceSignIn_IsListedInTheLoginHistory()
         {
             AddClubOne();
-            int lEmpId = Convert.ToInt32(Scalar("INSERT INTO Employee.STEMP (name, firstname, active, password, allow_settings) VALUES ('Maes', 'Lore', 1, 'secret', 1); SELECT CAST(SCOPE_IDENTITY() AS int)"));
+            int lEmpId = Convert.ToInt32(Scalar("INSERT INTO Employee.STEMP (name, firstname, active, password, allow_settings) VALUES ('Verhulst', 'Lore', 1, 'secret', 1); SELECT CAST(SCOPE_IDENTITY() AS int)"));
             Employee lEmployee = mUser.Employees.FindById(lEmpId);
 
             // SignInWindow: a wrong password, then the right one; LoginsView lists both.
@@ -369,7 +369,7 @@ namespace TorveNo.Tests
 
             System.Data.DataView lView = new Logins(mUser, DateTime.Today.AddDays(-14), 16).GetData().DefaultView;
             lView.Sort = "seq_no DESC";
-            lView.RowFilter = "fullname LIKE '*Maes*' OR app_name LIKE '*Maes*' OR device_id LIKE '*Maes*' OR login_used LIKE '*Maes*' OR error_msg LIKE '*Maes*'";
+            lView.RowFilter = "fullname LIKE '*Verhulst*' OR app_name LIKE '*Verhulst*' OR device_id LIKE '*Verhulst*' OR login_used LIKE '*Verhulst*' OR error_msg LIKE '*Verhulst*'";
             Assert.Equal(2, lView.Count);
             Assert.Equal("wrong password", lView[1]["error_msg"]);
         }
