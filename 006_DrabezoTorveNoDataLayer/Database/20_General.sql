@@ -989,3 +989,41 @@ CREATE TABLE [General].[ATDEVICELOG] (
     [log_message] nvarchar(max) NULL,
     [logged_on] datetime NULL
 );
+
+CREATE TABLE [General].[STWORKSTATION] (
+    [workstation_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [db_id] nvarchar(250) NOT NULL,
+    [station] nvarchar(250) NOT NULL,
+    [machine_id] nvarchar(250) NULL,
+    [club_id] int NULL,
+    [company_name] nvarchar(250) NULL,
+    [client] nvarchar(50) NULL,
+    [access_mode] int NULL DEFAULT (0),
+    [ask_first] bit NULL DEFAULT (0),
+    [windows_user] nvarchar(250) NULL,
+    [registered_on] datetime NULL DEFAULT (getdate()),
+    [last_seen_on] datetime NULL
+);
+
+CREATE TABLE [General].[STWORKSTATIONSESSION] (
+    [session_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [db_id] nvarchar(250) NOT NULL,
+    [station] nvarchar(250) NOT NULL,
+    [kind] nvarchar(50) NULL,
+    [viewer_employee] nvarchar(250) NULL,
+    [viewer_station] nvarchar(250) NULL,
+    [permission] nvarchar(50) NULL,
+    [mode] nvarchar(50) NULL,
+    [started_on] datetime NOT NULL DEFAULT (getdate()),
+    [first_input_on] datetime NULL,
+    [ended_on] datetime NULL,
+    [end_reason] nvarchar(250) NULL,
+    [screen] nvarchar(100) NULL,
+    [quality] nvarchar(50) NULL,
+    [frames_sent] int NULL DEFAULT (0),
+    [input_count] int NULL DEFAULT (0),
+    [clipboard_get_count] int NULL DEFAULT (0),
+    [clipboard_set_count] int NULL DEFAULT (0),
+    [reported_by] nvarchar(250) NULL,
+    [windows_user] nvarchar(250) NULL
+);
