@@ -158,7 +158,7 @@ namespace TorveNo
             _grid.SelectionMode = DataGridSelectionMode.Single;
             _grid.MouseDoubleClick += Grid_MouseDoubleClick;
             AddColumns();
-            MaintenanceGridParts.OneClickChecks(_grid);
+            MaintenanceGridParts.OneClickChecks(_grid, null);
 
             var lGridCard = new Border { Child = _grid };
             lGridCard.SetResourceReference(FrameworkElement.StyleProperty, "ExeGridCard");
@@ -166,16 +166,20 @@ namespace TorveNo
             return lDock;
         }
 
+        // The name is the sixth visible column (after Club Id, volgorde, TorveNo Id and the member id range); a new or
+        // selected club opens there for editing.
+        private const int NameColumn = 5;
+
         private void AddColumns()
         {
             // Club Id and TorveNo Id are the key columns and get the muted background from
             // ReadOnlyKey.
-            _grid.Columns.Add(ReadOnlyKey(MaintenanceGridParts.TextColumn("Club Id", "owner", 75, true, true, 3, null, editable: true)));
-            _grid.Columns.Add(MaintenanceGridParts.TextColumn(T.Or("LBLSEQUENCENO", "Volgorde"), "sequence_no", 75, false, true, 0, null, editable: true));
-            _grid.Columns.Add(ReadOnlyKey(MaintenanceGridParts.TextColumn("TorveNo Id", "club_member_id", 75, true, true, 10, null, editable: true)));
-            _grid.Columns.Add(MaintenanceGridParts.TextColumn(T.Or("LBLSTARTMEMBERIDS", "Start lidnummers"), "member_id_start", 80, false, true, 7, null, editable: true));
-            _grid.Columns.Add(MaintenanceGridParts.TextColumn(T.Or("lblend", "Einde"), "member_id_end", 80, false, true, 7, null, editable: true));
-            var lName = MaintenanceGridParts.TextColumn(T.Or("lblname", "Naam"), "name", 0, false, maxLength: 50);
+            _grid.Columns.Add(ReadOnlyKey(MaintenanceGridParts.TextColumn("Club Id", "owner", 75, true, true, 3, null, aConvert: true)));
+            _grid.Columns.Add(MaintenanceGridParts.TextColumn(T.Or("LBLSEQUENCENO", "Volgorde"), "sequence_no", 75, false, true, 0, null, aConvert: true));
+            _grid.Columns.Add(ReadOnlyKey(MaintenanceGridParts.TextColumn("TorveNo Id", "club_member_id", 75, true, true, 10, null, aConvert: true)));
+            _grid.Columns.Add(MaintenanceGridParts.TextColumn(T.Or("LBLSTARTMEMBERIDS", "Start lidnummers"), "member_id_start", 80, false, true, 7, null, aConvert: true));
+            _grid.Columns.Add(MaintenanceGridParts.TextColumn(T.Or("lblend", "Einde"), "member_id_end", 80, false, true, 7, null, aConvert: true));
+            var lName = MaintenanceGridParts.TextColumn(T.Or("lblname", "Naam"), "name", 0, false, aMaxLength: 50);
             lName.MinWidth = 220;
             _grid.Columns.Add(lName);
             _region = MaintenanceGridParts.TextColumn(T.Or("lblregion", "Regio"), "region", 200);
@@ -183,9 +187,9 @@ namespace TorveNo
             // fewer than two clubs.
             _filter.Header(_region, T.Or("lblregion", "Regio"), "region");
             _grid.Columns.Add(_region);
-            _grid.Columns.Add(MaintenanceGridParts.TextColumn(T.Or("lbladdress", "Adres"), "address", 220, false, maxLength: 50));
-            _grid.Columns.Add(MaintenanceGridParts.TextColumn(T.Or("lblZip", "Postcode"), "zip", 100, false, maxLength: 10));
-            _grid.Columns.Add(MaintenanceGridParts.TextColumn(T.Or("lblcity", "Gemeente"), "city", 140, false, maxLength: 50));
+            _grid.Columns.Add(MaintenanceGridParts.TextColumn(T.Or("lbladdress", "Adres"), "address", 220, false, aMaxLength: 50));
+            _grid.Columns.Add(MaintenanceGridParts.TextColumn(T.Or("lblZip", "Postcode"), "zip", 100, false, aMaxLength: 10));
+            _grid.Columns.Add(MaintenanceGridParts.TextColumn(T.Or("lblcity", "Gemeente"), "city", 140, false, aMaxLength: 50));
             object lCountries = null;
             // A failing country lookup leaves the combo box without items but still bound to
             // "country", so the rest of the grid keeps working.
@@ -201,8 +205,8 @@ namespace TorveNo
                 SortMemberPath = "country",
                 Width = 60,
             });
-            _grid.Columns.Add(MaintenanceGridParts.TextColumn(T.Or("LBLTELEPHONE", "Telefoon"), "telephone_nbr", 120, false, maxLength: 20));
-            _grid.Columns.Add(MaintenanceGridParts.TextColumn(T.Or("lblemail", "E-mail"), "email_address", 180, false, maxLength: 50));
+            _grid.Columns.Add(MaintenanceGridParts.TextColumn(T.Or("LBLTELEPHONE", "Telefoon"), "telephone_nbr", 120, false, aMaxLength: 20));
+            _grid.Columns.Add(MaintenanceGridParts.TextColumn(T.Or("lblemail", "E-mail"), "email_address", 180, false, aMaxLength: 50));
 
             AddFlag(T.Or("lblmembers", "Leden"), "allow_members", 70);
             AddFlag(T.Or("lblcheckin", "Check-in"), "allow_checkin", 75);
@@ -351,7 +355,7 @@ namespace TorveNo
                 // default.
                 lRow.sequence_no = lRow.owner;
                 _table.Rows.Add(lRow);
-                MaintenanceGridParts.SelectAndEdit(_grid, lRow);
+                MaintenanceGridParts.SelectAndEdit(_grid, lRow, NameColumn);
             }
             catch (System.Exception lEx) { DebugLog.Warn("clubs: toevoegen: " + lEx, "Maintenance"); MessageDialog.Warn(this, lEx.Message); }
         }
@@ -371,7 +375,7 @@ namespace TorveNo
                 _table.FindByowner(lOwner)?.Delete();
                 // After a delete the last row in the view gets the selection, not the neighbour of
                 // the removed row.
-                if (_view.Count > 0) MaintenanceGridParts.SelectAndEdit(_grid, _view[_view.Count - 1].Row);
+                if (_view.Count > 0) MaintenanceGridParts.SelectAndEdit(_grid, _view[_view.Count - 1].Row, NameColumn);
             }
             catch (System.Exception lEx) { DebugLog.Warn("clubs: verwijderen: " + lEx, "Maintenance"); MessageDialog.Warn(this, lEx.Message); }
         }

@@ -117,7 +117,7 @@ namespace TorveNo
                 // decides whether ClubAssist itself is updated or only the choice for this pc is
                 // stored. A missing user or club is passed as club id 0.
                 ret = SupportAgent.SetAccessMode(_connectedUser, _connectedUser?.CurrentClub?.Id ?? 0,
-                    aMode, handOver, allowDisableRemote: !watched);
+                    aMode, handOver, aElevate: !watched);
             }
             finally
             {
