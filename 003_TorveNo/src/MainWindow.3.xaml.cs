@@ -110,7 +110,7 @@ namespace TorveNo
           // update
           case Key.U:
             e.Handled = true;
-            DebugLog.Info(AppUpdate.Run(_connectedUser), "Upgrade");
+            DebugLog.Info(AppUpdate.Run(_connectedUser, ConnectedUser.ClientEdition.TorveNo), "Upgrade");
             return true;
         }
       }

@@ -230,8 +230,8 @@ namespace TorveNo
 				}
 				else
 				{
-					_connectedUser.LogUpgradeResult("Refused by " + _connectedUser.CurrentEmployee?.FullName,
-						"Version " + runningVersion + " | minimum " + minimumVersion);
+					_connectedUser.InsertLoggingInformation("Refused by " + _connectedUser.CurrentEmployee?.FullName
+						+ " | Version " + runningVersion + " | minimum " + minimumVersion, "Upgrade");
 					if (settings != null) settings.UpgradeAskDialogDays += 30;
 				}
 			}

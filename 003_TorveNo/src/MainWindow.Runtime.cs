@@ -40,7 +40,7 @@ namespace TorveNo
             _runtimeStarted = true;
             Closing += Runtime_Closing;
             Closed += Runtime_Closed;
-            if (DebugConsole.Mode == DebugModeType.Development)
+            if (DebugConsole.Mode == DebugModeType.On)
                 Dispatcher.BeginInvoke(new System.Action(DebugConsole.ShowWindow), DispatcherPriority.ApplicationIdle);
             if (!AppStartup.AdministrationMode) {
                 _mainTimer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(30) };
@@ -176,7 +176,7 @@ namespace TorveNo
                 if (lSettings != null && lSettings.AutoBackup)
                     new ClubBackupWindow(this, _connectedUser, true).ShowDialog();
                 else if (!aAtRunTime) {
-                    TorveNo.Helpers.MessageDialog.Warn(this, T.Or("ttlTorveNo", "TorveNo"), T.Get("msgLastBackupOf", lParam));
+                    MessageDialog.Warn(this, T.Or("ttlTorveNo", "TorveNo"), T.Get("msgLastBackupOf", lParam));
                     new ClubBackupWindow(this, _connectedUser, false).ShowDialog();
                 }
             }
@@ -227,7 +227,7 @@ namespace TorveNo
             if (_mainTimer != null) { _mainTimer.Stop(); _mainTimer.Tick -= MainTimer_Tick; _mainTimer = null; }
             try { _hub?.Stop(); } catch { }
             _hub = null;
-            try { TorveNo.Helpers.CtepHost.Instance.Stop(); } catch { }
+            try { CtepHost.Instance.Stop(); } catch { }
             ConnectionGuard.CloseLost();
         }
 

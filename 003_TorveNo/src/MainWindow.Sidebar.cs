@@ -91,7 +91,7 @@ namespace TorveNo
             if (!(_connectedUser.CurrentEmployee?.AllowPlannerUpdate ?? false)) return;
             CalendarGroupWindow lWindow;
             try { lWindow = new CalendarGroupWindow(this, _connectedUser, 0); }
-            catch (Exception ex) { DebugLog.Warn("kalender toevoegen: " + ex, "Planner"); TorveNo.Helpers.MessageDialog.Warn(this, ex.Message, null); return; }
+            catch (Exception ex) { DebugLog.Warn("kalender toevoegen: " + ex, "Planner"); MessageDialog.Warn(this, ex.Message, null); return; }
             lWindow.ShowDialog();
             if (!lWindow.Saved) return;
             int lNewId = lWindow.CalGroupId;
@@ -113,17 +113,17 @@ namespace TorveNo
             if (lEmployee == null || !lEmployee.AllowPlannerUpdate || aCalGroupId == 0) return;
             try {
                 CalendarGroup lCalendar = new CalendarGroup(_connectedUser, aCalGroupId);
-                if (!TorveNo.Helpers.MessageDialog.Ask(this, T.Get("msgConfirmCopy", lCalendar.Description, "", ""))) return;
+                if (!MessageDialog.Ask(this, T.Get("msgConfirmCopy", lCalendar.Description, "", ""))) return;
                 ReturnModel lResult;
                 System.Windows.Input.Mouse.OverrideCursor = System.Windows.Input.Cursors.Wait;
                 try { lResult = lCalendar.Copy(lEmployee); }
                 finally { System.Windows.Input.Mouse.OverrideCursor = null; }
-                if (lResult.ReturnCode != ReturnCodes.OK) { TorveNo.Helpers.MessageDialog.Warn(this, lResult.Message, null); return; }
+                if (lResult.ReturnCode != ReturnCodes.OK) { MessageDialog.Warn(this, lResult.Message, null); return; }
                 ShowPlannerCalendars(lResult.IdCreated);
                 string lToast = !string.IsNullOrEmpty(lResult.BalloonInfo) ? lResult.BalloonInfo : lResult.Message;
                 if (!string.IsNullOrEmpty(lToast)) ShowToast("TorveNo", lCalendar.Description, lToast);
             }
-            catch (Exception ex) { DebugLog.Warn("kalender kopiëren: " + ex, "Planner"); TorveNo.Helpers.MessageDialog.Warn(this, ex.Message, null); }
+            catch (Exception ex) { DebugLog.Warn("kalender kopiëren: " + ex, "Planner"); MessageDialog.Warn(this, ex.Message, null); }
         }
 
         /// <summary>
@@ -134,7 +134,7 @@ namespace TorveNo
             if (!(_connectedUser.CurrentEmployee?.AllowPlannerUpdate ?? false)) return;
             CalendarUndeleteWindow lWindow;
             try { lWindow = new CalendarUndeleteWindow(this, _connectedUser); }
-            catch (Exception ex) { DebugLog.Warn("kalender terugzetten: " + ex, "Planner"); TorveNo.Helpers.MessageDialog.Warn(this, ex.Message, null); return; }
+            catch (Exception ex) { DebugLog.Warn("kalender terugzetten: " + ex, "Planner"); MessageDialog.Warn(this, ex.Message, null); return; }
             lWindow.ShowDialog();
             if (lWindow.Saved) ShowPlannerCalendars(0);
         }
@@ -149,7 +149,7 @@ namespace TorveNo
             try { lWindow = new CalendarGroupWindow(this, _connectedUser, aCalGroupId); }
             catch (Exception ex) {
                 DebugLog.Warn("kalender openen: " + ex.Message, "Planner");
-                TorveNo.Helpers.MessageDialog.Warn(this, ex.Message, null);
+                MessageDialog.Warn(this, ex.Message, null);
                 ShowPlannerCalendars(0);
                 return;
             }
@@ -194,7 +194,7 @@ namespace TorveNo
             if (!(_connectedUser.CurrentEmployee?.AllowSalesSettings ?? false)) return;
             SalesCalendarSettingsWindow lWindow;
             try { lWindow = new SalesCalendarSettingsWindow(this, _connectedUser); }
-            catch (Exception ex) { DebugLog.Warn("saleskalender instellingen: " + ex, "SalesCalendar"); TorveNo.Helpers.MessageDialog.Warn(this, ex.Message, null); return; }
+            catch (Exception ex) { DebugLog.Warn("saleskalender instellingen: " + ex, "SalesCalendar"); MessageDialog.Warn(this, ex.Message, null); return; }
             lWindow.ShowDialog();
             if (!lWindow.Saved) return;
             // Drops the cached view, so the next showing builds it again with the new settings.

@@ -22,7 +22,7 @@ namespace Drabezo.TorveNo.BusinessLayer
     /// Helpers shared by all parts: texts, numbers, dates, bank and VAT numbers, images, QR codes,
     /// the local picture cache and the cipher of stored secrets.
     /// </summary>
-    public static class ClubUtilities
+    public static partial class ClubUtilities
     {
         #region texts
         public static string Truncate(string aValue, int aMaxLength)
