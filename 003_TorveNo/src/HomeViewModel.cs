@@ -13,7 +13,7 @@ namespace TorveNo
     /// The start screen: the employee's own widget layout (or the default of their role), loading widgets as they
     /// come into view, and the edit mode that adds, removes, resizes and reorders widgets and saves the layout.
     /// </summary>
-    public class HomeViewModel : ObservableObject
+    public partial class HomeViewModel : ObservableObject
     {
         private const string PromoSetting = "homepromohidden";
 

@@ -136,6 +136,7 @@ namespace TorveNo
             _vm.ItemRenameRequested += OnSidebarItemRename;
             _vm.ItemColorRequested += OnSidebarItemColor;
             _vm.GroupAddRequested += OnSidebarGroupAdd;
+            _vm.Nav.SetAppItems(AppMenuItems());
             DataContext = _vm;
             UpdateLogin();
             OnShellBound();

@@ -31,12 +31,12 @@ namespace TorveNo
                 if (!aShow) return;
                 // The Key is also the translation key; T.Or falls back to the Dutch text given
                 // here.
-                lItems.Add(new TopMenuItemVm { Key = aKey, Text = T.Or(aKey, aText), Icon = aIcon, Tag = new AppMenuAction { Run = aRun } });
+                lItems.Add(new TopMenuItemVm { Key = aKey, Text = T.Or(aKey, aText), Glyph = Enum.TryParse(aIcon, out MahApps.Metro.IconPacks.PackIconLucideKind lKind) ? lKind : (MahApps.Metro.IconPacks.PackIconLucideKind?)null, Tag = new AppMenuAction { Icon = aIcon, Run = aRun } });
             }
             var lEmp = _connectedUser?.CurrentEmployee; var lClub = _connectedUser?.CurrentClub;
             // With no employee, no club, or employee Id 0, the menu is empty.
             if (lEmp == null || lClub == null || lEmp.Id == 0) return lItems;
-            bool lAuth = Gate(() => lEmp.IsAdministrator);
+            bool lAuth = Gate(() => lEmp.AllowSettings);
             // Lockers show only when the parameter is exactly "1". A missing value counts as off,
             // and admin rights do not matter.
             bool lLocker = ((_connectedUser.GetParameterValue("enable_lockers") ?? "") == "1");
@@ -48,11 +48,11 @@ namespace TorveNo
             Add(lAuth && lClub.Id > 0, "lblClubSettings", "Clubinstellingen", "Settings", () => OpenClubSettings());
             Add(lAuth && lClub.Id > 0, "lblHardware", "Hardware", "Printer", () => new HardwareWindow(this, _connectedUser).ShowDialog());
             Add(lAuth && lBackup, "mnuBackupDatabase", "Database backup", "DatabaseBackup", () => OpenBackup());
-            Add(lLocker, "mnuLockers", "Lockers", "Lock", () => new LockerEagleEyeWindow(this, _connectedUser).ShowDialog());
+            Add(lLocker, "mnuLockers", "Lockers", "Lock", () => new LockerWindow(this, _connectedUser).ShowDialog());
             Add(lLocker, "mnuLockerTerminals", "Locker terminals", "TabletSmartphone", () => new LockerTerminalWindow(this, _connectedUser).ShowDialog());
             Add(lAuth, "lblNavWorkstations", "Werkposten", "Monitor", () => new WorkstationsWindow(this, _connectedUser).ShowDialog());
             Add(lAuth, "mnuDatabaseJobs", "Database Jobs", "CalendarClock", () => new DatabaseJobsWindow(this, _connectedUser).ShowDialog());
-            Add(lAuth, "lblNavEmailTemplates", "E-mail- en sms-sjablonen", "Mail", () => new EmailTemplateWindow(this, _connectedUser).ShowDialog());
+            Add(lAuth, "lblNavEmailTemplates", "E-mail- en sms-sjablonen", "Mail", () => EmailTemplatesWindow.Open(this, _connectedUser));
             // The Clubs entry only appears in Multi-Club mode (club Id 0), the opposite of the
             // club-bound settings above.
             Add(lClub.Id == 0 && lAuth, "lblClubs", "Clubs", "Building2", () => OpenMultiClubs());
@@ -165,10 +165,10 @@ namespace TorveNo
             if (lMulti == "0") return lItems;
             // vergrendelde DbOwner → geen switchen
             try { if ((Application.Current as App)?.ClientSettings?.DbOwnerLocked >= 0) return lItems; } catch { }
-            var lRoot = new AppMenuBuilder<List<MenuItem>>(lItems);
+            var lRoot = new { Items = lItems };
             // The Multi-Club row appears when there is no employee, the employee has OwnerId 0, or
             // no club rows are linked. Any exception leaves it hidden.
-            bool lHasAdminRow = false; try { lHasAdminRow = lEmp == null || lEmp.OwnerId == 0 || lEmp.Clubs == null || lEmp.Clubs.Rows.Count == 0; } catch { }
+            bool lHasAdminRow = false; try { lHasAdminRow = lEmp == null || lEmp.OwnerId == 0 || lEmp.Clubs == null || lEmp.Clubs.Count == 0; } catch { }
             if (lHasAdminRow)
                 lRoot.Items.Add(SwitchClubMenuItem("Multi-Club", 0, "Menu/warehouses.png", null));
             var lClubs = new List<Club>();
@@ -574,13 +574,13 @@ namespace TorveNo
                         new SalesConfigItemWindow(this, _connectedUser, ConfigItemType.Source).ShowDialog();
                         break;
                     case "LBLSALESREASONNOTSIGNIN": // Verkoop → Beheer → Redenen niet ondertekend
-                        new SalesConfigItemWindow(this, _connectedUser, ConfigItemType.ReasonNotSigned).ShowDialog();
+                        new SalesConfigItemWindow(this, _connectedUser, ConfigItemType.ReasonNotSignIn).ShowDialog();
                         break;
                     case "LBLSALESEXITMETHOD":
-                        new SalesConfigItemWindow(this, _connectedUser, ConfigItemType.ExitMethod).ShowDialog();
+                        new SalesConfigItemWindow(this, _connectedUser, ConfigItemType.MethodOfExit).ShowDialog();
                         break;
                     case "LBLSALESEXITCALLSCRIPT":
-                        new SalesConfigItemWindow(this, _connectedUser, ConfigItemType.ExitCallScript).ShowDialog();
+                        new SalesConfigItemWindow(this, _connectedUser, ConfigItemType.CallScriptSignOut).ShowDialog();
                         break;
                     case "MNUSETTINGS5": // Werknemersinstellingen
                         new EmployeeSettingsWindow(this, _connectedUser, null).ShowDialog();
@@ -617,9 +617,9 @@ namespace TorveNo
             try { lRes = lClub.SendHeartbeat(); }
             finally { Cursor = null; }
             DebugLog.Info("CheckNewLicense: " + lRes, "License");
-            if (lRes == ClubInfoReturn.PlannerLicenseRenewed)
+            if (lRes == ClubInfoReturn.LicenseDateChanged)
                 MessageDialog.Info(this, T.Get("msgNewLicenseInstallled"));
-            else if (lRes == ClubInfoReturn.PlannerUpgradeAvailable)
+            else if (lRes == ClubInfoReturn.UpgradePushed)
                 DebugLog.Info(AppUpdate.Run(_connectedUser, ConnectedUser.ClientEdition.Full), "License");
         }
 
