@@ -125,6 +125,9 @@ namespace TorveNo
                 _vm.Stop();
             }
             _vm = new ShellViewModel(_connectedUser);
+            // The start screen holds the employee's own layout, so it is built again for the new shell.
+            _home = null;
+            _vm.CanLeaveStart = () => _home == null || _home.CanLeave();
             _vm.PropertyChanged += Shell_PropertyChanged;
             _vm.LockRequested += OnLockRequested;
             _vm.CheckInRequested += ShowCheckIn;
@@ -140,12 +143,11 @@ namespace TorveNo
             DataContext = _vm;
             UpdateLogin();
             OnShellBound();
-            if (_vm.IsSignedIn)
-            {
-                _vm.OpenStartScreen(_vm.Nav.StartChoice.Key);
-                OpenStartWindow();
-            }
-            UpdateScreen();
+            // Locked: the sign-in screen stays in the host until someone signs in.
+            if (_vm.IsLocked) return;
+            _vm.OpenStartScreen(_vm.Nav.StartChoice.Key);
+            if (_vm.SelectedItem == null) UpdateScreen();
+            OpenStartWindow();
         }
 
         private void Shell_PropertyChanged(object sender, PropertyChangedEventArgs e)
