@@ -95,7 +95,7 @@ namespace TorveNo
             // Re-choosing the current level only refreshes the action row, except for Off, which
             // is always sent on so remote access can still be switched off even when the stored
             // level already reads Off.
-            if (aMode == SupportAgent.AccessMode && aMode != (int)AccessLevel.Off)
+            if (aMode == SupportAgent.AccessMode && aMode != SupportAgent.ModeNone)
             {
                 RefreshSupportItem();
                 return;
@@ -105,7 +105,7 @@ namespace TorveNo
             bool watched = ClubAssistWatch.IsBeingWatched;
             // Turning access off while someone is watching ends the remote session's own way back
             // in, so the local user must confirm first; declining leaves everything unchanged.
-            if (watched && aMode == (int)AccessLevel.Off
+            if (watched && aMode == SupportAgent.ModeNone
                 && !MessageDialog.Ask(this, T.Or("msgaccessoffwhilewatched", "Er kijkt nu iemand mee op deze pc. Externe toegang uitzetten kan daarna niet meer van op afstand teruggezet worden. Toch uitzetten?")))
                 return;
 
@@ -138,7 +138,7 @@ namespace TorveNo
 
             // Only when the setting was kept locally and not handed to the agent does the user get
             // told that ClubAssist was not changed; choosing Off gives no such notice.
-            if (!handOver && aMode != (int)AccessLevel.Off)
+            if (!handOver && aMode != SupportAgent.ModeNone)
                 MessageDialog.Info(this, T.Or("msgclubassistmodeotherdb", "De keuze is bewaard voor deze pc. ClubAssist zelf is niet aangepast: deze sessie draait op de databank van een andere club."));
         }
 
