@@ -100,6 +100,7 @@ namespace TorveNo
             _toastTimer.Tick += (s, e) => HideToast();
             PreviewKeyDown += (s, e) => HandleRuntimeKey(e);
             SetApplicationTitle();
+            WireShellLinks();
             BindShell();
             InitRuntime();
             StartEmployeeSession();
@@ -107,6 +108,29 @@ namespace TorveNo
             ConnectFingerPrint();
             WireUdpMessages();
             StartSupportAgent();
+        }
+
+        /// <summary>The links the screens use to reach the shell: notices, toasts, opening records and checking in.</summary>
+        private void WireShellLinks()
+        {
+            ShellLinks.NotAvailable = aText => { if (_vm != null) _vm.Notice = aText + ": " + T.Get("msgNotAvailableYet"); };
+            ShellLinks.Inform = aText => { if (_vm != null) _vm.Notice = aText; };
+            ShellLinks.Toast = ShowToast;
+            ShellLinks.OpenInvoice = OpenInvoice;
+            ShellLinks.OpenInvoiceWindow = OpenInvoiceWindow;
+            ShellLinks.OpenLead = OpenLead;
+            ShellLinks.OpenLeadWindow = OpenLeadWindow;
+            ShellLinks.OpenMemberTab = OpenMember;
+            ShellLinks.OpenMemberWindow = OpenMemberWindow;
+            ShellLinks.OpenMemberWindowOnTab = OpenMemberWindowOnTab;
+            ShellLinks.OpenEmployeeTab = OpenEmployee;
+            ShellLinks.OpenEmployeeWindow = OpenEmployeeWindow;
+            ShellLinks.CheckInMember = aCode =>
+            {
+                ShowCheckIn();
+                bool lOpen = _checkIn.Vm.CheckIn(aCode, false, out bool lCheckedOut, true);
+                _checkIn.Vm.AfterScan(lOpen, lCheckedOut);
+            };
         }
 
         private static Geometry FrozenGlyph(string aPath)
