@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
@@ -130,6 +131,14 @@ namespace TorveNo
                 ShowCheckIn();
                 bool lOpen = _checkIn.Vm.CheckIn(aCode, false, out bool lCheckedOut, true);
                 _checkIn.Vm.AfterScan(lOpen, lCheckedOut);
+            };
+            // the bar module: reservations and subscription lines handed to it, then shown
+            MemberView.BarModule = () => Bar.Vm;
+            ActivityWindow.AddReservationToBar = aSetSequenceNo => Bar.Vm.AddReservationItem(aSetSequenceNo);
+            ActivityWindow.ShowBar = () =>
+            {
+                SidebarModuleVm lBar = _vm?.Modules.FirstOrDefault(m => m.Key == "PageBartender" && !m.IsAction);
+                if (lBar != null) _vm.SelectModuleCommand.Execute(lBar);
             };
         }
 
