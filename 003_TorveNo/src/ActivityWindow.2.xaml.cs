@@ -255,7 +255,7 @@ namespace TorveNo
 				// null.
 				myModel = new MemberReservations(_user, aMember, false).AddAsEmployee(myWindow.Choice, ScreenItem, myWindow.Quantity, myEmployee,
 												myPresent, aName, aAnswer, null, true,
-												myWindow.Choice == ReservationByEmployeeType.Subscription ? myWindow.Subscription : null, aNote, myWindow.Price, false);
+												myWindow.Choice == ReservationByEmployeeType.UseGivenSubscription ? myWindow.Subscription : null, aNote, myWindow.Price, false);
 			}
 			finally
 			{

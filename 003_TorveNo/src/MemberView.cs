@@ -1052,7 +1052,7 @@ namespace TorveNo
             SearchColumns.SetKey(aColumn, null);
             aColumn.Visibility = Visibility.Collapsed;
           }
-          SearchColumns.Attach(gridSubs, ViewType.MemberSubscriptions, _user, false);
+          SearchColumns.Attach(gridSubs, ViewType.MemberMaintainSub, _user, false);
           // A burst of row changes queues one refit, not one per row.
           Vm.SubRows.CollectionChanged += (s2, e2) => HideEmptySubColumnsLater();
           HideEmptySubColumnsLater();
@@ -1075,7 +1075,7 @@ namespace TorveNo
             SearchColumns.SetKey(colPayRevenue, null);
             colPayRevenue.Visibility = Visibility.Collapsed;
           }
-          SearchColumns.Attach(gridPayments, ViewType.MemberPayments, _user, false);
+          SearchColumns.Attach(gridPayments, ViewType.MemberMaintainSubPayment, _user, false);
         }
       }
       catch (Exception anEx)
