@@ -414,8 +414,7 @@ namespace TorveNo
 
 		public bool IsList
 		{
-			get { return _layout == MemberFieldLayout.List || _layout == MemberFieldLayout.MemberGroup
-				|| _layout == MemberFieldLayout.ContractGroup; }
+			get { return _layout == MemberFieldLayout.List; }
 		}
 
 		public bool IsText
@@ -438,14 +437,13 @@ namespace TorveNo
 		private void ReadLayout()
 		{
 			int lNumber = Number;
-			MemberFieldLayout lLayout = MemberFieldLayout.None;
+			MemberFieldLayout lLayout = MemberFieldLayout.Text;
 			List<string> lOptions = new List<string>();
 			if (lNumber > 0 && _user != null)
 			{
 				try { lLayout = _user.GetLayoutType(lNumber, _clubId); }
 				catch (Exception ex) { DebugLog.Warn("ledenzoeken: veld " + lNumber + ": " + ex.Message, "Members"); }
-				if (lLayout == MemberFieldLayout.List || lLayout == MemberFieldLayout.MemberGroup
-					|| lLayout == MemberFieldLayout.ContractGroup)
+				if (lLayout == MemberFieldLayout.List)
 				{
 					// The leading empty entry lets the list be left without a choice, which adds
 					// no criterion.
@@ -489,8 +487,8 @@ namespace TorveNo
 				if (_check?.Id is int lValue)
 				{
 					// Yes filters on the column equal to 1; any other choice filters on the column
-					// being null.
-					f.Add(new FilterKeyValueOperator(lId, "1", lValue == 1 ? FilterOperatorType.Equals : FilterOperatorType.IsNULL));
+					// not being 1 (null included).
+					f.Add(new FilterKeyValueOperator(lId, "1", lValue == 1 ? FilterOperatorType.Equals : FilterOperatorType.NotEquals));
 				}
 				return;
 			}

@@ -237,11 +237,11 @@ namespace TorveNo
         {
             switch (aType)
             {
-                case SuspendProcessType.CompensateWithSubscriptionExtend:
+                case SuspendProcessType.AskExtend:
                     return T.Get("mnuAutoSubs");
-                case SuspendProcessType.CompensateProRata:
+                case SuspendProcessType.AskProRata:
                     return T.Get("lblprorata");
-                case SuspendProcessType.CompensateWithNewPayline:
+                case SuspendProcessType.AddFreeLine:
                     return T.Get("lblsuspendnewpayline");
                 default:
                     return T.Get("lblnoaction");
@@ -286,7 +286,7 @@ namespace TorveNo
                         lProcess = ProcessTypeText(s.ProcessType);
                         // Rows get kind 2 for pro-rata, 1 for any other processed type and 0 when
                         // no process type is set.
-                        lProcessKind = s.ProcessType == SuspendProcessType.CompensateProRata ? 2 : (s.ProcessType != 0 ? 1 : 0);
+                        lProcessKind = s.ProcessType == SuspendProcessType.AskProRata ? 2 : (s.ProcessType != 0 ? 1 : 0);
                     }
                     catch { lProcess = string.Empty; }
                     SuspendRows.Add(new MemberSuspendRowVm
@@ -527,7 +527,7 @@ namespace TorveNo
                         else lEndless = true;
                         lSubDesc = SubDescription(lChosen);
                     }
-                    else if (lAutomatic?.Subscription?.SuspendType == SuspendProcessType.CompensateWithNewPayline)
+                    else if (lAutomatic?.Subscription?.SuspendType == SuspendProcessType.AddFreeLine)
                     {
                         //an automatic new-payline line is used without asking
                         lChosen = lAutomatic;
@@ -615,7 +615,7 @@ namespace TorveNo
                     bool lUpdateIfPossible = false;
                     if (lRec.IsExtendedSubscriptionUsed)
                         lUpdateIfPossible = Ask?.Invoke(T.Get("msgDeleteSuspensionAskUpdateExtend", lDaysOld, lDaysNew, "")) ?? false;
-                    else if (lRec.ProcessType == SuspendProcessType.CompensateProRata)
+                    else if (lRec.ProcessType == SuspendProcessType.AskProRata)
                     {
                         // A pro-rata suspension that was already compensated cannot have its range
                         // moved; only its note and type can still be saved.
@@ -625,7 +625,7 @@ namespace TorveNo
                             return false;
                         }
                     }
-                    else if (lRec.ProcessType == SuspendProcessType.CompensateWithNewPayline && lRangeChanged)
+                    else if (lRec.ProcessType == SuspendProcessType.AddFreeLine && lRangeChanged)
                         lUpdateIfPossible = Ask?.Invoke(T.Get("msgDeleteSuspensionAskUpdateFreeLine", lDaysOld, lDaysNew, "")) ?? false;
                     //the type is saved first, then the range and note
                     lRec.SuspensionType = lTypeId;

@@ -83,7 +83,7 @@ namespace TorveNo
         public ObservableCollection<MemberPaymentRowVm> PayRows { get; } = new ObservableCollection<MemberPaymentRowVm>();
 
         int[] _subCounts = new int[4];
-        SubType _subType = SubType.Duration;
+        SubType _subType = SubType.Subscription;
         bool _payTypeAllowed = true;
         readonly ObservableCollection<SearchChoice> _subActions = new ObservableCollection<SearchChoice>();
         public ObservableCollection<SearchChoice> SubPayMethods { get; } = new ObservableCollection<SearchChoice>();
@@ -297,7 +297,7 @@ namespace TorveNo
                 if (text.Length == 0 || FieldInactive(n)) continue;
                 var vm = new MemberInfoFieldVm { Number = n, Caption = text };
                 try { vm.Layout = _user.GetLayoutType(n, ClubId); }
-                catch { vm.Layout = MemberFieldLayout.Row; }
+                catch { vm.Layout = MemberFieldLayout.Text; }
                 // The mandatory parameter has three states: "1" means required, "2" means
                 // read-only, and anything else means optional.
                 string mand = Param($"member_fields_{n}_mand");

@@ -155,7 +155,7 @@ namespace TorveNo
             }
             catch (Exception lEx)
             {
-                DebugLog.Warn("extra velden: vastpinnen bewaren: " + lEx.Message, nameof(Members));
+                DebugLog.Warn("extra velden: vastpinnen bewaren: " + lEx.Message, "Members");
             }
         }
 
@@ -446,7 +446,7 @@ namespace TorveNo
             }
             catch (Exception lEx)
             {
-                DebugLog.Warn("koppelingen herlezen: " + lEx.Message, nameof(Members));
+                DebugLog.Warn("koppelingen herlezen: " + lEx.Message, "Members");
             }
             OnPropertyChanged("InterfacedText");
         }
@@ -465,7 +465,7 @@ namespace TorveNo
             }
             catch (Exception lEx)
             {
-                DebugLog.Warn("camera: foto nemen: " + lEx.Message, nameof(Members));
+                DebugLog.Warn("camera: foto nemen: " + lEx.Message, "Members");
             }
             return CheckChanged();
         }
@@ -507,7 +507,7 @@ namespace TorveNo
             }
             catch (Exception lEx)
             {
-                DebugLog.Warn("ledenlijst bijwerken: " + lEx.Message, nameof(Members));
+                DebugLog.Warn("ledenlijst bijwerken: " + lEx.Message, "Members");
             }
             NameSaved?.Invoke(_member.Id,
                 ((_member.Name ?? string.Empty) + " " + (_member.Firstname ?? string.Empty)).Trim());
@@ -529,7 +529,7 @@ namespace TorveNo
             }
             catch (Exception lEx)
             {
-                DebugLog.Warn("nul-bedragen controleren: " + lEx.Message, nameof(Members));
+                DebugLog.Warn("nul-bedragen controleren: " + lEx.Message, "Members");
             }
             if (lZeroCount > 0)
                 Warn?.Invoke(T.Get("msgCheckForZeroRecur", MoneyText(0m, true), "", ""));
@@ -593,7 +593,7 @@ namespace TorveNo
                 foreach (PayMethod lMethod in _user.PayMethods.Cast<PayMethod>().Where(p => p.Id > 0))
                     PayLinePayMethods.Add(new SearchChoice { Id = lMethod.Id, Text = lMethod.Description });
             }
-            catch (Exception lEx) { DebugLog.Warn("betaalwijzen betalingen: " + lEx.Message, nameof(Members)); }
+            catch (Exception lEx) { DebugLog.Warn("betaalwijzen betalingen: " + lEx.Message, "Members"); }
 
             // Een betaling kan ook op het clubsaldo geboekt zijn.
             PayLinePayMethods.Add(new SearchChoice { Id = -1, Text = T.Or("lblCredit", "Clubsaldo") });
@@ -644,20 +644,20 @@ namespace TorveNo
 
             // Zero-based index into _subCounts: subscriptions, credit (KNS) and pass. lCurrent
             // maps _subType the same way, so SubType values must start at 1 in that order.
-            int lSub = _subCounts[(int)SubType.Subscriptions];
-            int lCredit = _subCounts[(int)SubType.KNS];
-            int lPass = _subCounts[(int)SubType.Pass];
+            int lSub = _subCounts[(int)SubType.Subscription];
+            int lCredit = _subCounts[(int)SubType.VisitsLimited];
+            int lPass = _subCounts[(int)SubType.Cost];
             int lCurrent = (int)_subType - 1;
 
             SubType? lNew = null;
             // The first two rules only swap between subscriptions and credit when the chosen kind
             // has no lines and the other does. The last three jump to the only kind that has
             // lines. If no rule matches, the current kind stays.
-            if (lSub == 0 && lCredit > 0 && lCurrent == 0) lNew = SubType.KNS;
-            else if (lSub > 0 && lCredit == 0 && lCurrent == 1) lNew = SubType.Subscriptions;
-            else if (lSub > 0 && lCredit == 0 && lPass == 0 && lCurrent != 0) lNew = SubType.Subscriptions;
-            else if (lSub == 0 && lCredit > 0 && lPass == 0 && lCurrent != 1) lNew = SubType.KNS;
-            else if (lSub == 0 && lCredit == 0 && lPass > 0 && lCurrent != 2) lNew = SubType.Pass;
+            if (lSub == 0 && lCredit > 0 && lCurrent == 0) lNew = SubType.VisitsLimited;
+            else if (lSub > 0 && lCredit == 0 && lCurrent == 1) lNew = SubType.Subscription;
+            else if (lSub > 0 && lCredit == 0 && lPass == 0 && lCurrent != 0) lNew = SubType.Subscription;
+            else if (lSub == 0 && lCredit > 0 && lPass == 0 && lCurrent != 1) lNew = SubType.VisitsLimited;
+            else if (lSub == 0 && lCredit == 0 && lPass > 0 && lCurrent != 2) lNew = SubType.Cost;
 
             if (lNew == null || lNew.Value == _subType) return;
             _subType = lNew.Value;
