@@ -22,7 +22,7 @@ namespace TorveNo
 				var lRows = _member == null || lTypeId == 0 ? new List<MemberTest>() : new MemberTests(_user, _member.Id)
 					.Where(tst => tst.TestTypeId == lTypeId)
 					.OrderByDescending(tst => tst.CreatedOn)
-					.ThenByDescending(tst => tst.AdutoId)
+					.ThenByDescending(tst => tst.Id)
 					.ToList();
 				foreach (MemberTest aResult in lRows)
 				{
@@ -93,7 +93,7 @@ namespace TorveNo
 				_fVisceralFat.SetValue(Num(r?.VisceralFat));
 				_fFluid.SetValue(Num(r?.Fluid));
 				_fMuscle.SetValue(Num(r?.Muscle));
-				_fMetabolicAge.SetValue(Num(r?.MetabolicAge == null ? (decimal?)null : r.MetabolicAge.Value));
+				_fMetabolicAge.SetValue(Num(r == null ? (decimal?)null : r.MetabolicAge));
 				for (int i = 0; i < 16; i++) TestNumFields[i].SetValue(Num(r?.Num[i]));
 				for (int i = 0; i < 5; i++) TestInfoFields[i].SetValue(r?.Info[i] ?? string.Empty);
 				foreach (string p in new[] { "TestDate", "TestNote", "TestEmployee" }) OnPropertyChanged(p);

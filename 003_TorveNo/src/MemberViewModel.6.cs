@@ -132,7 +132,7 @@ namespace TorveNo
                         _loading = true;
                         try
                         {
-                            Club = Clubs.FirstOrDefault(c => c.Id == lClubId) ?? Club;
+                            Club = Clubs.FirstOrDefault(c => c.Id is int lId && lId == lClubId) ?? Club;
                         }
                         finally
                         {

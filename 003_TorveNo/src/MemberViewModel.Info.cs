@@ -179,7 +179,7 @@ namespace TorveNo
             };
 
             foreach (DataRow lRow in SearchQueries.Bills(_user, ClubId, lCriteria,
-                onlyValid: true).Rows)
+                aWithPayIds: true).Rows)
             {
                 // A missing invoice id reads as 0 and is stored as null (no invoice).
                 int lInvoiceId = SearchRowValues.I(lRow, "invoice_id") ?? 0;

@@ -225,7 +225,7 @@ namespace TorveNo
         }
 
         // de gekozen betaalwijze (0 = geen)
-        private int PayId { get { return _subPay?.Id ?? 0; } }
+        private int PayId { get { return _subPay?.Id as int? ?? 0; } }
         private int SubVisitsValue { get { int i; return int.TryParse(_subVisits, out i) ? i : 0; } }
 
         // de periode van het gekozen abonnement als tekst
