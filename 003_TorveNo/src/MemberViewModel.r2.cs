@@ -605,7 +605,7 @@ namespace TorveNo
 
         public bool CanSubVisits { get { return SubEditorOn && (Emp?.AllowMemberSubChangeTurns ?? false); } }
 
-        public string SubVisitsCaption { get { return CurrentSub?.TurncardType == Drabezo.TorveNo.BusinessLayer.TurnCardType.Indeterminate ? T.Get("lblcredits") : T.Get("lblNumberVisits"); } }
+        public string SubVisitsCaption { get { return CurrentSub?.TurncardType == Drabezo.TorveNo.BusinessLayer.TurnCardType.Credits ? T.Get("lblcredits") : T.Get("lblNumberVisits"); } }
 
         /// <summary>
         /// Any open remainder, positive or negative, shows red.
