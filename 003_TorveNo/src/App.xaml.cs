@@ -42,6 +42,7 @@ namespace TorveNo
         public void SetTheme(AppTheme aTheme)
         {
             _theme = aTheme;
+            ApplyTheme();
             try { ClientSettings.LightTheme = aTheme == AppTheme.Light; }
             catch (Exception ex) { DebugLog.Warn("theme: " + ex.Message, "Startup"); }
             ThemeChanged?.Invoke();
@@ -59,6 +60,7 @@ namespace TorveNo
 
             try { _theme = ClientSettings.LightTheme ? AppTheme.Light : AppTheme.Dark; }
             catch { }
+            ApplyTheme();
 
             _clubLogon = new ClubLogon(BuildLogonCredentials(e.Args), Path.GetFileNameWithoutExtension(Assembly.GetExecutingAssembly().Location));
             _clubLogon.CompleteEventHost.CompletedEventTriggered += ClubLogon_Completed;
@@ -73,6 +75,7 @@ namespace TorveNo
                 return;
             }
 
+            ApplyTexts();
             var lMain = new MainWindow(ConnectedUser);
             MainWindow = lMain;
             ShutdownMode = ShutdownMode.OnMainWindowClose;
