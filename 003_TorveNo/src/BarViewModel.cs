@@ -184,7 +184,7 @@ namespace TorveNo
 
                         // Reading ImageRaw loads the image into memory. The value itself is thrown
                         // away.
-                        foreach (LayoutGroupItem lTile in aUser.PosLayoutGroupItems.get_LayoutItems(lLayout.Id, lGroup.GroupId))
+                        foreach (LayoutGroupItem lTile in new LayoutGroupItems(aUser, lLayout.Id, lGroup.GroupId))
                         {
                             try
                             {
@@ -262,7 +262,7 @@ namespace TorveNo
                     Color = GroupBrush(lPosGroup)
                 };
 
-                foreach (LayoutGroupItem lTile in _user.PosLayoutGroupItems.get_LayoutItems(lLayout.Id, lGroup.GroupId))
+                foreach (LayoutGroupItem lTile in new LayoutGroupItems(_user, lLayout.Id, lGroup.GroupId))
                 {
                     PosItem lItem = null;
                     try { lItem = lTile?.PosItem; }
@@ -338,7 +338,7 @@ namespace TorveNo
             {
                 try
                 {
-                    if (lTile.Item.StockMode == PosItem.StockModeType.multiclub)
+                    if (lTile.Item.StockMode == PosItem.StockModeType.StockEnabled)
                         lTile.Item.RefreshStock(ClubId);
                     else if (lTile.Item.Timer)
                         lTile.Item.RefreshStopped();

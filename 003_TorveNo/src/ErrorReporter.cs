@@ -122,7 +122,7 @@ internal static class ErrorReporter
         // its own message, others a text looked up by error code name.
         if (ex is BLException lBusiness)
         {
-            if (lBusiness.ErrorCode == BLException.BLErrorCode.BLLicenceExpired)
+            if (lBusiness.ErrorCode == ReturnCodes.LicenseExpired)
                 MessageDialog.Warn(aOwner ?? DialogOwner(), ex.Message, null);
             else
                 MessageDialog.Warn(aOwner ?? DialogOwner(), T.Or(lBusiness.ErrorCode.ToString(), lBusiness.ErrorCode.ToString()), null);
@@ -288,7 +288,7 @@ internal static class ErrorReporter
                 Content = lPng
             }
         };
-        aUser.OutboxFactory.Add("ClubError", lBody, "support@vendor.example", ref lAttachments, aUser.ComputerName);
+        aUser.OutboxFactory.Add("ClubError", lBody, "support@vendor.example", ref lAttachments, aUser.ComputerName, false, 0, 0);
     }
 
     /// <summary>A failing logging must never make an error report fail with a second error.</summary>

@@ -87,7 +87,7 @@ namespace TorveNo
         /// recalculation. Price incl. VAT needs price and VAT; line total needs price
         /// and quantity; otherwise they stay null.</summary>
         public void Load(string aShortcode, string aDescription,
-            decimal? aQuantity, decimal? aUnitPrice, decimal? aVat, int? aDiscount)
+            decimal? aQuantity, decimal? aUnitPrice, decimal? aVat, int? aDiscount = null)
         {
             // Fields are assigned directly rather than through the setters, so no Recalc runs on
             // half-loaded values. _busy also stops the Shortcode setter from raising

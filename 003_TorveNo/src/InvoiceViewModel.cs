@@ -154,7 +154,7 @@ public class InvoiceViewModel : ObservableObject
             // The empty first entry allows no employee; the payment methods below start with id 0
             // for none.
             Employees.Add(string.Empty);
-            foreach (Employee lEmp in _user.Employees.Cast<Employee>().Where(e => e.Id > 0 && e.Active && e.HasClubAccess(ClubId, false))
+            foreach (Employee lEmp in _user.Employees.Cast<Employee>().Where(e => e.Id > 0 && e.Active && e.HasClubAccess(ClubId))
                                                                        .OrderBy(e => e.FullName, StringComparer.OrdinalIgnoreCase))
                 Employees.Add(lEmp.FullName);
         }
@@ -229,7 +229,7 @@ public class InvoiceViewModel : ObservableObject
         Add(lRelation?.CreditNoteType ?? false, InvoiceType.CreditNote, "lblcreditnote");
         Add(lRelation?.QuoteType ?? false, InvoiceType.Quote, "lblquote");
         Add(lRelation?.ProformaType ?? false, InvoiceType.Proforma, "lblProformaInvoice");
-        Add(lRelation?.OthersType ?? false, InvoiceType.Others, "lblothers");
+        Add(lRelation?.OthersType ?? false, InvoiceType.Other, "lblothers");
         Add(lRelation?.SelfBillingType ?? false, InvoiceType.SelfBilling, "lblselfbillinginvoice");
 
         // The type chosen so far is kept if the new dossier still offers it; otherwise, or when
@@ -1737,7 +1737,7 @@ public class InvoiceViewModel : ObservableObject
             ReturnModel? lValid = lInvoice.IsPeppolValid;
             // Missing data required for e-invoicing is shown as an error right away, without
             // contacting the network.
-            if (lValid != null && lValid.ReturnCode == ReturnCodes.RequiredValueMissing)
+            if (lValid != null && lValid.ReturnCode == ReturnCodes.Error)
             {
                 _peppolTip = lValid.Message ?? string.Empty;
                 _peppolIcon = "Invoices/Error64.png";
@@ -1770,7 +1770,7 @@ public class InvoiceViewModel : ObservableObject
         // lookup leaves the existing value.
         try { _invoice!.CompanyId = _user.Clubs.FindByClubId(_club?.Id as int? ?? ClubId).CompanyId; } catch { }
         ReturnModel lValid = _invoice.IsPeppolValid;
-        if (lValid.ReturnCode == ReturnCodes.RequiredValueMissing) { Warn?.Invoke(lValid.Message); return; }
+        if (lValid.ReturnCode == ReturnCodes.Error) { Warn?.Invoke(lValid.Message); return; }
         if (!(Ask?.Invoke(T.Get("msgPeppolAskSend", _invoice.Id.ToString())) ?? false)) return;
 
         // While sending, IsReadOnly is true and CanSave is false, so the document cannot change
@@ -1835,7 +1835,7 @@ public class InvoiceViewModel : ObservableObject
             try { lMember = _invoice.Member; } catch { }
             int lCount = 0; DateTime? lOn = null;
             InvoiceReminderStatus lStatus = InvoiceReminderStatus.Default;
-            try { lStatus = _invoice.GetReminderState(ref lCount, ref lOn); } catch { }
+            try { lStatus = _invoice.GetReminderState(out lCount, out lOn); } catch { }
 
             // The customer-level switch wins over the invoice-level one. The ids 0, 1 and 2 match
             // the Reminders list filled in FillLists.

@@ -208,8 +208,7 @@ namespace TorveNo
             {
                 _employee.AccountNbr = lIban;
                 _employee.BIC = lBic;
-                // 0 is passed when no employee or club is current.
-                _employee.Update(_user.CurrentEmployee?.Id ?? 0, _user.CurrentClub?.Id ?? 0, "");
+                _employee.Update(_user.CurrentEmployee?.FullName ?? string.Empty);
             }
             catch (Exception lException)
             {

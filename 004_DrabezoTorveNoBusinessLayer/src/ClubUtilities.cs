@@ -524,6 +524,18 @@ namespace Drabezo.TorveNo.BusinessLayer
             return new ReturnModel("No BIC known for bank code " + lAccount.Substring(0, 3), ReturnCodes.Error);
         }
 
+        /// <summary>
+        /// The BIC of an IBAN: a Belgian IBAN through its bank code; for other countries no bank register is kept, so
+        /// the message says no BIC is known.
+        /// </summary>
+        public static ReturnModel ConvertIBAN2BIC(string aIban)
+        {
+            string lIban = Digits(aIban);
+            if (!CheckIban(lIban)) return new ReturnModel("Invalid IBAN", ReturnCodes.Error);
+            if (lIban.StartsWith("BE")) return ConvertBBAN2BIC(lIban);
+            return new ReturnModel("No BIC known for " + lIban.Substring(0, 2) + " accounts", ReturnCodes.Error);
+        }
+
         public static bool CheckBIC(string aBic)
         {
             return !string.IsNullOrEmpty(aBic) && Regex.IsMatch(aBic.Trim().ToUpperInvariant(), "^[A-Z]{6}[A-Z0-9]{2}([A-Z0-9]{3})?$");

@@ -562,6 +562,8 @@ namespace Drabezo.TorveNo.BusinessLayer
         ObjectInUse = 1000,
         ClubNotSelected = 1001,
         EmployeeNotSelected = 1002,
+        // The club's licence has expired; the desktop shows the exception's own message for it.
+        LicenseExpired = 1003,
 
         TokenNotFound = 601,
         FeedNotFound = 602,

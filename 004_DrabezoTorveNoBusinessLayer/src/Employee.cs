@@ -222,6 +222,8 @@ namespace Drabezo.TorveNo.BusinessLayer
         public DateTime? CreatedOn => _row.Iscreated_onNull() ? (DateTime?)null : _row.created_on;
         public DateTime? LastVisit => _row.Islast_visitNull() ? (DateTime?)null : _row.last_visit;
         public string AccountNbr { get => _row.Isfin_account_nbrNull() ? string.Empty : _row.fin_account_nbr; set => _row.fin_account_nbr = value; }
+        /// <summary>The BIC of the employee's account; kept in fin_company, as the member's BIC is.</summary>
+        public string BIC { get => _row["fin_company"] is string lBic ? lBic.Replace(" ", "").Trim().ToUpper() : string.Empty; set => _row.fin_company = value?.ToUpper(); }
         public DateTime? EmployedSince { get => _row.Isemployed_sinceNull() ? (DateTime?)null : _row.employed_since; set { if (value.HasValue) _row.employed_since = value.Value; else _row.Setemployed_sinceNull(); } }
         public decimal ContractHours { get => _row.Iscontract_hoursNull() ? 0m : _row.contract_hours; set => _row.contract_hours = value; }
         public decimal HourlyWage { get => _row.Ishourly_wageNull() ? 0m : _row.hourly_wage; set => _row.hourly_wage = value; }
