@@ -334,7 +334,7 @@ namespace TorveNo
                     ReturnModel lReturn = lRow.Item.MoveToReservation(CurrentEmployee, false);
                     // When the capacity limit is reached, the user may confirm and the move is
                     // retried with the override flag set to true.
-                    if (lReturn.ReturnCode == ReturnCodes.CapacityLimitReached &&
+                    if (lReturn.ReturnCode == ReturnCodes.MaxPlacesReached &&
                         MessageDialog.Ask(this, lReturn.Message + Environment.NewLine + T.Get("msgReservationNotPossibleContinue")))
                         lReturn = lRow.Item.MoveToReservation(CurrentEmployee, true);
                     Balloon(lReturn, lRow.Name);

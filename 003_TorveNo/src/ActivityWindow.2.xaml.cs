@@ -319,7 +319,7 @@ namespace TorveNo
 					.Add(ScreenItem.Id, 1, CurrentEmployee, "");
 				// The waiting list is only offered for NoPlaces. Declining it shows nothing,
 				// because the else branch skips NoPlaces.
-				if (myModel.ReturnCode == ReturnCodes.NoPlaces && MessageDialog.Ask(this, T.Get("msgNoPlacesFreeAddWait")))
+				if (myModel.ReturnCode == ReturnCodes.MaxPlacesReached && MessageDialog.Ask(this, T.Get("msgNoPlacesFreeAddWait")))
 				{
 						ReturnModel myWaitModel = new SaleReservations(_user, mySale).AddToWaitingList(ScreenItem.Id, CurrentEmployee);
 						if (myWaitModel.ReturnCode != ReturnCodes.Ok) ShowModel(myWaitModel);

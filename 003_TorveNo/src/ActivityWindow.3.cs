@@ -596,10 +596,10 @@ namespace TorveNo
                 if (aRow.Cancelled)
                 {
                     ReturnModel lModel = lReservation.AskReturnVisitsOrCredit(LanguageId);
-                    // When the return would exceed reservation limits, staff choose between
+                    // When visits or credit can be given back, staff choose between
                     // re-reservation, after confirming, and no refund; otherwise a normal refund
                     // is made.
-                    if (lModel.ReturnCode == ReturnCodes.ExceedsReservationLimits)
+                    if (lModel.ReturnCode == ReturnCodes.Yes)
                     {
                         // The member's check-in message is added only when nothing was charged.
                         string lQuestion = lReservation.AmountCharged > 0
@@ -649,7 +649,7 @@ namespace TorveNo
             {
                 var lReservation = new Reservation(_user, aRow.Id, (Member)null);
                 ReturnModel lModel = lReservation.UpdateAmount(aRow.Amount, EmployeeName);
-                if (lModel.ReturnCode == ReturnCodes.Unexpected)
+                if (lModel.ReturnCode == ReturnCodes.Error)
                 {
                     MessageDialog.Warn(this, lModel.Message);
                     // On an unexpected result the row is reset to the amount still stored on the

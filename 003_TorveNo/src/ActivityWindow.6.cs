@@ -389,7 +389,7 @@ namespace TorveNo
                 {
                     if (lReservation.MemberId != lMember.MemberId) continue;
                     ReturnModel lModel = lReservation.AskReturnVisitsOrCredit(LanguageId);
-                    if (lModel.ReturnCode == ReturnCodes.AskYesNo)
+                    if (lModel.ReturnCode == ReturnCodes.Yes)
                     {
                         // When nothing was charged the member's check-in message is shown along
                         // with the refund question.

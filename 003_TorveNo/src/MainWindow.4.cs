@@ -28,7 +28,7 @@ namespace TorveNo
                 // A non-normal return code yields the message text, so the caller must treat any
                 // non-null result as failure.
                 ReturnModel lReturn = SupportAgent.InstallService(Main._connectedUser, lClub);
-                if (lReturn.ReturnCode != ReturnCodes.Normal) return lReturn.Message;
+                if (lReturn.ReturnCode != ReturnCodes.Success) return lReturn.Message;
                 return null;
             }
         }

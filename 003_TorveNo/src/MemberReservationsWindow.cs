@@ -322,7 +322,7 @@ namespace TorveNo
                     ReturnModel doReturn;
                     // When credit can be refunded the user is asked; answering no still cancels,
                     // but without refund.
-                    if (returnModel.ReturnCode == ReturnCodes.CreditBalancePossible)
+                    if (returnModel.ReturnCode == ReturnCodes.Yes)
                     {
                         decimal iAmount = reservation.AmountCharged ?? 0;
                         // With nothing charged, the member's check-in message is added to the

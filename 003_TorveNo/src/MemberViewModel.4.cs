@@ -450,7 +450,7 @@ namespace TorveNo
         {
             _member.Subscriptions.Refresh();
             Dictionary<int, string> lPay = SearchSources.Names(SearchSources.PayMethods(_user));
-            return _member.Subscriptions.ItemsFilter(SubType.NonMemberSubscriptionEnum)
+            return _member.Subscriptions.ItemsFilter(SubType.stNone)
                 .Select(s => BuildSubRow(s, lPay)).ToList();
         }
 

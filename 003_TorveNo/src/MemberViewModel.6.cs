@@ -205,7 +205,7 @@ namespace TorveNo
                     lRemainder = lPrice + lMemberOptions + lProRata - lDiscount - lRemainder;
                     // A one-pass subscription may not overlap another line of
                     // the same subscription; an always-valid one may be stopped.
-                    if (lSub.SubscriptionType == SubType.OnePass)
+                    if (lSub.SubscriptionType == SubType.Cost)
                     {
                         foreach (DLMember.STMEMBERPAYRow lRow in _member.Subscriptions.GetData)
                         {
@@ -237,7 +237,7 @@ namespace TorveNo
                     }
                     // Certificate subscriptions with a maximum start with the
                     // entered visits.
-                    int lVisits = lSub.HasMaximumVisits && lSub.SubscriptionType == SubType.Certificates ? SubVisitsValue : -1;
+                    int lVisits = lSub.HasMaximumVisits && lSub.SubscriptionType == SubType.VisitsLimited ? SubVisitsValue : -1;
                     MemberOptions lOpts = new MemberOptions(lMemberOptions);
                     if (lOptions != null)
                     {
@@ -258,13 +258,13 @@ namespace TorveNo
                     // reselection after reload.
                     lastPayId = lNew.IdCreated;
                     // Remember the begin date for a following cost line.
-                    if (lSub.SubscriptionType != SubType.OnePass)
+                    if (lSub.SubscriptionType != SubType.Cost)
                     {
                         _costBeginFrom = lBegin;
                     }
                     // The cost slots are only cleared for subscriptions that are not one-pass, so
                     // a cost product saved as one-pass keeps the pending second and third costs.
-                    if (lSub.SubscriptionType != SubType.OnePass)
+                    if (lSub.SubscriptionType != SubType.Cost)
                     {
                         _processCost2 = 0;
                         _processCost3 = 0;
@@ -361,13 +361,13 @@ namespace TorveNo
                     lRemainder = lRowBefore.remainder - lRemainder - lRowBefore.amount - lPrevOpts + lPrice + lMemberOptions - lRowBefore.pro_rata + lProRata + lPrevDisc - lDiscount;
                     // One-fee memberships and one-pass lines may not overlap
                     // another line of the same subscription.
-                    if (lSub.SubscriptionType == SubType.OneFeeMembership || lSub.SubscriptionType == SubType.OnePass)
+                    if (lSub.SubscriptionType == SubType.Subscription || lSub.SubscriptionType == SubType.Cost)
                     {
                         foreach (DLMember.STMEMBERPAYRow lRow in _member.Subscriptions.GetData)
                         {
                             // For one-fee memberships only other one-fee lines count as
                             // overlapping.
-                            if (lRow.pay_sequence != _subRow.PaySequence && lRow.sub_id == lSub.Id && (lSub.SubscriptionType != SubType.OneFeeMembership || lRow.sub_type == (int)SubType.OneFeeMembership))
+                            if (lRow.pay_sequence != _subRow.PaySequence && lRow.sub_id == lSub.Id && (lSub.SubscriptionType != SubType.Subscription || lRow.sub_type == (int)SubType.Subscription))
                             {
                                 DateTime lLineEnd = lRow.Issub_endNull() ? DateTime.MaxValue.Date : lRow.sub_end.Date;
                                 if (Overlaps(lBegin, lEndVal, lRow.sub_begin.Date, lLineEnd))
@@ -378,7 +378,7 @@ namespace TorveNo
                             }
                         }
                     }
-                    int? lVisitsValue = lSub.SubscriptionType == SubType.Certificates ? SubVisitsValue : (int?)null;
+                    int? lVisitsValue = lSub.SubscriptionType == SubType.VisitsLimited ? SubVisitsValue : (int?)null;
                     ReturnModel lUpd = lMemSub.UpdateSubscription(lPrice, lMemberOptions, lProRata, lBegin, lEnd,
                         _subNote, _subRef, lPayId, EmpName, _subPeriodic, lAutoEnd, lVisitsValue, lActionDiscount, lActionId, string.Empty);
                     if (lUpd.ReturnCode != ReturnCodes.Success)
@@ -542,7 +542,7 @@ namespace TorveNo
         {
             // The product continues where the one just saved began.
             _costBeginNext = _costBeginFrom;
-            _subType = SubType.OnePass;
+            _subType = SubType.Cost;
             _subContracts = false;
             RaiseSubFilters();
             FillSubs();

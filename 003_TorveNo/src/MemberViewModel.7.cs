@@ -83,7 +83,7 @@ namespace TorveNo
         public ObservableCollection<MemberPaymentRowVm> PayRows { get; } = new ObservableCollection<MemberPaymentRowVm>();
 
         int[] _subCounts = new int[4];
-        SubType _subType = SubType.Duration;
+        SubType _subType = SubType.Subscription;
         bool _payTypeAllowed = true;
         readonly ObservableCollection<SearchChoice> _subActions = new ObservableCollection<SearchChoice>();
         public ObservableCollection<SearchChoice> SubPayMethods { get; } = new ObservableCollection<SearchChoice>();

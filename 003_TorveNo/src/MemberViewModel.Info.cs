@@ -644,20 +644,20 @@ namespace TorveNo
 
             // Zero-based index into _subCounts: subscriptions, credit (KNS) and pass. lCurrent
             // maps _subType the same way, so SubType values must start at 1 in that order.
-            int lSub = _subCounts[(int)SubType.Subscriptions];
-            int lCredit = _subCounts[(int)SubType.KNS];
-            int lPass = _subCounts[(int)SubType.Pass];
+            int lSub = _subCounts[(int)SubType.Subscription];
+            int lCredit = _subCounts[(int)SubType.VisitsLimited];
+            int lPass = _subCounts[(int)SubType.Cost];
             int lCurrent = (int)_subType - 1;
 
             SubType? lNew = null;
             // The first two rules only swap between subscriptions and credit when the chosen kind
             // has no lines and the other does. The last three jump to the only kind that has
             // lines. If no rule matches, the current kind stays.
-            if (lSub == 0 && lCredit > 0 && lCurrent == 0) lNew = SubType.KNS;
-            else if (lSub > 0 && lCredit == 0 && lCurrent == 1) lNew = SubType.Subscriptions;
-            else if (lSub > 0 && lCredit == 0 && lPass == 0 && lCurrent != 0) lNew = SubType.Subscriptions;
-            else if (lSub == 0 && lCredit > 0 && lPass == 0 && lCurrent != 1) lNew = SubType.KNS;
-            else if (lSub == 0 && lCredit == 0 && lPass > 0 && lCurrent != 2) lNew = SubType.Pass;
+            if (lSub == 0 && lCredit > 0 && lCurrent == 0) lNew = SubType.VisitsLimited;
+            else if (lSub > 0 && lCredit == 0 && lCurrent == 1) lNew = SubType.Subscription;
+            else if (lSub > 0 && lCredit == 0 && lPass == 0 && lCurrent != 0) lNew = SubType.Subscription;
+            else if (lSub == 0 && lCredit > 0 && lPass == 0 && lCurrent != 1) lNew = SubType.VisitsLimited;
+            else if (lSub == 0 && lCredit == 0 && lPass > 0 && lCurrent != 2) lNew = SubType.Cost;
 
             if (lNew == null || lNew.Value == _subType) return;
             _subType = lNew.Value;

@@ -360,11 +360,11 @@ namespace TorveNo
             if (lSub == null || _member == null) return;
             DateTime lToday = DateTime.Today;
             DateTime? lCurFromDate = null, lOtherMaxEnd = null;
-            if (lSub.SubscriptionType == SubType.Contract)
+            if (lSub.SubscriptionType == SubType.Subscription)
             {
             foreach (DLMember.STMEMBERPAYRow r in _member.Subscriptions.GetData)
             {
-                if (r.RowState == DataRowState.Deleted || r.sub_type != (int)SubType.Contract) continue;
+                if (r.RowState == DataRowState.Deleted || r.sub_type != (int)SubType.Subscription) continue;
                 // A contract without an end date is treated as ending at DateTime.MaxValue.Date.
                 // That value later marks "open-ended".
                 DateTime lEnd = r.Issub_endNull() ? DateTime.MaxValue.Date : r.sub_end.Date;
@@ -424,7 +424,7 @@ namespace TorveNo
                         : T.Or("msgMpBeginInPast", "De startdatum ligt in het verleden.");
                 }
                 // een ander contract dat in dezelfde periode loopt
-                if (lSub.SubscriptionType == SubType.Contract && _member != null)
+                if (lSub.SubscriptionType == SubType.Subscription && _member != null)
                 {
                     // A new contract without an end date is treated as running indefinitely when
                     // checking for overlap.
@@ -433,7 +433,7 @@ namespace TorveNo
                     DateTime lOtherEnd = DateTime.MinValue;
                     foreach (DLMember.STMEMBERPAYRow r in _member.Subscriptions.GetData)
                     {
-                        if (r.RowState == DataRowState.Deleted || r.sub_type != (int)SubType.Contract || r.sub_id == lSub.Id) continue;
+                        if (r.RowState == DataRowState.Deleted || r.sub_type != (int)SubType.Subscription || r.sub_id == lSub.Id) continue;
                         DateTime lOEnd = r.Issub_endNull() ? DateTime.MaxValue.Date : r.sub_end.Date;
                         // This skips contracts that do not overlap the new period. Among
                         // overlapping contracts, it keeps the one that ends last.
@@ -497,7 +497,7 @@ namespace TorveNo
             SetBeginDateCurrentPayment();
             Subscription lSub = CurrentSub;
             if (lSub == null) return;
-            _subShowVisits = lSub.SubscriptionType == SubType.Course;
+            _subShowVisits = lSub.SubscriptionType == SubType.VisitsLimited;
             _payTypeAllowed = lSub.DurationUnit == TimeTypes.Type.Months
                            || lSub.DurationUnit == TimeTypes.Type.Years
                            || lSub.DurationUnit == TimeTypes.Type.Boeken;

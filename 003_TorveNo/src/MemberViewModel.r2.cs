@@ -158,9 +158,9 @@ namespace TorveNo
             {
                 if (_subContracts)
                     return T.Or("lblNoContractsTitle", "Geen contracten");
-                if (_subType == Drabezo.TorveNo.BusinessLayer.SubType.TurnCard)
+                if (_subType == Drabezo.TorveNo.BusinessLayer.SubType.VisitsLimited)
                     return T.Or("lblNoTurnCardsTitle", "Geen beurtenkaarten");
-                if (_subType == Drabezo.TorveNo.BusinessLayer.SubType.OtherSubscription)
+                if (_subType == Drabezo.TorveNo.BusinessLayer.SubType.Cost)
                     return T.Or("lblNoOtherLinesTitle", "Geen andere lijnen");
                 return T.Or("lblNoSubscriptionsTitle", "Geen abonnementen");
             }
@@ -194,8 +194,8 @@ namespace TorveNo
 
         /// <summary>Which kind of line the body shows (the cards above it read 1-2-3, contracts 4).</summary>
         public bool IsSubFilter1 { get { return !IsSuspendsShown && !_subContracts && _subType == Drabezo.TorveNo.BusinessLayer.SubType.Subscription; } set { if (value) ChangeSubView(Drabezo.TorveNo.BusinessLayer.SubType.Subscription, false); } }
-        public bool IsSubFilter2 { get { return !IsSuspendsShown && !_subContracts && _subType == Drabezo.TorveNo.BusinessLayer.SubType.TurnCard; } set { if (value) ChangeSubView(Drabezo.TorveNo.BusinessLayer.SubType.TurnCard, false); } }
-        public bool IsSubFilter3 { get { return !IsSuspendsShown && !_subContracts && _subType == Drabezo.TorveNo.BusinessLayer.SubType.OtherSubscription; } set { if (value) ChangeSubView(Drabezo.TorveNo.BusinessLayer.SubType.OtherSubscription, false); } }
+        public bool IsSubFilter2 { get { return !IsSuspendsShown && !_subContracts && _subType == Drabezo.TorveNo.BusinessLayer.SubType.VisitsLimited; } set { if (value) ChangeSubView(Drabezo.TorveNo.BusinessLayer.SubType.VisitsLimited, false); } }
+        public bool IsSubFilter3 { get { return !IsSuspendsShown && !_subContracts && _subType == Drabezo.TorveNo.BusinessLayer.SubType.Cost; } set { if (value) ChangeSubView(Drabezo.TorveNo.BusinessLayer.SubType.Cost, false); } }
         /// <summary>
         /// The contracts view keeps the current kind; it only switches the contracts flag on.
         /// </summary>
@@ -266,7 +266,7 @@ namespace TorveNo
             }
             // The number of contracts: the lines bound to one, counted by
             // their contract.
-            try { _contractCount = _member.Subscriptions.ItemsFilter(Drabezo.TorveNo.BusinessLayer.SubType.All).Where(s => s.ContractId > 0).Select(s => s.ContractId).Distinct().Count(); }
+            try { _contractCount = _member.Subscriptions.ItemsFilter(Drabezo.TorveNo.BusinessLayer.SubType.stNone).Where(s => s.ContractId > 0).Select(s => s.ContractId).Distinct().Count(); }
             catch { _contractCount = 0; }
             OnPropertyChanged("SubsCaption");
             OnPropertyChanged("TurnCardsCaption");
@@ -379,7 +379,7 @@ namespace TorveNo
         private void FillContractRows(Dictionary<int, string> aPayNames)
         {
             var lGroups = new Dictionary<int, MemberContractGroupVm>();
-            foreach (Drabezo.TorveNo.BusinessLayer.MemberSubscription lSt in _member.Subscriptions.ItemsFilter(Drabezo.TorveNo.BusinessLayer.SubType.All))
+            foreach (Drabezo.TorveNo.BusinessLayer.MemberSubscription lSt in _member.Subscriptions.ItemsFilter(Drabezo.TorveNo.BusinessLayer.SubType.stNone))
             {
                 // A null contract is treated like 0 and leaves the line out of every group.
                 int lContract = lSt.ContractId ?? 0;
@@ -542,9 +542,9 @@ namespace TorveNo
         {
             get
             {
-                if (_subType == Drabezo.TorveNo.BusinessLayer.SubType.TurnCard && !_subContracts)
+                if (_subType == Drabezo.TorveNo.BusinessLayer.SubType.VisitsLimited && !_subContracts)
                     return T.Or("lblAddTurnCard", "Beurtenkaart toevoegen");
-                if (_subType == Drabezo.TorveNo.BusinessLayer.SubType.OtherSubscription && !_subContracts)
+                if (_subType == Drabezo.TorveNo.BusinessLayer.SubType.Cost && !_subContracts)
                     return T.Or("btnadd", "Toevoegen");
                 return T.Or("lbladdmembership", "Abonnement toevoegen");
             }

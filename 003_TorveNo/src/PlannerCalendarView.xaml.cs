@@ -634,7 +634,7 @@ namespace TorveNo
       ContextMenu lMenu = new ContextMenu();
       if (aBlock != null)
       {
-        bool lActivity = aBlock.Feed.Kind == PlannerFeedKind.CalendarItem;
+        bool lActivity = aBlock.Feed.Kind == PlannerFeedKind.Activity;
         AddMenu(lMenu, T.Or("mnuOpen", "Openen"), () => OpenBlock(aBlock), icon: MahApps.Metro.IconPacks.PackIconLucideKind.ExternalLink);
         // Leave blocks cannot be recoloured.
         if (_vm.AllowUpdate && aBlock.Feed.Kind != PlannerFeedKind.Leave)
@@ -676,7 +676,7 @@ namespace TorveNo
       AddMenu(lMenu, T.Or("lblSelectAll", "Alles selecteren"), surface.SelectAll, icon: MahApps.Metro.IconPacks.PackIconLucideKind.ListChecks);
       // Copy is enabled only when at least one activity is selected. Sales steps and appointments
       // are never copied.
-      AddMenu(lMenu, T.Or("lblCopy", "Kopiëren"), CopyItems, surface.SelectedBlocks.Any(b => b.Item != null && b.Feed.Kind == PlannerFeedKind.CalendarItem), icon: MahApps.Metro.IconPacks.PackIconLucideKind.CopyPlus);
+      AddMenu(lMenu, T.Or("lblCopy", "Kopiëren"), CopyItems, surface.SelectedBlocks.Any(b => b.Item != null && b.Feed.Kind == PlannerFeedKind.Activity), icon: MahApps.Metro.IconPacks.PackIconLucideKind.CopyPlus);
       AddMenu(lMenu, T.Or("lblPaste", "Plakken"), PasteItems, _copied != null && _copied.Count > 0 && _vm.AllowUpdate, icon: MahApps.Metro.IconPacks.PackIconLucideKind.ClipboardPaste);
       lMenu.PlacementTarget = surface;
       lMenu.IsOpen = true;
@@ -756,7 +756,7 @@ namespace TorveNo
     /// <summary>Geselecteerde activiteiten.</summary>
     private List<PlannerBlock> SelectedActivities()
     {
-      return surface.SelectedBlocks.Where(b => b.Feed.Kind == PlannerFeedKind.CalendarItem && b.Item != null).ToList();
+      return surface.SelectedBlocks.Where(b => b.Feed.Kind == PlannerFeedKind.Activity && b.Item != null).ToList();
     }
 
     // ------------------------------------------------------------ bewerken
@@ -950,7 +950,7 @@ namespace TorveNo
         ReturnModel lResult = new CalendarItem(_vm.User, block.Item.Id, 0).UnCancelItem(EmployeeName);
         // A coach clash is retried once with an override, and only if the user chooses Override.
         // Any other choice skips the item silently.
-        if (lResult.ReturnCode == ReturnCodes.CalendarClashCancelled)
+        if (lResult.ReturnCode == ReturnCodes.EmployeeAlreadyPlanned)
         {
           if (CoachClashPrompt.Ask(Owner, _vm.User, lResult.Message) != CoachClashMode.Override) continue;
           using (CoachDoubleBooking.Override(_vm.User?.CurrentEmployee, CoachClashMode.Override))

@@ -505,7 +505,7 @@ namespace TorveNo
 
 			foreach (PlannerBlock lBlock in this.Blocks)
 			{
-				if (lBlock.Feed.Kind != PlannerFeedKind.Lesson || lBlock.Feed.Cancelled) { continue; }
+				if (lBlock.Feed.Kind != PlannerFeedKind.Activity || lBlock.Feed.Cancelled) { continue; }
 				if (lBlock.Start > lNow || lBlock.End <= lNow) { continue; }
 
 				// Blocks drawn in the credit colour or the cancelled grey do not mark their column
@@ -528,7 +528,7 @@ namespace TorveNo
 			// A mirror item uses the column kind of its source calendar. Items that are not
 			// lessons always go to the instructor column. Lessons go to the instructor or room
 			// column depending on this calendar's view.
-			int lFound = (f.Kind == PlannerFeedKind.Mirror ? f.SourceEmployeeView : f.Kind != PlannerFeedKind.Lesson || this.EmployeeView)
+			int lFound = (f.Kind == PlannerFeedKind.Mirror ? f.SourceEmployeeView : f.Kind != PlannerFeedKind.Activity || this.EmployeeView)
 				? (f.EmployeeId.HasValue ? this.Resources.FindIndex(r => r.EmployeeId == f.EmployeeId.Value) : -1)
 				: this.Resources.FindIndex(r => r.RoomId == f.RoomId);
 
@@ -563,7 +563,7 @@ namespace TorveNo
 					lResult.Movable = aMovable;
 					return lResult;
 
-				case PlannerFeedKind.Absence:
+				case PlannerFeedKind.SaleStep:
 					lResult.Movable = aMovable;
 					lResult.BottomText = aFeedItem.LeadName;
 					lResult.Back = aFeedItem.Color != 0 ? FromArgb(aFeedItem.Color)
@@ -571,12 +571,12 @@ namespace TorveNo
 					lResult.Fore = ReadableOn(lResult.Back, System.Windows.Media.Colors.Black);
 					return lResult;
 
-				case PlannerFeedKind.Appointment:
-				case PlannerFeedKind.Trialkey:
+				case PlannerFeedKind.SalesCalendarItem:
+				case PlannerFeedKind.SalesMirror:
 					lResult.Movable = aMovable;
 					lResult.BottomText = aFeedItem.LeadName.Length > 0 ? aFeedItem.LeadName : aFeedItem.Note;
 					lResult.Back = aFeedItem.Color != 0 ? FromArgb(aFeedItem.Color)
-						: aFeedItem.Kind == PlannerFeedKind.Trialkey ? MirrorColor : AppColor;
+						: aFeedItem.Kind == PlannerFeedKind.SalesMirror ? MirrorColor : AppColor;
 					lResult.Fore = ReadableOn(lResult.Back, System.Windows.Media.Colors.Black);
 					return lResult;
 			}

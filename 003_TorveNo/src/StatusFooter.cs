@@ -230,7 +230,7 @@ namespace TorveNo
 
                     case 1:     // alleen als iemand recupereert
                         bool lRecovers = await Task.Run(() => _user.Subscriptions.Cast<Subscription>()
-                                                  .Any(s => s.Active && s.SubscriptionType == SubType.Recover));
+                                                  .Any(s => s.Active && s.SubscriptionType == SubType.VisitsLimited));
                         // Without any active recover subscription this part is skipped and the
                         // month part is shown in the same tick.
                         if (!lRecovers) { _mode = 2; goto case 2; }

@@ -39,5 +39,9 @@ namespace Drabezo.TorveNo.BusinessLayer
                 return mCreatedOn.Value;
             }
         }
+        /// <summary>
+        /// Whether the signed-in employee administers the club: may change employees, and so their rights.
+        /// </summary>
+        public bool IsAdmin => CurrentEmployee?.AllowEmployeeUpdate == true;
     }
 }

@@ -134,6 +134,10 @@ namespace Drabezo.TorveNo.BusinessLayer
         SaleStep = 2,
         SalesCalendarItem = 3,
         SalesMirror = 4,
+        // Kinds the desktop's planners draw apart: an employee's leave, a bookable slot and a free slot.
+        Leave = 5,
+        VSCSpot = 6,
+        Vacant = 7,
     }
 
     /// <summary>
