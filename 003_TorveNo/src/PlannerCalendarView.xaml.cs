@@ -515,7 +515,7 @@ namespace TorveNo
           lEnd = lStart.AddMinutes(aActivity.DurationMinutes);
         }
         lItem = new CalendarItem(_vm.User, 0, lStart, lEnd, aActivity.SetId, aActivity.SetId, aActivity.Maximum, aActivity.Maximum, false, lEmp, "", lRoom,
-          null, null, aActivity.Cost1, _vm.Group, RacketSportStatus.None, false);
+          null, null, aActivity.Cost1, _vm.Group, RacketSportStatus.NoRacketNoBall, false);
       }
       else if (aFromSelection)
       {
@@ -525,12 +525,12 @@ namespace TorveNo
         // A zero-length or reversed selection becomes a one-hour item.
         if (lStart >= lEnd) lEnd = lStart.AddHours(1);
         lItem = new CalendarItem(_vm.User, 0, lStart, lEnd, _vm.Group.Description, "", 1, 1, false, lEmp, "", lRoom,
-          null, null, null, _vm.Group, RacketSportStatus.None, false);
+          null, null, null, _vm.Group, RacketSportStatus.NoRacketNoBall, false);
       }
       else
       {
         lItem = new CalendarItem(_vm.User, 0, lStart, lStart.AddHours(1), string.Empty, string.Empty,
-          0, 0, false, lEmp, string.Empty, lRoom, null, null, 0m, _vm.Group, RacketSportStatus.None, false);
+          0, 0, false, lEmp, string.Empty, lRoom, null, null, 0m, _vm.Group, RacketSportStatus.NoRacketNoBall, false);
       }
       OpenActivity(lItem);
     }

@@ -132,9 +132,9 @@ string employee = _user.CurrentEmployee != null ? _user.CurrentEmployee.FullName
 Mouse.OverrideCursor = Cursors.Wait; try {
 foreach (int id in _ids) { try { var m = new Member(_user, id, false, 0);
 // Adding or subtracting zero points writes nothing and leaves Saved false.
-if (op == "+" && points > 0) { m.AddPoints(points, PointsType.None, string.Empty, employee); Saved = true; }
-else if (op == "-" && points > 0) { m.AddPoints(-points, PointsType.None, string.Empty, employee); Saved = true; }
-else if (op == _equals) { m.AddPoints(-m.Points, PointsType.None, string.Empty, employee); if (points > 0) m.AddPoints(points, PointsType.None, string.Empty, employee); Saved = true; }
+if (op == "+" && points > 0) { m.AddPoints(points, PointsType.PointsManualyAdded, string.Empty, employee); Saved = true; }
+else if (op == "-" && points > 0) { m.AddPoints(-points, PointsType.PointsManualyAdded, string.Empty, employee); Saved = true; }
+else if (op == _equals) { m.AddPoints(-m.Points, PointsType.PointsManualyAdded, string.Empty, employee); if (points > 0) m.AddPoints(points, PointsType.PointsManualyAdded, string.Empty, employee); Saved = true; }
 } catch (Exception ex) { errors.Add(id + ": " + ex.Message); } } } finally { Mouse.OverrideCursor = null; }
 if (errors.Count > 0) MessageDialog.Warn(this, string.Join(Environment.NewLine, errors.Take(20))); Close(); }
 /// <summary>

@@ -303,7 +303,7 @@ namespace TorveNo
                     ReturnModel lRes = lBatch.SetPaid(lDate, Emp?.FullName ?? string.Empty);
                     lMessages.Add(lRes.Message);
                     // A single warning or exception turns the whole summary into a warning.
-                    if (lRes.ReturnCode == ReturnModel.Codes.Warning) lFailed = true;
+                    if (lRes.ReturnCode == ReturnCodes.Warning) lFailed = true;
                 }
                 catch (Exception lEx) { lMessages.Add(r.Id + ": " + lEx.Message); lFailed = true; }
                 return true;
