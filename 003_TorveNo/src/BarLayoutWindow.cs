@@ -680,7 +680,7 @@ namespace TorveNo
 				try
 				{
 					_groups = new LayoutGroups(_user, _layoutId);
-					_groupTable = (DLPos.STPOSLAYOUTGROUPDataTable)_groups.get_GetData(false);
+					_groupTable = (DLPos.STPOSLAYOUTGROUPDataTable)_groups.GetData(false);
 				}
 				catch (Exception lE)
 				{
@@ -751,7 +751,7 @@ namespace TorveNo
 				try
 				{
 					_items = new LayoutGroupItems(_user, _layoutId, _groupId);
-					_itemTable = (DLPos.STPOSLAYOUTGROUPITEMDataTable)_items.get_GetData(false);
+					_itemTable = (DLPos.STPOSLAYOUTGROUPITEMDataTable)_items.GetData(false);
 				}
 				catch (Exception lE)
 				{

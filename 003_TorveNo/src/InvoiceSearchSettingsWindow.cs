@@ -12,7 +12,7 @@ using Drabezo.TorveNo.DataLayer;
 namespace TorveNo
 {
     // Standaard filter voor het zoekscherm facturen, bewaard op medewerkerniveau
-    // (EmployeeSettingsType.SearchFilters).
+    // (EmployeeSettingsType.InvoiceDefaultSearchFilter).
     public sealed class InvoiceSearchSettingsWindow : ConfigWindow
     {
         private readonly ConnectedUser _user;
@@ -202,7 +202,7 @@ namespace TorveNo
 
             try
             {
-                EmployeeSetting es = _user.CurrentEmployee?.EmployeeSettings.FindByType(EmployeeSettingsType.SearchFilters);
+                EmployeeSetting es = _user.CurrentEmployee?.EmployeeSettings.FindByType(EmployeeSettingsType.InvoiceDefaultSearchFilter);
                 // When nothing is saved yet, all switches stay off and no values are selected.
                 if (es == null || string.IsNullOrEmpty(es.Value)) return;
                 List<DefaultSearchFilterItemModel> filters = JsonConvert.DeserializeObject<DefaultSearchFilterModel>(es.Value,
@@ -265,7 +265,7 @@ namespace TorveNo
                 Employee ouser = _user.CurrentEmployee;
                 // The whole filter set replaces the previous setting. If there is no current
                 // employee the call throws, and the catch below reports the error.
-                ouser.EmployeeSettings.AddSetting(EmployeeSettingsType.SearchFilters, JsonConvert.SerializeObject(model), ouser.FullName);
+                ouser.EmployeeSettings.AddSetting(EmployeeSettingsType.InvoiceDefaultSearchFilter, JsonConvert.SerializeObject(model), ouser.FullName);
             }
             catch (Exception ex)
             {

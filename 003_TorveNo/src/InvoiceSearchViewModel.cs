@@ -205,7 +205,7 @@ namespace TorveNo
             // Malformed JSON is swallowed. Defaults applied before the failure stay in effect.
             try
             {
-                EmployeeSetting lSetting = Emp?.EmployeeSettings.FindByType(EmployeeSettingsType.DefSearchInvoice);
+                EmployeeSetting lSetting = Emp?.EmployeeSettings.FindByType(EmployeeSettingsType.InvoiceDefaultSearchFilter);
                 if (lSetting == null || string.IsNullOrEmpty(lSetting.Value))
                     return;
 
@@ -289,9 +289,9 @@ namespace TorveNo
             if (lCheckedClubs != null)
                 lFilters.Add(new FilterKeyValueOperator("OWNERID", lCheckedClubs, FilterOperatorType.In));
 
-            AddNumber(lFilters, "REMAINDER", _remainderOp, _remainder, allowSplit: true);
+            AddNumber(lFilters, "REMAINDER", _remainderOp, _remainder, aAsDecimal: true);
             AddMemberId(lFilters, _memberOp, _memberId, _memberId2);
-            AddNumber(lFilters, "INVOICEID", _invoiceOp, _invoice, _invoice2, allowSplit: false);
+            AddNumber(lFilters, "INVOICEID", _invoiceOp, _invoice, _invoice2, aAsDecimal: false);
 
             // A Codabox choice only filters while the Codabox field is shown; otherwise the stored
             // value is ignored.

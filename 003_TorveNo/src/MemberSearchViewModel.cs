@@ -231,7 +231,7 @@ namespace TorveNo
         public MemberSearchViewModel(ConnectedUser aUser) : base(aUser)
         {
             DebugLog.Info("ledenzoeken: sessie: admin=" + (aUser?.IsAdmin ?? false)
-                + " club=" + ClubId + " vrestricte=" + (ReadOnly ? "ja" : "nee") + " max=" + MaxRows, "Members");
+                + " club=" + ClubId + " vrestricte=" + ((Emp?.AllowExportMember ?? false) ? "nee" : "ja") + " max=" + ResolveSearchLimit(0, false, Param("search_limit_records")), "Members");
             Period = new PeriodSelection(SearchPeriod.None);
             TypeItems = new ObservableCollection<MultiSelectItem>();
             ClubItems = new ObservableCollection<MultiSelectItem>();

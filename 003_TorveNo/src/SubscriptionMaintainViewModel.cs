@@ -852,7 +852,7 @@ namespace TorveNo
                 MandatoryCosts.Add(new SubscriptionMaintainOption { Id = 0, Text = string.Empty });
                 try
                 {
-                    foreach (DLMember.STSUBRow s in _user.Subscriptions.get_GetData(false).Rows)
+                    foreach (DLMember.STSUBRow s in _user.Subscriptions.GetData(false).Rows)
                         if (s.RowState != System.Data.DataRowState.Deleted && s.sub_type == 3)
                             MandatoryCosts.Add(new SubscriptionMaintainOption { Id = s.sub_id, Text = s.description });
                 }
@@ -1005,9 +1005,9 @@ namespace TorveNo
                 PeriodUnit = (int)s.DurationUnit;
                 PeriodQuantity = s.Quantity.ToString(System.Globalization.CultureInfo.CurrentCulture);
                 VisitsUnit = s.HasLimitedDurationUnit ? (int?)s.LimitedDurationUnit : null;
-                // Only Sessions and Credits are kept as they are; every other turn card type is
+                // Only Reservations and Credits are kept as they are; every other turn card type is
                 // shown as 0 (visits).
-                TurnCardType = s.TurncardType == Drabezo.TorveNo.BusinessLayer.TurnCardType.Sessions || s.TurncardType == Drabezo.TorveNo.BusinessLayer.TurnCardType.Credits ? (int)s.TurncardType : 0;
+                TurnCardType = s.TurncardType == Drabezo.TorveNo.BusinessLayer.TurnCardType.Reservations || s.TurncardType == Drabezo.TorveNo.BusinessLayer.TurnCardType.Credits ? (int)s.TurncardType : 0;
                 int payId = s.PayMethodId ?? 0; PayId = payId > 0 ? payId : 0;
                 int? revenueId = s.RevenueId > 0 ? s.RevenueId : (int?)null; RevenueId = revenueId;
                 ProRata = s.ProRata;
@@ -1044,7 +1044,7 @@ namespace TorveNo
                 MaxStop = (s.SuspendMax ?? 0).ToString(System.Globalization.CultureInfo.CurrentCulture);
                 MinStop = s.SuspendMin.ToString(System.Globalization.CultureInfo.CurrentCulture);
                 SuspendType = (int)s.SuspendType;
-                Max1CheckIn = s.Max1CheckInPerDay == MaxCheckInType.FreeExtension;
+                Max1CheckIn = s.Max1CheckInPerDay == MaxCheckInType.UniqueCheckin;
                 Background = s.WebShopBackgroundImage ?? string.Empty;
                 MaxActiveOn = s.MaximumActive.HasValue;
                 MaxActive = s.MaximumActive?.ToString(System.Globalization.CultureInfo.CurrentCulture) ?? string.Empty;
@@ -1416,7 +1416,7 @@ namespace TorveNo
                 s.SuspendMax = maxStop;
                 s.FixedStartDate = fixedStart;
                 s.FixedEndDate = fixedEnd;
-                s.Max1CheckInPerDay = _max1CheckIn ? MaxCheckInType.FreeExtension : MaxCheckInType.None;
+                s.Max1CheckInPerDay = _max1CheckIn ? MaxCheckInType.UniqueCheckin : MaxCheckInType.None;
                 s.ShowNote = _showNote;
                 s.GroupId = groupId;
                 s.WebVisible = _webVisible;
