@@ -808,7 +808,7 @@ namespace TorveNo
       if (lSelected.Count == 0) return;
       // A single confirmation covers the whole selection, and the text uses the plural form for
       // the count.
-      if (!MessageDialog.Ask(Owner, T.Get("msgAskNbrItemsDelete", lSelected.Count.ToString()).ResolvePlural(lSelected.Count))) return;
+      if (!MessageDialog.Ask(Owner, ClubUtilities.ResolvePlural(T.Get("msgAskNbrItemsDelete", lSelected.Count.ToString()), lSelected.Count))) return;
       foreach (PlannerBlock block in lSelected)
       {
         try
@@ -827,7 +827,7 @@ namespace TorveNo
               }
               // Activities with reservations ask a second time, naming the count and the date.
               int lBookings = _vm.Feed.CountReservations(item);
-              if (lBookings > 0 && !MessageDialog.Ask(Owner, T.Get("msgAskDeleteCalId", lBookings.ToString(), item.StartTime.ToLongDateString()).ResolvePlural(lBookings)))
+              if (lBookings > 0 && !MessageDialog.Ask(Owner, ClubUtilities.ResolvePlural(T.Get("msgAskDeleteCalId", lBookings.ToString(), item.StartTime.ToLongDateString()), lBookings)))
                 break;
               _vm.Feed.Delete(item, _vm.Group, EmployeeName);
               break;
@@ -948,12 +948,12 @@ namespace TorveNo
       foreach (PlannerBlock block in SelectedActivities().Where(b => b.Feed.Cancelled))
       {
         ReturnModel lResult = new CalendarItem(_vm.User, block.Item.Id, 0).UnCancelItem(EmployeeName);
-        // A coach clash is retried once with an override, and only if the user chooses Override.
+        // A coach clash is retried once with an override, and only if the user chooses to plan anyway.
         // Any other choice skips the item silently.
         if (lResult.ReturnCode == ReturnCodes.EmployeeAlreadyPlanned)
         {
-          if (CoachClashPrompt.Ask(Owner, _vm.User, lResult.Message) != CoachClashMode.Override) continue;
-          using (CoachDoubleBooking.Override(_vm.User?.CurrentEmployee, CoachClashMode.Override))
+          if (CoachClashPrompt.Ask(Owner, _vm.User, lResult.Message, false) != CoachClashMode.Allow) continue;
+          using (CoachDoubleBooking.Override(_vm.User?.CurrentEmployee, CoachClashMode.Allow))
             lResult = new CalendarItem(_vm.User, block.Item.Id, 0).UnCancelItem(EmployeeName);
         }
         if (lResult.ReturnCode != ReturnCodes.Ok)
