@@ -170,7 +170,7 @@ namespace TorveNo
                 _content.Children.Add(SignalRow(lLine, true));
 
             // Totaalregel: de punten ten opzichte van de beschikbare punten, met de statusgrens als die er is.
-            int lThreshold = lData.Status == (int)RetentionStatusType.Exiting ? lData.HighThreshold : lData.Status == (int)RetentionStatusType.Warning ? lData.MediumThreshold : 0;
+            int lThreshold = lData.Status == (int)RetentionStatusType.HighRisk ? lData.HighThreshold : lData.Status == (int)RetentionStatusType.MediumRisk ? lData.MediumThreshold : 0;
             // This shows the net points, raw minus protective. For example, raw 30 and protective
             // 5 with 60 available gives "25 van 60".
             string lTotalHint = Fmt("lblRetTotalHint", "{0} van {1} beschikbare punten, genormaliseerd", (lData.RawPoints - lData.ProtectivePoints).ToString(), lData.AvailablePoints.ToString());
@@ -234,7 +234,7 @@ namespace TorveNo
             lGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(Math.Max(0, aMedium), GridUnitType.Star) });
             lGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(Math.Max(0, aHigh - aMedium), GridUnitType.Star) });
             lGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(Math.Max(0, 100 - aHigh), GridUnitType.Star) });
-            var lStatuses = new[] { RetentionStatusType.Active, RetentionStatusType.Warning, RetentionStatusType.Exiting };
+            var lStatuses = new[] { RetentionStatusType.LowRisk, RetentionStatusType.MediumRisk, RetentionStatusType.HighRisk };
             for (int i = 0; i < 3; i++)
             {
                 var lSegment = new Border { Background = SafePill(lStatuses[i]).Item2, Opacity = 0.32, CornerRadius = i == 0 ? new CornerRadius(4, 0, 0, 4) : i == 2 ? new CornerRadius(0, 4, 4, 0) : new CornerRadius(0) };
@@ -312,9 +312,9 @@ namespace TorveNo
                 // resize.
                 if (lWidth <= 0) return;
                 lCanvas.Children.Clear();
-                AddBand(lCanvas, 0, Y(d.HighThreshold), lWidth, RetentionStatusType.Exiting);
-                AddBand(lCanvas, Y(d.HighThreshold), Y(d.MediumThreshold), lWidth, RetentionStatusType.Warning);
-                AddBand(lCanvas, Y(d.MediumThreshold), H, lWidth, RetentionStatusType.Active);
+                AddBand(lCanvas, 0, Y(d.HighThreshold), lWidth, RetentionStatusType.HighRisk);
+                AddBand(lCanvas, Y(d.HighThreshold), Y(d.MediumThreshold), lWidth, RetentionStatusType.MediumRisk);
+                AddBand(lCanvas, Y(d.MediumThreshold), H, lWidth, RetentionStatusType.LowRisk);
                 if (lPoints.Count == 0) return;
                 var lFrom = lPoints[0].Date;
                 // The time axis runs from the first point to now, and spans at least one day, so

@@ -365,9 +365,8 @@ namespace TorveNo
 
                 // materiaal op het scherm - vanuit de afspraak zelf
                 RacketSportStatus lStatus = _item.RacketsportStatus;
-                // Three of the statuses include balls; WithBallsAndRackets counts as balls with no
-                // rented racket here.
-                chkBall.IsChecked = lStatus == RacketSportStatus.WithBallsAndRackets || lStatus == RacketSportStatus.BallTwoRackets || lStatus == RacketSportStatus.BallOneRacket;
+                // Three of the statuses include balls.
+                chkBall.IsChecked = lStatus == RacketSportStatus.BallNoRacket || lStatus == RacketSportStatus.BallTwoRackets || lStatus == RacketSportStatus.BallOneRacket;
                 chkRacket1.IsChecked = lStatus == RacketSportStatus.OneRacketNoBall || lStatus == RacketSportStatus.BallOneRacket;
                 chkRacket2.IsChecked = lStatus == RacketSportStatus.TwoRacketsNoBall || lStatus == RacketSportStatus.BallTwoRackets;
                 SyncRacketSegments();
@@ -439,7 +438,7 @@ namespace TorveNo
                 int lRacket = chkRacket2.IsChecked == true ? 2 : (chkRacket1.IsChecked == true ? 1 : 0);
                 if (lRacket == 1) return lBall ? RacketSportStatus.BallOneRacket : RacketSportStatus.OneRacketNoBall;
                 if (lRacket == 2) return lBall ? RacketSportStatus.BallTwoRackets : RacketSportStatus.TwoRacketsNoBall;
-                return lBall ? RacketSportStatus.WithBallsAndRackets : RacketSportStatus.WithoutBallsAndRackets;
+                return lBall ? RacketSportStatus.BallNoRacket : RacketSportStatus.NoRacketNoBall;
             }
         }
 
@@ -1199,7 +1198,7 @@ namespace TorveNo
                     if (lDeductVisit == null) return false;     // geannuleerd - de afspraak is al opgeslagen
 
                     foreach (Reservation lRemove in lActive)
-                        lRemove.Delete(EmployeeName, ReservationDeleteSource.Activity, lDeductVisit.Value);
+                        lRemove.Delete(EmployeeName, ReservationDeleteSource.Desktop, lDeductVisit.Value);
                 }
                 lReservations.Refresh();
                 return true;
@@ -1248,7 +1247,7 @@ namespace TorveNo
 
             if (lSubtract)
             {
-                ReturnModel lModel = aMember.Reservations.Add(_item.Id, 1, LogType.Add, EmployeeName, aPresent, null, false, string.Empty);
+                ReturnModel lModel = aMember.Reservations.Add(_item.Id, 1, LogType.Manual, EmployeeName, aPresent, null, false, string.Empty);
                 if (lModel.ReturnCode != ReturnCodes.NoError)
                 {
                     MessageDialog.Warn(this, lModel.Message, null);
@@ -1257,7 +1256,7 @@ namespace TorveNo
             }
             else
             {
-                _item.Reservations.Add(aMember.MemberId, aName, 1, LogType.Add, aPresent, _amountCharged1, EmployeeName, T.Get("lbladdedmanually", EmployeeName, "", ""));
+                _item.Reservations.Add(aMember.MemberId, aName, 1, LogType.Manual, aPresent, _amountCharged1, EmployeeName, T.Get("lbladdedmanually", EmployeeName, "", ""));
             }
             _item.Reservations.Refresh();
             return true;
