@@ -310,7 +310,7 @@ namespace TorveNo
                 chkMaximize.IsChecked = _posPoint.Maximize;
                 chkHideTaskbar.IsChecked = _posPoint.HideTaskbar;
                 chkShowBorder.IsChecked = _posPoint.ShowBorder;
-                chkClubDesk.IsChecked = _posPoint.ReceptionType == ReceptionType.ClubDesk;
+                chkClubDesk.IsChecked = _posPoint.ReceptionType == ReceptionType.ShowReception;
                 chkPrintTicket.IsChecked = _posPoint.PrintTicket;
                 // De keuze die niet op deze computer gekend is blijft gekozen, mét melding.
                 string lPrinter = _posPoint.TicketPrinter ?? string.Empty;
@@ -676,7 +676,7 @@ namespace TorveNo
                 _posPoint.HideTaskbar = chkHideTaskbar.IsChecked == true;
                 _posPoint.Maximize = chkMaximize.IsChecked == true;
                 _posPoint.ShowBorder = chkShowBorder.IsChecked == true;
-                _posPoint.ReceptionType = chkClubDesk.IsChecked == true ? ReceptionType.ClubDesk : ReceptionType.Exploitation;
+                _posPoint.ReceptionType = chkClubDesk.IsChecked == true ? ReceptionType.ShowReception : ReceptionType.NoReception;
                 _posPoint.TicketPrinter = cmbTicketPrinter.SelectedItem as string ?? string.Empty;
                 _posPoint.PrintTicket = chkPrintTicket.IsChecked == true;
                 _posPoint.ShowStock = chkStock.IsChecked == true;

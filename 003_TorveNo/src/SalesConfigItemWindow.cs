@@ -45,7 +45,7 @@ namespace TorveNo
 			catch (Exception lEx) { DebugLog.Warn("salesinstellingen: scherm: " + lEx.Message, "Sales"); }
 			Title = SalesConfigGrid.TitleOf(lInfo, KindTitle(aKind));
 			// titel van de sub-items-kolom volgt het soort scherm (Bron → Sub-Bronnen; anders Sub-Redenen)
-			_subCaption = aKind == ConfigItemType.Sales_Source ? T.Or("lblSalesSubSources", "Sub-Bronnen") : T.Or("lblSalesSubReasons", "Sub-Redenen");
+			_subCaption = aKind == ConfigItemType.Source ? T.Or("lblSalesSubSources", "Sub-Bronnen") : T.Or("lblSalesSubReasons", "Sub-Redenen");
 
 			// If the maintenance object cannot be built, the window closes itself once loaded; the
 			// early return leaves the grid, command bar and keys unset, so nothing else may run
@@ -75,13 +75,13 @@ namespace TorveNo
 		{
 			return aKind switch
 			{
-				ConfigItemType.Sales_Source => T.Or("lblSalesSources", "Bronnen"),
-				ConfigItemType.Sales_ReasonNotSignIn => T.Or("lblSalesReasonNotSignIn", "Reden om niet in te schrijven"),
-				ConfigItemType.Sales_ReasonNotProlong => T.Or("lblSalesReasonNotProlong", "Reden om niet te verlengen"),
-				ConfigItemType.Sales_ReasonSignOut => T.Or("lblSalesExitMethod", "Wijze van opzegging"),
-				ConfigItemType.Sales_ReasonExit => T.Or("lblSalesReasonSignOut", "Reden om op te zeggen"),
-				ConfigItemType.Sales_CallScript => T.Or("lblSalesCallScript", "Belscript verkoopsgesprek"),
-				ConfigItemType.Sales_CallScriptExit => T.Or("lblSalesExits", "Exitgesprek"),
+				ConfigItemType.Source => T.Or("lblSalesSources", "Bronnen"),
+				ConfigItemType.ReasonNotSignIn => T.Or("lblSalesReasonNotSignIn", "Reden om niet in te schrijven"),
+				ConfigItemType.ReasonNotProlong => T.Or("lblSalesReasonNotProlong", "Reden om niet te verlengen"),
+				ConfigItemType.MethodOfExit => T.Or("lblSalesExitMethod", "Wijze van opzegging"),
+				ConfigItemType.ReasonForExit => T.Or("lblSalesReasonSignOut", "Reden om op te zeggen"),
+				ConfigItemType.CallScriptSales => T.Or("lblSalesCallScript", "Belscript verkoopsgesprek"),
+				ConfigItemType.CallScriptSignOut => T.Or("lblSalesExits", "Exitgesprek"),
 				_ => T.Or("lblStatuses", "Instellingen")
 			};
 		}
