@@ -534,7 +534,7 @@ namespace TorveNo {
             get {
                 // Fit-test sheets are Excel files. Every other type uses Word files. The patterns
                 // end in * so that both the old and new extensions match.
-                if (CurrentType == DocumentType.FitTest) { return "Excel (*.xls, *.xlsx)|*.xls*"; }
+                if (CurrentType == DocumentType.Fittest) { return "Excel (*.xls, *.xlsx)|*.xls*"; }
                 return "Word (*.doc, *.docx)|*.doc*";
             }
         }
@@ -827,7 +827,7 @@ namespace TorveNo {
                 string lFittest = Path.Combine(lRoot, "Fittest");
                 if (Directory.Exists(lFittest)) {
                     foreach (string lFile in Directory.GetFiles(lFittest, "*.xls*")) {
-                        lDocuments.Add(DocumentType.FitTest, _user.CultureId, 0, 0,
+                        lDocuments.Add(DocumentType.Fittest, _user.CultureId, 0, 0,
                             FirstPart(lFile), "Fittest", File.ReadAllBytes(lFile), Path.GetFileName(lFile), Employee);
                     }
                 }

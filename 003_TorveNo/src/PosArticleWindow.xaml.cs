@@ -647,7 +647,7 @@ namespace TorveNo
             get
             {
                 if (segTypeAccess.IsChecked == true) return PosItemType.Access;
-                if (segTypeHoreca.IsChecked == true) return PosItemType.EmployeeMeal;
+                if (segTypeHoreca.IsChecked == true) return PosItemType.Horeca;
                 return PosItemType.None;
             }
         }
@@ -655,7 +655,7 @@ namespace TorveNo
         private void ShowItemType(PosItemType aType)
         {
             if (aType == PosItemType.Access) { segTypeAccess.IsChecked = true; return; }
-            if (aType == PosItemType.EmployeeMeal) { segTypeHoreca.IsChecked = true; return; }
+            if (aType == PosItemType.Horeca) { segTypeHoreca.IsChecked = true; return; }
             segTypeNone.IsChecked = true;
         }
 
@@ -2051,7 +2051,7 @@ namespace TorveNo
         private void TranslateInvoiceLines_Click(object sender, RoutedEventArgs e)
         {
             if (_posItem == null || _posItem.IsNew) return;
-            TranslationWindow.ShowFor(this, _user, _posItem, TranslationType.PosArticleInvoiceLines);
+            TranslationWindow.ShowFor(this, _user, _posItem, TranslationType.PosItemInvoiceDescription);
         }
 
         /// <summary>
