@@ -515,7 +515,7 @@ namespace TorveNo
           lEnd = lStart.AddMinutes(aActivity.DurationMinutes);
         }
         lItem = new CalendarItem(_vm.User, 0, lStart, lEnd, aActivity.SetId, aActivity.SetId, aActivity.Maximum, aActivity.Maximum, false, lEmp, "", lRoom,
-          null, null, aActivity.Cost1, _vm.Group, RacketSportStatus.None, false);
+          null, null, aActivity.Cost1, _vm.Group, RacketSportStatus.NoRacketNoBall, false);
       }
       else if (aFromSelection)
       {
@@ -525,12 +525,12 @@ namespace TorveNo
         // A zero-length or reversed selection becomes a one-hour item.
         if (lStart >= lEnd) lEnd = lStart.AddHours(1);
         lItem = new CalendarItem(_vm.User, 0, lStart, lEnd, _vm.Group.Description, "", 1, 1, false, lEmp, "", lRoom,
-          null, null, null, _vm.Group, RacketSportStatus.None, false);
+          null, null, null, _vm.Group, RacketSportStatus.NoRacketNoBall, false);
       }
       else
       {
         lItem = new CalendarItem(_vm.User, 0, lStart, lStart.AddHours(1), string.Empty, string.Empty,
-          0, 0, false, lEmp, string.Empty, lRoom, null, null, 0m, _vm.Group, RacketSportStatus.None, false);
+          0, 0, false, lEmp, string.Empty, lRoom, null, null, 0m, _vm.Group, RacketSportStatus.NoRacketNoBall, false);
       }
       OpenActivity(lItem);
     }
@@ -634,7 +634,7 @@ namespace TorveNo
       ContextMenu lMenu = new ContextMenu();
       if (aBlock != null)
       {
-        bool lActivity = aBlock.Feed.Kind == PlannerFeedKind.CalendarItem;
+        bool lActivity = aBlock.Feed.Kind == PlannerFeedKind.Activity;
         AddMenu(lMenu, T.Or("mnuOpen", "Openen"), () => OpenBlock(aBlock), icon: MahApps.Metro.IconPacks.PackIconLucideKind.ExternalLink);
         // Leave blocks cannot be recoloured.
         if (_vm.AllowUpdate && aBlock.Feed.Kind != PlannerFeedKind.Leave)
@@ -676,7 +676,7 @@ namespace TorveNo
       AddMenu(lMenu, T.Or("lblSelectAll", "Alles selecteren"), surface.SelectAll, icon: MahApps.Metro.IconPacks.PackIconLucideKind.ListChecks);
       // Copy is enabled only when at least one activity is selected. Sales steps and appointments
       // are never copied.
-      AddMenu(lMenu, T.Or("lblCopy", "Kopiëren"), CopyItems, surface.SelectedBlocks.Any(b => b.Item != null && b.Feed.Kind == PlannerFeedKind.CalendarItem), icon: MahApps.Metro.IconPacks.PackIconLucideKind.CopyPlus);
+      AddMenu(lMenu, T.Or("lblCopy", "Kopiëren"), CopyItems, surface.SelectedBlocks.Any(b => b.Item != null && b.Feed.Kind == PlannerFeedKind.Activity), icon: MahApps.Metro.IconPacks.PackIconLucideKind.CopyPlus);
       AddMenu(lMenu, T.Or("lblPaste", "Plakken"), PasteItems, _copied != null && _copied.Count > 0 && _vm.AllowUpdate, icon: MahApps.Metro.IconPacks.PackIconLucideKind.ClipboardPaste);
       lMenu.PlacementTarget = surface;
       lMenu.IsOpen = true;
@@ -756,7 +756,7 @@ namespace TorveNo
     /// <summary>Geselecteerde activiteiten.</summary>
     private List<PlannerBlock> SelectedActivities()
     {
-      return surface.SelectedBlocks.Where(b => b.Feed.Kind == PlannerFeedKind.CalendarItem && b.Item != null).ToList();
+      return surface.SelectedBlocks.Where(b => b.Feed.Kind == PlannerFeedKind.Activity && b.Item != null).ToList();
     }
 
     // ------------------------------------------------------------ bewerken
@@ -808,7 +808,7 @@ namespace TorveNo
       if (lSelected.Count == 0) return;
       // A single confirmation covers the whole selection, and the text uses the plural form for
       // the count.
-      if (!MessageDialog.Ask(Owner, T.Get("msgAskNbrItemsDelete", lSelected.Count.ToString()).ResolvePlural(lSelected.Count))) return;
+      if (!MessageDialog.Ask(Owner, ClubUtilities.ResolvePlural(T.Get("msgAskNbrItemsDelete", lSelected.Count.ToString()), lSelected.Count))) return;
       foreach (PlannerBlock block in lSelected)
       {
         try
@@ -827,7 +827,7 @@ namespace TorveNo
               }
               // Activities with reservations ask a second time, naming the count and the date.
               int lBookings = _vm.Feed.CountReservations(item);
-              if (lBookings > 0 && !MessageDialog.Ask(Owner, T.Get("msgAskDeleteCalId", lBookings.ToString(), item.StartTime.ToLongDateString()).ResolvePlural(lBookings)))
+              if (lBookings > 0 && !MessageDialog.Ask(Owner, ClubUtilities.ResolvePlural(T.Get("msgAskDeleteCalId", lBookings.ToString(), item.StartTime.ToLongDateString()), lBookings)))
                 break;
               _vm.Feed.Delete(item, _vm.Group, EmployeeName);
               break;
@@ -948,12 +948,12 @@ namespace TorveNo
       foreach (PlannerBlock block in SelectedActivities().Where(b => b.Feed.Cancelled))
       {
         ReturnModel lResult = new CalendarItem(_vm.User, block.Item.Id, 0).UnCancelItem(EmployeeName);
-        // A coach clash is retried once with an override, and only if the user chooses Override.
+        // A coach clash is retried once with an override, and only if the user chooses to plan anyway.
         // Any other choice skips the item silently.
-        if (lResult.ReturnCode == ReturnCodes.CalendarClashCancelled)
+        if (lResult.ReturnCode == ReturnCodes.EmployeeAlreadyPlanned)
         {
-          if (CoachClashPrompt.Ask(Owner, _vm.User, lResult.Message) != CoachClashMode.Override) continue;
-          using (CoachDoubleBooking.Override(_vm.User?.CurrentEmployee, CoachClashMode.Override))
+          if (CoachClashPrompt.Ask(Owner, _vm.User, lResult.Message, false) != CoachClashMode.Allow) continue;
+          using (CoachDoubleBooking.Override(_vm.User?.CurrentEmployee, CoachClashMode.Allow))
             lResult = new CalendarItem(_vm.User, block.Item.Id, 0).UnCancelItem(EmployeeName);
         }
         if (lResult.ReturnCode != ReturnCodes.Ok)

@@ -134,6 +134,10 @@ namespace Drabezo.TorveNo.BusinessLayer
         SaleStep = 2,
         SalesCalendarItem = 3,
         SalesMirror = 4,
+        // Kinds the desktop's planners draw apart: an employee's leave, a bookable slot and a free slot.
+        Leave = 5,
+        VSCSpot = 6,
+        Vacant = 7,
     }
 
     /// <summary>
@@ -562,6 +566,8 @@ namespace Drabezo.TorveNo.BusinessLayer
         ObjectInUse = 1000,
         ClubNotSelected = 1001,
         EmployeeNotSelected = 1002,
+        // The club's licence has expired; the desktop shows the exception's own message for it.
+        LicenseExpired = 1003,
 
         TokenNotFound = 601,
         FeedNotFound = 602,
