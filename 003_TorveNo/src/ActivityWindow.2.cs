@@ -65,10 +65,10 @@ namespace TorveNo
                         if (lId <= 0) continue;
                         List<FilterKeyValueOperator> lFilter = new List<FilterKeyValueOperator>
                         {
-                            new FilterKeyValueOperator(lIsEmp ? "EMPID" : "ROOMID", "(" + lId + ")", FilterOperatorType.AreEqualTo),
-                            new FilterKeyValueOperator("STARTFROM", lStart.Date.AddDays(-1), FilterOperatorType.GreaterThanOrEqualTo),
-                            new FilterKeyValueOperator("STARTTO", lStop.Date, FilterOperatorType.LessThanOrEqualTo),
-                            new FilterKeyValueOperator("CANCELLED", 0)
+                            new FilterKeyValueOperator(lIsEmp ? "EMPID" : "ROOMID", "(" + lId + ")", FilterOperatorType.Equals),
+                            new FilterKeyValueOperator("STARTFROM", lStart.Date.AddDays(-1), FilterOperatorType.GreaterThanEqual),
+                            new FilterKeyValueOperator("STARTTO", lStop.Date, FilterOperatorType.LessThanEqual),
+                            new FilterKeyValueOperator("CANCELLED", 0, FilterOperatorType.Equals)
                         };
                         DataTable lTable = SearchQueries.CalendarItems(lUser, lFilter);
                         foreach (DataRow lRow in lTable.Rows)
@@ -244,7 +244,7 @@ namespace TorveNo
                 }
                 else
                 {
-                    new WaitingList(_user, _item.Id).Add(lMember, LogType.ImportedFromExcel, "");
+                    new WaitingList(_user, _item.Id).Add(lMember, LogType.Manual, "");
                 }
                 Touched();
             }
@@ -287,7 +287,7 @@ namespace TorveNo
                 // Rows are deleted one by one. If one delete throws, the loop stops there and
                 // Touched is not called, but the rows already deleted stay deleted.
                 foreach (ActivityWaitRow lRow in lRows)
-                    lRow.Item.Delete(EmployeeName);
+                    lRow.Item.Delete(EmployeeName, ReservationDeleteSource.Desktop);
                 Touched();
             }
             catch (Exception ex) { ShowError(ex); }
@@ -334,7 +334,7 @@ namespace TorveNo
                     ReturnModel lReturn = lRow.Item.MoveToReservation(CurrentEmployee, false);
                     // When the capacity limit is reached, the user may confirm and the move is
                     // retried with the override flag set to true.
-                    if (lReturn.ReturnCode == ReturnCodes.CapacityLimitReached &&
+                    if (lReturn.ReturnCode == ReturnCodes.MaxPlacesReached &&
                         MessageDialog.Ask(this, lReturn.Message + Environment.NewLine + T.Get("msgReservationNotPossibleContinue")))
                         lReturn = lRow.Item.MoveToReservation(CurrentEmployee, true);
                     Balloon(lReturn, lRow.Name);

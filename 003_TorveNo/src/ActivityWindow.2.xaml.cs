@@ -198,7 +198,7 @@ namespace TorveNo
 						MessageDialog.Ask(this, T.Get("msgNoPlacesFreeAddWait")))
 					{
 						WaitingList myWait = new WaitingList(_user, _item.Id);
-						myWait.Add(aNewMemberId, myMemberName, 1, LogType.None, myAnswer);
+						myWait.Add(aNewMemberId, myMemberName, 1, LogType.Undefined, myAnswer);
 						Touched();
 					}
 					else if (AddReservation(myMember, myMemberName, myAnswer, myNote))
@@ -236,7 +236,7 @@ namespace TorveNo
 			if (IsUnpaidShortcutMember(aMember))
 			{
 				// No balloon is shown on this path; only the choice-window path calls Balloon.
-				ReturnModel myFastModel = new MemberReservations(_user, aMember, false).AddAsEmployee(ReservationByEmployeeType.Unpaid, ScreenItem, 1, myEmployee,
+				ReturnModel myFastModel = new MemberReservations(_user, aMember, false).AddAsEmployee(ReservationByEmployeeType.AddAsUnpaid, ScreenItem, 1, myEmployee,
 																myPresent, aName, aAnswer, null, true, null, aNote, null, false);
 				if (myFastModel.ReturnCode != ReturnCodes.Ok)
 				{
@@ -255,7 +255,7 @@ namespace TorveNo
 				// null.
 				myModel = new MemberReservations(_user, aMember, false).AddAsEmployee(myWindow.Choice, ScreenItem, myWindow.Quantity, myEmployee,
 												myPresent, aName, aAnswer, null, true,
-												myWindow.Choice == ReservationByEmployeeType.Subscription ? myWindow.Subscription : null, aNote, myWindow.Price, false);
+												myWindow.Choice == ReservationByEmployeeType.UseGivenSubscription ? myWindow.Subscription : null, aNote, myWindow.Price, false);
 			}
 			finally
 			{
@@ -319,7 +319,7 @@ namespace TorveNo
 					.Add(ScreenItem.Id, 1, CurrentEmployee, "");
 				// The waiting list is only offered for NoPlaces. Declining it shows nothing,
 				// because the else branch skips NoPlaces.
-				if (myModel.ReturnCode == ReturnCodes.NoPlaces && MessageDialog.Ask(this, T.Get("msgNoPlacesFreeAddWait")))
+				if (myModel.ReturnCode == ReturnCodes.MaxPlacesReached && MessageDialog.Ask(this, T.Get("msgNoPlacesFreeAddWait")))
 				{
 						ReturnModel myWaitModel = new SaleReservations(_user, mySale).AddToWaitingList(ScreenItem.Id, CurrentEmployee);
 						if (myWaitModel.ReturnCode != ReturnCodes.Ok) ShowModel(myWaitModel);
@@ -618,7 +618,7 @@ namespace TorveNo
 					// the class Move leaves in it.
 					Reservation myReservation = new Reservation(_user, myRow.Id);
 					var myOutboxMails = new List<ComposedMail>();
-					myReservation.Move(ref myTarget, MailMode.All, myOutboxMails);
+					myReservation.Move(ref myTarget, MailMode.Collect, myOutboxMails);
 					foreach (ComposedMail myComposedMail in myOutboxMails)
 					{
 						myMails.Add(new KeyValuePair<Member, ComposedMail>(myReservation.Member, myComposedMail));

@@ -207,7 +207,7 @@ namespace TorveNo
         {
             try
             {
-                foreach (var lColumn in _user.LayoutColumns.FindById(ViewType.ActivityWindow))
+                foreach (var lColumn in _user.LayoutColumns.FindById(ViewType.CalendarItem))
                 {
                     if (!_columns.TryGetValue(lColumn.HeaderName, out DataGridColumn lFound))
                     {
@@ -298,7 +298,7 @@ namespace TorveNo
                     {
                         try
                         {
-                            _user.LayoutColumns.UpdateColumn(ViewType.ActivityWindow, lLocal, (int)Math.Round(ColumnWidth(_columns[lLocal])), lItem.IsChecked);
+                            _user.LayoutColumns.UpdateColumn(ViewType.CalendarItem, lLocal, (int)Math.Round(ColumnWidth(_columns[lLocal])), lItem.IsChecked);
                         }
                         catch (Exception lEx)
                         {
@@ -347,7 +347,7 @@ namespace TorveNo
                 try
                 {
                     bool lVisible;
-                    _user.LayoutColumns.UpdateColumn(ViewType.ActivityWindow, lPair.Key, (int)Math.Round(lColumn.ActualWidth), !_userVisible.TryGetValue(lPair.Key, out lVisible) || lVisible);
+                    _user.LayoutColumns.UpdateColumn(ViewType.CalendarItem, lPair.Key, (int)Math.Round(lColumn.ActualWidth), !_userVisible.TryGetValue(lPair.Key, out lVisible) || lVisible);
                 }
                 catch (Exception lEx)
                 {
@@ -599,7 +599,7 @@ namespace TorveNo
                     // When the return would exceed reservation limits, staff choose between
                     // re-reservation, after confirming, and no refund; otherwise a normal refund
                     // is made.
-                    if (lModel.ReturnCode == ReturnCodes.ExceedsReservationLimits)
+                    if (lModel.ReturnCode == ReturnCodes.Yes)
                     {
                         // The member's check-in message is added only when nothing was charged.
                         string lQuestion = lReservation.AmountCharged > 0
@@ -607,7 +607,7 @@ namespace TorveNo
                             : lReservation.Member.FullName + ":" + Environment.NewLine + lReservation.Member.CheckInMessage + Environment.NewLine + lModel.Message;
                         if (MessageDialog.Ask(this, T.Get("msgWarning"), lQuestion))
                         {
-                            string lMessage = lReservation.Cancel(EmployeeName, ReservationCancelRefundType.ReReservation, true, true, ReservationCancelledBy.Employee).Message;
+                            string lMessage = lReservation.Cancel(EmployeeName, ReservationCancelRefundType.AlwaysRefund, true, true, ReservationCancelledBy.Staff).Message;
                             if (!string.IsNullOrEmpty(lMessage))
                             {
                                 MessageDialog.Warn(this, lMessage);
@@ -615,12 +615,12 @@ namespace TorveNo
                         }
                         else
                         {
-                            lReservation.Cancel(EmployeeName, ReservationCancelRefundType.DoNotRefund, true, true, ReservationCancelledBy.Employee);
+                            lReservation.Cancel(EmployeeName, ReservationCancelRefundType.NeverRefund, true, true, ReservationCancelledBy.Staff);
                         }
                     }
                     else
                     {
-                        lReservation.Cancel(EmployeeName, ReservationCancelRefundType.Refund, true, true, ReservationCancelledBy.Employee);
+                        lReservation.Cancel(EmployeeName, ReservationCancelRefundType.Automatic, true, true, ReservationCancelledBy.Staff);
                     }
                 }
                 else
@@ -649,7 +649,7 @@ namespace TorveNo
             {
                 var lReservation = new Reservation(_user, aRow.Id, (Member)null);
                 ReturnModel lModel = lReservation.UpdateAmount(aRow.Amount, EmployeeName);
-                if (lModel.ReturnCode == ReturnCodes.Unexpected)
+                if (lModel.ReturnCode == ReturnCodes.Error)
                 {
                     MessageDialog.Warn(this, lModel.Message);
                     // On an unexpected result the row is reset to the amount still stored on the

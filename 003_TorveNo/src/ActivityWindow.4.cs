@@ -330,9 +330,9 @@ namespace TorveNo
                 RacketSportStatus rs = _item.RacketsportStatus;
                 // The three checkboxes are the inverse of RacketsportStatus, so each status sets
                 // at most one racket box.
-                chkBall.IsChecked = rs == RacketSportStatus.TennisBall || rs == RacketSportStatus.BothBall || rs == RacketSportStatus.PadelBall;
-                chkRacket1.IsChecked = rs == RacketSportStatus.TennisRacket || rs == RacketSportStatus.BothBall;
-                chkRacket2.IsChecked = rs == RacketSportStatus.PadelRacket || rs == RacketSportStatus.PadelBall;
+                chkBall.IsChecked = rs == RacketSportStatus.BallNoRacket || rs == RacketSportStatus.BallOneRacket || rs == RacketSportStatus.BallTwoRackets;
+                chkRacket1.IsChecked = rs == RacketSportStatus.OneRacketNoBall || rs == RacketSportStatus.BallOneRacket;
+                chkRacket2.IsChecked = rs == RacketSportStatus.TwoRacketsNoBall || rs == RacketSportStatus.BallTwoRackets;
                 if (rbRacket0 != null) SyncRacketSegments();
 
                 toDateRow.Visibility = Vis(_item.StopTime.Date != _item.StartTime.Date);
@@ -434,15 +434,15 @@ namespace TorveNo
         {
             get
             {
-                if (racketBar.Visibility != Visibility.Visible) return RacketSportStatus.Off;
+                if (racketBar.Visibility != Visibility.Visible) return RacketSportStatus.NoRacketNoBall;
                 bool lBall = chkBall.IsChecked == true;
                 // Racket 2 wins when both racket boxes are checked, so the padel states take
                 // precedence.
                 int lRacket = chkRacket2.IsChecked == true ? 2 : (chkRacket1.IsChecked == true ? 1 : 0);
-                if (lRacket == 1) return lBall ? RacketSportStatus.BothBall : RacketSportStatus.TennisRacket;
-                if (lRacket == 2) return lBall ? RacketSportStatus.PadelBall : RacketSportStatus.PadelRacket;
+                if (lRacket == 1) return lBall ? RacketSportStatus.BallOneRacket : RacketSportStatus.OneRacketNoBall;
+                if (lRacket == 2) return lBall ? RacketSportStatus.BallTwoRackets : RacketSportStatus.TwoRacketsNoBall;
                 // Ball alone maps to TennisBall; with no racket and no ball the status is Off.
-                return lBall ? RacketSportStatus.TennisBall : RacketSportStatus.Off;
+                return lBall ? RacketSportStatus.BallNoRacket : RacketSportStatus.NoRacketNoBall;
             }
         }
 

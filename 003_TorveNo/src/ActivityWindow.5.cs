@@ -806,7 +806,7 @@ namespace TorveNo
             }
             foreach (Reservation reservation in aReservations)
             {
-                reservation.Delete(EmployeeName, ReservationDeleteSource.ActivityWindow, refund.Value);
+                reservation.Delete(EmployeeName, ReservationDeleteSource.Desktop, refund.Value);
             }
             return true;
         }

@@ -389,7 +389,7 @@ namespace TorveNo
                 {
                     if (lReservation.MemberId != lMember.MemberId) continue;
                     ReturnModel lModel = lReservation.AskReturnVisitsOrCredit(LanguageId);
-                    if (lModel.ReturnCode == ReturnCodes.AskYesNo)
+                    if (lModel.ReturnCode == ReturnCodes.Yes)
                     {
                         // When nothing was charged the member's check-in message is shown along
                         // with the refund question.
@@ -398,8 +398,8 @@ namespace TorveNo
                             : lReservation.Member.FullName + ":" + System.Environment.NewLine + lReservation.Member.CheckInMessage + System.Environment.NewLine + lModel.Message;
                         if (MessageDialog.Ask(this, T.Get("msgWarning"), lMessage))
                         {
-                            ReturnModel lModel2 = lReservation.Cancel(EmployeeName, ReservationCancelRefundType.AskEmployee, true,
-                                true, ReservationCancelledBy.Employee);
+                            ReturnModel lModel2 = lReservation.Cancel(EmployeeName, ReservationCancelRefundType.AlwaysRefund, true,
+                                true, ReservationCancelledBy.Staff);
                             if (!string.IsNullOrEmpty(lModel2.Message)) MessageDialog.Warn(this, lModel2.Message);
                         }
                     }

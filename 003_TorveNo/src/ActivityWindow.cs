@@ -283,7 +283,7 @@ namespace TorveNo
         // Only pay methods marked ShowMemberSub are listed.
         List<PayMethod> lMethods = _user.PayMethods.Cast<PayMethod>().Where(p => p.ShowMemberSub).ToList();
         foreach (PayMethod lMethod in lMethods)
-          aMenu.Items.Add(PayMenuItem(lMethod));
+          aMenu.Items.Add(PayMenuItem(lMethod, null));
         // The separator is added only when at least one method was listed.
         if (lMethods.Count > 0)
           aMenu.Items.Add(new System.Windows.Controls.Separator());

@@ -368,7 +368,7 @@ namespace TorveNo
       try
       {
         WaitingList lWaitingList = new WaitingList(_user, _item.Id);
-        lWaitingList.Add(lMember.MemberId, string.IsNullOrEmpty(aName) ? lMember.FullName : aName, 1, LogType.noLog, string.Empty, null);
+        lWaitingList.Add(lMember.MemberId, string.IsNullOrEmpty(aName) ? lMember.FullName : aName, 1, LogType.Undefined, string.Empty, null);
         Touched();
       }
       catch (Exception lEx)
