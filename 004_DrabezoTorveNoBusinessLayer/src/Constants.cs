@@ -1003,6 +1003,9 @@ namespace Drabezo.TorveNo.BusinessLayer
         TwinEvent = 3,
         Series = 4,
         Lead = 5,
+        // Loans have no places: the planner hides their maximum and availability.
+        Loan = 6,
+        LoanPermanent = 7,
     }
 
     public enum ShiftRepeatKind
