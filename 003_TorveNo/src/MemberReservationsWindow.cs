@@ -288,7 +288,7 @@ namespace TorveNo
                     // The calendar item is created before the delete so the waiting list of the
                     // same activity can be checked right after the seat is freed.
                     var calItem = new CalendarItem(_user, row.CalId);
-                    lookup[row.Id].Delete(empl, ReservationDeleteSource.ReservationScreen, deleteAll.Value);
+                    lookup[row.Id].Delete(empl, ReservationDeleteSource.Desktop, deleteAll.Value);
                     Changed = true;
                     // The waiting list is processed per deleted reservation; a message is shown
                     // for each activity that received new reservations.
@@ -322,7 +322,7 @@ namespace TorveNo
                     ReturnModel doReturn;
                     // When credit can be refunded the user is asked; answering no still cancels,
                     // but without refund.
-                    if (returnModel.ReturnCode == ReturnCodes.CreditBalancePossible)
+                    if (returnModel.ReturnCode == ReturnCodes.Yes)
                     {
                         decimal iAmount = reservation.AmountCharged ?? 0;
                         // With nothing charged, the member's check-in message is added to the
@@ -331,12 +331,12 @@ namespace TorveNo
                             ? reservation.Member.FullName + ":" + Environment.NewLine + returnModel.Message
                             : reservation.Member.FullName + ":" + Environment.NewLine + reservation.Member.CheckInMessage + Environment.NewLine + returnModel.Message;
                         doReturn = MessageDialog.Ask(this, T.Get("msgWarning"), msg)
-                            ? reservation.Cancel(EmployeeName, ReservationCancelRefundType.Club, includeSubReservation: true, allowCheckInIfUninvoiced: true, Automation.ReservationCancelledBy.ReservationScreen)
-                            : reservation.Cancel(EmployeeName, ReservationCancelRefundType.Nothing, includeSubReservation: true, allowCheckInIfUninvoiced: true, Automation.ReservationCancelledBy.ReservationScreen);
+                            ? reservation.Cancel(EmployeeName, ReservationCancelRefundType.AlwaysRefund, true, true, Drabezo.TorveNo.BusinessLayer.Automation.ReservationCancelledBy.Staff)
+                            : reservation.Cancel(EmployeeName, ReservationCancelRefundType.NeverRefund, true, true, Drabezo.TorveNo.BusinessLayer.Automation.ReservationCancelledBy.Staff);
                     }
                     else
                     {
-                        doReturn = reservation.Cancel(EmployeeName, ReservationCancelRefundType.CheckInDepartment, includeSubReservation: true, allowCheckInIfUninvoiced: true, Automation.ReservationCancelledBy.ReservationScreen);
+                        doReturn = reservation.Cancel(EmployeeName, ReservationCancelRefundType.Automatic, true, true, Drabezo.TorveNo.BusinessLayer.Automation.ReservationCancelledBy.Staff);
                     }
                     Changed = true;
                     // Results are collected and shown in one message after the reload instead of

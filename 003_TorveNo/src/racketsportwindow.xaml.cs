@@ -1,4 +1,5 @@
 using Drabezo.TorveNo.BusinessLayer;
+using static Drabezo.TorveNo.DataLayer.DLPlanner;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -367,7 +368,7 @@ namespace TorveNo
                 RacketSportStatus lStatus = _item.RacketsportStatus;
                 // Three of the statuses include balls; WithBallsAndRackets counts as balls with no
                 // rented racket here.
-                chkBall.IsChecked = lStatus == RacketSportStatus.WithBallsAndRackets || lStatus == RacketSportStatus.BallTwoRackets || lStatus == RacketSportStatus.BallOneRacket;
+                chkBall.IsChecked = lStatus == RacketSportStatus.BallNoRacket || lStatus == RacketSportStatus.BallTwoRackets || lStatus == RacketSportStatus.BallOneRacket;
                 chkRacket1.IsChecked = lStatus == RacketSportStatus.OneRacketNoBall || lStatus == RacketSportStatus.BallOneRacket;
                 chkRacket2.IsChecked = lStatus == RacketSportStatus.TwoRacketsNoBall || lStatus == RacketSportStatus.BallTwoRackets;
                 SyncRacketSegments();
@@ -439,7 +440,7 @@ namespace TorveNo
                 int lRacket = chkRacket2.IsChecked == true ? 2 : (chkRacket1.IsChecked == true ? 1 : 0);
                 if (lRacket == 1) return lBall ? RacketSportStatus.BallOneRacket : RacketSportStatus.OneRacketNoBall;
                 if (lRacket == 2) return lBall ? RacketSportStatus.BallTwoRackets : RacketSportStatus.TwoRacketsNoBall;
-                return lBall ? RacketSportStatus.WithBallsAndRackets : RacketSportStatus.WithoutBallsAndRackets;
+                return lBall ? RacketSportStatus.BallNoRacket : RacketSportStatus.NoRacketNoBall;
             }
         }
 
@@ -1199,7 +1200,7 @@ namespace TorveNo
                     if (lDeductVisit == null) return false;     // geannuleerd - de afspraak is al opgeslagen
 
                     foreach (Reservation lRemove in lActive)
-                        lRemove.Delete(EmployeeName, ReservationDeleteSource.Activity, lDeductVisit.Value);
+                        lRemove.Delete(EmployeeName, ReservationDeleteSource.Desktop, lDeductVisit.Value);
                 }
                 lReservations.Refresh();
                 return true;
@@ -1243,12 +1244,12 @@ namespace TorveNo
             bool lSubtract = false;
             // Subtracting a visit right away is only offered for visit cards and only if staff
             // agree.
-            if (_group.SubstractVisitImmediate && (aMember.VisitsLimited == TurnCardType.AbonementVisit || aMember.VisitsLimited == TurnCardType.SubscriptionVisit))
+            if (_group.SubstractVisitImmediate && (aMember.VisitsLimited == TurnCardType.Visits || aMember.VisitsLimited == TurnCardType.Reservations))
                 lSubtract = MessageDialog.Ask(this, T.Get("msgWarning"), aMember.FullName + ":" + Environment.NewLine + aMember.CheckInMessage + Environment.NewLine + T.Get("lblSubstractVisitImmediate"));
 
             if (lSubtract)
             {
-                ReturnModel lModel = aMember.Reservations.Add(_item.Id, 1, LogType.Add, EmployeeName, aPresent, null, false, string.Empty);
+                ReturnModel lModel = aMember.Reservations.Add(_item.Id, 1, LogType.Manual, EmployeeName, aPresent, null, false, string.Empty);
                 if (lModel.ReturnCode != ReturnCodes.NoError)
                 {
                     MessageDialog.Warn(this, lModel.Message, null);
@@ -1257,7 +1258,7 @@ namespace TorveNo
             }
             else
             {
-                _item.Reservations.Add(aMember.MemberId, aName, 1, LogType.Add, aPresent, _amountCharged1, EmployeeName, T.Get("lbladdedmanually", EmployeeName, "", ""));
+                _item.Reservations.Add(aMember.MemberId, aName, 1, LogType.Manual, aPresent, _amountCharged1, EmployeeName, T.Get("lbladdedmanually", EmployeeName, "", ""), string.Empty);
             }
             _item.Reservations.Refresh();
             return true;
