@@ -207,7 +207,7 @@ namespace TorveNo
         {
             try
             {
-                foreach (var lColumn in _user.LayoutColumns.FindById(ViewType.ActivityWindow))
+                foreach (var lColumn in _user.LayoutColumns.FindById(ViewType.CalendarItem))
                 {
                     if (!_columns.TryGetValue(lColumn.HeaderName, out DataGridColumn lFound))
                     {
@@ -298,7 +298,7 @@ namespace TorveNo
                     {
                         try
                         {
-                            _user.LayoutColumns.UpdateColumn(ViewType.ActivityWindow, lLocal, (int)Math.Round(ColumnWidth(_columns[lLocal])), lItem.IsChecked);
+                            _user.LayoutColumns.UpdateColumn(ViewType.CalendarItem, lLocal, (int)Math.Round(ColumnWidth(_columns[lLocal])), lItem.IsChecked);
                         }
                         catch (Exception lEx)
                         {
@@ -347,7 +347,7 @@ namespace TorveNo
                 try
                 {
                     bool lVisible;
-                    _user.LayoutColumns.UpdateColumn(ViewType.ActivityWindow, lPair.Key, (int)Math.Round(lColumn.ActualWidth), !_userVisible.TryGetValue(lPair.Key, out lVisible) || lVisible);
+                    _user.LayoutColumns.UpdateColumn(ViewType.CalendarItem, lPair.Key, (int)Math.Round(lColumn.ActualWidth), !_userVisible.TryGetValue(lPair.Key, out lVisible) || lVisible);
                 }
                 catch (Exception lEx)
                 {
@@ -607,7 +607,7 @@ namespace TorveNo
                             : lReservation.Member.FullName + ":" + Environment.NewLine + lReservation.Member.CheckInMessage + Environment.NewLine + lModel.Message;
                         if (MessageDialog.Ask(this, T.Get("msgWarning"), lQuestion))
                         {
-                            string lMessage = lReservation.Cancel(EmployeeName, ReservationCancelRefundType.ReReservation, true, true, ReservationCancelledBy.Employee).Message;
+                            string lMessage = lReservation.Cancel(EmployeeName, ReservationCancelRefundType.AlwaysRefund, true, true, ReservationCancelledBy.Staff).Message;
                             if (!string.IsNullOrEmpty(lMessage))
                             {
                                 MessageDialog.Warn(this, lMessage);
@@ -615,12 +615,12 @@ namespace TorveNo
                         }
                         else
                         {
-                            lReservation.Cancel(EmployeeName, ReservationCancelRefundType.DoNotRefund, true, true, ReservationCancelledBy.Employee);
+                            lReservation.Cancel(EmployeeName, ReservationCancelRefundType.NeverRefund, true, true, ReservationCancelledBy.Staff);
                         }
                     }
                     else
                     {
-                        lReservation.Cancel(EmployeeName, ReservationCancelRefundType.Refund, true, true, ReservationCancelledBy.Employee);
+                        lReservation.Cancel(EmployeeName, ReservationCancelRefundType.Automatic, true, true, ReservationCancelledBy.Staff);
                     }
                 }
                 else

@@ -1,4 +1,5 @@
 using Drabezo.TorveNo.BusinessLayer;
+using static Drabezo.TorveNo.DataLayer.DLPlanner;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -365,7 +366,8 @@ namespace TorveNo
 
                 // materiaal op het scherm - vanuit de afspraak zelf
                 RacketSportStatus lStatus = _item.RacketsportStatus;
-                // Three of the statuses include balls.
+                // Three of the statuses include balls; WithBallsAndRackets counts as balls with no
+                // rented racket here.
                 chkBall.IsChecked = lStatus == RacketSportStatus.BallNoRacket || lStatus == RacketSportStatus.BallTwoRackets || lStatus == RacketSportStatus.BallOneRacket;
                 chkRacket1.IsChecked = lStatus == RacketSportStatus.OneRacketNoBall || lStatus == RacketSportStatus.BallOneRacket;
                 chkRacket2.IsChecked = lStatus == RacketSportStatus.TwoRacketsNoBall || lStatus == RacketSportStatus.BallTwoRackets;
@@ -1242,7 +1244,7 @@ namespace TorveNo
             bool lSubtract = false;
             // Subtracting a visit right away is only offered for visit cards and only if staff
             // agree.
-            if (_group.SubstractVisitImmediate && (aMember.VisitsLimited == TurnCardType.AbonementVisit || aMember.VisitsLimited == TurnCardType.SubscriptionVisit))
+            if (_group.SubstractVisitImmediate && (aMember.VisitsLimited == TurnCardType.Visits || aMember.VisitsLimited == TurnCardType.Reservations))
                 lSubtract = MessageDialog.Ask(this, T.Get("msgWarning"), aMember.FullName + ":" + Environment.NewLine + aMember.CheckInMessage + Environment.NewLine + T.Get("lblSubstractVisitImmediate"));
 
             if (lSubtract)
@@ -1256,7 +1258,7 @@ namespace TorveNo
             }
             else
             {
-                _item.Reservations.Add(aMember.MemberId, aName, 1, LogType.Manual, aPresent, _amountCharged1, EmployeeName, T.Get("lbladdedmanually", EmployeeName, "", ""));
+                _item.Reservations.Add(aMember.MemberId, aName, 1, LogType.Manual, aPresent, _amountCharged1, EmployeeName, T.Get("lbladdedmanually", EmployeeName, "", ""), string.Empty);
             }
             _item.Reservations.Refresh();
             return true;
