@@ -7,8 +7,6 @@ namespace TorveNo
 {
     public partial class ActivityWindow : Window
     {
-        private ActivityNameSuggest MemberNameSuggest => new ActivityNameSuggest(_quickPick);
-
         private static Brush ThemeBrush(string aKey) => BarDialogParts.Res(aKey);
 
         // The member field that the suggestion without a picked-callback serves: the one being typed in.
