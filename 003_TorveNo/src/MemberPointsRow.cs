@@ -38,8 +38,7 @@ namespace TorveNo
 				switch (Type)
 				{
 					case PointsType.PointsViaBirthday: return "Blue";
-					case PointsType.Monthly: return "Green";
-					case PointsType.Birth: return "Orange";
+					case PointsType.PointsViaSubscription: return "Green";
 					case PointsType.PointsManualyAdded: return "Purple";
 					default: return "Grey";
 				}

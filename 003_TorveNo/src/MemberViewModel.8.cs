@@ -317,16 +317,14 @@ namespace TorveNo
         #region lezen
 
         /// <summary>
-        /// A valid IBAN alone is not enough; an expired or cancelled mandate counts as no account,
-        /// and AccountAlert is then set instead.
+        /// A valid IBAN alone is not enough; an invalid (expired or cancelled) mandate counts as no
+        /// account, and AccountAlert is then set instead.
         /// </summary>
         public bool HasAccount => _member != null && SafeCheckAccount(_member.IBAN)
-                                  && _member.SepaMandateStatus != Drabezo.TorveNo.BusinessLayer.SepaStatusType.Expired
-                                  && _member.SepaMandateStatus != Drabezo.TorveNo.BusinessLayer.SepaStatusType.Cancelled;
+                                  && _member.SepaMandateStatus != Drabezo.TorveNo.BusinessLayer.SepaStatusType.Invalid;
 
         public bool AccountAlert => _member != null && (
-            _member.SepaMandateStatus == Drabezo.TorveNo.BusinessLayer.SepaStatusType.Expired
-            || _member.SepaMandateStatus == Drabezo.TorveNo.BusinessLayer.SepaStatusType.Cancelled);
+            _member.SepaMandateStatus == Drabezo.TorveNo.BusinessLayer.SepaStatusType.Invalid);
 
         public string AccountText => _member?.IBAN ?? string.Empty;
 
@@ -479,20 +477,20 @@ namespace TorveNo
                 // A status applied from the detail window overrides the stored status, so the
                 // badge follows it without a reload.
                 var lSt = _retStatusOverride ?? _member.RetentionStatusId;
-                // andere statussen → geen badge (net als het rapport)
-                if (lSt != Drabezo.TorveNo.BusinessLayer.RetentionStatusType.Active
-                    && lSt != Drabezo.TorveNo.BusinessLayer.RetentionStatusType.NotRetained
-                    && lSt != Drabezo.TorveNo.BusinessLayer.RetentionStatusType.Recovered
-                    && lSt != Drabezo.TorveNo.BusinessLayer.RetentionStatusType.StopRequested)
+                // andere statussen → geen badge (net als het rapport: Low, Medium, High risk en Sleeping)
+                if (lSt != Drabezo.TorveNo.BusinessLayer.RetentionStatusType.LowRisk
+                    && lSt != Drabezo.TorveNo.BusinessLayer.RetentionStatusType.MediumRisk
+                    && lSt != Drabezo.TorveNo.BusinessLayer.RetentionStatusType.HighRisk
+                    && lSt != Drabezo.TorveNo.BusinessLayer.RetentionStatusType.Sleeping)
                     return;
                 // The badge is clickable for these four statuses even when the score fetch below
                 // fails or returns nothing.
                 _retClickable = true;
                 var lB = new Drabezo.TorveNo.BusinessLayer.Retention.RetentionReport(_user).GetBadge(_member.Id);
-                // A notice wins over the score; a Recovered member never shows a numeric score.
+                // A notice wins over the score.
                 if (lB.Item2)
                     _retScore = T.Or("lblRetNotice", "Opzeg");
-                else if (lB.Item1.HasValue && lSt != Drabezo.TorveNo.BusinessLayer.RetentionStatusType.Recovered)
+                else if (lB.Item1.HasValue)
                     _retScore = lB.Item1.Value.ToString();
             }
             catch (Exception lEx) { DebugLog.Warn("retention badge: " + lEx.Message, "Members"); }

@@ -500,8 +500,8 @@ namespace TorveNo
             _subShowVisits = lSub.SubscriptionType == SubType.VisitsLimited;
             _payTypeAllowed = lSub.DurationUnit == TimeTypes.Type.Months
                            || lSub.DurationUnit == TimeTypes.Type.Years
-                           || lSub.DurationUnit == TimeTypes.Type.Boeken;
-            // Periodic billing is only allowed for durations in months, years or Boeken. Any other
+                           || lSub.DurationUnit == TimeTypes.Type.Always;
+            // Periodic billing is only allowed for durations in months, years or Always. Any other
             // unit is forced to prepaid.
             if (!_payTypeAllowed) SubPayTypeIndex = 0;
 
@@ -511,10 +511,10 @@ namespace TorveNo
             // A missing or negative maximum visit count is shown as "0".
             SubVisits     = lSub.MaximumVisits.HasValue && lSub.MaximumVisits >= 0 ? lSub.MaximumVisits.Value.ToString() : "0";
 
-            if (lSub.DurationUnit == TimeTypes.Type.Boeken)
+            if (lSub.DurationUnit == TimeTypes.Type.Always)
             {
                 SubPaid = "0";
-                // For Boeken subscriptions, an immediate pay method sets the remainder to 0 right
+                // For Always subscriptions, an immediate pay method sets the remainder to 0 right
                 // away.
                 if (IsImmediate()) SubRemainder = "0";
                 if (lSub.HasPayPeriod) SubHasEnd = true;
@@ -528,7 +528,7 @@ namespace TorveNo
                 // If no end date can be calculated, the begin date is used.
                 SubEnd = lSub.CalculateEndDate(_subBegin ?? DateTime.Today, ClubId) ?? _subBegin;
                 SubPayTypeIndex = 1;
-                if (lSub.DurationUnit == TimeTypes.Type.Boeken) SubHasAutoEnd = false;
+                if (lSub.DurationUnit == TimeTypes.Type.Always) SubHasAutoEnd = false;
                 else                                            SetAutoEnd();
             }
             else                                                        // vooruitbetaald
@@ -551,7 +551,7 @@ namespace TorveNo
             {
                 SubBegin = lSub.FixedStartDate.Value;
                 BeginChanged();
-                if (lSub.HasPayPeriod && _subPeriodic && lSub.DurationUnit != TimeTypes.Type.Boeken) SetAutoEnd();
+                if (lSub.HasPayPeriod && _subPeriodic && lSub.DurationUnit != TimeTypes.Type.Always) SetAutoEnd();
             }
             if (lSub.FixedEndDate.HasValue)
             {
@@ -594,7 +594,7 @@ namespace TorveNo
                 else if (lBegin.Month != DateTime.Today.Month
                     || (lSub.HasPayPeriod && lSub.PayPeriodMonths == -4))
                     SetEndDate();
-                if (lSub.DurationUnit != TimeTypes.Type.Boeken && lSub.HasPayPeriod) SetAutoEnd();
+                if (lSub.DurationUnit != TimeTypes.Type.Always && lSub.HasPayPeriod) SetAutoEnd();
             }
             CalculateProRata(0);
             LoadActions();
@@ -639,7 +639,7 @@ namespace TorveNo
             PaidChanged();
             if (_subPeriodic)
             {
-                if (lSub.DurationUnit == TimeTypes.Type.Boeken) SubHasAutoEnd = false;
+                if (lSub.DurationUnit == TimeTypes.Type.Always) SubHasAutoEnd = false;
                 else if (lSub.HasPayPeriod)                     SetAutoEnd();
                 // Periodic billing needs an end date, so the end date is switched back on if it is
                 // off.

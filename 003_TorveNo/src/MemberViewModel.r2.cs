@@ -488,7 +488,7 @@ namespace TorveNo
                 // Without a member nothing is fenced off.
                 return _member == null
                     || (Emp?.AllowCoda ?? false)
-                    || _member.SepaMandateStatus != Drabezo.TorveNo.BusinessLayer.SepaStatusType.Exhausted;
+                    || _member.SepaMandateStatus != Drabezo.TorveNo.BusinessLayer.SepaStatusType.DebtCollection;
             }
         }
 

@@ -278,19 +278,19 @@ namespace TorveNo
             // The conventional property name for a bare TranslatableAttribute
             String lName;
             switch (aType) {
-                // The long and consumer variants share one source property, so both map to the
-                // same name.
-                case TranslationType.LongDescription:  case TranslationType.ConsumerDescription:
+                // The activity and subscription variants share one conventional property name,
+                // so both map to the same name.
+                case TranslationType.ActivityDescription:  case TranslationType.SubscriptionDescription:
                     lName = "Description"; break;
-                case TranslationType.LongWebTitle:     case TranslationType.ConsumerWebTitle:
+                case TranslationType.ActivityWebTitle:     case TranslationType.SubscriptionWebTitle:
                     lName = "WebTitle"; break;
-                case TranslationType.LongWebNote:      case TranslationType.ConsumerWebNote:
+                case TranslationType.ActivityWebNote:      case TranslationType.SubscriptionWebNote:
                     lName = "WebNote"; break;
-                case TranslationType.SalesTour:
+                case TranslationType.SaleCallScript:
                     lName = "CallScript"; break;
-                case TranslationType.SalesActivity: case TranslationType.SalesEmail:
+                case TranslationType.SalePopupText: case TranslationType.SaleResultPopupText:
                     lName = "PopupText"; break;
-                case TranslationType.InvoiceDescription:
+                case TranslationType.PosItemInvoiceDescription:
                     lName = "InvoiceDescription"; break;
                 default:
                     return null;

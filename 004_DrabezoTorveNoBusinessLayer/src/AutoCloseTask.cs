@@ -7,6 +7,9 @@ namespace Drabezo.TorveNo.BusinessLayer
     {
         CloseApplication,
         ShutdownPC,
-        RestartPC
+        RestartPC,
+        // The desktop's POS settings: Standard (times but no task of its own) and log off.
+        None,
+        Logoff
     }
 }

@@ -135,6 +135,8 @@ namespace Drabezo.TorveNo.BusinessLayer
                 {
                     case 1: return AutoCloseTask.ShutdownPC;
                     case 2: return AutoCloseTask.RestartPC;
+                    case 3: return AutoCloseTask.None;
+                    case 4: return AutoCloseTask.Logoff;
                     default: return AutoCloseTask.CloseApplication;
                 }
             }
