@@ -798,7 +798,7 @@ namespace TorveNo
 					foreach (Club club in _user.Clubs)
 					{
 						if (!club.Active) continue;
-						if (employee == null || employee.HasClubAccess(club.Id, false))
+						if (employee == null || employee.HasClubAccess(club.Id))
 							Clubs.Add(new ActivityProgramOption { Id = club.Id, Text = club.Description });
 					}
 				}
@@ -866,7 +866,7 @@ namespace TorveNo
 
 			try
 			{
-				foreach (DataRow row in _user.Subscriptions.get_GetData(false).Rows)
+				foreach (DataRow row in _user.Subscriptions.GetData(false).Rows)
 				{
 					if (row.RowState == DataRowState.Deleted) continue;
 					// A subscription with no "active" column or a null value counts as inactive.

@@ -75,7 +75,7 @@ namespace TorveNo
             if (lPos != null) lFilters.Add(new FilterKeyValueOperator("POSPOINTID", lPos, FilterOperatorType.In));
             // A member filter is added only when it can be read from these fields. Bill id text
             // that does not parse as an integer adds no filter.
-            AddMemberId(lFilters, _memberOp, _memberId, _memberId2, aEntity: true);
+            AddMemberId(lFilters, _memberOp, _memberId, _memberId2);
             int lId;
             if (int.TryParse(_billId, out lId)) lFilters.Add(new FilterKeyValueOperator("BILLID", lId, FilterOperatorType.Equals));
             // A choice without an int Id, such as the first entry set by ClearFilters, means no

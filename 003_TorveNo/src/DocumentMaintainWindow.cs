@@ -388,7 +388,7 @@ namespace TorveNo {
 
         private void AddColumns(bool aMultiClub) {
             _grid.Columns.Add(MemberConfigUi.CheckColumn(T.Or("chkactive", "Actief"), "active", 60));
-            _description = MemberConfigUi.TextColumn(T.Or("lbldescription", "Omschrijving"), "description");
+            _description = MemberConfigUi.TextColumn(T.Or("lbldescription", "Omschrijving"), "description", 0);
             _grid.Columns.Add(_description);
             _folder = MemberConfigUi.TextColumn(T.Or("LBLFOLDER", "Map"), "folder", 150);
             _grid.Columns.Add(_folder);
@@ -647,7 +647,7 @@ namespace TorveNo {
             ApplyFilter();
             // Het laatst toegevoegde document krijgt de focus.
             DataRowView lNew = _table?.DefaultView.Cast<DataRowView>().LastOrDefault();
-            MemberConfigUi.FocusRow(_grid, lNew);
+            MemberConfigUi.FocusRow(_grid, lNew, null);
             SetButtons();
         }
 

@@ -44,7 +44,7 @@ namespace TorveNo
                 HorizontalAlignment = HorizontalAlignment.Center, VerticalAlignment = VerticalAlignment.Center
             };
             lIcon.SetResourceReference(Control.ForegroundProperty, "Accent");
-            SetHeaderTile(lIcon, applyCorners: false);
+            SetHeaderTile(lIcon, false);
 
             DockPanel lStack = new DockPanel();
 

@@ -141,7 +141,7 @@ namespace TorveNo
 			}
 			// laatste twee kolommen zonder fill (D45065)
 			_grid.Columns.Add(SalesConfigGrid.TextColumn(T.Or("lblCreation", "Aanmaak"), "created_by", 150));
-			_grid.Columns.Add(SalesConfigGrid.TextColumn(T.Or("lblCreatedOn", "Aanmaakdatum"), "created_on", 130, format: "dd-MM-yyyy HH:mm"));
+			_grid.Columns.Add(SalesConfigGrid.TextColumn(T.Or("lblCreatedOn", "Aanmaakdatum"), "created_on", 130, aFormat: "dd-MM-yyyy HH:mm"));
 			// niet-actieve rijen grijs (als in de andere configuratieschermen)
 			var lRowStyle = new Style(typeof(DataGridRow), _grid.TryFindResource("ExeCardGridRow") as Style);
 			var lOff = new DataTrigger { Binding = new System.Windows.Data.Binding("active"), Value = false };

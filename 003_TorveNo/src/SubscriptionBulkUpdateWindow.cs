@@ -37,7 +37,7 @@ namespace TorveNo
     private readonly ComboBox _subscription = InvoiceCreateUi.ConfigComboBox(300);
     private readonly SegmentedChoice _turnsOp = new SegmentedChoice(new[] { "+", "−" });
     private readonly TextBox _turnsValue = InvoiceCreateUi.ConfigTextBox(80, true);
-    private readonly CheckBox _chkPay = InvoiceCreateUi.Switch();
+    private readonly CheckBox _chkPay = InvoiceCreateUi.Switch(false);
     private readonly ComboBox _pay = InvoiceCreateUi.ConfigComboBox(250);
     private readonly SegmentedChoice _autoEndMode = new SegmentedChoice(new[] { T.Or("lblNoChange", "Niet wijzigen"), T.Or("lblSet", "Instellen"), T.Or("lblClear", "Wissen") });
     private readonly DatePicker _autoEnd = InvoiceCreateUi.ConfigDatePicker(160);

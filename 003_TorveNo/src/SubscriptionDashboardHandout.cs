@@ -45,7 +45,7 @@ namespace TorveNo
                              " – " + lToday.ToString("d MMMM yyyy", culture) + ")";
             string lCamerar = T.Or("lblHandoutCurrentMonthNote", "De laatste maand loopt nog (lichter getoond).");
 
-            var h = DashboardHandout.Begin(aUser, ReportName, lPeriod, null, landscape: true);
+            var h = DashboardHandout.Begin(aUser, ReportName, lPeriod, null);
 
             DashboardHandout.KpisBegin(h);
             DashboardHandout.Kpi(h, T.Or("lblActiveMembers", "Actieve leden"),
@@ -62,14 +62,14 @@ namespace TorveNo
 
             DashboardHandout.CardBegin(h, T.Or("lblActiveMembers", "Actieve leden"), T.Or("lblHandoutPerMonthLast12", "Per maand, laatste 12 maanden"));
             h.Append(DashboardHandout.Columns(d.ActiveLabels, d.Active.Select(x => (double)x).ToList(),
-                                              v => v.ToString("N0"), "#0078D4", height: 270, note: true));
+                                              v => v.ToString("N0"), "#0078D4", aHeight: 270, aLastRunning: true));
             DashboardHandout.Note(h, lCamerar);
             DashboardHandout.CardEnd(h);
 
             DashboardHandout.CardBegin(h, T.Or("lblMRR", "MRR"),
                 T.Or("lblMonthlyRecurringRevenue", "maandelijks terugkerende omzet") + " · " + T.Or("lblHandoutPerMonthLast12", "Per maand, laatste 12 maanden").ToLower(culture));
             h.Append(DashboardHandout.Columns(d.MrrLabels, d.Mrr.Select(x => (double)x).ToList(), moneyD, "#008B5C",
-                                              height: 270, note: true));
+                                              aHeight: 270, aLastRunning: true));
             DashboardHandout.CardEnd(h);
 
             // ── Page 2: net MRR change, churn, distribution ───
@@ -102,7 +102,7 @@ namespace TorveNo
 
             DashboardHandout.CardBegin(h, T.Or("lblMembershipTypeDistribution", "Verdeling lidmaatschapstypes"),
                 T.Or("lblActiveSubscriptionsPerType", "Actieve abonnementen per type") + " · " + aVm.TypesTotal);
-            DashboardHandout.Shares(h, d.Types.OrderByDescending(t => t.Count).Select(t => (t.Label, t.Count)).ToList(), showPercent: true);
+            DashboardHandout.Shares(h, d.Types.OrderByDescending(t => t.Count).Select(t => (t.Name, t.Count)).ToList());
             DashboardHandout.CardEnd(h);
 
             string lDays = T.Or("lblDaysShort", "{0} d");
@@ -110,13 +110,13 @@ namespace TorveNo
             // Duration and billed labels are built from CardFrom, one month per value, because the
             // data carries no labels of its own for these series.
             h.Append(DashboardHandout.Columns(Months(d.DurationTrend.Count),
-                d.DurationTrend.Select(x => (double)x).ToList(), v => string.Format(lDays, v.ToString("0")), "#0078D4", height: 230, note: true));
+                d.DurationTrend.Select(x => (double)x).ToList(), v => string.Format(lDays, v.ToString("0")), "#0078D4", aHeight: 230, aLastRunning: true));
             DashboardHandout.CardEnd(h);
 
             DashboardHandout.CardBegin(h, T.Or("msgAvgMonthlyBilledAmountPerActive", "Gem. maandelijks aangerekend bedrag per actief lid"),
                 aVm.BilledSubtitle + (string.IsNullOrEmpty(aVm.BilledDetail) ? string.Empty : "  ·  " + aVm.BilledDetail));
             h.Append(DashboardHandout.Columns(Months(d.Billed.Count),
-                d.Billed.Select(x => (double)x).ToList(), v => d.Currency + " " + ((decimal)v).ToString("N2"), "#008B5C", height: 230, note: true));
+                d.Billed.Select(x => (double)x).ToList(), v => d.Currency + " " + ((decimal)v).ToString("N2"), "#008B5C", aHeight: 230, aLastRunning: true));
             DashboardHandout.CardEnd(h);
 
             return DashboardHandout.End(h);
@@ -218,7 +218,7 @@ namespace TorveNo
                     var lTop = d.Types.OrderByDescending(x => x.Count).First();
                     int lSum = d.Types.Sum(x => x.Count);
                     lOut.Add(string.Format(DashboardHandout.E(T.Or("msgHandoutTopType", "Grootste type: {0} met {1} van de {2} actieve abonnementen ({3}).")),
-                                           DashboardHandout.B(lTop.Label), lTop.Count.ToString("N0"), lSum.ToString("N0"),
+                                           DashboardHandout.B(lTop.Name), lTop.Count.ToString("N0"), lSum.ToString("N0"),
                                            DashboardHandout.Pct(lTop.Count, lSum)));
                 }
             }

@@ -115,7 +115,7 @@ namespace TorveNo
             _skipCard = SepaUi.PlainCard(new StackPanel { Children = { _skipTitle, _skipList } });
             _skipCard.Visibility = Visibility.Collapsed;
             right.Children.Add(_skipCard);
-            right.Children.Add(SepaUi.CreditorCard(_clubName, _creditorId, _iban, editable: false));
+            right.Children.Add(SepaUi.CreditorCard(_clubName, _creditorId, _iban, false));
 
             Grid body = new Grid();
             body.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });

@@ -369,7 +369,7 @@ namespace TorveNo
                 else
                 {
                     _employee.UpdateCompanyData(txtCompanyName.Text, txtVat.Text, txtStreet.Text,
-                        txtZip.Text, txtCity.Text, txtEmail.Text, lUser, txtPeppolId.Text);
+                        txtZip.Text, txtCity.Text, txtEmail.Text, txtPeppolId.Text);
                 }
             }
             catch (Exception lException)
