@@ -4,7 +4,7 @@ namespace ClubMaintenance {
   /// <summary>
   /// Light is the first member, so it is 0 and the default of an unset AppTheme.
   /// </summary>
-  public enum AppTheme { Light, Dark }
+  public enum AppTheme { Light, Dark, Blue }
 
   /// <summary>
   /// Internal, so only types in this assembly can implement or use it.

@@ -25,14 +25,14 @@ namespace TorveNo
         private ResourceDictionary _themeBrushes;
 
         /// <summary>
-        /// Puts the brushes of the current theme (Themes/Light.xaml or Themes/Dark.xaml) in the application resources, in
+        /// Puts the brushes of the current theme (Themes/Light.xaml, Dark.xaml or Blue.xaml) in the application resources, in
         /// place of the other theme's; the styles of Themes/Styles.xaml use them as DynamicResource and follow.
         /// </summary>
         private void ApplyTheme()
         {
             var lBrushes = new ResourceDictionary
             {
-                Source = new Uri(IsDarkTheme ? "/TorveNo;component/src/Themes/Dark.xaml" : "/TorveNo;component/src/Themes/Light.xaml", UriKind.Relative)
+                Source = new Uri("/TorveNo;component/src/Themes/" + _theme + ".xaml", UriKind.Relative)
             };
             var lMerged = Resources.MergedDictionaries;
             int lAt = _themeBrushes == null ? -1 : lMerged.IndexOf(_themeBrushes);
