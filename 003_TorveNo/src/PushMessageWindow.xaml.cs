@@ -326,7 +326,7 @@ namespace TorveNo {
 			var lSender = JsonConvert.SerializeObject(new { id = aMemberId, oi = aOwnerId });
 			return
 				Member.SendPushMessage(_user, aMemberId, aOwnerId, aText, aTitle, aDays,
-										NotificationType.SpotareaAppNotif, null, lSender);
+										NotificationType.TextNotification, null, lSender);
 		}
 
 

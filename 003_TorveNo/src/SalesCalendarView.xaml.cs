@@ -296,7 +296,7 @@ namespace TorveNo
                     {
                         // Alleen actieve activiteiten van deze groep, van deze club of van alle clubs
                         if (string.IsNullOrEmpty(lActivity.SetId)) continue;
-                        if (lActivity.Type == SetType.Event) continue;
+                        if (lActivity.Type == SetType.SingleEvent || lActivity.Type == SetType.TwinEvent) continue;
                         if (!lActivity.Active) continue;
                         if (lActivity.GroupId != lGroup.Id) continue;
                         // Owner 0 marks an activity shared by all clubs; a user without a current

@@ -529,6 +529,17 @@ namespace Drabezo.TorveNo.BusinessLayer
             }
             return false;
         }
+
+        /// <summary>Whether the employee is in a planned shift (of any club) for the whole period.</summary>
+        public bool IsEmployeeInSchedule(DateTime aStart, DateTime aEnd)
+        {
+            using (var lAdapter = TableAdapters.EmployeeScheduleTableAdapter)
+                return IsEmployeeInSchedule(aStart, aEnd, lAdapter.GetDataByDates(aStart.Date, aEnd.Date.AddDays(1)), false, null, 0);
+        }
+
+        /// <summary>Whether an absence (sickness, leave) of the employee overlaps the period.</summary>
+        public bool IsAbsent(DateTime aStart, DateTime aEnd) => new EmployeeAbsences(ConnectedUser, aStart.Date, aEnd.Date).IsAbsentDuring(Id, aStart, aEnd);
+
         public int LastCheckInSequenceNo
         {
             get

@@ -39,7 +39,8 @@ namespace Drabezo.TorveNo.BusinessLayer
         public enum TerminalTypes
         {
             BankTerminal = 0,
-            ShopMaster = 5
+            ShopMaster = 5,
+            Reservations = 6
         }
 
         #region constructors

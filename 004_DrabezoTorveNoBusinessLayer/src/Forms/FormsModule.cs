@@ -1,4 +1,4 @@
-namespace Drabezo.TorveNo.BusinessLayer
+namespace Drabezo.TorveNo.BusinessLayer.Forms
 {
     /// <summary>
     /// The switch of the forms module (forms_enabled): while it is off no form is offered or kept.
