@@ -6,6 +6,7 @@ namespace TorveNo
 {
    /// <summary>Controle voor de leegstandsvoorstelling: pictogram (optioneel), titel, korte tekst en
    /// eventuele actieknop. Neemt standaard geen focus.</summary>
+   [System.Windows.Markup.ContentProperty(nameof(Action))]
    public class EmptyState : Control
    {
       /// <summary>

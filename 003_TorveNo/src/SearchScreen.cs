@@ -23,6 +23,7 @@ namespace TorveNo
     /// rechts een actie-kolom (Zoeken · Toevoegen · Wissen boven Lijst · Printen · Excel) die
     /// op hoogte uitlijnt met het filterkaartje. Inhoud komt uit de inhoudscontrol zelf; in de
     /// code behind alleen DataContext en de gebruikelijke events.</summary>
+    [System.Windows.Markup.ContentProperty(nameof(Results))]
     public class SearchScreen : Control
     {
         public static readonly DependencyProperty TitleProperty = DependencyProperty.Register(
