@@ -13,6 +13,8 @@ namespace TorveNo
     {
         public ObservableCollection<SearchChoice> Weeks { get; } = new ObservableCollection<SearchChoice>();
         public ObservableCollection<SearchChoice> MonthsN { get; } = new ObservableCollection<SearchChoice>();
+        /// <summary>The trend lengths of the period popup, each offered in weeks and in months: the counts of both lists.</summary>
+        public IEnumerable<SearchChoice> TrendChoices => Weeks.Concat(MonthsN).Select(c => (int)c.Id).Distinct().OrderBy(n => n).Select(n => new SearchChoice { Id = n, Text = n.ToString() });
         public ObservableCollection<MultiSelectItem> ClubItems     { get; } = new ObservableCollection<MultiSelectItem>();
         public ObservableCollection<MultiSelectItem> EmployeeItems { get; } = new ObservableCollection<MultiSelectItem>();
 
@@ -89,7 +91,7 @@ namespace TorveNo
                         return string.Concat(string.Format("{0} {1} · {2:d MMM}", T.Or("lblweek", "Week").ToLower(), weekNumber, WeekStart), " – ", WeekStart.AddDays(6).ToString("d MMM yyyy"));
                     // The text comes from the matching choice list. An N not offered in that list
                     // gives an empty headline.
-                    case TimelineUnit.Trend: return (_trendOperator == "WEEKLY" ? Weeks : MonthsN).FirstOrDefault(c => (int)c.Id == _trendN)?.Text ?? string.Empty;
+                    case TimelineUnit.Trend: return (_trendOperator == "WEEKLY" ? Weeks : MonthsN).FirstOrDefault(c => (int)c.Id == _trendN)?.Text ?? _trendN + (_trendOperator == "WEEKLY" ? " w" : " m");
                     default:                 return _anchor.ToString("MMMM yyyy");
                 }
             }
