@@ -42,6 +42,8 @@ namespace TorveNo
         private EmployeeRosterView _roster;
         private SalesCalendarView _salesCalendar;
         private SalesDashboardView _salesDashboard;
+        private LeadsDashboardView _leadsDashboard;
+        private SalesTimelineView _salesTimeline;
         private OrdersDashboardView _ordersDashboard;
         private SalesSearchView _salesSearch;
         private InvoiceSearchView _invoiceSearch;

@@ -86,6 +86,22 @@ namespace TorveNo
                 return;
             }
 
+            if (lKey == "LEADSDASHBOARD")
+            {
+                if (_leadsDashboard == null) _leadsDashboard = new LeadsDashboardView(_connectedUser);
+                screenHost.Content = _leadsDashboard;
+                placeholder.Visibility = Visibility.Collapsed;
+                return;
+            }
+
+            if (lKey == "SALEOVERVIEW")
+            {
+                if (_salesTimeline == null) _salesTimeline = new SalesTimelineView(_connectedUser);
+                screenHost.Content = _salesTimeline;
+                placeholder.Visibility = Visibility.Collapsed;
+                return;
+            }
+
             if (lKey.StartsWith("NodeCalendar_"))
             {
                 if (_planner == null)
