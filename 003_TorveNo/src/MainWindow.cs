@@ -53,6 +53,8 @@ namespace TorveNo
             Add(lAuth, "lblNavWorkstations", "Werkposten", "Monitor", () => new WorkstationsWindow(this, _connectedUser).ShowDialog());
             Add(lAuth, "mnuDatabaseJobs", "Database Jobs", "CalendarClock", () => new DatabaseJobsWindow(this, _connectedUser).ShowDialog());
             Add(lAuth, "lblNavEmailTemplates", "E-mail- en sms-sjablonen", "Mail", () => EmailTemplatesWindow.Open(this, _connectedUser));
+            Add(lAuth, "lblCompanyProfiles", "Bedrijfsprofielen", "Building2", () => new CompanyProfilesWindow(this, _connectedUser).ShowDialog());
+            Add(lAuth, "lblresources", "Teksten", "Languages", () => ResourceTextsWindow.Open(this, _connectedUser));
             // The Clubs entry only appears in Multi-Club mode (club Id 0), the opposite of the
             // club-bound settings above.
             Add(lClub.Id == 0 && lAuth, "lblClubs", "Clubs", "Building2", () => OpenMultiClubs());
