@@ -38,6 +38,10 @@ namespace TorveNo
             lTrail.Margin = new Thickness(12, 0, 0, 0);
             lTrail.Click += (s, e) => OpenTrail();
             lToolbar.Children.Add(lTrail);
+            Button lFiles = MemberExtrasUi.BarButton(T.Or("ttlfiletransfer", "Bestanden overzetten"), null);
+            lFiles.Margin = new Thickness(12, 0, 0, 0);
+            lFiles.Click += (s, e) => OpenFileTransfer();
+            lToolbar.Children.Add(lFiles);
             _mode.SetResourceReference(StyleProperty, "ExeComboBox");
             _mode.Margin = new Thickness(24, 0, 0, 0);
             _mode.ItemsSource = new List<KeyValuePair<int, string>> {
@@ -163,6 +167,17 @@ namespace TorveNo
         {
             ClubWorkstationInfo lInfo = Selected;
             if (lInfo != null) WorkstationTrailWindow.Open(_user, lInfo);
+        }
+
+        /// <summary>Bestanden van en naar de gekozen werkpost, over de link van deze databank.</summary>
+        private void OpenFileTransfer()
+        {
+            ClubWorkstationInfo lInfo = Selected;
+            if (lInfo == null) return;
+            string lLink = RemoteViewerLinks.AcquireCore(_user, _user.CurrentClub?.Id ?? 0);
+            var lWindow = new RemoteFileTransferWindow(RemoteViewerRoute.Core(_user, lInfo.Station, lLink), lInfo.Station) { Owner = Window.GetWindow(this) };
+            lWindow.Closed += (s, e) => RemoteViewerLinks.Release(lLink);
+            lWindow.Show();
         }
 
         private void SetMode()
