@@ -70,6 +70,21 @@ namespace TorveNo
             Content = Build();
             Loaded += Window_Loaded;
             Closed += Window_Closed;
+            lock (_open) _open[_route.Address ?? string.Empty] = this;
+        }
+
+        private static readonly Dictionary<string, RemoteFileTransferWindow> _open = new Dictionary<string, RemoteFileTransferWindow>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>A file frame from aFrom ("machine" or "machine#session") to its open transfer window; false when none is open.</summary>
+        public static bool RouteFrameBytes(string aFrom, byte[] aPayload)
+        {
+            string lFrom = aFrom ?? string.Empty;
+            int lMark = lFrom.IndexOf(RemoteViewerLinks.SessionSeparator);
+            RemoteFileTransferWindow lWindow;
+            lock (_open)
+                if (!_open.TryGetValue(lFrom, out lWindow) && !(lMark > 0 && _open.TryGetValue(lFrom.Substring(0, lMark), out lWindow))) return false;
+            lWindow.ReceiveFrame(aPayload);
+            return true;
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
@@ -82,6 +97,7 @@ namespace TorveNo
             // Set first, so that any Post arriving after this point drops its work instead of
             // touching a closed window.
             _closed = true;
+            lock (_open) if (_open.TryGetValue(_route.Address ?? string.Empty, out RemoteFileTransferWindow lWindow) && lWindow == this) _open.Remove(_route.Address ?? string.Empty);
             Loaded -= Window_Loaded;
             // Dropping the handlers lets the panes stop starting transfers once the window has
             // closed.

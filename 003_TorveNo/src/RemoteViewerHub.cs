@@ -376,6 +376,9 @@ namespace TorveNo
                 return;
             try
             {
+                // Byte 0 tells a file frame (FileTransfer.FrameKind) from a screen frame.
+                if (aPayload != null && aPayload.Length > 0 && aPayload[0] == Helpers.FileTransfer.FrameKind
+                    && RemoteFileTransferWindow.RouteFrameBytes(aFrom, aPayload)) return;
                 RemoteSessionWindow.RouteFrameBytes(aFrom, aPayload);
             }
             catch (Exception ex)
