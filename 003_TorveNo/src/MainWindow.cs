@@ -29,9 +29,9 @@ namespace TorveNo
             void Add(bool aShow, string aKey, string aText, string aIcon, Action aRun)
             {
                 if (!aShow) return;
-                // The Key is also the translation key; T.Or falls back to the Dutch text given
-                // here.
-                lItems.Add(new TopMenuItemVm { Key = aKey, Text = T.Or(aKey, aText), Glyph = Enum.TryParse(aIcon, out MahApps.Metro.IconPacks.PackIconLucideKind lKind) ? lKind : (MahApps.Metro.IconPacks.PackIconLucideKind?)null, Tag = new AppMenuAction { Icon = aIcon, Run = aRun } });
+                // The key is also the translation key; T.Or falls back to the Dutch text given
+                // here. The item's Key carries "APP:", the name the settings page files it under.
+                lItems.Add(new TopMenuItemVm { Key = "APP:" + aKey, Text = T.Or(aKey, aText), Glyph = Enum.TryParse(aIcon, out MahApps.Metro.IconPacks.PackIconLucideKind lKind) ? lKind : (MahApps.Metro.IconPacks.PackIconLucideKind?)null, Tag = new AppMenuAction { Icon = aIcon, Run = aRun } });
             }
             var lEmp = _connectedUser?.CurrentEmployee; var lClub = _connectedUser?.CurrentClub;
             // With no employee, no club, or employee Id 0, the menu is empty.
