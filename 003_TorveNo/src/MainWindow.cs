@@ -48,9 +48,10 @@ namespace TorveNo
             Add(lAuth && lClub.Id > 0, "lblClubSettings", "Clubinstellingen", "Settings", () => OpenClubSettings());
             Add(lAuth && lClub.Id > 0, "lblHardware", "Hardware", "Printer", () => new HardwareWindow(this, _connectedUser).ShowDialog());
             Add(lAuth && lBackup, "mnuBackupDatabase", "Database backup", "DatabaseBackup", () => OpenBackup());
-            Add(lLocker, "mnuLockers", "Lockers", "Lock", () => new LockerWindow(this, _connectedUser).ShowDialog());
+            Add(lLocker, "mnuLockers", "Lockers", "Lock", () => new TopMenuScope { Main = this }.OpenLockers());
             Add(lLocker, "mnuLockerTerminals", "Locker terminals", "TabletSmartphone", () => new LockerTerminalWindow(this, _connectedUser).ShowDialog());
             Add(lAuth, "lblNavWorkstations", "Werkposten", "Monitor", () => new WorkstationsWindow(this, _connectedUser).ShowDialog());
+            Add(lAuth, "lblClientLogging", "Logging werkposten", "ScrollText", () => ClientLoggingWindow.ShowSingle(this, _connectedUser));
             Add(lAuth, "mnuDatabaseJobs", "Database Jobs", "CalendarClock", () => new DatabaseJobsWindow(this, _connectedUser).ShowDialog());
             Add(lAuth, "lblNavEmailTemplates", "E-mail- en sms-sjablonen", "Mail", () => EmailTemplatesWindow.Open(this, _connectedUser));
             Add(lAuth, "lblCompanyProfiles", "Bedrijfsprofielen", "Building2", () => new CompanyProfilesWindow(this, _connectedUser).ShowDialog());
