@@ -162,6 +162,7 @@ namespace TorveNo
             _vm = new ShellViewModel(_connectedUser);
             // The start screen holds the employee's own layout, so it is built again for the new shell.
             _home = null;
+            ResetSalesOrderScreens();
             _vm.CanLeaveStart = () => _home == null || _home.CanLeave();
             _vm.PropertyChanged += Shell_PropertyChanged;
             _vm.LockRequested += OnLockRequested;
