@@ -29,9 +29,9 @@ namespace TorveNo
             void Add(bool aShow, string aKey, string aText, string aIcon, Action aRun)
             {
                 if (!aShow) return;
-                // The Key is also the translation key; T.Or falls back to the Dutch text given
-                // here.
-                lItems.Add(new TopMenuItemVm { Key = aKey, Text = T.Or(aKey, aText), Glyph = Enum.TryParse(aIcon, out MahApps.Metro.IconPacks.PackIconLucideKind lKind) ? lKind : (MahApps.Metro.IconPacks.PackIconLucideKind?)null, Tag = new AppMenuAction { Icon = aIcon, Run = aRun } });
+                // The key is also the translation key; T.Or falls back to the Dutch text given
+                // here. The item's Key carries "APP:", the name the settings page files it under.
+                lItems.Add(new TopMenuItemVm { Key = "APP:" + aKey, Text = T.Or(aKey, aText), Glyph = Enum.TryParse(aIcon, out MahApps.Metro.IconPacks.PackIconLucideKind lKind) ? lKind : (MahApps.Metro.IconPacks.PackIconLucideKind?)null, Tag = new AppMenuAction { Icon = aIcon, Run = aRun } });
             }
             var lEmp = _connectedUser?.CurrentEmployee; var lClub = _connectedUser?.CurrentClub;
             // With no employee, no club, or employee Id 0, the menu is empty.
@@ -48,11 +48,14 @@ namespace TorveNo
             Add(lAuth && lClub.Id > 0, "lblClubSettings", "Clubinstellingen", "Settings", () => OpenClubSettings());
             Add(lAuth && lClub.Id > 0, "lblHardware", "Hardware", "Printer", () => new HardwareWindow(this, _connectedUser).ShowDialog());
             Add(lAuth && lBackup, "mnuBackupDatabase", "Database backup", "DatabaseBackup", () => OpenBackup());
-            Add(lLocker, "mnuLockers", "Lockers", "Lock", () => new LockerWindow(this, _connectedUser).ShowDialog());
+            Add(lLocker, "mnuLockers", "Lockers", "Lock", () => new TopMenuScope { Main = this }.OpenLockers());
             Add(lLocker, "mnuLockerTerminals", "Locker terminals", "TabletSmartphone", () => new LockerTerminalWindow(this, _connectedUser).ShowDialog());
             Add(lAuth, "lblNavWorkstations", "Werkposten", "Monitor", () => new WorkstationsWindow(this, _connectedUser).ShowDialog());
+            Add(lAuth, "lblClientLogging", "Logging werkposten", "ScrollText", () => ClientLoggingWindow.ShowSingle(this, _connectedUser));
             Add(lAuth, "mnuDatabaseJobs", "Database Jobs", "CalendarClock", () => new DatabaseJobsWindow(this, _connectedUser).ShowDialog());
             Add(lAuth, "lblNavEmailTemplates", "E-mail- en sms-sjablonen", "Mail", () => EmailTemplatesWindow.Open(this, _connectedUser));
+            Add(lAuth, "lblCompanyProfiles", "Bedrijfsprofielen", "Building2", () => new CompanyProfilesWindow(this, _connectedUser).ShowDialog());
+            Add(lAuth, "lblresources", "Teksten", "Languages", () => ResourceTextsWindow.Open(this, _connectedUser));
             // The Clubs entry only appears in Multi-Club mode (club Id 0), the opposite of the
             // club-bound settings above.
             Add(lClub.Id == 0 && lAuth, "lblClubs", "Clubs", "Building2", () => OpenMultiClubs());
