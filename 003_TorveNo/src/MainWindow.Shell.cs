@@ -297,7 +297,8 @@ namespace TorveNo
                 case "SEARCHRESERVATION": lScreen = new ReservationSearchView(_connectedUser); break;
                 case "SEARCHEMP": lScreen = new EmployeeSearchView(_connectedUser); break;
                 case "SEARCHCOUPON": lScreen = new CouponSearchView(_connectedUser); break;
-                case "SEARCHBILL": lScreen = new BillItemSearchView(_connectedUser); break;
+                case "SEARCHBILL": lScreen = new BillsAndPaymentsView(_connectedUser); break;
+                case "CODA": lScreen = new CodaSearchView(_connectedUser); break;
                 case "SEARCHCALEMP": lScreen = new RosterListView(_connectedUser, null, false); break;
                 default: return null;
             }
