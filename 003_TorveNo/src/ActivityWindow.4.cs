@@ -240,7 +240,8 @@ namespace TorveNo
             if (!_allowReservation)
             {
                 foreach (UIElement lCtrl in new UIElement[] { btnAdd, btnAddLead, btnRemove, btnEmpty, btnRecurrence,
-                    btnRecurrenceWait, btnAddWait, btnRemoveWait, btnEmptyWait, btnToReservation, btnToWaitList, btnMove })
+                    btnRecurrenceWait, btnAddWait, btnRemoveWait, btnEmptyWait, btnToReservation, btnToWaitList, btnMove,
+                    cmdAdd, cmdAddLead, cmdRemove, cmdEmpty, cmdToWaitList, cmdMove })
                 {
                     lCtrl.IsEnabled = false;
                 }
@@ -253,7 +254,7 @@ namespace TorveNo
             {
                 foreach (UIElement lCtrl in new UIElement[] { cmbProgram, cmbLevel, cmbRoom, txtDescription, dpFrom,
                     dpTo, txtTimeFrom, txtTimeTo, cmbEmployee, maxPanel, pricePanel, txtNote, btnColor,
-                    chkPrivate, racketBar })
+                    chkPrivate, racketBar, chkBlock, cmbDay, dtStart, dtEnd, txtFilter, dtFirst, pnlCursors })
                 {
                     lCtrl.IsEnabled = false;
                 }
