@@ -294,14 +294,14 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillById(DLMember.STBANKBATCHLINEDataTable dataTable, int batch_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STBANKBATCHLINE WHERE ([pay_sequence_no] = @batch_id)", "@batch_id", batch_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STBANKBATCHLINE WHERE ([batch_id] = @batch_id)", "@batch_id", batch_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STBANKBATCHLINEDataTable GetDataById(int batch_id) {
             DLMember.STBANKBATCHLINEDataTable dataTable = new DLMember.STBANKBATCHLINEDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STBANKBATCHLINE WHERE ([pay_sequence_no] = @batch_id)", "@batch_id", batch_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STBANKBATCHLINE WHERE ([batch_id] = @batch_id)", "@batch_id", batch_id));
             return dataTable;
         }
 
