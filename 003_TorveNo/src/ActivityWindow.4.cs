@@ -264,6 +264,7 @@ namespace TorveNo
             if (_item.Cancelled || (lEmp?.AllowPlannerUpdate != true && lEmp?.AllowPlannerReservation != true))
             {
                 btnSave.IsEnabled = false;
+                cmdOk.IsEnabled = cmdSave.IsEnabled = false;
             }
         }
 
