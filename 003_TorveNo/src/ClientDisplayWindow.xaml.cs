@@ -1125,6 +1125,12 @@ namespace TorveNo
             Changed = false;
         }
 
+        /// <summary>The access gate rules of the chosen point.</summary>
+        private void AccessGates_Click(object sender, RoutedEventArgs e)
+        {
+            new ClubAccessHoursWindow(this, _user, _displayId, true).ShowDialog();
+        }
+
         private void History_Click(object sender, RoutedEventArgs e)
         {
             if (_displayId > 0)

@@ -64,6 +64,9 @@ namespace TorveNo
             lButtons.Children.Add(Button(T.Or("btnSave", "Opslaan"), () => Vm.Save(), nameof(Vm.CanSave)));
             lButtons.Children.Add(Button(T.Or("btnNew", "Nieuw"), () => NewRequested?.Invoke(), nameof(Vm.CanUpdate)));
             lButtons.Children.Add(Button(T.Or("btnDelete", "Verwijderen"), () => Vm.Delete(), nameof(Vm.CanDelete)));
+            lButtons.Children.Add(Button(T.Or("lblBankAccount", "Bankrekening"), () => { if (EmployeeSepaWindow.Open(Window.GetWindow(this), aUser, Vm.CurrentEmployee)) Vm.AfterBankOrCompany(); }, nameof(Vm.HasEmployee)));
+            lButtons.Children.Add(Button(T.Or("lblCompany", "Bedrijf"), () => { if (MemberCompanyWindow.Open(Window.GetWindow(this), aUser, Vm.CurrentEmployee)) Vm.AfterBankOrCompany(); }, nameof(Vm.HasEmployee)));
+            lButtons.Children.Add(Button(T.Or("lblFingerPrint", "Vingerafdruk"), () => FingerPrintWindow.ShowFor(Window.GetWindow(this), aUser, Vm.CurrentEmployee), nameof(Vm.HasEmployee)));
 
             var lRoot = new DockPanel();
             var lTitle = new TextBlock { FontSize = 18, FontWeight = FontWeights.Bold, Margin = new Thickness(16, 16, 16, 0) };
