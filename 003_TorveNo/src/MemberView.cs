@@ -1252,6 +1252,13 @@ namespace TorveNo
 
     // ---------------------------------------------------------- credit -----
 
+    /// <summary>The billing card's credit link opens the member's credit overview.</summary>
+    private void CreditWindow_Click(object sender, MouseButtonEventArgs e)
+    {
+      e.Handled = true;
+      if (Vm.CurrentMember != null) MemberCreditWindow.ShowFor(Owner, _user, Vm.MemberId);
+    }
+
     /// <summary>A credit line's web order opens in the order window.</summary>
     private void CreditOrder_Click(object sender, MouseButtonEventArgs e)
     {
