@@ -75,8 +75,43 @@ namespace TorveNo
             lRoot.Children.Add(lTitle);
             DockPanel.SetDock(lButtons, Dock.Bottom);
             lRoot.Children.Add(lButtons);
-            lRoot.Children.Add(new ScrollViewer { Content = _form, VerticalScrollBarVisibility = ScrollBarVisibility.Auto });
+            lButtons.Children.Add(Button("<", () => Vm.GoPrevious(), nameof(Vm.CanPrev)));
+            lButtons.Children.Add(Button(">", () => Vm.GoNext(), nameof(Vm.CanNext)));
+            lButtons.Children.Add(Button(T.Or("btnInvite", "Uitnodigen"), () => Vm.Invite(), nameof(Vm.HasEmployee)));
+            lButtons.Children.Add(Button(T.Or("btnUnlinkBarcode", "Barcode loskoppelen"), () => Vm.UnlinkBarcode(), nameof(Vm.CanUnlinkBarcode)));
+
+            // The record's lists: clubs, working times, tasks and leave, each loaded by the view-model.
+            var lTabs = new TabControl();
+            lTabs.Items.Add(new TabItem { Header = T.Or("lblGeneral", "Algemeen"), Content = new ScrollViewer { Content = _form, VerticalScrollBarVisibility = ScrollBarVisibility.Auto } });
+            lTabs.Items.Add(Tab(nameof(Vm.ClubsCaption), nameof(Vm.ClubRows), false, null));
+            lTabs.Items.Add(Tab(null, nameof(Vm.TimeRows), true, T.Or("lblTime", "Uren")));
+            DataGrid lTasks = null;
+            TabItem lTaskTab = Tab(nameof(Vm.TasksCaption), nameof(Vm.TaskRows), false, null);
+            lTasks = (DataGrid)((DockPanel)lTaskTab.Content).Children[0];
+            lTasks.MouseDoubleClick += (s, e) => { if (lTasks.SelectedItem is EmployeeTaskVm lTask) Vm.ToggleTask(lTask); };
+            lTabs.Items.Add(lTaskTab);
+            TabItem lLeaveTab = Tab(nameof(Vm.LeaveCaption), nameof(Vm.AbsenceRows), false, null);
+            var lLeave = (DataGrid)((DockPanel)lLeaveTab.Content).Children[0];
+            var lLeaveBar = new StackPanel { Orientation = Orientation.Horizontal, Margin = new Thickness(0, 8, 0, 0) };
+            lLeaveBar.Children.Add(Button(T.Or("btnApprove", "Goedkeuren"), () => { if (lLeave.SelectedItem is EmployeeAbsenceVm lRow) Vm.DecideAbsence(lRow, true); }, nameof(Vm.CanLeave)));
+            lLeaveBar.Children.Add(Button(T.Or("btnDeny", "Weigeren"), () => { if (lLeave.SelectedItem is EmployeeAbsenceVm lRow) Vm.DecideAbsence(lRow, false); }, nameof(Vm.CanLeave)));
+            DockPanel.SetDock(lLeaveBar, Dock.Bottom);
+            ((DockPanel)lLeaveTab.Content).Children.Insert(0, lLeaveBar);
+            lTabs.Items.Add(lLeaveTab);
+            lRoot.Children.Add(lTabs);
             Content = lRoot;
+        }
+
+        private static TabItem Tab(string aCaptionPath, string aRowsPath, bool aEditable, string aCaption)
+        {
+            var lGrid = new DataGrid { AutoGenerateColumns = true, IsReadOnly = !aEditable, CanUserAddRows = false, Margin = new Thickness(8) };
+            lGrid.SetBinding(ItemsControl.ItemsSourceProperty, new Binding(aRowsPath));
+            var lPanel = new DockPanel();
+            lPanel.Children.Add(lGrid);
+            var lTab = new TabItem { Content = lPanel };
+            if (aCaptionPath != null) lTab.SetBinding(HeaderedContentControl.HeaderProperty, new Binding(aCaptionPath));
+            else lTab.Header = aCaption;
+            return lTab;
         }
 
         private static readonly DependencyProperty ToggleButtonChecked = System.Windows.Controls.Primitives.ToggleButton.IsCheckedProperty;
