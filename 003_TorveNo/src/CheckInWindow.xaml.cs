@@ -45,6 +45,7 @@ namespace TorveNo
             Vm.ChooseSubscription = (aMember, aChoices) => CheckInChooseWindow.Choose(this, _user, aMember, aChoices);
             Vm.ShowMemberFile = aMember => MemberFileWindow.ShowAfterCheckIn(this, _user, _settings, aMember);
             Vm.OpenMember = aId => OpenMemberAlongside?.Invoke(aId);
+            Vm.StartTester = () => new CheckInTester(Vm).Start();
             Vm.MemberCheckedIn += aMember => MemberCheckedIn?.Invoke(aMember);
             DataContext = Vm;
 

@@ -259,6 +259,8 @@ namespace TorveNo
 			aWindow.MemberCheckedIn += CheckInSelectInBar;
 			// Gescande code als artikel in de BAR proberen.
 			aWindow.BarArticle = CheckInBarArticle;
+			// Een gescande personeelsbadge meldt die medewerker aan.
+			aWindow.Vm.EmployeeScanned += SignInEmployee;
 		}
 
 		// Is de BAR nu in beeld? Eén waarheid: de open pagina zelf.
