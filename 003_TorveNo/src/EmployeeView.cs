@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -84,22 +85,32 @@ namespace TorveNo
             var lTabs = new TabControl();
             lTabs.Items.Add(new TabItem { Header = T.Or("lblGeneral", "Algemeen"), Content = new ScrollViewer { Content = _form, VerticalScrollBarVisibility = ScrollBarVisibility.Auto } });
             lTabs.Items.Add(Tab(nameof(Vm.ClubsCaption), nameof(Vm.ClubRows), false, null));
-            lTabs.Items.Add(Tab(null, nameof(Vm.TimeRows), true, T.Or("lblTime", "Uren")));
+            TabItem lTimeTab = Tab(null, nameof(Vm.TimeRows), true, T.Or("lblTime", "Uren"));
+            var lTime = (DataGrid)((DockPanel)lTimeTab.Content).Children[0];
+            Bar(lTimeTab, Button(T.Or("btnDelete", "Verwijderen"), () => Vm.RemoveTime(lTime.SelectedItems.OfType<EmployeeTimeVm>().ToList()), nameof(Vm.CanUpdate)));
+            lTabs.Items.Add(lTimeTab);
             DataGrid lTasks = null;
             TabItem lTaskTab = Tab(nameof(Vm.TasksCaption), nameof(Vm.TaskRows), false, null);
             lTasks = (DataGrid)((DockPanel)lTaskTab.Content).Children[0];
             lTasks.MouseDoubleClick += (s, e) => { if (lTasks.SelectedItem is EmployeeTaskVm lTask) Vm.ToggleTask(lTask); };
+            Bar(lTaskTab, Button(T.Or("btnDelete", "Verwijderen"), () => Vm.RemoveTasks(lTasks.SelectedItems.OfType<EmployeeTaskVm>().ToList()), nameof(Vm.CanTasks)));
             lTabs.Items.Add(lTaskTab);
             TabItem lLeaveTab = Tab(nameof(Vm.LeaveCaption), nameof(Vm.AbsenceRows), false, null);
             var lLeave = (DataGrid)((DockPanel)lLeaveTab.Content).Children[0];
-            var lLeaveBar = new StackPanel { Orientation = Orientation.Horizontal, Margin = new Thickness(0, 8, 0, 0) };
-            lLeaveBar.Children.Add(Button(T.Or("btnApprove", "Goedkeuren"), () => { if (lLeave.SelectedItem is EmployeeAbsenceVm lRow) Vm.DecideAbsence(lRow, true); }, nameof(Vm.CanLeave)));
-            lLeaveBar.Children.Add(Button(T.Or("btnDeny", "Weigeren"), () => { if (lLeave.SelectedItem is EmployeeAbsenceVm lRow) Vm.DecideAbsence(lRow, false); }, nameof(Vm.CanLeave)));
-            DockPanel.SetDock(lLeaveBar, Dock.Bottom);
-            ((DockPanel)lLeaveTab.Content).Children.Insert(0, lLeaveBar);
+            Bar(lLeaveTab,
+                Button(T.Or("btnApprove", "Goedkeuren"), () => { if (lLeave.SelectedItem is EmployeeAbsenceVm lRow) Vm.DecideAbsence(lRow, true); }, nameof(Vm.CanLeave)),
+                Button(T.Or("btnDeny", "Weigeren"), () => { if (lLeave.SelectedItem is EmployeeAbsenceVm lRow) Vm.DecideAbsence(lRow, false); }, nameof(Vm.CanLeave)));
             lTabs.Items.Add(lLeaveTab);
             lRoot.Children.Add(lTabs);
             Content = lRoot;
+        }
+
+        private static void Bar(TabItem aTab, params Button[] aButtons)
+        {
+            var lBar = new StackPanel { Orientation = Orientation.Horizontal, Margin = new Thickness(8, 0, 8, 8) };
+            foreach (Button lButton in aButtons) lBar.Children.Add(lButton);
+            DockPanel.SetDock(lBar, Dock.Bottom);
+            ((DockPanel)aTab.Content).Children.Insert(0, lBar);
         }
 
         private static TabItem Tab(string aCaptionPath, string aRowsPath, bool aEditable, string aCaption)

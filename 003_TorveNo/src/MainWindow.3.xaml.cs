@@ -361,6 +361,8 @@ namespace TorveNo
     private void OnEmployeeSignedIn(Employee aEmployee, string aClocked)
     {
       EmployeeSignIn.PlaySound();
+      // takenteller en pop-uptaken van de aangemelde medewerker
+      _vm?.AfterSignIn();
       // inklokknop bijwerken
       Dispatcher.BeginInvoke(new Action(UpdateClockButton), DispatcherPriority.Background);
     }

@@ -261,6 +261,8 @@ namespace TorveNo
 			aWindow.BarArticle = CheckInBarArticle;
 			// Een gescande personeelsbadge meldt die medewerker aan.
 			aWindow.Vm.EmployeeScanned += SignInEmployee;
+			// Het aantal aanwezigen volgt meteen op de incheckbadge.
+			aWindow.Vm.CountChanged += n => _vm?.SetCheckInBadge(n);
 		}
 
 		// Is de BAR nu in beeld? Eén waarheid: de open pagina zelf.
