@@ -133,7 +133,7 @@ namespace TorveNo.Helpers
                 else if (!string.IsNullOrEmpty(lSettings?.ComPortRelayController)) WriteRelay("OPENGATE " + aGate, lSettings);
                 else DebugLog.Info("gate " + aGate + ": no relay connected", "Gate");
             }
-            catch (Exception ex) { DebugLog.Warn("gate " + aGate + ": " + ex.Message, "Gate"); }
+            catch (Exception ex) { DebugLog.Warn("gate " + aGate + ": " + ex.Message, "Gate"); CustomerDisplay.ShowGateFailed(); }
         }
 
         private static bool Same(string aSource, string aPort)
