@@ -47,6 +47,13 @@ namespace TorveNo
             Vm.OpenMember = aId => OpenMemberAlongside?.Invoke(aId);
             Vm.StartTester = () => new CheckInTester(Vm).Start();
             Vm.MemberCheckedIn += aMember => MemberCheckedIn?.Invoke(aMember);
+            // "Enkel geweigerd" toont alleen de geweigerde scans van vandaag.
+            Vm.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName != nameof(CheckInViewModel.OnlyRefused)) return;
+                System.Windows.Data.CollectionViewSource.GetDefaultView(Vm.Rows).Filter =
+                    Vm.OnlyRefused ? (o => (o as CheckInRowVm)?.IsRefused == true) : (Predicate<object>)null;
+            };
             DataContext = Vm;
 
             btnGateIn.Content = T.Or("btnOpenGate", "Poort open");
