@@ -97,7 +97,10 @@ namespace TorveNo
             lTabs.Items.Add(lTaskTab);
             TabItem lLeaveTab = Tab(nameof(Vm.LeaveCaption), nameof(Vm.AbsenceRows), false, null);
             var lLeave = (DataGrid)((DockPanel)lLeaveTab.Content).Children[0];
-            Bar(lLeaveTab,
+            var lYear = new ComboBox { MinWidth = 80, Margin = new Thickness(0, 0, 8, 0) };
+            lYear.SetBinding(ItemsControl.ItemsSourceProperty, new Binding(nameof(Vm.LeaveYears)));
+            lYear.SetBinding(System.Windows.Controls.Primitives.Selector.SelectedItemProperty, new Binding(nameof(Vm.LeaveYear)) { Mode = BindingMode.TwoWay });
+            Bar(lLeaveTab, lYear,
                 Button(T.Or("btnApprove", "Goedkeuren"), () => { if (lLeave.SelectedItem is EmployeeAbsenceVm lRow) Vm.DecideAbsence(lRow, true); }, nameof(Vm.CanLeave)),
                 Button(T.Or("btnDeny", "Weigeren"), () => { if (lLeave.SelectedItem is EmployeeAbsenceVm lRow) Vm.DecideAbsence(lRow, false); }, nameof(Vm.CanLeave)));
             lTabs.Items.Add(lLeaveTab);
@@ -105,10 +108,10 @@ namespace TorveNo
             Content = lRoot;
         }
 
-        private static void Bar(TabItem aTab, params Button[] aButtons)
+        private static void Bar(TabItem aTab, params UIElement[] aParts)
         {
             var lBar = new StackPanel { Orientation = Orientation.Horizontal, Margin = new Thickness(8, 0, 8, 8) };
-            foreach (Button lButton in aButtons) lBar.Children.Add(lButton);
+            foreach (UIElement lPart in aParts) lBar.Children.Add(lPart);
             DockPanel.SetDock(lBar, Dock.Bottom);
             ((DockPanel)aTab.Content).Children.Insert(0, lBar);
         }
