@@ -45,7 +45,15 @@ namespace TorveNo
             Vm.ChooseSubscription = (aMember, aChoices) => CheckInChooseWindow.Choose(this, _user, aMember, aChoices);
             Vm.ShowMemberFile = aMember => MemberFileWindow.ShowAfterCheckIn(this, _user, _settings, aMember);
             Vm.OpenMember = aId => OpenMemberAlongside?.Invoke(aId);
+            Vm.StartTester = () => new CheckInTester(Vm).Start();
             Vm.MemberCheckedIn += aMember => MemberCheckedIn?.Invoke(aMember);
+            // "Enkel geweigerd" toont alleen de geweigerde scans van vandaag.
+            Vm.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName != nameof(CheckInViewModel.OnlyRefused)) return;
+                System.Windows.Data.CollectionViewSource.GetDefaultView(Vm.Rows).Filter =
+                    Vm.OnlyRefused ? (o => (o as CheckInRowVm)?.IsRefused == true) : (Predicate<object>)null;
+            };
             DataContext = Vm;
 
             btnGateIn.Content = T.Or("btnOpenGate", "Poort open");

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -64,6 +65,9 @@ namespace TorveNo
             lButtons.Children.Add(Button(T.Or("btnSave", "Opslaan"), () => Vm.Save(), nameof(Vm.CanSave)));
             lButtons.Children.Add(Button(T.Or("btnNew", "Nieuw"), () => NewRequested?.Invoke(), nameof(Vm.CanUpdate)));
             lButtons.Children.Add(Button(T.Or("btnDelete", "Verwijderen"), () => Vm.Delete(), nameof(Vm.CanDelete)));
+            lButtons.Children.Add(Button(T.Or("lblBankAccount", "Bankrekening"), () => { if (EmployeeSepaWindow.Open(Window.GetWindow(this), aUser, Vm.CurrentEmployee)) Vm.AfterBankOrCompany(); }, nameof(Vm.HasEmployee)));
+            lButtons.Children.Add(Button(T.Or("lblCompany", "Bedrijf"), () => { if (MemberCompanyWindow.Open(Window.GetWindow(this), aUser, Vm.CurrentEmployee)) Vm.AfterBankOrCompany(); }, nameof(Vm.HasEmployee)));
+            lButtons.Children.Add(Button(T.Or("lblFingerPrint", "Vingerafdruk"), () => FingerPrintWindow.ShowFor(Window.GetWindow(this), aUser, Vm.CurrentEmployee), nameof(Vm.HasEmployee)));
 
             var lRoot = new DockPanel();
             var lTitle = new TextBlock { FontSize = 18, FontWeight = FontWeights.Bold, Margin = new Thickness(16, 16, 16, 0) };
@@ -72,8 +76,56 @@ namespace TorveNo
             lRoot.Children.Add(lTitle);
             DockPanel.SetDock(lButtons, Dock.Bottom);
             lRoot.Children.Add(lButtons);
-            lRoot.Children.Add(new ScrollViewer { Content = _form, VerticalScrollBarVisibility = ScrollBarVisibility.Auto });
+            lButtons.Children.Add(Button("<", () => Vm.GoPrevious(), nameof(Vm.CanPrev)));
+            lButtons.Children.Add(Button(">", () => Vm.GoNext(), nameof(Vm.CanNext)));
+            lButtons.Children.Add(Button(T.Or("btnInvite", "Uitnodigen"), () => Vm.Invite(), nameof(Vm.HasEmployee)));
+            lButtons.Children.Add(Button(T.Or("btnUnlinkBarcode", "Barcode loskoppelen"), () => Vm.UnlinkBarcode(), nameof(Vm.CanUnlinkBarcode)));
+
+            // The record's lists: clubs, working times, tasks and leave, each loaded by the view-model.
+            var lTabs = new TabControl();
+            lTabs.Items.Add(new TabItem { Header = T.Or("lblGeneral", "Algemeen"), Content = new ScrollViewer { Content = _form, VerticalScrollBarVisibility = ScrollBarVisibility.Auto } });
+            lTabs.Items.Add(Tab(nameof(Vm.ClubsCaption), nameof(Vm.ClubRows), false, null));
+            TabItem lTimeTab = Tab(null, nameof(Vm.TimeRows), true, T.Or("lblTime", "Uren"));
+            var lTime = (DataGrid)((DockPanel)lTimeTab.Content).Children[0];
+            Bar(lTimeTab, Button(T.Or("btnDelete", "Verwijderen"), () => Vm.RemoveTime(lTime.SelectedItems.OfType<EmployeeTimeVm>().ToList()), nameof(Vm.CanUpdate)));
+            lTabs.Items.Add(lTimeTab);
+            DataGrid lTasks = null;
+            TabItem lTaskTab = Tab(nameof(Vm.TasksCaption), nameof(Vm.TaskRows), false, null);
+            lTasks = (DataGrid)((DockPanel)lTaskTab.Content).Children[0];
+            lTasks.MouseDoubleClick += (s, e) => { if (lTasks.SelectedItem is EmployeeTaskVm lTask) Vm.ToggleTask(lTask); };
+            Bar(lTaskTab, Button(T.Or("btnDelete", "Verwijderen"), () => Vm.RemoveTasks(lTasks.SelectedItems.OfType<EmployeeTaskVm>().ToList()), nameof(Vm.CanTasks)));
+            lTabs.Items.Add(lTaskTab);
+            TabItem lLeaveTab = Tab(nameof(Vm.LeaveCaption), nameof(Vm.AbsenceRows), false, null);
+            var lLeave = (DataGrid)((DockPanel)lLeaveTab.Content).Children[0];
+            var lYear = new ComboBox { MinWidth = 80, Margin = new Thickness(0, 0, 8, 0) };
+            lYear.SetBinding(ItemsControl.ItemsSourceProperty, new Binding(nameof(Vm.LeaveYears)));
+            lYear.SetBinding(System.Windows.Controls.Primitives.Selector.SelectedItemProperty, new Binding(nameof(Vm.LeaveYear)) { Mode = BindingMode.TwoWay });
+            Bar(lLeaveTab, lYear,
+                Button(T.Or("btnApprove", "Goedkeuren"), () => { if (lLeave.SelectedItem is EmployeeAbsenceVm lRow) Vm.DecideAbsence(lRow, true); }, nameof(Vm.CanLeave)),
+                Button(T.Or("btnDeny", "Weigeren"), () => { if (lLeave.SelectedItem is EmployeeAbsenceVm lRow) Vm.DecideAbsence(lRow, false); }, nameof(Vm.CanLeave)));
+            lTabs.Items.Add(lLeaveTab);
+            lRoot.Children.Add(lTabs);
             Content = lRoot;
+        }
+
+        private static void Bar(TabItem aTab, params UIElement[] aParts)
+        {
+            var lBar = new StackPanel { Orientation = Orientation.Horizontal, Margin = new Thickness(8, 0, 8, 8) };
+            foreach (UIElement lPart in aParts) lBar.Children.Add(lPart);
+            DockPanel.SetDock(lBar, Dock.Bottom);
+            ((DockPanel)aTab.Content).Children.Insert(0, lBar);
+        }
+
+        private static TabItem Tab(string aCaptionPath, string aRowsPath, bool aEditable, string aCaption)
+        {
+            var lGrid = new DataGrid { AutoGenerateColumns = true, IsReadOnly = !aEditable, CanUserAddRows = false, Margin = new Thickness(8) };
+            lGrid.SetBinding(ItemsControl.ItemsSourceProperty, new Binding(aRowsPath));
+            var lPanel = new DockPanel();
+            lPanel.Children.Add(lGrid);
+            var lTab = new TabItem { Content = lPanel };
+            if (aCaptionPath != null) lTab.SetBinding(HeaderedContentControl.HeaderProperty, new Binding(aCaptionPath));
+            else lTab.Header = aCaption;
+            return lTab;
         }
 
         private static readonly DependencyProperty ToggleButtonChecked = System.Windows.Controls.Primitives.ToggleButton.IsCheckedProperty;

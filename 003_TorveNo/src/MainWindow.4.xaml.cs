@@ -259,6 +259,10 @@ namespace TorveNo
 			aWindow.MemberCheckedIn += CheckInSelectInBar;
 			// Gescande code als artikel in de BAR proberen.
 			aWindow.BarArticle = CheckInBarArticle;
+			// Een gescande personeelsbadge meldt die medewerker aan.
+			aWindow.Vm.EmployeeScanned += SignInEmployee;
+			// Het aantal aanwezigen volgt meteen op de incheckbadge.
+			aWindow.Vm.CountChanged += n => _vm?.SetCheckInBadge(n);
 		}
 
 		// Is de BAR nu in beeld? Eén waarheid: de open pagina zelf.
