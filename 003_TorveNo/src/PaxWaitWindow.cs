@@ -8,7 +8,15 @@ namespace TorveNo
     /// The wait window of a PAX payment terminal. This build has no PAX protocol: the window tells
     /// so and the payment ends unpaid, so the sale is paid another way.
     /// </summary>
-    public class PaxWaitWindow : Window
+    public class PaxWaitWindow : UnavailableTerminalWindow
+    {
+        public PaxWaitWindow(ConnectedUser cu, int memberId, decimal amount, string terminal) : base("PAX", terminal) { }
+    }
+
+    /// <summary>
+    /// A terminal whose protocol this build lacks: it says so and the payment ends unpaid.
+    /// </summary>
+    public abstract class UnavailableTerminalWindow : Window
     {
         /// <summary>The terminal transaction booked; none, as nothing is paid here.</summary>
         public int? TransactionId { get; private set; }
@@ -16,9 +24,9 @@ namespace TorveNo
         /// <summary>A transaction already open for this payment, taken over from another workstation.</summary>
         public int ExistingTransactionId { get; set; }
 
-        public PaxWaitWindow(ConnectedUser cu, int memberId, decimal amount, string terminal)
+        protected UnavailableTerminalWindow(string aKind, string terminal)
         {
-            Title = "PAX " + (terminal ?? string.Empty);
+            Title = aKind + " " + (terminal ?? string.Empty);
             Width = 380;
             SizeToContent = SizeToContent.Height;
             ResizeMode = ResizeMode.NoResize;
