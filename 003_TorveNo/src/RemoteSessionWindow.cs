@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using Drabezo.TorveNo.BusinessLayer.Integrations.Workstations;
+using static Drabezo.TorveNo.BusinessLayer.BusinessModels;
 
 namespace TorveNo
 {
@@ -38,6 +41,20 @@ namespace TorveNo
             string lAddress = aRoute?.Address ?? string.Empty;
             lock (_open) _open[lAddress] = this;
             Closed += (s, e) => { lock (_open) if (_open.TryGetValue(lAddress, out RemoteSessionWindow lWindow) && lWindow == this) _open.Remove(lAddress); };
+            Loaded += (s, e) => Task.Run(() => Start());
+        }
+
+        /// <summary>
+        /// Asks the workstation for its screen once this side's link is up. Its answer is the
+        /// first picture; the frames after it come over the link to the route's ViewerToken.
+        /// </summary>
+        private void Start()
+        {
+            if (_route == null) return;
+            RemoteViewerLinks.WaitConnected(_route.LinkKey, 15);
+            ClientCommandResult lResult = _route.SendCommand(ClubWorkstationSessionKind.Session, _route.ViewerToken, 60, ClubWorkstationClient.Support);
+            RemoteScreenFrame lFrame = lResult.Success ? RemoteFrameCodec.ReadFrame(lResult.Message) : new RemoteScreenFrame { Error = lResult.Message };
+            Dispatcher.BeginInvoke(new Action(() => Apply(lFrame)));
         }
 
         /// <summary>A frame as text (a picture answer) from aFrom.</summary>

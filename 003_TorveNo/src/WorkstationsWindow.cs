@@ -38,6 +38,10 @@ namespace TorveNo
             lTrail.Margin = new Thickness(12, 0, 0, 0);
             lTrail.Click += (s, e) => OpenTrail();
             lToolbar.Children.Add(lTrail);
+            Button lView = MemberExtrasUi.BarButton(T.Or("btnremoteview", "Meekijken"), null);
+            lView.Margin = new Thickness(12, 0, 0, 0);
+            lView.Click += (s, e) => OpenSession();
+            lToolbar.Children.Add(lView);
             Button lFiles = MemberExtrasUi.BarButton(T.Or("ttlfiletransfer", "Bestanden overzetten"), null);
             lFiles.Margin = new Thickness(12, 0, 0, 0);
             lFiles.Click += (s, e) => OpenFileTransfer();
@@ -167,6 +171,17 @@ namespace TorveNo
         {
             ClubWorkstationInfo lInfo = Selected;
             if (lInfo != null) WorkstationTrailWindow.Open(_user, lInfo);
+        }
+
+        /// <summary>Het scherm van de gekozen werkpost, over de link van deze databank.</summary>
+        private void OpenSession()
+        {
+            ClubWorkstationInfo lInfo = Selected;
+            if (lInfo == null) return;
+            string lLink = RemoteViewerLinks.AcquireCore(_user, _user.CurrentClub?.Id ?? 0);
+            var lWindow = new RemoteSessionWindow(Window.GetWindow(this), RemoteViewerRoute.Core(_user, lInfo.Station, lLink));
+            lWindow.Closed += (s, e) => RemoteViewerLinks.Release(lLink);
+            lWindow.Show();
         }
 
         /// <summary>Bestanden van en naar de gekozen werkpost, over de link van deze databank.</summary>
