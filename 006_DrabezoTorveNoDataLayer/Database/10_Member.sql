@@ -221,6 +221,7 @@ CREATE TABLE [Member].[STMEMBER] (
     [status_id] int NULL,
     [block] bit NOT NULL DEFAULT ((0)),
     [block_message] nvarchar(max) NULL,
+    [is_active] bit NOT NULL DEFAULT ((0)), -- holds a membership today; set by sp_set_retention/sp_update_retention
     [lang_id] nvarchar(250) NULL,
     [message] nvarchar(max) NOT NULL DEFAULT (''),
     [message_type] int NOT NULL DEFAULT ((0)),

@@ -101,22 +101,23 @@ RETURN
                              ORDER BY mp2.sub_begin DESC, mp2.pay_sequence DESC)
 GO
 
--- Sets the retention status of one member.
+-- Sets the retention status of one member and whether it holds a membership (is_active).
 CREATE PROCEDURE dbo.sp_set_retention @member_id int
 AS
 BEGIN
     SET NOCOUNT ON;
-    UPDATE Member.STMEMBER SET retention_status_id = dbo.f_get_retention(member_id) WHERE member_id = @member_id;
+    UPDATE Member.STMEMBER SET retention_status_id = dbo.f_get_retention(member_id), is_active = dbo.f_active_member(member_id) WHERE member_id = @member_id;
 END
 GO
 
--- Sets the retention status of every member.
+-- Sets the retention status and is_active of every member.
 CREATE PROCEDURE dbo.sp_update_retention
 AS
 BEGIN
     SET NOCOUNT ON;
     UPDATE Member.STMEMBER SET retention_status_id = dbo.f_get_retention(member_id)
     WHERE ISNULL(retention_status_id, -99) <> dbo.f_get_retention(member_id);
+    UPDATE Member.STMEMBER SET is_active = dbo.f_active_member(member_id) WHERE is_active <> dbo.f_active_member(member_id);
 END
 GO
 
