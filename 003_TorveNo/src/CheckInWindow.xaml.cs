@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -18,6 +19,10 @@ namespace TorveNo
         private readonly ConnectedUser _user;
         private readonly ClientSettings _settings;
         private readonly CheckInHubConnection _hub;
+        private readonly System.Windows.Threading.DispatcherTimer _refreshTimer = new System.Windows.Threading.DispatcherTimer();
+        private List<string> _names = new List<string>();
+        private int _typedLength;
+        private bool _completing;
 
         public CheckInViewModel Vm { get; }
 
@@ -54,22 +59,38 @@ namespace TorveNo
                 System.Windows.Data.CollectionViewSource.GetDefaultView(Vm.Rows).Filter =
                     Vm.OnlyRefused ? (o => (o as CheckInRowVm)?.IsRefused == true) : (Predicate<object>)null;
             };
+            // Een gewijzigde lijst: de filter opnieuw toepassen en de laatste scan in beeld.
+            Vm.RowsChanged += () =>
+            {
+                if (Vm.OnlyRefused) System.Windows.Data.CollectionViewSource.GetDefaultView(Vm.Rows).Refresh();
+                if (grid.Items.Count > 0) grid.ScrollIntoView(grid.Items[grid.Items.Count - 1]);
+            };
             DataContext = Vm;
 
             btnGateIn.Content = T.Or("btnOpenGate", "Poort open");
             btnGateOut.Content = T.Or("btnOpenGateOut", "Uitgang open");
+            chkPlaySound.Content = T.Or("lblCheckInSound", "Geluid");
+            chkOnlyCheck.Content = T.Or("lblCheckInOnlyCheck", "Enkel controle");
+            chkHideCode.Content = T.Or("lblCheckInHideCode", "Code verbergen");
             string[] lHeaders = { T.Or("lblTime", "Tijd"), T.Or("lblName", "Naam"), T.Or("lblMessage", "Bericht"),
                 T.Or("lblSubscription", "Abonnement"), T.Or("lblCheckOut", "Uitgecheckt"), T.Or("lblLocation", "Locatie") };
             for (int i = 0; i < lHeaders.Length; i++) grid.Columns[i].Header = lHeaders[i];
 
             _hub = new CheckInHubConnection(OnHubMessage);
+            _refreshTimer.Tick += async (s, e) => await Vm.LoadHistoryAsync();
             Loaded += async (s, e) =>
             {
                 await Vm.LoadHistoryAsync();
                 RestartLive();
                 txtCode.Focus();
+                if (Vm.AutoRefreshSeconds > 0)
+                {
+                    _refreshTimer.Interval = TimeSpan.FromSeconds(Vm.AutoRefreshSeconds);
+                    _refreshTimer.Start();
+                }
+                _names = await Vm.LoadNamesAsync();
             };
-            Closed += (s, e) => _hub.Dispose();
+            Closed += (s, e) => { _refreshTimer.Stop(); _hub.Dispose(); };
         }
 
         private void Code_KeyDown(object sender, KeyEventArgs e)
@@ -81,6 +102,22 @@ namespace TorveNo
             if (lCode.Length == 0) return;
             bool lOpen = Vm.CheckIn(lCode, false, out bool lCheckedOut, true);
             Vm.AfterScan(lOpen, lCheckedOut);
+        }
+
+        /// <summary>Vult een getypte naam aan met de eerste lidnaam die ermee begint; wissen vult niet aan.</summary>
+        private void Code_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            if (_completing) return;
+            string lText = txtCode.Text;
+            bool lGrew = lText.Length > _typedLength;
+            _typedLength = lText.Length;
+            if (!lGrew || Vm.HideCode || lText.Length < 2 || char.IsDigit(lText[0]) || txtCode.CaretIndex != lText.Length) return;
+            string lName = _names.FirstOrDefault(n => n.StartsWith(lText, StringComparison.CurrentCultureIgnoreCase));
+            if (lName == null || lName.Length == lText.Length) return;
+            _completing = true;
+            txtCode.Text = lText + lName.Substring(lText.Length);
+            txtCode.Select(lText.Length, lName.Length - lText.Length);
+            _completing = false;
         }
 
         private async void GateIn_Click(object sender, RoutedEventArgs e) => await Vm.OpenGateInAsync();

@@ -128,12 +128,13 @@ namespace TorveNo
             ShellLinks.OpenMemberWindowOnTab = OpenMemberWindowOnTab;
             ShellLinks.OpenEmployeeTab = OpenEmployee;
             ShellLinks.OpenEmployeeWindow = OpenEmployeeWindow;
+            // Check-in from a member's file (its card, a reservation): always a full check-in.
             ShellLinks.CheckInMember = aCode =>
             {
                 ShowCheckIn();
-                bool lOpen = _checkIn.Vm.CheckIn(aCode, false, out bool lCheckedOut, true);
-                _checkIn.Vm.AfterScan(lOpen, lCheckedOut);
+                _checkIn.Vm.CheckInFromFile(aCode);
             };
+            ShellLinks.CheckInEmployee = SignInEmployee;
             // the bar module: reservations and subscription lines handed to it, then shown
             MemberView.BarModule = () => Bar.Vm;
             ActivityWindow.AddReservationToBar = aSetSequenceNo => Bar.Vm.AddReservationItem(aSetSequenceNo);
