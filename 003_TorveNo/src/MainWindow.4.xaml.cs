@@ -101,6 +101,9 @@ namespace TorveNo
 			// Terugkerende licentie-heartbeat (elke 30s, niet bij administratiemodus).
 			if (!AppStartup.AdministrationMode) StartHeartbeatTimer();
 
+			// Klantenscherm bij de check-in: eenmaal na het aanmelden.
+			CustomerDisplay.Startup();
+
 			// Minimale clientversie: na het eerste hertekenen vragen om te upgraden.
 			Dispatcher.BeginInvoke(new Action(CheckMinimumVersion), DispatcherPriority.ApplicationIdle);
 		}
