@@ -241,7 +241,7 @@ namespace TorveNo
             {
                 foreach (UIElement lCtrl in new UIElement[] { btnAdd, btnAddLead, btnRemove, btnEmpty, btnRecurrence,
                     btnRecurrenceWait, btnAddWait, btnRemoveWait, btnEmptyWait, btnToReservation, btnToWaitList, btnMove,
-                    cmdAdd, cmdAddLead, cmdRemove, cmdEmpty, cmdToWaitList, cmdMove })
+                    cmdAdd, cmdAddLead, cmdRemove, cmdEmpty, cmdToWaitList, cmdMove, chkCancel })
                 {
                     lCtrl.IsEnabled = false;
                 }

@@ -150,6 +150,8 @@ namespace TorveNo
             _toastTimer.Start();
         }
 
+        private void ToastHide_Click(object sender, RoutedEventArgs e) { _toastTimer.Stop(); toast.Visibility = Visibility.Collapsed; }
+
         private void Balloon(ReturnModel aModel, string aPrefix = null)
         {
             if (aModel == null) return;
