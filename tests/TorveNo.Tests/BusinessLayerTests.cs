@@ -74,5 +74,33 @@ namespace TorveNo.Tests
             Assert.Throws<SqlException>(() => mUser.ExecuteSQL("RAISERROR('stopped', 16, 1)", true));
             Assert.Equal(-1, mUser.ExecuteSQL("SELECT * FROM Member.NOSUCHTABLE"));
         }
+
+        [Fact]
+        public void BankBatchLines_TickedProcessed_SaveOnlyTheirOwnLine()
+        {
+            BankBatch lSepa = mUser.BankBatchFactory.Add("sepa", "BE00", "BIC", "", "tests", BankBatch.BankBatchType.BankBatchOut, 901);
+            BankBatch lCoda = mUser.BankBatchFactory.Add("coda", "BE00", "BIC", "", "tests", BankBatch.BankBatchType.BankBatchIn, 902);
+            // The same payment is exported in one batch and refused in the other.
+            foreach (var lLine in new[] { new[] { lSepa.Id, 1, 55 }, new[] { lCoda.Id, 1, 55 }, new[] { lCoda.Id, 2, 0 } })
+            {
+                using (SqlConnection lConnection = mUser.GetConnection())
+                using (var lCommand = new SqlCommand("INSERT INTO Member.STBANKBATCHLINE (batch_id, line_seq_no, line_type, line_total, owner_id, pay_sequence_no, processed) VALUES (@b, @s, 1, 10, 1, @p, 0)", lConnection))
+                {
+                    lCommand.Parameters.AddWithValue("@b", lLine[0]);
+                    lCommand.Parameters.AddWithValue("@s", lLine[1]);
+                    lCommand.Parameters.AddWithValue("@p", lLine[2]);
+                    lCommand.ExecuteNonQuery();
+                }
+            }
+
+            var lLines = mUser.BankBatchFactory.GetLines(lCoda);
+            lLines.Single(r => r.line_seq_no == 1).processed = true;
+            mUser.BankBatchFactory.SaveLines(lCoda, lLines);
+
+            var lCodaRead = mUser.BankBatchFactory.GetLines(lCoda);
+            Assert.True(lCodaRead.Single(r => r.line_seq_no == 1).processed);
+            Assert.False(lCodaRead.Single(r => r.line_seq_no == 2).processed);
+            Assert.False(mUser.BankBatchFactory.GetLines(lSepa).Single().processed);
+        }
     }
 }
