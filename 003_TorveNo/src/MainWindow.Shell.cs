@@ -303,6 +303,7 @@ namespace TorveNo
                 case "SEARCHBILL": lScreen = new BillsAndPaymentsView(_connectedUser); break;
                 case "CODA": lScreen = new CodaSearchView(_connectedUser); break;
                 case "SEARCHCALEMP": lScreen = new RosterListView(_connectedUser, null, false); break;
+                case "SALESTEPS": lScreen = new SaleStepSearchView(_connectedUser); break;
                 default: return null;
             }
             _screens[aKey] = lScreen;

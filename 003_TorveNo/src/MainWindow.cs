@@ -46,6 +46,8 @@ namespace TorveNo
                            && (_connectedUser.DatabaseServer ?? "").IndexOf("windows.net", StringComparison.OrdinalIgnoreCase) < 0;
 
             Add(lAuth && lClub.Id > 0, "lblClubSettings", "Clubinstellingen", "Settings", () => OpenClubSettings());
+            Add(lAuth, "lblOpeningHours", "Openingsuren", "Clock", () => new ClubAccessHoursWindow(this, _connectedUser, lClub.Id, false).ShowDialog());
+            Add(lAuth, "lblholidays", "Feestdagen", "CalendarX", () => new ClubHolidaysWindow(this, _connectedUser).ShowDialog());
             Add(lAuth && lClub.Id > 0, "lblHardware", "Hardware", "Printer", () => new HardwareWindow(this, _connectedUser).ShowDialog());
             Add(lAuth && lBackup, "mnuBackupDatabase", "Database backup", "DatabaseBackup", () => OpenBackup());
             Add(lLocker, "mnuLockers", "Lockers", "Lock", () => new TopMenuScope { Main = this }.OpenLockers());

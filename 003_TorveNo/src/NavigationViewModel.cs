@@ -128,7 +128,7 @@ namespace TorveNo
                 var lSalesNode = Parent("SALES", lLeads,
                     PackIconLucideKind.Store, lSales,
                     new[] { "DASHBOARDSALES", "MAINTAINSALES", "SEARCHSALES",
-                            "LEADSDASHBOARD", "SALEOVERVIEW", "CALENDARSALES" });
+                            "LEADSDASHBOARD", "SALEOVERVIEW", "SALESTEPS", "CALENDARSALES" });
                 lSalesNode.BadgeModule = lSales;
                 lSalesNode.Synonyms.Add(lSales.Text); // legacy-naam
                 AddIfAny(lCrm, lSalesNode);
@@ -263,7 +263,7 @@ namespace TorveNo
             var lParts = new List<SettingsPart>
             {
                 new SettingsPart { Header = T.Or("lblClub", "Club"), Glyph = PackIconLucideKind.House, Column = 0,
-                    Keys = new[] { "APP:lblClubSettings", "APP:lblClubs", "APP:mnuLockers" } },
+                    Keys = new[] { "APP:lblClubSettings", "APP:lblClubs", "APP:lblOpeningHours", "APP:lblholidays", "APP:mnuLockers" } },
                 new SettingsPart { Header = T.Or("lblNavCommunication", "Communicatie"), Glyph = PackIconLucideKind.Mail, Column = 0,
                     Keys = new[] { "APP:lblNavEmailTemplates" } },
                 // Computer- en printerspecifiek — het apparaat, niet het systeem.

@@ -176,6 +176,7 @@ namespace TorveNo
                 Item(lGroup, "SEARCHSALES", "btnSearch", "search_32");
                 if (Gate(() => lEmployee.AllowSalesTimeline))
                     Item(lGroup, "SALEOVERVIEW", "lbltimeline", "Analysis48");
+                ItemLiteral(lGroup, "SALESTEPS", T.Or("lblProcessSteps", "Processtappen"), "search_32");
 
                 lGroup = Group(lModule, "NODECALENDARS");
                 // The label is the first sales calendar's description, or the standard calendar
