@@ -58,6 +58,8 @@ namespace TorveNo
             try { _showPromo = !_showWelcome && Settings?.INIRead(Settings.IniFilePath, "Gui", PromoSetting, string.Empty) != "1"; }
             catch { _showPromo = false; }
             Build(_saved);
+            // A chosen period reloads its widget and is kept with the layout.
+            RecentRegistrationsWidget.PeriodChanged += w => { if (!Widgets.Contains(w)) return; Reload(w); if (IsEditing) Changed(); else Save(CurrentItems()); };
         }
 
         public ObservableCollection<StartWidget> Widgets { get; } = new ObservableCollection<StartWidget>();

@@ -187,17 +187,18 @@ CREATE TABLE [Sales].[STSALESTEPINFO] (
 );
 GO
 
-CREATE TABLE [Sales].[STSALESTEPREPORT] (
-    [_step] nvarchar(250) NULL,
-    [cancelled] bit NOT NULL DEFAULT ((0)),
-    [created_on] datetime NULL DEFAULT (getdate()),
-    [finished_by_emp] nvarchar(250) NULL,
-    [finished_date] datetime NULL,
-    [planned_date] datetime NULL,
-    [planned_for_emp] nvarchar(250) NULL,
-    [result] nvarchar(250) NULL,
-    [sale_id] int NULL
-);
+-- The steps of every lead, with step, result and employee names; owner_id and result_type for the filters.
+CREATE VIEW [Sales].[STSALESTEPREPORT] AS
+SELECT ss.[sale_id], ss.[created_on], ss.[cancelled], st.[description] AS [step], sr.[description] AS [result],
+       sr.[result_type], s.[owner_id], ss.[planned_date], ss.[finished_date],
+       LTRIM(ISNULL(pe.[firstname], '') + ' ' + ISNULL(pe.[name], '')) AS [planned_for_emp],
+       LTRIM(ISNULL(fe.[firstname], '') + ' ' + ISNULL(fe.[name], '')) AS [finished_by_emp]
+FROM [Sales].[STSALESTEP] ss
+JOIN [Sales].[STSALE] s ON s.[sale_id] = ss.[sale_id]
+LEFT JOIN [Sales].[STSTEP] st ON st.[step_id] = ss.[step_id]
+LEFT JOIN [Sales].[STSTEPRESULT] sr ON sr.[result_id] = ss.[result_id]
+LEFT JOIN [Employee].[STEMP] pe ON pe.[emp_id] = ss.[planned_for_emp_id]
+LEFT JOIN [Employee].[STEMP] fe ON fe.[emp_id] = ss.[finished_by_emp_id];
 GO
 
 CREATE TABLE [Sales].[STSTEP] (

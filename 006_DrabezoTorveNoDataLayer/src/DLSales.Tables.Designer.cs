@@ -6966,7 +6966,7 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             internal void InitVars() {
-                this.column_step = base.Columns["_step"];
+                this.column_step = base.Columns["step"];
                 this.columncancelled = base.Columns["cancelled"];
                 this.columncreated_on = base.Columns["created_on"];
                 this.columnfinished_by_emp = base.Columns["finished_by_emp"];
@@ -6980,7 +6980,7 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             private void InitClass() {
-                this.column_step = new global::System.Data.DataColumn("_step", typeof(string), null, global::System.Data.MappingType.Element);
+                this.column_step = new global::System.Data.DataColumn("step", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.column_step);
                 this.columncancelled = new global::System.Data.DataColumn("cancelled", typeof(bool), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columncancelled);

@@ -118,7 +118,7 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
             global::System.Data.Common.DataTableMapping tableMapping = new global::System.Data.Common.DataTableMapping();
             tableMapping.SourceTable = "Table";
             tableMapping.DataSetTable = "STSALESTEPREPORT";
-            tableMapping.ColumnMappings.Add("_step", "_step");
+            tableMapping.ColumnMappings.Add("step", "step");
             tableMapping.ColumnMappings.Add("cancelled", "cancelled");
             tableMapping.ColumnMappings.Add("created_on", "created_on");
             tableMapping.ColumnMappings.Add("finished_by_emp", "finished_by_emp");
@@ -243,14 +243,14 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByCreatedOn(DLSales.STSALESTEPREPORTDataTable dataTable, global::System.DateTime @from, global::System.DateTime to, int result_type, int owner_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEPREPORT WHERE ([created_on] >= @from) AND ([created_on] < DATEADD(day, 1, CONVERT(date, @to)))", "@from", @from, "@to", to, "@result_type", result_type, "@owner_id", owner_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEPREPORT WHERE ([created_on] >= @from) AND ([created_on] < @to) AND (@result_type = 0 OR [result_type] = @result_type) AND (@owner_id = 0 OR [owner_id] = @owner_id)", "@from", @from, "@to", to, "@result_type", result_type, "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLSales.STSALESTEPREPORTDataTable GetDataSaleid(int lead_id) {
             DLSales.STSALESTEPREPORTDataTable dataTable = new DLSales.STSALESTEPREPORTDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEPREPORT", "@lead_id", lead_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEPREPORT WHERE [sale_id] = @lead_id", "@lead_id", lead_id));
             return dataTable;
         }
 
