@@ -69,6 +69,31 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void SaleStepSearch_FindsTheDaysSteps_ByResultTypeAndClub()
+        {
+            int Scalar(string aSql)
+            {
+                using (SqlConnection lConnection = mUser.GetConnection())
+                using (var lCommand = new SqlCommand(aSql + "; SELECT CAST(SCOPE_IDENTITY() AS int)", lConnection))
+                    return (int)lCommand.ExecuteScalar();
+            }
+            var lDay = new DateTime(2031, 3, 5);
+            int lEmp = Scalar("INSERT INTO Employee.STEMP (name, firstname) VALUES ('Maes', 'Eva')");
+            int lSale = Scalar("INSERT INTO Sales.STSALE (firstname, lastname, owner_id) VALUES ('Lea', 'Dams', 2)");
+            int lStep = Scalar("INSERT INTO Sales.STSTEP (description) VALUES ('Bellen')");
+            int lResult = Scalar($"INSERT INTO Sales.STSTEPRESULT (description, result_type, step_id) VALUES ('Bereikt', 3, {lStep})");
+            Scalar($"INSERT INTO Sales.STSALESTEP (sale_id, step_id, result_id, planned_for_emp_id, created_on) VALUES ({lSale}, {lStep}, {lResult}, {lEmp}, '2031-03-05T14:00:00')");
+
+            var lFactory = mUser.SaleSaleFactory;
+            var lFound = lFactory.GetDataStepsByQuery(lDay, lDay, 2, 3);
+            Assert.Equal("Bellen", Assert.Single(lFound)._step);
+            Assert.Equal("Eva Maes", lFound[0].planned_for_emp);
+            Assert.Empty(lFactory.GetDataStepsByQuery(lDay, lDay, 2, 4));
+            Assert.Empty(lFactory.GetDataStepsByQuery(lDay, lDay, 5, 0));
+            Assert.Empty(lFactory.GetDataStepsByQuery(lDay.AddDays(-1), lDay.AddDays(-1), 0, 0));
+        }
+
+        [Fact]
         public void FailingStatement_ComesBackAsSqlException_OrAsMinusOne()
         {
             Assert.Throws<SqlException>(() => mUser.ExecuteSQL("RAISERROR('stopped', 16, 1)", true));
