@@ -94,6 +94,25 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void OpeningHours_AreStored_AndReadBackForTheirClub()
+        {
+            var lAccesses = new ClubAccesses(mUser);
+            lAccesses.AddNew();
+            System.Data.DataRow lRow = lAccesses.GetData(false).Rows.Cast<System.Data.DataRow>().Last(r => r.RowState == System.Data.DataRowState.Added);
+            lRow["owner_id"] = 7;
+            lRow["day_of_week"] = 2;
+            lRow["start_time"] = new TimeSpan(7, 0, 0);
+            lRow["end_time"] = new TimeSpan(22, 30, 0);
+            lAccesses.Update();
+
+            var lBack = new ClubAccesses(mUser);
+            lBack.Refresh(7);
+            System.Data.DataRow lStored = Assert.Single(lBack.GetData(false).Rows.Cast<System.Data.DataRow>());
+            Assert.Equal(2, lStored["day_of_week"]);
+            Assert.Equal(new TimeSpan(22, 30, 0), lStored["end_time"]);
+        }
+
+        [Fact]
         public void FailingStatement_ComesBackAsSqlException_OrAsMinusOne()
         {
             Assert.Throws<SqlException>(() => mUser.ExecuteSQL("RAISERROR('stopped', 16, 1)", true));
