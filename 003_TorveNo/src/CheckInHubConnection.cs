@@ -12,9 +12,9 @@ namespace TorveNo
 	/// client=&lt;computer name&gt; and kind=cp, joins the club and relays the data of every
 	/// "addMessage" event to the message callback. Reconnects after a failure or a close.
 	/// </summary>
-	internal class CheckInHubConnection : IDisposable
+	internal sealed class CheckInHubConnection : IDisposable
 	{
-		public readonly string HubName = "myHubCheckin";
+		public const string HubName = "myHubCheckin";
 		private const int ReconnectDelayMs = 10000;
 
 		private readonly Action<string> _onMessage;
@@ -33,12 +33,6 @@ namespace TorveNo
 		public CheckInHubConnection(Action<string> aOnMessage)
 		{
 			_onMessage = aOnMessage;
-		}
-
-		/// <summary>The same connection on another hub (the main window's "myHubTorveNo").</summary>
-		protected CheckInHubConnection(string aHubName, Action<string> aOnMessage) : this(aOnMessage)
-		{
-			HubName = aHubName;
 		}
 
 		public bool IsConnected { get { return _connected; } }
@@ -277,11 +271,5 @@ namespace TorveNo
 		{
 			try { DebugLog.Info(aText, "CheckInHub"); } catch { }
 		}
-	}
-
-	/// <summary>The general hub connection of the main window: CheckInHubConnection on a named hub.</summary>
-	internal sealed class CoreHubConnection : CheckInHubConnection
-	{
-		public CoreHubConnection(string aHubName, Action<string> aOnMessage) : base(aHubName, aOnMessage) { }
 	}
 }
