@@ -76,8 +76,8 @@ namespace TorveNo
         private static string Session(string aViewer, string aLink)
         {
             int lSession = Interlocked.Increment(ref _session);
-            _viewer = aViewer;
             byte[] lLast = Capture();
+            _viewer = aViewer;
             RemoteSessionBanner.Show(null, aViewer);
             Task.Run(async () =>
             {
