@@ -763,12 +763,16 @@ namespace TorveNo
             } catch (Exception ex) { MessageDialog.Warn(Window.GetWindow(this), ex.Message); }
         }
 
+        /// <summary>The results may be a panel holding the grid beside its toolbar and filters.</summary>
+        private static DataGrid? FirstGrid(DependencyObject? a) =>
+            a == null ? null : LogicalTreeHelper.GetChildren(a).OfType<DependencyObject>().Select(c => c as DataGrid ?? FirstGrid(c)).FirstOrDefault(g => g != null);
+
         /// <summary>Koppelt het resultaatgrid uit <see cref="Results"/>: kolommen, waardefilter,
         /// telling, dubbelklik en contextmenu. Is er geen DataGrid (of al gekoppeld) → niets.</summary>
         private void AttachGrid()
         {
             // The grid is attached only once; later Loaded events return here.
-            if (_grid != null || !(Results is DataGrid grid)) {
+            if (_grid != null || !((Results as DataGrid ?? FirstGrid(Results as DependencyObject)) is DataGrid grid)) {
                 return;
             }
             _grid = grid;
