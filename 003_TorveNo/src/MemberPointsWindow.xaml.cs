@@ -38,6 +38,8 @@ namespace TorveNo
             aVm.Owner = this;
             aVm.FocusRequested += FocusField;
             DataContext = aVm;
+            // The grid's selection is what the delete command and the selected count read.
+            grid.SelectionChanged += (s, e) => { foreach (var r in e.RemovedItems) aVm.SelectedRows.Remove(r); foreach (var r in e.AddedItems) aVm.SelectedRows.Add(r); };
 
             Loaded += delegate { txtPoints.Focus(); };
         }
