@@ -206,7 +206,9 @@ namespace TorveNo
             lPick.SetValue(Control.TemplateProperty, lPickFrame);
             lTile.AppendChild(lPick);
 
-            var lBadge = RecordPhoto.CellBadge(new Binding("[" + aField + "]"), null, 18);
+            // The badge is tagged "adjust" and left clickable; the window's Grid_PictureClick acts on the tag.
+            var lBadge = RecordPhoto.CellBadge(new Binding("[" + aField + "]"), delegate { }, 18);
+            lBadge.SetValue(FrameworkElement.TagProperty, "adjust");
             lBadge.SetValue(FrameworkElement.MarginProperty, new Thickness(0, 0, 9, 3));
             lTile.AppendChild(lBadge);
 

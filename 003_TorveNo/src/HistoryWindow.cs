@@ -111,7 +111,7 @@ namespace TorveNo
       public static void Invoice(Window aOwner, ConnectedUser aUser, int aInvoiceId)
       {
          InvoiceLoggings loggings = new InvoiceLoggings(aUser, aInvoiceId);
-         new HistoryWindow(aOwner, aUser, () => loggings.GetData()).WithAdminDelete("history_sequence_no",
+         new HistoryWindow(aOwner, aUser, () => loggings.GetData()).WithAdminDelete("logging_seq_no",
             id => loggings.Delete(id)).ShowDialog();
       }
 
@@ -125,7 +125,8 @@ namespace TorveNo
       public static void SalesOrder(Window aOwner, ConnectedUser aUser, int aSalesOrderId)
       {
          SalesOrderLoggings loggings = new SalesOrderLoggings(aUser, aSalesOrderId);
-         new HistoryWindow(aOwner, aUser, () => loggings.GetData()).WithAdminDelete("history_sequence_no",
+         new HistoryWindow(aOwner, aUser, () => loggings.GetData(), new[] { new HistoryColumn("created_on", "lblDate", "Datum") { Width = 150, Filter = false, Format = "dd/MM/yyyy HH:mm:ss" },
+            new HistoryColumn("created_by", "lblEmployee", "Medewerker") { Width = 190 } }.Concat(ChangeColumns.Skip(2))).WithAdminDelete("history_id",
             id => loggings.Delete(id)).ShowDialog();
       }
 
@@ -143,7 +144,7 @@ namespace TorveNo
          ChangeLoggings loggings = new ChangeLoggings(aUser, aEntityType, aEntityId);
          new HistoryWindow(aOwner, aUser, () => loggings.GetData(), null, aSubject: aSubject)
             .WithValueKinds(ChangeLogValueKinds.ForEntity(aUser, aEntityType))
-            .WithAdminDelete("history_sequence_no", id => loggings.Delete(id)).ShowDialog();
+            .WithAdminDelete("logging_seq_no", id => loggings.Delete(id)).ShowDialog();
       }
 
       /// <summary>Herkent foto en schakelaar aan het waardetype; de rest wordt
@@ -669,7 +670,7 @@ namespace TorveNo
       /// <summary>Systeemlog: omschrijving, datum en aanmaker.</summary>
       public static IReadOnlyList<HistoryColumn> LogColumns { get; } = new[]
       {
-         new HistoryColumn("log_message", "lbldescription", "Omschrijving") { Fill = true, Filter = false },
+         new HistoryColumn("log_text", "lbldescription", "Omschrijving") { Fill = true, Filter = false },
          new HistoryColumn("logged_on", "lbldate", "Datum") { Width = 140, Filter = false, Format = "dd-MM-yyyy HH:mm:ss" },
          new HistoryColumn("created_by", "lblcreatedby", "Aangemaakt door") { Width = 180 }
       };

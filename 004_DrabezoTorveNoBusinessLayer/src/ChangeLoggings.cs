@@ -35,7 +35,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
         public bool Delete(int aHistoryId)
         {
-            DataRow lRow = FindHistoryRow(_data, "history_sequence_no", aHistoryId);
+            DataRow lRow = FindHistoryRow(_data, "logging_seq_no", aHistoryId);
             if (lRow == null)
             {
                 return false;

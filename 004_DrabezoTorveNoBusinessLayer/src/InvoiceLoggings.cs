@@ -35,7 +35,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         {
             // Returns false without touching the database when the sequence number is not among
             // the loaded rows.
-            var lRow = FindHistoryRow(_data, "history_sequence_no", aHistoryId);
+            var lRow = FindHistoryRow(_data, "logging_seq_no", aHistoryId);
             if (lRow == null)
             {
                 return false;

@@ -28,7 +28,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
         public bool Delete(int aHistoryId)
         {
-            DataRow? vData = BusinessObject.FindHistoryRow(_data, "history_sequence_no", aHistoryId);
+            DataRow? vData = BusinessObject.FindHistoryRow(_data, "history_id", aHistoryId);
             if (vData == null)
             {
                 // not found
