@@ -107,3 +107,141 @@ BEGIN
              rp.result_type, rp.ischild, rp.result_id, rp.day;
 END
 GO
+
+-- The finished steps behind one figure of GetLeadsReport: of a result type (@parent_result_type
+-- above 0, with @result_type one result of it) or of a row the report adds (-3 reached, -6
+-- appointments, -5 tours with -51 the show-ups, -10 appointments after a reached call, -7 and -9
+-- sign-ups after a tour), on @day or in the period. For -4 the leads entered, one row each.
+CREATE PROCEDURE dbo.GetLeadsDrilldown @parent_result_type int, @result_type int, @day datetime,
+    @fromdate datetime, @todate datetime, @owner_ids dbo.IdTableType READONLY, @employee_ids dbo.IdTableType READONLY,
+    @prospect_source nvarchar(250) = NULL, @sale_source int = NULL, @funnel_stage nvarchar(250) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON;
+    DECLARE @no_owners int = (SELECT COUNT(*) FROM @owner_ids);
+    DECLARE @no_emps int = (SELECT COUNT(*) FROM @employee_ids);
+    DECLARE @from datetime = CONVERT(date, ISNULL(@day, @fromdate));
+    DECLARE @to datetime = CASE WHEN @day IS NULL THEN CONVERT(date, @todate) ELSE DATEADD(day, 1, CONVERT(date, @day)) END;
+
+    SELECT s.sale_id, LTRIM(RTRIM(ISNULL(s.firstname, '') + ' ' + ISNULL(s.lastname, ''))) AS lead_name, ss.finished_date,
+           s.prospect_source AS sales_source, s.prospect_sub_source AS sales_sub_source,
+           st.description AS step_description, r.description AS result_description, ss.finished_by_emp_id
+    FROM Sales.STSALESTEP ss
+    JOIN Sales.STSALE s ON s.sale_id = ss.sale_id
+    LEFT JOIN Sales.STSTEPRESULT r ON r.result_id = ss.result_id
+    LEFT JOIN Sales.STSTEP st ON st.step_id = ss.step_id
+    WHERE @parent_result_type <> -4
+      AND ss.cancelled = 0 AND ss.finished_date >= @from AND ss.finished_date < @to
+      AND (@no_owners = 0 OR s.owner_id IN (SELECT ID FROM @owner_ids))
+      AND (@no_emps = 0 OR ss.finished_by_emp_id IN (SELECT ID FROM @employee_ids))
+      AND (@prospect_source IS NULL OR s.prospect_source = @prospect_source)
+      AND (@sale_source IS NULL OR s.sale_source = @sale_source)
+      AND (@funnel_stage IS NULL OR s.status = @funnel_stage)
+      AND ((@parent_result_type > 0 AND r.result_type = @parent_result_type AND (@result_type IS NULL OR ss.result_id = @result_type))
+        OR (@parent_result_type = -3 AND r.is_reached = 1)
+        OR (@parent_result_type = -6 AND r.is_appointment = 1)
+        OR (@parent_result_type = -5 AND st.is_tour_execution = 1 AND (ISNULL(@result_type, -5) <> -51 OR r.is_show_up = 1))
+        OR (@parent_result_type = -10 AND r.is_reached = 1 AND r.is_appointment = 1)
+        OR (@parent_result_type = -7 AND r.is_signup = 1
+            AND EXISTS (SELECT 1 FROM Sales.STSALESTEP tr JOIN Sales.STSTEP tst ON tst.step_id = tr.step_id
+                        WHERE tr.sale_id = ss.sale_id AND tr.cancelled = 0 AND tst.is_tour_execution = 1
+                          AND CONVERT(date, tr.finished_date) = CONVERT(date, ss.finished_date)))
+        OR (@parent_result_type = -9 AND r.is_signup = 1
+            AND EXISTS (SELECT 1 FROM Sales.STSALESTEP tr JOIN Sales.STSTEP tst ON tst.step_id = tr.step_id
+                        WHERE tr.sale_id = ss.sale_id AND tr.cancelled = 0 AND tst.is_tour_execution = 1
+                          AND tr.finished_date <= ss.finished_date)))
+    UNION ALL
+    SELECT s.sale_id, LTRIM(RTRIM(ISNULL(s.firstname, '') + ' ' + ISNULL(s.lastname, ''))), s.created_on,
+           s.prospect_source, s.prospect_sub_source, NULL, NULL, s.emp_id
+    FROM Sales.STSALE s
+    WHERE @parent_result_type = -4
+      AND s.created_on >= @from AND s.created_on < @to
+      AND (@no_owners = 0 OR s.owner_id IN (SELECT ID FROM @owner_ids))
+      AND (@no_emps = 0 OR s.emp_id IN (SELECT ID FROM @employee_ids))
+      AND (@prospect_source IS NULL OR s.prospect_source = @prospect_source)
+      AND (@sale_source IS NULL OR s.sale_source = @sale_source)
+      AND (@funnel_stage IS NULL OR s.status = @funnel_stage)
+    ORDER BY 3;
+END
+GO
+
+-- The members that the leads of one figure of GetLeadsReport became (the leads that
+-- GetLeadsDrilldown lists for the same figure): their membership lines sold in the period.
+CREATE PROCEDURE dbo.GetInscriptionsDrilldown @parent_result_type int, @result_type int, @day datetime,
+    @fromdate datetime, @todate datetime, @owner_ids dbo.IdTableType READONLY, @employee_ids dbo.IdTableType READONLY,
+    @prospect_source nvarchar(250) = NULL
+AS
+BEGIN
+    SET NOCOUNT ON;
+    DECLARE @no_owners int = (SELECT COUNT(*) FROM @owner_ids);
+    DECLARE @no_emps int = (SELECT COUNT(*) FROM @employee_ids);
+    DECLARE @from datetime = CONVERT(date, ISNULL(@day, @fromdate));
+    DECLARE @to datetime = CASE WHEN @day IS NULL THEN CONVERT(date, @todate) ELSE DATEADD(day, 1, CONVERT(date, @day)) END;
+
+    CREATE TABLE #leads (sale_id int);
+    INSERT INTO #leads (sale_id)
+    SELECT ss.sale_id
+    FROM Sales.STSALESTEP ss
+    JOIN Sales.STSALE s ON s.sale_id = ss.sale_id
+    LEFT JOIN Sales.STSTEPRESULT r ON r.result_id = ss.result_id
+    LEFT JOIN Sales.STSTEP st ON st.step_id = ss.step_id
+    WHERE @parent_result_type <> -4
+      AND ss.cancelled = 0 AND ss.finished_date >= @from AND ss.finished_date < @to
+      AND (@no_owners = 0 OR s.owner_id IN (SELECT ID FROM @owner_ids))
+      AND (@no_emps = 0 OR ss.finished_by_emp_id IN (SELECT ID FROM @employee_ids))
+      AND (@prospect_source IS NULL OR s.prospect_source = @prospect_source)
+      AND ((@parent_result_type > 0 AND r.result_type = @parent_result_type AND (@result_type IS NULL OR ss.result_id = @result_type))
+        OR (@parent_result_type = -3 AND r.is_reached = 1)
+        OR (@parent_result_type = -6 AND r.is_appointment = 1)
+        OR (@parent_result_type = -5 AND st.is_tour_execution = 1 AND (ISNULL(@result_type, -5) <> -51 OR r.is_show_up = 1))
+        OR (@parent_result_type = -10 AND r.is_reached = 1 AND r.is_appointment = 1)
+        OR (@parent_result_type = -7 AND r.is_signup = 1
+            AND EXISTS (SELECT 1 FROM Sales.STSALESTEP tr JOIN Sales.STSTEP tst ON tst.step_id = tr.step_id
+                        WHERE tr.sale_id = ss.sale_id AND tr.cancelled = 0 AND tst.is_tour_execution = 1
+                          AND CONVERT(date, tr.finished_date) = CONVERT(date, ss.finished_date)))
+        OR (@parent_result_type = -9 AND r.is_signup = 1
+            AND EXISTS (SELECT 1 FROM Sales.STSALESTEP tr JOIN Sales.STSTEP tst ON tst.step_id = tr.step_id
+                        WHERE tr.sale_id = ss.sale_id AND tr.cancelled = 0 AND tst.is_tour_execution = 1
+                          AND tr.finished_date <= ss.finished_date)));
+    INSERT INTO #leads (sale_id)
+    SELECT s.sale_id
+    FROM Sales.STSALE s
+    WHERE @parent_result_type = -4
+      AND s.created_on >= @from AND s.created_on < @to
+      AND (@no_owners = 0 OR s.owner_id IN (SELECT ID FROM @owner_ids))
+      AND (@no_emps = 0 OR s.emp_id IN (SELECT ID FROM @employee_ids))
+      AND (@prospect_source IS NULL OR s.prospect_source = @prospect_source);
+
+    SELECT mp.member_id, LTRIM(RTRIM(ISNULL(m.surname, '') + ' ' + ISNULL(m.name, ''))) AS member_name,
+           ISNULL(mp.description, su.description) AS subscription_description, mp.sub_begin AS subscription_begin,
+           mp.amount AS subscription_amount
+    FROM Member.STMEMBERPAY mp
+    JOIN Member.STMEMBER m ON m.member_id = mp.member_id
+    LEFT JOIN Member.STSUB su ON su.sub_id = mp.sub_id
+    WHERE mp.deleted IS NULL AND mp.sub_type IN (1, 2)
+      AND mp.created_on >= CONVERT(date, @fromdate) AND mp.created_on < CONVERT(date, @todate)
+      AND mp.member_id IN (SELECT s.member_id FROM Sales.STSALE s WHERE s.sale_id IN (SELECT sale_id FROM #leads))
+    ORDER BY mp.sub_begin, mp.member_id;
+END
+GO
+
+-- The planned working hours (Employee.STSCHEDULE, type 1) behind the -1 row of GetLeadsReport, on
+-- @day or in the period, of the chosen clubs and employees.
+CREATE PROCEDURE dbo.GetPlannedHoursDrilldown @day datetime, @fromdate datetime, @todate datetime,
+    @owner_ids dbo.IdTableType READONLY, @employee_ids dbo.IdTableType READONLY
+AS
+BEGIN
+    SET NOCOUNT ON;
+    DECLARE @no_owners int = (SELECT COUNT(*) FROM @owner_ids);
+    DECLARE @no_emps int = (SELECT COUNT(*) FROM @employee_ids);
+    DECLARE @from datetime = CONVERT(date, ISNULL(@day, @fromdate));
+    DECLARE @to datetime = CASE WHEN @day IS NULL THEN CONVERT(date, @todate) ELSE DATEADD(day, 1, CONVERT(date, @day)) END;
+
+    SELECT sc.schedule_id, sc.emp_id, sc.start_date, sc.stop_date, sc.description, sc.owner_id
+    FROM Employee.STSCHEDULE sc
+    WHERE sc.schedule_type = 1 AND sc.start_date >= @from AND sc.start_date < @to
+      AND (@no_owners = 0 OR sc.owner_id IN (SELECT ID FROM @owner_ids))
+      AND (@no_emps = 0 OR sc.emp_id IN (SELECT ID FROM @employee_ids))
+    ORDER BY sc.start_date, sc.emp_id;
+END
+GO
