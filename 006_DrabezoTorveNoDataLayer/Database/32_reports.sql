@@ -245,3 +245,91 @@ BEGIN
     ORDER BY sc.start_date, sc.emp_id;
 END
 GO
+
+-- The statistics of one mailing: the sent items (Planner.STSENTITEMS) with the subject and template
+-- of @message_out_id sent within @window_hours of it. First the summary (recipients, members,
+-- opens, whether the mail carried the read beacon), then per metric the members that did it after
+-- the send (within @window_days, else until now), split by whether they opened the mail, and with
+-- @include_recipients = 1 one row per member.
+CREATE PROCEDURE dbo.GetMailCampaignStats @message_out_id int, @window_days int, @window_hours int, @include_recipients int
+AS
+BEGIN
+    SET NOCOUNT ON;
+    DECLARE @subject nvarchar(250), @sent datetime, @email_id int;
+    SELECT @subject = subject, @sent = sent_on, @email_id = email_id FROM Planner.STSENTITEMS WHERE message_out_id = @message_out_id;
+
+    CREATE TABLE #sent (message_out_id int, member_id int NULL, recipient_address nvarchar(max) NULL, sent_on datetime NULL,
+        read_on datetime NULL, message nvarchar(max) NULL);
+    INSERT INTO #sent (message_out_id, member_id, recipient_address, sent_on, read_on, message)
+    SELECT message_out_id, member_id, recipient_address, sent_on, read_on, message
+    FROM Planner.STSENTITEMS
+    WHERE ISNULL(subject, '') = ISNULL(@subject, '') AND ISNULL(email_id, 0) = ISNULL(@email_id, 0)
+      AND sent_on >= DATEADD(hour, -@window_hours, @sent) AND sent_on <= DATEADD(hour, @window_hours, @sent);
+
+    DECLARE @from datetime = (SELECT MIN(sent_on) FROM #sent);
+    DECLARE @to datetime = CASE WHEN @window_days IS NULL THEN NULL ELSE DATEADD(day, @window_days, @from) END;
+    DECLARE @until datetime = ISNULL(@to, DATEADD(day, 1, GETDATE()));
+
+    CREATE TABLE #base (member_id int, email_address nvarchar(max) NULL, sent_on datetime NULL, read_on datetime NULL);
+    INSERT INTO #base (member_id, email_address, sent_on, read_on)
+    SELECT member_id, MAX(recipient_address), MIN(sent_on), MIN(read_on)
+    FROM #sent
+    WHERE member_id IS NOT NULL
+    GROUP BY member_id;
+    UPDATE #base SET read_on = NULL WHERE read_on >= @until;
+
+    CREATE TABLE #rcp (member_id int, email_address nvarchar(max) NULL, sent_on datetime NULL, read_on datetime NULL, opened int,
+        was_online int, checkins int, reservations int, sub_amount decimal(18, 4) NULL, did_sub int, did_subnew int,
+        purchase_amount decimal(18, 2) NULL, did_purchase int, webshop_amount decimal(18, 2) NULL, did_webshop int);
+    INSERT INTO #rcp (member_id, email_address, sent_on, read_on, opened, was_online, checkins, reservations, sub_amount, did_sub, did_subnew,
+        purchase_amount, did_purchase, webshop_amount, did_webshop)
+    SELECT b.member_id, b.email_address, b.sent_on, b.read_on, CASE WHEN b.read_on IS NULL THEN 0 ELSE 1 END,
+        CASE WHEN EXISTS (SELECT 1 FROM General.STLOGIN l WHERE l.member_id = b.member_id AND l.success = 1
+                          AND l.created_on >= @from AND l.created_on < @until) THEN 1 ELSE 0 END,
+        (SELECT COUNT(*) FROM Member.STMEMBERLOG v WHERE v.member_id = b.member_id AND v.visit_date >= @from AND v.visit_date < @until),
+        (SELECT COUNT(*) FROM Member.STMEMBERSET ms WHERE ms.member_id = b.member_id AND ms.cancelled = 0
+            AND ms.booked_on >= @from AND ms.booked_on < @until),
+        (SELECT SUM(mp.amount) FROM Member.STMEMBERPAY mp WHERE mp.member_id = b.member_id AND mp.deleted IS NULL
+            AND mp.sub_type IN (1, 2) AND mp.created_on >= @from AND mp.created_on < @until),
+        CASE WHEN EXISTS (SELECT 1 FROM Member.STMEMBERPAY mp WHERE mp.member_id = b.member_id AND mp.deleted IS NULL
+                          AND mp.sub_type IN (1, 2) AND mp.created_on >= @from AND mp.created_on < @until) THEN 1 ELSE 0 END,
+        CASE WHEN EXISTS (SELECT 1 FROM Member.STMEMBERPAY mp WHERE mp.member_id = b.member_id AND mp.deleted IS NULL
+                          AND mp.sub_type IN (1, 2) AND mp.created_on >= @from AND mp.created_on < @until)
+              AND NOT EXISTS (SELECT 1 FROM Member.STMEMBERPAY mp WHERE mp.member_id = b.member_id AND mp.deleted IS NULL
+                          AND mp.sub_type IN (1, 2) AND mp.created_on < @from AND (mp.sub_end IS NULL OR mp.sub_end >= CONVERT(date, @from)))
+             THEN 1 ELSE 0 END,
+        (SELECT SUM(bi.amount) FROM Pos.STBILL bi WHERE bi.member_id = b.member_id AND bi.created_on >= @from AND bi.created_on < @until),
+        CASE WHEN EXISTS (SELECT 1 FROM Pos.STBILL bi WHERE bi.member_id = b.member_id AND bi.created_on >= @from AND bi.created_on < @until) THEN 1 ELSE 0 END,
+        (SELECT SUM(o.total_amount) FROM Pos.STSALESORDER o WHERE o.member_id = b.member_id AND o.order_date >= @from AND o.order_date < @until),
+        CASE WHEN EXISTS (SELECT 1 FROM Pos.STSALESORDER o WHERE o.member_id = b.member_id AND o.order_date >= @from AND o.order_date < @until) THEN 1 ELSE 0 END
+    FROM #base b;
+
+    SELECT @subject AS subject, @from AS first_sent, (SELECT MAX(sent_on) FROM #sent) AS last_sent,
+           (SELECT COUNT(*) FROM #sent) AS sent_rows, (SELECT COUNT(*) FROM #rcp) AS members,
+           CASE WHEN EXISTS (SELECT 1 FROM #sent WHERE read_on IS NOT NULL OR message LIKE '%EmailBeacon?id=%') THEN 1 ELSE 0 END AS tracked,
+           (SELECT COUNT(*) FROM #rcp WHERE opened = 1) AS opened,
+           (SELECT COUNT(*) FROM #rcp WHERE opened = 1 AND read_on < DATEADD(hour, 24, sent_on)) AS opened_24h,
+           (SELECT COUNT(*) FROM #rcp WHERE opened = 1 AND read_on < DATEADD(day, 7, sent_on)) AS opened_7d,
+           (SELECT AVG(DATEDIFF(minute, sent_on, read_on)) FROM #rcp WHERE opened = 1) AS avg_open_minutes,
+           @from AS window_from, @to AS window_to;
+
+    SELECT 'ONLINE' AS code, SUM(was_online) AS members, SUM(was_online * opened) AS opened, SUM(was_online * (1 - opened)) AS not_opened, NULL AS amount FROM #rcp
+    UNION ALL SELECT 'CHECKIN', SUM(CASE WHEN checkins > 0 THEN 1 ELSE 0 END), SUM(CASE WHEN checkins > 0 THEN opened ELSE 0 END),
+                     SUM(CASE WHEN checkins > 0 THEN 1 - opened ELSE 0 END), SUM(checkins) FROM #rcp
+    UNION ALL SELECT 'RESERVATION', SUM(CASE WHEN reservations > 0 THEN 1 ELSE 0 END), SUM(CASE WHEN reservations > 0 THEN opened ELSE 0 END),
+                     SUM(CASE WHEN reservations > 0 THEN 1 - opened ELSE 0 END), SUM(reservations) FROM #rcp
+    UNION ALL SELECT 'SUB', SUM(did_sub), SUM(did_sub * opened), SUM(did_sub * (1 - opened)), SUM(sub_amount) FROM #rcp
+    UNION ALL SELECT 'SUBNEW', SUM(did_subnew), SUM(did_subnew * opened), SUM(did_subnew * (1 - opened)), NULL FROM #rcp
+    UNION ALL SELECT 'PURCHASE', SUM(did_purchase), SUM(did_purchase * opened), SUM(did_purchase * (1 - opened)), SUM(purchase_amount) FROM #rcp
+    UNION ALL SELECT 'WEBSHOP', SUM(did_webshop), SUM(did_webshop * opened), SUM(did_webshop * (1 - opened)), SUM(webshop_amount) FROM #rcp;
+
+    IF @include_recipients = 1
+        SELECT r.member_id, LTRIM(RTRIM(ISNULL(m.surname, '') + ' ' + ISNULL(m.name, ''))) AS fullname, r.email_address, r.sent_on, r.read_on,
+               r.was_online, CASE WHEN r.checkins > 0 THEN 1 ELSE 0 END AS did_checkin, CASE WHEN r.reservations > 0 THEN 1 ELSE 0 END AS did_reserve,
+               r.did_sub, r.did_subnew, r.did_purchase, r.did_webshop,
+               ISNULL(r.purchase_amount, 0) + ISNULL(r.webshop_amount, 0) AS spent
+        FROM #rcp r
+        LEFT JOIN Member.STMEMBER m ON m.member_id = r.member_id
+        ORDER BY fullname;
+END
+GO
