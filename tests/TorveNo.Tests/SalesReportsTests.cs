@@ -1,0 +1,135 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Drabezo.TorveNo.BusinessLayer;
+using Drabezo.TorveNo.BusinessLayer.General.Mail;
+using Drabezo.TorveNo.BusinessLayer.Sales;
+using Microsoft.Data.SqlClient;
+using Xunit;
+
+namespace TorveNo.Tests
+{
+    /// <summary>
+    /// The sales timeline with its drill-downs (SalesReports) and the mailing statistics (MailCampaignStats) of 004,
+    /// through the procedures of 006 on the SQL Server stand-in. Each test keeps to its own club and period.
+    /// </summary>
+    [Collection("Database")]
+    public class SalesReportsTests
+    {
+        private readonly ConnectedUser mUser;
+
+        public SalesReportsTests(SqlServerFixture aDatabase)
+        {
+            mUser = new ConnectedUser(aDatabase.ConnectionString, "Tests");
+        }
+
+        private int Insert(string aSql, params object[] aValues)
+        {
+            using (SqlConnection lConnection = mUser.GetConnection())
+            using (var lCommand = new SqlCommand(aSql + "; SELECT CAST(SCOPE_IDENTITY() AS int)", lConnection))
+            {
+                for (int i = 0; i < aValues.Length; i++)
+                    lCommand.Parameters.AddWithValue("@p" + i, aValues[i] ?? DBNull.Value);
+                object lId = lCommand.ExecuteScalar();
+                return lId is int lInt ? lInt : 0;
+            }
+        }
+
+        private int AddMember(string aFirstName, string aName)
+        {
+            using (SqlConnection lConnection = mUser.GetConnection())
+            using (var lCommand = new SqlCommand("DECLARE @id int = (SELECT ISNULL(MAX(member_id), 0) + 1 FROM Member.STMEMBER); "
+                + "INSERT INTO Member.STMEMBER (member_id, name, surname) VALUES (@id, @n, @s); SELECT @id", lConnection))
+            {
+                lCommand.Parameters.AddWithValue("@n", aFirstName);
+                lCommand.Parameters.AddWithValue("@s", aName);
+                return (int)lCommand.ExecuteScalar();
+            }
+        }
+
+        // A club of its own in March 2031: two leads of which one became a member after a tour, and one shift.
+        private (int Type, int Reached, int SignedUp) AddLeads(int aClub)
+        {
+            int lType = Insert("INSERT INTO Sales.STSTEPRESULTTYPE (description) VALUES (@p0)", "Leads 9301");
+            int lCall = Insert("INSERT INTO Sales.STSTEP (description) VALUES (@p0)", "Call 9301");
+            int lTour = Insert("INSERT INTO Sales.STSTEP (description, is_tour_execution) VALUES (@p0, 1)", "Tour 9301");
+            int lReached = Insert("INSERT INTO Sales.STSTEPRESULT (description, result_type, is_reached, is_appointment) VALUES (@p0, @p1, 1, 1)", "Reached 9301", lType);
+            int lSigned = Insert("INSERT INTO Sales.STSTEPRESULT (description, result_type, is_show_up, is_signup) VALUES (@p0, @p1, 1, 1)", "Signed 9301", lType);
+            int lMember = AddMember("Ann", "Lead9301");
+            int lAnn = Insert("INSERT INTO Sales.STSALE (firstname, lastname, owner_id, created_on, prospect_source, member_id) VALUES ('Ann', 'Lead9301', @p2, @p0, 'Web', @p1)", new DateTime(2031, 3, 3), lMember, aClub);
+            int lBob = Insert("INSERT INTO Sales.STSALE (firstname, lastname, owner_id, created_on, prospect_source) VALUES ('Bob', 'Lead9301', @p1, @p0, 'Walk-in')", new DateTime(2031, 3, 4), aClub);
+            Insert("INSERT INTO Sales.STSALESTEP (sale_id, step_id, result_id, finished_date, finished_by_emp_id) VALUES (@p0, @p1, @p2, @p3, 1)", lAnn, lCall, lReached, new DateTime(2031, 3, 3, 10, 0, 0));
+            Insert("INSERT INTO Sales.STSALESTEP (sale_id, step_id, result_id, finished_date, finished_by_emp_id) VALUES (@p0, @p1, @p2, @p3, 1)", lBob, lCall, lReached, new DateTime(2031, 3, 4, 10, 0, 0));
+            Insert("INSERT INTO Sales.STSALESTEP (sale_id, step_id, result_id, finished_date, finished_by_emp_id) VALUES (@p0, @p1, @p2, @p3, 1)", lAnn, lTour, lSigned, new DateTime(2031, 3, 6, 11, 0, 0));
+            Insert("INSERT INTO Member.STMEMBERPAY (member_id, sub_type, sub_begin, amount, created_on, description) VALUES (@p0, 1, @p1, 240, @p1, 'Year 9301')", lMember, new DateTime(2031, 3, 6));
+            Insert("INSERT INTO Employee.STSCHEDULE (emp_id, schedule_type, start_date, stop_date, owner_id, description) VALUES (1, 1, @p0, @p1, @p2, 'Shift 9301')", new DateTime(2031, 3, 3, 9, 0, 0), new DateTime(2031, 3, 3, 13, 30, 0), aClub);
+            return (lType, lReached, lSigned);
+        }
+
+        [Fact]
+        public void SalesReport_CountsTheStepsOfEachResultPerDay_WithPlannedHoursAndTheFunnel()
+        {
+            var lIds = AddLeads(9301);
+            DataTable lReport = new SalesReports(mUser).GetSalesReport(new List<int>(), new List<int> { 9301 }, new List<int>(),
+                new DateTime(2031, 3, 1), new DateTime(2031, 4, 1));
+
+            decimal Total(int aType, int aResult) => lReport.Rows.Cast<DataRow>()
+                .Where(r => Convert.ToInt32(r["result_type"]) == aType && (r["result_id"] == DBNull.Value ? 0 : Convert.ToInt32(r["result_id"])) == aResult && r["cnt"] != DBNull.Value)
+                .Sum(r => Convert.ToDecimal(r["cnt"]));
+            Assert.Equal(3m, Total(lIds.Type, 0));
+            Assert.Equal(2m, Total(lIds.Type, lIds.Reached));
+            Assert.Equal(4.5m, Total(-1, -1));
+            Assert.Equal(2m, Total(-4, -4));
+            Assert.Equal(1m, Total(-5, -51));
+            Assert.Equal(1m, Total(-7, -7));
+        }
+
+        [Fact]
+        public void SalesDrilldowns_ListTheStepsTheMembersAndTheShiftsBehindAFigure()
+        {
+            var lIds = AddLeads(9302);
+            var lReports = new SalesReports(mUser);
+            var lClub = new List<int> { 9302 };
+            DateTime lFrom = new DateTime(2031, 3, 1), lTo = new DateTime(2031, 4, 1);
+
+            DataTable lSteps = lReports.GetLeadsDrilldown(lIds.Type, lIds.Reached, null, lFrom, lTo, lClub, new List<int>());
+            Assert.Equal(new[] { "Ann Lead9301", "Bob Lead9301" }, lSteps.Rows.Cast<DataRow>().Select(r => (string)r["lead_name"]));
+            Assert.Single(lReports.GetLeadsDrilldown(lIds.Type, null, new DateTime(2031, 3, 4), lFrom, lTo, lClub, new List<int>()).Rows);
+
+            DataTable lMembers = lReports.GetInscriptionsDrilldown(lIds.Type, null, null, lFrom, lTo, lClub, new List<int>());
+            Assert.Equal(240m, Convert.ToDecimal(lMembers.Rows.Cast<DataRow>().Single()["subscription_amount"]));
+            Assert.Empty(lReports.GetInscriptionsDrilldown(lIds.Type, null, null, lFrom, lTo, lClub, new List<int>(), "Walk-in").Rows);
+
+            DataTable lShifts = lReports.GetPlannedHoursDrilldown(null, lFrom, lTo, lClub, new List<int>());
+            Assert.Equal("Shift 9301", lShifts.Rows.Cast<DataRow>().Single()["description"]);
+        }
+
+        [Fact]
+        public void MailCampaignStats_CountsRecipientsOpensAndWhatTheyDidAfterwards()
+        {
+            DateTime lSent = new DateTime(2019, 5, 1, 10, 0, 0);
+            int lAnn = AddMember("Ann", "Mail9303");
+            int lBob = AddMember("Bob", "Mail9303");
+            int lFirst = Insert("INSERT INTO Planner.STSENTITEMS (member_id, subject, sent_on, read_on, message) VALUES (@p0, 'Offer+9303', @p1, @p2, @p3)",
+                lAnn, lSent, lSent.AddHours(2), "<img src=\"http://club/api/General/EmailBeacon?id=1\" />");
+            Insert("INSERT INTO Planner.STSENTITEMS (member_id, subject, sent_on) VALUES (@p0, 'Offer+9303', @p1)", lBob, lSent.AddMinutes(1));
+            Insert("INSERT INTO Member.STMEMBERLOG (member_id, visit_date) VALUES (@p0, @p1)", lAnn, lSent.AddDays(1));
+            Insert("INSERT INTO Pos.STBILL (member_id, amount, created_on) VALUES (@p0, 12.5, @p1)", lBob, lSent.AddDays(2));
+
+            var lStats = new MailCampaignStats(mUser);
+            lStats.Load(lFirst, null, true);
+
+            Assert.Equal("Offer 9303", lStats.Subject);
+            Assert.Equal(2, lStats.Members);
+            Assert.True(lStats.Tracked);
+            Assert.Equal(1, lStats.Opened);
+            Assert.Equal(120, lStats.AverageOpenMinutes);
+            var lCheckIn = lStats.Find("CHECKIN");
+            Assert.Equal((1, 1, 0), (lCheckIn.Members, lCheckIn.Opened, lCheckIn.NotOpened));
+            Assert.Equal(12.5m, lStats.Find("PURCHASE").Amount);
+            Assert.Equal(2, lStats.Recipients.Count);
+            Assert.True(lStats.Recipients.Single(r => r.MemberId == lBob).DidPurchase);
+        }
+    }
+}
