@@ -1,7 +1,8 @@
 -- Procedures of the sales timeline (SalesReports of 004, shown by 003's SalesTimelineView and
 -- SalesDrilldownWindow) and of the mailing statistics (MailCampaignStats of 004, shown by 003's
 -- MailStatsPanel). Written from their callers. @todate is the exclusive end of the period; an empty
--- id list means no filter on it.
+-- id list means no filter on it; @prospect_source, @sale_source and @funnel_stage filter the lead
+-- (Sales.STSALE prospect_source, sale_source, status).
 
 -- Results per day: per result type (ischild 0) and result (ischild 1) the finished steps of the
 -- leads of the chosen clubs and employees, and the rows the timeline builds on: -1 planned hours
