@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Drabezo.TorveNo.BusinessLayer;
+using Drabezo.TorveNo.BusinessLayer.General.MonthlyClosing;
 using Microsoft.Data.SqlClient;
 using Xunit;
 
@@ -145,6 +146,52 @@ namespace TorveNo.Tests
             Assert.True(lCodaRead.Single(r => r.line_seq_no == 1).processed);
             Assert.False(lCodaRead.Single(r => r.line_seq_no == 2).processed);
             Assert.False(mUser.BankBatchFactory.GetLines(lSepa).Single().processed);
+        }
+
+        private object Scalar(string aSql, params object[] aArgs)
+        {
+            using (SqlConnection lConnection = mUser.GetConnection())
+            using (var lCommand = new SqlCommand(aSql, lConnection))
+            {
+                for (int i = 0; i < aArgs.Length; i++) lCommand.Parameters.AddWithValue("@p" + i, aArgs[i]);
+                return lCommand.ExecuteScalar();
+            }
+        }
+
+        [Fact]
+        public void SepaSelection_IsCollected_WrittenToTheFile_AndSettled()
+        {
+            Scalar("IF NOT EXISTS (SELECT 1 FROM General.STDBPROFILE WHERE owner = 1) INSERT INTO General.STDBPROFILE (owner, name, active) VALUES (1, 'Club One', 1)");
+            Scalar("UPDATE General.STDBPROFILE SET bank_account_nbr = 'BE68539007547034', bank_bic = 'GKCCBEBB', bank_creditor_id = 'BE12ZZZ0123456789' WHERE owner = 1");
+            int lId = AddMember("Sofie", "Wouters", "sofie@example.org");
+            Scalar("UPDATE Member.STMEMBER SET fin_account_nbr = 'BE71096123456769', fin_company = 'GKCCBEBB', sepa_mandate_id = 'M-1', sepa_signature = '2024-01-02', owner = 1 WHERE member_id = @p0", lId);
+            int lSubId = Convert.ToInt32(Scalar("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, vat) VALUES ('Fitness month', 1, '3', 30, 1, 21); SELECT CAST(SCOPE_IDENTITY() AS int)"));
+            new Member(mUser, lId, false).Subscriptions.AddSubscription(lSubId, 1, 30m, new MemberOptions(0), 0, DateTime.Today, DateTime.Today.AddMonths(1), "", "", 1, "tests", false, null);
+            int lSeq = Convert.ToInt32(Scalar("SELECT MAX(pay_sequence) FROM Member.STMEMBERPAY WHERE member_id = @p0", lId));
+            Scalar("UPDATE Member.STMEMBERPAY SET remainder = 30 WHERE pay_sequence = @p0", lSeq);
+
+            // SubscriptionSepaWindow: preview of the selected lines, batch, file, then marked as paid.
+            var lUser = new ConnectedUser(mUser.ConnectionString, "Tests");
+            Club lClub = lUser.Clubs.FindByClubId(1);
+            var lService = new SepaCollectionService(lUser);
+            var lRequest = new SepaCollectionRequest { OwnerId = 1, PeriodEnd = DateTime.Today, CollectionDate = DateTime.Today.AddDays(3), PosDate = DateTime.Today, BatchName = "Batch 1", Employee = "tests", PosPointId = 1, ReferencePrefix = "", CommentSuffix = "", ClubNameANSI = "Club One" };
+            SepaCollectionPreview lPreview = lService.PreviewSelection(new[] { lSeq }, lRequest);
+            Assert.Equal(30m, Assert.Single(lPreview.Lines).Amount);
+            BankBatch lBatch = lService.CreateSelectionBatch(lClub, lRequest, lPreview);
+            SepaCollectionResult lResult = lService.WriteSelectionBatch(lBatch, lClub, lRequest, lPreview);
+            Assert.Contains("BE71096123456769", System.Text.Encoding.UTF8.GetString(lResult.FileContent));
+            lService.SettleSelectionBatch(lBatch, lClub, lRequest, lPreview, lResult);
+            Assert.Equal(0m, Convert.ToDecimal(Scalar("SELECT remainder FROM Member.STMEMBERPAY WHERE pay_sequence = @p0", lSeq)));
+        }
+
+        [Fact]
+        public void CodaSearch_WithoutATypeChoice_FindsTheClubsBatches()
+        {
+            Scalar("IF NOT EXISTS (SELECT 1 FROM General.STDBPROFILE WHERE owner = 1) INSERT INTO General.STDBPROFILE (owner, name, active) VALUES (1, 'Club One', 1)");
+            BankBatch lBatch = mUser.BankBatchFactory.Add("coda-search", "BE00", "BIC", "", "tests", BankBatch.BankBatchType.BankBatchIn, 1);
+            // CodaSearchView's empty type choice passes -1.
+            var lFound = new ConnectedUser(mUser.ConnectionString, "Tests").BankBatchFactory.Search(DateTime.Today.AddDays(-1), DateTime.Today, 1, -1);
+            Assert.Contains(lFound, r => r.batch_id == lBatch.Id);
         }
     }
 }

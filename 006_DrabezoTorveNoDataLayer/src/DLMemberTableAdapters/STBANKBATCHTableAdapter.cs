@@ -294,7 +294,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByDates(DLMember.STBANKBATCHDataTable dataTable, global::System.DateTime @from, global::System.DateTime to, int owner_id, int batch_type) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STBANKBATCH WHERE ([created_on] >= @from) AND ([created_on] < DATEADD(day, 1, CONVERT(date, @to))) AND ([owner_id] = @owner_id) AND ([batch_type] = @batch_type)", "@from", @from, "@to", to, "@owner_id", owner_id, "@batch_type", batch_type));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STBANKBATCH WHERE ([created_on] >= @from) AND ([created_on] < DATEADD(day, 1, CONVERT(date, @to))) AND (@owner_id = 0 OR [owner_id] = @owner_id) AND (@batch_type <= 0 OR [batch_type] = @batch_type)", "@from", @from, "@to", to, "@owner_id", owner_id, "@batch_type", batch_type));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
