@@ -702,6 +702,15 @@ namespace SqlServerStandIn
                     // TOP n PERCENT (views write TOP 100 PERCENT to allow ORDER BY): no limit
                     if (!top.Percent) _t.AddAppend(node.LastTokenIndex, () => " LIMIT (" + _t.EmitFragment(top.Expression) + ")");
                 }
+                // ORDER BY name that SQL Server binds to a select-list column first (a.created_on): qualify it as that column
+                foreach (var e in node.OrderByClause?.OrderByElements ?? new List<ExpressionWithSortOrder>())
+                {
+                    if (!(e.Expression is ColumnReferenceExpression c) || c.MultiPartIdentifier?.Identifiers.Count != 1) continue;
+                    string name = c.MultiPartIdentifier.Identifiers[0].Value;
+                    var hits = node.SelectElements.OfType<SelectScalarExpression>().Where(x => x.ColumnName == null && x.Expression is ColumnReferenceExpression r
+                        && r.MultiPartIdentifier?.Identifiers.Count >= 2 && r.MultiPartIdentifier.Identifiers.Last().Value.Equals(name, StringComparison.OrdinalIgnoreCase)).ToList();
+                    if (hits.Count == 1) _t.Add(c.FirstTokenIndex, c.LastTokenIndex, () => _t.EmitFragment(hits[0].Expression));
+                }
                 if (node.OffsetClause != null)
                 {
                     var o = node.OffsetClause;

@@ -193,5 +193,16 @@ namespace TorveNo.Tests
             var lFound = new ConnectedUser(mUser.ConnectionString, "Tests").BankBatchFactory.Search(DateTime.Today.AddDays(-1), DateTime.Today, 1, -1);
             Assert.Contains(lFound, r => r.batch_id == lBatch.Id);
         }
+
+        [Fact]
+        public void BillsAndPayments_FindTheBillAndItsPayment()
+        {
+            Bill lBill = mUser.BillFactory.AddNewBill(5m, AddMember("Bea", "Claes", "bea@example.org"), 1, 1, "tests");
+            lBill.InsertItem(5m, "tests", 1, DateTime.Today, null, "", 1, null);
+            // BillsAndPaymentsView: the bill search and the payment search of one bill.
+            var lFilters = new[] { new FilterKeyValueOperator("BILLID", lBill.Id, FilterOperatorType.Equals) };
+            Assert.Single(SearchQueries.Bills(mUser, 1, lFilters));
+            Assert.Equal(5m, Assert.Single(SearchQueries.BillItems(mUser, 1, lFilters)).amount);
+        }
     }
 }
