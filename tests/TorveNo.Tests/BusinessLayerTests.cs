@@ -158,6 +158,34 @@ namespace TorveNo.Tests
             }
         }
 
+        /// <summary>A month subscription of 30 for the member; returns its unpaid line (pay sequence).</summary>
+        private int AddOpenSubscriptionLine(int aMemberId)
+        {
+            int lSubId = Convert.ToInt32(Scalar("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, vat) VALUES ('Fitness month', 1, '3', 30, 1, 21); SELECT CAST(SCOPE_IDENTITY() AS int)"));
+            new Member(mUser, aMemberId, false).Subscriptions.AddSubscription(lSubId, 1, 30m, new MemberOptions(0), 0, DateTime.Today, DateTime.Today.AddMonths(1), "", "", 1, "tests", false, null);
+            int lSeq = Convert.ToInt32(Scalar("SELECT MAX(pay_sequence) FROM Member.STMEMBERPAY WHERE member_id = @p0", aMemberId));
+            Scalar("UPDATE Member.STMEMBERPAY SET remainder = 30 WHERE pay_sequence = @p0", lSeq);
+            return lSeq;
+        }
+
+        [Fact]
+        public void CodaImport_PaysTheSubscriptionItsStructuredMessageNames()
+        {
+            Scalar("IF NOT EXISTS (SELECT 1 FROM General.STDBPROFILE WHERE owner = 1) INSERT INTO General.STDBPROFILE (owner, name, active) VALUES (1, 'Club One', 1)");
+            Scalar("UPDATE General.STDBPROFILE SET bank_account_nbr = 'BE68539007547034', bank_bic = 'GKCCBEBB', bank_creditor_id = 'BE12ZZZ0123456789' WHERE owner = 1");
+            int lSeq = AddOpenSubscriptionLine(AddMember("Koen", "Peeters", "koen@example.org"));
+            // One CODA movement of 30.000 with structured message 101 + the line's +++.../.../...+++ digits.
+            string lMessage = ClubUtilities.CalculatedStructuredMsg(lSeq).Replace("+", "").Replace("/", "");
+            string lCoda = "0000012\n21000100000" + new string(' ', 20) + "0000000000030000" + DateTime.Today.ToString("ddMMyy") + "001500001101" + lMessage + "\n";
+
+            // CodaSearchView's import: the file becomes an incoming batch, which is processed.
+            var lUser = new ConnectedUser(mUser.ConnectionString, "Tests");
+            BankBatch lBatch = lUser.BankBatchFactory.Add("coda-1.cod", lUser.Clubs.FindByClubId(1), "tests", BankBatch.BankBatchType.BankBatchIn);
+            lBatch.UpdateFileContent(lCoda);
+            Assert.Single(lBatch.Process("Import CODA").PaidLines);
+            Assert.Equal(0m, Convert.ToDecimal(Scalar("SELECT remainder FROM Member.STMEMBERPAY WHERE pay_sequence = @p0", lSeq)));
+        }
+
         [Fact]
         public void SepaSelection_IsCollected_WrittenToTheFile_AndSettled()
         {
@@ -165,10 +193,7 @@ namespace TorveNo.Tests
             Scalar("UPDATE General.STDBPROFILE SET bank_account_nbr = 'BE68539007547034', bank_bic = 'GKCCBEBB', bank_creditor_id = 'BE12ZZZ0123456789' WHERE owner = 1");
             int lId = AddMember("Sofie", "Wouters", "sofie@example.org");
             Scalar("UPDATE Member.STMEMBER SET fin_account_nbr = 'BE71096123456769', fin_company = 'GKCCBEBB', sepa_mandate_id = 'M-1', sepa_signature = '2024-01-02', owner = 1 WHERE member_id = @p0", lId);
-            int lSubId = Convert.ToInt32(Scalar("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, vat) VALUES ('Fitness month', 1, '3', 30, 1, 21); SELECT CAST(SCOPE_IDENTITY() AS int)"));
-            new Member(mUser, lId, false).Subscriptions.AddSubscription(lSubId, 1, 30m, new MemberOptions(0), 0, DateTime.Today, DateTime.Today.AddMonths(1), "", "", 1, "tests", false, null);
-            int lSeq = Convert.ToInt32(Scalar("SELECT MAX(pay_sequence) FROM Member.STMEMBERPAY WHERE member_id = @p0", lId));
-            Scalar("UPDATE Member.STMEMBERPAY SET remainder = 30 WHERE pay_sequence = @p0", lSeq);
+            int lSeq = AddOpenSubscriptionLine(lId);
 
             // SubscriptionSepaWindow: preview of the selected lines, batch, file, then marked as paid.
             var lUser = new ConnectedUser(mUser.ConnectionString, "Tests");
