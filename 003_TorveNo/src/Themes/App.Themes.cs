@@ -11,14 +11,14 @@ namespace TorveNo
             "NODESEARCHCAL", "NODESEARCHRESERVATION", "NodeSearchCheckIn", "btnAdd", "btnCancel", "btnCheckIn",
             "btnCustomize", "btnMail", "btnNewMember", "btnOpen", "btnPrint", "btnRemove", "btnRetry", "btnSave",
             "btnSearch", "btnWelcomeOk", "hdrmemberid", "hdrname", "hdrsequenceno", "hdrstartime", "htxtWelcome",
-            "htxtWhatsGoingOn", "lblCashRegister", "lblCheckIn", "lblCreateInvoice", "lblNothingToShow", "lblOptions", "lblOurServices", "lblPayMethod", "lblPrint",
+            "htxtWhatsGoingOn", "lblCashRegister", "lblCheckIn", "lblCreateInvoice", "lblInvoicerelation", "lblNothingToShow", "lblOptions", "lblOurServices", "lblPayMethod", "lblPrint",
             "lblRestoreDefaults", "lblRevenueGroup", "lblSaleId", "lblSearchSaleSteps", "lblTodayForYou", "lblWelcome",
             "lblamountcharged", "lblarticles", "lblbookedon", "lblbulkupdate", "lblcalendars", "lblcancelled",
             "lblcancelledon", "lblclub", "lblcost", "lblcreatedon", "lblcustomer", "lbldate", "lblday",
             "lbldescription", "lblemail", "lblemployee", "lblend", "lblfinishedby", "lblfinisheddate", "lblinvoice",
             "lblmemberid", "lblmessage", "lblnote", "lblorder", "lblorderid", "lblorigin", "lblperiod",
             "lblplanneddate", "lblplannedfor", "lblpresent", "lblprice", "lblquantity", "lblreference",
-            "lblreservations", "lblresult", "lblrevenue", "lblroom", "lblshortcode", "lblsportlocation", "lblstep",
+            "lblremainder", "lblreservations", "lblresult", "lblrevenue", "lblroom", "lblshortcode", "lblsportlocation", "lblstatus", "lblstep",
             "lblsubscription", "lbltime", "lbltotal", "lbltype", "lblunachiever", "lblvisitdate", "msgLoadFailed"
         };
 
