@@ -11,7 +11,7 @@ namespace TorveNo
             "NODESEARCHCAL", "NODESEARCHRESERVATION", "NodeSearchCheckIn", "btnAdd", "btnCancel", "btnCheckIn",
             "btnCustomize", "btnMail", "btnNewMember", "btnOpen", "btnPrint", "btnRemove", "btnRetry", "btnSave",
             "btnSearch", "btnWelcomeOk", "hdrmemberid", "hdrname", "hdrsequenceno", "hdrstartime", "htxtWelcome",
-            "htxtWhatsGoingOn", "lblCashRegister", "lblCheckIn", "lblCreateInvoice", "lblInvoicerelation", "lblNothingToShow", "lblOptions", "lblOurServices", "lblPayMethod", "lblPrint",
+            "htxtWhatsGoingOn", "lblCashRegister", "lblCheckIn", "lblCreateInvoice", "lblCredit", "lblInvoicerelation", "lblNothingToShow", "lblOptions", "lblOurServices", "lblPayMethod", "lblPrint",
             "lblRestoreDefaults", "lblRevenueGroup", "lblSaleId", "lblSearchSaleSteps", "lblTodayForYou", "lblWelcome",
             "lblamountcharged", "lblarticles", "lblbookedon", "lblbulkupdate", "lblcalendars", "lblcancelled",
             "lblcancelledon", "lblclub", "lblcost", "lblcreatedon", "lblcustomer", "lbldate", "lblday",
