@@ -43,6 +43,11 @@ namespace Drabezo.TorveNo.BusinessLayer
             ConnectedUser = aConnectedUser;
             DLEmployee.STEMPDataTable lTable = new DLEmployee.STEMPDataTable();
             _row = lTable.NewSTEMPRow();
+            // The columns the table holds as not null start as the database fills them: no rights, no visit yet.
+            foreach (System.Data.DataColumn lColumn in lTable.Columns)
+                if (!lColumn.AllowDBNull && !lColumn.AutoIncrement && _row.IsNull(lColumn))
+                    _row[lColumn] = lColumn.DataType == typeof(string) ? string.Empty
+                        : lColumn.DataType == typeof(DateTime) ? new DateTime(1900, 1, 1) : Convert.ChangeType(0, lColumn.DataType);
             _row.active = true;
             _row.created_on = aConnectedUser.Now;
         }

@@ -330,14 +330,14 @@ CREATE TABLE [Employee].[STROSTERPATTERN] (
 GO
 
 CREATE TABLE [Employee].[STROSTERPATTERNBLOCK] (
-    [pattern_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [pattern_id] int NOT NULL,
     [week_no] int NULL,
     [day_no] int NULL,
     [is_break] bit NOT NULL DEFAULT ((0)),
     [start_min] int NULL,
     [end_min] int NULL,
     [memo] nvarchar(250) NULL,
-    [bookable] nvarchar(250) NULL
+    [bookable] bit NOT NULL DEFAULT ((1))
 );
 GO
 

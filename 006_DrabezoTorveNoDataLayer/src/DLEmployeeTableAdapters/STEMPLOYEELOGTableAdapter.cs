@@ -279,19 +279,19 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByDateRange(DLEmployee.STEMPLOYEELOGDataTable dataTable, global::System.DateTime @from, global::System.DateTime to) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPLOYEELOG WHERE ([check_out] >= @from) AND ([check_out] < DATEADD(day, 1, CONVERT(date, @to)))", "@from", @from, "@to", to));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPLOYEELOG WHERE ([visit_date] >= @from) AND ([visit_date] < DATEADD(day, 1, CONVERT(date, @to)))", "@from", @from, "@to", to));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByEmpId(DLEmployee.STEMPLOYEELOGDataTable dataTable, int emp_id, global::System.DateTime @from, global::System.DateTime to) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPLOYEELOG WHERE ([check_out] >= @from) AND ([check_out] < DATEADD(day, 1, CONVERT(date, @to))) AND ([emp_id] = @emp_id)", "@emp_id", emp_id, "@from", @from, "@to", to));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Employee.STEMPLOYEELOG WHERE ([visit_date] >= @from) AND ([visit_date] < DATEADD(day, 1, CONVERT(date, @to))) AND ([emp_id] = @emp_id)", "@emp_id", emp_id, "@from", @from, "@to", to));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int emp_id, global::System.DateTime checkin, global::System.DateTime? checkout, string check_in_point_name, int check_in_point_id, int owner_id, string empty, string p7) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Employee.STEMPLOYEELOG ([emp_id], [owner_id]) VALUES (@emp_id, @owner_id)", "@emp_id", emp_id, "@checkin", checkin, "@checkout", checkout, "@check_in_point_name", check_in_point_name, "@check_in_point_id", check_in_point_id, "@owner_id", owner_id, "@empty", empty, "@p7", p7));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Employee.STEMPLOYEELOG ([emp_id], [visit_date], [check_out], [checkin_point_name], [owner_id], [checkin_message]) VALUES (@emp_id, @checkin, @checkout, @check_in_point_name, @owner_id, @empty)", "@emp_id", emp_id, "@checkin", checkin, "@checkout", checkout, "@check_in_point_name", check_in_point_name, "@check_in_point_id", check_in_point_id, "@owner_id", owner_id, "@empty", empty, "@p7", p7));
         }
 
     }
