@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Drabezo.TorveNo.BusinessLayer;
+using Microsoft.Data.SqlClient;
+using Xunit;
+
+namespace TorveNo.Tests
+{
+    /// <summary>
+    /// The desktop's staff and planner jobs behind the logon: employee record, worked time, fixed rosters and
+    /// calendars, through 004 on the SQL Server stand-in.
+    /// </summary>
+    [Collection("Database")]
+    public class StaffPlannerTests
+    {
+        private readonly ConnectedUser mUser;
+
+        public StaffPlannerTests(SqlServerFixture aDatabase)
+        {
+            mUser = new ConnectedUser(aDatabase.ConnectionString, "Tests");
+        }
+
+        private int Scalar(string aSql, params (string, object)[] aParameters)
+        {
+            using (SqlConnection lConnection = mUser.GetConnection())
+            using (var lCommand = new SqlCommand(aSql + "; SELECT CAST(SCOPE_IDENTITY() AS int)", lConnection))
+            {
+                foreach (var (lName, lValue) in aParameters) lCommand.Parameters.AddWithValue(lName, lValue);
+                return (int)lCommand.ExecuteScalar();
+            }
+        }
+
+        /// <summary>An employee with every right, signed in at club 1, as after the employee login.</summary>
+        private Employee SignedInManager()
+        {
+            using (SqlConnection lConnection = mUser.GetConnection())
+            using (var lCommand = new SqlCommand("IF NOT EXISTS (SELECT 1 FROM General.STDBPROFILE WHERE owner = 1) INSERT INTO General.STDBPROFILE (owner, name, active, country) VALUES (1, 'Club', 1, 'BE')", lConnection))
+                lCommand.ExecuteNonQuery();
+            int lAccess = Scalar("INSERT INTO Employee.STACCESS (access_level, description) VALUES (@l, 'Manager')", ("@l", new string('1', 200)));
+            int lId = Scalar("INSERT INTO Employee.STEMP (name, firstname, barcode, active, access_id) VALUES ('Manager', 'Mia', @b, 1, @a)",
+                ("@b", "MGR" + lAccess), ("@a", lAccess));
+            mUser.Clubs = null;
+            mUser.CurrentClub = mUser.Clubs?.FindByClubId(1) ?? new Club(mUser, 1);
+            mUser.Employees = null;
+            mUser.CurrentEmployee = mUser.Employees.FindById(lId);
+            return mUser.CurrentEmployee;
+        }
+
+        [Fact]
+        public void NewEmployee_IsSaved_AndItsWorkedTimeIsListedForItsDay()
+        {
+            Employee lManager = SignedInManager();
+            // EmployeeViewModel.Save on a new record.
+            var lResult = mUser.EmployeeFactory.AddEmployee(null, "", "Jan", "Smet", "Kerkstraat 1", "9000", "Gent", new DateTime(1990, 1, 1),
+                "", "0470000000", "jan.smet@example.org", "", "nl", 0, GenderType.Male, lManager, true, 1);
+            Assert.True(lResult.ReturnCode == ReturnCodes.NoError, lResult.Message);
+            int lId = lResult.BusinessObjectCreated.Id;
+            Assert.Equal("Smet", new Employee(mUser, lId).Name);
+
+            // EmployeeViewModel.SaveTimeLines adds a line, LoadTime lists the period.
+            DateTime lIn = DateTime.Today.AddHours(9);
+            new EmployeePresences(mUser, lId).AddPresence(lIn, lIn.AddHours(8), "", 0, 1, "early shift");
+            EmployeePresence lLine = Assert.Single(new EmployeePresences(mUser, lId, DateTime.Today, DateTime.Today.AddDays(1)));
+            Assert.Equal(lIn, lLine.CheckIn);
+            Assert.Equal("early shift", lLine.Message);
+        }
+
+        [Fact]
+        public void FixedRoster_IsSavedWithItsShifts()
+        {
+            Employee lManager = SignedInManager();
+            // RosterPatternEditWindow.Save, then RosterPatternsWindow lists it with its blocks.
+            var lPattern = new RosterPatternModel
+            {
+                EmployeeId = lManager.Id, OwnerId = 1, Name = "Mornings", StartDate = RosterPatternFactory.MondayOf(DateTime.Today), CycleWeeks = 1,
+                Blocks = { new RosterPatternBlockModel { Week = 1, Day = 1, StartMinutes = 540, EndMinutes = 720 },
+                           new RosterPatternBlockModel { Week = 1, Day = 3, StartMinutes = 540, EndMinutes = 720, Bookable = false } }
+            };
+            mUser.RosterPatternFactory.Save(lPattern, lPattern.StartDate, lManager.FullName);
+
+            RosterPatternModel lSaved = mUser.RosterPatternFactory.GetPatterns(lManager.Id, false, true).Single();
+            Assert.Equal(new[] { 1, 3 }, lSaved.Blocks.Select(b => b.Day));
+            Assert.False(lSaved.Blocks[1].Bookable);
+        }
+
+        [Fact]
+        public void NewCalendar_KeepsItsName_AndItsActivitiesCanBeRemoved()
+        {
+            Employee lManager = SignedInManager();
+            // CalendarGroupWindow saves a new calendar.
+            new CalendarGroup(mUser, 0) { Description = "Studio", OwnerId = 1 }.Update(lManager.FullName);
+            int lGroupId = new CalendarGroupFactory(mUser).GetLastId(1);
+            var lGroup = new CalendarGroup(mUser, lGroupId);
+            Assert.Equal("Studio", lGroup.Description);
+
+            // The planner adds an activity and removes it again.
+            DateTime lStart = DateTime.Today.AddDays(2).AddHours(10);
+            new CalendarItem(mUser, 0, lStart, lStart.AddHours(1), "Yoga", "", 10, 10, false, null, "", 0, null, null, 0m, lGroup).Update(lManager.FullName);
+            var lFeed = new PlannerCalendarFeed(mUser);
+            PlannerFeedItem lItem = Assert.Single(lFeed.LoadActivities(lGroup, DateTime.Today, DateTime.Today.AddDays(7)));
+            lFeed.Delete(new CalendarItem(mUser, lItem.Item.Id, 0), lGroup, lManager.FullName);
+            Assert.Empty(lFeed.LoadActivities(lGroup, DateTime.Today, DateTime.Today.AddDays(7)));
+        }
+    }
+}
