@@ -702,6 +702,16 @@ namespace SqlServerStandIn
                     // TOP n PERCENT (views write TOP 100 PERCENT to allow ORDER BY): no limit
                     if (!top.Percent) _t.AddAppend(node.LastTokenIndex, () => " LIMIT (" + _t.EmitFragment(top.Expression) + ")");
                 }
+                // ORDER BY a bare name that the select list shows as one qualified column: SQL Server sorts by that
+                // output column, where SQLite would find the name in several joined tables.
+                foreach (var order in node.OrderByClause?.OrderByElements ?? (IList<ExpressionWithSortOrder>)new List<ExpressionWithSortOrder>())
+                {
+                    if (!(order.Expression is ColumnReferenceExpression bare) || bare.MultiPartIdentifier?.Identifiers.Count != 1) continue;
+                    string name = bare.MultiPartIdentifier.Identifiers[0].Value;
+                    var shown = node.SelectElements.OfType<SelectScalarExpression>().Where(e => e.ColumnName == null && e.Expression is ColumnReferenceExpression r
+                        && r.MultiPartIdentifier?.Identifiers.Count > 1 && r.MultiPartIdentifier.Identifiers.Last().Value.Equals(name, StringComparison.OrdinalIgnoreCase)).ToList();
+                    if (shown.Count == 1) _t.Add(bare.FirstTokenIndex, bare.LastTokenIndex, () => _t.EmitFragment(shown[0].Expression));
+                }
                 if (node.OffsetClause != null)
                 {
                     var o = node.OffsetClause;

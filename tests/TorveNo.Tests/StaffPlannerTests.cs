@@ -102,5 +102,29 @@ namespace TorveNo.Tests
             lFeed.Delete(new CalendarItem(mUser, lItem.Item.Id, 0), lGroup, lManager.FullName);
             Assert.Empty(lFeed.LoadActivities(lGroup, DateTime.Today, DateTime.Today.AddDays(7)));
         }
+
+        [Fact]
+        public void ReservationSearch_FindsAMembersBooking()
+        {
+            Employee lManager = SignedInManager();
+            new CalendarGroup(mUser, 0) { Description = "Courts", OwnerId = 1 }.Update(lManager.FullName);
+            var lGroup = new CalendarGroup(mUser, new CalendarGroupFactory(mUser).GetLastId(1));
+            DateTime lStart = DateTime.Today.AddDays(1).AddHours(18);
+            new CalendarItem(mUser, 0, lStart, lStart.AddHours(1), "Spinning", "", 10, 10, false, null, "", 0, null, null, 0m, lGroup).Update(lManager.FullName);
+            int lCalId = new PlannerCalendarFeed(mUser).LoadActivities(lGroup, DateTime.Today, DateTime.Today.AddDays(7)).Single().Item.Id;
+            int? lMemberId = null;
+            mUser.MemberFactory.AddMember(ref lMemberId, "", "Els", "Peeters", "Markt 1", "9000", "Gent", new DateTime(1985, 3, 1),
+                "", "0470000001", "els.peeters@example.org", "", "nl", GenderType.Female, "tests", 1);
+            Scalar("INSERT INTO Member.STMEMBERSET (member_id, quantity, cal_id, start_date, stop_date) VALUES (@m, 1, @c, @s, @e)",
+                ("@m", lMemberId.Value), ("@c", lCalId), ("@s", lStart), ("@e", lStart.AddHours(1)));
+
+            // ReservationSearchViewModel.PrepareQuery with a member number.
+            var lRows = SearchQueries.Reservations(mUser, new List<FilterKeyValueOperator>
+            {
+                new FilterKeyValueOperator("MEMBERID", lMemberId.Value, FilterOperatorType.Equals),
+                new FilterKeyValueOperator("CANCELLED", 0, FilterOperatorType.Equals)
+            });
+            Assert.Equal(lCalId, Assert.Single(lRows).cal_id);
+        }
     }
 }
