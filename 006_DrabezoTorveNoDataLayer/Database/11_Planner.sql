@@ -427,7 +427,7 @@ CREATE TABLE [Planner].[STMULTISETPOSITEM] (
     [amount] decimal(18, 4) NULL,
     [item_id] int NOT NULL,
     [multi_set_id] int NOT NULL,
-    [id] int NULL,
+    [id] int IDENTITY(1,1) NOT NULL,
     PRIMARY KEY ([multi_set_id], [item_id])
 );
 GO
@@ -607,7 +607,7 @@ CREATE TABLE [Planner].[STSET] (
     [web_visible] bit NOT NULL DEFAULT ((1)),
     [web_title] nvarchar(250) NULL,
     [web_note] nvarchar(max) NULL,
-    [program_id] int NULL,
+    [program_id] int IDENTITY(1,1) NOT NULL,
     [auto_cancel_minutes] int NULL,
     [popup_type] int NULL,
     [popup_question] nvarchar(250) NULL,

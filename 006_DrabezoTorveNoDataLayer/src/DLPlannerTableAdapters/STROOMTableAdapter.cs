@@ -297,7 +297,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByOwnerId(DLPlanner.STROOMDataTable dataTable, int owner_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STROOM WHERE ([owner_id] = @owner_id)", "@owner_id", owner_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STROOM WHERE ([owner_id] = @owner_id) OR ([owner_id] = 0)", "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
