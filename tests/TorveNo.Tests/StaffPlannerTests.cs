@@ -126,5 +126,48 @@ namespace TorveNo.Tests
             });
             Assert.Equal(lCalId, Assert.Single(lRows).cal_id);
         }
+
+        [Fact]
+        public void RoomAddedAtTheClub_IsListedAgainInItsRoomsWindow()
+        {
+            SignedInManager();
+            // RoomWindow: Rooms of the current club, a new row named, saved.
+            var lRooms = new Rooms(mUser, 0, mUser.CurrentClub.Id);
+            lRooms.AddNew().Description = "Studio B";
+            lRooms.Update();
+            Assert.Contains(new Rooms(mUser, 0, mUser.CurrentClub.Id), r => r.Description == "Studio B");
+        }
+
+        [Fact]
+        public void NewActivity_IsSavedWithItsStatusPrices_AndReopensById()
+        {
+            Employee lManager = SignedInManager();
+            // ActivityProgramViewModel.Save: the record first, then the reductions per member status.
+            var lActivity = new Activity(mUser) { SetId = "BODYPUMP", Maximum = 20, DurationMinutes = 45, Active = true, OwnerId = 1, Cost1 = 9m };
+            lActivity.Update(lManager.FullName);
+            var lStatuses = new ActivityStatuses(mUser, "BODYPUMP");
+            var lStudent = lStatuses.AddNew();
+            lStudent.StatusId = 2;
+            lStudent.ReductionPercentage = 20m;
+            lStatuses.Update();
+
+            Assert.Equal("BODYPUMP", new Activity(mUser, lActivity.Id).SetId);
+            Assert.Equal(20m, new ActivityStatuses(mUser, "BODYPUMP").FindById(2).ReductionPercentage);
+        }
+
+        [Fact]
+        public void Arrangement_KeepsItsActivitiesAndArticles()
+        {
+            Employee lManager = SignedInManager();
+            // MultiActivityViewModel.Save: the record, then its lines.
+            var lArrangement = new MultiActivity(mUser) { Description = "Summer camp", TotalDays = 5, Cost1 = 120m };
+            lArrangement.Update(lManager.FullName);
+            lArrangement.UpdateLines(new[] { new MultiActivity.ActivityLine { SetId = "TENNIS", Quantity = 5, DurationMinutes = 60, Cost = 20m, Vat = 6m } },
+                new[] { new MultiActivity.PosItemLine { ItemId = 31, Amount = 15m } });
+
+            var lSaved = new MultiActivity(mUser, lArrangement.Id);
+            Assert.Equal("TENNIS", Assert.Single(lSaved.GetActivityLines()).SetId);
+            Assert.Equal(31, Assert.Single(lSaved.GetPosItemLines()).ItemId);
+        }
     }
 }

@@ -261,14 +261,14 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillById(DLPlanner.STSETSTATUSDataTable dataTable, string set_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSETSTATUS WHERE ([STATUS_id] = @set_id)", "@set_id", set_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSETSTATUS WHERE ([set_id] = @set_id)", "@set_id", set_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLPlanner.STSETSTATUSDataTable GetDataById(string set_id) {
             DLPlanner.STSETSTATUSDataTable dataTable = new DLPlanner.STSETSTATUSDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSETSTATUS WHERE ([STATUS_id] = @set_id)", "@set_id", set_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSETSTATUS WHERE ([set_id] = @set_id)", "@set_id", set_id));
             return dataTable;
         }
 
