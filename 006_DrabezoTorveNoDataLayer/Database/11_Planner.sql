@@ -212,8 +212,9 @@ CREATE TABLE [Planner].[STCALENDARGROUPROOM] (
 GO
 
 CREATE TABLE [Planner].[STCALENDARGROUPSET] (
-    [cal_group_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [set_id] nvarchar(250) NULL
+    [cal_group_id] int NOT NULL,
+    [set_id] nvarchar(250) NOT NULL,
+    PRIMARY KEY ([cal_group_id], [set_id])
 );
 GO
 
@@ -642,8 +643,9 @@ CREATE TABLE [Planner].[STSETCALENDARITEM] (
 GO
 
 CREATE TABLE [Planner].[STSETEMP] (
-    [set_id] nvarchar(250) NOT NULL PRIMARY KEY,
-    [emp_id] int NULL
+    [set_id] nvarchar(250) NOT NULL,
+    [emp_id] int NOT NULL,
+    PRIMARY KEY ([set_id], [emp_id])
 );
 GO
 
@@ -683,8 +685,9 @@ CREATE TABLE [Planner].[STSETMULTISET] (
 GO
 
 CREATE TABLE [Planner].[STSETOPTION] (
-    [option_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [set_id] int NULL
+    [set_id] nvarchar(250) NOT NULL,
+    [option_id] int NOT NULL,
+    PRIMARY KEY ([set_id], [option_id])
 );
 GO
 
@@ -715,8 +718,9 @@ CREATE TABLE [Planner].[STSETRATING] (
 GO
 
 CREATE TABLE [Planner].[STSETROOM] (
-    [set_id] nvarchar(250) NOT NULL PRIMARY KEY,
-    [room_id] int NULL
+    [set_id] nvarchar(250) NOT NULL,
+    [room_id] int NOT NULL,
+    PRIMARY KEY ([set_id], [room_id])
 );
 GO
 
@@ -740,8 +744,9 @@ CREATE TABLE [Planner].[STSETSTATUS] (
 GO
 
 CREATE TABLE [Planner].[STSETSUB] (
-    [sub_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [set_id] int NULL
+    [set_id] nvarchar(250) NOT NULL,
+    [sub_id] int NOT NULL,
+    PRIMARY KEY ([set_id], [sub_id])
 );
 GO
 

@@ -158,7 +158,7 @@ GO
 
 CREATE TABLE [Employee].[STEMPABSENCE] (
     [absence_status] int NULL,
-    [absence_id] int NULL,
+    [absence_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [absence_part] int NULL,
     [absence_sub] int NULL,
     [absence_type] int NULL,
@@ -180,7 +180,7 @@ CREATE TABLE [Employee].[STEMPCHANGELOG] (
     [changed_on] datetime NULL,
     [emp_id] int NULL,
     [field_key] nvarchar(250) NULL,
-    [log_id] int NULL,
+    [log_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [new_value] nvarchar(250) NULL,
     [old_value] nvarchar(250) NULL,
     [owner_id] int NULL
@@ -223,7 +223,7 @@ CREATE TABLE [Employee].[STEMPLEAVE] (
     [created_by] int NULL,
     [created_on] datetime NULL DEFAULT (getdate()),
     [emp_id] int NULL,
-    [leave_id] int NULL,
+    [leave_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [leave_year] int NULL,
     [owner_id] int NULL
 );

@@ -1927,9 +1927,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSETROOMRow FindByset_id(string set_id) {
+            public STSETROOMRow FindByset_idroom_id(string set_id, int room_id) {
                 return ((STSETROOMRow)(this.Rows.Find(new object[] {
-                            set_id})));
+                            set_id,
+                            room_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -1961,7 +1962,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnroom_id = new global::System.Data.DataColumn("room_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnroom_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnset_id}, true));
+                            this.columnset_id,
+                            this.columnroom_id}, true));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -2154,9 +2156,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSETEMPRow FindByset_id(string set_id) {
+            public STSETEMPRow FindByset_idemp_id(string set_id, int emp_id) {
                 return ((STSETEMPRow)(this.Rows.Find(new object[] {
-                            set_id})));
+                            set_id,
+                            emp_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -2188,7 +2191,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnemp_id = new global::System.Data.DataColumn("emp_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnemp_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnset_id}, true));
+                            this.columnset_id,
+                            this.columnemp_id}, true));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -12148,9 +12152,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STCALENDARGROUPSETRow FindBycal_group_id(int cal_group_id) {
+            public STCALENDARGROUPSETRow FindBycal_group_idset_id(int cal_group_id, string set_id) {
                 return ((STCALENDARGROUPSETRow)(this.Rows.Find(new object[] {
-                            cal_group_id})));
+                            cal_group_id,
+                            set_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -12182,12 +12187,10 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnset_id = new global::System.Data.DataColumn("set_id", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnset_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columncal_group_id}, true));
-                this.columncal_group_id.AutoIncrement = true;
-                this.columncal_group_id.AutoIncrementSeed = -1;
-                this.columncal_group_id.AutoIncrementStep = -1;
+                            this.columncal_group_id,
+                            this.columnset_id}, true));
                 this.columncal_group_id.AllowDBNull = false;
-                this.columncal_group_id.Unique = true;
+                this.columnset_id.AllowDBNull = false;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

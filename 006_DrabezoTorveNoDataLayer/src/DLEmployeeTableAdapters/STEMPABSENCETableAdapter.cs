@@ -134,6 +134,20 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
             tableMapping.ColumnMappings.Add("requested_via", "requested_via");
             tableMapping.ColumnMappings.Add("to_date", "to_date");
             this._adapter.TableMappings.Add(tableMapping);
+            // An absence is added and decided through the row: the id is the database's, every other column is written.
+            string[] lColumns = { "absence_status", "absence_part", "absence_sub", "absence_type", "created_by", "created_on", "decided_by", "decided_on",
+                "emp_id", "from_date", "owner_id", "requested_on", "requested_via", "to_date" };
+            this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand("INSERT INTO Employee.STEMPABSENCE (" + string.Join(", ", lColumns) + ") VALUES (@"
+                + string.Join(", @", lColumns) + "); SELECT * FROM Employee.STEMPABSENCE WHERE (absence_id = SCOPE_IDENTITY())", this.Connection);
+            this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand("UPDATE Employee.STEMPABSENCE SET "
+                + string.Join(", ", global::System.Array.ConvertAll(lColumns, c => c + " = @" + c)) + " WHERE (absence_id = @Original_absence_id)", this.Connection);
+            foreach (string lColumn in lColumns)
+            {
+                var lType = lColumn.EndsWith("_on") || lColumn.EndsWith("_date") ? global::System.Data.SqlDbType.DateTime : global::System.Data.SqlDbType.Int;
+                this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@" + lColumn, lType, 0, lColumn));
+                this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@" + lColumn, lType, 0, lColumn));
+            }
+            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_absence_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "absence_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

@@ -127,6 +127,13 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
             tableMapping.ColumnMappings.Add("old_value", "old_value");
             tableMapping.ColumnMappings.Add("owner_id", "owner_id");
             this._adapter.TableMappings.Add(tableMapping);
+            // A change is logged by adding its row: the id is the database's, every other column is written.
+            string[] lColumns = { "changed_by", "changed_on", "emp_id", "field_key", "new_value", "old_value", "owner_id" };
+            this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand("INSERT INTO Employee.STEMPCHANGELOG (" + string.Join(", ", lColumns) + ") VALUES (@"
+                + string.Join(", @", lColumns) + "); SELECT * FROM Employee.STEMPCHANGELOG WHERE (log_id = SCOPE_IDENTITY())", this.Connection);
+            foreach (string lColumn in lColumns)
+                this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@" + lColumn,
+                    lColumn == "changed_on" ? global::System.Data.SqlDbType.DateTime : lColumn.EndsWith("_value") || lColumn == "field_key" ? global::System.Data.SqlDbType.NVarChar : global::System.Data.SqlDbType.Int, 0, lColumn));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

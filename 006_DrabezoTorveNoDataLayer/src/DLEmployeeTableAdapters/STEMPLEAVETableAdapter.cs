@@ -126,6 +126,19 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
             tableMapping.ColumnMappings.Add("leave_year", "leave_year");
             tableMapping.ColumnMappings.Add("owner_id", "owner_id");
             this._adapter.TableMappings.Add(tableMapping);
+            // A year's allowance is added and changed through the row: the id is the database's, every other column is written.
+            string[] lColumns = { "allowance", "created_by", "created_on", "emp_id", "leave_year", "owner_id" };
+            this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand("INSERT INTO Employee.STEMPLEAVE (" + string.Join(", ", lColumns) + ") VALUES (@"
+                + string.Join(", @", lColumns) + "); SELECT * FROM Employee.STEMPLEAVE WHERE (leave_id = SCOPE_IDENTITY())", this.Connection);
+            this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand("UPDATE Employee.STEMPLEAVE SET "
+                + string.Join(", ", global::System.Array.ConvertAll(lColumns, c => c + " = @" + c)) + " WHERE (leave_id = @Original_leave_id)", this.Connection);
+            foreach (string lColumn in lColumns)
+            {
+                var lType = lColumn == "allowance" ? global::System.Data.SqlDbType.Decimal : lColumn == "created_on" ? global::System.Data.SqlDbType.DateTime : global::System.Data.SqlDbType.Int;
+                this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@" + lColumn, lType, 0, lColumn));
+                this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@" + lColumn, lType, 0, lColumn));
+            }
+            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_leave_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "leave_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

@@ -252,21 +252,21 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Delete(int a, int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STCALENDARGROUPAUTHORISATION WHERE ([access_id] = @a) AND ([access_id] = @id)", "@a", a, "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STCALENDARGROUPAUTHORISATION WHERE ([access_id] = @a) AND ([cal_group_id] = @id)", "@a", a, "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLPlanner.STCALENDARGROUPAUTHORISATIONDataTable GetDataByCalGroupId(int calendar_group_id) {
             DLPlanner.STCALENDARGROUPAUTHORISATIONDataTable dataTable = new DLPlanner.STCALENDARGROUPAUTHORISATIONDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARGROUPAUTHORISATION", "@calendar_group_id", calendar_group_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARGROUPAUTHORISATION WHERE ([cal_group_id] = @calendar_group_id)", "@calendar_group_id", calendar_group_id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int access_id, int id, int p2) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDARGROUPAUTHORISATION ([access_id], [access_id]) VALUES (@access_id, @id)", "@access_id", access_id, "@id", id, "@p2", p2));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDARGROUPAUTHORISATION ([access_id], [cal_group_id]) VALUES (@access_id, @id)", "@access_id", access_id, "@id", id, "@p2", p2));
         }
 
     }

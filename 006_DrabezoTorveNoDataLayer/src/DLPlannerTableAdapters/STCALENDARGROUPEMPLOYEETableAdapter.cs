@@ -255,7 +255,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Delete(int e, int id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STCALENDARGROUPEMPLOYEE WHERE ([cal_group_id] = @e) AND ([cal_group_id] = @id)", "@e", e, "@id", id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Planner.STCALENDARGROUPEMPLOYEE WHERE ([emp_id] = @e) AND ([cal_group_id] = @id)", "@e", e, "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -268,7 +268,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLPlanner.STCALENDARGROUPEMPLOYEEDataTable GetDataByCalGroupId(int calendar_group_id) {
             DLPlanner.STCALENDARGROUPEMPLOYEEDataTable dataTable = new DLPlanner.STCALENDARGROUPEMPLOYEEDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARGROUPEMPLOYEE", "@calendar_group_id", calendar_group_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARGROUPEMPLOYEE WHERE ([cal_group_id] = @calendar_group_id)", "@calendar_group_id", calendar_group_id));
             return dataTable;
         }
 

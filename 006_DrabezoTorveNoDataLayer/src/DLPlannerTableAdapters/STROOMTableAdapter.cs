@@ -279,13 +279,13 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByCalGroupId(DLPlanner.STROOMDataTable dataTable, int calendar_group_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STROOM", "@calendar_group_id", calendar_group_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STROOM WHERE ([room_id] IN (SELECT [room_id] FROM Planner.STCALENDARGROUPROOM WHERE [cal_group_id] = @calendar_group_id))", "@calendar_group_id", calendar_group_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByCalGroupIdSetId(DLPlanner.STROOMDataTable dataTable, int calendar_group_id, string set_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STROOM WHERE ([cal_group_id] = @calendar_group_id) AND ([set_id] = @set_id)", "@calendar_group_id", calendar_group_id, "@set_id", set_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STROOM WHERE ([room_id] IN (SELECT [room_id] FROM Planner.STCALENDARGROUPROOM WHERE [cal_group_id] = @calendar_group_id)) AND ([room_id] IN (SELECT [room_id] FROM Planner.STSETROOM WHERE [set_id] = @set_id))", "@calendar_group_id", calendar_group_id, "@set_id", set_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -303,7 +303,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillBySetId(DLPlanner.STROOMDataTable dataTable, string set_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STROOM WHERE ([set_id] = @set_id)", "@set_id", set_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STROOM WHERE ([room_id] IN (SELECT [room_id] FROM Planner.STSETROOM WHERE [set_id] = @set_id))", "@set_id", set_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

@@ -249,21 +249,21 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillById(DLPlanner.STSETOPTIONDataTable dataTable, string set_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSETOPTION WHERE ([option_id] = @set_id)", "@set_id", set_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSETOPTION WHERE ([set_id] = @set_id)", "@set_id", set_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLPlanner.STSETOPTIONDataTable GetDataById(string set_id) {
             DLPlanner.STSETOPTIONDataTable dataTable = new DLPlanner.STSETOPTIONDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSETOPTION WHERE ([option_id] = @set_id)", "@set_id", set_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSETOPTION WHERE ([set_id] = @set_id)", "@set_id", set_id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(string set_id, int option_id) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STSETOPTION ([option_id]) VALUES (@option_id)", "@set_id", set_id, "@option_id", option_id));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STSETOPTION ([set_id], [option_id]) VALUES (@set_id, @option_id)", "@set_id", set_id, "@option_id", option_id));
         }
 
     }

@@ -249,21 +249,21 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillById(DLPlanner.STSETSUBDataTable dataTable, string set_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSETSUB WHERE ([sub_id] = @set_id)", "@set_id", set_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSETSUB WHERE ([set_id] = @set_id)", "@set_id", set_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLPlanner.STSETSUBDataTable GetDataById(string set_id) {
             DLPlanner.STSETSUBDataTable dataTable = new DLPlanner.STSETSUBDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSETSUB WHERE ([sub_id] = @set_id)", "@set_id", set_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSETSUB WHERE ([set_id] = @set_id)", "@set_id", set_id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(string set_id, int sub_id) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STSETSUB ([sub_id]) VALUES (@sub_id)", "@set_id", set_id, "@sub_id", sub_id));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STSETSUB ([set_id], [sub_id]) VALUES (@set_id, @sub_id)", "@set_id", set_id, "@sub_id", sub_id));
         }
 
     }
