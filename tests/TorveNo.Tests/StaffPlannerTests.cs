@@ -169,5 +169,55 @@ namespace TorveNo.Tests
             Assert.Equal("TENNIS", Assert.Single(lSaved.GetActivityLines()).SetId);
             Assert.Equal(31, Assert.Single(lSaved.GetPosItemLines()).ItemId);
         }
+
+        [Fact]
+        public void RequestedLeave_IsApproved_AndTheYearsAllowanceIsKept()
+        {
+            Employee lManager = SignedInManager();
+            int lYear = DateTime.Today.Year;
+            int lId = new EmployeeAbsences(mUser, new DateTime(lYear, 1, 1), new DateTime(lYear, 12, 31)).Add(lManager.Id, 1,
+                new DateTime(lYear, 8, 3), new DateTime(lYear, 8, 7), EmployeeAbsence.AbsenceTypeType.Leave, lManager.Id,
+                aStatus: EmployeeAbsence.AbsenceStatusType.Pending);
+
+            // EmployeeViewModel.DecideAbsence and SetAllowance on the leave tab.
+            mUser.TaskOverviewFactory.ApproveAbsence(lId, lManager.Id, 1, null);
+            new EmployeeLeaves(mUser, lManager.Id).SetAllowance(lYear, 25m, 1, lManager.Id);
+            new EmployeeChangeLog(mUser, lManager.Id).Log("leave_allowance", "0", "25", lManager.Id, 1);
+
+            EmployeeAbsence lLeave = Assert.Single(EmployeeAbsences.GetForEmployee(mUser, lManager.Id, new DateTime(lYear, 1, 1), new DateTime(lYear, 12, 31)));
+            Assert.Equal(EmployeeAbsence.AbsenceStatusType.Approved, lLeave.Status);
+            Assert.Equal(25m, new EmployeeLeaves(mUser, lManager.Id).AllowanceFor(lYear, 1));
+        }
+
+        [Fact]
+        public void CalendarAndActivity_KeepTheirEmployeesRoomsAndActivities()
+        {
+            Employee lManager = SignedInManager();
+            new CalendarGroup(mUser, 0) { Description = "Gym floor", OwnerId = 1 }.Update(lManager.FullName);
+            int lGroupId = new CalendarGroupFactory(mUser).GetLastId(1);
+            var lRooms = new Rooms(mUser, 0, 1);
+            lRooms.AddNew().Description = "Hall 1";
+            lRooms.AddNew().Description = "Hall 2";
+            lRooms.Update();
+            List<int> lRoomIds = new Rooms(mUser, 0, 1).Where(r => r.Description.StartsWith("Hall")).Select(r => r.Id).ToList();
+
+            // CalendarGroupViewModel.Save: the calendar's links.
+            var lGroup = new CalendarGroup(mUser, lGroupId);
+            lGroup.SetRooms(lRoomIds.Take(1).ToList());
+            lGroup.SetEmployees(new List<int> { lManager.Id });
+            lGroup.SetSets(new List<string> { "CIRCUIT", "BOXING" });
+            lGroup.SetAuthorisations(new List<int> { lManager.AccessGroupId.Value });
+            lGroup.SetSets(new List<string> { "BOXING" });
+            // ActivityProgramViewModel.Save: the activity's rooms and coaches.
+            var lActivity = new Activity(mUser) { SetId = "BOXING", Maximum = 12, DurationMinutes = 60, Active = true, OwnerId = 1 };
+            lActivity.Update(lManager.FullName);
+            lActivity.SetActivityRoom(lRoomIds.Select(r => r.ToString()).ToArray());
+            lActivity.SetActivityEmployee(new[] { lManager.Id.ToString() });
+
+            mUser.CalendarGroups = null;
+            Assert.Equal(lRoomIds[0], Assert.Single(new CalendarGroup(mUser, lGroupId).Rooms).Id);
+            Assert.Equal(lRoomIds, new Rooms(mUser, "BOXING").Select(r => r.Id).OrderBy(i => i));
+            Assert.Equal(lRoomIds.Take(1), new Rooms(mUser, lGroupId, "BOXING").Select(r => r.Id));
+        }
     }
 }
