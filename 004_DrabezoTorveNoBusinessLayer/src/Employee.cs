@@ -808,7 +808,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         public void ExtendTasks()
         {
             using (SqlConnection lConnection = ConnectedUser.GetConnection())
-            using (var lCommand = new SqlCommand("UPDATE Employee.STEMPTASK SET task_date = @today WHERE emp_id = @emp_id AND task_date < @today AND ISNULL(done, 0) = 0", lConnection))
+            using (var lCommand = new SqlCommand("UPDATE Employee.STEMPTASK SET start_date = @today WHERE emp_id = @emp_id AND start_date < @today AND ISNULL(task_status, 0) = 0", lConnection))
             {
                 lCommand.Parameters.AddWithValue("@emp_id", Id);
                 lCommand.Parameters.AddWithValue("@today", Now.Date);

@@ -219,5 +219,18 @@ namespace TorveNo.Tests
             Assert.Equal(lRoomIds, new Rooms(mUser, "BOXING").Select(r => r.Id).OrderBy(i => i));
             Assert.Equal(lRoomIds.Take(1), new Rooms(mUser, lGroupId, "BOXING").Select(r => r.Id));
         }
+
+        [Fact]
+        public void EmployeeTasksTab_CarriesYesterdaysOpenTaskOverToToday()
+        {
+            Employee lManager = SignedInManager();
+            int lTask = Scalar("INSERT INTO Employee.STEMPTASK (emp_id, subject, task, task_type, task_status, start_date, created_on) VALUES (@e, 'Call back', '', 0, 0, @d, @d)",
+                ("@e", lManager.Id), ("@d", DateTime.Today.AddDays(-1)));
+
+            // EmployeeViewModel.LoadTasks.
+            lManager.ExtendTasks();
+            EmployeeTask lOpen = EmployeeTasks.ForEmployee(mUser, lManager.Id).Single(t => t.Id == lTask);
+            Assert.Equal(DateTime.Today, lOpen.StartDate);
+        }
     }
 }
