@@ -35,7 +35,7 @@ namespace TorveNo.Tests
         private Employee SignedInManager()
         {
             using (SqlConnection lConnection = mUser.GetConnection())
-            using (var lCommand = new SqlCommand("IF NOT EXISTS (SELECT 1 FROM General.STDBPROFILE WHERE owner = 1) INSERT INTO General.STDBPROFILE (owner, name, active, country) VALUES (1, 'Club', 1, 'BE')", lConnection))
+            using (var lCommand = new SqlCommand("IF NOT EXISTS (SELECT 1 FROM General.STDBPROFILE WHERE owner = 1) INSERT INTO General.STDBPROFILE (owner, name, active, country) VALUES (1, 'Club', 1, 'BE'); UPDATE General.STDBPROFILE SET country = 'BE' WHERE owner = 1 AND country IS NULL", lConnection))
                 lCommand.ExecuteNonQuery();
             int lAccess = Scalar("INSERT INTO Employee.STACCESS (access_level, description) VALUES (@l, 'Manager')", ("@l", new string('1', 200)));
             int lId = Scalar("INSERT INTO Employee.STEMP (name, firstname, barcode, active, access_id) VALUES ('Manager', 'Mia', @b, 1, @a)",
