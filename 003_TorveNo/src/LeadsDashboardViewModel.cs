@@ -491,10 +491,10 @@ namespace TorveNo
 			// The stages are sorted by their order and not taken as they arrive. Missing stages
 			// are padded with 0 up to four, so the indexes 1 and 3 below always exist. The first
 			// stage is the base that the others are measured against.
-			IEnumerable<JToken> lOrdered = ((lData?["stages"] as JArray)
+			IEnumerable<JToken> lOrdered = ((lData?["Data"] as JArray)
 				?? new JArray())
-				.OrderBy(s => (int)s["order"]);
-			List<int> lCounts = lOrdered.Select(s => (int)s["count"]).ToList();
+				.OrderBy(s => (int)s["Value"]);
+			List<int> lCounts = lOrdered.Select(s => (int)s["Count"]).ToList();
 			while (lCounts.Count < 4)
 			{
 				lCounts.Add(0);
@@ -550,9 +550,9 @@ namespace TorveNo
 			dynamic lData = Json(aClub.GetAvgLeadConversionTimeData(aFrom, aTo), "Data");
 			// Buckets without a lead count, or with a count of 0, are dropped before the average
 			// is taken. A report with no such bucket shows "-".
-			List<(double Days, int N)> lBucket = (((lData?["data"] as JArray)
+			List<(double Days, int N)> lBucket = (((lData?["months"] as JArray)
 				?? new JArray()))
-					.Select(m => ((double)(double)m["value"], ((int?)m["n"]) ?? 0))
+					.Select(m => ((double)(double)m["avgDays"], ((int?)m["n"]) ?? 0))
 					.Where(m => m.Item2 > 0)
 					.ToList();
 
@@ -577,9 +577,9 @@ namespace TorveNo
 		private Action NewLeadsLine(Club aClub, DateTime aFrom, DateTime aTo)
 		{
 			dynamic lData = Json(aClub.GetNewLeads(aFrom, aTo), "Data");
-			JArray lMonths = lData?["data"] as JArray ?? new JArray();
+			JArray lMonths = lData?["DT"] as JArray ?? new JArray();
 			List<(string Label, double Value)> lPoints = lMonths.Select(
-				m => ((string)m["month"], (double)(double)m["value"])).ToList();
+				m => ((string)m["label"], (double)(double)m["value"])).ToList();
 
 			return () =>
 			{
@@ -638,11 +638,11 @@ namespace TorveNo
 			dynamic lData = Json(aClub.GetLeadSourceOutcomeData(aFrom, aTo), "Data");
 			List<string> lLabels = (((lData?["labels"] as JArray) ?? new JArray()))
 				.Select(x => (string)x).ToList();
-			List<int> lConv = (((lData?["lDataConverted"] as JArray) ?? new JArray()))
+			List<int> lConv = (((lData?["converted"] as JArray) ?? new JArray()))
 				.Select(x => (int)x).ToList();
-			List<int> lPend = (((lData?["lDataPending"] as JArray) ?? new JArray()))
+			List<int> lPend = (((lData?["pending"] as JArray) ?? new JArray()))
 				.Select(x => (int)x).ToList();
-			List<int> lLost = (((lData?["lDataLost"] as JArray) ?? new JArray()))
+			List<int> lLost = (((lData?["lost"] as JArray) ?? new JArray()))
 				.Select(x => (int)x).ToList();
 
 			// The rows are zipped by index over the labels. An array shorter than the labels gives
@@ -687,12 +687,12 @@ namespace TorveNo
 		{
 			dynamic lData = Json(aClub.GetConversionRateData(aFrom, aTo), "Data");
 			List<(string Name, int Leads, int Conversions, double Rate)> lRows = (
-					((lData?["salesperson"] as JArray) ?? new JArray()))
+					((lData?["byEmployee"] as JArray) ?? new JArray()))
 				.Select(x => (
-					(string)x["name"],
-					(int)x["leads"],
-					(int)x["conversions"],
-					(double)(double)x["rate"]))
+					(string)x["Name"],
+					(int)x["TotalLeads"],
+					(int)x["ConvertedLeads"],
+					(double)(double)x["ConversionRate"]))
 				.Where(x => x.Item2 > 0)
 				.OrderByDescending(x => x.Item2)
 				.Take(8)
@@ -802,7 +802,7 @@ namespace TorveNo
 		{
 			// Items with the same name after Unknown() are merged, so a blank name and "Unknown"
 			// add up into one row.
-			List<(string Name, int Count)> lItems = (((Json(aData, "data")?["items"] as JArray)
+			List<(string Name, int Count)> lItems = (((Json(aData, "data")?["Items"] as JArray)
 						?? new JArray()))
 					.Select(x => (Unknown((string)x["name"]), (int)x["value"]))
 					.GroupBy(x => x.Item1)

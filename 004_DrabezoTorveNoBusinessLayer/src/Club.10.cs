@@ -52,7 +52,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     dynamic output = new ExpandoObject();
                     output.data = new
                     {
-                        data = dtSales.AsEnumerable()
+                        Items = dtSales.AsEnumerable()
                             .Select(row =>
                             {
                                 // Type names of null, blank, "-1" or "undefined" are all reported
@@ -67,7 +67,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                                 return new
                                 {
                                     name = name,
-                                    number = Convert.ToInt32(row["LeadCount"]),
+                                    value = Convert.ToInt32(row["LeadCount"]),
                                     saleSource = row["SaleSource"] == DBNull.Value ? 0 : Convert.ToInt32(row["SaleSource"])
                                 };
                             })

@@ -862,6 +862,7 @@ CREATE TABLE [General].[STCHATBOTQA] (
     [answered_on] datetime NULL,
     [conversation_id] nvarchar(100) NULL,
     [created_on] datetime NULL DEFAULT (getdate()),
+    [deleted] datetime NULL,
     [lang_id] nvarchar(100) NULL,
     [mailed_on] datetime NULL,
     [owner_id] int NULL,

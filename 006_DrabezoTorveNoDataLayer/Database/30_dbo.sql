@@ -36,6 +36,13 @@ BEGIN
     RETURN (SELECT LTRIM(RTRIM(ISNULL(surname, '') + ' ' + ISNULL(name, ''))) FROM Member.STMEMBER WHERE member_id = @member_id);
 END
 GO
+-- The description of step result type @result_type; a lead's sale_source is numbered as the result types.
+CREATE FUNCTION Sales.GETRESULTTYPENAME(@result_type int) RETURNS nvarchar(max)
+AS
+BEGIN
+    RETURN (SELECT description FROM Sales.STSTEPRESULTTYPE WHERE result_type = @result_type);
+END
+GO
 -- The places booked on a calendar item: the quantities of its reservations that are not cancelled.
 CREATE FUNCTION dbo.GETCALBOOKINGS(@cal_id int) RETURNS int
 AS

@@ -94,6 +94,28 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void LeadsByType_CountsLeadsUnderTheirResultTypeName_AsTheDashboardReadsThem()
+        {
+            int Scalar(string aSql)
+            {
+                using (SqlConnection lConnection = mUser.GetConnection())
+                using (var lCommand = new SqlCommand(aSql + "; SELECT CAST(SCOPE_IDENTITY() AS int)", lConnection))
+                {
+                    object lId = lCommand.ExecuteScalar();
+                    return lId is DBNull ? 0 : (int)lId;
+                }
+            }
+            Scalar("INSERT INTO General.STDBPROFILE (owner, name, active) VALUES (43, 'Leads club', 1)");
+            int lType = Scalar("INSERT INTO Sales.STSTEPRESULTTYPE (description) VALUES ('Walk-in')");
+            Scalar($"INSERT INTO Sales.STSALE (firstname, owner_id, created_on, sale_source) VALUES ('A', 43, '2032-04-02', {lType}), ('B', 43, '2032-04-03', {lType})");
+
+            object lData = ((System.Collections.Generic.IDictionary<string, object>)new Club(mUser, 43).GetLeadsByType(new DateTime(2032, 4, 1), new DateTime(2032, 5, 1)))["data"];
+            Newtonsoft.Json.Linq.JToken lItem = Assert.Single(Newtonsoft.Json.Linq.JToken.FromObject(lData)["Items"]);
+            Assert.Equal("Walk-in", (string)lItem["name"]);
+            Assert.Equal(2, (int)lItem["value"]);
+        }
+
+        [Fact]
         public void OpeningHours_AreStored_AndReadBackForTheirClub()
         {
             var lAccesses = new ClubAccesses(mUser);
