@@ -8,10 +8,10 @@ using Microsoft.Data.SqlClient;
 namespace Drabezo.TorveNo.DataLayer {
   /// <summary>
   /// Searches Pos.STSALESORDER with a where clause built by the caller; values the caller adds
-  /// through the Add*Parameter methods go in as parameters.
+  /// through the Add*Parameter methods go in as parameters. Each row carries the member's name as fullname.
   /// </summary>
   public class DLSalesorderSearch : Component {
-    private const string cColumns = "salesorder_id, order_status_id, member_id, total_amount, owner_id, [Guid], order_date, invoiced_id, created_on, updated_on, created_by, last_status_change, invoiced_on, version, memo, email, reference, order_origin_id, status_changed_on";
+    private const string cColumns = "salesorder_id, order_status_id, member_id, total_amount, owner_id, [Guid], order_date, invoiced_id, created_on, updated_on, created_by, last_status_change, invoiced_on, version, memo, email, reference, order_origin_id, status_changed_on, dbo.GETNAME(member_id) AS fullname";
     private const string cFrom = " FROM Pos.STSALESORDER ";
 
     private readonly SqlConnection mConnection;
