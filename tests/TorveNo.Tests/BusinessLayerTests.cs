@@ -116,6 +116,30 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void Lead_KeepsItsHistory_StepsBackToItsLastStep_AndIsDeleted()
+        {
+            int Scalar(string aSql)
+            {
+                using (SqlConnection lConnection = mUser.GetConnection())
+                using (var lCommand = new SqlCommand(aSql + "; SELECT CAST(SCOPE_IDENTITY() AS int)", lConnection))
+                    return (int)lCommand.ExecuteScalar();
+            }
+            int lBegin = Scalar("INSERT INTO Sales.STSTEP (description, is_begin, step_type) VALUES ('Nieuwe lead', 1, 1)");
+            mUser.Steps = null;
+            var lSale = mUser.SaleSaleFactory.Add("Lea", "Dams", "", "", "", null, "", "0470000000", "lea@example.org", GenderType.Female, 1,
+                "Eva", "", "", mUser.Steps.FindById(lBegin), false);
+            lSale.InsertStep(mUser.Steps.FindById(lBegin), null, "Eva");
+            int lSecond = lSale.GetLastSaleStep().Id;
+
+            lSale.StepBack();
+            Assert.NotEqual(lSecond, lSale.GetLastSaleStep().Id);
+            Assert.Equal(1, new Drabezo.TorveNo.BusinessLayer.Sales.Sale(mUser, lSale.Id).SaleSteps().Count());
+            Assert.NotEmpty(new SaleLoggings(mUser, lSale.Id).GetData().Rows);
+            Assert.True(mUser.SaleSaleFactory.Delete(lSale.Id, "Eva"));
+            Assert.False(mUser.SaleSaleFactory.ExistsId(lSale.Id));
+        }
+
+        [Fact]
         public void OpeningHours_AreStored_AndReadBackForTheirClub()
         {
             var lAccesses = new ClubAccesses(mUser);

@@ -270,14 +270,14 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int id, string updated_by, string value_type, string old_value, string new_value, global::System.DateTime p5, int owner_id) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Sales.STSALEHISTORY ([history_sequence_no], [value_type], [old_value], [new_value], [owner_id]) VALUES (@id, @value_type, @old_value, @new_value, @owner_id)", "@id", id, "@updated_by", updated_by, "@value_type", value_type, "@old_value", old_value, "@new_value", new_value, "@p5", p5, "@owner_id", owner_id));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Sales.STSALEHISTORY ([sale_id], [emp_name], [value_type], [old_value], [new_value], [logged_on], [owner_id]) VALUES (@id, @updated_by, @value_type, @old_value, @new_value, @p5, @owner_id)", "@id", id, "@updated_by", updated_by, "@value_type", value_type, "@old_value", old_value, "@new_value", new_value, "@p5", p5, "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLSales.STSALEHISTORYDataTable GetDataById(int sale_id) {
             DLSales.STSALEHISTORYDataTable dataTable = new DLSales.STSALEHISTORYDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALEHISTORY WHERE ([history_sequence_no] = @sale_id)", "@sale_id", sale_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALEHISTORY WHERE ([sale_id] = @sale_id)", "@sale_id", sale_id));
             return dataTable;
         }
 

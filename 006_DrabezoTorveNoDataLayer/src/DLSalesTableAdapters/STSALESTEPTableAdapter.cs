@@ -312,7 +312,7 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByLastId(DLSales.STSALESTEPDataTable dataTable, int id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEP WHERE ([last_id] = @id)", "@id", id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT TOP (1) * FROM Sales.STSALESTEP WHERE ([sale_id] = @id) ORDER BY [salestep_id] DESC", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
