@@ -459,9 +459,14 @@ namespace TorveNo
 		/// </summary>
 		private static JToken Json(object aExpando, string aKey)
 		{
-			IDictionary<string, object> lData = (IDictionary<string, object>)aExpando;
-			object lValue;
-			if (!lData.TryGetValue(aKey, out lValue) || lValue == null)
+			object lValue = null;
+			// A report that takes its Data out and puts it back as text comes back as a JObject, the
+			// others as an ExpandoObject.
+			if (aExpando is JObject lObject)
+				lValue = lObject[aKey] is JValue lStored ? lStored.Value : lObject[aKey];
+			else
+				((IDictionary<string, object>)aExpando).TryGetValue(aKey, out lValue);
+			if (lValue == null)
 			{
 				return null;
 			}

@@ -253,6 +253,7 @@ CREATE TABLE [Sales].[STSTEPRESULTTYPE] (
     [goal] int NULL,
     [goal_unit] int NULL,
     [help_text] nvarchar(max) NULL,
+    [parent_result_type] int NULL,
     [reporting_seq_no] int NULL,
     [result_type] int IDENTITY(1,1) NOT NULL PRIMARY KEY
 );
