@@ -140,6 +140,27 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void SalesAppointment_IsStoredInItsCalendar_ShownForEveryEmployee_AndReadBackById()
+        {
+            var lFeed = new Drabezo.TorveNo.BusinessLayer.Sales.SalesCalendarFeed(mUser);
+            var lCalendar = mUser.SalesCalendarFactory.Add("Sales club", 46);
+            var lItem = new Drabezo.TorveNo.BusinessLayer.Sales.CalendarItem(mUser)
+            {
+                CalendarId = lCalendar.Id,
+                StartTime = new DateTime(2032, 6, 8, 10, 0, 0),
+                StopTime = new DateTime(2032, 6, 8, 10, 30, 0),
+                EmployeeId = 7,
+                CreatedBy = "Eva",
+                Description = "Rondleiding"
+            };
+            lItem.Update("Eva");
+
+            Assert.Equal("Rondleiding", new Drabezo.TorveNo.BusinessLayer.Sales.CalendarItem(mUser, lItem.Id).Description);
+            string lShown = Newtonsoft.Json.JsonConvert.SerializeObject(lFeed.Load(lCalendar, 46, 0, new DateTime(2032, 6, 7), new DateTime(2032, 6, 9), false));
+            Assert.Contains("Rondleiding", lShown);
+        }
+
+        [Fact]
         public void OpeningHours_AreStored_AndReadBackForTheirClub()
         {
             var lAccesses = new ClubAccesses(mUser);

@@ -297,13 +297,13 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByDates(DLSales.STCALENDARITEMDataTable dataTable, global::System.DateTime @from, global::System.DateTime to, int emp_id, int calendar) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE ([start_date] >= @from) AND ([start_date] < DATEADD(day, 1, CONVERT(date, @to))) AND ([emp_id] = @emp_id)", "@from", @from, "@to", to, "@emp_id", emp_id, "@calendar", calendar));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE ([start_date] >= @from) AND ([start_date] < DATEADD(day, 1, CONVERT(date, @to))) AND (@emp_id = 0 OR [emp_id] = @emp_id) AND ([sale_cal_id] = @calendar)", "@from", @from, "@to", to, "@emp_id", emp_id, "@calendar", calendar));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByDatesSaleCalIds(DLSales.STCALENDARITEMDataTable dataTable, global::System.DateTime @from, global::System.DateTime to, string join) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE ([start_date] >= @from) AND ([start_date] < DATEADD(day, 1, CONVERT(date, @to)))", "@from", @from, "@to", to, "@join", join));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE ([start_date] >= @from) AND ([start_date] < DATEADD(day, 1, CONVERT(date, @to))) AND (CHARINDEX(',' + CONVERT(varchar(12), [sale_cal_id]) + ',', ',' + @join + ',') > 0)", "@from", @from, "@to", to, "@join", join));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -316,7 +316,7 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLSales.STCALENDARITEMDataTable GetDataByCalItemId(int sale_cal_id) {
             DLSales.STCALENDARITEMDataTable dataTable = new DLSales.STCALENDARITEMDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE ([sale_cal_id] = @sale_cal_id)", "@sale_cal_id", sale_cal_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE ([cal_item_id] = @sale_cal_id)", "@sale_cal_id", sale_cal_id));
             return dataTable;
         }
 
@@ -324,14 +324,14 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLSales.STCALENDARITEMDataTable GetDataByDatesSaleCalIds(global::System.DateTime @from, global::System.DateTime to, string join) {
             DLSales.STCALENDARITEMDataTable dataTable = new DLSales.STCALENDARITEMDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE ([start_date] >= @from) AND ([start_date] < DATEADD(day, 1, CONVERT(date, @to)))", "@from", @from, "@to", to, "@join", join));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDARITEM WHERE ([start_date] >= @from) AND ([start_date] < DATEADD(day, 1, CONVERT(date, @to))) AND (CHARINDEX(',' + CONVERT(varchar(12), [sale_cal_id]) + ',', ',' + @join + ',') > 0)", "@from", @from, "@to", to, "@join", join));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int calendar_id, global::System.DateTime start_time, global::System.DateTime stop_time, string description, string note, global::System.DateTime p5, string created_by, int emp_id, int? sale_id, int? member_id, int p10, int color_id, global::System.DateTime p12, string last_modified_by, bool p14, string p15, string full_name) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Sales.STCALENDARITEM ([description], [note], [created_by], [emp_id], [sale_id], [member_id], [last_modified_by]) VALUES (@description, @note, @created_by, @emp_id, @sale_id, @member_id, @last_modified_by)", "@calendar_id", calendar_id, "@start_time", start_time, "@stop_time", stop_time, "@description", description, "@note", note, "@p5", p5, "@created_by", created_by, "@emp_id", emp_id, "@sale_id", sale_id, "@member_id", member_id, "@p10", p10, "@color_id", color_id, "@p12", p12, "@last_modified_by", last_modified_by, "@p14", p14, "@p15", p15, "@full_name", full_name));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Sales.STCALENDARITEM ([sale_cal_id], [start_date], [stop_date], [description], [note], [created_on], [created_by], [emp_id], [sale_id], [member_id], [item_type], [color], [last_modified_on], [last_modified_by], [present], [name]) VALUES (@calendar_id, @start_time, @stop_time, @description, @note, @p5, @created_by, @emp_id, @sale_id, @member_id, @p10, @color_id, @p12, @last_modified_by, @p14, @full_name)", "@calendar_id", calendar_id, "@start_time", start_time, "@stop_time", stop_time, "@description", description, "@note", note, "@p5", p5, "@created_by", created_by, "@emp_id", emp_id, "@sale_id", sale_id, "@member_id", member_id, "@p10", p10, "@color_id", color_id, "@p12", p12, "@last_modified_by", last_modified_by, "@p14", p14, "@p15", p15, "@full_name", full_name));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
