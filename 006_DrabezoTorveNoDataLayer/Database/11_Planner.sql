@@ -562,21 +562,6 @@ CREATE TABLE [Planner].[STSENTITEMS] (
 );
 GO
 
-CREATE TABLE [Planner].[STSENTITEMSOVERVIEW] (
-    [emp_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [file_id] int NULL,
-    [fullname] nvarchar(250) NULL,
-    [invoice_id] int NULL,
-    [member_id] int NULL,
-    [message_out_id] int NULL,
-    [read_on] datetime NULL,
-    [recipient_address] nvarchar(max) NULL,
-    [sent_on] datetime NULL,
-    [text] nvarchar(max) NULL,
-    [sale_id] int NULL
-);
-GO
-
 CREATE TABLE [Planner].[STSET] (
     [set_id] nvarchar(250) NOT NULL PRIMARY KEY,
     [min_items] int NULL,

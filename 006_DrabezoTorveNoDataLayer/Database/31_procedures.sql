@@ -678,3 +678,18 @@ BEGIN
     WHERE ISNULL(i.logging, 0) = 1 AND ISNULL(d.value, '') <> ISNULL(i.value, '');
 END
 GO
+
+-- The sent items as the mail screen lists them: the subject (or an SMS's text) as text, and the name of
+-- the member, employee or lead it went to.
+CREATE VIEW [Planner].[STSENTITEMSOVERVIEW] AS
+SELECT s.[message_out_id], ISNULL(s.[member_id], 0) AS [member_id], s.[emp_id], s.[sale_id], s.[invoice_id], s.[file_id],
+       s.[owner_id], s.[recipient_address], s.[sent_on], s.[read_on],
+       ISNULL(NULLIF(s.[subject], ''), s.[message]) AS [text],
+       COALESCE(NULLIF(LTRIM(RTRIM(ISNULL(m.[surname], '') + ' ' + ISNULL(m.[name], ''))), ''),
+                NULLIF(LTRIM(RTRIM(ISNULL(e.[firstname], '') + ' ' + ISNULL(e.[name], ''))), ''),
+                NULLIF(LTRIM(RTRIM(ISNULL(l.[firstname], '') + ' ' + ISNULL(l.[lastname], ''))), '')) AS [fullname]
+FROM [Planner].[STSENTITEMS] s
+LEFT JOIN [Member].[STMEMBER] m ON m.[member_id] = s.[member_id] AND s.[member_id] > 0
+LEFT JOIN [Employee].[STEMP] e ON e.[emp_id] = s.[emp_id] AND s.[emp_id] > 0
+LEFT JOIN [Sales].[STSALE] l ON l.[sale_id] = s.[sale_id];
+GO

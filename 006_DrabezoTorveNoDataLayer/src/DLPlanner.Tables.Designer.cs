@@ -18081,9 +18081,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSENTITEMSOVERVIEWRow FindByemp_id(int emp_id) {
+            public STSENTITEMSOVERVIEWRow FindBymessage_out_id(int message_out_id) {
                 return ((STSENTITEMSOVERVIEWRow)(this.Rows.Find(new object[] {
-                            emp_id})));
+                            message_out_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -18142,12 +18142,12 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnsale_id = new global::System.Data.DataColumn("sale_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsale_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnemp_id}, true));
-                this.columnemp_id.AutoIncrement = true;
-                this.columnemp_id.AutoIncrementSeed = -1;
-                this.columnemp_id.AutoIncrementStep = -1;
-                this.columnemp_id.AllowDBNull = false;
-                this.columnemp_id.Unique = true;
+                            this.columnmessage_out_id}, true));
+                this.columnmessage_out_id.AutoIncrement = true;
+                this.columnmessage_out_id.AutoIncrementSeed = -1;
+                this.columnmessage_out_id.AutoIncrementStep = -1;
+                this.columnmessage_out_id.AllowDBNull = false;
+                this.columnmessage_out_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

@@ -161,6 +161,20 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void SentFolder_ListsTheClubsMessagesSentInThePeriod()
+        {
+            using (SqlConnection lConnection = mUser.GetConnection())
+            using (var lCommand = new SqlCommand("INSERT INTO Planner.STSENTITEMS (member_id, owner_id, recipient_address, sent_on, subject, message) VALUES " +
+                "(0, 47, 'ann@example.org', '2032-07-01T09:00:00', 'Welkom', '<p>Hallo</p>'), (0, 47, 'bo@example.org', '2032-06-01T09:00:00', 'Oud', ''), " +
+                "(0, 48, 'cas@example.org', '2032-07-01T10:00:00', 'Andere club', '')", lConnection))
+                lCommand.ExecuteNonQuery();
+
+            var lSent = mUser.SentItemsFactory.GetOverviewTableByDate(new DateTime(2032, 7, 1), new DateTime(2032, 7, 1), 47);
+            Assert.Equal("Welkom", Assert.Single(lSent).text);
+            Assert.Equal(1, mUser.SentItemsFactory.CountByDate(new DateTime(2032, 7, 1), new DateTime(2032, 7, 1), 47));
+        }
+
+        [Fact]
         public void OpeningHours_AreStored_AndReadBackForTheirClub()
         {
             var lAccesses = new ClubAccesses(mUser);

@@ -279,7 +279,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int? CountByDates(global::System.DateTime from_date, global::System.DateTime to_date, int owner_id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Planner.STSENTITEMSOVERVIEW WHERE ([read_on] >= @from_date) AND ([read_on] < DATEADD(day, 1, CONVERT(date, @to_date)))", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT COUNT(*) FROM Planner.STSENTITEMSOVERVIEW WHERE ([sent_on] >= @from_date) AND ([sent_on] < DATEADD(day, 1, CONVERT(date, @to_date))) AND ([owner_id] = @owner_id)", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return null;
@@ -290,14 +290,14 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByDates(DLPlanner.STSENTITEMSOVERVIEWDataTable dataTable, int p1, global::System.DateTime from_date, global::System.DateTime to_date, int owner_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSENTITEMSOVERVIEW WHERE ([read_on] >= @from_date) AND ([read_on] < DATEADD(day, 1, CONVERT(date, @to_date)))", "@p1", p1, "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSENTITEMSOVERVIEW WHERE ([sent_on] >= @from_date) AND ([sent_on] < DATEADD(day, 1, CONVERT(date, @to_date))) AND ([owner_id] = @owner_id)", "@p1", p1, "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLPlanner.STSENTITEMSOVERVIEWDataTable GetDataByDates(int p0, global::System.DateTime from_date, global::System.DateTime to_date, int owner_id) {
             DLPlanner.STSENTITEMSOVERVIEWDataTable dataTable = new DLPlanner.STSENTITEMSOVERVIEWDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSENTITEMSOVERVIEW WHERE ([read_on] >= @from_date) AND ([read_on] < DATEADD(day, 1, CONVERT(date, @to_date)))", "@p0", p0, "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STSENTITEMSOVERVIEW WHERE ([sent_on] >= @from_date) AND ([sent_on] < DATEADD(day, 1, CONVERT(date, @to_date))) AND ([owner_id] = @owner_id)", "@p0", p0, "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
             return dataTable;
         }
 
