@@ -161,6 +161,17 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void SalesCalendar_HasOnlyItsOwnEmployees()
+        {
+            var lFirst = mUser.SalesCalendarFactory.Add("Team A", 49);
+            var lSecond = mUser.SalesCalendarFactory.Add("Team B", 49);
+            lFirst.AddEmployee(8);
+
+            Assert.Equal(8, Assert.Single(new Drabezo.TorveNo.BusinessLayer.Sales.CalendarEmployees(mUser, lFirst.Id).GetData()).emp_id);
+            Assert.Empty(new Drabezo.TorveNo.BusinessLayer.Sales.CalendarEmployees(mUser, lSecond.Id).GetData());
+        }
+
+        [Fact]
         public void SentFolder_ListsTheClubsMessagesSentInThePeriod()
         {
             using (SqlConnection lConnection = mUser.GetConnection())

@@ -256,14 +256,14 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLSales.STCALENDAREMPLOYEEDataTable GetDataBySaleCalId(int calendar_id) {
             DLSales.STCALENDAREMPLOYEEDataTable dataTable = new DLSales.STCALENDAREMPLOYEEDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDAREMPLOYEE", "@calendar_id", calendar_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STCALENDAREMPLOYEE WHERE ([sale_cal_id] = @calendar_id)", "@calendar_id", calendar_id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int id, int emp_id, bool p2) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Sales.STCALENDAREMPLOYEE ([emp_id], [emp_id]) VALUES (@id, @emp_id)", "@id", id, "@emp_id", emp_id, "@p2", p2));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Sales.STCALENDAREMPLOYEE ([sale_cal_id], [emp_id], [visible]) VALUES (@id, @emp_id, @p2)", "@id", id, "@emp_id", emp_id, "@p2", p2));
         }
 
     }
