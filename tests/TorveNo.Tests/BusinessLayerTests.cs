@@ -186,6 +186,17 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void InboxMessage_IsStoredWithSenderAndBody_AndListedForItsClubToday()
+        {
+            var lItem = mUser.InboxFactory.AddMessage("Vraag", "Mag ik proberen?", "lea@example.org", 51, "Lea Dams");
+
+            Assert.Equal("Mag ik proberen?", new Drabezo.TorveNo.BusinessLayer.General.Mail.InboxItem(mUser, lItem.Id).Body);
+            var lRow = Assert.Single(mUser.InboxFactory.GetTableByDate(DateTime.Today, DateTime.Today, 51));
+            Assert.Equal(lItem.Id, lRow.message_id);
+            Assert.Equal("lea@example.org", lRow.originator_address);
+        }
+
+        [Fact]
         public void OpeningHours_AreStored_AndReadBackForTheirClub()
         {
             var lAccesses = new ClubAccesses(mUser);

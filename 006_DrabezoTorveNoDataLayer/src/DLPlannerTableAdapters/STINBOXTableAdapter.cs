@@ -322,7 +322,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(string @from, string body, string subject, global::System.DateTime p3, bool p4, string fullname, bool p6, int owner_id, int? member_id, int? emp_id, int? sale_id) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STINBOX ([subject], [owner_id], [member_id], [emp_id], [sale_id]) VALUES (@subject, @owner_id, @member_id, @emp_id, @sale_id)", "@from", @from, "@body", body, "@subject", subject, "@p3", p3, "@p4", p4, "@fullname", fullname, "@p6", p6, "@owner_id", owner_id, "@member_id", member_id, "@emp_id", emp_id, "@sale_id", sale_id));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STINBOX ([originator_address], [message], [subject], [received_on], [processed], [current_name], [parsed], [owner_id], [member_id], [emp_id], [sale_id]) VALUES (@from, @body, @subject, @p3, @p4, @fullname, @p6, @owner_id, @member_id, @emp_id, @sale_id); UPDATE Planner.STINBOX SET [message_id] = [id] WHERE ([id] = SCOPE_IDENTITY())", "@from", @from, "@body", body, "@subject", subject, "@p3", p3, "@p4", p4, "@fullname", fullname, "@p6", p6, "@owner_id", owner_id, "@member_id", member_id, "@emp_id", emp_id, "@sale_id", sale_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
