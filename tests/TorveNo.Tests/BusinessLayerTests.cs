@@ -95,6 +95,109 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void LeadsByType_CountsLeadsUnderTheirResultTypeName_AsTheDashboardReadsThem()
+        {
+            int Scalar(string aSql)
+            {
+                using (SqlConnection lConnection = mUser.GetConnection())
+                using (var lCommand = new SqlCommand(aSql + "; SELECT CAST(SCOPE_IDENTITY() AS int)", lConnection))
+                {
+                    object lId = lCommand.ExecuteScalar();
+                    return lId is DBNull ? 0 : (int)lId;
+                }
+            }
+            Scalar("INSERT INTO General.STDBPROFILE (owner, name, active) VALUES (43, 'Leads club', 1)");
+            int lType = Scalar("INSERT INTO Sales.STSTEPRESULTTYPE (description) VALUES ('Walk-in')");
+            Scalar($"INSERT INTO Sales.STSALE (firstname, owner_id, created_on, sale_source) VALUES ('A', 43, '2032-04-02', {lType}), ('B', 43, '2032-04-03', {lType})");
+
+            object lData = ((System.Collections.Generic.IDictionary<string, object>)new Club(mUser, 43).GetLeadsByType(new DateTime(2032, 4, 1), new DateTime(2032, 5, 1)))["data"];
+            Newtonsoft.Json.Linq.JToken lItem = Assert.Single(Newtonsoft.Json.Linq.JToken.FromObject(lData)["Items"]);
+            Assert.Equal("Walk-in", (string)lItem["name"]);
+            Assert.Equal(2, (int)lItem["value"]);
+        }
+
+        [Fact]
+        public void Lead_KeepsItsHistory_StepsBackToItsLastStep_AndIsDeleted()
+        {
+            int Scalar(string aSql)
+            {
+                using (SqlConnection lConnection = mUser.GetConnection())
+                using (var lCommand = new SqlCommand(aSql + "; SELECT CAST(SCOPE_IDENTITY() AS int)", lConnection))
+                    return (int)lCommand.ExecuteScalar();
+            }
+            int lBegin = Scalar("INSERT INTO Sales.STSTEP (description, is_begin, step_type) VALUES ('Nieuwe lead', 1, 1)");
+            mUser.Steps = null;
+            var lSale = mUser.SaleSaleFactory.Add("Lea", "Dams", "", "", "", null, "", "0470000000", "lea@example.org", GenderType.Female, 1,
+                "Eva", "", "", mUser.Steps.FindById(lBegin), false);
+            lSale.InsertStep(mUser.Steps.FindById(lBegin), null, "Eva");
+            int lSecond = lSale.GetLastSaleStep().Id;
+
+            lSale.StepBack();
+            Assert.NotEqual(lSecond, lSale.GetLastSaleStep().Id);
+            Assert.Equal(1, new Drabezo.TorveNo.BusinessLayer.Sales.Sale(mUser, lSale.Id).SaleSteps().Count());
+            Assert.NotEmpty(new SaleLoggings(mUser, lSale.Id).GetData().Rows);
+            Assert.True(mUser.SaleSaleFactory.Delete(lSale.Id, "Eva"));
+            Assert.False(mUser.SaleSaleFactory.ExistsId(lSale.Id));
+        }
+
+        [Fact]
+        public void SalesAppointment_IsStoredInItsCalendar_ShownForEveryEmployee_AndReadBackById()
+        {
+            var lFeed = new Drabezo.TorveNo.BusinessLayer.Sales.SalesCalendarFeed(mUser);
+            var lCalendar = mUser.SalesCalendarFactory.Add("Sales club", 46);
+            var lItem = new Drabezo.TorveNo.BusinessLayer.Sales.CalendarItem(mUser)
+            {
+                CalendarId = lCalendar.Id,
+                StartTime = new DateTime(2032, 6, 8, 10, 0, 0),
+                StopTime = new DateTime(2032, 6, 8, 10, 30, 0),
+                EmployeeId = 7,
+                CreatedBy = "Eva",
+                Description = "Rondleiding"
+            };
+            lItem.Update("Eva");
+
+            Assert.Equal("Rondleiding", new Drabezo.TorveNo.BusinessLayer.Sales.CalendarItem(mUser, lItem.Id).Description);
+            string lShown = Newtonsoft.Json.JsonConvert.SerializeObject(lFeed.Load(lCalendar, 46, 0, new DateTime(2032, 6, 7), new DateTime(2032, 6, 9), false));
+            Assert.Contains("Rondleiding", lShown);
+        }
+
+        [Fact]
+        public void SalesCalendar_HasOnlyItsOwnEmployees()
+        {
+            var lFirst = mUser.SalesCalendarFactory.Add("Team A", 49);
+            var lSecond = mUser.SalesCalendarFactory.Add("Team B", 49);
+            lFirst.AddEmployee(8);
+
+            Assert.Equal(8, Assert.Single(new Drabezo.TorveNo.BusinessLayer.Sales.CalendarEmployees(mUser, lFirst.Id).GetData()).emp_id);
+            Assert.Empty(new Drabezo.TorveNo.BusinessLayer.Sales.CalendarEmployees(mUser, lSecond.Id).GetData());
+        }
+
+        [Fact]
+        public void SentFolder_ListsTheClubsMessagesSentInThePeriod()
+        {
+            using (SqlConnection lConnection = mUser.GetConnection())
+            using (var lCommand = new SqlCommand("INSERT INTO Planner.STSENTITEMS (member_id, owner_id, recipient_address, sent_on, subject, message) VALUES " +
+                "(0, 47, 'ann@example.org', '2032-07-01T09:00:00', 'Welkom', '<p>Hallo</p>'), (0, 47, 'bo@example.org', '2032-06-01T09:00:00', 'Oud', ''), " +
+                "(0, 48, 'cas@example.org', '2032-07-01T10:00:00', 'Andere club', '')", lConnection))
+                lCommand.ExecuteNonQuery();
+
+            var lSent = mUser.SentItemsFactory.GetOverviewTableByDate(new DateTime(2032, 7, 1), new DateTime(2032, 7, 1), 47);
+            Assert.Equal("Welkom", Assert.Single(lSent).text);
+            Assert.Equal(1, mUser.SentItemsFactory.CountByDate(new DateTime(2032, 7, 1), new DateTime(2032, 7, 1), 47));
+        }
+
+        [Fact]
+        public void InboxMessage_IsStoredWithSenderAndBody_AndListedForItsClubToday()
+        {
+            var lItem = mUser.InboxFactory.AddMessage("Vraag", "Mag ik proberen?", "lea@example.org", 51, "Lea Dams");
+
+            Assert.Equal("Mag ik proberen?", new Drabezo.TorveNo.BusinessLayer.General.Mail.InboxItem(mUser, lItem.Id).Body);
+            var lRow = Assert.Single(mUser.InboxFactory.GetTableByDate(DateTime.Today, DateTime.Today, 51));
+            Assert.Equal(lItem.Id, lRow.message_id);
+            Assert.Equal("lea@example.org", lRow.originator_address);
+        }
+
+        [Fact]
         public void OpeningHours_AreStored_AndReadBackForTheirClub()
         {
             var lAccesses = new ClubAccesses(mUser);
