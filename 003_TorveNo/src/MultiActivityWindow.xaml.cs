@@ -33,6 +33,8 @@ namespace TorveNo
 			if (aOwner != null && aOwner.IsVisible) this.Owner = aOwner;
 			WindowStartupLocation = WindowStartupLocation.CenterOwner;
 			Title = T.Or("LBLARRANGEMENTS", "Arrangementen");
+			// De bedragen van de regels (decimal) en de datums lezen en tonen in de taal van de gebruiker.
+			Language = System.Windows.Markup.XmlLanguage.GetLanguage(CultureInfo.CurrentCulture.IetfLanguageTag);
 			_user = aUser;
 
 			_vm = new MultiActivityViewModel(aUser);
