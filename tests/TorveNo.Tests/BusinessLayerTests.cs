@@ -146,5 +146,22 @@ namespace TorveNo.Tests
             Assert.False(lCodaRead.Single(r => r.line_seq_no == 2).processed);
             Assert.False(mUser.BankBatchFactory.GetLines(lSepa).Single().processed);
         }
+            [Fact]
+        public void SubscriptionSearch_FindsTheMembersLine()
+        {
+            int lId = AddMember("Sam", "Claes", "sam@example.org");
+            int lSubId;
+            using (SqlConnection lConnection = mUser.GetConnection())
+            using (var lCommand = new SqlCommand("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, vat) VALUES (@d, 1, '3', 30, 1, 21); SELECT CAST(SCOPE_IDENTITY() AS int)", lConnection))
+            {
+                lCommand.Parameters.AddWithValue("@d", "Search month");
+                lSubId = (int)lCommand.ExecuteScalar();
+            }
+            var lAdd = new Member(mUser, lId, false).Subscriptions.AddSubscription(lSubId, 1, 30m, new MemberOptions(0), 0, DateTime.Today, DateTime.Today.AddMonths(1), "", "", 1, "tests", false, null);
+            Assert.True(lAdd.ReturnCode == ReturnCodes.Success, lAdd.Message);
+
+            var lFound = SearchQueries.Subscriptions(mUser, 0, new[] { new FilterKeyValueOperator("MEMBERID", lId, FilterOperatorType.Equals) });
+            Assert.Equal(lSubId, lFound.Single().sub_id);
+        }
     }
 }

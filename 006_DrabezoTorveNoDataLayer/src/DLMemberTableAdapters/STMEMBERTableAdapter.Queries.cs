@@ -839,7 +839,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [global::System.ComponentModel.Design.HelpKeywordAttribute("vs.data.TableAdapter")]
-        public virtual int GetNextFreeMemberId() {
+        public virtual global::System.Nullable<int> GetNextFreeMemberId() {
             global::Microsoft.Data.SqlClient.SqlCommand command = this.CommandCollection[20];
             global::System.Data.ConnectionState previousConnectionState = command.Connection.State;
             if (((command.Connection.State & global::System.Data.ConnectionState.Open) 
@@ -857,9 +857,9 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             }
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
-                return default(int);
+                return new global::System.Nullable<int>();
             }
-            return ((int)(global::System.Convert.ChangeType(returnValue, typeof(int))));
+            return new global::System.Nullable<int>(((int)(global::System.Convert.ChangeType(returnValue, typeof(int)))));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
