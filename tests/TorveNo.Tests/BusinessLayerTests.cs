@@ -163,5 +163,16 @@ namespace TorveNo.Tests
             var lFound = SearchQueries.Subscriptions(mUser, 0, new[] { new FilterKeyValueOperator("MEMBERID", lId, FilterOperatorType.Equals) });
             Assert.Equal(lSubId, lFound.Single().sub_id);
         }
+            [Fact]
+        public void SubscriptionAction_NewOne_IsSaved()
+        {
+            var lActions = new Actions(mUser);
+            int lBefore = lActions.GetData.Count;
+            ClubAction lAction = lActions.AddNew("tests");
+            lAction.FixedPerPlace = false;
+            lActions.Update();
+
+            Assert.Equal(lBefore + 1, new Actions(mUser).GetData.Count);
+        }
     }
 }
