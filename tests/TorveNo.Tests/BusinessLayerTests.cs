@@ -174,5 +174,32 @@ namespace TorveNo.Tests
 
             Assert.Equal(lBefore + 1, new Actions(mUser).GetData.Count);
         }
+            [Fact]
+        public void MemberLinks_AreSavedAndRemovedOneByOne()
+        {
+            int lMember = AddMember("Lea", "Maes", "lea@example.org");
+            int lFirst = AddMember("Tom", "Maes", "tom@example.org");
+            int lSecond = AddMember("Eva", "Maes", "eva@example.org");
+            var lLinks = new MemberLinks(mUser, lMember);
+            lLinks.AddNew(lFirst, "", "tests");
+            lLinks.AddNew(lSecond, "", "tests");
+            lLinks.Update();
+
+            var lSaved = new MemberLinks(mUser, lMember);
+            lSaved.Delete(lFirst);
+            lSaved.Update();
+
+            Assert.Equal(lSecond, new MemberLinks(mUser, lMember).GetData.Single().linked_member_id);
+        }
+
+        [Fact]
+        public void SubscriptionClubs_KeepTheirCheckInChoice()
+        {
+            Subscription lSubscription = mUser.SubscriptionFactory.Add("Club choice", 1, "3", true, 30m, false, null, 1, 21m, null, "3", null, null, null, "", 0, true, 0, 1, 0, true, 0, 0, null, null, null, 0, false, false, 0, "", "", null, null, null, 1, true, null, 0, "");
+            lSubscription.SetClubs(new[] { (1, true, true), (2, true, false) }, "tests");
+
+            Assert.True(new Subscription(mUser, lSubscription.Id).get_HasClubAccessCheckIn(1));
+            Assert.False(new Subscription(mUser, lSubscription.Id).get_HasClubAccessCheckIn(2));
+        }
     }
 }

@@ -264,7 +264,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int id, int owner_id, bool check_in, bool sales) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STSUBOWNER ([sub_id], [owner_id], [sales]) VALUES (@id, @owner_id, @sales)", "@id", id, "@owner_id", owner_id, "@check_in", check_in, "@sales", sales));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STSUBOWNER ([sub_id], [owner_id], [checkin], [sales]) VALUES (@id, @owner_id, @check_in, @sales)", "@id", id, "@owner_id", owner_id, "@check_in", check_in, "@sales", sales));
         }
 
     }
