@@ -734,7 +734,31 @@ CREATE TABLE [General].[STTRENDS] (
     [reservations] int NULL,
     [reservations_no_shows] int NULL,
     [debt_open_1m] int NULL,
-    [debt_open_2m] int NULL
+    [debt_open_2m] int NULL,
+    [checkins_hour_0] int NULL,
+    [checkins_hour_1] int NULL,
+    [checkins_hour_2] int NULL,
+    [checkins_hour_3] int NULL,
+    [checkins_hour_4] int NULL,
+    [checkins_hour_5] int NULL,
+    [checkins_hour_6] int NULL,
+    [checkins_hour_7] int NULL,
+    [checkins_hour_8] int NULL,
+    [checkins_hour_9] int NULL,
+    [checkins_hour_10] int NULL,
+    [checkins_hour_11] int NULL,
+    [checkins_hour_12] int NULL,
+    [checkins_hour_13] int NULL,
+    [checkins_hour_14] int NULL,
+    [checkins_hour_15] int NULL,
+    [checkins_hour_16] int NULL,
+    [checkins_hour_17] int NULL,
+    [checkins_hour_18] int NULL,
+    [checkins_hour_19] int NULL,
+    [checkins_hour_20] int NULL,
+    [checkins_hour_21] int NULL,
+    [checkins_hour_22] int NULL,
+    [checkins_hour_23] int NULL
 );
 
 CREATE TABLE [General].[STTRENDSUB] (

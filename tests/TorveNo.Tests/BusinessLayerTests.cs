@@ -201,5 +201,20 @@ namespace TorveNo.Tests
             Assert.True(new Subscription(mUser, lSubscription.Id).get_HasClubAccessCheckIn(1));
             Assert.False(new Subscription(mUser, lSubscription.Id).get_HasClubAccessCheckIn(2));
         }
+            [Fact]
+        public void HomeCheckIns_CompareWithTheTrendOfAWeekAgo()
+        {
+            int lId = AddMember("Wim", "Smets", "wim@example.org");
+            using (SqlConnection lConnection = mUser.GetConnection())
+            using (var lCommand = new SqlCommand("IF NOT EXISTS (SELECT 1 FROM General.STDBPROFILE WHERE owner = 1) INSERT INTO General.STDBPROFILE (owner, name, active) VALUES (1, 'Club', 1); " +
+                "INSERT INTO Member.STMEMBERLOG (member_id, owner_id, visit_date) VALUES (@m, 1, @v); EXEC dbo.sp_update_trends @owner_id = 1, @days = 8", lConnection))
+            {
+                lCommand.Parameters.AddWithValue("@m", lId);
+                lCommand.Parameters.AddWithValue("@v", mUser.Now.Date.AddDays(-7));
+                lCommand.ExecuteNonQuery();
+            }
+
+            Assert.True(StartSummary.CheckInsToday(mUser, 1).CompareTo >= 1);
+        }
     }
 }
