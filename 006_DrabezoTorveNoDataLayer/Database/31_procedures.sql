@@ -342,6 +342,26 @@ BEGIN
 END
 GO
 
+-- The posts of a feed type (1 dashboard, 2 community) of a club (@owner_id, 0: every club) of the last @days days
+-- (0: all), with the name and retention status of their member or employee; then the likes of those posts.
+CREATE PROCEDURE dbo.GetFeed @feedtype int, @owner_id int, @days int
+AS
+BEGIN
+    SET NOCOUNT ON;
+    DECLARE @from datetime = CASE WHEN @days > 0 THEN DATEADD(day, -@days, dbo.datenow()) ELSE '19000101' END;
+    SELECT f.feed_id, f.parent_feed_id, f.created_by, f.created_on, f.emp_id, f.feed_link, f.feed_message, f.feed_type,
+        CASE WHEN m.member_id IS NOT NULL THEN LTRIM(RTRIM(ISNULL(m.name, '') + ' ' + ISNULL(m.surname, ''))) ELSE ISNULL(e.fullname, f.fullname) END AS fullname,
+        f.member_id, f.owner_id, ISNULL(m.retention_status_id, f.retention_status_id) AS retention_status_id
+    FROM Member.STFEED f
+    LEFT JOIN Member.STMEMBER m ON m.member_id = f.member_id
+    LEFT JOIN Employee.STEMP e ON e.emp_id = f.emp_id
+    WHERE f.feed_type = @feedtype AND f.parent_feed_id IS NULL AND (@owner_id = 0 OR f.owner_id = @owner_id) AND f.created_on >= @from;
+    SELECT l.* FROM Member.STFEEDLIKE l
+    WHERE l.feed_id IN (SELECT feed_id FROM Member.STFEED WHERE feed_type = @feedtype AND parent_feed_id IS NULL
+        AND (@owner_id = 0 OR owner_id = @owner_id) AND created_on >= @from);
+END
+GO
+
 -- Monthly visit and revenue figures of the dashboard for the last @months months of a club
 -- (@owner_id, 0: every active club). Visit sources: 0 check-ins per subscription, 1 day passes
 -- sold, 2 visits counted once per member and day.

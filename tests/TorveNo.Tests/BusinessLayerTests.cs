@@ -216,5 +216,14 @@ namespace TorveNo.Tests
 
             Assert.True(StartSummary.CheckInsToday(mUser, 1).CompareTo >= 1);
         }
+            [Fact]
+        public void HomeRegistrations_ShowTheDashboardPostsWithTheirMember()
+        {
+            int lId = AddMember("Noor", "Wouters", "noor@example.org");
+            mUser.FeedFactory.Add("New member", lId, null, "", "tests", Feed.FeedType.Dashboard, 1);
+
+            Feed lFeed = new Feeds(mUser, Feed.FeedType.Dashboard, 1, 7).Cast<Feed>().Single(f => f.MemberId == lId);
+            Assert.Equal("Wouters Noor", lFeed.FullNameStartWithFamily);
+        }
     }
 }
