@@ -225,5 +225,22 @@ namespace TorveNo.Tests
             Feed lFeed = new Feeds(mUser, Feed.FeedType.Dashboard, 1, 7).Cast<Feed>().Single(f => f.MemberId == lId);
             Assert.Equal("Wouters Noor", lFeed.FullNameStartWithFamily);
         }
+            [Fact]
+        public void StartLayout_IsKeptPerEmployeeSetting()
+        {
+            int lEmployeeId;
+            using (SqlConnection lConnection = mUser.GetConnection())
+            using (var lCommand = new SqlCommand("INSERT INTO Employee.STEMP (name, firstname, fullname, active) VALUES ('Home', 'Hanne', 'Hanne Home', 1); SELECT CAST(SCOPE_IDENTITY() AS int)", lConnection))
+                lEmployeeId = (int)lCommand.ExecuteScalar();
+            var lSettings = new Employee(mUser, lEmployeeId).EmployeeSettings;
+            lSettings.AddSetting(EmployeeSettingsType.DesktopStartLayout, "{\"v\":1}", "tests");
+            lSettings.AddSetting(EmployeeSettingsType.DesktopStartLayout, "{\"v\":2}", "tests");
+            lSettings.AddSetting(EmployeeSettingsType.CalendarFeed, "{}", "tests");
+            lSettings.DeleteSetting(EmployeeSettingsType.CalendarFeed);
+
+            var lRead = new Employee(mUser, lEmployeeId).EmployeeSettings;
+            Assert.Equal("{\"v\":2}", lRead.FindByType(EmployeeSettingsType.DesktopStartLayout).Value);
+            Assert.Null(lRead.FindByType(EmployeeSettingsType.CalendarFeed));
+        }
     }
 }

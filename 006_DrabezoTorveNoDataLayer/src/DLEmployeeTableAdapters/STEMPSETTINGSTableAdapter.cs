@@ -240,13 +240,13 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Delete(int emp_id, int emp_id2) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Employee.STEMPSETTINGS WHERE ([emp_id] = @emp_id)", "@emp_id", emp_id, "@emp_id2", emp_id2));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Employee.STEMPSETTINGS WHERE ([emp_id] = @emp_id) AND ([setting_type] = @emp_id2)", "@emp_id", emp_id, "@emp_id2", emp_id2));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Update(int emp_id, int type_id, string setting, bool p3, bool p4, global::System.DateTime now, string created_by, int emp_id2, int type_id2) {
-            return this.RunNonQuery(this.NewQueryCommand("UPDATE Employee.STEMPSETTINGS SET [emp_id] = @emp_id, [setting] = @setting, [created_by] = @created_by WHERE ([type_id2] = @type_id2)", "@emp_id", emp_id, "@type_id", type_id, "@setting", setting, "@p3", p3, "@p4", p4, "@now", now, "@created_by", created_by, "@emp_id2", emp_id2, "@type_id2", type_id2));
+            return this.RunNonQuery(this.NewQueryCommand("UPDATE Employee.STEMPSETTINGS SET [emp_id] = @emp_id, [setting_type] = @type_id, [setting] = @setting, [created_on] = @now, [created_by] = @created_by WHERE ([emp_id] = @emp_id2) AND ([setting_type] = @type_id2)", "@emp_id", emp_id, "@type_id", type_id, "@setting", setting, "@p3", p3, "@p4", p4, "@now", now, "@created_by", created_by, "@emp_id2", emp_id2, "@type_id2", type_id2));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -260,7 +260,7 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int emp_id, int planner_settings, string setting, bool p3, bool p4, global::System.DateTime now, string created_by) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Employee.STEMPSETTINGS ([emp_id], [setting], [created_by]) VALUES (@emp_id, @setting, @created_by)", "@emp_id", emp_id, "@planner_settings", planner_settings, "@setting", setting, "@p3", p3, "@p4", p4, "@now", now, "@created_by", created_by));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Employee.STEMPSETTINGS ([emp_id], [setting_type], [setting], [created_on], [created_by]) VALUES (@emp_id, @planner_settings, @setting, @now, @created_by)", "@emp_id", emp_id, "@planner_settings", planner_settings, "@setting", setting, "@p3", p3, "@p4", p4, "@now", now, "@created_by", created_by));
         }
 
     }
