@@ -242,5 +242,24 @@ namespace TorveNo.Tests
             Assert.Equal("{\"v\":2}", lRead.FindByType(EmployeeSettingsType.DesktopStartLayout).Value);
             Assert.Null(lRead.FindByType(EmployeeSettingsType.CalendarFeed));
         }
+            [Fact]
+        public void MemberSuspension_IsStoredWithItsPeriod()
+        {
+            int lId = AddMember("Jan", "Goossens", "jan@example.org");
+            int lSubId;
+            using (SqlConnection lConnection = mUser.GetConnection())
+            using (var lCommand = new SqlCommand("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, vat, active) VALUES ('Suspend month', 3, '3', 30, 1, 21, 1); SELECT CAST(SCOPE_IDENTITY() AS int)", lConnection))
+                lSubId = (int)lCommand.ExecuteScalar();
+            var lMember = new Member(mUser, lId, false);
+            lMember.Subscriptions.AddSubscription(lSubId, 1, 30m, new MemberOptions(0), 0, DateTime.Today, DateTime.Today.AddMonths(3), "", "", 1, "tests", false, null);
+            int lSequence = SearchQueries.Subscriptions(mUser, 0, new[] { new FilterKeyValueOperator("MEMBERID", lId, FilterOperatorType.Equals) }).Single().pay_sequence;
+
+            var lResult = lMember.Suspensions.AddSuspension(DateTime.Today.AddDays(10), DateTime.Today.AddDays(20), "holiday", new MemberSubscription(mUser, lSequence));
+
+            Assert.True(lResult.ReturnCode == ReturnCodes.Success, lResult.Message);
+            var lSuspension = new MemberSuspension(mUser, lResult.IdCreated);
+            Assert.Equal(DateTime.Today.AddDays(10), lSuspension.BeginDate);
+            Assert.Equal(DateTime.Today.AddDays(20), lSuspension.EndDate);
+        }
     }
 }

@@ -295,7 +295,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int member_id, string full_name, int id, string translate, string detail, string empty, global::System.DateTime p6, int p7) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERSUSPENDHISTORY ([member_id], [emp_name], [logged_on], [new_value], [old_value], [owner_id], [suspend_sequence], [value_type]) VALUES (@member_id, @full_name, @id, @translate, @detail, @empty, @p6, @p7)", "@member_id", member_id, "@full_name", full_name, "@id", id, "@translate", translate, "@detail", detail, "@empty", empty, "@p6", p6, "@p7", p7));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERSUSPENDHISTORY ([member_id], [emp_name], [suspend_sequence], [value_type], [old_value], [new_value], [logged_on], [owner_id]) VALUES (@member_id, @full_name, @id, @translate, @detail, @empty, @p6, @p7)", "@member_id", member_id, "@full_name", full_name, "@id", id, "@translate", translate, "@detail", detail, "@empty", empty, "@p6", p6, "@p7", p7));
         }
 
     }

@@ -316,7 +316,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int member_id, global::System.DateTime begin_date, global::System.DateTime end_date, string suspend_note, string current_employee, global::System.DateTime? @default, int? suspend_type, int? default2, int p8) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERSUSPEND ([member_id], [created_by], [pay_sequence], [process_type], [processed], [suspend_from], [suspend_note], [suspend_to], [suspend_type]) VALUES (@member_id, @begin_date, @end_date, @suspend_note, @current_employee, @default, @suspend_type, @default2, @p8)", "@member_id", member_id, "@begin_date", begin_date, "@end_date", end_date, "@suspend_note", suspend_note, "@current_employee", current_employee, "@default", @default, "@suspend_type", suspend_type, "@default2", default2, "@p8", p8));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERSUSPEND ([member_id], [suspend_from], [suspend_to], [suspend_note], [created_by], [processed], [suspend_type], [pay_sequence], [process_type]) VALUES (@member_id, @begin_date, @end_date, @suspend_note, @current_employee, @default, @suspend_type, @default2, @p8)", "@member_id", member_id, "@begin_date", begin_date, "@end_date", end_date, "@suspend_note", suspend_note, "@current_employee", current_employee, "@default", @default, "@suspend_type", suspend_type, "@default2", default2, "@p8", p8));
         }
 
     }
