@@ -64,9 +64,9 @@ CREATE TABLE [Member].[STACTIONREQUIREMENT] (
 GO
 
 CREATE TABLE [Member].[STACTIONUSE] (
-    [action_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [use_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [action_id] int NULL,
     [member_id] int NULL,
-    [use_id] int NULL,
     [used_on] datetime NULL
 );
 GO

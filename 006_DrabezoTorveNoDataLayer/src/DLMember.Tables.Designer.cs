@@ -35550,9 +35550,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STACTIONUSERow FindByaction_id(int action_id) {
+            public STACTIONUSERow FindByuse_id(int use_id) {
                 return ((STACTIONUSERow)(this.Rows.Find(new object[] {
-                            action_id})));
+                            use_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -35590,12 +35590,12 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnused_on = new global::System.Data.DataColumn("used_on", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnused_on);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnaction_id}, true));
-                this.columnaction_id.AutoIncrement = true;
-                this.columnaction_id.AutoIncrementSeed = -1;
-                this.columnaction_id.AutoIncrementStep = -1;
-                this.columnaction_id.AllowDBNull = false;
-                this.columnaction_id.Unique = true;
+                            this.columnuse_id}, true));
+                this.columnuse_id.AutoIncrement = true;
+                this.columnuse_id.AutoIncrementSeed = -1;
+                this.columnuse_id.AutoIncrementStep = -1;
+                this.columnuse_id.AllowDBNull = false;
+                this.columnuse_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

@@ -261,5 +261,22 @@ namespace TorveNo.Tests
             Assert.Equal(DateTime.Today.AddDays(10), lSuspension.BeginDate);
             Assert.Equal(DateTime.Today.AddDays(20), lSuspension.EndDate);
         }
+            [Fact]
+        public void SubscriptionAction_UsedByAMember_CountsForThatMemberOnly()
+        {
+            int lUser = AddMember("Ine", "Claes", "ine@example.org");
+            int lOther = AddMember("Bram", "Claes", "bram@example.org");
+            var lActions = new Actions(mUser);
+            ClubAction lNew = lActions.AddNew("tests");
+            lActions.Update();
+            ClubAction lAction = new Actions(mUser).FindById(lNew.Id);
+
+            lAction.SetUsedOn(lUser);
+            lAction.SetUsedOn(lUser);
+
+            Assert.True(lAction.IsUsedByMember(lUser));
+            Assert.False(lAction.IsUsedByMember(lOther));
+            Assert.Equal(2, lAction.GetUses().Count);
+        }
     }
 }
