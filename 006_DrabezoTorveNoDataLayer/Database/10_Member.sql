@@ -1081,9 +1081,10 @@ CREATE TABLE [Member].[STSUBACCESSDETAIL] (
 GO
 
 CREATE TABLE [Member].[STSUBACTION] (
-    [action_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [sub_id] int NULL,
-    [owner_id] int NULL
+    [action_id] int NOT NULL,
+    [sub_id] int NOT NULL,
+    [owner_id] int NOT NULL DEFAULT ((0)),
+    PRIMARY KEY ([action_id], [sub_id], [owner_id])
 );
 GO
 

@@ -30762,9 +30762,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STSUBACTIONRow FindByaction_id(int action_id) {
+            public STSUBACTIONRow FindByaction_idsub_idowner_id(int action_id, int sub_id, int owner_id) {
                 return ((STSUBACTIONRow)(this.Rows.Find(new object[] {
-                            action_id})));
+                            action_id, sub_id, owner_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -30799,12 +30799,10 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnowner_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnaction_id}, true));
-                this.columnaction_id.AutoIncrement = true;
-                this.columnaction_id.AutoIncrementSeed = -1;
-                this.columnaction_id.AutoIncrementStep = -1;
+                            this.columnaction_id, this.columnsub_id, this.columnowner_id}, true));
+                this.columnowner_id.AllowDBNull = false;
                 this.columnaction_id.AllowDBNull = false;
-                this.columnaction_id.Unique = true;
+                this.columnsub_id.AllowDBNull = false;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

@@ -278,5 +278,27 @@ namespace TorveNo.Tests
             Assert.False(lAction.IsUsedByMember(lOther));
             Assert.Equal(2, lAction.GetUses().Count);
         }
+            [Fact]
+        public void SubscriptionType_KeepsItsLinkedActions()
+        {
+            Subscription lSubscription = mUser.SubscriptionFactory.Add("Action month", 1, "3", true, 30m, false, null, 1, 21m, null, "3", null, null, null, "", 0, true, 0, 1, 0, true, 0, 0, null, null, null, 0, false, false, 0, "", "", null, null, null, 1, true, null, 0, "");
+            var lActions = new Actions(mUser);
+            ClubAction lFirst = lActions.AddNew("tests");
+            ClubAction lSecond = lActions.AddNew("tests");
+            lActions.Update();
+
+            var lTable = lSubscription.get_Actions(1);
+            foreach (int lActionId in new[] { lFirst.Id, lSecond.Id })
+            {
+                var lRow = lTable.NewSTSUBACTIONRow();
+                lRow.sub_id = lSubscription.Id;
+                lRow.owner_id = 1;
+                lRow.action_id = lActionId;
+                lTable.Rows.Add(lRow);
+            }
+            lSubscription.set_Actions(1, lTable);
+
+            Assert.Equal(new[] { lFirst.Id, lSecond.Id }.OrderBy(i => i), new Subscription(mUser, lSubscription.Id).get_Actions(1).Select(r => r.action_id).OrderBy(i => i));
+        }
     }
 }
