@@ -13,11 +13,11 @@ CREATE TABLE [Member].[STACTION] (
     [created_on] datetime NULL DEFAULT (getdate()),
     [discount_amount] decimal(18, 4) NULL,
     [fixed_amount] decimal(18, 4) NULL,
-    [fixed_per_place] bit NOT NULL DEFAULT ((0)),
+    [fixed_per_place] bit NULL DEFAULT ((0)),
     [fixed_price] decimal(18, 4) NULL,
     [friday] bit NOT NULL DEFAULT ((0)),
     [item_id] int NULL,
-    [link_enabled] bit NOT NULL DEFAULT ((0)),
+    [link_enabled] bit NULL DEFAULT ((0)),
     [max_persons] int NULL,
     [max_uses] int NULL,
     [min_persons] int NULL,
@@ -64,9 +64,9 @@ CREATE TABLE [Member].[STACTIONREQUIREMENT] (
 GO
 
 CREATE TABLE [Member].[STACTIONUSE] (
-    [action_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [use_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [action_id] int NULL,
     [member_id] int NULL,
-    [use_id] int NULL,
     [used_on] datetime NULL
 );
 GO
@@ -1081,9 +1081,10 @@ CREATE TABLE [Member].[STSUBACCESSDETAIL] (
 GO
 
 CREATE TABLE [Member].[STSUBACTION] (
-    [action_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [sub_id] int NULL,
-    [owner_id] int NULL
+    [action_id] int NOT NULL,
+    [sub_id] int NOT NULL,
+    [owner_id] int NOT NULL DEFAULT ((0)),
+    PRIMARY KEY ([action_id], [sub_id], [owner_id])
 );
 GO
 
