@@ -1,5 +1,4 @@
 using System;
-using Microsoft.Data.SqlClient;
 
 namespace Drabezo.TorveNo.BusinessLayer
 {
@@ -21,15 +20,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 {
                     try
                     {
-                        mCreatedOn = WithConnection(cn =>
-                        {
-                            using (var lCommand = new SqlCommand("SELECT create_date FROM sys.databases WHERE name = @name", cn))
-                            {
-                                lCommand.Parameters.AddWithValue("@name", DatabaseName);
-                                object lValue = lCommand.ExecuteScalar();
-                                return lValue == null || lValue == DBNull.Value ? default(DateTime) : Convert.ToDateTime(lValue);
-                            }
-                        });
+                        mCreatedOn = WithConnection(cn => Drabezo.TorveNo.DataLayer.DLDatabase.SelectCreatedDate(cn) ?? default(DateTime));
                     }
                     catch
                     {

@@ -112,30 +112,30 @@ namespace SqlServerStandIn
             _db = new SqliteConnection("Data Source=:memory:");
             _db.Open();
             RegisterFunctions();
-            Raw("CREATE VIEW \"INFORMATION_SCHEMA.TABLES\" AS SELECT 'TorveNo' AS TABLE_CATALOG, substr(name, 1, instr(name, '.') - 1) AS TABLE_SCHEMA, " +
-                "substr(name, instr(name, '.') + 1) AS TABLE_NAME, CASE type WHEN 'table' THEN 'BASE TABLE' ELSE 'VIEW' END AS TABLE_TYPE " +
+            Raw("CREATE VIEW \"INFORMATION_SCHEMA.TABLES\" AS SELECT 'TorveNo' COLLATE NOCASE AS TABLE_CATALOG, substr(name, 1, instr(name, '.') - 1) COLLATE NOCASE AS TABLE_SCHEMA, " +
+                "substr(name, instr(name, '.') + 1) COLLATE NOCASE AS TABLE_NAME, CASE type WHEN 'table' THEN 'BASE TABLE' ELSE 'VIEW' END COLLATE NOCASE AS TABLE_TYPE " +
                 "FROM sqlite_master WHERE type IN ('table', 'view') AND instr(name, '.') > 0 AND name NOT LIKE 'INFORMATION_SCHEMA.%'");
-            Raw("CREATE VIEW \"INFORMATION_SCHEMA.COLUMNS\" AS SELECT 'TorveNo' AS TABLE_CATALOG, substr(m.name, 1, instr(m.name, '.') - 1) AS TABLE_SCHEMA, " +
-                "substr(m.name, instr(m.name, '.') + 1) AS TABLE_NAME, p.name AS COLUMN_NAME, p.cid + 1 AS ORDINAL_POSITION, CASE p.\"notnull\" WHEN 1 THEN 'NO' ELSE 'YES' END AS IS_NULLABLE, " +
+            Raw("CREATE VIEW \"INFORMATION_SCHEMA.COLUMNS\" AS SELECT 'TorveNo' COLLATE NOCASE AS TABLE_CATALOG, substr(m.name, 1, instr(m.name, '.') - 1) COLLATE NOCASE AS TABLE_SCHEMA, " +
+                "substr(m.name, instr(m.name, '.') + 1) COLLATE NOCASE AS TABLE_NAME, p.name COLLATE NOCASE AS COLUMN_NAME, p.cid + 1 AS ORDINAL_POSITION, CASE p.\"notnull\" WHEN 1 THEN 'NO' ELSE 'YES' END AS IS_NULLABLE, " +
                 "tsql_column_type(m.name, p.name) AS DATA_TYPE FROM sqlite_master m, pragma_table_info(m.name) p WHERE m.type IN ('table', 'view') AND instr(m.name, '.') > 0 AND m.name NOT LIKE 'INFORMATION_SCHEMA.%'");
             foreach (var v in new[] { "TABLES", "COLUMNS" }) _objects["INFORMATION_SCHEMA." + v] = "INFORMATION_SCHEMA." + v;
             // the sys catalogue views the code reads
-            Raw("CREATE TABLE \"sys._routines\" (name TEXT COLLATE NOCASE, object_id INTEGER, type TEXT)");
+            Raw("CREATE TABLE \"sys._routines\" (name TEXT COLLATE NOCASE, object_id INTEGER, type TEXT COLLATE NOCASE)");
             Raw("CREATE TABLE \"sys._sequences\" (name TEXT PRIMARY KEY COLLATE NOCASE, value INTEGER, increment INTEGER)");
             Raw("CREATE TABLE \"sys._params\" (object_id INTEGER, name TEXT COLLATE NOCASE, parameter_id INTEGER)");
-            Raw("CREATE VIEW \"sys.schemas\" AS SELECT column1 AS schema_id, column2 AS name FROM (VALUES " + string.Join(", ", Schemas.Select((x, i) => "(" + (i + 1) + ", '" + x + "')")) + ")");
+            Raw("CREATE VIEW \"sys.schemas\" AS SELECT column1 AS schema_id, column2 COLLATE NOCASE AS name FROM (VALUES " + string.Join(", ", Schemas.Select((x, i) => "(" + (i + 1) + ", '" + x + "')")) + ")");
             const string userObjects = "FROM sqlite_master WHERE instr(name, '.') > 0 AND name NOT LIKE 'INFORMATION_SCHEMA.%' AND name NOT LIKE 'sys.%'";
-            Raw("CREATE VIEW \"sys.tables\" AS SELECT substr(name, instr(name, '.') + 1) AS name, object_id(name) AS object_id, tsql_schema_id(name) AS schema_id, 'U' AS type, 'USER_TABLE' AS type_desc, 0 AS is_ms_shipped " + userObjects + " AND type = 'table'");
-            Raw("CREATE VIEW \"sys.views\" AS SELECT substr(name, instr(name, '.') + 1) AS name, object_id(name) AS object_id, tsql_schema_id(name) AS schema_id, 'V' AS type " + userObjects + " AND type = 'view'");
-            Raw("CREATE VIEW \"sys.objects\" AS SELECT substr(name, instr(name, '.') + 1) AS name, object_id(name) AS object_id, tsql_schema_id(name) AS schema_id, CASE type WHEN 'table' THEN 'U' ELSE 'V' END AS type, 0 AS is_ms_shipped " + userObjects + " AND type IN ('table', 'view') " +
+            Raw("CREATE VIEW \"sys.tables\" AS SELECT substr(name, instr(name, '.') + 1) COLLATE NOCASE AS name, object_id(name) AS object_id, tsql_schema_id(name) AS schema_id, 'U' AS type, 'USER_TABLE' AS type_desc, 0 AS is_ms_shipped " + userObjects + " AND type = 'table'");
+            Raw("CREATE VIEW \"sys.views\" AS SELECT substr(name, instr(name, '.') + 1) COLLATE NOCASE AS name, object_id(name) AS object_id, tsql_schema_id(name) AS schema_id, 'V' AS type " + userObjects + " AND type = 'view'");
+            Raw("CREATE VIEW \"sys.objects\" AS SELECT substr(name, instr(name, '.') + 1) COLLATE NOCASE AS name, object_id(name) AS object_id, tsql_schema_id(name) AS schema_id, CASE type WHEN 'table' THEN 'U' ELSE 'V' END COLLATE NOCASE AS type, 0 AS is_ms_shipped " + userObjects + " AND type IN ('table', 'view') " +
                 "UNION ALL SELECT substr(name, instr(name, '.') + 1), object_id, tsql_schema_id(name), type, 0 FROM \"sys._routines\"");
             Raw("CREATE VIEW \"sys.procedures\" AS SELECT * FROM \"sys.objects\" WHERE type = 'P'");
-            Raw("CREATE VIEW \"sys.columns\" AS SELECT object_id(m.name) AS object_id, p.name AS name, p.cid + 1 AS column_id, CASE p.\"notnull\" WHEN 1 THEN 0 ELSE 1 END AS is_nullable, " +
+            Raw("CREATE VIEW \"sys.columns\" AS SELECT object_id(m.name) AS object_id, p.name COLLATE NOCASE AS name, p.cid + 1 AS column_id, CASE p.\"notnull\" WHEN 1 THEN 0 ELSE 1 END AS is_nullable, " +
                 "tsql_column_flag(m.name, p.name, 'identity') AS is_identity, CASE WHEN p.hidden IN (2, 3) THEN 1 ELSE 0 END AS is_computed, tsql_column_type(m.name, p.name) AS type_name " +
                 "FROM sqlite_master m, pragma_table_xinfo(m.name) p WHERE m.type IN ('table', 'view') AND instr(m.name, '.') > 0");
-            Raw("CREATE VIEW \"sys.indexes\" AS SELECT name, object_id(tbl_name) AS object_id, 0 AS is_primary_key FROM sqlite_master WHERE type = 'index'");
+            Raw("CREATE VIEW \"sys.indexes\" AS SELECT name COLLATE NOCASE AS name, object_id(tbl_name) AS object_id, 0 AS is_primary_key FROM sqlite_master WHERE type = 'index'");
             Raw("CREATE VIEW \"sys.parameters\" AS SELECT object_id, name, parameter_id FROM \"sys._params\"");
-            Raw("CREATE VIEW \"sys.databases\" AS SELECT 'TorveNo' AS name, 5 AS database_id, 150 AS compatibility_level, 'SIMPLE' AS recovery_model_desc, 0 AS is_read_only, 'ONLINE' AS state_desc");
+            Raw("CREATE VIEW \"sys.databases\" AS SELECT 'TorveNo' COLLATE NOCASE AS name, 5 AS database_id, '" + DateTime.Now.ToString(SqlType.DateFormat, System.Globalization.CultureInfo.InvariantCulture) + "' AS create_date, 150 AS compatibility_level, 'SIMPLE' AS recovery_model_desc, 0 AS is_read_only, 'ONLINE' AS state_desc");
             // catalogue views of server administration: present, and empty here
             Raw("CREATE VIEW \"sys.database_principals\" AS SELECT 'dbo' AS name, 'S' AS type, 1 AS principal_id WHERE 0");
             // backup devices: what sp_addumpdevice registers (BACKUP DATABASE writes a copy of the data there)

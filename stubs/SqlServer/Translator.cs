@@ -19,7 +19,7 @@ namespace SqlServerStandIn
         IList<TSqlParserToken> _tokens;
         readonly Dictionary<int, List<(int end, Func<string> make)>> _replace = new Dictionary<int, List<(int, Func<string>)>>();
         readonly Dictionary<int, List<Func<string>>> _append = new Dictionary<int, List<Func<string>>>();
-        void AddAppend(int i, Func<string> f) { if (!_append.TryGetValue(i, out var l)) _append[i] = l = new List<Func<string>>(); l.Add(f); }
+        void AddAppend(int i, Func<string> f, bool first = false) { if (!_append.TryGetValue(i, out var l)) _append[i] = l = new List<Func<string>>(); l.Insert(first ? 0 : l.Count, f); }
         readonly HashSet<int> _appended = new HashSet<int>();
         void Appends(StringBuilder sb, int i) { if (_append.TryGetValue(i, out var l) && _appended.Add(i)) foreach (var f in l) sb.Append(f()); }
         readonly HashSet<(int, int)> _active = new HashSet<(int, int)>();
@@ -619,7 +619,17 @@ namespace SqlServerStandIn
             {
                 DateLiteral(node.FirstExpression, node.SecondExpression);
                 DateLiteral(node.SecondExpression, node.FirstExpression);
+                if (!(node.FirstExpression is ColumnReferenceExpression)) NoCase(node.SecondExpression);
             }
+
+            // SQL Server's default collation ignores case. Columns of text are NOCASE; a comparison or IN that no column
+            // leads (literals, variables, expressions) is made so too.
+            void NoCase(ScalarExpression e)
+            {
+                if (!(e is ColumnReferenceExpression)) _t.AddAppend(e.LastTokenIndex, () => " COLLATE NOCASE", true);
+            }
+
+            public override void Visit(InPredicate node) => NoCase(node.Expression);
 
             public override void Visit(BooleanTernaryExpression node)
             {

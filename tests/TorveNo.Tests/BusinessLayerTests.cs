@@ -55,6 +55,26 @@ namespace TorveNo.Tests
             Assert.Equal(CheckInResultType.Success, lMember.CheckIn(false));
         }
         [Fact]
+        public void EmployeeClubs_AreReplacedOnSave_AndLimitTheClubsTheEmployeeMayWorkFor()
+        {
+            int lEmpId;
+            using (SqlConnection lConnection = mUser.GetConnection())
+            using (var lCommand = new SqlCommand("INSERT INTO Employee.STEMP (name, firstname) VALUES ('Claes', 'Jan'); SELECT CAST(SCOPE_IDENTITY() AS int)", lConnection))
+                lEmpId = (int)lCommand.ExecuteScalar();
+            // EmployeeViewModel's save: the stored club links are replaced by the ticked clubs.
+            var lEmployee = new Employee(mUser, lEmpId);
+            lEmployee.AddClub(3);
+            lEmployee.RemoveAllClubs();
+            lEmployee.AddClub(1);
+            lEmployee.AddClub(2);
+
+            lEmployee = new Employee(mUser, lEmpId);
+            Assert.Equal(new[] { 1, 2 }, lEmployee.Clubs.OrderBy(c => c));
+            Assert.True(lEmployee.HasClubAccess(2));
+            Assert.False(lEmployee.HasClubAccess(3));
+        }
+
+        [Fact]
         public void BarSale_IsBilledOnce_WithEveryLineOnTheBill()
         {
             int lMemberId = AddMember("Bart", "Janssens", "bart@example.org");

@@ -406,6 +406,25 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void DatabaseJobsCheck_FindsTheJobsProcedure_WhateverItsCase()
+        {
+            // DatabaseJobsWindow.TestProcedures: the job names its procedure; the check looks it up upper-cased.
+            Scalar("CREATE OR ALTER PROCEDURE dbo.sp_tests_job_exists AS SELECT 1");
+            var lJob = new Job(mUser) { JobContent = "dbo.sp_tests_job_exists" };
+            Assert.True(lJob.ExistsProcedure());
+            Assert.False(lJob.LastRunFailed);
+        }
+
+        [Fact]
+        public void MaintenanceDatabaseView_ShowsWhenTheDatabaseWasCreated()
+        {
+            // DatabaseView shows ConnectedUser.CreatedOn; the desktop's start-up treats the default as unreadable.
+            DateTime lCreated = mUser.CreatedOn;
+            Assert.NotEqual(default(DateTime), lCreated);
+            Assert.True(lCreated <= DateTime.Now);
+        }
+
+        [Fact]
         public void MaintenanceParameterChange_IsStored_AndShownInTheHistory()
         {
             // NewParameterWindow adds it with logging on, ParametersView's grid edit changes it.
