@@ -112,37 +112,18 @@ CREATE TABLE [Sales].[STSALEANALYTICS] (
 );
 GO
 
-CREATE TABLE [Sales].[STSALEDASHBOARD] (
-    [birthday] datetime NULL,
-    [city] nvarchar(250) NULL,
-    [created_by] nvarchar(250) NULL,
-    [created_on] datetime NULL DEFAULT (getdate()),
-    [email_address] nvarchar(max) NULL,
-    [emp_id] int NULL,
-    [firstname] nvarchar(250) NULL,
-    [lang_id] nvarchar(250) NULL,
-    [last_step_id] int NULL,
-    [lastname] nvarchar(250) NULL,
-    [male] bit NOT NULL DEFAULT ((0)),
-    [male1] int NULL,
-    [member_id] int NULL,
-    [mobile_nbr] nvarchar(250) NULL,
-    [owner_id] int NULL,
-    [planned_date] datetime NULL,
-    [prospect_source] nvarchar(250) NULL,
-    [prospect_sub_source] nvarchar(250) NULL,
-    [reason] nvarchar(250) NULL,
-    [ref_sale_id] int NULL,
-    [remarks] nvarchar(max) NULL,
-    [sale_id] int NULL,
-    [sale_result] int NULL,
-    [sale_source] int NULL,
-    [sale_status] int NULL,
-    [street] nvarchar(250) NULL,
-    [sub_reason] nvarchar(250) NULL,
-    [telephone_nbr] nvarchar(250) NULL,
-    [zip] nvarchar(250) NULL
-);
+-- Each lead with the step it last finished and the date of its next open planned step.
+CREATE VIEW [Sales].[STSALEDASHBOARD] AS
+SELECT s.[birthday], s.[city], s.[created_by], s.[created_on], s.[email_address], s.[emp_id], s.[firstname], s.[lang_id],
+       l.[step_id] AS [last_step_id], s.[lastname], CAST(CASE WHEN s.[male] = 1 THEN 1 ELSE 0 END AS bit) AS [male],
+       s.[male] AS [male1], s.[member_id], s.[mobile_nbr], s.[owner_id], p.[planned_date], s.[prospect_source],
+       s.[prospect_sub_source], s.[reason], s.[ref_sale_id], s.[remarks], s.[sale_id], s.[sale_result], s.[sale_source],
+       s.[sale_status], s.[street], s.[sub_reason], s.[telephone_nbr], s.[zip]
+FROM [Sales].[STSALE] s
+OUTER APPLY (SELECT TOP 1 ss.[step_id] FROM [Sales].[STSALESTEP] ss
+             WHERE ss.[sale_id] = s.[sale_id] AND ss.[finished_date] IS NOT NULL ORDER BY ss.[finished_date] DESC) l
+OUTER APPLY (SELECT MIN(ss.[planned_date]) AS [planned_date] FROM [Sales].[STSALESTEP] ss
+             WHERE ss.[sale_id] = s.[sale_id] AND ss.[finished_date] IS NULL AND ss.[cancelled] = 0) p;
 GO
 
 CREATE TABLE [Sales].[STSALEHISTORY] (

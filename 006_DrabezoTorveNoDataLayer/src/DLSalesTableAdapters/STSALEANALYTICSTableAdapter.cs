@@ -236,37 +236,37 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByAppoinments(DLSales.STSALEANALYTICSDataTable dataTable, global::System.DateTime from_date, global::System.DateTime to_date, int owner_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALEANALYTICS", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT COUNT(*) AS [count], LTRIM(ISNULL(e.[firstname], '') + ' ' + ISNULL(e.[name], '')) AS [item_description] FROM Sales.STCALENDARITEM i JOIN Sales.STCALENDAR c ON c.[sale_cal_id] = i.[sale_cal_id] LEFT JOIN Employee.STEMP e ON e.[emp_id] = i.[emp_id] WHERE (i.[start_date] >= @from_date) AND (i.[start_date] < @to_date) AND (@owner_id = 0 OR c.[owner_id] = @owner_id) GROUP BY e.[firstname], e.[name]", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByResults(DLSales.STSALEANALYTICSDataTable dataTable, global::System.DateTime from_date, global::System.DateTime to_date, int owner_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALEANALYTICS", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT COUNT(*) AS [count], r.[description] AS [item_description] FROM Sales.STSALESTEP ss JOIN Sales.STSALE s ON s.[sale_id] = ss.[sale_id] JOIN Sales.STSTEPRESULT r ON r.[result_id] = ss.[result_id] WHERE (ss.[finished_date] >= @from_date) AND (ss.[finished_date] < @to_date) AND (@owner_id = 0 OR s.[owner_id] = @owner_id) GROUP BY r.[description]", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillBySource(DLSales.STSALEANALYTICSDataTable dataTable, global::System.DateTime from_date, global::System.DateTime to_date, int owner_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALEANALYTICS", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT COUNT(*) AS [count], ISNULL([prospect_source], '') AS [item_description] FROM Sales.STSALE WHERE ([created_on] >= @from_date) AND ([created_on] < @to_date) AND (@owner_id = 0 OR [owner_id] = @owner_id) GROUP BY ISNULL([prospect_source], '')", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByStatus(DLSales.STSALEANALYTICSDataTable dataTable, global::System.DateTime from_date, global::System.DateTime to_date, int owner_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALEANALYTICS", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT COUNT(*) AS [count], CONVERT(nvarchar(12), ISNULL([sale_status], -1)) AS [item_description] FROM Sales.STSALE WHERE ([created_on] >= @from_date) AND ([created_on] < @to_date) AND (@owner_id = 0 OR [owner_id] = @owner_id) GROUP BY ISNULL([sale_status], -1)", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByTimeToFirstAction(DLSales.STSALEANALYTICSDataTable dataTable, global::System.DateTime from_date, global::System.DateTime to_date, int owner_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALEANALYTICS", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT AVG(DATEDIFF(minute, s.[created_on], f.[first_date])) AS [count], CONVERT(char(7), s.[created_on], 120) AS [item_description] FROM Sales.STSALE s CROSS APPLY (SELECT MIN(ss.[finished_date]) AS [first_date] FROM Sales.STSALESTEP ss WHERE ss.[sale_id] = s.[sale_id]) f WHERE (f.[first_date] IS NOT NULL) AND (s.[created_on] >= @from_date) AND (s.[created_on] < @to_date) AND (@owner_id = 0 OR s.[owner_id] = @owner_id) GROUP BY CONVERT(char(7), s.[created_on], 120)", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByType(DLSales.STSALEANALYTICSDataTable dataTable, global::System.DateTime from_date, global::System.DateTime to_date, int owner_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALEANALYTICS", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT COUNT(*) AS [count], ISNULL(Sales.GETRESULTTYPENAME([sale_source]), '') AS [item_description] FROM Sales.STSALE WHERE ([created_on] >= @from_date) AND ([created_on] < @to_date) AND (@owner_id = 0 OR [owner_id] = @owner_id) GROUP BY Sales.GETRESULTTYPENAME([sale_source])", "@from_date", from_date, "@to_date", to_date, "@owner_id", owner_id));
         }
 
     }

@@ -263,7 +263,7 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Fill(DLSales.STSALEDASHBOARDDataTable dataTable, int emp_id, int owner_id, global::System.DateTime add_days) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALEDASHBOARD WHERE ([emp_id] = @emp_id) AND ([owner_id] = @owner_id)", "@emp_id", emp_id, "@owner_id", owner_id, "@add_days", add_days));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALEDASHBOARD WHERE (@emp_id = 0 OR [emp_id] = @emp_id) AND ([owner_id] = @owner_id) AND (ISNULL([sale_status], -1) <> 2 OR [sale_id] IN (SELECT [sale_id] FROM Sales.STSALESTEP WHERE [finished_date] >= @add_days))", "@emp_id", emp_id, "@owner_id", owner_id, "@add_days", add_days));
         }
 
     }
