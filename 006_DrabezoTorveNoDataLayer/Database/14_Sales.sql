@@ -115,15 +115,15 @@ GO
 -- Each lead with the step it last finished and the date of its next open planned step.
 CREATE VIEW [Sales].[STSALEDASHBOARD] AS
 SELECT s.[birthday], s.[city], s.[created_by], s.[created_on], s.[email_address], s.[emp_id], s.[firstname], s.[lang_id],
-       l.[step_id] AS [last_step_id], s.[lastname], CAST(CASE WHEN s.[male] = 1 THEN 1 ELSE 0 END AS bit) AS [male],
-       s.[male] AS [male1], s.[member_id], s.[mobile_nbr], s.[owner_id], p.[planned_date], s.[prospect_source],
-       s.[prospect_sub_source], s.[reason], s.[ref_sale_id], s.[remarks], s.[sale_id], s.[sale_result], s.[sale_source],
-       s.[sale_status], s.[street], s.[sub_reason], s.[telephone_nbr], s.[zip]
-FROM [Sales].[STSALE] s
-OUTER APPLY (SELECT TOP 1 ss.[step_id] FROM [Sales].[STSALESTEP] ss
-             WHERE ss.[sale_id] = s.[sale_id] AND ss.[finished_date] IS NOT NULL ORDER BY ss.[finished_date] DESC) l
-OUTER APPLY (SELECT MIN(ss.[planned_date]) AS [planned_date] FROM [Sales].[STSALESTEP] ss
-             WHERE ss.[sale_id] = s.[sale_id] AND ss.[finished_date] IS NULL AND ss.[cancelled] = 0) p;
+       (SELECT TOP 1 ss.[step_id] FROM [Sales].[STSALESTEP] ss
+        WHERE ss.[sale_id] = s.[sale_id] AND ss.[finished_date] IS NOT NULL ORDER BY ss.[finished_date] DESC) AS [last_step_id],
+       s.[lastname], CAST(CASE WHEN s.[male] = 1 THEN 1 ELSE 0 END AS bit) AS [male], s.[male] AS [male1], s.[member_id],
+       s.[mobile_nbr], s.[owner_id],
+       (SELECT MIN(ss.[planned_date]) FROM [Sales].[STSALESTEP] ss
+        WHERE ss.[sale_id] = s.[sale_id] AND ss.[finished_date] IS NULL AND ss.[cancelled] = 0) AS [planned_date],
+       s.[prospect_source], s.[prospect_sub_source], s.[reason], s.[ref_sale_id], s.[remarks], s.[sale_id], s.[sale_result],
+       s.[sale_source], s.[sale_status], s.[street], s.[sub_reason], s.[telephone_nbr], s.[zip]
+FROM [Sales].[STSALE] s;
 GO
 
 CREATE TABLE [Sales].[STSALEHISTORY] (

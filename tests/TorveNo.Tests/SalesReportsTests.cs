@@ -131,5 +131,61 @@ namespace TorveNo.Tests
             Assert.Equal(2, lStats.Recipients.Count);
             Assert.True(lStats.Recipients.Single(r => r.MemberId == lBob).DidPurchase);
         }
+
+        [Fact]
+        public void Planner_ShowsTheSalesStepsAndAppointmentsOfItsOwnEmployeesInItsClub()
+        {
+            new CalendarGroup(mUser, 0) { Description = "Sales 9304", OwnerId = 9304, ShowMirrorSales = true }.Update("Tests");
+            var lGroup = new CalendarGroup(mUser, new CalendarGroupFactory(mUser).GetLastId(9304));
+            Insert("INSERT INTO Planner.STCALENDARGROUPEMPLOYEE (cal_group_id, emp_id) VALUES (@p0, 9304)", lGroup.Id);
+            int lStep = Insert("INSERT INTO Sales.STSTEP (description) VALUES (@p0)", "Call 9304");
+            int lLead = Insert("INSERT INTO Sales.STSALE (firstname, lastname, owner_id, sale_status) VALUES ('Cas', 'Lead9304', 9304, 1)");
+            int lElsewhere = Insert("INSERT INTO Sales.STSALE (firstname, lastname, owner_id, sale_status) VALUES ('Dirk', 'Lead9304', 9305, 1)");
+            DateTime lAt = new DateTime(2031, 5, 6, 10, 0, 0);
+            string lStepSql = "INSERT INTO Sales.STSALESTEP (sale_id, step_id, planned_date, planned_for_emp_id) VALUES (@p0, @p1, @p2, @p3)";
+            Insert(lStepSql, lLead, lStep, lAt, 9304);
+            Insert(lStepSql, lLead, lStep, lAt, 9399);
+            Insert(lStepSql, lElsewhere, lStep, lAt, 9304);
+            Insert(lStepSql, lLead, lStep, lAt.AddDays(1), 9304);
+            int lCalendar = Insert("INSERT INTO Sales.STCALENDAR (description, owner_id) VALUES ('Sales 9304', 9304)");
+            Insert("INSERT INTO Sales.STCALENDARITEM (sale_cal_id, emp_id, start_date, stop_date, description, name) VALUES (@p0, 9304, @p1, @p2, 'Tour 9304', 'Cas Lead9304')",
+                lCalendar, lAt.AddHours(2), lAt.AddHours(3));
+
+            PlannerFeed lFeed = new PlannerCalendarFeed(mUser).Load(lGroup, lAt.Date, lAt.Date.AddDays(1), false);
+
+            Assert.Equal("Cas Lead9304", Assert.Single(lFeed.Items, i => i.Kind == PlannerFeedKind.SaleStep).LeadName);
+            Assert.Equal("Tour 9304", Assert.Single(lFeed.Items, i => i.Kind == PlannerFeedKind.SalesCalendarItem).Description);
+        }
+
+        [Fact]
+        public void LeadsAnalytics_CountTheLeadsOfTheirClubAndPeriodOnly()
+        {
+            string lSql = "INSERT INTO Sales.STSALE (firstname, lastname, owner_id, created_on, prospect_source) VALUES ('Eva', 'Lead9306', @p0, @p1, @p2)";
+            int lFirst = Insert(lSql, 9306, new DateTime(2031, 6, 2, 9, 0, 0), "Web");
+            Insert(lSql, 9306, new DateTime(2031, 6, 3), "Web");
+            Insert(lSql, 9306, new DateTime(2031, 7, 3), "Web");
+            Insert(lSql, 9307, new DateTime(2031, 6, 3), "Web");
+            Insert("INSERT INTO Sales.STSALESTEP (sale_id, step_id, finished_date) VALUES (@p0, 1, @p1)", lFirst, new DateTime(2031, 6, 2, 11, 0, 0));
+            DateTime lFrom = new DateTime(2031, 6, 1), lTo = new DateTime(2031, 7, 1);
+
+            var lSources = new SalesLeadsAnalytics(mUser, lFrom, lTo, 9306, "leads_bysource");
+            Assert.Equal(2, lSources.Single(x => x.item_description == "Web").Count);
+            var lFirstAction = new SalesLeadsAnalytics(mUser, lFrom, lTo, 9306, "leads_timetofirstaction");
+            Assert.Equal(120, lFirstAction.Single(x => x.item_description == "2031-06").Count);
+        }
+
+        [Fact]
+        public void SalesDashboard_ShowsFinishedLeadsOnlyWithinItsDayCount()
+        {
+            int lOpen = Insert("INSERT INTO Sales.STSALE (firstname, lastname, owner_id, sale_status) VALUES ('Fien', 'Lead9308', 9308, 1)");
+            int lDone = Insert("INSERT INTO Sales.STSALE (firstname, lastname, owner_id, sale_status) VALUES ('Gert', 'Lead9308', 9308, 2)");
+            Insert("INSERT INTO Sales.STSALESTEP (sale_id, step_id, planned_date) VALUES (@p0, 1, @p1)", lOpen, DateTime.Today.AddDays(3).AddHours(10));
+            Insert("INSERT INTO Sales.STSALESTEP (sale_id, step_id, finished_date) VALUES (@p0, 1, @p1)", lDone, DateTime.Today.AddDays(-10));
+
+            var lShort = new SaleDashboards(mUser, 9308, 3, 0).BindDashboardData(false, null);
+            Assert.Equal(lOpen, Assert.Single(lShort.Planned).SaleId);
+            Assert.Empty(lShort.Finished);
+            Assert.Equal(lDone, Assert.Single(new SaleDashboards(mUser, 9308, 30, 0).BindDashboardData(false, null).Finished).SaleId);
+        }
     }
 }
