@@ -143,13 +143,14 @@ namespace TorveNo.Tests
             int lElsewhere = Insert("INSERT INTO Sales.STSALE (firstname, lastname, owner_id, sale_status) VALUES ('Dirk', 'Lead9304', 9305, 1)");
             DateTime lAt = new DateTime(2031, 5, 6, 10, 0, 0);
             string lStepSql = "INSERT INTO Sales.STSALESTEP (sale_id, step_id, planned_date, planned_for_emp_id) VALUES (@p0, @p1, @p2, @p3)";
-            Insert(lStepSql, lLead, lStep, lAt, 9304);
-            Insert(lStepSql, lLead, lStep, lAt, 9399);
             Insert(lStepSql, lElsewhere, lStep, lAt, 9304);
+            Insert(lStepSql, lLead, lStep, lAt, 9399);
             Insert(lStepSql, lLead, lStep, lAt.AddDays(1), 9304);
+            Insert(lStepSql, lLead, lStep, lAt, 9304);
             int lCalendar = Insert("INSERT INTO Sales.STCALENDAR (description, owner_id) VALUES ('Sales 9304', 9304)");
-            Insert("INSERT INTO Sales.STCALENDARITEM (sale_cal_id, emp_id, start_date, stop_date, description, name) VALUES (@p0, 9304, @p1, @p2, 'Tour 9304', 'Cas Lead9304')",
-                lCalendar, lAt.AddHours(2), lAt.AddHours(3));
+            string lItemSql = "INSERT INTO Sales.STCALENDARITEM (sale_cal_id, emp_id, start_date, stop_date, description, name) VALUES (@p0, @p1, @p2, @p3, @p4, 'Cas Lead9304')";
+            Insert(lItemSql, lCalendar, 9399, lAt, lAt.AddHours(1), "Call 9304");
+            Insert(lItemSql, lCalendar, 9304, lAt.AddHours(2), lAt.AddHours(3), "Tour 9304");
 
             PlannerFeed lFeed = new PlannerCalendarFeed(mUser).Load(lGroup, lAt.Date, lAt.Date.AddDays(1), false);
 
