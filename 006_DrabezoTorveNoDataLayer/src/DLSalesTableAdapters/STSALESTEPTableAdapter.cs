@@ -306,7 +306,7 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByDates(DLSales.STSALESTEPDataTable dataTable, global::System.DateTime @from, global::System.DateTime to, int employee, int owner_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEP WHERE ([planned_date] >= @from) AND ([planned_date] < DATEADD(day, 1, CONVERT(date, @to))) AND (@employee = 0 OR [planned_for_emp_id] = @employee)", "@from", @from, "@to", to, "@employee", employee, "@owner_id", owner_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEP WHERE ([planned_date] >= @from) AND ([planned_date] < DATEADD(day, 1, CONVERT(date, @to))) AND (@employee = 0 OR [planned_for_emp_id] = @employee) AND (@owner_id = 0 OR [sale_id] IN (SELECT [sale_id] FROM Sales.STSALE WHERE [owner_id] = @owner_id))", "@from", @from, "@to", to, "@employee", employee, "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
