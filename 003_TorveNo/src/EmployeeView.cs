@@ -39,12 +39,24 @@ namespace TorveNo
 
             _form.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(170) });
             _form.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star), MaxWidth = 420 });
+            Text(T.Or("lblEmployeeId", "Nummer"), nameof(Vm.IdText));
+            ((FrameworkElement)_form.Children[_form.Children.Count - 1]).SetBinding(IsEnabledProperty, new Binding(nameof(Vm.CanEditId)));
             Text(T.Or("lblFirstName", "Voornaam"), nameof(Vm.FirstName));
             Text(T.Or("lblLastName", "Naam"), nameof(Vm.LastName));
+            Text(T.Or("lblInitials", "Initialen"), nameof(Vm.Initials));
+            var lPhoto = new Image { Width = 80, Height = 80, HorizontalAlignment = HorizontalAlignment.Left, Cursor = System.Windows.Input.Cursors.Hand };
+            lPhoto.SetBinding(Image.SourceProperty, new Binding(nameof(Vm.Photo)));
+            lPhoto.MouseLeftButtonUp += (s, e) => RecordPhotoWindow.View(Window.GetWindow(this), Vm);
+            var lPhotoPanel = new StackPanel { Orientation = Orientation.Horizontal };
+            lPhotoPanel.Children.Add(lPhoto);
+            lPhotoPanel.Children.Add(Button(T.Or("btnAddPicture", "Foto kiezen"), () => AddPicture(), nameof(Vm.CanEditPhoto)));
+            lPhotoPanel.Children.Add(Button(T.Or("btnRemovePicture", "Foto wissen"), () => Vm.SetPicture(null, null), nameof(Vm.CanRemovePicture)));
+            Field(T.Or("lblPicture", "Foto"), lPhotoPanel);
             Choice(T.Or("lblGender", "Geslacht"), nameof(Vm.Genders), nameof(Vm.Gender));
             Field(T.Or("lblBirthDate", "Geboortedatum"), Bound(new DatePicker(), DatePicker.SelectedDateProperty, nameof(Vm.BirthDate)));
             Choice(T.Or("lblLanguage", "Taal"), nameof(Vm.Languages), nameof(Vm.Language));
             Text(T.Or("lblEmail", "E-mail"), nameof(Vm.Email));
+            Text(T.Or("lblDisplayName", "Weergavenaam"), nameof(Vm.DisplayName));
             Text(T.Or("lblMobile", "Gsm"), nameof(Vm.Mobile));
             Text(T.Or("lblPhone", "Telefoon"), nameof(Vm.Phone));
             Text(T.Or("lblStreet", "Straat"), nameof(Vm.Street));
@@ -53,13 +65,26 @@ namespace TorveNo
             Text(T.Or("lblCountry", "Land"), nameof(Vm.Country));
             Choice(T.Or("lblClub", "Club"), nameof(Vm.Clubs), nameof(Vm.Club));
             Choice(T.Or("lblGroup", "Groep"), nameof(Vm.Groups), nameof(Vm.Group));
+            var lColor = new ComboBox { DisplayMemberPath = nameof(EmployeeColorVm.Text), SelectedValuePath = nameof(EmployeeColorVm.Argb) };
+            lColor.SetBinding(ItemsControl.ItemsSourceProperty, new Binding(nameof(Vm.Palette)));
+            Field(T.Or("lblColor", "Kleur"), Bound(lColor, System.Windows.Controls.Primitives.Selector.SelectedValueProperty, nameof(Vm.ColorId)));
             Choice(T.Or("lblAccess", "Toegang"), nameof(Vm.AccessGroups), nameof(Vm.Access));
             Text(T.Or("lblBarcode", "Barcode"), nameof(Vm.Barcode));
             Text(T.Or("lblLoginCode", "Inlogcode"), nameof(Vm.LoginCode));
             Field(T.Or("lblActive", "Actief"), Bound(new CheckBox(), ToggleButtonChecked, nameof(Vm.Active)));
+            Field(T.Or("lblManualCheckIn", "Manueel inchecken"), Bound(new CheckBox(), ToggleButtonChecked, nameof(Vm.ManualCheckIn)));
+            Field(T.Or("lblSchedule", "Uurrooster"), Bound(new CheckBox(), ToggleButtonChecked, nameof(Vm.Schedule)));
             Field(T.Or("lblEmployedSince", "In dienst sinds"), Bound(new DatePicker(), DatePicker.SelectedDateProperty, nameof(Vm.EmployedSince)));
             Text(T.Or("lblContractHours", "Contracturen"), nameof(Vm.ContractHours));
-            Text(T.Or("lblNote", "Memo"), nameof(Vm.Note));
+            Text(T.Or("lblHourlyWage", "Uurloon"), nameof(Vm.HourlyWage));
+            ((FrameworkElement)_form.Children[_form.Children.Count - 1]).SetBinding(IsEnabledProperty, new Binding(nameof(Vm.CanSeeWage)));
+            var lNote = new DockPanel();
+            var lStamp = Button(T.Or("btnAddNote", "Datum"), () => Vm.AppendNote(), nameof(Vm.CanUpdate));
+            lStamp.Margin = new Thickness(8, 0, 0, 0);
+            DockPanel.SetDock(lStamp, Dock.Right);
+            lNote.Children.Add(lStamp);
+            lNote.Children.Add(Bound(new TextBox { AcceptsReturn = true, MinHeight = 60, TextWrapping = TextWrapping.Wrap }, TextBox.TextProperty, nameof(Vm.Note)));
+            Field(T.Or("lblNote", "Memo"), lNote);
 
             var lButtons = new StackPanel { Orientation = Orientation.Horizontal, Margin = new Thickness(16, 0, 16, 16) };
             lButtons.Children.Add(Button(T.Or("btnSave", "Opslaan"), () => Vm.Save(), nameof(Vm.CanSave)));
@@ -76,8 +101,12 @@ namespace TorveNo
             lRoot.Children.Add(lTitle);
             DockPanel.SetDock(lButtons, Dock.Bottom);
             lRoot.Children.Add(lButtons);
+            lButtons.Children.Add(Button("|<", () => Vm.GoFirst(), nameof(Vm.CanPrev)));
             lButtons.Children.Add(Button("<", () => Vm.GoPrevious(), nameof(Vm.CanPrev)));
             lButtons.Children.Add(Button(">", () => Vm.GoNext(), nameof(Vm.CanNext)));
+            lButtons.Children.Add(Button(">|", () => Vm.GoLast(), nameof(Vm.CanNext)));
+            lButtons.Children.Add(Label(nameof(Vm.NavText)));
+            lButtons.Children.Add(Button(T.Or("btnRefresh", "Vernieuwen"), () => Vm.Refresh(), nameof(Vm.HasEmployee)));
             lButtons.Children.Add(Button(T.Or("btnInvite", "Uitnodigen"), () => Vm.Invite(), nameof(Vm.HasEmployee)));
             lButtons.Children.Add(Button(T.Or("btnUnlinkBarcode", "Barcode loskoppelen"), () => Vm.UnlinkBarcode(), nameof(Vm.CanUnlinkBarcode)));
 
@@ -87,7 +116,17 @@ namespace TorveNo
             lTabs.Items.Add(Tab(nameof(Vm.ClubsCaption), nameof(Vm.ClubRows), false, null));
             TabItem lTimeTab = Tab(null, nameof(Vm.TimeRows), true, T.Or("lblTime", "Uren"));
             var lTime = (DataGrid)((DockPanel)lTimeTab.Content).Children[0];
-            Bar(lTimeTab, Button(T.Or("btnDelete", "Verwijderen"), () => Vm.RemoveTime(lTime.SelectedItems.OfType<EmployeeTimeVm>().ToList()), nameof(Vm.CanUpdate)));
+            // The line's club is picked from the time clubs, which also hold the clubs no longer active.
+            lTime.AutoGeneratingColumn += (s, e) =>
+            {
+                if (e.PropertyName == nameof(EmployeeTimeVm.OwnerId))
+                    e.Column = new DataGridComboBoxColumn { Header = T.Or("lblClub", "Club"), ItemsSource = Vm.TimeClubs, DisplayMemberPath = nameof(SearchChoice.Text), SelectedValuePath = nameof(SearchChoice.Id), SelectedValueBinding = new Binding(nameof(EmployeeTimeVm.OwnerId)) { Mode = BindingMode.TwoWay } };
+            };
+            Bar(lTimeTab, new PeriodFilter { Selection = Vm.Period },
+                Button(T.Or("btnAdd", "Toevoegen"), () => Vm.AddTime(), nameof(Vm.CanUpdate)),
+                Button(T.Or("btnDelete", "Verwijderen"), () => Vm.RemoveTime(lTime.SelectedItems.OfType<EmployeeTimeVm>().ToList()), nameof(Vm.CanUpdate)),
+                Button(T.Or("btnSave", "Opslaan"), () => Vm.Save(), nameof(Vm.CanSaveTime)),
+                Label(nameof(Vm.TimeCountText)), Label(nameof(Vm.TimeTotal)));
             lTabs.Items.Add(lTimeTab);
             DataGrid lTasks = null;
             TabItem lTaskTab = Tab(nameof(Vm.TasksCaption), nameof(Vm.TaskRows), false, null);
@@ -103,6 +142,18 @@ namespace TorveNo
             Bar(lLeaveTab, lYear,
                 Button(T.Or("btnApprove", "Goedkeuren"), () => { if (lLeave.SelectedItem is EmployeeAbsenceVm lRow) Vm.DecideAbsence(lRow, true); }, nameof(Vm.CanLeave)),
                 Button(T.Or("btnDeny", "Weigeren"), () => { if (lLeave.SelectedItem is EmployeeAbsenceVm lRow) Vm.DecideAbsence(lRow, false); }, nameof(Vm.CanLeave)));
+            // The year's tiles, and the box that sets the employee's own allowance for that year.
+            var lAllowance = new TextBox { MinWidth = 60, Margin = new Thickness(0, 0, 8, 0) };
+            Vm.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(Vm.LeaveAllowanceText)) lAllowance.Text = Vm.CurrentAllowance; };
+            var lDefault = new TextBlock { Text = "(" + T.Or("lblDefault", "standaard") + ")", VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(0, 0, 16, 0) };
+            lDefault.SetBinding(VisibilityProperty, new Binding(nameof(Vm.LeaveAllowanceIsDefault)) { Converter = new BooleanToVisibilityConverter() });
+            Bar(lLeaveTab,
+                Label(null, T.Or("lblLeaveAllowance", "Recht")), Label(nameof(Vm.LeaveAllowanceText)), lDefault,
+                Label(null, T.Or("lblLeaveUsed", "Opgenomen")), Label(nameof(Vm.LeaveUsedText)),
+                Label(null, T.Or("lblLeaveRemaining", "Saldo")), Label(nameof(Vm.LeaveRemainingText)),
+                Label(null, T.Or("lblPending", "In aanvraag")), Label(nameof(Vm.LeavePendingText)),
+                Label(null, T.Or("lblTasksSickness", "Ziekte")), Label(nameof(Vm.LeaveSickText)),
+                lAllowance, Button(T.Or("btnSetAllowance", "Recht instellen"), () => Vm.SetAllowance(lAllowance.Text), nameof(Vm.CanLeave)));
             lTabs.Items.Add(lLeaveTab);
             lRoot.Children.Add(lTabs);
             Content = lRoot;
@@ -114,6 +165,29 @@ namespace TorveNo
             foreach (UIElement lPart in aParts) lBar.Children.Add(lPart);
             DockPanel.SetDock(lBar, Dock.Bottom);
             ((DockPanel)aTab.Content).Children.Insert(0, lBar);
+        }
+
+        private static TextBlock Label(string aPath, string aText = null)
+        {
+            var lLabel = new TextBlock { Text = aText, VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(0, 0, 8, 0) };
+            if (aPath != null) lLabel.SetBinding(TextBlock.TextProperty, new Binding(aPath));
+            return lLabel;
+        }
+
+        private void AddPicture()
+        {
+            var lDialog = new Microsoft.Win32.OpenFileDialog { Filter = "Images|*.jpg;*.jpeg;*.png;*.bmp;*.gif" };
+            if (lDialog.ShowDialog(Window.GetWindow(this)) != true) return;
+            try
+            {
+                byte[] lBytes = System.IO.File.ReadAllBytes(lDialog.FileName);
+                System.Drawing.Image lImage;
+                using (var lStream = new System.IO.MemoryStream(lBytes))
+                using (System.Drawing.Image lLoaded = System.Drawing.Image.FromStream(lStream))
+                    lImage = new System.Drawing.Bitmap(lLoaded);
+                RecordPhotoWindow.EditNew(Window.GetWindow(this), Vm, lImage, lBytes);
+            }
+            catch (Exception ex) { MessageDialog.Warn(Window.GetWindow(this), ex.Message); }
         }
 
         private static TabItem Tab(string aCaptionPath, string aRowsPath, bool aEditable, string aCaption)
