@@ -67,6 +67,19 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void TimeTab_MonthListsNoLineOfTheNextMonthsFirstDay()
+        {
+            Employee lManager = SignedInManager();
+            // EmployeeViewModel.LoadTime asks for the month with its end as the day after it.
+            var lMonth = new DateTime(2024, 3, 1);
+            var lPresences = new EmployeePresences(mUser, lManager.Id);
+            lPresences.AddPresence(lMonth.AddDays(30).AddHours(9), null, "", 0, 1, "last day");
+            lPresences.AddPresence(lMonth.AddMonths(1).AddHours(9), null, "", 0, 1, "next month");
+            EmployeePresence lLine = Assert.Single(new EmployeePresences(mUser, lManager.Id, lMonth, lMonth.AddMonths(1)));
+            Assert.Equal("last day", lLine.Message);
+        }
+
+        [Fact]
         public void FixedRoster_IsSavedWithItsShifts()
         {
             Employee lManager = SignedInManager();
