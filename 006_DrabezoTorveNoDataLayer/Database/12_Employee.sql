@@ -252,7 +252,9 @@ CREATE TABLE [Employee].[STEMPNOTE] (
 GO
 
 CREATE TABLE [Employee].[STEMPOWNER] (
-    [emp_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY
+    [emp_id] int NOT NULL,
+    [owner_id] int NOT NULL,
+    PRIMARY KEY ([emp_id], [owner_id])
 );
 GO
 

@@ -80,6 +80,27 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void EmployeeSheet_KeepsTheTickedClubs()
+        {
+            Employee lManager = SignedInManager();
+            // EmployeeViewModel.Save replaces the club links with the ticked rows; Load ticks them again.
+            lManager.RemoveAllClubs();
+            lManager.AddClub(1);
+            lManager.AddClub(2);
+            Assert.Equal(new[] { 1, 2 }, new Employee(mUser, lManager.Id).Clubs.OrderBy(c => c));
+            Assert.False(lManager.HasClubAccess(3));
+        }
+
+        [Fact]
+        public void EmployeeSheet_PreviousGoesToTheEmployeeBefore()
+        {
+            Employee lFirst = SignedInManager();
+            Employee lSecond = SignedInManager();
+            // EmployeeViewModel.GoPrevious without a list.
+            Assert.Equal(lFirst.Id, mUser.EmployeeFactory.SelectPreviousEmpId(lSecond.Id));
+        }
+
+        [Fact]
         public void FixedRoster_IsSavedWithItsShifts()
         {
             Employee lManager = SignedInManager();

@@ -640,7 +640,7 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int SelectPreviousEmpId(int id) {
-            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT TOP 1 emp_id FROM Employee.STEMP WHERE ([emp_id] = @id)", "@id", id), true);
+            object returnValue = this.RunQuery(this.NewQueryCommand("SELECT MAX(emp_id) FROM Employee.STEMP WHERE ([emp_id] < @id)", "@id", id), true);
             if (((returnValue == null) 
                         || (returnValue.GetType() == typeof(global::System.DBNull)))) {
                 return default(int);
