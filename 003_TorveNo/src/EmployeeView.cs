@@ -53,15 +53,21 @@ namespace TorveNo
             lPhotoPanel.Children.Add(Button(T.Or("btnRemovePicture", "Foto wissen"), () => Vm.SetPicture(null, null), nameof(Vm.CanRemovePicture)));
             Field(T.Or("lblPicture", "Foto"), lPhotoPanel);
             Choice(T.Or("lblGender", "Geslacht"), nameof(Vm.Genders), nameof(Vm.Gender));
-            Field(T.Or("lblBirthDate", "Geboortedatum"), Bound(new DatePicker(), DatePicker.SelectedDateProperty, nameof(Vm.BirthDate)));
+            Field(T.Or("lblBirthDate", "Geboortedatum"), Beside(Bound(new DatePicker(), DatePicker.SelectedDateProperty, nameof(Vm.BirthDate)), Label(nameof(Vm.AgeText))));
             Choice(T.Or("lblLanguage", "Taal"), nameof(Vm.Languages), nameof(Vm.Language));
             Text(T.Or("lblEmail", "E-mail"), nameof(Vm.Email));
             Text(T.Or("lblDisplayName", "Weergavenaam"), nameof(Vm.DisplayName));
             Text(T.Or("lblMobile", "Gsm"), nameof(Vm.Mobile));
             Text(T.Or("lblPhone", "Telefoon"), nameof(Vm.Phone));
             Text(T.Or("lblStreet", "Straat"), nameof(Vm.Street));
-            Text(T.Or("lblZip", "Postcode"), nameof(Vm.Zip));
-            Text(T.Or("lblCity", "Gemeente"), nameof(Vm.City));
+            // The towns of the typed zip: counted next to it and offered in the town box; an unknown zip is only shown.
+            var lUnknown = Label(null, T.Or("lblUnknown", "Onbekend"));
+            lUnknown.SetBinding(VisibilityProperty, new Binding(nameof(Vm.ZipUnknown)) { Converter = new BooleanToVisibilityConverter() });
+            Field(T.Or("lblZip", "Postcode"), Beside(Bound(new TextBox(), TextBox.TextProperty, nameof(Vm.Zip)), Label(nameof(Vm.ZipCityCount)), lUnknown));
+            var lCity = new ComboBox { IsEditable = true };
+            lCity.SetBinding(ItemsControl.ItemsSourceProperty, new Binding(nameof(Vm.ZipCities)));
+            lCity.LostFocus += (s, e) => Vm.CityValidated();
+            Field(T.Or("lblCity", "Gemeente"), Bound(lCity, ComboBox.TextProperty, nameof(Vm.City)));
             Text(T.Or("lblCountry", "Land"), nameof(Vm.Country));
             Choice(T.Or("lblClub", "Club"), nameof(Vm.Clubs), nameof(Vm.Club));
             Choice(T.Or("lblGroup", "Groep"), nameof(Vm.Groups), nameof(Vm.Group));
@@ -85,6 +91,10 @@ namespace TorveNo
             lNote.Children.Add(lStamp);
             lNote.Children.Add(Bound(new TextBox { AcceptsReturn = true, MinHeight = 60, TextWrapping = TextWrapping.Wrap }, TextBox.TextProperty, nameof(Vm.Note)));
             Field(T.Or("lblNote", "Memo"), lNote);
+            Field(T.Or("lblBankAccount", "Bankrekening"), Label(nameof(Vm.AccountText)));
+            Field(T.Or("lblCompany", "Bedrijf"), Label(nameof(Vm.CompanyText)));
+            Field(T.Or("lblCreatedOn", "Aangemaakt op"), Label(nameof(Vm.CreatedOnText)));
+            Field(T.Or("lblLastVisit", "Laatste bezoek"), Label(nameof(Vm.LastVisitText)));
 
             var lButtons = new StackPanel { Orientation = Orientation.Horizontal, Margin = new Thickness(16, 0, 16, 16) };
             lButtons.Children.Add(Button(T.Or("btnSave", "Opslaan"), () => Vm.Save(), nameof(Vm.CanSave)));
@@ -172,6 +182,19 @@ namespace TorveNo
             var lLabel = new TextBlock { Text = aText, VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(0, 0, 8, 0) };
             if (aPath != null) lLabel.SetBinding(TextBlock.TextProperty, new Binding(aPath));
             return lLabel;
+        }
+
+        private static DockPanel Beside(FrameworkElement aEditor, params FrameworkElement[] aAfter)
+        {
+            var lPanel = new DockPanel();
+            foreach (FrameworkElement lPart in aAfter)
+            {
+                lPart.Margin = new Thickness(8, 0, 0, 0);
+                DockPanel.SetDock(lPart, Dock.Right);
+                lPanel.Children.Add(lPart);
+            }
+            lPanel.Children.Add(aEditor);
+            return lPanel;
         }
 
         private void AddPicture()
