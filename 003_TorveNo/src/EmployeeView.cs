@@ -42,7 +42,9 @@ namespace TorveNo
             Text(T.Or("lblEmployeeId", "Nummer"), nameof(Vm.IdText));
             ((FrameworkElement)_form.Children[_form.Children.Count - 1]).SetBinding(IsEnabledProperty, new Binding(nameof(Vm.CanEditId)));
             Text(T.Or("lblFirstName", "Voornaam"), nameof(Vm.FirstName));
+            Red(nameof(Vm.FirstNameRed));
             Text(T.Or("lblLastName", "Naam"), nameof(Vm.LastName));
+            Red(nameof(Vm.LastNameRed));
             Text(T.Or("lblInitials", "Initialen"), nameof(Vm.Initials));
             var lPhoto = new Image { Width = 80, Height = 80, HorizontalAlignment = HorizontalAlignment.Left, Cursor = System.Windows.Input.Cursors.Hand };
             lPhoto.SetBinding(Image.SourceProperty, new Binding(nameof(Vm.Photo)));
@@ -55,10 +57,13 @@ namespace TorveNo
             Choice(T.Or("lblGender", "Geslacht"), nameof(Vm.Genders), nameof(Vm.Gender));
             Field(T.Or("lblBirthDate", "Geboortedatum"), Beside(Bound(new DatePicker(), DatePicker.SelectedDateProperty, nameof(Vm.BirthDate)), Label(nameof(Vm.AgeText))));
             Choice(T.Or("lblLanguage", "Taal"), nameof(Vm.Languages), nameof(Vm.Language));
-            Text(T.Or("lblEmail", "E-mail"), nameof(Vm.Email));
+            // The address suggestions are built when the list opens, from what is typed so far.
+            var lEmail = new ComboBox { IsEditable = true };
+            lEmail.DropDownOpened += (s, e) => lEmail.ItemsSource = Vm.EmailSuggestions();
+            Field(T.Or("lblEmail", "E-mail"), Bound(lEmail, ComboBox.TextProperty, nameof(Vm.Email)));
             Text(T.Or("lblDisplayName", "Weergavenaam"), nameof(Vm.DisplayName));
             Text(T.Or("lblMobile", "Gsm"), nameof(Vm.Mobile));
-            Text(T.Or("lblPhone", "Telefoon"), nameof(Vm.Phone));
+            Field(T.Or("lblPhone", "Telefoon"), Beside(Bound(new TextBox(), TextBox.TextProperty, nameof(Vm.Phone)), Button("x", () => Vm.Phone = string.Empty, nameof(Vm.CanClearPhone))));
             Text(T.Or("lblStreet", "Straat"), nameof(Vm.Street));
             // The towns of the typed zip: counted next to it and offered in the town box; an unknown zip is only shown.
             var lUnknown = Label(null, T.Or("lblUnknown", "Onbekend"));
@@ -182,6 +187,16 @@ namespace TorveNo
             var lLabel = new TextBlock { Text = aText, VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(0, 0, 8, 0) };
             if (aPath != null) lLabel.SetBinding(TextBlock.TextProperty, new Binding(aPath));
             return lLabel;
+        }
+
+        /// <summary>The last field turns red while its view-model flag says a save asked for it.</summary>
+        private void Red(string aFlagPath)
+        {
+            var lStyle = new Style(typeof(TextBox), TryFindResource(typeof(TextBox)) as Style);
+            var lTrigger = new DataTrigger { Binding = new Binding(aFlagPath), Value = true };
+            lTrigger.Setters.Add(new Setter(Control.BorderBrushProperty, Brushes.Red));
+            lStyle.Triggers.Add(lTrigger);
+            ((FrameworkElement)_form.Children[_form.Children.Count - 1]).Style = lStyle;
         }
 
         private static DockPanel Beside(FrameworkElement aEditor, params FrameworkElement[] aAfter)
