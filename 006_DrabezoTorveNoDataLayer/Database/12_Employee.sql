@@ -139,7 +139,7 @@ CREATE TABLE [Employee].[STEMP] (
     [employed_until] datetime NULL,
     [salestep_id] int NULL,
     [owner_id] int NULL,
-    [picture] nvarchar(250) NULL,
+    [picture] varbinary(max) NULL,
     [is_coach] bit NOT NULL DEFAULT ((0)),
     [mo] nvarchar(250) NULL,
     [allow_me] bit NOT NULL DEFAULT ((0)),
