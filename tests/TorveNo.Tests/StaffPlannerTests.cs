@@ -67,6 +67,40 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void TimeTab_MonthListsNoLineOfTheNextMonthsFirstDay()
+        {
+            Employee lManager = SignedInManager();
+            // EmployeeViewModel.LoadTime asks for the month with its end as the day after it.
+            var lMonth = new DateTime(2024, 3, 1);
+            var lPresences = new EmployeePresences(mUser, lManager.Id);
+            lPresences.AddPresence(lMonth.AddDays(30).AddHours(9), null, "", 0, 1, "last day");
+            lPresences.AddPresence(lMonth.AddMonths(1).AddHours(9), null, "", 0, 1, "next month");
+            EmployeePresence lLine = Assert.Single(new EmployeePresences(mUser, lManager.Id, lMonth, lMonth.AddMonths(1)));
+            Assert.Equal("last day", lLine.Message);
+        }
+
+        [Fact]
+        public void EmployeeSheet_KeepsTheTickedClubs()
+        {
+            Employee lManager = SignedInManager();
+            // EmployeeViewModel.Save replaces the club links with the ticked rows; Load ticks them again.
+            lManager.RemoveAllClubs();
+            lManager.AddClub(1);
+            lManager.AddClub(2);
+            Assert.Equal(new[] { 1, 2 }, new Employee(mUser, lManager.Id).Clubs.OrderBy(c => c));
+            Assert.False(lManager.HasClubAccess(3));
+        }
+
+        [Fact]
+        public void EmployeeSheet_PreviousGoesToTheEmployeeBefore()
+        {
+            Employee lFirst = SignedInManager();
+            Employee lSecond = SignedInManager();
+            // EmployeeViewModel.GoPrevious without a list.
+            Assert.Equal(lFirst.Id, mUser.EmployeeFactory.SelectPreviousEmpId(lSecond.Id));
+        }
+
+        [Fact]
         public void FixedRoster_IsSavedWithItsShifts()
         {
             Employee lManager = SignedInManager();
