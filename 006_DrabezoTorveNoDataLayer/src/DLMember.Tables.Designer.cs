@@ -32204,9 +32204,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STFEEDLIKERow FindByfeed_id(int feed_id) {
+            public STFEEDLIKERow FindByfeed_like_id(int feed_like_id) {
                 return ((STFEEDLIKERow)(this.Rows.Find(new object[] {
-                            feed_id})));
+                            feed_like_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -32250,12 +32250,12 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnmember_id = new global::System.Data.DataColumn("member_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnmember_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnfeed_id}, true));
-                this.columnfeed_id.AutoIncrement = true;
-                this.columnfeed_id.AutoIncrementSeed = -1;
-                this.columnfeed_id.AutoIncrementStep = -1;
-                this.columnfeed_id.AllowDBNull = false;
-                this.columnfeed_id.Unique = true;
+                            this.columnfeed_like_id}, true));
+                this.columnfeed_like_id.AutoIncrement = true;
+                this.columnfeed_like_id.AutoIncrementSeed = -1;
+                this.columnfeed_like_id.AutoIncrementStep = -1;
+                this.columnfeed_like_id.AllowDBNull = false;
+                this.columnfeed_like_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

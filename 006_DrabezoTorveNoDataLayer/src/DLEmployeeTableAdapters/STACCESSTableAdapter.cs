@@ -258,7 +258,7 @@ namespace Drabezo.TorveNo.DataLayer.DLEmployeeTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(string administrator, string p1, string p2) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Employee.STACCESS ([access_level], [description], [color]) VALUES (@administrator, @p1, @p2)", "@administrator", administrator, "@p1", p1, "@p2", p2));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Employee.STACCESS ([description], [access_level], [color]) VALUES (@administrator, @p1, @p2)", "@administrator", administrator, "@p1", p1, "@p2", p2));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
