@@ -23,6 +23,7 @@ CREATE TABLE [Planner].[STCALENDAR] (
     [cal_emp_id] int NULL,
     [cal_group_id] int NULL,
     [cal_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [deleted] datetime NULL,
     [cal_note] nvarchar(max) NULL,
     [calendar_view] int NULL,
     [cancelled] bit NOT NULL DEFAULT ((0)),
