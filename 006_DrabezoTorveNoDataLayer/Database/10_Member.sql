@@ -705,8 +705,6 @@ CREATE TABLE [Member].[STMEMBERSET] (
     [cal_id] int NOT NULL DEFAULT ((0)),
     [cancelled] bit NOT NULL DEFAULT ((0)),
     [present] bit NOT NULL DEFAULT ((0)),
-    [start_date] datetime NOT NULL DEFAULT ('19000101'),
-    [stop_date] datetime NOT NULL DEFAULT ('19000101'),
     [cal_description] nvarchar(max) NULL,
     [log_type] int NOT NULL DEFAULT ((0)),
     [cancelled_on] datetime NULL,

@@ -206,7 +206,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_set_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "set_sequence_no", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STMEMBERSET (booked_on, member_id, name, quantity, cal_id, cancelled, present, start_date, stop_date, cal_description, log_type, cancelled_on, cost, ticket_printed, amount_charged, refunded, points, visits_used, pay_sequence, room_id, cal_emp_id, web_order_id, created_by, reminder_sent, confirmation, cal_group_id, spot, booking_status, popup_answer, popup_id, invoice_id, pay_order_url, amount, note, amount_refunded, cancel_reason_id, cancel_reason, street, city, zip, birthday, telephone_nbr, mobile_nbr, email_address, info_1, info_2, info_3, info_4, info_5, info_6, info_7, info_8, info_9, info_10, info_11, info_12, info_13, info_14, info_15, info_16, info_17, info_18, info_19, info_20, info_21, info_22, info_23, info_24, info_25, info_26, info_27, info_28, info_29, info_30, sale_id, set_price_id, booking_group_id, print_ticket, [group]) VALUES (@booked_on, @member_id, @name, @quantity, @cal_id, @cancelled, @present, @start_date, @stop_date, @cal_description, @log_type, @cancelled_on, @cost, @ticket_printed, @amount_charged, @refunded, @points, @visits_used, @pay_sequence, @room_id, @cal_emp_id, @web_order_id, @created_by, @reminder_sent, @confirmation, @cal_group_id, @spot, @booking_status, @popup_answer, @popup_id, @invoice_id, @pay_order_url, @amount, @note, @amount_refunded, @cancel_reason_id, @cancel_reason, @street, @city, @zip, @birthday, @telephone_nbr, @mobile_nbr, @email_address, @info_1, @info_2, @info_3, @info_4, @info_5, @info_6, @info_7, @info_8, @info_9, @info_10, @info_11, @info_12, @info_13, @info_14, @info_15, @info_16, @info_17, @info_18, @info_19, @info_20, @info_21, @info_22, @info_23, @info_24, @info_25, @info_26, @info_27, @info_28, @info_29, @info_30, @sale_id, @set_price_id, @booking_group_id, @print_ticket, @group); SELECT * FROM Member.STMEMBERSET WHERE (set_sequence_no = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO Member.STMEMBERSET (booked_on, member_id, name, quantity, cal_id, cancelled, present, cal_description, log_type, cancelled_on, cost, ticket_printed, amount_charged, refunded, points, visits_used, pay_sequence, room_id, cal_emp_id, web_order_id, created_by, reminder_sent, confirmation, cal_group_id, spot, booking_status, popup_answer, popup_id, invoice_id, pay_order_url, amount, note, amount_refunded, cancel_reason_id, cancel_reason, street, city, zip, birthday, telephone_nbr, mobile_nbr, email_address, info_1, info_2, info_3, info_4, info_5, info_6, info_7, info_8, info_9, info_10, info_11, info_12, info_13, info_14, info_15, info_16, info_17, info_18, info_19, info_20, info_21, info_22, info_23, info_24, info_25, info_26, info_27, info_28, info_29, info_30, sale_id, set_price_id, booking_group_id, print_ticket, [group]) VALUES (@booked_on, @member_id, @name, @quantity, @cal_id, @cancelled, @present, @cal_description, @log_type, @cancelled_on, @cost, @ticket_printed, @amount_charged, @refunded, @points, @visits_used, @pay_sequence, @room_id, @cal_emp_id, @web_order_id, @created_by, @reminder_sent, @confirmation, @cal_group_id, @spot, @booking_status, @popup_answer, @popup_id, @invoice_id, @pay_order_url, @amount, @note, @amount_refunded, @cancel_reason_id, @cancel_reason, @street, @city, @zip, @birthday, @telephone_nbr, @mobile_nbr, @email_address, @info_1, @info_2, @info_3, @info_4, @info_5, @info_6, @info_7, @info_8, @info_9, @info_10, @info_11, @info_12, @info_13, @info_14, @info_15, @info_16, @info_17, @info_18, @info_19, @info_20, @info_21, @info_22, @info_23, @info_24, @info_25, @info_26, @info_27, @info_28, @info_29, @info_30, @sale_id, @set_price_id, @booking_group_id, @print_ticket, @group); SELECT * FROM Member.STMEMBERSET WHERE (set_sequence_no = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@booked_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "booked_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -215,8 +215,6 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@cal_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cal_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@cancelled", global::System.Data.SqlDbType.Bit, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cancelled", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@present", global::System.Data.SqlDbType.Bit, 0, global::System.Data.ParameterDirection.Input, 0, 0, "present", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@start_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "start_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@stop_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "stop_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@cal_description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cal_description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@log_type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "log_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@cancelled_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cancelled_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -289,7 +287,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@group", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "group", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STMEMBERSET SET booked_on = @booked_on, member_id = @member_id, name = @name, quantity = @quantity, cal_id = @cal_id, cancelled = @cancelled, present = @present, start_date = @start_date, stop_date = @stop_date, cal_description = @cal_description, log_type = @log_type, cancelled_on = @cancelled_on, cost = @cost, ticket_printed = @ticket_printed, amount_charged = @amount_charged, refunded = @refunded, points = @points, visits_used = @visits_used, pay_sequence = @pay_sequence, room_id = @room_id, cal_emp_id = @cal_emp_id, web_order_id = @web_order_id, created_by = @created_by, reminder_sent = @reminder_sent, confirmation = @confirmation, cal_group_id = @cal_group_id, spot = @spot, booking_status = @booking_status, popup_answer = @popup_answer, popup_id = @popup_id, invoice_id = @invoice_id, pay_order_url = @pay_order_url, amount = @amount, note = @note, amount_refunded = @amount_refunded, cancel_reason_id = @cancel_reason_id, cancel_reason = @cancel_reason, street = @street, city = @city, zip = @zip, birthday = @birthday, telephone_nbr = @telephone_nbr, mobile_nbr = @mobile_nbr, email_address = @email_address, info_1 = @info_1, info_2 = @info_2, info_3 = @info_3, info_4 = @info_4, info_5 = @info_5, info_6 = @info_6, info_7 = @info_7, info_8 = @info_8, info_9 = @info_9, info_10 = @info_10, info_11 = @info_11, info_12 = @info_12, info_13 = @info_13, info_14 = @info_14, info_15 = @info_15, info_16 = @info_16, info_17 = @info_17, info_18 = @info_18, info_19 = @info_19, info_20 = @info_20, info_21 = @info_21, info_22 = @info_22, info_23 = @info_23, info_24 = @info_24, info_25 = @info_25, info_26 = @info_26, info_27 = @info_27, info_28 = @info_28, info_29 = @info_29, info_30 = @info_30, sale_id = @sale_id, set_price_id = @set_price_id, booking_group_id = @booking_group_id, print_ticket = @print_ticket, [group] = @group WHERE (set_sequence_no = @Original_set_sequence_no)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STMEMBERSET SET booked_on = @booked_on, member_id = @member_id, name = @name, quantity = @quantity, cal_id = @cal_id, cancelled = @cancelled, present = @present, cal_description = @cal_description, log_type = @log_type, cancelled_on = @cancelled_on, cost = @cost, ticket_printed = @ticket_printed, amount_charged = @amount_charged, refunded = @refunded, points = @points, visits_used = @visits_used, pay_sequence = @pay_sequence, room_id = @room_id, cal_emp_id = @cal_emp_id, web_order_id = @web_order_id, created_by = @created_by, reminder_sent = @reminder_sent, confirmation = @confirmation, cal_group_id = @cal_group_id, spot = @spot, booking_status = @booking_status, popup_answer = @popup_answer, popup_id = @popup_id, invoice_id = @invoice_id, pay_order_url = @pay_order_url, amount = @amount, note = @note, amount_refunded = @amount_refunded, cancel_reason_id = @cancel_reason_id, cancel_reason = @cancel_reason, street = @street, city = @city, zip = @zip, birthday = @birthday, telephone_nbr = @telephone_nbr, mobile_nbr = @mobile_nbr, email_address = @email_address, info_1 = @info_1, info_2 = @info_2, info_3 = @info_3, info_4 = @info_4, info_5 = @info_5, info_6 = @info_6, info_7 = @info_7, info_8 = @info_8, info_9 = @info_9, info_10 = @info_10, info_11 = @info_11, info_12 = @info_12, info_13 = @info_13, info_14 = @info_14, info_15 = @info_15, info_16 = @info_16, info_17 = @info_17, info_18 = @info_18, info_19 = @info_19, info_20 = @info_20, info_21 = @info_21, info_22 = @info_22, info_23 = @info_23, info_24 = @info_24, info_25 = @info_25, info_26 = @info_26, info_27 = @info_27, info_28 = @info_28, info_29 = @info_29, info_30 = @info_30, sale_id = @sale_id, set_price_id = @set_price_id, booking_group_id = @booking_group_id, print_ticket = @print_ticket, [group] = @group WHERE (set_sequence_no = @Original_set_sequence_no)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@booked_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "booked_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -298,8 +296,6 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@cal_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cal_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@cancelled", global::System.Data.SqlDbType.Bit, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cancelled", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@present", global::System.Data.SqlDbType.Bit, 0, global::System.Data.ParameterDirection.Input, 0, 0, "present", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@start_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "start_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@stop_date", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "stop_date", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@cal_description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cal_description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@log_type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "log_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@cancelled_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "cancelled_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -385,7 +381,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._commandCollection = new global::Microsoft.Data.SqlClient.SqlCommand[1];
             this._commandCollection[0] = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._commandCollection[0].Connection = this.Connection;
-            this._commandCollection[0].CommandText = "SELECT * FROM Member.STMEMBERSET";
+            this._commandCollection[0].CommandText = "SELECT * FROM (SELECT s.*, c.start_date, c.stop_date FROM Member.STMEMBERSET AS s INNER JOIN Planner.STCALENDAR AS c ON c.cal_id = s.cal_id) AS STMEMBERSET";
             this._commandCollection[0].CommandType = global::System.Data.CommandType.Text;
         }
 
@@ -514,26 +510,26 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByMemberIdAll(DLMember.STMEMBERSETDataTable dataTable, int member_id, int calendar_group_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE ([member_id] = @member_id)", "@member_id", member_id, "@calendar_group_id", calendar_group_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM (SELECT s.*, c.start_date, c.stop_date FROM Member.STMEMBERSET AS s INNER JOIN Planner.STCALENDAR AS c ON c.cal_id = s.cal_id) AS STMEMBERSET WHERE ([member_id] = @member_id)", "@member_id", member_id, "@calendar_group_id", calendar_group_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByPointsToBeSubstracted(DLMember.STMEMBERSETDataTable dataTable, global::System.DateTime p1) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE ([points] = @p1)", "@p1", p1));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM (SELECT s.*, c.start_date, c.stop_date FROM Member.STMEMBERSET AS s INNER JOIN Planner.STCALENDAR AS c ON c.cal_id = s.cal_id) AS STMEMBERSET WHERE ([points] = @p1)", "@p1", p1));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByReservationsForPoints(DLMember.STMEMBERSETDataTable dataTable, int id, global::System.DateTime p2, int checkin_reservation_minutes_before, int checkin_reservation_minutes_after) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE [cancelled] = 0 AND [present] = 0 AND [member_id] = @id AND [cal_id] IN (SELECT cal_id FROM Planner.STCALENDAR WHERE start_date <= DATEADD(n, @checkin_reservation_minutes_before, @p2) AND DATEADD(n, @checkin_reservation_minutes_after, stop_date) > @p2)", "@id", id, "@p2", p2, "@checkin_reservation_minutes_before", checkin_reservation_minutes_before, "@checkin_reservation_minutes_after", checkin_reservation_minutes_after));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM (SELECT s.*, c.start_date, c.stop_date FROM Member.STMEMBERSET AS s INNER JOIN Planner.STCALENDAR AS c ON c.cal_id = s.cal_id) AS STMEMBERSET WHERE [cancelled] = 0 AND [present] = 0 AND [member_id] = @id AND [cal_id] IN (SELECT cal_id FROM Planner.STCALENDAR WHERE start_date <= DATEADD(n, @checkin_reservation_minutes_before, @p2) AND DATEADD(n, @checkin_reservation_minutes_after, stop_date) > @p2)", "@id", id, "@p2", p2, "@checkin_reservation_minutes_before", checkin_reservation_minutes_before, "@checkin_reservation_minutes_after", checkin_reservation_minutes_after));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERSETDataTable GetDataByBartenderReservations(global::System.DateTime add_hours, int bar_club_id) {
             DLMember.STMEMBERSETDataTable dataTable = new DLMember.STMEMBERSETDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET", "@add_hours", add_hours, "@bar_club_id", bar_club_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM (SELECT s.*, c.start_date, c.stop_date FROM Member.STMEMBERSET AS s INNER JOIN Planner.STCALENDAR AS c ON c.cal_id = s.cal_id) AS STMEMBERSET", "@add_hours", add_hours, "@bar_club_id", bar_club_id));
             return dataTable;
         }
 
@@ -541,7 +537,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERSETDataTable GetDataById(int id) {
             DLMember.STMEMBERSETDataTable dataTable = new DLMember.STMEMBERSETDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE ([set_sequence_no] = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM (SELECT s.*, c.start_date, c.stop_date FROM Member.STMEMBERSET AS s INNER JOIN Planner.STCALENDAR AS c ON c.cal_id = s.cal_id) AS STMEMBERSET WHERE ([set_sequence_no] = @id)", "@id", id));
             return dataTable;
         }
 
@@ -549,7 +545,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERSETDataTable GetDataByMemberIdCalGroupId(global::System.DateTime start_date, global::System.DateTime until, int member_id, int calendar_group) {
             DLMember.STMEMBERSETDataTable dataTable = new DLMember.STMEMBERSETDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE ([start_date] = @start_date) AND ([member_id] = @member_id)", "@start_date", start_date, "@until", until, "@member_id", member_id, "@calendar_group", calendar_group));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM (SELECT s.*, c.start_date, c.stop_date FROM Member.STMEMBERSET AS s INNER JOIN Planner.STCALENDAR AS c ON c.cal_id = s.cal_id) AS STMEMBERSET WHERE ([start_date] = @start_date) AND ([member_id] = @member_id)", "@start_date", start_date, "@until", until, "@member_id", member_id, "@calendar_group", calendar_group));
             return dataTable;
         }
 
@@ -597,20 +593,20 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByCalId(DLMember.STMEMBERSETDataTable dataTable, int cal_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE ([cal_id] = @cal_id)", "@cal_id", cal_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM (SELECT s.*, c.start_date, c.stop_date FROM Member.STMEMBERSET AS s INNER JOIN Planner.STCALENDAR AS c ON c.cal_id = s.cal_id) AS STMEMBERSET WHERE ([cal_id] = @cal_id)", "@cal_id", cal_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByStartCalGroup(DLMember.STMEMBERSETDataTable dataTable, global::System.DateTime @from, global::System.DateTime to, int @group) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE ([start_date] >= @from) AND ([start_date] < DATEADD(day, 1, CONVERT(date, @to))) AND ([group] = @group)", "@from", @from, "@to", to, "@group", @group));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM (SELECT s.*, c.start_date, c.stop_date FROM Member.STMEMBERSET AS s INNER JOIN Planner.STCALENDAR AS c ON c.cal_id = s.cal_id) AS STMEMBERSET WHERE ([start_date] >= @from) AND ([start_date] < DATEADD(day, 1, CONVERT(date, @to))) AND ([group] = @group)", "@from", @from, "@to", to, "@group", @group));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERSETDataTable GetDataByMemberIdBetween(global::System.DateTime from_date, global::System.DateTime to_date, int member_id) {
             DLMember.STMEMBERSETDataTable dataTable = new DLMember.STMEMBERSETDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE ([start_date] >= @from_date) AND ([start_date] < DATEADD(day, 1, CONVERT(date, @to_date))) AND ([member_id] = @member_id)", "@from_date", from_date, "@to_date", to_date, "@member_id", member_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM (SELECT s.*, c.start_date, c.stop_date FROM Member.STMEMBERSET AS s INNER JOIN Planner.STCALENDAR AS c ON c.cal_id = s.cal_id) AS STMEMBERSET WHERE ([start_date] >= @from_date) AND ([start_date] < DATEADD(day, 1, CONVERT(date, @to_date))) AND ([member_id] = @member_id)", "@from_date", from_date, "@to_date", to_date, "@member_id", member_id));
             return dataTable;
         }
 
@@ -618,7 +614,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERSETDataTable GetDataMemberId(global::System.DateTime date, int member_id) {
             DLMember.STMEMBERSETDataTable dataTable = new DLMember.STMEMBERSETDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE ([member_id] = @member_id)", "@date", date, "@member_id", member_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM (SELECT s.*, c.start_date, c.stop_date FROM Member.STMEMBERSET AS s INNER JOIN Planner.STCALENDAR AS c ON c.cal_id = s.cal_id) AS STMEMBERSET WHERE ([member_id] = @member_id)", "@date", date, "@member_id", member_id));
             return dataTable;
         }
 
@@ -638,7 +634,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERSETDataTable GetDataByCalId(int cal_id) {
             DLMember.STMEMBERSETDataTable dataTable = new DLMember.STMEMBERSETDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE ([cal_id] = @cal_id)", "@cal_id", cal_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM (SELECT s.*, c.start_date, c.stop_date FROM Member.STMEMBERSET AS s INNER JOIN Planner.STCALENDAR AS c ON c.cal_id = s.cal_id) AS STMEMBERSET WHERE ([cal_id] = @cal_id)", "@cal_id", cal_id));
             return dataTable;
         }
 
@@ -646,7 +642,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERSETDataTable GetDataByStartCalGroup(global::System.DateTime from_date, global::System.DateTime to_date, int calendar_group_id) {
             DLMember.STMEMBERSETDataTable dataTable = new DLMember.STMEMBERSETDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERSET WHERE ([start_date] >= @from_date) AND ([start_date] < DATEADD(day, 1, CONVERT(date, @to_date)))", "@from_date", from_date, "@to_date", to_date, "@calendar_group_id", calendar_group_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM (SELECT s.*, c.start_date, c.stop_date FROM Member.STMEMBERSET AS s INNER JOIN Planner.STCALENDAR AS c ON c.cal_id = s.cal_id) AS STMEMBERSET WHERE ([start_date] >= @from_date) AND ([start_date] < DATEADD(day, 1, CONVERT(date, @to_date)))", "@from_date", from_date, "@to_date", to_date, "@calendar_group_id", calendar_group_id));
             return dataTable;
         }
 
