@@ -1,0 +1,142 @@
+using System;
+using System.Linq;
+using Drabezo.TorveNo.BusinessLayer;
+using Microsoft.Data.SqlClient;
+using Xunit;
+
+namespace TorveNo.Tests
+{
+    /// <summary>
+    /// 004's member jobs that write or read through 006's member adapters: check-in log, access groups,
+    /// feed likes, the waiting list and class bookings.
+    /// </summary>
+    [Collection("Database")]
+    public class MemberDataTests
+    {
+        private readonly ConnectedUser mUser;
+
+        public MemberDataTests(SqlServerFixture aDatabase)
+        {
+            mUser = new ConnectedUser(aDatabase.ConnectionString, "Tests");
+        }
+
+        private object Sql(string aSql, params object[] aNamesAndValues)
+        {
+            using (SqlConnection lConnection = mUser.GetConnection())
+            using (var lCommand = new SqlCommand(aSql, lConnection))
+            {
+                for (int i = 0; i < aNamesAndValues.Length; i += 2)
+                    lCommand.Parameters.AddWithValue((string)aNamesAndValues[i], aNamesAndValues[i + 1]);
+                return lCommand.ExecuteScalar();
+            }
+        }
+
+        private Member AddMember(string aFirstName, string aName)
+        {
+            int? lId = null;
+            mUser.MemberFactory.AddMember(ref lId, "", aFirstName, aName, "Street 1", "9000", "Gent", new DateTime(1990, 5, 1),
+                "", "0470000000", aFirstName.ToLower() + "." + aName.ToLower() + "@example.org", "", "nl", GenderType.Male, "tests", 1);
+            return new Member(mUser, lId.Value, false);
+        }
+
+        /// <summary>Members with a card of 5 visits and a class group open to it; returns the group id.</summary>
+        private int BookableGroup(params Member[] aMembers)
+        {
+            int lSubId = (int)Sql("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, vat, max_visits, turncard_type) VALUES ('Card of 5', 1, '3', 30, 2, 21, 5, 0); SELECT CAST(SCOPE_IDENTITY() AS int)");
+            foreach (Member lMember in aMembers)
+            {
+                var lAdd = lMember.Subscriptions.AddSubscription(lSubId, 1, 30m, new MemberOptions(0), 0, DateTime.Today, DateTime.Today.AddMonths(1), "", "", 1, "tests", false, null, 5, 5);
+                Assert.True(lAdd.ReturnCode == ReturnCodes.Success, lAdd.Message);
+            }
+            int lGroupId = (int)Sql("INSERT INTO Planner.STCALENDARGROUP (cal_group_description, max_reservations, days_upfront, owner_id) VALUES ('Spinning', 5, 7, 1); SELECT CAST(SCOPE_IDENTITY() AS int)");
+            Sql("INSERT INTO Planner.STCALENDARGROUPACCESS (cal_group_id, sub_id) VALUES (@g, @s)", "@g", lGroupId, "@s", lSubId);
+            return lGroupId;
+        }
+
+        private int AddClass(int aGroupId, DateTime aStart, int aPlaces, int aRoomId)
+        {
+            return (int)Sql("INSERT INTO Planner.STCALENDAR (cal_description, description, cal_group_id, start_date, stop_date, max_items, owner_id, room_id, plan_set_id) VALUES ('Spinning', 'Spinning', @g, @s, @e, @m, 1, @r, ''); SELECT CAST(SCOPE_IDENTITY() AS int)",
+                "@g", aGroupId, "@s", aStart, "@e", aStart.AddHours(1), "@m", aPlaces, "@r", aRoomId);
+        }
+
+        [Fact]
+        public void DeskCheckIn_IsLogged_WithItsMessagePointAndSubscription()
+        {
+            Sql("IF NOT EXISTS (SELECT 1 FROM General.STDBPROFILE WHERE owner = 1) INSERT INTO General.STDBPROFILE (owner, name, active) VALUES (1, 'Club', 1)");
+            Member lMember = AddMember("Lotte", "Logged");
+            mUser.Clubs.FindByClubId(1).InsertCheckIn(lMember.Id, "Welcome", CheckInResultType.Success, "Desk", null, "Fitness month");
+
+            MemberCheckIn lVisit = new MemberCheckIns(mUser, DateTime.Today, DateTime.Today.AddDays(1), 1, lMember.Id).Single();
+            Assert.Equal("Welcome", lVisit.CheckInMessage);
+            Assert.Equal("Desk", lVisit.PointName);
+            Assert.Equal(DateTime.Today, lVisit.CheckInTime.Date);
+        }
+
+        [Fact]
+        public void AccessGroups_AreReset_WithTheirNamesAndRights()
+        {
+            new AccessGroups(mUser).ResetAccessGroups();
+
+            AccessGroup lAdmin = new AccessGroups(mUser).Single(g => g.Description == "Administrator");
+            Assert.StartsWith("0111111111", lAdmin.AccessLevel);
+        }
+
+        [Fact]
+        public void FeedMessage_IsLikedOncePerMember()
+        {
+            Member lAnn = AddMember("Anke", "Liker");
+            Member lBen = AddMember("Bent", "Liker");
+            Feed lFeed = mUser.FeedFactory.Add("Open day", lAnn.Id, null, "", "tests", Feed.FeedType.Dashboard, 1);
+            lFeed.LikeMessage(lAnn.Id, "Anke Liker", true, true);
+            lFeed.LikeMessage(lBen.Id, "Bent Liker", true, true);
+            lFeed.LikeMessage(lAnn.Id, "Anke Liker", true, true);
+
+            FeedLike[] lLikes = new Feed(mUser, lFeed.Id).FeedLikes.ToArray();
+            Assert.Equal(2, lLikes.Select(l => l.Id).Distinct().Count());
+            Assert.All(lLikes, l => Assert.Equal(lFeed.Id, l.FeedId));
+        }
+
+        [Fact]
+        public void WaitingListPlace_TakesANewGroupSize()
+        {
+            Member lFirst = AddMember("Wim", "Booked");
+            Member lSecond = AddMember("Wout", "Waiting");
+            int lCalId = AddClass(BookableGroup(lFirst, lSecond), DateTime.Today.AddDays(2).AddHours(18), 1, 0);
+            Assert.Equal(ReturnCodes.OK, lFirst.Reservations.Add(lCalId, 1, LogType.ClientDisplay, "tests", false).ReturnCode);
+            Assert.Equal(ReturnCodes.OK, lSecond.Reservations.AddWaitingList(lCalId, LogType.ClientDisplay).ReturnCode);
+            int lWaitId = Convert.ToInt32(Sql("SELECT MAX(set_sequence_no) FROM Member.STMEMBERSETWAIT WHERE member_id = @m", "@m", lSecond.Id));
+
+            new WaitingListItem(mUser, lWaitId).Quantity = 2;
+
+            Assert.Equal(2, new WaitingListItem(mUser, lWaitId).Quantity);
+        }
+
+        [Fact]
+        public void Booking_AtTheSameTimeAsAnother_IsRefusedWhenTheClubForbidsIt()
+        {
+            Member lMember = AddMember("Tine", "Twice");
+            int lGroupId = BookableGroup(lMember);
+            DateTime lStart = DateTime.Today.AddDays(3).AddHours(10);
+            int lFirst = AddClass(lGroupId, lStart, 5, 0);
+            int lOverlap = AddClass(lGroupId, lStart.AddMinutes(30), 5, 0);
+            mUser.Parameters.Update("0", "booking_same_time");
+            try
+            {
+                Assert.Equal(ReturnCodes.OK, lMember.Reservations.Add(lFirst, 1, LogType.ClientDisplay, "tests", false).ReturnCode);
+                Assert.Equal(ReturnCodes.AlreadyBookingAtSametime, lMember.Reservations.Add(lOverlap, 1, LogType.ClientDisplay, "tests", false).ReturnCode);
+            }
+            finally { mUser.Parameters.Update("1", "booking_same_time"); }
+        }
+
+        [Fact]
+        public void RoomOccupation_CountsThePlacesBookedInTheRoom()
+        {
+            Member lMember = AddMember("Rob", "Room");
+            int lRoomId = (int)Sql("INSERT INTO Planner.STROOM (room_name, owner_id, max_capacity) VALUES ('Studio', 1, 20); SELECT CAST(SCOPE_IDENTITY() AS int)");
+            int lCalId = AddClass(BookableGroup(lMember), DateTime.Today.AddDays(4).AddHours(9), 5, lRoomId);
+            Assert.Equal(ReturnCodes.OK, lMember.Reservations.Add(lCalId, 2, LogType.ClientDisplay, "tests", false).ReturnCode);
+
+            Assert.Equal(2, new CalendarItem(mUser, lCalId, 0).CountCurrentReservationsRoomId);
+        }
+    }
+}
