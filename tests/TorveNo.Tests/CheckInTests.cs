@@ -118,7 +118,7 @@ namespace TorveNo.Tests
             GiveSubscription(lMember, AddSubscriptionType("Month", 1));
             int lCalId = (int)Sql("INSERT INTO Planner.STCALENDAR (cal_description, start_date, stop_date) VALUES ('Spinning', @s, @e); SELECT CAST(SCOPE_IDENTITY() AS int)",
                 "@s", DateTime.Now.AddMinutes(-10), "@e", DateTime.Now.AddMinutes(50));
-            int lSetId = (int)Sql("INSERT INTO Member.STMEMBERSET (member_id, quantity, cal_id, start_date, stop_date) VALUES (@m, 1, @c, @s, @e); SELECT CAST(SCOPE_IDENTITY() AS int)",
+            int lSetId = (int)Sql("INSERT INTO Member.STMEMBERSET (member_id, quantity, cal_id) VALUES (@m, 1, @c); SELECT CAST(SCOPE_IDENTITY() AS int)",
                 "@m", lMember.Id, "@c", lCalId, "@s", DateTime.Now.AddMinutes(-10), "@e", DateTime.Now.AddMinutes(50));
 
             Assert.Equal(CheckInResultType.Success, CheckInAtGate(lMember.Id));

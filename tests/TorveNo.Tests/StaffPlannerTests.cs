@@ -115,7 +115,7 @@ namespace TorveNo.Tests
             int? lMemberId = null;
             mUser.MemberFactory.AddMember(ref lMemberId, "", "Els", "Peeters", "Markt 1", "9000", "Gent", new DateTime(1985, 3, 1),
                 "", "0470000001", "els.peeters@example.org", "", "nl", GenderType.Female, "tests", 1);
-            Scalar("INSERT INTO Member.STMEMBERSET (member_id, quantity, cal_id, start_date, stop_date) VALUES (@m, 1, @c, @s, @e)",
+            Scalar("INSERT INTO Member.STMEMBERSET (member_id, quantity, cal_id) VALUES (@m, 1, @c)",
                 ("@m", lMemberId.Value), ("@c", lCalId), ("@s", lStart), ("@e", lStart.AddHours(1)));
 
             // ReservationSearchViewModel.PrepareQuery with a member number.
