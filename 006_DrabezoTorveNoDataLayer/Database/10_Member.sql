@@ -169,11 +169,11 @@ CREATE TABLE [Member].[STFEED] (
 GO
 
 CREATE TABLE [Member].[STFEEDLIKE] (
-    [feed_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [feed_id] int NOT NULL,
     [created_by] nvarchar(250) NULL,
     [created_on] datetime NULL DEFAULT (getdate()),
     [emp_id] int NULL,
-    [feed_like_id] int NULL,
+    [feed_like_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [member_id] int NULL
 );
 GO
@@ -705,8 +705,6 @@ CREATE TABLE [Member].[STMEMBERSET] (
     [cal_id] int NOT NULL DEFAULT ((0)),
     [cancelled] bit NOT NULL DEFAULT ((0)),
     [present] bit NOT NULL DEFAULT ((0)),
-    [start_date] datetime NOT NULL DEFAULT ('19000101'),
-    [stop_date] datetime NOT NULL DEFAULT ('19000101'),
     [cal_description] nvarchar(max) NULL,
     [log_type] int NOT NULL DEFAULT ((0)),
     [cancelled_on] datetime NULL,
