@@ -73,6 +73,30 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void Visits_AreReadForTheirPeriod_AndTheDeskRemovesOnlyTheOneVisit()
+        {
+            Sql("IF NOT EXISTS (SELECT 1 FROM General.STDBPROFILE WHERE owner = 1) INSERT INTO General.STDBPROFILE (owner, name, active) VALUES (1, 'Club', 1)");
+            Member lMember = AddMember("Vera", "Visits");
+            Sql("INSERT INTO Member.STMEMBERLOG (member_id, owner_id, visit_date, fullname) VALUES (@m, 1, @v, 'Vera Visits')", "@m", lMember.Id, "@v", DateTime.Today.AddDays(-10));
+            mUser.Clubs.FindByClubId(1).InsertCheckIn(lMember.Id, "Welcome", CheckInResultType.Success, "Desk", null, "Fitness month");
+
+            // MemberVisitsWindow and the desk's today list keep to their period.
+            Assert.Single(new MemberCheckIns(mUser, DateTime.Today, DateTime.Today, 1, lMember.Id));
+            var lDesk = new CheckInDesk(mUser);
+            Assert.Single(lDesk.GetToday(1), c => c.MemberId == lMember.Id);
+
+            // An entry without its id is matched on member and check-in time: that visit goes, the member's others stay.
+            var lTable = new Drabezo.TorveNo.DataLayer.DLMember.STMEMBERLOGDataTable();
+            lTable.Constraints.Clear();
+            using (var lAdapter = new Drabezo.TorveNo.DataLayer.DLMemberTableAdapters.STMEMBERLOGTableAdapter(mUser.ConnectionString))
+                lAdapter.FillToday(lTable, 1, DateTime.Today);
+            var lRow = lTable.Single(r => r.member_id == lMember.Id);
+            lRow.sequence_no = 0;
+            lDesk.Delete(new MemberCheckIn(mUser, lRow));
+            Assert.Equal(1, Convert.ToInt32(Sql("SELECT COUNT(*) FROM Member.STMEMBERLOG WHERE member_id = @m", "@m", lMember.Id)));
+        }
+
+        [Fact]
         public void AccessGroups_AreReset_WithTheirNamesAndRights()
         {
             new AccessGroups(mUser).ResetAccessGroups();

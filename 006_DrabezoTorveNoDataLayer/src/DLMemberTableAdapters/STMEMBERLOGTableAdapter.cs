@@ -306,7 +306,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int DeleteCheckIn(int member_id, global::System.DateTime check_in_time) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERLOG WHERE ([member_id] = @member_id)", "@member_id", member_id, "@check_in_time", check_in_time));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERLOG WHERE ([member_id] = @member_id) AND ([visit_date] = @check_in_time)", "@member_id", member_id, "@check_in_time", check_in_time));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -318,14 +318,14 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillToday(DLMember.STMEMBERLOGDataTable dataTable, int owner_id, global::System.DateTime p2) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERLOG WHERE ([owner_id] = @owner_id)", "@owner_id", owner_id, "@p2", p2));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERLOG WHERE ([owner_id] = @owner_id) AND ([visit_date] >= CONVERT(date, @p2)) AND ([visit_date] < DATEADD(day, 1, CONVERT(date, @p2)))", "@owner_id", owner_id, "@p2", p2));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERLOGDataTable GetDataByDateClub(global::System.DateTime visit_from, global::System.DateTime visit_to, int owner_id) {
             DLMember.STMEMBERLOGDataTable dataTable = new DLMember.STMEMBERLOGDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERLOG WHERE ([owner_id] = @owner_id)", "@visit_from", visit_from, "@visit_to", visit_to, "@owner_id", owner_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERLOG WHERE ([owner_id] = @owner_id) AND ([visit_date] >= @visit_from) AND ([visit_date] < DATEADD(day, 1, CONVERT(date, @visit_to)))", "@visit_from", visit_from, "@visit_to", visit_to, "@owner_id", owner_id));
             return dataTable;
         }
 
@@ -333,7 +333,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STMEMBERLOGDataTable GetDataByMemberId(global::System.DateTime visit_from, global::System.DateTime visit_to, int member_id) {
             DLMember.STMEMBERLOGDataTable dataTable = new DLMember.STMEMBERLOGDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERLOG WHERE ([member_id] = @member_id)", "@visit_from", visit_from, "@visit_to", visit_to, "@member_id", member_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERLOG WHERE ([member_id] = @member_id) AND ([visit_date] >= @visit_from) AND ([visit_date] < DATEADD(day, 1, CONVERT(date, @visit_to)))", "@visit_from", visit_from, "@visit_to", visit_to, "@member_id", member_id));
             return dataTable;
         }
 
