@@ -1,0 +1,52 @@
+using System.Linq;
+using Drabezo.TorveNo.BusinessLayer;
+using Xunit;
+
+namespace TorveNo.Tests
+{
+    /// <summary>
+    /// The planner's calendar settings as the calendar group window saves them, through 004 on the SQL Server stand-in.
+    /// </summary>
+    [Collection("Database")]
+    public class PlannerDataTests
+    {
+        private readonly ConnectedUser mUser;
+
+        public PlannerDataTests(SqlServerFixture aDatabase)
+        {
+            mUser = new ConnectedUser(aDatabase.ConnectionString, "Tests");
+        }
+
+        private CalendarGroup NewCalendar(string aName)
+        {
+            new CalendarGroup(mUser, 0) { Description = aName, OwnerId = 1 }.Update("tests");
+            return new CalendarGroup(mUser, new CalendarGroupFactory(mUser).GetLastId(1));
+        }
+
+        [Fact]
+        public void BookingRules_AreStoredForTheCalendar_WithTheirDaysUpfront()
+        {
+            CalendarGroup lGroup = NewCalendar("Pool");
+            lGroup.SetAccess(new[] { (11, (int?)7, (int?)2, (int?)1, (int?)3, (int?)60), (12, (int?)14, (int?)null, (int?)null, (int?)null, (int?)null) },
+                new[] { (21, (int?)5), (22, (int?)3) });
+
+            var lSaved = new CalendarGroup(mUser, lGroup.Id);
+            Assert.Equal(new[] { 7, 14 }, lSaved.CalendarGroupSubscriptions.OrderBy(s => s.SubscriptionId).Select(s => s.DaysUpfront ?? 0));
+            Assert.Equal(new[] { 5, 3 }, new CalendarGroupOptions(mUser, lGroup.Id).OrderBy(o => o.OptionId).Select(o => o.DaysUpfront ?? 0));
+        }
+
+        [Fact]
+        public void HidingOneCoach_LeavesTheCalendarsOtherCoachesVisible()
+        {
+            CalendarGroup lGroup = NewCalendar("Boxing");
+            lGroup.SetEmployees(new[] { 901, 902 });
+
+            new CalendarGroupEmployees(mUser, lGroup.Id).SetVisible(901, false);
+
+            mUser.CalendarGroupEmps = null;
+            var lEmployees = new CalendarGroupEmployees(mUser, lGroup.Id);
+            Assert.False(lEmployees.GetVisible(901));
+            Assert.True(lEmployees.GetVisible(902));
+        }
+    }
+}
