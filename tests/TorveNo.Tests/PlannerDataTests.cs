@@ -48,5 +48,18 @@ namespace TorveNo.Tests
             Assert.False(lEmployees.GetVisible(901));
             Assert.True(lEmployees.GetVisible(902));
         }
+
+        [Fact]
+        public void PlannerView_IsSavedPerCalendar_AndChangedAgain()
+        {
+            // The planner stores its view per calendar in the employee's planner settings.
+            new EmployeeSettings(mUser, 931).UpdatePlannerCurrentView(5, "week", "tests");
+            new EmployeeSettings(mUser, 931).UpdatePlannerCurrentView(5, "day", "tests");
+            new EmployeeSettings(mUser, 931).UpdatePlannerCurrentView(6, "month", "tests");
+
+            var lSettings = new EmployeeSettings(mUser, 931);
+            Assert.Equal("day", lSettings.GetPlannerSettingEntityById(5).CurrentView);
+            Assert.Equal("month", lSettings.GetPlannerSettingEntityById(6).CurrentView);
+        }
     }
 }
