@@ -736,6 +736,13 @@ CREATE TABLE [Planner].[STSETSUB] (
 );
 GO
 
+CREATE TABLE [Planner].[STSETTAG] (
+    [set_id] nvarchar(250) NOT NULL,
+    [tag_id] int NOT NULL,
+    PRIMARY KEY ([set_id], [tag_id])
+);
+GO
+
 CREATE TABLE [Planner].[STTAG] (
     [tag_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [tag_name] nvarchar(250) NULL

@@ -61,5 +61,26 @@ namespace TorveNo.Tests
             Assert.Equal("day", lSettings.GetPlannerSettingEntityById(5).CurrentView);
             Assert.Equal("month", lSettings.GetPlannerSettingEntityById(6).CurrentView);
         }
+
+        [Fact]
+        public void Tag_IsDeletedOnlyWhenNoArrangementUsesIt()
+        {
+            // The tags window names two new tags and saves them; one is put on an arrangement.
+            var lTags = new Tags(mUser);
+            lTags.AddNew().Description = "Pool outdoor";
+            lTags.AddNew().Description = "Pool indoor";
+            lTags.Update();
+            lTags = new Tags(mUser);
+            int lUsed = lTags.FindByDescription("Pool indoor").Id;
+            using (var lConnection = mUser.GetConnection())
+            using (var lCommand = new Microsoft.Data.SqlClient.SqlCommand("INSERT INTO Planner.STMULTISETTAG (multi_set_id, tag_id) VALUES (1, @t)", lConnection))
+            {
+                lCommand.Parameters.AddWithValue("@t", lUsed);
+                lCommand.ExecuteNonQuery();
+            }
+
+            Assert.False(lTags.Delete(lUsed));
+            Assert.True(lTags.Delete(lTags.FindByDescription("Pool outdoor").Id));
+        }
     }
 }
