@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Drabezo.TorveNo.BusinessLayer;
 using Xunit;
@@ -81,6 +82,18 @@ namespace TorveNo.Tests
 
             Assert.False(lTags.Delete(lUsed));
             Assert.True(lTags.Delete(lTags.FindByDescription("Pool outdoor").Id));
+        }
+
+        [Fact]
+        public void BookingDays_ShowWhichDaysOfTheCalendarHaveActivities()
+        {
+            CalendarGroup lGroup = NewCalendar("Squash");
+            DateTime lStart = DateTime.Today.AddDays(1).AddHours(10);
+            new CalendarItem(mUser, 0, lStart, lStart.AddHours(1), "Squash", "", 4, 4, false, null, "", 0, null, null, 0m, lGroup).Update("tests");
+
+            lGroup = new CalendarGroup(mUser, lGroup.Id);
+            Assert.True(lGroup.HasItems(lStart.Date));
+            Assert.False(lGroup.HasItems(DateTime.Today));
         }
     }
 }

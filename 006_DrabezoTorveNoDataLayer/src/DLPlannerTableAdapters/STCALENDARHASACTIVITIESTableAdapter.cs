@@ -235,7 +235,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLPlanner.STCALENDARHASACTIVITIESDataTable GetDataByHasActivities(global::System.DateTime @from, int id, global::System.DateTime to) {
             DLPlanner.STCALENDARHASACTIVITIESDataTable dataTable = new DLPlanner.STCALENDARHASACTIVITIESDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARHASACTIVITIES", "@from", @from, "@id", id, "@to", to));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT [cal_id], [start_date] FROM Planner.STCALENDAR WHERE ([cal_group_id] = @id) AND ([start_date] >= @from) AND ([start_date] < @to) ORDER BY [start_date]", "@from", @from, "@id", id, "@to", to));
             return dataTable;
         }
 
