@@ -697,9 +697,14 @@ CREATE TABLE [Planner].[STSETPRICE] (
 GO
 
 CREATE TABLE [Planner].[STSETRATING] (
-    [member_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [set_id] int NULL,
-    [emp_id] int NULL
+    [rating_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [member_id] int NULL,
+    [set_id] nvarchar(250) NULL,
+    [emp_id] int NULL,
+    [rating] int NULL,
+    [activity_date] datetime NULL,
+    [comment] nvarchar(max) NULL,
+    [owner_id] int NULL
 );
 GO
 

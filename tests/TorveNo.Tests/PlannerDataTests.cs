@@ -95,5 +95,21 @@ namespace TorveNo.Tests
             Assert.True(lGroup.HasItems(lStart.Date));
             Assert.False(lGroup.HasItems(DateTime.Today));
         }
+
+        [Fact]
+        public void ClassRatings_OfThePeriod_AreListedWithTheirComment()
+        {
+            // A member's rating of yesterday's class, as the rating page stores it.
+            using (var lConnection = mUser.GetConnection())
+            using (var lCommand = new Microsoft.Data.SqlClient.SqlCommand("INSERT INTO Planner.STSETRATING (member_id, set_id, emp_id, rating, activity_date, comment, owner_id) VALUES (1, 'RATEDCLASS', NULL, 3, @d, 'Good pace', 1)", lConnection))
+            {
+                lCommand.Parameters.AddWithValue("@d", DateTime.Today.AddDays(-1).AddHours(9));
+                lCommand.ExecuteNonQuery();
+            }
+
+            var lRating = Assert.Single(new ClassRatingReport(mUser).GetRatings(new[] { 1 }, DateTime.Today.AddDays(-2), DateTime.Today), r => r.ClassName == "RATEDCLASS");
+            Assert.Equal(3, lRating.Rating);
+            Assert.Equal("Good pace", lRating.Comment);
+        }
     }
 }
