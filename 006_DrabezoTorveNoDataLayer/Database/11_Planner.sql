@@ -187,10 +187,10 @@ CREATE TABLE [Planner].[STCALENDARGROUPMESSAGE] (
 GO
 
 CREATE TABLE [Planner].[STCALENDARGROUPMIRROR] (
-    [cal_group_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [cal_group_id] int NULL,
     [created_on] datetime NULL DEFAULT (getdate()),
     [host_type] int NULL,
-    [mirror_id] int NULL,
+    [mirror_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [source_cal_id] int NULL,
     [source_type] int NULL
 );

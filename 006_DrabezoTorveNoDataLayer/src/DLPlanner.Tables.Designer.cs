@@ -11485,9 +11485,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STCALENDARGROUPMIRRORRow FindBycal_group_id(int cal_group_id) {
+            public STCALENDARGROUPMIRRORRow FindBymirror_id(int mirror_id) {
                 return ((STCALENDARGROUPMIRRORRow)(this.Rows.Find(new object[] {
-                            cal_group_id})));
+                            mirror_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -11531,12 +11531,12 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnsource_type = new global::System.Data.DataColumn("source_type", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsource_type);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columncal_group_id}, true));
-                this.columncal_group_id.AutoIncrement = true;
-                this.columncal_group_id.AutoIncrementSeed = -1;
-                this.columncal_group_id.AutoIncrementStep = -1;
-                this.columncal_group_id.AllowDBNull = false;
-                this.columncal_group_id.Unique = true;
+                            this.columnmirror_id}, true));
+                this.columnmirror_id.AutoIncrement = true;
+                this.columnmirror_id.AutoIncrementSeed = -1;
+                this.columnmirror_id.AutoIncrementStep = -1;
+                this.columnmirror_id.AllowDBNull = false;
+                this.columnmirror_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

@@ -111,5 +111,20 @@ namespace TorveNo.Tests
             Assert.Equal(3, lRating.Rating);
             Assert.Equal("Good pace", lRating.Comment);
         }
+
+        [Fact]
+        public void MirroredCalendars_AreKeptForTheirHost_AndRemovedOneByOne()
+        {
+            CalendarGroup lHost = NewCalendar("Gym floor");
+            // The calendar group window shows two other calendars' classes in this one.
+            lHost.AddMirror(MirrorSourceType.Planner, 41);
+            lHost.AddMirror(MirrorSourceType.Planner, 42);
+            lHost = new CalendarGroup(mUser, lHost.Id);
+            lHost.RemoveMirror(MirrorSourceType.Planner, 41);
+
+            lHost = new CalendarGroup(mUser, lHost.Id);
+            Assert.False(lHost.Mirrors.Contains(MirrorSourceType.Planner, 41));
+            Assert.True(lHost.Mirrors.Contains(MirrorSourceType.Planner, 42));
+        }
     }
 }
