@@ -126,5 +126,22 @@ namespace TorveNo.Tests
             Assert.False(lHost.Mirrors.Contains(MirrorSourceType.Planner, 41));
             Assert.True(lHost.Mirrors.Contains(MirrorSourceType.Planner, 42));
         }
+
+        [Fact]
+        public void ActivityStatus_ChangedToAnotherStatus_IsSavedUnderIt()
+        {
+            // The activity's status tab adds a member status with its reduction and saves it.
+            var lStatuses = new ActivityStatuses(mUser, "STATUSACT");
+            var lStatus = lStatuses.AddNew();
+            lStatus.StatusId = 3;
+            lStatuses.Update();
+            // The status is then changed to another one and saved again.
+            lStatuses.FindById(3).StatusId = 4;
+            lStatuses.Update();
+
+            lStatuses = new ActivityStatuses(mUser, "STATUSACT");
+            Assert.Null(lStatuses.FindById(3));
+            Assert.NotNull(lStatuses.FindById(4));
+        }
     }
 }
