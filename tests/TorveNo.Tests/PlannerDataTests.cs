@@ -143,5 +143,21 @@ namespace TorveNo.Tests
             Assert.Null(lStatuses.FindById(3));
             Assert.NotNull(lStatuses.FindById(4));
         }
+
+        [Fact]
+        public void ClassHistory_ShowsWhoChangedWhat()
+        {
+            CalendarGroup lGroup = NewCalendar("Cycling");
+            DateTime lStart = DateTime.Today.AddDays(1).AddHours(19);
+            new CalendarItem(mUser, 0, lStart, lStart.AddHours(1), "Cycling", "", 12, 12, false, null, "", 0, null, null, 0m, lGroup).Update("tests");
+            int lCalId = new PlannerCalendarFeed(mUser).LoadActivities(lGroup, DateTime.Today, DateTime.Today.AddDays(7)).Single().Item.Id;
+
+            var lItem = new CalendarItem(mUser, lCalId, 0);
+            lItem.InsertLogging("Ann Coach", "lblMax", "12", "14", 0);
+
+            var lRow = Assert.Single(lItem.GetHistory(), r => r.value_type == "lblMax");
+            Assert.Equal("Ann Coach", lRow.emp_name);
+            Assert.Equal("14", lRow.new_value);
+        }
     }
 }

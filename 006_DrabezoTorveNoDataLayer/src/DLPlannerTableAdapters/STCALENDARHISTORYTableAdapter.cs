@@ -273,21 +273,21 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillBycalid(DLPlanner.STCALENDARHISTORYDataTable dataTable, int calendar_item_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARHISTORY WHERE ([calid] = @calendar_item_id)", "@calendar_item_id", calendar_item_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARHISTORY WHERE ([cal_id] = @calendar_item_id)", "@calendar_item_id", calendar_item_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLPlanner.STCALENDARHISTORYDataTable GetDataBycalid(int id) {
             DLPlanner.STCALENDARHISTORYDataTable dataTable = new DLPlanner.STCALENDARHISTORYDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARHISTORY WHERE ([calid] = @id)", "@id", id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARHISTORY WHERE ([cal_id] = @id)", "@id", id));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int cal_id, string modified_by, string translate, string old_value, string new_value, global::System.DateTime p5, int member_id) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDARHISTORY ([cal_id], [old_value], [new_value], [member_id]) VALUES (@cal_id, @old_value, @new_value, @member_id)", "@cal_id", cal_id, "@modified_by", modified_by, "@translate", translate, "@old_value", old_value, "@new_value", new_value, "@p5", p5, "@member_id", member_id));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDARHISTORY ([cal_id], [emp_name], [value_type], [old_value], [new_value], [logged_on], [member_id]) VALUES (@cal_id, @modified_by, @translate, @old_value, @new_value, @p5, @member_id)", "@cal_id", cal_id, "@modified_by", modified_by, "@translate", translate, "@old_value", old_value, "@new_value", new_value, "@p5", p5, "@member_id", member_id));
         }
 
     }
