@@ -188,19 +188,20 @@ CREATE TABLE [Planner].[STCALENDARGROUPMESSAGE] (
 GO
 
 CREATE TABLE [Planner].[STCALENDARGROUPMIRROR] (
-    [cal_group_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [cal_group_id] int NULL,
     [created_on] datetime NULL DEFAULT (getdate()),
     [host_type] int NULL,
-    [mirror_id] int NULL,
+    [mirror_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [source_cal_id] int NULL,
     [source_type] int NULL
 );
 GO
 
 CREATE TABLE [Planner].[STCALENDARGROUPOPTIONACCESS] (
-    [cal_group_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [cal_group_id] int NOT NULL,
     [days_upfront] int NULL,
-    [option_id] int NULL
+    [option_id] int NOT NULL,
+    PRIMARY KEY ([cal_group_id], [option_id])
 );
 GO
 
@@ -697,9 +698,14 @@ CREATE TABLE [Planner].[STSETPRICE] (
 GO
 
 CREATE TABLE [Planner].[STSETRATING] (
-    [member_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [set_id] int NULL,
-    [emp_id] int NULL
+    [rating_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [member_id] int NULL,
+    [set_id] nvarchar(250) NULL,
+    [emp_id] int NULL,
+    [rating] int NULL,
+    [activity_date] datetime NULL,
+    [comment] nvarchar(max) NULL,
+    [owner_id] int NULL
 );
 GO
 
@@ -733,6 +739,13 @@ CREATE TABLE [Planner].[STSETSUB] (
     [set_id] nvarchar(250) NOT NULL,
     [sub_id] int NOT NULL,
     PRIMARY KEY ([set_id], [sub_id])
+);
+GO
+
+CREATE TABLE [Planner].[STSETTAG] (
+    [set_id] nvarchar(250) NOT NULL,
+    [tag_id] int NOT NULL,
+    PRIMARY KEY ([set_id], [tag_id])
 );
 GO
 
