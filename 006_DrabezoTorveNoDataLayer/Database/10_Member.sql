@@ -50,7 +50,7 @@ CREATE TABLE [Member].[STACTION] (
 GO
 
 CREATE TABLE [Member].[STACTIONITEM] (
-    [item_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [item_id] int NOT NULL,
     [item_type] int NULL,
     [action_id] int NULL
 );

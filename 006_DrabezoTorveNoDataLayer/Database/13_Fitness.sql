@@ -310,8 +310,9 @@ GO
 
 CREATE TABLE [Fitness].[STSCHEMEDAY] (
     [description] nvarchar(max) NULL,
-    [program_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [scheme_id] int NULL
+    [program_sequence_no] int NOT NULL,
+    [scheme_id] int NOT NULL,
+    PRIMARY KEY ([scheme_id], [program_sequence_no])
 );
 GO
 

@@ -30494,13 +30494,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnitem_type);
                 this.columnaction_id = new global::System.Data.DataColumn("action_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnaction_id);
-                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnitem_id}, true));
-                this.columnitem_id.AutoIncrement = true;
-                this.columnitem_id.AutoIncrementSeed = -1;
-                this.columnitem_id.AutoIncrementStep = -1;
                 this.columnitem_id.AllowDBNull = false;
-                this.columnitem_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

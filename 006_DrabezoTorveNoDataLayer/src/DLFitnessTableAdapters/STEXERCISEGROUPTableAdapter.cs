@@ -260,7 +260,7 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int id, int id2) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Fitness.STEXERCISEGROUP ([group_id], [group_id]) VALUES (@id, @id2)", "@id", id, "@id2", id2));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Fitness.STEXERCISEGROUP ([group_id], [exercise_id]) VALUES (@id, @id2)", "@id", id, "@id2", id2));
         }
 
     }

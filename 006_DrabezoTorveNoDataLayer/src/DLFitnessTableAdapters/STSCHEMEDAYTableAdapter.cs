@@ -135,9 +135,10 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@scheme_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "scheme_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Fitness.STSCHEMEDAY SET description = @description, scheme_id = @scheme_id WHERE (program_sequence_no = @Original_program_sequence_no)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Fitness.STSCHEMEDAY SET description = @description, program_sequence_no = @program_sequence_no WHERE (scheme_id = @scheme_id) AND (program_sequence_no = @Original_program_sequence_no)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@program_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "program_sequence_no", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@scheme_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "scheme_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_program_sequence_no", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "program_sequence_no", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
@@ -255,7 +256,7 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Delete(int scheme_id, int program_sequence_no) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Fitness.STSCHEMEDAY WHERE ([program_sequence_no] = @scheme_id) AND ([program_sequence_no] = @program_sequence_no)", "@scheme_id", scheme_id, "@program_sequence_no", program_sequence_no));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Fitness.STSCHEMEDAY WHERE ([scheme_id] = @scheme_id) AND ([program_sequence_no] = @program_sequence_no)", "@scheme_id", scheme_id, "@program_sequence_no", program_sequence_no));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -267,7 +268,7 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int scheme_id, int program_sequence_no, string is_null_or_empty) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Fitness.STSCHEMEDAY ([scheme_id], [program_sequence_no]) VALUES (@scheme_id, @program_sequence_no)", "@scheme_id", scheme_id, "@program_sequence_no", program_sequence_no, "@is_null_or_empty", is_null_or_empty));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Fitness.STSCHEMEDAY ([scheme_id], [program_sequence_no], [description]) VALUES (@scheme_id, @program_sequence_no, @is_null_or_empty)", "@scheme_id", scheme_id, "@program_sequence_no", program_sequence_no, "@is_null_or_empty", is_null_or_empty));
         }
 
     }

@@ -255,7 +255,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Delete(int id, int id2, int item_type) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STACTIONITEM WHERE ([item_id] = @id) AND ([item_id] = @id2) AND ([item_type] = @item_type)", "@id", id, "@id2", id2, "@item_type", item_type));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STACTIONITEM WHERE ([action_id] = @id) AND ([item_id] = @id2) AND ([item_type] = @item_type)", "@id", id, "@id2", id2, "@item_type", item_type));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -270,14 +270,14 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLMember.STACTIONITEMDataTable GetDataByIdType(int id, int item_type) {
             DLMember.STACTIONITEMDataTable dataTable = new DLMember.STACTIONITEMDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STACTIONITEM WHERE ([item_id] = @id) AND ([item_type] = @item_type)", "@id", id, "@item_type", item_type));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STACTIONITEM WHERE ([action_id] = @id) AND ([item_type] = @item_type)", "@id", id, "@item_type", item_type));
             return dataTable;
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int id, int id2, int item_type) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STACTIONITEM ([item_id], [item_id], [item_type]) VALUES (@id, @id2, @item_type)", "@id", id, "@id2", id2, "@item_type", item_type));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STACTIONITEM ([action_id], [item_id], [item_type]) VALUES (@id, @id2, @item_type)", "@id", id, "@id2", id2, "@item_type", item_type));
         }
 
     }
