@@ -180,9 +180,10 @@ GO
 
 CREATE TABLE [Fitness].[STMEMBERSCHEMEDAY] (
     [description] nvarchar(max) NULL,
-    [memberscheme_id] int NULL,
-    [program_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [member_scheme_id] int NULL
+    [memberscheme_id] int NOT NULL,
+    [program_sequence_no] int NOT NULL,
+    [member_scheme_id] int NULL,
+    PRIMARY KEY ([memberscheme_id], [program_sequence_no])
 );
 GO
 

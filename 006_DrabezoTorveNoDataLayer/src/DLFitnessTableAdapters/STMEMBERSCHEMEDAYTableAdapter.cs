@@ -137,7 +137,7 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@member_scheme_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_scheme_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Fitness.STMEMBERSCHEMEDAY SET description = @description, memberscheme_id = @memberscheme_id, member_scheme_id = @member_scheme_id WHERE (program_sequence_no = @Original_program_sequence_no)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Fitness.STMEMBERSCHEMEDAY SET description = @description, memberscheme_id = @memberscheme_id, member_scheme_id = @member_scheme_id WHERE (memberscheme_id = @memberscheme_id) AND (program_sequence_no = @Original_program_sequence_no)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@description", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "description", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@memberscheme_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "memberscheme_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -258,19 +258,19 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Delete(int member_scheme_id, int program_id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Fitness.STMEMBERSCHEMEDAY WHERE ([program_sequence_no] = @member_scheme_id)", "@member_scheme_id", member_scheme_id, "@program_id", program_id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Fitness.STMEMBERSCHEMEDAY WHERE ([memberscheme_id] = @member_scheme_id) AND ([program_sequence_no] = @program_id)", "@member_scheme_id", member_scheme_id, "@program_id", program_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByMemberSchemeId(DLFitness.STMEMBERSCHEMEDAYDataTable dataTable, int member_scheme_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STMEMBERSCHEMEDAY WHERE ([member_scheme_id] = @member_scheme_id)", "@member_scheme_id", member_scheme_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STMEMBERSCHEMEDAY WHERE ([memberscheme_id] = @member_scheme_id)", "@member_scheme_id", member_scheme_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int member_scheme_id, int program_sequence_no, string description) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Fitness.STMEMBERSCHEMEDAY ([member_scheme_id], [program_sequence_no], [description]) VALUES (@member_scheme_id, @program_sequence_no, @description)", "@member_scheme_id", member_scheme_id, "@program_sequence_no", program_sequence_no, "@description", description));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Fitness.STMEMBERSCHEMEDAY ([memberscheme_id], [program_sequence_no], [description]) VALUES (@member_scheme_id, @program_sequence_no, @description)", "@member_scheme_id", member_scheme_id, "@program_sequence_no", program_sequence_no, "@description", description));
         }
 
     }
