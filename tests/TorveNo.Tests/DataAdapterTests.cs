@@ -1,0 +1,93 @@
+using System;
+using System.Linq;
+using Drabezo.TorveNo.BusinessLayer;
+using Microsoft.Data.SqlClient;
+using Xunit;
+
+namespace TorveNo.Tests
+{
+    /// <summary>
+    /// 006's table adapters as 004 reaches them: each link, day or target stored under its own columns.
+    /// </summary>
+    [Collection("Database")]
+    public class DataAdapterTests
+    {
+        private readonly ConnectedUser mUser;
+
+        public DataAdapterTests(SqlServerFixture aDatabase)
+        {
+            mUser = new ConnectedUser(aDatabase.ConnectionString, "Tests");
+        }
+
+        private int Scalar(string aSql)
+        {
+            using (SqlConnection lConnection = mUser.GetConnection())
+            using (var lCommand = new SqlCommand(aSql + "; SELECT CAST(SCOPE_IDENTITY() AS int)", lConnection))
+                return (int)lCommand.ExecuteScalar();
+        }
+
+        private Scheme NewSchemeWithDay(string aDescription, string aDay)
+        {
+            var lScheme = new Scheme(mUser) { Description = aDescription };
+            lScheme.Update();
+            lScheme.SchemeProgramDays.Add(1, aDay);
+            return lScheme;
+        }
+
+        [Fact]
+        public void ActionTargets_AreKeptPerAction()
+        {
+            var lFirst = new ClubAction(mUser, Scalar("INSERT INTO Member.STACTION (action_name) VALUES ('Promo A')"));
+            var lSecond = new ClubAction(mUser, Scalar("INSERT INTO Member.STACTION (action_name) VALUES ('Promo B')"));
+            lFirst.SetTargetIds(ActionTargetType.Article, new[] { 7, 9 });
+            lSecond.SetTargetIds(ActionTargetType.Article, new[] { 7 });
+            lFirst.SetTargetIds(ActionTargetType.Article, new[] { 9 });
+
+            Assert.Equal(new[] { 9 }, lFirst.GetTargetIds(ActionTargetType.Article));
+            Assert.Equal(new[] { 7 }, lSecond.GetTargetIds(ActionTargetType.Article));
+            Assert.Empty(lSecond.GetTargetIds(ActionTargetType.Activity));
+        }
+
+        [Fact]
+        public void ExerciseCopy_KeepsItsGroupsMusclesAndMaterials()
+        {
+            var lExercise = new Exercise(mUser) { Description = "Squat" };
+            lExercise.Update();
+            lExercise.SetGroups(new[] { "3" });
+            lExercise.SetMuscles(new[] { "4", "5" });
+            lExercise.SetMaterials(new[] { "6" });
+
+            Exercise lCopy = lExercise.CopyExercise("Squat (copy)");
+
+            Assert.Equal(3, Assert.Single(lCopy.Groups).group_id);
+            Assert.Equal(new[] { 4, 5 }, lCopy.Muscles.Select(x => x.muscle_id).OrderBy(x => x));
+            Assert.Equal(6, Assert.Single(lCopy.Materials).material_id);
+        }
+
+        [Fact]
+        public void SchemeDays_AreNumberedPerScheme()
+        {
+            Scheme lLegs = NewSchemeWithDay("Legs", "Day legs");
+            Scheme lArms = NewSchemeWithDay("Arms", "Day arms");
+            lLegs.SchemeProgramDays.Add(2, "Day calves");
+            lLegs.SchemeProgramDays.Delete(1);
+
+            Assert.Equal("Day calves", Assert.Single(new Scheme(mUser, lLegs.Id).SchemeProgramDays).Description);
+            Assert.Equal("Day arms", Assert.Single(new Scheme(mUser, lArms.Id).SchemeProgramDays).Description);
+        }
+
+        [Fact]
+        public void MemberScheme_FromAScheme_GetsTheSchemesDays()
+        {
+            int? lMemberId = null;
+            mUser.MemberFactory.AddMember(ref lMemberId, "", "Lies", "Maes", "Street 1", "9000", "Gent", new DateTime(1992, 3, 1),
+                "", "0470000001", "lies@example.org", "", "nl", GenderType.Female, "tests", 1);
+            var lSchemes = new MemberSchemes(mUser, lMemberId.Value);
+            int lFirst = lSchemes.AddScheme(NewSchemeWithDay("Core", "Day core").Id, "tests");
+            int lSecond = lSchemes.AddScheme(NewSchemeWithDay("Back", "Day back").Id, "tests");
+
+            Assert.Equal("Day core", Assert.Single(new MemberScheme(mUser, lFirst).MemberProgramDays).Description);
+            Assert.Equal("Day back", Assert.Single(new MemberScheme(mUser, lSecond).MemberProgramDays).Description);
+        }
+    }
+}
