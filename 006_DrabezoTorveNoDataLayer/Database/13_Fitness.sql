@@ -110,18 +110,19 @@ CREATE TABLE [Fitness].[STMATERIAL] (
 GO
 
 CREATE TABLE [Fitness].[STMEMBERMAX] (
-    [member_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [member_id] int NOT NULL,
     [exercise_id] int NULL,
     [exercise_description] nvarchar(max) NULL,
-    [value_kg] nvarchar(250) NULL,
-    [based_on_weight] int NULL,
-    [based_on_reps] nvarchar(250) NULL,
+    [value_kg] decimal(18, 2) NULL,
+    [source] nvarchar(50) NULL,
+    [based_on_weight] decimal(18, 2) NULL,
+    [based_on_reps] decimal(18, 2) NULL,
     [session_id] int NULL,
     [achieved_on] datetime NULL,
     [entered_by_emp_id] int NULL,
-    [entered_by_member] nvarchar(250) NULL,
+    [entered_by_member] bit NULL,
     [owner_id] int NULL,
-    [max_id] int NULL
+    [max_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY
 );
 GO
 

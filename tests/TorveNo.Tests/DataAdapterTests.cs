@@ -77,6 +77,20 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void MemberMax_TestedTwice_IsCurrentAtItsLatestValue()
+        {
+            var lExercise = new Exercise(mUser) { Description = "Bench press" };
+            lExercise.Update();
+            var lMaxes = new MemberMaxes(mUser);
+            lMaxes.AddTested(41, 1, lExercise.Id, 80m, 8, false, DateTime.Today.AddDays(-7));
+            MemberMax lLatest = lMaxes.AddTested(41, 1, lExercise.Id, 90m, 8, false);
+
+            Assert.Equal(80m, lLatest.PreviousValueKg);
+            Assert.Equal(90m, lMaxes.GetCurrent(41)[lExercise.Id].ValueKg);
+            Assert.Equal(2, lMaxes.GetHistory(41, lExercise.Id).Count);
+        }
+
+        [Fact]
         public void MemberScheme_FromAScheme_GetsTheSchemesDays()
         {
             int? lMemberId = null;
