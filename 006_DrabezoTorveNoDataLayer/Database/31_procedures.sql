@@ -321,6 +321,12 @@ BEGIN
                 (SELECT COUNT(*) FROM Pos.STINVOICE WHERE owner_id = @owner AND remainder > 0 AND created_on < DATEADD(month, -1, @next)),
                 (SELECT COUNT(*) FROM Pos.STINVOICE WHERE owner_id = @owner AND remainder > 0 AND created_on < DATEADD(month, -2, @next));
 
+            -- Check-ins of the day per hour.
+            UPDATE t SET checkins_hour_0 = x.h0, checkins_hour_1 = x.h1, checkins_hour_2 = x.h2, checkins_hour_3 = x.h3, checkins_hour_4 = x.h4, checkins_hour_5 = x.h5, checkins_hour_6 = x.h6, checkins_hour_7 = x.h7, checkins_hour_8 = x.h8, checkins_hour_9 = x.h9, checkins_hour_10 = x.h10, checkins_hour_11 = x.h11, checkins_hour_12 = x.h12, checkins_hour_13 = x.h13, checkins_hour_14 = x.h14, checkins_hour_15 = x.h15, checkins_hour_16 = x.h16, checkins_hour_17 = x.h17, checkins_hour_18 = x.h18, checkins_hour_19 = x.h19, checkins_hour_20 = x.h20, checkins_hour_21 = x.h21, checkins_hour_22 = x.h22, checkins_hour_23 = x.h23
+            FROM General.STTRENDS t CROSS JOIN (SELECT SUM(CASE WHEN DATEPART(hour, visit_date) = 0 THEN 1 ELSE 0 END) AS h0, SUM(CASE WHEN DATEPART(hour, visit_date) = 1 THEN 1 ELSE 0 END) AS h1, SUM(CASE WHEN DATEPART(hour, visit_date) = 2 THEN 1 ELSE 0 END) AS h2, SUM(CASE WHEN DATEPART(hour, visit_date) = 3 THEN 1 ELSE 0 END) AS h3, SUM(CASE WHEN DATEPART(hour, visit_date) = 4 THEN 1 ELSE 0 END) AS h4, SUM(CASE WHEN DATEPART(hour, visit_date) = 5 THEN 1 ELSE 0 END) AS h5, SUM(CASE WHEN DATEPART(hour, visit_date) = 6 THEN 1 ELSE 0 END) AS h6, SUM(CASE WHEN DATEPART(hour, visit_date) = 7 THEN 1 ELSE 0 END) AS h7, SUM(CASE WHEN DATEPART(hour, visit_date) = 8 THEN 1 ELSE 0 END) AS h8, SUM(CASE WHEN DATEPART(hour, visit_date) = 9 THEN 1 ELSE 0 END) AS h9, SUM(CASE WHEN DATEPART(hour, visit_date) = 10 THEN 1 ELSE 0 END) AS h10, SUM(CASE WHEN DATEPART(hour, visit_date) = 11 THEN 1 ELSE 0 END) AS h11, SUM(CASE WHEN DATEPART(hour, visit_date) = 12 THEN 1 ELSE 0 END) AS h12, SUM(CASE WHEN DATEPART(hour, visit_date) = 13 THEN 1 ELSE 0 END) AS h13, SUM(CASE WHEN DATEPART(hour, visit_date) = 14 THEN 1 ELSE 0 END) AS h14, SUM(CASE WHEN DATEPART(hour, visit_date) = 15 THEN 1 ELSE 0 END) AS h15, SUM(CASE WHEN DATEPART(hour, visit_date) = 16 THEN 1 ELSE 0 END) AS h16, SUM(CASE WHEN DATEPART(hour, visit_date) = 17 THEN 1 ELSE 0 END) AS h17, SUM(CASE WHEN DATEPART(hour, visit_date) = 18 THEN 1 ELSE 0 END) AS h18, SUM(CASE WHEN DATEPART(hour, visit_date) = 19 THEN 1 ELSE 0 END) AS h19, SUM(CASE WHEN DATEPART(hour, visit_date) = 20 THEN 1 ELSE 0 END) AS h20, SUM(CASE WHEN DATEPART(hour, visit_date) = 21 THEN 1 ELSE 0 END) AS h21, SUM(CASE WHEN DATEPART(hour, visit_date) = 22 THEN 1 ELSE 0 END) AS h22, SUM(CASE WHEN DATEPART(hour, visit_date) = 23 THEN 1 ELSE 0 END) AS h23
+                FROM Member.STMEMBERLOG WHERE owner_id = @owner AND visit_date >= @day AND visit_date < @next) x
+            WHERE t.owner_id = @owner AND t.created_on >= @day AND t.created_on < @next;
+
             INSERT INTO General.STTRENDSUB (created_on, owner_id, sub_id, active_count)
             SELECT @day, @owner, mp.sub_id, COUNT(DISTINCT mp.member_id)
             FROM Member.STMEMBERPAY mp
@@ -333,6 +339,26 @@ BEGIN
     END
     CLOSE o;
     DEALLOCATE o;
+END
+GO
+
+-- The posts of a feed type (1 dashboard, 2 community) of a club (@owner_id, 0: every club) of the last @days days
+-- (0: all), with the name and retention status of their member or employee; then the likes of those posts.
+CREATE PROCEDURE dbo.GetFeed @feedtype int, @owner_id int, @days int
+AS
+BEGIN
+    SET NOCOUNT ON;
+    DECLARE @from datetime = CASE WHEN @days > 0 THEN DATEADD(day, -@days, dbo.datenow()) ELSE '19000101' END;
+    SELECT f.feed_id, f.parent_feed_id, f.created_by, f.created_on, f.emp_id, f.feed_link, f.feed_message, f.feed_type,
+        CASE WHEN m.member_id IS NOT NULL THEN LTRIM(RTRIM(ISNULL(m.name, '') + ' ' + ISNULL(m.surname, ''))) ELSE ISNULL(e.fullname, f.fullname) END AS fullname,
+        f.member_id, f.owner_id, ISNULL(m.retention_status_id, f.retention_status_id) AS retention_status_id
+    FROM Member.STFEED f
+    LEFT JOIN Member.STMEMBER m ON m.member_id = f.member_id
+    LEFT JOIN Employee.STEMP e ON e.emp_id = f.emp_id
+    WHERE f.feed_type = @feedtype AND f.parent_feed_id IS NULL AND (@owner_id = 0 OR f.owner_id = @owner_id) AND f.created_on >= @from;
+    SELECT l.* FROM Member.STFEEDLIKE l
+    WHERE l.feed_id IN (SELECT feed_id FROM Member.STFEED WHERE feed_type = @feedtype AND parent_feed_id IS NULL
+        AND (@owner_id = 0 OR owner_id = @owner_id) AND created_on >= @from);
 END
 GO
 
@@ -677,4 +703,19 @@ BEGIN
     FROM inserted i JOIN deleted d ON d.name = i.name AND d.owner_id = i.owner_id
     WHERE ISNULL(i.logging, 0) = 1 AND ISNULL(d.value, '') <> ISNULL(i.value, '');
 END
+GO
+
+-- The sent items as the mail screen lists them: the subject (or an SMS's text) as text, and the name of
+-- the member, employee or lead it went to.
+CREATE VIEW [Planner].[STSENTITEMSOVERVIEW] AS
+SELECT s.[message_out_id], ISNULL(s.[member_id], 0) AS [member_id], s.[emp_id], s.[sale_id], s.[invoice_id], s.[file_id],
+       s.[owner_id], s.[recipient_address], s.[sent_on], s.[read_on],
+       ISNULL(NULLIF(s.[subject], ''), s.[message]) AS [text],
+       COALESCE(NULLIF(LTRIM(RTRIM(ISNULL(m.[surname], '') + ' ' + ISNULL(m.[name], ''))), ''),
+                NULLIF(LTRIM(RTRIM(ISNULL(e.[firstname], '') + ' ' + ISNULL(e.[name], ''))), ''),
+                NULLIF(LTRIM(RTRIM(ISNULL(l.[firstname], '') + ' ' + ISNULL(l.[lastname], ''))), '')) AS [fullname]
+FROM [Planner].[STSENTITEMS] s
+LEFT JOIN [Member].[STMEMBER] m ON m.[member_id] = s.[member_id] AND s.[member_id] > 0
+LEFT JOIN [Employee].[STEMP] e ON e.[emp_id] = s.[emp_id] AND s.[emp_id] > 0
+LEFT JOIN [Sales].[STSALE] l ON l.[sale_id] = s.[sale_id];
 GO

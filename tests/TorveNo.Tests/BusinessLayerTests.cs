@@ -55,6 +55,26 @@ namespace TorveNo.Tests
             Assert.Equal(CheckInResultType.Success, lMember.CheckIn(false));
         }
         [Fact]
+        public void EmployeeClubs_AreReplacedOnSave_AndLimitTheClubsTheEmployeeMayWorkFor()
+        {
+            int lEmpId;
+            using (SqlConnection lConnection = mUser.GetConnection())
+            using (var lCommand = new SqlCommand("INSERT INTO Employee.STEMP (name, firstname) VALUES ('Claes', 'Jan'); SELECT CAST(SCOPE_IDENTITY() AS int)", lConnection))
+                lEmpId = (int)lCommand.ExecuteScalar();
+            // EmployeeViewModel's save: the stored club links are replaced by the ticked clubs.
+            var lEmployee = new Employee(mUser, lEmpId);
+            lEmployee.AddClub(3);
+            lEmployee.RemoveAllClubs();
+            lEmployee.AddClub(1);
+            lEmployee.AddClub(2);
+
+            lEmployee = new Employee(mUser, lEmpId);
+            Assert.Equal(new[] { 1, 2 }, lEmployee.Clubs.OrderBy(c => c));
+            Assert.True(lEmployee.HasClubAccess(2));
+            Assert.False(lEmployee.HasClubAccess(3));
+        }
+
+        [Fact]
         public void BarSale_IsBilledOnce_WithEveryLineOnTheBill()
         {
             int lMemberId = AddMember("Bart", "Janssens", "bart@example.org");
@@ -92,6 +112,109 @@ namespace TorveNo.Tests
             Assert.Empty(lFactory.GetDataStepsByQuery(lDay, lDay, 2, 4));
             Assert.Empty(lFactory.GetDataStepsByQuery(lDay, lDay, 5, 0));
             Assert.Empty(lFactory.GetDataStepsByQuery(lDay.AddDays(-1), lDay.AddDays(-1), 0, 0));
+        }
+
+        [Fact]
+        public void LeadsByType_CountsLeadsUnderTheirResultTypeName_AsTheDashboardReadsThem()
+        {
+            int Scalar(string aSql)
+            {
+                using (SqlConnection lConnection = mUser.GetConnection())
+                using (var lCommand = new SqlCommand(aSql + "; SELECT CAST(SCOPE_IDENTITY() AS int)", lConnection))
+                {
+                    object lId = lCommand.ExecuteScalar();
+                    return lId is DBNull ? 0 : (int)lId;
+                }
+            }
+            Scalar("INSERT INTO General.STDBPROFILE (owner, name, active) VALUES (43, 'Leads club', 1)");
+            int lType = Scalar("INSERT INTO Sales.STSTEPRESULTTYPE (description) VALUES ('Walk-in')");
+            Scalar($"INSERT INTO Sales.STSALE (firstname, owner_id, created_on, sale_source) VALUES ('A', 43, '2032-04-02', {lType}), ('B', 43, '2032-04-03', {lType})");
+
+            object lData = ((System.Collections.Generic.IDictionary<string, object>)new Club(mUser, 43).GetLeadsByType(new DateTime(2032, 4, 1), new DateTime(2032, 5, 1)))["data"];
+            Newtonsoft.Json.Linq.JToken lItem = Assert.Single(Newtonsoft.Json.Linq.JToken.FromObject(lData)["Items"]);
+            Assert.Equal("Walk-in", (string)lItem["name"]);
+            Assert.Equal(2, (int)lItem["value"]);
+        }
+
+        [Fact]
+        public void Lead_KeepsItsHistory_StepsBackToItsLastStep_AndIsDeleted()
+        {
+            int Scalar(string aSql)
+            {
+                using (SqlConnection lConnection = mUser.GetConnection())
+                using (var lCommand = new SqlCommand(aSql + "; SELECT CAST(SCOPE_IDENTITY() AS int)", lConnection))
+                    return (int)lCommand.ExecuteScalar();
+            }
+            int lBegin = Scalar("INSERT INTO Sales.STSTEP (description, is_begin, step_type) VALUES ('Nieuwe lead', 1, 1)");
+            mUser.Steps = null;
+            var lSale = mUser.SaleSaleFactory.Add("Lea", "Dams", "", "", "", null, "", "0470000000", "lea@example.org", GenderType.Female, 1,
+                "Eva", "", "", mUser.Steps.FindById(lBegin), false);
+            lSale.InsertStep(mUser.Steps.FindById(lBegin), null, "Eva");
+            int lSecond = lSale.GetLastSaleStep().Id;
+
+            lSale.StepBack();
+            Assert.NotEqual(lSecond, lSale.GetLastSaleStep().Id);
+            Assert.Equal(1, new Drabezo.TorveNo.BusinessLayer.Sales.Sale(mUser, lSale.Id).SaleSteps().Count());
+            Assert.NotEmpty(new SaleLoggings(mUser, lSale.Id).GetData().Rows);
+            Assert.True(mUser.SaleSaleFactory.Delete(lSale.Id, "Eva"));
+            Assert.False(mUser.SaleSaleFactory.ExistsId(lSale.Id));
+        }
+
+        [Fact]
+        public void SalesAppointment_IsStoredInItsCalendar_ShownForEveryEmployee_AndReadBackById()
+        {
+            var lFeed = new Drabezo.TorveNo.BusinessLayer.Sales.SalesCalendarFeed(mUser);
+            var lCalendar = mUser.SalesCalendarFactory.Add("Sales club", 46);
+            var lItem = new Drabezo.TorveNo.BusinessLayer.Sales.CalendarItem(mUser)
+            {
+                CalendarId = lCalendar.Id,
+                StartTime = new DateTime(2032, 6, 8, 10, 0, 0),
+                StopTime = new DateTime(2032, 6, 8, 10, 30, 0),
+                EmployeeId = 7,
+                CreatedBy = "Eva",
+                Description = "Rondleiding"
+            };
+            lItem.Update("Eva");
+
+            Assert.Equal("Rondleiding", new Drabezo.TorveNo.BusinessLayer.Sales.CalendarItem(mUser, lItem.Id).Description);
+            string lShown = Newtonsoft.Json.JsonConvert.SerializeObject(lFeed.Load(lCalendar, 46, 0, new DateTime(2032, 6, 7), new DateTime(2032, 6, 9), false));
+            Assert.Contains("Rondleiding", lShown);
+        }
+
+        [Fact]
+        public void SalesCalendar_HasOnlyItsOwnEmployees()
+        {
+            var lFirst = mUser.SalesCalendarFactory.Add("Team A", 49);
+            var lSecond = mUser.SalesCalendarFactory.Add("Team B", 49);
+            lFirst.AddEmployee(8);
+
+            Assert.Equal(8, Assert.Single(new Drabezo.TorveNo.BusinessLayer.Sales.CalendarEmployees(mUser, lFirst.Id).GetData()).emp_id);
+            Assert.Empty(new Drabezo.TorveNo.BusinessLayer.Sales.CalendarEmployees(mUser, lSecond.Id).GetData());
+        }
+
+        [Fact]
+        public void SentFolder_ListsTheClubsMessagesSentInThePeriod()
+        {
+            using (SqlConnection lConnection = mUser.GetConnection())
+            using (var lCommand = new SqlCommand("INSERT INTO Planner.STSENTITEMS (member_id, owner_id, recipient_address, sent_on, subject, message) VALUES " +
+                "(0, 47, 'ann@example.org', '2032-07-01T09:00:00', 'Welkom', '<p>Hallo</p>'), (0, 47, 'bo@example.org', '2032-06-01T09:00:00', 'Oud', ''), " +
+                "(0, 48, 'cas@example.org', '2032-07-01T10:00:00', 'Andere club', '')", lConnection))
+                lCommand.ExecuteNonQuery();
+
+            var lSent = mUser.SentItemsFactory.GetOverviewTableByDate(new DateTime(2032, 7, 1), new DateTime(2032, 7, 1), 47);
+            Assert.Equal("Welkom", Assert.Single(lSent).text);
+            Assert.Equal(1, mUser.SentItemsFactory.CountByDate(new DateTime(2032, 7, 1), new DateTime(2032, 7, 1), 47));
+        }
+
+        [Fact]
+        public void InboxMessage_IsStoredWithSenderAndBody_AndListedForItsClubToday()
+        {
+            var lItem = mUser.InboxFactory.AddMessage("Vraag", "Mag ik proberen?", "lea@example.org", 51, "Lea Dams");
+
+            Assert.Equal("Mag ik proberen?", new Drabezo.TorveNo.BusinessLayer.General.Mail.InboxItem(mUser, lItem.Id).Body);
+            var lRow = Assert.Single(mUser.InboxFactory.GetTableByDate(DateTime.Today, DateTime.Today, 51));
+            Assert.Equal(lItem.Id, lRow.message_id);
+            Assert.Equal("lea@example.org", lRow.originator_address);
         }
 
         [Fact]
@@ -228,6 +351,169 @@ namespace TorveNo.Tests
             var lFilters = new[] { new FilterKeyValueOperator("BILLID", lBill.Id, FilterOperatorType.Equals) };
             Assert.Single(SearchQueries.Bills(mUser, 1, lFilters));
             Assert.Equal(5m, Assert.Single(SearchQueries.BillItems(mUser, 1, lFilters)).amount);
+        }
+
+            [Fact]
+        public void HomeCheckIns_CompareWithTheTrendOfAWeekAgo()
+        {
+            int lId = AddMember("Wim", "Smets", "wim@example.org");
+            using (SqlConnection lConnection = mUser.GetConnection())
+            using (var lCommand = new SqlCommand("IF NOT EXISTS (SELECT 1 FROM General.STDBPROFILE WHERE owner = 1) INSERT INTO General.STDBPROFILE (owner, name, active) VALUES (1, 'Club', 1); " +
+                "INSERT INTO Member.STMEMBERLOG (member_id, owner_id, visit_date) VALUES (@m, 1, @v); EXEC dbo.sp_update_trends @owner_id = 1, @days = 8", lConnection))
+            {
+                lCommand.Parameters.AddWithValue("@m", lId);
+                lCommand.Parameters.AddWithValue("@v", mUser.Now.Date.AddDays(-7));
+                lCommand.ExecuteNonQuery();
+            }
+
+            Assert.True(StartSummary.CheckInsToday(mUser, 1).CompareTo >= 1);
+        }
+
+            [Fact]
+        public void HomeRegistrations_ShowTheDashboardPostsWithTheirMember()
+        {
+            int lId = AddMember("Noor", "Wouters", "noor@example.org");
+            mUser.FeedFactory.Add("New member", lId, null, "", "tests", Feed.FeedType.Dashboard, 1);
+
+            Feed lFeed = new Feeds(mUser, Feed.FeedType.Dashboard, 1, 7).Cast<Feed>().Single(f => f.MemberId == lId);
+            Assert.Equal("Wouters Noor", lFeed.FullNameStartWithFamily);
+        }
+
+            [Fact]
+        public void MemberLinks_AreSavedAndRemovedOneByOne()
+        {
+            int lMember = AddMember("Lea", "Maes", "lea@example.org");
+            int lFirst = AddMember("Tom", "Maes", "tom@example.org");
+            int lSecond = AddMember("Eva", "Maes", "eva@example.org");
+            var lLinks = new MemberLinks(mUser, lMember);
+            lLinks.AddNew(lFirst, "", "tests");
+            lLinks.AddNew(lSecond, "", "tests");
+            lLinks.Update();
+
+            var lSaved = new MemberLinks(mUser, lMember);
+            lSaved.Delete(lFirst);
+            lSaved.Update();
+
+            Assert.Equal(lSecond, new MemberLinks(mUser, lMember).GetData.Single().linked_member_id);
+        }
+
+            [Fact]
+        public void MemberSuspension_IsStoredWithItsPeriod()
+        {
+            int lId = AddMember("Jan", "Goossens", "jan@example.org");
+            int lSubId;
+            using (SqlConnection lConnection = mUser.GetConnection())
+            using (var lCommand = new SqlCommand("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, vat, active) VALUES ('Suspend month', 3, '3', 30, 1, 21, 1); SELECT CAST(SCOPE_IDENTITY() AS int)", lConnection))
+                lSubId = (int)lCommand.ExecuteScalar();
+            var lMember = new Member(mUser, lId, false);
+            lMember.Subscriptions.AddSubscription(lSubId, 1, 30m, new MemberOptions(0), 0, DateTime.Today, DateTime.Today.AddMonths(3), "", "", 1, "tests", false, null);
+            int lSequence = SearchQueries.Subscriptions(mUser, 0, new[] { new FilterKeyValueOperator("MEMBERID", lId, FilterOperatorType.Equals) }).Single().pay_sequence;
+
+            var lResult = lMember.Suspensions.AddSuspension(DateTime.Today.AddDays(10), DateTime.Today.AddDays(20), "holiday", new MemberSubscription(mUser, lSequence));
+
+            Assert.True(lResult.ReturnCode == ReturnCodes.Success, lResult.Message);
+            var lSuspension = new MemberSuspension(mUser, lResult.IdCreated);
+            Assert.Equal(DateTime.Today.AddDays(10), lSuspension.BeginDate);
+            Assert.Equal(DateTime.Today.AddDays(20), lSuspension.EndDate);
+        }
+
+            [Fact]
+        public void StartLayout_IsKeptPerEmployeeSetting()
+        {
+            int lEmployeeId;
+            using (SqlConnection lConnection = mUser.GetConnection())
+            using (var lCommand = new SqlCommand("INSERT INTO Employee.STEMP (name, firstname, fullname, active) VALUES ('Home', 'Hanne', 'Hanne Home', 1); SELECT CAST(SCOPE_IDENTITY() AS int)", lConnection))
+                lEmployeeId = (int)lCommand.ExecuteScalar();
+            var lSettings = new Employee(mUser, lEmployeeId).EmployeeSettings;
+            lSettings.AddSetting(EmployeeSettingsType.DesktopStartLayout, "{\"v\":1}", "tests");
+            lSettings.AddSetting(EmployeeSettingsType.DesktopStartLayout, "{\"v\":2}", "tests");
+            lSettings.AddSetting(EmployeeSettingsType.CalendarFeed, "{}", "tests");
+            lSettings.DeleteSetting(EmployeeSettingsType.CalendarFeed);
+
+            var lRead = new Employee(mUser, lEmployeeId).EmployeeSettings;
+            Assert.Equal("{\"v\":2}", lRead.FindByType(EmployeeSettingsType.DesktopStartLayout).Value);
+            Assert.Null(lRead.FindByType(EmployeeSettingsType.CalendarFeed));
+        }
+
+            [Fact]
+        public void SubscriptionAction_NewOne_IsSaved()
+        {
+            var lActions = new Actions(mUser);
+            int lBefore = lActions.GetData.Count;
+            ClubAction lAction = lActions.AddNew("tests");
+            lAction.FixedPerPlace = false;
+            lActions.Update();
+
+            Assert.Equal(lBefore + 1, new Actions(mUser).GetData.Count);
+        }
+
+            [Fact]
+        public void SubscriptionAction_UsedByAMember_CountsForThatMemberOnly()
+        {
+            int lUser = AddMember("Ine", "Claes", "ine@example.org");
+            int lOther = AddMember("Bram", "Claes", "bram@example.org");
+            var lActions = new Actions(mUser);
+            ClubAction lNew = lActions.AddNew("tests");
+            lActions.Update();
+            ClubAction lAction = new Actions(mUser).FindById(lNew.Id);
+
+            lAction.SetUsedOn(lUser);
+            lAction.SetUsedOn(lUser);
+
+            Assert.True(lAction.IsUsedByMember(lUser));
+            Assert.False(lAction.IsUsedByMember(lOther));
+            Assert.Equal(2, lAction.GetUses().Count);
+        }
+
+        [Fact]
+        public void SubscriptionClubs_KeepTheirCheckInChoice()
+        {
+            Subscription lSubscription = mUser.SubscriptionFactory.Add("Club choice", 1, "3", true, 30m, false, null, 1, 21m, null, "3", null, null, null, "", 0, true, 0, 1, 0, true, 0, 0, null, null, null, 0, false, false, 0, "", "", null, null, null, 1, true, null, 0, "");
+            lSubscription.SetClubs(new[] { (1, true, true), (2, true, false) }, "tests");
+
+            Assert.True(new Subscription(mUser, lSubscription.Id).get_HasClubAccessCheckIn(1));
+            Assert.False(new Subscription(mUser, lSubscription.Id).get_HasClubAccessCheckIn(2));
+        }
+
+            [Fact]
+        public void SubscriptionSearch_FindsTheMembersLine()
+        {
+            int lId = AddMember("Sam", "Claes", "sam@example.org");
+            int lSubId;
+            using (SqlConnection lConnection = mUser.GetConnection())
+            using (var lCommand = new SqlCommand("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, vat) VALUES (@d, 1, '3', 30, 1, 21); SELECT CAST(SCOPE_IDENTITY() AS int)", lConnection))
+            {
+                lCommand.Parameters.AddWithValue("@d", "Search month");
+                lSubId = (int)lCommand.ExecuteScalar();
+            }
+            var lAdd = new Member(mUser, lId, false).Subscriptions.AddSubscription(lSubId, 1, 30m, new MemberOptions(0), 0, DateTime.Today, DateTime.Today.AddMonths(1), "", "", 1, "tests", false, null);
+            Assert.True(lAdd.ReturnCode == ReturnCodes.Success, lAdd.Message);
+
+            var lFound = SearchQueries.Subscriptions(mUser, 0, new[] { new FilterKeyValueOperator("MEMBERID", lId, FilterOperatorType.Equals) });
+            Assert.Equal(lSubId, lFound.Single().sub_id);
+        }
+
+            [Fact]
+        public void SubscriptionType_KeepsItsLinkedActions()
+        {
+            Subscription lSubscription = mUser.SubscriptionFactory.Add("Action month", 1, "3", true, 30m, false, null, 1, 21m, null, "3", null, null, null, "", 0, true, 0, 1, 0, true, 0, 0, null, null, null, 0, false, false, 0, "", "", null, null, null, 1, true, null, 0, "");
+            var lActions = new Actions(mUser);
+            ClubAction lFirst = lActions.AddNew("tests");
+            ClubAction lSecond = lActions.AddNew("tests");
+            lActions.Update();
+
+            var lTable = lSubscription.get_Actions(1);
+            foreach (int lActionId in new[] { lFirst.Id, lSecond.Id })
+            {
+                var lRow = lTable.NewSTSUBACTIONRow();
+                lRow.sub_id = lSubscription.Id;
+                lRow.owner_id = 1;
+                lRow.action_id = lActionId;
+                lTable.Rows.Add(lRow);
+            }
+            lSubscription.set_Actions(1, lTable);
+
+            Assert.Equal(new[] { lFirst.Id, lSecond.Id }.OrderBy(i => i), new Subscription(mUser, lSubscription.Id).get_Actions(1).Select(r => r.action_id).OrderBy(i => i));
         }
     }
 }

@@ -306,19 +306,19 @@ namespace Drabezo.TorveNo.DataLayer.DLSalesTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByDates(DLSales.STSALESTEPDataTable dataTable, global::System.DateTime @from, global::System.DateTime to, int employee, int owner_id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEP WHERE ([planned_date] >= @from) AND ([planned_date] < DATEADD(day, 1, CONVERT(date, @to))) AND (@employee = 0 OR [planned_for_emp_id] = @employee)", "@from", @from, "@to", to, "@employee", employee, "@owner_id", owner_id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEP WHERE ([planned_date] >= @from) AND ([planned_date] < DATEADD(day, 1, CONVERT(date, @to))) AND (@employee = 0 OR [planned_for_emp_id] = @employee) AND (@owner_id = 0 OR [sale_id] IN (SELECT [sale_id] FROM Sales.STSALE WHERE [owner_id] = @owner_id))", "@from", @from, "@to", to, "@employee", employee, "@owner_id", owner_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByLastId(DLSales.STSALESTEPDataTable dataTable, int id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEP WHERE ([last_id] = @id)", "@id", id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT TOP (1) * FROM Sales.STSALESTEP WHERE ([sale_id] = @id) ORDER BY [salestep_id] DESC", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByPlannerCalGroupId(DLSales.STSALESTEPDataTable dataTable, int id, int owner_id, global::System.DateTime date, global::System.DateTime add_days) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEP WHERE ([salestep_id] = @id)", "@id", id, "@owner_id", owner_id, "@date", date, "@add_days", add_days));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Sales.STSALESTEP WHERE ([planned_for_emp_id] IN (SELECT [emp_id] FROM Planner.STCALENDARGROUPEMPLOYEE WHERE [cal_group_id] = @id)) AND ([sale_id] IN (SELECT [sale_id] FROM Sales.STSALE WHERE [owner_id] = @owner_id)) AND ([planned_date] >= @date) AND ([planned_date] < @add_days)", "@id", id, "@owner_id", owner_id, "@date", date, "@add_days", add_days));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
