@@ -264,7 +264,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Delete(int member_id, int chip_id, int child_member_id) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERCHIP WHERE ([child_member_id] = @member_id) AND ([chip_id] = @chip_id) AND ([child_member_id] = @child_member_id)", "@member_id", member_id, "@chip_id", chip_id, "@child_member_id", child_member_id));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERCHIP WHERE ([member_id] = @member_id) AND ([chip_id] = @chip_id) AND ([child_member_id] = @child_member_id)", "@member_id", member_id, "@chip_id", chip_id, "@child_member_id", child_member_id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
