@@ -396,8 +396,8 @@ CREATE TABLE [Fitness].[STSCHEMEGROUP] (
 GO
 
 CREATE TABLE [Fitness].[STSCHEMEVERSION] (
-    [scheme_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [version_id] int NULL,
+    [scheme_id] int NOT NULL,
+    [version_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [version_no] int NULL,
     [label] nvarchar(250) NULL,
     [created_on] datetime NULL DEFAULT (getdate()),

@@ -91,6 +91,17 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void SchemeVersions_AreKeptSideBySide()
+        {
+            Scheme lScheme = NewSchemeWithDay("Full body", "Day one");
+            var lStore = new WorkoutBuilderStore(mUser);
+            lStore.SaveSchemeVersion(lScheme.Id, "first", 8, "tests");
+            lStore.SaveSchemeVersion(lScheme.Id, "second", 8, "tests");
+
+            Assert.Equal(2, lStore.GetSchemeVersions(lScheme.Id).Count);
+        }
+
+        [Fact]
         public void MemberScheme_FromAScheme_GetsTheSchemesDays()
         {
             int? lMemberId = null;
