@@ -794,10 +794,11 @@ CREATE TABLE [Member].[STMEMBERSETAnalytics] (
 GO
 
 CREATE TABLE [Member].[STMEMBERSETGUEST] (
-    [set_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [line_no] int NULL,
+    [set_sequence_no] int NOT NULL,
+    [line_no] int NOT NULL,
     [member_id] int NULL,
-    [created_on] datetime NULL DEFAULT (getdate())
+    [created_on] datetime NULL DEFAULT (getdate()),
+    PRIMARY KEY ([set_sequence_no], [line_no])
 );
 GO
 
