@@ -102,6 +102,33 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void ReservationGuests_AreAllKept()
+        {
+            int? lBooker = null;
+            mUser.MemberFactory.AddMember(ref lBooker, "", "Tom", "Wouters", "Street 2", "9000", "Gent", new DateTime(1985, 6, 1),
+                "", "0470000002", "tom@example.org", "", "nl", GenderType.Male, "tests", 1);
+            string lKey = Guid.NewGuid().ToString();
+            using (SqlConnection lConnection = mUser.GetConnection())
+            using (var lCommand = new SqlCommand("INSERT INTO Member.STMEMBERSET (member_id, quantity, start_date, stop_date, guest_key, cal_description) VALUES (@m, 3, @s, @s, @k, 'Spinning')", lConnection))
+            {
+                lCommand.Parameters.AddWithValue("@m", lBooker.Value);
+                lCommand.Parameters.AddWithValue("@s", DateTime.Today.AddDays(2));
+                lCommand.Parameters.AddWithValue("@k", lKey);
+                lCommand.ExecuteNonQuery();
+            }
+            var lGuests = new[]
+            {
+                new ReservationGuestList.Person { FirstName = "Eva", LastName = "Claes", Email = "eva@example.org", BirthDate = new DateTime(1990, 1, 1) },
+                new ReservationGuestList.Person { FirstName = "Wim", LastName = "Claes", Email = "wim@example.org", BirthDate = new DateTime(1991, 1, 1) },
+            };
+
+            var lResult = ReservationGuestList.Open(mUser, lKey).Save(null, lGuests);
+
+            Assert.True(lResult.Ok, lResult.Error);
+            Assert.Equal(2, ReservationGuestList.Open(mUser, lKey).GetView().Guests.Count);
+        }
+
+        [Fact]
         public void MemberScheme_FromAScheme_GetsTheSchemesDays()
         {
             int? lMemberId = null;
