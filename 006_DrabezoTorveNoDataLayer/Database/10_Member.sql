@@ -169,11 +169,11 @@ CREATE TABLE [Member].[STFEED] (
 GO
 
 CREATE TABLE [Member].[STFEEDLIKE] (
-    [feed_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [feed_id] int NOT NULL,
     [created_by] nvarchar(250) NULL,
     [created_on] datetime NULL DEFAULT (getdate()),
     [emp_id] int NULL,
-    [feed_like_id] int NULL,
+    [feed_like_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [member_id] int NULL
 );
 GO

@@ -32244,12 +32244,12 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnmember_id = new global::System.Data.DataColumn("member_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnmember_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnfeed_id}, true));
-                this.columnfeed_id.AutoIncrement = true;
-                this.columnfeed_id.AutoIncrementSeed = -1;
-                this.columnfeed_id.AutoIncrementStep = -1;
-                this.columnfeed_id.AllowDBNull = false;
-                this.columnfeed_id.Unique = true;
+                            this.columnfeed_like_id}, true));
+                this.columnfeed_like_id.AutoIncrement = true;
+                this.columnfeed_like_id.AutoIncrementSeed = -1;
+                this.columnfeed_like_id.AutoIncrementStep = -1;
+                this.columnfeed_like_id.AllowDBNull = false;
+                this.columnfeed_like_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

@@ -129,6 +129,17 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void FeedPost_KeepsTheLikesOfSeveralMembers()
+        {
+            int lFeedId = Scalar("INSERT INTO Member.STFEED (created_by) VALUES ('tests')");
+            new Feed(mUser, lFeedId).LikeMessage(51, "Ann", true, true);
+            new Feed(mUser, lFeedId).LikeMessage(52, "Bart", true, true);
+            new Feed(mUser, lFeedId).LikeMessage(51, "Ann", false, true);
+
+            Assert.Equal(52, Assert.Single(new Feed(mUser, lFeedId).FeedLikes).MemberId);
+        }
+
+        [Fact]
         public void MemberScheme_FromAScheme_GetsTheSchemesDays()
         {
             int? lMemberId = null;
