@@ -197,9 +197,10 @@ CREATE TABLE [Planner].[STCALENDARGROUPMIRROR] (
 GO
 
 CREATE TABLE [Planner].[STCALENDARGROUPOPTIONACCESS] (
-    [cal_group_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [cal_group_id] int NOT NULL,
     [days_upfront] int NULL,
-    [option_id] int NULL
+    [option_id] int NOT NULL,
+    PRIMARY KEY ([cal_group_id], [option_id])
 );
 GO
 

@@ -11883,12 +11883,10 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnoption_id = new global::System.Data.DataColumn("option_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnoption_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columncal_group_id}, true));
-                this.columncal_group_id.AutoIncrement = true;
-                this.columncal_group_id.AutoIncrementSeed = -1;
-                this.columncal_group_id.AutoIncrementStep = -1;
+                            this.columncal_group_id,
+                            this.columnoption_id}, true));
                 this.columncal_group_id.AllowDBNull = false;
-                this.columncal_group_id.Unique = true;
+                this.columnoption_id.AllowDBNull = false;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

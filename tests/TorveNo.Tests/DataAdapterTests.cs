@@ -140,6 +140,19 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void CalendarGroup_KeepsEachOptionsAccess()
+        {
+            new CalendarGroup(mUser, 0) { Description = "Yoga 7301", OwnerId = 7301 }.Update("Tests");
+            var lGroup = new CalendarGroup(mUser, new CalendarGroupFactory(mUser).GetLastId(7301));
+            lGroup.AddCalendarGroupOptions(3, 7);
+            lGroup.AddCalendarGroupOptions(4, null);
+
+            var lOptions = mUser.TableAdapters.CalendarGroupOptionAccessTableAdapter.GetDataByCalGroupId(lGroup.Id);
+            Assert.Equal(new[] { 3, 4 }, lOptions.Select(x => x.option_id).OrderBy(x => x));
+            Assert.Equal(7, lOptions.Single(x => x.option_id == 3).days_upfront);
+        }
+
+        [Fact]
         public void MemberScheme_FromAScheme_GetsTheSchemesDays()
         {
             int? lMemberId = null;
