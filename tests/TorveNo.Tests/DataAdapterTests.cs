@@ -153,6 +153,20 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void CalendarGroup_KeepsEachSubscriptionsAccess()
+        {
+            new CalendarGroup(mUser, 0) { Description = "Pilates 7302", OwnerId = 7302 }.Update("Tests");
+            var lGroup = new CalendarGroup(mUser, new CalendarGroupFactory(mUser).GetLastId(7302));
+            lGroup.AddCalendarGroupSubs(5, 3, 2, null, null, 60);
+            lGroup.AddCalendarGroupSubs(6, null, null, null, null, null);
+
+            var lAccess = new Drabezo.TorveNo.DataLayer.DLPlanner.STCALENDARGROUPACCESSDataTable();
+            mUser.TableAdapters.CalendarGroupAccessTableAdapter.FillByCalGroupId(lAccess, lGroup.Id);
+            Assert.Equal(new[] { 5, 6 }, lAccess.Select(x => x.sub_id).OrderBy(x => x));
+            Assert.Equal(3, lAccess.Single(x => x.sub_id == 5).days_upfront);
+        }
+
+        [Fact]
         public void MemberScheme_FromAScheme_GetsTheSchemesDays()
         {
             int? lMemberId = null;

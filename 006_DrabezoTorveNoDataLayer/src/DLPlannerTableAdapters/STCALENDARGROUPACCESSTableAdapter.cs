@@ -270,13 +270,13 @@ namespace Drabezo.TorveNo.DataLayer.DLPlannerTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillByCalGroupId(DLPlanner.STCALENDARGROUPACCESSDataTable dataTable, int id) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARGROUPACCESS WHERE ([id] = @id)", "@id", id));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Planner.STCALENDARGROUPACCESS WHERE ([cal_group_id] = @id)", "@id", id));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int id, int sub_id, int? max_days, int? max_reservations, int? max_places_quantity, int? max_places_unit, int? cancel_until_min) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDARGROUPACCESS ([id], [sub_id], [max_reservations], [cancel_until_min]) VALUES (@id, @sub_id, @max_reservations, @cancel_until_min)", "@id", id, "@sub_id", sub_id, "@max_days", max_days, "@max_reservations", max_reservations, "@max_places_quantity", max_places_quantity, "@max_places_unit", max_places_unit, "@cancel_until_min", cancel_until_min));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Planner.STCALENDARGROUPACCESS ([cal_group_id], [sub_id], [days_upfront], [max_reservations], [max_places_time_quantity], [max_places_time_unit], [cancel_until_min]) VALUES (@id, @sub_id, @max_days, @max_reservations, @max_places_quantity, @max_places_unit, @cancel_until_min)", "@id", id, "@sub_id", sub_id, "@max_days", max_days, "@max_reservations", max_reservations, "@max_places_quantity", max_places_quantity, "@max_places_unit", max_places_unit, "@cancel_until_min", cancel_until_min));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
