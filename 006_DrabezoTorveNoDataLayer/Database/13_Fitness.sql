@@ -110,18 +110,19 @@ CREATE TABLE [Fitness].[STMATERIAL] (
 GO
 
 CREATE TABLE [Fitness].[STMEMBERMAX] (
-    [member_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [member_id] int NOT NULL,
     [exercise_id] int NULL,
     [exercise_description] nvarchar(max) NULL,
-    [value_kg] nvarchar(250) NULL,
-    [based_on_weight] int NULL,
-    [based_on_reps] nvarchar(250) NULL,
+    [value_kg] decimal(18, 2) NULL,
+    [source] nvarchar(50) NULL,
+    [based_on_weight] decimal(18, 2) NULL,
+    [based_on_reps] decimal(18, 2) NULL,
     [session_id] int NULL,
     [achieved_on] datetime NULL,
     [entered_by_emp_id] int NULL,
-    [entered_by_member] nvarchar(250) NULL,
+    [entered_by_member] bit NULL,
     [owner_id] int NULL,
-    [max_id] int NULL
+    [max_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY
 );
 GO
 
@@ -180,9 +181,10 @@ GO
 
 CREATE TABLE [Fitness].[STMEMBERSCHEMEDAY] (
     [description] nvarchar(max) NULL,
-    [memberscheme_id] int NULL,
-    [program_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [member_scheme_id] int NULL
+    [memberscheme_id] int NOT NULL,
+    [program_sequence_no] int NOT NULL,
+    [member_scheme_id] int NULL,
+    PRIMARY KEY ([memberscheme_id], [program_sequence_no])
 );
 GO
 
@@ -310,8 +312,9 @@ GO
 
 CREATE TABLE [Fitness].[STSCHEMEDAY] (
     [description] nvarchar(max) NULL,
-    [program_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [scheme_id] int NULL
+    [program_sequence_no] int NOT NULL,
+    [scheme_id] int NOT NULL,
+    PRIMARY KEY ([scheme_id], [program_sequence_no])
 );
 GO
 
@@ -393,8 +396,8 @@ CREATE TABLE [Fitness].[STSCHEMEGROUP] (
 GO
 
 CREATE TABLE [Fitness].[STSCHEMEVERSION] (
-    [scheme_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [version_id] int NULL,
+    [scheme_id] int NOT NULL,
+    [version_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [version_no] int NULL,
     [label] nvarchar(250) NULL,
     [created_on] datetime NULL DEFAULT (getdate()),
