@@ -109,10 +109,11 @@ namespace TorveNo.Tests
                 "", "0470000002", "tom@example.org", "", "nl", GenderType.Male, "tests", 1);
             string lKey = Guid.NewGuid().ToString();
             using (SqlConnection lConnection = mUser.GetConnection())
-            using (var lCommand = new SqlCommand("INSERT INTO Member.STMEMBERSET (member_id, quantity, start_date, stop_date, guest_key, cal_description) VALUES (@m, 3, @s, @s, @k, 'Spinning')", lConnection))
+            using (var lCommand = new SqlCommand("INSERT INTO Planner.STCALENDAR (cal_description, description, start_date, stop_date, owner_id, plan_set_id) VALUES ('Spinning', 'Spinning', @s, @s, 1, ''); " +
+                "INSERT INTO Member.STMEMBERSET (member_id, cal_id, quantity, guest_key, cal_description) VALUES (@m, CAST(SCOPE_IDENTITY() AS int), 3, @k, 'Spinning')", lConnection))
             {
-                lCommand.Parameters.AddWithValue("@m", lBooker.Value);
                 lCommand.Parameters.AddWithValue("@s", DateTime.Today.AddDays(2));
+                lCommand.Parameters.AddWithValue("@m", lBooker.Value);
                 lCommand.Parameters.AddWithValue("@k", lKey);
                 lCommand.ExecuteNonQuery();
             }
