@@ -505,15 +505,10 @@ namespace SqlServerStandIn
             bool Matches(TableReference t) => t is NamedTableReference n &&
                 (n.Alias != null ? nt.SchemaObject.SchemaIdentifier == null && n.Alias.Value.Equals(alias, StringComparison.OrdinalIgnoreCase)
                                  : tr.ObjectName(n.SchemaObject, out _).Equals(targetName, StringComparison.OrdinalIgnoreCase));
-            var root = from.TableReferences[0];
-            NamedTableReference real = null;
-            if (Matches(root)) real = (NamedTableReference)root;
-            else
-            {
-                var j = root as JoinTableReference;
-                while (j != null && j.FirstTableReference is JoinTableReference inner) j = inner;
-                if (j != null && Matches(j.FirstTableReference)) real = (NamedTableReference)j.FirstTableReference;
-            }
+            // The target is the table of that name anywhere in the joins (FROM @list c JOIN T ON ... names it second).
+            NamedTableReference Find(TableReference t) => Matches(t) ? (NamedTableReference)t
+                : t is JoinTableReference j ? Find(j.FirstTableReference) ?? Find(j.SecondTableReference) : null;
+            NamedTableReference real = Find(from.TableReferences[0]);
             if (real == null) return;
             if (real.Alias != null) alias = real.Alias.Value; else alias = real.SchemaObject.BaseIdentifier.Value;
             string self = Translator.Quote(alias + "_t");

@@ -263,6 +263,21 @@ namespace TorveNo.Tests
         }
 
         [Fact]
+        public void AutoCancelJob_MarksTheClassesThatReachedTheirMinimum()
+        {
+            AddClubOne();
+            int lSet = Convert.ToInt32(Scalar("SELECT ISNULL(MAX(set_id), 0) + 1 FROM Planner.STSET"));
+            Scalar("INSERT INTO Planner.STSET (set_id, auto_cancel_minutes, min_items) VALUES (@s, 600, 1)", ("@s", lSet));
+            int lClass = Convert.ToInt32(Scalar("INSERT INTO Planner.STCALENDAR (cal_description, description, start_date, stop_date, owner_id, plan_set_id) VALUES ('Yoga', 'Yoga', @b, @e, 1, @s); SELECT CAST(SCOPE_IDENTITY() AS int)",
+                ("@b", DateTime.Now.AddHours(1)), ("@e", DateTime.Now.AddHours(2)), ("@s", lSet)));
+            Scalar("INSERT INTO Member.STMEMBERSET (member_id, cal_id, quantity) VALUES (1, @c, 1)", ("@c", lClass));
+
+            new ConnectedUser(mUser.ConnectionString, "Tests").Clubs.AutoCancelJob();
+
+            Assert.NotEqual(DBNull.Value, Scalar("SELECT auto_cancel_timestamp FROM Planner.STCALENDAR WHERE cal_id = @c", ("@c", lClass)));
+        }
+
+        [Fact]
         public void CustomDatabaseJob_RunsTheSqlOfItsParameter()
         {
             mUser.Parameters.Insert("club_server_job", "UPDATE General.STPARAMETER SET value = 'done' WHERE name = 'club_server_job_result'", 0, "", "tests");
