@@ -266,7 +266,7 @@ namespace TorveNo.Tests
         public void AutoCancelJob_MarksTheClassesThatReachedTheirMinimum()
         {
             AddClubOne();
-            int lSet = Convert.ToInt32(Scalar("SELECT ISNULL(MAX(set_id), 0) + 1 FROM Planner.STSET"));
+            int lSet = 9901;
             Scalar("INSERT INTO Planner.STSET (set_id, auto_cancel_minutes, min_items) VALUES (@s, 600, 1)", ("@s", lSet));
             int lClass = Convert.ToInt32(Scalar("INSERT INTO Planner.STCALENDAR (cal_description, description, start_date, stop_date, owner_id, plan_set_id) VALUES ('Yoga', 'Yoga', @b, @e, 1, @s); SELECT CAST(SCOPE_IDENTITY() AS int)",
                 ("@b", DateTime.Now.AddHours(1)), ("@e", DateTime.Now.AddHours(2)), ("@s", lSet)));
