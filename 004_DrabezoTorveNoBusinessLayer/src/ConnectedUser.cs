@@ -50,9 +50,10 @@ namespace Drabezo.TorveNo.BusinessLayer
         public string ComputerName { get; set; }
 
         /// <summary>
-        /// Server and database together, the same for every program on the same club database.
+        /// Twelve letters or digits from a hash of server and database together: the same for every
+        /// program on the same club database, and the key its licence is made for.
         /// </summary>
-        public string UniqueDatabaseKey => (DatabaseServer + "|" + DatabaseName).ToLowerInvariant();
+        public string UniqueDatabaseKey => BitConverter.ToString(System.Security.Cryptography.SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes((DatabaseServer + "|" + DatabaseName).ToLowerInvariant())), 0, 6).Replace("-", string.Empty);
 
         /// <summary>
         /// A new connection on the session's connection string, already open. The caller disposes it.
