@@ -36,7 +36,7 @@ namespace TorveNo
             var lEmp = _connectedUser?.CurrentEmployee; var lClub = _connectedUser?.CurrentClub;
             // With no employee, no club, or employee Id 0, the menu is empty.
             if (lEmp == null || lClub == null || lEmp.Id == 0) return lItems;
-            bool lAuth = Gate(() => lEmp.AllowSettings);
+            bool lAuth = Gate(() => lEmp.IsAdministrator);
             // Lockers show only when the parameter is exactly "1". A missing value counts as off,
             // and admin rights do not matter.
             bool lLocker = ((_connectedUser.GetParameterValue("enable_lockers") ?? "") == "1");

@@ -300,6 +300,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         public bool AllowPlannerAddUnpaid => Access(a => a.AllowPlannerAddUnpaid);
         public bool AllowPlannerCheckIn => Access(a => a.AllowPlannerCheckIn);
         public bool AllowSettings => Access(a => a.AllowSettings);
+        public bool IsAdministrator => General.MonthlyClosing.MonthlyClosingContext.IsAdministrator(this);
         public bool AllowAnalytics => Access(a => a.AllowAnalytics);
         public bool AllowReports => Access(a => a.AllowReports);
         public bool AllowInvoices => Access(a => a.AllowInvoices);
