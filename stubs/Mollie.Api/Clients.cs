@@ -1,6 +1,7 @@
 // Stand-in for Mollie.Api: the clients TorveNo calls. No payment service can be reached here, so
-// the stand-in answers as one that collects nothing: payments and refunds come back failed,
-// customers get an id of their own, no mandate is valid, no terminal is listed, no token is given.
+// the stand-in answers as one that collects nothing and makes up nothing: every payment, refund,
+// customer, mandate and token asked for fails as when Mollie cannot be reached; no mandate or
+// terminal is listed.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -34,7 +35,7 @@ namespace Mollie.Api.Client
 
         protected string ApiKey { get; }
 
-        protected static string NewId(string aPrefix) => aPrefix + Guid.NewGuid().ToString("N").Substring(0, 10);
+        protected static MollieApiException Unreachable(string aWhat) => new MollieApiException("The payment service cannot be reached: no " + aWhat + ".");
 
         /// <summary>
         /// Calls made inside the returned scope carry the key; the stand-in keeps it only for that scope.
@@ -61,15 +62,7 @@ namespace Mollie.Api.Client
 
         public Task<PaymentResponse> CreatePaymentAsync(PaymentRequest aRequest, bool aIncludeQrCode = false)
         {
-            return Task.FromResult(new PaymentResponse
-            {
-                Id = NewId("tr_"),
-                Status = "failed",
-                Amount = aRequest.Amount,
-                Description = aRequest.Description,
-                Metadata = aRequest.Metadata,
-                CreatedAt = DateTime.UtcNow
-            });
+            throw Unreachable("payment");
         }
     }
 
@@ -79,14 +72,7 @@ namespace Mollie.Api.Client
 
         public Task<RefundResponse> CreatePaymentRefundAsync(string aPaymentId, RefundRequest aRequest)
         {
-            return Task.FromResult(new RefundResponse
-            {
-                Id = NewId("re_"),
-                PaymentId = aPaymentId,
-                Status = "failed",
-                Amount = aRequest.Amount,
-                Description = aRequest.Description
-            });
+            throw Unreachable("refund");
         }
     }
 
@@ -96,14 +82,7 @@ namespace Mollie.Api.Client
 
         public Task<CustomerResponse> CreateCustomerAsync(CustomerRequest aRequest)
         {
-            return Task.FromResult(new CustomerResponse
-            {
-                Id = NewId("cst_"),
-                Name = aRequest.Name,
-                Email = aRequest.Email,
-                Locale = aRequest.Locale,
-                Metadata = aRequest.Metadata
-            });
+            throw Unreachable("customer");
         }
     }
 
@@ -118,14 +97,7 @@ namespace Mollie.Api.Client
 
         public Task<MandateResponse> CreateMandateAsync(string aCustomerId, SepaDirectDebitMandateRequest aRequest)
         {
-            return Task.FromResult(new MandateResponse
-            {
-                Id = NewId("mdt_"),
-                Status = "invalid",
-                Method = aRequest.Method,
-                MandateReference = aRequest.MandateReference,
-                SignatureDate = aRequest.SignatureDate
-            });
+            throw Unreachable("mandate");
         }
     }
 
