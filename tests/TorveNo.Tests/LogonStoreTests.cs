@@ -11,18 +11,27 @@ namespace TorveNo.Tests
         public void LogonStoresTheConnectionSealedAndReadsItBackOnTheNextStart()
         {
             string lKeyFile = ClientFolders.Data("TorveNo.key");
-            if (File.Exists(lKeyFile)) File.Delete(lKeyFile);
+            // The machine's own stored logon is kept and put back afterwards.
+            byte[] lKept = File.Exists(lKeyFile) ? File.ReadAllBytes(lKeyFile) : null;
+            if (lKept != null) File.Delete(lKeyFile);
+            try
+            {
+                // What a successful connect stores (ClubLogonViewModel, SplashViewModel).
+                BaseViewModel lConnected = new BaseViewModel();
+                lConnected.SetSetting("catalog", "ClubNorth");
+                lConnected.SetSetting("password", "s3cret");
 
-            // What a successful connect stores (ClubLogonViewModel, SplashViewModel).
-            BaseViewModel lConnected = new BaseViewModel();
-            lConnected.SetSetting("catalog", "ClubNorth");
-            lConnected.SetSetting("password", "s3cret");
-
-            // What the next start reads (MainViewModel).
-            BaseViewModel lNextStart = new BaseViewModel();
-            Assert.Equal("ClubNorth", lNextStart.GetXMLValue("catalog"));
-            Assert.Equal("s3cret", lNextStart.GetXMLValue("password"));
-            Assert.DoesNotContain("s3cret", File.ReadAllText(lKeyFile));
+                // What the next start reads (MainViewModel).
+                BaseViewModel lNextStart = new BaseViewModel();
+                Assert.Equal("ClubNorth", lNextStart.GetXMLValue("catalog"));
+                Assert.Equal("s3cret", lNextStart.GetXMLValue("password"));
+                Assert.DoesNotContain("s3cret", File.ReadAllText(lKeyFile));
+            }
+            finally
+            {
+                if (lKept != null) File.WriteAllBytes(lKeyFile, lKept);
+                else if (File.Exists(lKeyFile)) File.Delete(lKeyFile);
+            }
         }
     }
 }
