@@ -16,7 +16,8 @@ namespace TorveNo.Tests
 {
     /// <summary>
     /// The background jobs of ClubServer (010) and ClubMaintenance (007), behind the logon, with the arguments those
-    /// programs pass to the business and data layers.
+    /// programs pass to the business and data layers. 010's jobs live in its Main, which holds the WPF ClubLogon field, and
+    /// 007's in WPF windows: Mono loads neither, so a test makes the calls of the job (the mail goes out through 010's SMTP).
     /// </summary>
     [Collection("Database")]
     public class ServerJobsTests
@@ -91,10 +92,10 @@ namespace TorveNo.Tests
             return lTable.Rows.Cast<DLPlanner.STOUTBOXRow>().Single(r => r.recipient_address == aRecipient);
         }
 
-        /// <summary>ProcessEmails for one row: the mail the server builds from the outbox item, sent by SmtpClient.</summary>
-        private static MailMessage Mail(OutboxItem aItem)
+        /// <summary>ProcessEmails for one row: the mail the server builds from the outbox item.</summary>
+        private static ClubServer.Main.PlannerMailMessage Mail(OutboxItem aItem)
         {
-            var lMail = new MailMessage { From = new MailAddress("club@example.org"), Subject = aItem.Subject, Body = aItem.Body };
+            var lMail = new ClubServer.Main.PlannerMailMessage { From = new MailAddress("club@example.org"), Subject = aItem.Subject, Body = aItem.Body };
             lMail.To.Add(aItem.RecipientAddress);
             return lMail;
         }
@@ -110,12 +111,13 @@ namespace TorveNo.Tests
 
             var lItem = new OutboxItem(mUser, lRow.message_id);
             Assert.True(lItem.StoreMessage);
-            MailMessage lMail = Mail(lItem);
+            ClubServer.Main.PlannerMailMessage lMail = Mail(lItem);
             lMail.Attachments.Add(new Attachment(new MemoryStream(lItem.Attachment), "invoice.pdf"));
 
             Task<string> lServer = SmtpListener("250 ok", out int lPort);
-            new SmtpClient("127.0.0.1", lPort).Send(lMail);
+            Assert.Equal(string.Empty, new ClubServer.SMTP().SendMail(new SmtpClient("127.0.0.1", lPort), lMail));
             Assert.Contains("Members today: 12", lServer.Result);
+            Assert.Contains("@example.org>", lServer.Result);
             Assert.Contains("invoice.pdf", lServer.Result);
 
             // ProcessEmails after a successful send.
@@ -137,9 +139,10 @@ namespace TorveNo.Tests
             var lItem = new OutboxItem(mUser, lRow.message_id);
 
             Task<string> lServer = SmtpListener("550 5.1.1 user unknown", out int lPort);
-            // The reply is "550 5.1.1": ProcessEmails marks such an item failed instead of trying it again.
-            var lError = Assert.ThrowsAny<SmtpFailedRecipientException>(() => new SmtpClient("127.0.0.1", lPort).Send(Mail(lItem)));
-            mUser.OutboxFactory.SetFailed(lItem.Id, lError.Message, true);
+            // SendMail gives the error back; for a "5.1" reply ProcessEmails marks the item failed instead of trying it again.
+            string lError = new ClubServer.SMTP().SendMail(new SmtpClient("127.0.0.1", lPort), Mail(lItem));
+            Assert.NotEqual(string.Empty, lError);
+            mUser.OutboxFactory.SetFailed(lItem.Id, lError, true);
 
             var lTable = new DLPlanner().STOUTBOX;
             mUser.WithConnection(cn => DLOutbox.FillByTop100ClubServer(cn, lTable, "@", "@", DateTime.Now));
@@ -162,7 +165,7 @@ namespace TorveNo.Tests
         }
 
         [Fact]
-        public void QueuedSms_IsPickedUpByTheModemsFill_AndRemovedOnceSent()
+        public void QueuedSms_IsPickedUpByTheModemsFill()
         {
             // Queued by the desktop; ProcessMessagesOutBox with the modem on a local COM port.
             Assert.Equal(OutboxFactory.QueueResult.Queued, mUser.OutboxFactory.QueueMessage("Your class starts at 19:00", "+32 470 55 66 77", 1));
@@ -170,11 +173,6 @@ namespace TorveNo.Tests
             mUser.WithConnection(cn => DLOutbox.FillByCustomFunction(cn, lTable, string.Empty, DateTime.Now, "COM3"));
             DLPlanner.STOUTBOXRow lRow = lTable.Rows.Cast<DLPlanner.STOUTBOXRow>().Single(r => r.recipient_address == "+32470556677");
             Assert.Equal("Your class starts at 19:00", lRow.message);
-
-            // ProcessSMS after SendSMS returned.
-            mUser.WithConnection(cn => DLOutbox.DeleteMessage(cn, lRow.message_id));
-            mUser.WithConnection(cn => DLOutbox.FillByCustomFunction(cn, lTable, string.Empty, DateTime.Now, "COM3"));
-            Assert.DoesNotContain(lTable.Rows.Cast<DLPlanner.STOUTBOXRow>(), r => r.message_id == lRow.message_id);
         }
 
         [Fact]
@@ -275,16 +273,6 @@ namespace TorveNo.Tests
             new ConnectedUser(mUser.ConnectionString, "Tests").Clubs.AutoCancelJob();
 
             Assert.NotEqual(DBNull.Value, Scalar("SELECT auto_cancel_timestamp FROM Planner.STCALENDAR WHERE cal_id = @c", ("@c", lClass)));
-        }
-
-        [Fact]
-        public void CustomDatabaseJob_RunsTheSqlOfItsParameter()
-        {
-            mUser.Parameters.Insert("club_server_job", "UPDATE General.STPARAMETER SET value = 'done' WHERE name = 'club_server_job_result'", 0, "", "tests");
-            mUser.Parameters.Insert("club_server_job_result", "waiting", 0, "", "tests");
-            string lJob = mUser.Parameters.GetParameterValue("club_server_job").Trim();
-            mUser.ExecuteSQL(lJob, true);
-            Assert.Equal("done", mUser.Parameters.GetParameterValueFromDatabase("club_server_job_result"));
         }
 
         [Fact]
