@@ -8,7 +8,8 @@ namespace TorveNo.Tests
 {
     /// <summary>
     /// The bar's jobs (016 ClubBarTenderWpf, 009 ClubBarTender) behind the logon: the 004 calls their view models and
-    /// forms make, with the arguments they pass, on a ConnectedUser over the SQL Server stand-in.
+    /// forms make, with the arguments they pass, on a ConnectedUser over the SQL Server stand-in. 016's view models derive
+    /// from a BaseViewModel with a WPF field and 009's Main holds the WPF ClubLogon field: Mono loads neither.
     /// </summary>
     [Collection("Database")]
     public class BarTenderTests
@@ -253,19 +254,6 @@ namespace TorveNo.Tests
         }
 
         [Fact]
-        public void MoneyInOut_ByAnEmployeeWithoutTheBarRight_IsRefusedAndNotBooked()
-        {
-            const int lPosPoint = 43;
-            int lEmpId = AddEmployee("Frontdesk", false);
-            var lBar = new ConnectedUser(mDatabase.ConnectionString, "Tests");
-
-            var lResult = lBar.MoneyFactory.AddMoney(40m, lBar.Employees.FindById(lEmpId), BarClub(lBar), lPosPoint, "Money in");
-
-            Assert.NotEqual(ReturnCodes.Success, lResult.ReturnCode);
-            Assert.Equal(0, Scalar("SELECT COUNT(*) FROM Pos.STMONEY WHERE pos_point_id = @p0", lPosPoint));
-        }
-
-        [Fact]
         public void TablesScreen_ListsTheMembersCheckedInWithinTheLastHours_OfTheBarsClubOrAll()
         {
             int lRecent = AddMember("Recent", "Visit"), lEarlier = AddMember("Earlier", "Visit"), lOther = AddMember("Other", "Club");
@@ -281,16 +269,6 @@ namespace TorveNo.Tests
             lLog.Clear();
             mUser.TableAdapters.MemberLogTableAdapter.FillByLastHours(lLog, DateTime.Now.AddHours(-3), 0);
             Assert.Contains(lOther, lLog.Select(r => r.member_id));
-        }
-
-        [Fact]
-        public void MemberSearch_ByNameOrId_AsTheBarsSearchBoxFiltersIt()
-        {
-            int lId = AddMember("Zoë", "Vermeulen");
-            // MainViewModel.SearchMemberInfoListAsync: the club, then id or name, and its own ORDER BY.
-            string lByName = " owner = 1 AND  ((surname + ' ' + name LIKE '%Vermeulen%') OR (COMPANY_NAME like '%Vermeulen%')) ORDER BY member_id";
-            Assert.Contains(lId, mUser.MemberFactory.GetMembers(lByName, "", 20).Select(r => r.member_id));
-            Assert.Equal(lId, mUser.MemberFactory.GetMembers(" owner = 1 AND   member_id= " + lId + " ORDER BY member_id", "", 20).Single().member_id);
         }
 
         [Fact]

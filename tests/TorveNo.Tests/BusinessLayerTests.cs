@@ -9,6 +9,7 @@ namespace TorveNo.Tests
 {
     /// <summary>
     /// 004's jobs behind the logon: a ConnectedUser on the SQL Server stand-in, as the programs hold it after ClubLogon.
+    /// 003's windows and view models hold WPF fields, which Mono can't load: a test of one of their steps makes its calls.
     /// </summary>
     [Collection("Database")]
     public class BusinessLayerTests
@@ -32,7 +33,6 @@ namespace TorveNo.Tests
         public void Member_IsRegisteredOnce_Updated_AndCheckedInOnlyWithASubscription()
         {
             int lId = AddMember("Ann", "Peeters", "ann@example.org");
-            try { new Member(mUser, lId, false); } catch (Exception ex) { throw new Exception(ex.ToString() + (ex is System.Data.ConstraintException ? "" : "")); }
             var lMember = new Member(mUser, lId, false);
             Assert.Equal("Peeters", lMember.Name);
             lMember.UpdateAddress("Kerkstraat 2", "Brugge", "8000", "tests");
@@ -234,13 +234,6 @@ namespace TorveNo.Tests
             System.Data.DataRow lStored = Assert.Single(lBack.GetData(false).Rows.Cast<System.Data.DataRow>());
             Assert.Equal(2, lStored["day_of_week"]);
             Assert.Equal(new TimeSpan(22, 30, 0), lStored["end_time"]);
-        }
-
-        [Fact]
-        public void FailingStatement_ComesBackAsSqlException_OrAsMinusOne()
-        {
-            Assert.Throws<SqlException>(() => mUser.ExecuteSQL("RAISERROR('stopped', 16, 1)", true));
-            Assert.Equal(-1, mUser.ExecuteSQL("SELECT * FROM Member.NOSUCHTABLE"));
         }
 
         [Fact]

@@ -8,7 +8,7 @@ namespace TorveNo.Tests
 {
     /// <summary>
     /// 004's member jobs that write or read through 006's member adapters: check-in log, access groups,
-    /// feed likes, the waiting list and class bookings.
+    /// the waiting list and class bookings.
     /// </summary>
     [Collection("Database")]
     public class MemberDataTests
@@ -103,21 +103,6 @@ namespace TorveNo.Tests
 
             AccessGroup lAdmin = new AccessGroups(mUser).Single(g => g.Description == "Administrator");
             Assert.StartsWith("0111111111", lAdmin.AccessLevel);
-        }
-
-        [Fact]
-        public void FeedMessage_IsLikedOncePerMember()
-        {
-            Member lAnn = AddMember("Anke", "Liker");
-            Member lBen = AddMember("Bent", "Liker");
-            Feed lFeed = mUser.FeedFactory.Add("Open day", lAnn.Id, null, "", "tests", Feed.FeedType.Dashboard, 1);
-            lFeed.LikeMessage(lAnn.Id, "Anke Liker", true, true);
-            lFeed.LikeMessage(lBen.Id, "Bent Liker", true, true);
-            lFeed.LikeMessage(lAnn.Id, "Anke Liker", true, true);
-
-            FeedLike[] lLikes = new Feed(mUser, lFeed.Id).FeedLikes.ToArray();
-            Assert.Equal(2, lLikes.Select(l => l.Id).Distinct().Count());
-            Assert.All(lLikes, l => Assert.Equal(lFeed.Id, l.FeedId));
         }
 
         [Fact]

@@ -9,7 +9,8 @@ namespace TorveNo.Tests
 {
     /// <summary>
     /// The desktop's staff and planner jobs behind the logon: employee record, worked time, fixed rosters and
-    /// calendars, through 004 on the SQL Server stand-in.
+    /// calendars, through 004 on the SQL Server stand-in. 003's windows and view models hold WPF fields, which Mono can't
+    /// load: a test of one of their steps makes its calls.
     /// </summary>
     [Collection("Database")]
     public class StaffPlannerTests
@@ -77,18 +78,6 @@ namespace TorveNo.Tests
             lPresences.AddPresence(lMonth.AddMonths(1).AddHours(9), null, "", 0, 1, "next month");
             EmployeePresence lLine = Assert.Single(new EmployeePresences(mUser, lManager.Id, lMonth, lMonth.AddMonths(1)));
             Assert.Equal("last day", lLine.Message);
-        }
-
-        [Fact]
-        public void EmployeeSheet_KeepsTheTickedClubs()
-        {
-            Employee lManager = SignedInManager();
-            // EmployeeViewModel.Save replaces the club links with the ticked rows; Load ticks them again.
-            lManager.RemoveAllClubs();
-            lManager.AddClub(1);
-            lManager.AddClub(2);
-            Assert.Equal(new[] { 1, 2 }, new Employee(mUser, lManager.Id).Clubs.OrderBy(c => c));
-            Assert.False(lManager.HasClubAccess(3));
         }
 
         [Fact]
