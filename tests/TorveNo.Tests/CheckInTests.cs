@@ -7,7 +7,8 @@ namespace TorveNo.Tests
 {
     /// <summary>
     /// The jobs of the check-in (014) and the kiosk (013) behind the logon, with the arguments their
-    /// screens pass to 004: a check-in point of General.STCLIENTDISPLAY and the club of this workstation.
+    /// screens pass to 004: a check-in point of General.STCLIENTDISPLAY and the club of this workstation. 014's Main holds
+    /// the WPF ClubLogon field and 013's screens are WPF: Mono loads neither, so a test makes the calls of their steps.
     /// </summary>
     [Collection("Database")]
     public class CheckInTests

@@ -7,7 +7,7 @@ namespace TorveNo.Tests
 {
     /// <summary>
     /// The rows ClubServer (010) writes for its SMS jobs, with the argument lists its Main calls
-    /// the data layer with.
+    /// the data layer with (010's Main holds the WPF ClubLogon field, so Mono can't load it).
     /// </summary>
     [Collection("Database")]
     public class ClubServerTests

@@ -10,6 +10,7 @@ namespace TorveNo.Tests
     /// <summary>
     /// 005 Club Desk's jobs behind the logon, through the 004 calls the desk makes with the arguments it passes
     /// (EmployeeLoginViewModel, SellViewModel, MemberDetailWindow, MemberSearchWindow, MainWindow, CounterbookWindow).
+    /// 005's code logs through DebugLog, which holds a WPF window field, so Mono can't run it: a test makes its calls.
     /// </summary>
     [Collection("Database")]
     public class FrontDeskTests

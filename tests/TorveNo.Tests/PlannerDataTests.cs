@@ -7,6 +7,7 @@ namespace TorveNo.Tests
 {
     /// <summary>
     /// The planner's calendar settings as the calendar group window saves them, through 004 on the SQL Server stand-in.
+    /// 003's windows and view models hold WPF fields, which Mono can't load: a test of one of their steps makes its calls.
     /// </summary>
     [Collection("Database")]
     public class PlannerDataTests

@@ -12,7 +12,7 @@ namespace TorveNo.Tests
 {
     /// <summary>
     /// The sign-up tablet's jobs behind its logon (TorveNoUtility.Login), calling 004 as the tablet's pages do. The
-    /// pages themselves are WPF and do not load here, so the calls repeat the arguments the tablet joins.
+    /// pages and their view models are WPF and do not load here, so the calls repeat the arguments the tablet joins.
     /// </summary>
     [Collection("Database")]
     public class TabletTests
@@ -46,7 +46,7 @@ namespace TorveNo.Tests
             }
         }
 
-        // TorveNoUtility.CreateMember as NewMemberViewModel.btnSave calls it for a new member.
+        // TorveNoUtility.CreateMember as NewMemberViewModel.btnSave calls it for a new member (it reads the WPF page's GlobalValues).
         private Member SignUp(ConnectedUser aUser, string aFirstName, string aName, string aEmail)
         {
             int? lId = null;
