@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Windows;
+using System.Windows.Threading;
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.Logon;
 using Drabezo.TorveNo.Logon.Models;
@@ -48,9 +49,16 @@ namespace TorveNo
             ThemeChanged?.Invoke();
         }
 
+        public App()
+        {
+            DispatcherUnhandledException += App_DispatcherUnhandledException;
+        }
+
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
+            RenderFailure.OnStartup();
+            WindowBranding.Register();
             AppStartup.ReadArguments(e.Args);
             if (!AppStartup.MayStart(e.Args))
             {
@@ -82,6 +90,18 @@ namespace TorveNo
             lMain.PlaceOnStartupScreen(ClientSettings);
             lMain.Show();
             lMain.AfterStartup();
+        }
+
+        /// <summary>A lost render thread restarts the program; any other error gets the error dialog, which may end the program.</summary>
+        private void App_DispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
+        {
+            e.Handled = true;
+            if (RenderFailure.Handle(e.Exception, ConnectedUser)) return;
+            if (ErrorReporter.HandleUnhandled(e.Exception))
+            {
+                Quitting = true;
+                Shutdown();
+            }
         }
 
         /// <summary>Four or more arguments are user, password, server and database; without them the stored logon is used.</summary>

@@ -106,6 +106,17 @@ namespace TorveNo
 
 			// Minimale clientversie: na het eerste hertekenen vragen om te upgraden.
 			Dispatcher.BeginInvoke(new Action(CheckMinimumVersion), DispatcherPriority.ApplicationIdle);
+
+			// De kassa vooraf laden, zodat die daarna sneller verschijnt.
+			Dispatcher.BeginInvoke(new Action(PreloadBar), DispatcherPriority.ApplicationIdle);
+		}
+
+		// Only the bar screen of this program (Internal mode) is preloaded, and only before it is first opened.
+		private void PreloadBar()
+		{
+			if (_bar != null || Bartender.Mode(_connectedUser) != BartenderMode.Internal) return;
+			BarViewModel.Preload(_connectedUser, (Application.Current as App)?.ClientSettings);
+			_barPreloaded = true;
 		}
 
 		// Geeft de licentietekst terug (leeg als alles in orde is) en zet die meteen als tooltip op de accountknop.
