@@ -3,7 +3,9 @@ using System.IO.Ports;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Windows;
+using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.Utilities.General;
 
 namespace TorveNo.Helpers
@@ -19,6 +21,7 @@ namespace TorveNo.Helpers
         private static int _ioHandle;
         private static bool _ioChecked;
         private static SerialPort _relayPort;
+        private static readonly Timer _releaseTimer = new Timer(s => ReleaseIoUnit());
 
         /// <summary>The port of the check-in reader, which the relay controller may share.</summary>
         public static Func<SerialPort> ReaderPort { get; set; }
@@ -129,7 +132,8 @@ namespace TorveNo.Helpers
                     string lText = lSettings.EthernetRelayCheckInText;
                     SendEthernet((string.IsNullOrEmpty(lText) ? "OPENGATE" : lText) + " " + aGate, lSettings);
                 }
-                else if (IoUnitInstalled) WriteIoUnit(aGate, aGate2);
+                else if (IoUnitInstalled && WriteIoUnit(aGate, aGate2))
+                    _releaseTimer.Change(GateTimeMs((Application.Current as App)?.ConnectedUser), Timeout.Infinite);
                 else if (!string.IsNullOrEmpty(lSettings?.ComPortRelayController)) WriteRelay("OPENGATE " + aGate, lSettings);
                 else DebugLog.Info("gate " + aGate + ": no relay connected", "Gate");
             }
@@ -153,12 +157,23 @@ namespace TorveNo.Helpers
             }
         }
 
+        /// <summary>How long an opened gate stays open: the club's checkin_gate_time_ms, else 1500 ms.</summary>
+        public static int GateTimeMs(ConnectedUser aUser)
+        {
+            string lValue;
+            try { lValue = aUser?.GetParameterValue("checkin_gate_time_ms", aUser.CurrentClub?.Id ?? 0); }
+            catch { lValue = null; }
+            return int.TryParse(lValue, out int lMs) && lMs > 0 ? lMs : 1500;
+        }
+
         /// <summary>
         /// Each relay bit is set for every gate that is not opened, so the gate to open is the cleared bit: gates 1 to
-        /// 8 in the first byte, 9 to 16 in the second.
+        /// 8 in the first byte, 9 to 16 in the second. False when the unit took fewer bytes: then no release follows.
         /// </summary>
-        private static void WriteIoUnit(int aGate, int aGate2)
+        private static bool WriteIoUnit(int aGate, int aGate2)
         {
+            // Stopped first, so the release is timed from this opening and not from an earlier one.
+            _releaseTimer.Change(Timeout.Infinite, Timeout.Infinite);
             int lLow = 0, lHigh = 0;
             for (int g = 1; g <= 16; g++)
             {
@@ -171,8 +186,23 @@ namespace TorveNo.Helpers
             byte[] lData = IoUnitVersion2
                 ? new byte[] { 0, (byte)lLow, 0, 0, 0, 0, 0, 0 }
                 : new byte[] { 0, 0, (byte)lLow, (byte)lHigh, 0, 0, 0, 0 };
-            if (ioKit.IowKitWrite(_ioHandle, 0, ref lData[0], lLength) != lLength)
-                DebugLog.Warn("IO unit: write failed", "Gate");
+            if (ioKit.IowKitWrite(_ioHandle, 0, ref lData[0], lLength) == lLength) return true;
+            DebugLog.Warn("IO unit: write failed", "Gate");
+            return false;
+        }
+
+        /// <summary>All relay bits set again: no gate is open.</summary>
+        private static void ReleaseIoUnit()
+        {
+            lock (_lock)
+            {
+                if (_ioHandle == 0) return;
+                int lProduct = ioKit.IowKitGetProductId(_ioHandle);
+                int lLength = lProduct == ioKit.IOWKIT_PRODUCT_ID_IOW24 ? 3 : lProduct == ioKit.IOWKIT_PRODUCT_ID_IOW40 ? 5 : 8;
+                byte[] lData = { 0, 255, 255, 255, 0, 0, 0, 0 };
+                try { ioKit.IowKitWrite(_ioHandle, 0, ref lData[0], lLength); }
+                catch (Exception ex) { DebugLog.Warn("IO unit release: " + ex.Message, "Gate"); }
+            }
         }
 
         /// <summary>A text line to the relay controller, on the check-in reader's port when they share it.</summary>
