@@ -10,6 +10,7 @@ namespace Club_Desk
     /// Wait for the card payment on a PAX (PayWorld) terminal over the LAN: the transaction row is made,
     /// the amount goes to the terminal as a PayWorld purchase and the window closes on the terminal's answer.
     /// A cancel while the terminal is processing is held until the terminal answers; a second cancel aborts.
+    /// The desktop (003) links this window in as its own PAX payment.
     /// </summary>
     public partial class PaxWaitWindow : Window
     {
@@ -29,6 +30,12 @@ namespace Club_Desk
 
         /// <summary>The card brand after an approved payment (the terminal reports none).</summary>
         public string Brand { get; private set; } = string.Empty;
+
+        /// <summary>The terminal transaction of this payment, once it is made.</summary>
+        public int? TransactionId => _transId > 0 ? _transId : (int?)null;
+
+        /// <summary>A transaction already open for this payment (asked for by another workstation): used instead of a new one.</summary>
+        public int ExistingTransactionId { get; set; }
 
         private const string StillProcessingKey = "msgTerminalStillProcessingStopThere";
         private const string StillProcessingNl =
@@ -67,7 +74,9 @@ namespace Club_Desk
             {
                 try
                 {
-                    int id = _cu.TransactionFactory.CreateInProcessing(_memberId, _amount, _cu.CurrentClub?.Id ?? 0, Environment.MachineName, _ip, Model);
+                    int id = ExistingTransactionId > 0
+                        ? ExistingTransactionId
+                        : _cu.TransactionFactory.CreateInProcessing(_memberId, _amount, _cu.CurrentClub?.Id ?? 0, Environment.MachineName, _ip, Model);
                     var request = new FinancialTrxRequest
                     {
                         posId = posId.ToString(),
