@@ -211,7 +211,8 @@ namespace TorveNo {
         case MonthlyClosingStep.MollieImport: {
           Microsoft.Win32.OpenFileDialog lOpen = new Microsoft.Win32.OpenFileDialog { Filter = "CSV (*.csv)|*.csv" };
           if (lOpen.ShowDialog(this) != true) return null;
-          DataTable lTable = ReadCsv(lOpen.FileName);
+          DataTable lTable = MonthlyClosingFileReaders.ReadMollieCsv(lOpen.FileName, out List<string> lProblems);
+          foreach (string lProblem in lProblems) Log(lProblem, true);
           if (!aExecute) {
             new MonthlyClosingDetailWindow(this, aStep.ToString(), lTable).ShowDialog();
             return string.Format("{0} x", lTable.Rows.Count);
@@ -275,42 +276,6 @@ namespace TorveNo {
     private static bool IsPlain(Type aType) {
       Type lType = Nullable.GetUnderlyingType(aType) ?? aType;
       return lType.IsPrimitive || lType == typeof(string) || lType == typeof(decimal) || lType == typeof(DateTime);
-    }
-
-    /// <summary>Leest een CSV-export (eerste rij kolomnamen, komma of puntkomma) als tabel van tekst.</summary>
-    private static DataTable ReadCsv(string aFile) {
-      DataTable lTable = new DataTable();
-      string[] lLines = File.ReadAllLines(aFile);
-      if (lLines.Length == 0) return lTable;
-      char lSeparator = lLines[0].Count(c => c == ';') > lLines[0].Count(c => c == ',') ? ';' : ',';
-      foreach (string lName in SplitCsv(lLines[0], lSeparator)) lTable.Columns.Add(lTable.Columns.Contains(lName) ? lName + "_" + lTable.Columns.Count : lName);
-      for (int i = 1; i < lLines.Length; i++) {
-        if (lLines[i].Trim().Length == 0) continue;
-        List<string> lValues = SplitCsv(lLines[i], lSeparator);
-        DataRow lRow = lTable.NewRow();
-        for (int c = 0; c < lTable.Columns.Count && c < lValues.Count; c++) lRow[c] = lValues[c];
-        lTable.Rows.Add(lRow);
-      }
-      return lTable;
-    }
-
-    private static List<string> SplitCsv(string aLine, char aSeparator) {
-      List<string> lValues = new List<string>();
-      System.Text.StringBuilder lValue = new System.Text.StringBuilder();
-      bool lQuoted = false;
-      for (int i = 0; i < aLine.Length; i++) {
-        char lChar = aLine[i];
-        if (lChar == '"') {
-          if (lQuoted && i + 1 < aLine.Length && aLine[i + 1] == '"') { lValue.Append('"'); i++; } else lQuoted = !lQuoted;
-        } else if (lChar == aSeparator && !lQuoted) {
-          lValues.Add(lValue.ToString());
-          lValue.Clear();
-        } else {
-          lValue.Append(lChar);
-        }
-      }
-      lValues.Add(lValue.ToString());
-      return lValues;
     }
   }
 }
