@@ -774,11 +774,11 @@ namespace TorveNo
 				try
 				{
 					// Only HTML and e-mail templates are listed; folders give the group heading.
-					foreach (var template in _user.EmailTemplates.GetItemsInFolder(0).Where(x => x.Type == TemplateType.Email || x.Type == TemplateType.Email))
+					foreach (var template in _user.EmailTemplates.GetItemsInFolder(0).Where(x => x.Type == TemplateType.Text || x.Type == TemplateType.Email))
 						_templates.Add(new ActivityProgramTemplateOption { Id = template.Id, Display = template.Description, Group = string.Empty });
 					foreach (var folder in _user.EmailTemplates.Where(x => x.Type == TemplateType.Folder))
 					{
-						foreach (var template in _user.EmailTemplates.GetItemsInFolder(folder.Id).Where(x => x.Type == TemplateType.Email || x.Type == TemplateType.Email))
+						foreach (var template in _user.EmailTemplates.GetItemsInFolder(folder.Id).Where(x => x.Type == TemplateType.Text || x.Type == TemplateType.Email))
 							_templates.Add(new ActivityProgramTemplateOption { Id = template.Id, Display = template.Description, Group = folder.Description });
 					}
 				}

@@ -602,12 +602,12 @@ namespace TorveNo
             {
                 // Sjablonen in de hoofdmap
                 foreach (Template lTemplate in _user.EmailTemplates.GetItemsInFolder(0).Where(
-                    x => x.Type == TemplateType.Email || x.Type == TemplateType.Email))
+                    x => x.Type == TemplateType.Text || x.Type == TemplateType.Email))
                     _templates.Add(new TemplateOption() { Id = lTemplate.Id, Display = lTemplate.Description, Group = string.Empty });
                 foreach (Template lFolder in _user.EmailTemplates.Where(x => x.Type == TemplateType.Folder))
                 {
                     foreach (Template lTemplate in _user.EmailTemplates.GetItemsInFolder(lFolder.Id).Where(
-                        x => x.Type == TemplateType.Email || x.Type == TemplateType.Email))
+                        x => x.Type == TemplateType.Text || x.Type == TemplateType.Email))
                         _templates.Add(new TemplateOption() { Id = lTemplate.Id, Display = lTemplate.Description, Group = lFolder.Description });
                 }
             }
