@@ -88,10 +88,10 @@ namespace Drabezo.TorveNo.BusinessLayer
 
         /// <summary>
         /// Registers a new member. Without an id the next free number is taken; the id used comes
-        /// back in aMemberId. A birthday of 1900 or earlier is stored as unknown.
+        /// back in aMemberId. No birthday, or one of 1900 or earlier, is stored as unknown.
         /// </summary>
         public ReturnModel<Member> AddMember(ref int? aMemberId, string aBarcode, string aFirstName, string aName, string aStreet, string aZip, string aCity,
-            DateTime aBirthday, string aTelephone, string aMobile, string aEmail, string aNote, string aLanguageId, GenderType aGender,
+            DateTime? aBirthday, string aTelephone, string aMobile, string aEmail, string aNote, string aLanguageId, GenderType aGender,
             string aCreatedBy, int aOwnerId, string[] aInfo = null, DateTime? aCreatedOn = null, int? aStatusId = null, int? aParentId = null,
             string aNationalId = "", string aCountryCode = "", bool aNewsletter = false, System.Drawing.Image aPicture = null, bool aCheckDuplicate = false)
         {
@@ -134,7 +134,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                         "email_address", "note", "lang_id", "male", "created_by", "created_on", "owner", "status_id", "parent_member_id", "national_id",
                         "country_code", "newsletter", "Guid" };
                     var lValues = new List<object> { lId, aBarcode?.Trim() ?? string.Empty, aFirstName ?? string.Empty, aName ?? string.Empty,
-                        aStreet ?? string.Empty, aZip ?? string.Empty, aCity ?? string.Empty, aBirthday.Year <= 1900 ? (object)DBNull.Value : aBirthday.Date,
+                        aStreet ?? string.Empty, aZip ?? string.Empty, aCity ?? string.Empty, aBirthday == null || aBirthday.Value.Year <= 1900 ? (object)DBNull.Value : aBirthday.Value.Date,
                         aTelephone ?? string.Empty, aMobile ?? string.Empty, aEmail ?? string.Empty, aNote ?? string.Empty,
                         string.IsNullOrEmpty(aLanguageId) ? ConnectedUser.CultureId : aLanguageId, (int)aGender, Truncate(aCreatedBy ?? string.Empty, 50),
                         aCreatedOn ?? Now, aOwnerId, (object)aStatusId ?? DBNull.Value, (object)aParentId ?? DBNull.Value, aNationalId ?? string.Empty,
@@ -173,6 +173,31 @@ namespace Drabezo.TorveNo.BusinessLayer
                 InsertLoggingError(ex, false, "AddMember", aName);
                 return new ReturnModel<Member>(ex);
             }
+        }
+
+        /// <summary>
+        /// The eID sign-up's form: the member's info fields come as aChildren, the country of the national id as
+        /// aNationalIdType. With aConfirmEmail the address gets its confirmation link; a confirmation that cannot be
+        /// sent is logged and the member stays registered.
+        /// </summary>
+        public ReturnModel<Member> AddMember(ref int? aMemberId, string aBarcode, string aFirstName, string aName, string aStreet, string aZip, string aCity,
+            DateTime aBirthday, string aTelephone, string aNote, string aEmail, string aMobileTel, string aCultureId, GenderType aGender,
+            string aEmployee, int aClubId, string[] aChildren, string aNationalId, string aNationalIdType, bool aConfirmEmail, System.Drawing.Image aImage)
+        {
+            ReturnModel<Member> lResult = AddMember(ref aMemberId, aBarcode, aFirstName, aName, aStreet, aZip, aCity, aBirthday, aTelephone, aMobileTel,
+                aEmail, aNote, aCultureId, aGender, aEmployee, aClubId, aChildren, null, null, null, aNationalId, aNationalIdType, false, aImage);
+            if (aConfirmEmail && lResult.ReturnCode == ReturnCodes.Success)
+            {
+                try
+                {
+                    lResult.BusinessObjectCreated.SendValidationForEmailAddress(aEmail, aEmployee);
+                }
+                catch (Exception ex)
+                {
+                    InsertLoggingError(ex, false, "AddMember", aEmail);
+                }
+            }
+            return lResult;
         }
         #endregion
 

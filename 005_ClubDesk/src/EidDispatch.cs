@@ -219,10 +219,10 @@ namespace Club_Desk
                         ref newId, string.Empty, eid.FirstName, eid.Surname, eid.Address, eid.Zip, eid.City,
                         eid.BirthDate, string.Empty, string.Empty,
                         aEmail: aEmail ?? string.Empty,
-                        aNote: string.Empty, aLanguageId: cu.CultureId, aGender: eid.Gender,
-                        aCreatedBy: emp, aOwnerId: clubId,
-                        aNationalId: eid.NationalId, aCountryCode: "BE",
-                        aPicture: photo);
+                        aMobileTel: string.Empty, aCultureId: cu.CultureId, aGender: eid.Gender,
+                        aEmployee: emp, aClubId: clubId, aChildren: ChildInfoCombinator.NoneOptionIds(),  // eID levert geen toestemming noch lid-/partnernummer
+                         aNationalId: eid.NationalId, aNationalIdType: "BE", aConfirmEmail: true,
+                        aImage: photo);
 
                     // Success needs OK and also an id set through the ref parameter.
                     if (ret == null || ret.ReturnCode != ReturnCodes.OK || !newId.HasValue)

@@ -1757,7 +1757,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
                         }
                         else
                         {
-                            ReturnModel<Member> lNewMember = this.ConnectedUser.MemberFactory.AddMember(ref lMemberId, string.Empty, lFirstName, lName, lStreet, lZip, lCity, lBirthDate ?? DateTime.MinValue,
+                            ReturnModel<Member> lNewMember = this.ConnectedUser.MemberFactory.AddMember(ref lMemberId, string.Empty, lFirstName, lName, lStreet, lZip, lCity, lBirthDate,
                                     string.Empty, lMobile, lLeadmail, lRemarks, lLanguage, (GenderType)Convert.ToInt32(lDefaultGenderMale), lMessage.From.EmailAddress.Name,
                                     aClub.Id, null, null, null, null, 
                                     null, "", true, null, false);

@@ -369,7 +369,7 @@ namespace Club_Kiosk.Screens
                     street,
                     zip,
                     city,
-                    birthDate ?? System.DateTime.MinValue, // no date is stored as NULL
+                    birthDate,
                     "",                     // nationality
                     phone,                  // telephone
                     email,
