@@ -1,5 +1,6 @@
 using Drabezo.TorveNo.BusinessLayer;
 using Drabezo.TorveNo.DataLayer;
+using ClubTablet.Customs;
 using ClubTablet.Models;
 using ClubTablet.Utilities;
 using ClubTablet.ViewModels;
@@ -357,7 +358,10 @@ namespace ClubTablet.Views
                 // The caret moves to the end so that typing on the tablet appends to the existing
                 // text.
                 if (sender is TextBox obj)
+                {
                     obj.CaretIndex = obj.Text.Length;
+                    VirtualKeyboard.SetFocusedTextBox(obj, KeyboardType.Alphabet, InputValidationType.Note);
+                }
             }
             catch (Exception ex)
             {
