@@ -1,6 +1,8 @@
 using System.Globalization;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using ClubTablet.Utilities;
+using ClubTablet.Views;
 
 namespace ClubTablet
 {
@@ -11,10 +13,34 @@ namespace ClubTablet
     {
         public MainWindow CurrentMainWindow => MainWindow as MainWindow;
 
+        public DebugFormWindow mDebugFormWindow = null;
+
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
             MainWindow = new MainWindow();
+        }
+
+        /// <summary>
+        /// Shows the line in the debug window, which is opened again when it was never opened or has been closed.
+        /// </summary>
+        public void AddDebugLog(string aText, System.Drawing.Color aColor = default(System.Drawing.Color), [CallerMemberName] string moduleName = "")
+        {
+            try
+            {
+                if (mDebugFormWindow == null || !mDebugFormWindow.IsVisible)
+                {
+                    mDebugFormWindow = new DebugFormWindow();
+                    mDebugFormWindow.Show();
+                }
+                if (aColor == default(System.Drawing.Color))
+                    mDebugFormWindow.AddLog(aText, moduleName);
+                else
+                    mDebugFormWindow.AddLog(aText, aColor, moduleName);
+            }
+            catch
+            {
+            }
         }
 
         /// <summary>

@@ -143,11 +143,12 @@ namespace ClubTablet.Base
 
         /// <summary>
         /// Clears the loading state first so the overlay never stays up after a failure; the
-        /// caller's member name prefixes the message.
+        /// caller's member name prefixes the message, here and in the debug window.
         /// </summary>
         public void HandleGeneralError(Exception ex, [CallerMemberName] string moduleName = "")
         {
             Loading = false;
+            app?.AddDebugLog(ex.Message, System.Drawing.Color.Red, moduleName);
             if (CurrentMainViewModel != null)
             {
                 CurrentMainViewModel.SetInformation(moduleName + ": " + ex.Message, MessageType.Error);
