@@ -22,12 +22,15 @@ namespace ClubTablet
         }
 
         /// <summary>
-        /// Shows the line in the debug window, which is opened again when it was never opened or has been closed.
+        /// Shows the line in the debug window, which is opened again when it was never opened or has been closed;
+        /// nothing is shown while the machine's debug mode is off.
         /// </summary>
         public void AddDebugLog(string aText, System.Drawing.Color aColor = default(System.Drawing.Color), [CallerMemberName] string moduleName = "")
         {
             try
             {
+                if (new Drabezo.TorveNo.Logon.ClientSettings(false).DebugMode == Drabezo.TorveNo.Logon.DebugModeType.Off)
+                    return;
                 if (mDebugFormWindow == null || !mDebugFormWindow.IsVisible)
                 {
                     mDebugFormWindow = new DebugFormWindow();
