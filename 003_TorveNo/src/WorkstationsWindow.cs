@@ -81,7 +81,7 @@ namespace TorveNo
             _grid.Columns.Add(lColumn);
         }
 
-        private static string ModeText(int aMode)
+        internal static string ModeText(int aMode)
         {
             switch (aMode)
             {
@@ -264,7 +264,7 @@ namespace TorveNo
             {
                 int lMode = SupportAgent.ReadAccessMode(aUser);
                 lOwn.Text = T.Or("lblsupportid", "Support-id") + ": " + WorkstationRegistry.FormatSupportId(WorkstationRegistry.SupportId)
-                    + "   " + (aUser.ComputerName ?? Environment.MachineName) + " - " + T.Or("lblaccess", "Toegang") + ": " + lMode;
+                    + "   " + (aUser.ComputerName ?? Environment.MachineName) + " - " + T.Or("lblaccess", "Toegang") + ": " + WorkstationListPanel.ModeText(lMode);
                 lPanel.Fill();
             };
         }
