@@ -128,15 +128,24 @@ namespace TorveNo
             // The record's lists: clubs, working times, tasks and leave, each loaded by the view-model.
             var lTabs = new TabControl();
             lTabs.Items.Add(new TabItem { Header = T.Or("lblGeneral", "Algemeen"), Content = new ScrollViewer { Content = _form, VerticalScrollBarVisibility = ScrollBarVisibility.Auto } });
-            lTabs.Items.Add(Tab(nameof(Vm.ClubsCaption), nameof(Vm.ClubRows), false, null));
-            TabItem lTimeTab = Tab(null, nameof(Vm.TimeRows), true, T.Or("lblTime", "Uren"));
+            // The clubs: the tick that puts the employee in the club (while the record may be changed), and its name.
+            var lClubTick = new FrameworkElementFactory(typeof(CheckBox));
+            lClubTick.SetValue(HorizontalAlignmentProperty, HorizontalAlignment.Center);
+            lClubTick.SetBinding(System.Windows.Controls.Primitives.ToggleButton.IsCheckedProperty, new Binding(nameof(EmployeeClubVm.IsChecked)) { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
+            lClubTick.SetBinding(IsEnabledProperty, new Binding("DataContext." + nameof(Vm.CanUpdate)) { RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor, typeof(DataGrid), 1) });
+            lTabs.Items.Add(Tab(nameof(Vm.ClubsCaption), nameof(Vm.ClubRows), false, null,
+                new DataGridTemplateColumn { Width = 40, CellTemplate = new DataTemplate { VisualTree = lClubTick } },
+                Column(T.Or("lblClub", "Club"), nameof(EmployeeClubVm.Name), null, true, new DataGridLength(1, DataGridLengthUnitType.Star))));
+            // The time lines: the club, picked from the time clubs, which also hold the clubs no longer active; in and
+            // out as text; the duration; the message; the location.
+            TabItem lTimeTab = Tab(null, nameof(Vm.TimeRows), true, T.Or("lblTime", "Uren"),
+                new DataGridComboBoxColumn { Header = T.Or("lblClub", "Club"), Width = 160, ItemsSource = Vm.TimeClubs, DisplayMemberPath = nameof(SearchChoice.Text), SelectedValuePath = nameof(SearchChoice.Id), SelectedValueBinding = new Binding(nameof(EmployeeTimeVm.OwnerId)) { Mode = BindingMode.TwoWay } },
+                Column(T.Or("lblCheckIn", "Check-in"), nameof(EmployeeTimeVm.CheckInText), null, false, new DataGridLength(130)),
+                Column(T.Or("lblCheckOut", "Check-out"), nameof(EmployeeTimeVm.CheckOutText), null, false, new DataGridLength(130)),
+                Column(T.Or("lblDuration", "Duur"), nameof(EmployeeTimeVm.Duration), null, true, new DataGridLength(70)),
+                Column(T.Or("lblmessage", "Bericht"), nameof(EmployeeTimeVm.Message), null, false, new DataGridLength(1, DataGridLengthUnitType.Star)),
+                Column(T.Or("lblLocation", "Locatie"), nameof(EmployeeTimeVm.Location), null, true, new DataGridLength(120)));
             var lTime = (DataGrid)((DockPanel)lTimeTab.Content).Children[0];
-            // The line's club is picked from the time clubs, which also hold the clubs no longer active.
-            lTime.AutoGeneratingColumn += (s, e) =>
-            {
-                if (e.PropertyName == nameof(EmployeeTimeVm.OwnerId))
-                    e.Column = new DataGridComboBoxColumn { Header = T.Or("lblClub", "Club"), ItemsSource = Vm.TimeClubs, DisplayMemberPath = nameof(SearchChoice.Text), SelectedValuePath = nameof(SearchChoice.Id), SelectedValueBinding = new Binding(nameof(EmployeeTimeVm.OwnerId)) { Mode = BindingMode.TwoWay } };
-            };
             Bar(lTimeTab, new PeriodFilter { Selection = Vm.Period },
                 Button(T.Or("btnAdd", "Toevoegen"), () => Vm.AddTime(), nameof(Vm.CanUpdate)),
                 Button(T.Or("btnDelete", "Verwijderen"), () => Vm.RemoveTime(lTime.SelectedItems.OfType<EmployeeTimeVm>().ToList()), nameof(Vm.CanUpdate)),
@@ -144,12 +153,25 @@ namespace TorveNo
                 Label(nameof(Vm.TimeCountText)), Label(nameof(Vm.TimeTotal)));
             lTabs.Items.Add(lTimeTab);
             DataGrid lTasks = null;
-            TabItem lTaskTab = Tab(nameof(Vm.TasksCaption), nameof(Vm.TaskRows), false, null);
+            // The tasks: done or not (a double click turns it), the subject, when it is due, and who made it when.
+            TabItem lTaskTab = Tab(nameof(Vm.TasksCaption), nameof(Vm.TaskRows), false, null,
+                new DataGridCheckBoxColumn { Header = T.Or("lblFinished", "Afgewerkt"), Width = 80, Binding = new Binding(nameof(EmployeeTaskVm.IsFinished)) { Mode = BindingMode.OneWay } },
+                Column(T.Or("lblsubject", "Onderwerp"), nameof(EmployeeTaskVm.Subject), null, true, new DataGridLength(1, DataGridLengthUnitType.Star)),
+                Column(T.Or("lblDueDate", "Vervaldatum"), nameof(EmployeeTaskVm.DueDate), "dd/MM/yyyy", true, new DataGridLength(100)),
+                Column(T.Or("lblCreatedOn", "Aangemaakt op"), nameof(EmployeeTaskVm.CreatedOn), "dd/MM/yyyy HH:mm", true, new DataGridLength(130)),
+                Column(T.Or("lblCreatedBy", "Aangemaakt door"), nameof(EmployeeTaskVm.CreatedBy), null, true, new DataGridLength(140)));
             lTasks = (DataGrid)((DockPanel)lTaskTab.Content).Children[0];
             lTasks.MouseDoubleClick += (s, e) => { if (lTasks.SelectedItem is EmployeeTaskVm lTask) Vm.ToggleTask(lTask); };
             Bar(lTaskTab, Button(T.Or("btnDelete", "Verwijderen"), () => Vm.RemoveTasks(lTasks.SelectedItems.OfType<EmployeeTaskVm>().ToList()), nameof(Vm.CanTasks)));
             lTabs.Items.Add(lTaskTab);
-            TabItem lLeaveTab = Tab(nameof(Vm.LeaveCaption), nameof(Vm.AbsenceRows), false, null);
+            // The leave requests: type, period, days asked, where they stand, and who recorded them.
+            TabItem lLeaveTab = Tab(nameof(Vm.LeaveCaption), nameof(Vm.AbsenceRows), false, null,
+                Column(T.Or("lbltype", "Type"), nameof(EmployeeAbsenceVm.TypeText), null, true, new DataGridLength(140)),
+                Column(T.Or("lblFrom", "Van"), nameof(EmployeeAbsenceVm.From), "dd/MM/yyyy", true, new DataGridLength(100)),
+                Column(T.Or("lblTo", "Tot"), nameof(EmployeeAbsenceVm.To), "dd/MM/yyyy", true, new DataGridLength(100)),
+                Column(T.Or("lblDays", "Dagen"), nameof(EmployeeAbsenceVm.Days), null, true, new DataGridLength(70)),
+                Column(T.Or("lblstatus", "Status"), nameof(EmployeeAbsenceVm.StatusText), null, true, new DataGridLength(120)),
+                Column(T.Or("lblRecordedBy", "Ingevoerd door"), nameof(EmployeeAbsenceVm.RecordedBy), null, true, new DataGridLength(1, DataGridLengthUnitType.Star)));
             var lLeave = (DataGrid)((DockPanel)lLeaveTab.Content).Children[0];
             var lYear = new ComboBox { MinWidth = 80, Margin = new Thickness(0, 0, 8, 0) };
             lYear.SetBinding(ItemsControl.ItemsSourceProperty, new Binding(nameof(Vm.LeaveYears)));
@@ -228,9 +250,10 @@ namespace TorveNo
             catch (Exception ex) { MessageDialog.Warn(Window.GetWindow(this), ex.Message); }
         }
 
-        private static TabItem Tab(string aCaptionPath, string aRowsPath, bool aEditable, string aCaption)
+        private static TabItem Tab(string aCaptionPath, string aRowsPath, bool aEditable, string aCaption, params DataGridColumn[] aColumns)
         {
-            var lGrid = new DataGrid { AutoGenerateColumns = true, IsReadOnly = !aEditable, CanUserAddRows = false, Margin = new Thickness(8) };
+            var lGrid = new DataGrid { AutoGenerateColumns = false, IsReadOnly = !aEditable, CanUserAddRows = false, Margin = new Thickness(8) };
+            foreach (DataGridColumn lColumn in aColumns) lGrid.Columns.Add(lColumn);
             lGrid.SetBinding(ItemsControl.ItemsSourceProperty, new Binding(aRowsPath));
             var lPanel = new DockPanel();
             lPanel.Children.Add(lGrid);
@@ -238,6 +261,16 @@ namespace TorveNo
             if (aCaptionPath != null) lTab.SetBinding(HeaderedContentControl.HeaderProperty, new Binding(aCaptionPath));
             else lTab.Header = aCaption;
             return lTab;
+        }
+
+        /// <summary>A text column of a list tab; aFormat formats a date.</summary>
+        private static DataGridTextColumn Column(string aHeader, string aPath, string aFormat, bool aReadOnly, DataGridLength aWidth)
+        {
+            return new DataGridTextColumn
+            {
+                Header = aHeader, Width = aWidth, IsReadOnly = aReadOnly,
+                Binding = new Binding(aPath) { Mode = aReadOnly ? BindingMode.OneWay : BindingMode.TwoWay, StringFormat = aFormat }
+            };
         }
 
         private static readonly DependencyProperty ToggleButtonChecked = System.Windows.Controls.Primitives.ToggleButton.IsCheckedProperty;
