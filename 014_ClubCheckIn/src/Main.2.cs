@@ -423,6 +423,8 @@ namespace ClubCheckIn
             if (lForm.ConnectedUser is null)
                 return;
             ConnectedUser = lForm.ConnectedUser;
+            // The workstation's club, as 010 and 016 choose it: check-in runs for this club.
+            ConnectedUser.InitGeneralDatatables(My.MyProject.Application.ClientSettings.DbOwner);
             My.MyProject.Application.ClientDisplay = ConnectedUser.ClientDisplays.FindById(My.MyProject.Application.ClientSettings.CheckinDisplayId);
             // The display's screen settings, as the second-person form applies them.
             if (My.MyProject.Application.ClientDisplay.Maximize)
@@ -431,6 +433,20 @@ namespace ClubCheckIn
                 FormBorderStyle = FormBorderStyle.Sizable;
             if (My.MyProject.Application.ClientDisplay.HideTaskbar)
                 HideTheTaskBar(false);
+            // The standby text with the display's font and colour, as 009's check-in screen applies
+            // them; the colour only with a font.
+            mStandbyText = My.MyProject.Application.ClientDisplay.StandbyText;
+            if (My.MyProject.Application.ClientDisplay.Font.Length > 0)
+            {
+                txtWelcome.Font = stringToFont(My.MyProject.Application.ClientDisplay.Font);
+                if (My.MyProject.Application.ClientDisplay.ForeColor.Length > 0)
+                    txtWelcome.ForeColor = new ColorConverter().ConvertFromString(My.MyProject.Application.ClientDisplay.ForeColor) is Color lColor ? lColor : default;
+            }
+            // The sounds of the check-in results, the files 003's check-in plays.
+            mSoundOk = My.MyProject.Application.GetParameterValue("checkin_sound_ok");
+            mSoundNok = My.MyProject.Application.GetParameterValue("checkin_sound_nok");
+            mSoundCredit = My.MyProject.Application.GetParameterValue("checkin_sound_credit");
+            mSoundBirthday = My.MyProject.Application.GetParameterValue("checkin_sound_birthday");
 
             ConnectCOMPort();
             ConnectMiFare();

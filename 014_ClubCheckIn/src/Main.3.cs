@@ -636,7 +636,7 @@ namespace ClubCheckIn
                 {
                     Close();
                 }
-                else if ((MaskId.Text ?? "") == (My.MyProject.Application.OverruleCode + "9" ?? ""))
+                else if (My.MyProject.Application.OverruleCode != null && (MaskId.Text ?? "") == (My.MyProject.Application.OverruleCode + "9" ?? ""))
                 {
                     Process.Start("Shutdown", "/s");
                     Close();

@@ -43,10 +43,15 @@ namespace ClubCheckIn.My
         /// <summary>IO-Warrior relay board handles, one per board; the first opens the gates.</summary>
         public readonly int[] iowHandles = new int[17];
 
-        /// <summary>Staff code typed in the id field to close the check-in (with a 9 added: shut down).</summary>
+        /// <summary>Staff code typed in the id field to close the check-in (with a 9 added: shut down); null
+        ///   when the club set none, as 003 takes an empty overrule_code for no code.</summary>
         public string OverruleCode
         {
-            get { return GetParameterValue("overrule_code"); }
+            get
+            {
+                string lCode = GetParameterValue("overrule_code");
+                return lCode.Length > 0 ? lCode : null;
+            }
         }
 
         /// <summary>Language of the texts on screen; a member who checks in switches it to his own.</summary>
