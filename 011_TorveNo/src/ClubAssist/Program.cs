@@ -9,7 +9,8 @@ namespace ClubAssist
     /// <summary>
     /// ClubAssist.exe [mode]: "" or /install (with autostart) the agent in the user's session with its window;
     /// /install-service registers the service, /service runs as it; /activate hands over to an updated version;
-    /// /restart takes over from the running agent; /helper is the agent a service starts in a user's session.
+    /// /restart takes over from the running agent; /helper is the agent a service starts in a user's session (its
+    /// relay link, no window); /upgrade [folder] upgrades the TorveNo clients in the folder (by default this one).
     /// </summary>
     [STAThread]
     private static int Main(string[] args)
@@ -34,6 +35,12 @@ namespace ClubAssist
         case "/restart":
           AgentUpdate.StopAgentsFrom(Application.ExecutablePath, SupportForm.Log);
           break;
+        case "/helper":
+          AgentRelay.Start();
+          Application.Run();
+          return 0;
+        case "/upgrade":
+          return UpgradeRunner.Run(args.Length > 1 ? args[1] : AgentHome.BaseFolder);
       }
       AgentHome.TidyBaseFolder();
       Application.EnableVisualStyles();

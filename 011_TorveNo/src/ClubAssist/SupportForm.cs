@@ -45,6 +45,7 @@ namespace ClubAssist
       Log("Autostart " + (Autostart.IsRegistered(AgentHome.LauncherExe) ? "registered" : "not registered"));
       if (lSettings != null)
         Log(AgentUpdate.CheckSoon(AgentUpdate.ModeUser, false, Log));
+      AgentRelay.Start();
     }
 
     public static void Log(string aText)

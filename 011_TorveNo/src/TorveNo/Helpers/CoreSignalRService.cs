@@ -78,8 +78,8 @@ namespace TorveNo.Helpers
         // The link the command being handled came in on; myHubTorveNo by default.
         public static string CommandLink { get { return tCommandLink ?? HubTorveNo; } }
 
-        // Link to the relay broker. The machine identity and this process's SessionId identify the client,
-        // dbid names the database.
+        // Link to the relay broker (the program's setting RelayUrl, when it has one). The machine identity and
+        // this process's SessionId identify the client, dbid names the database.
         public static void StartRelay(string aStation, string aDbId, Action<string> aLog)
         {
             CoreHubReceiver lReceiver;
@@ -92,7 +92,7 @@ namespace TorveNo.Helpers
                 }
             }
 
-            string lUrl = "https://relay-broker.example/hub" + "?machine=" + Uri.EscapeDataString(MachineIdentity.Get()) + "&station=" + Uri.EscapeDataString(aStation ?? System.Environment.MachineName) + "&kind=" + Uri.EscapeDataString(ClientKind ?? KindTorveNo) + "&dbid=" + Uri.EscapeDataString(aDbId ?? string.Empty) + "&session=" + Uri.EscapeDataString(SessionId);
+            string lUrl = (System.Configuration.ConfigurationManager.AppSettings["RelayUrl"] ?? "https://relay-broker.example/hub") + "?machine=" + Uri.EscapeDataString(MachineIdentity.Get()) + "&station=" + Uri.EscapeDataString(aStation ?? System.Environment.MachineName) + "&kind=" + Uri.EscapeDataString(ClientKind ?? KindTorveNo) + "&dbid=" + Uri.EscapeDataString(aDbId ?? string.Empty) + "&session=" + Uri.EscapeDataString(SessionId);
             lReceiver.StartUrl(lUrl, aLog);
         }
 
