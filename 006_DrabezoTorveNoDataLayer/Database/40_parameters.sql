@@ -19,3 +19,10 @@ INSERT INTO [General].[STPARAMETER] ([name], [value], [owner_id]) VALUES ('check
 -- Seconds without a keypad action before the bar locks; 0 is no idle lock (009 and 016 read it on
 -- every timer tick, 003 writes 0 for a value it cannot read).
 INSERT INTO [General].[STPARAMETER] ([name], [value], [owner_id]) VALUES ('employee_idle_time_bar', '0', 0);
+
+-- Minutes before a class that a check-in counts for its booking; 0 as the readers that check the value
+-- take an empty one (014's ticket and 004's print count convert it as it is).
+INSERT INTO [General].[STPARAMETER] ([name], [value], [owner_id]) VALUES ('checkin_reservation_minutes', '0', 0);
+
+-- The gate relay 014 opens for an employee; 0 opens the members' check-in gate (any other value is converted).
+INSERT INTO [General].[STPARAMETER] ([name], [value], [owner_id]) VALUES ('checkin_gate_nbr_emp', '0', 0);

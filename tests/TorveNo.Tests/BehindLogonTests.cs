@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using System.Threading;
 using Drabezo.TorveNo.BusinessLayer;
 using Microsoft.Data.SqlClient;
@@ -76,11 +75,8 @@ namespace TorveNo.Tests
         public void CheckIn_HasNoOverruleCode_WhenTheClubSetNone()
         {
             // Main.3: the id field closes the check-in on OverruleCode and shuts the PC down on OverruleCode + "9".
-            string lConfiguration = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.Name;
-            Assembly lCheckIn = Assembly.LoadFrom(Path.Combine(ProgramRun.RepoRoot, "014_ClubCheckIn", "bin", lConfiguration, "net48", "ClubCheckIn.exe"));
-            object lApplication = Activator.CreateInstance(lCheckIn.GetType("ClubCheckIn.My.MyApplication"));
-            lApplication.GetType().GetProperty("ConnectedUser").SetValue(lApplication, new ConnectedUser(mDatabase.ConnectionString, "Tests"));
-            Assert.Null(lApplication.GetType().GetProperty("OverruleCode").GetValue(lApplication));
+            var lApplication = new ClubCheckIn.My.MyApplication { ConnectedUser = new ConnectedUser(mDatabase.ConnectionString, "Tests") };
+            Assert.Null(lApplication.OverruleCode);
         }
 
         [Fact]
