@@ -473,7 +473,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                             ConnectedUser.TableAdapters.BalanceTableAdapter.UpdateEndAmount(lStartAmount, DateTime.Now, mLastEmployeeName, mBalanceRow.balance_id);
                             // Only PrintZ balance types clear the checked flag after an end count,
                             // so the next sale requires a new start count.
-                            if (CurrentMainViewModel.SelectedPosPoint.BalanceType == Drabezo.TorveNo.BusinessLayer.Balance.BalanceType.NoAction)
+                            if (CurrentMainViewModel.SelectedPosPoint.BalanceType == Drabezo.TorveNo.BusinessLayer.Balance.BalanceType.Mandatory)
                                 CurrentMainViewModel.mBalanceChecked = false;
                             CurrentMainViewModel.SetInformation(Translate("msgNoStartbalance"), MessageType.Information, true);
                         }

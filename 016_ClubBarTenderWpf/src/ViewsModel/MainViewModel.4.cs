@@ -35,7 +35,7 @@ namespace Club_BarTender_Wpf.ViewsModel
             try
             {
                 STBALANCEDataTable balances;
-                if (SelectedPosPoint.BalanceType == Drabezo.TorveNo.BusinessLayer.Balance.BalanceType.Mandatory)
+                if (SelectedPosPoint.BalanceType == Drabezo.TorveNo.BusinessLayer.Balance.BalanceType.Warning)
                 {
                     mBalanceChecked = true;
                     balances = ConnectedUser.TableAdapters.BalanceTableAdapter.GetDataByStartDate(DateTime.Today, DateTime.Today.AddDays(1), SelectedPosPoint.Id, Club.Id);
@@ -100,7 +100,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                     }
                     return true;
                 }
-                else if (SelectedPosPoint.BalanceType == Drabezo.TorveNo.BusinessLayer.Balance.BalanceType.Warning)
+                else if (SelectedPosPoint.BalanceType == Drabezo.TorveNo.BusinessLayer.Balance.BalanceType.Mandatory)
                 {
                     mBalanceChecked = false;
                     balances = ConnectedUser.TableAdapters.BalanceTableAdapter.GetDataByStartDate(DateTime.Today, DateTime.Today.AddDays(1), SelectedPosPoint.Id, Club.Id);
