@@ -40,9 +40,15 @@ namespace TorveNo.Tests
         {
             Assert.Equal(1500, GateTimeMs(mUser));
 
-            mUser.Parameters.Insert("checkin_gate_time_ms", "800", 0, "", "tests");
-
-            Assert.Equal(800, GateTimeMs(mUser));
+            mUser.Parameters.Update("800", "checkin_gate_time_ms", "tests");
+            try
+            {
+                Assert.Equal(800, GateTimeMs(mUser));
+            }
+            finally
+            {
+                mUser.Parameters.Update("1500", "checkin_gate_time_ms", "tests");
+            }
         }
 
         [Fact]
