@@ -146,9 +146,13 @@ CREATE TABLE [Member].[STCARDMANDATE] (
 GO
 
 CREATE TABLE [Member].[STCONTACTOPTOUT] (
-    [owner_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [address] nvarchar(max) NULL,
-    [channel] nvarchar(250) NULL
+    [owner_id] int NOT NULL,
+    [address] nvarchar(100) NOT NULL,
+    [channel] tinyint NOT NULL,
+    [member_id] int NULL,
+    [created_on] datetime NULL DEFAULT (getdate()),
+    [source] nvarchar(50) NULL,
+    PRIMARY KEY ([owner_id], [address], [channel])
 );
 GO
 
@@ -354,18 +358,22 @@ CREATE TABLE [Member].[STMEMBERATTACHMENT] (
     [description] nvarchar(max) NULL,
     [filename] nvarchar(250) NULL,
     [folder] nvarchar(250) NULL,
-    [doc_type] int NULL,
+    [doc_type] tinyint NULL,
     [expires_on] datetime NULL,
+    [sign_requested_on] datetime NULL,
+    [signed_on] datetime NULL,
     [shared_on] datetime NULL,
     [attachment] nvarchar(max) NULL
 );
 GO
 
 CREATE TABLE [Member].[STMEMBERATTENTIONDISMISS] (
-    [member_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [emp_id] int NULL,
-    [item_key] nvarchar(250) NULL,
-    [fingerprint] nvarchar(250) NULL
+    [member_id] int NOT NULL,
+    [emp_id] int NOT NULL,
+    [item_key] nvarchar(60) NOT NULL,
+    [fingerprint] nvarchar(100) NULL,
+    [dismissed_on] datetime NULL,
+    PRIMARY KEY ([member_id], [emp_id], [item_key])
 );
 GO
 
@@ -397,15 +405,17 @@ CREATE TABLE [Member].[STMEMBERCHIP] (
 GO
 
 CREATE TABLE [Member].[STMEMBERCONSENT] (
-    [member_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [kind] nvarchar(250) NULL,
-    [text_version] nvarchar(max) NULL,
-    [consent_text] nvarchar(max) NULL,
+    [consent_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [member_id] int NOT NULL,
+    [kind] nvarchar(30) NULL,
+    [text_version] nvarchar(40) NULL,
+    [consent_text] nvarchar(1000) NULL,
     [given_on] datetime NULL,
-    [given_by] nvarchar(250) NULL,
+    [given_by] nvarchar(100) NULL,
+    [source] nvarchar(20) NULL,
     [submission_id] int NULL,
     [revoked_on] datetime NULL,
-    [revoked_by] nvarchar(250) NULL
+    [revoked_by] nvarchar(100) NULL
 );
 GO
 
@@ -439,20 +449,22 @@ CREATE TABLE [Member].[STMEMBERCREDIT] (
 GO
 
 CREATE TABLE [Member].[STMEMBERFILE] (
-    [member_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [file_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [member_id] int NOT NULL,
     [file_text] nvarchar(max) NULL,
     [created_on] datetime NULL DEFAULT (getdate()),
-    [file_read] nvarchar(250) NULL,
+    [file_read] bit NOT NULL DEFAULT ((0)),
     [created_by] nvarchar(250) NULL,
     [file_type] int NULL,
-    [read_only] nvarchar(250) NULL
+    [read_only] bit NOT NULL DEFAULT ((0))
 );
 GO
 
 CREATE TABLE [Member].[STMEMBERFILEREAD] (
-    [file_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [emp_id] int NULL,
-    [read_on] datetime NULL
+    [file_sequence_no] int NOT NULL,
+    [emp_id] int NOT NULL,
+    [read_on] datetime NULL,
+    PRIMARY KEY ([file_sequence_no], [emp_id])
 );
 GO
 
@@ -621,7 +633,10 @@ CREATE TABLE [Member].[STMEMBERPOINTS] (
     [created_on] datetime NULL DEFAULT (getdate()),
     [note] nvarchar(max) NULL,
     [points_sequence_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [points_type] int NULL
+    [points_type] int NULL,
+    [ref_type] varchar(20) NULL,
+    [ref_id] varchar(50) NULL,
+    [owner_id] int NULL
 );
 GO
 
@@ -670,29 +685,42 @@ CREATE TABLE [Member].[STMEMBERPOS] (
     [table_id] int NULL,
     [full_name] nvarchar(250) NULL,
     [pay_sequence] int NULL,
-    [yr] nvarchar(250) NULL,
-    [ordered_on] datetime NULL,
-    [er_id] int NULL,
-    [it] nvarchar(250) NULL,
-    [pos_poin] nvarchar(250) NULL,
-    [sub_pay_s] nvarchar(250) NULL,
-    [sequence_id] int NULL,
-    [xtra_info] nvarchar(max) NULL,
-    [mount1] nvarchar(250) NULL
+    [ordered_on] datetime NULL
 );
 GO
 
 CREATE TABLE [Member].[STMEMBERRELATION] (
-    [member_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [related_member_id] int NULL
+    [member_id] int NOT NULL,
+    [related_member_id] int NOT NULL,
+    [relation_type] tinyint NOT NULL DEFAULT ((0)),
+    [created_on] datetime NULL DEFAULT (getdate()),
+    [created_by] nvarchar(100) NULL,
+    PRIMARY KEY ([member_id], [related_member_id])
 );
 GO
 
 CREATE TABLE [Member].[STMEMBERRETENTION] (
-    [score] nvarchar(250) NULL,
+    [member_id] int NOT NULL PRIMARY KEY,
     [owner_id] int NULL,
-    [member_id] int NULL,
-    [top_reason] nvarchar(250) NULL
+    [score] int NULL,
+    [status_id] int NULL,
+    [reasons] nvarchar(max) NULL,
+    [top_reason] nvarchar(250) NULL,
+    [raw_points] int NULL,
+    [available_points] int NULL,
+    [signals] nvarchar(max) NULL,
+    [calculated_on] datetime NULL,
+    [calc_date] date NULL
+);
+GO
+
+CREATE TABLE [Member].[STMEMBERRETENTIONHISTORY] (
+    [member_id] int NOT NULL,
+    [score_date] date NOT NULL,
+    [owner_id] int NULL,
+    [score] int NULL,
+    [status_id] int NULL,
+    PRIMARY KEY ([member_id], [score_date])
 );
 GO
 
@@ -885,12 +913,13 @@ CREATE TABLE [Member].[STMEMBERSUSPENDPAY] (
 GO
 
 CREATE TABLE [Member].[STMEMBERTAG] (
-    [owner_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [member_id] int NULL,
+    [owner_id] int NOT NULL,
+    [member_id] int NOT NULL,
+    [tag] nvarchar(100) NOT NULL,
     [expires_on] datetime NULL,
-    [tag] nvarchar(250) NULL,
     [created_on] datetime NULL DEFAULT (getdate()),
-    [created_by] nvarchar(250) NULL
+    [created_by] int NULL,
+    PRIMARY KEY ([owner_id], [member_id], [tag])
 );
 GO
 
@@ -955,20 +984,27 @@ CREATE TABLE [Member].[STOPTION] (
 GO
 
 CREATE TABLE [Member].[STRESERVATIONLOG] (
-    [member_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [seq_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [member_id] int NULL,
     [owner_id] int NULL,
     [cal_id] int NULL,
     [cal_group_id] int NULL,
-    [set_id] int NULL,
+    [set_id] nvarchar(50) NULL,
     [start_date] datetime NULL,
     [attempt_on] datetime NULL,
-    [return_code] nvarchar(250) NULL,
-    [return_code_name] nvarchar(250) NULL,
+    [return_code] int NULL,
+    [return_code_name] nvarchar(64) NULL,
     [log_type] int NULL,
     [quantity] int NULL,
-    [message] nvarchar(max) NULL,
-    [created_by] nvarchar(250) NULL,
-    [check_only] nvarchar(250) NULL
+    [message] nvarchar(500) NULL,
+    [created_by] nvarchar(100) NULL,
+    [check_only] bit NOT NULL DEFAULT ((0))
+);
+GO
+
+CREATE TABLE [Member].[STRETENTIONCLUB] (
+    [owner_id] int NOT NULL PRIMARY KEY,
+    [calculated_on] datetime NULL
 );
 GO
 
@@ -1054,7 +1090,9 @@ CREATE TABLE [Member].[STSUB] (
     [id] int NULL,
     [month_date] datetime NULL,
     [visits] int NULL,
-    [stop_form_id] int NULL
+    [stop_form_id] int NULL,
+    [web_access_show] bit NOT NULL DEFAULT ((0)),
+    [web_access_mode] tinyint NOT NULL DEFAULT ((0))
 );
 GO
 
@@ -1148,9 +1186,10 @@ CREATE TABLE [Member].[STSUBSTATUS] (
 GO
 
 CREATE TABLE [Member].[STSUBWEBACCESSHIDDEN] (
-    [sub_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [item_type] int NULL,
-    [item_id] int NULL
+    [sub_id] int NOT NULL,
+    [item_type] tinyint NOT NULL,
+    [item_id] int NOT NULL,
+    PRIMARY KEY ([sub_id], [item_type], [item_id])
 );
 GO
 

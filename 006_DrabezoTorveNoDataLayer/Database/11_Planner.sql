@@ -241,6 +241,14 @@ CREATE TABLE [Planner].[STCALENDARLANG] (
 );
 GO
 
+CREATE TABLE [Planner].[STCALENDARLEVEL] (
+    [cal_id] int NOT NULL PRIMARY KEY,
+    [class_level] tinyint NOT NULL,
+    [changed_on] datetime NULL,
+    [changed_by] nvarchar(100) NULL
+);
+GO
+
 CREATE TABLE [Planner].[STCALENDARSPOT] (
     [cal_id] int NULL,
     [element_id] int NULL,
@@ -488,36 +496,38 @@ CREATE TABLE [Planner].[STPOPUPVALUE] (
 GO
 
 CREATE TABLE [Planner].[STREPLACEMENT] (
-    [owner_id] int NULL,
-    [created_on] datetime NULL DEFAULT (getdate()),
-    [status] nvarchar(250) NULL,
-    [cal_id] int NULL,
-    [original_emp_id] int NULL,
-    [trigger_type] int NULL,
-    [absence_id] int NULL,
-    [reason] nvarchar(250) NULL,
-    [mode] nvarchar(250) NULL,
-    [deadline_at] datetime NULL,
-    [half_alert_at] datetime NULL,
-    [half_alert_sent] datetime NULL,
-    [created_by] nvarchar(250) NULL,
-    [close_reason] nvarchar(250) NULL,
-    [next_wave_at] datetime NULL,
     [replacement_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [owner_id] int NOT NULL,
+    [cal_id] int NOT NULL,
+    [original_emp_id] int NOT NULL,
+    [trigger_type] int NOT NULL,
+    [absence_id] int NULL,
+    [reason] nvarchar(500) NULL,
+    [mode] int NOT NULL,
+    [deadline_at] datetime NOT NULL,
+    [status] int NOT NULL DEFAULT ((0)),
+    [wave] int NOT NULL DEFAULT ((1)),
+    [next_wave_at] datetime NULL,
+    [half_alert_at] datetime NULL,
+    [half_alert_sent] bit NOT NULL DEFAULT ((0)),
     [new_emp_id] int NULL,
     [filled_at] datetime NULL,
-    [closed_by] nvarchar(250) NULL,
+    [escalated_at] datetime NULL,
+    [created_by] int NOT NULL,
+    [created_on] datetime NOT NULL DEFAULT (getdate()),
+    [closed_by] int NULL,
     [closed_on] datetime NULL,
-    [escalated_at] datetime NULL
+    [close_reason] int NOT NULL DEFAULT ((0))
 );
 GO
 
 CREATE TABLE [Planner].[STREPLACEMENTOFFER] (
-    [replacement_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [emp_id] int NULL,
-    [wave] nvarchar(250) NULL,
-    [sent_at] datetime NULL,
-    [response] nvarchar(250) NULL,
+    [offer_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [replacement_id] int NOT NULL,
+    [emp_id] int NOT NULL,
+    [wave] int NOT NULL,
+    [sent_at] datetime NOT NULL,
+    [response] int NOT NULL DEFAULT ((0)),
     [responded_at] datetime NULL
 );
 GO
@@ -619,7 +629,8 @@ CREATE TABLE [Planner].[STSET] (
     [picture] nvarchar(250) NULL,
     [contact] nvarchar(250) NULL,
     [duratio] nvarchar(250) NULL,
-    [use] nvarchar(250) NULL
+    [use] nvarchar(250) NULL,
+    [class_level] tinyint NOT NULL DEFAULT ((0))
 );
 GO
 
@@ -652,7 +663,11 @@ CREATE TABLE [Planner].[STSETGROUP] (
 GO
 
 CREATE TABLE [Planner].[STSETLEVELLOG] (
-    [set_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY
+    [log_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [set_id] nvarchar(100) NOT NULL,
+    [class_level] tinyint NOT NULL,
+    [valid_from] datetime NOT NULL,
+    [changed_by] nvarchar(100) NULL
 );
 GO
 
@@ -717,12 +732,14 @@ CREATE TABLE [Planner].[STSETROOM] (
 GO
 
 CREATE TABLE [Planner].[STSETSPOT] (
-    [set_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [spot_mode] nvarchar(250) NULL,
-    [spot_label] nvarchar(250) NULL,
-    [spot_label_translations] nvarchar(250) NULL,
-    [capacity_follows_plan] nvarchar(250) NULL,
-    [change_until_minutes] int NULL
+    [set_id] nvarchar(50) NOT NULL PRIMARY KEY,
+    [spot_mode] tinyint NOT NULL DEFAULT ((0)),
+    [spot_label] nvarchar(50) NULL,
+    [spot_label_translations] nvarchar(400) NULL,
+    [capacity_follows_plan] bit NOT NULL DEFAULT ((0)),
+    [change_until_minutes] int NOT NULL DEFAULT ((0)),
+    [changed_on] datetime NULL,
+    [changed_by] nvarchar(100) NULL
 );
 GO
 

@@ -138,7 +138,6 @@ CREATE TABLE [Employee].[STEMP] (
     [set_id] nvarchar(250) NULL,
     [employed_until] datetime NULL,
     [salestep_id] int NULL,
-    [owner_id] int NULL,
     [picture] varbinary(max) NULL,
     [is_coach] bit NOT NULL DEFAULT ((0)),
     [mo] nvarchar(250) NULL,
@@ -188,8 +187,10 @@ CREATE TABLE [Employee].[STEMPCHANGELOG] (
 GO
 
 CREATE TABLE [Employee].[STEMPFINGERPRINT] (
-    [emp_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [template] varbinary(max) NULL
+    [finger_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [emp_id] int NOT NULL,
+    [template] varbinary(max) NULL,
+    [created_on] datetime NULL DEFAULT (getdate())
 );
 GO
 
@@ -259,9 +260,11 @@ CREATE TABLE [Employee].[STEMPOWNER] (
 GO
 
 CREATE TABLE [Employee].[STEMPPROFILE] (
-    [emp_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [emp_id] int NOT NULL PRIMARY KEY,
     [show_languages] bit NOT NULL DEFAULT ((0)),
-    [public_bio] nvarchar(250) NULL
+    [public_bio] nvarchar(max) NULL,
+    [changed_on] datetime NULL,
+    [changed_by] nvarchar(100) NULL
 );
 GO
 

@@ -67,27 +67,42 @@ CREATE TABLE [Fitness].[STEXERCISEPICTURE] (
 GO
 
 CREATE TABLE [Fitness].[STFORMCHECK] (
-    [status] nvarchar(250) NULL,
-    [blob_path] nvarchar(250) NULL,
-    [content_type] int NULL,
-    [size_bytes] nvarchar(250) NULL,
-    [duration_sec] nvarchar(250) NULL,
     [formcheck_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [purged_on] datetime NULL,
-    [session_id] int NULL,
-    [member_id] int NULL,
+    [member_id] int NOT NULL,
+    [owner_id] int NOT NULL,
     [memberscheme_id] int NULL,
+    [session_id] int NULL,
+    [exercise_id] int NULL,
+    [exercise_description] nvarchar(100) NULL,
+    [exercise_sequence_no] int NULL,
+    [set_no] int NULL,
+    [coach_emp_id] int NULL,
+    [member_note] nvarchar(1000) NULL,
+    [status] nvarchar(20) NOT NULL,
+    [blob_path] nvarchar(250) NULL,
+    [content_type] nvarchar(100) NULL,
+    [size_bytes] bigint NULL,
+    [duration_sec] decimal(9, 2) NULL,
     [coach_seen_on] datetime NULL,
     [member_seen_on] datetime NULL,
-    [created_on] datetime NULL DEFAULT (getdate())
+    [purged_on] datetime NULL,
+    [created_on] datetime NOT NULL DEFAULT (getdate())
 );
 GO
 
 CREATE TABLE [Fitness].[STFORMCHECKREPLY] (
     [reply_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [formcheck_id] int NULL,
+    [formcheck_id] int NOT NULL,
+    [emp_id] int NULL,
+    [from_member] bit NOT NULL DEFAULT ((0)),
+    [author] nvarchar(100) NULL,
+    [message] nvarchar(2000) NULL,
+    [at_sec] decimal(9, 2) NULL,
     [voice_blob_path] nvarchar(250) NULL,
-    [voice_content_type] int NULL
+    [voice_content_type] nvarchar(100) NULL,
+    [voice_duration_sec] decimal(9, 2) NULL,
+    [created_on] datetime NOT NULL DEFAULT (getdate()),
+    [purged_on] datetime NULL
 );
 GO
 

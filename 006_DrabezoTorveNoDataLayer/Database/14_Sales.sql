@@ -45,12 +45,14 @@ CREATE TABLE [Sales].[STCALENDARITEM] (
 GO
 
 CREATE TABLE [Sales].[STOUTLOOKEVENT] (
-    [item_type] int NULL,
-    [item_id] int NULL,
-    [mailbox] nvarchar(250) NULL,
-    [event_id] int NULL,
-    [join_url] nvarchar(max) NULL,
-    [invite_lead] nvarchar(250) NULL
+    [item_type] int NOT NULL,
+    [item_id] int NOT NULL,
+    [mailbox] nvarchar(200) NULL,
+    [event_id] nvarchar(600) NULL,
+    [join_url] nvarchar(1000) NULL,
+    [invite_lead] bit NULL,
+    [created_on] datetime NULL,
+    PRIMARY KEY ([item_type], [item_id])
 );
 GO
 

@@ -1015,6 +1015,21 @@ CREATE TABLE [General].[ATDEVICELOG] (
     [logged_on] datetime NULL
 );
 
+-- The payment provider's transaction report as the monthly closing imports it (one row per transaction id).
+CREATE TABLE [General].[ATMOLLIETRANSACTIONS] (
+    [id] nvarchar(100) NOT NULL,
+    [paid_at] datetime NULL,
+    [method] nvarchar(50) NULL,
+    [amount] decimal(18, 2) NULL,
+    [client_id] nvarchar(100) NULL,
+    [client_name] nvarchar(250) NULL,
+    [client_country_code] nvarchar(10) NULL,
+    [application_fee_source] nvarchar(50) NULL,
+    [application_fee_amount] decimal(18, 2) NULL,
+    [transaction_fee_amount] decimal(18, 2) NULL,
+    [transaction_fee_vat_amount] decimal(18, 2) NULL
+);
+
 CREATE TABLE [General].[STWORKSTATION] (
     [workstation_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [db_id] nvarchar(250) NOT NULL,

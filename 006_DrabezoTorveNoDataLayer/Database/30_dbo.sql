@@ -50,3 +50,27 @@ BEGIN
     RETURN (SELECT ISNULL(SUM(ISNULL(quantity, 1)), 0) FROM Member.STMEMBERSET WHERE cal_id = @cal_id AND cancelled = 0);
 END
 GO
+-- A club's own check whether member @member_id may use function @function (Member.HasAccessFunction);
+-- a database without such rules grants none.
+CREATE FUNCTION dbo.F_HasAccessFunction(@member_id int, @function nvarchar(100)) RETURNS int
+AS
+BEGIN
+    RETURN 0;
+END
+GO
+-- The value of a club's own column on the invoice index for invoice @invoice_id (caption: parameter
+-- invoice_cst_column_text); a database without such a column gives none.
+CREATE FUNCTION dbo.invoice_cst_column_text(@invoice_id int) RETURNS nvarchar(250)
+AS
+BEGIN
+    RETURN NULL;
+END
+GO
+-- A club's own check of sales order @order_id before it is saved (parameter pre_function_salesorder):
+-- the text of the objection, empty when the order passes; a database without such rules passes every order.
+CREATE FUNCTION dbo.CheckOrder(@order_id int) RETURNS nvarchar(250)
+AS
+BEGIN
+    RETURN '';
+END
+GO
