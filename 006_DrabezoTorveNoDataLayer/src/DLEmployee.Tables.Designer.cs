@@ -5175,13 +5175,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STEMPFINGERPRINTRow FindByemp_id(int emp_id) {
-                return ((STEMPFINGERPRINTRow)(this.Rows.Find(new object[] {
-                            emp_id})));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public override global::System.Data.DataTable Clone() {
                 STEMPFINGERPRINTDataTable cln = ((STEMPFINGERPRINTDataTable)(base.Clone()));
                 cln.InitVars();
@@ -5208,13 +5201,7 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnemp_id);
                 this.columntemplate = new global::System.Data.DataColumn("template", typeof(byte[]), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columntemplate);
-                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnemp_id}, true));
-                this.columnemp_id.AutoIncrement = true;
-                this.columnemp_id.AutoIncrementSeed = -1;
-                this.columnemp_id.AutoIncrementStep = -1;
                 this.columnemp_id.AllowDBNull = false;
-                this.columnemp_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

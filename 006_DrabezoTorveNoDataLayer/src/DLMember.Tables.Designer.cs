@@ -18372,13 +18372,6 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STMEMBERFILERow FindBymember_id(int member_id) {
-                return ((STMEMBERFILERow)(this.Rows.Find(new object[] {
-                            member_id})));
-            }
-
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public override global::System.Data.DataTable Clone() {
                 STMEMBERFILEDataTable cln = ((STMEMBERFILEDataTable)(base.Clone()));
                 cln.InitVars();
@@ -18402,13 +18395,7 @@ namespace Drabezo.TorveNo.DataLayer {
             private void InitClass() {
                 this.columnmember_id = new global::System.Data.DataColumn("member_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnmember_id);
-                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnmember_id}, true));
-                this.columnmember_id.AutoIncrement = true;
-                this.columnmember_id.AutoIncrementSeed = -1;
-                this.columnmember_id.AutoIncrementStep = -1;
                 this.columnmember_id.AllowDBNull = false;
-                this.columnmember_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

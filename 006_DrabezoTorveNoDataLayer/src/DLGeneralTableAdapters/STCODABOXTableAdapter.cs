@@ -156,7 +156,7 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new SqlParameter("@Original_interface_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "interface_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO [General].[STCODABOX] ([interface_name], [feed_id], [user_id], [password], [mail_recipients], [last_run_timestamp], [interface_type], [owner_id], [last_error]) VALUES (@interface_name, @feed_id, @user_id, @password, @mail_recipients, @last_run_timestamp, @interface_type, @owner_id, @last_error);\r\nSELECT [interface_id], [interface_name], [feed_id], [user_id], [password], [mail_recipients], [last_run_timestamp], [interface_type], [owner_id], [last_error] FROM [General].[STCODABOX] WHERE ([interface_id] = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO [General].[STCODABOX] ([interface_name], [feed_id], [user_id], [password], [mail_recipients], [last_run_timestamp], [interface_type], [owner_id], [last_error]) VALUES (@interface_name, @feed_id, @user_id, @password, @mail_recipients, @last_run_timestamp, @interface_type, @owner_id, @last_error);\r\nSELECT [interface_id], [interface_name], [feed_id], [user_id], [password], [mail_recipients], [last_run_timestamp], [interface_type], [owner_id], [last_error], [last_reminder_timestamp] FROM [General].[STCODABOX] WHERE ([interface_id] = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@interface_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "interface_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@feed_id", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "feed_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -195,7 +195,7 @@ namespace Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters {
             this._commandCollection = new SqlCommand[1];
             this._commandCollection[0] = new SqlCommand();
             this._commandCollection[0].Connection = this.Connection;
-            this._commandCollection[0].CommandText = @"SELECT [interface_id], [interface_name], [feed_id], [user_id], [password], [mail_recipients], [last_run_timestamp], [interface_type], [owner_id], [last_error] FROM [General].[STCODABOX]";
+            this._commandCollection[0].CommandText = @"SELECT [interface_id], [interface_name], [feed_id], [user_id], [password], [mail_recipients], [last_run_timestamp], [interface_type], [owner_id], [last_error], [last_reminder_timestamp] FROM [General].[STCODABOX]";
             this._commandCollection[0].CommandType = global::System.Data.CommandType.Text;
         }
         
