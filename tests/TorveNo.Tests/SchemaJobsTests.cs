@@ -1,0 +1,191 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using Drabezo.TorveNo.BusinessLayer;
+using Drabezo.TorveNo.BusinessLayer.Interfaces;
+using Microsoft.Data.SqlClient;
+using Xunit;
+
+namespace TorveNo.Tests
+{
+    /// <summary>
+    /// Jobs of 004 whose first-commit SQL runs against the schema of 006: coach replacements, member notes,
+    /// a booking paid at the bar, exercise pictures and the CodaBox problem mail.
+    /// </summary>
+    [Collection("Database")]
+    public class SchemaJobsTests
+    {
+        private readonly string mConnectionString;
+        private readonly ConnectedUser mUser;
+
+        public SchemaJobsTests(SqlServerFixture aDatabase)
+        {
+            mConnectionString = aDatabase.ConnectionString;
+            mUser = new ConnectedUser(mConnectionString, "Tests");
+            Sql("IF NOT EXISTS (SELECT 1 FROM General.STDBPROFILE WHERE owner = 1) INSERT INTO General.STDBPROFILE (owner, name, active) VALUES (1, 'Club', 1)");
+        }
+
+        private object Sql(string aSql, params object[] aNamesAndValues)
+        {
+            using (var lConnection = new SqlConnection(mConnectionString))
+            using (var lCommand = new SqlCommand(aSql, lConnection))
+            {
+                lConnection.Open();
+                for (int i = 0; i < aNamesAndValues.Length; i += 2)
+                    lCommand.Parameters.AddWithValue((string)aNamesAndValues[i], aNamesAndValues[i + 1]);
+                return lCommand.ExecuteScalar();
+            }
+        }
+
+        private int Insert(string aSql, params object[] aNamesAndValues)
+        {
+            return Convert.ToInt32(Sql(aSql + "; SELECT CAST(SCOPE_IDENTITY() AS int)", aNamesAndValues));
+        }
+
+        private Member AddMember(string aFirstName, string aName)
+        {
+            int? lId = null;
+            mUser.MemberFactory.AddMember(ref lId, "", aFirstName, aName, "Street 1", "9000", "Gent", new DateTime(1990, 5, 1),
+                "", "0470000000", aFirstName.ToLower() + "." + aName.ToLower() + "@example.org", "", "nl", GenderType.Male, "tests", 1);
+            return new Member(mUser, lId.Value, false);
+        }
+
+        [Fact]
+        public void CoachReplacement_AsksTheFirstWave_AndADeclineSendsTheNextWave()
+        {
+            // A club of its own whose replacements go in waves of one coach.
+            const int lClub = 21;
+            Sql("INSERT INTO General.STDBPROFILE (owner, name, active, url) VALUES (@o, 'Wave club', 1, 'https://club.example.org')", "@o", lClub);
+            foreach (var (lName, lValue) in new[] { ("replacement_mode", "2"), ("replacement_wave_size", "1") })
+                Sql("INSERT INTO General.STPARAMETER (name, value, owner_id) VALUES (@n, @v, @o)", "@n", lName, "@v", lValue, "@o", lClub);
+            int lGroup = Insert("INSERT INTO Planner.STCALENDARGROUP (cal_group_description, owner_id) VALUES ('Cycling', @o)", "@o", lClub);
+            int Coach(string aName) => Insert("INSERT INTO Employee.STEMP (name, firstname, fullname, owner, active, email_address, cal_group_id) VALUES (@n, 'Coach', @f, @o, 1, @e, @g)",
+                "@n", aName, "@f", "Coach " + aName, "@o", lClub, "@e", aName.ToLower() + "@example.org", "@g", lGroup);
+            int lSick = Coach("Sick"), lFirst = Coach("Anna"), lSecond = Coach("Bert");
+            DateTime lStart = DateTime.Today.AddDays(2).AddHours(18);
+            int lCalId = Insert("INSERT INTO Planner.STCALENDAR (cal_description, description, cal_group_id, start_date, stop_date, max_items, owner_id, room_id, plan_set_id, cal_emp_id) VALUES ('Cycling', 'Cycling', @g, @s, @e, 10, @o, 0, '', @c)",
+                "@g", lGroup, "@s", lStart, "@e", lStart.AddHours(1), "@o", lClub, "@c", lSick);
+
+            var lFactory = new ReplacementFactory(new ConnectedUser(mConnectionString, "Tests"));
+            ReplacementRequest lRequest = lFactory.Create(lCalId, ReplacementTrigger.CoachRequest, lSick, "Sick");
+
+            Assert.NotNull(lRequest);
+            Assert.Equal(1, lRequest.Wave);
+            Assert.NotNull(lRequest.NextWaveAt);
+            ReplacementOffer lAsked = Assert.Single(lRequest.Offers);
+            Assert.Equal(1, lAsked.Wave);
+            Assert.Contains(lAsked.EmployeeId, new[] { lFirst, lSecond });
+
+            Assert.Equal(ReplacementRespondResult.Declined, lFactory.Respond(lRequest.Id, lAsked.EmployeeId, false));
+            ReplacementRequest lAfter = lFactory.Get(lRequest.Id);
+            Assert.Equal(2, lAfter.Wave);
+            ReplacementOffer lNext = Assert.Single(lAfter.Offers, o => o.Wave == 2);
+            Assert.Equal(lAsked.EmployeeId == lFirst ? lSecond : lFirst, lNext.EmployeeId);
+
+            // Each wave mails its coach in the background; the server sends them, leaving the outbox to the other jobs.
+            const string lMails = "SELECT COUNT(*) FROM Planner.STOUTBOX WHERE recipient_address IN ('anna@example.org', 'bert@example.org')";
+            for (int i = 0; i < 100 && Convert.ToInt32(Sql(lMails)) < 2; i++)
+                System.Threading.Thread.Sleep(100);
+            Assert.Equal(2, Convert.ToInt32(Sql(lMails)));
+            Sql("DELETE FROM Planner.STOUTBOX WHERE recipient_address IN ('anna@example.org', 'bert@example.org')");
+        }
+
+        [Fact]
+        public void MemberNotes_TwoNotesOfOneMember_AreKept_AndOneIsRemovedAlone()
+        {
+            Member lMember = AddMember("Nora", "Notes");
+            // The member window loads the member with its details (files and attachments).
+            Member lLoaded = new Member(mUser, lMember.Id, true, 1);
+            lLoaded.Files.AddNew("Desk", null).Description = "Knee injury";
+            lLoaded.Files.AddNew("Desk", null).Description = "Prefers mornings";
+            lLoaded.Files.Update();
+
+            Member lReloaded = new Member(mUser, lMember.Id, true, 1);
+            Assert.Equal(new[] { "Knee injury", "Prefers mornings" }, lReloaded.Files.Select(f => f.Description).OrderBy(d => d));
+            lReloaded.Files.Delete(lReloaded.Files.Single(f => f.Description == "Knee injury").Id);
+            lReloaded.Files.Update();
+
+            Assert.Equal(new[] { "Prefers mornings" }, new MemberFiles(mUser, lMember.Id).Select(f => f.Description));
+        }
+
+        [Fact]
+        public void BookingPaidAtTheBar_IsMarkedPaid_AndBookedOnItsOwnSaleLine()
+        {
+            Sql("INSERT INTO Planner.STSET (set_id, cost_1, vat, revenue_id, use_subscription) VALUES ('BARSPIN', 12.5, 21, 1, 1)");
+            int lPayId = Insert("INSERT INTO General.STPAY (description, pos, immediate) VALUES ('Cash', 1, 1)");
+            int lSubId = Insert("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, vat, max_visits, turncard_type) VALUES ('Month', 1, '3', 30, 1, 21, 0, 0)");
+            int lGroup = Insert("INSERT INTO Planner.STCALENDARGROUP (cal_group_description, max_reservations, days_upfront, owner_id) VALUES ('Bar classes', 5, 7, 1)");
+            Sql("INSERT INTO Planner.STCALENDARGROUPACCESS (cal_group_id, sub_id) VALUES (@g, @s)", "@g", lGroup, "@s", lSubId);
+            DateTime lStart = DateTime.Today.AddDays(1).AddHours(19);
+            int lCalId = Insert("INSERT INTO Planner.STCALENDAR (cal_description, description, cal_group_id, start_date, stop_date, max_items, owner_id, room_id, plan_set_id) VALUES ('Spinning', 'Spinning', @g, @s, @e, 10, 1, 0, 'BARSPIN')",
+                "@g", lGroup, "@s", lStart, "@e", lStart.AddHours(1));
+            Member lMember = AddMember("Bart", "Bar");
+            var lAdd = lMember.Subscriptions.AddSubscription(lSubId, 1, 30m, new MemberOptions(0), 0, DateTime.Today, DateTime.Today.AddMonths(1), "", "", 1, "tests", false, null, -1, -1);
+            Assert.True(lAdd.ReturnCode == ReturnCodes.Success, lAdd.Message);
+            ReturnModel lBooked = lMember.Reservations.Add(lCalId, 1, LogType.ClientDisplay, "tests", false);
+            Assert.True(lBooked.ReturnCode == ReturnCodes.OK, lBooked.ReturnCode + " " + lBooked.Message);
+            int lBookingId = Convert.ToInt32(Sql("SELECT MAX(set_sequence_no) FROM Member.STMEMBERSET WHERE member_id = @m AND cal_id = @c", "@m", lMember.Id, "@c", lCalId));
+
+            // Main.AddReservation -> SellItem: the booking is paid with the bar's pay method at its point of sale.
+            var lUser = new ConnectedUser(mConnectionString, "Tests");
+            var lReservation = new Reservation(lUser, lBookingId);
+            ReturnModel lPaid = lReservation.Pay(aAmount: 12.5m, aPayId: lPayId, aCreatedBy: "Barkeeper", aNote: "", aPosPointId: 1, aBillId: 0);
+
+            Assert.Equal(ReturnCodes.Success, lPaid.ReturnCode);
+            Assert.Equal(12.5m, Convert.ToDecimal(Sql("SELECT amount_charged FROM Member.STMEMBERSET WHERE set_sequence_no = @b", "@b", lBookingId)));
+            using (var lConnection = new SqlConnection(mConnectionString))
+            using (var lCommand = new SqlCommand("SELECT pos_sequence_id, item_name, amount, pos_point_id, cal_id FROM Member.STMEMBERPOS WHERE set_sequence_no = @b", lConnection))
+            {
+                lConnection.Open();
+                lCommand.Parameters.AddWithValue("@b", lBookingId);
+                using (var lReader = lCommand.ExecuteReader())
+                {
+                    Assert.True(lReader.Read(), "no sale line carries the booking");
+                    Assert.Equal(lReservation.DescriptionWithPriceCategory, lReader.GetString(1));
+                    Assert.Equal(12.5m, lReader.GetDecimal(2));
+                    Assert.Equal(1, lReader.GetInt32(3));
+                    Assert.Equal(lCalId, lReader.GetInt32(4));
+                    Assert.False(lReader.Read());
+                }
+            }
+        }
+
+        [Fact]
+        public void NewExercisePicture_IsStoredUnderItsSequenceNumber()
+        {
+            var lExercise = new Exercise(mUser) { Description = "Plank" };
+            lExercise.Update();
+            byte[] lImage;
+            using (var lBitmap = new Bitmap(8, 8))
+            using (var lStream = new MemoryStream())
+            {
+                lBitmap.Save(lStream, ImageFormat.Png);
+                lImage = lStream.ToArray();
+            }
+            int lSequence = lExercise.Pictures.AddPicture(lImage);
+            lExercise.Update();
+
+            Assert.Equal(1, lSequence);
+            var lStored = new ExercisePicture(mUser, lExercise.Id, lSequence);
+            Assert.NotEmpty(lStored.ImageRaw);
+            Assert.Equal(1, new Exercise(mUser, lExercise.Id).Pictures.Count);
+        }
+
+        [Fact]
+        public void CodaBoxProblemMail_IsNotSentTwiceInAWeek()
+        {
+            new CodaboxInterfaces(mUser).Add("Bank feed", "feed-21", "coda-user", "secret", "codabox.notice@example.org", null, 1, 1);
+            int Mails() => Convert.ToInt32(Sql("SELECT COUNT(*) FROM Planner.STOUTBOX WHERE recipient_address = 'codabox.notice@example.org'"));
+
+            // Every run of the CodaBox job reads the interfaces anew; CodaBox answers 401 twice.
+            CodaboxMailText.SendReauthorization(mUser, new CodaboxInterfaces(mUser).Single(i => i.FeedId == "feed-21"));
+            Assert.Equal(1, Mails());
+            CodaboxMailText.SendReauthorization(mUser, new CodaboxInterfaces(mUser).Single(i => i.FeedId == "feed-21"));
+            Assert.Equal(1, Mails());
+            // The server sends it: the outbox is left as the other jobs find it.
+            Sql("DELETE FROM Planner.STOUTBOX WHERE recipient_address = 'codabox.notice@example.org'");
+        }
+    }
+}
