@@ -621,15 +621,12 @@ CREATE TABLE [Planner].[STSET] (
     [allow_leads] bit NOT NULL DEFAULT ((0)),
     [reservation_mail_id] int NULL,
     [cancel_mail_id] int NULL,
-    [no_class] nvarchar(250) NULL,
+    [no_class] bit NULL,
     [web_base_price] decimal(18, 4) NULL,
     [web_price_label] nvarchar(250) NULL,
     [invoice_description] nvarchar(max) NULL,
     [visit_type] int NULL,
-    [picture] nvarchar(250) NULL,
-    [contact] nvarchar(250) NULL,
-    [duratio] nvarchar(250) NULL,
-    [use] nvarchar(250) NULL,
+    [picture] varbinary(max) NULL,
     [class_level] tinyint NOT NULL DEFAULT ((0))
 );
 GO
