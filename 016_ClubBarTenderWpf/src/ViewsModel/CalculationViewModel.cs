@@ -735,6 +735,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                 lblPay = Translate("lblpay").Trim();
                 LBLVAT = Translate("LBLVAT").Trim();
                 LBLCHECKOUT = Translate("LBLCHECKOUT").Trim();
+                BTNSEARCH = Translate("BTNSEARCH").Trim();
                 BTNSAVE = Translate("BTNSAVE").Trim();
                 lblTotal = Translate("lblTotal");
                 lblSubtotal = Translate("lblSubtotal").Trim();
@@ -2056,6 +2057,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                     SelectedMember.balance = ConnectedUser.RoundMoneyNoRule(CurrentMainViewModel.mMember.Credit);
                 }
                 OnPropertyChanged("SelectedMember");
+                OnPropertyChanged("SelectedMemberBalance");
             }
             catch (Exception ex)
             {
