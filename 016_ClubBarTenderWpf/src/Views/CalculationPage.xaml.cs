@@ -627,7 +627,8 @@ namespace Club_BarTender_Wpf.Views
 
         /// <summary>
         /// On Enter, picks the first entry of the member list, if any, as both the list box
-        /// selection and the selected member.
+        /// selection and the selected member. The member is chosen first: selecting the entry in
+        /// the list makes the control clear its text, which empties MemberList.
         /// </summary>
         private void AutoCompleteTextBoxUserControl_EnterKeyPressedChanged(object sender, EventArgs e)
         {
@@ -639,8 +640,8 @@ namespace Club_BarTender_Wpf.Views
                     return;
                 if (sender is AutoCompleteTextBoxUserControl autoCompleteTextBoxUserControl && CurrentMainViewModel.CalculationPageViewModel.MemberList != null && CurrentMainViewModel.CalculationPageViewModel.MemberList.Count > 0)
                 {
-                    autoCompleteTextBoxUserControl.ListBoxSelectedItem = CurrentMainViewModel.CalculationPageViewModel.MemberList[0];
                     CurrentMainViewModel.CalculationPageViewModel.SelectedMember = CurrentMainViewModel.CalculationPageViewModel.MemberList[0];
+                    autoCompleteTextBoxUserControl.ListBoxSelectedItem = CurrentMainViewModel.CalculationPageViewModel.MemberList[0];
                 }
             }
             catch (Exception ex)
