@@ -511,6 +511,9 @@ namespace Club_BarTender_Wpf.Customs
                                     // so the view model receives its own search result instead of
                                     // the list item.
                                     cvm.SelectedMemberIdViaAutoSearch = new SaleMemerIdSearchModel() { Id = _autoCompleteItem.MemberId, Name = _autoCompleteItem.Name, balance = _autoCompleteItem.balance };
+                                    // The clicked member is chosen for the sale, as Enter chooses the
+                                    // first one (CalculationPage), before the text is cleared below.
+                                    cvm.SelectedMember = _autoCompleteItem;
                                 }                                
                             }
                         }
