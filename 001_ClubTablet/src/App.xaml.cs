@@ -29,6 +29,11 @@ namespace ClubTablet
         {
             try
             {
+                if (!Dispatcher.CheckAccess())
+                {
+                    Dispatcher.Invoke(() => AddDebugLog(aText, aColor, moduleName));
+                    return;
+                }
                 if (new Drabezo.TorveNo.Logon.ClientSettings(false).DebugMode == Drabezo.TorveNo.Logon.DebugModeType.Off)
                     return;
                 if (mDebugFormWindow == null || !mDebugFormWindow.IsVisible)

@@ -77,7 +77,7 @@ namespace ClubBarTender
 				return;
 			string lName = txtNote.Text.Trim().Length > 0 ? txtNote.Text.Trim() : Translate("lblcoupon");
 			lMain.mCoupon = null;
-			lMain.SellItem(lPrice, DateTime.Now, null, lMethod.Id, -1, lName, 1, 1, 0m, 0, false, "", false, "", lTransactionId);
+			lMain.SellItem(lPrice, DateTime.Now, null, lMethod.Id, -1, lName, 1, 1, 0m, 0, lMethod.IsRevenue, "", false, "", lTransactionId);
 			mCoupon = lMain.mCoupon;
 			if (mCoupon == null)
 				return;

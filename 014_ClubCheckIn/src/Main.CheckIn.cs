@@ -503,6 +503,11 @@ namespace ClubCheckIn
                         }
                         break;
                     default:
+                        if (!lCheckinResult.IsAccepted())
+                        {
+                            lId = mSoundNok;
+                            break;
+                        }
                         if (mMember.OpenGate)
                         {
                             if (aAlternative > 0)

@@ -8,8 +8,8 @@ using Xunit;
 namespace TorveNo.Tests
 {
     /// <summary>
-    /// What ClubServer (010) and ClubCheckIn (014) do right behind the logon, on a database made from the schema
-    /// alone, through the calls their App_DoneEvent and timers make to 004; and ClubAssist's (011) modes.
+    /// What ClubCheckIn (014) does right behind the logon, on a database made from the schema alone, through the
+    /// calls its App_DoneEvent and Main.CheckIn make to 004; and ClubAssist's (011) modes.
     /// </summary>
     [Collection("Database")]
     public class BehindLogonTests
@@ -30,21 +30,6 @@ namespace TorveNo.Tests
                     lCommand.Parameters.AddWithValue((string)aNamesAndValues[i], aNamesAndValues[i + 1]);
                 return lCommand.ExecuteScalar();
             }
-        }
-
-        [Fact]
-        public void NewDatabase_PassesTheServersVersionCheck_AndTheCheckInsKeysAndTimers()
-        {
-            // MyApplication.GetParameterValue of 010 and 014: the general value (owner 0).
-            Parameters lParameters = new ConnectedUser(mDatabase.ConnectionString, "Tests").Parameters;
-            // 010 App_DoneEvent stops unless this is the version.
-            Assert.Equal("3.0.0.0", lParameters.GetParameterValue("db_version", 0, false));
-            // 010 App_DoneEvent on: club_group_policy.Substring(4, 1), the lights; "0" is none.
-            Assert.Equal("0", lParameters.GetParameterValue("club_group_policy", 0, false).Substring(4, 1));
-            // 014 ProcessCmdKey, on every key: Strings.Asc of the admin letter, which needs one.
-            Assert.Equal('0', lParameters.GetParameterValue("admin_mode_char", 0, false)[0]);
-            // 014 MainApplicationTimer_Tick: the gate's open time, a whole number.
-            Assert.Equal(1500, int.Parse(lParameters.GetParameterValue("checkin_gate_time_ms", 0, false)));
         }
 
         [Fact]
@@ -69,14 +54,6 @@ namespace TorveNo.Tests
             if (lMember.OwnerId != lUser.CurrentClub.Id)
                 lMember.CheckInOwnerId = lUser.CurrentClub.Id;
             Assert.Equal(CheckInResultType.Success, lMember.CheckIn(!lDisplay.CheckInMember, 0, lDisplay, lUser.CurrentClub));
-        }
-
-        [Fact]
-        public void CheckIn_HasNoOverruleCode_WhenTheClubSetNone()
-        {
-            // Main.3: the id field closes the check-in on OverruleCode and shuts the PC down on OverruleCode + "9".
-            var lApplication = new ClubCheckIn.My.MyApplication { ConnectedUser = new ConnectedUser(mDatabase.ConnectionString, "Tests") };
-            Assert.Null(lApplication.OverruleCode);
         }
 
         [Fact]

@@ -1,4 +1,6 @@
 using System.ServiceProcess;
+using System.Windows.Forms;
+using TorveNo.Helpers;
 
 namespace ClubAssist
 {
@@ -17,6 +19,10 @@ namespace ClubAssist
       SupportForm.Log("Service started" + (AgentHome.IsVersioned ? " (" + AgentHome.RunningVersion + ")" : string.Empty));
       AgentHome.TidyBaseFolder();
       AgentHome.WriteHealth(AgentHome.HealthService);
+      // The relay link of a signed-in user's session comes from a helper of this version in that session.
+      int lSession = SessionProcess.ActiveConsoleSessionId();
+      if (lSession > 0 && SessionProcess.SessionUserName(lSession).Length > 0)
+        SupportForm.Log((SessionProcess.StartInSession(lSession, Application.ExecutablePath, "/helper") ? "Helper started" : "Helper not started") + " in session " + lSession);
       if (SupportSettings.Read(AgentHome.BaseFolder) != null)
         SupportForm.Log(AgentUpdate.CheckSoon(AgentUpdate.ModeService, false, SupportForm.Log));
     }

@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Runtime.InteropServices;
+using System.Text;
 
 namespace TorveNo.Helpers
 {
@@ -21,6 +23,33 @@ namespace TorveNo.Helpers
 
         [DllImport("wtsapi32.dll")]
         private static extern void WTSFreeMemory(IntPtr aMemory);
+
+        [DllImport("wtsapi32.dll", SetLastError = true)]
+        private static extern bool WTSQueryUserToken(int aSessionId, out IntPtr aToken);
+
+        [DllImport("advapi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
+        private static extern bool CreateProcessAsUser(IntPtr aToken, string aApplication, StringBuilder aCommandLine, IntPtr aProcessAttributes,
+            IntPtr aThreadAttributes, bool aInheritHandles, int aCreationFlags, IntPtr aEnvironment, string aCurrentDirectory,
+            ref StartupInfo aStartupInfo, out ProcessInformation aProcessInformation);
+
+        [DllImport("kernel32.dll")]
+        private static extern bool CloseHandle(IntPtr aHandle);
+
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+        private struct StartupInfo
+        {
+            public int cb;
+            public string lpReserved, lpDesktop, lpTitle;
+            public int dwX, dwY, dwXSize, dwYSize, dwXCountChars, dwYCountChars, dwFillAttribute, dwFlags;
+            public short wShowWindow, cbReserved2;
+            public IntPtr lpReserved2, hStdInput, hStdOutput, hStdError;
+        }
+
+        private struct ProcessInformation
+        {
+            public IntPtr hProcess, hThread;
+            public int dwProcessId, dwThreadId;
+        }
 
         /// <summary>The session attached to the console; -1 when there is none.</summary>
         public static int ActiveConsoleSessionId()
@@ -60,6 +89,31 @@ namespace TorveNo.Helpers
             finally
             {
                 WTSFreeMemory(lBuffer);
+            }
+        }
+
+        /// <summary>Starts the program as the user signed in to the session, on that user's desktop; false when it could not
+        /// (a service running as LocalSystem can).</summary>
+        public static bool StartInSession(int aSessionId, string aExe, string aArguments)
+        {
+            IntPtr lToken;
+            if (!WTSQueryUserToken(aSessionId, out lToken))
+                return false;
+            try
+            {
+                StartupInfo lStartup = new StartupInfo { lpDesktop = "winsta0\\default" };
+                lStartup.cb = Marshal.SizeOf(lStartup);
+                ProcessInformation lProcess;
+                if (!CreateProcessAsUser(lToken, aExe, new StringBuilder("\"" + aExe + "\" " + aArguments), IntPtr.Zero, IntPtr.Zero, false, 0,
+                        IntPtr.Zero, Path.GetDirectoryName(aExe), ref lStartup, out lProcess))
+                    return false;
+                CloseHandle(lProcess.hThread);
+                CloseHandle(lProcess.hProcess);
+                return true;
+            }
+            finally
+            {
+                CloseHandle(lToken);
             }
         }
     }
