@@ -531,6 +531,7 @@ CREATE TABLE [Member].[STMEMBERLOG] (
     [owner_id] int NOT NULL DEFAULT ((0)),
     [pay_sequence] int NULL,
     [picture_hash] nvarchar(250) NULL,
+    [picture_checkin] varbinary(max) NULL,
     [sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [subscription] nvarchar(250) NULL,
     [visit_date] datetime NULL,

@@ -627,7 +627,8 @@ CREATE TABLE [Planner].[STSET] (
     [invoice_description] nvarchar(max) NULL,
     [visit_type] int NULL,
     [picture] varbinary(max) NULL,
-    [class_level] tinyint NOT NULL DEFAULT ((0))
+    [class_level] tinyint NOT NULL DEFAULT ((0)),
+    [in_text] nvarchar(250) NULL
 );
 GO
 

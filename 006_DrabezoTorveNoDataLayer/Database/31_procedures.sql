@@ -693,6 +693,19 @@ BEGIN
 END
 GO
 
+-- The member fingerprint templates that FingerPrintManager keeps for matching: those of the members of a club
+-- (@owner, 0: every club), the newest first as the prints added later are put in front.
+CREATE PROCEDURE dbo.GetFingerprints @owner int
+AS
+BEGIN
+    SET NOCOUNT ON;
+    SELECT f.member_id, f.finger_sequence_no, f.template
+    FROM Member.STMEMBERFINGERPRINT f
+    WHERE f.member_id IN (SELECT member_id FROM Member.STMEMBER WHERE owner = @owner OR @owner = 0)
+    ORDER BY f.finger_sequence_no DESC;
+END
+GO
+
 -- A changed value of a parameter with logging on is kept in its history (ParameterHistoryWindow).
 CREATE TRIGGER General.tr_STPARAMETER_history ON General.STPARAMETER AFTER UPDATE
 AS

@@ -187,5 +187,20 @@ namespace TorveNo.Tests
             // The server sends it: the outbox is left as the other jobs find it.
             Sql("DELETE FROM Planner.STOUTBOX WHERE recipient_address = 'codabox.notice@example.org'");
         }
+
+        [Fact]
+        public void FingerPrintManager_LoadsTheEnrolledPrintOfAMemberOfTheClub()
+        {
+            Member lMember = AddMember("Fiona", "Finger");
+            byte[] lTemplate = { 1, 2, 3, 4, 5 };
+            lMember.AddFingerPrint(lTemplate);
+
+            // FingerPrintReader.Connect: the templates of the current club.
+            var lPrints = new FingerPrintManager(mUser, mUser.CurrentClub?.Id ?? 0);
+
+            var lRow = lPrints.mFingerPrints.Single(r => r.member_id == lMember.Id);
+            Assert.Equal(lTemplate, lRow.template);
+            Assert.True(lPrints.mMaxFingerPrintSequenceNo >= lRow.finger_sequence_no);
+        }
     }
 }
