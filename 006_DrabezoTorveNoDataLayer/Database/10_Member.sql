@@ -477,12 +477,36 @@ CREATE TABLE [Member].[STMEMBERFINGERPRINT] (
 GO
 
 CREATE TABLE [Member].[STMEMBERHEALTH] (
-    [member_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY
+    [member_id] int NOT NULL PRIMARY KEY,
+    [injuries] nvarchar(2000) NULL,
+    [contra_indications] nvarchar(2000) NULL,
+    [medication] nvarchar(2000) NULL,
+    [goals] nvarchar(2000) NULL,
+    [changed_on] datetime NULL,
+    [changed_by] nvarchar(100) NULL,
+    [avoid_movements] varchar(200) NULL,
+    [parq_json] nvarchar(1000) NULL,
+    [parq_yes] int NULL,
+    [source] varchar(20) NULL,
+    [submission_id] int NULL,
+    [answered_on] datetime NULL
 );
 GO
 
 CREATE TABLE [Member].[STMEMBERHEALTHHISTORY] (
-    [member_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY
+    [history_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [member_id] int NULL,
+    [injuries] nvarchar(2000) NULL,
+    [contra_indications] nvarchar(2000) NULL,
+    [medication] nvarchar(2000) NULL,
+    [goals] nvarchar(2000) NULL,
+    [changed_on] datetime NULL,
+    [changed_by] nvarchar(100) NULL,
+    [avoid_movements] varchar(200) NULL,
+    [parq_json] nvarchar(1000) NULL,
+    [parq_yes] int NULL,
+    [source] varchar(20) NULL,
+    [submission_id] int NULL
 );
 GO
 
@@ -855,19 +879,27 @@ CREATE TABLE [Member].[STMEMBERSETWAIT] (
 GO
 
 CREATE TABLE [Member].[STMEMBERSTOPREQUEST] (
-    [status] nvarchar(250) NULL,
+    [status] int NULL,
     [member_id] int NULL,
     [submission_id] int NULL,
     [signed_on] datetime NULL,
     [signed_ip] nvarchar(250) NULL,
-    [request_id] int NULL,
+    [request_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [attachment_id] int NULL,
-    [sent_to] nvarchar(250) NULL,
+    [sent_to] nvarchar(255) NULL,
     [sent_on] datetime NULL,
-    [override_reason] nvarchar(250) NULL,
+    [override_reason] nvarchar(500) NULL,
     [processed_on] datetime NULL,
     [processed_by] nvarchar(250) NULL,
-    [pay_sequence_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY
+    [pay_sequence_id] int NULL,
+    [owner_id] int NULL,
+    [sub_id] int NULL,
+    [form_id] int NULL,
+    [request_key] char(32) NULL,
+    [stop_date] date NULL,
+    [channel] nvarchar(20) NULL,
+    [created_on] datetime NULL,
+    [created_by] nvarchar(100) NULL
 );
 GO
 

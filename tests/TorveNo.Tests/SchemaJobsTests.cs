@@ -187,5 +187,46 @@ namespace TorveNo.Tests
             // The server sends it: the outbox is left as the other jobs find it.
             Sql("DELETE FROM Planner.STOUTBOX WHERE recipient_address = 'codabox.notice@example.org'");
         }
+
+        [Fact]
+        public void MembershipStopAtTheDesk_IsReadBackAsTheOpenRequest_AndANewOneCancelsTheFirst()
+        {
+            int lSubId = Insert("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, vat, max_visits, turncard_type) VALUES ('Stop month', 1, '3', 30, 1, 21, 0, 0)");
+            Member lMember = AddMember("Stella", "Stop");
+            var lAdd = lMember.Subscriptions.AddSubscription(lSubId, 1, 30m, new MemberOptions(0), 0, DateTime.Today, DateTime.Today.AddMonths(1), "", "", 1, "tests", false, null, -1, -1);
+            Assert.True(lAdd.ReturnCode == ReturnCodes.Success, lAdd.Message);
+            MemberSubscription lLine = new Member(mUser, lMember.Id, true).Subscriptions.Items.Single();
+
+            // StopSignatureWindow: the request is made at the desk for the line's stop form, then shown as the line's open request.
+            var lSignature = new MembershipStopSignature(mUser);
+            MembershipStopRequest lFirst = lSignature.Create(lLine, new Drabezo.TorveNo.BusinessLayer.Forms.FormRecord { FormId = 7 }, DateTime.Today.AddDays(14), "desk", "Desk");
+            MembershipStopRequest lSecond = lSignature.Create(lLine, new Drabezo.TorveNo.BusinessLayer.Forms.FormRecord { FormId = 7 }, DateTime.Today.AddDays(20), "desk", "Desk");
+
+            MembershipStopRequest lOpen = lSignature.OpenFor(lLine.Id);
+            Assert.Equal(lSecond.RequestId, lOpen.RequestId);
+            Assert.Equal(new object[] { lMember.Id, lSubId, 7, DateTime.Today.AddDays(20), "desk", 0, "Desk" },
+                new object[] { lOpen.MemberId, lOpen.SubscriptionId, lOpen.FormId, lOpen.StopDate, lOpen.Channel, lOpen.Status, lOpen.CreatedBy });
+            Assert.Equal(lOpen.RequestId, lSignature.GetByKey(lOpen.RequestKey).RequestId);
+            Assert.Equal(3, lSignature.Get(lFirst.RequestId).Status);
+        }
+
+        [Fact]
+        public void HealthFromAForm_IsSavedWithItsParq_AndReadBackWithItsVersion()
+        {
+            Member lMember = AddMember("Hanna", "Health");
+            var lStore = new MemberCoachingStore(mUser);
+            // FormActions.SaveHealth: the answers of a health form with two PAR-Q questions, one answered yes.
+            lStore.SaveHealthFromForm(lMember.Id, new MemberHealth
+            {
+                Injuries = "Left knee", Goals = "Run 10 km", AvoidMovements = new System.Collections.Generic.List<string> { "impact" }, ParqJson = "{\"q1\":\"yes\",\"q2\":\"no\"}", ParqYes = 1
+            }, 42, "Hanna Health");
+
+            MemberHealth lHealth = lStore.GetHealth(lMember.Id);
+            Assert.Equal(new object[] { "Left knee", "", "Run 10 km", "impact", "{\"q1\":\"yes\",\"q2\":\"no\"}", 1, "form", 42, "Hanna Health" },
+                new object[] { lHealth.Injuries, lHealth.Medication, lHealth.Goals, string.Join(",", lHealth.AvoidMovements), lHealth.ParqJson, lHealth.ParqYes, lHealth.Source, lHealth.SubmissionId, lHealth.ChangedBy });
+            Assert.NotNull(lHealth.AnsweredOn);
+            MemberHealthVersion lVersion = Assert.Single(lStore.GetHealthHistory(lMember.Id));
+            Assert.Equal(new object[] { "Left knee", 1, "form", 42 }, new object[] { lVersion.Injuries, lVersion.ParqYes, lVersion.Source, lVersion.SubmissionId });
+        }
     }
 }
