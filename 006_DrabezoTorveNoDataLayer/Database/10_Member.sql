@@ -57,9 +57,11 @@ CREATE TABLE [Member].[STACTIONITEM] (
 GO
 
 CREATE TABLE [Member].[STACTIONREQUIREMENT] (
-    [action_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [action_id] int NOT NULL PRIMARY KEY,
     [required_field] nvarchar(250) NULL,
-    [allowed_zipcodes] nvarchar(250) NULL
+    [allowed_zipcodes] nvarchar(250) NULL,
+    [modified_on] datetime NULL,
+    [modified_by] nvarchar(250) NULL
 );
 GO
 
@@ -382,7 +384,9 @@ CREATE TABLE [Member].[STMEMBERBADGE] (
     [member_id] int NULL,
     [label] nvarchar(250) NULL,
     [changed_on] datetime NULL,
-    [changed_by] nvarchar(250) NULL
+    [changed_by] nvarchar(250) NULL,
+    [blocked_on] datetime NULL,
+    [blocked_by] nvarchar(250) NULL
 );
 GO
 
@@ -829,11 +833,14 @@ CREATE TABLE [Member].[STMEMBERSETGUEST] (
 GO
 
 CREATE TABLE [Member].[STMEMBERSETTINGS] (
-    [member_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [member_id] int NOT NULL,
     [created_by] nvarchar(250) NULL,
     [created_on] datetime NULL DEFAULT (getdate()),
     [setting] nvarchar(250) NULL,
-    [setting_type] int NULL
+    [setting_type] int NOT NULL,
+    [visible] bit NULL,
+    [read_only] bit NULL,
+    PRIMARY KEY ([member_id], [setting_type])
 );
 GO
 

@@ -1018,7 +1018,7 @@ CREATE TABLE [General].[ATDEVICELOG] (
 -- The payment provider's transaction report as the monthly closing imports it (one row per transaction id).
 CREATE TABLE [General].[ATMOLLIETRANSACTIONS] (
     [id] nvarchar(100) NOT NULL,
-    [paid_at] datetime NULL,
+    [paid_at] datetimeoffset NULL,
     [method] nvarchar(50) NULL,
     [amount] decimal(18, 2) NULL,
     [client_id] nvarchar(100) NULL,
@@ -1027,7 +1027,33 @@ CREATE TABLE [General].[ATMOLLIETRANSACTIONS] (
     [application_fee_source] nvarchar(50) NULL,
     [application_fee_amount] decimal(18, 2) NULL,
     [transaction_fee_amount] decimal(18, 2) NULL,
-    [transaction_fee_vat_amount] decimal(18, 2) NULL
+    [transaction_fee_vat_amount] decimal(18, 2) NULL,
+    [transaction_type] nvarchar(50) NULL,
+    [payment_id] nvarchar(100) NULL,
+    [created_at] datetimeoffset NULL,
+    [description] nvarchar(500) NULL,
+    [metadata] nvarchar(max) NULL,
+    [method_card_audience] nvarchar(50) NULL,
+    [method_card_label] nvarchar(50) NULL,
+    [method_card_funding] nvarchar(50) NULL,
+    [method_fee_region] nvarchar(50) NULL,
+    [method_billing_country] nvarchar(10) NULL,
+    [method_submethod] nvarchar(50) NULL,
+    [method_channel] nvarchar(50) NULL,
+    [method_voucher_brand] nvarchar(100) NULL,
+    [method_terminal_id] nvarchar(100) NULL,
+    [client_profile_id] nvarchar(100) NULL,
+    [resell_rate_segment_id] nvarchar(100) NULL,
+    [resell_rate_segment_name] nvarchar(250) NULL,
+    [resell_rate_source] nvarchar(50) NULL,
+    [application_id] nvarchar(100) NULL,
+    [currency] nvarchar(10) NULL,
+    [transaction_fee_fixed_amount] decimal(18, 2) NULL,
+    [transaction_fee_variable_amount] decimal(18, 2) NULL,
+    [application_fee_type] nvarchar(50) NULL,
+    [application_fee_currency] nvarchar(10) NULL,
+    [application_fee_fixed_amount] decimal(18, 2) NULL,
+    [application_fee_variable_amount] decimal(18, 2) NULL
 );
 
 CREATE TABLE [General].[STWORKSTATION] (

@@ -14,7 +14,9 @@ namespace SqlServerStandIn
 
         /// <summary>The table's identity column (reported as such in result metadata).</summary>
         public bool Identity { get; private set; }
-        public SqlType AsIdentity() => new SqlType(Kind, Precision, Scale) { Identity = true };
+        public SqlType AsIdentity() => new SqlType(Kind, Precision, Scale) { Identity = true, Offset = Offset };
+        /// <summary>A datetimeoffset column: reported as such, its clock time kept with offset +00:00.</summary>
+        public bool Offset { get; private set; }
         public static SqlType Of(SqlKind k) => new SqlType(k);
 
         public bool IsString => Kind == SqlKind.NVarChar;
@@ -51,7 +53,8 @@ namespace SqlServerStandIn
                 case "real": return Of(SqlKind.Real);
                 case "datetime": case "smalldatetime": return Of(SqlKind.DateTime);
                 case "date": return Of(SqlKind.Date);
-                case "datetime2": case "datetimeoffset": return Of(SqlKind.DateTime2);
+                case "datetime2": return Of(SqlKind.DateTime2);
+                case "datetimeoffset": return new SqlType(SqlKind.DateTime2) { Offset = true };
                 case "time": return Of(SqlKind.Time);
                 case "uniqueidentifier": return Of(SqlKind.Guid);
                 case "binary": case "varbinary": case "image": case "timestamp": case "rowversion": return Of(SqlKind.Binary);

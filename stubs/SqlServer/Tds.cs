@@ -138,7 +138,7 @@ namespace SqlServerStandIn
                 case SqlKind.Real: Byte(0x6D); Byte(4); break;
                 case SqlKind.DateTime: Byte(0x6F); Byte(8); break;
                 case SqlKind.Date: Byte(0x28); break;
-                case SqlKind.DateTime2: Byte(0x2A); Byte(7); break;
+                case SqlKind.DateTime2: Byte(t.Offset ? (byte)0x2B : (byte)0x2A); Byte(7); break;
                 case SqlKind.Time: Byte(0x29); Byte(7); break;
                 case SqlKind.Guid: Byte(0x24); Byte(16); break;
                 case SqlKind.Binary: Byte(0xA5); UShort(lng ? 0xFFFF : 8000); break;
@@ -208,8 +208,9 @@ namespace SqlServerStandIn
                         var dt = (DateTime)v;
                         long ticks = (dt - dt.Date).Ticks;
                         int days = (dt.Date - DateTime.MinValue).Days;
-                        Byte(8); for (int i = 0; i < 5; i++) Byte((byte)(ticks >> (8 * i)));
+                        Byte(t.Offset ? (byte)10 : (byte)8); for (int i = 0; i < 5; i++) Byte((byte)(ticks >> (8 * i)));
                         Byte((byte)days); Byte((byte)(days >> 8)); Byte((byte)(days >> 16));
+                        if (t.Offset) UShort(0);
                         break;
                     }
                 case SqlKind.Time:

@@ -187,5 +187,30 @@ namespace TorveNo.Tests
             // The server sends it: the outbox is left as the other jobs find it.
             Sql("DELETE FROM Planner.STOUTBOX WHERE recipient_address = 'codabox.notice@example.org'");
         }
+
+        [Fact]
+        public void MollieImport_StoresTheReportsRows_ForTheClientMargins()
+        {
+            // The report as the monthly closing reads it (003's MonthlyClosingFileReaders, internal), then imports it.
+            string lFile = Path.GetTempFileName();
+            File.WriteAllText(lFile,
+                "transaction_type,id,paid_at,created_at,description,method,client_id,client_name,currency,amount,transaction_fee_amount,application_fee_amount,application_fee_source\r\n" +
+                "payment,tr_m30a,2024-05-03T10:00:00+02:00,2024-05-03T09:59:00+02:00,Abonnement mei,creditcard,org_m30,Gym 30,EUR,50.00,0.29,1.50,resell_pricing\r\n" +
+                "payment,tr_m30b,2024-05-20T18:30:00+02:00,2024-05-20T18:29:00+02:00,Drankkaart,mistercash,org_m30,Gym 30,EUR,20.00,0.25,0.75,resell_pricing\r\n");
+            object[] lArguments = { lFile, null };
+            var lTable = (System.Data.DataTable)Type.GetType("TorveNo.MonthlyClosingFileReaders, TorveNo", true)
+                .GetMethod("ReadMollieCsv").Invoke(null, lArguments);
+            File.Delete(lFile);
+
+            var lService = new Drabezo.TorveNo.BusinessLayer.General.MonthlyClosing.MollieTransactionService(mUser);
+            var lResult = lService.Import(lTable);
+
+            Assert.Equal(2, lResult.InsertedCount);
+            var lClient = Assert.Single(lService.GetTopClients(new DateTime(2024, 5, 1), new DateTime(2024, 5, 31), 20), c => c.ClientId == "org_m30");
+            Assert.Equal(2, lClient.TransactionCount);
+            Assert.Equal(70.00m, lClient.TransactionAmount);
+            Assert.Equal(1.71m, lClient.NetRevenue);
+            Assert.Equal("Drankkaart", Sql("SELECT description FROM General.ATMOLLIETRANSACTIONS WHERE id = 'tr_m30b'"));
+        }
     }
 }
