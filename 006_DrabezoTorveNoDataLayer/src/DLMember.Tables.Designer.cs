@@ -34873,9 +34873,10 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STMEMBERSETTINGSRow FindBymember_id(int member_id) {
+            public STMEMBERSETTINGSRow FindBymember_idsetting_type(int member_id, int setting_type) {
                 return ((STMEMBERSETTINGSRow)(this.Rows.Find(new object[] {
-                            member_id})));
+                            member_id,
+                            setting_type})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -34916,12 +34917,10 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnsetting_type = new global::System.Data.DataColumn("setting_type", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsetting_type);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnmember_id}, true));
-                this.columnmember_id.AutoIncrement = true;
-                this.columnmember_id.AutoIncrementSeed = -1;
-                this.columnmember_id.AutoIncrementStep = -1;
+                            this.columnmember_id,
+                            this.columnsetting_type}, true));
                 this.columnmember_id.AllowDBNull = false;
-                this.columnmember_id.Unique = true;
+                this.columnsetting_type.AllowDBNull = false;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

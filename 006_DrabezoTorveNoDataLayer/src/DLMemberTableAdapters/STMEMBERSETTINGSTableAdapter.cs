@@ -139,13 +139,14 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@setting_type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "setting_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new global::Microsoft.Data.SqlClient.SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STMEMBERSETTINGS SET created_by = @created_by, created_on = @created_on, setting = @setting, setting_type = @setting_type WHERE (member_id = @Original_member_id)";
+            this._adapter.UpdateCommand.CommandText = "UPDATE Member.STMEMBERSETTINGS SET created_by = @created_by, created_on = @created_on, setting = @setting, setting_type = @setting_type WHERE (member_id = @Original_member_id) AND (setting_type = @Original_setting_type)";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@created_by", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_by", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@created_on", global::System.Data.SqlDbType.DateTime, 0, global::System.Data.ParameterDirection.Input, 0, 0, "created_on", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@setting", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "setting", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@setting_type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "setting_type", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_member_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "member_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
+            this._adapter.UpdateCommand.Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@Original_setting_type", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "setting_type", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -261,7 +262,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Delete(int member_id, int member_id2) {
-            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERSETTINGS WHERE ([member_id] = @member_id)", "@member_id", member_id, "@member_id2", member_id2));
+            return this.RunNonQuery(this.NewQueryCommand("DELETE FROM Member.STMEMBERSETTINGS WHERE ([member_id] = @member_id) AND ([setting_type] = @member_id2)", "@member_id", member_id, "@member_id2", member_id2));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -275,7 +276,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int Insert(int member_id, int type_id, string setting, bool p3, bool p4, global::System.DateTime p5, string created_by) {
-            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERSETTINGS ([member_id], [setting], [created_by]) VALUES (@member_id, @setting, @created_by)", "@member_id", member_id, "@type_id", type_id, "@setting", setting, "@p3", p3, "@p4", p4, "@p5", p5, "@created_by", created_by));
+            return this.RunNonQuery(this.NewQueryCommand("INSERT INTO Member.STMEMBERSETTINGS ([member_id], [setting_type], [setting], [created_on], [created_by]) VALUES (@member_id, @type_id, @setting, @p5, @created_by)", "@member_id", member_id, "@type_id", type_id, "@setting", setting, "@p3", p3, "@p4", p4, "@p5", p5, "@created_by", created_by));
         }
 
     }
