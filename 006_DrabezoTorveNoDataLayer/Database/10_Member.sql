@@ -809,7 +809,9 @@ CREATE TABLE [Member].[STMEMBERSET] (
     [level_at_booking] nvarchar(250) NULL,
     [owner_id] int NULL,
     [owner] nvarchar(250) NULL,
-    [guest_key] nvarchar(250) NULL
+    [guest_key] nvarchar(250) NULL,
+    [planner_reminded_on] datetime NULL,
+    [cancelled_by] tinyint NULL
 );
 GO
 
@@ -850,7 +852,8 @@ CREATE TABLE [Member].[STMEMBERSETWAIT] (
     [group] int NULL,
     [sale_id] int NULL,
     [start_date] datetime NULL,
-    [cal_group_id] int NULL
+    [cal_group_id] int NULL,
+    [created_by] nvarchar(250) NULL
 );
 GO
 

@@ -174,11 +174,11 @@ CREATE TABLE [Planner].[STCALENDARGROUPHISTORY] (
 GO
 
 CREATE TABLE [Planner].[STCALENDARGROUPMESSAGE] (
-    [cal_group_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [confirm_channel] nvarchar(250) NULL,
+    [cal_group_id] int NOT NULL PRIMARY KEY,
+    [confirm_channel] tinyint NOT NULL,
     [confirm_sms_id] int NULL,
     [reminder_hours] int NULL,
-    [reminder_channel] nvarchar(250) NULL,
+    [reminder_channel] tinyint NOT NULL,
     [reminder_mail_id] int NULL,
     [reminder_sms_id] int NULL,
     [owner_id] int NULL,

@@ -173,7 +173,7 @@ CREATE TABLE [Automation].[STPLANNERMESSAGEOWNER] (
     [cal_group_id] int NOT NULL,
     [changed_by] nvarchar(250) NULL,
     [changed_on] datetime NULL,
-    [moment] int NULL,
+    [moment] tinyint NOT NULL,
     [owner_id] int NOT NULL,
-    PRIMARY KEY ([cal_group_id], [owner_id])
+    PRIMARY KEY ([cal_group_id], [moment])
 );

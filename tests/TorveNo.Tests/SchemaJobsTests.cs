@@ -187,5 +187,46 @@ namespace TorveNo.Tests
             // The server sends it: the outbox is left as the other jobs find it.
             Sql("DELETE FROM Planner.STOUTBOX WHERE recipient_address = 'codabox.notice@example.org'");
         }
+
+        [Fact]
+        public void LeadOnTheWaitingList_IsKeptWithTheEmployeeWhoAddedIt()
+        {
+            int lAccess = Insert("INSERT INTO Employee.STACCESS (access_level, description) VALUES ('', 'Desk')");
+            int lEmpId = Insert("INSERT INTO Employee.STEMP (name, firstname, fullname, access_id) VALUES ('Wouters', 'Wim', 'Wim Wouters', @a)", "@a", lAccess);
+            int lSaleId = Insert("INSERT INTO Sales.STSALE (firstname, lastname, owner_id) VALUES ('Lena', 'Lead', 1)");
+            int lGroup = Insert("INSERT INTO Planner.STCALENDARGROUP (cal_group_description, owner_id) VALUES ('Yoga', 1)");
+            DateTime lStart = DateTime.Today.AddDays(3).AddHours(10);
+            int lCalId = Insert("INSERT INTO Planner.STCALENDAR (cal_description, description, cal_group_id, start_date, stop_date, max_items, owner_id, room_id, plan_set_id) VALUES ('Yoga', 'Yoga', @g, @s, @e, 1, 1, 0, '')",
+                "@g", lGroup, "@s", lStart, "@e", lStart.AddHours(1));
+
+            // ActivityWindow.AddLead_Click: the lead is put on the waiting list of the class.
+            var lSale = new Drabezo.TorveNo.BusinessLayer.Sales.Sale(mUser, lSaleId);
+            ReturnModel lWait = new Drabezo.TorveNo.BusinessLayer.Sales.SaleReservations(mUser, lSale).AddToWaitingList(lCalId, new Employee(mUser, lEmpId));
+
+            Assert.True(lWait.ReturnCode == ReturnCodes.Ok, lWait.ReturnCode + " " + lWait.Message);
+            Assert.Equal("Wim Wouters", Sql("SELECT created_by FROM Member.STMEMBERSETWAIT WHERE set_sequence_no = @w AND sale_id = @s AND cal_id = @c",
+                "@w", lWait.IdCreated, "@s", lSaleId, "@c", lCalId));
+        }
+
+        [Fact]
+        public void PlannerBooking_QueuesItsReservationAutomationEvent()
+        {
+            const int lClub = 24;
+            Sql("INSERT INTO General.STPARAMETER (name, value, owner_id) VALUES ('automations_enabled', '1', 0)");
+            Sql("INSERT INTO Automation.STAUTOMATION (name, owner_id, status, trigger_type) VALUES ('After booking', @o, 1, 600)", "@o", lClub);
+            int lGroup = Insert("INSERT INTO Planner.STCALENDARGROUP (cal_group_description, owner_id) VALUES ('Padel', @o)", "@o", lClub);
+            DateTime lStart = DateTime.Today.AddDays(2).AddHours(20);
+            int lCalId = Insert("INSERT INTO Planner.STCALENDAR (cal_description, description, cal_group_id, start_date, stop_date, max_items, owner_id, room_id, plan_set_id) VALUES ('Padel', 'Padel', @g, @s, @e, 4, @o, 0, '')",
+                "@g", lGroup, "@s", lStart, "@e", lStart.AddHours(1), "@o", lClub);
+            Member lMember = AddMember("Rita", "Racket");
+
+            // The racket sport window books a member on the court with its planner reservation.
+            var lUser = new ConnectedUser(mConnectionString, "Tests");
+            new CalendarItem(lUser, lCalId).Reservations.Add(lMember.Id, "Rita Racket", 1, LogType.Manual, false, 0m, "Desk", "", "");
+            Sql("DELETE FROM General.STPARAMETER WHERE name = 'automations_enabled'");
+
+            object lBooking = Sql("SELECT set_sequence_no FROM Member.STMEMBERSET WHERE member_id = @m AND cal_id = @c", "@m", lMember.Id, "@c", lCalId);
+            Assert.Equal(lBooking, Sql("SELECT ref_id FROM Automation.STAUTOMATIONTRIGGERQUEUE WHERE member_id = @m AND owner_id = @o AND trigger_type = 600", "@m", lMember.Id, "@o", lClub));
+        }
     }
 }
