@@ -308,6 +308,8 @@ namespace TorveNo.Tests
 
             object lBooking = Sql("SELECT set_sequence_no FROM Member.STMEMBERSET WHERE member_id = @m AND cal_id = @c", "@m", lMember.Id, "@c", lCalId);
             Assert.Equal(lBooking, Sql("SELECT ref_id FROM Automation.STAUTOMATIONTRIGGERQUEUE WHERE member_id = @m AND owner_id = @o AND trigger_type = 600", "@m", lMember.Id, "@o", lClub));
+            // The reservation keeps its class's group, which its messages' links are made from.
+            Assert.Equal(lGroup, new Reservation(lUser, (int)lBooking).CalendarGroupId);
         }
     }
 }
