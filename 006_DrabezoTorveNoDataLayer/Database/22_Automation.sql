@@ -2,7 +2,7 @@ CREATE TABLE [Automation].[STAGENTTHREAD] (
     [thread_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [address] nvarchar(250) NULL,
     [automation_id] int NULL,
-    [channel] nvarchar(250) NULL,
+    [channel] tinyint NULL,
     [close_reason] nvarchar(250) NULL,
     [closed_on] datetime NULL,
     [conversation_id] nvarchar(100) NULL,
@@ -16,13 +16,13 @@ CREATE TABLE [Automation].[STAGENTTHREAD] (
     [node_id] nvarchar(100) NULL,
     [opened_on] datetime NULL,
     [opening] nvarchar(max) NULL,
-    [outcome] nvarchar(250) NULL,
+    [outcome] tinyint NULL,
     [owner_id] int NULL,
-    [pending_reply] bit NULL DEFAULT (0),
+    [pending_reply] nvarchar(1000) NULL,
     [pending_reply_on] datetime NULL,
     [run_id] int NULL,
     [sale_id] int NULL,
-    [status] int NULL,
+    [status] tinyint NULL,
     [tag] nvarchar(250) NULL,
     [turns] int NULL,
     [window_until] datetime NULL
@@ -35,19 +35,19 @@ CREATE TABLE [Automation].[STAUTOMATION] (
     [created_on] datetime NULL DEFAULT (getdate()),
     [deleted_on] datetime NULL,
     [description] nvarchar(250) NULL,
-    [edited_by] nvarchar(250) NULL,
+    [edited_by] int NULL,
     [edited_on] datetime NULL,
     [exit_conditions] nvarchar(max) NULL,
-    [goal_type] nvarchar(250) NULL,
-    [journey_group] nvarchar(250) NULL,
+    [goal_type] int NULL,
+    [journey_group] tinyint NULL,
     [live_version_id] int NULL,
     [max_entries_per_day] int NULL,
     [monthly_spend_ceiling] decimal(18, 2) NULL,
     [name] nvarchar(250) NULL,
     [owner_id] int NULL,
-    [priority] int NULL,
-    [status] int NULL,
-    [trigger_type] nvarchar(250) NULL
+    [priority] tinyint NULL,
+    [status] tinyint NULL,
+    [trigger_type] int NULL
 );
 
 CREATE TABLE [Automation].[STAUTOMATIONRUN] (
@@ -72,7 +72,7 @@ CREATE TABLE [Automation].[STAUTOMATIONRUN] (
     [sale_id] int NULL,
     [score] decimal(18, 2) NULL,
     [signals] nvarchar(max) NULL,
-    [status] int NULL,
+    [status] tinyint NULL,
     [status_id] int NULL,
     [top_reason] nvarchar(250) NULL,
     [version_id] int NULL
@@ -87,7 +87,7 @@ CREATE TABLE [Automation].[STAUTOMATIONRUNSTEP] (
     [outbox_id] int NULL,
     [owner_id] int NULL,
     [run_id] int NULL,
-    [status] int NULL,
+    [status] tinyint NULL,
     [step_type] nvarchar(250) NULL
 );
 
@@ -100,7 +100,7 @@ CREATE TABLE [Automation].[STAUTOMATIONTRIGGERQUEUE] (
     [processed_on] datetime NULL,
     [ref_id] int NULL,
     [sale_id] int NULL,
-    [trigger_type] nvarchar(250) NULL
+    [trigger_type] int NULL
 );
 
 CREATE TABLE [Automation].[STAUTOMATIONVERSION] (
@@ -108,7 +108,7 @@ CREATE TABLE [Automation].[STAUTOMATIONVERSION] (
     [automation_id] int NULL,
     [flow_json] nvarchar(max) NULL,
     [owner_id] int NULL,
-    [published_by] nvarchar(250) NULL,
+    [published_by] int NULL,
     [published_on] datetime NULL,
     [version_nr] int NULL
 );
@@ -120,7 +120,7 @@ CREATE TABLE [Automation].[STFILLBOOSTCLASS] (
     [first_boosted_on] datetime NULL,
     [last_booked] int NULL,
     [last_evaluated_on] datetime NULL,
-    [last_state] int NULL,
+    [last_state] varchar(20) NULL,
     [owner_id] int NULL,
     [underfilled_on] datetime NULL
 );
@@ -131,11 +131,11 @@ CREATE TABLE [Automation].[STFILLBOOSTINVITE] (
     [booked_on] datetime NULL,
     [cal_id] int NULL,
     [cancelled_on] datetime NULL,
-    [channel] nvarchar(250) NULL,
+    [channel] tinyint NULL,
     [clicked_on] datetime NULL,
     [created_on] datetime NULL DEFAULT (getdate()),
     [detail] nvarchar(max) NULL,
-    [fallback_channel] nvarchar(250) NULL,
+    [fallback_channel] tinyint NULL,
     [fallback_outbox_id] int NULL,
     [fallback_sent_on] datetime NULL,
     [member_id] int NULL,
@@ -144,14 +144,14 @@ CREATE TABLE [Automation].[STFILLBOOSTINVITE] (
     [outbox_id] int NULL,
     [owner_id] int NULL,
     [retention_before] decimal(18, 2) NULL,
-    [revenue] bit NULL DEFAULT (0),
+    [revenue] decimal(18, 2) NULL,
     [revenue_estimated] decimal(18, 2) NULL,
     [run_id] int NULL,
-    [score] decimal(18, 2) NULL,
+    [score] int NULL,
     [score_json] nvarchar(max) NULL,
     [sent_on] datetime NULL,
     [set_sequence_no] int NULL,
-    [status] int NULL,
+    [status] tinyint NULL,
     [token] nvarchar(250) NULL
 );
 
@@ -161,11 +161,11 @@ CREATE TABLE [Automation].[STFILLBOOSTRUN] (
     [classes_selected] int NULL,
     [finished_on] datetime NULL,
     [invites_sent] int NULL,
-    [kind] nvarchar(250) NULL,
+    [kind] tinyint NULL,
     [members_evaluated] int NULL,
     [owner_id] int NULL,
     [skipped_json] nvarchar(max) NULL,
-    [started_by] nvarchar(250) NULL,
+    [started_by] int NULL,
     [started_on] datetime NULL
 );
 
