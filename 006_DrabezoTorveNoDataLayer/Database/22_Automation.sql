@@ -41,7 +41,7 @@ CREATE TABLE [Automation].[STAUTOMATION] (
     [goal_type] int NULL,
     [journey_group] tinyint NULL,
     [live_version_id] int NULL,
-    [max_entries_per_day] int NULL,
+    [max_entries_per_day] int NULL DEFAULT (0),
     [monthly_spend_ceiling] decimal(18, 2) NULL,
     [name] nvarchar(250) NULL,
     [owner_id] int NULL,

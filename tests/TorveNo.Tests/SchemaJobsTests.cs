@@ -311,5 +311,26 @@ namespace TorveNo.Tests
             // The reservation keeps its class's group, which its messages' links are made from.
             Assert.Equal(lGroup, new Reservation(lUser, (int)lBooking).CalendarGroupId);
         }
+
+        [Fact]
+        public void TwoAutomations_AreListedWithTheirTrigger_PriorityAndJourneyGroup()
+        {
+            const int lClub = 41;
+            Sql("INSERT INTO General.STPARAMETER (name, value, owner_id) VALUES ('automations_enabled', '1', 0)");
+            // The reactivation agent makes and lists its journey through the factory of the logged-on user.
+            var lFactory = new Drabezo.TorveNo.BusinessLayer.Automation.AutomationFactory(new ConnectedUser(mConnectionString, "Tests"));
+            string Flow(int aEvent) => "{\"nodes\":[{\"id\":\"n1\",\"type\":\"trigger\",\"cfg\":{\"event\":" + aEvent + "}},{\"id\":\"n2\",\"type\":\"end\",\"cfg\":{}}],\"edges\":[{\"from\":\"n1\",\"to\":\"n2\"}]}";
+            int lBirthday = lFactory.Create(lClub, "Birthday wishes", Flow(203), 7, null, null, 2, 2);
+            int lWelcome = lFactory.Create(lClub, "Welcome", Flow(100), 7, null, null, 0, 1);
+            Sql("DELETE FROM General.STPARAMETER WHERE name = 'automations_enabled'");
+
+            var lRows = lFactory.GetListRows(lClub);
+            Assert.Equal(new[] { ("Birthday wishes", 203), ("Welcome", 100) },
+                lRows.Where(r => r.AutomationId == lBirthday || r.AutomationId == lWelcome).Select(r => (r.Name, (int)r.TriggerType)).OrderBy(r => r.Item1));
+            // Each listed journey is opened (as FindReactivationAutomation does) with its priority, journey group and editor.
+            var lOpened = lRows.Select(r => lFactory.Get(lClub, r.AutomationId)).ToDictionary(d => d.AutomationId);
+            Assert.Equal((2, 2, 7), (lOpened[lBirthday].Priority, lOpened[lBirthday].JourneyGroup, lOpened[lBirthday].EditedBy));
+            Assert.Equal((0, 1), (lOpened[lWelcome].Priority, lOpened[lWelcome].JourneyGroup));
+        }
     }
 }
