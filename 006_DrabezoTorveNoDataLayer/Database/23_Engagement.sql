@@ -11,7 +11,7 @@ CREATE TABLE [Engagement].[STBADGE] (
     [name_translations] nvarchar(250) NULL,
     [owner_id] int NULL,
     [points] int NULL,
-    [rule_type] int NULL,
+    [rule_type] tinyint NULL,
     [rule_value] int NULL,
     [sort_order] int NULL
 );
@@ -40,14 +40,14 @@ CREATE TABLE [Engagement].[STBUDDYPASS] (
     [code] nvarchar(100) NULL,
     [created_by] nvarchar(250) NULL,
     [created_on] datetime NULL DEFAULT (getdate()),
-    [flags] int NULL,
+    [flags] nvarchar(250) NULL,
     [member_id] int NULL,
     [owner_id] int NULL,
     [refuse_reason] nvarchar(250) NULL,
     [sale_id] int NULL,
     [sent_on] datetime NULL,
-    [source] nvarchar(250) NULL,
-    [status] int NULL,
+    [source] tinyint NULL,
+    [status] tinyint NULL,
     [used_on] datetime NULL,
     [valid_from] datetime NULL,
     [valid_to] datetime NULL
@@ -66,13 +66,13 @@ CREATE TABLE [Engagement].[STMEMBERBADGE] (
 CREATE TABLE [Engagement].[STREFERRAL] (
     [referral_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [buddy_pass_id] int NULL,
-    [channel] nvarchar(250) NULL,
+    [channel] tinyint NULL,
     [clawed_back_on] datetime NULL,
     [code] nvarchar(100) NULL,
     [converted_on] datetime NULL,
     [coupon_id] int NULL,
     [created_on] datetime NULL DEFAULT (getdate()),
-    [flags] int NULL,
+    [flags] varchar(200) NULL,
     [note] nvarchar(max) NULL,
     [owner_id] int NULL,
     [referred_email] nvarchar(250) NULL,
@@ -83,12 +83,12 @@ CREATE TABLE [Engagement].[STREFERRAL] (
     [referrer_member_id] int NULL,
     [referrer_points] int NULL,
     [registered_on] datetime NULL,
-    [review_state] int NULL,
+    [review_state] tinyint NULL,
     [reviewed_by] nvarchar(250) NULL,
     [reviewed_on] datetime NULL,
     [rewarded_on] datetime NULL,
     [sale_id] int NULL,
-    [status] int NULL
+    [status] tinyint NULL
 );
 
 CREATE TABLE [Engagement].[STREFERRALCODE] (
@@ -108,7 +108,7 @@ CREATE TABLE [Engagement].[STSETTINGS] (
 );
 
 CREATE TABLE [Engagement].[STSTREAK] (
-    [at_risk_period] bit NULL DEFAULT (0),
+    [at_risk_period] date NULL,
     [broken_on] datetime NULL,
     [computed_on] datetime NULL,
     [current_length] int NULL,
@@ -126,11 +126,11 @@ CREATE TABLE [Engagement].[STSTREAK] (
 );
 
 CREATE TABLE [Engagement].[STSUBBUDDY] (
-    [access_level] int NULL,
+    [access_level] tinyint NULL,
     [changed_by] nvarchar(250) NULL,
     [changed_on] datetime NULL,
     [passes] int NULL,
-    [period] int NULL,
+    [period] tinyint NULL,
     [sub_id] int NOT NULL PRIMARY KEY,
     [together_required] bit NULL DEFAULT (0)
 );

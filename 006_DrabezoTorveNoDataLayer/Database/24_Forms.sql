@@ -43,7 +43,7 @@ CREATE TABLE [Forms].[STFORMEVENT] (
 );
 
 CREATE TABLE [Forms].[STFORMFILE] (
-    [file_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [file_id] char(32) NOT NULL PRIMARY KEY,
     [attached_on] datetime NULL,
     [blob_path] nvarchar(250) NULL,
     [content_type] nvarchar(250) NULL,

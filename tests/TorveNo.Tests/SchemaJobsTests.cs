@@ -311,5 +311,32 @@ namespace TorveNo.Tests
             // The reservation keeps its class's group, which its messages' links are made from.
             Assert.Equal(lGroup, new Reservation(lUser, (int)lBooking).CalendarGroupId);
         }
+
+        [Fact]
+        public void DefaultBadges_AreReadBackWithTheirRuleTypes()
+        {
+            var lService = new Drabezo.TorveNo.BusinessLayer.Engagement.EngagementService(mUser);
+            lService.EnsureDefaultBadges("Tests");
+
+            // The defaults (owner 0) as club 42 sees them; badges saved by other jobs get a custom_ code.
+            var lRules = lService.GetBadges(42, true).Where(b => b.OwnerId == 0 && !b.Code.StartsWith("custom_")).ToDictionary(b => b.Code, b => b.RuleType);
+            Assert.Equal(14, lRules.Count);
+            Assert.Equal(new[] { "VisitsTotal", "StreakLength", "FirstReservation", "ReferralsConverted", "MemberYears" },
+                new[] { "visits_500", "streak_4", "first_class", "referral_1", "years_5" }.Select(c => lRules[c].ToString()));
+        }
+
+        [Fact]
+        public void BuddyPassSettingsOfASubscription_AreSavedAndReadBack()
+        {
+            int lSubId = Insert("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, vat, max_visits, turncard_type, owner_id) VALUES ('Buddy year', 1, '4', 300, 1, 21, 0, 0, '42')");
+            var lService = new Drabezo.TorveNo.BusinessLayer.Engagement.BuddyPassService(mUser);
+            lService.SaveSubSettings(new Drabezo.TorveNo.BusinessLayer.Engagement.SubBuddySettings
+            {
+                SubId = lSubId, Passes = 3, Period = Drabezo.TorveNo.BusinessLayer.Engagement.BuddyPassPeriod.Year, AccessLevel = 2, TogetherRequired = true
+            }, "Tests");
+
+            var lSettings = lService.GetSubSettings(lSubId);
+            Assert.Equal(new object[] { 3, "Year", 2, true }, new object[] { lSettings.Passes, lSettings.Period.ToString(), lSettings.AccessLevel, lSettings.TogetherRequired });
+        }
     }
 }
