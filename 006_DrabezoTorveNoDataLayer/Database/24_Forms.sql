@@ -8,7 +8,7 @@ CREATE TABLE [Forms].[STFORM] (
     [draft_revision] int NULL,
     [language] nvarchar(250) NULL,
     [modified_by] nvarchar(250) NULL,
-    [modified_on] datetime NULL,
+    [modified_on] datetime NULL DEFAULT (getdate()),
     [name] nvarchar(250) NULL,
     [owner_id] int NULL,
     [public_id] nvarchar(100) NULL,
@@ -66,9 +66,9 @@ CREATE TABLE [Forms].[STFORMINVITE] (
     [person_id] int NULL,
     [person_type] nvarchar(250) NULL,
     [reminded_on] datetime NULL,
-    [reminder_count] int NULL,
+    [reminder_count] int NULL DEFAULT (0),
     [required_on] datetime NULL,
-    [sent_on] datetime NULL
+    [sent_on] datetime NULL DEFAULT (getdate())
 );
 
 CREATE TABLE [Forms].[STFORMSUBMISSION] (
@@ -101,7 +101,7 @@ CREATE TABLE [Forms].[STFORMVERSION] (
     [draft_revision] int NULL,
     [form_id] int NULL,
     [published_by] nvarchar(250) NULL,
-    [published_on] datetime NULL,
+    [published_on] datetime NULL DEFAULT (getdate()),
     [texts_json] nvarchar(max) NULL,
     [tree_json] nvarchar(max) NULL,
     [version_no] int NULL

@@ -338,5 +338,46 @@ namespace TorveNo.Tests
             var lSettings = lService.GetSubSettings(lSubId);
             Assert.Equal(new object[] { 3, "Year", 2, true }, new object[] { lSettings.Passes, lSettings.Period.ToString(), lSettings.AccessLevel, lSettings.TogetherRequired });
         }
+
+        [Fact]
+        public void FormCreatedAndPublished_IsReadBackWithItsVersion()
+        {
+            var lStore = new Drabezo.TorveNo.BusinessLayer.Forms.FormStore(mUser);
+            var lForm = lStore.Create(46, "Intake", "nl", "{\"questions\":[]}", "{}", 7);
+            Assert.NotNull(lForm);
+
+            var lVersion = lStore.Publish(46, lForm.FormId, 7);
+            Assert.Equal(new object[] { 1, DateTime.Today, 7 }, new object[] { lVersion.VersionNo, lVersion.PublishedOn.Date, lVersion.PublishedBy });
+            var lPublished = lStore.Get(46, lForm.FormId);
+            Assert.Equal(new object[] { lVersion.VersionId, "Published" }, new object[] { lPublished.PublishedVersionId, lPublished.Status.ToString() });
+        }
+
+        [Fact]
+        public void FormInviteSentAndReminded_IsListedWithItsCount()
+        {
+            int lFormId = Insert("INSERT INTO Forms.STFORM (owner_id, public_id, name, status, draft_revision) VALUES (46, 'inv46', 'Survey', 1, 1)");
+            var lStore = new Drabezo.TorveNo.BusinessLayer.Forms.FormStore(mUser);
+            lStore.RecordInvite("inv46", 1, 4601);
+            var lSent = Assert.Single(lStore.Invites(46, lFormId));
+            Assert.Equal(new object[] { 4601, DateTime.Today, 0 }, new object[] { lSent.PersonId, lSent.SentOn.Date, lSent.ReminderCount });
+
+            lStore.MarkReminded(lSent.InviteId);
+            Assert.Equal(1, Assert.Single(lStore.Invites(46, lFormId)).ReminderCount);
+        }
+
+        [Fact]
+        public void ReferralAddedByStaffForALead_IsListed()
+        {
+            Member lReferrer = AddMember("Rob", "Referrer");
+            int lSaleId = Insert("INSERT INTO Sales.STSALE (firstname, lastname, owner_id) VALUES ('Fien', 'Friend', 46)");
+            var lService = new Drabezo.TorveNo.BusinessLayer.Engagement.ReferralService(mUser);
+
+            // "Toevoegen via derden": the admin names the referrer of the lead.
+            var lReferral = lService.AttachLead(lSaleId, null, Drabezo.TorveNo.BusinessLayer.Engagement.ReferralChannel.Staff, 46, null, lReferrer.Id);
+            Assert.NotNull(lReferral);
+            var lListed = Assert.Single(lService.List(46, aReferrerMemberId: lReferrer.Id));
+            Assert.Equal(new object[] { lSaleId, "Lead", 0, 0, 0 },
+                new object[] { lListed.SaleId, lListed.Status.ToString(), lListed.ReviewState, lListed.ReferrerPoints, lListed.ReferredPoints });
+        }
     }
 }
