@@ -332,5 +332,73 @@ namespace TorveNo.Tests
             Assert.Equal((2, 2, 7), (lOpened[lBirthday].Priority, lOpened[lBirthday].JourneyGroup, lOpened[lBirthday].EditedBy));
             Assert.Equal((0, 1), (lOpened[lWelcome].Priority, lOpened[lWelcome].JourneyGroup));
         }
+
+        [Fact]
+        public void DefaultBadges_AreReadBackWithTheirRuleTypes()
+        {
+            var lService = new Drabezo.TorveNo.BusinessLayer.Engagement.EngagementService(mUser);
+            lService.EnsureDefaultBadges("Tests");
+
+            // The defaults (owner 0) as club 42 sees them; badges saved by other jobs get a custom_ code.
+            var lRules = lService.GetBadges(42, true).Where(b => b.OwnerId == 0 && !b.Code.StartsWith("custom_")).ToDictionary(b => b.Code, b => b.RuleType);
+            Assert.Equal(14, lRules.Count);
+            Assert.Equal(new[] { "VisitsTotal", "StreakLength", "FirstReservation", "ReferralsConverted", "MemberYears" },
+                new[] { "visits_500", "streak_4", "first_class", "referral_1", "years_5" }.Select(c => lRules[c].ToString()));
+        }
+
+        [Fact]
+        public void BuddyPassSettingsOfASubscription_AreSavedAndReadBack()
+        {
+            int lSubId = Insert("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, vat, max_visits, turncard_type, owner_id) VALUES ('Buddy year', 1, '4', 300, 1, 21, 0, 0, '42')");
+            var lService = new Drabezo.TorveNo.BusinessLayer.Engagement.BuddyPassService(mUser);
+            lService.SaveSubSettings(new Drabezo.TorveNo.BusinessLayer.Engagement.SubBuddySettings
+            {
+                SubId = lSubId, Passes = 3, Period = Drabezo.TorveNo.BusinessLayer.Engagement.BuddyPassPeriod.Year, AccessLevel = 2, TogetherRequired = true
+            }, "Tests");
+
+            var lSettings = lService.GetSubSettings(lSubId);
+            Assert.Equal(new object[] { 3, "Year", 2, true }, new object[] { lSettings.Passes, lSettings.Period.ToString(), lSettings.AccessLevel, lSettings.TogetherRequired });
+        }
+
+        [Fact]
+        public void FormCreatedAndPublished_IsReadBackWithItsVersion()
+        {
+            var lStore = new Drabezo.TorveNo.BusinessLayer.Forms.FormStore(mUser);
+            var lForm = lStore.Create(46, "Intake", "nl", "{\"questions\":[]}", "{}", 7);
+            Assert.NotNull(lForm);
+
+            var lVersion = lStore.Publish(46, lForm.FormId, 7);
+            Assert.Equal(new object[] { 1, DateTime.Today, 7 }, new object[] { lVersion.VersionNo, lVersion.PublishedOn.Date, lVersion.PublishedBy });
+            var lPublished = lStore.Get(46, lForm.FormId);
+            Assert.Equal(new object[] { lVersion.VersionId, "Published" }, new object[] { lPublished.PublishedVersionId, lPublished.Status.ToString() });
+        }
+
+        [Fact]
+        public void FormInviteSentAndReminded_IsListedWithItsCount()
+        {
+            int lFormId = Insert("INSERT INTO Forms.STFORM (owner_id, public_id, name, status, draft_revision) VALUES (46, 'inv46', 'Survey', 1, 1)");
+            var lStore = new Drabezo.TorveNo.BusinessLayer.Forms.FormStore(mUser);
+            lStore.RecordInvite("inv46", 1, 4601);
+            var lSent = Assert.Single(lStore.Invites(46, lFormId));
+            Assert.Equal(new object[] { 4601, DateTime.Today, 0 }, new object[] { lSent.PersonId, lSent.SentOn.Date, lSent.ReminderCount });
+
+            lStore.MarkReminded(lSent.InviteId);
+            Assert.Equal(1, Assert.Single(lStore.Invites(46, lFormId)).ReminderCount);
+        }
+
+        [Fact]
+        public void ReferralAddedByStaffForALead_IsListed()
+        {
+            Member lReferrer = AddMember("Rob", "Referrer");
+            int lSaleId = Insert("INSERT INTO Sales.STSALE (firstname, lastname, owner_id) VALUES ('Fien', 'Friend', 46)");
+            var lService = new Drabezo.TorveNo.BusinessLayer.Engagement.ReferralService(mUser);
+
+            // "Toevoegen via derden": the admin names the referrer of the lead.
+            var lReferral = lService.AttachLead(lSaleId, null, Drabezo.TorveNo.BusinessLayer.Engagement.ReferralChannel.Staff, 46, null, lReferrer.Id);
+            Assert.NotNull(lReferral);
+            var lListed = Assert.Single(lService.List(46, aReferrerMemberId: lReferrer.Id));
+            Assert.Equal(new object[] { lSaleId, "Lead", 0, 0, 0 },
+                new object[] { lListed.SaleId, lListed.Status.ToString(), lListed.ReviewState, lListed.ReferrerPoints, lListed.ReferredPoints });
+        }
     }
 }
