@@ -912,7 +912,7 @@ CREATE TABLE [General].[STCHECKINPARTNER] (
     [deleted_by] nvarchar(250) NULL,
     [deleted_on] datetime NULL,
     [owner_id] int NULL,
-    [partner_club_nr] nvarchar(250) NULL,
+    [partner_club_nr] int NULL,
     [partner_name] nvarchar(250) NULL,
     [partner_url] nvarchar(250) NULL,
     [visit_fee] decimal(18, 2) NULL
@@ -928,7 +928,7 @@ CREATE TABLE [General].[STLOGGING] (
 );
 
 CREATE TABLE [General].[STSHORTLINK] (
-    [channel] nvarchar(250) NULL,
+    [channel] tinyint NULL,
     [code] nvarchar(100) NOT NULL PRIMARY KEY,
     [created_by] nvarchar(250) NULL,
     [created_on] datetime NULL DEFAULT (getdate()),
@@ -940,7 +940,7 @@ CREATE TABLE [General].[STSHORTLINK] (
     [module] nvarchar(250) NULL,
     [owner_id] int NULL,
     [subject_id] int NULL,
-    [subject_type] nvarchar(250) NULL,
+    [subject_type] tinyint NULL,
     [target_url] nvarchar(250) NULL
 );
 

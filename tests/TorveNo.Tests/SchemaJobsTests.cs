@@ -311,5 +311,18 @@ namespace TorveNo.Tests
             // The reservation keeps its class's group, which its messages' links are made from.
             Assert.Equal(lGroup, new Reservation(lUser, (int)lBooking).CalendarGroupId);
         }
+
+        [Fact]
+        public void PartnerClubCardScan_IsRefusedForAClosedPartner_AndNotForAnOpenOne()
+        {
+            const int lClub = 43;
+            var lPartners = new CheckInPartnerFactory(mUser);
+            lPartners.Add(new CheckInPartnerModel { OwnerId = lClub, PartnerClubNr = 4711, PartnerName = "Closed gym", AcceptTheirMembers = false }, "Desk");
+            lPartners.Add(new CheckInPartnerModel { OwnerId = lClub, PartnerClubNr = 4712, PartnerName = "Open gym" }, "Desk");
+
+            // CardScanRouter: a card of a partner club is checked against the partner before the outbound check-in.
+            Assert.NotNull(new CheckInPartnerFactory(mUser).Refusal(lClub, 4711));
+            Assert.Null(new CheckInPartnerFactory(mUser).Refusal(lClub, 4712));
+        }
     }
 }
