@@ -400,5 +400,18 @@ namespace TorveNo.Tests
             Assert.Equal(new object[] { lSaleId, "Lead", 0, 0, 0 },
                 new object[] { lListed.SaleId, lListed.Status.ToString(), lListed.ReviewState, lListed.ReferrerPoints, lListed.ReferredPoints });
         }
+
+        [Fact]
+        public void PartnerClubCardScan_IsRefusedForAClosedPartner_AndNotForAnOpenOne()
+        {
+            const int lClub = 43;
+            var lPartners = new CheckInPartnerFactory(mUser);
+            lPartners.Add(new CheckInPartnerModel { OwnerId = lClub, PartnerClubNr = 4711, PartnerName = "Closed gym", AcceptTheirMembers = false }, "Desk");
+            lPartners.Add(new CheckInPartnerModel { OwnerId = lClub, PartnerClubNr = 4712, PartnerName = "Open gym" }, "Desk");
+
+            // CardScanRouter: a card of a partner club is checked against the partner before the outbound check-in.
+            Assert.NotNull(new CheckInPartnerFactory(mUser).Refusal(lClub, 4711));
+            Assert.Null(new CheckInPartnerFactory(mUser).Refusal(lClub, 4712));
+        }
     }
 }
