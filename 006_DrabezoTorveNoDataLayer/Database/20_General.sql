@@ -935,13 +935,13 @@ CREATE TABLE [General].[STSHORTLINK] (
     [disabled] bit NULL DEFAULT (0),
     [expires_on] datetime NULL,
     [first_hit_on] datetime NULL,
-    [hit_count] int NULL,
+    [hit_count] int NULL DEFAULT (0),
     [last_hit_on] datetime NULL,
     [module] nvarchar(250) NULL,
     [owner_id] int NULL,
     [subject_id] int NULL,
     [subject_type] tinyint NULL,
-    [target_url] nvarchar(250) NULL
+    [target_url] nvarchar(2000) NULL
 );
 
 CREATE TABLE [General].[STSMSSENT] (

@@ -106,7 +106,7 @@ CREATE TABLE [Pos].[STINVOICE] (
     [credit_for_invoice_id] int NULL,
     [channel] nvarchar(250) NULL,
     [pdf] varbinary(max) NULL,
-    [draft_ref] nvarchar(250) NULL,
+    [draft_ref] int NULL,
     [level] int NULL,
     [reminder_level] int NULL,
     [reminder_status] int NULL,
@@ -670,27 +670,27 @@ CREATE TABLE [Pos].[STPOSITEMSTATUS] (
 
 CREATE TABLE [Pos].[STPRICESUBSIDY] (
     [subsidy_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [active] bit NULL DEFAULT (0),
-    [amount] decimal(18, 2) NULL,
+    [active] bit NULL DEFAULT (1),
+    [amount] decimal(18, 4) NULL,
     [changed_by] nvarchar(250) NULL,
     [changed_on] datetime NULL,
     [created_by] nvarchar(250) NULL,
     [created_on] datetime NULL DEFAULT (getdate()),
     [item_id] int NULL,
-    [item_kind] nvarchar(250) NULL,
-    [valid_from] datetime NULL
+    [item_kind] tinyint NULL,
+    [valid_from] date NULL
 );
 
 CREATE TABLE [Pos].[STPRICESUBSIDYLINE] (
     [line_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [amount] decimal(18, 2) NULL,
+    [amount] decimal(18, 4) NULL,
     [created_on] datetime NULL DEFAULT (getdate()),
     [pos_sequence_id] int NULL,
     [quantity] int NULL,
     [source_pos_sequence_id] int NULL,
     [subsidy_id] int NULL,
-    [unit_amount] decimal(18, 2) NULL,
-    [vat] decimal(18, 2) NULL
+    [unit_amount] decimal(18, 4) NULL,
+    [vat] decimal(5, 2) NULL
 );
 
 CREATE TABLE [Pos].[STSTOCK] (
