@@ -1,17 +1,18 @@
 -- Tables of the schema Planner: the columns the typed DataSets and the inline SQL of 004 and 006 use.
 
 CREATE TABLE [Planner].[STBOOKINGACCESSLOG] (
-    [save_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [log_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [save_id] uniqueidentifier NOT NULL,
     [logged_on] datetime NULL DEFAULT (getdate()),
     [emp_name] nvarchar(250) NULL,
     [screen] nvarchar(250) NULL,
-    [item_type] int NULL,
+    [item_type] tinyint NULL,
     [item_id] int NULL,
     [item_name] nvarchar(250) NULL,
-    [previous_state] nvarchar(250) NULL,
-    [new_state] nvarchar(250) NULL,
+    [previous_state] nvarchar(max) NULL,
+    [new_state] nvarchar(max) NULL,
     [impact_count] int NULL,
-    [undo_of] nvarchar(250) NULL,
+    [undo_of] uniqueidentifier NULL,
     [undone_on] datetime NULL,
     [undone_by] nvarchar(250) NULL
 );

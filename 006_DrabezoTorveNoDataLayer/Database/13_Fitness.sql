@@ -466,6 +466,6 @@ CREATE TABLE [Fitness].[STWORKOUTSESSIONSET] (
     [set_no] int NULL,
     [superset] int NULL,
     [weight_unit] nvarchar(250) NULL,
-    [per_side] nvarchar(250) NULL
+    [per_side] bit NULL
 );
 GO

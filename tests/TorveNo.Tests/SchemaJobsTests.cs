@@ -311,5 +311,50 @@ namespace TorveNo.Tests
             // The reservation keeps its class's group, which its messages' links are made from.
             Assert.Equal(lGroup, new Reservation(lUser, (int)lBooking).CalendarGroupId);
         }
+
+        [Fact]
+        public void CalendarAccessSavedInTheCalendarWindow_IsReadBackInTheAccessHistory()
+        {
+            const int lClub = 45;
+            int lSubId = Insert("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, vat, max_visits, turncard_type) VALUES ('Boxing month', 1, '3', 30, 1, 21, 0, 0)");
+            int lGroup = Insert("INSERT INTO Planner.STCALENDARGROUP (cal_group_description, owner_id) VALUES ('Boxing', @o)", "@o", lClub);
+
+            // CalendarGroupViewModel.Save: the calendar is limited to one subscription, booked up to a week ahead.
+            new CalendarGroup(new ConnectedUser(mConnectionString, "Tests"), lGroup) { ChangedBy = "Desk" }
+                .SetAccess(new[] { (lSubId, (int?)7, (int?)null, (int?)null, (int?)null, (int?)null) }, new (int, int?)[0]);
+
+            BookingAccessLogEntry lLine = Assert.Single(new BookingAccess(mUser).History(BookingAccessItemType.Calendar, lGroup));
+            Assert.Equal(new object[] { BookingAccessItemType.Calendar, lGroup, "Desk", true, null },
+                new object[] { lLine.ItemType, lLine.ItemId, lLine.Employee, lLine.CanUndo, lLine.UndoOf });
+            Assert.NotEqual(Guid.Empty, lLine.SaveId);
+            Assert.Empty(lLine.Previous.Subs);
+            Assert.Equal(7, Assert.Single(lLine.Current.Subs, s => s.SubId == lSubId).DaysUpfront);
+        }
+
+        [Fact]
+        public void ExerciseHistory_ReadsTheDoneSetsOfAWorkout_WithTheirPerSideFlag()
+        {
+            const int lClub = 45;
+            Member lMember = AddMember("Pieter", "Persides");
+            var lExercise = new Exercise(mUser) { Description = "Lunge" };
+            lExercise.Update();
+            int lSession = Convert.ToInt32(Sql("SELECT ISNULL(MAX(session_id), 0) + 1 FROM Fitness.STWORKOUTSESSION"));
+            Sql("INSERT INTO Fitness.STWORKOUTSESSION (session_id, member_id, owner_id, status, started_on, ended_on, scheme_description, day_description) VALUES (@s, @m, @o, 'COMPLETED', @d, @d, 'Legs', 'Day 1')",
+                "@s", lSession, "@m", lMember.Id, "@o", lClub, "@d", DateTime.Today.AddHours(9));
+            int Set(int aSetNo) => Insert("INSERT INTO Fitness.STWORKOUTSESSIONSET (session_id, exercise_id, exercise_description, set_no, done, planned_type, actual_number, rep_unit, actual_weight, weight_unit) VALUES (@s, @x, 'Lunge', @n, 1, 'N', 10, 'reps', 20, 'kg')",
+                "@s", lSession, "@x", lExercise.Id, "@n", aSetNo);
+            int lFirst = Set(1);
+            Set(2);
+            // WorkoutSessions.InsertSets: the first set was done per side.
+            using (var lConnection = new SqlConnection(mConnectionString))
+            {
+                lConnection.Open();
+                Drabezo.TorveNo.DataLayer.DLWorkoutPerSide.SaveSessionSets(lConnection, lSession, new[] { (lFirst, 1) });
+            }
+
+            ExerciseHistorySession lWorkout = Assert.Single(ExerciseHistory.Get(mUser, lMember.Id, lExercise.Id));
+            Assert.Equal(new object[] { lSession, "Legs", "Day 1" }, new object[] { lWorkout.SessionId, lWorkout.Workout, lWorkout.Day });
+            Assert.Equal(new[] { (1, true, 10m, 20m), (2, false, 10m, 20m) }, lWorkout.Sets.Select(s => (s.SetNo, s.PerSide, s.Number.Value, s.Weight.Value)));
+        }
     }
 }
