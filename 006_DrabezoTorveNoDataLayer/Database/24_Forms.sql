@@ -45,7 +45,7 @@ CREATE TABLE [Forms].[STFORMEVENT] (
 CREATE TABLE [Forms].[STFORMFILE] (
     [file_id] char(32) NOT NULL PRIMARY KEY,
     [attached_on] datetime NULL,
-    [blob_path] nvarchar(250) NULL,
+    [blob_path] nvarchar(400) NULL,
     [content_type] nvarchar(250) NULL,
     [field_key] nvarchar(250) NULL,
     [file_name] nvarchar(250) NULL,
