@@ -563,7 +563,7 @@ CREATE TABLE [Member].[STMEMBERLOG] (
     [sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [subscription] nvarchar(250) NULL,
     [visit_date] datetime NULL,
-    [visit_day] int NULL,
+    [visit_day] date NULL,
     [reservation_id] int NULL,
     [badge] nvarchar(250) NULL,
     [closed] bit NOT NULL DEFAULT ((0))
@@ -832,7 +832,7 @@ CREATE TABLE [Member].[STMEMBERSET] (
     [booking_group_id] uniqueidentifier NULL,
     [print_ticket] nvarchar(250) NULL,
     [group] int NULL,
-    [visits_returned] nvarchar(250) NULL,
+    [visits_returned] int NULL,
     [plan_set_id] int NULL,
     [languages_at_booking] nvarchar(250) NULL,
     [level_at_booking] nvarchar(250) NULL,

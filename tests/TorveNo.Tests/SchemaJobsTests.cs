@@ -311,5 +311,25 @@ namespace TorveNo.Tests
             // The reservation keeps its class's group, which its messages' links are made from.
             Assert.Equal(lGroup, new Reservation(lUser, (int)lBooking).CalendarGroupId);
         }
+
+        [Fact]
+        public void ReservationCancelledWithoutRefund_ReadsBackItsVisitsReturned()
+        {
+            const int lClub = 44;
+            int lGroup = Insert("INSERT INTO Planner.STCALENDARGROUP (cal_group_description, owner_id, substract_visit_immediate) VALUES ('Spinning', @o, 1)", "@o", lClub);
+            DateTime lStart = DateTime.Today.AddDays(4).AddHours(19);
+            int lCalId = Insert("INSERT INTO Planner.STCALENDAR (cal_description, description, cal_group_id, start_date, stop_date, max_items, owner_id, room_id, plan_set_id) VALUES ('Spinning', 'Spinning', @g, @s, @e, 10, @o, 0, '')",
+                "@g", lGroup, "@s", lStart, "@e", lStart.AddHours(1), "@o", lClub);
+            Member lMember = AddMember("Vera", "Visits");
+            // A booking that took one visit when it was made.
+            int lBooking = Insert("INSERT INTO Member.STMEMBERSET (member_id, name, quantity, cal_id, cal_group_id, visits_used, owner_id) VALUES (@m, 'Vera Visits', 1, @c, @g, 1, @o)",
+                "@m", lMember.Id, "@c", lCalId, "@g", lGroup, "@o", lClub);
+
+            // Cancelled without refund: the visit stays used, which the reservation keeps as 0 visits returned.
+            var lUser = new ConnectedUser(mConnectionString, "Tests");
+            new Reservation(lUser, lBooking).Cancel("Desk", ReservationCancelRefundType.NeverRefund, false, false);
+
+            Assert.Equal(0, new CalendarItem(lUser, lCalId).Reservations.GetVisitsReturned()[lBooking]);
+        }
     }
 }
