@@ -563,7 +563,7 @@ CREATE TABLE [Member].[STMEMBERLOG] (
     [sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [subscription] nvarchar(250) NULL,
     [visit_date] datetime NULL,
-    [visit_day] date NULL,
+    [visit_day] AS CONVERT(date, [visit_date]),
     [reservation_id] int NULL,
     [badge] nvarchar(250) NULL,
     [closed] bit NOT NULL DEFAULT ((0))

@@ -11,7 +11,7 @@ namespace SqlServerStandIn
     {
         static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 
-        void Fn(string name, Func<object[], object> f) => _db.CreateFunction<object>(name, args => Null(f(args.Select(a => a is DBNull ? null : a).ToArray())), false);
+        void Fn(string name, Func<object[], object> f, bool deterministic = false) => _db.CreateFunction<object>(name, args => Null(f(args.Select(a => a is DBNull ? null : a).ToArray())), deterministic);
         static object Null(object v) => v is DBNull ? null : v;
 
         void RegisterFunctions()
@@ -130,7 +130,7 @@ namespace SqlServerStandIn
                 string p = Part(S(a[0]));
                 return p == "month" ? d.Value.ToString("MMMM", Inv) : p == "weekday" ? d.Value.ToString("dddd", Inv) : DatePart(p, d.Value).ToString(Inv);
             });
-            Fn("tsql_convert", a => ConvertTo(S(a[0]), a[1], a[2], false));
+            Fn("tsql_convert", a => ConvertTo(S(a[0]), a[1], a[2], false), true);
             Fn("tsql_try_convert", a => ConvertTo(S(a[0]), a[1], a[2], true));
             Fn("object_id", a => a[0] == null ? null : ObjectId(S(a[0])));
             Fn("object_definition", a => ObjectDefinition(a[0]));
