@@ -131,7 +131,8 @@ CREATE TABLE [Planner].[STCALENDARGROUP] (
     [max_lead_bookings] int NULL,
     [web_booking_view] int NULL,
     [description] nvarchar(max) NULL,
-    [icon] nvarchar(250) NULL
+    [icon] nvarchar(250) NULL,
+    [locked] bit NULL
 );
 GO
 
@@ -251,29 +252,30 @@ CREATE TABLE [Planner].[STCALENDARLEVEL] (
 GO
 
 CREATE TABLE [Planner].[STCALENDARSPOT] (
-    [cal_id] int NULL,
-    [element_id] int NULL,
-    [state] nvarchar(250) NULL,
+    [cal_id] int NOT NULL,
+    [element_id] int NOT NULL,
+    [state] tinyint NULL,
     [member_id] int NULL,
-    [set_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [set_sequence_no] int NULL,
     [version_id] int NULL,
     [spot_number] nvarchar(250) NULL,
     [hold_expires_on] datetime NULL,
-    [assigned_by] nvarchar(250) NULL,
+    [assigned_by] tinyint NULL,
     [assigned_on] datetime NULL,
-    [changed_by] nvarchar(250) NULL
+    [changed_by] nvarchar(250) NULL,
+    PRIMARY KEY ([cal_id], [element_id])
 );
 GO
 
 CREATE TABLE [Planner].[STCALENDARSPOTHISTORY] (
     [cal_id] int NULL,
     [room_id] int NULL,
-    [set_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [set_sequence_no] int NULL,
     [member_id] int NULL,
     [element_id] int NULL,
     [spot_number] nvarchar(250) NULL,
-    [action] nvarchar(250) NULL,
-    [assigned_by] nvarchar(250) NULL,
+    [action] tinyint NULL,
+    [assigned_by] tinyint NULL,
     [created_on] datetime NULL DEFAULT (getdate()),
     [created_by] nvarchar(250) NULL
 );
@@ -307,9 +309,9 @@ CREATE TABLE [Planner].[STFLOORPLAN] (
     [owner_id] int NULL,
     [room_id] int NULL,
     [name] nvarchar(250) NULL,
-    [fill_order] int NULL,
-    [draft_layout] nvarchar(250) NULL,
-    [draft_revision] nvarchar(250) NULL,
+    [fill_order] tinyint NULL,
+    [draft_layout] nvarchar(max) NULL,
+    [draft_revision] int NULL,
     [created_on] datetime NULL DEFAULT (getdate()),
     [created_by] nvarchar(250) NULL,
     [changed_on] datetime NULL,
@@ -324,7 +326,7 @@ CREATE TABLE [Planner].[STFLOORPLANVERSION] (
     [version_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [floorplan_id] int NULL,
     [version_no] int NULL,
-    [layout] nvarchar(250) NULL,
+    [layout] nvarchar(max) NULL,
     [spot_count] int NULL,
     [published_on] datetime NULL,
     [published_by] nvarchar(250) NULL

@@ -25,6 +25,8 @@ namespace SqlServerStandIn
         readonly HashSet<(int, int)> _active = new HashSet<(int, int)>();
         readonly HashSet<string> _cteNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         readonly List<string> _tablesInQuery = new List<string>();
+        // alias -> table, so a.col takes the type of a's column (null: the alias names two tables)
+        readonly Dictionary<string, string> _aliases = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         public Dictionary<string, string> VarSubstitutions;
         public Session Session;
 
@@ -264,6 +266,7 @@ namespace SqlServerStandIn
                         if (c.MultiPartIdentifier == null) return null;
                         var ids = c.MultiPartIdentifier.Identifiers;
                         string col = ids[ids.Count - 1].Value;
+                        if (ids.Count >= 2 && _aliases.TryGetValue(ids[ids.Count - 2].Value, out var at) && at != null && _engine.ColumnType(at, col) is SqlType aty) return aty;
                         foreach (var t in _tablesInQuery) { var ty = _engine.ColumnType(t, col); if (ty != null) return ty; }
                         return _engine.AnyColumnType(col);
                     }
@@ -433,6 +436,11 @@ namespace SqlServerStandIn
 
             public override void Visit(NamedTableReference node)
             {
+                if (node.Alias != null && node.SchemaObject.SchemaIdentifier != null)
+                {
+                    string table = _t._engine.ResolveName(node.SchemaObject.SchemaIdentifier.Value, node.SchemaObject.BaseIdentifier.Value);
+                    _t._aliases[node.Alias.Value] = _t._aliases.TryGetValue(node.Alias.Value, out var had) && had != table ? null : table;
+                }
                 _t.Add(node.FirstTokenIndex, node.LastTokenIndex, () =>
                 {
                     string name = _t.ObjectName(node.SchemaObject, out var exposed);

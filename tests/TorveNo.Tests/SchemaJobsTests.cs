@@ -458,5 +458,65 @@ namespace TorveNo.Tests
             Assert.Equal(new object[] { lSession, "Legs", "Day 1" }, new object[] { lWorkout.SessionId, lWorkout.Workout, lWorkout.Day });
             Assert.Equal(new[] { (1, true, 10m, 20m), (2, false, 10m, 20m) }, lWorkout.Sets.Select(s => (s.SetNo, s.PerSide, s.Number.Value, s.Weight.Value)));
         }
+
+        [Fact]
+        public void BookingOfTwoPlaces_InARoomWithAFloorPlan_GetsTwoSpots()
+        {
+            const int lClub = 47;
+            int lRoom = Insert("INSERT INTO Planner.STROOM (room_name, owner_id) VALUES ('Reformer studio', @o)", "@o", lClub);
+            string lLayout = Drabezo.TorveNo.BusinessLayer.Spots.FloorPlanStore.Template("reformer8").ToJson();
+            int lPlan = Insert("INSERT INTO Planner.STFLOORPLAN (owner_id, room_id, name, fill_order, draft_layout, draft_revision) VALUES (@o, @r, 'Reformers', 0, @l, 1)", "@o", lClub, "@r", lRoom, "@l", lLayout);
+            int lVersion = Insert("INSERT INTO Planner.STFLOORPLANVERSION (floorplan_id, version_no, layout, spot_count, published_on, published_by) VALUES (@p, 1, @l, 8, GETDATE(), 'Coach')", "@p", lPlan, "@l", lLayout);
+            Sql("UPDATE Planner.STFLOORPLAN SET current_version_id = @v WHERE floorplan_id = @p", "@v", lVersion, "@p", lPlan);
+            Sql("INSERT INTO Planner.STSET (set_id, cost_1, vat, revenue_id, use_subscription) VALUES ('REFORM47', 12.5, 21, 1, 1)");
+            // The class's spots are switched on (this also drops the cached plans, so the room's plan is found).
+            new Drabezo.TorveNo.BusinessLayer.Spots.FloorPlanStore(mUser).SaveSettings(new Drabezo.TorveNo.BusinessLayer.Spots.ActivitySpotSettings { SetId = "REFORM47", Mode = Drabezo.TorveNo.BusinessLayer.Spots.SpotMode.Required }, "Desk");
+            int lSubId = Insert("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, vat, max_visits, turncard_type) VALUES ('Reformer month', 1, '3', 30, 1, 21, 0, 0)");
+            int lGroup = Insert("INSERT INTO Planner.STCALENDARGROUP (cal_group_description, max_reservations, days_upfront, owner_id) VALUES ('Reformer', 5, 7, @o)", "@o", lClub);
+            Sql("INSERT INTO Planner.STCALENDARGROUPACCESS (cal_group_id, sub_id) VALUES (@g, @s)", "@g", lGroup, "@s", lSubId);
+            DateTime lStart = DateTime.Today.AddDays(1).AddHours(18);
+            int lCalId = Insert("INSERT INTO Planner.STCALENDAR (cal_description, description, cal_group_id, start_date, stop_date, max_items, owner_id, room_id, plan_set_id) VALUES ('Reformer', 'Reformer', @g, @s, @e, 8, @o, @r, 'REFORM47')",
+                "@g", lGroup, "@s", lStart, "@e", lStart.AddHours(1), "@o", lClub, "@r", lRoom);
+            Member lMember = AddMember("Rena", "Reformer");
+            var lAdd = lMember.Subscriptions.AddSubscription(lSubId, 1, 30m, new MemberOptions(0), 0, DateTime.Today, DateTime.Today.AddMonths(1), "", "", 1, "tests", false, null, -1, -1);
+            Assert.True(lAdd.ReturnCode == ReturnCodes.Success, lAdd.Message);
+
+            // Club Check-In books two places; each gets its spot, and the booking's mails name them (Reservation.ReplaceSpotSuperlinks).
+            ReturnModel lBooked = lMember.Reservations.Add(lCalId, 2, LogType.ClientDisplay, "Club Check-In");
+            Assert.True(lBooked.ReturnCode == ReturnCodes.OK, lBooked.ReturnCode + " " + lBooked.Message);
+            int lBookingId = Convert.ToInt32(Sql("SELECT MAX(set_sequence_no) FROM Member.STMEMBERSET WHERE member_id = @m AND cal_id = @c", "@m", lMember.Id, "@c", lCalId));
+            Assert.Equal("2, 3", new Drabezo.TorveNo.BusinessLayer.Spots.SpotEngine(mUser).SpotNumberText(lBookingId));
+        }
+
+        [Fact]
+        public void FillBoost_LoadsAnUpcomingClassOfAVisibleCalendar_AsBookable()
+        {
+            const int lClub = 47;
+            int lGroup = Insert("INSERT INTO Planner.STCALENDARGROUP (cal_group_description, owner_id, visible_web) VALUES ('Boost yoga', @o, 1)", "@o", lClub);
+            DateTime lStart = DateTime.Today.AddDays(2).AddHours(9);
+            int lCalId = Insert("INSERT INTO Planner.STCALENDAR (cal_description, description, cal_group_id, start_date, stop_date, max_items, owner_id, room_id, plan_set_id) VALUES ('Boost yoga', 'Boost yoga', @g, @s, @e, 12, @o, 0, '')",
+                "@g", lGroup, "@s", lStart, "@e", lStart.AddHours(1), "@o", lClub);
+
+            var lClasses = new Drabezo.TorveNo.BusinessLayer.Automation.FillBoostEngine(mUser).LoadClasses(lClub, DateTime.Now, DateTime.Now.AddDays(3));
+            var lClass = Assert.Single(lClasses, c => c.CalId == lCalId);
+            Assert.Equal(new object[] { lGroup, "Boost yoga", 12, 0, true, false }, new object[] { lClass.CalGroupId, lClass.Activity, lClass.Capacity, lClass.Booked, lClass.Bookable, lClass.Cancelled });
+        }
+
+        [Fact]
+        public void FloorPlanDraft_IsSavedAndPublished_AsTheRoomsCurrentPlan()
+        {
+            int lRoom = Insert("INSERT INTO Planner.STROOM (room_name, owner_id) VALUES ('Spin room', 47)");
+            var lStore = new Drabezo.TorveNo.BusinessLayer.Spots.FloorPlanStore(new ConnectedUser(mConnectionString, "Tests"));
+            int lPlanId = lStore.Create(lRoom, "Spin 30", "spin30", "Coach");
+            var lDraft = lStore.Get(lPlanId);
+
+            Assert.Equal(2, lStore.SaveDraft(lPlanId, lDraft.DraftLayout, "Spin 30", Drabezo.TorveNo.BusinessLayer.Spots.SpotFillOrder.Spread, lDraft.DraftRevision, "Coach"));
+            var lPublished = lStore.Publish(lPlanId, false, "Coach", "nl");
+            Assert.True(lPublished.Published);
+            var lPlan = lStore.Get(lPlanId);
+            Assert.Equal(new object[] { lPublished.VersionId, 1, 30, Drabezo.TorveNo.BusinessLayer.Spots.SpotFillOrder.Spread, false },
+                new object[] { lPlan.CurrentVersionId, lPlan.CurrentVersionNo, lPlan.CurrentSpotCount, lPlan.FillOrder, lPlan.HasUnpublishedChanges });
+            Assert.Equal(30, lStore.GetVersion(lPublished.VersionId).Parsed.BookableSpots.Count());
+        }
     }
 }
