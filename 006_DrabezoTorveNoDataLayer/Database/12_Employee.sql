@@ -213,9 +213,10 @@ CREATE TABLE [Employee].[STEMPHISTORY] (
 GO
 
 CREATE TABLE [Employee].[STEMPLANG] (
-    [emp_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    [lang_code] nvarchar(250) NULL,
-    [sort_order] int NULL
+    [emp_id] int NOT NULL,
+    [lang_code] varchar(3) NOT NULL,
+    [sort_order] int NULL,
+    PRIMARY KEY ([emp_id], [lang_code])
 );
 GO
 

@@ -2,7 +2,7 @@
 
 CREATE TABLE [Fitness].[STAIWORKOUTDRAFT] (
     [memberscheme_id] int NULL,
-    [program_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [program_sequence_no] int NULL,
     [input_json] nvarchar(max) NULL,
     [model] nvarchar(250) NULL,
     [model_version] nvarchar(250) NULL,
@@ -151,7 +151,7 @@ CREATE TABLE [Fitness].[STMEMBERRECORD] (
     [metric] nvarchar(250) NULL,
     [owner_id] int NULL,
     [previous_value] decimal(18, 4) NULL,
-    [record_id] int NULL,
+    [record_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [session_id] int NULL,
     [value] decimal(18, 4) NULL
 );
@@ -283,6 +283,14 @@ CREATE TABLE [Fitness].[STMEMBERSCHEMEEXERCISE] (
     [exercise_sequence] int NULL,
     [num] nvarchar(250) NULL,
     [ti] nvarchar(250) NULL,
+    [per_side] bit NULL,
+    [per_side_2] bit NULL,
+    [per_side_3] bit NULL,
+    [per_side_4] bit NULL,
+    [per_side_5] bit NULL,
+    [per_side_6] bit NULL,
+    [per_side_7] bit NULL,
+    [per_side_8] bit NULL,
     PRIMARY KEY ([memberscheme_id], [exercise_sequence_no], [program_sequence_no])
 );
 GO
@@ -399,6 +407,14 @@ CREATE TABLE [Fitness].[STSCHEMEEXERCISE] (
     [sequence_] nvarchar(250) NULL,
     [nu] nvarchar(250) NULL,
     [superset_r] nvarchar(250) NULL,
+    [per_side] bit NULL,
+    [per_side_2] bit NULL,
+    [per_side_3] bit NULL,
+    [per_side_4] bit NULL,
+    [per_side_5] bit NULL,
+    [per_side_6] bit NULL,
+    [per_side_7] bit NULL,
+    [per_side_8] bit NULL,
     PRIMARY KEY ([scheme_id], [sequence_no], [program_sequence_no])
 );
 GO
@@ -433,10 +449,10 @@ CREATE TABLE [Fitness].[STWORKOUTSESSION] (
     [memberscheme_id] int NULL,
     [note] nvarchar(max) NULL,
     [owner_id] int NULL,
-    [program_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [program_sequence_no] int NULL,
     [rpe] int NULL,
     [scheme_description] nvarchar(max) NULL,
-    [session_id] int NULL,
+    [session_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
     [sets_done] int NULL,
     [sets_planned] int NULL,
     [started_on] datetime NULL,
@@ -455,17 +471,18 @@ CREATE TABLE [Fitness].[STWORKOUTSESSIONSET] (
     [done] bit NOT NULL DEFAULT ((0)),
     [exercise_description] nvarchar(max) NULL,
     [exercise_id] int NULL,
-    [exercise_sequence_no] int IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    [exercise_sequence_no] int NOT NULL,
     [planned_number] nvarchar(250) NULL,
     [planned_repeat] int NULL,
     [planned_rest_sec] int NULL,
     [planned_type] nvarchar(250) NULL,
     [planned_weight] decimal(18, 4) NULL,
     [rep_unit] nvarchar(250) NULL,
-    [session_id] int NULL,
-    [set_no] int NULL,
+    [session_id] int NOT NULL,
+    [set_no] int NOT NULL,
     [superset] int NULL,
     [weight_unit] nvarchar(250) NULL,
-    [per_side] bit NULL
+    [per_side] bit NULL,
+    PRIMARY KEY ([session_id], [exercise_sequence_no], [set_no])
 );
 GO

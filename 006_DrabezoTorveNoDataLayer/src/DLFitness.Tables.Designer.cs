@@ -11372,9 +11372,9 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STWORKOUTSESSIONRow FindByprogram_sequence_no(int program_sequence_no) {
+            public STWORKOUTSESSIONRow FindBysession_id(int session_id) {
                 return ((STWORKOUTSESSIONRow)(this.Rows.Find(new object[] {
-                            program_sequence_no})));
+                            session_id})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -11466,12 +11466,12 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnsince = new global::System.Data.DataColumn("since", typeof(global::System.DateTime), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnsince);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnprogram_sequence_no}, true));
-                this.columnprogram_sequence_no.AutoIncrement = true;
-                this.columnprogram_sequence_no.AutoIncrementSeed = -1;
-                this.columnprogram_sequence_no.AutoIncrementStep = -1;
-                this.columnprogram_sequence_no.AllowDBNull = false;
-                this.columnprogram_sequence_no.Unique = true;
+                            this.columnsession_id}, true));
+                this.columnsession_id.AutoIncrement = true;
+                this.columnsession_id.AutoIncrementSeed = -1;
+                this.columnsession_id.AutoIncrementStep = -1;
+                this.columnsession_id.AllowDBNull = false;
+                this.columnsession_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -12261,9 +12261,11 @@ namespace Drabezo.TorveNo.DataLayer {
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STWORKOUTSESSIONSETRow FindByexercise_sequence_no(int exercise_sequence_no) {
+            public STWORKOUTSESSIONSETRow FindBysession_idexercise_sequence_noset_no(int session_id, int exercise_sequence_no, int set_no) {
                 return ((STWORKOUTSESSIONSETRow)(this.Rows.Find(new object[] {
-                            exercise_sequence_no})));
+                            session_id,
+                            exercise_sequence_no,
+                            set_no})));
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -12340,12 +12342,12 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnweight_unit = new global::System.Data.DataColumn("weight_unit", typeof(string), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnweight_unit);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
-                            this.columnexercise_sequence_no}, true));
-                this.columnexercise_sequence_no.AutoIncrement = true;
-                this.columnexercise_sequence_no.AutoIncrementSeed = -1;
-                this.columnexercise_sequence_no.AutoIncrementStep = -1;
+                            this.columnsession_id,
+                            this.columnexercise_sequence_no,
+                            this.columnset_no}, true));
+                this.columnsession_id.AllowDBNull = false;
                 this.columnexercise_sequence_no.AllowDBNull = false;
-                this.columnexercise_sequence_no.Unique = true;
+                this.columnset_no.AllowDBNull = false;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -13430,6 +13432,13 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnsession_id);
                 this.columnvalue = new global::System.Data.DataColumn("value", typeof(decimal), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnvalue);
+                this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
+                            this.columnrecord_id}, true));
+                this.columnrecord_id.AutoIncrement = true;
+                this.columnrecord_id.AutoIncrementSeed = -1;
+                this.columnrecord_id.AutoIncrementStep = -1;
+                this.columnrecord_id.AllowDBNull = false;
+                this.columnrecord_id.Unique = true;
             }
 
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

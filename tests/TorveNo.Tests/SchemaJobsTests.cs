@@ -440,23 +440,75 @@ namespace TorveNo.Tests
             Member lMember = AddMember("Pieter", "Persides");
             var lExercise = new Exercise(mUser) { Description = "Lunge" };
             lExercise.Update();
-            int lSession = Convert.ToInt32(Sql("SELECT ISNULL(MAX(session_id), 0) + 1 FROM Fitness.STWORKOUTSESSION"));
-            Sql("INSERT INTO Fitness.STWORKOUTSESSION (session_id, member_id, owner_id, status, started_on, ended_on, scheme_description, day_description) VALUES (@s, @m, @o, 'COMPLETED', @d, @d, 'Legs', 'Day 1')",
-                "@s", lSession, "@m", lMember.Id, "@o", lClub, "@d", DateTime.Today.AddHours(9));
-            int Set(int aSetNo) => Insert("INSERT INTO Fitness.STWORKOUTSESSIONSET (session_id, exercise_id, exercise_description, set_no, done, planned_type, actual_number, rep_unit, actual_weight, weight_unit) VALUES (@s, @x, 'Lunge', @n, 1, 'N', 10, 'reps', 20, 'kg')",
+            int lSession = Insert("INSERT INTO Fitness.STWORKOUTSESSION (member_id, owner_id, status, started_on, ended_on, scheme_description, day_description) VALUES (@m, @o, 'COMPLETED', @d, @d, 'Legs', 'Day 1')",
+                "@m", lMember.Id, "@o", lClub, "@d", DateTime.Today.AddHours(9));
+            void Set(int aSetNo) => Sql("INSERT INTO Fitness.STWORKOUTSESSIONSET (session_id, exercise_sequence_no, exercise_id, exercise_description, set_no, done, planned_type, actual_number, rep_unit, actual_weight, weight_unit) VALUES (@s, 1, @x, 'Lunge', @n, 1, 'N', 10, 'reps', 20, 'kg')",
                 "@s", lSession, "@x", lExercise.Id, "@n", aSetNo);
-            int lFirst = Set(1);
+            Set(1);
             Set(2);
             // WorkoutSessions.InsertSets: the first set was done per side.
             using (var lConnection = new SqlConnection(mConnectionString))
             {
                 lConnection.Open();
-                Drabezo.TorveNo.DataLayer.DLWorkoutPerSide.SaveSessionSets(lConnection, lSession, new[] { (lFirst, 1) });
+                Drabezo.TorveNo.DataLayer.DLWorkoutPerSide.SaveSessionSets(lConnection, lSession, new[] { (1, 1) });
             }
 
             ExerciseHistorySession lWorkout = Assert.Single(ExerciseHistory.Get(mUser, lMember.Id, lExercise.Id));
             Assert.Equal(new object[] { lSession, "Legs", "Day 1" }, new object[] { lWorkout.SessionId, lWorkout.Workout, lWorkout.Day });
             Assert.Equal(new[] { (1, true, 10m, 20m), (2, false, 10m, 20m) }, lWorkout.Sets.Select(s => (s.SetNo, s.PerSide, s.Number.Value, s.Weight.Value)));
+        }
+
+        [Fact]
+        public void CompletedWorkoutLogged_IsFoundAgainByItsKey_WithItsSetsAndTheirPerSideFlag()
+        {
+            const int lClub = 48;
+            Member lMember = AddMember("Wout", "Workout");
+            var lExercise = new Exercise(mUser) { Description = "Step-up" };
+            lExercise.Update();
+            WorkoutSessionSet Set(int aSetNo, bool aPerSide) => new WorkoutSessionSet { ExerciseSequenceNo = 1, ExerciseId = lExercise.Id,
+                ExerciseDescription = "Step-up", SetNo = aSetNo, ActualNumber = 10, ActualWeight = 20, Done = true, PerSide = aPerSide };
+            DateTime lStart = DateTime.Today.AddDays(-1).AddHours(9);
+
+            var lSessions = new WorkoutSessions(mUser);
+            LogSessionResult lLogged = lSessions.LogCompletedSession(lMember.Id, lClub, null, "Legs", 2, "Day 2", lStart, lStart.AddMinutes(40), 7, "",
+                new[] { Set(1, true), Set(2, false) }.ToList(), "session-48");
+
+            MemberRecord lRecord = Assert.Single(lLogged.NewRecords);
+            Assert.Equal(("maxWeightKg", 20m, 10m, true, lLogged.Session.SessionId), (lRecord.Metric, lRecord.Value, lRecord.Reps.Value, lRecord.PerSide, lRecord.SessionId.Value));
+            Assert.True(lRecord.RecordId > 0);
+            WorkoutSession lFound = lSessions.FindByIdempotencyKey(lMember.Id, "session-48");
+            Assert.Equal(new object[] { lLogged.Session.SessionId, 2, "Day 2", 2 }, new object[] { lFound.SessionId, lFound.ProgramSequenceNo, lFound.DayDescription, lFound.SetsDone });
+            ExerciseHistorySession lRead = Assert.Single(ExerciseHistory.Get(mUser, lMember.Id, lExercise.Id));
+            Assert.Equal(lFound.SessionId, lRead.SessionId);
+            Assert.Equal(new[] { (1, true), (2, false) }, lRead.Sets.Select(s => (s.SetNo, s.PerSide)));
+        }
+
+        [Fact]
+        public void PerSideFlagsOfAnExercise_AreSavedAndReadBack_InAWorkoutAndInAMembersCopy()
+        {
+            var lExercise = new Exercise(mUser) { Description = "Single-leg press" };
+            lExercise.Update();
+            var lScheme = new Scheme(mUser) { Description = "One side", OwnerId = 48 };
+            lScheme.Update();
+            var lTemplate = new SchemeExercises(mUser, lScheme.Id);
+            lTemplate.AddExercise(lExercise.Id, 1, aSets: new int?[] { 3, 3 }.ToList(), aPerSideList: new[] { false, true }.ToList());
+            lTemplate.Update();
+            int lMemberScheme = new MemberSchemes(mUser, AddMember("Sid", "Sides").Id).AddScheme(lScheme.Id, "tests");
+            var lCopy = new MemberSchemeExercises(mUser, lMemberScheme);
+            lCopy.Single().set_PerSide(1, true);
+            lCopy.Update();
+
+            Assert.Equal(new[] { false, true, false, false, false, false, false, false }, new SchemeExercises(mUser, lScheme.Id).GetList.Single().PerSideList);
+            Assert.Equal(new[] { true, true, false, false, false, false, false, false }, new MemberSchemeExercises(mUser, lMemberScheme).Single().PerSideList);
+        }
+
+        [Fact]
+        public void ClassLanguagesOfACoach_AreSavedAndReadBackInTheirOrder()
+        {
+            int lCoach = Insert("INSERT INTO Employee.STEMP (name, firstname, home_owner_id) VALUES ('Lang', 'Lena', @o)", "@o", 48);
+            new Drabezo.TorveNo.BusinessLayer.ClassLanguages.ClassLanguageStore(mUser).SaveEmployeeLanguages(lCoach, new[] { "fr", "en" });
+
+            Assert.Equal(new[] { "FR", "EN" }, new Drabezo.TorveNo.BusinessLayer.ClassLanguages.ClassLanguageStore(mUser).EmployeeLanguages(lCoach));
         }
     }
 }
