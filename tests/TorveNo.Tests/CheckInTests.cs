@@ -330,5 +330,21 @@ namespace TorveNo.Tests
             lSecond.Reservations.DeleteFromWaitList(lWaitId, ReservationDeleteSource.Desktop);
             Assert.Equal(0, Convert.ToInt32(Sql("SELECT COUNT(*) FROM Member.STMEMBERSETWAIT WHERE member_id = @m AND cal_id = @c", "@m", lSecond.Id, "@c", lCalId)));
         }
+
+        [Fact]
+        public void PartyCheck_CountsTheHostWhoEnteredToday_AsNeedingAPlace()
+        {
+            Sql("INSERT INTO General.STPARAMETER (name, value, owner_id) VALUES (@n, '1', 0)", "@n", CheckinAccessCheck.Parameter);
+            Member lHost = AddMember("Hanna", "Host");
+            Member lFriend = AddMember("Fred", "Friend");
+            GiveSubscription(lHost, AddSubscriptionType("Month", 1));
+            Assert.Equal(CheckInResultType.Success, CheckInAtGate(lHost.Id));
+
+            // 005 CheckinFlow.Run: the desk checks the party (host and friend) against today's access places.
+            CheckinAccessCheck lAccess = CheckinAccessCheck.For(mUser, lHost.Id, new[] { lFriend.Id });
+            Sql("DELETE FROM General.STPARAMETER WHERE name = @n", "@n", CheckinAccessCheck.Parameter);
+            Assert.Equal(new[] { lHost.Id }, lAccess.EnteredToday);
+            Assert.Equal(2, lAccess.Shortfall(new[] { lFriend.Id }, new int[0]));
+        }
     }
 }
