@@ -346,5 +346,26 @@ namespace TorveNo.Tests
             Assert.Equal(new[] { lHost.Id }, lAccess.EnteredToday);
             Assert.Equal(2, lAccess.Shortfall(new[] { lFriend.Id }, new int[0]));
         }
+
+        [Fact]
+        public void ReservationTicket_ScannedTwiceAtTheDesk_IsAlreadyCheckedInTheSecondTime()
+        {
+            Member lMember = AddMember("Tina", "Ticket");
+            int lGroupId = (int)Sql("INSERT INTO Planner.STCALENDARGROUP (cal_group_description, max_reservations, owner_id) VALUES ('Spinning', 1, @o); SELECT CAST(SCOPE_IDENTITY() AS int)", "@o", mUser.CurrentClub.Id);
+            int lCalId = (int)Sql("INSERT INTO Planner.STCALENDAR (cal_description, description, cal_group_id, start_date, stop_date, max_items, owner_id, room_id, plan_set_id) VALUES ('Spinning', 'Spinning', @g, @s, @e, 10, @o, 0, ''); SELECT CAST(SCOPE_IDENTITY() AS int)",
+                "@g", lGroupId, "@s", DateTime.Now.AddMinutes(-10), "@e", DateTime.Now.AddMinutes(50), "@o", mUser.CurrentClub.Id);
+            int lSetId = (int)Sql("INSERT INTO Member.STMEMBERSET (member_id, quantity, cal_id, cal_group_id) VALUES (@m, 1, @c, @g); SELECT CAST(SCOPE_IDENTITY() AS int)", "@m", lMember.Id, "@c", lCalId, "@g", lGroupId);
+            string lTicket = new Reservation(mUser, lSetId).GetQrText(1);
+
+            // 005 ScannerDispatch -> MainWindow.ScanCheckInCode: the ticket's code, the desk's club and check-in point.
+            Func<CheckInResultType> lScan = () =>
+            {
+                CheckInProcessResult lOutcome = new CheckInProcessor(mUser).ProcessCheckin(mUser.CurrentClub, lTicket, mDisplay.Id, mUser.CurrentClub.Id, 0, 0, -1, "tests").Result;
+                Assert.True(lOutcome.IsSuccess, lOutcome.Error);
+                return lOutcome.Result.CheckInResultId;
+            };
+            Assert.Equal(CheckInResultType.Success, lScan());
+            Assert.Equal(CheckInResultType.AlreadyCheckedIn, lScan());
+        }
     }
 }
