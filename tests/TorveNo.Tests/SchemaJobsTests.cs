@@ -561,6 +561,9 @@ namespace TorveNo.Tests
             ExerciseHistorySession lRead = Assert.Single(ExerciseHistory.Get(mUser, lMember.Id, lExercise.Id));
             Assert.Equal(lFound.SessionId, lRead.SessionId);
             Assert.Equal(new[] { (1, true), (2, false) }, lRead.Sets.Select(s => (s.SetNo, s.PerSide)));
+            // The member's history holds the completed session since its day, and none since the day after.
+            Assert.Equal(lFound.SessionId, Assert.Single(lSessions.GetHistory(lMember.Id, lStart.Date)).SessionId);
+            Assert.Empty(lSessions.GetHistory(lMember.Id, lStart.Date.AddDays(1)));
         }
 
         [Fact]

@@ -335,7 +335,7 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLFitness.STWORKOUTSESSIONDataTable GetDataByMemberSchemeId(int member_scheme_id) {
             DLFitness.STWORKOUTSESSIONDataTable dataTable = new DLFitness.STWORKOUTSESSIONDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STWORKOUTSESSION WHERE ([member_scheme_id] = @member_scheme_id)", "@member_scheme_id", member_scheme_id));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STWORKOUTSESSION WHERE ([memberscheme_id] = @member_scheme_id)", "@member_scheme_id", member_scheme_id));
             return dataTable;
         }
 
@@ -343,7 +343,7 @@ namespace Drabezo.TorveNo.DataLayer.DLFitnessTableAdapters {
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual DLFitness.STWORKOUTSESSIONDataTable GetDataCompletedByMemberIdSince(int member_id, global::System.DateTime since) {
             DLFitness.STWORKOUTSESSIONDataTable dataTable = new DLFitness.STWORKOUTSESSIONDataTable();
-            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STWORKOUTSESSION WHERE ([member_id] = @member_id) AND ([since] = @since)", "@member_id", member_id, "@since", since));
+            this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Fitness.STWORKOUTSESSION WHERE ([member_id] = @member_id) AND ([status] = 'COMPLETED') AND ([started_on] >= @since)", "@member_id", member_id, "@since", since));
             return dataTable;
         }
 
