@@ -227,10 +227,12 @@ namespace ClubTablet.Base
                     LoaderService.Close();
                 }
 
-                // A new Closed handler is attached on every call; each one removes its own overlay
-                // and clears any effect on the window content.
-                loaderPopup.Closed += (s, e) =>
+                // A new Closed handler is attached on every call; each one detaches itself, removes
+                // its own overlay and clears any effect on the window content.
+                EventHandler onClosed = null;
+                onClosed = (s, e) =>
                 {
+                    loaderPopup.Closed -= onClosed;
                     overlay.Visibility = Visibility.Collapsed;
 
                     if (mainWindow.Content is Panel directContent)
@@ -249,10 +251,15 @@ namespace ClubTablet.Base
                         }
                     }
                 };
+                loaderPopup.Closed += onClosed;
             }
             catch (Exception ex)
             {
-                HandleGeneralError(ex, nameof(ShowLoading));
+                app?.AddDebugLog(ex.Message, System.Drawing.Color.Red, nameof(ShowLoading));
+                if (CurrentMainViewModel != null)
+                {
+                    CurrentMainViewModel.SetInformation(nameof(ShowLoading) + ": " + ex.Message, MessageType.Error);
+                }
             }
         }
 
