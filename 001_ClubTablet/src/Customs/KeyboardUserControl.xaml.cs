@@ -48,9 +48,8 @@ namespace ClubTablet.Customs
                 control.enterButton.Content = Convert.ToString(e.NewValue);
 
 
-                // EnterButtonContent is the content of both enter buttons after layout setup, so
-                // setting its Text is what shows on screen; the Content assignments above are
-                // replaced by it.
+                // EnterButtonContent is the content of the alphabetic enter button after layout
+                // setup, so its Text is kept in step with the new value as well.
                 control.EnterButtonContent.Text = Convert.ToString(e.NewValue);
             }
         }
@@ -186,8 +185,8 @@ namespace ClubTablet.Customs
 
 
         /// <summary>
-        /// Read only while the alphabetic layout is built, so changing it afterwards does not move
-        /// or show the enter key until the layout is rebuilt.
+        /// Read while the alphabetic layout is built; changing it rebuilds that layout so the
+        /// enter key and space key follow the new value.
         /// </summary>
         public bool ShowEnterButton
         {
@@ -195,6 +194,7 @@ namespace ClubTablet.Customs
             set
             {
                 _ShowEnterButton = value;
+                SetAlphabeticKeyboard();
             }
         }
         public bool IsEnterButtonBackgroundPrimary
@@ -328,6 +328,7 @@ namespace ClubTablet.Customs
                 AlphabeticKeyboard.Children.Add(spaceButton);
 
 
+                EnterButtonContent.Text = EnterButtonText;
                 EnterButton.Content = EnterButtonContent;
                 EnterButton.Focusable = true;
                 EnterButton.FontWeight = FontWeights.Medium;
@@ -336,8 +337,8 @@ namespace ClubTablet.Customs
                 Foreground = Brushes.White;
                 EnterButton.Margin = new Thickness(2);  // Optional: Add margin for buttons
                 EnterButton.BorderThickness = new Thickness(0);
-                // Handler is attached each time this runs, so calling the setup twice would raise
-                // Enter twice per tap.
+                // Handler is detached first, so rebuilding the layout keeps a single Enter per tap.
+                EnterButton.Click -= SaveButton_Click;
                 EnterButton.Click += SaveButton_Click;
                 // ShowEnterButton is false by default, so the enter key starts collapsed and space
                 // spans the full row.
@@ -498,7 +499,7 @@ namespace ClubTablet.Customs
                 var clearButton = CreateIconButton("/Resources/backspace.png", ClearButton_Click);
                 stackPanel.Children.Add(clearButton); // Add backspace icon button
 
-                enterButton.Content = EnterButtonContent;
+                enterButton.Content = EnterButtonText;
                 enterButton.Focusable = true;
                 enterButton.FontWeight = FontWeights.Medium;
                 enterButton.FontSize = fontSizeForButtons;
