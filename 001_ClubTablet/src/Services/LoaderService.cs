@@ -8,6 +8,7 @@ namespace ClubTablet.Services
     {
         private static Thread loaderThread;
         private static LoadingWindow loaderWindow;
+        private static readonly ManualResetEventSlim loaderReady = new ManualResetEventSlim(false);
 
         public static void Show()
         {
@@ -23,21 +24,25 @@ namespace ClubTablet.Services
                     ShowInTaskbar = true
                 };
                 loaderWindow.Show();
+                loaderReady.Set();
                 Dispatcher.Run();
             });
             loaderThread.SetApartmentState(ApartmentState.STA);
             loaderThread.IsBackground = true;
+            loaderReady.Reset();
             loaderThread.Start();
         }
         public static void Close()
         {
-            if (loaderWindow == null) return;
+            if (loaderThread == null) return;
+            loaderReady.Wait();
             // The window belongs to the loader thread, so it must be closed through that thread's
             // dispatcher.
             loaderWindow.Dispatcher.Invoke(() =>
             {
                 loaderWindow.Close();
             });
+            loaderWindow.Dispatcher.InvokeShutdown();
             loaderWindow = null;
             loaderThread = null;
         }
