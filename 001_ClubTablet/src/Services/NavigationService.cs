@@ -34,7 +34,7 @@ namespace ClubTablet.Services
             // source.
             if (_frame.Content != null && _frame.Source != pageUri)
             {
-                _backStack.Push(_frame.Source);
+                _backStack.Push(_frame.Source ?? _frame.Content);
             }
             _frame.Navigate(pageUri);
         }
@@ -46,7 +46,7 @@ namespace ClubTablet.Services
             {
                 if (_frame.Content != null && _frame.Source != pageUri)
                 {
-                    _backStack.Push(_frame.Source);
+                    _backStack.Push(_frame.Source ?? _frame.Content);
                 }
                 _frame.Navigate(pageUri);
             }
