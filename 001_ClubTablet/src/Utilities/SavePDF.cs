@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using Spire.Doc;
 using Spire.Doc.Documents;
@@ -52,10 +53,10 @@ namespace ClubTablet.Utilities
                     case ".doc":
                         DocConvert(filepath, member, path, sepa: false);
                         break;
-                    // A PDF is used as it is, with no bookmark filling. ExportAsPdf deletes this
-                    // source file after copying, so the input PDF is in effect moved.
+                    // A PDF is used as it is, with no bookmark filling. It is copied to the temp
+                    // path first, so ExportAsPdf deletes that copy and the template stays.
                     case ".pdf":
-                        path = filepath;
+                        File.Copy(filepath, path, true);
                         break;
                 }
                 string dataFolder = ClientFolders.DataFolder;
@@ -254,13 +255,12 @@ namespace ClubTablet.Utilities
                             // the fractional part of MemberId / 97. For example, 1234 / 97 =
                             // 12.7216..., and 0.7216 * 97 rounds to 70 = 1234 mod 97.
                             decimal orn = (decimal)mem.MemberId / 97;
-                            // Splitting on ',' and parsing "0," + digits both assume a culture
-                            // whose decimal separator is a comma. Under a culture that uses '.',
-                            // the split returns one element and the checksum stays 97.
-                            string[] daw = orn.ToString().Split(char.Parse(","));
+                            // The quotient is formatted and parsed with the invariant culture, so
+                            // the decimal separator is always '.'.
+                            string[] daw = orn.ToString(CultureInfo.InvariantCulture).Split(char.Parse("."));
                             if (daw.Length >= 2)
                             {
-                                checksum = Convert.ToInt32(double.Parse("0," + daw[1]) * 97.0);
+                                checksum = Convert.ToInt32(double.Parse("0." + daw[1], CultureInfo.InvariantCulture) * 97.0);
                             }
 
                             // Left-pads the id with zeros to ten digits so the 3/4/3 grouping
@@ -605,12 +605,12 @@ namespace ClubTablet.Utilities
 
 
                             // Same modulo-97 derivation as MEDEDELING, reusing the orn variable.
-                            // The same comma-culture dependence applies.
+                            // The same invariant-culture formatting applies.
                             orn = (decimal)mem.MemberId / 97;
-                            string[] divide = orn.ToString().Split(char.Parse(","));
+                            string[] divide = orn.ToString(CultureInfo.InvariantCulture).Split(char.Parse("."));
                             if (divide.Length >= 2)
                             {
-                                checksum2 = Convert.ToInt32(double.Parse("0," + divide[1]) * 97.0);
+                                checksum2 = Convert.ToInt32(double.Parse("0." + divide[1], CultureInfo.InvariantCulture) * 97.0);
                             }
 
                             while (memberexport2.Length < 10)
@@ -808,8 +808,8 @@ namespace ClubTablet.Utilities
         }
         /// <summary>
         /// Returns the trailing words that push source past length characters, followed by a space.
-        /// It returns "" when source fits. Each further word is appended after the previous one, so
-        /// with more than one word they come out in reverse order.
+        /// It returns "" when source fits. Each further word is placed before the previous one, so
+        /// the words keep their original order.
         /// </summary>
         static string ADDFormatstring(int length, string source)
         {
@@ -824,7 +824,7 @@ namespace ClubTablet.Utilities
 
                 while (fullstringcount > length)
                 {
-                    resultstring = resultstring + " " + splitstring.Last();
+                    resultstring = splitstring.Last() + " " + resultstring;
                     fullstringcount -= (splitstring.Last().Length + 1);
                     splitstring = splitstring.Take(splitstring.Count() - 1).ToArray();
                 }
