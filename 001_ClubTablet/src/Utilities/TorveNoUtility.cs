@@ -95,6 +95,16 @@ namespace ClubTablet.Utilities
         // CONNECTION
         public static bool Login(string connectionstring, Dispatcher dispatcher)
         {
+            // If problem with login, keep on trying until good connection
+            while (!TryLogin(connectionstring, dispatcher))
+            {
+                System.Threading.Thread.Sleep(5000);
+            }
+            return true;
+        }
+
+        private static bool TryLogin(string connectionstring, Dispatcher dispatcher)
+        {
             try
             {
                 user = new ConnectedUser(connectionstring, "Club Tablet");
@@ -113,7 +123,6 @@ namespace ClubTablet.Utilities
                         MyDialogViewModel.PromptDirect("Cannot connect to TorveNo", "ConnectionError", "", InputType.Ok);
                     }));
 
-                    Login(connectionstring, dispatcher);
                     return false;
                 }
                 isconnected = true;
@@ -125,9 +134,6 @@ namespace ClubTablet.Utilities
                 isconnected = false;
 
                 SqlConnection myconnectio = new SqlConnection(connectionstring);
-
-                // If problem with login, keep on trying until good connection
-                Login(connectionstring, dispatcher);
 
                 return false;
             }
