@@ -1111,6 +1111,7 @@ namespace ClubTablet.Utilities
                         // one included. A caller using a different name for the same message gets
                         // "Entry not found" in English.
                         case "TorvenoCannotConnect":
+                        case "TorvenoCannotConnectError":
                             return "Error: Cannot connect to TorveNo, Please notify an employee";
                         case "ConnectionError":
                             return "Error: Cannot connect to TorveNo, Internetproblem";
@@ -1203,12 +1204,11 @@ namespace ClubTablet.Utilities
                             return "Thank you for your time. Please select your payment method below.";
                         case "SelectPaymentType":
                             return "Thank you for your interest. Please select your payment method.";
-                        // Two stacked case labels share one return. C# allows this only when the
-                        // first label has no statements, so "ErrorCreateContract" and
-                        // "ContractEnd" both return the contract-error text in English. Inserting
-                        // a statement between them would be a compile error.
-                        case "ErrorCreateContract":
+                        // "ErrorCreateContract" returns the contract-error text in English, and
+                        // "ContractEnd" returns its own label.
                         case "ContractEnd":
+                            return "Contract end";
+                        case "ErrorCreateContract":
                             return "Error creating contract, please try again." + Environment.NewLine + "If the problem persists reboot the device and email to support@vendor.example.";
                         case "ErrorCreateSignature":
                             return "Error signing, please try again." + Environment.NewLine + "If the problem persists reboot the device and email to support@vendor.example.";
