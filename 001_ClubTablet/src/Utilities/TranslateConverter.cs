@@ -12,6 +12,8 @@ namespace ClubTablet.Utilities
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
+            if (value == null)
+                return string.Empty;
             return Translate.TranslateNow(value.ToString(), GlobalValues.GlobalLanguage);
         }
 
