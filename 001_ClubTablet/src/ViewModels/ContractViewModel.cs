@@ -279,7 +279,7 @@ namespace ClubTablet.ViewModels
             {
 
 
-                // AddImageToPDF reports its own failures with a dialog and still returns true, so
+                // AddImageToPDF reports its own failures with a dialog and returns false, so
                 // this catch only sees errors raised here, such as from the property setters.
                 signsucceeded = AddImageToPDF();
                 if (currentcontract.succeeded)
@@ -406,7 +406,7 @@ namespace ClubTablet.ViewModels
 
                     #region hidesign
 
-                    if (currentcontract != null)
+                    if (currentcontract != null && currentcontract.MemberSubscription != null)
                     {
                         string signedcontent = "";
                         string Htmlstring = "";
@@ -432,6 +432,7 @@ namespace ClubTablet.ViewModels
             {
                 MyDialogViewModel.Prompt(ClubTablet.Utilities.Translate.TranslateCodeBehind("ErrorCreateSignature", GlobalValues.GlobalLanguage), "", "", InputType.Ok, null, false);
                 WebViewerNavigate();
+                return false;
             }
             return true;
 
@@ -632,9 +633,9 @@ namespace ClubTablet.ViewModels
                     return;
                 }
 
-                // Stamps the PDF first, then moves on to the next contract or to payment.
+                // Stamps the PDF first, then, if that worked, moves on to the next contract or to payment.
                 Sign_Closing();
-                btnNext_Click();
+                if (signsucceeded) btnNext_Click();
             }
             catch (Exception e)
             {
@@ -666,7 +667,10 @@ namespace ClubTablet.ViewModels
                 pngImage.Frames.Add(BitmapFrame.Create(bmp));
                 MemoryStream ms2 = new MemoryStream();
                 pngImage.Save(ms2);
-                SignatureImg = new Bitmap(ms2);
+                using (Bitmap streamBitmap = new Bitmap(ms2))
+                {
+                    SignatureImg = new Bitmap(streamBitmap);
+                }
                 if (currentcontract.signatures != null)
                 {
                     // The canvas image always goes to the first signature of the contract.
