@@ -127,14 +127,27 @@ namespace ClubTablet.ViewModels
         {
             try
             {
-                // The confirmation prompt is shown and FinishFreeze runs straight after it,
-                // without reading the answer.
+                // The confirmation prompt is shown and FinishFreeze runs only once the answer
+                // is positive.
+                MyDialogViewModel.LastPromptvalue += FreezeConfirmed;
                 MyDialogViewModel.Prompt(Translate.TranslateCodeBehind("FreezeConfirm", GlobalValues.GlobalLanguage), Translate.TranslateCodeBehind("Confirmation", GlobalValues.GlobalLanguage), "", InputType.OkNok, null, false);
-                FinishFreeze();
             }
             catch (Exception e)
             {
                 HandleGeneralError(e, "btnNext_Click");
+            }
+        }
+        private void FreezeConfirmed(string returnvalue = null)
+        {
+            try
+            {
+                MyDialogViewModel.LastPromptvalue -= FreezeConfirmed;
+                if (returnvalue == "False") return;
+                Application.Current.Dispatcher.Invoke(new Action(() => FinishFreeze()));
+            }
+            catch (Exception e)
+            {
+                HandleGeneralError(e, "FreezeConfirmed");
             }
         }
         private void FinishFreeze()
