@@ -204,9 +204,22 @@ namespace ClubTablet.ViewModels
             {
                 HandleGeneralError(ex, "MainWindow_Loaded");
 
-                // Second login attempt, this time on the UI thread, when anything after the
+                // Second login attempt, again in the background, when anything after the
                 // background step throws.
-                TorveNoUtility.Login(Settings.Default.ConnectionString, Application.Current.Dispatcher);
+                try
+                {
+                    await Task.Run(() => TorveNoUtility.Login(Settings.Default.ConnectionString, Application.Current.Dispatcher)).ConfigureAwait(true);
+                    HideProgressView();
+                    NavigationService.Navigate(new MemberChoice());
+                }
+                catch (Exception retryEx)
+                {
+                    HandleGeneralError(retryEx, "MainWindow_Loaded");
+                    HideProgressView();
+                }
+
+                mainWindow.Visibility = Visibility.Visible;
+                mainWindow.Activate();
             }
         }
 
