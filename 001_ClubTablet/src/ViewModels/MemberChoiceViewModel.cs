@@ -375,16 +375,18 @@ namespace ClubTablet.ViewModels
                 {
                     btnLanguageFR_Click();
                 }
-                if (GlobalValues.GlobalLanguage == Language.NL)
+                else if (GlobalValues.GlobalLanguage == Language.NL)
                 {
                     btnLanguageNL_Click();
                 }
-                if (GlobalValues.GlobalLanguage == Language.EN)
+                else if (GlobalValues.GlobalLanguage == Language.EN)
                 {
                     btnLanguageEN_Click();
                 }
-
-                btnLanguageNL_Click();
+                else
+                {
+                    btnLanguageNL_Click();
+                }
 
                 loaded = true;
             }
