@@ -1168,9 +1168,9 @@ namespace ClubTablet.ViewModels
         }
 
         /// <summary>
-        /// Loads a member into the form and makes it the current member. A null member, or a family
-        /// member equal to the main member, instead clears and locks all fields. The second case
-        /// also tells the user the person cannot be their own family member.
+        /// Loads a member into the form and, outside family mode, makes it the current member. A
+        /// null member, or a family member equal to the main member, instead clears and locks all
+        /// fields. The second case also tells the user the person cannot be their own family member.
         /// </summary>
         public void MemberFound(Member member)
         {
@@ -1181,9 +1181,11 @@ namespace ClubTablet.ViewModels
                 if (member != null && !(_familymember && member.MemberId == Views.MemberChoice.GlobalValues.CurrentMember?.MemberId))
                 {
                     currentmember = member;
-                    // This overwrites the shared current member, which the family checks above
-                    // compare against, even in family mode.
-                    Views.MemberChoice.GlobalValues.CurrentMember = member;
+                    nationalityid = member.NationalId;
+                    // In family mode the shared current member stays the main member, which the
+                    // family checks above compare against.
+                    if (!_familymember)
+                        Views.MemberChoice.GlobalValues.CurrentMember = member;
                     cmbSearchMemberText = member.MemberId.ToString();
                     IstxtAccountNbrEnabled = true;
                     IsFemaleCheckEnabled = true;
@@ -1331,7 +1333,7 @@ namespace ClubTablet.ViewModels
                 // A family member must live at the same street, city and zip as the main member in
                 // Views.MemberChoice.GlobalValues.CurrentMember. The strings are compared exactly,
                 // so a difference in case or spacing also blocks the save.
-                if (_familymember && currentmember != null)
+                if (_familymember && Views.MemberChoice.GlobalValues.CurrentMember != null)
                 {
                     if (txtStreet != Views.MemberChoice.GlobalValues.CurrentMember.AddressLine || txtCity != Views.MemberChoice.GlobalValues.CurrentMember.City || txtZip_Code != Views.MemberChoice.GlobalValues.CurrentMember.Zip)
                     {
@@ -1639,9 +1641,9 @@ namespace ClubTablet.ViewModels
             // can be added.
             if(currentmember != null)
             {
-                Views.MemberChoice.GlobalValues.CurrentMember = currentmember;
                 if (!_familymember)
                 {
+                    Views.MemberChoice.GlobalValues.CurrentMember = currentmember;
                     if (IsNewMember)
                     {
                         CurrentMainViewModel.NavigationService.Navigate(new Views.NewSubscription());
