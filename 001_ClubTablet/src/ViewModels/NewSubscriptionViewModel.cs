@@ -268,7 +268,7 @@ namespace ClubTablet.ViewModels
                 // page starts from this selection only.
                 MemberChoice.GlobalValues.Contracts.Clear();
                 MemberChoice.GlobalValues.Pictures.Clear();
-                AddMemberSubscription();
+                if (!AddMemberSubscription()) return;
                 CurrentMainViewModel.NavigationService.Navigate(new SubscriptionConfirmation());
             }
             catch (Exception ex)
@@ -589,8 +589,9 @@ namespace ClubTablet.ViewModels
 
                 return true;
             }
-            catch
+            catch (Exception ex)
             {
+                HandleGeneralError(ex, "AddMemberSubscription");
                 return false;
             }
         }
