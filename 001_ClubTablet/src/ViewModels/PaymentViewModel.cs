@@ -132,6 +132,8 @@ public class PaymentViewModel : Base.BaseViewModel
                     // Order matters: the subscriptions and paynowabo must exist before payment is
                     // polled and before the QR dialog builds its id list.
                     AddSubContract();
+                    if (!subsadded)
+                        return;
                     AddPDF();
                     AddBlocked();
                     // The card terminal gets the amount plus TotalKorting before the trigger is
@@ -150,7 +152,7 @@ public class PaymentViewModel : Base.BaseViewModel
                 bw.RunWorkerCompleted += (c, d) =>
                 {
                     CurrentMainViewModel?.HideProgressView();
-                    if (paywithqr)
+                    if (paywithqr && subsadded)
                     {
                         List<int> aboids = null;
                         // The dialog gets a list of other open subscriptions only when the
@@ -210,7 +212,7 @@ public class PaymentViewModel : Base.BaseViewModel
             // Removes any pending close-prompt handler so a late answer cannot unwind the
             // navigation after leaving for AddFreeMonth.
             MyDialogViewModel.LastPromptvalue -= ExitForm;
-            Application.Current.Dispatcher.Invoke(() => { timer = null; });
+            Application.Current.Dispatcher.Invoke(() => { timer?.Stop(); timer = null; });
             CurrentMainViewModel.NavigationService.Navigate(new AddFreeMonth() { VerticalAlignment = VerticalAlignment.Center, HorizontalAlignment = HorizontalAlignment.Center });
         }
         catch (Exception ex)
@@ -238,7 +240,7 @@ public class PaymentViewModel : Base.BaseViewModel
 
                 // Branch for option id 1 paid by Cash or Bancontact. Only the first chosen option
                 // and the first chosen subscription are inspected.
-                if (GlobalValues.CurrentOptions.Count != 0 && (GlobalValues.SubPayMethod == PayMethod.Cash || GlobalValues.SubPayMethod == PayMethod.Bancontact) && GlobalValues.CurrentOptions[0].OptionId == 1)
+                if (GlobalValues.CurrentOptions.Count != 0 && (GlobalValues.SubPayMethod == PayMethod.Cash || GlobalValues.SubPayMethod == PayMethod.Bancontact) && GlobalValues.CurrentOptions[0].OptionId == 1 && new List<int>() { 37, 134, 87, 38, 135, 88 }.Contains(GlobalValues.CurrentSubs[0].Id))
                 {
                     // These three subscription ids are recorded as subscription 37, with the first
                     // option fixed at -20 and a one-year period.
@@ -735,7 +737,7 @@ public class PaymentViewModel : Base.BaseViewModel
                 // Once the total is used up, amounttopay is 0 and totalamount stays 0, so the
                 // later subscriptions still get a payment call with amount 0.
                 if (totalamount >= 0)
-                    abo.AddPayment(PayMethods.ToTorveNo(GlobalValues.SubPayMethod), GlobalValues.currentOwner, GlobalValues.CreatedBy, amounttopay, DateTime.Now, GlobalValues.CreatedBy);
+                    abo.AddPayment(PayMethods.ToTorveNo(GlobalValues.PayNowMethod), GlobalValues.currentOwner, GlobalValues.CreatedBy, amounttopay, DateTime.Now, GlobalValues.CreatedBy);
             }
         }
         catch (Exception ex)
@@ -781,8 +783,9 @@ public class PaymentViewModel : Base.BaseViewModel
         }
         finally
         {
-            // The reference is dropped after the first tick. Timer?.Start elsewhere then skips a
-            // restart.
+            // The timer is stopped and the reference dropped after the first tick. Timer?.Start
+            // elsewhere then skips a restart.
+            (sender as DispatcherTimer)?.Stop();
             timer = null;
         }
     }
@@ -801,6 +804,7 @@ public class PaymentViewModel : Base.BaseViewModel
                 return;
             Application.Current.Dispatcher.Invoke(() =>
             {
+                timer?.Stop();
                 timer = null;
                 // GlobalValues is reset before the navigation unwinds, so the start screen sees a
                 // fresh session.
@@ -827,7 +831,7 @@ public class PaymentViewModel : Base.BaseViewModel
             if (GlobalValues.AddFreeMonth)
             {
                 GlobalValues.AddFreeMonth = false;
-                Application.Current.Dispatcher.DisableProcessing();
+                Application.Current.Dispatcher.DisableProcessing().Dispose();
             }
         }
         catch (Exception ex)
