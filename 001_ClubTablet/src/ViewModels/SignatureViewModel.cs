@@ -100,9 +100,12 @@ namespace ClubTablet.ViewModels
 
                 MemoryStream stream1 = new MemoryStream();
                 encoder1.Save(stream1);
-                // System.Drawing.Bitmap keeps reading from its source stream, so disposing the
-                // stream right after may leave the bitmap unusable for later saving or drawing.
-                SignatureImg = new System.Drawing.Bitmap(stream1);
+                // System.Drawing.Bitmap keeps reading from its source stream, so the image is
+                // copied into a bitmap that does not depend on the stream before it is disposed.
+                using (var streamBmp = new System.Drawing.Bitmap(stream1))
+                {
+                    SignatureImg = new System.Drawing.Bitmap(streamBmp);
+                }
                 stream1.Dispose();
 
             }
