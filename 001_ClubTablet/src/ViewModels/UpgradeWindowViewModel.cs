@@ -315,12 +315,12 @@ namespace ClubTablet.ViewModels
                         {
                             foreach (SubscriptionOption opt in MemberChoice.GlobalValues.CurrentOptions)
                             {
-                                sub.AddOption(opt.Amount, opt.OptionId, GlobalValues.CreatedBy, false);
-                                OptAmount += opt.Amount;
-                                // AddFutureOption receives the running total so far, not this
-                                // option's own amount. With amounts 5 and 3, the calls get 5 and
-                                // then 8.
-                                MemberChoice.GlobalValues.CurrentMember.Subscriptions.AddFutureOption(Sub.Id, opt.OptionId, OptAmount, sub.BeginDate, GlobalValues.CreatedBy);
+                                decimal optPrice = opt.HasAmount ? opt.Amount : (Sub.get_Amount(false) * (opt.Percentage / 100M));
+                                sub.AddOption(optPrice, opt.OptionId, GlobalValues.CreatedBy, false);
+                                OptAmount += optPrice;
+                                // AddFutureOption receives this option's own amount. With amounts
+                                // 5 and 3, the calls get 5 and then 3.
+                                MemberChoice.GlobalValues.CurrentMember.Subscriptions.AddFutureOption(Sub.Id, opt.OptionId, optPrice, sub.BeginDate, GlobalValues.CreatedBy);
                             }
                         }
 
