@@ -428,6 +428,7 @@ namespace ClubTablet.ViewModels
                 // handler returns.
                 Bitmap bitmap = (Bitmap)eventArgs.Frame.Clone();
                 bi = Bitmap2BitmapImage(bitmap);
+                bitmap.Dispose();
                 // Frozen so the image, built on the capture thread, can be handed to the UI
                 // thread.
                 bi.Freeze();
