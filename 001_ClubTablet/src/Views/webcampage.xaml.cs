@@ -18,14 +18,16 @@ namespace ClubTablet.Views
 
         public WebcamPage(ClubTablet.Utilities.RequiredPictures requiredPictures)
         {
+            dataContext = new WebcamPageViewModel(requiredPictures);
+
             InitializeComponent();
 
             // Set data context
-            this.DataContext = dataContext = new WebcamPageViewModel(requiredPictures);
+            this.DataContext = dataContext;
         }
 
         /// <summary>
-        /// Runs after InitializeComponent in the constructor, so dataContext is already set; the
+        /// Runs inside InitializeComponent in the constructor, after dataContext is set; the
         /// old camera is cleared before devices are listed and a new one started.
         /// </summary>
         protected override void OnInitialized(EventArgs e)
