@@ -157,6 +157,13 @@ namespace ClubUpgrader
             catch (Exception ex)
             {
                 ShowError("Error: " + ex.Message);
+                try
+                {
+                    RestartApplications();
+                }
+                catch (Exception)
+                {
+                }
             }
             btnUpgrade.Enabled = true;
         }
@@ -289,7 +296,9 @@ namespace ClubUpgrader
                 // BINARY_PATH_NAME: "<pad naar ClubAssist.exe>" of <pad naar ClubAssist.exe>
                 string executable = binaryPath.StartsWith("\"")
                     ? binaryPath.Substring(1, Math.Max(0, binaryPath.IndexOf('"', 1) - 1))
-                    : binaryPath.Split(' ')[0];
+                    : (binaryPath.IndexOf(".exe", StringComparison.OrdinalIgnoreCase) > 0
+                        ? binaryPath.Substring(0, binaryPath.IndexOf(".exe", StringComparison.OrdinalIgnoreCase) + 4)
+                        : binaryPath.Split(' ')[0]);
                 return string.Equals(Path.GetDirectoryName(executable).TrimEnd('\\'), mInstallationFolder.TrimEnd('\\'), StringComparison.OrdinalIgnoreCase);
             }
             catch (Exception ex)
