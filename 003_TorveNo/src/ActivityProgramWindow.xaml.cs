@@ -440,9 +440,14 @@ namespace TorveNo
 		/// </summary>
 		private void GoTo(int aId)
 		{
-			// ConfirmLeave always continues: if the user declines or the save fails, the changes
-			// are still abandoned by the load below.
-			ConfirmLeave();
+			// If the user declines, the changes are abandoned by the load below. If the chosen save
+			// fails, the current record stays loaded and the picker returns to it.
+			CommitGrids();
+			if (_vm.IsDirty && _vm.DescriptionMissing == false && MessageDialog.Ask(this, T.Or("msgSaveChanges", "Wijzigingen opslaan?")) && SaveRecord(true) == false)
+			{
+				SelectPicker(_vm.IsNew ? 0 : _vm.RecordId);
+				return;
+			}
 			LoadRecord(aId);
 		}
 
