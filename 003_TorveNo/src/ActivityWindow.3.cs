@@ -567,13 +567,13 @@ namespace TorveNo
                 case "lblamount2":
                     UpdateAmount(aRow);
                     break;
-                case "lblName":
                 case "LBLPAYED":
-                    // Both name and paid edits write an empty paid amount as 0 and refresh the
+                    // Paid edits write an empty paid amount as 0 and refresh the
                     // buttons, which depend on the paid value.
                     WriteRow(aRow, aZeroWhenEmpty: true);
                     SetButtons();
                     break;
+                case "lblName":
                 case "lblpresent":
                 case "lblOptions":
                 case "lblnote":
@@ -645,9 +645,10 @@ namespace TorveNo
             {
                 return;
             }
+            Reservation lReservation = null;
             try
             {
-                var lReservation = new Reservation(_user, aRow.Id, (Member)null);
+                lReservation = new Reservation(_user, aRow.Id, (Member)null);
                 ReturnModel lModel = lReservation.UpdateAmount(aRow.Amount, EmployeeName);
                 if (lModel.ReturnCode == ReturnCodes.Error)
                 {
@@ -661,8 +662,13 @@ namespace TorveNo
                     Touched();
                 }
             }
-            catch (BLException)
+            catch (BLException lEx)
             {
+                ShowError(lEx);
+                if (lReservation != null)
+                {
+                    aRow.SetAmount(lReservation.Amount);
+                }
             }
             catch (Exception lEx)
             {
