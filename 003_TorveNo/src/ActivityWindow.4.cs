@@ -110,6 +110,7 @@ namespace TorveNo
                     ? _item.Program.Rooms(0).GetData(false)
                     : _item.Program.Rooms(_group.Id).GetData(false));
                 SetLevels(_item.Program.Equipments);
+                SelectLevel(_item.LevelId);
 
                 // The item's room wins over the program's first room.
                 if (_item.Program.Rooms(0).Contains(_item.RoomId))
