@@ -192,8 +192,8 @@ namespace TorveNo
             }
             foreach (ActivityReservationRow row in selected)
             {
-                // The charge is the plain price times quantity. For example 8.00 with quantity 3
-                // gives 24.00, while AskSubstractCredit deducts the price once.
+                // The charge is the plain price times quantity, and AskSubstractCredit deducts that
+                // same amount. For example 8.00 with quantity 3 gives 24.00.
                 decimal amountToCharge = _user.RoundMoney((PriceValue ?? 0) * row.Quantity);
                 if (row.Paid != null && row.Paid.Value != 0) // al betaald → waarschuwen
                 {
@@ -203,20 +203,33 @@ namespace TorveNo
                     }
                 }
                 // The row is marked as paid only after the credit has been deducted.
-                if (AskSubstractCredit(row.MemberId))
+                if (AskSubstractCredit(row.MemberId, amountToCharge))
                 {
-                    _amountCharged1 = amountToCharge;
+                    SetAmountCharged(row.MemberId, amountToCharge);
                     row.SetPaid(amountToCharge);
                     WriteRow(row, true);
                 }
             }
         }
 
-        // Kredietafboeking; negatief kredietsaldo toegelaten na bevestiging.
-        private bool AskSubstractCredit(int aMemberId)
+        private void SetAmountCharged(int aMemberId, decimal aAmount)
         {
-            decimal amountToSubstract = _user.RoundMoney(PriceValue ?? 0);
-            string priceString = _user.RoundMoneyCurrency(PriceValue ?? 0);
+            int memberId2;
+            if (_twoMemberMode && int.TryParse(txtMemberId2.Text, out memberId2) && memberId2 == aMemberId)
+            {
+                _amountCharged2 = aAmount;
+            }
+            else
+            {
+                _amountCharged1 = aAmount;
+            }
+        }
+
+        // Kredietafboeking; negatief kredietsaldo toegelaten na bevestiging.
+        private bool AskSubstractCredit(int aMemberId, decimal aAmount)
+        {
+            decimal amountToSubstract = aAmount;
+            string priceString = _user.RoundMoneyCurrency(aAmount);
             try
             {
                 using (Member member = new Member(_user, aMemberId, true))
@@ -391,7 +404,7 @@ namespace TorveNo
                             VoucherPayment.Refund(_user, coupon, amountToCharge, m => MessageDialog.Warn(this, m));
                             throw;
                         }
-                        _amountCharged1 = amountToCharge;
+                        SetAmountCharged(row.MemberId, amountToCharge);
                         row.SetPaid(amountToCharge);
                         row.BookingStatus = reservation.BookingStatus;
                         Balloon(model);
