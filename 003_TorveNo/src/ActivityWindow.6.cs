@@ -389,7 +389,7 @@ namespace TorveNo
                 _item.Reservations.Refresh();
                 foreach (Reservation lReservation in _item.Reservations.Items.ToList())
                 {
-                    if (lReservation.MemberId != lMember.MemberId) continue;
+                    if (lReservation.MemberId != lMember.MemberId || lReservation.Cancelled) continue;
                     ReturnModel lModel = lReservation.AskReturnVisitsOrCredit(LanguageId);
                     if (lModel.ReturnCode == ReturnCodes.Yes)
                     {
@@ -406,7 +406,7 @@ namespace TorveNo
                         }
                     }
                     // The reservation is marked cancelled even when the refund question was
-                    // declined or not asked; only the first reservation of the member is handled.
+                    // declined or not asked; only the first uncancelled reservation of the member is handled.
                     lReservation.Cancelled = true;
                     Touched();
                     break;
