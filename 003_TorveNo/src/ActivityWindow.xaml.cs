@@ -224,7 +224,7 @@ namespace TorveNo
       lIdBox.KeyDown += (s, e) => { if (e.Key == Key.Return) { e.Handled = true; QuickBook(aWait); } };
       lNameBox.KeyDown += (s, e) => { if (e.Key == Key.Return) { e.Handled = true; QuickBook(aWait); } };
 
-      AttachNameSuggest(lNameBox, id => lIdBox.Text = id.ToString());
+      AttachNameSuggest(lNameBox, id => lIdBox.Text = id > 0 ? id.ToString() : string.Empty);
 
       // the name list is loaded when the field gets focus..
       lNameBox.GotKeyboardFocus += (s, e) => { if (_quickPick == null) { LoadQuickPick(); } };
@@ -472,7 +472,7 @@ namespace TorveNo
               return;
             }
 
-            // With a picked-callback the quick-booking id field is reset to 0, so a stale id from
+            // With a picked-callback the quick-booking id field is emptied, so a stale id from
             // an earlier pick is not booked under a changed name.
             aPicked(0);
 
