@@ -91,16 +91,18 @@ namespace TorveNo
             }
             try
             {
-                // A failure in the access check lets the employee through, because the catch below
-                // leaves the error empty.
+                // A failure in the access check refuses the employee, because the catch below
+                // sets the error.
                 if (!lEmp.HasClubAccess(cu.CurrentClub?.Id ?? 0))
                 {
                     error = T.Get("msgNoClubAccess");
                     return null;
                 }
             }
-            catch
+            catch (Exception lEx)
             {
+                error = lEx.Message;
+                return null;
             }
             return lEmp;
         }
