@@ -226,7 +226,12 @@ namespace TorveNo
         {
             // Closing the window while the terminal is busy is turned into a cancel request, so it
             // needs the same confirmation.
-            if (Pending) { e.Cancel = true; RequestCancel(); }
+            if (Pending && !_cancelRequested) { e.Cancel = true; RequestCancel(); }
+            else if (Pending)
+            {
+                _timer.Stop();
+                if (_cu != null) { try { _cu.TransactionFactory.CancelOpen(_sendFrom); } catch { } }
+            }
             base.OnClosing(e);
         }
 
