@@ -1743,11 +1743,11 @@ namespace TorveNo
 
                     if (lAdd.IsNewCoupon)
                     {
-                        lNewCoupons.Add(BookNewCoupon(lAdd, PayOf(Dominant(lParts2)), lBill.Id, lMemberId, lTransactionId));
                         // Creating a voucher, topping up credit, or paying on credit writes
                         // outside the bill. lBooked marks that the bill can no longer be deleted
                         // to undo the sale.
                         lBooked = true;
+                        lNewCoupons.Add(BookNewCoupon(lAdd, PayOf(Dominant(lParts2)), lBill.Id, lMemberId, lTransactionId));
                     }
                     else if (lAdd.IsCreditTopUp)
                     {
@@ -1770,6 +1770,7 @@ namespace TorveNo
                             if (IsCredit(lPart.Item1))
                             {
                                 int lSeq = _member.SubstractCredit(lPart.Item2, lAdd.Name, EmpName, PosPointId, ClubId, lAdd.SetSequenceNo);
+                                lBooked = true;
                                 _member.SetCreditBill(lSeq, lBill.Id, _user.Now.Date);
 
                                 lRes.Pay(lPart.Item2, _user.CreditPurchasePayId, EmpName, "Bar " + PosPointId.ToString() + " " + lNote, null, null, PosPointId, lBill.Id, null, lSeq);
@@ -1778,6 +1779,8 @@ namespace TorveNo
                             {
                                 lRes.Pay(lPart.Item2, PayOf(lPart.Item1), EmpName, "Bar " + PosPointId.ToString() + " " + lNote, null, CouponOf(lPart.Item1), PosPointId, lBill.Id, null, null);
                             }
+
+                            lBooked = true;
                         }
 
                         lBooked = true;
@@ -1797,6 +1800,7 @@ namespace TorveNo
                             if (lPay == null)
                             {
                                 int lSeq = _member.SubstractCredit(lPart.Item2, lAdd.Name, EmpName, PosPointId, ClubId, null);
+                                lBooked = true;
                                 _member.SetCreditBill(lSeq, lBill.Id, _user.Now.Date);
 
                                 lPay = _user.PayMethods.FindById(_user.CreditPurchasePayId)
@@ -1810,6 +1814,7 @@ namespace TorveNo
 
                             lSub.AddPayment(lPay, ClubId, EmpName, lPart.Item2, _user.Now, "Bar " + PosPointId.ToString() + " " + lNote,
                                 null, "", null, false, CouponOf(lPart.Item1), null, PosPointId, lTransactionId, lBill.Id);
+                            lBooked = true;
                         }
 
                         lBooked = true;
@@ -1968,6 +1973,11 @@ namespace TorveNo
                     LogMember($"Verkoop mislukt op bon {lBill.Id} nadat er al geboekt was: {ex.Message}. Rekening handmatig nakijken, NIET opnieuw afrekenen.");
                     Warn?.Invoke($"Afrekenen mislukt op bon {lBill.Id} nadat er al geboekt was. Niet opnieuw afrekenen, nakijken: {ex.Message}");
                 }
+                else if (lCollected > 0)
+                {
+                    LogMember($"Afrekenen mislukt NADAT {Money(lCollected)} op het toestel geïnd was: {ex.Message}. Niets geboekt, bedrag handmatig terugbetalen.");
+                    Warn?.Invoke($"Afrekenen mislukt, niets geboekt, maar {Money(lCollected)} werd al op de terminal geïnd: handmatig terugbetalen. ({ex.Message})");
+                }
                 else
                 {
                     Warn?.Invoke(ex.Message);
@@ -2097,8 +2107,7 @@ namespace TorveNo
                 Dictionary<decimal, decimal> lVat = new Dictionary<decimal, decimal>();
                 decimal lTotalAmount = 0;
 
-                PosItem lQrItem = null;
-                int lQrCount = 0;
+                List<Tuple<PosItem, int>> lQrItems = new List<Tuple<PosItem, int>>();
 
                 foreach (BarCartLine lLine in aLines)
                 {
@@ -2155,10 +2164,8 @@ namespace TorveNo
                             PosItem lItem = _user.PosItems.FindById(lLine.ItemId);
                             if (lItem != null && lItem.PrintQRCode)
                             {
-                                lQrCount += lLine.Quantity;
-                                // Only the last item with a QR code is used for every QR ticket,
-                                // while the count covers all such lines.
-                                lQrItem = lItem;
+                                // Each item with a QR code gets QR tickets for its own quantity.
+                                lQrItems.Add(Tuple.Create(lItem, lLine.Quantity));
                             }
                         }
                         catch { }
@@ -2195,8 +2202,9 @@ namespace TorveNo
                 OnPropertyChanged(nameof(CanReprint));
 
                 // QR-tickets voor artikelen met een QR-code.
-                if (lQrCount > 0 && lQrItem != null)
-                    QrTickets(lQrItem, lQrCount);
+                foreach (Tuple<PosItem, int> lQr in lQrItems)
+                    if (lQr.Item2 > 0)
+                        QrTickets(lQr.Item1, lQr.Item2);
 
                 if (_point?.PrintTicket == true)
                 {
