@@ -128,7 +128,7 @@ namespace TorveNo
         /// Debounce: every input change restarts the 300 ms timer, so a burst of edits (typing a
         /// time, ticking several day chips) triggers only one dry-run query once input settles.
         /// </summary>
-        private void Later() { _timer.Stop(); _timer.Start(); }
+        private void Later() { _timer.Stop(); _matched = 0; Modes(); _timer.Start(); }
 
         private void Range(out DateTime aFrom, out DateTime aTo)
         {
