@@ -302,9 +302,11 @@ namespace TorveNo
             // After the selection change, so unsaved data can be asked for first.
             Dispatcher.BeginInvoke(new Action(() =>
             {
-                if (Changed && MessageDialog.Ask(this, T.Or("msgSaveChanges", "Wijzigingen opslaan?")))
+                if (Changed && MessageDialog.Ask(this, T.Or("msgSaveChanges", "Wijzigingen opslaan?")) && !SaveCurrent())
                 {
-                    SaveCurrent();
+                    // The open point stays selected so its edits are kept.
+                    FillDisplays(_displayId);
+                    return;
                 }
                 // The list is rebuilt with the new id selected, so a rename saved just before
                 // shows up in the list.
