@@ -142,10 +142,10 @@ namespace TorveNo
             bool isExport = hasSel && sel[0].IsExport;
             // Mark as paid is offered only if no selected row already has the status PAID.
             bool selHasPaidRows = sel.Any(r => r.Status == "PAID");
-            m.Item("lblProcessBatch", "Batch verwerken", "Invoices/gear.png", async () => { await _vm.Process(this.Selected); screen.SearchNow(); }, _vm.CanCoda && aHasRows, hasSel && !isExport);
-            m.Item("lblMarkAsPaid", "Markeer als betaald", "Invoices/accept_32_square.png", async () => { await _vm.MarkPaid(this.Selected); screen.SearchNow(); }, _vm.CanMarkPaid && aHasRows, isExport && !selHasPaidRows && _vm.CanCoda);
+            m.Item("lblProcessBatch", "Batch verwerken", "Invoices/gear.png", async () => { try { await _vm.Process(this.Selected); screen.SearchNow(); } catch (Exception ex) { MessageDialog.Warn(Owner, ex.Message); } }, _vm.CanCoda && aHasRows, hasSel && !isExport);
+            m.Item("lblMarkAsPaid", "Markeer als betaald", "Invoices/accept_32_square.png", async () => { try { await _vm.MarkPaid(this.Selected); screen.SearchNow(); } catch (Exception ex) { MessageDialog.Warn(Owner, ex.Message); } }, _vm.CanMarkPaid && aHasRows, isExport && !selHasPaidRows && _vm.CanCoda);
             if (aWithSepa) m.Item("lblExportSepaXml", "Export SEPA XML", "Search/sepa.png", () => ExportSepa(), _vm.CanExportSepa && aHasRows, isExport);
-            m.Item("btnundo", "Ongedaan maken", "Sales/Undo32.png", async () => { await _vm.Undo(this.Selected); screen.SearchNow(); }, _vm.CanCoda && aHasRows, isExport);
+            m.Item("btnundo", "Ongedaan maken", "Sales/Undo32.png", async () => { try { await _vm.Undo(this.Selected); screen.SearchNow(); } catch (Exception ex) { MessageDialog.Warn(Owner, ex.Message); } }, _vm.CanCoda && aHasRows, isExport);
             m.Separator();
             m.Item("msgDeleteSelected", "Verwijderen", "Sales/delete2.png", () => _vm.Delete(this.Selected), _vm.CanCoda && aHasRows, hasSel);
             // Must run last, after all items have been added, because it computes separator
