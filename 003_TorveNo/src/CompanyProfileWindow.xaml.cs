@@ -231,8 +231,11 @@ namespace TorveNo
       City lCity;
       try
       {
-        // Case-insensitive name lookup; the stored spelling and zip then replace what was typed.
-        lCity = _user.Cities.FirstOrDefault(c => string.Equals(c.Name ?? string.Empty, lName, StringComparison.OrdinalIgnoreCase));
+        // Case-insensitive name lookup, preferring a city on the zip already entered; the stored
+        // spelling and zip then replace what was typed.
+        string lZip = txtZip.Text ?? string.Empty;
+        lCity = _user.Cities.FirstOrDefault(c => string.Equals(c.Name ?? string.Empty, lName, StringComparison.OrdinalIgnoreCase) && (c.Zip ?? string.Empty) == lZip)
+          ?? _user.Cities.FirstOrDefault(c => string.Equals(c.Name ?? string.Empty, lName, StringComparison.OrdinalIgnoreCase));
       }
       catch
       {
