@@ -260,6 +260,8 @@ namespace TorveNo {
       // reloaded when the view is toggled back.
       if (_source.Visibility == Visibility.Visible) {
         _source.Text = _loaded;
+        _navigated = false;
+        _pending = null;
         return;
       } //if
       // Unless the body sets its own compatibility mode, the edge mode and UTF-8 meta tags are put in front.
