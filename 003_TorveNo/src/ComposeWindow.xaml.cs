@@ -347,8 +347,8 @@ public partial class ComposeWindow : Window
         window._templateEdit = source;
         window._template = source;
         window._selectedTemplateId = source.Id;
+        window.SetBody(source.Message, source.Type == TemplateType.SMS ? TypeSms : (source.Type == TemplateType.Email ? TypeHtml : TypeText));
         window.txtSubject.Text = source.Subject;
-        window.SetBody(source.Message, IsHtml(source.Message) ? TypeHtml : TypeText);
         try
         {
             if (source.Files != null)
@@ -463,6 +463,7 @@ public partial class ComposeWindow : Window
         cmbFrom.SelectedIndex = 0;
 
         // Bij een factuur: het afzenderadres voor facturen, als dat ingesteld is.
+        bool invoiceFrom = false;
         if (_invoice != null)
         {
             // The invoice sender address is added last and selected, but only when the parameter
@@ -472,6 +473,7 @@ public partial class ComposeWindow : Window
             {
                 cmbFrom.Items.Add(fromInvoice);
                 cmbFrom.SelectedIndex = cmbFrom.Items.Count - 1;
+                invoiceFrom = true;
             }
         }
 
@@ -483,7 +485,7 @@ public partial class ComposeWindow : Window
         {
             // The option is inserted at index 0 because UseHomeClub tests for SelectedIndex 0.
             cmbFrom.Items.Insert(0, T.Or("lblusehomeclub", "Use homeclub"));
-            cmbFrom.SelectedIndex = 0;
+            cmbFrom.SelectedIndex = invoiceFrom ? cmbFrom.Items.Count - 1 : 0;
             _hasHomeClubOption = true;
         }
 
