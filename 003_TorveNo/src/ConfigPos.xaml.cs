@@ -173,7 +173,19 @@ namespace TorveNo {
                 return;
             // The question comes before switching, because the save still uses the old point's
             // balances.
-            AskSaveChanges();
+            if (!TryAskSaveChanges()) {
+                // The old point stays loaded, so its selection is shown again.
+                int old = _points.FindIndex(p => p.Id == _posPointId);
+                Dispatcher.BeginInvoke(new Action(() => {
+                    _loading = true;
+                    if (cmbPoints.Visibility == Visibility.Visible)
+                        cmbPoints.SelectedIndex = old;
+                    else if (old >= 0)
+                        ((RadioButton)segPoints.Children[old]).IsChecked = true;
+                    _loading = false;
+                }));
+                return;
+            }
             _posPointId = _points[aIndex].Id;
             LoadData();
         }
@@ -185,7 +197,8 @@ namespace TorveNo {
                 return;
             // Unsaved work is offered for saving before _day changes, while it still belongs to
             // the old day.
-            AskSaveChanges();
+            if (!TryAskSaveChanges())
+                return;
             _day = aDay.Date;
             ShowDay();
             LoadData();
@@ -245,18 +258,22 @@ namespace TorveNo {
         #region Opslaan
 
         /// <summary>Vraagt eerst, bij openstaande wijzigingen.</summary>
-        private void AskSaveChanges() {
+        private void AskSaveChanges() => TryAskSaveChanges();
+
+        /// <summary>False wanneer opslaan mislukt; de wijzigingen blijven dan staan.</summary>
+        private bool TryAskSaveChanges() {
             // Pushes a focused, unbound edit into its row first, so the change checks below see
             // it.
             CommitEdits();
             // Either our own flag or pending row changes in the balances count as unsaved work.
             if (!_changed && !(_balances?.IsChanged ?? false))
-                return;
-            if (MessageDialog.Ask(this, T.Get("msgSaveChanges")))
-                Save();
+                return true;
+            if (MessageDialog.Ask(this, T.Get("msgSaveChanges")) && !Save())
+                return false;
             // The flag is cleared even when the user declines, so the pending edits are dropped by
             // the reload that follows.
             _changed = false;
+            return true;
         }
 
         private static void CommitEdits() {
