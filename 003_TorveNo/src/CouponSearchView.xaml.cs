@@ -49,6 +49,7 @@ namespace TorveNo
         {
             if (_doubleClickOnEditableCell)
             {
+                _doubleClickOnEditableCell = false;
                 return;
             }
             ConnectedUser anUser = (App.Current as App)?.ConnectedUser;
