@@ -140,7 +140,7 @@ namespace TorveNo
     {
       // The key comes from the source's string form. An empty key disables caching, so such a
       // source is converted again every time.
-      string tKey = aSource.ToString();
+      string tKey = aSource.ToString() == aSource.GetType().ToString() ? string.Empty : aSource.ToString();
       if (tKey.Length > 0 && Cache.TryGetValue(tKey, out BitmapSource tCached))
       {
         return tCached;
