@@ -101,7 +101,7 @@ namespace TorveNo
 
             // Only day-month forms are accepted here; text that does not match is left for the
             // DatePicker's own parsing.
-            string[] patterns = { "d/M", "dd/MM", "d-M", "dd-MM", "d.M", "dd.MM" };
+            string[] patterns = { "d/M", "dd/MM", "d'/'M", "dd'/'MM", "d-M", "dd-MM", "d.M", "dd.MM" };
             DateTime d;
             if (DateTime.TryParseExact(s, patterns, culture, DateTimeStyles.None, out d))
             {
