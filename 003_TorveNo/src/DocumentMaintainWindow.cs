@@ -603,12 +603,20 @@ namespace TorveNo {
             if (_loading || aIndex == _typeIndex) { return; }
             // The index is updated before saving. Save still works on the previous type's
             // _documents, because LoadType has not replaced it yet.
+            int lPrevious = _typeIndex;
             _typeIndex = aIndex;
             MemberConfigUi.CommitEdits(_grid);
             SetButtons();
             // Answering no drops the pending edits, because LoadType replaces the table for the
             // new type.
-            if (_save.IsEnabled && MessageDialog.Ask(this, T.Or("msgSaveChanges", "Wijzigingen opslaan?"))) { Save(); }
+            if (_save.IsEnabled && MessageDialog.Ask(this, T.Or("msgSaveChanges", "Wijzigingen opslaan?")) && !Save()) {
+                // Saving failed, so the previous type and its pending edits stay in view.
+                _typeIndex = lPrevious;
+                _loading = true;
+                try { _typeButtons[lPrevious].IsChecked = true; }
+                finally { _loading = false; }
+                return;
+            }
             LoadType();
         }
 
