@@ -1196,7 +1196,8 @@ namespace TorveNo
                 Dispatcher.BeginInvoke((Action)FillList, System.Windows.Threading.DispatcherPriority.Input);
                 return;
             }
-            ShowNode(lNode);
+            // Saving reloads the tree with new nodes, so the chosen node is found back by id.
+            ShowNode(_byId.TryGetValue(lNode.Id, out var lFresh) ? lFresh : lNode);
         }
 
         private void SelectNode(int aId)
