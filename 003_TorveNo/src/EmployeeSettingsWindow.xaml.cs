@@ -192,10 +192,10 @@ namespace TorveNo
         /// <summary>Insert als de parameter nog niet bestaat, anders Update.</summary>
         private void UpdateParameter(string aValue, string aName)
         {
-            // Existence is checked with club 0 while the update passes the current club id; an
+            // Existence, insert and update all use the current club id; an
             // empty value always goes to Update.
-            if (aValue.Length > 0 && !_user.Parameters.HasParameter(aName, 0))
-                _user.Parameters.Insert(aName, aValue, 0);
+            if (aValue.Length > 0 && !_user.Parameters.HasParameter(aName, _clubId))
+                _user.Parameters.Insert(aName, aValue, _clubId);
             else
                 _user.Parameters.Update(aValue, aName, string.Empty, _clubId);
         }
