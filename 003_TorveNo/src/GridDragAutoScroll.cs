@@ -93,6 +93,7 @@ namespace TorveNo
                 if (e.LeftButton != System.Windows.Input.MouseButtonState.Pressed)
                 {
                     End(lState);
+                    if (aGrid.IsMouseCaptured) aGrid.ReleaseMouseCapture();
                     return;
                 }
 
@@ -193,6 +194,8 @@ namespace TorveNo
                 || Mouse.LeftButton != System.Windows.Input.MouseButtonState.Pressed)
             {
                 End(aState);
+                if (Mouse.LeftButton != System.Windows.Input.MouseButtonState.Pressed && aGrid.IsMouseCaptured)
+                    aGrid.ReleaseMouseCapture();
                 return;
             }
 
