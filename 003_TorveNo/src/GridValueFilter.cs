@@ -516,7 +516,7 @@ namespace TorveNo
                case DateTime d:
                   // DataView expressions read dates between # signs in month/day/year order, so
                   // the invariant culture is used whatever the user's culture.
-                  return "#" + d.ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "#";
+                  return "#" + d.ToString("MM/dd/yyyy HH:mm:ss.fffffff", System.Globalization.CultureInfo.InvariantCulture) + "#";
                case Boolean b:
                   return b ? "true" : "false";
                case Byte _: case Int16 _: case Int32 _: case Int64 _:
