@@ -1092,7 +1092,7 @@ namespace TorveNo.Helpers
                 if (aMode == 2)
                 {
                     // Mode 2 reads a 16-bit number from bytes 10 and 11 of the data read.
-                    lValue = BitConverter.ToInt16(data, 10).ToString();
+                    lValue = BitConverter.ToUInt16(data, 10).ToString();
                 }
                 else
                 {
