@@ -259,7 +259,7 @@ namespace TorveNo.Helpers
                     }
                     else if (GateController.IoUnitInstalled && lResolvedEmployee.OpenGate)
                     {
-                        if (Param("checkout_enabled") == "1" && !lResolvedEmployee.get_IsCheckedIn(0))
+                        if (Param("checkout_enabled") == "1" && lResolvedEmployee.get_IsCheckedIn(0))
                             GateController.OpenOut(aSource);
                         else
                             GateController.OpenIn(aSource);
