@@ -38,6 +38,7 @@ namespace TorveNo
             // one target means inside a list.
             Stack<BlockCollection> lTargets = new Stack<BlockCollection>(); lTargets.Push(lDoc.Blocks);
             Stack<List> lLists = new Stack<List>();
+            Stack<int> lListDepths = new Stack<int>();
             Stack<Span> lInlines = new Stack<Span>();
             Paragraph lParagraph = null;
             void Write(Inline aInline)
@@ -145,11 +146,12 @@ namespace TorveNo
                     }
                     case "ul": case "ol":
                         EndInline();
-                        if (lClosing) { if (lLists.Count > 0) lLists.Pop(); break; }
+                        if (lClosing) { if (lLists.Count > 0) { lLists.Pop(); int lDepth = lListDepths.Pop(); while (lTargets.Count > lDepth) lTargets.Pop(); } break; }
                         {
                             List lList = new List { MarkerStyle = lName == "ol" ? TextMarkerStyle.Decimal : TextMarkerStyle.Disc, Margin = new Thickness(0, 0, 0, 10), Padding = new Thickness(22, 0, 0, 0) };
                             lTargets.Peek().Add(lList);
                             lLists.Push(lList);
+                            lListDepths.Push(lTargets.Count);
                         }
                         break;
                     case "li":
@@ -166,8 +168,9 @@ namespace TorveNo
                     case "img":
                     {
                         string lSource = Attr(lAttributes, "src");
-                        // Only absolute addresses are loaded; relative paths are skipped.
+                        // Only absolute web addresses are loaded; relative paths and other schemes are skipped.
                         if (string.IsNullOrWhiteSpace(lSource) || !Uri.TryCreate(lSource, UriKind.Absolute, out Uri lUri)) break;
+                        if (lUri.Scheme != Uri.UriSchemeHttp && lUri.Scheme != Uri.UriSchemeHttps) break;
                         try
                         {
                             Image lImage = new Image { Source = new BitmapImage(lUri), Stretch = Stretch.Uniform, MaxWidth = 620, HorizontalAlignment = HorizontalAlignment.Left, Margin = new Thickness(0, 4, 0, 4) };
