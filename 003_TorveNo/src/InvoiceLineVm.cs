@@ -153,6 +153,9 @@ namespace TorveNo
                     { 
                         SetField(ref _priceIncl,
                             InvoiceLineCalc.PriceIncl(_unitPrice.Value, _vat.Value), nameof(PriceIncl));
+                        if (_quantity != null)
+                            SetField(ref _lineTotal,
+                                InvoiceLineCalc.LineTotal(_unitPrice.Value, _quantity, _discount), nameof(LineTotal));
                     } else if (_priceIncl != null && _vat != null)
                     {
                         SetField(ref _unitPrice,
