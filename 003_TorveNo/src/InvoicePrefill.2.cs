@@ -196,9 +196,9 @@ namespace TorveNo
                 }
                 else
                 {
-                    // Without default costs there is no split ratio, so the whole total goes on
-                    // one line under the subscription description, including any options amount.
-                    var lAmount = AmountExVat(lTotal, lVat1);
+                    // Without default costs there is no split ratio, so the base share of the total
+                    // goes on one line under the subscription description; options get their own lines.
+                    var lAmount = AmountExVat(lTotal, lVat1) * lRatio;
                     if (lAmount != 0)
                     {
                         AddLine(lAmount, lSubscription.Description, lVat1);
