@@ -486,7 +486,13 @@ public class InvoiceViewModel : ObservableObject
         // A known city with a different zip corrects the zip, which in turn refreshes the city
         // choices.
         if (lFound != null && _zip != lFound.Zip)
-            Zip = lFound.Zip;
+        {
+            _loading = true; try { Zip = lFound.Zip; } finally { _loading = false; }
+            var lCities = CitiesForZip(_zip);
+            ZipUnknown = _zip.Length > 0 && lCities.Count == 0;
+            ZipCities = lCities;
+            Dirty();
+        }
     }
 
     /// Alle gemeentes met deze postcode.
