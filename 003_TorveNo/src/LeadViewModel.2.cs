@@ -861,10 +861,10 @@ public class LeadViewModel : ObservableObject, IRecordPhoto
     {
         if (!IsDirty)
             return true;
-        // Always returns true. Declining the question discards the edits, so moving away never
-        // stays blocked.
+        // Declining the question discards the edits. A save that fails keeps the current lead
+        // open.
         if (Ask != null && Ask(T.Get("msgSaveChanges")))
-            Save();
+            return Save();
         else
             IsDirty = false;
         return true;
@@ -1692,8 +1692,15 @@ public class LeadViewModel : ObservableObject, IRecordPhoto
         }
         // Unsaved field edits are saved before the step is filed. A failed save, such as a missing
         // mandatory field, aborts the filing.
-        if (IsDirty && !Save())
-            return;
+        if (IsDirty)
+        {
+            // Save reloads the lead, which resets the plan panel, so the picked plan is kept
+            // across it.
+            var lPlan = (_plannedFor, _plannedDate, _plannedDateEnd, _plannedNote, _plannedColor, _plannedStepId, _planDurationTouched);
+            if (!Save())
+                return;
+            (_plannedFor, _plannedDate, _plannedDateEnd, _plannedNote, _plannedColor, _plannedStepId, _planDurationTouched) = lPlan;
+        }
         try
         {
             Step lNext = _user.Steps.FindById(aResult.Result.NextStepId.Value);
