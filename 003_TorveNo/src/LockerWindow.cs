@@ -193,6 +193,7 @@ namespace TorveNo
                 if (cell?.Column == cActive && !(e.OriginalSource is CheckBox)
                     && cell.DataContext is DataRowView drv)
                 {
+                    CommitEdits();
                     drv.BeginEdit();
                     // A DBNull or non-bool value counts as off, so an empty cell becomes true on
                     // its first click.
@@ -464,9 +465,10 @@ namespace TorveNo
 
         private void SelectLastRow(bool edit)
         {
-            // The last row in the view is taken as the one just added or as the new selection
-            // after a delete. If the view is empty, nothing is selected.
-            DataRowView? last = _table?.DefaultView.Cast<DataRowView>().LastOrDefault();
+            // The last row of the table is taken as the one just added, and the last row in the
+            // view as the new selection after a delete. If the view is empty, nothing is selected.
+            DataRowView? last = _table?.DefaultView.Cast<DataRowView>()
+                .LastOrDefault(v => !edit || v.Row == _table!.Rows[_table.Rows.Count - 1]);
             if (last == null)
                 return;
             _grid.SelectedItem = last;
