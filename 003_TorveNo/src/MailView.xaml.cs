@@ -282,7 +282,7 @@ namespace TorveNo
 					paneWhen.Text = T.Or("lblreceived", "Ontvangen") + " " + lIn.ReceivedOn.ToString( "dd/MM/yyyy HH:mm" );
 					lBody = lIn.Message;
 
-					PaneAction( T.Or( "lblanswer", "Beantwoorden" ), () => Reply_Click( this, null ) );
+					PaneAction( T.Or( "lblanswer", "Beantwoorden" ), () => Reply_Click( lIn, null ) );
 
 					// An unread message can be marked as read from here.
 					if ( lIn.IsUnread )
@@ -566,10 +566,10 @@ namespace TorveNo
 					lItem.IsEnabled = lHasRows;
 		}
 
-		// Reply by SMS to the selected incoming messages.
+		// Reply by SMS to the selected incoming messages, or to the message shown in the reading pane.
 		private async void Reply_Click( object sender, RoutedEventArgs e )
 		{
-			var lRows = Selected<InboxRowVm>();
+			var lRows = sender is InboxRowVm lShown ? new List<InboxRowVm> { lShown } : Selected<InboxRowVm>();
 			if ( lRows.Count == 0 ) return;
 
 			// Answering is also opening: the received messages are marked as read.
