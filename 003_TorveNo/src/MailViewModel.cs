@@ -305,9 +305,9 @@ namespace TorveNo
         public bool IsEmpty { get => _isEmpty; private set => Set(ref _isEmpty, value); }
 
         /// <summary>
-        /// Leegmaken kan niet bij chats, niet bij een leeg blok en niet terwijl er gezocht wordt.
+        /// Leegmaken kan niet bij chats, niet bij een leeg blok en niet terwijl er gezocht of op kanaal of kolom gefilterd wordt.
         /// </summary>
-        public bool CanEmpty => !IsChats && TotalCount > 0 && !QuickFilterActive;
+        public bool CanEmpty => !IsChats && TotalCount > 0 && !QuickFilterActive && _channel == null && _columnFilters[_folder].Count == 0;
 
         public bool CanDelete => !IsChats && _selected > 0;
         public bool ShowChatOutcome => ChatRows.Any(r => r.HasOutcome);
