@@ -37,6 +37,7 @@ namespace TorveNo
         {
           // onderhoudsvenster
           case Key.M:
+            if (!lSignedIn && StartedWithCredentials) break;
             e.Handled = true;
             StartClubMaintenance();
             return true;
