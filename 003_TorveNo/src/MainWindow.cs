@@ -209,6 +209,8 @@ namespace TorveNo
                             lHeader.Items.Add(SwitchClubMenuItem(lVc.Description, lVc.Id, null, lVc));
                     lRoot.Items.Add(lHeader);
                 }
+                foreach (var lVc in lClubs) if (string.IsNullOrEmpty(lVc.Region))
+                        lRoot.Items.Add(SwitchClubMenuItem(lVc.Description, lVc.Id, null, lVc));
             }
             else foreach (var lVc in lClubs)
                     lRoot.Items.Add(SwitchClubMenuItem(lVc.Description, lVc.Id, null, lVc));
