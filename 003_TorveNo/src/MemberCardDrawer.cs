@@ -297,10 +297,9 @@ namespace TorveNo
         private static RectangleF DrawPicture(Graphics g, Image? aPicture, float lLeft, float lTop,
             int lPicX, int lPicY, int lPicWidth, int lPicHeight)
         {
-            // A portrait frame (width below height) is placed at the raw picture coordinates
-            // without adding the card's left and top; otherwise the card origin is added.
+            // The frame is placed at the picture coordinates relative to the card's left and top.
             RectangleF lBounds = lPicWidth < lPicHeight
-                ? new RectangleF(lPicX, lPicY, lPicWidth, lPicHeight)
+                ? new RectangleF(lLeft + lPicX, lTop + lPicY, lPicWidth, lPicHeight)
                 : new RectangleF(lLeft + lPicX, lTop + lPicY, lPicWidth, lPicHeight);
 
             if (aPicture == null || aPicture.Width <= 0 || aPicture.Height <= 0)
@@ -313,10 +312,10 @@ namespace TorveNo
                 if (lPicWidth < lPicHeight)
                 {
                     var lSource = new Rectangle(0, 0, aPicture.Width, aPicture.Height);
-                    // Scales the configured height by the ratio frame width to image width; for a
-                    // 100x133 frame and a 200 px wide image this gives 67 px.
-                    int lHeight = (int)Math.Round(lPicHeight * ((double)lPicWidth / aPicture.Width));
-                    var lDest = new Rectangle(lPicX, lPicY, lPicWidth, lHeight);
+                    // Scales the image height by the ratio frame width to image width; for a
+                    // 100 px wide frame and a 200x300 image this gives 150 px.
+                    int lHeight = (int)Math.Round(aPicture.Height * ((double)lPicWidth / aPicture.Width));
+                    var lDest = new Rectangle((int)Math.Round(lLeft + lPicX), (int)Math.Round(lTop + lPicY), lPicWidth, lHeight);
                     g.DrawImage(aPicture, lDest, lSource, GraphicsUnit.Pixel);
                     return lDest;
                 }
