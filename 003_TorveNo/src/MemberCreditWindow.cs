@@ -124,7 +124,7 @@ namespace TorveNo
 			AutomationProperties.SetAutomationId(_grid, "gridCredit");
 
 			// De rijen zijn CreditLine-items; elke kolom is een template met een eigen sorteerveld.
-			_grid.Columns.Add(Column(T.Or("lbldate", "Datum"), 140, "<TextBlock Text='{Binding DateText}' Style='{StaticResource CardCellText}' />", "DateText", false));
+			_grid.Columns.Add(Column(T.Or("lbldate", "Datum"), 140, "<TextBlock Text='{Binding DateText}' Style='{StaticResource CardCellText}' />", "CreatedOn", false));
 			_grid.Columns.Add(Column(T.Or("lblamount", "Bedrag"), 110,
 				"<TextBlock x:Name='t' Text='{Binding AmountText}' Style='{StaticResource CardCellNumber}' FontWeight='SemiBold' Foreground='{DynamicResource ChipGreenText}' /><DataTemplate.Triggers><DataTrigger Binding='{Binding IsNegative}' Value='True'><Setter TargetName='t' Property='Foreground' Value='{DynamicResource ChipRedText}' /></DataTrigger></DataTemplate.Triggers>", null, true));
 			_grid.Columns.Add(Column(T.Or("lblpayway", "Betaalwijze"), 140, "<TextBlock Text='{Binding PayMethod}' Style='{StaticResource CardCellText}' />", "PayMethod", false));
@@ -209,6 +209,7 @@ namespace TorveNo
 			_balance.SetResourceReference(TextBlock.ForegroundProperty, aCredit < 0 ? "ChipRedText" : "ChipGreenText");
 			_grid.ItemsSource = aRows.Select(r => new CreditLine
 			{
+				CreatedOn = r.CreatedOn,
 				DateText = r.CreatedOn.ToString("dd/MM/yyyy HH:mm"),
 				AmountText = (r.Amount < 0 ? "− " : "+ ") + Currency(Math.Abs(r.Amount)),
 				IsNegative = r.Amount < 0,
@@ -230,6 +231,7 @@ namespace TorveNo
 
 		private sealed class CreditLine
 		{
+			public DateTime CreatedOn { get; set; }
 			public string DateText { get; set; }
 			public string AmountText { get; set; }
 			public bool IsNegative { get; set; }
