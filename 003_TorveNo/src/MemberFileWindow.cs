@@ -430,6 +430,7 @@ namespace TorveNo
       try
       {
         // Edits on the current note are kept before the new, empty note takes the editor.
+        if (_file == null && _text.Text.Trim().Length > 0) { _file = Files.AddNew("", null); _index = 0; }
         StoreEdits();
         Files.AddNew("", null);
         // AddNew appends, so the new note is the last one.
@@ -523,6 +524,7 @@ namespace TorveNo
       {
         // The editor's state is moved onto the note first, so IsChanged also sees edits that were
         // never stored by navigation.
+        if (_file == null && _text.Text.Trim().Length > 0) { _file = Files.AddNew("", null); _index = 0; }
         StoreEdits();
         if (!Files.IsChanged) return;
         // A user who may not change the member gets no prompt, and the changes are dropped.
