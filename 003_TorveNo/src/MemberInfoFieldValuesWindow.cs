@@ -128,9 +128,9 @@ namespace TorveNo
       lRowStyle.Triggers.Add(lOff);
       _grid.RowStyle = lRowStyle;
       _grid.CellEditEnding += Grid_CellEditEnding;
-      // Typed text has not yet reached the row when this event fires, so the change check is
-      // queued at Background priority and runs after the input is applied.
-      _grid.PreviewTextInput += delegate(object s, TextCompositionEventArgs e) { MarkEditedLater(); };
+      // Typed text only reaches the row when the cell is committed, so typing marks the window as
+      // edited at once. The commit in CellEditEnding then rechecks the real changes.
+      _grid.PreviewTextInput += delegate(object s, TextCompositionEventArgs e) { _save.IsEnabled = true; RecordState = ConfigRecordState.Dirty; };
       _grid.SelectionChanged += delegate(object s, SelectionChangedEventArgs e) { SetRemoveButton(); };
       _grid.PreviewMouseLeftButtonDown += Grid_PreviewMouseLeftButtonDown;
 
