@@ -54,7 +54,7 @@ namespace TorveNo
                 }
             }
             // Confirms the sending when at least one mail went out.
-            if (ok > 0) ShellLinks.Inform?.Invoke(T.Get("msgEMailSent", aItems[0].Value.Subject, "", ""));
+            if (ok > 0) ShellLinks.Inform?.Invoke(T.Get("msgEMailSent", aItems.Find(p => p.Key != null && p.Value != null).Value.Subject, "", ""));
         }
     }
 }
