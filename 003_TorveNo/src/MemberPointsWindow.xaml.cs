@@ -247,7 +247,9 @@ namespace TorveNo
                 // Points are taken off first, then credit is added, both with the same employee
                 // and the same point count in the note.
                 _member.AddPoints(-1 * amount, Drabezo.TorveNo.BusinessLayer.PointsType.PointsManualyAdded, T.Get("BTNRAISECREDIT") + ": " + amountText + " " + ClubUtilities.ResolvePlural(T.Get("lblpoints"), amount), employee);
-                _member.AddCredit(credit, null, amountText + " " + ClubUtilities.ResolvePlural(T.Get("lblpoints"), amount), employee, 0, ClubId);
+                // If adding the credit fails, the points taken off are booked back.
+                try { _member.AddCredit(credit, null, amountText + " " + ClubUtilities.ResolvePlural(T.Get("lblpoints"), amount), employee, 0, ClubId); }
+                catch { _member.AddPoints(amount, Drabezo.TorveNo.BusinessLayer.PointsType.PointsManualyAdded, T.Get("BTNRAISECREDIT") + ": " + amountText + " " + ClubUtilities.ResolvePlural(T.Get("lblpoints"), amount), employee); throw; }
                 CreditRaised = true;
             }
             catch (Exception exc) { DebugLog.Warn("punten: omzetten in krediet: " + exc, "Member"); MessageDialog.Warn(Owner, exc.Message); }
