@@ -114,7 +114,7 @@ namespace TorveNo
 			_grid.Columns.Add(new DataGridTextColumn { Header = T.Or("lblsubject", "Onderwerp"), Binding = new System.Windows.Data.Binding("Subject"), Width = 220.0 });
 			_grid.Columns.Add(new DataGridTextColumn { Header = T.Or("lblmessage", "Bericht"), Binding = new System.Windows.Data.Binding("Message"), Width = new DataGridLength(1, DataGridLengthUnitType.Star), MinWidth = 200 });
 			_grid.MouseDoubleClick += Grid_MouseDoubleClick;
-			_grid.KeyDown += delegate(Object s, KeyEventArgs e)
+			_grid.PreviewKeyDown += delegate(Object s, KeyEventArgs e)
 			{
 				if (e.Key == Key.Return && _grid.SelectedItem is MemberSentItemRow lRow)
 				{
