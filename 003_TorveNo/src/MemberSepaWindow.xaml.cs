@@ -286,6 +286,12 @@ namespace TorveNo
                 txtAccount.Text = converted.Item1;
                 txtBic.Text = converted.Item2 ?? txtBic.Text;
             }
+            catch (Exception ex)
+            {
+                Mouse.OverrideCursor = null;
+                DebugLog.Warn("sepa lid " + _member.MemberId + " omzetten: " + ex, "Members");
+                if (IsLoaded) MessageDialog.Warn(this, ex.Message);
+            }
             finally
             {
                 Mouse.OverrideCursor = null;
