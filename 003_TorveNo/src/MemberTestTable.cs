@@ -141,7 +141,7 @@ namespace TorveNo {
                 Length = t.Length, Weight = t.Weight, BMI = t.BMI, Fat = t.Fat,
                 MetabolicAge = t.MetabolicAge, VisceralFat = t.VisceralFat, Fluid = t.Fluid, Muscle = t.Muscle, VO2Max = t.VO2Max,
                 CreatedOn = t.CreatedOn, Employee = t.CreatedBy ?? string.Empty,
-                HasPdf = lDevice.StartsWith("{") && !lDevice.EndsWith("}")
+                HasPdf = lDevice.StartsWith("{") && lDevice.EndsWith("}")
             };
             // Errors while reading the numerics or infos are swallowed, leaving the defaults:
             // zeros and null infos.
