@@ -538,7 +538,8 @@ namespace TorveNo
                         {
                             lChosen = lAutomatic;
                             lSubDesc = SubDescription(lAutomatic);
-                            lEnding = lAutomatic.EndDate;
+                            if (lAutomatic.EndDate.HasValue) lEnding = lAutomatic.EndDate;
+                            else lEndless = true;
                         }
                         else
                         {
