@@ -70,7 +70,7 @@ namespace TorveNo
             // taken is written, only the taken amounts count towards the
             // options_amount column.
             List<(int optionId, decimal amount)> lOptions = null;
-            if (_subAdd && lSub.get_OptionList(ClubId).Count > 0)
+            if (_subAdd && lSub.get_OptionList(lClubId).Count > 0)
             {
                 System.Collections.Generic.List<SubOptionChoice> lChosen = ChooseOptions?.Invoke(OptionChoices(lSub, lClubId));
                 if (lChosen == null)
@@ -187,7 +187,7 @@ namespace TorveNo
             int lProcess = 0;
             MembershipStopSignature lSign = new MembershipStopSignature(_user);
             MembershipStopRequest lToSign = null;
-            int lastPayId;
+            int lastPayId = 0;
             try
             {
                 if (_subAdd)
@@ -460,9 +460,16 @@ namespace TorveNo
             catch (Exception lEx)
             {
                 Warn?.Invoke(lEx.Message);
+                // A line that was already created is not added a second time on the next save.
+                if (_subAdd && lastPayId > 0)
+                {
+                    _subAdd = false;
+                    _subChanged = false;
+                    ReloadMember(lastPayId);
+                }
                 return false;
             }
-            // The add and changed flags are only cleared after everything above succeeded.
+            // The add and changed flags are cleared after everything above succeeded, or once a new line exists.
             _subAdd = false;
             _subChanged = false;
             // Reload and select the last staged subscription (keep list).
