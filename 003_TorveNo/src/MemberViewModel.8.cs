@@ -165,9 +165,10 @@ namespace TorveNo
         /// plaats valideren en bijbehorende postcode invullen
         public void CityValidated()
         {
-            // An empty city is neither checked nor flagged unknown, which matches the empty-zip
+            // An empty city is not checked and is never flagged unknown, which matches the empty-zip
             // rule in the Zip setter.
-            if (Masked || _city.Length == 0) return;
+            if (Masked) return;
+            if (_city.Length == 0) { CityUnknown = false; return; }
             try
             {
                 var lCity = _user.Cities.FirstOrDefault(c =>
