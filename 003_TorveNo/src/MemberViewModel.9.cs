@@ -257,10 +257,10 @@ namespace TorveNo
                 lInfo[f.Number - 1] = f.MatchOption(f.Value);
 
             // switched-off info fields keep what is stored:
-            if (_member != null)
+            if (lMember != null)
                 for (int n = 1; n <= 30; n++)
                     if (FieldInactive(n))
-                        try { lInfo[n - 1] = _member.InfoField(n) ?? string.Empty; } catch { }
+                        try { lInfo[n - 1] = lMember.InfoField(n) ?? string.Empty; } catch { }
 
             int? lParentId = ParentId;
 
