@@ -557,7 +557,7 @@ namespace TorveNo
             {
                 // A fixed end date uses only its month and day. It is placed in the current year,
                 // or in the next year if it would fall before the begin date.
-                DateTime lEnd = new DateTime(DateTime.Today.Year, lSub.FixedEndDate.Value.Month, lSub.FixedEndDate.Value.Day);
+                DateTime lEnd = new DateTime(DateTime.Today.Year, lSub.FixedEndDate.Value.Month, Math.Min(lSub.FixedEndDate.Value.Day, DateTime.DaysInMonth(DateTime.Today.Year, lSub.FixedEndDate.Value.Month)));
                 if (lEnd < (_subBegin ?? DateTime.Today)) lEnd = lEnd.AddYears(1);
                 SubEnd = lEnd;
                 EndChanged();
