@@ -222,7 +222,8 @@ namespace TorveNo
             // asked again.
             if (_subType == aType && _subContracts == aContracts)
                 return;
-            CheckChangedSubs();
+            if (!CheckChangedSubs())
+                return;
             // An unsaved new line cannot move to another kind, so it is dropped along with its
             // change flag.
             if (_subAdd)
