@@ -60,6 +60,7 @@ namespace TorveNo
             try { Icon = AppIcons.Source("PosArticles/star.png", null); } catch { }
 
             _import = BarButton(T.Or("lblImportCloudTemplatesCaption", "Importeren"), Glyph(PackIconLucideKind.CloudDownload));
+            _import.Visibility = Visibility.Collapsed;
             _add = BarButton(T.Or("btnAdd", "Map toevoegen"), Glyph(PackIconLucideKind.FolderPlus, Color.FromRgb(22, 163, 74)));
             Path aDeleteIcon = new Path();
             aDeleteIcon.SetResourceReference(FrameworkElement.StyleProperty, "ExeDeleteIcon");
