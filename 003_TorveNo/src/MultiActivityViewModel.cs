@@ -867,6 +867,8 @@ namespace TorveNo
                 else _images.Add(lImage);
                 _imageIndex = _images.Count - 1;
                 lAdded = true;
+                _imagesChanged = true;
+                Touch();
             }
             if (!lAdded) return;
             _imagesChanged = true;
@@ -1144,6 +1146,7 @@ namespace TorveNo
                     _description = _description + " " + T.Or("lblCopyDashSuffix", "– kopie");
                     OnPropertyChanged("Description"); OnPropertyChanged("DescriptionMissing");
                     _imagesChanged = true;    // de foto's zijn al in geheugen; bij opslaan worden ze meegenomen
+                    if (!_nextEnabled) NextId = 0;
                     SetNextCaptions(false);
                 }
                 else
