@@ -58,8 +58,14 @@ public class MultiSelectCombo : Grid
    {
       // Every change, whatever its kind, clears Items and copies the whole source again, so Items
       // always matches the source in order and count. A null source leaves Items empty.
+      foreach (MultiSelectItem lOld in Items) lOld.PropertyChanged -= Item_PropertyChanged;
       Items.Clear();
       if (ItemsSource != null) foreach (MultiSelectItem lItem in ItemsSource) Items.Add(lItem);
+   }
+
+   private void Item_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+   {
+      if (!_updating) UpdateText();
    }
 
    public bool SingleSelect { get; set; }
@@ -173,11 +179,15 @@ public class MultiSelectCombo : Grid
 
       Items.CollectionChanged += (s, e) =>
       {
-         // Each added item gets its own PropertyChanged handler, so a check change anywhere
-         // refreshes the text. Handlers are never removed, so an item removed and added again gets
-         // a second one.
+         // Each added item gets one PropertyChanged handler, so a check change anywhere
+         // refreshes the text. Removed items lose their handler.
+         if (e.OldItems != null) foreach (object lOld in e.OldItems)
+            ((MultiSelectItem) lOld).PropertyChanged -= Item_PropertyChanged;
          if (e.NewItems != null) foreach (object lNew in e.NewItems)
-            ((MultiSelectItem) lNew).PropertyChanged += (a, b) => { if (!_updating) UpdateText(); };
+         {
+            ((MultiSelectItem) lNew).PropertyChanged -= Item_PropertyChanged;
+            ((MultiSelectItem) lNew).PropertyChanged += Item_PropertyChanged;
+         }
          UpdateText();
       };
       SizeChanged += (s, e) => UpdateText();
