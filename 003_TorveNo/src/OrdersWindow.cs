@@ -168,7 +168,7 @@ namespace TorveNo
             AddColumns();
             _period.PropertyChanged += Period_PropertyChanged;
             Loaded += (s, e) => { LoadData(); _loaded = true; _search.Focus(); };
-            Closing += (s, e) => AskSaveChanges();
+            Closing += (s, e) => { AskSaveChanges(); e.Cancel = _changed; };
             PreviewKeyDown += Window_PreviewKeyDown;
         }
 
@@ -789,6 +789,10 @@ namespace TorveNo
             // Pending edits are committed and the user is asked about them before _orders is
             // replaced, or the unsaved changes on the old object would be lost.
             AskSaveChanges();
+            if (_changed)
+            {
+                return;
+            }
             if (!_period.HasRange)
             {
                 return;
@@ -1147,9 +1151,13 @@ namespace TorveNo
             }
             if (MessageDialog.Ask(this, T.Get("msgSaveChanges")))
             {
-                Save();
+                if (!Save())
+                {
+                    _changed = true;
+                    return;
+                }
             }
-            // The flag is reset whether the user answered yes or no, so the same question does not
+            // The flag is reset after a no or a successful save, so the same question does not
             // come again.
             _changed = false;
         }
