@@ -492,8 +492,10 @@ internal sealed class PopupValuesMaintainWindow : ConfigWindow
         {
             CommitEdits();
             _values.AddNew();
-            // De nieuwe rij is de laatste.
-            if (_view.Cast<DataRowView>().LastOrDefault() is { } lNew)
+            // De nieuwe rij is de laatste van de tabel, niet van de (gesorteerde) weergave.
+            DataRowCollection lRows = _view.Table.Rows;
+            DataRow lNewRow = lRows.Count > 0 ? lRows[lRows.Count - 1] : null;
+            if (_view.Cast<DataRowView>().FirstOrDefault(r => r.Row == lNewRow) is { } lNew)
             {
                 // Give the new row an empty picture entry, so the picture cell and PickPicture
                 // always find an entry for it.
