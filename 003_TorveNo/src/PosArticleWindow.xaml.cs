@@ -516,9 +516,9 @@ namespace TorveNo
                 if (TryNum(Vat2Text, out lValue))
                     lVatPerc2 = Math.Round(lValue, MidpointRounding.ToEven);
 
-                if (lCost1 != 0 && lVatPerc1 != 0)
+                if (lCost1 != 0)
                     lCost = lCost1 - lCost1 * lVatPerc1 / (lVatPerc1 + 100);
-                if (lCost2 != 0 && lVatPerc2 != 0)
+                if (lCost2 != 0)
                     lCost = lCost + (lCost2 - lCost2 * lVatPerc2 / (lVatPerc2 + 100));
                 return lCost;
             }
@@ -535,10 +535,11 @@ namespace TorveNo
             // still clears _changed, which drops the edits.
             if (_changed && !string.IsNullOrEmpty(txtDescription.Text) && _posItem != null)
             {
-                if (MessageDialog.Ask(this, T.Get("msgSaveChanges")))
-                    TrySave(true);
+                if (MessageDialog.Ask(this, T.Get("msgSaveChanges")) && !TrySave(true))
+                    return;
             }
-            // _changed is cleared even when saving fails, so one navigation never asks twice.
+            // _changed is cleared after a "no", so one navigation never asks twice; a failed
+            // save keeps it set.
             _changed = false;
         }
 
@@ -548,6 +549,7 @@ namespace TorveNo
         private void Window_Closing(object sender, CancelEventArgs e)
         {
             CheckChanged();
+            e.Cancel = _changed;
         }
 
         /// <summary>De eerste letter van een lege naam wordt een hoofdletter.</summary>
@@ -935,6 +937,7 @@ namespace TorveNo
         {
             if (aId == _groupId) return;
             CheckChanged();
+            if (_changed) { SyncPickers(); return; }
             _groupId = aId;
             ResetItems();
         }
@@ -945,6 +948,13 @@ namespace TorveNo
             var lOnly = chkOnlyActive.IsChecked == true;
             if (lOnly == _onlyActive) return;
             CheckChanged();
+            if (_changed)
+            {
+                _syncingPickers = true;
+                try { chkOnlyActive.IsChecked = _onlyActive; }
+                finally { _syncingPickers = false; }
+                return;
+            }
             _onlyActive = lOnly;
             ResetItems();
         }
@@ -994,6 +1004,7 @@ namespace TorveNo
             if (aTarget == null) return;
             var lId = aTarget.Id;
             CheckChanged();
+            if (_changed) { SyncPickers(); return; }
 
             var lIndex = _visible.FindIndex(p => p.Id == lId);
             // An article not in the visible list is loaded anyway, preferring the stored copy with
@@ -1644,8 +1655,8 @@ namespace TorveNo
                 lBrush.Freeze();
                 // The inclusive-to-exclusive step takes the VAT share out of an inclusive price,
                 // as c − c·v/(v+100). A price of 12.10 at 21 % gives 12.10·21/121 = 2.10 VAT, so
-                // 10.00 excl. Only priced lines with a non-zero rate count; a line with a zero
-                // rate adds nothing here, not its full price.
+                // 10.00 excl. Only priced lines count; a line with a zero rate adds its full
+                // price.
                 lCached = AppIcons.Source(aPath, lBrush);
                 if (lCached != null && lCached.CanFreeze) lCached.Freeze();
             }
@@ -1918,6 +1929,7 @@ namespace TorveNo
         private void AddNew(bool aCopyMode = false)
         {
             CheckChanged();
+            if (_changed) return;
             // A copy is a new PosItem that keeps every field and grid row on screen. Only the name
             // gets " - COPY" and the stock is set to 0. The copy is marked new and can be saved
             // right away.
