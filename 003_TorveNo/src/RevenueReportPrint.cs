@@ -236,6 +236,7 @@ namespace TorveNo
             {
                 PrintHeader(ev, string.Empty);
                 bottoms.Add((int)Math.Round(y + 52));
+                ypos += 3;
             }
 
             PrintFooter(ev);
@@ -329,6 +330,7 @@ namespace TorveNo
                                 splitPositions.Add(pos);
                                 tableRight = pos;
                             }
+                            pos += 70;
                         }
                     }
 
