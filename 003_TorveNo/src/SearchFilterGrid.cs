@@ -78,7 +78,7 @@ namespace TorveNo
 
             // Auto-flow rows AND per-pair cell occupancy (explicit Col placements share slots).
             int auto = 0, autoCol = 0;
-            // Rows already taken in each pair by explicit Col placements; one counter per pair,
+            // Rows already taken in each pair by placed controls; one counter per pair,
             // indexed by pair number.
             int[] occ = new int[Pairs];
             // Checked over all children before the loop, so the first auto-flow row is narrowed
@@ -131,8 +131,19 @@ namespace TorveNo
                         auto++;
                         autoCol = 0;
                     }
+                    // Skip pairs in this row already taken by explicit Col placements.
+                    while (Enumerable.Range(autoCol, span).Any(c => occ[c] > auto))
+                    {
+                        autoCol++;
+                        if (autoCol + span > Pairs || (filterPass && auto == 0 && autoCol + span > Pairs - 1))
+                        {
+                            auto++;
+                            autoCol = 0;
+                        }
+                    }
                     row = auto;
                     col = autoCol;
+                    for (int c = col; c < col + span; c++) occ[c] = Math.Max(occ[c], row + 1);
                 }
 
                 // Rows are created on demand as Auto height, so the grid has exactly as many rows
