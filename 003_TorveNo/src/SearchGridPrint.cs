@@ -386,9 +386,10 @@ namespace TorveNo
         return;
       }
       float lNatural = _columns.Sum(c => (c.Width * Px) + Gutter);
-      // The list only shrinks and never grows. For example, a natural width of 800 against 600
-      // available gives a scale of 0.75. The gutters stay at 8 points.
-      float lScale = lNatural > lAvail ? lAvail / lNatural : 1f; // krimpen, nooit vergroten
+      float lGutters = Gutter * _columns.Count;
+      // The list only shrinks and never grows. For example, column widths of 800 against 600
+      // available after the gutters give a scale of 0.75. The gutters stay at 8 points.
+      float lScale = lNatural > lAvail ? Math.Max(0f, lAvail - lGutters) / Math.Max(1f, lNatural - lGutters) : 1f; // krimpen, nooit vergroten
       _widths = _columns.Select(c => c.Width * Px * lScale).ToArray();
     }
 
