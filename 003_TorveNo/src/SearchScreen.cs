@@ -349,6 +349,13 @@ namespace TorveNo
         public SearchScreen()
         {
             Loaded += (s, e) => { AttachGrid(); StyleExtraFilterCards();
+                                  // The print visibility handler is hooked again on every load, after
+                                  // being released on unload; removing first avoids a double hook.
+                                  if (PrintAction is UIElement pa) {
+                                      VisibilityDescriptor.RemoveValueChanged(pa, PrintVisibilityChanged);
+                                      VisibilityDescriptor.AddValueChanged(pa, PrintVisibilityChanged);
+                                      SyncButtons();
+                                  }
                                   // The baseline is taken only once, on the first load; Loaded can
                                   // fire again when the screen is re-shown, and the null check
                                   // stops that from resetting what counts as "unchanged". The
@@ -359,6 +366,12 @@ namespace TorveNo
                                   }), DispatcherPriority.Background); };
 
             _clearTimer.Tick += (s, e) => { _clearTimer.Stop(); UpdateClear(); };
+            // The static descriptor would otherwise keep this screen alive through the handler.
+            Unloaded += (s, e) => {
+                if (PrintAction is UIElement pa) {
+                    VisibilityDescriptor.RemoveValueChanged(pa, PrintVisibilityChanged);
+                }
+            };
             // These are routed events, so a change in any field anywhere inside the control
             // bubbles up to here, whatever card it sits in.
             AddHandler(TextBoxBase.TextChangedEvent, new RoutedEventHandler((s, e) => ScheduleClear()));
