@@ -192,7 +192,10 @@ namespace TorveNo {
       // the fresh instances.
       Nav?.Rebuild();
       if (existing != null && fresh != null) {
-        if (_module == existing) { SelectedModule = fresh; }
+        SidebarItemVm last = existing.LastItem == null ? null
+          : fresh.Groups.SelectMany(g => g.Items).FirstOrDefault(i => i.Key == existing.LastItem.Key);
+        if (last != null) { fresh.LastItem = last; }
+        if (_module == existing) { fresh.IsSelected = true; SelectedModule = fresh; }
         // The item must be looked up by key in the fresh module, because the old item objects now
         // belong to a module that has been removed.
         SidebarItemVm keep = SelectedItem?.Module == existing
@@ -445,7 +448,7 @@ namespace TorveNo {
       ClubInitials = ClubInitialsOf(ClubName);
       // The setters are private and do not raise change events, so every header property is
       // announced here by hand, ShowClubButton included.
-      foreach (string p in new[] { "ClubName", "EmployeeName", "EmployeeShortName", "EmployeeRole", "EmployeeInitials", "LockText", "HasMultipleClubs", "ShowClubButton", "ClubInitials" }) {
+      foreach (string p in new[] { "ClubName", "EmployeeName", "EmployeeShortName", "EmployeeRole", "EmployeeInitials", "LockText", "HasMultipleClubs", "ShowClubButton", "ClubInitials", "IsLocked", "IsSignedIn", "ShowCheckIn" }) {
         OnPropertyChanged(p);
       }
       LoadClubLogo(lClub);
