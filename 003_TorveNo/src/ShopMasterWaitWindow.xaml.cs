@@ -107,12 +107,13 @@ namespace TorveNo
             ConnectedUser cu = _cu;
             Task.Run(() =>
             {
+                int transId = 0;
                 try
                 {
                     int clubId = _cu.CurrentClub?.Id ?? 0;
                     // The row is created in processing before the debit, so its id can be passed
                     // to the device and matched again in ParseStatus.
-                    int transId = cu.TransactionFactory.CreateInProcessing(
+                    transId = cu.TransactionFactory.CreateInProcessing(
                         _memberId, _amount, clubId, MachineName, string.Empty, Model);
 
                     string msg;
@@ -131,13 +132,33 @@ namespace TorveNo
 
                     Dispatcher.Invoke(() =>
                     {
-                        // A window closed during the send ignores the result; the device debit is
-                        // cancelled separately in OnClosed.
+                        // A window closed during the send cancels the device debit once the send
+                        // has finished and rejects the row.
                         if (_closed)
+                        {
+                            _transId = transId;
+                            if (st != ShopMasterClient.SmStatus.Error)
+                            {
+                                ShopMasterClient client = _client;
+                                Task.Run(() =>
+                                {
+                                    try
+                                    {
+                                        client.SendXml(ShopMasterClient.CancelXml());
+                                    }
+                                    catch { }
+                                });
+                            }
+                            RejectTransaction("Cancelled");
                             return;
+                        }
                         if (st == ShopMasterClient.SmStatus.Error)
                         {
+                            int active = _transId;
+                            _transId = transId;
+                            RejectTransaction(msg);
                             Fail("ShopMaster weigerde: " + (msg ?? "onbekende fout"));
+                            _transId = active;
                             return;
                         }
                         // _transId is set only on success, and Poll does nothing while it is still
@@ -151,6 +172,13 @@ namespace TorveNo
                 {
                     Dispatcher.Invoke(() =>
                     {
+                        if (transId > 0)
+                        {
+                            int active = _transId;
+                            _transId = transId;
+                            RejectTransaction(ex.Message);
+                            _transId = active;
+                        }
                         if (!_closed)
                             Fail(T.Get("msgSendToShopMasterFailed", ex.Message));
                     });
@@ -346,6 +374,8 @@ namespace TorveNo
                     }
                     catch { }
                 });
+                if (_transId > 0)
+                    RejectTransaction("Cancelled");
             }
             base.OnClosed(e);
         }
