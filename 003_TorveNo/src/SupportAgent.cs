@@ -451,8 +451,9 @@ namespace TorveNo
         if (lExitCode == 0)
         {
           aUser?.InsertLoggingInformation("ClubAssist installed as a Windows service", "ClubAssist");
-          // A successful service install returns here, so no per-user copy is started and
-          // RegisterWorkstation below is not reached on this path.
+          // A successful service install returns here, so no per-user copy is started. The
+          // workstation is registered before returning.
+          aUser?.RegisterWorkstation(aClubId, "cp", true);
           return;
         }
         // After a refused or failed elevation, this falls through to the per-user start below.
