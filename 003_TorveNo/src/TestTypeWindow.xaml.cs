@@ -641,7 +641,7 @@ namespace TorveNo
 
             // Het menulabel is een aparte instelling, geen tabelveld.
             string lLabel = (txtLabel.Text ?? string.Empty).Trim();
-            if (lLabel.Length > 0)
+            if (lLabel.Length > 0 || Param("fittest_label").Length > 0)
             {
                 try
                 {
