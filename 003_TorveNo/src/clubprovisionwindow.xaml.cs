@@ -129,7 +129,10 @@ namespace TorveNo
                 txtCore.Text = txtWebsite.Text;
             }
 
-            cmbLanguage.SelectedIndex = 0;
+            if (cmbLanguage.SelectedIndex < 0)
+            {
+                cmbLanguage.SelectedIndex = 0;
+            }
             int lDbIndex = cmbDBServer.Items.IndexOf("clubcloud02.database.windows.net");
             // The second server is preferred, with the first item as the fallback when that entry
             // is not in the list.
@@ -957,7 +960,7 @@ namespace TorveNo
                     return;
                 }
                 AddLog("REMOVING MYCP via " + lWebsitemanager);
-                string lUrl = "http://" + lWebsitemanager + ".torveno.be/api/Cloud/removewebsite?aHost=" + lWebsite.ToUpper().Replace("HTTPS://", "").Replace("/", "");
+                string lUrl = "https://" + lWebsitemanager + ".torveno.be/api/Cloud/removewebsite?aHost=" + lWebsite.ToUpper().Replace("HTTPS://", "").Replace("/", "");
                 AddLog(lUrl);
                 try
                 {
@@ -1142,7 +1145,7 @@ namespace TorveNo
                 SetStatus(icoRemoveCore, StepState.Busy);
                 string lWebsite = txtCore.Text.ToLower() + ".torveno.app";
                 AddLog("REMOVING on " + GetSelectedCoreServer());
-                string lUrl = "http://" + GetCoreWebManager() + ".torveno.be/api/Cloud/removewebsitecore?aHost=" + lWebsite.ToUpper().Replace("HTTPS://", "").Replace("/", "");
+                string lUrl = "https://" + GetCoreWebManager() + ".torveno.be/api/Cloud/removewebsitecore?aHost=" + lWebsite.ToUpper().Replace("HTTPS://", "").Replace("/", "");
                 AddLog(lUrl);
                 try
                 {
