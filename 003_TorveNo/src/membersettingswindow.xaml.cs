@@ -1002,8 +1002,8 @@ namespace TorveNo
                 if (Cs != null)
                 {
                     // A gate that is not a number is stored as 0.
-                    Cs.GateCheckIn = int.TryParse(cmbCheckInGate.SelectedItem as string, out int lCheckIn) ? lCheckIn : 0;
-                    Cs.GateCheckOut = int.TryParse(cmbCheckOutGate.SelectedItem as string, out int lCheckOut) ? lCheckOut : 0;
+                    Cs.GateCheckIn = int.TryParse(cmbCheckInGate.SelectedItem as string ?? cmbCheckInGate.Text, out int lCheckIn) ? lCheckIn : 0;
+                    Cs.GateCheckOut = int.TryParse(cmbCheckOutGate.SelectedItem as string ?? cmbCheckOutGate.Text, out int lCheckOut) ? lCheckOut : 0;
                 }
                 lParams.Save("checkin_negative_with_remainder", Check(lblRed1), lClubId);
                 // The inverse of the no-entrance tick: "0" keeps the gate shut above the amount,
