@@ -1031,6 +1031,13 @@ namespace TorveNo
                 }
                 finally { Mouse.OverrideCursor = null; }
 
+                if (lModel.ReturnCode != ReturnCodes.NoError)
+                {
+                    VoucherPayment.Refund(_user, lCoupon, lAmount, m => MessageDialog.Warn(this, m, null));
+                    MessageDialog.Warn(this, lModel.Message, null);
+                    return;
+                }
+
                 // het betaalde bedrag gaat mee met de aanmelding
                 _amountCharged1 = lAmount;
 
@@ -1191,9 +1198,9 @@ namespace TorveNo
 
             if (aMember == null)
             {
-                // All reservations are removed after the question; null from the question stops
+                // All active reservations are removed after the question; null from the question stops
                 // without removing anyone.
-                List<Reservation> lActive = lReservations.Items.ToList();
+                List<Reservation> lActive = lReservations.Items.Where(x => !x.Cancelled).ToList();
                 if (lActive.Count > 0)
                 {
                     bool? lDeductVisit = ReservationDeleteQuestion.Ask(this, _user, lActive, T.LanguageId);
