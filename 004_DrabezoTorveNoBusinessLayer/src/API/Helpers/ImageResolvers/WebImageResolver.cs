@@ -28,8 +28,30 @@ namespace Drabezo.TorveNo.BusinessLayer.API.Helpers.ImageResolvers
                 return null;
             }
 
-            var request = WebRequest.Create(imageUri);
-            using (var response = request.GetResponse())
+            HttpWebResponse response;
+            var lRedirectCount = 0;
+            while (true)
+            {
+                var request = (HttpWebRequest)WebRequest.Create(imageUri);
+                request.AllowAutoRedirect = false;
+                response = (HttpWebResponse)request.GetResponse();
+                var lStatusCode = (int)response.StatusCode;
+                var lLocation = response.Headers[HttpResponseHeader.Location];
+                if (lStatusCode < 300 || lStatusCode > 399 || string.IsNullOrEmpty(lLocation))
+                {
+                    break;
+                }
+                response.Close();
+                if (++lRedirectCount > request.MaximumAutomaticRedirections
+                    || !Uri.TryCreate(imageUri, lLocation, out imageUri)
+                    || (imageUri.Scheme != Uri.UriSchemeHttp && imageUri.Scheme != Uri.UriSchemeHttps)
+                    || IsBlockedHost(imageUri))
+                {
+                    return null;
+                }
+            }
+
+            using (response)
             using (var stream = response.GetResponseStream())
             {
                 if (stream == null) return null;
@@ -44,7 +66,7 @@ namespace Drabezo.TorveNo.BusinessLayer.API.Helpers.ImageResolvers
         }
 
         /// <summary>
-        /// A host name that is not an IP literal is blocked only when Uri reports it as loopback.
+        /// A host name that is not an IP literal is resolved and blocked when any resolved address is blocked.
         /// IP literals are checked by address below.
         /// </summary>
         private static bool IsBlockedHost(Uri aUri)
@@ -55,7 +77,32 @@ namespace Drabezo.TorveNo.BusinessLayer.API.Helpers.ImageResolvers
             }
             if (!IPAddress.TryParse(aUri.Host, out var lIpAddress))
             {
+                IPAddress[] lResolved;
+                try
+                {
+                    lResolved = Dns.GetHostAddresses(aUri.DnsSafeHost);
+                }
+                catch (SocketException)
+                {
+                    return true;
+                }
+                foreach (var lAddress in lResolved)
+                {
+                    if (IsBlockedAddress(lAddress))
+                    {
+                        return true;
+                    }
+                }
                 return false;
+            }
+            return IsBlockedAddress(lIpAddress);
+        }
+
+        private static bool IsBlockedAddress(IPAddress lIpAddress)
+        {
+            if (lIpAddress.IsIPv4MappedToIPv6)
+            {
+                lIpAddress = lIpAddress.MapToIPv4();
             }
             if (IPAddress.IsLoopback(lIpAddress))
             {
