@@ -122,12 +122,12 @@ namespace Drabezo.TorveNo.BusinessLayer.API.Models
                 }
                 else if (cActivity.HasCosts && cActivity.Cost1 > 0)
                 {
-                    cPricesInfo.Add(new AcitivityPriceModel { Id = Math.Round(cActivity.Cost1).ToString(), Description = Math.Round(cActivity.Cost1).ToString() });
+                    cPricesInfo.Add(new AcitivityPriceModel { Id = Math.Round(cActivity.Cost1, 2).ToString(), Description = Math.Round(cActivity.Cost1, 2).ToString() });
                     if (cActivity.Cost2 > 0)
                     {
-                        cPricesInfo.Add(new AcitivityPriceModel { Id = Math.Round(cActivity.Cost2).ToString(), Description = Math.Round(cActivity.Cost2).ToString() });
+                        cPricesInfo.Add(new AcitivityPriceModel { Id = Math.Round(cActivity.Cost2, 2).ToString(), Description = Math.Round(cActivity.Cost2, 2).ToString() });
                         if (cActivity.Cost3 > 0)
-                            cPricesInfo.Add(new AcitivityPriceModel { Id = Math.Round(cActivity.Cost3).ToString(), Description = Math.Round(cActivity.Cost3).ToString() });
+                            cPricesInfo.Add(new AcitivityPriceModel { Id = Math.Round(cActivity.Cost3, 2).ToString(), Description = Math.Round(cActivity.Cost3, 2).ToString() });
                     }
                     model.Prices = cPricesInfo;
                 }
