@@ -767,7 +767,7 @@ public class SchemeExerciseDTModel
 
             // Images are skipped when asked for, or when the exercise has no pictures. Cover and
             // Images are then left null.
-            if (!withoutImages && e.Exercise.Pictures != null && e.Exercise.Pictures.Count > 0)
+            if (!withoutImages && e.Exercise?.Pictures != null && e.Exercise.Pictures.Count > 0)
             {
                 Cover = e.Exercise.CoverImageInfo;
                 // Only pictures of the ExercisePicture type are kept. The projection runs when
@@ -890,7 +890,7 @@ public class SchemeExerciseDTModel
                 Note = e.Note;
             }
 
-            if (!withoutImages && e.Exercise.Pictures != null && e.Exercise.Pictures.Count > 0)
+            if (!withoutImages && e.Exercise?.Pictures != null && e.Exercise.Pictures.Count > 0)
             {
                 Cover = e.Exercise.CoverImageInfo;
                 Images = e.Exercise.Pictures.OfType<Drabezo.TorveNo.BusinessLayer.ExercisePicture>().Select(
