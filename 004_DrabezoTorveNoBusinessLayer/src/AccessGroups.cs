@@ -150,7 +150,7 @@ namespace Drabezo.TorveNo.BusinessLayer
          // below get id 1, which the trailing id comments rely on.
          if (_data.Count == 0)
          {
-            ConnectedUser.ExecuteSQL("DBCC CHECKIDENT('employee.staccess', RESEED,1)", true);
+            ConnectedUser.ExecuteSQL("IF (SELECT last_value FROM sys.identity_columns WHERE object_id = OBJECT_ID('employee.staccess')) IS NULL DBCC CHECKIDENT('employee.staccess', RESEED,1) ELSE DBCC CHECKIDENT('employee.staccess', RESEED,0)", true);
          }
          else
          {
