@@ -468,7 +468,8 @@ namespace Drabezo.TorveNo.BusinessLayer
                 ta.Delete(id);
                 DataLayer.DLMember.STACTIONRow row = _data.FindByaction_id(id);
                 row?.Delete();
-                _data.AcceptChanges();
+                if (row != null && row.RowState == DataRowState.Deleted)
+                    row.AcceptChanges();
                 Refresh();
             }
         }
