@@ -156,7 +156,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             if (string.IsNullOrWhiteSpace(aQuery)) return result;
             // Single quotes are doubled so the term stays inside the DataTable filter literal; for
             // example O'Neil becomes O''Neil.
-            var term = aQuery.Trim().Replace("'", "''");
+            var term = string.Concat(aQuery.Trim().Replace("'", "''").Select(c => c == '%' || c == '*' || c == '[' || c == ']' ? "[" + c + "]" : c.ToString()));
 
             string filter = $"set_id LIKE '%{term}%'";
             // A numeric query also matches the program id, so "42" finds set ids containing 42 or
