@@ -380,7 +380,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 // depend on CostTypePerActivity.
                 if (Type == SetType.Series)
                 {
-                    if (_row.cost_type == 3)
+                    if (!_row.Iscost_typeNull() && _row.cost_type == 3)
                         return ActivityCostType.PriceProrataSeries;
                     return ActivityCostType.PriceFullSeries;
                 }
