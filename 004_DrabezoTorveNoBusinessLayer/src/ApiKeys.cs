@@ -63,16 +63,25 @@ namespace Drabezo.TorveNo.BusinessLayer
          }
          if (ConnectedUser.GetParameterValue("apikeys_seeded", 0) != "1")
          {
+            bool seedFailed = false;
             if (_data.Count == 0)
             {
                // One-time fallback: full-access keys from the legacy token.
-               try { SeedFromLegacyToken(); } catch { }
+               try { SeedFromLegacyToken(); }
+               catch (Exception exc)
+               {
+                  seedFailed = true;
+                  ConnectedUser.InsertLoggingError(exc, "ApiKeys.SeedFromLegacyToken");
+               }
                using (STAPIKEYTableAdapter ta = TableAdapters.ApiKeyTableAdapter)
                {
                   _data = ta.GetData();
                }
             }
-            try { ConnectedUser.Parameters.Update("1", "apikeys_seeded"); } catch { }
+            if (!seedFailed)
+            {
+               try { ConnectedUser.Parameters.Update("1", "apikeys_seeded"); } catch { }
+            }
          }
          ResetList();
          _loadedAt = ConnectedUser.Now;
