@@ -366,6 +366,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             catch (Exception exc)
             {
                this.InsertLoggingError(exc, true, lFunctionName, "");
+               return false;
             }
          }
            return true;
