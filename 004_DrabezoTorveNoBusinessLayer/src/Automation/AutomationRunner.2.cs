@@ -1570,7 +1570,7 @@ SELECT @owner_id, run_id, @node_id, 'trigger', @now, 3, @reason FROM @run;", lCo
             mButtonColor = ClubButtonColor(aOwnerId);
             // Member fields are not filled in here. Email relies on the queued sender, and SMS and
             // push resolve them explicitly below.
-            var (lSubject, lBody) = ResolveMessageContent(lCfg, aNode.Type, lLead?.LanguageId ?? lMember.LanguageId, aSettings);
+            var (lSubject, lBody) = ResolveMessageContent(lCfg, aNode.Type, lLead != null ? lLead.LanguageId : lMember.LanguageId, aSettings);
             (lSubject, lBody) = ApplyRunContext(lSubject, lBody, aRun.RunId, aNode.Type == "email");
             if (lBody == "")
             {
