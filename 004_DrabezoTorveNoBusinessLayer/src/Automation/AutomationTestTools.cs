@@ -51,11 +51,11 @@ namespace Drabezo.TorveNo.BusinessLayer.Automation
                 ? "SELECT TOP 1 LTRIM(ISNULL(m.surname, '') + ' ' + ISNULL(m.name, '')) FROM Member.STMEMBER m WHERE m.member_id = @member_id;"
                 : "SELECT TOP 1 LTRIM(ISNULL(s.firstname, '') + ' ' + ISNULL(s.lastname, '')) FROM Sales.STSALE s WHERE s.sale_id = @sale_id;")
                 + "\nSELECT x.set_sequence_no, c.start_date, ISNULL(NULLIF(c.cal_description, ''), c.plan_set_id), ISNULL(x.cancelled, 0), x.present"
-                + "\nFROM (SELECT TOP 10 ms.* FROM Member.STMEMBERSET ms INNER JOIN Planner.STCALENDAR c0 ON c0.cal_id = ms.cal_id"
-                + "\n      WHERE " + lWhere.Replace("x.", "ms.") + " AND c0.start_date < @now ORDER BY c0.start_date DESC"
+                + "\nFROM (SELECT * FROM (SELECT TOP 10 ms.* FROM Member.STMEMBERSET ms INNER JOIN Planner.STCALENDAR c0 ON c0.cal_id = ms.cal_id"
+                + "\n      WHERE " + lWhere.Replace("x.", "ms.") + " AND c0.start_date < @now ORDER BY c0.start_date DESC) p"
                 + "\n      UNION ALL"
-                + "\n      SELECT TOP 10 ms.* FROM Member.STMEMBERSET ms INNER JOIN Planner.STCALENDAR c0 ON c0.cal_id = ms.cal_id"
-                + "\n      WHERE " + lWhere.Replace("x.", "ms.") + " AND c0.start_date >= @now ORDER BY c0.start_date) x"
+                + "\n      SELECT * FROM (SELECT TOP 10 ms.* FROM Member.STMEMBERSET ms INNER JOIN Planner.STCALENDAR c0 ON c0.cal_id = ms.cal_id"
+                + "\n      WHERE " + lWhere.Replace("x.", "ms.") + " AND c0.start_date >= @now ORDER BY c0.start_date) f) x"
                 + "\nINNER JOIN Planner.STCALENDAR c ON c.cal_id = x.cal_id"
                 + "\nORDER BY c.start_date DESC;"
                 + (lWaitlist
