@@ -123,7 +123,14 @@ namespace Drabezo.TorveNo.BusinessLayer.Automation
             if ((lNow - lClock.Fallback).TotalMinutes >= 5)
             {
                 lClock.Fallback = lNow;
-                lSent += SendFallbacks(aOwnerId, lSettings, lMessaging);
+                using (SqlConnection lLockConnection = ConnectedUser.GetConnection())
+                {
+                    if (TakeLock(lLockConnection, aOwnerId))
+                    {
+                        try { lSent += SendFallbacks(aOwnerId, lSettings, lMessaging); }
+                        finally { ReleaseLock(lLockConnection, aOwnerId); }
+                    }
+                }
             }
             if ((lNow - lClock.Selection).TotalMinutes >= 10)
             {
