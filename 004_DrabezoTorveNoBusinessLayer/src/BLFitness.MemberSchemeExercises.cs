@@ -251,7 +251,10 @@ namespace Drabezo.TorveNo.BusinessLayer
                 // a pending delete. Because of that, the adapter will not issue a delete later,
                 // and the row is removed in the database directly below.
                 lExercise.Delete();
-                MemberSchemeExercisesData.AcceptChanges();
+                if (lExercise.RowState == DataRowState.Deleted)
+                {
+                    lExercise.AcceptChanges();
+                }
                 using (var lConnection = ConnectedUser.GetConnection())
                 {
                     DLMemberSchemeExercises.DeleteBySequenceNo(lConnection, _memberSchemeId, exerciseSequenceNo,
@@ -274,7 +277,10 @@ namespace Drabezo.TorveNo.BusinessLayer
                 // Same removal as DeleteExercise, but the numbering is left as is, so that the
                 // replacement can take the freed sequence number through aOldSequenceNo.
                 lExercise.Delete();
-                MemberSchemeExercisesData.AcceptChanges();
+                if (lExercise.RowState == DataRowState.Deleted)
+                {
+                    lExercise.AcceptChanges();
+                }
                 using (var lConnection = ConnectedUser.GetConnection())
                 {
                     DLMemberSchemeExercises.DeleteBySequenceNo(lConnection, _memberSchemeId, exerciseSequenceNo,
@@ -720,7 +726,6 @@ namespace Drabezo.TorveNo.BusinessLayer
                 MemberSchemeExercisesData.Rows.Remove(lRow);
             }
 
-            MemberSchemeExercisesData.AcceptChanges();
             BuildItems();
         }
 
