@@ -89,6 +89,8 @@ namespace Drabezo.TorveNo.BusinessLayer {
                 lock (Lock) {
                     BankBatch s = Items.FirstOrDefault(x => x.Id == id);
                     if (s != null) Items.Remove(s);
+                    DLMember.STBANKBATCHRow row = _data.FindBybatch_id(id);
+                    if (row != null) _data.Rows.Remove(row);
                 }
             }
 	    }
