@@ -123,8 +123,9 @@ namespace Drabezo.TorveNo.BusinessLayer
                 // stays in the table until changes are accepted, so IsChanged reports it.
                 lEntity.Delete("");
                 DataRow row = Data.Rows.Cast<DataRow>()
-                                      .FirstOrDefault(r => (int)r["Id"] == aId);
+                                      .FirstOrDefault(r => r.RowState != DataRowState.Deleted && (int)r["Id"] == aId);
                 row?.Delete();
+                Items.Remove(lEntity);
                 return true;
             }
         }
