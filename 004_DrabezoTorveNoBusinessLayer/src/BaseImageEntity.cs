@@ -25,7 +25,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         /// </summary>
         public bool HasImage { get => ImageHash.Length > 0; }
 
-        public int ImageLength { get => ImageRaw.Length; }
+        public int ImageLength { get => ImageRaw?.Length ?? 0; }
         protected abstract ImageFormat _imageFormat { get; }
 
         public string ImageFormatExtension
