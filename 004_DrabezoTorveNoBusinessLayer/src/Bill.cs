@@ -118,6 +118,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 // The header amount is always rebuilt from every stored item and not just added
                 // to, so it stays equal to the item sum even if it was stale before.
                 mItems = adapter.GetDataByBillId(Id);
+                mList = null;
                 foreach (STBILLITEMSRow lRow in mItems)
                 {
                     lBillAmount = lBillAmount + lRow.amount;
@@ -355,9 +356,8 @@ namespace Drabezo.TorveNo.BusinessLayer
         /// </summary>
         public void DeleteAndReleaseSaleLines()
         {
-            // The lock is checked before the sale lines are released. The invoiced check only runs
-            // later in Delete, so on an invoiced bill the sale lines are already released when
-            // that check throws.
+            // The invoiced check and the lock are checked before the sale lines are released.
+            ThrowWhenInvoiced();
             new GksFiscalLock(ConnectedUser).ThrowIfBillLocked(Id);
             using (STMEMBERPOSTableAdapter adapter = ConnectedUser.TableAdapters.MemberPosTableAdapter)
             {
