@@ -193,10 +193,17 @@ namespace Drabezo.TorveNo.BusinessLayer.BlobStorage
         /// <param name="blobUrl">The absolute URL of the blob to repair.</param>
         public async Task EnsureImageContentTypeAsync(string blobUrl)
         {
+            // Credentials from this account are applied only to HTTPS URLs on this account's
+            // blob endpoint, using the same check as DownloadOwnBlobAsync.
+            if (!Uri.TryCreate(blobUrl, UriKind.Absolute, out var uri) ||
+                uri.Scheme != Uri.UriSchemeHttps ||
+                !string.Equals(uri.Host, _blobClient.BaseUri.Host, StringComparison.OrdinalIgnoreCase))
+            {
+                return;
+            }
+
             var storageAccount = CloudStorageAccount.Parse(_connectionString);
-            // Credentials from this account are applied to whatever URL is passed, with no host
-            // check like the one in DownloadOwnBlobAsync.
-            var blob = new CloudBlockBlob(new Uri(blobUrl), storageAccount.Credentials);
+            var blob = new CloudBlockBlob(uri, storageAccount.Credentials);
 
             await blob.FetchAttributesAsync();
 
@@ -496,7 +503,7 @@ namespace Drabezo.TorveNo.BusinessLayer.BlobStorage
 
                 foreach (var blobItem in resultSegment.Results)
                 {
-                    var blobUri = blobItem.Uri.AbsolutePath;
+                    var blobUri = blobItem.Uri.AbsolutePath.Substring(_container.Uri.AbsolutePath.Length);
 
                     // Extract the folder path after the prefix
                     var containerIndex = blobUri.IndexOf(prefix ?? string.Empty, StringComparison.OrdinalIgnoreCase);
