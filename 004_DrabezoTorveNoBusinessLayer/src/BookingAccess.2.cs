@@ -137,7 +137,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 "SELECT option_id FROM Planner.STSETOPTION WHERE set_id = @set_id ORDER BY option_id;", lConnection))
             {
                 lCommand.CommandTimeout = UndoDays;
-                lCommand.Parameters.AddWithValue("@set_id", aSetId);
+                lCommand.Parameters.AddWithValue("@set_id", (object)aSetId ?? DBNull.Value);
                 using (var lReader = lCommand.ExecuteReader())
                 {
                     while (lReader.Read())
