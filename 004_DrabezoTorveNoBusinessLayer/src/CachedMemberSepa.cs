@@ -148,8 +148,8 @@ namespace Drabezo.TorveNo.BusinessLayer {
 				_companyaccount = JsonConvert.DeserializeObject<MemberCompanyAccountModel>(info, settings);
 				if (!IBANOK) {
 					// With no valid personal IBAN, the company mandate stands in and
-					// HasSepaMandateId is set even if the company MandateId is empty.
-					HasSepaMandateId = true;
+					// HasSepaMandateId is set only when the company MandateId is not empty.
+					HasSepaMandateId = !String.IsNullOrEmpty(_companyaccount.MandateId);
 					HasSepaSignatureDate = _companyaccount.Signature.HasValue;
 					SepaMandateId = _companyaccount.MandateId;
 					if (HasSepaSignatureDate) {
