@@ -67,14 +67,14 @@ namespace Drabezo.TorveNo.BusinessLayer
         }
 
         /// <summary>
-        /// Checks access ids, not row ids; deleted rows are not skipped here, so a Deleted row
-        /// throws on field access.
+        /// Checks access ids, not row ids; deleted rows are skipped.
         /// </summary>
         public bool Contains(int aAuthorisationId)
         {
             foreach (var item in mSet.Rows)
             {
-                if (((STCALENDARGROUPAUTHORISATIONRow)item).access_id == aAuthorisationId)
+                if (((STCALENDARGROUPAUTHORISATIONRow)item).RowState != System.Data.DataRowState.Deleted
+                    && ((STCALENDARGROUPAUTHORISATIONRow)item).access_id == aAuthorisationId)
                 {
                     return true;
                 }
