@@ -37,7 +37,7 @@ public class CalendarGroupSets : BaseEnumerable<CalendarGroupSet>
     {
         // Works on a copy so deleting inactive rows never touches the shared table.
         STCALENDARGROUPSETDataTable dataCopy = (STCALENDARGROUPSETDataTable)GetData().Copy();
-        // Runs backwards because deleting rows before AcceptChanges removes them from Rows.
+        // Runs backwards so the loop stays correct even when deleting a row removes it from Rows.
         for (int i = dataCopy.Rows.Count - 1; i >= 0; i--)
         {
             STCALENDARGROUPSETRow row = (STCALENDARGROUPSETRow)dataCopy.Rows[i];
@@ -83,6 +83,7 @@ public class CalendarGroupSets : BaseEnumerable<CalendarGroupSet>
                 table.AddSTCALENDARGROUPSETRow(newRow);
             }
         }
+        table.AcceptChanges();
         List<CalendarGroupSet> items = (from r in table.Cast<STCALENDARGROUPSETRow>()
                                         select new CalendarGroupSet(ConnectedUser, r)).ToList();
         // Table and items are swapped in together under the lock so readers see a matching pair.
