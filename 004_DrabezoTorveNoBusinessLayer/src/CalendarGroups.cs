@@ -197,6 +197,7 @@ namespace Drabezo.TorveNo.BusinessLayer
       // Builds new CalendarGroup objects each call. For owner 0, mList is returned as is.
       foreach (STCALENDARGROUPRow row in GetData())
       {
+        if (row.RowState == DataRowState.Deleted) continue;
         if (row.owner_id == aOwnerId)
         {
           lReturnList.Add(new CalendarGroup(ConnectedUser, row));
@@ -215,6 +216,7 @@ namespace Drabezo.TorveNo.BusinessLayer
       // Called without a blank, so the list mirrors mData exactly.
       foreach (STCALENDARGROUPRow listRow in GetData())
       {
+        if (listRow.RowState == DataRowState.Deleted) continue;
         mList.Add(new CalendarGroup(ConnectedUser, listRow));
       }
     }
@@ -230,6 +232,7 @@ namespace Drabezo.TorveNo.BusinessLayer
       // Checks mData, not mList. After ResetList the two hold the same groups.
       foreach (STCALENDARGROUPRow lRow in mData.Rows)
       {
+        if (lRow.RowState == DataRowState.Deleted) continue;
         if (lRow.cal_group_id == aId) return true;
       }
 
@@ -256,6 +259,7 @@ namespace Drabezo.TorveNo.BusinessLayer
     {
       // Throws if the id is not loaded. The delete is only marked, and is written by Update.
       mData.FindBycal_group_id(aId).Delete();
+      ResetList();
       return true;
     }
 
