@@ -242,8 +242,13 @@ namespace Drabezo.TorveNo.BusinessLayer
             }
             else
             {
-                // A saved member that already existed is only updated in the shared list. If the
-                // check-in list is a separate table, it is not touched.
+                // A saved member that already existed is only updated where it is already
+                // present, in the shared list and in a separate check-in list.
+                if (!ReferenceEquals(ConnectedUser.mMemberQuickPickCheckIn, ConnectedUser.mMemberQuickPick))
+                {
+                    Put(ConnectedUser.mMemberQuickPickCheckIn, true);
+                }
+
                 Put(ConnectedUser.mMemberQuickPick, true);
             }
         }
