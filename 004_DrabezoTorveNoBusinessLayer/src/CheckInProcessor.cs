@@ -573,7 +573,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                                 lReservationResultColor = System.Drawing.Color.Red;
                                 lReservationResultColorHex = ClubUtilities.ToHtmlHexadecimal(System.Drawing.Color.Red);
                             }
-                            else if (lPosition != null && lPosition.HasQRCodeAccess(checkInPointId) == false)
+                            else if ((lPosition != null && lPosition.HasQRCodeAccess(checkInPointId) == false) || (checkinpoint > 0 && checkinpoint != lCheckinPoint.Id))
                             {
                                 lOpenGate = false;
                                 memberQRCode.CheckInMessage = memberQRCode.Translate("msgNoAccessTo", lCheckinPoint.Description, "");
