@@ -95,7 +95,9 @@ namespace Drabezo.TorveNo.BusinessLayer
         {
             // Checks the underlying rows rather than Items, so rows deleted in memory but not yet
             // saved still count here.
-            return _data.Rows.Cast<STCLIENTDISPLAYRow>().Any(x => x.display_id == checkinPointId);
+            return _data.Rows.Cast<STCLIENTDISPLAYRow>().Any(x => (x.RowState == DataRowState.Deleted
+                ? (int)x[_data.display_idColumn, DataRowVersion.Original]
+                : x.display_id) == checkinPointId);
         }
         /// <summary>
         /// Blocks the caller until the web call ends; running it through Task.Run keeps the await
