@@ -221,10 +221,9 @@ public class ClientDisplay : BaseImageEntity, IImageEntity
             lParameterString = aMemberId + ", " + aOwnerId + ", " + Id;
         }
 
-        // The placeholder markers and commas are stripped so that only the bare function name is
-        // left to quote. Example: "dbo.fn({0},{1})" becomes "dbo.fn()" before quoting, so any text
-        // such as parentheses stays inside the last quoted part.
-        var lExecFunction = "SELECT " + QuoteFunctionName(CheckInFunction.Replace("{0}", "").Replace("{1}", "").Replace("{2}", "").Replace(",", ""));
+        // The placeholder markers, parentheses and commas are stripped so that only the bare function
+        // name is left to quote. Example: "dbo.fn({0},{1})" becomes "dbo.fn" before quoting.
+        var lExecFunction = "SELECT " + QuoteFunctionName(CheckInFunction.Replace("{0}", "").Replace("{1}", "").Replace("{2}", "").Replace(",", "").Replace("(", "").Replace(")", ""));
         // Only integer ids are placed between the parentheses, so the argument list holds nothing
         // but digits, commas and spaces.
         lExecFunction += "(" + lParameterString + ")";
