@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Data;
 using System.Drawing.Imaging;
 using Drabezo.TorveNo.DataLayer;
 using Drabezo.TorveNo.DataLayer.DLGeneralTableAdapters;
@@ -88,6 +89,8 @@ namespace Drabezo.TorveNo.BusinessLayer
         {
             using (var TA = TableAdapters.ClientDisplayPanelTableAdapter)
             {
+                if (mRow.RowState == DataRowState.Detached)
+                    mRow.Table.Rows.Add(mRow);
                 TA.Update(mRow);
                 return new ReturnModel();
             }
