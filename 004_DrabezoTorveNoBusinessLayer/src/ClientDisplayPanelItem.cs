@@ -121,6 +121,8 @@ namespace Drabezo.TorveNo.BusinessLayer
         {
             using (var TA = TableAdapters.ClientDisplayPanelItemTableAdapter)
             {
+                if (mRow.RowState == System.Data.DataRowState.Detached)
+                    mRow.Table.Rows.Add(mRow);
                 TA.Update(mRow);
                 return new ReturnModel();
             }
