@@ -223,10 +223,12 @@ namespace Drabezo.TorveNo.BusinessLayer {
               AND ms.cancelled = 0
               AND ms.present = 0
               AND sc.start_date >= @FromDate
+              AND sc.start_date < @ToDate
             GROUP BY ms.member_id
             HAVING COUNT(*) >= 3;", conn)) {
                 cmd.Parameters.AddWithValue("@OwnerId", Id);
                 cmd.Parameters.AddWithValue("@FromDate", ConnectedUser.Now.Date.AddDays(-30));
+                cmd.Parameters.AddWithValue("@ToDate", ConnectedUser.Now);
                 using (var da = new SqlDataAdapter(cmd)) {
                     var dt = new DataTable();
                     da.Fill(dt);
