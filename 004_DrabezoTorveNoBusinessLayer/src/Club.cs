@@ -308,7 +308,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     // database through Update(), so reading this property can have side effects.
                     foreach (var compprofile in ConnectedUser.CompanyProfiles)
                     {
-                        if (compprofile.CompanyNumber == CompanyNumber || (CompanyName.Length > 0 && compprofile.Description == CompanyName))
+                        if ((CompanyNumber.Length > 0 && compprofile.CompanyNumber == CompanyNumber) || (CompanyName.Length > 0 && compprofile.Description == CompanyName))
                         {
                             // This club doesnt have a link with a company profile but the company exists and can be linked here
                             _row.company_id = compprofile.Id;

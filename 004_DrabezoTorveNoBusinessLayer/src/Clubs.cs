@@ -19,6 +19,8 @@ namespace Drabezo.TorveNo.BusinessLayer
 
     public Clubs(ConnectedUser connectedUser) : base(connectedUser)
     {
+      // Set before the load, since a club's company profile made during the load reads the clubs.
+      connectedUser.Clubs = this;
       Refresh();
     }
 
