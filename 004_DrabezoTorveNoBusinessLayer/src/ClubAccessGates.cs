@@ -499,12 +499,9 @@ namespace Drabezo.TorveNo.BusinessLayer
                     Rules = rules
                 };
 
-                // The post is run on another thread and blocked on with Result.
+                // The post is awaited directly.
                 var client = new HttpClientHelper(new HttpClient(), url);
-                var response = Task.Run(async () =>
-                {
-                    return await client.Post(request, lUrl);
-                }).Result;
+                var response = await client.Post(request, lUrl);
 
                 var responseContent = await response.Content.ReadAsStringAsync();
                 if (!response.IsSuccessStatusCode)
@@ -531,6 +528,12 @@ namespace Drabezo.TorveNo.BusinessLayer
 
                 InsertLoggingInformation(
                     $"Gate rules pushed: {rules?.Count ?? 0} rule(s) to {(desktopCount < 0 ? "?" : desktopCount.ToString())} check-in app(s) of '{baseUrl}'",
+                    "SendToDeviceManager");
+            }
+            catch (Exception ex)
+            {
+                InsertLoggingWarning(
+                    $"Gate rules not pushed to the device manager: {ex.Message}",
                     "SendToDeviceManager");
             }
             finally
