@@ -136,6 +136,20 @@ namespace Drabezo.TorveNo.BusinessLayer
             InitDefaults(row);
 
             var newId = 0;
+            // Other clubs' rows may not be loaded, so the stored ids are read as well.
+            var deletedIds = _data.Rows.Cast<STCLUBACCESSRow>()
+                .Where(r => r.RowState == DataRowState.Deleted)
+                .Select(r => (int)r["club_access_id", DataRowVersion.Original]).ToList();
+            var stored = new STCLUBACCESSDataTable();
+            using (var adapter = new STCLUBACCESSTableAdapter(ConnectedUser.ConnectionString))
+            {
+                adapter.Fill(stored);
+            }
+            foreach (var r in stored.Rows.Cast<STCLUBACCESSRow>())
+            {
+                if (!deletedIds.Contains(r.club_access_id) && r.club_access_id > newId)
+                    newId = r.club_access_id;
+            }
             foreach (var r in _data.Rows.Cast<STCLUBACCESSRow>())
             {
                 if (r.RowState != System.Data.DataRowState.Deleted && r.club_access_id > newId)
