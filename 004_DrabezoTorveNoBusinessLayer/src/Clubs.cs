@@ -219,7 +219,7 @@ namespace Drabezo.TorveNo.BusinessLayer
     {
       get
       {
-        return _data.Rows.Cast<STDBPROFILERow>().Count(r => r.active);
+        return _data.Rows.Cast<STDBPROFILERow>().Count(r => r.RowState != DataRowState.Deleted && r.active);
       }
     }
 
