@@ -128,10 +128,10 @@ namespace Drabezo.TorveNo.BusinessLayer.Codabox
                 var lCodaFileContent = lStreamReader.ReadToEnd();
                 // The feed entry's IBAN wins over the owner passed in: if that club exists but
                 // neither of its IBANs matches, the first active club whose company-profile IBAN
-                // or own IBAN matches takes the entry. If the passed owner is not found at all, no
-                // reassignment is tried and the entry is skipped further down.
-                if (this.ConnectedUser.Clubs.FindByClubId(aOwnerId) != null && this.ConnectedUser.Clubs.FindByClubId(aOwnerId).IBANCompanyProfile != aFeedEntry.metadata.iban
-                    && this.ConnectedUser.Clubs.FindByClubId(aOwnerId).IBAN != aFeedEntry.metadata.iban)
+                // or own IBAN matches takes the entry. If the passed owner is not found at all, the
+                // same matching is tried; an entry still without a club is skipped further down.
+                if (this.ConnectedUser.Clubs.FindByClubId(aOwnerId) == null || (this.ConnectedUser.Clubs.FindByClubId(aOwnerId).IBANCompanyProfile != aFeedEntry.metadata.iban
+                    && this.ConnectedUser.Clubs.FindByClubId(aOwnerId).IBAN != aFeedEntry.metadata.iban))
                 {
                     foreach (Club lClub in this.ConnectedUser.Clubs)
                     {
