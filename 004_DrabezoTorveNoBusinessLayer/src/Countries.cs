@@ -821,6 +821,9 @@ namespace Drabezo.TorveNo.BusinessLayer
                 return validationResult;
             }
 
+            // The national-number lengths exclude the domestic trunk 0, so drop it first.
+            cleaned = StripTrunkZero(cleaned, countryCode);
+
             // Length check against the country's national-number range
             if (cleaned.Length < pattern.MinLength)
             {
@@ -1092,6 +1095,11 @@ namespace Drabezo.TorveNo.BusinessLayer
             // With an empty national part there is nothing to group, so the unformatted
             // international string is returned.
             if (lNational.Length == 0)
+                return lInternational;
+
+            // An unrecognised dial code leaves the fallback dial code in the parts, so the
+            // international string is returned as it is.
+            if (lParts.International != "+" + lParts.DialCode + lNational)
                 return lInternational;
 
             // Leading digit groups that get their own gap before the pairs.
