@@ -118,7 +118,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 PersistSecurityInfo = false,
                 MultipleActiveResultSets = false,
                 Encrypt = SqlConnectionEncryptOption.Mandatory,
-                TrustServerCertificate = true,
+                TrustServerCertificate = false,
                 ConnectTimeout = 30,
                 ApplicationName = "TorveNo support"
             };
