@@ -61,7 +61,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 SELECT TOP (@top)
     s.name AS SchemaName,
     t.name AS TableName,
-    SUM(p.rows) AS [RowCount],
+    SUM(CASE WHEN a.type = 1 THEN p.rows ELSE 0 END) AS [RowCount],
     SUM(a.total_pages) * 8.0 / 1024.0 AS TotalSpaceMB,
     SUM(a.used_pages)  * 8.0 / 1024.0 AS UsedSpaceMB
 FROM sys.tables t
