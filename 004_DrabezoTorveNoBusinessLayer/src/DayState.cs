@@ -270,7 +270,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             catch (Exception aEx)
             {
                 InsertLoggingError(aEx, "GetRows", string.Empty);
-                return null;
+                throw;
             }
         }
 
