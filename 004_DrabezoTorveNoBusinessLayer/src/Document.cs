@@ -89,9 +89,9 @@ namespace Drabezo.TorveNo.BusinessLayer
             using (STDOCUMENTTableAdapter aAdapter = TableAdapters.DocumentTableAdapter)
             {
                 aAdapter.Update(mRow);
-                // Writes the cached content, so if DocumentObject was never read or set, mObject
-                // is still null when sent.
-                aAdapter.UpdateDocument(mObject, Filename, Id);
+                // Writes the content through DocumentObject, which loads it first if it was never
+                // read or set.
+                aAdapter.UpdateDocument(DocumentObject, Filename, Id);
 
                 return new ReturnModel();
             }
