@@ -18,6 +18,8 @@ namespace Drabezo.TorveNo.BusinessLayer.Egym
         /// </summary>
         public static string EgymBaseUri = "https://mms.api.egym.com/";
 
+        private readonly string _egymBaseUri;
+
         public EgymAPI(ConnectedUser aConnectedUser)
         {
             ConnectedUser = aConnectedUser;
@@ -25,19 +27,20 @@ namespace Drabezo.TorveNo.BusinessLayer.Egym
             // value other than "TEST" selects the production address.
             if (GetParameterValue("egym_testmode", 0) == "TEST")
             {
-                EgymBaseUri = "https://pip-backend.ext-1.test.co.egym.coffee/";
+                _egymBaseUri = "https://pip-backend.ext-1.test.co.egym.coffee/";
             }
             else
             {
-                EgymBaseUri = "https://mms.api.egym.com/";
+                _egymBaseUri = "https://mms.api.egym.com/";
             }
 
             // Relative paths such as "api/v2/..." are joined to this base, so the base must end
             // with a slash.
-            if (!EgymBaseUri.EndsWith("/"))
+            if (!_egymBaseUri.EndsWith("/"))
             {
-                EgymBaseUri += "/";
+                _egymBaseUri += "/";
             }
+            EgymBaseUri = _egymBaseUri;
         }
 
         /// <summary>
@@ -48,7 +51,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Egym
         {
             string uri = "api/v2/accounts";
             Dictionary<string, string> headers = new Dictionary<string, string>();
-            HttpClientHelper client = new HttpClientHelper(ClubHttp.CreateClient(), EgymBaseUri);
+            HttpClientHelper client = new HttpClientHelper(ClubHttp.CreateClient(), _egymBaseUri);
             client.AddApplicationJsonHeader();
             headers.Add("x-api-key", ApiKey);
             client.AddHeader(headers);
@@ -61,7 +64,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Egym
         {
             string uri = "api/v2/accounts/" + accountId;
             Dictionary<string, string> headers = new Dictionary<string, string>();
-            HttpClientHelper client = new HttpClientHelper(ClubHttp.CreateClient(), EgymBaseUri);
+            HttpClientHelper client = new HttpClientHelper(ClubHttp.CreateClient(), _egymBaseUri);
             client.AddApplicationJsonHeader();
             headers.Add("x-api-key", ApiKey);
             client.AddHeader(headers);
@@ -74,7 +77,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Egym
         {
             string uri = "api/v2/accounts/" + accoundId;
             Dictionary<string, string> headers = new Dictionary<string, string>();
-            HttpClientHelper client = new HttpClientHelper(ClubHttp.CreateClient(), EgymBaseUri);
+            HttpClientHelper client = new HttpClientHelper(ClubHttp.CreateClient(), _egymBaseUri);
             client.AddApplicationJsonHeader();
             headers.Add("x-api-key", ApiKey);
             client.AddHeader(headers);
@@ -88,7 +91,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Egym
         {
             string uri = "api/v2/accounts/" + accountId + "/images";
             Dictionary<string, string> headers = new Dictionary<string, string>();
-            HttpClientHelper client = new HttpClientHelper(ClubHttp.CreateClient(), EgymBaseUri);
+            HttpClientHelper client = new HttpClientHelper(ClubHttp.CreateClient(), _egymBaseUri);
             client.AddApplicationJsonHeader();
             headers.Add("x-api-key", ApiKey);
             client.AddHeader(headers);
@@ -103,7 +106,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Egym
             // link. The variant below passes false.
             string uri = "api/v2/accounts/" + accountId + "?eraseMemberData=true";
             Dictionary<string, string> headers = new Dictionary<string, string>();
-            HttpClientHelper client = new HttpClientHelper(ClubHttp.CreateClient(), EgymBaseUri);
+            HttpClientHelper client = new HttpClientHelper(ClubHttp.CreateClient(), _egymBaseUri);
             client.AddApplicationJsonHeader();
             headers.Add("x-api-key", ApiKey);
             client.AddHeader(headers);
@@ -116,7 +119,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Egym
         {
             string uri = "api/v2/accounts/" + accountId + "?eraseMemberData=false";
             Dictionary<string, string> headers = new Dictionary<string, string>();
-            HttpClientHelper client = new HttpClientHelper(ClubHttp.CreateClient(), EgymBaseUri);
+            HttpClientHelper client = new HttpClientHelper(ClubHttp.CreateClient(), _egymBaseUri);
             client.AddApplicationJsonHeader();
             headers.Add("x-api-key", ApiKey);
             client.AddHeader(headers);
@@ -136,7 +139,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Egym
             RFIDDatas.rfids.Add(rfidData);
 
             Dictionary<string, string> headers = new Dictionary<string, string>();
-            HttpClientHelper client = new HttpClientHelper(ClubHttp.CreateClient(), EgymBaseUri);
+            HttpClientHelper client = new HttpClientHelper(ClubHttp.CreateClient(), _egymBaseUri);
             client.AddApplicationJsonHeader();
             headers.Add("x-api-key", ApiKey);
             client.AddHeader(headers);
@@ -151,7 +154,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Egym
         {
             string uri = "api/v2/accounts/" + accountId + "/checkins";
             Dictionary<string, string> headers = new Dictionary<string, string>();
-            HttpClientHelper client = new HttpClientHelper(ClubHttp.CreateClient(), EgymBaseUri);
+            HttpClientHelper client = new HttpClientHelper(ClubHttp.CreateClient(), _egymBaseUri);
             client.AddApplicationJsonHeader();
             headers.Add("x-api-key", ApiKey);
             client.AddHeader(headers);
@@ -167,7 +170,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Egym
             // userId is appended unencoded, so it must already be safe for a query string.
             string uri = "api/v2/migrate?legacyUserId=" + userId;
             Dictionary<string, string> headers = new Dictionary<string, string>();
-            HttpClientHelper client = new HttpClientHelper(ClubHttp.CreateClient(), EgymBaseUri);
+            HttpClientHelper client = new HttpClientHelper(ClubHttp.CreateClient(), _egymBaseUri);
             client.AddApplicationJsonHeader();
             headers.Add("x-api-key", ApiKey);
             client.AddHeader(headers);
@@ -182,7 +185,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Egym
             string uri = "api/v2/products";
 
             Dictionary<string, string> headers = new Dictionary<string, string>();
-            HttpClientHelper client = new HttpClientHelper(ClubHttp.CreateClient(), EgymBaseUri);
+            HttpClientHelper client = new HttpClientHelper(ClubHttp.CreateClient(), _egymBaseUri);
             client.AddApplicationJsonHeader();
             headers.Add("x-api-key", ApiKey);
             client.AddHeader(headers);
@@ -213,7 +216,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Egym
                     { "x-api-key", apiKey }
                 };
 
-                var client = new HttpClientHelper(ClubHttp.CreateClient(), EgymBaseUri);
+                var client = new HttpClientHelper(ClubHttp.CreateClient(), _egymBaseUri);
                 client.AddApplicationJsonHeader();
                 client.AddHeader(headers);
 
@@ -257,7 +260,8 @@ namespace Drabezo.TorveNo.BusinessLayer.Egym
                 // counts as equal.
                 var toUpdate = selectedProductIds.Where(id =>
                     egymProductMap.ContainsKey(id) &&
-                    (egymProductMap[id].StartDate?.Date != startDate.Date ||
+                    ((egymProductMap[id].StartDate?.Date != startDate.Date &&
+                      !(startDate.Date < today && egymProductMap[id].StartDate?.Date <= today)) ||
                      egymProductMap[id].EndDate?.Date != endDate?.Date)).ToList();
 
                 // Activate new products
@@ -293,8 +297,8 @@ namespace Drabezo.TorveNo.BusinessLayer.Egym
                 foreach (var productId in toUpdate)
                 {
                     // Same clamping as activation, so the stored start can never equal a past
-                    // startDate. Each sync then sees a difference and sends this product for
-                    // update again.
+                    // startDate. A stored start on or before today therefore counts as matching a
+                    // past startDate.
                     var effectiveStart = startDate.Date < today ? today : startDate.Date;
                     var payload = new
                     {
@@ -365,7 +369,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Egym
                 { "x-api-key", apiKey }
             };
 
-            HttpClientHelper client = new HttpClientHelper(ClubHttp.CreateClient(), EgymBaseUri);
+            HttpClientHelper client = new HttpClientHelper(ClubHttp.CreateClient(), _egymBaseUri);
             client.AddApplicationJsonHeader();
             client.AddHeader(headers);
 
