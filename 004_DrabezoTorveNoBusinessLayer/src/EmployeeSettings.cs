@@ -99,7 +99,15 @@ public class EmployeeSettings : BaseEnumerable<EmployeeSetting>
     {
         var settingMeta = FindByType(EmployeeSettingsType.PlannerSettings);
         if (settingMeta == null) return null;
-        var entity = JsonConvert.DeserializeObject<List<PlannerUISettings>>(settingMeta.Value);
+        List<PlannerUISettings>? entity = null;
+        try
+        {
+            entity = JsonConvert.DeserializeObject<List<PlannerUISettings>>(settingMeta.Value);
+        }
+        catch
+        {
+            // ignore - legacy string
+        }
         return entity?.FirstOrDefault(x => x.CalendarGroupId == calGroupId);
     }
 
@@ -376,11 +384,11 @@ public class EmployeeSettings : BaseEnumerable<EmployeeSetting>
         if(progressOfOnboarding?.IsTaskCompleted(stepId, taskId) ?? false) return true; 
         
         var setting = FindByType(EmployeeSettingsType.Onboarding);
-        // When no progress exists yet, a fresh blob is built with the step in progress and the
-        // task completed. The step-completion check below is not run on this path, so a
-        // single-task step stays in progress until the next call.
+        // When no progress exists yet, a fresh blob is built with the task completed. The step is
+        // marked completed as well when this task is the only task listed for it.
         if (setting == null || string.IsNullOrWhiteSpace(setting.Value) || setting.Value == "null")
         {
+            var stepDone = GetTaskIdsForStep(stepId).All(t => t == taskId);
             var newOnboardingJson = JsonConvert.SerializeObject(new OnboardingSetupDTO
             {
                 Status = GetStatus(OnboardingStatusEnum.InProgress),
@@ -392,8 +400,8 @@ public class EmployeeSettings : BaseEnumerable<EmployeeSetting>
                 {
                     new() {
                         StepId = stepId,
-                        Status = GetStatus(OnboardingStatusEnum.InProgress),
-                        CompletedAt = null,
+                        Status = GetStatus(stepDone ? OnboardingStatusEnum.Completed : OnboardingStatusEnum.InProgress),
+                        CompletedAt = stepDone ? (DateTime?)this.ConnectedUser.Now : null,
                         Tasks = new List<OnboardingStepTaskDTO>
                         {
                             new()
