@@ -710,6 +710,22 @@ WHERE referral_id = @id AND status IN (1, 2);", lConnection))
                 return EngagementActionResult.Fail(Translate("msgEngReferralNotReady"));
             }
 
+            // The referral is claimed before anything is paid, so only one caller moves it from
+            // Converted to Rewarded and pays out.
+            using (var lConnection = ConnectedUser.GetConnection())
+            {
+                using (var lClaim = new SqlCommand("UPDATE Engagement.STREFERRAL SET status = 4, rewarded_on = @now WHERE referral_id = @id AND status = 3", lConnection))
+                {
+                    lClaim.CommandTimeout = 30;
+                    lClaim.Parameters.Add("@now", SqlDbType.DateTime).Value = Now;
+                    lClaim.Parameters.Add("@id", SqlDbType.Int).Value = lReferral.ReferralId;
+                    if (lClaim.ExecuteNonQuery() == 0)
+                    {
+                        return EngagementActionResult.Fail(Translate("msgEngReferralNotReady"));
+                    }
+                }
+            }
+
             var lSettings = Engagement.GetSettings(lReferral.OwnerId);
             var lEngagement = Engagement;
             var lReferrerPointsPaid = 0;
