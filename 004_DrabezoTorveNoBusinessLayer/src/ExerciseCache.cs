@@ -91,26 +91,29 @@ namespace Drabezo.TorveNo.BusinessLayer
         /// <param name="aExercise"></param>
         public void UpdateExercise(Exercise aExercise)
         {
-            // Only Contains takes the lock; the replace or add that follows runs without it.
-            if (Contains(aExercise.Id))
+            // The lookup and the replace or add that follows run under the same lock.
+            lock (mList)
             {
-                var i = 0;
-                var n = mList.Count;
-                while (i < n)
+                if (Contains(aExercise.Id))
                 {
-                    if (mList[i].Id == aExercise.Id)
+                    var i = 0;
+                    var n = mList.Count;
+                    while (i < n)
                     {
-                        // The cached entry is replaced by this instance, so earlier holders keep
-                        // the old object.
-                        mList[i] = aExercise;
-                        return;
+                        if (mList[i].Id == aExercise.Id)
+                        {
+                            // The cached entry is replaced by this instance, so earlier holders keep
+                            // the old object.
+                            mList[i] = aExercise;
+                            return;
+                        }
+                        i++;
                     }
-                    i++;
                 }
-            }
-            else
-            {
-                mList.Add(aExercise);
+                else
+                {
+                    mList.Add(aExercise);
+                }
             }
         }
     }
