@@ -311,7 +311,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
             // Built-in layout: posted-by line, the post and a View message button.
             var lFallbackBody =
-                  "<p>" + Translate("lblpostedmessage", aLanguageId, aPost.CreatedBy) + "</p>"
+                  "<p>" + Translate("lblpostedmessage", aLanguageId, WebUtility.HtmlEncode(aPost.CreatedBy)) + "</p>"
                 + aPost.PostHtml
                 + "<p><a href=\"[COMMUNITYURL]\" style=\"display:inline-block;padding:10px 18px;border-radius:4px;background-color:#005bd3;color:#ffffff;text-decoration:none;font-weight:bold\">" + Translate("lblviewmessage", aLanguageId) + "</a></p>"
                 + aClub.HtmlEmailFooter;
