@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using Microsoft.Data.SqlClient;
 using Drabezo.TorveNo.DataLayer;
 using static Drabezo.TorveNo.DataLayer.DLEmployee;
@@ -126,17 +127,32 @@ namespace Drabezo.TorveNo.BusinessLayer
         public void AddMemberPrint(Member aMember, byte[] aTemplate)
         {
             aMember.AddFingerPrint(aTemplate);
-            // The local row has no finger_sequence_no set; the counter is then reread from the
-            // database so a later CheckAddNewPrints does not load this print again.
+            // The local row has no finger_sequence_no set; prints added since the counter are then
+            // loaded from the database (except this one) so a later CheckAddNewPrints does not load this print again.
             STMEMBERFINGERPRINTRow lRow = mFingerPrints.NewSTMEMBERFINGERPRINTRow();
             lRow.template = aTemplate;
             lRow.member_id = aMember.MemberId;
             mFingerPrints.Rows.InsertAt(lRow, 0);
             using (STMEMBERFINGERPRINTTableAdapter lTa = TableAdapters.MemberFingerPrintTableAdapter)
+            using (STMEMBERFINGERPRINTDataTable lNewPrints = new STMEMBERFINGERPRINTDataTable())
             {
-                Nullable<int> lTemp = lTa.SelectMaxSequenceNo();
-                if (lTemp != null)
-                    mMaxFingerPrintSequenceNo = (int)lTemp;
+                lTa.FillFromSequenceNo(lNewPrints, mMaxFingerPrintSequenceNo);
+                bool lOwnSkipped = false;
+                foreach (STMEMBERFINGERPRINTRow lPrint in lNewPrints.Rows)
+                {
+                    if (lPrint.finger_sequence_no > mMaxFingerPrintSequenceNo)
+                        mMaxFingerPrintSequenceNo = lPrint.finger_sequence_no;
+                    if (!lOwnSkipped && lPrint.member_id == aMember.MemberId && lPrint.template.SequenceEqual(aTemplate))
+                    {
+                        lOwnSkipped = true;
+                        continue;
+                    }
+                    STMEMBERFINGERPRINTRow lOther = mFingerPrints.NewSTMEMBERFINGERPRINTRow();
+                    lOther.member_id = lPrint.member_id;
+                    lOther.finger_sequence_no = lPrint.finger_sequence_no;
+                    lOther.template = lPrint.template;
+                    mFingerPrints.Rows.InsertAt(lOther, 0);
+                }
             }
         }
 
