@@ -136,7 +136,7 @@ SELECT CAST(SCOPE_IDENTITY() AS int);", lConnection))
       // block is at most ChunkBytes, and indexes run from 0 to MaxChunks - 1.
       if (aIndex < 0 || aIndex >= MaxChunks || aBytes == null || aBytes.Length == 0 || aBytes.Length > ChunkBytes) { return false; }  // 4 MiB = 4,194,304
       FormCheck lFormCheck = GetRow(aId);
-      if (lFormCheck == null || lFormCheck.MemberId != aMemberId || lFormCheck.Status != StatusUploading) { return false; }
+      if (lFormCheck == null || lFormCheck.MemberId != aMemberId || lFormCheck.Status != StatusUploading || lFormCheck.PurgedOn.HasValue) { return false; }
       await Storage().StagePrivateBlockAsync(VideoBlobName(lFormCheck), BlockId(aIndex), aBytes);
       return true;
     }
@@ -149,7 +149,7 @@ SELECT CAST(SCOPE_IDENTITY() AS int);", lConnection))
     public async Task<string> CommitUploadAsync(int aId, int aMemberId, int aChunkCount, decimal? aDurationSec)
     {
       FormCheck lRow = GetRow(aId);
-      if (lRow == null || lRow.MemberId != aMemberId || lRow.Status != StatusUploading) { return "not found"; }
+      if (lRow == null || lRow.MemberId != aMemberId || lRow.Status != StatusUploading || lRow.PurgedOn.HasValue) { return "not found"; }
       if (aChunkCount < 1 || aChunkCount > MaxChunks) { return "invalid"; }
       // A one-second tolerance allows for client rounding of the duration, so 61.0 s passes and
       // 61.01 s fails. A null duration is not checked here.
@@ -513,13 +513,15 @@ SELECT @reply_id, @recent;", lConnection))
       DateTime lBefore = aNow.AddDays(-RetentionDays(ConnectedUser));
       DateTime lStaleUpload = aNow.AddDays(-1);
       int lCount = 0;
+      int lAfter = int.MinValue;
       while (true)
       {
         List<int> lIds = new List<int>();
         using (SqlConnection lConnection = ConnectedUser.GetConnection())
         using (SqlCommand lCommand = new SqlCommand(@"SELECT TOP 200 formcheck_id FROM Fitness.STFORMCHECK
-                WHERE purged_on IS NULL AND (created_on < @before OR (status = @uploading AND created_on < @stale)) ORDER BY formcheck_id", lConnection))
+                WHERE purged_on IS NULL AND formcheck_id > @after AND (created_on < @before OR (status = @uploading AND created_on < @stale)) ORDER BY formcheck_id", lConnection))
         {
+          lCommand.Parameters.AddWithValue("@after", lAfter);
           lCommand.Parameters.AddWithValue("@before", lBefore);
           lCommand.Parameters.AddWithValue("@uploading", StatusUploading);
           lCommand.Parameters.AddWithValue("@stale", lStaleUpload);
@@ -532,9 +534,10 @@ SELECT @reply_id, @recent;", lConnection))
         foreach (int lId in lIds)
         {
           // Purged rows drop out of the next SELECT because purged_on is then set. A clip whose
-          // blob delete fails keeps purged_on NULL and is selected again.
+          // blob delete fails keeps purged_on NULL and is selected again in the next pass.
           if (await PurgeAsync(lId)) { lCount++; }
         }
+        lAfter = lIds[lIds.Count - 1];
         // A short batch means nothing is left at the time of the select.
         if (lIds.Count < 200) { break; }
       }
