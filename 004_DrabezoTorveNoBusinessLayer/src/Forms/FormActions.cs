@@ -283,7 +283,7 @@ public class FormActions : BusinessObject
     }, aContext.SubmissionId, lName);
 
     // Legal consent (evidence hash over the consent text as presented in the form).
-    string lText = (aContext.Tree?["blocks"] as JArray)?.FirstOrDefault(
+    string lText = (aContext.Tree?["blocks"] as JContainer)?.Descendants().OfType<JObject>().FirstOrDefault(
       b => b.Value<string>("key") == "hq_consent")?.Value<string>("label") ?? string.Empty;
     using (SHA256 lSha = SHA256.Create())
     {
