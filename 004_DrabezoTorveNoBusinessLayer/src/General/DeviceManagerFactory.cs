@@ -32,6 +32,7 @@ namespace Drabezo.TorveNo.BusinessLayer.General
             _row.config = string.Empty;
             _row.created_on = Now;
             _row.owner_id = 0;
+            lTable.AddSTDEVICEMANAGERRow(_row);
             IsNew = true;
         }
 
@@ -68,15 +69,9 @@ namespace Drabezo.TorveNo.BusinessLayer.General
             {
                 if (IsNew)
                 {
-                    // Insert takes the field values, not the row, so the generated id is not
-                    // written back to _row, and Id stays at its default for this instance even
-                    // after the insert.
-                    lTableAdapter.Insert(
-                        OwnerId,
-                        Description,
-                        Config,
-                        _row.created_on,
-                        _row.Islast_active_onNull() ? (DateTime?)null : _row.last_active_on);
+                    // The row is attached to its table as added, so Update(_row) inserts it and
+                    // keeps _row tracked, with the generated id read back into it.
+                    lTableAdapter.Update(_row);
 
                     // After the first insert, later calls go through Update(_row) instead of
                     // inserting again.
