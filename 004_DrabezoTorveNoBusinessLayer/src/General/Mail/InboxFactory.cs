@@ -8,6 +8,7 @@ namespace Drabezo.TorveNo.BusinessLayer.General.Mail
     public class InboxFactory : BusinessObject
     {
         private readonly STINBOXDataTable _data = new STINBOXDataTable();
+        private static readonly object _addMessageLock = new object();
 
         public InboxFactory(ConnectedUser aConnectedUser)
         {
@@ -84,10 +85,14 @@ namespace Drabezo.TorveNo.BusinessLayer.General.Mail
         {
             using (var lTableAdapter = TableAdapters.InBoxTableAdapter)
             {
-                lTableAdapter.Insert(aFrom, aBody, aSubject, Now, false, aFullname, false, aOwnerId, aMemberId, aEmpId, aSaleId);
-                // The new id is read back as the highest message id for this sender after the
-                // insert. Clients are signalled before the item is loaded.
-                int messageId = (int)lTableAdapter.SelectMaxMessageId(aFrom);
+                int messageId;
+                lock (_addMessageLock)
+                {
+                    lTableAdapter.Insert(aFrom, aBody, aSubject, Now, false, aFullname, false, aOwnerId, aMemberId, aEmpId, aSaleId);
+                    // The new id is read back as the highest message id for this sender after the
+                    // insert. Clients are signalled before the item is loaded.
+                    messageId = (int)lTableAdapter.SelectMaxMessageId(aFrom);
+                }
 
                 ConnectedUser.SignalClients("INBOX", aOwnerId, messageId, "", "");
 
