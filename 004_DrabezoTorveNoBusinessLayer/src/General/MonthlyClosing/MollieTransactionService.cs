@@ -92,8 +92,8 @@ namespace Drabezo.TorveNo.BusinessLayer.General.MonthlyClosing
         string lColumns = string.Join(", ", aTable.Columns.Cast<DataColumn>().Select(c => "[" + c.ColumnName.Replace("]", "]]") + "]"));
         using (SqlCommand lCommand = new SqlCommand(
            "\n            INSERT INTO General.ATMOLLIETRANSACTIONS (" + lColumns + ")\n" +
-           "            SELECT " + lColumns + " FROM " + lStagingTable + " s\n" +
-           "            WHERE NOT EXISTS (SELECT 1 FROM General.ATMOLLIETRANSACTIONS t WHERE t.id = s.id);",
+           "            SELECT " + lColumns + " FROM (SELECT *, ROW_NUMBER() OVER (PARTITION BY id ORDER BY (SELECT NULL)) AS import_rownr FROM " + lStagingTable + ") s\n" +
+           "            WHERE s.import_rownr = 1 AND NOT EXISTS (SELECT 1 FROM General.ATMOLLIETRANSACTIONS t WHERE t.id = s.id);",
            lConnection))
         {
           lCommand.CommandTimeout = 0;
