@@ -644,7 +644,7 @@ namespace Drabezo.TorveNo.BusinessLayer.General.MonthlyClosing
             // This repeats the account choice made in BuildLine. The amendment is cleared only on
             // the mandate that actually went into the file, and only if that mandate is in the
             // list of amended mandates.
-            if ((aMemberSubscription.Subscription.UseCompanySepa && aMember.CompanyIBANOK) || !aMember.IBANOK) // Welke bankrekening is gebruikt (CompanyIBAN of IBAN)
+            if ((aMemberSubscription.Subscription != null && aMemberSubscription.Subscription.UseCompanySepa && aMember.CompanyIBANOK) || !aMember.IBANOK) // Welke bankrekening is gebruikt (CompanyIBAN of IBAN)
             {
                 if (!aAmendmentMandates.Contains(aMember.COMPANYMANDATEID))
                 {
