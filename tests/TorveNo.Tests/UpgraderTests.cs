@@ -1,8 +1,10 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using ClubUpgrader.FTP;
 using Xunit;
@@ -89,6 +91,36 @@ namespace TorveNo.Tests
             }
             Assert.Equal("new", File.ReadAllText(Path.Combine(lInstall, "version.txt")));
             Assert.True(File.Exists(Path.Combine(lInstall, "Upgrader", "ClubUpgrader.exe")));
+            ProgramRun.Remove(lRoot);
+        }
+
+        [Fact]
+        public void Upgrade_stops_the_ClubAssist_service_registered_unquoted_in_a_folder_with_a_space()
+        {
+            string lRoot = ProgramRun.NewFolder();
+            string lInstall = Directory.CreateDirectory(Path.Combine(lRoot, "Torve No")).FullName;
+            // sc.exe of a machine whose ClubAssist service runs from this installation, registered without quotes.
+            string lBin = Directory.CreateDirectory(Path.Combine(lRoot, "bin")).FullName;
+            string lCalls = Path.Combine(lRoot, "sc.log");
+            File.WriteAllText(Path.Combine(lBin, "sc.exe"), "#!/bin/sh\necho \"$@\" >> '" + lCalls + "'\necho 'SERVICE_NAME: ClubAssist'\n" +
+                "[ \"$1\" = qc ] && echo '        BINARY_PATH_NAME   : " + lInstall + "/ClubAssist.exe /service' || echo '        STATE              : 1  STOPPED'\n");
+            Process.Start("chmod", "+x \"" + Path.Combine(lBin, "sc.exe") + "\"").WaitForExit();
+            string lPath = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", lBin + Path.PathSeparator + lPath);
+            try
+            {
+                using (ClubUpgrader.Main lMain = new ClubUpgrader.Main())
+                {
+                    typeof(ClubUpgrader.Main).GetField("mInstallationFolder", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(lMain, lInstall);
+                    // KillProcesses stops the service first of all.
+                    typeof(ClubUpgrader.Main).GetMethod("StopAssistService", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(lMain, null);
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", lPath);
+            }
+            Assert.Contains("stop ClubAssist", File.ReadAllLines(lCalls));
             ProgramRun.Remove(lRoot);
         }
     }
