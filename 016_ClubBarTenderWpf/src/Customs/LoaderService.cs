@@ -8,6 +8,7 @@ namespace Club_BarTender_Wpf.Customs
     {
         private static Thread loaderThread;
         private static LoadingWindow loaderWindow;
+        private static readonly ManualResetEventSlim loaderReady = new ManualResetEventSlim(false);
 
         public static void Show()
         {
@@ -20,6 +21,7 @@ namespace Club_BarTender_Wpf.Customs
             {
                 loaderWindow = new LoadingWindow { Topmost = false };
                 loaderWindow.Show();
+                loaderReady.Set();
                 // Blocks this thread in a message loop; the thread is a background thread, so it
                 // does not keep the process alive.
                 Dispatcher.Run(); // Keeps UI message loop alive
@@ -27,14 +29,16 @@ namespace Club_BarTender_Wpf.Customs
 
             loaderThread.SetApartmentState(ApartmentState.STA);
             loaderThread.IsBackground = true;
+            loaderReady.Reset();
             loaderThread.Start();
         }
 
         public static void Close()
         {
-            // If Show was called but the thread has not created the window yet, this returns and
-            // leaves loaderThread set, so later Show calls are ignored.
-            if (loaderWindow == null) return;
+            // If Show was called but the thread has not created the window yet, this waits until
+            // the window is shown.
+            if (loaderThread == null) return;
+            loaderReady.Wait();
 
             // The window belongs to the loader thread, so closing it must go through that thread's
             // dispatcher.
@@ -42,6 +46,7 @@ namespace Club_BarTender_Wpf.Customs
             {
                 loaderWindow.Close();
             });
+            loaderWindow.Dispatcher.InvokeShutdown();
 
             loaderWindow = null;
             loaderThread = null;
