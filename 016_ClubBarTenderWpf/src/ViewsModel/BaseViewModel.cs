@@ -748,10 +748,12 @@ namespace Club_BarTender_Wpf.ViewsModel
                     LoaderService.Close();
                 }
 
-                // This handler is attached again on every call, so each call adds one more
-                // subscription that stays on the cached popup and keeps that call's overlay alive.
-                loaderPopup.Closed += (s, e) =>
+                // A handler is attached on every call; it detaches itself when the popup closes, so
+                // no subscription stays on the cached popup.
+                EventHandler onClosed = null;
+                onClosed = (s, e) =>
                 {
+                    loaderPopup.Closed -= onClosed;
                     // Hide overlay when popup is closed
                     overlay.Visibility = System.Windows.Visibility.Collapsed;
                     if (mainWindow.Content is Panel panel && panel.Children.Contains(overlay))
@@ -765,6 +767,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                         mainPanelContent.Effect = null;
                     }
                 };
+                loaderPopup.Closed += onClosed;
             }
             catch (Exception ex)
             {
