@@ -41,9 +41,8 @@ namespace Club_BarTender_Wpf.Customs
             // it, a new text or enabled state is kept only in the property.
             if (control != null && control.EnterButton != null)
             {
-                // Both enter buttons share one EnterButtonContent TextBlock as their content, so
-                // after layout setup the button Content assignments here replace it with plain
-                // text on each button.
+                // EnterButtonContent is the content of the alphabetic enter button after layout
+                // setup, so its Text is kept in step with the new value as well.
                 control.EnterButton.Content = Convert.ToString(e.NewValue);
                 control.enterButton.Content = Convert.ToString(e.NewValue);
                 control.EnterButtonContent.Text =Convert.ToString(e.NewValue);
@@ -259,6 +258,7 @@ namespace Club_BarTender_Wpf.Customs
                 AlphabeticKeyboard.Children.Add(spaceButton);
 
                 // Save button (Spans 3 columns)
+                EnterButtonContent.Text = EnterButtonText;
                 EnterButton.Content = EnterButtonContent;
                 // The enter button stays focusable, unlike the character keys, which are not
                 // focusable so that pressing them does not pull focus away from the text box.
@@ -421,7 +421,7 @@ namespace Club_BarTender_Wpf.Customs
                 var backspaceButton = CreateStyledButton1("⌫", ClearButton_Click);
                 backspaceContainer.Children.Add(backspaceButton);
 
-                enterButton.Content = EnterButtonContent;
+                enterButton.Content = EnterButtonText;
                 enterButton.Focusable = true;
                 enterButton.FontWeight = FontWeights.Medium;
                 enterButton.FontSize = fontSizeForButtons;
