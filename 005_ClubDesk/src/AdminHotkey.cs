@@ -60,7 +60,7 @@ namespace Club_Desk
             try {
                 if (!target.HasClubAccess(cu.CurrentClub?.Id ?? 0)) { error = T.Get("msgNoClubAccess"); return null; }
             }
-            catch { /* access check failure: don't block */ }
+            catch (Exception ex) { error = ex.Message; return null; }
             return target;
         }
     }
