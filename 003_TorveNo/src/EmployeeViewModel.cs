@@ -531,7 +531,10 @@ namespace TorveNo
             if (_city.Length == 0) return;
             try
             {
+                // A city of that name on the zip already entered is preferred, so its zip stays.
                 City lCity = _user.Cities.FirstOrDefault(c =>
+                    string.Equals(c.Name, _city.Trim(), StringComparison.OrdinalIgnoreCase) && c.Zip == _zip)
+                    ?? _user.Cities.FirstOrDefault(c =>
                     string.Equals(c.Name, _city.Trim(), StringComparison.OrdinalIgnoreCase));
                 // Setting Zip runs its own lookup. That lookup can only confirm this city, because
                 // the zip came from it.
