@@ -452,7 +452,7 @@ public partial class Main : BaseForm, IServiceListener
             2028, (uint)pbAtrLenMax);
         var SerialNo = string.Empty;
         if (ClientSettings.ChipSmartcardCheckin == 2)
-            SerialNo = Conversions.ToString(BitConverter.ToInt16(Atr, 10));
+            SerialNo = Conversions.ToString(BitConverter.ToUInt16(Atr, 10));
         else
             foreach (var Chr in Atr)
                 if (Chr > 0)
