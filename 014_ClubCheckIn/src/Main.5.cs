@@ -638,10 +638,10 @@ namespace ClubCheckIn
             dwAuthState = authState;
             rc = ValvozoSCardI2C.SCardI2CReadData((uint)hCard, ref pbData[0], (uint)pcbDataLen, 2028, (uint)pcbDataLen);
             strValue = string.Empty;
-            // Type 2 stores a number as a little-endian Int16 in bytes 10 and 11. For example,
+            // Type 2 stores a number as a little-endian UInt16 in bytes 10 and 11. For example,
             // bytes 0x39 and 0x30 give "12345".
             if (ClubCheckIn.My.MyProject.Application.ClientSettings.ChipSmartcardCheckin == Conversions.ToDouble("2"))
-                strValue = Conversions.ToString(BitConverter.ToInt16(pbData, 10));
+                strValue = Conversions.ToString(BitConverter.ToUInt16(pbData, 10));
             else
             {
                 // Other types store text. Zero bytes are skipped, so padding does not end up in
