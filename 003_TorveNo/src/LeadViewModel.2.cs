@@ -410,10 +410,14 @@ public class LeadViewModel : ObservableObject, IRecordPhoto
         }
         catch { }
         CityUnknown = lCity == null;
-        // Setting Zip runs its own city lookup, which keeps _city because it matches ignoring
-        // case.
+        // Setting Zip runs its own city lookup, which may take the zip's first city; the
+        // validated city is put back after it.
         if (lCity != null && _zip != lCity.Zip)
+        {
+            string lTyped = _city;
             Zip = lCity.Zip;
+            City = lTyped;
+        }
     }
 
     /// <summary>The cities a zip belongs to — a few zips serve two or more.</summary>
