@@ -536,9 +536,9 @@ namespace TorveNo
                     string.Equals(c.Name, _city.Trim(), StringComparison.OrdinalIgnoreCase) && c.Zip == _zip)
                     ?? _user.Cities.FirstOrDefault(c =>
                     string.Equals(c.Name, _city.Trim(), StringComparison.OrdinalIgnoreCase));
-                // Setting Zip runs its own lookup. That lookup can only confirm this city, because
-                // the zip came from it.
-                if (lCity != null && _zip != lCity.Zip) Zip = lCity.Zip;
+                // Setting Zip runs its own lookup, which may take the zip's first city; the
+                // validated city is put back after it.
+                if (lCity != null && _zip != lCity.Zip) { string lTyped = _city; Zip = lCity.Zip; City = lTyped; }
             }
             catch { }
         }
