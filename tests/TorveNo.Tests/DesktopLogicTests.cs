@@ -4,8 +4,10 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Drabezo.TorveNo.BusinessLayer;
+using Microsoft.Data.SqlClient;
 using Xunit;
 
 namespace TorveNo.Tests
@@ -79,6 +81,33 @@ namespace TorveNo.Tests
             {
                 File.Delete(lFile);
             }
+        }
+
+        [Fact]
+        public void InvoicePrefill_SubscriptionWithoutDefaultCost_InvoicesItsOptionOnce()
+        {
+            int lSubId, lOptionId;
+            using (SqlConnection lConnection = mUser.GetConnection())
+            {
+                using (var lCommand = new SqlCommand("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, vat) VALUES ('Prefill month', 1, '3', 0, 1, 21); SELECT CAST(SCOPE_IDENTITY() AS int)", lConnection))
+                    lSubId = (int)lCommand.ExecuteScalar();
+                using (var lCommand = new SqlCommand("INSERT INTO Member.STOPTION (option_name) VALUES ('Prefill towel'); SELECT CAST(SCOPE_IDENTITY() AS int)", lConnection))
+                    lOptionId = (int)lCommand.ExecuteScalar();
+            }
+            int? lId = null;
+            mUser.MemberFactory.AddMember(ref lId, "", "Prefill", "Options", "Street 1", "9000", "Gent", new DateTime(1990, 5, 1),
+                "", "0470000001", "prefill.options@example.org", "", "nl", GenderType.Male, "tests", 1);
+            var lMember = new Member(mUser, lId.Value, false);
+            lMember.Subscriptions.AddSubscription(lSubId, 1, 121m, new MemberOptions(0), 0, DateTime.Today, DateTime.Today.AddMonths(1), "", "", 1, "tests", false, null);
+            int lSequence = SearchQueries.Subscriptions(mUser, 0, new[] { new FilterKeyValueOperator("MEMBERID", lId.Value, FilterOperatorType.Equals) }).Single().pay_sequence;
+            new MemberSubscription(mUser, lSequence).AddOption(24.2m, lOptionId, "tests", true);
+
+            // InvoiceCreate's prefill of a member's subscription line.
+            var lPrefill = new desktop::TorveNo.InvoicePrefill(mUser, lMember);
+            lPrefill.AddMemberSubscriptions(new[] { new MemberSubscription(mUser, lSequence) });
+
+            // 121 + 24.20 including 21% VAT is 120 net: 100 for the subscription, 20 for its option.
+            Assert.Equal(120m, Math.Round(lPrefill.Lines.Sum(l => l.UnitPrice * l.Quantity), 2));
         }
     }
 }
