@@ -1085,8 +1085,8 @@ namespace Drabezo.TorveNo.BusinessLayer
                 // Determine whether the subscription spans New Year (and crosses the Jan 1st barrier)
                 if (FixedEndDate != null)
                 {
-                    DateTime lEnd = new DateTime(Now.Year, mRow.fixed_enddate.Month, mRow.fixed_enddate.Day);
-                    DateTime lLocalEnd = new DateTime(Now.Year, FixedEndDate.Value.Month, FixedEndDate.Value.Day);
+                    DateTime lEnd = new DateTime(Now.Year, mRow.fixed_enddate.Month, Math.Min(mRow.fixed_enddate.Day, DateTime.DaysInMonth(Now.Year, mRow.fixed_enddate.Month)));
+                    DateTime lLocalEnd = new DateTime(Now.Year, FixedEndDate.Value.Month, Math.Min(FixedEndDate.Value.Day, DateTime.DaysInMonth(Now.Year, FixedEndDate.Value.Month)));
 
                     // For a repeating period that crosses New Year, the start moves to next year
                     // once the current period is over or is too close to its end.
@@ -1128,7 +1128,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 else
                 {
                     if (FixedEndDateHasYear) return new DateTime(mRow.fixed_enddate.Year, mRow.fixed_enddate.Month, mRow.fixed_enddate.Day);
-                    DateTime lLocalEnd = new DateTime(Now.Year, mRow.fixed_enddate.Month, mRow.fixed_enddate.Day);
+                    DateTime lLocalEnd = new DateTime(Now.Year, mRow.fixed_enddate.Month, Math.Min(mRow.fixed_enddate.Day, DateTime.DaysInMonth(Now.Year, mRow.fixed_enddate.Month)));
                     // A repeating end date that has already passed this year moves to next year.
                     if (lLocalEnd < DateTime.Today) lLocalEnd = lLocalEnd.AddYears(1);
                     return lLocalEnd;
@@ -1956,7 +1956,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     lResult = new DateTime(Now.Year, FixedEndDate.Value.Month, FixedEndDate.Value.Day);
                 // A fixed end date that falls before the start moves to next year. This uses
                 // Now.Year + 1, not the year of the start date.
-                if (lResult < aStartDate) lResult = new DateTime(Now.Year + 1, FixedEndDate.Value.Month, FixedEndDate.Value.Day);
+                if (lResult < aStartDate) lResult = new DateTime(Now.Year + 1, FixedEndDate.Value.Month, Math.Min(FixedEndDate.Value.Day, DateTime.DaysInMonth(Now.Year + 1, FixedEndDate.Value.Month)));
                 return lResult;
             }
             // With no pay period and an Always duration there is no end date at all, and callers
