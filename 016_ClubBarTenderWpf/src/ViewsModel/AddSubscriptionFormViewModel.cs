@@ -620,7 +620,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                     // year. An end that falls before the start is moved one year forward. Example:
                     // a fixed end of 31 March with a start of 1 June gives 31 March of the
                     // following year.
-                    var lCurDate = new DateTime(DateTime.Now.Year, SelectedSubscription.FixedEndDate.Value.Month, SelectedSubscription.FixedEndDate.Value.Day);
+                    var lCurDate = new DateTime(DateTime.Now.Year, SelectedSubscription.FixedEndDate.Value.Month, Math.Min(SelectedSubscription.FixedEndDate.Value.Day, DateTime.DaysInMonth(DateTime.Now.Year, SelectedSubscription.FixedEndDate.Value.Month)));
                     if (lCurDate < DatePayBegin.Date)
                     {
                         lCurDate = lCurDate.AddYears(1);
