@@ -508,5 +508,20 @@ namespace TorveNo.Tests
 
             Assert.Equal(new[] { lFirst.Id, lSecond.Id }.OrderBy(i => i), new Subscription(mUser, lSubscription.Id).get_Actions(1).Select(r => r.action_id).OrderBy(i => i));
         }
+
+        [Fact]
+        public void SubscriptionEndingYearlyOn29February_GetsTheLastDayOfFebruary()
+        {
+            int lSubId;
+            using (SqlConnection lConnection = mUser.GetConnection())
+            using (var lCommand = new SqlCommand("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, vat, fixed_enddate) VALUES (@d, 1, '3', 30, 1, 21, '2020-02-29'); SELECT CAST(SCOPE_IDENTITY() AS int)", lConnection))
+            {
+                lCommand.Parameters.AddWithValue("@d", "Season to February");
+                lSubId = (int)lCommand.ExecuteScalar();
+            }
+
+            DateTime lEnd = new Subscription(mUser, lSubId).FixedEndDate.Value;
+            Assert.Equal(new DateTime(lEnd.Year, 2, DateTime.DaysInMonth(lEnd.Year, 2)), lEnd);
+        }
     }
 }
