@@ -236,7 +236,10 @@ namespace Drabezo.TorveNo.BusinessLayer
             }
 
             row.Delete();
-            this.GetData.AcceptChanges();
+            if (row.RowState == DataRowState.Deleted)
+            {
+                row.AcceptChanges();
+            }
             using (var conn = this.ConnectedUser.GetConnection())
             {
                 DataLayer.DLSchemeExercises.DeleteBySequenceNo(conn, aExerciseSequenceNo, this.mSchemeId, aProgramSequenceNo);
@@ -259,7 +262,10 @@ namespace Drabezo.TorveNo.BusinessLayer
             }
 
             row.Delete();
-            this.GetData.AcceptChanges();
+            if (row.RowState == DataRowState.Deleted)
+            {
+                row.AcceptChanges();
+            }
             using (var conn = this.ConnectedUser.GetConnection())
             {
                 DataLayer.DLSchemeExercises.DeleteBySequenceNo(conn, aExerciseSequenceNo, this.mSchemeId, aProgramSequenceNo);
@@ -749,7 +755,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
         /// <summary>
         /// Deletes the program's rows in the database first. Removing rows from the table does not
-        /// queue deletes, so the later AcceptChanges sends nothing for them.
+        /// queue deletes, so a later Update sends nothing for them.
         /// </summary>
         public void Delete(int aProgram)
         {
@@ -772,7 +778,6 @@ namespace Drabezo.TorveNo.BusinessLayer
                 }
             }
 
-            this.GetData.AcceptChanges();
             this.ResetList();
         }
 
