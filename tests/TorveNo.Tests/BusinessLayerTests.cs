@@ -523,5 +523,22 @@ namespace TorveNo.Tests
             DateTime lEnd = new Subscription(mUser, lSubId).FixedEndDate.Value;
             Assert.Equal(new DateTime(lEnd.Year, 2, DateTime.DaysInMonth(lEnd.Year, 2)), lEnd);
         }
+
+        [Fact]
+        public void Discount_AddedBeforeAnotherIsDeleted_IsStillSaved()
+        {
+            // The discounts window: a discount is added, another one is deleted, then the window saves.
+            var lActions = new Actions(mUser);
+            ClubAction lOld = lActions.AddNew("tests");
+            lOld.Description = "Spring 37E";
+            lActions.Update();
+            int lOldId = Convert.ToInt32(Scalar("SELECT action_id FROM Member.STACTION WHERE action_name = 'Spring 37E'"));
+
+            lActions.AddNew("tests").Description = "Summer 37E";
+            lActions.Delete(lOldId);
+            lActions.Update();
+
+            Assert.Equal(1, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM Member.STACTION WHERE action_name = 'Summer 37E'")));
+        }
     }
 }
