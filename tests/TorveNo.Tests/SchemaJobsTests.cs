@@ -593,5 +593,25 @@ namespace TorveNo.Tests
 
             Assert.Equal(new[] { "FR", "EN" }, new Drabezo.TorveNo.BusinessLayer.ClassLanguages.ClassLanguageStore(mUser).EmployeeLanguages(lCoach));
         }
+
+        [Fact]
+        public void AutomationTestPicker_ListsTheMembersBookedClass()
+        {
+            const int lClub = 37;
+            int lGroup = Insert("INSERT INTO Planner.STCALENDARGROUP (cal_group_description, owner_id) VALUES ('Spinning', @o)", "@o", lClub);
+            DateTime lStart = DateTime.Today.AddDays(2).AddHours(19);
+            int lCalId = Insert("INSERT INTO Planner.STCALENDAR (cal_description, description, cal_group_id, start_date, stop_date, max_items, owner_id, room_id, plan_set_id) VALUES ('Spinning', 'Spinning', @g, @s, @e, 4, @o, 0, '')",
+                "@g", lGroup, "@s", lStart, "@e", lStart.AddHours(1), "@o", lClub);
+            Member lMember = AddMember("Pia", "Picker");
+            new CalendarItem(mUser, lCalId).Reservations.Add(lMember.Id, "Pia Picker", 1, LogType.Manual, false, 0m, "Desk", "", "");
+
+            // The journey editor's test picker lists the member's sessions for a booking trigger.
+            var (lName, lTargets) = Drabezo.TorveNo.BusinessLayer.Automation.AutomationTestTools.GetTargets(mUser,
+                Drabezo.TorveNo.BusinessLayer.Automation.AutomationTriggerType.ReservationMade, lMember.Id, 0);
+
+            Assert.Equal("Pia Picker", lName);
+            Assert.Equal(Convert.ToInt32(Sql("SELECT set_sequence_no FROM Member.STMEMBERSET WHERE member_id = @m AND cal_id = @c", "@m", lMember.Id, "@c", lCalId)),
+                Assert.Single(lTargets).Id);
+        }
     }
 }
