@@ -367,5 +367,17 @@ namespace TorveNo.Tests
             Assert.Equal(CheckInResultType.Success, lScan());
             Assert.Equal(CheckInResultType.AlreadyCheckedIn, lScan());
         }
+
+        [Fact]
+        public void AppButton_IsRefused_WhenTheClubsAccessCheckFunctionFails()
+        {
+            const int lClub = 37;
+            // The club names an access check function that the database does not have.
+            Sql("INSERT INTO General.STPARAMETER (name, value, owner_id) VALUES ('check_app_item_access', 'dbo.app_access_check', @o)", "@o", lClub);
+            int lEmpId = (int)Sql("INSERT INTO Employee.STEMP (name, firstname, owner) VALUES ('Gate', 'Gert', @o); SELECT CAST(SCOPE_IDENTITY() AS int)", "@o", lClub);
+            var lUser = new ConnectedUser(mUser.ConnectionString, "Tests");
+
+            Assert.False(new App(lUser).CheckCustomAccess(null, new Employee(lUser, lEmpId)));
+        }
     }
 }
