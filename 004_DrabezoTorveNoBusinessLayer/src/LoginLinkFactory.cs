@@ -95,7 +95,7 @@ namespace Drabezo.TorveNo.BusinessLayer {
                 lBuilder.PersistSecurityInfo= false;
                 lBuilder.MultipleActiveResultSets= false;
                 lBuilder.Encrypt= true;
-                lBuilder.TrustServerCertificate= true;
+                lBuilder.TrustServerCertificate= false;
                 lBuilder.ConnectTimeout= 60;
                 lBuilder.ApplicationName= "TorveNo login link";
                 return new CustomerClub {Id=lMember.Id,Name=lMember.Name.Trim(),ConnectionString=lBuilder.ConnectionString};
