@@ -160,5 +160,16 @@ namespace TorveNo.Tests
             Assert.Equal("Ann Coach", lRow.emp_name);
             Assert.Equal("14", lRow.new_value);
         }
+    
+        [Fact]
+        public void PlannerView_IsSaved_OverAPlannerSettingStillHoldingTheOlderText()
+        {
+            // An employee whose planner setting still holds the plain text an older version stored.
+            new EmployeeSettings(mUser, 932).AddSetting(EmployeeSettingsType.PlannerSettings, "timeGridWeek", "tests");
+
+            new EmployeeSettings(mUser, 932).UpdatePlannerCurrentView(5, "day", "tests");
+
+            Assert.Equal("day", new EmployeeSettings(mUser, 932).GetPlannerSettingEntityById(5).CurrentView);
+        }
     }
 }
