@@ -613,5 +613,37 @@ namespace TorveNo.Tests
             Assert.Equal(Convert.ToInt32(Sql("SELECT set_sequence_no FROM Member.STMEMBERSET WHERE member_id = @m AND cal_id = @c", "@m", lMember.Id, "@c", lCalId)),
                 Assert.Single(lTargets).Id);
         }
+
+        [Fact]
+        public void MollieImport_OfAReportListingAPaymentTwice_CountsItsMarginOnce()
+        {
+            // A report that lists one payment on two rows, read as the monthly closing reads it.
+            string lFile = Path.GetTempFileName();
+            string lPayment = "payment,tr_m31a,2024-06-03T10:00:00+02:00,2024-06-03T09:59:00+02:00,Abonnement juni,creditcard,org_m31,Gym 31,EUR,50.00,0.29,1.50,resell_pricing\r\n";
+            File.WriteAllText(lFile,
+                "transaction_type,id,paid_at,created_at,description,method,client_id,client_name,currency,amount,transaction_fee_amount,application_fee_amount,application_fee_source\r\n" + lPayment + lPayment);
+            object[] lArguments = { lFile, null };
+            var lTable = (System.Data.DataTable)Type.GetType("TorveNo.MonthlyClosingFileReaders, TorveNo", true)
+                .GetMethod("ReadMollieCsv").Invoke(null, lArguments);
+            File.Delete(lFile);
+
+            var lService = new Drabezo.TorveNo.BusinessLayer.General.MonthlyClosing.MollieTransactionService(mUser);
+            Assert.Equal(1, lService.Import(lTable).SkippedCount);
+            var lClient = Assert.Single(lService.GetTopClients(new DateTime(2024, 6, 1), new DateTime(2024, 6, 30), 20), c => c.ClientId == "org_m31");
+            Assert.Equal(1.21m, lClient.NetRevenue);
+        }
+
+        [Fact]
+        public void FingerPrintEnrolledAtAnotherDesk_IsKeptForMatching_WhenThisDeskEnrolsOne()
+        {
+            // FingerPrintReader.Connect at this desk, then another desk enrols a member's print.
+            var lPrints = new FingerPrintManager(mUser, mUser.CurrentClub?.Id ?? 0);
+            Member lOther = AddMember("Otto", "Elsewhere");
+            new FingerPrintManager(mUser, mUser.CurrentClub?.Id ?? 0).AddMemberPrint(lOther, new byte[] { 7, 7, 7 });
+
+            lPrints.AddMemberPrint(AddMember("Hilde", "Here"), new byte[] { 8, 8, 8 });
+
+            Assert.Contains(lPrints.mFingerPrints, r => r.member_id == lOther.Id);
+        }
     }
 }
