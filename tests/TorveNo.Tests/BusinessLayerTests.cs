@@ -540,5 +540,18 @@ namespace TorveNo.Tests
 
             Assert.Equal(1, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM Member.STACTION WHERE action_name = 'Summer 37E'")));
         }
+
+        [Fact]
+        public void ClubWithACompanyNameButNoVatNumber_IsLinkedToItsOwnCompany_NotToAnotherWithoutVatNumber()
+        {
+            Scalar("INSERT INTO General.STCOMPANYPROFILE (company_name, vat_number, country, bank_account_nbr) VALUES ('Other Gym BV', '', 'BE', 'BE68539007547034')");
+            Scalar("INSERT INTO General.STCOMPANYPROFILE (company_name, vat_number, country, bank_account_nbr) VALUES ('Gym 61 BV', '', 'BE', 'BE71096123456769')");
+            Scalar("INSERT INTO General.STDBPROFILE (owner, name, active, company_name, country) VALUES (61, 'Gym 61', 1, 'Gym 61 BV', 'BE')");
+
+            // The clubs as the programs load them after the logon.
+            Club lClub = new ConnectedUser(mUser.ConnectionString, "Tests").Clubs.FindByClubId(61);
+
+            Assert.Equal("Gym 61 BV", lClub.CompanyProfile.Description);
+        }
     }
 }
