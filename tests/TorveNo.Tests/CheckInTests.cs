@@ -379,5 +379,18 @@ namespace TorveNo.Tests
 
             Assert.False(new App(lUser).CheckCustomAccess(null, new Employee(lUser, lEmpId)));
         }
+
+        [Fact]
+        public void CheckInPoint_WithTheClubsOwnFunction_LetsThatFunctionRefuseEntry()
+        {
+            // The club's own check-in function, stored with its placeholders as the check-in point's settings hold it.
+            Sql("CREATE FUNCTION dbo.fn_sauna_closed(@member int, @owner int) RETURNS nvarchar(10) AS BEGIN RETURN '3' END");
+            int lSaunaId = (int)Sql("INSERT INTO General.STCLIENTDISPLAY (display_name, check_in_member, show_status, checkin_function) VALUES ('Sauna', 1, 1, 'dbo.fn_sauna_closed({0},{1})'); SELECT CAST(SCOPE_IDENTITY() AS int)");
+            mUser.ClientDisplays.Refresh();
+            Member lMember = AddMember("Saskia", "Sauna");
+            GiveSubscription(lMember, AddSubscriptionType("Month", 1));
+
+            Assert.Equal(CheckInResultType.NoSubScription, new Member(mUser, lMember.Id, false).CheckIn(false, 0, mUser.ClientDisplays.FindById(lSaunaId), mUser.CurrentClub));
+        }
     }
 }
