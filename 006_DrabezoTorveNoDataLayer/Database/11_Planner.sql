@@ -285,7 +285,7 @@ CREATE TABLE [Planner].[STCANCELTYPE] (
     [description] nvarchar(max) NULL,
     [active] bit NOT NULL DEFAULT ((1)),
     [cancel_cost] decimal(18, 4) NULL,
-    [cancel_type_id] int NULL
+    [cancel_type_id] int IDENTITY(1,1) NOT NULL PRIMARY KEY
 );
 GO
 

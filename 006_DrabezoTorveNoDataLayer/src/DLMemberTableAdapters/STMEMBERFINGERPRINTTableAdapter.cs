@@ -255,7 +255,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int FillFromSequenceNo(DLMember.STMEMBERFINGERPRINTDataTable dataTable, int max_finger_print_sequence_no) {
-            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERFINGERPRINT", "@max_finger_print_sequence_no", max_finger_print_sequence_no));
+            return this.FillWith(dataTable, this.NewQueryCommand("SELECT * FROM Member.STMEMBERFINGERPRINT WHERE (finger_sequence_no > @max_finger_print_sequence_no)", "@max_finger_print_sequence_no", max_finger_print_sequence_no));
         }
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
