@@ -142,7 +142,8 @@ namespace SqlServerStandIn
             Raw("CREATE TABLE \"sys._backup_devices\" (name TEXT PRIMARY KEY COLLATE NOCASE, physical_name TEXT, type INTEGER)");
             Raw("CREATE VIEW \"sys.backup_devices\" AS SELECT name, physical_name, type FROM \"sys._backup_devices\"");
             Raw("CREATE VIEW \"sys.partitions\" AS SELECT 0 AS object_id, 0 AS index_id, 0 AS partition_id, 0 AS rows WHERE 0");
-            Raw("CREATE VIEW \"sys.allocation_units\" AS SELECT 0 AS container_id, 0 AS total_pages, 0 AS used_pages WHERE 0");
+            Raw("CREATE VIEW \"sys.allocation_units\" AS SELECT 0 AS container_id, 0 AS type, 0 AS total_pages, 0 AS used_pages WHERE 0");
+            Raw("CREATE VIEW \"sys.identity_columns\" AS SELECT object_id(name) AS object_id, seq AS last_value FROM sqlite_sequence");
             Raw("CREATE VIEW \"sys.dm_db_partition_stats\" AS SELECT 0 AS object_id, 0 AS reserved_page_count, 0 AS row_count WHERE 0");
             Raw("CREATE VIEW \"sys.default_constraints\" AS SELECT '' AS name, 0 AS parent_object_id, 0 AS parent_column_id, '' AS definition WHERE 0");
             Raw("CREATE VIEW \"sys.database_service_objectives\" AS SELECT 5 AS database_id, '' AS edition, '' AS service_objective WHERE 0");
