@@ -398,9 +398,9 @@ namespace Drabezo.TorveNo.BusinessLayer.General.MonthlyClosing
 
         private static string NormaliseVat(string aVat)
         {
-            // "BE0" is removed before "BE", so "BE 0123.456.789" and "0123456789" both normalise
-            // to the same digits and can be compared.
-            return (aVat ?? "").Replace("BE0", "").Replace(".", "").Replace(" ", "").Replace("BE", "");
+            // Dots and spaces are removed first and "BE0" before "BE", so "BE 0123.456.789" and
+            // "BE0123456789" both normalise to the same digits and can be compared.
+            return (aVat ?? "").Replace(".", "").Replace(" ", "").Replace("BE0", "").Replace("BE", "");
         }
 
         private static decimal GetProRata(STMEMBERPAYRow aRow)
