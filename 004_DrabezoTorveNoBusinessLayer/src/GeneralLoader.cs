@@ -88,9 +88,9 @@ namespace Drabezo.TorveNo.BusinessLayer
             }
             catch (Exception ex)
             {
-                // A failure is logged and not rethrown, so DLGeneral1 may be null and every
-                // property below will then throw.
+                // A failure is logged and rethrown, so no loader is returned without its data.
                 InsertLoggingError(ex, ".ctor", "");
+                throw;
             }
         }
         //---------------------------
