@@ -36,8 +36,8 @@ namespace Drabezo.TorveNo.BusinessLayer
         {
             ConnectedUser = aConnectedUser;
             STHTMLDataTable lData = new STHTMLDataTable();
-            // The new row is never added to its table; Update inserts it from the property values
-            // instead.
+            // The new row is added to its table only once Update has inserted it from the property
+            // values.
             mRow = lData.NewSTHTMLRow();
             mRow.description = string.Empty;
             mRow.html_id = string.Empty;
@@ -127,6 +127,9 @@ namespace Drabezo.TorveNo.BusinessLayer
                     // A new text is inserted from its fields, while an existing one is updated
                     // through its row; every save is then stamped in HtmlChanges.
                     lTa.Insert(HtmlId, LanguageId, Description, HTML, Title, Icon, OwnerId, MemberContract);
+                    if (mRow.RowState == System.Data.DataRowState.Detached)
+                        mRow.Table.Rows.Add(mRow);
+                    mRow.AcceptChanges();
                     IsNew = false;
                 }
                 else
