@@ -38,9 +38,10 @@ namespace Drabezo.TorveNo.BusinessLayer
         }
         public  void AddApplicationJsonHeader()
         {
-            // Adds again on every call, so repeated calls on one client pile up duplicate Accept
-            // values.
-            client.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
+            // Adds the Accept value only when it is not already present on the client.
+            var jsonAccept = new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json");
+            if (!client.DefaultRequestHeaders.Accept.Contains(jsonAccept))
+                client.DefaultRequestHeaders.Accept.Add(jsonAccept);
         }
         public MultipartFormDataContent GetMultipartFormDataContent(string data)
         {
@@ -74,8 +75,9 @@ namespace Drabezo.TorveNo.BusinessLayer
         {
             foreach (var item in headers)
             {
-                // Headers.Add throws when a name is already present with a single-value rule, or
-                // is a content header.
+                // An existing value under the same name is replaced; Headers.Add still throws
+                // for a content header.
+                client.DefaultRequestHeaders.Remove(item.Key);
                 client.DefaultRequestHeaders.Add(item.Key, item.Value);
             }
         }
@@ -170,11 +172,14 @@ namespace Drabezo.TorveNo.BusinessLayer
 
         public async Task<HttpAPIResponse<T>> GenericAPICallHandler<T>(string endpoint, RequestTypeDT requestType, dynamic data, Dictionary<string, string> headers = null)
         {
-            // Adds the Accept header and any extra headers to the shared client on every call, so
-            // they accumulate.
-            AddApplicationJsonHeader();
-            if (headers != null)
-                AddHeader(headers);
+            // Sets the Accept header and any extra headers on the shared client, replacing
+            // earlier values.
+            lock (client)
+            {
+                AddApplicationJsonHeader();
+                if (headers != null)
+                    AddHeader(headers);
+            }
 
             HttpResponseMessage response;
             if (requestType == RequestTypeDT.POST)
