@@ -127,7 +127,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             // This works on a copy, so the caller's table is not changed when rows of other fields
             // are removed.
             _data = (STINFOFIELDSDataTable)data.Copy();
-            foreach (STINFOFIELDSRow row in _data.Rows)
+            foreach (STINFOFIELDSRow row in _data.Select())
             {
                 if ((row.RowState != DataRowState.Deleted) && (row.info_field_id != infoFieldId))
                 {
