@@ -98,7 +98,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Integrations.Ponto
 
                 // The cached table is reloaded after the insert so the new row appears in the
                 // list.
-                objTA.Fill(_Pontos);
+                objTA.FillByOrgId(_Pontos, organisationId);
                 this.ResetList();
             }
         }
