@@ -143,11 +143,13 @@ namespace Drabezo.TorveNo.BusinessLayer.Integrations.Ponto
                 }
                 else
                 {
-                    var refreshToken = model == null ? pontoInterface.RefreshToken : model.refresh_token;
                     await TokenRefreshLock.WaitAsync();
                     Token token;
                     try
                     {
+                        this._organisations = null;
+                        pontoInterface = this.PontoOrganisations.FindById(organisationId) ?? pontoInterface;
+                        var refreshToken = model == null ? pontoInterface.RefreshToken : model.refresh_token;
                         // The returned refresh token replaces the stored one, and it is saved
                         // while the lock is still held. Concurrent refreshes therefore never use a
                         // refresh token that was already spent.
