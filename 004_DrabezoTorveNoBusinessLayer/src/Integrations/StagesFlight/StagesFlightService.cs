@@ -224,8 +224,8 @@ namespace Drabezo.TorveNo.BusinessLayer.Integrations.StagesFlight
 						}
 
 						// 7.4️⃣ Create booking only if NOT cancelled
-						if (reservation.Cancelled || string.IsNullOrWhiteSpace(reservation.PopupAnswer))
-							continue; // skip if cancelled or no bike number
+						if (reservation.Cancelled)
+							continue; // skip if cancelled
 
 						// A null bike list (failed request) makes every booking fall into the
 						// not-found branch.
