@@ -308,9 +308,10 @@ namespace Drabezo.TorveNo.BusinessLayer.Integrations.WhatsApp
       // The static field is copied once so the age check and the returned list come from the same
       // entry even if another call replaces it meanwhile.
       var lCache = mTemplateCache;
-      // The cache is one static entry shared by every instance and is not keyed by club token or
-      // database, so within five minutes a different club can receive this list.
-      if (!aRefresh && lCache != null && (DateTime.UtcNow - lCache.FetchedUtc).TotalMinutes < TemplateCacheMinutes)
+      var lCacheKey = ClubToken + "|" + (ConnectedUser.DatabaseName ?? "");
+      // The cache is one static entry shared by every instance and is only used when its club token
+      // and database match this club.
+      if (!aRefresh && lCache != null && lCache.Key == lCacheKey && (DateTime.UtcNow - lCache.FetchedUtc).TotalMinutes < TemplateCacheMinutes)
       {
         return lCache.Templates;
       }
@@ -328,7 +329,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Integrations.WhatsApp
           }
           // A successful reply with no data is cached as an empty list, meaning none are
           // available, unlike null for an unreachable gateway.
-          mTemplateCache = new TemplateCacheEntry { FetchedUtc = DateTime.UtcNow, Templates = lResult.Data ?? new List<WhatsAppGatewayTemplate>() };
+          mTemplateCache = new TemplateCacheEntry { Key = lCacheKey, FetchedUtc = DateTime.UtcNow, Templates = lResult.Data ?? new List<WhatsAppGatewayTemplate>() };
           return mTemplateCache.Templates;
         }
       }
@@ -374,6 +375,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Integrations.WhatsApp
 
     private class TemplateCacheEntry
     {
+      public string Key;
       public DateTime FetchedUtc;
       public List<WhatsAppGatewayTemplate> Templates;
     }
