@@ -236,10 +236,17 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
                     if (!TryLabel(lText, out Field lField, out string lValue, out _)) break;
 
                     // A value that is itself a label takes over, with its own value.
+                    // A phone label that follows a known field's value on the same line only ends that
+                    // value; the number is left to ParsePhones.
                     if (lValue.Length > 0 && TryLabel(lValue, out Field lInnerField, out _, out _) && lInnerField != Field.None)
                     {
-                        lText = lValue;
-                        continue;
+                        int lCut = lInnerField == Field.Phone && lField != Field.None ? PhoneLabelStart(lValue) : 0;
+                        if (lCut <= 0)
+                        {
+                            lText = lValue;
+                            continue;
+                        }
+                        lValue = lValue.Substring(0, lCut).Trim();
                     }
 
                     // A second label further on the same line goes to a line of its own.
@@ -272,6 +279,19 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
             }
 
             return lLabeled;
+        }
+
+        /// <summary>
+        /// Where the first phone word of the value's label starts, or 0 when the label starts with it.
+        /// </summary>
+        private static int PhoneLabelStart(string aValue)
+        {
+            Group lLabel = sLabelLine.Match(aValue).Groups["label"];
+            foreach (Match lWord in Regex.Matches(lLabel.Value, @"[\p{L}\p{N}]+"))
+            {
+                if (sPhoneWords.Contains(FoldLabel(lWord.Value))) return lLabel.Index + lWord.Index;
+            }
+            return 0;
         }
 
         /// <summary>
