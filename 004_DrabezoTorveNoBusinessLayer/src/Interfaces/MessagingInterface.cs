@@ -64,6 +64,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
         private readonly Club CurrentClub;
         private bool mSmsWindowLogged;
         private bool mRunning;
+        private readonly SemaphoreSlim mOutboxLock = new SemaphoreSlim(1, 1);
 
 
         public MessagingInterface(Club aClub, ConnectedUser aConnectedUser)
@@ -753,7 +754,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
 
         /// <summary>
         /// The timer is stopped for the whole import and restarted at the end. If an exception is
-        /// thrown, it is not restarted.
+        /// thrown, it is logged and the timer is restarted as well.
         /// </summary>
         private void mGlobalTimerLeads_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
@@ -793,6 +794,8 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
             catch (Exception ex)
             {
                 Console.WriteLine(ex.ToString());
+                InsertLoggingError(ex);
+                mGlobalTimerLeads.Start();
             }
         }
 
@@ -813,6 +816,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
             // The timer is stopped before the pass starts, so the Interval changes below take
             // effect when it is restarted.
             mGlobalTimerMail.Stop();
+            await mOutboxLock.WaitAsync();
             
             try
             {
@@ -841,6 +845,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
             finally
             {
                 mRunning = false;
+                mOutboxLock.Release();
             }
             
             
@@ -878,11 +883,19 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
         /// </summary>
         public void CheckAndProcessPushNotifications()
         {
-            using (SqlConnection conn = ConnectedUser.GetConnection())
+            mOutboxLock.Wait();
+            try
             {
-                DLOutbox.FillByTop100ClubServer(conn, mSTOUTBOX, "MYCLUBAPP", "MYCLUBAPP", DateTime.Now);
+                using (SqlConnection conn = ConnectedUser.GetConnection())
+                {
+                    DLOutbox.FillByTop100ClubServer(conn, mSTOUTBOX, "MYCLUBAPP", "MYCLUBAPP", DateTime.Now);
+                }
+                ProcessMessagesPushNotification();
             }
-            ProcessMessagesPushNotification();
+            finally
+            {
+                mOutboxLock.Release();
+            }
         }
 
         /// <summary>
@@ -1508,6 +1521,8 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
                 for (int i = 0; i < lMailAddresses.Length; i++)
                 {
                     string lFindString = lMailAddresses[i];
+                    if (lFindString.Length == 0)
+                        continue;
                     lPost = lMessage.From.EmailAddress.Address.ToLower().Contains(lFindString.ToLower());
                     if (!lPost)
                     {
