@@ -562,9 +562,11 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
                 string lFileClubIban = aClub.IBANSepa;
                 string lFileClubBic = aClub.BICSepa;
                 BankBatch lBatch = null;
-                // The list is reset per run. CheckRowSepa returns false for every row while it is
-                // null.
+                // The list and the member caches are reset per run. CheckRowSepa returns false for
+                // every row while the list is null.
                 mListSepaOK = new List<int>();
+                mListOfMembers = new List<CachedMemberSepa>();
+                mMembersDatatable = new STMEMBERDataTable();
                 if (string.IsNullOrWhiteSpace(aPayJob.Description))
                 {
                     aPayJob.RunJob(InterfaceName, true);
@@ -762,16 +764,20 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
                 }
                 catch (Exception e)
                 {
-                    // Errors inside the build still record a normal run (not failed) and are
-                    // logged. No mail is sent.
-                    aPayJob.RunJob(InterfaceName, false);
+                    // Errors inside the build record a failed run and are logged.
+                    aPayJob.RunJob(InterfaceName, true);
                     AddServiceLogError("SendSddFileMail: " + e.Message);
                     ConnectedUser.InsertLoggingError(e, true, "SendSddFileMail", aPayJob.Description, null);
                 }
                 return;
             }
-            catch
+            catch (Exception e)
             {
+                AddServiceLogError("SendSddFileMail: " + e.Message);
+                ConnectedUser.InsertLoggingError(e, true, "SendSddFileMail", aPayJob.Description, null);
+                // Recording the failed run can fail as well when the database is unreachable; the
+                // job then stays flagged running, as nothing may escape this worker.
+                try { aPayJob.RunJob(InterfaceName, true); } catch { }
                 return;
             }
             finally
@@ -1077,8 +1083,8 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
         }
         /// <summary>
         /// Looks in the per-instance cache first, then the preloaded table, then loads the single
-        /// member. A load failure is logged and returns null. Members stay cached for the lifetime
-        /// of this object, across runs.
+        /// member. A load failure is logged and returns null. Members stay cached until the next
+        /// SEPA run resets the cache.
         /// </summary>
         private CachedMemberSepa GetMemberCached(int aMemberId)
         {
