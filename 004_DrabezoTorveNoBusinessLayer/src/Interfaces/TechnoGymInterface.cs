@@ -198,7 +198,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
                 string lLastRunSeq = mClub.Parameters.GetParameterValue("interface_technogym_last_run_seq", lParameterClubId, true);
                 // When the parameter is missing, it is created with the current time. This run
                 // still parses an empty value, so it falls back to today's date.
-                if (lLastRunDateText.Length == 0) mClub.Parameters.Insert("interface_technogym_last_run", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss"), lParameterClubId, "Technogym Interface: last run timestamp", Environment.MachineName + " /Technogym Interface");
+                if (lLastRunDateText.Length == 0) mClub.Parameters.Insert("interface_technogym_last_run", DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture), lParameterClubId, "Technogym Interface: last run timestamp", Environment.MachineName + " /Technogym Interface");
 
                 // A sequence that is not numeric is reset to 0, so every check-in in the date
                 // window is sent again.
@@ -249,7 +249,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
                     // The timestamp saved is the one taken when this method started. Changes made
                     // while the run is busy therefore fall on or after it and are picked up again
                     // next time.
-                    mClub.Parameters.Update(lNow.ToString("dd/MM/yyyy HH:mm:ss"), "interface_technogym_last_run", Environment.MachineName + "/Technogym Interface", lParameterClubId);
+                    mClub.Parameters.Update(lNow.ToString("dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture), "interface_technogym_last_run", Environment.MachineName + "/Technogym Interface", lParameterClubId);
 
                     var lMemberPaysTable = new DLMember.STMEMBERPAYDataTable();
                     var lMemberPays = new DLMemberPays(LConnection);
@@ -514,7 +514,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
                 }
                 // The date is saved only when the loop ends without an unhandled exception.
                 // Otherwise the next timer tick in the morning window tries again.
-                mClub.Parameters.Update(DateTime.Today.ToString("dd/MM/yyyy"), "interface_technogym_last_start_on", Environment.MachineName + "/Technogym Interface", lParameterClubId);
+                mClub.Parameters.Update(DateTime.Today.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), "interface_technogym_last_start_on", Environment.MachineName + "/Technogym Interface", lParameterClubId);
             }
             catch (Exception ex)
             {
@@ -823,10 +823,10 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
 
             // The membership is only sent when the subscription period differs from the period known in TG.
             bool lMembershipSent = false;
-            // The membership is sent when the begin date differs, or when a known end date
-            // differs. It is not sent when both sides are open-ended and the platform's begin date
+            // The membership is sent when the begin date differs, or when the end date differs
+            // (an open end here against an end date in TG also counts). It is not sent when both sides are open-ended and the platform's begin date
             // is no later than the local one.
-            if (lSubscription != null && (lSubscription.BeginDate != lStartMemberShipInTG || (lEnddate != null && lEndMemberShipInTG != lEnddate)) && (lEnddate != null || lHasEndateTG || lStartMemberShipInTG > lSubscription.BeginDate))
+            if (lSubscription != null && (lSubscription.BeginDate != lStartMemberShipInTG || (lEnddate != null ? lEndMemberShipInTG != lEnddate : lHasEndateTG)) && (lEnddate != null || lHasEndateTG || lStartMemberShipInTG > lSubscription.BeginDate))
             {
                 lMembershipSent = true;
                 if (await _technogymService.SubscribeNewMembership(facilityUserId, mTechnogymToken, lSubscription.BeginDate, lEnddate, lDescription, lOperation.ToString()))
