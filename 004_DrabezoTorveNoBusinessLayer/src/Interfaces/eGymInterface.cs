@@ -166,7 +166,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
                     }
                     if (lTimestamp.Length == 0)
                     {
-                        mClub.Parameters.Insert("interface_egym_last_run", System.DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss"), mClub.Id, "eGym Interface: last run timestamp", "eGym Interface", false);
+                        mClub.Parameters.Insert("interface_egym_last_run", System.DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture), mClub.Id, "eGym Interface: last run timestamp", "eGym Interface", false);
                     }
 
                     // An unparsable or missing timestamp falls back to midnight today.
@@ -209,7 +209,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Interfaces
                     // next run. An empty run starting today keeps the old value.
                     if (lSTMEMBERLOG.Count > 0 || lLastRunTimestamp.Date != System.DateTime.Today)
                     {
-                        lTATaParm.UpdateParameter(lStopTimestamp.ToString("dd/MM/yyyy HH:mm:ss"),
+                        lTATaParm.UpdateParameter(lStopTimestamp.ToString("dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture),
                             ConnectedUser.ComputerName + "/" + "eGym Interface",
                             "interface_egym_last_run", mClub.Id);
                     }
