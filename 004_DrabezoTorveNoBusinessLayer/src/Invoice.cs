@@ -1953,7 +1953,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 customer_vat = VatNumber,
                 bank_account_bic = lClub.BICSepa,
                 bank_account_number = lClub.IBANSepa,
-                invoice_folder = Relation.Description,
+                invoice_folder = Relation?.Description,
                 supplier_postal_code = lClub.Zip,
                 supplier_address = lClub.Address,
                 supplier_country = lClub.CountryCode,
