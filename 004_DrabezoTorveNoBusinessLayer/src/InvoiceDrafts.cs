@@ -150,13 +150,17 @@ namespace Drabezo.TorveNo.BusinessLayer
                 aModel.DueDate = aModel.DueDate == default ? InvoiceV2.DefaultDueDate(ConnectedUser, aModel.OwnerId, aModel.Date) : aModel.Date;
             }
 
-            // Credit note prices are stored as negative whatever sign was entered, so a credit
-            // note always totals to a negative amount.
+            // Credit note prices are stored as negative whatever sign was entered. A new credit
+            // note of an invoice takes every line with the opposite sign, so a negative line of the
+            // invoice (such as a settled advance) turns positive and keeps that sign afterwards.
             if (lType == InvoiceType.CreditNote)
             {
+                var lFromInvoice = aModel.Id == 0 && aModel.CreditForInvoiceId != null;
                 foreach (var lLine in aModel.Lines ?? new List<InvoiceV2Line>())
                 {
-                    if (lLine.PriceIncl.HasValue) lLine.PriceIncl = -Math.Abs(lLine.PriceIncl.Value);
+                    if (lLine.PriceIncl.HasValue) lLine.PriceIncl = lFromInvoice ? -lLine.PriceIncl.Value
+                        : aModel.CreditForInvoiceId != null && lLine.AdvanceInvoiceId != null ? lLine.PriceIncl.Value
+                        : -Math.Abs(lLine.PriceIncl.Value);
                 }
             }
 
