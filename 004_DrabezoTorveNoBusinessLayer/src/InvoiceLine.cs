@@ -66,15 +66,15 @@ namespace Drabezo.TorveNo.BusinessLayer
         {
 
             decimal lLineTotal = 0;
-            // A quantity of 1, 0 or below gives the unit price as total; 3 at 2.50 gives 7.50, but
-            // 0 at 2.50 still gives 2.50.
+            // The total is the unit price times the quantity; 3 at 2.50 gives 7.50, and
+            // 0 at 2.50 gives 0.
             if (aQuantity > 1)
             {
                 lLineTotal = aUnitPrice * aQuantity;
             }
             else
             {
-                lLineTotal = aUnitPrice;
+                lLineTotal = aUnitPrice * aQuantity;
             }
 
             this.ConnectedUser = aConnectedUser;
@@ -86,8 +86,9 @@ namespace Drabezo.TorveNo.BusinessLayer
             this._row.quantity = aQuantity;
             this._row.description = aDescription;
             this._row.unit_price = aUnitPrice;
-            // Passing a null VAT throws here, although the parameter is nullable.
-            this._row.vat = aVat.Value;
+            // A null VAT leaves the column unset.
+            if (aVat.HasValue)
+                this._row.vat = aVat.Value;
             this._row.line_total = lLineTotal;
             this._row.SHORTCODE = aShortCode;
         }
