@@ -294,7 +294,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             }
 
             // club settings or NVT
-            if (aOwnerId == 0)
+            if (aOwnerId <= 0)
                 return true;
             // A relation with no listed clubs is open to every club.
             if (Clubs.Count == 0)
