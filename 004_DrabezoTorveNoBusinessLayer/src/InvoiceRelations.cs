@@ -109,7 +109,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 {
                     foreach (STINVOICERELATIONRow aRow in copy.Rows)
                     {
-                        if (!aRow.active)
+                        if (aRow.RowState != DataRowState.Deleted && !aRow.active)
                         {
                             // Marks the row deleted; AcceptChanges then removes it from the copy.
                             aRow.Delete();
@@ -121,6 +121,8 @@ namespace Drabezo.TorveNo.BusinessLayer
                 // filter for multi-clubs
                 foreach (STINVOICERELATIONRow aRow in copy.Rows)
                 {
+                    if (aRow.RowState == DataRowState.Deleted)
+                        continue;
                     // Loads each relation again from the database by id, costing one query per
                     // row.
                     var ir = new InvoiceRelation(ConnectedUser, aRow.relation_id);
