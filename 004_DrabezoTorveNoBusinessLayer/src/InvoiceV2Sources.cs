@@ -108,9 +108,9 @@ namespace Drabezo.TorveNo.BusinessLayer
         }
         else
         {
-          // Without a cost split, the whole total goes on one line at the first VAT rate, options
-          // included.
-          AddLine(lDraft, AmountExVat(lTotal, lVat1), lProduct.Description, lVat1);
+          // Without a cost split, the non-option share of the total goes on one line at the first
+          // VAT rate.
+          AddLine(lDraft, AmountExVat(lTotal, lVat1) * lFraction, lProduct.Description, lVat1);
         }
 
         // The options are rescaled so their lines add up to the membership's OptionsAmount. With
