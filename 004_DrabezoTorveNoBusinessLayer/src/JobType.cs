@@ -170,7 +170,10 @@ namespace Drabezo.TorveNo.BusinessLayer
             using (var ta = TableAdapters.Create<STJOBTYPETableAdapter>())
             {
                 ta.Delete(aId);
-                _data.AcceptChanges();
+                if (r.RowState == DataRowState.Deleted)
+                {
+                    r.AcceptChanges();
+                }
             }
         }
 
