@@ -186,6 +186,7 @@ namespace Drabezo.TorveNo.BusinessLayer {
             }
             if (mLayoutGroupItems.FindBylayout_idgroup_iditem_id(aLayoutId, aGroupId, aItemId) == null) {
                 mLayoutGroupItems.Rows.Add(xRow);
+                ResetList();
             }
         }
         /// <summary>
@@ -194,6 +195,7 @@ namespace Drabezo.TorveNo.BusinessLayer {
         public void Delete(int aLayoutId, int aGroupId, int aItemid) {
             if (mLayoutGroupItems.FindBylayout_idgroup_iditem_id(aLayoutId, aGroupId, aItemid) != null) {
                 mLayoutGroupItems.FindBylayout_idgroup_iditem_id(aLayoutId, aGroupId, aItemid).Delete();
+                ResetList();
             }
         }
 
