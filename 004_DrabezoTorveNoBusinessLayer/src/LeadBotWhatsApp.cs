@@ -268,11 +268,12 @@ namespace Drabezo.TorveNo.BusinessLayer
                 return lThreads.FindActive(aOwnerId, aNumber) is not null
                     || lThreads.IsOptedOut(aOwnerId, aNumber, AgentChannel.WhatsApp);
             }
-            catch
+            catch (Exception lEx)
             {
-                // An error here counts as no agent; PersonRepliedRecently still applies, and it
-                // fails closed.
-                return false;
+                // An error here fails closed, like PersonRepliedRecently.
+                aConnectedUser.InsertLoggingError("WhatsApp chatbot agent check failed: " + lEx.Message,
+                    "LeadBotWhatsApp.BelongsToAgent");
+                return true; // the chatbot stays silent while there is doubt
             }
         }
 
