@@ -150,6 +150,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                                             {
                                                 light.DeviceName = row.pos_name;
                                                 light.MemberName = row.started_member_id.ToString();
+                                                light.IsOn = true;
                                             }
                                         }
                                     }
