@@ -78,14 +78,17 @@ namespace Drabezo.TorveNo.BusinessLayer
         }
 
         /// <summary>
-        /// Scans the raw rows, so a terminal deleted but not yet saved still counts; a deleted row
-        /// would throw on reading owner_id.
+        /// Scans the raw rows, so a terminal deleted but not yet saved still counts, by the owner_id
+        /// it had before the delete.
         /// </summary>
         public bool HasTerminal(int aOwnerId)
         {
             foreach (DataLayer.DLLocker.STTERMINALRow lRow in _data.Rows)
             {
-                if (lRow.owner_id == aOwnerId)
+                int lOwnerId = lRow.RowState == DataRowState.Deleted
+                    ? System.Convert.ToInt32(lRow["owner_id", DataRowVersion.Original])
+                    : lRow.owner_id;
+                if (lOwnerId == aOwnerId)
                     return true;
             }
             return false;
