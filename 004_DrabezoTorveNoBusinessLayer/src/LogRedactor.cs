@@ -161,9 +161,10 @@ namespace Drabezo.TorveNo.BusinessLayer
         /// <summary>
         /// Walks a JSON token tree and masks the value of any property whose name is
         /// credential-like, and any string value that itself looks like a key=value
-        /// or URL fragment carrying a secret.
+        /// or URL fragment carrying a secret. aSecretName says the token is the value of a
+        /// credential-like property, so the strings of an array under that name are masked.
         /// </summary>
-        private static void MaskToken(Newtonsoft.Json.Linq.JToken aToken)
+        private static void MaskToken(Newtonsoft.Json.Linq.JToken aToken, bool aSecretName = false)
         {
             if (aToken is Newtonsoft.Json.Linq.JObject obj)
             {
@@ -187,14 +188,22 @@ namespace Drabezo.TorveNo.BusinessLayer
                     {
                         // Numbers, booleans and nulls fall through here and come back untouched;
                         // only objects and arrays recurse.
-                        MaskToken(prop.Value);
+                        MaskToken(prop.Value, IsSecretName(prop.Name));
                     }
                 }
             }
             else if (aToken is Newtonsoft.Json.Linq.JArray arr)
             {
-                foreach (Newtonsoft.Json.Linq.JToken item in arr)
-                    MaskToken(item);
+                for (int i = 0; i < arr.Count; i++)
+                {
+                    // A non-empty string item of a credential-like property is masked whole; any
+                    // other string item can carry "password=x" or a JSON fragment, so it gets the
+                    // free-text passes. Objects and arrays recurse.
+                    if (arr[i].Type == Newtonsoft.Json.Linq.JTokenType.String)
+                        arr[i] = aSecretName && !string.IsNullOrEmpty((string)arr[i]) ? Mask : MaskSecrets((string)arr[i]);
+                    else
+                        MaskToken(arr[i], aSecretName && arr[i].Type == Newtonsoft.Json.Linq.JTokenType.Array);
+                }
             }
         }
     }
