@@ -59,7 +59,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             };
 
             string lPhone = this.MobileNumber;
-            if (lPhone.Length < 2) 
+            if ((lPhone ?? "").Length < 2) 
             {
                 lPhone = this.TelephoneNumber;
             }
@@ -145,7 +145,6 @@ namespace Drabezo.TorveNo.BusinessLayer
             {
                 lMessage = lTask.Result.StatusCode.ToString();
                 if (lCreatedNewActive) { InsertHistory(aEmployee, "eGym", "", "1"); }
-                this.SyncEgymMachineAdmission(egym, lAPIKey);
             
             }
             else
@@ -187,6 +186,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     this.InterfacedMemberId = lTask.Result.Data.accountId;
                     Adapter.UpdateInterfacedMemberId(lTask.Result.Data.accountId, this.MemberId);
                 }
+                this.SyncEgymMachineAdmission(egym, lAPIKey);
 
 
                 if (ImageRaw != null && ImageRaw.Length > 0)
