@@ -254,9 +254,10 @@ namespace Drabezo.TorveNo.BusinessLayer
                             lCost = reservation.Amount.Value;
                         }
 
-                        // An unpaid cost above the allowed negative amount turns the result into
-                        // HasRemainderLeft.
-                        if (reservation.AmountCharged == 0 &&
+                        // An unpaid cost above the allowed negative amount turns an accepted
+                        // result into HasRemainderLeft.
+                        if (mCheckinResult.IsAccepted() &&
+                            reservation.AmountCharged == 0 &&
                             lCost > 0 &&
                             lCost > GetCheckinNegativeWithRemainderAmount)
                         {
@@ -440,7 +441,8 @@ namespace Drabezo.TorveNo.BusinessLayer
                     }
 
 
-                    if (reservation.AmountCharged == 0 &&
+                    if (mCheckinResult == CheckInResultType.Success &&
+                        reservation.AmountCharged == 0 &&
                         lCost > 0 &&
                         lCost > GetCheckinNegativeWithRemainderAmount)
                     {
