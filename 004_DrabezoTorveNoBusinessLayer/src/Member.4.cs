@@ -67,12 +67,9 @@ namespace Drabezo.TorveNo.BusinessLayer
                                 }
 
                                 // A Bitmap made from a stream may need that stream for its whole
-                                // life. Here the stream is disposed right after the Bitmap is
-                                // created.
-                                using (MemoryStream ms = new MemoryStream(mCheckInPicture))
-                                {
-                                        return new Bitmap(ms);
-                                }
+                                // life. Here the stream is left open for the Bitmap to use.
+                                MemoryStream ms = new MemoryStream(mCheckInPicture);
+                                return new Bitmap(ms);
                         }
                         set
                         {
