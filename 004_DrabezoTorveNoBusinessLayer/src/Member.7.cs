@@ -70,9 +70,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 else
                 {
                     string pwd = System.Convert.ToBase64String(new System.Security.Cryptography.Rfc2898DeriveBytes(aPassword.Trim(), System.Convert.FromBase64String(Salt), 1000).GetBytes(63));
-                    if (PasswordOrNew == pwd || maintenanceLogin || ((aPassword ?? "") == (Guid.ToString() ?? "")) || (aPassword ?? "") == Password)
-                        bResult = true;
-                    else if (Password.Length > 50 && aPassword == Password.Substring(0, 50))
+                    if (PasswordOrNew == pwd || maintenanceLogin || ((aPassword ?? "") == (Guid.ToString() ?? "")))
                         bResult = true;
                     passwordType = "PBKDF2";
                 }
@@ -689,7 +687,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                         {
                             lMessage += Environment.NewLine + Environment.NewLine + suffix;
                         }
-                        if (suffix.Contains("{0}"))
+                        if ((suffix ?? "").Contains("{0}"))
                         {
                             if (suffix.Contains("{0}") & !suffix.Contains("{1}"))
                             {
