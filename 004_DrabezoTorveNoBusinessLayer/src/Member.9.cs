@@ -587,11 +587,9 @@ namespace Drabezo.TorveNo.BusinessLayer
             {
                 if (value is null)
                 {
-                    // Clearing the block writes null to the database, but the in-memory row holds
-                    // DateTime.MinValue. Because that value is not null in the row, the getter
-                    // returns MinValue.Date instead of null until the row is reloaded.
-                    // IsReservationBlocked still returns false for it.
-                    _row.block_reservations_end = DateTime.MinValue;
+                    // Clearing the block writes null to the database and sets the in-memory row
+                    // to null, so the getter returns null.
+                    _row.Setblock_reservations_endNull();
                     ConnectedUser.WithConnection((cn) => DLMembers.UpdateBlockedUntil(cn, null, MemberId));
                 }
                 else
