@@ -18,6 +18,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         /// cache and then the database.
         /// </summary>
         private byte[] _filedata;
+        private bool _filedataAssigned;
         private readonly DLMember.STMEMBERATTACHMENTRow _row;
 
         /// <summary>
@@ -170,6 +171,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 // Setting the bytes only changes the hash in memory; nothing is saved until Update
                 // is called.
                 _filedata = value;
+                _filedataAssigned = true;
                 if (_filedata == null)
                 {
                     // An empty hash, not null, marks missing content, and the getter treats it as
@@ -242,7 +244,10 @@ namespace Drabezo.TorveNo.BusinessLayer
                     // The row is saved first and the bytes afterwards, because the bytes are
                     // written through a separate call keyed on Id.
                     tableAdapter.Update(_row);
-                    DLMemberAttachments.UpdateAttachment(connection, _filedata, Id);
+                    if (_filedata != null || _filedataAssigned)
+                    {
+                        DLMemberAttachments.UpdateAttachment(connection, _filedata, Id);
+                    }
                 }
             }
         }
