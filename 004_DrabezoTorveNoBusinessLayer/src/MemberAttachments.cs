@@ -91,7 +91,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             if (row != null)
             {
                 row.Delete();
-                _data.AcceptChanges();
+                row.AcceptChanges();
             }
 
             // The list is rebuilt even when the id was not in the local table.
