@@ -264,7 +264,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 labels = new[] { "Hardcore (12+)", "Regular (4-11)", "Occasional (1-3)", "Ghost (0)" },
                 counts = new[] { lHardcoreCount, lRegularCount, lOccasionalCount, lGhostCount },
                 revenue = new[] { lHardcoreMrr, lRegularMrr, lOccasionalMrr, lGhostPipelineMrr },
-                totalMrr = lGhostPipelineMrr,
+                totalMrr = lHardcoreMrr + lRegularMrr + lOccasionalMrr + lGhostPipelineMrr,
                 totalMembers = lActiveCount
             }, false);
 
