@@ -258,7 +258,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                         lMemberCount = lFilter.GetOperator + " " + lFilter.GetFilterValueString;
                 }
                 if (!string.IsNullOrEmpty(lMemberCount))
-                    lOrderSql += " AND a.member_id in (select member_id from member.STMEMBERLOG " + lOrderSql + " group by member_id having COUNT(*) " + lMemberCount + ")";
+                    lOrderSql += " AND a.member_id in (select a.member_id from member.STMEMBERLOG a " + lOrderSql + " group by a.member_id having COUNT(*) " + lMemberCount + ")";
             }
             DLMember.STMEMBERLOGDataTable lDataTable = new DLMember.STMEMBERLOGDataTable();
             lSearch.FillByParms(lOrderSql, lDataTable, aMaxRecords);
@@ -436,7 +436,7 @@ END", lSqlConnection))
                 {
                     // Only scans on fromDate itself count, and each member counts once for the
                     // day.
-                    var lTodaysData = lData.Where(x => x.CheckInTime.Date == fromDate.Date).ToList();
+                    var lTodaysData = lData.Where(x => x.CheckInTime.Date == fromDate.Date && x.Status.IsVisit()).ToList();
 
                     checkinsPerDay.Add(lTodaysData.Select(r => r.MemberId).Distinct().Count());
                     labels.Add(fromDate.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture));
@@ -470,7 +470,7 @@ END", lSqlConnection))
                         weeks = (totalDays / 7) + (totalDays % 7 > 0 ? 1 : 0);
                         for (int count = 1; count <= weeks; count++)
                         {
-                            weekToDate = fromDate.AddDays(7);
+                            weekToDate = fromDate.AddDays(6);
                             if (weekToDate > toDate)
                                 weekToDate = toDate;
                             lBuckets.Add((fromDate.Date, weekToDate.Date));
