@@ -522,9 +522,9 @@ namespace Drabezo.TorveNo.BusinessLayer
 			string sub = aSubDescription.ToUpper();
 			// Session names make the type 2; others keep type 1.
 			if (sub.Contains("BEURT") || sub.Contains("SEANCE") || sub.Contains("SÉANCE") || sub.Contains("5B") || sub.Contains("10B") || sub.Contains("20B")) subscriptionType = 2;
-			if (sub.Contains("3 MOIS") || sub.Contains("3 MAAND")) periodKind = 3;
-			else if (sub.Contains("6 MOIS") || sub.Contains("6 MAAND")) periodKind = 6;
-			else if (sub.Contains("12 MOIS") || sub.Contains("12 MAAND")) periodKind = 12;
+			if (sub.Contains("3MOIS") || sub.Contains("3MAAND")) periodKind = 3;
+			else if (sub.Contains("6MOIS") || sub.Contains("6MAAND")) periodKind = 6;
+			else if (sub.Contains("12MOIS") || sub.Contains("12MAAND")) periodKind = 12;
 			// "JAAR" sets the second period kind to 4, else it stays 3.
 			if (sub.Contains("JAAR")) periodKind2 = 4;
 			int? dayOfWeek = null;
