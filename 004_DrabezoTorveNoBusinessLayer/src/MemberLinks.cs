@@ -127,7 +127,7 @@ public class MemberLinks : BaseEnumerable<MemberLink>
     /// </summary>
     public bool DeleteAll()
     {
-        foreach (DLMember.STMEMBERLINKRow d in _data.Rows)
+        foreach (DLMember.STMEMBERLINKRow d in _data.Rows.Cast<DLMember.STMEMBERLINKRow>().ToList())
         {
             if (d.RowState != System.Data.DataRowState.Deleted)
                 d.Delete();
