@@ -339,13 +339,13 @@ public class MemberLoader : BusinessObject, IDisposable
     }
     
     /// <summary>
-    /// Uses the same active-today test as HasActiveSubscription.
+    /// Matches any loaded row of the subscription for the member, whatever its dates.
     /// </summary>
     public bool CheckWasSubscriptionEverAssigned(int aSubId, int aCheckInMemberId)
     {
         foreach (DLMember.STMEMBERPAYRow s09 in Dataset().STMEMBERPAY)
         {
-            if (s09.member_id == aCheckInMemberId && s09.sub_id == aSubId && (s09.sub_begin.Date <= ConnectedUser.Today && (s09.Issub_endNull() || s09.sub_end.Date >= ConnectedUser.Today)))
+            if (s09.member_id == aCheckInMemberId && s09.sub_id == aSubId)
                 return true;
         }
         return false;
