@@ -60,7 +60,7 @@ public class MemberLoggings : BaseEnumerable<MemberLogging>
     }
 
     /// <summary>
-    /// The Update also sends the freeze rows added in memory, because they sit in the same table as
+    /// Only the deleted row is sent, because the freeze rows added in memory sit in the same table as
     /// new rows.
     /// </summary>
     public bool Delete(int aHistoryId)
@@ -70,7 +70,7 @@ public class MemberLoggings : BaseEnumerable<MemberLogging>
         row.Delete();
         using (var adapter = TableAdapters.MemberHistoryTableAdapter)
         {
-            adapter.Update(_data);
+            adapter.Update(row);
             Refresh();
             return true;
         }
@@ -85,7 +85,7 @@ public class MemberLoggings : BaseEnumerable<MemberLogging>
                 return;
             // Rows marked deleted stay in the table, and reading their columns throws.
             foreach (DLMember.STMEMBERHISTORYRow r in
-                     _data.Rows.Cast<DLMember.STMEMBERHISTORYRow>().OrderBy(r => r.logged_on).ThenBy(r => r.history_sequence_no))
+                     _data.Rows.Cast<DLMember.STMEMBERHISTORYRow>().Where(r => r.RowState != DataRowState.Deleted).OrderBy(r => r.logged_on).ThenBy(r => r.history_sequence_no))
             {
                 Items.Add(new MemberLogging(ConnectedUser, r));
             }
