@@ -265,7 +265,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 case "maxWeightKg":    vValue = vSet.ActualWeight; break;
                 case "maxReps":        vValue = vSet.ActualNumber; break;
                 // For a pace metric the weight field holds the time, so the lowest value is kept.
-                case "bestTimeSec":    vValue = vSet.ActualWeight; break;     // time per distance
+                case "bestTimeSec":    vValue = vSet.ActualWeight * 60m; break;     // time per distance
                 case "longestHoldSec": vValue = ToSeconds(vSet.ActualNumber, vSet.RepUnit); break;
                 case "bestDistanceM":  vValue = ToMeters(vSet.ActualNumber, vSet.RepUnit); break;
                 default: vValue = null; break;
