@@ -317,7 +317,7 @@ ORDER BY CASE WHEN m.member_id = @id THEN 0 ELSE 1 END, m.surname, m.name";
            bool lOtherIsChild = lPays || OtherIsChild(aOtherType);
            //Asymmetric linking allows a single parent only.
            using (Member lMember = new Member(ConnectedUser, aMemberId, false, 0))
-               if (lOtherIsChild ? lMember.HasParentMemberId : lMember.CountChildMembers > 0)
+               if (lOtherIsChild ? lMember.HasParentMemberId : (lMember.HasParentMemberId || lMember.CountChildMembers > 0))
                    return false;
            //The candidate query rules out loops and existing links.
            if (!SearchCandidates(aMemberId, aOtherId.ToString(), lPays ? MemberRelationType.Child : aOtherType, 1).Any(c => c.MemberId == aOtherId))
