@@ -1118,10 +1118,10 @@ namespace Drabezo.TorveNo.BusinessLayer
                                 }
                             }
 
-                            if (HasAddedVisits)
+                            if (HasAddedVisits && lUsedSubscription != null)
                             {
                                 // Uses the current subscription's remaining visits as the figure
-                                // to check against. 0 when that is null.
+                                // to check against, when there is a current subscription.
                                 _member.VisitsLeft = lUsedSubscription.MaxVisitsLeft.GetValueOrDefault();
                             }
 
@@ -1187,6 +1187,9 @@ namespace Drabezo.TorveNo.BusinessLayer
                                                     rm.Message = Member.Translate("msgRemainderNoReservationOn", _connectedUser.Subscriptions.FindSubscriptionById(lMemberSubscription.sub_id).Description, "", "");
                                                     rm.ReturnCode = ReturnCodes.OpenRemainderCannotMakeReservation;
                                                     rm.SubReturnCode = 0;
+                                                    // The visits just deducted are put back; VisitsLeft was not lowered yet.
+                                                    RefundVisitsAfterFailedInsert(lCalendarItem, lCreatedVisits, lMemberSubscription.pay_sequence, lHasCreditsUsed, rm);
+                                                    _member.VisitsLeft -= lCreatedVisits;
                                                     return rm;
                                                 }
                                             }
