@@ -123,7 +123,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     lRow.Delete();
                 // Accepting removes the deleted row from _data entirely, so a later Update on the
                 // table will not try to delete it again.
-                _data.AcceptChanges();
+                lRow?.AcceptChanges();
                 BuildItems();
             }
         }
