@@ -61,9 +61,9 @@ namespace Drabezo.TorveNo.BusinessLayer
                 {
                     if (!row.IspercNull())
                     {
-                        // Group-2 percentages are based on the price plus group 1 so far, unlike
+                        // Group-2 percentages are based on the price plus group 2 so far, like
                         // the matching step in Recalculate.
-                        _beforeConfigAmount2 += (_price + _beforeConfigAmount1) / 100 * row.perc;
+                        _beforeConfigAmount2 += (_price + _beforeConfigAmount2) / 100 * row.perc;
                     }
                     else if (!row.IsamountNull())
                     {
@@ -314,7 +314,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     else
                     {
                         lAmount2 = lConfigAmount2 - _beforeConfigAmount2;
-                        lVat2II = _beforeVat2;
+                        lVat2II = lConfigAmount2 != 0 ? lVat2 : _beforeVat2;
                     }
                 }
                 lRemainder = 0;
