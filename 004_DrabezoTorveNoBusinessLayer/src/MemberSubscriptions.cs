@@ -311,12 +311,16 @@ namespace Drabezo.TorveNo.BusinessLayer
                 }
 
                 DateTime lNow = Now;
+                if (lSubscription == null)
+                {
+                    return new ReturnModel(Translate("lblinvalidinput", aLanguageId), ReturnCodes.Error);
+                }
                 // A negative PayPeriodMonths means a period in weeks. The period then counts as
                 // starting "at the beginning" on a Monday instead of on the 1st of the month.
                 bool lStartAtBeginningOfMonth = ((lSubscription.PayPeriodMonths??0) < 0) ? (aBeginDate.DayOfWeek == DayOfWeek.Monday) : (aBeginDate.Day == 1);
                 // For weekly periods, "one period" means ending within 7 days of the start. For
                 // monthly periods, it means ending in the same calendar month.
-                bool lLasts1Month = ((lSubscription.PayPeriodMonths ?? 0) < 0) ? (aEndDate!= null && aEndDate.Value < aBeginDate.AddDays(7)) :  (aEndDate != null && aEndDate.Value.Month == aBeginDate.Month);
+                bool lLasts1Month = ((lSubscription.PayPeriodMonths ?? 0) < 0) ? (aEndDate!= null && aEndDate.Value < aBeginDate.AddDays(7)) :  (aEndDate != null && aEndDate.Value.Month == aBeginDate.Month && aEndDate.Value.Year == aBeginDate.Year);
                 // A pro-rata follow-up line is created only when the club's pro_rata_type is "2",
                 // the line covers a single period, and the line does not start at the beginning of
                 // one. Costs never get one.
