@@ -434,7 +434,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                                     lNewEndDate = lLine.EndDate;}
                                 using (DLMemberTableAdapters.STMEMBERSUSPENDPAYTableAdapter lSuspPayTa = TableAdapters.MemberSUSPENDpayTableAdapter) {
                                     lSuspPayTa.Update(lPaylineRow);
-                                    var lRetVal = lLine.UpdateSubscription(lLine.TotalAmount, lLine.OptionsAmount, lLine.ProRataAmount, lLine.BeginDate, lNewEndDate, lLine.Note, lLine.Reference,
+                                    var lRetVal = lLine.UpdateSubscription(lLine.SubscriptionAmount, lLine.OptionsAmount, lLine.ProRataAmount, lLine.BeginDate, lNewEndDate, lLine.Note, lLine.Reference,
                                         lLine.PayMethodId, aEmployee.FullName, lLine.AutoExtend, lLine.AutoEndDate, lLine.MaxVisitsLeft, lLine.ActionDiscount, lLine.ActionId);
                                     if (lRetVal.ReturnCode != ReturnCodes.Success) { return lRetVal; }}
                             } catch (BLException) { }}}}
@@ -461,7 +461,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             ConnectedUser.MemberFactory.SetRetentionStatus(MemberId);
             BeginDate = aBeginDate;
             EndDate = aEndDate;
-            Note = aNote;
+            if (aNote == null) { mRow.Setsuspend_noteNull(); } else { Note = aNote; }
             lRv.ReturnCode = ReturnCodes.Success;
             return lRv;}
 
