@@ -354,7 +354,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 					mData = null;
 					lock (Lock)
 					{
-						Items.Clear(); // we will have a new suspendid, force reloading
+						base.Items.Clear(); // we will have a new suspendid, force reloading
 					}
 
 					lErrorMessage.IdCreated = DLMemberSuspensions.SelectLastSequence(conn, mMember.MemberId).Value;
