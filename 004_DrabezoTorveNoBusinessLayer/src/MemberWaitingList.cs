@@ -14,6 +14,8 @@ namespace Drabezo.TorveNo.BusinessLayer
     {
         private readonly int _memberId;
 
+        private DateTime _date;
+
         private Drabezo.TorveNo.DataLayer.DLMember.STMEMBERSETWAITDataTable mSet;
 
         public Drabezo.TorveNo.DataLayer.DLMember.STMEMBERSETWAITDataTable GetData()
@@ -31,6 +33,8 @@ namespace Drabezo.TorveNo.BusinessLayer
 
         public void Refresh(DateTime aDate = default(DateTime))
         {
+            _date = aDate;
+
             // A default date means today, so callers can leave the date out.
             if (aDate == default(DateTime)) aDate = DateTime.Today;
 
@@ -66,7 +70,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 // The member id is passed twice and the count is fixed at 1, so each call adds one
                 // place for this member only.
                 ta.InsertSet(ConnectedUser.Now, _memberId, fullname, 1, _memberId, (int)aType, aPopupAnswer, aPopupId);
-                Refresh();
+                Refresh(_date);
                 return true;
             }
         }
@@ -79,7 +83,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             // database.
             helper.DeleteWaitListOfMember(_memberId, aDeletedBy, aSource);
 
-            Refresh();
+            Refresh(_date);
         }
 
         public void Delete(int seqId, string aDeletedBy, ReservationDeleteSource aSource)
@@ -87,7 +91,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             var helper = new ReservationDeletion(ConnectedUser);
             // The place is removed by its sequence id, which need not belong to this member.
             helper.DeleteWaitListPlace(seqId, aDeletedBy, aSource);
-            Refresh();
+            Refresh(_date);
         }
     }
 }
