@@ -93,7 +93,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 				? @"OUTER APPLY (SELECT TOP (1) q.override_reason, q.channel, q.processed_on, q.created_on
                              FROM Member.STMEMBERSTOPREQUEST q
                              WHERE q.member_id = r.member_id AND q.sub_id = r.sub_id AND q.status IN (2, 4)
-                               AND q.stop_date >= r.start_date AND q.stop_date <= ISNULL(r.last_end, '9999-12-31')
+                               AND q.stop_date >= r.start_date AND q.stop_date <= ISNULL(r.end_date, '9999-12-31')
                              ORDER BY q.request_id DESC) sr"
 				: "OUTER APPLY (SELECT CAST(NULL AS nvarchar(500)) AS override_reason, CAST(NULL AS nvarchar(20)) AS channel, CAST(NULL AS datetime) AS processed_on, CAST(NULL AS datetime) AS created_on) sr";
 
@@ -285,7 +285,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             JOIN Member.STSUB s ON s.sub_id = p.sub_id
             JOIN Member.STMEMBER m ON m.member_id = p.member_id
             WHERE " + string.Join(" AND ", Lines) + @"
-              AND p.sub_begin <= @to;
+              AND p.sub_begin <= DATEADD(month, 12, @to);
             CREATE CLUSTERED INDEX IX_l ON #l (member_id, b);
 
             -- Periods of activity per member: lines that touch or overlap form one period.
