@@ -270,7 +270,9 @@ namespace Drabezo.TorveNo.BusinessLayer
             lRun.Last.UpdateAutoEndDate(null, aCreatedBy);
 
             // Any open stop request is cancelled so it cannot stop the run again later. It is
-            // keyed on the last line, whereas Runs looks up requests by the current line.
+            // keyed on the current line, as Runs looks up requests by the current line, or on the
+            // last line, which holds the stop date.
+            new MembershipStopSignature(ConnectedUser).CancelOpen(lRun.Current.Id, aCreatedBy);
             new MembershipStopSignature(ConnectedUser).CancelOpen(lRun.Last.Id, aCreatedBy);
 
             if (aEmployee != null)
@@ -673,10 +675,9 @@ namespace Drabezo.TorveNo.BusinessLayer
                 if (lStopNeeded)
                 {
                     // Undoing the stop clears the auto end date and cancels the open request.
-                    // Lines already deleted by Stop are not restored, and the result of Resume is
-                    // not checked.
-                    Resume(aMember, aLineId, aCreatedBy, null);
-                    lResult.StopUndone = true;
+                    // Lines already deleted by Stop are not restored; StopUndone reports whether
+                    // Resume succeeded.
+                    lResult.StopUndone = Resume(aMember, aLineId, aCreatedBy, null).Refusal == null;
                 }
 
                 return lResult.Refuse("'" + aNewType.Description + "' was refused: "
