@@ -116,7 +116,7 @@ namespace Drabezo.TorveNo.BusinessLayer
       var parameters = query.Parameters;
       // The trailing sort keys make the order stable, which OFFSET paging needs so pages do not
       // overlap.
-      var order = aSearch.OldestFirst ? "p.sub_begin, p.pay_sequence" : "p.remainder DESC, p.sub_begin";
+      var order = aSearch.OldestFirst ? "p.sub_begin, p.pay_sequence" : "p.remainder DESC, p.sub_begin, p.pay_sequence";
       // Two statements in one batch: the totals come back as table 0 and the page as table 1.
       var sql = Totals(from) + @"
             SELECT p.pay_sequence, p.member_id, p.owner_id, LTRIM(RTRIM(ISNULL(m.surname, '') + ' ' + ISNULL(m.name, ''))) AS member_name,
