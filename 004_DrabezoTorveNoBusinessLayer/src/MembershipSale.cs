@@ -126,7 +126,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 qProposal.OptionsAmount = qProposal.Options.Sum(o => o.Amount ?? 0);
 
                 // The chosen options are included in the pro rata unless that is switched off.
-                if (lProRataOnly && qProposal.OptionsAmount > 0 && GetParameterValue("disable_prorata_options", 0)!="1")
+                if (lProRataOnly && qProposal.OptionsAmount > 0 && GetParameterValue("disable_prorata_options", aOwnerId)!="1")
                 {
                     var lWithOptions = aSubscription.GetAmountByStatus(aMember.StatusId, true) + qProposal.OptionsAmount;
                     qProposal.ProRata = ConnectedUser.RoundMoney(aSubscription.CalculateProRata(lStart, lWithOptions));
