@@ -1600,6 +1600,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 if (cachedimage != null)
                 {
                     Image = cachedimage;
+                    mHasPicture = true;
                     mPictureLoaded = true;
                     ImageChanged = false;
                     return;
@@ -1611,6 +1612,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 _picture = DLMultiActivities.GetPicture(conn, Id);
             }
 
+            mHasPicture = _picture != null;
             mPictureLoaded = true;
             // The picture exists but no hash was stored yet, so the hash is computed and saved.
             if (_picture != null && _row.Ispicture_hashNull())
