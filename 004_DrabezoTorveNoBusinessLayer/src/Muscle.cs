@@ -221,7 +221,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         {
             using (var lConnection = ConnectedUser.GetConnection())
             {
-                DLMuscles.UpdateByMuscleId(lConnection, Description, Level, Note, ParentId, mId);
+                DLMuscles.UpdateByMuscleId(lConnection, Description, Level, Note, HasParentId ? ParentId : null, mId);
             }
             if (mMovementPatternChanged)
             {
