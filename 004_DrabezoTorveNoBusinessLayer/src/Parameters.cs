@@ -248,8 +248,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             if (ta.GetParameterByName(aName, 0) != null)
               return false; // already holds the value
 
-            Insert(aName, aValue, 0, "", aEmployee);
-            return true;
+            return Insert(aName, aValue, 0, "", aEmployee);
           }
         }
 
@@ -357,9 +356,9 @@ namespace Drabezo.TorveNo.BusinessLayer
       if (aValue == null)
         aValue = string.Empty;
       //Update or Insert?
-      if (aValue.Length > 0 && (!this.HasParameter(aName, 0, false)))
+      if (aValue.Length > 0 && (!this.HasParameter(aName, aOwnerId, false)))
       {
-        this.Insert(aName, aValue, 0, "", "", true);
+        this.Insert(aName, aValue, aOwnerId, "", aEmployee, true);
       }
       else
       {
@@ -603,9 +602,10 @@ namespace Drabezo.TorveNo.BusinessLayer
 
         return false;
       }
-      catch
+      catch (Exception ex)
       {
-        // Every failure, including a duplicate key, comes back as false and is not logged.
+        // Every failure, including a duplicate key, is logged and comes back as false.
+        InsertLoggingError(ex, "Insert", "");
         return false;
       }
     }
