@@ -266,7 +266,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
         public TimeSpan? RunTimestamp
         {
-            get { return mRow.run_timestamp; }
+            get { return mRow.Isrun_timestampNull() ? (TimeSpan?)null : mRow.run_timestamp; }
             set
             {
                 if (value == null)
