@@ -406,10 +406,10 @@ namespace Drabezo.TorveNo.BusinessLayer
             // Keep the relative positions of all copied activities
             DateTime firstStart = aItems.Min(i => i.StartTime);
             // A parameter value of "*" turns on copying of reservations for every group. Otherwise
-            // the group id is looked up as a substring of the value, so id 1 also matches a value
-            // listing 12.
+            // the value is read as a list of group ids, and the group id must match one of them
+            // whole.
             string copyReservationsParameter = GetParameterValue("calendargroup_paste_reservations", 0);
-            bool copyReservations = (copyReservationsParameter == "*") || copyReservationsParameter.Contains(aGroup.Id.ToString());
+            bool copyReservations = (copyReservationsParameter == "*") || copyReservationsParameter.Split(new[] { ',', ';', ' ' }, StringSplitOptions.RemoveEmptyEntries).Any(p => p.Trim() == aGroup.Id.ToString());
             int pasted = 0;
             // Compute all placements up front, so the coaches can be checked in one go
             List<(CalendarItem Source, DateTime Start, DateTime Stop, int RoomId, int? EmployeeId)> placements = new List<(CalendarItem, DateTime, DateTime, int, int?)>();
