@@ -129,7 +129,10 @@ namespace Drabezo.TorveNo.BusinessLayer
                 // A new Bitmap is created on every read. The caller owns it and has to dispose it.
                 using (System.IO.MemoryStream ms = new System.IO.MemoryStream(mRow.picture))
                 {
-                    return new System.Drawing.Bitmap(ms);
+                    using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(ms))
+                    {
+                        return new System.Drawing.Bitmap(bmp);
+                    }
                 }
             }
             set
