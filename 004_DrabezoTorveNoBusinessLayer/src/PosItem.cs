@@ -1193,7 +1193,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 					// longer belongs to any item.
 					if (Shortcode == string.Empty)
 					{
-						ConnectedUser.ExecuteSQL("UPDATE pos.stinvoiceline set SHORTCODE = null where shortcode is not null and SHORTCODE not in (select distinct SHORTCODE from pos.stpositem)", false);
+						ConnectedUser.ExecuteSQL("UPDATE pos.stinvoiceline set SHORTCODE = null where shortcode is not null and SHORTCODE not in (select distinct SHORTCODE from pos.stpositem where SHORTCODE is not null)", false);
 					}
 					else
 					{
