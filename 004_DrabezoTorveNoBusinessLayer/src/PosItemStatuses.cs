@@ -147,7 +147,13 @@ namespace Drabezo.TorveNo.BusinessLayer
                 {
                     if (lStatus.ItemId == aItemId)
                     {
-                        lResult.Add(lStatus);
+                        lResult.Add(new PosItemStatus
+                        {
+                            ItemId = lStatus.ItemId,
+                            StatusId = lStatus.StatusId,
+                            ReductionPerc = lStatus.ReductionPerc,
+                            ReductionAmount = lStatus.ReductionAmount
+                        });
                     }
                 }
             }
