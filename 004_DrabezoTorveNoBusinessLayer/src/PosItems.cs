@@ -59,7 +59,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         {
             mData = data;
             ResetList();
-            mLoad = true;
+            mLoad = false;
         }
         #endregion
 
@@ -203,17 +203,23 @@ namespace Drabezo.TorveNo.BusinessLayer
                     {
                         if (myStockLine.OwnerId == ConnectedUser.CurrentClub.Id)
                         {
+                            var myRow = mData.FindByitem_id(myStockLine.ItemId);
+                            bool lUnchanged = myRow != null && myRow.RowState == DataRowState.Unchanged;
                             if (myStockLine.StockValue.HasValue)
                             {
                                 // Assumes each stock line refers to an article in the table; an
                                 // unknown item id throws.
-                                mData.FindByitem_id(myStockLine.ItemId).stock = myStockLine.StockValue.Value;
+                                myRow.stock = myStockLine.StockValue.Value;
                             }
                             else
                             {
                                 // A stock line without a value sets stock to zero rather than
                                 // leaving the shared figure.
-                                mData.FindByitem_id(myStockLine.ItemId).stock = 0;
+                                myRow.stock = 0;
+                            }
+                            if (lUnchanged)
+                            {
+                                myRow.AcceptChanges();
                             }
                         }
                     }
@@ -482,7 +488,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             {
                 foreach (DLPos.STPOSITEMRow myRow in myData)
                 {
-                    if (!myRow.active || !myRow.web_visible)
+                    if (myRow.RowState == DataRowState.Deleted || !myRow.active || !myRow.web_visible)
                     {
                         continue;
                     }
