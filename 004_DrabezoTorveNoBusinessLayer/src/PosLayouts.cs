@@ -63,9 +63,13 @@ namespace Drabezo.TorveNo.BusinessLayer
             {
                 return;
             }
-            // Refresh replaces the table, so a table shared through the reference constructor is
-            // no longer the one in use.
-            mPosLayouts = new STPOSLAYOUTDataTable();
+            // Refresh reloads the existing table in place, so a table shared through the reference
+            // constructor stays the one in use.
+            if (mPosLayouts == null)
+            {
+                mPosLayouts = new STPOSLAYOUTDataTable();
+            }
+            mPosLayouts.Clear();
             using (STPOSLAYOUTTableAdapter lTableAdapter = this.TableAdapters.PosLayoutTableAdapter)
             {
                 lTableAdapter.Fill(mPosLayouts);
