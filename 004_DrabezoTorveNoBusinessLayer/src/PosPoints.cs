@@ -188,8 +188,8 @@ namespace Drabezo.TorveNo.BusinessLayer
         }
 
         /// <summary>
-        /// Enabled is judged from the weekday value, so a missing weekend value throws here while
-        /// the weekday one is set.
+        /// Enabled is judged from the weekday value; a missing weekend value falls back to the
+        /// weekday time.
         /// </summary>
         public DateTime AutoCloseApplicationTimeWeekEnd
         {
@@ -197,6 +197,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             {
                 if (AutoCloseApplicationEnabled)
                 {
+                    if (mRow.Isauto_close_app_2Null()) return AutoCloseApplicationTime;
                     DateTime myControlTime = System.DateTime.Today;
                     var hours = Convert.ToInt32(mRow.auto_close_app_2.Substring(0, mRow.auto_close_app_2.IndexOf(":")));
                     var minutes = Convert.ToInt32(mRow.auto_close_app_2.Substring(mRow.auto_close_app_2.IndexOf(":") + 1));
@@ -217,8 +218,8 @@ namespace Drabezo.TorveNo.BusinessLayer
                 // when a close time is set.
                 if (mRow.Isauto_start_macNull()) return false;
                 if (mRow.Isauto_close_appNull()) return false;
-                // A stored "22:00" becomes "22:0" so that it equals Hour + ":" + Minute at 22:00;
-                // this rewrites the row, so a later Update saves the shortened text.
+                // A stored "22:00" becomes "22:0"; the time still compares equal, but this rewrites
+                // the row, so a later Update saves the shortened text.
                 if (mRow.auto_close_app.EndsWith(":00"))
                 {
                     mRow.auto_close_app = mRow.auto_close_app.Replace(":00", ":0");
@@ -230,18 +231,18 @@ namespace Drabezo.TorveNo.BusinessLayer
                     // is stored.
                     if (mRow.Isauto_close_app_2Null())
                     {
-                        // Times are compared as unpadded "H:M" text, so 9:05 matches only a stored
-                        // "9:5"; the ":00" rewrite above covers whole hours alone.
-                        return ConnectedUser.Now.Hour + ":" + ConnectedUser.Now.Minute == mRow.auto_close_app;
+                        // Times are compared by their parsed hours and minutes, so padded and
+                        // unpadded text match alike.
+                        return IsNowTime(mRow.auto_close_app);
                     }
                     if (mRow.auto_close_app_2.EndsWith(":00"))
                     {
                         mRow.auto_close_app_2 = mRow.auto_close_app_2.Replace(":00", ":0");
                     }
                     
-                    return ConnectedUser.Now.Hour + ":" + ConnectedUser.Now.Minute == mRow.auto_close_app_2;
+                    return IsNowTime(mRow.auto_close_app_2);
                 }
-                return ConnectedUser.Now.Hour + ":" + ConnectedUser.Now.Minute == mRow.auto_close_app;
+                return IsNowTime(mRow.auto_close_app);
             }
         }
 
@@ -254,8 +255,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 if (AutoStarted) return false;
                 if (mRow.Isauto_start_macNull()) return false;
                 if (mRow.Isauto_start_appNull()) return false;
-                // The ":00" rewrite also changes the stored start time, for the same text match as
-                // the close time.
+                // The ":00" rewrite also changes the stored start time, as it does the close time.
                 if (mRow.auto_start_app.EndsWith(":00"))
                 {
                     mRow.auto_start_app = mRow.auto_start_app.Replace(":00", ":0");
@@ -267,16 +267,16 @@ namespace Drabezo.TorveNo.BusinessLayer
                 {
                     if (mRow.Isauto_start_app_2Null())
                     {
-                        return ConnectedUser.Now.Hour + ":" + ConnectedUser.Now.Minute == mRow.auto_start_app;
+                        return IsNowTime(mRow.auto_start_app);
                     }
                     if (mRow.auto_start_app_2.EndsWith(":00"))
                     {
                         mRow.auto_start_app_2 = mRow.auto_start_app_2.Replace(":00", ":0");
                     }
 
-                    return ConnectedUser.Now.Hour + ":" + ConnectedUser.Now.Minute == mRow.auto_start_app_2;
+                    return IsNowTime(mRow.auto_start_app_2);
                 }
-                return ConnectedUser.Now.Hour + ":" + ConnectedUser.Now.Minute == mRow.auto_start_app;
+                return IsNowTime(mRow.auto_start_app);
             }
         }
 
@@ -304,6 +304,16 @@ namespace Drabezo.TorveNo.BusinessLayer
         public string AutoStartMacAddress
         {
             get => mRow.Isauto_start_macNull() ? string.Empty : mRow.auto_start_mac;
+        }
+
+        private bool IsNowTime(string aTime)
+        {
+            var parts = aTime.Split(':');
+            return parts.Length == 2
+                && int.TryParse(parts[0], out var hours)
+                && int.TryParse(parts[1], out var minutes)
+                && ConnectedUser.Now.Hour == hours
+                && ConnectedUser.Now.Minute == minutes;
         }
 
         public ChangeLoggings Loggings => new ChangeLoggings(ConnectedUser, "POSPOINT", Id);
