@@ -153,10 +153,10 @@ namespace Drabezo.TorveNo.BusinessLayer
             get
             {
                 if (mRow.IsbackgroundNull()) return null;
-                // The bitmap is built while the stream is still open; on reading, the stored bytes
+                // The stream is left open for the bitmap's lifetime; on reading, the stored bytes
                 // must hold a readable image.
-                using (var ms = new MemoryStream(mRow.background))
-                    return new System.Drawing.Bitmap(ms);
+                var ms = new MemoryStream(mRow.background);
+                return new System.Drawing.Bitmap(ms);
             }
             set
             {
