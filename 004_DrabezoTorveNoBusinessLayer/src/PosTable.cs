@@ -147,7 +147,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         public static bool IsSubscription(PosTableLine l) => l != null && l.PaySequenceNo.GetValueOrDefault() > 0;
 
         /// <summary>Plain line: none of the other line types.</summary>
-        public static bool IsPlain(PosTableLine l) => l != null && !IsUnitouch(l) && !IsUnitouchCounterbook(l) && !IsPartial(l) && !IsCoupon(l) && !IsActivity(l) && !IsReservationPaid(l) && !IsSubscription(l);
+        public static bool IsPlain(PosTableLine l) => l != null && !IsUnitouch(l) && !IsUnitouchCounterbook(l) && !IsPartial(l) && !IsCoupon(l) && !IsActivity(l) && !IsReservationPaid(l) && !IsSubscription(l) && !IsActionDiscount(l);
 
         /// <summary>Amount of the line after its reduction percentage, rounded as money.</summary>
         public decimal NetAmount(ConnectedUser aConnectedUser)
@@ -445,7 +445,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     int length = this.Height; // Height is mapped to length in the database
                     int posX = this.X;
                     int posY = this.Y;
-                    bool active = this.Active;
+                    bool active = this.mData.active;
                     int roomId = this.RoomId;
                     // A null colour is written as 0.
                     int color = this.HasColor ? this.Color : 0;
@@ -464,6 +464,9 @@ namespace Drabezo.TorveNo.BusinessLayer
                             // The new id is read in a separate query after the insert, not
                             // returned by it.
                             this.mData.table_id = DLPosTables.SelectLastTableId(con).Value;
+                            this.mData.Guid = guid;
+                            this.mData.Table.Rows.Add(this.mData);
+                            this.mData.AcceptChanges();
                         }
                     }
                 }
@@ -543,10 +546,11 @@ namespace Drabezo.TorveNo.BusinessLayer
                 {
                     return null;
                 }
-                // The bitmap is built from a stream that is disposed on return.
+                // The bitmap is copied from a stream that is disposed on return.
                 using (var stream = new MemoryStream(this.mData.picture))
+                using (var image = Image.FromStream(stream))
                 {
-                    return new Bitmap(stream);
+                    return new Bitmap(image);
                 }
             }
             set
