@@ -252,7 +252,7 @@ END";
                         return resultList;
                     }
                 }
-                using (SqlCommand cmd = new SqlCommand("SELECT unit_amount, quantity, vat FROM Pos.STPRICESUBSIDYLINE WHERE pos_sequence_id = @id", conn))
+                using (SqlCommand cmd = new SqlCommand("SELECT unit_amount, quantity, vat, amount FROM Pos.STPRICESUBSIDYLINE WHERE pos_sequence_id = @id", conn))
                 {
                     cmd.Parameters.AddWithValue("@id", aPosSequenceId);
                     using (SqlDataReader rdr = cmd.ExecuteReader())
@@ -264,7 +264,9 @@ END";
                         }
                         // VAT comes from the snapshot row, so later changes to the article's VAT
                         // do not alter old lines.
-                        return BuildInvoiceLines(rdr.GetDecimal(0), rdr.GetDecimal(2), rdr.GetInt32(1), aArticleName, String.Empty, aOwnerId);
+                        // A zero-quantity line with a booked total uses that total as its single-unit amount.
+                        decimal unitAmount = rdr.GetInt32(1) == 0 && rdr.GetDecimal(3) != decimal.Zero ? rdr.GetDecimal(3) : rdr.GetDecimal(0);
+                        return BuildInvoiceLines(unitAmount, rdr.GetDecimal(2), rdr.GetInt32(1), aArticleName, String.Empty, aOwnerId);
                     }
                 }
             }
