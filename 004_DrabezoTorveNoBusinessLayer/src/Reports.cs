@@ -204,7 +204,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 foreach (STREPORTRow row in _reports.Rows)
                 {
                     // RepTypeCoaching = 3
-                    if (row.report_type == 3)
+                    if (row.RowState != DataRowState.Deleted && row.report_type == 3)
                     {
                         return row.rep_id;
                     }
