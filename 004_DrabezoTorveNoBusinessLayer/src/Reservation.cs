@@ -1195,7 +1195,7 @@ WHERE member_id = @member", lConnection))
             {
                 // Only an unpaid reservation with a positive cost qualifies; a stored amount of
                 // zero or less means nothing has to be paid.
-                if (CostPrice != null && CostPrice > default(decimal) && AmountCharged == default(decimal)) // Reservation needs to be paid for if it has cost set but nothing paid yet
+                if (CostPrice != null && CostPrice > default(decimal) && AmountCharged.GetValueOrDefault() == default(decimal)) // Reservation needs to be paid for if it has cost set but nothing paid yet
                 {
                     if (!_row.IsamountNull()) // Reservation has an amount set, it needs to be paid when that amount is positive
                     {
