@@ -78,7 +78,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             // a planned session alone never produces a card.
             foreach (var kvp in setIdCounts)
             {
-                Activity lActivity = this.ConnectedUser.Activities.FindById(kvp.Key);
+                Activity lActivity = this.ConnectedUser.Activities.FindBySetId(kvp.Key);
                 if (lActivity == null || !lActivity.Active)
                     continue;
 
