@@ -695,7 +695,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                                 aModel.PromptConfirmation = "";
                                 aModel.PromptState = "AlreadyBooked";
                                 aModel.LastStateDate = lCurrentDate.AddDays(-1);
-                                aModel.Counter = aModel.Counter > 0 ? aModel.Counter - 1 : aModel.Counter;
+                                aModel.Counter = aModel.Counter - 1;
 
                                 lReturnModel.StatusCode = "CONFIRMATION";
                                 lReturnModel.Message = lCurrentDate.AddHours(lCalendarItem.StartTime.Hour).AddMinutes(lCalendarItem.StartTime.Minute).ToString();
@@ -735,7 +735,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                                     aModel.PromptConfirmation = "";
                                     aModel.PromptState = "SubstractVisit";
                                     aModel.LastStateDate = lCurrentDate.AddDays(-1);
-                                    aModel.Counter = aModel.Counter > 0 ? aModel.Counter - 1 : aModel.Counter;
+                                    aModel.Counter = aModel.Counter - 1;
 
                                     lReturnModel.StatusCode = "CONFIRMATION";
                                     lReturnModel.Message = lMember.FullName + ":" + Environment.NewLine +
@@ -1013,7 +1013,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         {
             var lResult = new List<Reservation>();
 
-            var lCurrentDate = aModel.From.AddDays(-1);
+            var lCurrentDate = aModel.From.Date.AddDays(-1);
             if (Convert.ToInt32(aModel.To.Subtract(lCurrentDate).TotalDays) < 0)
             {
                 return null;
