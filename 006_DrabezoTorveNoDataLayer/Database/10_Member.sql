@@ -738,8 +738,7 @@ CREATE TABLE [Member].[STMEMBERRETENTION] (
     [raw_points] int NULL,
     [available_points] int NULL,
     [signals] nvarchar(max) NULL,
-    [calculated_on] datetime NULL,
-    [calc_date] date NULL
+    [calculated_on] datetime NULL
 );
 GO
 

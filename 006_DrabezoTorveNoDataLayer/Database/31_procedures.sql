@@ -141,8 +141,8 @@ BEGIN
     UPDATE Member.STMEMBER SET retention_status_id = s.new_status_id
     FROM Member.STMEMBER JOIN #score s ON s.member_id = Member.STMEMBER.member_id;
     DELETE FROM Member.STMEMBERRETENTION WHERE member_id IN (SELECT member_id FROM #score);
-    INSERT INTO Member.STMEMBERRETENTION (score, owner_id, member_id, top_reason)
-    SELECT CONVERT(nvarchar(20), score), owner_id, member_id, reasons FROM #score;
+    INSERT INTO Member.STMEMBERRETENTION (score, owner_id, member_id, top_reason, calculated_on)
+    SELECT CONVERT(nvarchar(20), score), owner_id, member_id, reasons, dbo.datenow() FROM #score;
 
     SELECT member_id, owner_id, old_status_id, new_status_id, score, reasons, CAST(1 AS bit) AS enabled
     FROM #score

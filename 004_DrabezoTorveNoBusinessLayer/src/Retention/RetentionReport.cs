@@ -525,7 +525,7 @@ ORDER BY w.wk;
 SELECT TOP 8 r.top_reason, COUNT(*) AS n
 FROM Member.STMEMBERRETENTION r
 INNER JOIN Member.STMEMBER m ON m.member_id = r.member_id
-WHERE m.owner IN (" + lOwnerList + @") AND m.retention_status_id IN (2, 3) AND r.top_reason IS NOT NULL AND r.calc_date >= DATEADD(day, -7, @today)
+WHERE m.owner IN (" + lOwnerList + @") AND m.retention_status_id IN (2, 3) AND r.top_reason IS NOT NULL AND r.calculated_on >= DATEADD(day, -7, @today)
 GROUP BY r.top_reason
 ORDER BY COUNT(*) DESC;
 
