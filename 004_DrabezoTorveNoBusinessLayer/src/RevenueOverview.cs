@@ -2419,6 +2419,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             }
 
             var lBookings = new List<RevenueLedgerBooking>();
+            var lConsolidatedBookings = new List<RevenueLedgerBooking>();
             if (aConsolidated)
             {
                 string lClubName = mOwnerIds.Count == 0 ? this.Translate("lblAllClubs") : string.Join(", ", mOwnerIds.Select(x => this.ConnectedUser.Clubs.SafeClubDescription(x)));
@@ -2462,6 +2463,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                         });
                     }
                     lBookings.Add(lGroup);
+                    lConsolidatedBookings.Add(lGroup);
                 }
             }
             if (aPerClub)
@@ -2471,7 +2473,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
             // Lines without an amount are dropped and sorted, the VAT lines and totals are summed from
             // the lines, and each booking gets its document numbers (YYMM, club number, 01/02)
-            var lSortedClubs = lRaw.Values.Select(x => x.ClubId).Where(x => x > 0).Distinct().OrderBy(x => x).ToList();
+            var lSortedClubs = lRaw.Values.Select(x => x.ClubId).Where(x => x >= 0).Distinct().OrderBy(x => x).ToList();
             foreach (var lBooking in lBookings)
             {
                 lBooking.SalesLines = lBooking.SalesLines.Where(x => x.Incl != decimal.Zero).OrderBy(x => x.Description).ThenBy(x => x.Rate).ToList();
@@ -2488,7 +2490,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 lBooking.PaySum = lBooking.PayLines.Sum(x => x.Amount);
                 // The VAT lines are summed from the already rounded sales lines, so the booking
                 // balances to the cent.
-                int lClubNo = lBooking.ClubId == 0 ? 0 : lSortedClubs.IndexOf(lBooking.ClubId) + 1;
+                int lClubNo = lConsolidatedBookings.Any(x => ReferenceEquals(x, lBooking)) ? 0 : lSortedClubs.IndexOf(lBooking.ClubId) + 1;
                 string lNo = lBooking.Month.ToString("yyMM") + lClubNo.ToString("00");
                 lBooking.SalesDocNo = lNo + "01";
                 lBooking.MemorialDocNo = lNo + "02";
@@ -2496,7 +2498,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
             // Bookings with no lines left after dropping zero amounts are removed. Consolidated
             // bookings come before the clubs within a month.
-            lResult.Bookings = lBookings.Where(x => x.SalesLines.Count > 0 || x.PayLines.Count > 0).OrderBy(x => x.Month).ThenBy(x => x.ClubId != 0 ? 1 : 0).ThenBy(x => x.Club).ToList();
+            lResult.Bookings = lBookings.Where(x => x.SalesLines.Count > 0 || x.PayLines.Count > 0).OrderBy(x => x.Month).ThenBy(x => lConsolidatedBookings.Any(c => ReferenceEquals(c, x)) ? 0 : 1).ThenBy(x => x.ClubId != 0 ? 1 : 0).ThenBy(x => x.Club).ToList();
             lResult.UnmappedGroups.AddRange(lUnmappedGroups);
             lResult.UnmappedPayMethods.AddRange(lUnmappedPayMethods);
             lResult.BookingCount = lResult.Bookings.Count;
