@@ -628,9 +628,11 @@ namespace Drabezo.TorveNo.BusinessLayer
                                     {
                                         // Per-pay-method credit amounts go into the italic
                                         // credit-added row that was just added. A pay method
-                                        // without a matching column would throw here. This can
-                                        // only happen if the columns were not built for these same
-                                        // PayMethods.
+                                        // without a matching column gets one here.
+                                        if (!dataTable.Columns.Contains(columnName))
+                                        {
+                                            dataTable.Columns.Add(columnName, System.Type.GetType("System.Decimal"));
+                                        }
                                         dataTable.Rows[dataTable.Rows.Count - 1][columnName] = ConnectedUser.RoundMoney(Convert.ToDecimal(result));
                                     }
                                 }
