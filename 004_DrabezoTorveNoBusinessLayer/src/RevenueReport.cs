@@ -929,8 +929,8 @@ namespace Drabezo.TorveNo.BusinessLayer
                     if (mWithDetails)
                     {
                         // IncludePayments builds up across all groups. The no-pay-method and
-                        // credit entries are therefore added only for the first group that has a
-                        // value. Later groups do not add their amounts to that entry.
+                        // credit entries are therefore added once, for the first group that has a
+                        // value. Later groups add their amounts to that entry.
                         List<string> detailsDescriptions = lItemV1.IncludePayments
                             .Where(x => !string.IsNullOrWhiteSpace(x.Description))
                             .Select(x => x.Description.Trim())
@@ -953,6 +953,11 @@ namespace Drabezo.TorveNo.BusinessLayer
                                         ImageHash = ""
                                     });
                             }
+                            else
+                            {
+                                RevenuePaymentDetailModel lExisting = lItemV1.IncludePayments.First(x => string.Equals(x.Description?.Trim(), label, StringComparison.OrdinalIgnoreCase));
+                                lExisting.Total = ConnectedUser.RoundMoney(Convert.ToDecimal(lExisting.Total) + TotalSumDecimal);
+                            }
                         }
 
                         lValue = memberPosTableAdapter.SumAmountByRevenueIdCredit(mFrom, mTo, lGroup.Id, mOwnerId);
@@ -970,6 +975,11 @@ namespace Drabezo.TorveNo.BusinessLayer
                                          Total = ConnectedUser.RoundMoney(TotalSumCredit),
                                          ImageHash = ""
                                      });
+                            }
+                            else
+                            {
+                                RevenuePaymentDetailModel lExisting = lItemV1.IncludePayments.First(x => string.Equals(x.Description?.Trim(), label, StringComparison.OrdinalIgnoreCase));
+                                lExisting.Total = ConnectedUser.RoundMoney(Convert.ToDecimal(lExisting.Total) + TotalSumCredit);
                             }
                         }
                     }
@@ -1044,7 +1054,10 @@ namespace Drabezo.TorveNo.BusinessLayer
                 if (lPaymentTotal != null)
                 {
                     decimal TotalSumValue = Convert.ToDecimal(lPaymentTotal);
-                    totalSum += TotalSumValue;
+                    if (mShowCredit == "1")
+                    {
+                        totalSum += TotalSumValue;
+                    }
                     lItemV1.IncludePayments.Add(
                         new RevenuePaymentDetailModel
                         {
@@ -1055,13 +1068,12 @@ namespace Drabezo.TorveNo.BusinessLayer
                         });
                 }
 
-                // Open credit is a current balance, not a period sum, yet it is added into
-                // totalSum here.
+                // Open credit is a current balance, not a period sum, so it is listed but not
+                // added into totalSum.
                 lPaymentTotal = ConnectedUser.TableAdapters.MemberTableAdapter.SumAllCredit(mOwnerId);
                 if (lPaymentTotal != null)
                 {
                     decimal TotalSumValue = Convert.ToDecimal(lPaymentTotal);
-                    totalSum += TotalSumValue;
 
                     lItemV1.IncludePayments.Add(
                         new RevenuePaymentDetailModel
@@ -1361,8 +1373,9 @@ namespace Drabezo.TorveNo.BusinessLayer
                 {
                     // Always writes to the row added last. Callers must call it straight after
                     // adding the row the value belongs to. It does nothing when the ex-VAT column
-                    // is off, the value is null or DBNull, or the table is still empty.
-                    if (lExVatColumn && aValue != null && !(aValue is DBNull) && dtReport.Rows.Count > 0)
+                    // is off or was never added because no group row is shown, the value is null
+                    // or DBNull, or the table is still empty.
+                    if (lExVatColumn && dtReport.Columns.Contains(ExVatColumn) && aValue != null && !(aValue is DBNull) && dtReport.Rows.Count > 0)
                     {
                         dtReport.Rows[dtReport.Rows.Count - 1][ExVatColumn] = ConnectedUser.RoundMoney(Convert.ToDecimal(aValue));
                     }
@@ -1794,7 +1807,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                             {
                                 columnName = lPM.Description;
                                 lValue = ConnectedUser.TableAdapters.MemberCreditTableAdapter.SumAmountByPayId(mFrom, mTo, lPM.Id, mOwnerId);
-                                if (lValue != null)
+                                if (lValue != null && dtReport.Columns.Contains(columnName))
                                 {
                                     // Writes into the credit-added row just added, one cell per
                                     // pay method.
@@ -1988,9 +2001,9 @@ namespace Drabezo.TorveNo.BusinessLayer
             {
                 // Converts each VAT part to its ex-VAT value with 100 * amount / (100 + rate).
                 // Example: 121 at 21 gives 100, and 10.90 at 9 gives 10. The sum is per revenue
-                // group, over all payments including credit, because this statement has no credit
-                // filter.
-                statements.Add(("SELECT revenue_id, SUM(exvat) AS total FROM (\r\n                    SELECT revenue_id, (100 * (amount - CASE WHEN vat2 IS NOT NULL THEN ISNULL(amount2, 0) ELSE 0 END - CASE WHEN vat3 IS NOT NULL THEN ISNULL(amount3, 0) ELSE 0 END)) / (100 + vat) AS exvat\r\n                    FROM Member.STMEMBERPOS WHERE " + dateClause + "\r\n                    UNION ALL\r\n                    SELECT revenue_id, (100 * amount2) / (100 + vat2) FROM Member.STMEMBERPOS WHERE " + dateClause + "\r\n                    UNION ALL\r\n                    SELECT revenue_id, (100 * amount3) / (100 + vat3) FROM Member.STMEMBERPOS WHERE " + dateClause + "\r\n                ) a WHERE revenue_id IS NOT NULL\r\n                GROUP BY revenue_id", t =>
+                // group, and credit payments are included only when @credit is 1, as in the VAT
+                // statement.
+                statements.Add(("SELECT revenue_id, SUM(exvat) AS total FROM (\r\n                    SELECT revenue_id, (100 * (amount - CASE WHEN vat2 IS NOT NULL THEN ISNULL(amount2, 0) ELSE 0 END - CASE WHEN vat3 IS NOT NULL THEN ISNULL(amount3, 0) ELSE 0 END)) / (100 + vat) AS exvat\r\n                    FROM Member.STMEMBERPOS WHERE " + dateClause + " AND (credit_sequence_no IS NULL OR @credit = 1)\r\n                    UNION ALL\r\n                    SELECT revenue_id, (100 * amount2) / (100 + vat2) FROM Member.STMEMBERPOS WHERE " + dateClause + " AND (credit_sequence_no IS NULL OR @credit = 1)\r\n                    UNION ALL\r\n                    SELECT revenue_id, (100 * amount3) / (100 + vat3) FROM Member.STMEMBERPOS WHERE " + dateClause + " AND (credit_sequence_no IS NULL OR @credit = 1)\r\n                ) a WHERE revenue_id IS NOT NULL\r\n                GROUP BY revenue_id", t =>
                 {
                     foreach (DataRow r in t.Rows)
                     {
@@ -2012,10 +2025,9 @@ namespace Drabezo.TorveNo.BusinessLayer
             if (aExVatPerPay)
             {
                 // Works out the ex-VAT amount per pay method in the same way as the per-group
-                // statement, leaving out credit payments. Rows with a null pay_id are dropped
-                // here. The PayTotal statement maps those rows to 0 instead, so key 0 is only
-                // found here when pay_id is stored as 0.
-                statements.Add(("SELECT pay_id, SUM(exvat) AS total FROM (\r\n                    SELECT pay_id, 100 * (amount - CASE WHEN vat2 IS NOT NULL THEN ISNULL(amount2, 0) ELSE 0 END - CASE WHEN vat3 IS NOT NULL THEN ISNULL(amount3, 0) ELSE 0 END) / (100 + vat) AS exvat\r\n                    FROM Member.STMEMBERPOS WHERE " + dateClause + " AND credit_sequence_no IS NULL\r\n                    UNION ALL\r\n                    SELECT pay_id, 100 * amount2 / (100 + vat2) FROM Member.STMEMBERPOS WHERE " + dateClause + " AND credit_sequence_no IS NULL\r\n                    UNION ALL\r\n                    SELECT pay_id, 100 * amount3 / (100 + vat3) FROM Member.STMEMBERPOS WHERE " + dateClause + " AND credit_sequence_no IS NULL\r\n                ) a WHERE pay_id IS NOT NULL\r\n                GROUP BY pay_id", t =>
+                // statement, leaving out credit payments. A null pay_id becomes 0, as in the
+                // PayTotal statement, so key 0 holds the amount without a pay method.
+                statements.Add(("SELECT ISNULL(pay_id, 0) AS pay_id, SUM(exvat) AS total FROM (\r\n                    SELECT pay_id, 100 * (amount - CASE WHEN vat2 IS NOT NULL THEN ISNULL(amount2, 0) ELSE 0 END - CASE WHEN vat3 IS NOT NULL THEN ISNULL(amount3, 0) ELSE 0 END) / (100 + vat) AS exvat\r\n                    FROM Member.STMEMBERPOS WHERE " + dateClause + " AND credit_sequence_no IS NULL\r\n                    UNION ALL\r\n                    SELECT pay_id, 100 * amount2 / (100 + vat2) FROM Member.STMEMBERPOS WHERE " + dateClause + " AND credit_sequence_no IS NULL\r\n                    UNION ALL\r\n                    SELECT pay_id, 100 * amount3 / (100 + vat3) FROM Member.STMEMBERPOS WHERE " + dateClause + " AND credit_sequence_no IS NULL\r\n                ) a\r\n                GROUP BY ISNULL(pay_id, 0)", t =>
                 {
                     foreach (DataRow r in t.Rows)
                     {
@@ -2030,7 +2042,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             cmd.Parameters.AddWithValue("@d1", mFrom);
             cmd.Parameters.AddWithValue("@d2", mTo);
             cmd.Parameters.AddWithValue("@owner_id", mOwnerId);
-            // Only the VAT statement reads @credit. 1 includes credit payments in the VAT split,
+            // The VAT and per-group ex-VAT statements read @credit. 1 includes credit payments,
             // and 0 leaves them out.
             cmd.Parameters.AddWithValue("@credit", mShowCredit == "1" ? 1 : 0);
             using (SqlDataAdapter da = new SqlDataAdapter(cmd))
