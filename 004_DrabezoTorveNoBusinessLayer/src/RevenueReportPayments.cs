@@ -94,10 +94,10 @@ namespace Drabezo.TorveNo.BusinessLayer
         private string UnknownPayMethodLabel(int aPayId)
         {
             // Negative ids are looked up in the configured list. If that id is not in the list,
-            // FindById may give no match, and then reading Description fails.
+            // FindById may give no match, and then the generic label is used.
             if (aPayId < 0)
             {
-                return this.ConnectedUser.PayMethods.FindById(aPayId).Description;
+                return this.ConnectedUser.PayMethods.FindById(aPayId)?.Description ?? Translate("lblPayMethod") + " " + aPayId;
             }
             return Translate("lblPayMethod") + " " + aPayId;
         }
