@@ -230,7 +230,13 @@ WHERE pattern_id IS NOT NULL AND start_date >= @from AND start_date < @to
       else if (lOld.StartDate != aPattern.StartDate || lOld.CycleWeeks != aPattern.CycleWeeks)
         lEffective = lOld.StartDate < aPattern.StartDate ? lOld.StartDate : aPattern.StartDate;
       else
+      {
         lEffective = aEffectiveFrom.Date < aPattern.StartDate ? aPattern.StartDate : aEffectiveFrom.Date;
+        // Never later than the first day not yet generated, so no days are passed over.
+        DateTime lNext = lOld.GeneratedUntil.HasValue ? lOld.GeneratedUntil.Value.Date.AddDays(1) : aPattern.StartDate;
+        if (lNext < aPattern.StartDate) lNext = aPattern.StartDate;
+        if (lEffective > lNext) lEffective = lNext;
+      }
 
       using (SqlConnection lConnection = ConnectedUser.GetConnection())
       {
