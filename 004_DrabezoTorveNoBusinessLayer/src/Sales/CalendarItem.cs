@@ -124,7 +124,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
             using (STCALENDARITEMTableAdapter a = TableAdapters.SaleCalendarItemTableAdapter)
             {
                a.Insert(CalendarId, StartTime, StopTime, Description, Note, Now, CreatedBy, EmployeeId,
-                  HasSaleId ? SaleId : null, MemberId, 0, ColorId, Now, LastModifiedBy, false, null, FullName);
+                  HasSaleId ? SaleId : null, HasMemberId ? MemberId : null, 0, ColorId, Now, LastModifiedBy, false, null, FullName);
                // The id is looked up per calendar after the insert, and .Value throws if no id
                // comes back.
                mData.cal_item_id = a.SelectLastCalId(CalendarId).Value; // Never allow NULL
