@@ -547,7 +547,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
             Append($"ORGANIZER;CN=\"{EscapeIcs(string.IsNullOrWhiteSpace(ClubOwner.Description) ? "Club" : ClubOwner.Description)}\":MAILTO:{ClubOwner.Email}");
             Append($"ATTENDEE;CN=\"{EscapeIcs(this.FullName)}\";RSVP=FALSE;PARTSTAT=ACCEPTED:MAILTO:{this.EmailAddress}");
             // SEQUENCE laat clients een bijgewerkte uitnodiging herkennen.
-            Append($"SEQUENCE:{(cancellation ? 1 : aSequence)}");
+            Append($"SEQUENCE:{(cancellation ? Math.Max(aSequence, new SaleSteps(ConnectedUser, Id).Count() + 1) : aSequence)}");
             if (cancellation) Append("STATUS:CANCELLED");
 
             Append("BEGIN:VALARM");
