@@ -813,7 +813,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     registrationsTable.Append($@"
                 <tr style='background:{rowBg};'>
                     <td style='padding:12px 14px;border-bottom:1px solid #e5e7eb;font-size:13px;color:#111827;'>
-                        {System.Net.WebUtility.HtmlEncode(row.shortcode)}
+                        {System.Net.WebUtility.HtmlEncode(row.IsshortcodeNull() ? "" : row.shortcode)}
                     </td>
                     <td style='padding:12px 14px;border-bottom:1px solid #e5e7eb;font-size:13px;color:#111827;font-weight:600;'>
                         <span style='display:inline-block;width:10px;height:10px;border-radius:50%;background:{GetFlavourColor(row.item_description)};margin-right:8px;'></span>
