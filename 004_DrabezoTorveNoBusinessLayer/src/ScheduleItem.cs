@@ -60,6 +60,7 @@ public class ScheduleItem : BusinessObject {
         ConnectedUser = aConnectedUser;
         mId = aScheduleId;
         DataLayer.DLEmployee.STSCHEDULEDataTable lData = new DataLayer.DLEmployee.STSCHEDULEDataTable();
+        mData = lData;
         using (STSCHEDULETableAdapter lTableAdapter = TableAdapters.EmployeeScheduleTableAdapter) {
             lTableAdapter.FillById(lData, mId);
             if (lData.Rows.Count != 1) {
@@ -267,7 +268,7 @@ public class ScheduleItem : BusinessObject {
 
             // The step may have passed the limit; checking again keeps that last date from being
             // inserted.
-            if (lStartDate <= aEndDate.Date.AddDays(1))
+            if (lStartDate < aEndDate.Date.AddDays(1))
             {
                 // Caps a run at 10001 inserts.
                 if (i > 10000)
