@@ -85,7 +85,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             int posInGrid = 1;
             // Renumbers days in order so numbers run 1, 2, 3 with no gaps; days 1, 3, 4 become 1,
             // 2, 3.
-            foreach (var aRow in _data.OrderBy(x => x.program_sequence_no))
+            foreach (var aRow in _data.Where(x => x.RowState != System.Data.DataRowState.Deleted).OrderBy(x => x.program_sequence_no))
             {
                 if (aRow.program_sequence_no > posInGrid)
                 {
@@ -116,7 +116,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             {
                 aSchemeDaysTa.Delete(_schemeId, programId);
                 // remove the deleted program from the in-memory data
-                foreach (var aRow in _data.OrderBy(x => x.program_sequence_no).ToList())
+                foreach (var aRow in _data.Where(x => x.RowState != System.Data.DataRowState.Deleted).OrderBy(x => x.program_sequence_no).ToList())
                 {
                     if (aRow.program_sequence_no == programId)
                     {
