@@ -95,10 +95,10 @@ namespace Drabezo.TorveNo.BusinessLayer
 		public TimeSpan SupersetRest { get { return mRow.superset_rest; } set { mRow.superset_rest = value; } }
 
 		/// <summary>
-		/// A row built by the insert constructor is never added to its table, so it stays Detached
-		/// until saved.
+		/// A row built by the insert constructor is added to its table, so it stays Added until
+		/// saved.
 		/// </summary>
-		public bool IsNew { get { return mRow.RowState == DataRowState.Detached; } }
+		public bool IsNew { get { return mRow.RowState == DataRowState.Detached || mRow.RowState == DataRowState.Added; } }
 		public bool HasRestTime { get { return !mRow.Istime_restNull(); } }
 		public bool HasCardioZone { get { return !mRow.Iscardio_zoneNull(); } }
 		public bool HasDuration { get { return !mRow.IsdurationNull(); } }
@@ -146,6 +146,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 			mRow.exercise_id = aExerciseId;
 			mRow.sequence_no = aSequenceNo;
 			mRow.program_sequence_no = aProgram;
+			arows.Rows.Add(mRow);
 		}
 
 		#endregion Constructors
