@@ -97,11 +97,11 @@ namespace Drabezo.TorveNo.BusinessLayer
         {
             lock (Lock)
             {
-                // This is a linear scan over all rows, Deleted ones included, and each call
+                // This is a linear scan over all rows, skipping Deleted ones, and each call
                 // returns a new Scheme instance.
                 foreach (STSCHEMERow lRow in mData.Rows)
                 {
-                    if (lRow.scheme_id == aId)
+                    if (lRow.RowState != DataRowState.Deleted && lRow.scheme_id == aId)
                     {
                         return new Scheme(ConnectedUser, lRow);
                     }
