@@ -88,7 +88,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 				return f.ValueInteger.Value;
 			string lText = (f.Value ?? string.Empty).Trim();
 			decimal lValue;
-			if (decimal.TryParse(lText, NumberStyles.Number, CultureInfo.InvariantCulture, out lValue))
+			if (decimal.TryParse(lText, NumberStyles.Number & ~NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out lValue))
 				return lValue;
 			if (decimal.TryParse(lText, NumberStyles.Number, CultureInfo.CurrentCulture, out lValue))
 				return lValue;
