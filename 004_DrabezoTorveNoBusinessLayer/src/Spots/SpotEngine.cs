@@ -139,19 +139,27 @@ namespace Drabezo.TorveNo.BusinessLayer.Spots
             // members can never be given the same spot and no booking is seen half-written.
             Session lSession = new Session {Connection = ConnectedUser.GetConnection()};
 
-            lSession.Transaction = lSession.Connection.BeginTransaction();
+            try
+            {
+                lSession.Transaction = lSession.Connection.BeginTransaction();
 
-            using (SqlCommand lCommand = lSession.Command(
-                "\r\n" + @"DECLARE @r int;
+                using (SqlCommand lCommand = lSession.Command(
+                    "\r\n" + @"DECLARE @r int;
 EXEC @r = sp_getapplock @Resource = @resource, @LockMode = 'Exclusive', @LockOwner = 'Transaction', @LockTimeout = 15000;
 IF @r < 0 RAISERROR('spot lock timeout', 16, 1);"))
+                {
+                    // With LockOwner 'Transaction' the app lock is held until the transaction ends, so
+                    // it is freed when the session commits or is disposed. A wait longer than 15000 ms
+                    // makes sp_getapplock return a negative code, and the RAISERROR turns that into a
+                    // SqlException.
+                    lCommand.Parameters.Add("@resource", SqlDbType.NVarChar, 64).Value = "CPSPOT_" + aCalId;
+                    lCommand.ExecuteNonQuery();
+                }
+            }
+            catch
             {
-                // With LockOwner 'Transaction' the app lock is held until the transaction ends, so
-                // it is freed when the session commits or is disposed. A wait longer than 15000 ms
-                // makes sp_getapplock return a negative code, and the RAISERROR turns that into a
-                // SqlException.
-                lCommand.Parameters.Add("@resource", SqlDbType.NVarChar, 64).Value = "CPSPOT_" + aCalId;
-                lCommand.ExecuteNonQuery();
+                lSession.Dispose();
+                throw;
             }
 
             return lSession;
