@@ -9,7 +9,7 @@ namespace Drabezo.TorveNo.BusinessLayer
     {
         #region Declaration
 
-        private STSTOCKDataTable mStockLines;
+        private STSTOCKDataTable mStockLines = new STSTOCKDataTable();
         private readonly int mItemId;
         private readonly int mOwnerId;
 
