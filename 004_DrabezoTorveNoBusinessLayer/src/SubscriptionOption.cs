@@ -68,7 +68,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
         public decimal Vat
         {
-            get => mRow.vat;
+            get => !mRow.IsvatNull() ? mRow.vat : decimal.Zero;
             set => mRow.vat = value;
         }
 
