@@ -249,7 +249,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 // so a member can stick to the 15th. Weeks ride on without a month in them.
 
                 lPeriodEnd = lPeriod >= 0
-                    ? (lBegin.Day != 1 ? lPeriodEnd.Value.AddMonths(lPeriod) : lBegin.AddMonths(1).AddDays(-1).AddMonths(lPeriod - 1))
+                    ? (lBegin.Day != 1 ? lPeriodEnd.Value.AddMonths(lPeriod) : lBegin.AddMonths(lPeriod).AddDays(-1))
                     : lPeriodEnd.Value.AddDays(-7 * lPeriod);
 
                 SubscriptionPriceStep lStep = StepAt(lSteps, lMonths);
