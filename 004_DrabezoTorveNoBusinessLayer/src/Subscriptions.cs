@@ -13,6 +13,8 @@ namespace Drabezo.TorveNo.BusinessLayer
     {
         private DLMember.STSUBDataTable mData;
         private DLMember.STSUBSTATUSDataTable mSubStatusData;
+        private SubType mType = SubType.stNone;
+        private int mOwnerId;
         protected override string TitleKey {
             get
             {
@@ -79,7 +81,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             get
             {               
                 // This reads the table directly rather than Items, without taking Lock.
-                return mData.Select("web_visible = 1").Length;
+                return mData.Select("web_visible = true").Length;
             }
         }
         public bool Contains(int aId)
@@ -90,6 +92,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         public Subscriptions(ConnectedUser aConnectedUser, SubType aType = SubType.stNone)
             : base(aConnectedUser)
         {
+            mType = aType;
             mData = new DLMember.STSUBDataTable();
             using (var ta = TableAdapters.SubTableAdapter)
             {
@@ -109,6 +112,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         public Subscriptions(ConnectedUser aConnectedUser, int aOwnerId)
             : base(aConnectedUser)
         {
+            mOwnerId = aOwnerId;
             mData = new DLMember.STSUBDataTable();
             using (var ta = TableAdapters.SubTableAdapter)
             {
@@ -135,7 +139,8 @@ namespace Drabezo.TorveNo.BusinessLayer
             ResetList();
         }
         /// <summary>
-        /// Searches the cached list first. On a miss it reloads every plan from the database, so a
+        /// Searches the cached list first. On a miss it reloads the plans matching this instance's
+        /// type or owner filter from the database, so a
         /// lookup for an id that does not exist costs one full fill each time.
         /// </summary>
         public Subscription FindSubscriptionById(int aId)
@@ -154,7 +159,18 @@ namespace Drabezo.TorveNo.BusinessLayer
                 using (var ta = TableAdapters.SubTableAdapter)
                 {
                     var lTempData = new DLMember.STSUBDataTable();
-                    ta.Fill(lTempData);
+                    if (mType > SubType.stNone)
+                    {
+                        ta.FillByType(lTempData, (int)mType);
+                    }
+                    else if (mOwnerId > 0)
+                    {
+                        ta.FillByOwnerId(lTempData, mOwnerId.ToString());
+                    }
+                    else
+                    {
+                        ta.Fill(lTempData);
+                    }
                     mData = lTempData;
                     ResetList();
                     // Status rows may belong to plans added since the last fill, so the cached
@@ -270,7 +286,10 @@ namespace Drabezo.TorveNo.BusinessLayer
                 var lList = new List<Subscription>();
                 foreach (DLMember.STSUBRow row in lData.Rows)
                 {
-                    lList.Add(new Subscription(ConnectedUser, row));
+                    if (row.RowState != DataRowState.Deleted)
+                    {
+                        lList.Add(new Subscription(ConnectedUser, row));
+                    }
                 }
                 return lList;
             }
