@@ -423,9 +423,10 @@ namespace Drabezo.TorveNo.BusinessLayer
         {
             if (!withBlank) return _data;
             var dTable = (STTESTTYPEDataTable)_data.Copy();
-            // The blank row has no id of its own; it comes from _data's NewRow but only goes into
-            // the copy.
-            var newRow = CreateDefaultRow();
+            // The blank row has no id of its own; its default values come from _data's NewRow but
+            // are copied into a row of the copy.
+            var newRow = dTable.NewSTTESTTYPERow();
+            newRow.ItemArray = CreateDefaultRow().ItemArray;
             dTable.Rows.InsertAt(newRow, 0);
             return dTable;
         }
