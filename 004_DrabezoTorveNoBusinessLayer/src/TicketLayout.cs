@@ -366,6 +366,8 @@ namespace Drabezo.TorveNo.BusinessLayer
                 //de tekstbreedte mét het opzij gezette logo, zodat beide naast elkaar passen
                 SizeF lLogoSize = lSideLogo != null ? LogoSize(lSideLogo, false, aLogoWidthPct, lPrintableWidth) : System.Drawing.SizeF.Empty;
                 float lTextWidth = g.MeasureString(aTitle ?? "", aTitleFont).Width;
+                if(!string.IsNullOrEmpty(aSubTitle))
+                    lTextWidth = Math.Max(lTextWidth, g.MeasureString(aSubTitle, aClubFont).Width);
                 if(lClubName.Length > 0)
                     lTextWidth = Math.Max(lTextWidth, g.MeasureString(lClubName, aClubFont).Width);
                 foreach(string lLine in lClubLines)
