@@ -191,7 +191,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     month = lMonth.ToString("yyyy-MM"),
                     billed = billed,
                     collected = collected,
-                    collectionPercentage = billed > 0M ? Math.Round(1M - (collected / billed), 4) : 0M
+                    collectionPercentage = billed > 0M ? Math.Round(collected / billed, 4) : 0M
                 });
             }
 
