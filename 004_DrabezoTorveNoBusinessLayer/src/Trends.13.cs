@@ -101,11 +101,11 @@ namespace Drabezo.TorveNo.BusinessLayer
                         {
                             // Open-ended contracts spread the amount over the pay period. A
                             // positive value counts months, so 120 over 12 gives 10 a month. A
-                            // zero or negative value counts weeks, converted at 30.44 days per
+                            // negative value counts weeks, converted at 30.44 days per
                             // month, so -4 gives 4*7/30.44 ≈ 0.92 months and 50 becomes ≈ 54.35. A
-                            // zero here would divide by zero, so keep that in mind if the mapping
-                            // of a null period to 1 changes.
-                            return r.PayPeriodMonths > 0 ? r.Amount / r.PayPeriodMonths : r.Amount / (Math.Abs(r.PayPeriodMonths) * 7m / 30.44m);
+                            // zero period books the full amount for each month, as the
+                            // dated branch does for a contract with no days.
+                            return r.PayPeriodMonths > 0 ? r.Amount / r.PayPeriodMonths : r.PayPeriodMonths < 0 ? r.Amount / (Math.Abs(r.PayPeriodMonths) * 7m / 30.44m) : r.Amount;
                         }
                     });
                     // A member holding several contracts in one month is counted once. Their
