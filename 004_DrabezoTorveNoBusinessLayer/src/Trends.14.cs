@@ -17,6 +17,8 @@ namespace Drabezo.TorveNo.BusinessLayer
         {
             // Step 1: Fetch data from SQL functions
             var fromSqlData = await this.ConnectedUser.DataLayer.GetTrendMembers(dateFrom, dateUntil);
+            if (!fromSqlData.IsOk)
+                return new dm<IEnumerable<du<string, string, string, string, int?, decimal, int, string>>>(IsOk: false, Value: null);
             var lAllMembers = fromSqlData.Value;
 
             // Step 1b: Compute median tenure of ALL Active members across all cohorts
@@ -45,7 +47,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     m.LifetimeRevenue,
                     m.MembershipCount,
                     m.CancellationDate,
-                    ProjectedRevenue = m.IsActive && m.CurrentMonthlyRate.HasValue
+                    ProjectedRevenue = m.IsActive && m.CurrentMonthlyRate.HasValue && lMedianTenure.HasValue
                         ? m.LifetimeRevenue + (decimal)Math.Max(0, lMedianTenure.Value - (m.CurrentTenureDays ?? 0)) / 30m * m.CurrentMonthlyRate.Value
                         : m.LifetimeRevenue
                 })
@@ -65,8 +67,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 ))
                 .ToList();
 
-            // The result is always marked as successful and is not checked against the data-layer
-            // result.
+            // The result is marked as successful once the data-layer result has been checked.
             return new dm<IEnumerable<du<string, string, string, string, int?, decimal, int, string>>>(IsOk: true, Value: projectedData);
         }
         #endregion
