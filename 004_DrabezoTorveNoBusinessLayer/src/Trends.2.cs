@@ -171,7 +171,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 mTotaljoiners = 0; mTotalleavers = 0;
                 // Buckets are keyed by month and year of the stepped date, not by day, so a range
                 // starting mid-month still totals that whole calendar month from the loaded rows.
-                while (mfirstDate <= mlastDate.AddDays(1))
+                while (mfirstDate <= mlastDate.AddDays(1) || (mfirstDate.Year == mlastDate.Year && mfirstDate.Month == mlastDate.Month))
                 {
                     foreach (STTRENDSRow mRow in _data.OrderBy(x => x.created_on).ToList())
                     {
