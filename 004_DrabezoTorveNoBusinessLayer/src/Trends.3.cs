@@ -34,8 +34,8 @@ namespace Drabezo.TorveNo.BusinessLayer
                     var ReservationData = _data.Where(x => (x.created_on.Date == fromDate.Date) && ActiveClubIds.Contains(x.owner_id));
                     // Sum over no matching rows gives 0, so a day with no data still adds a
                     // bucket.
-                    var ReservationCount = ReservationData?.Sum(l => l.reservations) ?? 0;
-                    var NoShowReservationCount = ReservationData?.Sum(l => l.reservations_no_shows) ?? 0;
+                    var ReservationCount = ReservationData?.Sum(l => l.IsreservationsNull() ? 0 : l.reservations) ?? 0;
+                    var NoShowReservationCount = ReservationData?.Sum(l => l.Isreservations_no_showsNull() ? 0 : l.reservations_no_shows) ?? 0;
                     AllReservationCount.Add(ReservationCount);
                     AllNoReservationCount.Add(NoShowReservationCount);
                     // The invariant culture keeps labels in dd/MM/yyyy whatever the user's
@@ -52,9 +52,9 @@ namespace Drabezo.TorveNo.BusinessLayer
                 var totalWeeks = (totalDays / 7) + (totalDays % 7 > 0 ? 1 : 0);
                 for (int i = 1; i <= totalWeeks; i++)
                 {
-                    // A bucket runs from fromDate through fromDate+7, clamped to toDate. The next
+                    // A bucket runs from fromDate through fromDate+6, clamped to toDate. The next
                     // bucket starts the day after lEndDate.
-                    lEndDate = fromDate.AddDays(7);
+                    lEndDate = fromDate.AddDays(6);
 
                     if (lEndDate > toDate)
                         lEndDate = toDate;
