@@ -170,13 +170,10 @@ namespace Drabezo.TorveNo.BusinessLayer
                     lchartData.Add(fromDate.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), Convert.ToDecimal(debt_below_value));
 
                 }
-                if (afilter == ChartDateFilterEnum.thismonth
-                                || afilter == ChartDateFilterEnum.previousmonth
-                                || afilter == ChartDateFilterEnum.last1year
-                                || afilter == ChartDateFilterEnum.last2year)
+                if (afilter != ChartDateFilterEnum.last7days)
                 {
-                    // For month and year filters the date advances after it is read, so the first
-                    // point is the starting date itself.
+                    // For every filter other than last 7 days the date advances after it is read,
+                    // so the first point is the starting date itself.
                     fromDate = fromDate.AddDays(1);
                 }
             }
