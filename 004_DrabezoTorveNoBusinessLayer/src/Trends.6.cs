@@ -54,7 +54,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
                 }
 
-                if (noTurnCardSubscriptions != 0)
+                if (turnCardSubscriptions != 0)
                 {
                     percentage_turncards = noTurnCardSubscriptions * 100;
                     percentage_notturnCard = ConnectedUser.RoundMoney(percentage_turncards / turnCardSubscriptions);
@@ -107,10 +107,11 @@ namespace Drabezo.TorveNo.BusinessLayer
                     if (afilter == ChartDateFilterEnum.last7days)
                     {
                         lFromDate = lFromDate.AddDays(1);
+                        lToDate = lFromDate.Date.AddDays(1).AddTicks(-1);
                     }
 
                     var list = _data.Where(x => x.created_on.Date >= lFromDate.Date &&
-                    x.created_on <= lToDate && ActiveClubIds.Contains(x.owner_id));
+                    x.created_on <= lToDate && x.Isnbr_checkinsNull() != true && ActiveClubIds.Contains(x.owner_id));
 
                     var accesscontrol = list != null ? list.Sum(l => l.nbr_checkins) : 0;
 
@@ -137,7 +138,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 {
                     // The bucket end is capped at toDate, so the last bucket may be shorter than a
                     // week.
-                    lEndDate = fromDate.AddDays(7);
+                    lEndDate = fromDate.AddDays(6);
                     if (lEndDate > toDate)
                     {
                         lEndDate = toDate;
