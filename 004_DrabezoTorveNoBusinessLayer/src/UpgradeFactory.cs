@@ -130,11 +130,11 @@ namespace Drabezo.TorveNo.BusinessLayer
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debugger.Break();
+                if (System.Diagnostics.Debugger.IsAttached)
+                    System.Diagnostics.Debugger.Break();
                 InsertLoggingError(ex);
-                // A failed load or run returns aShowErrors, so with the default false the caller
-                // sees false, and with true it sees true despite the failure.
-                return aShowErrors;
+                // A failed load or run returns false, whatever the value of aShowErrors.
+                return false;
             }
         }
 
