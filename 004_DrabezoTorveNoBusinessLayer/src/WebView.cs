@@ -467,7 +467,7 @@ public class WebView : BaseEntity, IEntity
         // its row.
         if (IsNew)
         {
-            xStWepPage.Insert(Description, (int)Type, Settings, HtmlHeader, HtmlFooter, EMailId,
+            xStWepPage.Insert(Description, (int)Type, Settings, HtmlHeader, HtmlFooter, NoEMail ? NoEMailId : EMailId,
                 ShowMenu, PostFunction, (int)Action, HtmlAfterSend, LogonAfter, RedirectUrl, ClubEmail, JsonConfiguration, ItsmeEnabled);
             IsNew = false;
         }
