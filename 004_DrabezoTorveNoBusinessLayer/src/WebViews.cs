@@ -143,7 +143,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     if ((GetParameterValue("member_fields_" + i + "_text").Length > 0) && (!ConnectedUser.MemberFieldInactive(i, ownerId)))
                     {
                         s1.Add(new WebViewSplitFormField($"INFO_{i}", lInfoField,
-                                (MemberFieldLayout)Convert.ToInt32(ConnectedUser.GetParameterValue("member_fields_" + i + "_dddw", ownerId)),
+                                ConnectedUser.Parameters.IsParameterNumeric("member_fields_" + i + "_dddw", ownerId) ? (MemberFieldLayout)Convert.ToInt32(ConnectedUser.GetParameterValue("member_fields_" + i + "_dddw", ownerId)) : MemberFieldLayout.Text,
                                 lOrder + 1, true, GetParameterValue("member_fields_" + i + "_text")));
                     }
                 }
@@ -258,7 +258,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             // Do webFields have configuration set in the webView.JSON.Configuration?
             if (!String.IsNullOrWhiteSpace(webView.JsonConfiguration))
             {
-                webViewFields = JsonConvert.DeserializeObject<WebViewGetViewModel>(webView.JsonConfiguration);
+                webViewFields = this.GetWebViewSplitData(webView, ownerId);
             }
             else
             {
