@@ -362,6 +362,12 @@ SELECT @blocks, @sections, @pages, @log;";
             {
                 throw new WebsiteContentException("The image is empty.");
             }
+            // The size is read from the header first, so a huge picture is refused before its pixels are allocated.
+            SKImageInfo lBounds = SKBitmap.DecodeBounds(aBytes);
+            if ((long)lBounds.Width * (long)lBounds.Height > 40000000)
+            {
+                throw new WebsiteContentException("The image is too large (more than 40 megapixels).");
+            }
             using (SKBitmap lOriginal = SKBitmap.Decode(aBytes))
             {
                 if (lOriginal == null)
