@@ -1127,8 +1127,8 @@ UPDATE " + aTarget.Header + " SET version = @no + 1, last_modified_on = @now WHE
 				string lJson = lCommand.ExecuteScalar() as string;
 				if (string.IsNullOrEmpty(lJson)) return null;
 				// RD-309: template_apply versions store a list (days) without wrapper – it is no model version
-				JObject lProbe = JObject.Parse(lJson);
-				if (lProbe["Context"] == null && lProbe["MemberId"] == null) return null;
+				JObject lProbe = JToken.Parse(lJson) as JObject;
+				if (lProbe == null || (lProbe["Context"] == null && lProbe["MemberId"] == null)) return null;
 				return lProbe.ToObject<WorkoutBuilderModel>();
 			}
 		}
