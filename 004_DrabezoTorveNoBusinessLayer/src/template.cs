@@ -265,14 +265,19 @@ namespace Drabezo.TorveNo.BusinessLayer
                     if (webView.EMailId == thisId) return false;
                 }
 
-                // Only the base setting names are checked here, while GetUsages also checks each
-                // language-suffixed name; a template set only per language can still be removed.
+                // Base setting names and each language-suffixed name are checked, as in GetUsages.
                 foreach (var paramName in TemplateParameterNames)
                 {
                     // Settings are compared as text against the decimal Id, so a stored value with
                     // padding or leading zeros does not count as a use.
                     var value = this.GetParameterValue(paramName, 0) ?? "";
                     if (value == thisId.ToString()) return false;
+
+                    foreach (var lang in this.ConnectedUser.Languages)
+                    {
+                        var langValue = this.GetParameterValue(paramName + "_" + lang.Id, 0) ?? "";
+                        if (langValue == thisId.ToString()) return false;
+                    }
                 }
 
                 var automations = new Automation.AutomationFactory(this.ConnectedUser);
