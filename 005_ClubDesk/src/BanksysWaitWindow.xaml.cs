@@ -233,13 +233,13 @@ namespace Club_Desk
             // is then still picked up and booked below.
             if (_cu != null) try { _cu.TransactionFactory.CancelOpen(_sendFrom); } catch { }
             // Check the transaction once more: the terminal may have started processing or approved it before the cancel arrived.
-            if (!_cancelRequested && !_closed && _cu != null && _transId > 0)
+            if (!_closed && _cu != null && _transId > 0)
             {
                 int status = int.MinValue; string brand = string.Empty;
                 try { var t = _cu.TransactionFactory.Get(_transId); status = t.Status; brand = t.Brand; } catch { }
                 // The terminal began processing before the cancel arrived. Waiting resumes with
                 // the cancel already counted as the first one.
-                if (status == 1) { _lastStatus = status; _cancelRequested = true; SetStatus(StillProcessingText()); _timer.Start(); return; }
+                if (status == 1 && !_cancelRequested) { _lastStatus = status; _cancelRequested = true; SetStatus(StillProcessingText()); _timer.Start(); return; }
                 if (status == 2)
                 {
                     Brand = brand;
@@ -274,6 +274,7 @@ namespace Club_Desk
             // e.Cancel keeps the window open. RequestCancel then closes it itself through Finish
             // once there is an answer.
             if (Pending && !_cancelRequested) { e.Cancel = true; RequestCancel(); } // window-X close while processing behaves like the Cancel button
+            else if (!_closed && _cu != null && _timer.IsEnabled) try { _cu.TransactionFactory.CancelOpen(_sendFrom); } catch { } // closing while still polling drops the open terminal transaction
             base.OnClosing(e);
         }
 
