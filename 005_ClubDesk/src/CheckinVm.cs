@@ -186,8 +186,8 @@ namespace Club_Desk
         {
             get { return _bracelet; }
             // HasBracelet reads the field, so changing the code here also changes IsGuest and
-            // HasBand, which are not raised by this setter.
-            set { if (Set(ref _bracelet, value)) { OnPropertyChanged(nameof(HasBracelet)); OnPropertyChanged(nameof(BraceletLabel)); } }
+            // HasBand, which are raised by this setter as well.
+            set { if (Set(ref _bracelet, value)) { OnPropertyChanged(nameof(HasBracelet)); OnPropertyChanged(nameof(IsGuest)); OnPropertyChanged(nameof(HasBand)); OnPropertyChanged(nameof(BraceletLabel)); } }
         }
 
         /// <summary>Extra persons covered by this one band. 0 = just this member.</summary>
@@ -273,6 +273,7 @@ namespace Club_Desk
             OnPropertyChanged(nameof(MemberStatusText));
             OnPropertyChanged(nameof(StatusTone));
             OnPropertyChanged(nameof(HasStatusPill));
+            OnPropertyChanged(nameof(ShowStatusPill));
         }
 
         /// <summary>
