@@ -141,19 +141,23 @@ namespace Club_Desk
                 if (m.IsCoupon)
                     fill = Math.Min(fill, Math.Max(0, (m.HasCoupon ? m.CouponRemainder : 0) - m.Amount));
                 m.Amount += fill;
-                // Nothing left to fill and this plain method is empty: move the amount of the
-                // other plain methods onto it, e.g. card 20 switches to cash 20.
+                // Nothing left to fill and this method is empty: move the amount of the other
+                // plain methods onto it, e.g. card 20 switches to cash 20. Credit takes only what
+                // it covers and the rest stays: credit 5 and card 20 give credit 5 and card 15.
                 if (fill <= 0 && m.Amount == 0 && !m.IsCoupon)
                 {
                     var rest = Methods.Where(x => !ReferenceEquals(x, m) && !x.IsCoupon && !x.IsCredit).Sum(x => x.Amount);
                     if (rest > 0)
                     {
+                        m.Amount = CapFor(m, rest);
+                        var take = m.Amount;
                         foreach (var x in Methods.Where(x => !ReferenceEquals(x, m) && !x.IsCoupon && !x.IsCredit))
                         {
-                            x.Amount = 0;
-                            x.IsSelected = false;
+                            var part = Math.Min(x.Amount, take);
+                            x.Amount -= part;
+                            take -= part;
+                            x.IsSelected = x.Amount > 0;
                         }
-                        m.Amount = CapFor(m, rest);
                     }
                 }
             }
