@@ -74,20 +74,29 @@ namespace Club_Desk
             if (!connected) { Fail("Geen verbinding met de betaalterminal — controleer de terminal en probeer opnieuw."); return; }
 
             CtepSaleResult result;
+            int created = 0;
             try
             {
                 string model = terminal.Model ?? string.Empty;
                 string termId = terminal.TerminalId ?? string.Empty;
                 // The row is created in processing before the sale starts, so every path below has
                 // a transaction to write a result to.
-                _transId = _cu.TransactionFactory.CreateInProcessing(_memberId, _amount, _cu.CurrentClub?.Id ?? 0, Environment.MachineName, termId, model);
+                _transId = created = _cu.TransactionFactory.CreateInProcessing(_memberId, _amount, _cu.CurrentClub?.Id ?? 0, Environment.MachineName, termId, model);
                 // The sale keeps waiting for the customer; while it is pending, Cancel asks the terminal to cancel it.
                 var task = CtepService.Instance.SaleAsync(_amount, _cu.CurrentEmployee?.FirstName ?? "Club Desk");
                 _salePending = true;
                 SetStatus("Wachten op de kaartbetaling…");
                 result = await task;
             }
-            catch (Exception ex) { Fail($"Versturen naar de terminal mislukt: {ex.Message}"); return; }
+            catch (Exception ex)
+            {
+                string desc = (ex.Message ?? string.Empty).Trim();
+                if (desc.Length > 50) desc = desc.Substring(0, 50);
+                if (created > 0)
+                    try { _cu.TransactionFactory.WriteResult(created, Transaction.TransactionStatus.Reject, string.Empty, string.Empty, desc, terminal?.TerminalId ?? string.Empty, terminal?.Model ?? string.Empty); } catch { }
+                Fail($"Versturen naar de terminal mislukt: {ex.Message}");
+                return;
+            }
             finally { _salePending = false; }
 
             HandleResult(result);
