@@ -129,9 +129,8 @@ namespace Club_Desk
                     break;
                 case "acr120":
                     SerialAdded = false;
-                    // Setting the port to "Geen" runs OnPortChanged, which writes "Geen" to
-                    // ComPortBar; the "USB" write below must come after it or it would be
-                    // overwritten.
+                    // Setting the port to "Geen" runs OnPortChanged, which clears ComPortBar;
+                    // the "USB" write below must come after it or it would be overwritten.
                     Serial.SelectedPort = "Geen";
                     if (_cs != null)
                     {
@@ -279,7 +278,7 @@ namespace Club_Desk
                 DebugLog.Info("serieel poort → '" + v + "'", "Hardware");
                 if (_cs != null)
                 {
-                    _cs.ComPortBar = v ?? string.Empty;
+                    _cs.ComPortBar = v == "Geen" ? string.Empty : (v ?? string.Empty);
                 }
             };
 
@@ -1205,8 +1204,8 @@ namespace Club_Desk
                     return v.Ini;
                 }
             }
-            // null turns into an empty string, which is stored as "no drawer".
-            return display ?? string.Empty;
+            // null and "Geen" turn into an empty string, which is stored as "no drawer".
+            return display == "Geen" ? string.Empty : (display ?? string.Empty);
         }
 
         /// <summary>Keuzelijst voor de lade: geen, de COM-poorten en de bonprinter-lades.</summary>
