@@ -846,7 +846,10 @@ namespace Club_Desk
             }
             int currentId = app.ClientSettings?.PosPointId ?? 1;
             if (points.Count > 0 && points.All(x => x.Id != currentId))
+            {
                 currentId = points[0].Id;
+                if (app.ClientSettings != null) app.ClientSettings.PosPointId = currentId;
+            }
             foreach (var bp in points) bp.IsCurrent = bp.Id == currentId;
             _barPoints = points;
             icBarPoints.ItemsSource = points;
