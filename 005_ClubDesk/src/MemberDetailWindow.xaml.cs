@@ -1059,7 +1059,9 @@ namespace Club_Desk
                             l.ItemId == item.Id && !l.EmpId.HasValue
                             && l.MemberId == _row.MemberId && !l.PaySequenceNo.HasValue
                             && l.ReductionPerc.GetValueOrDefault() == 0m
-                            && !TabEditWindow.IsCouponLine(l) && !TabEditWindow.IsPartialLine(l));
+                            && !TabEditWindow.IsCouponLine(l) && !TabEditWindow.IsPartialLine(l)
+                            && !TabEditWindow.IsUnitouchLine(l)
+                            && !TabEditWindow.IsUnitouchCounterbookLine(l));
 
                     if (existing != null)
                     {
