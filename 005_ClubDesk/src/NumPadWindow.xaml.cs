@@ -73,7 +73,7 @@ namespace Club_Desk
             // Display by mode: a quantity shows as an integer, a percentage with up to 2 decimals
             // followed by "%", an amount as "€" with exactly 2 decimals in nl-BE (for example "€
             // 12,50").
-            if (_mode == NumPadMode.Quantity) { lblValue.Text = ((int)v).ToString(Nl); }
+            if (_mode == NumPadMode.Quantity) { lblValue.Text = decimal.Truncate(v).ToString("0", Nl); }
             else if (_mode == NumPadMode.Percent) { lblValue.Text = v.ToString("0.##", Nl) + " %"; }
             else { lblValue.Text = "€ " + v.ToString("0.00", Nl); }
         }
@@ -91,9 +91,11 @@ namespace Club_Desk
         {
             decimal value = Parse();
             // Percentages are capped at 100 and quantities are raised to at least 1, so an empty
-            // quantity returns 1. Amounts are not bounded here.
+            // quantity returns 1 and a quantity never exceeds int.MaxValue, which callers cast to
+            // int. Amounts are not bounded here.
             if (_mode == NumPadMode.Percent && value > 100m) { value = 100m; }
             if (_mode == NumPadMode.Quantity && value < 1m) { value = 1m; }
+            if (_mode == NumPadMode.Quantity && value > int.MaxValue) { value = int.MaxValue; }
             Value = value;
             DebugLog.Ui("INVOER: " + lblTitle.Text + "  =>  " + value.ToString(CultureInfo.InvariantCulture), "NumPad");
             DialogResult = true;
