@@ -84,6 +84,7 @@ namespace Club_Desk
 		{
 			// The check is skipped while a drag, a pending tap, the table popup or a modal window
 			// is active. A reload then could replace the items those refer to.
+			if (_tapTile != null && Mouse.LeftButton == MouseButtonState.Released) _tapTile = null;
 			if (!IsVisible || _drag != null || _tapTile != null || popTable.IsOpen
 				|| ComponentDispatcher.IsThreadModal) return;   // MessageBox open
 			Vm?.ReloadIfChangedElsewhere();
