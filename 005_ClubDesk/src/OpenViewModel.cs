@@ -781,15 +781,15 @@ namespace Club_Desk
                 // The cache is refreshed only when the key moved or is unknown; on the very first
                 // load _floorKey is null, so it is always refreshed.
                 if (key == null || key != _floorKey) RefreshFloorFromDatabase();
-                _floorKey = key;
 
                 Rooms.Clear();
                 foreach (var room in PosFloorLoader.LoadRooms(_cu)) Rooms.Add(room);
                 _allTabs = PosTabsLoader.LoadOpenTabs(_cu);
                 SelectRoom(Rooms.FirstOrDefault(r => r.Id == roomId) ?? Rooms.FirstOrDefault());
                 ApplyFilter();
+                _floorKey = key;
             }
-            catch { }
+            catch (Exception ex) { DebugLog.Warn($"plattegrond niet herladen: {ex.Message}", "Floor"); }
         }
 
         /// <summary>
