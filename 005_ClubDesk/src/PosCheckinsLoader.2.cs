@@ -796,6 +796,7 @@ namespace Club_Desk
                     }
                 }
 
+                var pending = new List<KeyValuePair<MemberChips, Action>>();
                 if (!addChilds)
                 {
                     // Het bandje dat de gast zelf nog op zijn eigen lid heeft staan, daar weghalen.
@@ -808,12 +809,22 @@ namespace Club_Desk
                                 cu, takeover.ChildMemberId);
                             var taken = donor.Items
                                 .Where(c => c.ChipId == takeover.ChipId)
-                                .Select(c => new { c.ChipId, c.ChildMemberId }).ToList();
+                                .Select(c => new { c.ChipId, c.ChildMemberId, c.LockerId }).ToList();
                             foreach (var t in taken)
                                 donor.Delete(takeover.ChildMemberId, t.ChipId, t.ChildMemberId);
-                            // Update only when something was deleted, so a guest without the chip
-                            // sees no write.
-                            if (taken.Count > 0) donor.Update();
+                            // Saved only when something was deleted, so a guest without the chip
+                            // sees no write; the save waits until just before the member's own.
+                            if (taken.Count > 0)
+                            {
+                                int donorId = takeover.ChildMemberId;
+                                pending.Add(new KeyValuePair<MemberChips, Action>(donor, () =>
+                                {
+                                    var back = new Drabezo.TorveNo.BusinessLayer.MemberChips(cu, donorId);
+                                    foreach (var t in taken)
+                                        back.AddNew(donorId, t.ChipId, t.ChildMemberId, t.LockerId);
+                                    back.Update();
+                                }));
+                            }
                         }
                         catch (Exception ex)
                         {
@@ -898,7 +909,21 @@ namespace Club_Desk
                     return false;
                 }
 
-                mc.Update();
+                var undo = new List<Action>();
+                foreach (var p in pending)
+                {
+                    try { p.Key.Update(); undo.Add(p.Value); }
+                    catch (Exception ex)
+                    {
+                        DebugLog.Warn("takeover bandje opslaan mislukt: " + ex.Message, "Chip");
+                    }
+                }
+                try { mc.Update(); }
+                catch
+                {
+                    foreach (var u in undo) { try { u(); } catch { } }
+                    throw;
+                }
 
                 try
                 {
