@@ -187,8 +187,8 @@ namespace Club_Desk
         private void Refresh()
         {
             var t = Current();
-            pnlOwnText.Visibility = t.HeaderMode == TicketLayout.HeaderOwn ? Visibility.Visible : Visibility.Collapsed;
-            bool logoOn = t.LogoSource == TicketLayout.LogoClub || t.LogoSource == TicketLayout.LogoFile;
+            pnlOwnText.Visibility = rbHeaderOwn.IsChecked == true ? Visibility.Visible : Visibility.Collapsed;
+            bool logoOn = rbLogoClub.IsChecked == true || rbLogoFile.IsChecked == true;
             pnlLogoOptions.Visibility = logoOn ? Visibility.Visible : Visibility.Collapsed;
             lblLogoPrinterHint.Visibility = t.LogoSource == TicketLayout.LogoPrinter
                 ? Visibility.Visible : Visibility.Collapsed;
