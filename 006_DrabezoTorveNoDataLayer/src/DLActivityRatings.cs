@@ -17,8 +17,7 @@ public static class DLActivityRatings
         AdapterParameters aParams = new AdapterParameters();
         aParams.Add("@member_id", SqlDbType.Int, 4, member_id, 0, 0);
         aParams.Add("@set_id", SqlDbType.NVarChar, 50, set_id, 0, 0);
-        // A null emp_id never equals anything in SQL, so calls with no employee always return
-        // null.
+        // A null emp_id matches the rows that have no employee.
         aParams.Add("@emp_id", SqlDbType.Int, 4, emp_id, 0, 0);
         object aNewId = aConnection.ExecuteScalar(SelectLastRatingSql, aParams, null, null, CommandType.Text);
         // MAX over zero rows yields one row with NULL, so DBNull rather than null is the usual
@@ -27,6 +26,6 @@ public static class DLActivityRatings
         return null;
     }
 
-    const string SelectLastRatingSql = @"select max(activity_date) from planner.stsetrating where member_id = @member_id and set_id = @set_id and emp_id = @emp_id";
+    const string SelectLastRatingSql = @"select max(activity_date) from planner.stsetrating where member_id = @member_id and set_id = @set_id and (emp_id = @emp_id or (@emp_id is null and emp_id is null))";
 
 }
