@@ -114,6 +114,8 @@ namespace Drabezo.TorveNo.DataLayer {
       using (SqlCommand cmd = new SqlCommand("SELECT COUNT(*) FROM POS.STBILL " + aWhereClauseSqlPOS, Connection))
       {
         cmd.CommandTimeout = 60;
+        foreach (SqlParameter p in CommandCollection[0].Parameters)
+          cmd.Parameters.Add(new SqlParameter(p.ParameterName, p.SqlDbType) { Value = p.Value });
         bool closeConnection = Connection.State != ConnectionState.Open;
         if (closeConnection)
           Connection.Open();
