@@ -188,14 +188,20 @@ namespace Drabezo.TorveNo.DataLayer
 		{
 			Adapter.SelectCommand = CommandCollection[0];
 			var sql = _commandCollection[0].CommandText;
-			_commandCollection[0].CommandText = sql + aWhereClauseSql;
-			if ((ClearBeforeFill == true))
+			try
 			{
-				dataTable.Clear();
+				_commandCollection[0].CommandText = sql + aWhereClauseSql;
+				if ((ClearBeforeFill == true))
+				{
+					dataTable.Clear();
+				}
+				var returnValue = Adapter.Fill(dataTable);
+				return returnValue;
 			}
-			var returnValue = Adapter.Fill(dataTable);
-			_commandCollection[0].CommandText = sql;
-			return returnValue;
+			finally
+			{
+				_commandCollection[0].CommandText = sql;
+			}
 		}
 
 		public virtual int FillByDateRangeAndGroup(DateTime aFrom, DateTime aTo, int aCalGroupId, DLPlanner.STCALENDARDataTable dataTable, bool HasEmployeeView, int ReservationUntilMinutes, DateTime aNow, bool aAllowDuringActivity = false, int PageSize = 0, int PageNumber = 1)
