@@ -12,6 +12,7 @@ namespace Drabezo.TorveNo.DataLayer {
         private SqlCommand[] _commandCollection;
         private bool _clearBeforeFill;
         private SqlConnection mConnection;
+        private string mBaseCommandText;
 
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         public DLEmployeeScheduleSearch(SqlConnection aConnection) : base() {
@@ -82,11 +83,12 @@ namespace Drabezo.TorveNo.DataLayer {
                 " + name emp_name, owner_id FROM Employee.STSchedule, Employee.STEMP where Employ" +
                 "ee.STSchedule.emp_id = Employee.STEMP.emp_id ";
             this._commandCollection[0].CommandType = global::System.Data.CommandType.Text;
+            this.mBaseCommandText = this._commandCollection[0].CommandText;
         }
         
         public virtual int FillByParms(string aWhereClauseSql, DLEmployee.STSCHEDULEDataTable dataTable) {
             this.Adapter.SelectCommand = this.CommandCollection[0];
-            _commandCollection[0].CommandText += aWhereClauseSql;
+            _commandCollection[0].CommandText = mBaseCommandText + aWhereClauseSql;
             if ((this.ClearBeforeFill == true)) {
                 dataTable.Clear();
             }
@@ -95,6 +97,8 @@ namespace Drabezo.TorveNo.DataLayer {
         }
 
     public void AddDateParameters(DateTime aStart, DateTime aStop) {
+      if (CommandCollection[0].Parameters.Contains("@start")) CommandCollection[0].Parameters.RemoveAt("@start");
+      if (CommandCollection[0].Parameters.Contains("@stop")) CommandCollection[0].Parameters.RemoveAt("@stop");
       CommandCollection[0].Parameters.Add(new SqlParameter("@start", SqlDbType.DateTime, 8, ParameterDirection.Input, 0, 0, "start", DataRowVersion.Current, false, aStart.Date, "", "", ""));
       CommandCollection[0].Parameters.Add(new SqlParameter("@stop", SqlDbType.DateTime, 8, ParameterDirection.Input, 0, 0, "stop", DataRowVersion.Current, false, aStop.Date, "", "", ""));
     }
