@@ -7,6 +7,7 @@ namespace Drabezo.TorveNo.DataLayer
         private Microsoft.Data.SqlClient.SqlCommand[] _commandCollection;
         private bool _clearBeforeFill;
         private string mConnectionString;
+        private string mBaseSelectSql;
 
         private Microsoft.Data.SqlClient.SqlDataAdapter _adapter
         {
@@ -150,12 +151,13 @@ namespace Drabezo.TorveNo.DataLayer
                     " online_status, last_modified, last_app_session, salt, picture_hash, guid FROM " +
                     "employee.STEMP ";
             this._commandCollection[0].CommandType = System.Data.CommandType.Text;
+            this.mBaseSelectSql = this._commandCollection[0].CommandText;
         }
 
         public virtual int FillByParms(string aWhereClauseSql, DLEmployee.STEMPDataTable dataTable)
         {
             this.Adapter.SelectCommand = this.CommandCollection[0];
-            this._commandCollection[0].CommandText += aWhereClauseSql;
+            this._commandCollection[0].CommandText = this.mBaseSelectSql + aWhereClauseSql;
             if ((this.ClearBeforeFill == true))
             {
                 dataTable.Clear();
