@@ -119,7 +119,7 @@ namespace Drabezo.TorveNo.DataLayer
         public virtual int FillByParms(string aWhereClauseSql, DLFitness.STEXERCISEDataTable dataTable)
         {
             this.Adapter.SelectCommand = this.CommandCollection[0];
-            this._commandCollection[0].CommandText += aWhereClauseSql;
+            this._commandCollection[0].CommandText = "SELECT * FROM Fitness.STEXERCISE " + aWhereClauseSql;
             if ((this.ClearBeforeFill == true))
             {
                 dataTable.Clear();
