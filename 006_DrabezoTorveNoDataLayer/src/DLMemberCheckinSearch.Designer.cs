@@ -139,7 +139,8 @@ namespace Drabezo.TorveNo.DataLayer
         public virtual int FillByParms(string aWhereClauseSql, Drabezo.TorveNo.DataLayer.DLMember.STMEMBERLOGDataTable dataTable, int aLimit = 250000)
         {
             this.Adapter.SelectCommand = this.CommandCollection[0];
-            string sql = this._commandCollection[0].CommandText + aWhereClauseSql + " ORDER BY a.sequence_no";
+            string baseSql = this._commandCollection[0].CommandText;
+            string sql = baseSql + aWhereClauseSql + " ORDER BY a.sequence_no";
             if (aLimit > 0 
                 && !this._commandCollection[0].CommandText.StartsWith("SELECT TOP"))
             {
@@ -154,12 +155,21 @@ namespace Drabezo.TorveNo.DataLayer
             {
                 dataTable.Clear();
             }
-            int returnValue = this.Adapter.Fill(dataTable);
+            int returnValue;
+            try
+            {
+                returnValue = this.Adapter.Fill(dataTable);
+            }
+            finally
+            {
+                this._commandCollection[0].CommandText = baseSql;
+            }
             return returnValue;
         }
 
         public void AddDateParameters(System.DateTime aStart, System.DateTime aStop)
         {
+            this.CommandCollection[0].Parameters.Clear();
             this.CommandCollection[0].Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@start", global::System.Data.SqlDbType.DateTime, 16, global::System.Data.ParameterDirection.Input, 0, 0, "start", global::System.Data.DataRowVersion.Current, false, aStart, "", "", ""));
             this.CommandCollection[0].Parameters.Add(new global::Microsoft.Data.SqlClient.SqlParameter("@stop", global::System.Data.SqlDbType.DateTime, 16, global::System.Data.ParameterDirection.Input, 0, 0, "stop", global::System.Data.DataRowVersion.Current, false, aStop, "", "", ""));
         }
