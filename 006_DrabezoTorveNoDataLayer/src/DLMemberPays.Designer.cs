@@ -115,13 +115,22 @@ namespace Drabezo.TorveNo.DataLayer
         public virtual int Fill(string aWhereClauseSql, Drabezo.TorveNo.DataLayer.DLMember.STMEMBERPAYDataTable dataTable)
         {
             this.Adapter.SelectCommand = this.CommandCollection[0];
-            this._commandCollection[0].CommandText = this._commandCollection[0].CommandText + aWhereClauseSql;
+            string prevSql = this._commandCollection[0].CommandText;
+            this._commandCollection[0].CommandText = prevSql + aWhereClauseSql;
             if ((this.ClearBeforeFill == true))
             {
                 dataTable.Clear();
             }
             this._commandCollection[0].CommandTimeout = 240;            
-            int returnValue = this.Adapter.Fill(dataTable);
+            int returnValue;
+            try
+            {
+                returnValue = this.Adapter.Fill(dataTable);
+            }
+            finally
+            {
+                this._commandCollection[0].CommandText = prevSql;
+            }
             return returnValue;
         }
         
