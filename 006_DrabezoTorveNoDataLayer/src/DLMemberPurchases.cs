@@ -29,7 +29,7 @@ namespace Drabezo.TorveNo.DataLayer
         private const string SelectPayIdsWithRevenueSql = @"-- One club gets its own statement (and cached plan) without the OR on @owner_id = 0, so it can seek on the
 -- club's own rows instead of scanning those of every club. All clubs: the original statement.
 IF @owner_id = 0
-SELECT STRING_AGG(CAST(pay_id AS nvarchar(10)), ',')
+SELECT STRING_AGG(CAST(pay_id AS nvarchar(max)), ',')
 FROM (SELECT DISTINCT pay_id
       FROM         Member.STMEMBERPOS
       WHERE   (CONVERT(date, created_on) BETWEEN @d1 AND @d2)
@@ -39,7 +39,7 @@ FROM (SELECT DISTINCT pay_id
       and pay_id is not null
       and pay_id <> 0) x;
 ELSE
-SELECT STRING_AGG(CAST(pay_id AS nvarchar(10)), ',')
+SELECT STRING_AGG(CAST(pay_id AS nvarchar(max)), ',')
 FROM (SELECT DISTINCT pay_id
       FROM         Member.STMEMBERPOS
       WHERE   (CONVERT(date, created_on) BETWEEN @d1 AND @d2)
