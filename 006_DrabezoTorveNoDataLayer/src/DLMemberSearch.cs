@@ -149,8 +149,13 @@ namespace Drabezo.TorveNo.DataLayer {
             }
             _commandCollection[0].CommandTimeout = 90;
 
-            int resCount = Adapter.Fill(dataTable);
-            _commandCollection[0].CommandText = originalCommandText;
+            int resCount;
+            try {
+                resCount = Adapter.Fill(dataTable);
+            }
+            finally {
+                _commandCollection[0].CommandText = originalCommandText;
+            }
             return resCount;
         }
 
@@ -183,6 +188,8 @@ namespace Drabezo.TorveNo.DataLayer {
                 if (long.TryParse(part.Trim(), out memberId))
                     memberIds.Add(memberId.ToString());
             }
+            if (memberIds.Count == 0)
+                memberIds.Add("NULL");
             _commandCollection[0].CommandText = newCommandText + " WHERE MEMBER_ID IN (" + string.Join(",", memberIds) + ") ";
             if ((this.ClearBeforeFill == true)) {
                 dataTable.Clear();
@@ -195,6 +202,7 @@ namespace Drabezo.TorveNo.DataLayer {
 
         public virtual int FillMemberIdByParms(string aWhereClauseSql, ref DLMember.STMEMBERSEARCHDataTable dataTable) {
             Adapter.SelectCommand = this.CommandCollection[0];
+            string oldCommandText = _commandCollection[0].CommandText;
             string aReplaceSql = "SELECT MEMBER_ID, MOBILE_NBR, EMAIL_ADDRESS FROM MEMBER.STMEMBER ";
 
             _commandCollection[0].CommandText = aReplaceSql + aWhereClauseSql;
@@ -202,7 +210,12 @@ namespace Drabezo.TorveNo.DataLayer {
                 dataTable.Clear();
             }
             _commandCollection[0].CommandTimeout = 90;
-            return this.Adapter.Fill(dataTable);
+            try {
+                return this.Adapter.Fill(dataTable);
+            }
+            finally {
+                _commandCollection[0].CommandText = oldCommandText;
+            }
         }
 
         /// <summary>
@@ -235,60 +248,67 @@ namespace Drabezo.TorveNo.DataLayer {
             }
         }
 
+        private void SetParameter(SqlParameter aParameter) {
+            SqlParameterCollection parameters = this.CommandCollection[0].Parameters;
+            if (parameters.Contains(aParameter.ParameterName))
+                parameters.RemoveAt(aParameter.ParameterName);
+            parameters.Add(aParameter);
+        }
+
         public void AddCreditParameter(Decimal aCredit) {
-            this.CommandCollection[0].Parameters.Add(new SqlParameter("@credit", System.Data.SqlDbType.Money, 16, System.Data.ParameterDirection.Input, 8, 8, "credit", System.Data.DataRowVersion.Current, false, aCredit, "", "", ""));
+            SetParameter(new SqlParameter("@credit", System.Data.SqlDbType.Money, 16, System.Data.ParameterDirection.Input, 8, 8, "credit", System.Data.DataRowVersion.Current, false, aCredit, "", "", ""));
 		}
 
 		public void AddRemainderParameter(Decimal aRemainder) {
-            this.CommandCollection[0].Parameters.Add(new SqlParameter("@remainder", System.Data.SqlDbType.Money, 16, System.Data.ParameterDirection.Input, 8, 8, "remainder", System.Data.DataRowVersion.Current, false, aRemainder, "", "", ""));
+            SetParameter(new SqlParameter("@remainder", System.Data.SqlDbType.Money, 16, System.Data.ParameterDirection.Input, 8, 8, "remainder", System.Data.DataRowVersion.Current, false, aRemainder, "", "", ""));
 		}
         
 		public void AddLastVisitParameter(DateTime aLastVisit) {
-            this.CommandCollection[0].Parameters.Add(new SqlParameter("@last_visit", System.Data.SqlDbType.DateTime, 8, System.Data.ParameterDirection.Input, 0, 0, "last_visit", System.Data.DataRowVersion.Current, false, aLastVisit, "", "", ""));
+            SetParameter(new SqlParameter("@last_visit", System.Data.SqlDbType.DateTime, 8, System.Data.ParameterDirection.Input, 0, 0, "last_visit", System.Data.DataRowVersion.Current, false, aLastVisit, "", "", ""));
         }
         
 		public void AddLastVisitParameter2(DateTime aLastVisit) {
-            this.CommandCollection[0].Parameters.Add(new SqlParameter("@last_visit2", System.Data.SqlDbType.DateTime, 8, System.Data.ParameterDirection.Input, 0, 0, "last_visit2", System.Data.DataRowVersion.Current, false, aLastVisit, "", "", ""));
+            SetParameter(new SqlParameter("@last_visit2", System.Data.SqlDbType.DateTime, 8, System.Data.ParameterDirection.Input, 0, 0, "last_visit2", System.Data.DataRowVersion.Current, false, aLastVisit, "", "", ""));
         }
 
 		public void AddCreatedOnParameter(DateTime aCreatedOn) {
-            this.CommandCollection[0].Parameters.Add(new SqlParameter("@created_on", System.Data.SqlDbType.DateTime, 8, System.Data.ParameterDirection.Input, 0, 0, "created_on", System.Data.DataRowVersion.Current, false, aCreatedOn, "", "", ""));
+            SetParameter(new SqlParameter("@created_on", System.Data.SqlDbType.DateTime, 8, System.Data.ParameterDirection.Input, 0, 0, "created_on", System.Data.DataRowVersion.Current, false, aCreatedOn, "", "", ""));
         }
         
 		public void AddCreatedOnParameter2(DateTime aCreatedOn) {
-            this.CommandCollection[0].Parameters.Add(new SqlParameter("@created_on2", System.Data.SqlDbType.DateTime, 8, System.Data.ParameterDirection.Input, 0, 0, "created_on2", System.Data.DataRowVersion.Current, false, aCreatedOn, "", "", ""));
+            SetParameter(new SqlParameter("@created_on2", System.Data.SqlDbType.DateTime, 8, System.Data.ParameterDirection.Input, 0, 0, "created_on2", System.Data.DataRowVersion.Current, false, aCreatedOn, "", "", ""));
         }
         
 		public void AddDayOfBirthParameter(DateTime aDayOfBirth) {
-            this.CommandCollection[0].Parameters.Add(new SqlParameter("@birthday", System.Data.SqlDbType.DateTime, 8, System.Data.ParameterDirection.Input, 0, 0, "birthday", System.Data.DataRowVersion.Current, false, aDayOfBirth, "", "", ""));
+            SetParameter(new SqlParameter("@birthday", System.Data.SqlDbType.DateTime, 8, System.Data.ParameterDirection.Input, 0, 0, "birthday", System.Data.DataRowVersion.Current, false, aDayOfBirth, "", "", ""));
         }
         
 		public void AddDayOfBirthParameter2(DateTime aDayOfBirth) {
-            this.CommandCollection[0].Parameters.Add(new SqlParameter("@birthday2", System.Data.SqlDbType.DateTime, 8, System.Data.ParameterDirection.Input, 0, 0, "birthday2", System.Data.DataRowVersion.Current, false, aDayOfBirth, "", "", ""));
+            SetParameter(new SqlParameter("@birthday2", System.Data.SqlDbType.DateTime, 8, System.Data.ParameterDirection.Input, 0, 0, "birthday2", System.Data.DataRowVersion.Current, false, aDayOfBirth, "", "", ""));
         }
 
         public void AddSubStartDateParameters(DateTime aSubStart1, DateTime aSubStart2) {
-            this.CommandCollection[0].Parameters.Add(new SqlParameter("@sub_start1", System.Data.SqlDbType.DateTime, 8, System.Data.ParameterDirection.Input, 0, 0, "sub_start1", System.Data.DataRowVersion.Current, false, aSubStart1.Date, "", "", ""));
-            this.CommandCollection[0].Parameters.Add(new SqlParameter("@sub_start2", System.Data.SqlDbType.DateTime, 8, System.Data.ParameterDirection.Input, 0, 0, "sub_start2", System.Data.DataRowVersion.Current, false, aSubStart2.Date, "", "", ""));
+            SetParameter(new SqlParameter("@sub_start1", System.Data.SqlDbType.DateTime, 8, System.Data.ParameterDirection.Input, 0, 0, "sub_start1", System.Data.DataRowVersion.Current, false, aSubStart1.Date, "", "", ""));
+            SetParameter(new SqlParameter("@sub_start2", System.Data.SqlDbType.DateTime, 8, System.Data.ParameterDirection.Input, 0, 0, "sub_start2", System.Data.DataRowVersion.Current, false, aSubStart2.Date, "", "", ""));
         }
         public void AddSubEndDateParameters(DateTime aSubEnd1, DateTime aSubEnd2) {
-            this.CommandCollection[0].Parameters.Add(new SqlParameter("@sub_end1", System.Data.SqlDbType.DateTime, 8, System.Data.ParameterDirection.Input, 0, 0, "sub_end1", System.Data.DataRowVersion.Current, false, aSubEnd1.Date, "", "", ""));
-            this.CommandCollection[0].Parameters.Add(new SqlParameter("@sub_end2", System.Data.SqlDbType.DateTime, 8, System.Data.ParameterDirection.Input, 0, 0, "sub_end2", System.Data.DataRowVersion.Current, false, aSubEnd2.Date, "", "", ""));
+            SetParameter(new SqlParameter("@sub_end1", System.Data.SqlDbType.DateTime, 8, System.Data.ParameterDirection.Input, 0, 0, "sub_end1", System.Data.DataRowVersion.Current, false, aSubEnd1.Date, "", "", ""));
+            SetParameter(new SqlParameter("@sub_end2", System.Data.SqlDbType.DateTime, 8, System.Data.ParameterDirection.Input, 0, 0, "sub_end2", System.Data.DataRowVersion.Current, false, aSubEnd2.Date, "", "", ""));
         }
 
         public void AddNotCheckinParameter(DateTime aDate) {
-            this.CommandCollection[0].Parameters.Add(new SqlParameter("@notcheckin", System.Data.SqlDbType.DateTime, 8, System.Data.ParameterDirection.Input, 0, 0, "notcheckin", System.Data.DataRowVersion.Current, false, aDate, "", "", ""));
+            SetParameter(new SqlParameter("@notcheckin", System.Data.SqlDbType.DateTime, 8, System.Data.ParameterDirection.Input, 0, 0, "notcheckin", System.Data.DataRowVersion.Current, false, aDate, "", "", ""));
         }
         public void AddNotCheckinParameter2(DateTime aDate) {
-            this.CommandCollection[0].Parameters.Add(new SqlParameter("@notcheckin2", System.Data.SqlDbType.DateTime, 8, System.Data.ParameterDirection.Input, 0, 0, "notcheckin2", System.Data.DataRowVersion.Current, false, aDate, "", "", ""));
+            SetParameter(new SqlParameter("@notcheckin2", System.Data.SqlDbType.DateTime, 8, System.Data.ParameterDirection.Input, 0, 0, "notcheckin2", System.Data.DataRowVersion.Current, false, aDate, "", "", ""));
         }
 
         public void AddJoinerMonthParameter(DateTime aDate) {
-            this.CommandCollection[0].Parameters.Add(new SqlParameter("@joinermonth", System.Data.SqlDbType.DateTime, 8, System.Data.ParameterDirection.Input, 0, 0, "joinermonth", System.Data.DataRowVersion.Current, false, aDate, "", "", ""));
+            SetParameter(new SqlParameter("@joinermonth", System.Data.SqlDbType.DateTime, 8, System.Data.ParameterDirection.Input, 0, 0, "joinermonth", System.Data.DataRowVersion.Current, false, aDate, "", "", ""));
         }
 
         public void AddLeaverMonthParameter(DateTime aDate) {
-            this.CommandCollection[0].Parameters.Add(new SqlParameter("@leavermonth", System.Data.SqlDbType.DateTime, 8, System.Data.ParameterDirection.Input, 0, 0, "leavermonth", System.Data.DataRowVersion.Current, false, aDate, "", "", ""));
+            SetParameter(new SqlParameter("@leavermonth", System.Data.SqlDbType.DateTime, 8, System.Data.ParameterDirection.Input, 0, 0, "leavermonth", System.Data.DataRowVersion.Current, false, aDate, "", "", ""));
         }
     }
 }
