@@ -19,6 +19,8 @@ namespace Drabezo.TorveNo.DataLayer {
 
         private string mConnectionString;
 
+        private string mBaseSelectSql;
+
         private  SqlDataAdapter _adapter {
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			get {
@@ -122,11 +124,12 @@ namespace Drabezo.TorveNo.DataLayer {
 "Member.STMEMBERSET.sale_id, Member.STMEMBERSET.set_price_id, Planner.STSETPRICE.description AS set_price_description " +
 "FROM Member.STMEMBERSET INNER JOIN Planner.STCALENDAR ON Member.STMEMBERSET.cal_id = Planner.STCALENDAR.cal_id LEFT JOIN Member.STMEMBER ON Member.STMEMBERSET.member_id = Member.STMEMBER.member_id LEFT JOIN Planner.STSETPRICE ON Member.STMEMBERSET.set_price_id = Planner.STSETPRICE.set_price_id ";
 			this._commandCollection[0].CommandType = System.Data.CommandType.Text;
+			mBaseSelectSql = this._commandCollection[0].CommandText;
 		}
 
 		public virtual int FillByParms(string aWhereClauseSql, string aWhereClauseWaitListSql, DLMember.STMEMBERSETDataTable dataTable) {
 			Adapter.SelectCommand = this.CommandCollection[0];
-			this._commandCollection[0].CommandText = this._commandCollection[0].CommandText + aWhereClauseSql;
+			this._commandCollection[0].CommandText = mBaseSelectSql + aWhereClauseSql;
 			if (!String.IsNullOrEmpty(aWhereClauseWaitListSql))
             {
 				this._commandCollection[0].CommandText = this._commandCollection[0].CommandText + 
@@ -169,6 +172,12 @@ namespace Drabezo.TorveNo.DataLayer {
         }
 
         public void AddDateParameters(DateTime aStart, DateTime aStop) {
+            if (this.CommandCollection[0].Parameters.Contains("@start")) {
+                this.CommandCollection[0].Parameters.RemoveAt("@start");
+            }
+            if (this.CommandCollection[0].Parameters.Contains("@stop")) {
+                this.CommandCollection[0].Parameters.RemoveAt("@stop");
+            }
             this.CommandCollection[0].Parameters.Add(new SqlParameter("@start", System.Data.SqlDbType.DateTime, 8, System.Data.ParameterDirection.Input, 0, 0, "start", System.Data.DataRowVersion.Current, false, aStart.Date, "", "", ""));
             this.CommandCollection[0].Parameters.Add(new SqlParameter("@stop", System.Data.SqlDbType.DateTime, 8, System.Data.ParameterDirection.Input, 0, 0, "stop", System.Data.DataRowVersion.Current, false, aStop.Date, "", "", ""));
 		}
