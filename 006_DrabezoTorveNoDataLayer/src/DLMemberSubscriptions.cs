@@ -112,9 +112,9 @@ namespace Drabezo.TorveNo.DataLayer
         private const string UpdateDeletedSql = "UPDATE Member.STMEMBERPAY\r\nset deleted = @deleted\r\nwhere pay_sequence = @id";
         /// <summary>
         /// Re-assigns the owner only on the member's rows that end after the current club time.
-        /// Rows with a NULL sub_end are not matched. Soft-deleted rows are not filtered out.
+        /// Rows with a NULL sub_end are open-ended and are matched too. Soft-deleted rows are not filtered out.
         /// </summary>
-        private const string UpdateOwneractivefutureSql = "-- dbo.datenow() instead of GETDATE(): Azure SQL runs in UTC, the data is club time. Once instead of per row.\r\nDECLARE @clubnow datetime = dbo.datenow();\r\nUPDATE member.stmemberpay\r\nset owner_id = @owner_id\r\nwhere member_id = @member_id \r\nand sub_end > @clubnow";
+        private const string UpdateOwneractivefutureSql = "-- dbo.datenow() instead of GETDATE(): Azure SQL runs in UTC, the data is club time. Once instead of per row.\r\nDECLARE @clubnow datetime = dbo.datenow();\r\nUPDATE member.stmemberpay\r\nset owner_id = @owner_id\r\nwhere member_id = @member_id \r\nand (sub_end is null or sub_end > @clubnow)";
         private const string UpdateRefSql = "UPDATE Member.STMEMBERPAY\r\nSET pay_ref= @pay_ref, last_modified_on = @last_modified_on\r\nWHERE (pay_sequence = @pay_sequence) ";
         private const string UpdateSubIdSql = "UPDATE member.stmemberpay set sub_id = @new_sub_id where pay_sequence = @pay_sequence ";
         private const string UpdateVisitsLeftSql = "UPDATE Member.STMEMBERPAY\r\nSET max_visits_left = @max_visits_left , last_modified_on = @last_modified_on\r\nWHERE (pay_sequence = @pay_sequence) ";
