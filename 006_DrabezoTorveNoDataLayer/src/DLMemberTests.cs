@@ -48,10 +48,10 @@ namespace Drabezo.TorveNo.DataLayer {
         }
 
         /// <summary>
-        /// The weight is taken from the test with the highest test_id. If that row's weight is
-        /// NULL, null is returned even when older tests hold a weight.
+        /// The weight is taken from the test with the highest test_id that has a weight recorded.
+        /// Null is returned only when no test of the member holds a weight.
         /// </summary>
-        private const string SelectLastKnownWeightSql = @"select top 1 weight from member.stmembertest where member_id = @member_id order by test_id desc";
+        private const string SelectLastKnownWeightSql = @"select top 1 weight from member.stmembertest where member_id = @member_id and weight is not null order by test_id desc";
 
         public static decimal? SelectLastKnownWeight(SqlConnection aConnection
             , int member_id
