@@ -36,6 +36,8 @@ namespace Drabezo.TorveNo.DataLayer
 		
 		private readonly string mCreditString;
 		
+		private string mBaseCommandText;
+		
 		[DebuggerNonUserCode()]
 		public DLPosSearch(SqlConnection aConnection, string aCreditString) : 
 				base()
@@ -113,6 +115,7 @@ namespace Drabezo.TorveNo.DataLayer
 						"ay_sequence, invoice_id, amount1, amount2, vat2, coupon_id, bill_id FROM Member" +
 						".STMEMBERPOS ";
 			this._commandCollection[0].CommandType = System.Data.CommandType.Text;
+			this.mBaseCommandText = this._commandCollection[0].CommandText;
 		}
 
         public bool IncludeOrderedOn { get; set; }
@@ -150,7 +153,7 @@ namespace Drabezo.TorveNo.DataLayer
         public virtual int FillByParms(string aWhereClauseSqlPOS, string aWhereClauseSqlCredit, string aWhereClauseSqlMoney, DLMember.STMEMBERPOSDataTable dataTable, string cash_pay_id = "null")
         {
             this.Adapter.SelectCommand = this.CommandCollection[0];
-            this._commandCollection[0].CommandText = this._commandCollection[0].CommandText.Replace(" FROM Member.STMEMBERPOS ", OrderedOn("ordered_on") + " FROM Member.STMEMBERPOS ") + aWhereClauseSqlPOS;
+            this._commandCollection[0].CommandText = this.mBaseCommandText.Replace(" FROM Member.STMEMBERPOS ", OrderedOn("ordered_on") + " FROM Member.STMEMBERPOS ") + aWhereClauseSqlPOS;
 
             if (!(string.IsNullOrEmpty(aWhereClauseSqlCredit)))
             {
@@ -180,7 +183,7 @@ namespace Drabezo.TorveNo.DataLayer
 		public virtual int FillByParms(string aWhereClauseSqlPOS, string aWhereClauseSqlCredit, string aWhereClauseSqlMoney, DLMember dataset)
 		{
 			this.Adapter.SelectCommand = this.CommandCollection[0];
-			this._commandCollection[0].CommandText = this._commandCollection[0].CommandText + aWhereClauseSqlPOS;
+			this._commandCollection[0].CommandText = this.mBaseCommandText + aWhereClauseSqlPOS;
             if (!(string.IsNullOrEmpty(aWhereClauseSqlCredit)))
             {
                 this._commandCollection[0].CommandText = this._commandCollection[0].CommandText + " UNION ALL " + "SELECT credit_sequence_id, member_id, amount, created_on, -1 as credit_sequence" +
