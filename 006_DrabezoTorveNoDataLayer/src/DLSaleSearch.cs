@@ -106,7 +106,7 @@ namespace Drabezo.TorveNo.DataLayer
 		public virtual int FillByParms(string aWhereClauseSql, DLSales.STSALEDataTable dataTable)
 		{
 			this.Adapter.SelectCommand = this.CommandCollection[0];
-			((SqlCommand)(this._commandCollection[0])).CommandText += aWhereClauseSql;
+			((SqlCommand)(this._commandCollection[0])).CommandText = "SELECT * FROM Sales.STSale " + aWhereClauseSql;
 			if ((this.ClearBeforeFill == true))
 			{
 				dataTable.Clear();
