@@ -113,7 +113,7 @@ namespace Drabezo.TorveNo.DataLayer
 		public virtual int FillByParms(string aWhereClauseSql, DLFitness.STSCHEMEDataTable dataTable, SqlParameter[] aParameters)
 		{
 			this.Adapter.SelectCommand = this.CommandCollection[0];
-			((SqlCommand)(this._commandCollection[0])).CommandText += aWhereClauseSql;
+			((SqlCommand)(this._commandCollection[0])).CommandText = "SELECT * FROM Fitness.STSCHEME " + aWhereClauseSql;
 			((SqlCommand)(this._commandCollection[0])).Parameters.Clear();
 			if ((aParameters != null))
 			{
