@@ -883,17 +883,16 @@ namespace Drabezo.TorveNo.Logon
                 int intH;
                 if (int.TryParse(lethernetRelayCheckInIp, out intH))
                     return Convert.ToInt32(lethernetRelayCheckInIp).ToString();
-                return "";
+                return lethernetRelayCheckInIp;
             }
             set
             {
                 int testValue = 0;
-                // The setter applies the same rule, so a dotted address is stored as an empty
-                // string.
+                // A dotted address is stored as given; null is stored as an empty string.
                 if (int.TryParse(value, out testValue))
                     WriteIoClientSetting("ethernet_relay_checkin_ip", value.ToString());
                 else
-                    WriteIoClientSetting("ethernet_relay_checkin_ip", "");
+                    WriteIoClientSetting("ethernet_relay_checkin_ip", value ?? "");
             }
         }
         public string EthernetRelayCheckInText
