@@ -566,9 +566,10 @@ namespace Drabezo.TorveNo.Logon.ViewModels
         }
         public string GenerateKey()
         {
-            //Create instance of DES for symmetric encryption of the data.
-            DESCryptoServiceProvider rcsp = (DESCryptoServiceProvider)DES.Create();
-            return Encoding.ASCII.GetString(rcsp.Key);
+            //Create random key bytes for symmetric encryption of the data.
+            byte[] key = new byte[32];
+            using (RandomNumberGenerator rng = RandomNumberGenerator.Create()) rng.GetBytes(key);
+            return Convert.ToBase64String(key);
         }
 
         private void InitializeBackgroundWorker()
@@ -627,7 +628,9 @@ namespace Drabezo.TorveNo.Logon.ViewModels
                 // check for updated settings
                 if (mReconnectAttempts < 2)
                 {
-
+                    string userId = txtuserid, pwd = this.TxtPwd, server = SelectedServerText, database = DatabaseText;
+                    System.Threading.Tasks.Task.Run(() =>
+                    {
                     try
                     {
 
@@ -648,10 +651,10 @@ namespace Drabezo.TorveNo.Logon.ViewModels
                             string json = JsonConvert.SerializeObject(new
                             {
                                 clubId= settings.ClubId,
-                                mobile = txtuserid,
-                                password = ClubUtilities.EncryptData(this.TxtPwd),
-                                server = SelectedServerText,
-                                database = DatabaseText,
+                                mobile = userId,
+                                password = ClubUtilities.EncryptData(pwd),
+                                server = server,
+                                database = database,
                                 token = System.Environment.MachineName
                             });
 
@@ -673,6 +676,11 @@ namespace Drabezo.TorveNo.Logon.ViewModels
                                     // pair that is partly empty keeps the current values.
                                     ServerCredentialModel serverCredentialModel = JsonConvert.DeserializeObject<ServerCredentialModel>(update);
 
+                                    MainWindow.Dispatcher.Invoke(new System.Action(() =>
+                                    {
+                                    // A connect made while the service was asked (the user or the
+                                    // timer) has already gone on; nothing is changed or retried.
+                                    if (MainWindow.ConnectedUser != null) return;
                                     if (serverCredentialModel.Password.Length> 0 & serverCredentialModel.UserName.Length > 0)
                                     {
                                         // Sets the backing field, so the user box is not notified
@@ -692,6 +700,7 @@ namespace Drabezo.TorveNo.Logon.ViewModels
 
                                     // retry the connection
                                     ConnectCommand.Execute(null);
+                                    }));
 
 
                                 }
@@ -702,6 +711,7 @@ namespace Drabezo.TorveNo.Logon.ViewModels
                     {
 
                     }
+                    });
                 }
                 else
                 {
