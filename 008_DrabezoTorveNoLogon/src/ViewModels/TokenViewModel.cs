@@ -167,7 +167,15 @@ namespace Drabezo.TorveNo.Logon.ViewModels
                         {
                             string content = reader.ReadToEnd();
                             AddDebugLog(content, "GetConnectCommandExecute");
-                            ResponseMessage lResponse = JsonConvert.DeserializeObject<ResponseMessage>(content);
+                            ResponseMessage lResponse = null;
+                            try
+                            {
+                                lResponse = JsonConvert.DeserializeObject<ResponseMessage>(content);
+                            }
+                            catch (JsonException jsonEx)
+                            {
+                                AddDebugLog(jsonEx, "GetConnectCommandExecute");
+                            }
                             mUIStart = lResponse != null ? lResponse.Message : string.Empty;
                             OnPropertyChanged("mUIStart");
                         }
