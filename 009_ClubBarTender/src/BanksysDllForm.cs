@@ -247,12 +247,11 @@ namespace ClubBarTender
 					if (ClubBarTender.My.MyProject.Forms.Main.mBanksysError.Length > 50)
                         ClubBarTender.My.MyProject.Forms.Main.mBanksysError = ClubBarTender.My.MyProject.Forms.Main.mBanksysError.Substring(0, 50);
 
-					// If this update throws, Close and OK are never re-enabled, so the error
-					// dialog is the only way out.
-					ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.UpdateTransaction(DateAndTime.Now, ClubBarTender.My.MyProject.Computer.Name, "", "", ClubBarTender.My.MyProject.Forms.Main.mBanksysError, -1, ClubBarTender.My.MyProject.Application.BanksysTerminal.identifier(), ClubBarTender.My.MyProject.Application.BanksysTerminal.model(), mTransid);
-
+					// Close and OK are enabled before the update, so they stay usable if it throws.
 					btnClose.Enabled = true;
 					btnOK.Enabled = true;
+
+					ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.UpdateTransaction(DateAndTime.Now, ClubBarTender.My.MyProject.Computer.Name, "", "", ClubBarTender.My.MyProject.Forms.Main.mBanksysError, -1, ClubBarTender.My.MyProject.Application.BanksysTerminal.identifier(), ClubBarTender.My.MyProject.Application.BanksysTerminal.model(), mTransid);
 				}
 				catch (Exception ex)
 				{
@@ -269,7 +268,17 @@ namespace ClubBarTender
                 ClubBarTender.My.MyProject.Forms.Main.mBanksysBrand = result.cardBrandName();
                 ClubBarTender.My.MyProject.Forms.Main.mBanksysCard = result.cardBrandIdentifier();
                 ClubBarTender.My.MyProject.Forms.Main.mBanksysError = "";
-				ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.UpdateTransaction(DateAndTime.Now, ClubBarTender.My.MyProject.Computer.Name, ClubBarTender.My.MyProject.Forms.Main.mBanksysBrand, ClubBarTender.My.MyProject.Forms.Main.mBanksysCard, "", 2, ClubBarTender.My.MyProject.Application.BanksysTerminal.identifier(), ClubBarTender.My.MyProject.Application.BanksysTerminal.model(), mTransid);
+				try
+				{
+					ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.UpdateTransaction(DateAndTime.Now, ClubBarTender.My.MyProject.Computer.Name, ClubBarTender.My.MyProject.Forms.Main.mBanksysBrand, ClubBarTender.My.MyProject.Forms.Main.mBanksysCard, "", 2, ClubBarTender.My.MyProject.Application.BanksysTerminal.identifier(), ClubBarTender.My.MyProject.Application.BanksysTerminal.model(), mTransid);
+				}
+				catch (Exception ex)
+				{
+					ProjectData.SetProjectError(ex);
+					Exception exmx = ex;
+					ShowStandardError(exmx);
+					ProjectData.ClearProjectError();
+				}
 				DialogResult = DialogResult.OK;
 				Close();
 			}
