@@ -460,6 +460,8 @@ namespace ClubBarTender
                 return;
             }
 
+            foreach (Control c in this.PanelMember.Controls.Cast<Control>().ToList())
+                c.Dispose();
             this.PanelMember.Controls.Clear();
             ConnectedUser.TableAdapters.MemberPayTableAdapter.FillByMemberIdWithRemainder(DlMember1.STMEMBERPAY, aMemberId);
             int i = 1;
