@@ -205,21 +205,21 @@ namespace ClubBarTender
                     Cursor.Clip = new Rectangle();
                     if (sender is PosTableButton)
                     {
-                        // This is a snap pass. Any edge value within 4 pixels of another table's
-                        // stored X, Y, Width or Height is set to that value. The moved table
+                        // This is a snap pass. Any edge value within 4 pixels of another table
+                        // button's Left, Top, Width or Height is set to that value. The moved table
                         // itself is skipped by Id.
                         foreach (var PosTableButton in mButtons)
                         {
                             if (PosTableButton.PosTable.Id != mMoveTableButton.PosTable.Id)
                             {
-                                if (PosTableButton.PosTable.X - mMoveTableButton.Left < 5 & PosTableButton.PosTable.X - mMoveTableButton.Left > -5)
-                                    mMoveTableButton.Left = PosTableButton.PosTable.X;
-                                if (PosTableButton.PosTable.Y - mMoveTableButton.Top < 5 & PosTableButton.PosTable.Y - mMoveTableButton.Top > -5)
-                                    mMoveTableButton.Top = PosTableButton.PosTable.Y;
-                                if (PosTableButton.PosTable.Width - mMoveTableButton.Width < 5 & PosTableButton.PosTable.Width - mMoveTableButton.Width > -5)
-                                    mMoveTableButton.Width = PosTableButton.PosTable.Width;
-                                if (PosTableButton.PosTable.Height - mMoveTableButton.Height < 5 & PosTableButton.PosTable.Height - mMoveTableButton.Height > -5)
-                                    mMoveTableButton.Height = PosTableButton.PosTable.Height;
+                                if (PosTableButton.Left - mMoveTableButton.Left < 5 & PosTableButton.Left - mMoveTableButton.Left > -5)
+                                    mMoveTableButton.Left = PosTableButton.Left;
+                                if (PosTableButton.Top - mMoveTableButton.Top < 5 & PosTableButton.Top - mMoveTableButton.Top > -5)
+                                    mMoveTableButton.Top = PosTableButton.Top;
+                                if (PosTableButton.Width - mMoveTableButton.Width < 5 & PosTableButton.Width - mMoveTableButton.Width > -5)
+                                    mMoveTableButton.Width = PosTableButton.Width;
+                                if (PosTableButton.Height - mMoveTableButton.Height < 5 & PosTableButton.Height - mMoveTableButton.Height > -5)
+                                    mMoveTableButton.Height = PosTableButton.Height;
                             }
                         }
 
@@ -430,6 +430,8 @@ namespace ClubBarTender
                 PanelTab1.Visible = true;
                 PanelTablesMembersGrid.Visible = false;
                 // Old buttons are removed from the panel before a new scrolling panel is built.
+                for (int i = PanelTab1.Controls.Count - 1; i >= 0; i--)
+                    PanelTab1.Controls[i].Dispose();
                 PanelTab1.Controls.Clear();
                 var locPanel = new Panel() { BackColor = Color.White, BorderStyle = BorderStyle.None, Dock = DockStyle.Fill };
                 PanelTab1.Controls.Add(locPanel);
@@ -598,7 +600,8 @@ namespace ClubBarTender
                 int itemId = Conversions.ToInteger(selectedRow.Cells[item_id.Name].Value);
                 var member = GetMemberCached(memberId);
                 // GetMemberCached can return null here when the member can't be loaded.
-                account_holder = member.FullName;
+                if (member != null)
+                    account_holder = member.FullName;
                 if (selectedRow.Cells[lblCreditsequenceno.Name].Value != DBNull.Value)
                     creditSequenceNo = (int?)selectedRow.Cells[lblCreditsequenceno.Name].Value;
                 decimal amount = Conversions.ToDecimal(selectedRow.Cells[lblamount.Name].Value);
@@ -634,12 +637,13 @@ namespace ClubBarTender
                         result = dialog.ShowDialog();
                         if (result == DialogResult.OK)
                             if (smart_token)
-                                ClubBarTender.My.MyProject.Forms.Main.UndoCredit(sequenceId, -1 * amount, member.MemberId);
+                                ClubBarTender.My.MyProject.Forms.Main.UndoCredit(sequenceId, -1 * amount, memberId);
                             else
                             {
-                                // Other member sales are logged in the member history before the
-                                // item is undone with credit sequence 0.
-                                ConnectedUser.TableAdapters.MemberHistoryTableAdapter.InsertLog(member.Id, CurrentEmployee.FullName, Translate("lblUndoBar"), message, "", ClubBarTender.My.MyProject.Application.Club.Id, DateAndTime.Now);
+                                // Other member sales are logged in the member history, when the
+                                // member is loaded, before the item is undone with credit sequence 0.
+                                if (member != null)
+                                    ConnectedUser.TableAdapters.MemberHistoryTableAdapter.InsertLog(member.Id, CurrentEmployee.FullName, Translate("lblUndoBar"), message, "", ClubBarTender.My.MyProject.Application.Club.Id, DateAndTime.Now);
                                 ClubBarTender.My.MyProject.Forms.Main.UndoItem(sequenceId, 0);
                             }
 
