@@ -162,10 +162,10 @@ namespace ClubBarTender
                     bool found = false;
                     foreach (DLMember.STMEMBERPOSRow BTRow in dt)
                     {
-                        // A row is merged into an existing line only if it has a pay_id and
-                        // matches both item_id and item_name. Rows without a pay_id always start a
+                        // A row is merged into an existing line only if both have a pay_id and
+                        // they match on item_id and item_name. Rows without a pay_id always start a
                         // new line with pay_id 0, and the printing loop skips those lines.
-                        if (BTRow.item_id == ltRow.item_id && !ltRow.Ispay_idNull() && Operators.CompareString(BTRow.item_name, ltRow.item_name, false) == 0)
+                        if (BTRow.item_id == ltRow.item_id && !ltRow.Ispay_idNull() && BTRow.pay_id > 0 && Operators.CompareString(BTRow.item_name, ltRow.item_name, false) == 0)
                         {
                             BTRow.amount = (decimal)(BTRow.amount + ltRow.amount);
                             BTRow.quantity = BTRow.quantity + ltRow.quantity;
