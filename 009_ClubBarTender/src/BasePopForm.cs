@@ -1409,7 +1409,7 @@ namespace ClubBarTender
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                var handler = new MouseEventHandler(btnCancel_Click);
+                var handler = new MouseEventHandler((s, ev) => btnCancel_Click(s, (EventArgs)ev));
                 var handler1 = new MouseEventHandler(btnCancel_Click);
                 if (_btnClose != null)
                 {
