@@ -126,11 +126,11 @@ namespace ClubBarTender
             // name, falling back to the full name when the first name is empty.
             if (lText.Contains("{1}"))
             {
-                lblTop.Text = string.Format(lText, lFirstName, aEmployee.EmployeeId.ToString());
+                lblTop.Text = string.Format(lText, lFirstName, aEmployee.EmployeeId.ToString(), string.Empty);
             }
             else
             {
-                lblTop.Text = string.Format(lText, lFirstName);
+                lblTop.Text = string.Format(lText, lFirstName, string.Empty, string.Empty);
             }
 
             lblBottom.Text = Translate("BTNEMPLOYEES");
@@ -171,7 +171,7 @@ namespace ClubBarTender
             else if (lText.Contains("{0}") & lText.Contains("{1}"))
                 lblTop.Text = string.Format(lText, loc_firstname, aMember.MemberId.ToString());
             else if (lText.Contains("{0}") & lText.Contains("{2}"))
-                lblTop.Text = string.Format(lText, loc_firstname, Math.Round(aMember.Credit, 2).ToString());
+                lblTop.Text = string.Format(lText, loc_firstname, string.Empty, Math.Round(aMember.Credit, 2).ToString());
             else if (lText.Contains("{0}"))
                 lblTop.Text = string.Format(lText, loc_firstname);
             else
@@ -288,6 +288,7 @@ namespace ClubBarTender
             if (mCheckInPoint is not null && mCheckInPoint.ShowPicture && aMember.HasImage)
             {
                 PictureMember.Image = aMember.Image;
+                PictureMember.Visible = true;
             }
             else
             {
@@ -328,7 +329,9 @@ namespace ClubBarTender
                 LabelImage.Visible = true;
             }
 
+            var lOldBackground = BackgroundImage;
             BackgroundImage = null;
+            lOldBackground?.Dispose();
 
             TimerClientCheckIn.Start();
         }
@@ -483,7 +486,11 @@ namespace ClubBarTender
                 {
                     var lImage = Image.FromFile(aFile);
                     if (lImage is not null)
+                    {
+                        var lOldImage = BackgroundImage;
                         BackgroundImage = lImage;
+                        lOldImage?.Dispose();
+                    }
                 }
             }
         }
