@@ -104,9 +104,9 @@ namespace ClubBarTender
 
             foreach (PosItemInfo info in mPosItem.Infos.Infos)
             {
-                // && binds tighter than |, so this reads as: step 0 shows all options, otherwise
+                // && binds tighter than ||, so this reads as: step 0 shows all options, otherwise
                 // only options with the step's prefix are shown.
-                if (aStep == 0 | aStep > 0 && info.InfoText.StartsWith(aStep + "."))
+                if (aStep == 0 || aStep > 0 && info.InfoText.StartsWith(aStep + "."))
                 {
                     btn = new Button();
                     if (info.ExtraAmount > 0)
