@@ -200,10 +200,13 @@ namespace ClubBarTender
                             discount.Value;
                         // Rebuilds the undiscounted price from the stored net amount and
                         // percentage. Example: amount 8.00 with 20% gives 100 * 8.00 / 80 = 10.00.
-                        // A percentage of exactly 100 would divide by zero, since the only check
-                        // is against 0.
-                        MyProject.Forms.Main.DataGridViewSale.Rows[rowIndex].Cells[MyProject.Forms.Main.before_discount.Name].Value =
-                            this.ConnectedUser.RoundMoney(100m * itemAmount / (100m - discount.Value));
+                        // A percentage of exactly 100 leaves nothing to rebuild from, so the
+                        // undiscounted price is not filled for it.
+                        if (discount.Value != 100m)
+                        {
+                            MyProject.Forms.Main.DataGridViewSale.Rows[rowIndex].Cells[MyProject.Forms.Main.before_discount.Name].Value =
+                                this.ConnectedUser.RoundMoney(100m * itemAmount / (100m - discount.Value));
+                        }
                     }
                 }
                 // The table is emptied only after every line has been copied into the sale grid.
@@ -292,8 +295,11 @@ namespace ClubBarTender
                                 discount2.Value;
                             // Same undiscounted-price rebuild as the table branch: amount / (1 -
                             // pct/100), rounded by RoundMoney.
-                            MyProject.Forms.Main.DataGridViewSale.Rows[rowIndex2].Cells[MyProject.Forms.Main.before_discount.Name].Value =
-                                this.ConnectedUser.RoundMoney(100m * itemAmount2 / (100m - discount2.Value));
+                            if (discount2.Value != 100m)
+                            {
+                                MyProject.Forms.Main.DataGridViewSale.Rows[rowIndex2].Cells[MyProject.Forms.Main.before_discount.Name].Value =
+                                    this.ConnectedUser.RoundMoney(100m * itemAmount2 / (100m - discount2.Value));
+                            }
                         }
                     }
                 }
@@ -374,8 +380,11 @@ namespace ClubBarTender
                                 discount3.Value;
                             // Same undiscounted-price rebuild as the table branch: amount / (1 -
                             // pct/100), rounded by RoundMoney.
-                            MyProject.Forms.Main.DataGridViewSale.Rows[rowIndex3].Cells[MyProject.Forms.Main.before_discount.Name].Value =
-                                this.ConnectedUser.RoundMoney(100m * itemAmount / (100m - discount3.Value));
+                            if (discount3.Value != 100m)
+                            {
+                                MyProject.Forms.Main.DataGridViewSale.Rows[rowIndex3].Cells[MyProject.Forms.Main.before_discount.Name].Value =
+                                    this.ConnectedUser.RoundMoney(100m * itemAmount / (100m - discount3.Value));
+                            }
                         }
                     }
                 }
