@@ -280,7 +280,7 @@ namespace ClubBarTender
                         foreach (var bdt1 in mPrintLines)
                         {
                             bdt = bdt1;
-                            if (bdt.QRCode && bdt.QRCodePosItem is object)
+                            if (bdt.QRCode && bdt.QRCodePosItem is object && mPrintMember != null)
                             {
                                 qrCodesFound = checked(qrCodesFound + 1);
                                 var mbrQRCode = mPrintMember.GetQrCode(CurrentEmployee.FullName, DateAndTime.Now.AddMinutes(durationMinutes), bdt.QRCodePosItem.Id);
@@ -556,17 +556,17 @@ namespace ClubBarTender
                 string lMessage = new string(System.Text.Encoding.ASCII.GetChars(lReceivePacket));
                 if (Operators.CompareString(lMessage, "EXIT", false) == 0)
                 {
-                    Close();
+                    Invoke(new Action(Close));
                 }
                 else if (Operators.CompareString(lMessage, "SHUTDOWN", false) == 0)
                 {
                     Diagnostics.Process.Start("Shutdown", "/s");
-                    Close();
+                    Invoke(new Action(Close));
                 }
                 else if (Operators.CompareString(lMessage, "RESTART", false) == 0)
                 {
                     Diagnostics.Process.Start("Shutdown", "/r");
-                    Close();
+                    Invoke(new Action(Close));
                 }
                 else if (lMessage.StartsWith("MESSAGE"))
                 {
@@ -585,6 +585,9 @@ namespace ClubBarTender
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
+                AddDebugLog(ex);
+                if (!(ex is ObjectDisposedException) && !IsDisposed)
+                    NewInitialize();
                 ProjectData.ClearProjectError();
             }
         }
