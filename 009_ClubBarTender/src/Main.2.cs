@@ -374,7 +374,16 @@ namespace ClubBarTender
             // arrives on a watcher thread, so the trimmed text is passed to UpdateProg through
             // Invoke to run on the UI thread.
             Thread.Sleep(100);
-            string strFileText = System.IO.File.ReadAllText(e.FullPath);
+            string strFileText;
+            try
+            {
+                strFileText = System.IO.File.ReadAllText(e.FullPath);
+            }
+            catch (IOException ex)
+            {
+                AddDebugLog("mWatchfolder_Created: " + ex.Message, Color.Red);
+                return;
+            }
             AddDebugLog("mWatchfolder_Created " + strFileText);
             object[] arrArgs = new object[] { strFileText.Trim() };
             this.Invoke(new UpdateProgressDel(UpdateProg), arrArgs);
