@@ -35,5 +35,29 @@ namespace TorveNo.Tests
                 Assert.Null(DLCoupons.SelectPosItemId(lConnection, lSecond.coupon_id));
             }
         }
+
+        [Fact]
+        public void MemberMovedToAnotherClub_TakesItsOpenEndedSubscriptionAlong()
+        {
+            using (var lConnection = new SqlConnection(mDatabase.ConnectionString))
+            {
+                lConnection.Open();
+                // One subscription that ended last month, one without an end date.
+                using (var lCommand = new SqlCommand("INSERT INTO Member.STMEMBERPAY (member_id, sub_begin, sub_end, owner_id) VALUES (9101, @b, @e, 1); " +
+                    "INSERT INTO Member.STMEMBERPAY (member_id, sub_begin, sub_end, owner_id) VALUES (9101, @b, NULL, 1)", lConnection))
+                {
+                    lCommand.Parameters.AddWithValue("@b", DateTime.Today.AddYears(-1));
+                    lCommand.Parameters.AddWithValue("@e", DateTime.Today.AddMonths(-1));
+                    lCommand.ExecuteNonQuery();
+                }
+
+                DLMemberSubscriptions.UpdateOwneractivefuture(lConnection, 2, 9101);
+
+                using (var lCommand = new SqlCommand("SELECT owner_id FROM Member.STMEMBERPAY WHERE member_id = 9101 AND sub_end IS NULL", lConnection))
+                    Assert.Equal(2, Convert.ToInt32(lCommand.ExecuteScalar()));
+                using (var lCommand = new SqlCommand("SELECT owner_id FROM Member.STMEMBERPAY WHERE member_id = 9101 AND sub_end IS NOT NULL", lConnection))
+                    Assert.Equal(1, Convert.ToInt32(lCommand.ExecuteScalar()));
+            }
+        }
     }
 }
