@@ -59,5 +59,34 @@ namespace TorveNo.Tests
                     Assert.Equal(1, Convert.ToInt32(lCommand.ExecuteScalar()));
             }
         }
+
+        [Fact]
+        public void ClubServerOutboxFill_LeavesRowsTheMailerClaimed_AndTakesStaleClaims()
+        {
+            using (var lConnection = new SqlConnection(mDatabase.ConnectionString))
+            {
+                lConnection.Open();
+                // The rows are rolled back afterwards, so the outbox ids of the other tests stay as they were.
+                using (var lCommand = new SqlCommand("BEGIN TRANSACTION", lConnection))
+                    lCommand.ExecuteNonQuery();
+                try
+                {
+                    DateTime lNow = DateTime.Now;
+                    // One row claimed by the mailer's pass a minute ago, one whose claim is an hour old.
+                    DLOutbox.Insert(lConnection, null, "Claimed", "now", "claimed.now@outbox.example.org", lNow, string.Empty, "tests", false, 0, string.Empty, 1, sending: lNow.AddMinutes(-1));
+                    DLOutbox.Insert(lConnection, null, "Claimed", "stale", "claimed.stale@outbox.example.org", lNow, string.Empty, "tests", false, 0, string.Empty, 1, sending: lNow.AddHours(-1));
+
+                    var lTable = new DLPlanner().STOUTBOX;
+                    DLOutbox.FillByTop100ClubServer(lConnection, lTable, "@outbox.example.org", "@outbox.example.org", lNow);
+
+                    Assert.Equal("claimed.stale@outbox.example.org", Assert.Single(lTable).recipient_address);
+                }
+                finally
+                {
+                    using (var lCommand = new SqlCommand("ROLLBACK TRANSACTION", lConnection))
+                        lCommand.ExecuteNonQuery();
+                }
+            }
+        }
     }
 }
