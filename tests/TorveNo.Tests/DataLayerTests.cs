@@ -88,5 +88,22 @@ namespace TorveNo.Tests
                 }
             }
         }
+
+        [Fact]
+        public void LastRating_OfAClassWithoutCoach_IsFound()
+        {
+            using (var lConnection = new SqlConnection(mDatabase.ConnectionString))
+            {
+                lConnection.Open();
+                DateTime lRatedOn = DateTime.Today.AddDays(-2).AddHours(10);
+                using (var lCommand = new SqlCommand("INSERT INTO Planner.STSETRATING (member_id, set_id, emp_id, rating, activity_date, owner_id) VALUES (9102, 'NOCOACHCLASS', NULL, 4, @d, 1)", lConnection))
+                {
+                    lCommand.Parameters.AddWithValue("@d", lRatedOn);
+                    lCommand.ExecuteNonQuery();
+                }
+
+                Assert.Equal(lRatedOn, DLActivityRatings.SelectLastRating(lConnection, 9102, "NOCOACHCLASS", null));
+            }
+        }
     }
 }
