@@ -319,6 +319,10 @@ namespace Drabezo.TorveNo.BusinessLayer
 
             if (aNewSequenceNo > 0)
             {
+                if (aNewSequenceNo == aSequenceNo)
+                {
+                    return true;
+                }
                 using (var adapter = this.TableAdapters.SchemeExerciseTableAdapter)
                 {
                     row2.sequence_no = -1 * aNewSequenceNo;
