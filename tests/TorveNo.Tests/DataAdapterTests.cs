@@ -180,5 +180,25 @@ namespace TorveNo.Tests
             Assert.Equal("Day core", Assert.Single(new MemberScheme(mUser, lFirst).MemberProgramDays).Description);
             Assert.Equal("Day back", Assert.Single(new MemberScheme(mUser, lSecond).MemberProgramDays).Description);
         }
+
+        [Fact]
+        public void SchemeExercise_MovedToItsOwnPlace_StaysWhereItWas()
+        {
+            var lPress = new Exercise(mUser) { Description = "Bench press" };
+            lPress.Update();
+            var lRow = new Exercise(mUser) { Description = "Cable row" };
+            lRow.Update();
+            Scheme lScheme = NewSchemeWithDay("Chest and back", "Day chest");
+            var lExercises = new SchemeExercises(mUser, lScheme.Id);
+            lExercises.AddExercise(lPress.Id, 1);
+            lExercises.AddExercise(lRow.Id, 1);
+            lExercises.Update();
+
+            // The coach drops the second exercise back on its own place.
+            Assert.True(new Scheme(mUser, lScheme.Id).MoveExercise(2, 1, 2));
+
+            Assert.Equal(new[] { (1, lPress.Id), (2, lRow.Id) },
+                new SchemeExercises(mUser, lScheme.Id).GetList.OrderBy(x => x.SequenceNo).Select(x => (x.SequenceNo, x.ExerciseId)));
+        }
     }
 }
