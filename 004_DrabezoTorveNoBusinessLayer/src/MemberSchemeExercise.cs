@@ -47,19 +47,20 @@ namespace Drabezo.TorveNo.BusinessLayer
 			ConnectedUser = aConnectedUser;
 			DLFitness.STMEMBERSCHEMEEXERCISEDataTable mT =
 				new DLFitness.STMEMBERSCHEMEEXERCISEDataTable();
-			// The new row is never added to the table, so it stays detached; IsNew relies on that,
+			// The new row is added to the table, so it stays Added until saved; IsNew relies on that,
 			// and the extra unit lookup skips the database for it.
 			mRow = mT.NewSTMEMBERSCHEMEEXERCISERow();
 			mRow.memberscheme_id = aMemberSchemeId;
 			mRow.exercise_id = aExerciseId;
 			mRow.exercise_sequence_no = aExerciseSequenceNo;
 			mRow.program_sequence_no = aProgramSequenceNo;
+			mT.Rows.Add(mRow);
 		}
 
 		/// <summary>
-		/// True only for rows that were built in memory and never attached to a table.
+		/// True only for rows that were built in memory and not yet saved.
 		/// </summary>
-		public bool IsNew => mRow.RowState == DataRowState.Detached;
+		public bool IsNew => mRow.RowState == DataRowState.Detached || mRow.RowState == DataRowState.Added;
 
 		public Exercise Exercise
 		{
@@ -1036,9 +1037,9 @@ namespace Drabezo.TorveNo.BusinessLayer
 			if (mExtraRepUnits != null) return;
 			mExtraRepUnits = new string[7];
 			mExtraWeightUnits = new string[7];
-			// A detached row has no database record yet, so sets 2..8 start with no units of their
+			// A detached or added row has no database record yet, so sets 2..8 start with no units of their
 			// own and fall back to the master units.
-			if (mRow.RowState == DataRowState.Detached) return; // not yet persisted
+			if (mRow.RowState == DataRowState.Detached || mRow.RowState == DataRowState.Added) return; // not yet persisted
 			using (var conn = ConnectedUser.GetConnection())
 			using (var cmd = new Microsoft.Data.SqlClient.SqlCommand(
 				@"SELECT rep_unit_2, rep_unit_3, rep_unit_4, rep_unit_5, rep_unit_6, rep_unit_7, rep_unit_8,
