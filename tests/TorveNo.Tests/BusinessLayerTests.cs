@@ -553,5 +553,20 @@ namespace TorveNo.Tests
 
             Assert.Equal("Gym 61 BV", lClub.CompanyProfile.Description);
         }
+
+        [Fact]
+        public void BilledAmountTrend_CountsAnOpenMembershipOnAPlanWithoutPayPeriod_AtItsAmount()
+        {
+            // A plan without a pay period (0) and one member on it since January, with no end date.
+            int lSubId = Convert.ToInt32(Scalar("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, is_member_active, pay_period_months) VALUES ('Open plan 9411', 1, '3', 40, 1, 1, 0); SELECT CAST(SCOPE_IDENTITY() AS int)"));
+            int lMember = AddMember("Olga", "Open", "olga9411@example.org");
+            Scalar("INSERT INTO Member.STMEMBERPAY (member_id, sub_id, owner_id, sub_type, sub_begin, amount) VALUES (@p0, @p1, 9411, 1, @p2, 40)", lMember, lSubId, new DateTime(2031, 1, 1));
+
+            // The subscriptions dashboard reads the average billed amount per month of the club.
+            DateTime lFrom = new DateTime(2031, 2, 1), lTo = new DateTime(2031, 3, 31);
+            MonthlyBilledAmountResult lBilled = new Trends(mUser, lFrom, lTo, 9411, false, true).GetMonthlyBilledAmountData(lFrom, lTo, 9411);
+
+            Assert.Equal(new[] { 40m, 40m }, lBilled.AvgAmounts);
+        }
     }
 }
