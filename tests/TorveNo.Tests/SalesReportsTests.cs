@@ -188,5 +188,21 @@ namespace TorveNo.Tests
             Assert.Empty(lShort.Finished);
             Assert.Equal(lDone, Assert.Single(new SaleDashboards(mUser, 9308, 30, 0).BindDashboardData(false, null).Finished).SaleId);
         }
+
+        [Fact]
+        public void RevenueReport_SplitsASaleWithoutPayMethodIntoExVatAndVat()
+        {
+            int lGroup = Insert("INSERT INTO Pos.STREVENUE (description, active, sequence_no, owner_id) VALUES ('Drinks 9311', 1, 1, 9311)");
+            Insert("INSERT INTO Member.STMEMBERPOS (owner_id, created_on, revenue, amount, vat, revenue_id, item_name, quantity) VALUES (9311, @p0, 1, 121, 21, @p1, 'Water 9311', 1)",
+                new DateTime(2031, 8, 5, 10, 0, 0), lGroup);
+
+            // RevenueReportViewModel with VAT on, which adds the ex-VAT column.
+            var lReport = new RevenueReport(mUser, new DateTime(2031, 8, 1), new DateTime(2031, 8, 31), "9311", true, false, false, false, false, false, "1", true);
+            DataTable lTable = lReport.GetClubRevenueReportTotal;
+
+            // The payments listing has one plain line for the sales without a pay method.
+            DataRow lLine = lTable.Rows.Cast<DataRow>().Single(r => (string)r["revenue_id"] == "0" && (r["FontStyle"] as string) == "" && Convert.ToDecimal(r["total"]) == 121m);
+            Assert.Equal(100m, Convert.ToDecimal(lLine[RevenueReport.ExVatColumn]));
+        }
     }
 }
