@@ -204,5 +204,18 @@ namespace TorveNo.Tests
             DataRow lLine = lTable.Rows.Cast<DataRow>().Single(r => (string)r["revenue_id"] == "0" && (r["FontStyle"] as string) == "" && Convert.ToDecimal(r["total"]) == 121m);
             Assert.Equal(100m, Convert.ToDecimal(lLine[RevenueReport.ExVatColumn]));
         }
+
+        [Fact]
+        public void ClubSetting_IsSavedForThatClubOnly()
+        {
+            // The member settings window saves a setting for the club it shows.
+            mUser.Parameters.Save("setting_9312", "1", 9312, "Tester");
+
+            Assert.Equal("1", mUser.Parameters.GetParameterValue("setting_9312", 9312));
+            Assert.Equal("", new Parameters(mUser).GetParameterValue("setting_9312", 9313));
+            using (SqlConnection lConnection = mUser.GetConnection())
+            using (var lCommand = new SqlCommand("SELECT last_modified_by FROM General.STPARAMETER WHERE name = 'setting_9312' AND owner_id = 9312", lConnection))
+                Assert.Equal("Tester", lCommand.ExecuteScalar());
+        }
     }
 }
