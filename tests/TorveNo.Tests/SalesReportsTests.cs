@@ -217,5 +217,20 @@ namespace TorveNo.Tests
             using (var lCommand = new SqlCommand("SELECT last_modified_by FROM General.STPARAMETER WHERE name = 'setting_9312' AND owner_id = 9312", lConnection))
                 Assert.Equal("Tester", lCommand.ExecuteScalar());
         }
+
+        [Fact]
+        public void NewTable_KeepsItsStateAndLaterChanges()
+        {
+            // The tables layout adds an inactive table, saves it, moves it and saves again.
+            var lTable = new PosTable(mUser, "Table 9314", 1, 80, 80, 10, 10, false) { LayoutType = 0, Rotation = 0, Seats = 4 };
+            lTable.Update();
+            lTable.X = 200;
+            lTable.Update();
+
+            var lStored = new PosTable(mUser, lTable.Id);
+            Assert.Equal(200, lStored.X);
+            Assert.False(lStored.Active);
+            Assert.Equal(lStored.Guid, lTable.Guid);
+        }
     }
 }
