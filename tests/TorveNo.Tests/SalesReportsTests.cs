@@ -232,5 +232,34 @@ namespace TorveNo.Tests
             Assert.False(lStored.Active);
             Assert.Equal(lStored.Guid, lTable.Guid);
         }
+
+        [Fact]
+        public void FixedRoster_ChangedFromBeyondItsHorizon_LeavesNoWeekWithoutShift()
+        {
+            var lFactory = mUser.RosterPatternFactory;
+            var lPattern = new RosterPatternModel
+            {
+                EmployeeId = 9315, OwnerId = 1, Name = "Mondays 9315", StartDate = RosterPatternFactory.MondayOf(DateTime.Today), CycleWeeks = 1,
+                Blocks = { new RosterPatternBlockModel { Week = 1, Day = 1, StartMinutes = 540, EndMinutes = 720 } }
+            };
+            lFactory.Save(lPattern, lPattern.StartDate, "Tests");
+
+            // The shift gets longer from a day three weeks past the generated horizon; later the planner looks further ahead.
+            DateTime lHorizon = DateTime.Today.AddDays(RosterPatternFactory.HorizonWeeks * 7);
+            lPattern.Blocks[0].EndMinutes = 780;
+            lFactory.Save(lPattern, lHorizon.AddDays(21), "Tests");
+            lFactory.EnsureGenerated(new List<int> { 9315 }, lHorizon.AddDays(42));
+
+            var lDays = new List<DateTime>();
+            using (SqlConnection lConnection = mUser.GetConnection())
+            using (var lCommand = new SqlCommand("SELECT start_date FROM Employee.STSCHEDULE WHERE pattern_id = @p ORDER BY start_date", lConnection))
+            {
+                lCommand.Parameters.AddWithValue("@p", lPattern.Id);
+                using (SqlDataReader lReader = lCommand.ExecuteReader())
+                    while (lReader.Read()) lDays.Add(lReader.GetDateTime(0).Date);
+            }
+            Assert.True(lDays.Last() > lHorizon.AddDays(21));
+            Assert.Equal(Enumerable.Range(0, lDays.Count).Select(i => lDays[0].AddDays(7 * i)), lDays);
+        }
     }
 }
