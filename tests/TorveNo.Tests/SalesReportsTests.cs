@@ -261,5 +261,21 @@ namespace TorveNo.Tests
             Assert.True(lDays.Last() > lHorizon.AddDays(21));
             Assert.Equal(Enumerable.Range(0, lDays.Count).Select(i => lDays[0].AddDays(7 * i)), lDays);
         }
+
+        [Fact]
+        public void PriceSubsidy_OfACounterBookingWithoutQuantity_CancelsTheBookedSubsidy()
+        {
+            Insert("INSERT INTO General.STPARAMETER (name, value, owner_id, logging) VALUES ('subsidy_invoicing_enabled', '1', 9316, 0)");
+            // The snapshots the booking trigger keeps: a sale of 2 at 5, and its counter-booking without a quantity.
+            string lSql = "INSERT INTO Pos.STPRICESUBSIDYLINE (pos_sequence_id, unit_amount, quantity, amount, vat, source_pos_sequence_id, created_on) VALUES (@p0, 5, @p1, @p2, 6, @p3, @p4)";
+            Insert(lSql, 931601, 2, 10m, null, new DateTime(2031, 9, 1));
+            Insert(lSql, 931602, 0, -10m, 931601, new DateTime(2031, 9, 2));
+
+            List<PriceSubsidyInvoiceLine> lLines = new PriceSubsidies(mUser).InvoiceLinesForPosLine(931602, "Swim 9316", 9316);
+
+            Assert.Equal(2, lLines.Count);
+            Assert.Equal(10m, lLines[0].UnitPriceExVat * lLines[0].Quantity);
+            Assert.Equal(-10m, Math.Round(lLines[1].UnitPriceExVat * (1 + lLines[1].Vat / 100m) * lLines[1].Quantity, 2));
+        }
     }
 }
