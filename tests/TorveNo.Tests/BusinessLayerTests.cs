@@ -568,5 +568,23 @@ namespace TorveNo.Tests
 
             Assert.Equal(new[] { 40m, 40m }, lBilled.AvgAmounts);
         }
+
+        [Fact]
+        public void CreditNoteDraft_OfAnInvoiceWithASettledAdvance_StillCreditsTheInvoiceTotalWhenSavedAgain()
+        {
+            Scalar("INSERT INTO General.STDBPROFILE (owner, name, active) VALUES (71, 'Club 71', 1)");
+            int lRelationId = Convert.ToInt32(Scalar("INSERT INTO Pos.STINVOICERELATION (description, active, owner_id, invoice_type, creditnote_type) VALUES ('Dossier 71', 1, 0, 1, 1); SELECT CAST(SCOPE_IDENTITY() AS int)"));
+            // The credit note draft of invoice 710002 (121 incl. vat less a settled advance of 60.50): the advance line is credited back positive.
+            Scalar("INSERT INTO Pos.STINVOICE (invoice_id, customer, valid_from, valid_to, amount, remainder, vat, relation_id, invoice_type, owner_id, draft_ref, credit_for_invoice_id) VALUES (-710001, 'Lea Dams', '2031-03-01', '2031-03-01', -60.50, -60.50, -10.50, @p0, 1, 71, 1, 710002)", lRelationId);
+            Scalar("INSERT INTO Pos.STINVOICELINE (invoice_id, line_seq_no, description, quantity, unit_price, reduction_perc, vat, line_total) VALUES (-710001, 1, 'Personal training', 1, -100, 0, 21, -100)");
+            Scalar("INSERT INTO Pos.STINVOICELINE (invoice_id, line_seq_no, description, quantity, unit_price, reduction_perc, vat, line_total, advance_invoice_id) VALUES (-710001, 2, 'Advance', 1, 50, 0, 21, 50, 710001)");
+
+            var lDrafts = new InvoiceDrafts(mUser);
+            InvoiceDraftModel lDraft = lDrafts.Load(-710001);
+            lDraft.Note = "Credited in full";
+            lDrafts.Save(lDraft, null);
+
+            Assert.Equal(-60.50m, Convert.ToDecimal(Scalar("SELECT amount FROM Pos.STINVOICE WHERE invoice_id = -710001")));
+        }
     }
 }
