@@ -586,5 +586,17 @@ namespace TorveNo.Tests
 
             Assert.Equal(-60.50m, Convert.ToDecimal(Scalar("SELECT amount FROM Pos.STINVOICE WHERE invoice_id = -710001")));
         }
+
+        [Fact]
+        public void NewHtmlText_EditedAfterItsFirstSave_KeepsTheEdit()
+        {
+            var lText = new Html(mUser) { HtmlId = "welcome71", LanguageId = "nl", Description = "Welcome", HTML = "<p>Hallo</p>", OwnerId = 71 };
+            lText.Update("Eva");
+
+            lText.HTML = "<p>Welkom</p>";
+            lText.Update("Eva");
+
+            Assert.Equal("<p>Welkom</p>", Scalar("SELECT html FROM General.STHTML WHERE html_id = 'welcome71' AND lang_id = 'nl' AND owner_id = 71"));
+        }
     }
 }
