@@ -598,5 +598,15 @@ namespace TorveNo.Tests
 
             Assert.Equal("<p>Welkom</p>", Scalar("SELECT html FROM General.STHTML WHERE html_id = 'welcome71' AND lang_id = 'nl' AND owner_id = 71"));
         }
+
+        [Fact]
+        public void LoggedRequest_WithSecretsInArrays_KeepsThemOutOfTheLog()
+        {
+            string lLine = LogRedactor.SerializeForLog(new { user = "eva", passwords = new[] { "Hunter2x" }, notes = new[] { "first login", "password=Hunter3x" } });
+
+            Assert.DoesNotContain("Hunter2x", lLine);
+            Assert.DoesNotContain("Hunter3x", lLine);
+            Assert.Contains("first login", lLine);
+        }
     }
 }
