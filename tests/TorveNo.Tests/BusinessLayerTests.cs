@@ -608,5 +608,16 @@ namespace TorveNo.Tests
             Assert.DoesNotContain("Hunter3x", lLine);
             Assert.Contains("first login", lLine);
         }
+
+        [Fact]
+        public void PontoAccountAdded_ToAnOrganisation_ListsOnlyThatOrganisationsAccounts()
+        {
+            Scalar("INSERT INTO General.STPONTOACCOUNT (org_id, account_id, account_name, status, interface_type, owner_id) VALUES ('org-72b', 'acc-72b', 'Other club bank', 'new', 1, 72)");
+            var lAccounts = new Drabezo.TorveNo.BusinessLayer.Integrations.Ponto.PontoAccounts(mUser, "org-72a");
+
+            lAccounts.Add("Club bank", "org-72a", "acc-72a", "BE68539007547034", "", 1, 72, new DateTime(2032, 1, 1));
+
+            Assert.Equal(new[] { "acc-72a" }, lAccounts.Select(a => a.AccountId));
+        }
     }
 }
