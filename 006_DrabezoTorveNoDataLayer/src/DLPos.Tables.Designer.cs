@@ -15872,8 +15872,6 @@ namespace Drabezo.TorveNo.DataLayer {
             
             private global::System.Data.DataColumn columnauto_send;
             
-            private global::System.Data.DataColumn columnauto_codabox;
-            
             private global::System.Data.DataColumn columnowner_id;
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -15975,14 +15973,6 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public global::System.Data.DataColumn auto_codaboxColumn {
-                get {
-                    return this.columnauto_codabox;
-                }
-            }
-            
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public global::System.Data.DataColumn owner_idColumn {
                 get {
                     return this.columnowner_id;
@@ -16026,7 +16016,7 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public STINVOICESTATUSRow AddSTINVOICESTATUSRow(string status_name, int color, bool active, bool initial, int next_status_id, int readonly_days, bool auto_send, bool auto_codabox, int owner_id) {
+            public STINVOICESTATUSRow AddSTINVOICESTATUSRow(string status_name, int color, bool active, bool initial, int next_status_id, int readonly_days, bool auto_send, int owner_id) {
                 STINVOICESTATUSRow rowSTINVOICESTATUS = ((STINVOICESTATUSRow)(this.NewRow()));
                 object[] columnValuesArray = new object[] {
                         null,
@@ -16037,7 +16027,6 @@ namespace Drabezo.TorveNo.DataLayer {
                         next_status_id,
                         readonly_days,
                         auto_send,
-                        auto_codabox,
                         owner_id};
                 rowSTINVOICESTATUS.ItemArray = columnValuesArray;
                 this.Rows.Add(rowSTINVOICESTATUS);
@@ -16076,7 +16065,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 this.columnnext_status_id = base.Columns["next_status_id"];
                 this.columnreadonly_days = base.Columns["readonly_days"];
                 this.columnauto_send = base.Columns["auto_send"];
-                this.columnauto_codabox = base.Columns["auto_codabox"];
                 this.columnowner_id = base.Columns["owner_id"];
             }
             
@@ -16099,8 +16087,6 @@ namespace Drabezo.TorveNo.DataLayer {
                 base.Columns.Add(this.columnreadonly_days);
                 this.columnauto_send = new global::System.Data.DataColumn("auto_send", typeof(bool), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnauto_send);
-                this.columnauto_codabox = new global::System.Data.DataColumn("auto_codabox", typeof(bool), null, global::System.Data.MappingType.Element);
-                base.Columns.Add(this.columnauto_codabox);
                 this.columnowner_id = new global::System.Data.DataColumn("owner_id", typeof(int), null, global::System.Data.MappingType.Element);
                 base.Columns.Add(this.columnowner_id);
                 this.Constraints.Add(new global::System.Data.UniqueConstraint("Constraint1", new global::System.Data.DataColumn[] {
@@ -16313,22 +16299,6 @@ namespace Drabezo.TorveNo.DataLayer {
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool auto_codabox {
-                get {
-                    try {
-                        return ((bool)(this[this.tableSTINVOICESTATUS.auto_codaboxColumn]));
-                    }
-                    catch (global::System.InvalidCastException e) {
-                        throw new global::System.Data.StrongTypingException("The value for column \'auto_codabox\' in table \'STINVOICESTATUS\' is DBNull.", e);
-                    }
-                }
-                set {
-                    this[this.tableSTINVOICESTATUS.auto_codaboxColumn] = value;
-                }
-            }
-            
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public int owner_id {
                 get {
                     try {
@@ -16425,18 +16395,6 @@ namespace Drabezo.TorveNo.DataLayer {
             [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
             public void Setauto_sendNull() {
                 this[this.tableSTINVOICESTATUS.auto_sendColumn] = global::System.Convert.DBNull;
-            }
-            
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public bool Isauto_codaboxNull() {
-                return this.IsNull(this.tableSTINVOICESTATUS.auto_codaboxColumn);
-            }
-            
-            [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-            [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
-            public void Setauto_codaboxNull() {
-                this[this.tableSTINVOICESTATUS.auto_codaboxColumn] = global::System.Convert.DBNull;
             }
             
             [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

@@ -146,7 +146,6 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
             tableMapping.ColumnMappings.Add("next_status_id", "next_status_id");
             tableMapping.ColumnMappings.Add("readonly_days", "readonly_days");
             tableMapping.ColumnMappings.Add("auto_send", "auto_send");
-            tableMapping.ColumnMappings.Add("auto_codabox", "auto_codabox");
             tableMapping.ColumnMappings.Add("owner_id", "owner_id");
             this._adapter.TableMappings.Add(tableMapping);
             this._adapter.DeleteCommand = new SqlCommand();
@@ -156,7 +155,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
             this._adapter.DeleteCommand.Parameters.Add(new SqlParameter("@Original_status_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "status_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
             this._adapter.InsertCommand = new SqlCommand();
             this._adapter.InsertCommand.Connection = this.Connection;
-            this._adapter.InsertCommand.CommandText = "INSERT INTO [Pos].[STINVOICESTATUS] ([status_name], [color], [active], [initial], [next_status_id], [readonly_days], [auto_send], [auto_codabox], [owner_id]) VALUES (@status_name, @color, @active, @initial, @next_status_id, @readonly_days, @auto_send, @auto_codabox, @owner_id);\r\nSELECT [status_id], [status_name], [color], [active], [initial], [next_status_id], [readonly_days], [auto_send], [auto_codabox], [owner_id] FROM [Pos].[STINVOICESTATUS] WHERE ([status_id] = SCOPE_IDENTITY())";
+            this._adapter.InsertCommand.CommandText = "INSERT INTO [Pos].[STINVOICESTATUS] ([status_name], [color], [active], [initial], [next_status_id], [readonly_days], [auto_send], [owner_id]) VALUES (@status_name, @color, @active, @initial, @next_status_id, @readonly_days, @auto_send, @owner_id);\r\nSELECT [status_id], [status_name], [color], [active], [initial], [next_status_id], [readonly_days], [auto_send], [owner_id] FROM [Pos].[STINVOICESTATUS] WHERE ([status_id] = SCOPE_IDENTITY())";
             this._adapter.InsertCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@status_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "status_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@color", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "color", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -165,11 +164,10 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@next_status_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "next_status_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@readonly_days", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "readonly_days", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@auto_send", global::System.Data.SqlDbType.Bit, 0, global::System.Data.ParameterDirection.Input, 0, 0, "auto_send", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@auto_codabox", global::System.Data.SqlDbType.Bit, 0, global::System.Data.ParameterDirection.Input, 0, 0, "auto_codabox", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.InsertCommand.Parameters.Add(new SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand = new SqlCommand();
             this._adapter.UpdateCommand.Connection = this.Connection;
-            this._adapter.UpdateCommand.CommandText = "UPDATE [Pos].[STINVOICESTATUS] SET [status_name] = @status_name, [color] = @color, [active] = @active, [initial] = @initial, [next_status_id] = @next_status_id, [readonly_days] = @readonly_days, [auto_send] = @auto_send, [auto_codabox] = @auto_codabox, [owner_id] = @owner_id WHERE (([status_id] = @Original_status_id))";
+            this._adapter.UpdateCommand.CommandText = "UPDATE [Pos].[STINVOICESTATUS] SET [status_name] = @status_name, [color] = @color, [active] = @active, [initial] = @initial, [next_status_id] = @next_status_id, [readonly_days] = @readonly_days, [auto_send] = @auto_send, [owner_id] = @owner_id WHERE (([status_id] = @Original_status_id))";
             this._adapter.UpdateCommand.CommandType = global::System.Data.CommandType.Text;
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@status_name", global::System.Data.SqlDbType.NVarChar, 0, global::System.Data.ParameterDirection.Input, 0, 0, "status_name", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@color", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "color", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
@@ -178,7 +176,6 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@next_status_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "next_status_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@readonly_days", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "readonly_days", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@auto_send", global::System.Data.SqlDbType.Bit, 0, global::System.Data.ParameterDirection.Input, 0, 0, "auto_send", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
-            this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@auto_codabox", global::System.Data.SqlDbType.Bit, 0, global::System.Data.ParameterDirection.Input, 0, 0, "auto_codabox", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@owner_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "owner_id", global::System.Data.DataRowVersion.Current, false, null, "", "", ""));
             this._adapter.UpdateCommand.Parameters.Add(new SqlParameter("@Original_status_id", global::System.Data.SqlDbType.Int, 0, global::System.Data.ParameterDirection.Input, 0, 0, "status_id", global::System.Data.DataRowVersion.Original, false, null, "", "", ""));
         }
@@ -195,7 +192,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
             this._commandCollection = new SqlCommand[1];
             this._commandCollection[0] = new SqlCommand();
             this._commandCollection[0].Connection = this.Connection;
-            this._commandCollection[0].CommandText = @"SELECT [status_id], [status_name], [color], [active], [initial], [next_status_id], [readonly_days], [auto_send], [auto_codabox], [owner_id] FROM [Pos].[STINVOICESTATUS]";
+            this._commandCollection[0].CommandText = @"SELECT [status_id], [status_name], [color], [active], [initial], [next_status_id], [readonly_days], [auto_send], [owner_id] FROM [Pos].[STINVOICESTATUS]";
             this._commandCollection[0].CommandType = global::System.Data.CommandType.Text;
         }
         
@@ -274,7 +271,7 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
         [DebuggerNonUserCode()]
         [GeneratedCode("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         [HelpKeyword("vs.data.TableAdapter")]
-        public virtual int Insert(string status_name, global::System.Nullable<int> color, global::System.Nullable<bool> active, global::System.Nullable<bool> initial, global::System.Nullable<int> next_status_id, global::System.Nullable<int> readonly_days, global::System.Nullable<bool> auto_send, global::System.Nullable<bool> auto_codabox, global::System.Nullable<int> owner_id) {
+        public virtual int Insert(string status_name, global::System.Nullable<int> color, global::System.Nullable<bool> active, global::System.Nullable<bool> initial, global::System.Nullable<int> next_status_id, global::System.Nullable<int> readonly_days, global::System.Nullable<bool> auto_send, global::System.Nullable<int> owner_id) {
             if ((status_name == null)) {
                 this.Adapter.InsertCommand.Parameters[0].Value = global::System.DBNull.Value;
             }
@@ -317,17 +314,11 @@ namespace Drabezo.TorveNo.DataLayer.DLPosTableAdapters {
             else {
                 this.Adapter.InsertCommand.Parameters[6].Value = global::System.DBNull.Value;
             }
-            if ((auto_codabox.HasValue == true)) {
-                this.Adapter.InsertCommand.Parameters[7].Value = ((bool)(auto_codabox.Value));
+            if ((owner_id.HasValue == true)) {
+                this.Adapter.InsertCommand.Parameters[7].Value = ((int)(owner_id.Value));
             }
             else {
                 this.Adapter.InsertCommand.Parameters[7].Value = global::System.DBNull.Value;
-            }
-            if ((owner_id.HasValue == true)) {
-                this.Adapter.InsertCommand.Parameters[8].Value = ((int)(owner_id.Value));
-            }
-            else {
-                this.Adapter.InsertCommand.Parameters[8].Value = global::System.DBNull.Value;
             }
             global::System.Data.ConnectionState previousConnectionState = this.Adapter.InsertCommand.Connection.State;
             if (((this.Adapter.InsertCommand.Connection.State & global::System.Data.ConnectionState.Open) 
