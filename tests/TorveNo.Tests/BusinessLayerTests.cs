@@ -619,5 +619,19 @@ namespace TorveNo.Tests
 
             Assert.Equal(new[] { "acc-72a" }, lAccounts.Select(a => a.AccountId));
         }
+
+        [Fact]
+        public void NewInvoiceDraft_IsSavedInTheInitialStatus()
+        {
+            Scalar("INSERT INTO General.STDBPROFILE (owner, name, active) VALUES (73, 'Club 73', 1)");
+            int lRelationId = Convert.ToInt32(Scalar("INSERT INTO Pos.STINVOICERELATION (description, active, owner_id, invoice_type, creditnote_type) VALUES ('Dossier 73', 1, 0, 1, 1); SELECT CAST(SCOPE_IDENTITY() AS int)"));
+            int lStatusId = Convert.ToInt32(Scalar("INSERT INTO Pos.STINVOICESTATUS (status_name, active, initial, auto_codabox) VALUES ('New', 1, 1, 1); SELECT CAST(SCOPE_IDENTITY() AS int)"));
+
+            var lModel = new InvoiceDraftModel { DocType = 1, OwnerId = 73, RelationId = lRelationId, Customer = "Tom Vos", Date = new DateTime(2031, 4, 1), DueDate = new DateTime(2031, 4, 30) };
+            InvoiceDraftSaved lSaved = new InvoiceDrafts(mUser).Save(lModel, null);
+
+            Assert.Equal(lStatusId, Convert.ToInt32(Scalar("SELECT status FROM Pos.STINVOICE WHERE invoice_id = @p0", lSaved.Id)));
+            Assert.True(mUser.InvoiceStatusses.Items.Single(s => s.Id == lStatusId).AutoCodabox);
+        }
     }
 }
