@@ -147,5 +147,21 @@ namespace TorveNo.Tests
 
             Assert.Equal(2, new CalendarItem(mUser, lCalId, 0).CountCurrentReservationsRoomId);
         }
+
+        [Fact]
+        public void Attachment_WhoseDescriptionIsChanged_KeepsItsStoredContent()
+        {
+            Member lMember = AddMember("Anna", "Attached");
+            byte[] lContent = System.Text.Encoding.UTF8.GetBytes("Medical certificate, valid until June.");
+            new MemberAttachments(mUser, lMember.Id).AddAttachment(lContent, "certificate.txt", "tests");
+            int lId = Convert.ToInt32(Sql("SELECT MAX(attachment_sequence_id) FROM Member.STMEMBERATTACHMENT WHERE member_id = @m", "@m", lMember.Id));
+
+            // The description is changed and saved without the content being read first.
+            MemberAttachment lAttachment = new MemberAttachment(mUser, lId);
+            lAttachment.Description = "Certificate 2025";
+            lAttachment.Update();
+
+            Assert.Equal(lContent, (byte[])Sql("SELECT attachment FROM Member.STMEMBERATTACHMENT WHERE attachment_sequence_id = @a", "@a", lId));
+        }
     }
 }
