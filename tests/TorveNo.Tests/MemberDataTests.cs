@@ -163,5 +163,19 @@ namespace TorveNo.Tests
 
             Assert.Equal(lContent, (byte[])Sql("SELECT attachment FROM Member.STMEMBERATTACHMENT WHERE attachment_sequence_id = @a", "@a", lId));
         }
+
+        [Fact]
+        public void Member_WhoseBookingBlockIsLifted_IsSavedWithItsChanges()
+        {
+            Member lMember = AddMember("Bert", "Blocked");
+            lMember.ReservationsBlockedEndDate = DateTime.Today.AddDays(7);
+            // The reservations window saves the block unchecked; the member file is saved after it.
+            lMember.ReservationsBlockedEndDate = null;
+            lMember.City = "Brugge";
+            lMember.Update("tests");
+
+            Assert.Equal("Brugge", Sql("SELECT city FROM Member.STMEMBER WHERE member_id = @m", "@m", lMember.Id));
+            Assert.Equal(DBNull.Value, Sql("SELECT block_reservations_end FROM Member.STMEMBER WHERE member_id = @m", "@m", lMember.Id));
+        }
     }
 }
