@@ -177,5 +177,25 @@ namespace TorveNo.Tests
             Assert.Equal("Brugge", Sql("SELECT city FROM Member.STMEMBER WHERE member_id = @m", "@m", lMember.Id));
             Assert.Equal(DBNull.Value, Sql("SELECT block_reservations_end FROM Member.STMEMBER WHERE member_id = @m", "@m", lMember.Id));
         }
+
+        [Fact]
+        public void ReservationTicket_OfAnEndedUnpaidClass_IsRefusedAsEnded()
+        {
+            Sql("IF NOT EXISTS (SELECT 1 FROM General.STDBPROFILE WHERE owner = 1) INSERT INTO General.STDBPROFILE (owner, name, active) VALUES (1, 'Club', 1)");
+            int lDisplayId = (int)Sql("INSERT INTO General.STCLIENTDISPLAY (display_name, check_in_member, show_status) VALUES ('Entrance', 1, 1); SELECT CAST(SCOPE_IDENTITY() AS int)");
+            Member lMember = AddMember("Eva", "Ended");
+            int lGroupId = (int)Sql("INSERT INTO Planner.STCALENDARGROUP (cal_group_description, max_reservations, owner_id) VALUES ('Spinning', 1, @o); SELECT CAST(SCOPE_IDENTITY() AS int)", "@o", mUser.CurrentClub.Id);
+            int lCalId = (int)Sql("INSERT INTO Planner.STCALENDAR (cal_description, description, cal_group_id, start_date, stop_date, max_items, owner_id, room_id, plan_set_id) VALUES ('Spinning', 'Spinning', @g, @s, @e, 10, @o, 0, ''); SELECT CAST(SCOPE_IDENTITY() AS int)",
+                "@g", lGroupId, "@s", DateTime.Now.AddMinutes(-90), "@e", DateTime.Now.AddMinutes(-30), "@o", mUser.CurrentClub.Id);
+            // A booking of 15 that is not paid yet.
+            int lSetId = (int)Sql("INSERT INTO Member.STMEMBERSET (member_id, quantity, cal_id, cal_group_id, amount, amount_charged) VALUES (@m, 1, @c, @g, 15, 0); SELECT CAST(SCOPE_IDENTITY() AS int)", "@m", lMember.Id, "@c", lCalId, "@g", lGroupId);
+            string lTicket = new Reservation(mUser, lSetId).GetQrText(1);
+
+            // 005 ScannerDispatch -> MainWindow.ScanCheckInCode: the ticket is scanned after the class.
+            CheckInProcessResult lOutcome = new CheckInProcessor(mUser).ProcessCheckin(mUser.CurrentClub, lTicket, lDisplayId, mUser.CurrentClub.Id, 0, 0, -1, "tests").Result;
+
+            Assert.True(lOutcome.IsSuccess, lOutcome.Error);
+            Assert.Equal(CheckInResultType.ReservationEnded, lOutcome.Result.CheckInResultId);
+        }
     }
 }
