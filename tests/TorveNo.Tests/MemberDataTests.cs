@@ -197,5 +197,31 @@ namespace TorveNo.Tests
             Assert.True(lOutcome.IsSuccess, lOutcome.Error);
             Assert.Equal(CheckInResultType.ReservationEnded, lOutcome.Result.CheckInResultId);
         }
+
+        [Fact]
+        public void Booking_RefusedForAnOpenRemainder_KeepsTheVisitsOfTheCard()
+        {
+            Member lMember = AddMember("Rita", "Remainder");
+            // A card of 5 bookings, not paid yet by a payment method that checks remainders, and a
+            // class group that takes a visit at booking.
+            int lPayId = (int)Sql("INSERT INTO General.STPAY (description, check_remainder) VALUES ('Transfer', 1); SELECT CAST(SCOPE_IDENTITY() AS int)");
+            mUser.PayMethods.Refresh();
+            int lSubId = (int)Sql("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, vat, max_visits, turncard_type) VALUES ('Card of 5 bookings', 1, '3', 30, 2, 21, 5, 1); SELECT CAST(SCOPE_IDENTITY() AS int)");
+            var lAdd = lMember.Subscriptions.AddSubscription(lSubId, 1, 30m, new MemberOptions(0), 0, DateTime.Today, DateTime.Today.AddMonths(1), "", "", lPayId, "tests", false, null, 5, 5);
+            Assert.True(lAdd.ReturnCode == ReturnCodes.Success, lAdd.Message);
+            int lGroupId = (int)Sql("INSERT INTO Planner.STCALENDARGROUP (cal_group_description, max_reservations, days_upfront, owner_id, substract_visit) VALUES ('Yoga', 5, 7, 1, 1); SELECT CAST(SCOPE_IDENTITY() AS int)");
+            Sql("INSERT INTO Planner.STCALENDARGROUPACCESS (cal_group_id, sub_id) VALUES (@g, @s)", "@g", lGroupId, "@s", lSubId);
+            int lCalId = AddClass(lGroupId, DateTime.Today.AddDays(2).AddHours(19), 5, 0);
+            mUser.Parameters.Update("3", "sub_active_mand_reservation");
+            try
+            {
+                // 014 Main.3: a confirmed booking at the check-in screen.
+                ReturnModel lBooked = new Member(mUser, lMember.Id, false).Reservations.Add(lCalId, 1, LogType.ClientDisplay, "Club Check-In", true);
+                Assert.Equal(ReturnCodes.OpenRemainderCannotMakeReservation, lBooked.ReturnCode);
+            }
+            finally { Sql("DELETE FROM General.STPARAMETER WHERE name = 'sub_active_mand_reservation'"); }
+
+            Assert.Equal(5, Convert.ToInt32(Sql("SELECT max_visits_left FROM Member.STMEMBERPAY WHERE member_id = @m", "@m", lMember.Id)));
+        }
     }
 }
