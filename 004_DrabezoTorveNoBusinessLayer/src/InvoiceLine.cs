@@ -65,17 +65,9 @@ namespace Drabezo.TorveNo.BusinessLayer
         public InvoiceLine(ConnectedUser aConnectedUser, decimal aUnitPrice = 0, string aDescription="", decimal? aVat = 0, int aQuantity=1, string aShortCode = "")
         {
 
-            decimal lLineTotal = 0;
             // The total is the unit price times the quantity; 3 at 2.50 gives 7.50, and
             // 0 at 2.50 gives 0.
-            if (aQuantity > 1)
-            {
-                lLineTotal = aUnitPrice * aQuantity;
-            }
-            else
-            {
-                lLineTotal = aUnitPrice * aQuantity;
-            }
+            decimal lLineTotal = aUnitPrice * aQuantity;
 
             this.ConnectedUser = aConnectedUser;
             var lData = new STINVOICELINEDataTable();
