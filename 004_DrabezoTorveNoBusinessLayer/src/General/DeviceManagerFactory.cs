@@ -67,20 +67,10 @@ namespace Drabezo.TorveNo.BusinessLayer.General
         {
             using (var lTableAdapter = new STDEVICEMANAGERTableAdapter(ConnectedUser.ConnectionString))
             {
-                if (IsNew)
-                {
-                    // The row is attached to its table as added, so Update(_row) inserts it and
-                    // keeps _row tracked, with the generated id read back into it.
-                    lTableAdapter.Update(_row);
-
-                    // After the first insert, later calls go through Update(_row) instead of
-                    // inserting again.
-                    IsNew = false;
-                }
-                else
-                {
-                    lTableAdapter.Update(_row);
-                }
+                // The row is attached to its table as added, so the first Update(_row) inserts it and
+                // keeps _row tracked, with the generated id read back into it.
+                lTableAdapter.Update(_row);
+                IsNew = false;
                 return new ReturnModel();
             }
         }
