@@ -229,28 +229,15 @@ namespace Drabezo.TorveNo.BusinessLayer
                 }
             }
 
-            if (aNew)
+            // A new member is added; an existing one is only updated where it is already present.
+            // When both caches hold the same table, Put runs on it only once, so a new member is
+            // not added twice and no duplicate key error is raised.
+            if (!ReferenceEquals(ConnectedUser.mMemberQuickPickCheckIn, ConnectedUser.mMemberQuickPick))
             {
-                // When both caches hold the same table, Put runs on it only once, so the new
-                // member is not added twice and no duplicate key error is raised.
-                if (!ReferenceEquals(ConnectedUser.mMemberQuickPickCheckIn, ConnectedUser.mMemberQuickPick))
-                {
-                    Put(ConnectedUser.mMemberQuickPickCheckIn, false);
-                }
-
-                Put(ConnectedUser.mMemberQuickPick, false);
+                Put(ConnectedUser.mMemberQuickPickCheckIn, !aNew);
             }
-            else
-            {
-                // A saved member that already existed is only updated where it is already
-                // present, in the shared list and in a separate check-in list.
-                if (!ReferenceEquals(ConnectedUser.mMemberQuickPickCheckIn, ConnectedUser.mMemberQuickPick))
-                {
-                    Put(ConnectedUser.mMemberQuickPickCheckIn, true);
-                }
 
-                Put(ConnectedUser.mMemberQuickPick, true);
-            }
+            Put(ConnectedUser.mMemberQuickPick, !aNew);
         }
         
         /// <summary>
