@@ -154,8 +154,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 PeriodTo = Now
             };
             var vRows = GetRows(aPosPointId, aOwnerId, vAfter.Day);
-            if (vRows != null)
-            { Aggregate(vAfter, vRows); }
+            Aggregate(vAfter, vRows);
             return vAfter.CashBalance;
         }
 
@@ -183,8 +182,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             SetPeriod(vModel, vBalance);
 
             var vRows = GetRows(aPosPointId, aOwnerId, vModel.Day);
-            if (vRows != null)
-            { Aggregate(vModel, vRows); }
+            Aggregate(vModel, vRows);
 
             // ApplyBalance comes last because ExpectedCash needs the CashBalance that Aggregate
             // produces.
