@@ -202,7 +202,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     if (arr[i].Type == Newtonsoft.Json.Linq.JTokenType.String)
                         arr[i] = aSecretName && !string.IsNullOrEmpty((string)arr[i]) ? Mask : MaskSecrets((string)arr[i]);
                     else
-                        MaskToken(arr[i], aSecretName && arr[i].Type == Newtonsoft.Json.Linq.JTokenType.Array);
+                        MaskToken(arr[i], aSecretName);
                 }
             }
         }
