@@ -254,16 +254,8 @@ namespace Drabezo.TorveNo.BusinessLayer
         {
             // Unlike GetWebViewSplitData, webView must not be null here; its properties are read
             // directly.
-            WebViewGetViewModel webViewFields;
-            // Do webFields have configuration set in the webView.JSON.Configuration?
-            if (!String.IsNullOrWhiteSpace(webView.JsonConfiguration))
-            {
-                webViewFields = this.GetWebViewSplitData(webView, ownerId);
-            }
-            else
-            {
-                webViewFields = this.GetWebViewSplitData(webView, ownerId);
-            }
+            // GetWebViewSplitData reads the JSON configuration itself when one is set.
+            WebViewGetViewModel webViewFields = this.GetWebViewSplitData(webView, ownerId);
             webViewFields.Id = webView.Id;
             
             // CUST_CUSTOMER + INFO Fields
