@@ -1037,9 +1037,9 @@ namespace Drabezo.TorveNo.BusinessLayer
 			if (mExtraRepUnits != null) return;
 			mExtraRepUnits = new string[7];
 			mExtraWeightUnits = new string[7];
-			// A detached or added row has no database record yet, so sets 2..8 start with no units of their
+			// A new (detached or added) row has no database record yet, so sets 2..8 start with no units of their
 			// own and fall back to the master units.
-			if (mRow.RowState == DataRowState.Detached || mRow.RowState == DataRowState.Added) return; // not yet persisted
+			if (IsNew) return; // not yet persisted
 			using (var conn = ConnectedUser.GetConnection())
 			using (var cmd = new Microsoft.Data.SqlClient.SqlCommand(
 				@"SELECT rep_unit_2, rep_unit_3, rep_unit_4, rep_unit_5, rep_unit_6, rep_unit_7, rep_unit_8,
