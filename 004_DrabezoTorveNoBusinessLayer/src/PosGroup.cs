@@ -127,13 +127,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     return null;
                 }
                 // A new Bitmap is created on every read. The caller owns it and has to dispose it.
-                using (System.IO.MemoryStream ms = new System.IO.MemoryStream(mRow.picture))
-                {
-                    using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(ms))
-                    {
-                        return new System.Drawing.Bitmap(bmp);
-                    }
-                }
+                return ClubUtilities.ByteArrayToImage(mRow.picture);
             }
             set
             {

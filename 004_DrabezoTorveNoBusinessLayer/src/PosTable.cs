@@ -547,11 +547,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     return null;
                 }
                 // The bitmap is copied from a stream that is disposed on return.
-                using (var stream = new MemoryStream(this.mData.picture))
-                using (var image = Image.FromStream(stream))
-                {
-                    return new Bitmap(image);
-                }
+                return ClubUtilities.ByteArrayToImage(this.mData.picture);
             }
             set
             {
