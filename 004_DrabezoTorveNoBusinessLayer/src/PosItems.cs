@@ -204,7 +204,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                         if (myStockLine.OwnerId == ConnectedUser.CurrentClub.Id)
                         {
                             var myRow = mData.FindByitem_id(myStockLine.ItemId);
-                            bool lUnchanged = myRow != null && myRow.RowState == DataRowState.Unchanged;
+                            bool lUnchanged = myRow.RowState == DataRowState.Unchanged;
                             if (myStockLine.StockValue.HasValue)
                             {
                                 // Assumes each stock line refers to an article in the table; an
