@@ -111,14 +111,15 @@ public class MemberSubscriptionBulkUpdate : BusinessObject
 						? lRow.UpdateSubscription(lSubscriptionAmount, lOptionsAmount, lRow.ProRataAmount, lRow.BeginDate, lEndDate, lRow.Note, lRow.Reference, lPayMethodId, aUpdatedBy, lRow.AutoExtend, lAutoEndDate, null, lRow.ActionDiscount, lRow.ActionId, string.Empty)
 						: lRow.UpdateSubscription(lSubscriptionAmount, lOptionsAmount, lRow.ProRataAmount, lRow.BeginDate, lEndDate, lRow.Note, lRow.Reference, lPayMethodId, aUpdatedBy, lRow.AutoExtend, lAutoEndDate, lRow.MaxVisitsLeft.HasValue ? ((lRow.MaxVisitsLeft.Value + TurnsShift < 0) ? 0 : (lRow.MaxVisitsLeft.Value + TurnsShift)) : null, lRow.ActionDiscount, lRow.ActionId, string.Empty);
 
-		// Future lines are deleted only when the update succeeded.
-		if (AutoEndDate.HasValue && RemoveNextLines && (lReturnModel != null) && (lReturnModel.ReturnCode == ReturnCodes.NoError)) // remove the member's future lines after the new end date
-			lMember.Subscriptions.DeleteFutureLines(lRow.SubscriptionId, lRow.BeginDate, AutoEndDate.Value.Date, aUpdatedBy);
-
-		// The stop is marked processed only after a successful save, so a failed save leaves the
-		// request open.
+		// Future lines are deleted, and the stop is marked processed, only after a successful
+		// save, so a failed save leaves the request open.
 		if ((lReturnModel != null) && (lReturnModel.ReturnCode == ReturnCodes.NoError))
+		{
+			if (AutoEndDate.HasValue && RemoveNextLines) // remove the member's future lines after the new end date
+				lMember.Subscriptions.DeleteFutureLines(lRow.SubscriptionId, lRow.BeginDate, AutoEndDate.Value.Date, aUpdatedBy);
+
 			lMembershipStop.MarkProcessed(lFinalizeStop, lRow, aUpdatedBy);
+		}
 
 		// The type switch runs after the save and its outcome is not part of the returned model;
 		// an unknown id or a different type is ignored silently.
