@@ -44,11 +44,7 @@ namespace ClubTablet.Services
         {
             if (target is Uri pageUri)
             {
-                if (_frame.Content != null && _frame.Source != pageUri)
-                {
-                    _backStack.Push(_frame.Source ?? _frame.Content);
-                }
-                _frame.Navigate(pageUri);
+                Navigate(pageUri);
             }
             else if (target is Page page)
             {
