@@ -375,10 +375,6 @@ namespace ClubTablet.ViewModels
                 {
                     btnLanguageFR_Click();
                 }
-                else if (GlobalValues.GlobalLanguage == Language.NL)
-                {
-                    btnLanguageNL_Click();
-                }
                 else if (GlobalValues.GlobalLanguage == Language.EN)
                 {
                     btnLanguageEN_Click();
