@@ -410,7 +410,7 @@ namespace ClubTablet.ViewModels
                     {
                         string signedcontent = "";
                         string Htmlstring = "";
-                        if (currentcontract.MemberSubscription != null && !string.IsNullOrEmpty(currentcontract.Content))
+                        if (!string.IsNullOrEmpty(currentcontract.Content))
                         {
                             signedcontent = currentcontract.Content;
                             Htmlstring = currentcontract.MemberSubscription.Member.ReplaceWithMemberInfo(signedcontent);
