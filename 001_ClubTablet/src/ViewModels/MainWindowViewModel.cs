@@ -215,7 +215,6 @@ namespace ClubTablet.ViewModels
                 catch (Exception retryEx)
                 {
                     HandleGeneralError(retryEx, "MainWindow_Loaded");
-                    HideProgressView();
                 }
 
                 mainWindow.Visibility = Visibility.Visible;
