@@ -1107,9 +1107,8 @@ namespace ClubTablet.Utilities
                             return "Please check Terms and Conditions.";
                         case "ChoosePaymentMethod":
                             return "Thank you. Please choose how you want to pay below.";
-                        // Every key in this English block is matched on its exact spelling, this
-                        // one included. A caller using a different name for the same message gets
-                        // "Entry not found" in English.
+                        // Callers use "TorvenoCannotConnectError", as in the FR and NL blocks; the
+                        // shorter "TorvenoCannotConnect" is kept and gives the same message.
                         case "TorvenoCannotConnect":
                         case "TorvenoCannotConnectError":
                             return "Error: Cannot connect to TorveNo, Please notify an employee";
