@@ -46,11 +46,6 @@ namespace ClubTablet.Customs
             {
                 control.EnterButton.Content = Convert.ToString(e.NewValue);
                 control.enterButton.Content = Convert.ToString(e.NewValue);
-
-
-                // EnterButtonContent is the content of the alphabetic enter button after layout
-                // setup, so its Text is kept in step with the new value as well.
-                control.EnterButtonContent.Text = Convert.ToString(e.NewValue);
             }
         }
 

@@ -41,11 +41,8 @@ namespace Club_BarTender_Wpf.Customs
             // it, a new text or enabled state is kept only in the property.
             if (control != null && control.EnterButton != null)
             {
-                // EnterButtonContent is the content of the alphabetic enter button after layout
-                // setup, so its Text is kept in step with the new value as well.
                 control.EnterButton.Content = Convert.ToString(e.NewValue);
                 control.enterButton.Content = Convert.ToString(e.NewValue);
-                control.EnterButtonContent.Text =Convert.ToString(e.NewValue);
             }
         }
         public static readonly DependencyProperty IsEnterButtonEnabledProperty =
