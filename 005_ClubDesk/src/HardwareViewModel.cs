@@ -278,7 +278,7 @@ namespace Club_Desk
                 DebugLog.Info("serieel poort → '" + v + "'", "Hardware");
                 if (_cs != null)
                 {
-                    _cs.ComPortBar = v == "Geen" ? string.Empty : (v ?? string.Empty);
+                    _cs.ComPortBar = v ?? string.Empty;
                 }
             };
 
@@ -1204,8 +1204,8 @@ namespace Club_Desk
                     return v.Ini;
                 }
             }
-            // null and "Geen" turn into an empty string, which is stored as "no drawer".
-            return display == "Geen" ? string.Empty : (display ?? string.Empty);
+            // null turns into an empty string, which is stored as "no drawer".
+            return display ?? string.Empty;
         }
 
         /// <summary>Keuzelijst voor de lade: geen, de COM-poorten en de bonprinter-lades.</summary>
