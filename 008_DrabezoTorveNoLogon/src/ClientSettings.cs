@@ -887,12 +887,8 @@ namespace Drabezo.TorveNo.Logon
             }
             set
             {
-                int testValue = 0;
                 // A dotted address is stored as given; null is stored as an empty string.
-                if (int.TryParse(value, out testValue))
-                    WriteIoClientSetting("ethernet_relay_checkin_ip", value.ToString());
-                else
-                    WriteIoClientSetting("ethernet_relay_checkin_ip", value ?? "");
+                WriteIoClientSetting("ethernet_relay_checkin_ip", value ?? "");
             }
         }
         public string EthernetRelayCheckInText
