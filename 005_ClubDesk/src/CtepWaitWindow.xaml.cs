@@ -93,7 +93,7 @@ namespace Club_Desk
                 string desc = (ex.Message ?? string.Empty).Trim();
                 if (desc.Length > 50) desc = desc.Substring(0, 50);
                 if (created > 0)
-                    try { _cu.TransactionFactory.WriteResult(created, Transaction.TransactionStatus.Reject, string.Empty, string.Empty, desc, terminal?.TerminalId ?? string.Empty, terminal?.Model ?? string.Empty); } catch { }
+                    try { _cu.TransactionFactory.WriteResult(created, Transaction.TransactionStatus.Reject, string.Empty, string.Empty, desc, terminal.TerminalId ?? string.Empty, terminal.Model ?? string.Empty); } catch { }
                 Fail($"Versturen naar de terminal mislukt: {ex.Message}");
                 return;
             }
