@@ -512,13 +512,7 @@ namespace TorveNo.Tests
         [Fact]
         public void SubscriptionEndingYearlyOn29February_GetsTheLastDayOfFebruary()
         {
-            int lSubId;
-            using (SqlConnection lConnection = mUser.GetConnection())
-            using (var lCommand = new SqlCommand("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, vat, fixed_enddate) VALUES (@d, 1, '3', 30, 1, 21, '2020-02-29'); SELECT CAST(SCOPE_IDENTITY() AS int)", lConnection))
-            {
-                lCommand.Parameters.AddWithValue("@d", "Season to February");
-                lSubId = (int)lCommand.ExecuteScalar();
-            }
+            int lSubId = Convert.ToInt32(Scalar("INSERT INTO Member.STSUB (description, quantity, duration_unit, default_cost, sub_type, vat, fixed_enddate) VALUES (@p0, 1, '3', 30, 1, 21, '2020-02-29'); SELECT CAST(SCOPE_IDENTITY() AS int)", "Season to February"));
 
             DateTime lEnd = new Subscription(mUser, lSubId).FixedEndDate.Value;
             Assert.Equal(new DateTime(lEnd.Year, 2, DateTime.DaysInMonth(lEnd.Year, 2)), lEnd);
