@@ -442,8 +442,7 @@ namespace TorveNo
 		{
 			// If the user declines, the changes are abandoned by the load below. If the chosen save
 			// fails, the current record stays loaded and the picker returns to it.
-			CommitGrids();
-			if (_vm.IsDirty && _vm.DescriptionMissing == false && MessageDialog.Ask(this, T.Or("msgSaveChanges", "Wijzigingen opslaan?")) && SaveRecord(true) == false)
+			if (!ConfirmLeave())
 			{
 				SelectPicker(_vm.IsNew ? 0 : _vm.RecordId);
 				return;
@@ -479,15 +478,15 @@ namespace TorveNo
 
 		/// <summary>
 		/// Vraagt om niet-opgeslagen wijzigingen te bewaren; zonder omschrijving wordt niet gevraagd.
+		/// Geeft false als de gekozen opslag mislukt.
 		/// </summary>
-		private void ConfirmLeave()
+		private bool ConfirmLeave()
 		{
 			CommitGrids();
 
-			if (_vm.IsDirty == false || _vm.DescriptionMissing) return;
+			if (_vm.IsDirty == false || _vm.DescriptionMissing) return true;
 
-			if (MessageDialog.Ask(this, T.Or("msgSaveChanges", "Wijzigingen opslaan?")))
-				SaveRecord(true);
+			return !MessageDialog.Ask(this, T.Or("msgSaveChanges", "Wijzigingen opslaan?")) || SaveRecord(true);
 		}
 
 		private void CommitGrids()
