@@ -89,7 +89,7 @@ namespace TorveNo
             AddRow(_newMemo, 0);
             AddRow(RosterUi.RadioCard("bulk", T.Or("lbldeleteshifts", "Shifts verwijderen"), T.Or("lbldeleteshiftsdesc", "De gevonden shifts en hun pauzes worden verwijderd."), true, out _rDelete), 0);
             foreach (System.Windows.Controls.RadioButton b in new[] { _rTimes, _rMemo, _rDelete })
-                b.Checked += (_, _) => { Modes(); Later(); };
+                b.Checked += (_, _) => Later();
 
             AddRow(RosterUi.Summary(out _sumTitle, out _sumText), 12);
 
