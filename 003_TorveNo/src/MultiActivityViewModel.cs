@@ -871,8 +871,6 @@ namespace TorveNo
                 Touch();
             }
             if (!lAdded) return;
-            _imagesChanged = true;
-            Touch();
             ShowImage();
         }
 
