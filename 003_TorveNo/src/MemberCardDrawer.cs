@@ -298,9 +298,7 @@ namespace TorveNo
             int lPicX, int lPicY, int lPicWidth, int lPicHeight)
         {
             // The frame is placed at the picture coordinates relative to the card's left and top.
-            RectangleF lBounds = lPicWidth < lPicHeight
-                ? new RectangleF(lLeft + lPicX, lTop + lPicY, lPicWidth, lPicHeight)
-                : new RectangleF(lLeft + lPicX, lTop + lPicY, lPicWidth, lPicHeight);
+            RectangleF lBounds = new RectangleF(lLeft + lPicX, lTop + lPicY, lPicWidth, lPicHeight);
 
             if (aPicture == null || aPicture.Width <= 0 || aPicture.Height <= 0)
             {
