@@ -398,10 +398,16 @@ namespace TorveNo
       _unread.Visibility = aUnread > 0 ? Visibility.Visible : Visibility.Collapsed;
     }
 
-    /// <summary>Moves the edits on the current item to it.</summary>
+    /// <summary>Moves the edits on the current item to it; with no item yet, text that was typed
+    /// becomes a new one.</summary>
     private void StoreEdits()
     {
-      if (_file == null) return;
+      if (_file == null)
+      {
+        if (_text.Text.Trim().Length == 0) return;
+        _file = Files.AddNew("", null);
+        _index = 0;
+      }
       // Type 1 means "shown at check-in"; every other value is stored as 0.
       int lType = _checkIn.IsChecked == true ? 1 : 0;
       bool lRead = _read.IsChecked == true;
@@ -430,7 +436,6 @@ namespace TorveNo
       try
       {
         // Edits on the current note are kept before the new, empty note takes the editor.
-        if (_file == null && _text.Text.Trim().Length > 0) { _file = Files.AddNew("", null); _index = 0; }
         StoreEdits();
         Files.AddNew("", null);
         // AddNew appends, so the new note is the last one.
@@ -524,7 +529,6 @@ namespace TorveNo
       {
         // The editor's state is moved onto the note first, so IsChanged also sees edits that were
         // never stored by navigation.
-        if (_file == null && _text.Text.Trim().Length > 0) { _file = Files.AddNew("", null); _index = 0; }
         StoreEdits();
         if (!Files.IsChanged) return;
         // A user who may not change the member gets no prompt, and the changes are dropped.
