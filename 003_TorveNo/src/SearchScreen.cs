@@ -352,9 +352,7 @@ namespace TorveNo
                                   // The print visibility handler is hooked again on every load, after
                                   // being released on unload; removing first avoids a double hook.
                                   if (PrintAction is UIElement pa) {
-                                      VisibilityDescriptor.RemoveValueChanged(pa, PrintVisibilityChanged);
-                                      VisibilityDescriptor.AddValueChanged(pa, PrintVisibilityChanged);
-                                      SyncButtons();
+                                      PrintActionChanged(pa, pa);
                                   }
                                   // The baseline is taken only once, on the first load; Loaded can
                                   // fire again when the screen is re-shown, and the null check
