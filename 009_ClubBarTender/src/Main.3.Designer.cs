@@ -254,8 +254,11 @@ public partial class Main : BaseForm, IServiceListener
 
     private void CardRemoved(object aObject)
     {
-        AddDebugLog("CardRemoved", Color.Empty);
-        SetMemberDefault();
+        Invoke(new MethodInvoker(() =>
+        {
+            AddDebugLog("CardRemoved", Color.Empty);
+            SetMemberDefault();
+        }));
     }
 
     private void ConnectSmartCard()
