@@ -240,7 +240,7 @@ namespace ClubBarTender
                     }
                 }
                 // The timer is stopped while the credit payment runs. It is started again at the
-                // end of the successful branch.
+                // end of either branch.
                 MainTimer.Stop();
                 // The total is negated so AddCredit debits the member's credit. It is negated back
                 // at line 234 because the bill is written with the positive amount.
@@ -254,6 +254,7 @@ namespace ClubBarTender
                     MessageForm mf = new MessageForm(Translate("msgMinCreditReached", minCredit.ToString(), "", ""), true);
                     mf.ShowDialog();
                     mf.Dispose();
+                    MainTimer.Start();
                 }
                 else
                 {
