@@ -295,9 +295,9 @@ public partial class Main : BaseForm, IServiceListener
             btnPrint2.Visible = (printerExists && DataGridViewSale.Rows.Count > 0 && CurrentEmployee != null);
         }
         btnPayWithCredit.Visible = (noPanelVisible || memberVisible || tablesVisible);
-        btnPayWithCredit.Enabled = (mMember != null && mMember.MemberId > 0);
+        btnPayWithCredit.Enabled = (mMember != null && mMember.MemberId > 0 && mBalanceChecked);
         ToolStripSeparatorCredit.Visible = btnPayWithCredit.Visible;
-        btnAddCredit.Enabled = (CurrentEmployee != null && CurrentEmployee.AllowBarTender && CurrentEmployee.AllowMemberCredit && mMember != null && mMember.MemberId > 0);
+        btnAddCredit.Enabled = (Club.EnableMemberCredit && CurrentEmployee != null && CurrentEmployee.AllowBarTender && CurrentEmployee.AllowMemberCredit && mMember != null && mMember.MemberId > 0 && mBalanceChecked);
         lblDiscount.Visible = (noPanelVisible || memberVisible || tablesVisible);
         ToolStripSeparatorToTable.Visible = (noPanelVisible || memberVisible || tablesVisible);
         if (CurrentEmployee == null)
