@@ -33,6 +33,7 @@ namespace ClubBarTender
         internal override void btnCancel_Click(object sender, EventArgs e)
         {
             AddInfo("CANCELLED");
+            Timer1.Stop();
             DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.Cursor = Cursors.Default;
             this.Close();
@@ -65,6 +66,7 @@ namespace ClubBarTender
                     AddInfo("Transaction PAID");
                     this.DialogResult = System.Windows.Forms.DialogResult.OK;
                     Close();
+                    return;
                 }
                 else
                     if (Operators.CompareString(_order.Status, Order.OrderStatus.CANCELLED.ToString(), false) == 0)
@@ -115,13 +117,14 @@ namespace ClubBarTender
             {
                 AddInfo(string.Format("Error: {0}", return_model.Message));
                 btnClose.Visible = true;
+                btnClose.Enabled = true;
             }
             else
             {
                 AddInfo(string.Format("Status: {0}", return_model.Message));
+                // This hides the close button while the order is pending at the terminal.
+                btnClose.Visible = false;
             }
-            // This hides the close button on both paths, including after an error.
-            btnClose.Visible = false;
             Timer1.Start();
         }
 
@@ -141,6 +144,8 @@ namespace ClubBarTender
 
         private void btnClose_Click(object sender, EventArgs e)
         {
+            // A closed dialog is not disposed, so polling is stopped here or it would go on.
+            Timer1.Stop();
             this.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             Close();
         }
