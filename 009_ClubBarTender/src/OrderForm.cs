@@ -117,10 +117,10 @@ namespace ClubBarTender
 					DataGridViewTableItems.Rows[DataGridViewTableItems.FirstDisplayedScrollingRowIndex].Selected = true;
 					DataGridViewTableItems.CurrentCell = DataGridViewTableItems.Rows[DataGridViewTableItems.FirstDisplayedScrollingRowIndex].Cells[DataGridViewTableItems.FirstDisplayedCell.ColumnIndex];
 					// Pages by 10 rows, or by fewer when fewer than 10 rows follow the current
-					// one. Example: 15 rows with current index 8 gives a step of 15 - 8 - 1 = 6.
-					if (DataGridViewTableItems.CurrentRow.Index + 1 + 10 > DataGridViewTableItems.Rows.Count)
+					// one. Example: 15 rows with current index 8 gives a step of 15 - 8 - 2 = 5.
+					if (DataGridViewTableItems.CurrentRow.Index + 1 + 10 > DataGridViewTableItems.Rows.Count - 1)
 					{
-						iStep = DataGridViewTableItems.Rows.Count - DataGridViewTableItems.CurrentRow.Index - 1;
+						iStep = DataGridViewTableItems.Rows.Count - DataGridViewTableItems.CurrentRow.Index - 2;
 					}
 					else
 					{
