@@ -219,6 +219,24 @@ public partial class PayForm : BasePopForm
         if (decimal.Compare(mCouponTotal, 0) > 0)
             amountFilled = checked(amountFilled + 1);
 
+        // Credit may push the member's balance below zero, but only down to minus the configured
+        // parameter. For example, with a balance of 10, credit of 25 and a limit of 20, the new
+        // balance is -15; that is at least -20, so it is accepted. The limit is checked before any
+        // terminal is charged, so a refused credit returns with no payment sent or stored and the
+        // dialog stays open so the amounts can be changed.
+        if (IsNum(txtcredit.Text, ref number) && decimal.Compare(Conversions.ToDecimal(txtcredit.Text), decimal.Zero) > 0)
+        {
+            var temp = Conversions.ToInteger(GetParameterValue("bartender_min_negative_credit"));
+            var dSaldo = decimal.Subtract(My.MyProject.Forms.Main.mMember.Credit, Conversions.ToDecimal(txtcredit.Text));
+            if (decimal.Compare(dSaldo, checked(-1 * temp)) < 0)
+            {
+                var f = new MessageForm(Translate("msgMinCreditReached", temp.ToString(), "", ""), true);
+                f.ShowDialog();
+                f.Dispose();
+                return;
+            }
+        }
+
         if (IsNum(txtPaid1.Text, ref number))
         {
             pay1 = Conversions.ToDecimal(txtPaid1.Text);
@@ -347,25 +365,6 @@ public partial class PayForm : BasePopForm
                 PayMethodId = 0
             };
             mPayMethodLines.Add(pl);
-        }
-
-        var dSaldo = decimal.Zero;
-        // Credit may push the member's balance below zero, but only down to minus the configured
-        // parameter. For example, with a balance of 10, credit of 25 and a limit of 20, the new
-        // balance is -15; that is at least -20, so it is accepted.
-        if (decimal.Compare(credit, decimal.Zero) > 0)
-        {
-            var temp = Conversions.ToInteger(GetParameterValue("bartender_min_negative_credit"));
-            dSaldo = decimal.Subtract(My.MyProject.Forms.Main.mMember.Credit, credit);
-            // Returning here keeps the dialog open so the amounts can be changed; nothing has been
-            // sent or stored for the credit yet.
-            if (decimal.Compare(dSaldo, checked(-1 * temp)) < 0)
-            {
-                var f = new MessageForm(Translate("msgMinCreditReached", temp.ToString(), "", ""), true);
-                f.ShowDialog();
-                f.Dispose();
-                return;
-            }
         }
 
         var sold_at = DateAndTime.Now;
@@ -502,11 +501,12 @@ public partial class PayForm : BasePopForm
                     }
                     else if (decimal.Compare(couponRemaining, 0) > 0)
                     {
-                        itemPriceToProcess = decimal.Add(itemPriceToProcess, couponRemaining);
-                        itemPriceProcessed = couponRemaining;
+                        var couponUsed = Math.Min(couponRemaining, decimal.Subtract(itemPrice, itemPriceToProcess));
+                        itemPriceToProcess = decimal.Add(itemPriceToProcess, couponUsed);
+                        itemPriceProcessed = couponUsed;
                         paym = My.MyProject.Forms.Main.GetPayMethodCoupon();
                         coupons = mCoupons;
-                        couponRemaining = decimal.Zero;
+                        couponRemaining = decimal.Subtract(couponRemaining, couponUsed);
                     }
                     else
                     {
