@@ -76,11 +76,15 @@ namespace ClubBarTender
 
 		/// <summary>
 		/// Everything below dereferences PosItem, so a button built from an id that was not found
-		/// fails here on first paint.
+		/// paints only the plain button.
 		/// </summary>
 		protected override void OnPaint(PaintEventArgs pe)
 		{
 			base.OnPaint(pe);
+			if (PosItem == null)
+			{
+				return;
+			}
 			pe.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
 			pe.Graphics.TextRenderingHint = TextRenderingHint.ClearTypeGridFit;
 
@@ -229,8 +233,8 @@ namespace ClubBarTender
 		}
 
 		/// <summary>
-		/// mAutoPlanMode is still false when SetLayout runs here, so its 15-minute timer branch is
-		/// never taken from this constructor.
+		/// mAutoPlanMode is set before SetLayout runs here, so its 15-minute timer branch is
+		/// taken for activity items.
 		/// </summary>
 		public PosItemButton(Drabezo.TorveNo.BusinessLayer.PosItem aPosItem, bool aShowText)
 		{
@@ -240,7 +244,6 @@ namespace ClubBarTender
 			InitializeComponent();
 			mShowText = aShowText;
 			PosItem = aPosItem;
-			SetLayout();
 			// An activity whose id equals the item's description switches the button to showing
 			// its next booking.
 			if (MyProject.Application.ConnectedUser.Activities.FindById(PosItem.Description) != null)
@@ -248,6 +251,7 @@ namespace ClubBarTender
 				mAutoPlanMode = true;
 				RefreshAutoPlanItem();
 			}
+			SetLayout();
 		}
 
 		/// <summary>
@@ -263,12 +267,12 @@ namespace ClubBarTender
 			PosItem = MyProject.Application.ConnectedUser.PosItems.FindById(aPosItemId);
 			if (PosItem != null)
 			{
-				SetLayout();
 				if (MyProject.Application.ConnectedUser.Activities.FindById(PosItem.Description) != null)
 				{
 					mAutoPlanMode = true;
 					RefreshAutoPlanItem();
 				}
+				SetLayout();
 			}
 		}
 
@@ -334,7 +338,7 @@ namespace ClubBarTender
 		{
 			get
 			{
-				return ((BaseImageEntity)PosItem).Image;
+				return PosItem == null ? null : ((BaseImageEntity)PosItem).Image;
 			}
 			set
 			{
