@@ -541,9 +541,9 @@ namespace ClubServer
                     {
                         lUsedContacts.Add(lRow.started_gate_nbr);
                         // Gate numbers index mListOfLightButtons from 1. On the TCP controller
-                        // that list holds only 8 buttons, so gates 9-16 would be out of range
+                        // that list holds only 8 buttons, so gates 9-16 are logged as invalid
                         // there.
-                        if (lRow.started_gate_nbr > 0 & lRow.started_gate_nbr <= 16)
+                        if (lRow.started_gate_nbr > 0 & lRow.started_gate_nbr <= mListOfLightButtons.Count)
                         {
                             if (mListOfLightButtons[lRow.started_gate_nbr - 1].Light == false)
                             {
@@ -564,7 +564,7 @@ namespace ClubServer
                     var lCalItem = new CalendarItem(ClubServer.My.MyProject.Application.ConnectedUser, lRow);
                     if (lCalItem.HasProgram)
                     {
-                        if (lCalItem.Program.ContactNumber > 0)
+                        if (lCalItem.Program.ContactNumber > 0 & lCalItem.Program.ContactNumber <= mListOfLightButtons.Count)
                         {
                             if (!lUsedContacts.Contains(lCalItem.Program.ContactNumber))
                             {
@@ -953,6 +953,8 @@ namespace ClubServer
             ConnectEmail();
             await lForm.SetProgress(70d, "Connect Mobile...");
             ConnectIOBOX();
+            if (mComPortIOBOX1 is object && mComPortIOBOX1.IsOpen && !Timer2.Enabled)
+                ToggleListening();
             ConnectMobile(0);
             await lForm.SetProgress(75d, "Check WebManager...");
             CheckWebManager();
