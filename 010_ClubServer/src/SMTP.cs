@@ -23,8 +23,8 @@ namespace ClubServer
         public string TestSMTPServer(string lSmtp)
         {
             IPAddress[] mIPAddress;
-            // The socket is IPv4 only, so a first resolved address that is IPv6 fails to connect.
-            System.Net.Sockets.Socket mSocket = new System.Net.Sockets.Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            // The socket uses the address family of the first resolved address.
+            System.Net.Sockets.Socket mSocket;
             try
             {
                 mIPAddress = System.Net.Dns.GetHostAddresses(lSmtp);
@@ -36,6 +36,7 @@ namespace ClubServer
             try
             {
                 System.Net.IPEndPoint mSMTPIPEndPoint = new IPEndPoint(mIPAddress[0], 25);
+                mSocket = new System.Net.Sockets.Socket(mIPAddress[0].AddressFamily, SocketType.Stream, ProtocolType.Tcp);
                 mSocket.Connect(mSMTPIPEndPoint);
 
             }
