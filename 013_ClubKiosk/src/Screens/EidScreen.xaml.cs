@@ -293,6 +293,7 @@ namespace Club_Kiosk.Screens
         private void CardReader_MouseDown(object sender, MouseButtonEventArgs e)
         {
             // Go to registration screen
+            ((App)Application.Current).ResetSession();
             (Window.GetWindow(this) as MainWindow)?.Navigate(new RegistrationScreen());
             e.Handled = true;
         }
