@@ -348,12 +348,10 @@ namespace Club_Kiosk.Screens
                 {
                     try
                     {
-                        // The stream is disposed once FromStream returns, but a GDI+ image may
-                        // need its source stream for its whole lifetime.
-                        using (var ms = new MemoryStream(eid.PhotoBytes))
-                        {
-                            photoImage = System.Drawing.Image.FromStream(ms);
-                        }
+                        // The stream is left open, since a GDI+ image may need its source
+                        // stream for its whole lifetime.
+                        var ms = new MemoryStream(eid.PhotoBytes);
+                        photoImage = System.Drawing.Image.FromStream(ms);
                     }
                     catch (Exception) { /* corrupt bytes — ignore */ }
                 }
