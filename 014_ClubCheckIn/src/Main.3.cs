@@ -237,12 +237,14 @@ namespace ClubCheckIn
                                     foreach (Reservation r in mMember.Reservations)
                                     {
                                         // The rollback deletes the first reservation on this item
-                                        // booked today and returns without restarting Timer1 or
-                                        // disposing the dialog.
+                                        // booked today, disposes the dialog and restarts Timer1
+                                        // before returning.
                                         if (r.CalendarId == mCalendarItem.Id & DateTime.Compare(r.BookedOn.Date, DateAndTime.Today) == 0)
                                         {
                                             r.Delete();
                                             MaskId.Focus();
+                                            dm.Dispose();
+                                            Timer1.Start();
                                             return;
                                         }
                                     }
