@@ -153,9 +153,9 @@ namespace ClubCheckIn
                         lMemberLoader = ((!aIdBarcode && aId.Length <= 8) ? new MemberLoader(ConnectedUser, 0, Conversions.ToInteger(aId)) : new MemberLoader(ConnectedUser, 0, 0, aId));
                     }
                     mMember = new Member(ConnectedUser, lMemberLoader);
-                    // cst_only_checkinpoints is matched with a substring test on the display id,
-                    // so id 1 also matches a list that contains "12".
-                    if (mMember.Age >= 16 && MyProject.Application.GetParameterValue("cst_only_checkinpoints").Contains(MyProject.Application.ClientDisplay.Id.ToString()))
+                    // cst_only_checkinpoints is matched as a list of whole display ids,
+                    // so id 1 does not match a list that contains only "12".
+                    if (mMember.Age >= 16 && Array.IndexOf(System.Text.RegularExpressions.Regex.Split(MyProject.Application.GetParameterValue("cst_only_checkinpoints"), "\\D+"), MyProject.Application.ClientDisplay.Id.ToString()) >= 0)
                     {
                         string lCstMessage = string.Format("Only CST QR CODE allowed on location {0}.", MyProject.Application.ClientDisplay.Description);
                         DialogCtrl1.SetText(lCstMessage);
