@@ -137,7 +137,13 @@ namespace RALSALIA.OPI
 				Txt += Text;
 
 				// Splitting runs before opening the writer so the new line lands in a fresh file.
-				SplitLog();
+				try
+				{
+					SplitLog();
+				}
+				catch
+				{
+				}
 
 				// Write failures are swallowed so logging never throws into the caller.
 				try
