@@ -401,8 +401,25 @@ namespace RALSALIA.OPI
                                                 "</ServiceResponse>\r\n"));
                 }
             }
+            else
+            {
+                l_Result = "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\r\n" +
+                           "<ServiceResponse WorkstationID=\"" +
+                           WorkstationID +
+                           "\" " +
+                           "RequestID=\"" +
+                           (l_iRequestID).ToString() +
+                           "\" " +
+                           "ApplicationID=\"Flexo\" " +
+                           "RequestType=\"OnlineAgent\" " +
+                           "OverallResult=\"" +
+                           l_Result +
+                           "\" " +
+                           "xmlns=\"http://www.nrf-arts.org/IXRetail/namespace\">\r\n" +
+                           "</ServiceResponse>\r\n";
+            }
             // This is reached after a final response or after a failed send on channel 0. In the
-            // second case l_Result still holds its initial "Error".
+            // second case l_Result holds a built response whose OverallResult is "Error".
             CloseCommunicationChannel(l_TCPCommunication);
             m_EP.WriteEvent(EventPad.EventType.Info, "Flexo script ended - Result = " + l_Result, true, 2);                                  // XC5A
             return (new ServiceResponse(l_Result));
