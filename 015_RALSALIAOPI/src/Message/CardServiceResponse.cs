@@ -207,8 +207,10 @@ namespace RALSALIA.OPI.Message
 
 			// Matching is by element name at any depth, so a later element with the same name
 			// overwrites earlier values.
-			while (xr.Read())
+			bool readNext = true;
+			while (!readNext || xr.Read())
 			{
+				readNext = true;
 				if (xr.NodeType == System.Xml.XmlNodeType.Element)
 				{
 					if (xr.Name == "CardServiceResponse")
@@ -230,9 +232,10 @@ namespace RALSALIA.OPI.Message
 					else if (xr.Name == "TotalAmount")
 					{
 						m_Currency = xr.GetAttribute("Currency");
-						// ReadElementString moves past the element, so the next Read continues
-						// after TotalAmount; it throws if TotalAmount has child elements.
+						// ReadElementString moves past the element onto the following node, which the
+						// loop then handles without another Read; it throws if TotalAmount has child elements.
 						m_TotalAmount = xr.ReadElementString();
+						readNext = false;
 					}
 					else if (xr.Name == "Authorisation")
 					{
