@@ -143,8 +143,10 @@ namespace RALSALIA.OPI.Message
 
 			System.Xml.XmlReader xr = System.Xml.XmlReader.Create(xrdr);
 
-			while(xr.Read())
+			bool skipRead = false;
+			while(skipRead || xr.Read())
 			{
+				skipRead = false;
 				if (xr.NodeType == System.Xml.XmlNodeType.Element)
 				{
 					if (xr.Name == "DeviceRequest")
@@ -165,6 +167,7 @@ namespace RALSALIA.OPI.Message
 						// element, so its children are not visited by this loop.
 						m_OutputXML += xr.ReadInnerXml().Replace("\n", "\r\n"); 
 						m_OutputXML += "</Output>\r\n";
+						skipRead = true;
 					}
 					else if (xr.Name == "Input")
 					{
@@ -178,6 +181,7 @@ namespace RALSALIA.OPI.Message
 						m_UnpredictableNumber = xr.GetAttribute("UnpredictableNumber");
 						// Throws if Command contains child elements.
 						m_Command = xr.ReadElementString();
+						skipRead = true;
 					}
 				}
 			} 
