@@ -147,10 +147,14 @@ namespace RALSALIA.OPI.Message.Element
             StringReader stringReader = new StringReader(m_XMLData);
             XmlReader xmlReader = XmlReader.Create(stringReader);
 
-            while (xmlReader.Read())
+            bool skipRead = false;
+            while (skipRead || xmlReader.Read())
             {
+                skipRead = false;
                 if (xmlReader.NodeType == XmlNodeType.Element)
                 {
+                    // ReadElementString already moves the reader to the next node.
+                    skipRead = true;
                     if (xmlReader.Name == "TerminalIdentifier")
                         m_TerminalIdentifier = xmlReader.ReadElementString();
                     else if (xmlReader.Name == "MerchantUserIdentifier")
@@ -199,6 +203,8 @@ namespace RALSALIA.OPI.Message.Element
                         m_ExpirationDate = xmlReader.ReadElementString();
                     else if (xmlReader.Name == "AppPANEnc")
                         m_AppPANEnc = xmlReader.ReadElementString();
+                    else
+                        skipRead = false;
                 }
             }
         }
