@@ -81,8 +81,8 @@ namespace RALSALIA.OPI.Message.Element
 			}
 
 			TextLineTmp.Append(">");
-			// Text is inserted unescaped; "<" or "&" in it yields malformed XML.
-			TextLineTmp.Append(m_Text);
+			// "&" and "<" are escaped so the XML stays well formed; other characters go out as given.
+			TextLineTmp.Append((m_Text ?? "").Replace("&", "&amp;").Replace("<", "&lt;"));
 			TextLineTmp.Append("</TextLine>");
 
 			//Return XML as a string
