@@ -167,9 +167,13 @@ namespace RALSALIA.OPI.Message
         {
             StringReader stringReader = new StringReader(m_XMLData);
             XmlReader xmlReader = XmlReader.Create(stringReader);
+            IXmlLineInfo lineInfo = (IXmlLineInfo)xmlReader;
+            bool moved = false;
 
-            while (xmlReader.Read())
+            while (moved || xmlReader.Read())
             {
+                int line = lineInfo.LineNumber;
+                int position = lineInfo.LinePosition;
                 if (xmlReader.NodeType == XmlNodeType.Element)
                 {
                     if (xmlReader.Name == "ServiceResponse")
@@ -245,6 +249,9 @@ namespace RALSALIA.OPI.Message
                     else if (xmlReader.Name == "LocalPrinterStatus")
                         m_LocalPrinterStatus = xmlReader.ReadElementString();
                 }
+                // A read call above leaves the reader on the next node, which is handled without
+                // another Read.
+                moved = lineInfo.LineNumber != line || lineInfo.LinePosition != position;
             }
         }
     }
