@@ -124,10 +124,9 @@ namespace Club_BarTender_Wpf.Customs
                 ItemFullPriceWithCuurency = changeCurrencySign(ItemCurrency) + " " + fullPrice.ToString("0.00");
                 ItemVatFullPriceWithCuurency = changeCurrencySign(ItemCurrency) + " " + vatFullPrice.ToString("0.00");
 
-                // UpdatedItemPrice and UpdatedItemPriceVat hold the undiscounted line totals (3 x
-                // 2.50 = 7.50 in the example above). Only the two display strings carry the
-                // discount.
-                UpdatedItemPrice = ((decimal)quantity * ItemPrice);
+                // UpdatedItemPrice holds the discounted line total (6.75 in the example above),
+                // while UpdatedItemPriceVat holds the undiscounted quantity x ItemPriceExVat.
+                UpdatedItemPrice = fullPrice;
                 UpdatedItemPriceVat = ((decimal)quantity * ItemPriceExVat);
 
                 // The order total is refreshed only when the DataContext is a MainViewModel that
@@ -602,7 +601,7 @@ namespace Club_BarTender_Wpf.Customs
 
                     ItemFullPriceWithCuurency = changeCurrencySign(ItemCurrency) + " " + fullPrice.ToString("0.00");
                     ItemVatFullPriceWithCuurency = changeCurrencySign(ItemCurrency) + " " + vatFullPrice.ToString("0.00");
-                    UpdatedItemPrice = ((decimal)(qty * ItemPrice));
+                    UpdatedItemPrice = fullPrice;
                     UpdatedItemPriceVat = ((decimal)(qty * ItemPriceExVat));
                     // This handler takes the view model from the TextBox's DataContext as a
                     // CalculationViewModel. The quantity callback instead looks for a
@@ -780,7 +779,7 @@ namespace Club_BarTender_Wpf.Customs
                 FontWeight = FontWeights.Medium,
                 Foreground = new SolidColorBrush(System.Windows.Media.Colors.White),
                 BorderBrush = new SolidColorBrush(Color.FromRgb(108, 61, 250)),
-                Tag = discount_tab.Tag,
+                Tag = discount_tab?.Tag,
                 HorizontalAlignment = HorizontalAlignment.Right
             };
             btnok.SetResourceReference(Button.BackgroundProperty, "EnterKeyBackGround");
