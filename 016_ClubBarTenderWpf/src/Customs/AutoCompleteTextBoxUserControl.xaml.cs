@@ -2,6 +2,7 @@ using Club_BarTender_Wpf.Models;
 using Club_BarTender_Wpf.ViewsModel;
 using System;
 using System.Collections;
+using System.Collections.Specialized;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -134,14 +135,17 @@ namespace Club_BarTender_Wpf.Customs
         }
 
         /// <summary>
-        /// Runs only when the bound collection object is replaced, not when items are added or
-        /// removed in an existing collection, so a collection filled after binding keeps showing
-        /// the message.
+        /// Runs when the bound collection object is replaced; a collection that notifies changes is
+        /// also watched, so items added or removed later update what the popup shows.
         /// </summary>
         private static void OnListBoxItemsSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (d is AutoCompleteTextBoxUserControl control)
             {
+                if (e.OldValue is INotifyCollectionChanged oldCollection)
+                    CollectionChangedEventManager.RemoveHandler(oldCollection, control.ListBoxItemsSource_CollectionChanged);
+                if (e.NewValue is INotifyCollectionChanged newCollection)
+                    CollectionChangedEventManager.AddHandler(newCollection, control.ListBoxItemsSource_CollectionChanged);
                 // A null source or one that yields no items counts as empty; Cast plus Any
                 // enumerates at most one item.
                 bool hasItems = e.NewValue is IEnumerable enumerable && enumerable.Cast<object>().Any();
@@ -171,6 +175,14 @@ namespace Club_BarTender_Wpf.Customs
 
             txtNoDataFoundMessage.Visibility = Visibility.Visible;
             autoList.Visibility = Visibility.Collapsed;
+        }
+
+        private void ListBoxItemsSource_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            if (ListBoxItemsSource != null && ListBoxItemsSource.Cast<object>().Any())
+                ShowList();
+            else
+                ShowMessage();
         }
 
         private void ShowList()
