@@ -130,6 +130,8 @@ namespace Club_BarTender_Wpf.Customs
 
             if (frameworkElement is Grid grid)
             {
+                Grid.SetRowSpan(overlay, grid.RowDefinitions.Count > 0 ? grid.RowDefinitions.Count : 1);
+                Grid.SetColumnSpan(overlay, grid.ColumnDefinitions.Count > 0 ? grid.ColumnDefinitions.Count : 1);
                 grid.Children.Add(overlay);
                 return;
             }
