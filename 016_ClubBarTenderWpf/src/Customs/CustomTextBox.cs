@@ -451,6 +451,7 @@ namespace Club_BarTender_Wpf.Customs
                 // enabled again.
                 keyboardPopup.Closed += (s, e) =>
                 {
+                    (((App)Application.Current).MainWindow.Content as Grid)?.Children.Remove(overlayGrid);
                     IsEnabled = true;
                     Keyboard.Focus(this);
                 };
@@ -941,9 +942,7 @@ namespace Club_BarTender_Wpf.Customs
                             if (key == "." && Text.Contains("."))
                                 return;
 
-                            // A point on empty text becomes "0." and returns before the
-                            // parse-and-reformat step further down, which would otherwise strip
-                            // the point again.
+                            // A point on empty text becomes "0." and returns.
                             if (key == "." && string.IsNullOrEmpty(Text))
                             {
                                 Text = "0.";
@@ -995,11 +994,9 @@ namespace Club_BarTender_Wpf.Customs
                         AppendText(key);
                     }
 
-                    // In Amount mode the text is reformatted after every key press. Trailing zeros
-                    // and a trailing point drop out, so "1." becomes "1" and a point typed after
-                    // digits cannot stay. Only the empty-text path, which sets "0." and returns
-                    // early, keeps a point.
-                    if (ValidationType == InputValidationType.Amount && decimal.TryParse(Text, out decimal amount))
+                    // In Amount mode text without a point is reformatted after every key press,
+                    // which drops leading zeros. Once a point exists the text is left as typed.
+                    if (ValidationType == InputValidationType.Amount && !Text.Contains(".") && decimal.TryParse(Text, out decimal amount))
                     {
                         Text = amount.ToString("0.##");
                     }
