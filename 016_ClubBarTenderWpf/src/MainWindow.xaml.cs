@@ -14,6 +14,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Media;
+using System.Windows.Navigation;
 using System.Windows.Threading;
 
 #endregion Using directives
@@ -28,6 +29,8 @@ namespace Club_BarTender_Wpf
         #region Fields
 
         private MainViewModel mainViewModel = null;
+
+        private bool isChangingWindowState = false;
 
         public BuildStringType BS;
 
@@ -149,6 +152,11 @@ namespace Club_BarTender_Wpf
         /// <param name="e">EventArgs.</param>
         private void MainWindow_StateChanged(object sender, EventArgs e)
         {
+            if (isChangingWindowState)
+            {
+                return;
+            }
+
             try
             {
                 if (mainViewModel == null)
@@ -160,6 +168,7 @@ namespace Club_BarTender_Wpf
                 // back to Normal via SetNormalState, and a switch to Normal is turned into
                 // Maximized via RestoreWindow. Setting WindowState here raises StateChanged again,
                 // so each branch must land on the other case's target and not loop indefinitely.
+                isChangingWindowState = true;
                 switch (WindowState)
                 {
                     case WindowState.Maximized:
@@ -176,6 +185,10 @@ namespace Club_BarTender_Wpf
             }
             catch (Exception ex)
             {
+            }
+            finally
+            {
+                isChangingWindowState = false;
             }
         }
 
@@ -406,15 +419,7 @@ namespace Club_BarTender_Wpf
                             // Walks the navigation back stack until SalePage is showing or no
                             // history remains. This leaves the sale page as the current content
                             // when the options pane closes.
-                            while (mainViewModel.SelectedPage.NavigationService.CanGoBack)
-                            {
-                                if (mainViewModel.SelectedPage.NavigationService.Content is Club_BarTender_Wpf.Views.SalePage)
-                                {
-                                    break;
-                                }
-
-                                mainViewModel.SelectedPage.NavigationService.GoBack();
-                            }
+                            GoBackToSalePage(mainViewModel.SelectedPage.NavigationService);
 
                             mainViewModel.OpenPopupIsOpen = false;
                             mainViewModel.SelectedOptionMenu = null;
@@ -425,6 +430,23 @@ namespace Club_BarTender_Wpf
             catch (Exception ex)
             {
             }
+        }
+
+        internal static void GoBackToSalePage(NavigationService nav)
+        {
+            if (nav == null || !nav.CanGoBack || nav.Content is Club_BarTender_Wpf.Views.SalePage)
+            {
+                return;
+            }
+
+            NavigatedEventHandler handler = null;
+            handler = (s, args) =>
+            {
+                nav.Navigated -= handler;
+                GoBackToSalePage(nav);
+            };
+            nav.Navigated += handler;
+            nav.GoBack();
         }
 
         /// <summary>
