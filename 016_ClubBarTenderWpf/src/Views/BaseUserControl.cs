@@ -28,14 +28,14 @@ namespace Club_BarTender_Wpf.Views
         /// <param name="moduleName"></param>
         public void HandleGeneralError(Exception ex, [CallerMemberName] string moduleName = "")
         {
-            // Loading is set without a null check, so this line throws when the main window or its
-            // DataContext is not a MainViewModel, although the message call below does check for
-            // null.
-            CurrentMainViewModel.Loading = false;
+            // Loading is only reset when the main window's DataContext is a MainViewModel, as the
+            // message call below also checks for null.
+            if (CurrentMainViewModel != null)
+                CurrentMainViewModel.Loading = false;
             BlurOverlayCache.Hide();
             // Logging goes through ConnectedUser, so an error raised before sign-in cannot be
             // logged here.
-            ConnectedUser.InsertLoggingError(ex, moduleName);
+            ConnectedUser?.InsertLoggingError(ex, moduleName);
 
             string msg = ex.Message;
             // A BLException shows its error code instead of its message text.
