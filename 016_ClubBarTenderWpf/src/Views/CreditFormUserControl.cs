@@ -1,6 +1,7 @@
 using Club_BarTender_Wpf.Customs;
 using Club_BarTender_Wpf.ViewsModel;
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -18,6 +19,7 @@ namespace Club_BarTender_Wpf.Views
         /// </summary>
         private TextBox _focusedTextBox;
         CreditFormUserControlViewModel dataContext;
+        private readonly HashSet<Button> _wiredClearButtons = new HashSet<Button>();
 
         public CreditFormUserControl()
         {
@@ -99,7 +101,7 @@ namespace Club_BarTender_Wpf.Views
 
                     //search for the button
                     var clearButton = (Button)textBox.Template.FindName("ClearButton", textBox);
-                    if (clearButton != null)
+                    if (clearButton != null && _wiredClearButtons.Add(clearButton))
                     {
                         clearButton.Click += (s, args) =>
                         {
@@ -132,7 +134,7 @@ namespace Club_BarTender_Wpf.Views
 
                     //search for the button
                     var clearButton = (Button)textBox.Template.FindName("ClearButton", textBox);
-                    if (clearButton != null)
+                    if (clearButton != null && _wiredClearButtons.Add(clearButton))
                     {
                         clearButton.Click += (s, args) =>
                         {
