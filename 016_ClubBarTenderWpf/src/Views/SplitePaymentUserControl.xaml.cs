@@ -768,8 +768,8 @@ namespace Club_BarTender_Wpf.Views
                             else
                             {
                                 // With at most one row counted, a line is charged to credit only
-                                // when every slot is 0. If a slot holds an amount, nothing is
-                                // booked for the line here.
+                                // when every slot is 0. If a slot holds an amount, the line is
+                                // booked on that slot's method.
                                 PayMethod paymethod = null;
                                 if (total1 != 0)
                                 {
@@ -812,6 +812,15 @@ namespace Club_BarTender_Wpf.Views
                                     if (itemID > 0)
                                     {
                                         posTotalPaymentValue += lineTotal;
+                                    }
+                                }
+                                else
+                                {
+                                    CurrentMainViewModel.CalculationPageViewModel.SellItemAsync(lineTotal, ontime, null, paymethod.Id, itemID, description, items, revenueId, vat, paySequenceNo, revenue && paymethod.IsRevenue != false, extraItemInfo,
+                                        isCredit, lastModificationString, transactionId, null, mSequenceNbr, bill.Id);
+                                    if (itemID > 0)
+                                    {
+                                        totalCreditValue += lineTotal;
                                     }
                                 }
                             }
