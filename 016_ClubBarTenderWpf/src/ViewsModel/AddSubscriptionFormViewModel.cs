@@ -291,8 +291,8 @@ namespace Club_BarTender_Wpf.ViewsModel
         /// Works out the part-month share from DatePayBegin to the end of its month and writes it
         /// to txtProrata. Returns false when there is no current member, no subscription, the
         /// subscription has no pro rata, or an error is raised. Returns true once
-        /// CalculateTotalPrice has run. It reads the SelectedSubscription field, not the local of
-        /// the same name declared in OnSubscriptionSelection.
+        /// CalculateTotalPrice has run. It reads the SelectedSubscription field, which
+        /// OnSubscriptionSelection sets.
         /// </summary>
         private bool CalculateProRata(decimal aAmount = 0)
         {
@@ -449,7 +449,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                 decimal d = new decimal();
                 lProRata = false;
                 this.txtProrata = string.Empty;
-                Subscription SelectedSubscription = ConnectedUser.Subscriptions.FindSubscriptionById(lSubscription.SubcriptionId);
+                SelectedSubscription = ConnectedUser.Subscriptions.FindSubscriptionById(lSubscription.SubcriptionId);
                 // Only Duration, Months and Years subscriptions keep payment index 1. Every other
                 // unit is forced to index 0.
                 if (SelectedSubscription.DurationUnit != TimeTypes.Type.Always
@@ -501,13 +501,13 @@ namespace Club_BarTender_Wpf.ViewsModel
                     if (SelectedSubscription.PayPeriodMonths < 0)
                     {
                         // A weekly pay period ends one day before the last week is complete.
-                        // Example: -4 moves the end 28 days forward and then 1 day back, 27 days
-                        // in all.
-                        this.DatePayEnd = DatePayEnd.Date.AddDays((int)SelectedSubscription.PayPeriodMonths * -7).AddDays(-1);
+                        // Example: -4 sets the end 28 days after the start and then 1 day back, 27
+                        // days in all.
+                        this.DatePayEnd = DatePayBegin.Date.AddDays((int)SelectedSubscription.PayPeriodMonths * -7).AddDays(-1);
                     }
                     else
                     {
-                        this.DatePayEnd = DatePayEnd.Date.AddMonths((int)SelectedSubscription.PayPeriodMonths).Subtract(oneDay);
+                        this.DatePayEnd = DatePayBegin.Date.AddMonths((int)SelectedSubscription.PayPeriodMonths).Subtract(oneDay);
                     }
                 }
                 else
@@ -685,7 +685,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                 if (ConnectedUser.GetParameterValue("sub_show_ex_vat", 0) == "1")
                     if (SelectedSubscription != null)
                     {
-                        int lPayPeriodMonths = SelectedSubscription.PayPeriodMonths.Value;
+                        int lPayPeriodMonths = SelectedSubscription.PayPeriodMonths.GetValueOrDefault();
                     }
 
 
@@ -886,7 +886,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                 {
                     this.VisitsLeftVisibility = Visibility.Visible;
                     this.lblVisitsLeftVisibility = Visibility.Visible;
-                    this.VisitsLeft = Convert.ToString(SelSub.MaximumVisits.Value);
+                    this.VisitsLeft = SelSub.MaximumVisits.HasValue ? Convert.ToString(SelSub.MaximumVisits.Value) : "0";
                 }
                 else
                 {
@@ -961,7 +961,9 @@ namespace Club_BarTender_Wpf.ViewsModel
                 if (SelSub.HasPayPeriod)
                 {
                     // A pay period replaces the end date worked out from the duration.
-                    this.DatePayEnd = this.DatePayBegin.AddMonths((int)SelSub.PayPeriodMonths).AddDays(-1);
+                    this.DatePayEnd = SelSub.PayPeriodMonths < 0
+                        ? this.DatePayBegin.AddDays((int)SelSub.PayPeriodMonths * -7).AddDays(-1)
+                        : this.DatePayBegin.AddMonths((int)SelSub.PayPeriodMonths).AddDays(-1);
                 }
                 if (SelSub.ProRata)
                 {
@@ -1041,7 +1043,9 @@ namespace Club_BarTender_Wpf.ViewsModel
                     {
                         // Here the period length uses the number of days in the current calendar
                         // month, not in the start month.
-                        lDays = lSub.PayPeriodMonths.Value * DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month);
+                        lDays = lSub.PayPeriodMonths.Value < 0
+                            ? (lSub.PayPeriodMonths.Value * -7) - 1
+                            : lSub.PayPeriodMonths.Value * DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month);
                     }
                     else if (lSub.DurationUnit == TimeTypes.Type.Months)
                     {
