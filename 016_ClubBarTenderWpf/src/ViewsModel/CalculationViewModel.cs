@@ -1049,6 +1049,7 @@ namespace Club_BarTender_Wpf.ViewsModel
 
                 List<Coupon> usedCoupons = new List<Coupon>();
                 int? terminalTransactionId = null;
+                bool cartTerminalCharged = false;
                 decimal totalPayment = 0;
 
                 // Gift-card lines used as payment add up their remaining credit. Every other line
@@ -1118,6 +1119,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                         {
                             if (terminalResult.IsSuccess)
                             {
+                                cartTerminalCharged = true;
 
                                 bool setPaymethod = false;
                                 if (terminalResult.TransactionId.HasValue)
@@ -1194,6 +1196,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                         }
 
                         shopMasterFormUserControl = null;
+                        cartTerminalCharged = true;
 
                     }
                 }
@@ -1233,14 +1236,14 @@ namespace Club_BarTender_Wpf.ViewsModel
                 }
 
                 string mNote = string.Empty;
-                // Methods that show a note reuse the amount dialog and read LNote. LNote is then
-                // set to null so the next payment does not reuse it.
+                // Methods that show a note reuse the amount dialog, without changing the received
+                // cash, and take its text as the note.
                 if (CurrentMainViewModel.mPayMethod != null && CurrentMainViewModel.mPayMethod.ShowNote)
                 {
-                    await AskRecivedAmountAsync();
-                    if (!string.IsNullOrWhiteSpace(LNote))
+                    string noteText = await AskRecivedAmountAsync(null, true);
+                    if (!string.IsNullOrWhiteSpace(noteText))
                     {
-                        mNote = LNote;
+                        mNote = noteText;
                     }
                     LNote = null;
                 }
@@ -1279,22 +1282,22 @@ namespace Club_BarTender_Wpf.ViewsModel
                         }
                         var convertedAmount = Convert.ToDecimal(string_amount);
 
-                        // Gift cards and credit top-ups each go to the terminal again for their
-                        // own amount, on top of the cart-level terminal payment above.
-                        if (CurrentMainViewModel.mPayMethod.SendTerminal)
+                        // Gift cards and credit top-ups go to the terminal for their own amount
+                        // only when the cart-level terminal payment above did not charge.
+                        if (CurrentMainViewModel.mPayMethod.SendTerminal && !cartTerminalCharged)
                         {
                             var terminalResult = await CurrentMainViewModel.PayByTerminal(convertedAmount);
 
                             if (CurrentMainViewModel != null)
                             {
-                                if (!terminalResult.IsSuccess)
+                                if (terminalResult == null || !terminalResult.IsSuccess)
                                 {
                                     Loading = false;
                                     return;
                                 }
                             }
 
-                            terminalTransactionId = terminalResult.TransactionId.Value;
+                            terminalTransactionId = terminalResult.TransactionId;
                         }
                         CurrentMainViewModel.mCoupon = ConnectedUser.CouponFactory.Add(convertedAmount, CurrentEmployee.FullName, ChildControl.ItemNote, null, 0, null, null, null);
 
@@ -1330,20 +1333,20 @@ namespace Club_BarTender_Wpf.ViewsModel
                         // parse throws and the outer catch ends the payment.
                         var string_amount = (ChildControl.ItemPrice).ToString().Replace(".", DecimalSeparator()).Replace(",", DecimalSeparator());
                         var convertedAmount = Convert.ToDecimal(string_amount);
-                        if (CurrentMainViewModel.mPayMethod.SendTerminal)
+                        if (CurrentMainViewModel.mPayMethod.SendTerminal && !cartTerminalCharged)
                         {
                             var terminalResult = await CurrentMainViewModel.PayByTerminal(convertedAmount);
 
                             if (CurrentMainViewModel != null)
                             {
-                                if (!terminalResult.IsSuccess)
+                                if (terminalResult == null || !terminalResult.IsSuccess)
                                 {
                                     Loading = false;
                                     return;
                                 }
                             }
 
-                            terminalTransactionId = terminalResult.TransactionId.Value;
+                            terminalTransactionId = terminalResult.TransactionId;
                         }
                         CurrentMainViewModel.mMember.AddCredit(convertedAmount, CurrentMainViewModel.mPayMethod.Id, " ", this.CurrentEmployee.FullName, CurrentMainViewModel.SelectedPosPoint.Id, Club.Id);
                         CurrentMainViewModel.SetInformation(Translate("msgAddedToCreditOf", string_amount + " " + ConnectedUser.Currency, CurrentMainViewModel.mMember.FullName, CurrentMainViewModel.mPayMethod.Description), MessageType.Information, true);
@@ -2170,25 +2173,16 @@ namespace Club_BarTender_Wpf.ViewsModel
                     }
                 }
 
-                bool MemberId2 = aCreditSequence != null ? true : false;
-
-                // Points are added per line here, and again for the cart total at the end of
-                // checkout.
+                // No points are added per line here; the callers add them once for the cart total.
                 if (aItemId > 0)
                 {
                     if (aSubstractStock && aQuantity != 0)
                         ConnectedUser.PosItems.FindById(aItemId).SubstractStock(aQuantity, ConnectedUser.CurrentClub.Id);
-
-                    if (ConnectedUser.EnableMemberPoints(0))
-                        CurrentMainViewModel.mMember.AddPointsForPosItemPayment(aAmount, aName, CurrentEmployee.FullName, MemberId2);
                 }
                 else if (aPaySequenceNo == 0 && aItemId != -1)
                 {
                     if (aItemId > 0 & aSubstractStock && aQuantity != 0)
                         ConnectedUser.PosItems.FindById(aItemId).SubstractStock(aQuantity, ConnectedUser.CurrentClub.Id);
-
-                    if (ConnectedUser.EnableMemberPoints(0))
-                        CurrentMainViewModel.mMember.AddPointsForPosItemPayment(aAmount, aName, CurrentEmployee.FullName, MemberId2);
                 }
                 else if (aItemId == -1)
                 {
