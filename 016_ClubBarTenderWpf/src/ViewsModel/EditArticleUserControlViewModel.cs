@@ -30,7 +30,7 @@ namespace Club_BarTender_Wpf.ViewsModel
             if (lPosItem != null)
             {
                 Title = lPosItem.ShortDescription;
-                Description = lPosItem.ShortDescription;
+                Description = lPosItem.Description;
                 // The price is formatted with two decimals in the current culture, so it
                 // round-trips through Convert.ToDecimal on the same machine.
                 Amount = lPosItem.TotalCost.ToString("0.00");
