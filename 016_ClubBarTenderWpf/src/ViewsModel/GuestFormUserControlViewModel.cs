@@ -118,10 +118,14 @@ namespace Club_BarTender_Wpf.ViewsModel
                 // AddMember to fill.
                 DateTime TJN = new DateTime(1900, 1, 1); int? lNull = null;
                 ReturnModel<Member> lReturn = ConnectedUser.MemberFactory.AddMember(ref lNull, "", FirstName, LastName, "", "", "", TJN, "", Mobile, Email, "", ConnectedUser.CultureId, GenderType.Unknown, CurrentEmployee.FullName, Club.Id, null, null, null, null, "", "", true, null);
-                // On any error code nothing is checked in, yet the form still closes without a
-                // message.
-                if (lReturn.ReturnCode == ReturnCodes.NoError)
-                    CurrentMainViewModel.CheckIn(lReturn.IdCreated.ToString(), true, false, true);
+                // On any error code nothing is checked in, and the form stays open showing the
+                // error message.
+                if (lReturn.ReturnCode != ReturnCodes.NoError)
+                {
+                    MessageBox.Show(lReturn.Message);
+                    return;
+                }
+                CurrentMainViewModel.CheckIn(lReturn.IdCreated.ToString(), true, false, true);
                 Close();
             }
             catch (Exception exception)
