@@ -595,10 +595,8 @@ namespace Club_BarTender_Wpf.ViewsModel
                 default:
                     {
                         // The admin key is read from a parameter on every unmatched key.
-                        // Enum.Parse throws on a value that is not a Key name, and the method has
-                        // no catch.
-                        Key authKey = (Key)Enum.Parse(typeof(Key), GetParameterValue("admin_mode_char").ToString(), true);
-                        if (keyData == authKey)
+                        // A missing value or one that is not a Key name matches no key.
+                        if (Enum.TryParse(GetParameterValue("admin_mode_char"), true, out Key authKey) && keyData == authKey)
                         {
                             // Closes every secondary window except the debug window, then checks
                             // in employee "1" and sets the lock flag. Closing windows while
