@@ -77,7 +77,7 @@ namespace Club_BarTender_Wpf.ViewsModel
 
                 for (int j = 1; j < 3; ++i, ++j)
                 {
-                    if (i > 1) //check which room are with tables
+                    if (i > 0 && lPosRoom != null) //check which room are with tables
                     {
                         lTablesWithCount = new List<int>();
                         foreach (DLPos.STPOSTABLEITEMRow row in DLPos1.STPOSTABLEITEM.Rows)
@@ -300,20 +300,9 @@ namespace Club_BarTender_Wpf.ViewsModel
                             };
                             if (CalculationPageViewModel.AddedArticlesItem.Count == 0)
                             {
-                                if (Infolist != null)
-                                {
-                                    foreach (PosItemInfo info in posItem.Infos.Infos)
-                                    {
-                                        foreach (string infoItem in Infolist)
-                                        {
-                                            // Option prices are added only when the option text
-                                            // matches after trimming. A name listed twice in
-                                            // Infolist adds its ExtraAmount twice.
-                                            if (infoItem.Trim() == info.InfoText.Trim())
-                                                lAmount += info.ExtraAmount;
-                                        }
-                                    }
-                                }
+                                // The chosen options' surcharges, summed when they were
+                                // picked (Infolist holds the shown texts, such as "Ice (+0.50)").
+                                lAmount += InfolistPriceChange;
                                 string ExtraInfoTag = IfAddedProductHAveExtraInfo(addedArticleTag);
                                 AddedPosItemCustomControl lControl = new AddedPosItemCustomControl
                                 {
@@ -358,6 +347,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                                     lArtAdded.QuantityText = (int.Parse(lArtAdded.QuantityText) + 1).ToString();//with incremment
                                 else
                                 {
+                                    lAmount += InfolistPriceChange;
                                     string ExtraInfoTag = IfAddedProductHAveExtraInfo(addedArticleTag);
 
                                     AddedPosItemCustomControl lControl = new AddedPosItemCustomControl
@@ -367,7 +357,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                                         Tag = addedArticleTag,
                                         ExtraInfoTag = ExtraInfoTag,
                                         ItemName = lText,
-                                        ItemPrice = posItem.TotalCost + InfolistPriceChange,
+                                        ItemPrice = lAmount,
                                         ItemCurrency = posItem.Currency,
                                         DataContext = this,//reference mousedown to mainviewmodel
                                         ItemPriceExVat = posItem.TotalCostExVat,
@@ -777,7 +767,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                             {
                                 lPosItem = lRow.ItemInfo;
                             }
-                            string lPrinter = lPosItem.Printer;
+                            string lPrinter = lPosItem != null ? lPosItem.Printer : string.Empty;
                             string lPopup = lRow.ItemInfo != null ? lRow.ItemInfo.PopupDefault.ToString().Trim() : string.Empty;
                             // When the article asks for a popup, the employee's choice replaces
                             // the default. An empty choice keeps PopupDefault.
