@@ -235,10 +235,8 @@ public partial class MainViewModel : BaseViewModel
                             // a separate POS payment for the coupon. The parsed id is not used.
                             if (int.TryParse(GetParameterValue("webshop_coupon_item_id"), out int webShopCouponPostindId))
                             {
-                                // This passes total as it stands at this point. That is the whole
-                                // cart sum, or the last article's price if a regular article came
-                                // earlier in the loop, not this card's price.
-                                var paymentId = CurrentMainViewModel.mMember.AddCredit(total, null, itemName, CurrentEmployee.FullName, CurrentMainViewModel.SelectedPosPoint.Id, Club.Id);
+                                // The card is debited for its own price only.
+                                var paymentId = CurrentMainViewModel.mMember.AddCredit(-1 * itemPrice, null, itemName, CurrentEmployee.FullName, CurrentMainViewModel.SelectedPosPoint.Id, Club.Id);
 
                                 // The returned task is discarded, so sale recording runs on
                                 // without being awaited, and any exception it raises does not
@@ -300,9 +298,10 @@ public partial class MainViewModel : BaseViewModel
 
                             decimal parsedPriceDecimal = Convert.ToDecimal(price);
                             
-                            // As with gift cards, the credit change uses the running total, not
-                            // the parsed price.
-                            CurrentMainViewModel.mMember.AddCredit(total, null, m.ItemName, CurrentEmployee.FullName, CurrentMainViewModel.SelectedPosPoint.Id, Club.Id);
+                            // Paid from credit: this line's price is debited as its payment and
+                            // then added as the top-up.
+                            CurrentMainViewModel.mMember.AddCredit(-1 * parsedPriceDecimal, null, m.ItemName, CurrentEmployee.FullName, CurrentMainViewModel.SelectedPosPoint.Id, Club.Id);
+                            CurrentMainViewModel.mMember.AddCredit(parsedPriceDecimal, null, m.ItemName, CurrentEmployee.FullName, CurrentMainViewModel.SelectedPosPoint.Id, Club.Id);
 
                             CurrentMainViewModel.SetInformation(Translate("msgAddedToCreditOf", price.ToString() + " " + ConnectedUser.Currency, CurrentMainViewModel.mMember.FullName, CurrentMainViewModel.mPayMethod.Description), MessageType.Information);
 
@@ -356,12 +355,11 @@ public partial class MainViewModel : BaseViewModel
                                     extraInfoTag = m.ExtraInfoTag.Trim();
                                 }
 
-                                // Each regular article is debited on its own line, so total is
-                                // overwritten. After the loop it holds only the last debited
-                                // amount.
-                                total = -1 * itemPrice;
+                                // Each regular article is debited on its own line; total keeps
+                                // the cart sum.
+                                var debit = -1 * itemPrice;
 
-                                var paymentId = CurrentMainViewModel.mMember.AddCredit(total, null, itemName, CurrentEmployee.FullName, CurrentMainViewModel.SelectedPosPoint.Id, Club.Id);
+                                var paymentId = CurrentMainViewModel.mMember.AddCredit(debit, null, itemName, CurrentEmployee.FullName, CurrentMainViewModel.SelectedPosPoint.Id, Club.Id);
 
                                 CurrentMainViewModel.CalculationPageViewModel.SellItemAsync(
                                     itemPrice,
@@ -399,8 +397,7 @@ public partial class MainViewModel : BaseViewModel
                         }
                     }
 
-                    // Negated back to a positive amount for the message. With the overwrite above,
-                    // this is the last debit, not necessarily the cart total.
+                    // Negated back to a positive amount for the message, the cart total.
                     total = -1 * total;
 
                     var s = string.Format(Translate("msgPayedViaCreditOf"), ConnectedUser.RoundMoneyCurrency(total),
