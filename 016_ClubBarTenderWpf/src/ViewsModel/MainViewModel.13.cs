@@ -126,6 +126,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                            }
                      }
 
+                     cost1 = aAmount - lCouponAmount;
                      if (item != null)
                      {
                            if (item.Cost1 != 0 && item.Cost2 != 0)
