@@ -365,31 +365,40 @@ public partial class MainViewModel : BaseViewModel
             var lMessage = Encoding.ASCII.GetString(lData);
             if (lMessage == "EXIT")
             {
-                if (ConnectedUser == null)
+                Application.Current.Dispatcher.Invoke(() =>
                 {
-                    foreach (Window lWindow in Application.Current.Windows)
-                        lWindow?.Close(); // close all opened windows
-                }
-                Application.Current.Shutdown(); //closing app
+                    if (ConnectedUser == null)
+                    {
+                        foreach (Window lWindow in Application.Current.Windows)
+                            lWindow?.Close(); // close all opened windows
+                    }
+                    Application.Current.Shutdown(); //closing app
+                });
             }
             else if (lMessage == "SHUTDOWN")
             {
                 Process.Start("Shutdown", "/s");
-                if (ConnectedUser == null)
+                Application.Current.Dispatcher.Invoke(() =>
                 {
-                    foreach (Window lWindow in Application.Current.Windows)
-                        lWindow?.Close(); // close all opened windows
-                }
-                Application.Current.Shutdown(); //closing app
+                    if (ConnectedUser == null)
+                    {
+                        foreach (Window lWindow in Application.Current.Windows)
+                            lWindow?.Close(); // close all opened windows
+                    }
+                    Application.Current.Shutdown(); //closing app
+                });
             }
             else if (lMessage == "RESTART")
             {
                 Process.Start("Shutdown", "/r");
-                if (ConnectedUser == null)
+                Application.Current.Dispatcher.Invoke(() =>
                 {
-                    foreach (Window lWindow in Application.Current.Windows)
-                        lWindow?.Close(); // close all opened windows
-                }
+                    if (ConnectedUser == null)
+                    {
+                        foreach (Window lWindow in Application.Current.Windows)
+                            lWindow?.Close(); // close all opened windows
+                    }
+                });
             }
             else if (lMessage.StartsWith("MESSAGE"))
             {
@@ -649,9 +658,11 @@ public partial class MainViewModel : BaseViewModel
 
                     try
                     {
+                        var lPrintedPrinters = new List<string>();
                         foreach (PrintLineTableTicketLine lLine in mPrintTableTicket.Lines)
-                            if (lLine.Printer.Length > 0)
+                            if (lLine.Printer.Length > 0 && !lPrintedPrinters.Contains(lLine.Printer))
                             {
+                                lPrintedPrinters.Add(lLine.Printer);
                                 try
                                 {
                                     AddDebugLog("Printing line(s) to 2nd tickerprinter " + lLine.Printer);
@@ -665,7 +676,6 @@ public partial class MainViewModel : BaseViewModel
                                 }
 
                                 mPrintTableTicketPrinter = string.Empty;
-                                break;
                             }
                     }
                     catch (Exception lEx)
@@ -722,6 +732,7 @@ public partial class MainViewModel : BaseViewModel
     public void NewInitialize()
     {
         ThreadReceive = new Thread(ReceiveMessages);
+        ThreadReceive.IsBackground = true;
         ThreadReceive.Start();
     }
 
