@@ -549,9 +549,8 @@ namespace Club_BarTender_Wpf.ViewsModel
 
                     ClubLogon.ClientSettings.ClubId = SelectedClub.Id;
                     OnClubChange();
-                    // Toggles the club flyout instead of setting it to a fixed value. Assigning a
-                    // club while the flyout is closed will open it.
-                    OpenClubFlyoutPopup = !OpenClubFlyoutPopup;
+                    // Closes the club flyout once a club has been assigned.
+                    OpenClubFlyoutPopup = false;
                 }
                 OnPropertyChanged(nameof(SelectedClub));
             }
@@ -769,13 +768,17 @@ namespace Club_BarTender_Wpf.ViewsModel
                 ConnectMiFare();
                 string mComPortBarName = ClubLogon.ClientSettings.ComPortBar;
 
-                // The configured name only has to contain "COM". After that, the first port on the
-                // machine that opens is used, not the named one.
+                // The configured name has to contain "COM". Only the port with that exact name
+                // is opened.
                 if (!String.IsNullOrEmpty(mComPortBarName) && mComPortBarName.Contains("COM"))
                 {
                     string[] comPortsArray = SerialPort.GetPortNames();
                     foreach (string comPort in comPortsArray)
                     {
+                        if (comPort != mComPortBarName)
+                        {
+                            continue;
+                        }
 
                         Models.ComPort comPortModel = new Models.ComPort();
 
@@ -788,7 +791,7 @@ namespace Club_BarTender_Wpf.ViewsModel
 
                             // When checkin_mifare is "0", a barcode-only handler is attached.
                             // Otherwise the Mifare handler is used. Only one handler is attached,
-                            // and only to the first port that opens.
+                            // to the configured port.
                             if (GetParameterValue("checkin_mifare") == "0")
                             {
                                 mComPort.DataReceived += new SerialDataReceivedEventHandler(mComPort_DataReceived_BarcodeOnly);
