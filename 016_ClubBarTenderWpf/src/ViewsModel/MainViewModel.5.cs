@@ -280,6 +280,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                             if (ExistsPrinter(ClubLogon.ClientSettings.BarTicketPrinter))
                             {
                                 PrintQR.PrinterSettings.PrinterName = ClubLogon.ClientSettings.BarTicketPrinter;
+                                ClearPrintQueue();
                                 for (int i = 0; i < qr; i++)
                                 {
 
@@ -294,8 +295,10 @@ namespace Club_BarTender_Wpf.ViewsModel
                                 PrintTicket.PrinterSettings.PrinterName = ClubLogon.ClientSettings.BarTicketPrinter;
                                 PrintTicket.DefaultPageSettings.PaperSize = CalculateTicketSize(mPrintLines.Count);
                                 // Old jobs are cleared just before the new receipt is queued, so
-                                // the receipt itself is not removed.
-                                ClearPrintQueue();
+                                // the receipt itself is not removed. When QR tickets were just
+                                // queued, the queue was already cleared before them.
+                                if (qr == 0 || GetParameterValue("bar_aggregate_qr_ticket") == "1")
+                                    ClearPrintQueue();
                                 // The copy count is reparsed on each loop test. A non-numeric
                                 // "bar_print_tickets_nbr" throws and is handled below.
                                 for (int i = 0; i < Convert.ToInt32(GetParameterValue("bar_print_tickets_nbr")); i++)
@@ -696,12 +699,13 @@ namespace Club_BarTender_Wpf.ViewsModel
                         //If there is any itempost with a seperate printer then print it too
                             try
                             {
-                                // Only the first line with an extra printer triggers a print,
-                                // because of the break below. The finally block resets the line
+                                // Each distinct extra printer triggers one print of its own
+                                // lines. The finally block resets the line
                                 // filter even if Print throws.
+                                var printedPrinters = new HashSet<string>();
                                 foreach (var line in mPrintTableTicket.Lines)
                                 {
-                                    if (!String.IsNullOrEmpty(line.Printer))
+                                    if (!String.IsNullOrEmpty(line.Printer) && printedPrinters.Add(line.Printer))
                                     {
                                         try
                                         {
@@ -719,7 +723,6 @@ namespace Club_BarTender_Wpf.ViewsModel
                                         {
                                         AddDebugLog(ex, "CheckPrintTableTicket");
                                     }
-                                        break;
                                         }
                                         finally
                                         {
@@ -778,12 +781,13 @@ namespace Club_BarTender_Wpf.ViewsModel
                     //If there is any itempost with a seperate printer then print it too
                         try
                         {
+                            var printedPrinters = new HashSet<string>();
                             foreach (var line in mPrintTableTicket.Lines)
                             {
                                 // This calls Length directly on line.Printer, so every line must
                                 // have a non-null Printer here. The table path in
                                 // CheckPrintTableTicket uses IsNullOrEmpty instead.
-                                if (line.Printer.Length > 0)
+                                if (line.Printer.Length > 0 && printedPrinters.Add(line.Printer))
                                 {
                                     try
                                     {
@@ -802,10 +806,8 @@ namespace Club_BarTender_Wpf.ViewsModel
                                     AddDebugLog(ex, "CheckPrintTableTicketTableBooker");
                                 }
                                     mPrintTableTicketPrinter = String.Empty;
-                                    // Only the first line with its own printer triggers an extra
-                                    // print. Lines routed to a different second printer are not
-                                    // sent anywhere.
-                                    break;
+                                    // Each distinct printer of its own triggers one extra print
+                                    // of the lines routed to it.
                                 }
                             }
                         }
