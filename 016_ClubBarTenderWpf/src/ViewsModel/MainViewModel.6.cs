@@ -608,6 +608,13 @@ namespace Club_BarTender_Wpf.ViewsModel
                 AddDebugLog(ex, "CheckIn");
                 try
                 {
+                    // A code that matches no member and no employee reports the lookup error
+                    // instead of locking the application.
+                    if (ex is BLException blEx &&
+                        (blEx.ErrorCode == ReturnCodes.MemberNotFound || blEx.ErrorCode == ReturnCodes.UIDNotFound) &&
+                        ConnectedUser.Employees.FindByBarcode(aId) == null &&
+                        ConnectedUser.Employees.FindByPasswordBartender(aId) == null)
+                        throw;
                     CheckInEmployee(aId,true);
                 }
                 catch (BLException bLException)
