@@ -42,9 +42,10 @@ namespace Club_BarTender_Wpf.ViewsModel
                         if (SelectedMenuitem.GroupId > 0)
                         {
                             // FirstOrDefault can return null when the layout has no group for this
-                            // GroupId; the RowCount read below then throws and the outer catch
-                            // ends the whole build.
+                            // GroupId; such a menu is then skipped and gets no page.
                             var layoutGroupForPosPoint = SelectedPosPoint.GetPosLayout().LayoutGroups().Where(x => x.GroupId == SelectedMenuitem.GroupId).FirstOrDefault();
+                            if (layoutGroupForPosPoint == null)
+                                continue;
                             Grid groupGrid = new Grid
                             {
                                 HorizontalAlignment = HorizontalAlignment.Stretch,
