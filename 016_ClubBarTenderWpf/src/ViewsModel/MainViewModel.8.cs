@@ -449,9 +449,6 @@ public partial class MainViewModel : BaseViewModel
                 // lands in the catch, so rows already booked stay booked.
                 var lQuantity = Convert.ToInt32(lRow.QuantityText);
                 var lName = lRow.ItemName.Trim();
-                // This reads mMember.MemberId without using the value, so the loop throws when
-                // mMember is null.
-                _ = mMember.MemberId;
                 var lVat = Convert.ToDecimal(lRow.Vat);
                 var lRevenueId = lRow.RevenueId;
                 var lExtraInfo = lRow.ExtraInfoTag;
@@ -501,13 +498,13 @@ public partial class MainViewModel : BaseViewModel
                             int.TryParse(GetParameterValue("bar_default_member_id"), out defaultemployeeMemberId);
 
                         // The staff reduction applies only when the default member id parameter
-                        // parses and the row has no discount of its own. The parameter is divided
-                        // by 100, and the price is then reduced by that value again divided by
-                        // 100. Example: parameter 20 gives lReduction 0.2, and a price of 10.00
-                        // becomes 9.98.
+                        // parses and the row has no discount of its own. The parameter is kept as
+                        // a percentage, and the price is reduced by that value divided by 100.
+                        // Example: parameter 20 gives lReduction 20, and a price of 10.00
+                        // becomes 8.00.
                         if (isDefaultEmployeeMemberId && (lReduction == null || lReduction.Value == 0))
                         {
-                            lReduction = Convert.ToDecimal(GetParameterValue("bar_default_reduction_emp")) / 100;
+                            lReduction = Convert.ToDecimal(GetParameterValue("bar_default_reduction_emp"));
                             lPrice -= lPrice * lReduction.Value / 100;
                         }
 
