@@ -62,9 +62,10 @@ namespace Club_BarTender_Wpf.ViewsModel
                         mMember = new Member(ConnectedUser, vPayRow.member_id, true, 0);
                         SetCredit();
                     }
+                    return;
                 }
 
-                // The same sequence number is then looked up as a sale row. Exactly one row must
+                // Otherwise the sequence number is looked up as a sale row. Exactly one row must
                 // match, otherwise nothing more is done.
                 STMEMBERPOSDataTable vMemberPosTable = ConnectedUser.TableAdapters.MemberPosTableAdapter.GetDataBySequenceNo(aSequenceNo);
                 if (vMemberPosTable.Rows.Count != 1)
