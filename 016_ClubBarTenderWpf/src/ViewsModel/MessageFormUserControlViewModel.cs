@@ -158,8 +158,7 @@ namespace Club_BarTender_Wpf.ViewsModel
             AmountUIVisibility = Visibility.Visible;
             MessageForm_Load();
             // The Windows Forms timer raises Tick on the UI thread, so the window can be closed
-            // from the handler; it is never stopped, so Tick keeps firing every 5 seconds after
-            // the close.
+            // from the handler; it is stopped on the first Tick or when the popup is closed.
             mTimer.Tick += new EventHandler(MTimer_Tick);
             mTimer.Interval = 5000;
             mTimer.Start();
@@ -171,6 +170,7 @@ namespace Club_BarTender_Wpf.ViewsModel
         /// </summary>
         private void MTimer_Tick(object sender, EventArgs e)
         {
+            mTimer.Stop();
             if (lMessageFormUserControl != null)
                 if (lMessageFormUserControl.Tag != null)
                     if (lMessageFormUserControl.Tag is Window window)
@@ -211,6 +211,7 @@ namespace Club_BarTender_Wpf.ViewsModel
         {
             try
             {
+                mTimer.Stop();
                 if (parameter is UserControl lUserControl)
                 {
                     if (lUserControl.Parent is Window lWindow)
@@ -283,8 +284,10 @@ namespace Club_BarTender_Wpf.ViewsModel
                     if (!string.IsNullOrEmpty(Description))
                     {
                         // Copies the text after the first colon, e.g. "Code: AB12" copies "AB12";
-                        // a description without a colon throws here.
-                        Clipboard.SetText(Description.Split(':')[1].Trim());
+                        // a description without a colon copies nothing.
+                        string[] parts = Description.Split(':');
+                        if (parts.Length > 1)
+                            Clipboard.SetText(parts[1].Trim());
                     }
                 }, true));
             }
