@@ -103,11 +103,14 @@ namespace Club_BarTender_Wpf.ViewsModel
             try
             {
                 // A cancellation seen on the previous check closes the window here, one tick
-                // later, so the cancelled message stays visible for about a second.
+                // later, so the cancelled message stays visible for about a second. Polling then
+                // stops.
                 if (_cancelled)
                 {
                     IsOkButtonPressed = false;
+                    Timer1.Stop();
                     Close();
+                    return;
                 }
                 PictureVisibility = PictureVisibility == Visibility.Collapsed ? Visibility.Visible : Visibility.Collapsed;
                 CheckOrder();
@@ -213,7 +216,8 @@ namespace Club_BarTender_Wpf.ViewsModel
         }
         /// <summary>
         /// The timer is stopped while the order is reloaded so a slow reload cannot overlap the
-        /// next tick; it restarts only while the order is neither paid nor cancelled.
+        /// next tick; it restarts unless the order is paid, and after a cancel the next tick
+        /// closes the dialog.
         /// </summary>
         public void CheckOrder()
         {
@@ -236,6 +240,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                     {
                         AddInfo(Translate("LBLCANCELLED"));
                         _cancelled = true;
+                        Timer1.Start();
                         return;
                     }
                 }
