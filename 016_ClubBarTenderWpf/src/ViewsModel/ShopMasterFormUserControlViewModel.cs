@@ -210,6 +210,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                 {
                     ConnectedUser.TableAdapters.TRANSACTIONTableAdapter.UpdateTransaction(new DateTime?(System.DateTime.Now), Environment.MachineName, "", "", "", 2, "", "ShopMaster", this.mTransactionId);
                    IsOkButtonPressed = true;
+                    Dispose();
                     if (lShopMasterFormUserControl != null)
                     {
                         var window = lShopMasterFormUserControl.Tag as Window;
@@ -377,7 +378,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                         Message = $"ShopMaster ontvangen {result} EURO";
                     }
                 }
-                if (result == mAmount)
+                if (result == Math.Round(mAmount * new Decimal(100), 0) / new decimal(100))
                 {
                     return true;
                 }
