@@ -526,8 +526,8 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
                     }
                 }
 
-                // Only disables the button. This does not stop the clearing below.
-                if (!CurrentEmployee.AllowBarTablesEmpty) IsEmptyButtonEnable = false;
+                // Without the right, the button is disabled and nothing is cleared.
+                if (!CurrentEmployee.AllowBarTablesEmpty) { IsEmptyButtonEnable = false; return; }
 
                 string strTControlDescription = "";
                 if (mPostablebutton != null)
