@@ -451,7 +451,7 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
                             // price. Example: 36.30 for 3 becomes 24.20 for 2, and only that row
                             // is written to the database.
                             i.quantity = quantity - 1;
-                            row.quantity -= 1;
+                            row.quantity = quantity - 1;
                             row.amount = (amount / quantity) * row.quantity;
                             ConnectedUser.TableAdapters.PosTableItemTableAdapter.Update(row);
                         }
