@@ -694,10 +694,9 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
                                 // every employee-free row for the member in the loaded set.
                                 if (InRow.member_id == row.member_id && InRow.Isemp_idNull())
                                 {
-                                    // In list mode the total is amount times quantity. Button mode
-                                    // below sums amount alone, so the same tab can show different
-                                    // totals in the two modes.
-                                    TotalAmount += (InRow.amount * InRow.quantity);
+                                    // In list mode the total sums amount alone, as button mode
+                                    // below does, so the same tab shows the same total in both modes.
+                                    TotalAmount += InRow.amount;
                                 }
                             }
                             Member m = GetMemberCached(row.member_id);
@@ -955,8 +954,8 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
                     MoveButtonBackground = SetBackgroundImage(icon);
                     MoveButtonContent = MoveMode ? Translate("BTNREADY") : Translate("lblmove");
                     // ToList copies the buttons before toggling, so every table follows the
-                    // current move mode. Buttons must already be built, or this throws.
-                    Buttons.ToList().ForEach(btn =>
+                    // current move mode. If Buttons is not built yet, there is nothing to toggle.
+                    Buttons?.ToList().ForEach(btn =>
                     {
                         btn.CanMove = MoveMode;
                     });
