@@ -109,7 +109,7 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
                         ItemPrice = Decimal.Parse(Reminder),
                         ItemCurrency = lMemberSubscription.Currency,
                         Vat = (decimal)lMemberSubscription.Subscription.Vat1,
-                        ItemPriceExVat = (decimal)lMemberSubscription.Subscription.Vat1 + (decimal)lMemberSubscription.Subscription.Vat2,
+                        ItemPriceExVat = Decimal.Parse(Reminder) * 100 / (100 + (decimal)lMemberSubscription.Subscription.Vat1),
                         QuantityText = "1", // zou 0 moeten zijn maar achter de schermen moet wel 1 zijn
                         IsSubscription = true,
                     };
