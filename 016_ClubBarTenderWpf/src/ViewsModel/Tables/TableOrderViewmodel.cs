@@ -525,7 +525,8 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
           // times prints as one line with summed quantity and amount. The !Ispay_idNull() check
           // looks at the accumulated row, and every row added below gets a pay_id, so it does not
           // exclude any match.
-          STMEMBERPOSRow srow = pData.FirstOrDefault(row => row.item_id == lRow.item_id && !row.Ispay_idNull() && row.item_name == lRow.item_name);
+          string itemName = lRow.Isitem_nameNull() ? string.Empty : lRow.item_name;
+          STMEMBERPOSRow srow = pData.FirstOrDefault(row => row.item_id == lRow.item_id && !row.Ispay_idNull() && row.item_name == itemName);
           if (srow != null)
           {
             srow.amount += lRow.amount;
@@ -539,7 +540,7 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
             // Names are cut to 50 characters before storing, while the lookup above compares
             // against the full source name. An item whose name is longer than 50 therefore never
             // matches its earlier row and gets a line per sale.
-            row.item_name = lRow.item_name.Length > 50 ? lRow.item_name.Substring(0, 50) : lRow.item_name;
+            row.item_name = itemName.Length > 50 ? itemName.Substring(0, 50) : itemName;
             row.quantity = lRow.quantity;
             row.pos_point_id = lRow.pos_point_id;
             row.pos_sequence_id = lRow.pos_sequence_id;
