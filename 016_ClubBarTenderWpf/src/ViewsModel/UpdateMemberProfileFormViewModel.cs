@@ -116,10 +116,14 @@ namespace Club_BarTender_Wpf.ViewsModel
                 // in memory.
                 currentFrame?.Dispose();
                 currentFrame = (Bitmap)e.Frame.Clone();
+                Bitmap previewFrame = (Bitmap)e.Frame.Clone();
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    var bitmapImage = ConvertToBitmapImage(currentFrame);
-                    MemberPicturePreview = bitmapImage;
+                    using (previewFrame)
+                    {
+                        var bitmapImage = ConvertToBitmapImage(previewFrame);
+                        MemberPicturePreview = bitmapImage;
+                    }
                 }));
             }
             catch (Exception ex)
