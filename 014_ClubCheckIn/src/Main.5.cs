@@ -9,9 +9,12 @@ namespace ClubCheckIn
 {
     public partial class Main
     {
+        private int mLastGate2;
+
         public void OpenGate(int aGateNumber, int aGateNumber2 = 0)
         {
             mLastGate = aGateNumber;
+            mLastGate2 = aGateNumber2;
             AddLog("OpenGate " + Conversions.ToString(aGateNumber));
             // Only gates 1 to 16 can be addressed, because the USB path has one bit per gate
             // across two bytes. The gate is also refused when the client display has gate opening
@@ -177,10 +180,15 @@ namespace ClubCheckIn
             TimerGateOpen.Stop();
             if (Operators.CompareString(ClubCheckIn.My.MyProject.Application.GetParameterValue("ethernet_relay_checkin"), "1", false) == 0)
             {
-                // The release is addressed to mLastGate, which holds the first gate number of the
-                // latest OpenGate call.
+                // The release is addressed to mLastGate and, when one was given, mLastGate2: the
+                // gate numbers of the latest OpenGate call.
                 SendMessageIPRelay("{CO|0|" + Conversions.ToString(mLastGate) + "|000}");
                 SendMessageIPRelay("{RO|0|" + Conversions.ToString(mLastGate) + "|000}");
+                if (mLastGate2 > 0)
+                {
+                    SendMessageIPRelay("{CO|0|" + Conversions.ToString(mLastGate2) + "|000}");
+                    SendMessageIPRelay("{RO|0|" + Conversions.ToString(mLastGate2) + "|000}");
+                }
             }
             else
             {
