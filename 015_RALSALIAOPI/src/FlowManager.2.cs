@@ -9,8 +9,8 @@ namespace RALSALIA.OPI
     /// Runs one card service exchange over a new pair of TCP channels built on the "a" ports. The
     /// initial request goes out on channel 0, device responses go back on channel 1, and the loop
     /// ends on the final response or on timeout. The returned response always wraps either the
-    /// terminal's final XML, a locally built XML reply with OverallResult ConnectionError or
-    /// FlowTimedOut, or the plain text "Error" when the initial send fails.
+    /// terminal's final XML or a locally built XML reply with OverallResult ConnectionError,
+    /// FlowTimedOut, or Error when the initial send fails.
     /// </summary>
     public Message.CardServiceResponse StartCardServiceFlow(string WorkstationID, string RequestType, 
       string LanguageCode, string ShiftNumber, string ClerkID, 
@@ -21,7 +21,7 @@ namespace RALSALIA.OPI
       string PrinterTicketFooter5, string Currency, string TotalAmount)
     {
       // Stays "Error" only when SendDataToChannel0 returns false. In that case the response at the
-      // end is built from this plain text rather than from XML.
+      // end is built as XML with this OverallResult.
       String l_Result = "Error";
 
       // Create of the communication channel
@@ -313,6 +313,18 @@ namespace RALSALIA.OPI
 ");
         }
       }
+      else
+      {
+        l_Result = @"<?xml version=""1.0"" encoding=""UTF-8""?>
+<CardServiceResponse WorkstationID=""" + WorkstationID + @""" RequestID=""" + l_RequestID + @""" RequestType=""" + RequestType + @""" OverallResult=""" + l_Result + @""" xmlns=""http://www.nrf-arts.org/IXRetail/namespace"">
+  <Terminal>
+  </Terminal>
+  <Tender LanguageCode=""fr"">
+    <TotalAmount Currency=""" + Currency + @""">" + TotalAmount + @"</TotalAmount>
+  </Tender>
+</CardServiceResponse>
+";
+      }
       
       // Close the channels
       CloseCommunicationChannel(l_TCPCommunication);
@@ -603,13 +615,20 @@ namespace RALSALIA.OPI
 ");
         }
       }
+      else
+      {
+        l_Result = @"<?xml version=""1.0"" encoding=""UTF-8""?>
+<ServiceResponse WorkstationID=""" + WorkstationID + @""" RequestID=""" + l_RequestID + @""" RequestType=""GetStatus"" OverallResult=""" + l_Result + @""" xmlns=""http://www.nrf-arts.org/IXRetail/namespace"">
+</ServiceResponse>
+";
+      }
       
       // Close the channel
       CloseCommunicationChannel(l_TCPCommunication);
 
       m_EP.WriteEvent(EventPad.EventType.Info, "Get status ended - Result = " + l_Result, true, 2); 
      
-      // When the initial send failed this wraps the plain text "Error", not XML.
+      // When the initial send failed this wraps the built reply with OverallResult Error.
       return new OPI.Message.ServiceResponse(l_Result);
     }     
 
