@@ -95,6 +95,30 @@ namespace TorveNo.Tests
             Assert.Equal("9.99", response.TotalAmount);
         }
 
+        [Fact]
+        public void CompactCardServiceResponse_KeepsTheAuthorisationAfterTheAmount()
+        {
+            var response = new CardServiceResponse("<?xml version=\"1.0\" encoding=\"UTF-8\"?><CardServiceResponse WorkstationID=\"POS0001\" RequestID=\"5\""
+                + " RequestType=\"CardPayment\" OverallResult=\"Success\" xmlns=\"" + Ns.NamespaceName + "\"><Terminal TerminalID=\"T1\" STAN=\"1\" /><Tender>"
+                + "<TotalAmount Currency=\"EUR\">12.50</TotalAmount><Authorisation ApprovalCode=\"A1B2C3\" MaskedCardNumber=\"1234********5678\" /></Tender></CardServiceResponse>");
+
+            Assert.Equal("12.50", response.TotalAmount);
+            Assert.Equal("A1B2C3", response.ApprovalCode);
+            Assert.Equal("1234********5678", response.MaskedCardNumber);
+        }
+
+        [Fact]
+        public void CompactDeviceRequest_KeepsTheInputAfterTheOutput()
+        {
+            var request = new DeviceRequest("<?xml version=\"1.0\" encoding=\"UTF-8\"?><DeviceRequest WorkstationID=\"POS0001\" RequestID=\"9\" RequestType=\"Input\""
+                + " xmlns=\"" + Ns.NamespaceName + "\"><Output OutDeviceTarget=\"CashierDisplay\"><TextLine>Amount?</TextLine></Output>"
+                + "<Input InDeviceTarget=\"CashierKeyboard\"><Command>GetDecimals</Command></Input></DeviceRequest>");
+
+            Assert.Equal("CashierDisplay", request.OutDeviceTarget);
+            Assert.Equal("CashierKeyboard", request.InDeviceTarget);
+            Assert.Equal("GetDecimals", request.Command);
+        }
+
         private static XElement Element(XDocument doc, string name) => doc.Descendants().Single(e => e.Name.LocalName == name);
 
         /// <summary>The terminal side of the OPI exchange: frames are a 4-byte big-endian length and the XML.</summary>
