@@ -2,6 +2,7 @@ using Club_BarTender_Wpf.Customs;
 using Club_BarTender_Wpf.ViewsModel;
 using Drabezo.TorveNo.BusinessLayer;
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -11,6 +12,7 @@ namespace Club_BarTender_Wpf.Views
 {
     public partial class AddStockUserControl : BaseUserControl
     {
+        private readonly HashSet<Button> _wiredClearButtons = new HashSet<Button>();
         /// <summary>
         /// The view model is kept in a field so the handler added in the constructor can be taken
         /// off again on Unload.
@@ -94,12 +96,11 @@ namespace Club_BarTender_Wpf.Views
                 // Cast sender naar TextBox
                 if (sender is TextBox textBox)
                 {
-                    // Each key press adds another Click and TextChanged handler. After several key
-                    // presses, one click on the clear button runs Clear more than once.
+                    // The Click and TextChanged handlers are added only once per clear button.
                     Keyboard.Focus(textBox);
                     // Toegangspad naar de knop in de ControlTemplate
                     var clearButton = textBox.Template.FindName("ClearButton", textBox) as Button;
-                    if (clearButton != null)
+                    if (clearButton != null && _wiredClearButtons.Add(clearButton))
                     {
                         clearButton.Click += (s, args) =>
                         {
@@ -130,7 +131,7 @@ namespace Club_BarTender_Wpf.Views
                     Keyboard.Focus(textBox);
                     // Toegangspad naar de knop in de ControlTemplate
                     var clearButton = textBox.Template.FindName("ClearButton", textBox) as Button;
-                    if (clearButton != null)
+                    if (clearButton != null && _wiredClearButtons.Add(clearButton))
                     {
                         clearButton.Click += (s, args) =>
                         {
