@@ -24,6 +24,7 @@ namespace Club_BarTender_Wpf.Views
     public partial class CalculationPage : BaseUserControl
     {
         public Popup dialog;
+        private readonly HashSet<Button> _wiredClearButtons = new HashSet<Button>();
         public bool isContentDialogAlreadyOpen = false;
         public ListView listView = new ListView();
         public CalculationPage()
@@ -452,8 +453,8 @@ namespace Club_BarTender_Wpf.Views
         }
 
         /// <summary>
-        /// Each call attaches a new Click and TextChanged handler to the template's clear button,
-        /// so handlers add up with every text change.
+        /// Attaches the Click and TextChanged handlers to the template's clear button, once per
+        /// button.
         /// </summary>
         private void TextBox_TextChanged(object sender, TextChangedEventArgs e)
         {
@@ -465,7 +466,7 @@ namespace Club_BarTender_Wpf.Views
                     // FindName returns null when the template has no ClearButton part, and the
                     // null check then skips the wiring.
                     var clearButton = (Button)textBox.Template.FindName("ClearButton", textBox);
-                    if (clearButton != null)
+                    if (clearButton != null && _wiredClearButtons.Add(clearButton))
                     {
                         clearButton.Click += (s, args) => textBox.Clear();
                         textBox.TextChanged += (s, args) =>
@@ -490,7 +491,7 @@ namespace Club_BarTender_Wpf.Views
                 {
                     Keyboard.Focus(textBox);
                     var clearButton = (Button)textBox.Template.FindName("ClearButton", textBox);
-                    if (clearButton != null)
+                    if (clearButton != null && _wiredClearButtons.Add(clearButton))
                     {
                         clearButton.Click += (s, args) => textBox.Clear();
                         textBox.TextChanged += (s, args) =>
