@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -11,6 +12,7 @@ namespace Club_BarTender_Wpf.Views
     public partial class CashBalanceFormUserControl : BaseUserControl
     {
         private CashBalanceFormUserControlViewModel dataContext = null;
+        private readonly HashSet<Button> _wiredClearButtons = new HashSet<Button>();
         private TextBox _focusedTextBox = null;
 
         /// <summary>
@@ -95,11 +97,10 @@ namespace Club_BarTender_Wpf.Views
                     // textboxes with a plain template skip the clear wiring; the explicit cast
                     // still throws if a part with that name is not a Button.
                     var clearButton = (Button)aTextBox.Template.FindName("ClearButton", aTextBox);
-                    if (clearButton != null)
+                    if (clearButton != null && _wiredClearButtons.Add(clearButton))
                     {
-                        // Each call adds another Click and TextChanged handler, so a textbox
-                        // loaded more than once gets duplicate handlers; Clear runs repeatedly,
-                        // which is harmless because clearing is idempotent.
+                        // The Click and TextChanged handlers are added only once per clear
+                        // button, also when a textbox loads more than once.
                         clearButton.Click += (s, args) => aTextBox.Clear();
                         aTextBox.TextChanged += (s, args) =>
                         {
@@ -124,10 +125,9 @@ namespace Club_BarTender_Wpf.Views
                 if (aTextBox != null)
                 {
                     Keyboard.Focus(aTextBox);
-                    // This runs on every key press, so each press attaches one more pair of
-                    // handlers to the same textbox and button.
+                    // This runs on every key press; a button already wired gets no more handlers.
                     var clearButton = (Button)aTextBox.Template.FindName("ClearButton", aTextBox);
-                    if (clearButton != null)
+                    if (clearButton != null && _wiredClearButtons.Add(clearButton))
                     {
                         clearButton.Click += (s, args) => aTextBox.Clear();
                         aTextBox.TextChanged += (s, args) =>
