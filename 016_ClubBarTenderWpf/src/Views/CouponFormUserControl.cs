@@ -1,6 +1,7 @@
 using Club_BarTender_Wpf.Customs;
 using Club_BarTender_Wpf.ViewsModel;
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -10,6 +11,7 @@ namespace Club_BarTender_Wpf.Views
 {
     public partial class CouponFormUserControl : BaseUserControl
     {
+        private readonly HashSet<Button> _wiredClearButtons = new HashSet<Button>();
         /// <summary>
         /// Kept as a field, not a local, so the Unloaded handler can detach RequestClose from the
         /// same instance it was attached to.
@@ -81,8 +83,8 @@ namespace Club_BarTender_Wpf.Views
         }
 
         /// <summary>
-        /// Fires once per text box when it loads. Every call adds another Click and TextChanged
-        /// handler, so the attached handlers build up with each call.
+        /// Fires once per text box when it loads. The Click and TextChanged handlers are added
+        /// only once per clear button.
         /// </summary>
         private void TextBox_Loaded(object sender, RoutedEventArgs e)
         {
@@ -99,7 +101,7 @@ namespace Club_BarTender_Wpf.Views
                     var clearButton = (Button)textBox.Template.FindName("ClearButton", textBox);
                     // FindName returns null when the template has no part named ClearButton, and
                     // then the clear feature is simply absent.
-                    if (clearButton != null)
+                    if (clearButton != null && _wiredClearButtons.Add(clearButton))
                     {
                         clearButton.Click += (s, args) =>
                         {
@@ -124,8 +126,8 @@ namespace Club_BarTender_Wpf.Views
         }
 
         /// <summary>
-        /// Runs on every key press and repeats the Loaded wiring, adding another pair of handlers
-        /// to the same clear button each time.
+        /// Runs on every key press and repeats the Loaded wiring, which adds nothing for a clear
+        /// button already wired.
         /// </summary>
         private void TextBox_PreviewKeyDown(object sender, KeyEventArgs e)
         {
@@ -138,7 +140,7 @@ namespace Club_BarTender_Wpf.Views
 
                     //search for the button
                     var clearButton = (Button)textBox.Template.FindName("ClearButton", textBox);
-                    if (clearButton != null)
+                    if (clearButton != null && _wiredClearButtons.Add(clearButton))
                     {
                         clearButton.Click += (s, args) =>
                         {
