@@ -1,6 +1,7 @@
 using Club_BarTender_Wpf.Customs;
 using Club_BarTender_Wpf.ViewsModel;
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -10,6 +11,7 @@ namespace Club_BarTender_Wpf.Views
 {
     public partial class CouponUseFormUserControl : BaseUserControl
     {
+        private readonly HashSet<Button> _wiredClearButtons = new HashSet<Button>();
         public CouponUseFormUserControl()
         {
             InitializeComponent();
@@ -74,8 +76,8 @@ namespace Club_BarTender_Wpf.Views
         }
 
         /// <summary>
-        /// Each call adds one more Click handler to ClearButton, and TextChanged keeps the button
-        /// collapsed while the box is empty.
+        /// Adds a Click handler to ClearButton once, and TextChanged keeps the button collapsed
+        /// while the box is empty.
         /// </summary>
         private void TextBox_Loaded(object sender, RoutedEventArgs e)
         {
@@ -88,7 +90,7 @@ namespace Club_BarTender_Wpf.Views
 
                     //search for the button
                     var clearButton = (Button)textBox.Template.FindName("ClearButton", textBox);
-                    if (clearButton != null)
+                    if (clearButton != null && _wiredClearButtons.Add(clearButton))
                     {
                         clearButton.Click += (s, args) =>
                         {
@@ -111,8 +113,8 @@ namespace Club_BarTender_Wpf.Views
         }
 
         /// <summary>
-        /// Repeats the Loaded wiring on every key press, so the number of attached handlers grows
-        /// while typing.
+        /// Repeats the Loaded wiring on every key press; a button already wired gets no more
+        /// handlers.
         /// </summary>
         private void TextBox_PreviewKeyDown(object sender, KeyEventArgs e)
         {
@@ -125,7 +127,7 @@ namespace Club_BarTender_Wpf.Views
 
                     //search for the button
                     var clearButton = (Button)textBox.Template.FindName("ClearButton", textBox);
-                    if (clearButton != null)
+                    if (clearButton != null && _wiredClearButtons.Add(clearButton))
                     {
                         clearButton.Click += (s, args) =>
                         {
