@@ -1,6 +1,7 @@
 using Club_BarTender_Wpf.Customs;
 using Drabezo.TorveNo.BusinessLayer;
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -10,6 +11,7 @@ namespace Club_BarTender_Wpf.Views
 {
     public partial class EditArticleUserControl : BaseUserControl
     {
+        private readonly HashSet<Button> _wiredClearButtons = new HashSet<Button>();
         #region[Variable]
         Club_BarTender_Wpf.ViewsModel.EditArticleUserControlViewModel dataContext;
         #endregion
@@ -77,7 +79,7 @@ namespace Club_BarTender_Wpf.Views
                     Keyboard.Focus(textBox);
                     // Find the clear button within the TextBox's template
                     Button clearButton = (Button)textBox.Template.FindName("ClearButton", textBox);
-                    if (clearButton != null)
+                    if (clearButton != null && _wiredClearButtons.Add(clearButton))
                     {
                         // Attach the clear button click event
                         clearButton.Click += (s, args) =>
@@ -97,9 +99,8 @@ namespace Club_BarTender_Wpf.Views
         }
 
         /// <summary>
-        /// Runs on every key press, so each press adds another pair of clear and visibility
-        /// handlers to the same box; clearing still works because each handler just clears the box
-        /// again.
+        /// Runs on every key press; the clear and visibility handlers are added only once per
+        /// clear button.
         /// </summary>
         private void TextBox_PreviewKeyDown(object sender, KeyEventArgs e)
         {
@@ -112,7 +113,7 @@ namespace Club_BarTender_Wpf.Views
                     Keyboard.Focus(textBox);
                     // Find the clear button within the TextBox's template
                     Button clearButton = (Button)textBox.Template.FindName("ClearButton", textBox);
-                    if (clearButton != null)
+                    if (clearButton != null && _wiredClearButtons.Add(clearButton))
                     {
                         // Attach the clear button click event
                         clearButton.Click += (s, args) =>
