@@ -1,6 +1,7 @@
 using Club_BarTender_Wpf.Customs;
 using Drabezo.TorveNo.BusinessLayer;
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -12,6 +13,7 @@ namespace Club_BarTender_Wpf.Views
     {
         #region[Variable]
         Club_BarTender_Wpf.ViewsModel.EditMemberInfoUserControlViewModel dataContext;
+        private readonly HashSet<Button> _wiredClearButtons = new HashSet<Button>();
         #endregion
 
         #region [ Constructor ]
@@ -59,7 +61,7 @@ namespace Club_BarTender_Wpf.Views
                     Keyboard.Focus(textBox);
                     // Find the clear button within the TextBox's template
                     Button clearButton = (Button)textBox.Template.FindName("ClearButton", textBox);
-                    if (clearButton != null)
+                    if (clearButton != null && _wiredClearButtons.Add(clearButton))
                     {
                         // Attach the clear button click event
                         clearButton.Click += (s, args) =>
@@ -79,7 +81,7 @@ namespace Club_BarTender_Wpf.Views
         }
 
         /// <summary>
-        /// Each key press adds more clear and visibility handlers, which pile up on the box.
+        /// The clear and visibility handlers are added only once per clear button.
         /// </summary>
         private void TextBox_PreviewKeyDown(object sender, KeyEventArgs e)
         {
@@ -92,7 +94,7 @@ namespace Club_BarTender_Wpf.Views
                     Keyboard.Focus(textBox);
                     // Find the clear button within the TextBox's template
                     Button clearButton = (Button)textBox.Template.FindName("ClearButton", textBox);
-                    if (clearButton != null)
+                    if (clearButton != null && _wiredClearButtons.Add(clearButton))
                     {
                         // Attach the clear button click event
                         clearButton.Click += (s, args) =>
