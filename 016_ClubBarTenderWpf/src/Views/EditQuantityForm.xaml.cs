@@ -1,5 +1,6 @@
 using Club_BarTender_Wpf.Customs;
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -8,6 +9,7 @@ namespace Club_BarTender_Wpf.Views
 {
     public partial class EditQuantityForm : BaseUserControl
     {
+        private readonly HashSet<Button> _wiredClearButtons = new HashSet<Button>();
         #region[Variable]
 
         Club_BarTender_Wpf.ViewsModel.EditQuantityFormViewModel dataContext;
@@ -119,7 +121,7 @@ namespace Club_BarTender_Wpf.Views
         }
 
         /// <summary>
-        /// Every key press adds more handlers to the same clear button and box.
+        /// The first key press wires the clear button's visibility; later presses add nothing.
         /// </summary>
         private void txtQuantity_PreviewKeyDown(object sender, KeyEventArgs e)
         {
@@ -132,7 +134,7 @@ namespace Club_BarTender_Wpf.Views
                     Keyboard.Focus(textBox);
                     // Find the clear button within the TextBox's template
                     Button clearButton = (Button)textBox.Template.FindName("ClearButton", textBox);
-                    if (clearButton != null)
+                    if (clearButton != null && _wiredClearButtons.Add(clearButton))
                     {
                         // Attach the clear button click event
                         clearButton.Click += (s, args) =>
