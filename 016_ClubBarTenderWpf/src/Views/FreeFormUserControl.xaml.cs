@@ -2,6 +2,7 @@ using Drabezo.TorveNo.BusinessLayer;
 using Club_BarTender_Wpf.Customs;
 using Club_BarTender_Wpf.ViewsModel;
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Windows;
 using System.Windows.Controls;
@@ -21,6 +22,7 @@ namespace Club_BarTender_Wpf.Views
         #region [Prop]
 
         private FreeFormUserControlViewModel dataContext;
+        private readonly HashSet<Button> _wiredClearButtons = new HashSet<Button>();
 
         private bool IsNoteFocuse;
 
@@ -161,11 +163,10 @@ namespace Club_BarTender_Wpf.Views
                 if (textBox != null)
                 {
                     Keyboard.Focus(textBox);
-                    // ClearButton comes from the text box template. Each time this runs it adds
-                    // another Click and TextChanged handler, because earlier ones are never
-                    // removed.
+                    // ClearButton comes from the text box template. Its Click and TextChanged
+                    // handlers are added only once per button.
                     Button?clearButton = textBox.Template.FindName("ClearButton", textBox) as Button;
-                    if (clearButton != null)
+                    if (clearButton != null && _wiredClearButtons.Add(clearButton))
                     {
                         // The button is hidden while the text is empty and shown once there is
                         // text.
@@ -190,11 +191,11 @@ namespace Club_BarTender_Wpf.Views
 
                 if (textBox != null)
                 {
-                    // The same wiring also runs on every key press, so handlers keep adding up
-                    // with each key.
+                    // The same wiring also runs on every key press, and adds nothing once the
+                    // button is wired.
                     Keyboard.Focus(textBox);
                     Button? clearButton = textBox.Template.FindName("ClearButton", textBox) as Button;
-                    if (clearButton != null)
+                    if (clearButton != null && _wiredClearButtons.Add(clearButton))
                     {
                         clearButton.Click += (s, args) => textBox.Clear();
                         textBox.TextChanged += (s, args) =>
