@@ -1,6 +1,7 @@
 using Club_BarTender_Wpf.Customs;
 using Club_BarTender_Wpf.ViewsModel;
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -15,6 +16,7 @@ namespace Club_BarTender_Wpf.Views
         #region [Prop]
 
         private GuestFormUserControlViewModel dataContext;
+        private readonly HashSet<Button> _wiredClearButtons = new HashSet<Button>();
 
         #endregion
         #region [Constractor]
@@ -56,10 +58,10 @@ namespace Club_BarTender_Wpf.Views
                 if (textBox != null)
                 {
                     Keyboard.Focus(textBox);
-                    // The clear-button wiring adds new handlers each time it runs, on load and on
-                    // every key press.
+                    // The clear-button wiring runs on load and on every key press, but adds its
+                    // handlers only once per button.
                     Button? clearButton = textBox.Template.FindName("ClearButton", textBox) as Button;
-                    if (clearButton != null)
+                    if (clearButton != null && _wiredClearButtons.Add(clearButton))
                     {
                         clearButton.Click += (s, args) => textBox.Clear();
                         textBox.TextChanged += (s, args) =>
@@ -83,7 +85,7 @@ namespace Club_BarTender_Wpf.Views
             {
                 Keyboard.Focus(textBox);
                 Button? clearButton = textBox.Template.FindName("ClearButton", textBox) as Button;
-                if (clearButton != null)
+                if (clearButton != null && _wiredClearButtons.Add(clearButton))
                 {
                     clearButton.Click += (s, args) => textBox.Clear();
                     textBox.TextChanged += (s, args) =>
