@@ -14,6 +14,7 @@ namespace Club_BarTender_Wpf.Views
     public partial class SplitePaymentUserControl : BaseUserControl
     {
         private SplitePaymentUserControlViewModel dataContext;
+        private readonly HashSet<Button> _wiredClearButtons = new HashSet<Button>();
         private TextBox? _focusedTextBox;
         PayMethod? mPaymethode1;
         PayMethod? mPaymethode2;
@@ -143,7 +144,7 @@ namespace Club_BarTender_Wpf.Views
                     Keyboard.Focus(textBox);
                     // Clear butonunu bul ve event handler'larını ekle
                     var clearButton = textBox.Template.FindName("ClearButton", textBox) as Button;
-                    if (clearButton != null)
+                    if (clearButton != null && _wiredClearButtons.Add(clearButton))
                     {
                         // Clear butonu tıklama olayı
                         clearButton.Click += (s, args) =>
@@ -172,7 +173,7 @@ namespace Club_BarTender_Wpf.Views
                 {
                     Keyboard.Focus(textBox);
                     var clearButton = textBox.Template.FindName("ClearButton", textBox) as Button;
-                    if (clearButton != null)
+                    if (clearButton != null && _wiredClearButtons.Add(clearButton))
                     {
                         clearButton.Click += (s, args) =>
                         {
