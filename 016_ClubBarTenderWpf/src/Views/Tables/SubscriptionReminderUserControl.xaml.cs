@@ -1,6 +1,7 @@
 using Club_BarTender_Wpf.ViewsModel.Tables;
 using Drabezo.TorveNo.BusinessLayer;
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -9,6 +10,7 @@ namespace Club_BarTender_Wpf.Views.Tables
 {
     public partial class SubscriptionReminderUserControl : BaseUserControl
     {
+        private readonly HashSet<Button> _wiredClearButtons = new HashSet<Button>();
         public SubscriptionReminderUserControl(MemberSubscription memberSubscription)
         {
             InitializeComponent();
@@ -84,14 +86,13 @@ namespace Club_BarTender_Wpf.Views.Tables
             {
                 if (sender is TextBox textBox)
                 {
-                    // Every key press adds one more pair of handlers to the clear button and text
-                    // changes, so the handlers build up over time.
+                    // The clear button and text changes are wired only once per button.
                     Keyboard.Focus(textBox);
 
                     // The clear button comes from the text box template and exists only once the
                     // template has been applied.
                     Button? clearButton = (Button)textBox.Template.FindName("ClearButton", textBox);
-                    if (clearButton != null)
+                    if (clearButton != null && _wiredClearButtons.Add(clearButton))
                     {
                         clearButton.Click += (s, args) =>
                         {
@@ -124,7 +125,7 @@ namespace Club_BarTender_Wpf.Views.Tables
                     Keyboard.Focus(textBox);
 
                     Button? clearButton = (Button)textBox.Template.FindName("ClearButton", textBox);
-                    if (clearButton != null)
+                    if (clearButton != null && _wiredClearButtons.Add(clearButton))
                     {
                         clearButton.Click += (s, args) =>
                         {
