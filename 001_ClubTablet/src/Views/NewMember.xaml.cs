@@ -5,6 +5,7 @@ using ClubTablet.Models;
 using ClubTablet.Utilities;
 using ClubTablet.ViewModels;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -23,6 +24,7 @@ namespace ClubTablet.Views
     public partial class NewMember : Page
     {
         NewMemberViewModel dataContext;
+        private readonly HashSet<Button> _wiredClearButtons = new HashSet<Button>();
         public NewMember(bool newmember, bool familymember = false, int? parentmember = null, BEIDCard bEIDInfo = null, int? memid = null)
         {
             InitializeComponent();
@@ -328,7 +330,7 @@ namespace ClubTablet.Views
                     Keyboard.Focus(textBox);  // Ensure the TextBox retains focus unless clear is clicked
 
                     // Get reference to the clear button within the ControlTemplate
-                    if (textBox.Template.FindName("ClearButton", textBox) is Button clearButton)
+                    if (textBox.Template.FindName("ClearButton", textBox) is Button clearButton && _wiredClearButtons.Add(clearButton))
                     {
                         // Handle the Clear button click
                         clearButton.Click += (s, args) =>
@@ -380,7 +382,7 @@ namespace ClubTablet.Views
                     Keyboard.Focus(textBox);  // Ensure the TextBox retains focus unless clear is clicked
 
                     // Get reference to the clear button within the ControlTemplate
-                    if (textBox.Template.FindName("ClearButton", textBox) is Button clearButton)
+                    if (textBox.Template.FindName("ClearButton", textBox) is Button clearButton && _wiredClearButtons.Add(clearButton))
                     {
                         // Handle the Clear button click
                         clearButton.Click += (s, args) =>
