@@ -155,6 +155,7 @@ namespace ClubBarTender
                 for (int i = 0, loopTo = Information.UBound(sRows); i <= loopTo; i++)
                 {
                     DLMember.STMEMBERPOSRow ltRow = (DLMember.STMEMBERPOSRow)sRows[i];
+                    string itemName = ltRow.Isitem_nameNull() ? "" : ltRow.item_name;
                     // Rows whose credit_sequence_no equals ToOwner are money put in or taken out.
                     // They are summed apart from sales and later seed the cash balance.
                     if (!ltRow.Iscredit_sequence_noNull() && ltRow.credit_sequence_no == (int)PosMovementDirection.ToOwner)
@@ -165,7 +166,7 @@ namespace ClubBarTender
                         // A row is merged into an existing line only if both have a pay_id and
                         // they match on item_id and item_name. Rows without a pay_id always start a
                         // new line with pay_id 0, and the printing loop skips those lines.
-                        if (BTRow.item_id == ltRow.item_id && !ltRow.Ispay_idNull() && BTRow.pay_id > 0 && Operators.CompareString(BTRow.item_name, ltRow.item_name, false) == 0)
+                        if (BTRow.item_id == ltRow.item_id && !ltRow.Ispay_idNull() && BTRow.pay_id > 0 && Operators.CompareString(BTRow.item_name, itemName, false) == 0)
                         {
                             BTRow.amount = (decimal)(BTRow.amount + ltRow.amount);
                             BTRow.quantity = BTRow.quantity + ltRow.quantity;
@@ -180,10 +181,10 @@ namespace ClubBarTender
                         sRow.amount = (decimal)ltRow.amount;
                         // Item names are cut to 50 characters before they are stored in the
                         // summary row.
-                        if (ltRow.item_name.Length > 50)
-                            sRow.item_name = Strings.Left(ltRow.item_name, 50);
+                        if (itemName.Length > 50)
+                            sRow.item_name = Strings.Left(itemName, 50);
                         else
-                            sRow.item_name = ltRow.item_name;
+                            sRow.item_name = itemName;
                         sRow.quantity = ltRow.quantity;
                         sRow.pos_point_id = ltRow.pos_point_id;
                         sRow.pos_sequence_id = ltRow.pos_sequence_id;
