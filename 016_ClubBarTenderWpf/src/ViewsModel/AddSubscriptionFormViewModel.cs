@@ -807,7 +807,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                             ItemPrice = lMemberSubscription.Remainder,
                             ItemCurrency = lMemberSubscription.Currency,
                             Vat = lMemberSubscription.Subscription.Vat1.Value,
-                            ItemPriceExVat = lMemberSubscription.Subscription.Vat1.Value + lMemberSubscription.Subscription.Vat2.Value,
+                            ItemPriceExVat = lMemberSubscription.Remainder * 100 / (100 + lMemberSubscription.Subscription.Vat1.Value),
                             QuantityText = "1",
                             IsSubscription = true
                         };
