@@ -86,10 +86,10 @@ public partial class MainViewModel : BaseViewModel
                 return;
             }
 
-            // A null match list or one with a single entry leaves the current page untouched.
+            // A null match list leaves the current page untouched.
             // LayoutGroupItem is enumerated below without a null check, so it must be non-null
-            // once the match list has two or more entries.
-            if (ArticlesItemsList == null || ArticlesItemsList.Count == 1) return;
+            // once there is a match list.
+            if (ArticlesItemsList == null) return;
 
             ObservableCollection<LayoutGroupItem> SuggesteditemsList = new();
             ObservableCollection<string> SuggestedNamelist = new();

@@ -125,9 +125,8 @@ namespace Club_BarTender_Wpf.ViewsModel
                                 _ArticlesItemsList.Add(item.PosItem.Description);
                         }
                     }
-                    // A single match gets the translated no-results text added as a second entry;
-                    // zero matches leave the list empty.
-                    if (ArticlesItemsList.Count == 1)
+                    // When nothing matches, the translated no-results text is added as the only entry.
+                    if (ArticlesItemsList.Count == 0)
                     {
                         _ArticlesItemsList.Add(Translate("msgnoresultsfound"));
                     }
