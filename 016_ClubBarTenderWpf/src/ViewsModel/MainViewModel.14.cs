@@ -497,7 +497,6 @@ public partial class MainViewModel : BaseViewModel
             var lTime = DateTime.Now;
             var lPayId = mPayMethod.Id;
             int? lTransactionId = null;
-            decimal lAmountEligibleForPoints = 0;
 
             if (lTotalPrice - lTotalCoupons > 0)
                 if (mPayMethod.SendTerminal)
@@ -636,7 +635,6 @@ public partial class MainViewModel : BaseViewModel
                         ConnectedUser.PosItems.FindById(lItemId).Printer.ToUpper() !=
                         ClubLogon.ClientSettings.BarTicketPrinter.ToUpper())
                         lLine.Printer = ConnectedUser.PosItems.FindById(lItemId).Printer;
-                    if (lItemId > 0) lAmountEligibleForPoints += lTotal;
                     lPrintTableTicket.Lines.Add(lLine);
                 }
 
@@ -688,10 +686,6 @@ public partial class MainViewModel : BaseViewModel
             newBill.Send2Touchsystems(CurrentMainViewModel.SelectedPosPoint.Id);
 
             if (mPayMethod.OpenDrawer) OpenDrawer();
-
-            if (ConnectedUser.EnableMemberPoints(0) && lAmountEligibleForPoints != 0)
-                mMember.AddPointsForPosItemPayment(lAmountEligibleForPoints, Translate("lblArticles"),
-                    CurrentEmployee.FullName);
 
             if (mReceivedAmount > 0)
             {
