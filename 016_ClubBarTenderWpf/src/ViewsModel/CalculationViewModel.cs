@@ -1869,6 +1869,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                 popupControl.Content = dialogGrid;
 
                 popupWindow.ShowDialog();
+                _wiredClearButtons.Clear();
 
                 return await tcs.Task;
             }
@@ -1878,8 +1879,10 @@ namespace Club_BarTender_Wpf.ViewsModel
                 return null;
             }
         }
+        private readonly HashSet<System.Windows.Controls.Button> _wiredClearButtons = new HashSet<System.Windows.Controls.Button>();
+
         /// <summary>
-        /// Runs on every key press, so each press adds another pair of ClearButton handlers.
+        /// Runs on every key press; the ClearButton handlers are added only once per clear button.
         /// </summary>
         private void TextBox_PreviewKeyDown(object sender, KeyEventArgs e)
         {
@@ -1888,7 +1891,8 @@ namespace Club_BarTender_Wpf.ViewsModel
             {
                 Keyboard.Focus(textBox);
                 // Find the ClearButton in the TextBox template
-                if (textBox.Template.FindName("ClearButton", textBox) is System.Windows.Controls.Button clearButton)
+                if (textBox.Template.FindName("ClearButton", textBox) is System.Windows.Controls.Button clearButton &&
+                    _wiredClearButtons.Add(clearButton))
                 {
                     clearButton.Click += (s, args) =>
                     {
@@ -1910,7 +1914,8 @@ namespace Club_BarTender_Wpf.ViewsModel
             {
                 Keyboard.Focus(textBox);
                 // Find the ClearButton in the TextBox template
-                if (textBox.Template.FindName("ClearButton", textBox) is System.Windows.Controls.Button clearButton)
+                if (textBox.Template.FindName("ClearButton", textBox) is System.Windows.Controls.Button clearButton &&
+                    _wiredClearButtons.Add(clearButton))
                 {
                     clearButton.Click += (s, args) =>
                     {
