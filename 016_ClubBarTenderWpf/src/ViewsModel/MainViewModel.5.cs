@@ -124,13 +124,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                 {
                     // Pages are popped until the sale page or the start of history is reached, so
                     // the sale page stays as the base.
-                    while (SelectedPage.NavigationService.CanGoBack)
-                    {
-                        if (SelectedPage.NavigationService.Content is SalePage)
-                            break;
-
-                        SelectedPage.NavigationService.GoBack();
-                    }
+                    MainWindow.GoBackToSalePage(SelectedPage.NavigationService);
                     OpenPopupIsOpen = false;
                 }
             }
