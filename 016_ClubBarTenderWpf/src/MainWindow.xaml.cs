@@ -167,7 +167,7 @@ namespace Club_BarTender_Wpf
                 // The window is kept toggling between two states. A switch to Maximized is turned
                 // back to Normal via SetNormalState, and a switch to Normal is turned into
                 // Maximized via RestoreWindow. Setting WindowState here raises StateChanged again,
-                // so each branch must land on the other case's target and not loop indefinitely.
+                // so isChangingWindowState makes that nested call return at once.
                 isChangingWindowState = true;
                 switch (WindowState)
                 {
