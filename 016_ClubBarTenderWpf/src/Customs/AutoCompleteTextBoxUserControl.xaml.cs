@@ -146,18 +146,7 @@ namespace Club_BarTender_Wpf.Customs
                     CollectionChangedEventManager.RemoveHandler(oldCollection, control.ListBoxItemsSource_CollectionChanged);
                 if (e.NewValue is INotifyCollectionChanged newCollection)
                     CollectionChangedEventManager.AddHandler(newCollection, control.ListBoxItemsSource_CollectionChanged);
-                // A null source or one that yields no items counts as empty; Cast plus Any
-                // enumerates at most one item.
-                bool hasItems = e.NewValue is IEnumerable enumerable && enumerable.Cast<object>().Any();
-
-                if (!hasItems)
-                {
-                    control.ShowMessage();
-                }
-                else
-                {
-                    control.ShowList();
-                }
+                control.ListBoxItemsSource_CollectionChanged(control, null);
             }
         }
 
@@ -177,6 +166,10 @@ namespace Club_BarTender_Wpf.Customs
             autoList.Visibility = Visibility.Collapsed;
         }
 
+        /// <summary>
+        /// A null source or one that yields no items counts as empty; Cast plus Any enumerates at
+        /// most one item.
+        /// </summary>
         private void ListBoxItemsSource_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             if (ListBoxItemsSource != null && ListBoxItemsSource.Cast<object>().Any())
