@@ -610,12 +610,12 @@ namespace Club_BarTender_Wpf.ViewsModel
                 {
                     // A code that matches no member and no employee reports the lookup error
                     // instead of locking the application.
+                    Employee lEmp = null;
                     if (ex is BLException blEx &&
                         (blEx.ErrorCode == ReturnCodes.MemberNotFound || blEx.ErrorCode == ReturnCodes.UIDNotFound) &&
-                        ConnectedUser.Employees.FindByBarcode(aId) == null &&
-                        ConnectedUser.Employees.FindByPasswordBartender(aId) == null)
+                        (lEmp = ConnectedUser.Employees.FindByBarcode(aId) ?? ConnectedUser.Employees.FindByPasswordBartender(aId)) == null)
                         throw;
-                    CheckInEmployee(aId,true);
+                    CheckInEmployee(aId,true,lEmp);
                 }
                 catch (BLException bLException)
                 {
