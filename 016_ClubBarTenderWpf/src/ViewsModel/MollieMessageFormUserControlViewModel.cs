@@ -240,8 +240,6 @@ namespace Club_BarTender_Wpf.ViewsModel
                     {
                         AddInfo(Translate("LBLCANCELLED"));
                         _cancelled = true;
-                        Timer1.Start();
-                        return;
                     }
                 }
                 // An exception before this line skips the restart, and polling then stops for
