@@ -1245,7 +1245,6 @@ namespace Club_BarTender_Wpf.ViewsModel
                     {
                         mNote = noteText;
                     }
-                    LNote = null;
                 }
 
                 if (CurrentMainViewModel != null)
