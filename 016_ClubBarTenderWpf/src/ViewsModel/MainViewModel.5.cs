@@ -291,7 +291,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                                 // Old jobs are cleared just before the new receipt is queued, so
                                 // the receipt itself is not removed. When QR tickets were just
                                 // queued, the queue was already cleared before them.
-                                if (qr == 0 || GetParameterValue("bar_aggregate_qr_ticket") == "1")
+                                if (qr <= 0 || GetParameterValue("bar_aggregate_qr_ticket") == "1")
                                     ClearPrintQueue();
                                 // The copy count is reparsed on each loop test. A non-numeric
                                 // "bar_print_tickets_nbr" throws and is handled below.
