@@ -298,11 +298,11 @@ namespace Club_BarTender_Wpf.ViewsModel
                                 AddedSubItems = Infolist.Count,
                                 AddedSubItemslist = Infolist,
                             };
+                            // The chosen options' surcharges, summed when they were
+                            // picked (Infolist holds the shown texts, such as "Ice (+0.50)").
+                            lAmount += InfolistPriceChange;
                             if (CalculationPageViewModel.AddedArticlesItem.Count == 0)
                             {
-                                // The chosen options' surcharges, summed when they were
-                                // picked (Infolist holds the shown texts, such as "Ice (+0.50)").
-                                lAmount += InfolistPriceChange;
                                 string ExtraInfoTag = IfAddedProductHAveExtraInfo(addedArticleTag);
                                 AddedPosItemCustomControl lControl = new AddedPosItemCustomControl
                                 {
@@ -347,7 +347,6 @@ namespace Club_BarTender_Wpf.ViewsModel
                                     lArtAdded.QuantityText = (int.Parse(lArtAdded.QuantityText) + 1).ToString();//with incremment
                                 else
                                 {
-                                    lAmount += InfolistPriceChange;
                                     string ExtraInfoTag = IfAddedProductHAveExtraInfo(addedArticleTag);
 
                                     AddedPosItemCustomControl lControl = new AddedPosItemCustomControl
