@@ -656,11 +656,10 @@ public partial class MainViewModel : BaseViewModel
 
                     try
                     {
-                        var lPrintedPrinters = new List<string>();
+                        var lPrintedPrinters = new HashSet<string>();
                         foreach (PrintLineTableTicketLine lLine in mPrintTableTicket.Lines)
-                            if (lLine.Printer.Length > 0 && !lPrintedPrinters.Contains(lLine.Printer))
+                            if (lLine.Printer.Length > 0 && lPrintedPrinters.Add(lLine.Printer))
                             {
-                                lPrintedPrinters.Add(lLine.Printer);
                                 try
                                 {
                                     AddDebugLog("Printing line(s) to 2nd tickerprinter " + lLine.Printer);
