@@ -207,10 +207,10 @@ namespace RALSALIA.OPI.Message
 
 			// Matching is by element name at any depth, so a later element with the same name
 			// overwrites earlier values.
-			bool readNext = true;
-			while (!readNext || xr.Read())
+			bool skipRead = false;
+			while (skipRead || xr.Read())
 			{
-				readNext = true;
+				skipRead = false;
 				if (xr.NodeType == System.Xml.XmlNodeType.Element)
 				{
 					if (xr.Name == "CardServiceResponse")
@@ -235,7 +235,7 @@ namespace RALSALIA.OPI.Message
 						// ReadElementString moves past the element onto the following node, which the
 						// loop then handles without another Read; it throws if TotalAmount has child elements.
 						m_TotalAmount = xr.ReadElementString();
-						readNext = false;
+						skipRead = true;
 					}
 					else if (xr.Name == "Authorisation")
 					{
