@@ -9,8 +9,6 @@ namespace ClubCheckIn
 {
     public partial class Main
     {
-        private int mLastGate2;
-
         public void OpenGate(int aGateNumber, int aGateNumber2 = 0)
         {
             mLastGate = aGateNumber;

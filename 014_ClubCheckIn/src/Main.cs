@@ -178,6 +178,7 @@ namespace ClubCheckIn
         private MemberScheme mMemberSchemeProgram;
         private bool mValid;
         private int mLastGate;
+        private int mLastGate2;
         private IPAddress GLOIP;
         private int GLOINTPORT;
         private byte[] bytCommand;
