@@ -21,8 +21,8 @@ namespace RALSALIA.OPI
 
 		public static class Severity
 		{
-			public const int Rx0 = 0;
-			public const int il3 = 2;
+			public const int Detail = 0;
+			public const int Flow = 2;
 			public const int Error = 2;
 		}
 

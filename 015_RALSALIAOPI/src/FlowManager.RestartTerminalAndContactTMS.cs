@@ -30,7 +30,7 @@ namespace RALSALIA.OPI
       // The request ID is taken before connecting, so a failed connection still consumes an ID and
       // reports it in the returned response.
       Int32 l_RequestID = GetNextRequestID();
-      m_EP.WriteEvent(EventPad.EventType.Info, "Restart terminal started", true, EventPad.Severity.il3);
+      m_EP.WriteEvent(EventPad.EventType.Info, "Restart terminal started", true, EventPad.Severity.Flow);
 
       try
       {
@@ -39,7 +39,7 @@ namespace RALSALIA.OPI
       catch
       {
         l_OverallResult = "ConnectionError";
-        m_EP.WriteEvent(EventPad.EventType.Info, "Restart terminal ended - Result = " + l_OverallResult, true, EventPad.Severity.il3);
+        m_EP.WriteEvent(EventPad.EventType.Info, "Restart terminal ended - Result = " + l_OverallResult, true, EventPad.Severity.Flow);
 
         // The reply to the caller is always built locally with RequestType "StartMenu", whatever
         // the terminal sent. WorkstationID is inserted into the XML as given.
@@ -80,29 +80,29 @@ namespace RALSALIA.OPI
               l_Timeout = m_TimeOut;
               if (l_TCPComm.CommunicationStatus == TCPCommunication.TCPCommunicationStatus.Idle)
               {
-                m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.Idle", true, EventPad.Severity.Rx0);
+                m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.Idle", true, EventPad.Severity.Detail);
               }
               else if (l_TCPComm.CommunicationStatus == TCPCommunication.TCPCommunicationStatus.ChannelsReady)
               {
-                m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunication.TCPCommunicationStatus.ChannelsReady", true, EventPad.Severity.Rx0);
+                m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunication.TCPCommunicationStatus.ChannelsReady", true, EventPad.Severity.Detail);
               }
               else if (l_TCPComm.CommunicationStatus == TCPCommunication.TCPCommunicationStatus.InitialRequestSent)
               {
-                m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.InitialRequestSent", true, EventPad.Severity.Rx0);
+                m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.InitialRequestSent", true, EventPad.Severity.Detail);
               }
               else if (l_TCPComm.CommunicationStatus == TCPCommunication.TCPCommunicationStatus.DeviceRequestReceived)
               {
-                m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.DeviceRequestReceived", true, EventPad.Severity.Rx0);
+                m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.DeviceRequestReceived", true, EventPad.Severity.Detail);
 
                 // The request is parsed from the raw text. Its OutDeviceTarget picks the handler
                 // and its IDs are echoed back unchanged in the response.
                 l_DeviceRequest = new DeviceRequest(l_ByteArray_Received.Text);
 
-                m_EP.WriteEvent(EventPad.EventType.Info, "RequestID = " + l_DeviceRequest.RequestID, true, EventPad.Severity.Rx0);
+                m_EP.WriteEvent(EventPad.EventType.Info, "RequestID = " + l_DeviceRequest.RequestID, true, EventPad.Severity.Detail);
 
                 if (l_DeviceRequest.OutDeviceTarget == "CashierDisplay")
                 {
-                  m_EP.WriteEvent(EventPad.EventType.Info, "Device request = CashierDisplay", true, EventPad.Severity.Rx0);
+                  m_EP.WriteEvent(EventPad.EventType.Info, "Device request = CashierDisplay", true, EventPad.Severity.Detail);
 
                   // Handlers receive the event args with Success set to false. A handler must set
                   // Success for the response to report "Success".
@@ -197,7 +197,7 @@ namespace RALSALIA.OPI
                 }
                 else if (l_DeviceRequest.OutDeviceTarget == "Printer")
                 {
-                  m_EP.WriteEvent(EventPad.EventType.Info, "Device request = Printer", true, EventPad.Severity.Rx0);
+                  m_EP.WriteEvent(EventPad.EventType.Info, "Device request = Printer", true, EventPad.Severity.Detail);
 
                   FlowManagerEventArgs e = new FlowManagerEventArgs(l_ByteArray_Received.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                   OnPrinter(e);
@@ -221,7 +221,7 @@ namespace RALSALIA.OPI
                 }
                 else if (l_DeviceRequest.OutDeviceTarget == "JournalPrinter")
                 {
-                  m_EP.WriteEvent(EventPad.EventType.Info, "Device request = JournalPrinter", true, EventPad.Severity.Rx0);
+                  m_EP.WriteEvent(EventPad.EventType.Info, "Device request = JournalPrinter", true, EventPad.Severity.Detail);
 
                   FlowManagerEventArgs e = new FlowManagerEventArgs(l_ByteArray_Received.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                   OnJournalPrinter(e);
@@ -243,7 +243,7 @@ namespace RALSALIA.OPI
                 }
                 else if (l_DeviceRequest.OutDeviceTarget == "E-Journal")
                 {
-                  m_EP.WriteEvent(EventPad.EventType.Info, "Device request = E-Journal", true, EventPad.Severity.Rx0);
+                  m_EP.WriteEvent(EventPad.EventType.Info, "Device request = E-Journal", true, EventPad.Severity.Detail);
 
                   FlowManagerEventArgs e = new FlowManagerEventArgs(l_ByteArray_Received.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                   OnEJournal(e);
@@ -265,7 +265,7 @@ namespace RALSALIA.OPI
                 }
                 else if (l_DeviceRequest.OutDeviceTarget == "DeliveryBox")
                 {
-                  m_EP.WriteEvent(EventPad.EventType.Info, "Device request = DeliveryBox", true, EventPad.Severity.Rx0);
+                  m_EP.WriteEvent(EventPad.EventType.Info, "Device request = DeliveryBox", true, EventPad.Severity.Detail);
 
                   FlowManagerEventArgs e = new FlowManagerEventArgs(l_ByteArray_Received.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                   OnDeliveryBox(e);
@@ -309,11 +309,11 @@ namespace RALSALIA.OPI
               }
               else if (l_TCPComm.CommunicationStatus == TCPCommunication.TCPCommunicationStatus.DeviceResponseSent)
               {
-                m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.DeviceResponseSent", true, EventPad.Severity.Rx0);
+                m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.DeviceResponseSent", true, EventPad.Severity.Detail);
               }
               else if (l_TCPComm.CommunicationStatus == TCPCommunication.TCPCommunicationStatus.FinalResponseRecieved)
               {
-                m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.FinalResponseRecieved", true, EventPad.Severity.Rx0);
+                m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.FinalResponseRecieved", true, EventPad.Severity.Detail);
 
                 l_ServiceResponse = new ServiceResponse(l_ByteArray_Received.Text);
                 // The terminal's own OverallResult becomes the result returned to the caller. The
@@ -335,14 +335,14 @@ namespace RALSALIA.OPI
                 m_EP.WriteEvent(EventPad.EventType.Error, "Unknown error (OPIFlow)", true, EventPad.Severity.Error);
               }
             }
-            m_EP.WriteEvent(EventPad.EventType.Info, "OPIFlow l_TimeOut = " + l_Timeout.ToString(), true, EventPad.Severity.Rx0);
+            m_EP.WriteEvent(EventPad.EventType.Info, "OPIFlow l_TimeOut = " + l_Timeout.ToString(), true, EventPad.Severity.Detail);
 
           }
 
           // Process Timeout?
           if (l_Timeout == 0)
           {
-            m_EP.WriteEvent(EventPad.EventType.Info, "Restart terminal ended - Flow has timed out", true, EventPad.Severity.il3);
+            m_EP.WriteEvent(EventPad.EventType.Info, "Restart terminal ended - Flow has timed out", true, EventPad.Severity.Flow);
             // This overrides the initial "Error" result. Only a received final ServiceResponse or
             // a timeout changes it, apart from the connection failure path.
             l_OverallResult = "FlowTimedOut";
@@ -355,7 +355,7 @@ namespace RALSALIA.OPI
       // timeout.
       CloseCommunicationChannel(l_TCPComm);
 
-      m_EP.WriteEvent(EventPad.EventType.Info, "Restart terminal ended - Result = " + l_OverallResult, true, EventPad.Severity.il3);
+      m_EP.WriteEvent(EventPad.EventType.Info, "Restart terminal ended - Result = " + l_OverallResult, true, EventPad.Severity.Flow);
 
       return new ServiceResponse(
       "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\r\n" +
@@ -393,7 +393,7 @@ namespace RALSALIA.OPI
       TCPCommunication l_TCPComm = new TCPCommunication(m_IPAddress, m_IPPort0b, m_IPPort1b, m_EP);
 
       Int32 l_RequestID = GetNextRequestID();
-      m_EP.WriteEvent(EventPad.EventType.Info, "Contact TMS started", true, EventPad.Severity.il3);
+      m_EP.WriteEvent(EventPad.EventType.Info, "Contact TMS started", true, EventPad.Severity.Flow);
 
       try
       {
@@ -402,7 +402,7 @@ namespace RALSALIA.OPI
       catch
       {
         l_OverallResult = "ConnectionError";
-        m_EP.WriteEvent(EventPad.EventType.Info, "Contact TMS ended - Result = " + l_OverallResult, true, EventPad.Severity.il3);
+        m_EP.WriteEvent(EventPad.EventType.Info, "Contact TMS ended - Result = " + l_OverallResult, true, EventPad.Severity.Flow);
 
         return new ServiceResponse(
       "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\r\n" +
@@ -433,27 +433,27 @@ namespace RALSALIA.OPI
               l_Timeout = m_TimeOut;
               if (l_TCPComm.CommunicationStatus == TCPCommunication.TCPCommunicationStatus.Idle)
               {
-                m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.Idle", true, EventPad.Severity.Rx0);
+                m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.Idle", true, EventPad.Severity.Detail);
               }
               else if (l_TCPComm.CommunicationStatus == TCPCommunication.TCPCommunicationStatus.ChannelsReady)
               {
-                m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunication.TCPCommunicationStatus.ChannelsReady", true, EventPad.Severity.Rx0);
+                m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunication.TCPCommunicationStatus.ChannelsReady", true, EventPad.Severity.Detail);
               }
               else if (l_TCPComm.CommunicationStatus == TCPCommunication.TCPCommunicationStatus.InitialRequestSent)
               {
-                m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.InitialRequestSent", true, EventPad.Severity.Rx0);
+                m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.InitialRequestSent", true, EventPad.Severity.Detail);
               }
               else if (l_TCPComm.CommunicationStatus == TCPCommunication.TCPCommunicationStatus.DeviceRequestReceived)
               {
-                m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.DeviceRequestReceived", true, EventPad.Severity.Rx0);
+                m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.DeviceRequestReceived", true, EventPad.Severity.Detail);
 
                 l_DeviceRequest = new DeviceRequest(l_ByteArray_Received.Text);
 
-                m_EP.WriteEvent(EventPad.EventType.Info, "RequestID = " + l_DeviceRequest.RequestID, true, EventPad.Severity.Rx0);
+                m_EP.WriteEvent(EventPad.EventType.Info, "RequestID = " + l_DeviceRequest.RequestID, true, EventPad.Severity.Detail);
 
                 if (l_DeviceRequest.OutDeviceTarget == "CashierDisplay")
                 {
-                  m_EP.WriteEvent(EventPad.EventType.Info, "Device request = CashierDisplay", true, EventPad.Severity.Rx0);
+                  m_EP.WriteEvent(EventPad.EventType.Info, "Device request = CashierDisplay", true, EventPad.Severity.Detail);
 
                   FlowManagerEventArgs e = new FlowManagerEventArgs(l_ByteArray_Received.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                   OnCashierDisplay(e);
@@ -532,7 +532,7 @@ namespace RALSALIA.OPI
                 }
                 else if (l_DeviceRequest.OutDeviceTarget == "Printer")
                 {
-                  m_EP.WriteEvent(EventPad.EventType.Info, "Device request = Printer", true, EventPad.Severity.Rx0);
+                  m_EP.WriteEvent(EventPad.EventType.Info, "Device request = Printer", true, EventPad.Severity.Detail);
 
                   FlowManagerEventArgs e = new FlowManagerEventArgs(l_ByteArray_Received.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                   OnPrinter(e);
@@ -554,7 +554,7 @@ namespace RALSALIA.OPI
                 }
                 else if (l_DeviceRequest.OutDeviceTarget == "JournalPrinter")
                 {
-                  m_EP.WriteEvent(EventPad.EventType.Info, "Device request = JournalPrinter", true, EventPad.Severity.Rx0);
+                  m_EP.WriteEvent(EventPad.EventType.Info, "Device request = JournalPrinter", true, EventPad.Severity.Detail);
 
                   FlowManagerEventArgs e = new FlowManagerEventArgs(l_ByteArray_Received.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                   OnJournalPrinter(e);
@@ -576,7 +576,7 @@ namespace RALSALIA.OPI
                 }
                 else if (l_DeviceRequest.OutDeviceTarget == "E-Journal")
                 {
-                  m_EP.WriteEvent(EventPad.EventType.Info, "Device request = E-Journal", true, EventPad.Severity.Rx0);
+                  m_EP.WriteEvent(EventPad.EventType.Info, "Device request = E-Journal", true, EventPad.Severity.Detail);
 
                   FlowManagerEventArgs e = new FlowManagerEventArgs(l_ByteArray_Received.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                   OnEJournal(e);
@@ -598,7 +598,7 @@ namespace RALSALIA.OPI
                 }
                 else if (l_DeviceRequest.OutDeviceTarget == "DeliveryBox")
                 {
-                  m_EP.WriteEvent(EventPad.EventType.Info, "Device request = DeliveryBox", true, EventPad.Severity.Rx0);
+                  m_EP.WriteEvent(EventPad.EventType.Info, "Device request = DeliveryBox", true, EventPad.Severity.Detail);
 
                   FlowManagerEventArgs e = new FlowManagerEventArgs(l_ByteArray_Received.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                   OnDeliveryBox(e);
@@ -642,11 +642,11 @@ namespace RALSALIA.OPI
               }
               else if (l_TCPComm.CommunicationStatus == TCPCommunication.TCPCommunicationStatus.DeviceResponseSent)
               {
-                m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.DeviceResponseSent", true, EventPad.Severity.Rx0);
+                m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.DeviceResponseSent", true, EventPad.Severity.Detail);
               }
               else if (l_TCPComm.CommunicationStatus == TCPCommunication.TCPCommunicationStatus.FinalResponseRecieved)
               {
-                m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.FinalResponseRecieved", true, EventPad.Severity.Rx0);
+                m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.FinalResponseRecieved", true, EventPad.Severity.Detail);
 
                 l_ServiceResponse = new ServiceResponse(l_ByteArray_Received.Text);
                 l_OverallResult = l_ServiceResponse.OverallResult;
@@ -662,14 +662,14 @@ namespace RALSALIA.OPI
                 m_EP.WriteEvent(EventPad.EventType.Error, "Unknown error (OPIFlow)", true, EventPad.Severity.Error);
               }
             }
-            m_EP.WriteEvent(EventPad.EventType.Info, "OPIFlow l_TimeOut = " + l_Timeout.ToString(), true, EventPad.Severity.Rx0);
+            m_EP.WriteEvent(EventPad.EventType.Info, "OPIFlow l_TimeOut = " + l_Timeout.ToString(), true, EventPad.Severity.Detail);
 
           }
 
           // Process Timeout?
           if (l_Timeout == 0)
           {
-            m_EP.WriteEvent(EventPad.EventType.Info, "Contact TMS ended - Flow has timed out", true, EventPad.Severity.il3);
+            m_EP.WriteEvent(EventPad.EventType.Info, "Contact TMS ended - Flow has timed out", true, EventPad.Severity.Flow);
             l_OverallResult = "FlowTimedOut";
           }
         }
@@ -679,7 +679,7 @@ namespace RALSALIA.OPI
       // The channels are closed on every path after a successful connect.
       CloseCommunicationChannel(l_TCPComm);
 
-      m_EP.WriteEvent(EventPad.EventType.Info, "Contact TMS ended - Result = " + l_OverallResult, true, EventPad.Severity.il3);
+      m_EP.WriteEvent(EventPad.EventType.Info, "Contact TMS ended - Result = " + l_OverallResult, true, EventPad.Severity.Flow);
 
       return new ServiceResponse(
       "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\r\n" +
