@@ -61,7 +61,7 @@ namespace RALSALIA.OPI
 			// Counts the GetMenu requests seen in this flow, so each menu prompt gets the next
 			// answer in a fixed sequence. It is local to one call, so every final balance run
 			// starts again from the first answer.
-			int prueba = 0;
+			int l_NumberOfMenus = 0;
 			// The StartMenu request goes out on channel 0, and every device response goes back on
 			// channel 1. If this send fails, the loop never runs, l_Result stays "Error", and the
 			// channels are still closed below.
@@ -137,27 +137,27 @@ namespace RALSALIA.OPI
 								{
 									// The answers go by GetMenu count: the first three get "2" and
 									// the fourth gets "3". From the fifth GetMenu on, no branch
-									// matches, so l_CodeResponse stays null and prueba stops
+									// matches, so l_CodeResponse stays null and l_NumberOfMenus stops
 									// growing.
-									if (prueba == 0)
+									if (l_NumberOfMenus == 0)
 									{
 										l_CodeResponse = "2";
-										prueba = prueba + 1;
+										l_NumberOfMenus = l_NumberOfMenus + 1;
 									}
-									else if (prueba == 1)
+									else if (l_NumberOfMenus == 1)
 									{
 										l_CodeResponse = "2";
-										prueba = prueba + 1;
+										l_NumberOfMenus = l_NumberOfMenus + 1;
 									}
-									else if (prueba == 2)
+									else if (l_NumberOfMenus == 2)
 									{
 										l_CodeResponse = "2";
-										prueba = prueba + 1;
+										l_NumberOfMenus = l_NumberOfMenus + 1;
 									}
-									else if (prueba == 3)
+									else if (l_NumberOfMenus == 3)
 									{
 										l_CodeResponse = "3";
-										prueba = prueba + 1;
+										l_NumberOfMenus = l_NumberOfMenus + 1;
 									}
 								}
 								else if (l_DeviceRequest.Command == "GetChar")
@@ -493,7 +493,7 @@ namespace RALSALIA.OPI
 			}
 
 			l_ServiceRequest = new ServiceRequest(WorkstationID,l_RequestID.ToString(),"StartMenu",LanguageCode,"0",PrinterStatus,"Extern");
-			int prueba = 0;
+			int l_NumberOfMenus = 0;
 			
 			// If this send fails, the flow returns "Error" after closing the channels.
 			if(l_TCPCommunication.SendDataToChannel0(new ByteArray(l_ServiceRequest.XMLData).Value))
@@ -551,25 +551,25 @@ namespace RALSALIA.OPI
 									// Here the GetMenu answers go "2", "2", "1", "2" for the first
 									// four prompts. From the fifth on, the code stays null, as in
 									// the v9 flow.
-									if (prueba == 0)
+									if (l_NumberOfMenus == 0)
 									{
 										l_CodeResponse = "2";
-										prueba = prueba + 1;
+										l_NumberOfMenus = l_NumberOfMenus + 1;
 									}
-									else if (prueba == 1)
+									else if (l_NumberOfMenus == 1)
 									{
 										l_CodeResponse = "2";
-										prueba = prueba + 1;
+										l_NumberOfMenus = l_NumberOfMenus + 1;
 									}
-									else if (prueba == 2)
+									else if (l_NumberOfMenus == 2)
 									{
 										l_CodeResponse = "1";
-										prueba = prueba + 1;
+										l_NumberOfMenus = l_NumberOfMenus + 1;
 									}
-									else if (prueba == 3)
+									else if (l_NumberOfMenus == 3)
 									{
 										l_CodeResponse = "2";
-										prueba = prueba + 1;
+										l_NumberOfMenus = l_NumberOfMenus + 1;
 									}
 								}
 								else if (l_DeviceRequest.Command == "GetChar")
