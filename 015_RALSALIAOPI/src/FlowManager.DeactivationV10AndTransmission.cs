@@ -601,11 +601,11 @@ namespace RALSALIA.OPI
 			// The status query must come first, because both the branch taken and the terminal
 			// status and sub-status checks below depend on its response.
 			l_ResponseMessage = StartGetStatusFlow(WorkstationID, LanguageCode, PrinterStatus);
-            if (l_ResponseMessage.OverallResult == ((object)OPI.Message.ServiceResponseOverallResult.Success).ToString())
+            if (l_ResponseMessage.OverallResult == OPI.Message.ServiceResponseOverallResult.Success.ToString())
             {
                 l_IsRetryless = true;
             }
-			else if (l_ResponseMessage.OverallResult == ((object)OPI.Message.ServiceResponseOverallResult.ValidationError).ToString())
+			else if (l_ResponseMessage.OverallResult == OPI.Message.ServiceResponseOverallResult.ValidationError.ToString())
             {
                 l_IsRetryless = false;
             }
@@ -637,12 +637,12 @@ namespace RALSALIA.OPI
                     // For a logged-out, deactivated terminal, StartFinalBalanceFlowV10 runs first.
                     // A second status query then decides the reported result.
                     l_ResponseMessageDeactivation = StartFinalBalanceFlowV10(WorkstationID, LanguageCode, PrinterStatus);
-                    if (l_ResponseMessageDeactivation.OverallResult == ((object)OPI.Message.ServiceResponseOverallResult.Success).ToString())
+                    if (l_ResponseMessageDeactivation.OverallResult == OPI.Message.ServiceResponseOverallResult.Success.ToString())
                     {
                         // The second status query is needed because the V10 flow's Success alone
                         // does not show which state the terminal ended up in.
                         l_ResponseMessage = StartGetStatusFlow(WorkstationID, LanguageCode, PrinterStatus);
-                        if (l_ResponseMessage.OverallResult == ((object)OPI.Message.ServiceResponseOverallResult.Success).ToString())
+                        if (l_ResponseMessage.OverallResult == OPI.Message.ServiceResponseOverallResult.Success.ToString())
                         {
                             if ((l_ResponseMessage.TerminalStatus == "Idle") && (l_ResponseMessage.TerminalSubStatus == "Ok"))
                             {
