@@ -129,7 +129,7 @@ namespace RALSALIA.OPI
                                 m_EP.WriteEvent(EventPad.EventType.Info, "Device request = CashierDisplay", true, 0);              // XC5A
                                 // The event args start with Success set to false. A handler that
                                 // does nothing therefore produces a "Failure" response.
-                                l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, (decimal)0, "", false);
+                                l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                                 OnCashierDisplay(l_EventArgs);
                                 // In the script flow the cashier display reply never carries
                                 // outputs or input. Only the InDeviceTarget is echoed back, unlike
@@ -170,7 +170,7 @@ namespace RALSALIA.OPI
                             else if (l_DeviceRequest.OutDeviceTarget == "Printer")
                             {
                                 m_EP.WriteEvent(EventPad.EventType.Info, "Device request = Printer", true, 0);                        // XC5A
-                                l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, (decimal)0, "", false);
+                                l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                                 OnPrinter(l_EventArgs);
                                 if (l_EventArgs.Success)
                                 {
@@ -208,7 +208,7 @@ namespace RALSALIA.OPI
                             else if (l_DeviceRequest.OutDeviceTarget == "JournalPrinter")   // 1.1.0A
                             {
                                 m_EP.WriteEvent(EventPad.EventType.Info, "Device request = JournalPrinter", true, 0);          // XC5A
-                                l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, (decimal)0, "", false);
+                                l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                                 OnJournalPrinter(l_EventArgs);
                                 if (l_EventArgs.Success)
                                 {
@@ -243,7 +243,7 @@ namespace RALSALIA.OPI
                             else if (l_DeviceRequest.OutDeviceTarget == "E-Journal")   // 1.1.0D
                             {
                                 m_EP.WriteEvent(EventPad.EventType.Info, "Device request = E-Journal", true, 0);          // XC5A
-                                l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, (decimal)0, "", false);
+                                l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                                 OnEJournal(l_EventArgs);
                                 if (l_EventArgs.Success)
                                 {
@@ -278,7 +278,7 @@ namespace RALSALIA.OPI
                             else if (l_DeviceRequest.OutDeviceTarget == "DeliveryBox")  // v1.1 (Delivery Box - 20190528)
                             {
                                 m_EP.WriteEvent(EventPad.EventType.Info, "Device request = DeliveryBox", true, 0);          // XC5A
-                                l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, (decimal)0, "", false);
+                                l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                                 OnDeliveryBox(l_EventArgs);
                                 if (l_EventArgs.Success)
                                 {
@@ -313,7 +313,7 @@ namespace RALSALIA.OPI
                             else
                             {
                                 m_EP.WriteEvent(EventPad.EventType.Info, "Device request = Unknown", true, 2);                      // XC5A
-                                l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, (decimal)0, "", false);
+                                l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                                 // Unknown targets are handed to OnUnknown, so the application
                                 // decides whether they succeed.
                                 OnUnknown(l_EventArgs);
@@ -813,7 +813,7 @@ namespace RALSALIA.OPI
                             if (l_DeviceRequest.OutDeviceTarget == "CashierDisplay")
                             {
                                 m_EP.WriteEvent(EventPad.EventType.Info, "Device request = CashierDisplay", true, 0);              // XC5A
-                                l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, (decimal)0, "", false);
+                                l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                                 // The handler runs before the menu, GetChar and confirmation
                                 // replies are built. It can set Success and
                                 // DeviceResponseInBoolean, but the menu choices and the hash are
@@ -956,7 +956,7 @@ namespace RALSALIA.OPI
                             else if (l_DeviceRequest.OutDeviceTarget == "Printer")
                             {
                                 m_EP.WriteEvent(EventPad.EventType.Info, "Device request = Printer", true, 0);                        // XC5A
-                                l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, (decimal)0, "", false);
+                                l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                                 OnPrinter(l_EventArgs);
                                 if (l_EventArgs.Success)
                                 {
@@ -991,7 +991,7 @@ namespace RALSALIA.OPI
                             else if (l_DeviceRequest.OutDeviceTarget == "JournalPrinter")   // 1.1.0A
                             {
                                 m_EP.WriteEvent(EventPad.EventType.Info, "Device request = JournalPrinter", true, 0);          // XC5A
-                                l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, (decimal)0, "", false);
+                                l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                                 OnJournalPrinter(l_EventArgs);
                                 if (l_EventArgs.Success)
                                 {
@@ -1026,7 +1026,7 @@ namespace RALSALIA.OPI
                             else if (l_DeviceRequest.OutDeviceTarget == "E-Journal")   // 1.1.0D
                             {
                                 m_EP.WriteEvent(EventPad.EventType.Info, "Device request = E-Journal", true, 0);          // XC5A
-                                l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, (decimal)0, "", false);
+                                l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                                 OnEJournal(l_EventArgs);
                                 if (l_EventArgs.Success)
                                 {
@@ -1061,7 +1061,7 @@ namespace RALSALIA.OPI
                             else if (l_DeviceRequest.OutDeviceTarget == "DeliveryBox")  // v1.1 (Delivery Box - 20190528)
                             {
                                 m_EP.WriteEvent(EventPad.EventType.Info, "Device request = DeliveryBox", true, 0);          // XC5A
-                                l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, (decimal)0, "", false);
+                                l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                                 OnDeliveryBox(l_EventArgs);
                                 if (l_EventArgs.Success)
                                 {
@@ -1096,7 +1096,7 @@ namespace RALSALIA.OPI
                             else
                             {
                                 m_EP.WriteEvent(EventPad.EventType.Info, "Device request = Unknown", true, 2);                      // XC5A
-                                l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, (decimal)0, "", false);
+                                l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                                 OnUnknown(l_EventArgs);
                                 if (l_EventArgs.Success)
                                 {
