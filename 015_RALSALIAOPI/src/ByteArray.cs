@@ -80,8 +80,7 @@ namespace RALSALIA.OPI
 				// above 127.
 				byte[] Val = new byte[m_Value.Count];
 				this.m_Value.CopyTo(Val);
-				string  Txt = System.Text.Encoding.UTF8.GetString(Val);
-				return Txt; 
+				return System.Text.Encoding.UTF8.GetString(Val);
 			}
 		}
 
