@@ -26,23 +26,23 @@ namespace RALSALIA.OPI
             // serves the terminal's device requests until the final response arrives, and returns
             // that response. On connection failure or timeout it returns a built response whose
             // OverallResult is "ConnectionError" or "FlowTimedOut".
-            ServiceResponse l_ServiceResponse;              // XC5A
-            string l_Result = "Error";                      // XC5A
-            ServiceRequest l_ServiceRequest;                // XC5A
-            TCPCommunication l_TCPCommunication;            // XC5A
-            FlowManagerEventArgs l_EventArgs;               // XC5A
-            int l_TimeOut;                                  // XC5A
-            DeviceRequest l_DeviceRequest;                  // XC5A
-            DeviceResponse l_DeviceResponse;                // XC5A
-            string l_DeviceResponseOut1;                    // XC5A
-            string l_DeviceResponseOut2;                    // XC5A
-            string l_DeviceResponseIn;                      // XC5A
-            ByteArray l_ByteArray;                          // XC5A
+            ServiceResponse l_ServiceResponse;
+            string l_Result = "Error";
+            ServiceRequest l_ServiceRequest;
+            TCPCommunication l_TCPCommunication;
+            FlowManagerEventArgs l_EventArgs;
+            int l_TimeOut;
+            DeviceRequest l_DeviceRequest;
+            DeviceResponse l_DeviceResponse;
+            string l_DeviceResponseOut1;
+            string l_DeviceResponseOut2;
+            string l_DeviceResponseIn;
+            ByteArray l_ByteArray;
             l_TCPCommunication = new TCPCommunication(m_IPAddress, m_IPPort0b, m_IPPort1b, m_EP);
             // One request ID is taken for the whole flow. The start request, the built error
             // responses and the timeout response all carry it.
             int l_iRequestID = GetNextRequestID();
-            m_EP.WriteEvent(EventPad.EventType.Info, "Flexo script started", true, 2);          // XC5A
+            m_EP.WriteEvent(EventPad.EventType.Info, "Flexo script started", true, 2);
             try
             {
                 // Any exception while opening the two channels is reported as "ConnectionError" in
@@ -52,7 +52,7 @@ namespace RALSALIA.OPI
             catch
             {
                 l_Result = "ConnectionError";
-                m_EP.WriteEvent(EventPad.EventType.Info, "Flexo script ended - Result = " + l_Result, true, 2); ;      // XC5A
+                m_EP.WriteEvent(EventPad.EventType.Info, "Flexo script ended - Result = " + l_Result, true, 2); ;
                 // The response is assembled as text with WorkstationID inserted without escaping.
                 // A value containing quotes or '<' would produce malformed XML.
                 l_ServiceResponse = new ServiceResponse("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\r\n" +
@@ -106,27 +106,27 @@ namespace RALSALIA.OPI
                         l_TimeOut = m_TimeOut;
                         if (l_TCPCommunication.CommunicationStatus == TCPCommunication.TCPCommunicationStatus.Idle)
                         {
-                            m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.Idle", true, 0);            // XC5A
+                            m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.Idle", true, 0);
                         }
                         else if (l_TCPCommunication.CommunicationStatus == TCPCommunication.TCPCommunicationStatus.ChannelsReady)
                         {
-                            m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunication.TCPCommunicationStatus.ChannelsReady", true, 0);    // XC5A
+                            m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunication.TCPCommunicationStatus.ChannelsReady", true, 0);
                         }
                         else if (l_TCPCommunication.CommunicationStatus == TCPCommunication.TCPCommunicationStatus.InitialRequestSent)
                         {
-                            m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.InitialRequestSent", true, 0);              // XC5A
+                            m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.InitialRequestSent", true, 0);
                         }
                         else if (l_TCPCommunication.CommunicationStatus == TCPCommunication.TCPCommunicationStatus.DeviceRequestReceived)
                         {
-                            m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.DeviceRequestReceived", true, 0);          // XC5A
+                            m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.DeviceRequestReceived", true, 0);
                             // Every device request gets exactly one response on channel 1,
                             // whatever its target, including targets that are not known here.
                             // Otherwise the terminal would keep waiting.
                             l_DeviceRequest = new DeviceRequest(l_ByteArray.Text);
-                            m_EP.WriteEvent(EventPad.EventType.Info, "RequestID = " + l_DeviceRequest.RequestID, true, 0);                          // XC5A
+                            m_EP.WriteEvent(EventPad.EventType.Info, "RequestID = " + l_DeviceRequest.RequestID, true, 0);
                             if (l_DeviceRequest.OutDeviceTarget == "CashierDisplay")
                             {
-                                m_EP.WriteEvent(EventPad.EventType.Info, "Device request = CashierDisplay", true, 0);              // XC5A
+                                m_EP.WriteEvent(EventPad.EventType.Info, "Device request = CashierDisplay", true, 0);
                                 // The event args start with Success set to false. A handler that
                                 // does nothing therefore produces a "Failure" response.
                                 l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
@@ -169,7 +169,7 @@ namespace RALSALIA.OPI
                             }
                             else if (l_DeviceRequest.OutDeviceTarget == "Printer")
                             {
-                                m_EP.WriteEvent(EventPad.EventType.Info, "Device request = Printer", true, 0);                        // XC5A
+                                m_EP.WriteEvent(EventPad.EventType.Info, "Device request = Printer", true, 0);
                                 l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                                 OnPrinter(l_EventArgs);
                                 if (l_EventArgs.Success)
@@ -207,7 +207,7 @@ namespace RALSALIA.OPI
                             }
                             else if (l_DeviceRequest.OutDeviceTarget == "JournalPrinter")   // 1.1.0A
                             {
-                                m_EP.WriteEvent(EventPad.EventType.Info, "Device request = JournalPrinter", true, 0);          // XC5A
+                                m_EP.WriteEvent(EventPad.EventType.Info, "Device request = JournalPrinter", true, 0);
                                 l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                                 OnJournalPrinter(l_EventArgs);
                                 if (l_EventArgs.Success)
@@ -242,7 +242,7 @@ namespace RALSALIA.OPI
                             }
                             else if (l_DeviceRequest.OutDeviceTarget == "E-Journal")   // 1.1.0D
                             {
-                                m_EP.WriteEvent(EventPad.EventType.Info, "Device request = E-Journal", true, 0);          // XC5A
+                                m_EP.WriteEvent(EventPad.EventType.Info, "Device request = E-Journal", true, 0);
                                 l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                                 OnEJournal(l_EventArgs);
                                 if (l_EventArgs.Success)
@@ -277,7 +277,7 @@ namespace RALSALIA.OPI
                             }
                             else if (l_DeviceRequest.OutDeviceTarget == "DeliveryBox")  // v1.1 (Delivery Box - 20190528)
                             {
-                                m_EP.WriteEvent(EventPad.EventType.Info, "Device request = DeliveryBox", true, 0);          // XC5A
+                                m_EP.WriteEvent(EventPad.EventType.Info, "Device request = DeliveryBox", true, 0);
                                 l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                                 OnDeliveryBox(l_EventArgs);
                                 if (l_EventArgs.Success)
@@ -312,7 +312,7 @@ namespace RALSALIA.OPI
                             }
                             else
                             {
-                                m_EP.WriteEvent(EventPad.EventType.Info, "Device request = Unknown", true, 2);                      // XC5A
+                                m_EP.WriteEvent(EventPad.EventType.Info, "Device request = Unknown", true, 2);
                                 l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                                 // Unknown targets are handed to OnUnknown, so the application
                                 // decides whether they succeed.
@@ -350,11 +350,11 @@ namespace RALSALIA.OPI
                         }
                         else if (l_TCPCommunication.CommunicationStatus == TCPCommunication.TCPCommunicationStatus.DeviceResponseSent)
                         {
-                            m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.DeviceResponseSent", true, 0);        // XC5A
+                            m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.DeviceResponseSent", true, 0);
                         }
                         else if (l_TCPCommunication.CommunicationStatus == TCPCommunication.TCPCommunicationStatus.FinalResponseRecieved)
                         {
-                            m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.FinalResponseRecieved", true, 0);       // XC5A
+                            m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.FinalResponseRecieved", true, 0);
                             // The final response ends the loop. Its XML text becomes the result
                             // and is re-parsed on return, so the caller gets the terminal's own
                             // response rather than a built one.
@@ -366,25 +366,25 @@ namespace RALSALIA.OPI
                         {
                             // An Error status is only logged and does not end the loop. The flow
                             // continues until a final response arrives or the budget runs out.
-                            m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.Error", true, 2);                      // XC5A
+                            m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.Error", true, 2);
                         }
                         else
                         {
-                            m_EP.WriteEvent(EventPad.EventType.Error, "Unknown error (OPIFlow)", true, 2);                        // XC5A
+                            m_EP.WriteEvent(EventPad.EventType.Error, "Unknown error (OPIFlow)", true, 2);
                         }
                     }
-                    m_EP.WriteEvent(EventPad.EventType.Info, "OPIFlow l_TimeOut = " + l_TimeOut, true, 0);                                        // XC5A
+                    m_EP.WriteEvent(EventPad.EventType.Info, "OPIFlow l_TimeOut = " + l_TimeOut, true, 0);
                 }
                 // After the break, l_TimeOut is still above 0, so this test is true only when the
                 // budget ran out.
                 if (l_TimeOut == 0)
                 {
-                    m_EP.WriteEvent(EventPad.EventType.Info, "Flexo script ended - Flow has timed out", true, 2);   // XC5A
+                    m_EP.WriteEvent(EventPad.EventType.Info, "Flexo script ended - Flow has timed out", true, 2);
                     // The timeout path closes the channels itself and returns at once, without
                     // reaching the common close below.
                     CloseCommunicationChannel(l_TCPCommunication);
                     l_Result = "FlowTimedOut";
-                    m_EP.WriteEvent(EventPad.EventType.Info, "Flexo script ended - Result = " + l_Result, true, 2);                           // XC5A
+                    m_EP.WriteEvent(EventPad.EventType.Info, "Flexo script ended - Result = " + l_Result, true, 2);
                     return (new ServiceResponse("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\r\n" +
                                                 "<ServiceResponse WorkstationID=\"" +
                                                 WorkstationID +
@@ -421,7 +421,7 @@ namespace RALSALIA.OPI
             // This is reached after a final response or after a failed send on channel 0. In the
             // second case l_Result holds a built response whose OverallResult is "Error".
             CloseCommunicationChannel(l_TCPCommunication);
-            m_EP.WriteEvent(EventPad.EventType.Info, "Flexo script ended - Result = " + l_Result, true, 2);                                  // XC5A
+            m_EP.WriteEvent(EventPad.EventType.Info, "Flexo script ended - Result = " + l_Result, true, 2);
             return (new ServiceResponse(l_Result));
         }
 
@@ -455,9 +455,9 @@ namespace RALSALIA.OPI
             // Chooses how to activate based on a GetStatus probe. Success follows the 1.0
             // sequence, ValidationError falls back to the menu-driven v0.9 activation, and any
             // other result is returned unchanged.
-            string l_Result = "Error";                      // XC5A
-            ServiceResponse l_ServiceResponse = null;       // XC5A
-            bool l_bGetStatusFlowOK = false;                // XC5A
+            string l_Result = "Error";
+            ServiceResponse l_ServiceResponse = null;
+            bool l_bGetStatusFlowOK = false;
 
             // Send start service request
             l_ServiceResponse = StartGetStatusFlow(WorkstationID,
@@ -475,13 +475,13 @@ namespace RALSALIA.OPI
             if (l_bGetStatusFlowOK)
             {
                 // GetStatus service OK. Activation using 1.0 specifications
-                m_EP.WriteEvent(EventPad.EventType.Info, "Activation started", true, 2);                        // XC5A
+                m_EP.WriteEvent(EventPad.EventType.Info, "Activation started", true, 2);
                 // The terminal is already usable, so no activation request is sent. "Activated" is
                 // reported under the current request ID instead of taking a new one.
                 if ((l_ServiceResponse.TerminalStatus == "Idle") && (l_ServiceResponse.TerminalSubStatus == "Ok"))
                 {
                     l_Result = "Activated";
-                    m_EP.WriteEvent(EventPad.EventType.Info, "Activation ended - Result = " + l_Result, true, 2);              // XC5A
+                    m_EP.WriteEvent(EventPad.EventType.Info, "Activation ended - Result = " + l_Result, true, 2);
                     return (new ServiceResponse("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\r\n" +
                                                 "<ServiceResponse WorkstationID=\"" +
                                                 WorkstationID +
@@ -527,7 +527,7 @@ namespace RALSALIA.OPI
                                 // The terminal is still deactivated after the activation call,
                                 // which is reported as "Deactivated".
                                 l_Result = "Deactivated";
-                                m_EP.WriteEvent(EventPad.EventType.Info, "Activation ended - Result = " + l_Result, true, 2);   // XC5A	
+                                m_EP.WriteEvent(EventPad.EventType.Info, "Activation ended - Result = " + l_Result, true, 2);
                                 return (new ServiceResponse("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\r\n" +
                                                             "<ServiceResponse WorkstationID=\"" +
                                                             WorkstationID +
@@ -546,7 +546,7 @@ namespace RALSALIA.OPI
                                      (l_ServiceResponse.TerminalSubStatus == "DayClosed"))
                             {
                                 l_Result = "DayClosed";
-                                m_EP.WriteEvent(EventPad.EventType.Info, "Activation ended - Result = " + l_Result, true, 2);   // XC5A	
+                                m_EP.WriteEvent(EventPad.EventType.Info, "Activation ended - Result = " + l_Result, true, 2);
                                 return (new ServiceResponse("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\r\n" +
                                                             "<ServiceResponse WorkstationID=\"" +
                                                             WorkstationID +
@@ -564,7 +564,7 @@ namespace RALSALIA.OPI
                             else
                             {
                                 l_Result = "UnknownStatus";
-                                m_EP.WriteEvent(EventPad.EventType.Info, "Activation ended - Result = " + l_Result, true, 2);   // XC5A	
+                                m_EP.WriteEvent(EventPad.EventType.Info, "Activation ended - Result = " + l_Result, true, 2);
                                 return (new ServiceResponse("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\r\n" +
                                                             "<ServiceResponse WorkstationID=\"" +
                                                             WorkstationID +
@@ -617,7 +617,7 @@ namespace RALSALIA.OPI
                                      (l_ServiceResponse.TerminalSubStatus == "Deactivated"))
                             {
                                 l_Result = "Deactivated";
-                                m_EP.WriteEvent(EventPad.EventType.Info, "Activation ended - Result = " + l_Result, true, 2);   // XC5A	
+                                m_EP.WriteEvent(EventPad.EventType.Info, "Activation ended - Result = " + l_Result, true, 2);
                                 return (new ServiceResponse("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\r\n" +
                                                             "<ServiceResponse WorkstationID=\"" +
                                                             WorkstationID +
@@ -636,7 +636,7 @@ namespace RALSALIA.OPI
                                      (l_ServiceResponse.TerminalSubStatus == "DayClosed"))
                             {
                                 l_Result = "DayClosed";
-                                m_EP.WriteEvent(EventPad.EventType.Info, "Activation ended - Result = " + l_Result, true, 2);   // XC5A	
+                                m_EP.WriteEvent(EventPad.EventType.Info, "Activation ended - Result = " + l_Result, true, 2);
                                 return (new ServiceResponse("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\r\n" +
                                                             "<ServiceResponse WorkstationID=\"" +
                                                             WorkstationID +
@@ -654,7 +654,7 @@ namespace RALSALIA.OPI
                             else
                             {
                                 l_Result = "UnknownStatus";
-                                m_EP.WriteEvent(EventPad.EventType.Info, "Activation ended - Result = " + l_Result, true, 2);   // XC5A	
+                                m_EP.WriteEvent(EventPad.EventType.Info, "Activation ended - Result = " + l_Result, true, 2);
                                 return (new ServiceResponse("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\r\n" +
                                                             "<ServiceResponse WorkstationID=\"" +
                                                             WorkstationID +
@@ -684,7 +684,7 @@ namespace RALSALIA.OPI
                 {
                     // Any other status pair ends the flow without an activation attempt.
                     l_Result = "UnknownStatus";
-                    m_EP.WriteEvent(EventPad.EventType.Info, "Activation ended - Result = " + l_Result, true, 2);       // XC5A	
+                    m_EP.WriteEvent(EventPad.EventType.Info, "Activation ended - Result = " + l_Result, true, 2);
                     return (new ServiceResponse("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\r\n" +
                                                 "<ServiceResponse WorkstationID=\"" +
                                                 WorkstationID +
@@ -725,21 +725,21 @@ namespace RALSALIA.OPI
             // answering GetMenu, GetChar and GetConfirmation display requests along the way. It
             // always returns a built StartMenu response whose OverallResult is the terminal's
             // result, "AlreadyActivated", "ConnectionError", "FlowTimedOut" or "Error".
-            ServiceResponse l_ServiceResponse;              // XC5A
-            string l_Result = "Error";                      // XC5A
-            ServiceRequest l_ServiceRequest;                // XC5A
-            TCPCommunication l_TCPCommunication;            // XC5A
-            FlowManagerEventArgs l_EventArgs;               // XC5A
-            int l_TimeOut;                                  // XC5A
-            DeviceRequest l_DeviceRequest;                  // XC5A
-            DeviceResponse l_DeviceResponse;                // XC5A
-            string l_DeviceResponseOut1;                    // XC5A
-            string l_DeviceResponseOut2;                    // XC5A
-            string l_DeviceResponseIn;                      // XC5A
-            ByteArray l_ByteArray;                          // XC5A
+            ServiceResponse l_ServiceResponse;
+            string l_Result = "Error";
+            ServiceRequest l_ServiceRequest;
+            TCPCommunication l_TCPCommunication;
+            FlowManagerEventArgs l_EventArgs;
+            int l_TimeOut;
+            DeviceRequest l_DeviceRequest;
+            DeviceResponse l_DeviceResponse;
+            string l_DeviceResponseOut1;
+            string l_DeviceResponseOut2;
+            string l_DeviceResponseIn;
+            ByteArray l_ByteArray;
             l_TCPCommunication = new TCPCommunication(m_IPAddress, m_IPPort0b, m_IPPort1b, m_EP);
             int l_iRequestID = GetNextRequestID();
-            m_EP.WriteEvent(EventPad.EventType.Info, "Activation started (v9)", true, 2);       // XC5A
+            m_EP.WriteEvent(EventPad.EventType.Info, "Activation started (v9)", true, 2);
             // 1.1.0N
             int l_iCurrent = 0;
             try
@@ -751,7 +751,7 @@ namespace RALSALIA.OPI
                 // A channel failure is reported before any request is sent and uses this flow's
                 // request ID.
                 l_Result = "ConnectionError";
-                m_EP.WriteEvent(EventPad.EventType.Error, "Activation ended (v9) - Result = " + l_Result, true, 2);      // XC5A
+                m_EP.WriteEvent(EventPad.EventType.Error, "Activation ended (v9) - Result = " + l_Result, true, 2);
                 l_ServiceResponse = new ServiceResponse("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\r\n" +
                                                         "<ServiceResponse WorkstationID=\"" +
                                                         WorkstationID +
@@ -793,26 +793,26 @@ namespace RALSALIA.OPI
                         l_TimeOut = m_TimeOut;
                         if (l_TCPCommunication.CommunicationStatus == TCPCommunication.TCPCommunicationStatus.Idle)
                         {
-                            m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.Idle", true, 0);            // XC5A
+                            m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.Idle", true, 0);
                         }
                         else if (l_TCPCommunication.CommunicationStatus == TCPCommunication.TCPCommunicationStatus.ChannelsReady)
                         {
-                            m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunication.TCPCommunicationStatus.ChannelsReady", true, 0);    // XC5A
+                            m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunication.TCPCommunicationStatus.ChannelsReady", true, 0);
                         }
                         else if (l_TCPCommunication.CommunicationStatus == TCPCommunication.TCPCommunicationStatus.InitialRequestSent)
                         {
-                            m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.InitialRequestSent", true, 0);              // XC5A
+                            m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.InitialRequestSent", true, 0);
                         }
                         else if (l_TCPCommunication.CommunicationStatus == TCPCommunication.TCPCommunicationStatus.DeviceRequestReceived)
                         {
-                            m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.DeviceRequestReceived", true, 0);          // XC5A
+                            m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.DeviceRequestReceived", true, 0);
                             // Device requests are answered on channel 1, just as in the script
                             // flow, and each one gets a response even when its target is unknown.
                             l_DeviceRequest = new DeviceRequest(l_ByteArray.Text);
-                            m_EP.WriteEvent(EventPad.EventType.Info, "RequestID = " + l_DeviceRequest.RequestID, true, 0);                          // XC5A
+                            m_EP.WriteEvent(EventPad.EventType.Info, "RequestID = " + l_DeviceRequest.RequestID, true, 0);
                             if (l_DeviceRequest.OutDeviceTarget == "CashierDisplay")
                             {
-                                m_EP.WriteEvent(EventPad.EventType.Info, "Device request = CashierDisplay", true, 0);              // XC5A
+                                m_EP.WriteEvent(EventPad.EventType.Info, "Device request = CashierDisplay", true, 0);
                                 l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                                 // The handler runs before the menu, GetChar and confirmation
                                 // replies are built. It can set Success and
@@ -955,7 +955,7 @@ namespace RALSALIA.OPI
                             }
                             else if (l_DeviceRequest.OutDeviceTarget == "Printer")
                             {
-                                m_EP.WriteEvent(EventPad.EventType.Info, "Device request = Printer", true, 0);                        // XC5A
+                                m_EP.WriteEvent(EventPad.EventType.Info, "Device request = Printer", true, 0);
                                 l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                                 OnPrinter(l_EventArgs);
                                 if (l_EventArgs.Success)
@@ -990,7 +990,7 @@ namespace RALSALIA.OPI
                             }
                             else if (l_DeviceRequest.OutDeviceTarget == "JournalPrinter")   // 1.1.0A
                             {
-                                m_EP.WriteEvent(EventPad.EventType.Info, "Device request = JournalPrinter", true, 0);          // XC5A
+                                m_EP.WriteEvent(EventPad.EventType.Info, "Device request = JournalPrinter", true, 0);
                                 l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                                 OnJournalPrinter(l_EventArgs);
                                 if (l_EventArgs.Success)
@@ -1025,7 +1025,7 @@ namespace RALSALIA.OPI
                             }
                             else if (l_DeviceRequest.OutDeviceTarget == "E-Journal")   // 1.1.0D
                             {
-                                m_EP.WriteEvent(EventPad.EventType.Info, "Device request = E-Journal", true, 0);          // XC5A
+                                m_EP.WriteEvent(EventPad.EventType.Info, "Device request = E-Journal", true, 0);
                                 l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                                 OnEJournal(l_EventArgs);
                                 if (l_EventArgs.Success)
@@ -1060,7 +1060,7 @@ namespace RALSALIA.OPI
                             }
                             else if (l_DeviceRequest.OutDeviceTarget == "DeliveryBox")  // v1.1 (Delivery Box - 20190528)
                             {
-                                m_EP.WriteEvent(EventPad.EventType.Info, "Device request = DeliveryBox", true, 0);          // XC5A
+                                m_EP.WriteEvent(EventPad.EventType.Info, "Device request = DeliveryBox", true, 0);
                                 l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                                 OnDeliveryBox(l_EventArgs);
                                 if (l_EventArgs.Success)
@@ -1095,7 +1095,7 @@ namespace RALSALIA.OPI
                             }
                             else
                             {
-                                m_EP.WriteEvent(EventPad.EventType.Info, "Device request = Unknown", true, 2);                      // XC5A
+                                m_EP.WriteEvent(EventPad.EventType.Info, "Device request = Unknown", true, 2);
                                 l_EventArgs = new FlowManagerEventArgs(l_ByteArray.Text, l_DeviceRequest, false, DeviceResponseInputType.None, 0, "", false);
                                 OnUnknown(l_EventArgs);
                                 if (l_EventArgs.Success)
@@ -1131,11 +1131,11 @@ namespace RALSALIA.OPI
                         }
                         else if (l_TCPCommunication.CommunicationStatus == TCPCommunication.TCPCommunicationStatus.DeviceResponseSent)
                         {
-                            m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.DeviceResponseSent", true, 0);        // XC5A
+                            m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.DeviceResponseSent", true, 0);
                         }
                         else if (l_TCPCommunication.CommunicationStatus == TCPCommunication.TCPCommunicationStatus.FinalResponseRecieved)
                         {
-                            m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.FinalResponseRecieved", true, 0);       // XC5A
+                            m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.FinalResponseRecieved", true, 0);
                             l_ServiceResponse = new ServiceResponse(l_ByteArray.Text);
                             // "AlreadyActivated" survives only if the terminal's final result is
                             // "Success". For example, when the terminal reports "Aborted" after
@@ -1151,27 +1151,27 @@ namespace RALSALIA.OPI
                         {
                             // An Error status is only logged. The loop ends only on a final
                             // response or a timeout.
-                            m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.Error", true, 2);                      // XC5A
+                            m_EP.WriteEvent(EventPad.EventType.Info, "TCPCommunicationStatus.Error", true, 2);
                         }
                         else
                         {
-                            m_EP.WriteEvent(EventPad.EventType.Error, "Unknown error (OPIFlow)", true, 2);                        // XC5A
+                            m_EP.WriteEvent(EventPad.EventType.Error, "Unknown error (OPIFlow)", true, 2);
                         }
                     }
-                    m_EP.WriteEvent(EventPad.EventType.Info, "OPIFlow l_TimeOut = " + l_TimeOut, true, 0);                                        // XC5A
+                    m_EP.WriteEvent(EventPad.EventType.Info, "OPIFlow l_TimeOut = " + l_TimeOut, true, 0);
                 }
                 // Reaching zero means no final response was received within the budget. The
                 // channels are closed by the common code below, unlike in the script flow.
                 if (l_TimeOut == 0)
                 {
-                    m_EP.WriteEvent(EventPad.EventType.Info, "Activation ended (v9) - Flow has timed out", true, 2);// XC5A
+                    m_EP.WriteEvent(EventPad.EventType.Info, "Activation ended (v9) - Flow has timed out", true, 2);
                     l_Result = "FlowTimedOut";
                 }
             }
             // Both the normal end and the timeout close the channels here. The result is always
             // wrapped in a new StartMenu response rather than returning the terminal's XML.
             CloseCommunicationChannel(l_TCPCommunication);
-            m_EP.WriteEvent(EventPad.EventType.Info, "Activation ended (v9) - Result = " + l_Result, true, 2);  // XC5A	
+            m_EP.WriteEvent(EventPad.EventType.Info, "Activation ended (v9) - Result = " + l_Result, true, 2);
             return (new ServiceResponse("<?xml version=\"1.0\" encoding=\"UTF-8\"?>\r\n" +
                                         "<ServiceResponse WorkstationID=\"" +
                                         WorkstationID +
