@@ -21,7 +21,7 @@ namespace ClubAssist
     {
       try
       {
-        foreach (Process vOld in Process.GetProcessesByName("ClubSupport"))
+        foreach (Process vOld in Process.GetProcessesByName(OldProcessName))
         {
           using (vOld)
           {
@@ -48,8 +48,8 @@ namespace ClubAssist
       try
       {
         using (RegistryKey vKey = Registry.CurrentUser.OpenSubKey(RunKey, true))
-          if (vKey?.GetValue("ClubSupport") != null)
-            vKey.DeleteValue("ClubSupport", false);
+          if (vKey?.GetValue(OldValueName) != null)
+            vKey.DeleteValue(OldValueName, false);
       }
       catch { }
       DeleteOldFiles(aFolder);
