@@ -526,7 +526,7 @@ namespace ClubAssist
       while (DateTime.UtcNow < vDeadline)
       {
         Thread.Sleep(2000);
-        if (aNeedRelay && AgentHome.HasHealth(aVersion, "relay", aSinceUtc))
+        if (aNeedRelay && AgentHome.HasHealth(aVersion, AgentHome.HealthRelay, aSinceUtc))
           return true;
         if (!aNeedRelay)
         {
