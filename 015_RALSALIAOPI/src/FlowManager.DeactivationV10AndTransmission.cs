@@ -596,18 +596,18 @@ namespace RALSALIA.OPI
 		{
 			string l_Result = "Error";
 			OPI.Message.ServiceResponse l_ResponseMessage = null;
-			bool l_IsRetryless = false;
+			bool l_bGetStatusFlowOK = false;
 
 			// The status query must come first, because both the branch taken and the terminal
 			// status and sub-status checks below depend on its response.
 			l_ResponseMessage = StartGetStatusFlow(WorkstationID, LanguageCode, PrinterStatus);
             if (l_ResponseMessage.OverallResult == OPI.Message.ServiceResponseOverallResult.Success.ToString())
             {
-                l_IsRetryless = true;
+                l_bGetStatusFlowOK = true;
             }
 			else if (l_ResponseMessage.OverallResult == OPI.Message.ServiceResponseOverallResult.ValidationError.ToString())
             {
-                l_IsRetryless = false;
+                l_bGetStatusFlowOK = false;
             }
             else
 			{
@@ -616,9 +616,9 @@ namespace RALSALIA.OPI
                 return l_ResponseMessage;
             }
 
-			if (l_IsRetryless)
+			if (l_bGetStatusFlowOK)
 			{
-				OPI.Message.ServiceResponse l_ResponseMessageDeactivation;
+				OPI.Message.ServiceResponse l_ResponseMessageFinalBalance;
 
                 m_EP.WriteEvent(EventPad.EventType.Info, "Final balance started", true, 2);
                
@@ -636,8 +636,8 @@ namespace RALSALIA.OPI
 				{
                     // For a logged-out, deactivated terminal, StartFinalBalanceFlowV10 runs first.
                     // A second status query then decides the reported result.
-                    l_ResponseMessageDeactivation = StartFinalBalanceFlowV10(WorkstationID, LanguageCode, PrinterStatus);
-                    if (l_ResponseMessageDeactivation.OverallResult == OPI.Message.ServiceResponseOverallResult.Success.ToString())
+                    l_ResponseMessageFinalBalance = StartFinalBalanceFlowV10(WorkstationID, LanguageCode, PrinterStatus);
+                    if (l_ResponseMessageFinalBalance.OverallResult == OPI.Message.ServiceResponseOverallResult.Success.ToString())
                     {
                         // The second status query is needed because the V10 flow's Success alone
                         // does not show which state the terminal ended up in.
@@ -681,7 +681,7 @@ namespace RALSALIA.OPI
                     {
                         // If the V10 flow fails, its own response is passed back and no further
                         // status query is made.
-                        return l_ResponseMessageDeactivation;
+                        return l_ResponseMessageFinalBalance;
                     }
                 }
                 else if ((l_ResponseMessage.TerminalStatus == "Inoperable") && (l_ResponseMessage.TerminalSubStatus == "DayClosed"))
