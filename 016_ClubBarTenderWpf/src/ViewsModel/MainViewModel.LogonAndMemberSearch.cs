@@ -745,7 +745,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                         MemberId = uRow.member_id.ToString(),
                         Name = uRow["name"] != DBNull.Value ? uRow.name : String.Empty,
                         Surname = uRow["surname"] != DBNull.Value ? uRow.surname : String.Empty,
-                        balance = uRow["credit"] != DBNull.Value ? ConnectedUser.RoundMoneyNoRule((Decimal)uRow.credit) : 0.00M,
+                        balance = uRow["credit"] != DBNull.Value ? ConnectedUser.RoundMoneyNoRule(uRow.credit) : 0.00M,
                     };
                     if (!uRow.Ispicture_hashNull())
                     {

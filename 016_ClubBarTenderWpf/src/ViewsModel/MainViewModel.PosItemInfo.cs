@@ -76,7 +76,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                         PosItem item = null;
                         if (lpositem != null)
                         {
-                            item = lpositem as PosItem;
+                            item = lpositem;
                         }
                         dialogWindow = new Window();
                         // Sub-item windows are cached by item Description, so a cached window is
@@ -89,7 +89,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                         }
                         else
                         {
-                            var newContent = Item_PosItem_SubItems_SubItemsDesign(lpositem as PosItem);
+                            var newContent = Item_PosItem_SubItems_SubItemsDesign(lpositem);
                             #region ADD TO CANVAS
                             if (newContent != null)
                             {
@@ -133,7 +133,7 @@ namespace Club_BarTender_Wpf.ViewsModel
         {
             try
             {
-                PosItem lpositem = item as PosItem;
+                PosItem lpositem = item;
 
                 ScrollViewer scrollViewer = new ScrollViewer
                 {

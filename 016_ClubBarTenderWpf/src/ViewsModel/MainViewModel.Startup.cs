@@ -857,8 +857,8 @@ namespace Club_BarTender_Wpf.ViewsModel
                 ConnectFingerPrint();
 
                 // StandardPrintController is set so printing runs without a progress dialog.
-                PrintTicket.PrintController = (PrintController)new StandardPrintController();
-                PrintTableTicket.PrintController = (PrintController)new StandardPrintController();
+                PrintTicket.PrintController = new StandardPrintController();
+                PrintTableTicket.PrintController = new StandardPrintController();
                 // SetTicketButton runs first. Then the IsAutomaticPrint setter runs
                 // OnPrintButtonClick with the same value.
                 SetTicketButton(ClubLogon.ClientSettings.BartenderPrint);

@@ -527,10 +527,10 @@ namespace Club_BarTender_Wpf.ViewsModel
         /// </summary>
         private SolidColorBrush changecolour(int colorValue)
         {
-            int A = (int)((colorValue >> 24) & 255);
-            int R = (int)((colorValue >> 16) & 255);
-            int G = (int)((colorValue >> 8) & 255);
-            int B = (int)(colorValue & 255);
+            int A = (colorValue >> 24) & 255;
+            int R = (colorValue >> 16) & 255;
+            int G = (colorValue >> 8) & 255;
+            int B = colorValue & 255;
             return new SolidColorBrush(System.Windows.Media.Color.FromArgb((byte)A, (byte)R, (byte)G, (byte)B));
         }
 
