@@ -118,8 +118,8 @@ namespace Club_BarTender_Wpf.Customs
                 // Discount is a whole percent, so 10 becomes 0.10. For example, quantity 3 at
                 // ItemPrice 2.50 with a 10% discount gives 7.50 - 0.75 = 6.75.
                 var discountAmount = (decimal)Discount / 100;
-                var fullPrice = ((decimal)(quantity * ItemPrice)) - (((decimal)(quantity * ItemPrice)) * (discountAmount));
-                var vatFullPrice = ((decimal)(quantity * ItemPriceExVat)) - (((decimal)(quantity * ItemPriceExVat)) * (discountAmount));
+                var fullPrice = (quantity * ItemPrice) - ((quantity * ItemPrice) * (discountAmount));
+                var vatFullPrice = (quantity * ItemPriceExVat) - ((quantity * ItemPriceExVat) * (discountAmount));
 
                 ItemFullPriceWithCuurency = changeCurrencySign(ItemCurrency) + " " + fullPrice.ToString("0.00");
                 ItemVatFullPriceWithCuurency = changeCurrencySign(ItemCurrency) + " " + vatFullPrice.ToString("0.00");
@@ -127,7 +127,7 @@ namespace Club_BarTender_Wpf.Customs
                 // UpdatedItemPrice holds the discounted line total (6.75 in the example above),
                 // while UpdatedItemPriceVat holds the undiscounted quantity x ItemPriceExVat.
                 UpdatedItemPrice = fullPrice;
-                UpdatedItemPriceVat = ((decimal)quantity * ItemPriceExVat);
+                UpdatedItemPriceVat = (quantity * ItemPriceExVat);
 
                 // The order total is refreshed only when the DataContext is a MainViewModel that
                 // has a CalculationPageViewModel. Any other DataContext updates this line alone.
@@ -596,13 +596,13 @@ namespace Club_BarTender_Wpf.Customs
                     // 0.00 prices and zero totals until it is corrected.
                     int.TryParse(tb.Text, out var qty);
                     var disAmount = (decimal)Discount / 100;
-                    var fullPrice = ((decimal)(qty * ItemPrice)) - (((decimal)(qty * ItemPrice)) * (disAmount));
-                    var vatFullPrice = ((decimal)(qty * ItemPriceExVat)) - (((decimal)(qty * ItemPriceExVat)) * (disAmount));
+                    var fullPrice = (qty * ItemPrice) - ((qty * ItemPrice) * (disAmount));
+                    var vatFullPrice = (qty * ItemPriceExVat) - ((qty * ItemPriceExVat) * (disAmount));
 
                     ItemFullPriceWithCuurency = changeCurrencySign(ItemCurrency) + " " + fullPrice.ToString("0.00");
                     ItemVatFullPriceWithCuurency = changeCurrencySign(ItemCurrency) + " " + vatFullPrice.ToString("0.00");
                     UpdatedItemPrice = fullPrice;
-                    UpdatedItemPriceVat = ((decimal)(qty * ItemPriceExVat));
+                    UpdatedItemPriceVat = (qty * ItemPriceExVat);
                     // This handler takes the view model from the TextBox's DataContext as a
                     // CalculationViewModel. The quantity callback instead looks for a
                     // MainViewModel on the control.
