@@ -127,7 +127,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                 // the right edge of the separator line.
                 ev.Graphics.DrawString(DateTime.Now.ToShortTimeString() + " " + DateTime.Now.ToShortDateString(),
                     boldFont, normalBrush, 280, yPos, new StringFormat(StringFormatFlags.DirectionRightToLeft));
-                var d = 0;
+                var itemCount = 0;
                 var amount = 0m;
                 var totalVatAmounts = new List<PrintLine>();
                 var freeFormPrinted = false;
@@ -263,7 +263,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                             amount += ticket.Total;
                         }
 
-                        d += ticket.Quantity;
+                        itemCount += ticket.Quantity;
                         // For a member ticket, an article that is also a known activity is
                         // repeated in large bold type. This takes 40 extra units of height.
                         if (mPrintMember != null && mPrintMember.MemberId > 0 && ConnectedUser.Activities.FindById(ticket.Article)!=null)
@@ -284,7 +284,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                 ev.Graphics.DrawLine(Pens.DarkGray, 30, yPos, 245, yPos);
                 yPos += 5;
                 // The item count is the sum of quantities, not the number of lines.
-                pStr = d.ToString();
+                pStr = itemCount.ToString();
                 ev.Graphics.DrawString(pStr, titleFont, normalBrush, 30, yPos, new StringFormat(StringFormatFlags.DirectionRightToLeft));
 
                 ev.Graphics.DrawString(Translate("lblTotal"), titleFont, normalBrush, 30, yPos);
