@@ -189,12 +189,11 @@ public partial class MainViewModel : BaseViewModel
                     {
                         if (m.IsItemGiftCard)
                         {
-                            decimal d = m.ItemPrice;
                             // Both '.' and ',' are mapped to the local decimal separator so
                             // Convert.ToDecimal reads the price in the current culture. A value
                             // that also has grouping separators would get two separators and fail
                             // IsNum.
-                            string price = d.ToString().Replace(".", DecimalSeparator()).Replace(",", DecimalSeparator());
+                            string price = m.ItemPrice.ToString().Replace(".", DecimalSeparator()).Replace(",", DecimalSeparator());
                             if (!IsNum(price, out _))
                             {
                                 Loading = false;
@@ -293,8 +292,7 @@ public partial class MainViewModel : BaseViewModel
                         }
                         else if (m.IsItemAddCredit)
                         {
-                            decimal d = m.ItemPrice;
-                            string price = d.ToString().Replace(".", DecimalSeparator()).Replace(",", DecimalSeparator());
+                            string price = m.ItemPrice.ToString().Replace(".", DecimalSeparator()).Replace(",", DecimalSeparator());
 
                             decimal parsedPriceDecimal = Convert.ToDecimal(price);
                             
