@@ -417,10 +417,10 @@ namespace Club_BarTender_Wpf.ViewsModel
                 // Updating the Label which displays the current second
 
                 CurrentTime = DateTime.Now.ToString("hh:mm:ss");
-                long l = Convert.ToInt64(GetParameterValue("employee_idle_time_bar"));
-                if (l > 0)
+                long lIdleSeconds = Convert.ToInt64(GetParameterValue("employee_idle_time_bar"));
+                if (lIdleSeconds > 0)
                 {
-                    if ((DateTime.Now - mLastActionTimeStamp).TotalSeconds > l)
+                    if ((DateTime.Now - mLastActionTimeStamp).TotalSeconds > lIdleSeconds)
                     {
                         LockApplication();
                     }
