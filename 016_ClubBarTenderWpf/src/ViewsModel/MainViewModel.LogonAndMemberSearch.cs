@@ -349,8 +349,8 @@ namespace Club_BarTender_Wpf.ViewsModel
                     ((App)Application.Current).ClubLogon = new Drabezo.TorveNo.Logon.ClubLogon(new ServerCredentialModel { AutoLogOn = true }, exeName);
                     if (commandLineArgs.Length >= 2)
                     {
-                        int nLocation;
-                        if (int.TryParse(commandLineArgs[1], out nLocation))
+                        int nEmployeeId;
+                        if (int.TryParse(commandLineArgs[1], out nEmployeeId))
                         {
                             ((App)Application.Current).lEmployee = commandLineArgs[1];
                         }
