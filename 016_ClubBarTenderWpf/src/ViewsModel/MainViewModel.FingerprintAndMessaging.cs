@@ -607,9 +607,9 @@ namespace Club_BarTender_Wpf.ViewsModel
             });
         }
 
-        private bool IsClubAccess(Club x)
+        private bool IsClubAccess(Club aClub)
         {
-            return x.Active && CurrentEmployee.HasClubAccess(x.Id);
+            return aClub.Active && CurrentEmployee.HasClubAccess(aClub.Id);
         }
     }
 }
