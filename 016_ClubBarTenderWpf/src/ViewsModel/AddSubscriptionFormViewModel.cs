@@ -446,7 +446,7 @@ namespace Club_BarTender_Wpf.ViewsModel
         {
             try
             {
-                decimal d = new decimal();
+                decimal lStatusAmount = new decimal();
                 lProRata = false;
                 this.txtProrata = string.Empty;
                 SelectedSubscription = ConnectedUser.Subscriptions.FindSubscriptionById(lSubscription.SubcriptionId);
@@ -459,11 +459,11 @@ namespace Club_BarTender_Wpf.ViewsModel
                 {
                     cmbPaymentSelectedIndex = 0;
                 }
-                d = SelectedSubscription.GetAmountByStatus(CurrentMainViewModel.mMember.StatusId, SelectedSubscription.HasPayPeriod);
+                lStatusAmount = SelectedSubscription.GetAmountByStatus(CurrentMainViewModel.mMember.StatusId, SelectedSubscription.HasPayPeriod);
                 // A price that is already shown is kept. Only an empty price box is filled from
                 // the status amount.
                 if (string.IsNullOrWhiteSpace(TxtPrice))
-                    TxtPrice = ConnectedUser.RoundMoney(d).ToString("0.00");
+                    TxtPrice = ConnectedUser.RoundMoney(lStatusAmount).ToString("0.00");
                 this.IsProRataEnabled = SelectedSubscription.ProRata;
                 // A subscription with no visit limit, or a negative limit, shows "0". A count the
                 // user has already entered is never overwritten.
@@ -591,18 +591,18 @@ namespace Club_BarTender_Wpf.ViewsModel
                     if (!(SelectedSubscription.HasPayPeriod && SelectedSubscription.PayPeriodMonths == -4)
                         && this.DatePayBegin.Date.Date.Day == 1)
                     {
-                        var lRoundedPrice = ConnectedUser.RoundMoneyNoRule(d);
+                        var lRoundedPrice = ConnectedUser.RoundMoneyNoRule(lStatusAmount);
                         TxtPrice = lRoundedPrice.ToString("0.00");
                     }
                     // DatePayEnd must be set before CalculateProRata runs, because that method
                     // compares it against the start month's last day.
                     this.DatePayEnd = lPayPeriodDate;
-                    this.lProRata = CalculateProRata(d);
+                    this.lProRata = CalculateProRata(lStatusAmount);
                     // The price is set a second time after CalculateProRata, because that method
                     // can change TxtPrice.
                     if (this.DatePayBegin.Date.Date.Day == 1)
                     {
-                        decimal lRoundedPrice = ConnectedUser.RoundMoneyNoRule(d);
+                        decimal lRoundedPrice = ConnectedUser.RoundMoneyNoRule(lStatusAmount);
                         TxtPrice = lRoundedPrice.ToString("0.00");
                     }
                 }
