@@ -839,14 +839,14 @@ namespace Club_BarTender_Wpf.ViewsModel
 
                 // Renumbers the lines from 1 in cart order after every change. SellItemAsync gets
                 // SequenceNbr, so numbers must be current before payment.
-                int a = 1;
+                int sequenceNbr = 1;
                 foreach (var ChildControl in AddedArticlesItem)
                 {
                     if (ChildControl != null)
                     {
-                        ChildControl.SequenceNbr = a;
+                        ChildControl.SequenceNbr = sequenceNbr;
                     }
-                    a++;
+                    sequenceNbr++;
                 }
                 CurrentMainViewModel.IsMemberIdTextBoxFocused = true;
             }
