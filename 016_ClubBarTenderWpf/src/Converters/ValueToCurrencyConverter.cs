@@ -27,10 +27,10 @@ namespace Club_BarTender_Wpf.Converters
                 if (value == DBNull.Value)
                     return null;
 
-                bool v = decimal.TryParse(strValue, out var res);
+                bool parsed = decimal.TryParse(strValue, out var res);
 
                 // Unparseable text is returned unchanged; any exception gives null.
-                if (string.IsNullOrEmpty(strValue) || v == false) return value;
+                if (string.IsNullOrEmpty(strValue) || parsed == false) return value;
 
                 decimal val = System.Convert.ToDecimal(res);
 
