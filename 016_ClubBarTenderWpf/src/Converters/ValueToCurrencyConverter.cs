@@ -32,7 +32,7 @@ namespace Club_BarTender_Wpf.Converters
                 // Unparseable text is returned unchanged; any exception gives null.
                 if (string.IsNullOrEmpty(strValue) || parsed == false) return value;
 
-                decimal val = System.Convert.ToDecimal(res);
+                decimal val = res;
 
                 if (val < 0)
                     val *= -1;
