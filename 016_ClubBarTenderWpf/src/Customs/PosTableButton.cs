@@ -191,8 +191,7 @@ namespace Club_BarTender_Wpf.Customs
             bitmapImage.EndInit();
 
             // Create ImageBrush from BitmapSource  
-            ImageBrush imageBrush = new ImageBrush(bitmapImage);
-            return imageBrush;
+            return new ImageBrush(bitmapImage);
         }
 
         public ImageSource ConvertToImageSource(System.Drawing.Image drawingImage)
