@@ -12,8 +12,7 @@ namespace Club_BarTender_Wpf.Customs
         {
             try
             {
-                UdpClient lClient = new UdpClient(aSocketNo);
-                return lClient;
+                return new UdpClient(aSocketNo);
             }
             catch (Exception ex)
             {
