@@ -43,8 +43,8 @@ public partial class MainViewModel : BaseViewModel
     /// </summary>
     private LayoutEditOp ResolveLayoutOp(FrameworkElement el, Point pos)
     {
-        var nearRight = pos.X >= el.ActualWidth - 12;
-        var nearBottom = pos.Y >= el.ActualHeight - 12;
+        var nearRight = pos.X >= el.ActualWidth - LayoutEdgeMargin;
+        var nearBottom = pos.Y >= el.ActualHeight - LayoutEdgeMargin;
         // The corner is tested first, because a point near both edges also satisfies each
         // single-edge test.
         if (nearRight && nearBottom) return LayoutEditOp.ResizeBR;
