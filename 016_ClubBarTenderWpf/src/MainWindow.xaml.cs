@@ -627,7 +627,7 @@ namespace Club_BarTender_Wpf
         {
             try
             {
-                searchBoxBorder.BorderBrush = (SolidColorBrush)Brushes.White;
+                searchBoxBorder.BorderBrush = Brushes.White;
             }
             catch (Exception ex)
             {
