@@ -20,7 +20,7 @@ namespace Club_BarTender_Wpf.ViewsModel
         /// If both flags are set, the serial-port branch wins everywhere and the drawer options are
         /// still appended.
         /// </summary>
-        bool SerialPort0;
+        bool SerialPortBar;
         bool SerialPortDrawer;
 
         private ObservableCollection<ComPortModel> _ComPorts;
@@ -54,7 +54,7 @@ namespace Club_BarTender_Wpf.ViewsModel
 
         public ConnectedComPortFormUserControlViewModel(bool aSerialPort = false, bool aSerialPortDrawer = false)
         {
-            SerialPort0 = aSerialPort;
+            SerialPortBar = aSerialPort;
             SerialPortDrawer = aSerialPortDrawer;
             LoadComPorts();
         }
@@ -95,7 +95,7 @@ namespace Club_BarTender_Wpf.ViewsModel
             {
                 if (ClubLogon != null)
                 {
-                    if(SerialPort0)
+                    if(SerialPortBar)
                     {
                         if (SelectedComPort == null)
                             ClubLogon.ClientSettings.ComPortBar = string.Empty;
@@ -141,7 +141,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                 string port = ArrayComPortsNames[i];
                 ComPorts.Add(new ComPortModel { Name = port });
 
-                if (SerialPort0)
+                if (SerialPortBar)
                 {
                     if (ClubLogon.ClientSettings.ComPortBar == port)
                     {
