@@ -497,15 +497,15 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
         }
 
         y = 24;
-        Brush blueBrush = Brushes.Black;
+        Brush blackBrush = Brushes.Black;
 
         ev.Graphics.DrawString(Club.Description, app.FontTahoma12Bold, Brushes.Black, 60, y);
         y += 32;
-        ev.Graphics.DrawString(Translate("lblDaystate") + " " + CurrentMainViewModel.SelectedPosPoint.Description, app.FontTahoma8Regular, blueBrush, 5, y);
+        ev.Graphics.DrawString(Translate("lblDaystate") + " " + CurrentMainViewModel.SelectedPosPoint.Description, app.FontTahoma8Regular, blackBrush, 5, y);
         // The column headers use the same right-aligned x positions as the values below: amounts
         // at 180 and VAT at 235.
-        ev.Graphics.DrawString(Translate("lblvat"), app.FontTahoma8Regular, blueBrush, 235, y + 14, f2);
-        ev.Graphics.DrawString(Translate("lblamount"), app.FontTahoma8Regular, blueBrush, 180, y + 14, f2);
+        ev.Graphics.DrawString(Translate("lblvat"), app.FontTahoma8Regular, blackBrush, 235, y + 14, f2);
+        ev.Graphics.DrawString(Translate("lblamount"), app.FontTahoma8Regular, blackBrush, 180, y + 14, f2);
         y += 28;
         ev.Graphics.DrawLine(System.Drawing.Pens.Red, 5, y + 5, 300, y + 5);
         decimal payin = 0;
@@ -562,27 +562,27 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
           if (lRow.pay_id > 0)
           {
             y += 20;
-            ev.Graphics.DrawString(lRow.quantity.ToString(), app.FontTahoma8Regular, blueBrush, 30, y, new StringFormat(StringFormatFlags.DirectionRightToLeft));
-            ev.Graphics.DrawString(lRow.item_name, app.FontTahoma8Regular, blueBrush, new Rectangle(30, y, 100, y));
-            ev.Graphics.DrawString(Math.Round(lRow.amount, 2).ToString(), app.FontTahoma8Regular, blueBrush, 180, y, f2);
+            ev.Graphics.DrawString(lRow.quantity.ToString(), app.FontTahoma8Regular, blackBrush, 30, y, new StringFormat(StringFormatFlags.DirectionRightToLeft));
+            ev.Graphics.DrawString(lRow.item_name, app.FontTahoma8Regular, blackBrush, new Rectangle(30, y, 100, y));
+            ev.Graphics.DrawString(Math.Round(lRow.amount, 2).ToString(), app.FontTahoma8Regular, blackBrush, 180, y, f2);
             // Item amounts include VAT, so the VAT share is amount × vat / (100 + vat), rounded
             // per line before summing. For example, 121.00 at 21 % gives 121 × 21 / 121 = 21.00,
             // and 10.00 at 6 % gives 60 / 106 ≈ 0.57. Because each line is rounded first, the VAT
             // total can differ by a cent from one computed on the subtotal.
             decimal Tvat = Math.Round(lRow.amount * lRow.vat / (100 + lRow.vat), 2);
             VatAmount += Tvat;
-            ev.Graphics.DrawString(Tvat.ToString(), app.FontTahoma8Regular, blueBrush, 235, y, f2);
+            ev.Graphics.DrawString(Tvat.ToString(), app.FontTahoma8Regular, blackBrush, 235, y, f2);
             SubAmount += lRow.amount;
             Quantity += lRow.quantity;
           }
         }
         y += 30;
-        ev.Graphics.DrawString(Quantity.ToString(), app.FontTahoma8Regular, blueBrush, 30, y, new StringFormat(StringFormatFlags.DirectionRightToLeft));
-        ev.Graphics.DrawString(Translate("lblTotal"), app.FontTahoma8Regular, blueBrush, 30, y);
-        ev.Graphics.DrawString(ConnectedUser.RoundMoneyCurrency(SubAmount), app.FontTahoma8Regular, blueBrush, 180, y, f2);
+        ev.Graphics.DrawString(Quantity.ToString(), app.FontTahoma8Regular, blackBrush, 30, y, new StringFormat(StringFormatFlags.DirectionRightToLeft));
+        ev.Graphics.DrawString(Translate("lblTotal"), app.FontTahoma8Regular, blackBrush, 30, y);
+        ev.Graphics.DrawString(ConnectedUser.RoundMoneyCurrency(SubAmount), app.FontTahoma8Regular, blackBrush, 180, y, f2);
         y += 30;
-        ev.Graphics.DrawString(Translate("lblVat"), app.FontTahoma8Regular, blueBrush, 30, y);
-        ev.Graphics.DrawString(ConnectedUser.RoundMoneyCurrency(VatAmount), app.FontTahoma8Regular, blueBrush, 180, y, f2);
+        ev.Graphics.DrawString(Translate("lblVat"), app.FontTahoma8Regular, blackBrush, 30, y);
+        ev.Graphics.DrawString(ConnectedUser.RoundMoneyCurrency(VatAmount), app.FontTahoma8Regular, blackBrush, 180, y, f2);
 
         // The cash balance starts from the money in/out sum. Only payment methods with OpenDrawer
         // add their amounts to it, so card-type methods show in the method list but do not change
@@ -607,8 +607,8 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
               }
             }
             y += 20;
-            ev.Graphics.DrawString(payMethod.Description, app.FontTahoma8Regular, blueBrush, 30, y, new StringFormat());
-            ev.Graphics.DrawString(ConnectedUser.RoundMoneyCurrency(SubAmount), app.FontTahoma8Regular, blueBrush, 180, y, f2);
+            ev.Graphics.DrawString(payMethod.Description, app.FontTahoma8Regular, blackBrush, 30, y, new StringFormat());
+            ev.Graphics.DrawString(ConnectedUser.RoundMoneyCurrency(SubAmount), app.FontTahoma8Regular, blackBrush, 180, y, f2);
           }
         }
         BalanceTableAdapter BalanceTableAdapter = ConnectedUser.TableAdapters.BalanceTableAdapter;
@@ -623,40 +623,40 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
           {
             y += 30;
             _tmpRec = new Rectangle(5, y, 125, 100);
-            ev.Graphics.DrawString(Translate("lblstartbalance") + " " + lRow.start_date.ToString("d-M H:mm"), app.FontTahoma8Regular, blueBrush, _tmpRec, f2);
-            ev.Graphics.DrawString(Math.Round(lRow.start_amount, 2).ToString(), app.FontTahoma8Regular, blueBrush, 180, y, f2);
+            ev.Graphics.DrawString(Translate("lblstartbalance") + " " + lRow.start_date.ToString("d-M H:mm"), app.FontTahoma8Regular, blackBrush, _tmpRec, f2);
+            ev.Graphics.DrawString(Math.Round(lRow.start_amount, 2).ToString(), app.FontTahoma8Regular, blackBrush, 180, y, f2);
             y += 20;
             _tmpRec = new Rectangle(5, y, 200, 100);
-            ev.Graphics.DrawString("[" + lRow.start_created_by + "]", app.FontTahoma8Regular, blueBrush, _tmpRec, shorten);
+            ev.Graphics.DrawString("[" + lRow.start_created_by + "]", app.FontTahoma8Regular, blackBrush, _tmpRec, shorten);
             // A balance that is still open has no end amount, so only its start lines are printed.
             if (!lRow.Isend_amountNull())
             {
               y += 20;
               _tmpRec = new Rectangle(5, y, 125, 100);
-              ev.Graphics.DrawString(Translate("lblendbalance") + " " + lRow.end_date.ToString("d-M H:mm"), app.FontTahoma8Regular, blueBrush, _tmpRec, shorten);
-              ev.Graphics.DrawString(Math.Round(lRow.end_amount, 2).ToString(), app.FontTahoma8Regular, blueBrush, 180, y, f2);
+              ev.Graphics.DrawString(Translate("lblendbalance") + " " + lRow.end_date.ToString("d-M H:mm"), app.FontTahoma8Regular, blackBrush, _tmpRec, shorten);
+              ev.Graphics.DrawString(Math.Round(lRow.end_amount, 2).ToString(), app.FontTahoma8Regular, blackBrush, 180, y, f2);
               y += 20;
               _tmpRec = new Rectangle(5, y, 200, 100);
-              ev.Graphics.DrawString("[" + lRow.end_created_by + "]", app.FontTahoma8Regular, blueBrush, _tmpRec, shorten);
+              ev.Graphics.DrawString("[" + lRow.end_created_by + "]", app.FontTahoma8Regular, blackBrush, _tmpRec, shorten);
             }
           }
         }
 
         y += 30;
         _tmpRec = new Rectangle(5, y, 125, 100);
-        ev.Graphics.DrawString(Translate("lblMoneyInOut"), app.FontTahoma8Bold, blueBrush, _tmpRec, shorten);
-        ev.Graphics.DrawString(ConnectedUser.RoundMoneyCurrency(payin), app.FontTahoma8Bold, blueBrush, 180, y, f2);
+        ev.Graphics.DrawString(Translate("lblMoneyInOut"), app.FontTahoma8Bold, blackBrush, _tmpRec, shorten);
+        ev.Graphics.DrawString(ConnectedUser.RoundMoneyCurrency(payin), app.FontTahoma8Bold, blackBrush, 180, y, f2);
         y += 20;
         _tmpRec = new Rectangle(5, y, 125, 100);
-        ev.Graphics.DrawString(Translate("lblCashBalance"), app.FontTahoma8Bold, blueBrush, _tmpRec, shorten);
-        ev.Graphics.DrawString(ConnectedUser.RoundMoneyCurrency(CashBalance), app.FontTahoma8Bold, blueBrush, 180, y, f2);
+        ev.Graphics.DrawString(Translate("lblCashBalance"), app.FontTahoma8Bold, blackBrush, _tmpRec, shorten);
+        ev.Graphics.DrawString(ConnectedUser.RoundMoneyCurrency(CashBalance), app.FontTahoma8Bold, blackBrush, 180, y, f2);
 
         y += 30;
-        ev.Graphics.DrawString(Translate("lbldate") + " " + DateTime.Today.ToShortDateString() + " " + DateTime.Now.ToShortTimeString(), app.FontTahoma8Regular, blueBrush, 5, y);
+        ev.Graphics.DrawString(Translate("lbldate") + " " + DateTime.Today.ToShortDateString() + " " + DateTime.Now.ToShortTimeString(), app.FontTahoma8Regular, blackBrush, 5, y);
         if (CurrentEmployee != null)
         {
           y += 20;
-          ev.Graphics.DrawString(CurrentEmployee.FullName, app.FontTahoma8Regular, blueBrush, 5, y);
+          ev.Graphics.DrawString(CurrentEmployee.FullName, app.FontTahoma8Regular, blackBrush, 5, y);
         }
         f2.Dispose();
       }
