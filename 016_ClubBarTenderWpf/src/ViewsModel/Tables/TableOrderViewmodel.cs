@@ -475,7 +475,7 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
       int ColValue1 = ev.MarginBounds.Left;
       int ColValue2 = ev.MarginBounds.Top;
       Rectangle _tmpRec;
-      StringFormat f2 = new StringFormat { Alignment = StringAlignment.Far };
+      StringFormat rightAlignFormat = new StringFormat { Alignment = StringAlignment.Far };
       decimal SubAmount = 0;
       decimal VatAmount = 0;
       int Quantity = 0;
@@ -504,8 +504,8 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
         ev.Graphics.DrawString(Translate("lblDaystate") + " " + CurrentMainViewModel.SelectedPosPoint.Description, app.FontTahoma8Regular, blackBrush, 5, y);
         // The column headers use the same right-aligned x positions as the values below: amounts
         // at 180 and VAT at 235.
-        ev.Graphics.DrawString(Translate("lblvat"), app.FontTahoma8Regular, blackBrush, 235, y + 14, f2);
-        ev.Graphics.DrawString(Translate("lblamount"), app.FontTahoma8Regular, blackBrush, 180, y + 14, f2);
+        ev.Graphics.DrawString(Translate("lblvat"), app.FontTahoma8Regular, blackBrush, 235, y + 14, rightAlignFormat);
+        ev.Graphics.DrawString(Translate("lblamount"), app.FontTahoma8Regular, blackBrush, 180, y + 14, rightAlignFormat);
         y += 28;
         ev.Graphics.DrawLine(System.Drawing.Pens.Red, 5, y + 5, 300, y + 5);
         decimal payin = 0;
@@ -564,14 +564,14 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
             y += 20;
             ev.Graphics.DrawString(lRow.quantity.ToString(), app.FontTahoma8Regular, blackBrush, 30, y, new StringFormat(StringFormatFlags.DirectionRightToLeft));
             ev.Graphics.DrawString(lRow.item_name, app.FontTahoma8Regular, blackBrush, new Rectangle(30, y, 100, y));
-            ev.Graphics.DrawString(Math.Round(lRow.amount, 2).ToString(), app.FontTahoma8Regular, blackBrush, 180, y, f2);
+            ev.Graphics.DrawString(Math.Round(lRow.amount, 2).ToString(), app.FontTahoma8Regular, blackBrush, 180, y, rightAlignFormat);
             // Item amounts include VAT, so the VAT share is amount × vat / (100 + vat), rounded
             // per line before summing. For example, 121.00 at 21 % gives 121 × 21 / 121 = 21.00,
             // and 10.00 at 6 % gives 60 / 106 ≈ 0.57. Because each line is rounded first, the VAT
             // total can differ by a cent from one computed on the subtotal.
             decimal Tvat = Math.Round(lRow.amount * lRow.vat / (100 + lRow.vat), 2);
             VatAmount += Tvat;
-            ev.Graphics.DrawString(Tvat.ToString(), app.FontTahoma8Regular, blackBrush, 235, y, f2);
+            ev.Graphics.DrawString(Tvat.ToString(), app.FontTahoma8Regular, blackBrush, 235, y, rightAlignFormat);
             SubAmount += lRow.amount;
             Quantity += lRow.quantity;
           }
@@ -579,10 +579,10 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
         y += 30;
         ev.Graphics.DrawString(Quantity.ToString(), app.FontTahoma8Regular, blackBrush, 30, y, new StringFormat(StringFormatFlags.DirectionRightToLeft));
         ev.Graphics.DrawString(Translate("lblTotal"), app.FontTahoma8Regular, blackBrush, 30, y);
-        ev.Graphics.DrawString(ConnectedUser.RoundMoneyCurrency(SubAmount), app.FontTahoma8Regular, blackBrush, 180, y, f2);
+        ev.Graphics.DrawString(ConnectedUser.RoundMoneyCurrency(SubAmount), app.FontTahoma8Regular, blackBrush, 180, y, rightAlignFormat);
         y += 30;
         ev.Graphics.DrawString(Translate("lblVat"), app.FontTahoma8Regular, blackBrush, 30, y);
-        ev.Graphics.DrawString(ConnectedUser.RoundMoneyCurrency(VatAmount), app.FontTahoma8Regular, blackBrush, 180, y, f2);
+        ev.Graphics.DrawString(ConnectedUser.RoundMoneyCurrency(VatAmount), app.FontTahoma8Regular, blackBrush, 180, y, rightAlignFormat);
 
         // The cash balance starts from the money in/out sum. Only payment methods with OpenDrawer
         // add their amounts to it, so card-type methods show in the method list but do not change
@@ -608,7 +608,7 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
             }
             y += 20;
             ev.Graphics.DrawString(payMethod.Description, app.FontTahoma8Regular, blackBrush, 30, y, new StringFormat());
-            ev.Graphics.DrawString(ConnectedUser.RoundMoneyCurrency(SubAmount), app.FontTahoma8Regular, blackBrush, 180, y, f2);
+            ev.Graphics.DrawString(ConnectedUser.RoundMoneyCurrency(SubAmount), app.FontTahoma8Regular, blackBrush, 180, y, rightAlignFormat);
           }
         }
         BalanceTableAdapter BalanceTableAdapter = ConnectedUser.TableAdapters.BalanceTableAdapter;
@@ -623,8 +623,8 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
           {
             y += 30;
             _tmpRec = new Rectangle(5, y, 125, 100);
-            ev.Graphics.DrawString(Translate("lblstartbalance") + " " + lRow.start_date.ToString("d-M H:mm"), app.FontTahoma8Regular, blackBrush, _tmpRec, f2);
-            ev.Graphics.DrawString(Math.Round(lRow.start_amount, 2).ToString(), app.FontTahoma8Regular, blackBrush, 180, y, f2);
+            ev.Graphics.DrawString(Translate("lblstartbalance") + " " + lRow.start_date.ToString("d-M H:mm"), app.FontTahoma8Regular, blackBrush, _tmpRec, rightAlignFormat);
+            ev.Graphics.DrawString(Math.Round(lRow.start_amount, 2).ToString(), app.FontTahoma8Regular, blackBrush, 180, y, rightAlignFormat);
             y += 20;
             _tmpRec = new Rectangle(5, y, 200, 100);
             ev.Graphics.DrawString("[" + lRow.start_created_by + "]", app.FontTahoma8Regular, blackBrush, _tmpRec, shorten);
@@ -634,7 +634,7 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
               y += 20;
               _tmpRec = new Rectangle(5, y, 125, 100);
               ev.Graphics.DrawString(Translate("lblendbalance") + " " + lRow.end_date.ToString("d-M H:mm"), app.FontTahoma8Regular, blackBrush, _tmpRec, shorten);
-              ev.Graphics.DrawString(Math.Round(lRow.end_amount, 2).ToString(), app.FontTahoma8Regular, blackBrush, 180, y, f2);
+              ev.Graphics.DrawString(Math.Round(lRow.end_amount, 2).ToString(), app.FontTahoma8Regular, blackBrush, 180, y, rightAlignFormat);
               y += 20;
               _tmpRec = new Rectangle(5, y, 200, 100);
               ev.Graphics.DrawString("[" + lRow.end_created_by + "]", app.FontTahoma8Regular, blackBrush, _tmpRec, shorten);
@@ -645,11 +645,11 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
         y += 30;
         _tmpRec = new Rectangle(5, y, 125, 100);
         ev.Graphics.DrawString(Translate("lblMoneyInOut"), app.FontTahoma8Bold, blackBrush, _tmpRec, shorten);
-        ev.Graphics.DrawString(ConnectedUser.RoundMoneyCurrency(payin), app.FontTahoma8Bold, blackBrush, 180, y, f2);
+        ev.Graphics.DrawString(ConnectedUser.RoundMoneyCurrency(payin), app.FontTahoma8Bold, blackBrush, 180, y, rightAlignFormat);
         y += 20;
         _tmpRec = new Rectangle(5, y, 125, 100);
         ev.Graphics.DrawString(Translate("lblCashBalance"), app.FontTahoma8Bold, blackBrush, _tmpRec, shorten);
-        ev.Graphics.DrawString(ConnectedUser.RoundMoneyCurrency(CashBalance), app.FontTahoma8Bold, blackBrush, 180, y, f2);
+        ev.Graphics.DrawString(ConnectedUser.RoundMoneyCurrency(CashBalance), app.FontTahoma8Bold, blackBrush, 180, y, rightAlignFormat);
 
         y += 30;
         ev.Graphics.DrawString(Translate("lbldate") + " " + DateTime.Today.ToShortDateString() + " " + DateTime.Now.ToShortTimeString(), app.FontTahoma8Regular, blackBrush, 5, y);
@@ -658,7 +658,7 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
           y += 20;
           ev.Graphics.DrawString(CurrentEmployee.FullName, app.FontTahoma8Regular, blackBrush, 5, y);
         }
-        f2.Dispose();
+        rightAlignFormat.Dispose();
       }
       catch (Exception exception)
       {
