@@ -514,8 +514,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                         }else 
                         if (c.QrType == QrCode.QrTypes.Employee)
                         {
-                            var aId2 = c.ItemId;
-                            CheckInEmployee(aId2.ToString(),false);
+                            CheckInEmployee(c.ItemId.ToString(),false);
                             return;
                         }
                     }
