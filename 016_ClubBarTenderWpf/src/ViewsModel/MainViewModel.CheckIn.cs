@@ -505,16 +505,16 @@ namespace Club_BarTender_Wpf.ViewsModel
                     // in and stop here.
                     if (aId.Contains("-") && aId.Length == 36)
                     {
-                        var c = new QrCode(ConnectedUser, aId);
-                        AddDebugLog($"QRCode {c.Id} scanned via {aId}", Color.Empty, "CheckIn");
+                        var qrCode = new QrCode(ConnectedUser, aId);
+                        AddDebugLog($"QRCode {qrCode.Id} scanned via {aId}", Color.Empty, "CheckIn");
                         aIsBarcode = false;
-                        if (c.QrType == QrCode.QrTypes.Member)
+                        if (qrCode.QrType == QrCode.QrTypes.Member)
                         {
-                            iD = c.ItemId;
+                            iD = qrCode.ItemId;
                         }else 
-                        if (c.QrType == QrCode.QrTypes.Employee)
+                        if (qrCode.QrType == QrCode.QrTypes.Employee)
                         {
-                            CheckInEmployee(c.ItemId.ToString(),false);
+                            CheckInEmployee(qrCode.ItemId.ToString(),false);
                             return;
                         }
                     }
