@@ -74,10 +74,10 @@ namespace Club_BarTender_Wpf.ViewsModel
                     // "ticket_logo_size" must hold exactly four integers separated by ';'
                     // (left;top;width;height). Any other count keeps the default 5,5,50,50 box,
                     // and a non-numeric part throws into the catch below.
-                    var s = GetParameterValue("ticket_logo_size").Split(';');
-                    if (s.Length == 4)
-                        rcLogo = new Rectangle(int.Parse(s[0]), int.Parse(s[1]), int.Parse(s[2]),
-                            int.Parse(s[3]));
+                    var logoSizeParts = GetParameterValue("ticket_logo_size").Split(';');
+                    if (logoSizeParts.Length == 4)
+                        rcLogo = new Rectangle(int.Parse(logoSizeParts[0]), int.Parse(logoSizeParts[1]), int.Parse(logoSizeParts[2]),
+                            int.Parse(logoSizeParts[3]));
 
                     using (var bmp = new Bitmap(logoImage))
                     {
@@ -90,10 +90,10 @@ namespace Club_BarTender_Wpf.ViewsModel
                 }
                 else if (Club.Image != null)
                 {
-                    var s = GetParameterValue("ticket_logo_size").Split(';');
-                    if (s.Length == 4)
-                        rcLogo = new Rectangle(int.Parse(s[0]), int.Parse(s[1]), int.Parse(s[2]),
-                            int.Parse(s[3]));
+                    var logoSizeParts = GetParameterValue("ticket_logo_size").Split(';');
+                    if (logoSizeParts.Length == 4)
+                        rcLogo = new Rectangle(int.Parse(logoSizeParts[0]), int.Parse(logoSizeParts[1]), int.Parse(logoSizeParts[2]),
+                            int.Parse(logoSizeParts[3]));
                     ev.Graphics.DrawImage(Club.Image, rcLogo);
                     yPos += rcLogo.Height + rcLogo.Top;
                 }
