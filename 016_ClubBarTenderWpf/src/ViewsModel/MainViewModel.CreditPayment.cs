@@ -398,10 +398,10 @@ public partial class MainViewModel : BaseViewModel
                     // Negated back to a positive amount for the message, the cart total.
                     total = -1 * total;
 
-                    var s = string.Format(Translate("msgPayedViaCreditOf"), ConnectedUser.RoundMoneyCurrency(total),
+                    var paidMessage = string.Format(Translate("msgPayedViaCreditOf"), ConnectedUser.RoundMoneyCurrency(total),
                                           CurrentMainViewModel.mMember.FullName);
 
-                    s += " " + "[" + DateTime.Now.ToShortTimeString() + "]";
+                    paidMessage += " " + "[" + DateTime.Now.ToShortTimeString() + "]";
 
                     SetCredit();
 
@@ -419,7 +419,7 @@ public partial class MainViewModel : BaseViewModel
 
                     SetMemberDefault();
 
-                    SetInformation(s, MessageType.Information);
+                    SetInformation(paidMessage, MessageType.Information);
                     
                     CalculationPageViewModel?.SetPayMethods();
 
