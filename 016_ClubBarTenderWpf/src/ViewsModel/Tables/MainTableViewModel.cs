@@ -627,7 +627,7 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
                 decimal TotalAmount = 0;
 
                 List<int> MemberIdsList = new List<int>();
-                List<int> EmpIdsList = new List<int>();
+                List<int> OpenTabMemberIds = new List<int>();
 
                 // This fill replaces the shared DLPos1 table. setEmployees later refills the same
                 // table with FillByEmps, so the rows seen depend on which method ran last.
@@ -640,9 +640,9 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
                 {
                     // This only counts distinct members on table 1 without an employee id, to
                     // choose between list mode and button mode before either list is built.
-                    if (row.table_id == 1 && row.Isemp_idNull() && row.owner_id == Club.Id && !EmpIdsList.Contains(row.member_id))
+                    if (row.table_id == 1 && row.Isemp_idNull() && row.owner_id == Club.Id && !OpenTabMemberIds.Contains(row.member_id))
                     {
-                        EmpIdsList.Add(row.member_id);
+                        OpenTabMemberIds.Add(row.member_id);
                     }
                 }
 
@@ -672,11 +672,11 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
                 {
                     ListViewMinCount=Convert.ToInt32(GetParameterValue("bar_list_mode_min_records"));
                 }
-                // The threshold counts distinct members with open tabs (EmpIdsList is filled with
-                // member ids). At or above it the searchable grid is shown. Below it the button
+                // The threshold counts distinct members with open tabs (OpenTabMemberIds). At or
+                // above it the searchable grid is shown. Below it the button
                 // canvas is shown. The default is 20 unless bar_list_mode_min_records parses as an
                 // int.
-                if (EmpIdsList.Count >= ListViewMinCount) 
+                if (OpenTabMemberIds.Count >= ListViewMinCount) 
                 {
                     MemberTableDataGridViewVisibility = Visibility.Visible;
                     MemberTableViewVisibility = Visibility.Collapsed;
@@ -781,7 +781,7 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
                             // With more than 20 members, buttons become narrow fixed 96-pixel
                             // columns. A new column starts after every 5th member, found by
                             // checking whether the count ends in 0 or 5.
-                            if (EmpIdsList.Count > 20)
+                            if (OpenTabMemberIds.Count > 20)
                             {
                                 b = new PosTableMemberButton(GetMemberCached(row.member_id))
                                 {
