@@ -648,20 +648,20 @@ namespace Club_BarTender_Wpf.ViewsModel.Tables
 
                 // The default is the last 3 hours of check-ins. A bar_show_checkin_hours value of
                 // 5 looks back 5 hours. A value that does not parse keeps -3.
-                int X_Show_MemberId = -3;
+                int CheckinHoursOffset = -3;
                 if (int.TryParse(GetParameterValue("bar_show_checkin_hours"), out int h))
                 {
-                    X_Show_MemberId = -1 * Convert.ToInt32(GetParameterValue("bar_show_checkin_hours"));
+                    CheckinHoursOffset = -1 * Convert.ToInt32(GetParameterValue("bar_show_checkin_hours"));
                 }
                 // A multi_club_bar value of "0" reads the member log with owner 0. Any other
                 // value, including a missing one, uses the client's DbOwner.
                 if (GetParameterValue("multi_club_bar") == "0")
                 {
-                    ConnectedUser.TableAdapters.MemberLogTableAdapter.FillByLastHours(DlMember1.STMEMBERLOG, DateTime.Now.AddHours(X_Show_MemberId), 0);
+                    ConnectedUser.TableAdapters.MemberLogTableAdapter.FillByLastHours(DlMember1.STMEMBERLOG, DateTime.Now.AddHours(CheckinHoursOffset), 0);
                 }
                 else
                 {
-                    ConnectedUser.TableAdapters.MemberLogTableAdapter.FillByLastHours(DlMember1.STMEMBERLOG, DateTime.Now.AddHours(X_Show_MemberId), ClubLogon.ClientSettings.DbOwner);
+                    ConnectedUser.TableAdapters.MemberLogTableAdapter.FillByLastHours(DlMember1.STMEMBERLOG, DateTime.Now.AddHours(CheckinHoursOffset), ClubLogon.ClientSettings.DbOwner);
                 }
                 int ListViewMinCount = 20;
 
