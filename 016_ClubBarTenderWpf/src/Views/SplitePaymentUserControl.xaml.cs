@@ -566,7 +566,7 @@ namespace Club_BarTender_Wpf.Views
                         {
                             int itemID = addedItem.ItemId;
                             int items = Convert.ToInt32(addedItem.QuantityText);
-                            decimal vat = Convert.ToDecimal(addedItem.Vat);
+                            decimal vat = addedItem.Vat;
                             int revenueId = addedItem.RevenueId;
                             int paySequenceNo = addedItem.PaySequenceNo;
                             int mSequenceNbr = addedItem.SequenceNbr;
