@@ -449,7 +449,7 @@ public partial class MainViewModel : BaseViewModel
                 // lands in the catch, so rows already booked stay booked.
                 var lQuantity = Convert.ToInt32(lRow.QuantityText);
                 var lName = lRow.ItemName.Trim();
-                var lVat = Convert.ToDecimal(lRow.Vat);
+                var lVat = lRow.Vat;
                 var lRevenueId = lRow.RevenueId;
                 var lExtraInfo = lRow.ExtraInfoTag;
                 var lSequenceNo = lRow.SequenceNo;
@@ -478,12 +478,12 @@ public partial class MainViewModel : BaseViewModel
                     var lPrinter = string.Empty;
                     if (lItemId > 0) lPosItem = ConnectedUser.PosItems.FindById(lItemId);
                     if (lPosItem != null) lPrinter = lPosItem.Printer;
-                    string lPopup = lRow.ItemInfo != null ? lRow.ItemInfo.PopupDefault.ToString().Trim() : string.Empty;
+                    string lPopup = lRow.ItemInfo != null ? lRow.ItemInfo.PopupDefault.Trim() : string.Empty;
                     // When the info asks for a popup, the note entered replaces the default. A
                     // cancelled or empty popup keeps the default.
-                    if (lRow.ItemInfo != null && Convert.ToBoolean(lRow.ItemInfo.Popup))
+                    if (lRow.ItemInfo != null && lRow.ItemInfo.Popup)
                     {
-                        var popupResult = await ShowPopupAndWaitAsync(lPosItem, lRow.ItemInfo.PopupDefault.ToString().Trim());
+                        var popupResult = await ShowPopupAndWaitAsync(lPosItem, lRow.ItemInfo.PopupDefault.Trim());
                         if (!string.IsNullOrEmpty(popupResult))
                             lPopup = popupResult;
                     }
