@@ -767,12 +767,12 @@ namespace Club_BarTender_Wpf.ViewsModel
                                 lPosItem = lRow.ItemInfo;
                             }
                             string lPrinter = lPosItem != null ? lPosItem.Printer : string.Empty;
-                            string lPopup = lRow.ItemInfo != null ? lRow.ItemInfo.PopupDefault.ToString().Trim() : string.Empty;
+                            string lPopup = lRow.ItemInfo != null ? lRow.ItemInfo.PopupDefault.Trim() : string.Empty;
                             // When the article asks for a popup, the employee's choice replaces
                             // the default. An empty choice keeps PopupDefault.
-                            if (Convert.ToBoolean(lRow.ItemInfo.Popup))
+                            if (lRow.ItemInfo.Popup)
                             {
-                                string lSelectedItem = await ShowPopupAndWaitAsync(lPosItem, lRow.ItemInfo.PopupDefault.ToString().Trim());
+                                string lSelectedItem = await ShowPopupAndWaitAsync(lPosItem, lRow.ItemInfo.PopupDefault.Trim());
                                 if (!string.IsNullOrEmpty(lSelectedItem))
                                 {
                                     lPopup = lSelectedItem;
