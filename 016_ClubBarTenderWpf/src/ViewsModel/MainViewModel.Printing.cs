@@ -189,7 +189,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                             PrintLine lLine = new PrintLine
                             {
                                 Quantity = Convert.ToInt32(articlesItem.QuantityText),
-                                Total = Math.Round(Convert.ToDecimal(articlesItem.UpdatedItemPrice), 2)
+                                Total = Math.Round(articlesItem.UpdatedItemPrice, 2)
                             };
                             lLine.Amount1 = lLine.Total;
                             lLine.VAT1 = articlesItem.Vat;
@@ -240,7 +240,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                                 {
                                     foreach (PrintLine line in mPrintLines)
                                     {
-                                        if (line.Article == lLine.Article && line.Reduction == lLine.Reduction && Convert.ToDecimal(line.Total / line.Quantity) == Convert.ToDecimal(lLine.Total / lLine.Quantity))
+                                        if (line.Article == lLine.Article && line.Reduction == lLine.Reduction && line.Total / line.Quantity == lLine.Total / lLine.Quantity)
                                         {
                                             line.Quantity += lLine.Quantity;
                                             line.Total += lLine.Total;
