@@ -260,7 +260,7 @@ namespace Club_BarTender_Wpf.Views
                     }
                 }
                 // Loading stays on until the finally block clears it or, on the credit-limit path,
-                // until ff runs when the message closes.
+                // until CreditLimitMessage_Closed runs when the message closes.
                 CurrentMainViewModel.Loading = true;
                 bool openDrawer = false;
                 mPayMethodLines = new List<PayMethodLine>();
@@ -527,9 +527,9 @@ namespace Club_BarTender_Wpf.Views
                                 {
                                     var popupContent = new MessageFormUserControl(string.Format(Translate("msgMinCreditReached"), min_credit.ToString()), false, null);
                                     var popupWindow = CustomPopupWindow.Create(popupContent, true);
-                                    // ff turns Loading off when the message closes, because this
-                                    // return skips the normal flow.
-                                    popupWindow.Closed += ff;
+                                    // CreditLimitMessage_Closed turns Loading off when the message
+                                    // closes, because this return skips the normal flow.
+                                    popupWindow.Closed += CreditLimitMessage_Closed;
                                     popupWindow.ShowDialog();
                                     return;
                                 }
@@ -1094,7 +1094,7 @@ namespace Club_BarTender_Wpf.Views
         /// This runs when the credit-limit message closes and ends the busy state that btnPay_Click
         /// started.
         /// </summary>
-        private void ff(object? s1, EventArgs e1)
+        private void CreditLimitMessage_Closed(object? sender, EventArgs e)
         {
             CurrentMainViewModel.Loading = false;
         }
