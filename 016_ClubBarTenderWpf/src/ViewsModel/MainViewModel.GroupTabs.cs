@@ -577,14 +577,14 @@ namespace Club_BarTender_Wpf.ViewsModel
                                     Grid.SetRow(stackPanelTopLeft, 0);
                                     Grid.SetColumn(stackPanelTopLeft, 0);
 
-                                    Border r = new Border()
+                                    Border costBorder = new Border()
                                     {
                                         CornerRadius = new CornerRadius(5),
                                         Margin = new Thickness(4, 4, 4, 4),
                                         HorizontalAlignment = HorizontalAlignment.Right,
                                         Background = new SolidColorBrush(Colors.Black) { Opacity = 0.4 }
                                     };
-                                    StackPanel tp = new StackPanel
+                                    StackPanel costPanel = new StackPanel
                                     {
                                         Orientation = Orientation.Horizontal,
                                         HorizontalAlignment = HorizontalAlignment.Right
@@ -599,11 +599,11 @@ namespace Club_BarTender_Wpf.ViewsModel
                                         FontWeight = FontWeights.Medium,
                                     };
 
-                                    r.Child = tp;
-                                    tp.Children.Add(txtCost);
-                                    content.Children.Add(r);
-                                    Grid.SetRow(r, 0);
-                                    Grid.SetColumn(r, 1);
+                                    costBorder.Child = costPanel;
+                                    costPanel.Children.Add(txtCost);
+                                    content.Children.Add(costBorder);
+                                    Grid.SetRow(costBorder, 0);
+                                    Grid.SetColumn(costBorder, 1);
 
                                     var lowerLeftBackGround = new Grid
                                     {
