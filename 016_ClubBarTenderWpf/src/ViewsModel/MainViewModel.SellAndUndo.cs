@@ -420,10 +420,10 @@ namespace Club_BarTender_Wpf.ViewsModel
                      lPopupWindow.ShowDialog();
                      if (lPopupWindow.Content != null)
                      {
-                           MessageFormUserControl l = lPopupWindow.Content as MessageFormUserControl;
-                           if (l != null)
+                           MessageFormUserControl lMessageForm = lPopupWindow.Content as MessageFormUserControl;
+                           if (lMessageForm != null)
                            {
-                                  MessageFormUserControlViewModel vm = l.DataContext as MessageFormUserControlViewModel;
+                                  MessageFormUserControlViewModel vm = lMessageForm.DataContext as MessageFormUserControlViewModel;
                                   if (vm != null)
                                   {
                                          if (vm.IsOkayButtonClicked)
