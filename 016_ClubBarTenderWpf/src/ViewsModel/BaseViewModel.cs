@@ -190,19 +190,19 @@ namespace Club_BarTender_Wpf.ViewsModel
             {
                 ErrorMessage = Translate("msgActionFailed");
             }
-            ApplicationException c = new ApplicationException(ErrorMessage, ex);
+            ApplicationException appException = new ApplicationException(ErrorMessage, ex);
             string Title = string.Empty;
             string Label = string.Empty;
             if (ConnectedUser == null)
             {
                 if (string.IsNullOrEmpty(aTitle))
                 {
-                    c.Source = @"Error";
+                    appException.Source = @"Error";
                     Title = @"Error";
                 }
                 else
                 {
-                    c.Source = aTitle;
+                    appException.Source = aTitle;
                     Title = aTitle;
                 }
             }
@@ -210,12 +210,12 @@ namespace Club_BarTender_Wpf.ViewsModel
             {
                 if (string.IsNullOrEmpty(aTitle))
                 {
-                    c.Source = Translate("msgError");
+                    appException.Source = Translate("msgError");
                     Title = @"Error";
                 }
                 else
                 {
-                    c.Source = aTitle;
+                    appException.Source = aTitle;
                     Title = aTitle;
                 }
                 Label = Translate("lblSendErrorReport"); ;
@@ -243,7 +243,7 @@ namespace Club_BarTender_Wpf.ViewsModel
             {
                 // DefaultDesktopOnly shows the box on the active desktop without an owner window,
                 // so it can appear even when the main window is not usable.
-                if ((MessageBox.Show(c.Message + "\n\n" + c.StackTrace, c.Source,
+                if ((MessageBox.Show(appException.Message + "\n\n" + appException.StackTrace, appException.Source,
                                      MessageBoxButton.OKCancel,
                                      MessageBoxImage.Hand,
                                      MessageBoxResult.OK,
