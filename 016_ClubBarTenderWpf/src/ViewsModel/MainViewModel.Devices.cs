@@ -54,8 +54,8 @@ namespace Club_BarTender_Wpf.ViewsModel
         {
             // "Shell_traywnd" is the window class of the taskbar; a zero-size SetWindowPos only
             // toggles its visibility.
-            hwnd1 = FindWindow("Shell_traywnd", "");
-            SetWindowPos(hwnd1, IntPtr.Zero, 0, 0, 0, 0, HideIt ? (uint)SWP_HIDEWINDOW : (uint)SWP_SHOWWINDOW);
+            mTaskBarHandle = FindWindow("Shell_traywnd", "");
+            SetWindowPos(mTaskBarHandle, IntPtr.Zero, 0, 0, 0, 0, HideIt ? (uint)SWP_HIDEWINDOW : (uint)SWP_SHOWWINDOW);
         }
 
         /// <summary>

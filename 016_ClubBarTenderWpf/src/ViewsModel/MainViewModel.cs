@@ -472,7 +472,7 @@ namespace Club_BarTender_Wpf.ViewsModel
 
         public string mBanksysError = string.Empty;
 
-        private IntPtr hwnd1;
+        private IntPtr mTaskBarHandle;
 
         public FreeFormUserControl mFree;
 
