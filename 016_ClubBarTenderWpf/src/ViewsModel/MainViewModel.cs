@@ -848,8 +848,7 @@ namespace Club_BarTender_Wpf.ViewsModel
                 if (GetParameterValue("print_ticket_qr_code_coupon") != "0")
                 {
                     yPos = yPos + 20f;
-                    Rectangle rect2 = new Rectangle(5, (int)yPos, 180, 180);
-                    ev.Graphics.DrawImage(mCoupon.GetQrImage, rect2);
+                    ev.Graphics.DrawImage(mCoupon.GetQrImage, new Rectangle(5, (int)yPos, 180, 180));
                     yPos = yPos + 180f;
                 }
 
