@@ -66,16 +66,14 @@ namespace ClubUpgrader
 
         private string TrayTooltip(string aText)
         {
-            string functionReturnValue;
             if (aText.Length > 63)
             {
-                functionReturnValue = aText.Substring(0, 63);
+                return aText.Substring(0, 63);
             }
             else
             {
-                functionReturnValue = aText;
+                return aText;
             }
-            return functionReturnValue;
         }
 
         private void ShowMessage(string aText, int aTimer = 2000)
