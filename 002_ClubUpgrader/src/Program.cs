@@ -226,9 +226,9 @@ namespace ClubUpgrader
                 si.RedirectStandardError = true;
                 using (Process p = Process.Start(si))
                 {
-                    string functionReturnValue = p.StandardOutput.ReadToEnd();
+                    string output = p.StandardOutput.ReadToEnd();
                     p.WaitForExit(15000);
-                    return functionReturnValue;
+                    return output;
                 }
             }
             catch (Exception ex)
