@@ -422,7 +422,7 @@ namespace ClubUpgrader
 
         private bool UnZipAndOverwrite(string aSourcefilename)
         {
-            bool UnZipAndOverwrite = true;
+            bool succeeded = true;
             try
             {
                 FastZip fastZip;
@@ -440,14 +440,14 @@ namespace ClubUpgrader
                     filter = "";
                 }
                 fastZip.ExtractZip(aSourcefilename, mInstallationFolder, filter);
-                UnZipAndOverwrite = true;
+                succeeded = true;
             }
             catch (Exception ex)
             {
                 ShowError("UnZipAndOverwrite Error: " + ex.Message);
-                UnZipAndOverwrite = false;
+                succeeded = false;
             }
-            return UnZipAndOverwrite;
+            return succeeded;
         }
 
         private void KillProcesses()
