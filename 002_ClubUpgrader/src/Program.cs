@@ -171,7 +171,6 @@ namespace ClubUpgrader
             if ((mClubServerStarted | mTorveNoStarted | mClubCheckInStarted | mBartenderStarted | mClubDeskStarted | mClubSupportStarted | System.IO.File.Exists(mInstallationFolder + "\\ClubAssist.exe")) == true)
             {
                 NotifyIcon1.Icon = My.Resources.Resources.Up_arrow_orange;
-                Process Process1 = new Process();
                 System.IO.Directory.SetCurrentDirectory(mInstallationFolder);
                 ShowMessage("Restarting applications...");
 
