@@ -46,7 +46,7 @@ namespace ClubUpgrader
 
         public Main()
         {
-            Load += new EventHandler(this.Form1_Load);
+            Load += new EventHandler(this.Main_Load);
             mTorveNoStarted = false;
             mBartenderStarted = false;
             mClubDeskStarted = false;
@@ -315,7 +315,7 @@ namespace ClubUpgrader
             Process.Start(psi);
         }
 
-        private void Form1_Load(object sender, EventArgs e)
+        private void Main_Load(object sender, EventArgs e)
         {
             NotifyIcon1.Text = "Club Upgrader started...";
             mFtp = new FTPclient(System.Configuration.ConfigurationManager.AppSettings["FtpServer"] ?? "ftp.downloads.example", "ftpuser", "FTP_PASSWORD");
