@@ -43,8 +43,7 @@ namespace ClubUpgrader
 
         internal GraphicsPath RoundedRec(int X, int Y, int Width, int Height)
         {
-            var GraphPath = default(GraphicsPath);
-            GraphPath = new GraphicsPath();
+            var GraphPath = new GraphicsPath();
 
             // Each side ends where the next corner curve starts, so the four curves join into one
             // closed outline.
