@@ -49,40 +49,40 @@ namespace ClubUpgrader
             // closed outline.
             GraphPath.AddLine(X + 10, Y, X + Width, Y);
             // round
-            Point[] p = {
+            Point[] topRight = {
             new Point(X + Width, Y),
             new Point(X + Width + 4, Y + 2),
             new Point(X + Width + 8, Y + 6),
             new Point(X + Width + 10, Y + 10)
         };
-            GraphPath.AddCurve(p);
+            GraphPath.AddCurve(topRight);
 
             // round
-            Point[] p0 = {
+            Point[] bottomRight = {
             new Point(X + Width + 10, Y + Height),
             new Point(X + Width + 8, Y + Height + 4),
             new Point(X + Width + 4, Y + Height + 8),
             new Point(X + Width, Y + Height + 10)
         };
-            GraphPath.AddCurve(p0);
+            GraphPath.AddCurve(bottomRight);
 
             // round
-            Point[] p1 = {
+            Point[] bottomLeft = {
             new Point(X + 10, Y + Height + 10),
             new Point(X + 6, Y + Height + 8),
             new Point(X + 2, Y + Height + 4),
             new Point(X , Y + Height)
         };
-            GraphPath.AddCurve(p1);
+            GraphPath.AddCurve(bottomLeft);
 
             // round
-            Point[] p2 = {
+            Point[] topLeft = {
             new Point(X, Y + 10),
             new Point(X + 2, Y + 6),
             new Point(X + 6, Y + 2),
             new Point(X + 10, Y)
         };
-            GraphPath.AddCurve(p2);
+            GraphPath.AddCurve(topLeft);
 
             return GraphPath;
         }
