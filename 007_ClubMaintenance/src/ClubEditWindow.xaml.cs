@@ -99,11 +99,11 @@ namespace ClubMaintenance
             {
                 // Deleted rows throw on the current version, so their original owner is read; a
                 // deleted club still counts and its number is not handed out again.
-                object lV = lRow.RowState == DataRowState.Deleted ? lRow["owner", DataRowVersion.Original] : lRow["owner"];
-                int lI;
+                object lOwner = lRow.RowState == DataRowState.Deleted ? lRow["owner", DataRowVersion.Original] : lRow["owner"];
+                int lOwnerId;
                 // Null, DBNull or non-numeric owners are skipped; an empty table gives 0, so the
                 // first club becomes owner 1.
-                if (lV != null && lV != System.DBNull.Value && int.TryParse(System.Convert.ToString(lV), out lI) && lI > lMax) lMax = lI;
+                if (lOwner != null && lOwner != System.DBNull.Value && int.TryParse(System.Convert.ToString(lOwner), out lOwnerId) && lOwnerId > lMax) lMax = lOwnerId;
             }
             return lMax;
         }
