@@ -81,8 +81,8 @@ namespace ClubMaintenance
                 {
                     // Deleted rows count by their original owner so a copy never reuses a deleted
                     // club's number.
-                    object lV = r.RowState == DataRowState.Deleted ? r["owner", DataRowVersion.Original] : r["owner"];
-                    lNew = System.Math.Max(lNew, System.Convert.ToInt32(lV));
+                    object lOwner = r.RowState == DataRowState.Deleted ? r["owner", DataRowVersion.Original] : r["owner"];
+                    lNew = System.Math.Max(lNew, System.Convert.ToInt32(lOwner));
                 }
                 // Owners 1, 2 and 5 give a copy numbered 6; an empty table gives 1.
                 lNew++;
@@ -117,8 +117,8 @@ namespace ClubMaintenance
         {
             // Walks up from the clicked element so that double clicks on headers or empty space
             // open nothing.
-            for (var lD = e.OriginalSource as DependencyObject; lD != null; lD = System.Windows.Media.VisualTreeHelper.GetParent(lD))
-                if (lD is DataGridRow lRow && lRow.Item is DataRowView lRv) { e.Handled = true; OpenClub(System.Convert.ToInt32(lRv["owner"])); break; }
+            for (var lElement = e.OriginalSource as DependencyObject; lElement != null; lElement = System.Windows.Media.VisualTreeHelper.GetParent(lElement))
+                if (lElement is DataGridRow lRow && lRow.Item is DataRowView lRv) { e.Handled = true; OpenClub(System.Convert.ToInt32(lRv["owner"])); break; }
         }
 
         private void OpenClub(int aClubId)
