@@ -55,7 +55,7 @@ namespace ClubMaintenance
 				// The span is lDays + 2, e.g. 14 days back from today gives 16 days, so today is
 				// included.
 				Logins lLogins = new Logins(_user, DateTime.Today.AddDays(-lDays), lDays + 2);
-				_view = ((DataTable)lLogins.GetData()).DefaultView;
+				_view = lLogins.GetData().DefaultView;
 				_view.Sort = "seq_no DESC";
 				ApplyFilter();
 				grid.ItemsSource = _view;
