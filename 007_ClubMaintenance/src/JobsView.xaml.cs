@@ -56,14 +56,14 @@ namespace ClubMaintenance
                 lstNightly.ItemsSource = new[] { lRow };
 
                 string lHour = lHealth.NightlyHour;
-                string lIdx = _user.Parameters.GetParameterValue("index_maintenance", 0, false) == "1"
+                string lIndexState = _user.Parameters.GetParameterValue("index_maintenance", 0, false) == "1"
                     ? T.Get("msgIndexOn", _user.Parameters.GetParameterValue("index_maintenance_last_run", 0, false) ?? "-")
                     : T.Get("msgIndexOff");
-                lblNightlyInfo.Text = T.Get("msgNightlyHour", string.IsNullOrEmpty(lHour) ? "-" : lHour) + "   ·   " + lIdx;
+                lblNightlyInfo.Text = T.Get("msgNightlyHour", string.IsNullOrEmpty(lHour) ? "-" : lHour) + "   ·   " + lIndexState;
             }
-            catch (Exception aEx)
+            catch (Exception lEx)
             {
-                lblNightlyInfo.Text = aEx.Message;
+                lblNightlyInfo.Text = lEx.Message;
             }
         }
 
