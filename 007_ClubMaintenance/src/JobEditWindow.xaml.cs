@@ -323,12 +323,12 @@ namespace ClubMaintenance
             if (dpTo.SelectedDate.HasValue) { _job.ValidUntil = dpTo.SelectedDate.Value.Date; } else { _job.SetValidUntilEmpty(); }
 
             // When there is no current employee, the fixed name is recorded as the editor.
-            var lUser = _user.CurrentEmployee?.FullName ?? "Club Maintenance";
+            var lEditor = _user.CurrentEmployee?.FullName ?? "Club Maintenance";
 
             try
             {
                 Mouse.OverrideCursor = Cursors.Wait;
-                _job.Update(lUser);
+                _job.Update(lEditor);
 
                 // A new job's id is the highest one saved under its description.
                 SavedId = _new ? new Jobs(_user).Where(j => Safe(() => j.Description) == _job.Description)
