@@ -78,7 +78,7 @@ namespace ClubMaintenance {
         // maximized on borderless windows bleeds off-screen unless the content margin
         // compensates for the resize borders, so the root gets one border thickness of
         // margin plus the padded non-client border
-        Thickness b = SystemParameters.WindowResizeBorderThickness;
+        Thickness resizeBorder = SystemParameters.WindowResizeBorderThickness;
         double padded = 0;
         try {
           // SM_CXPADDEDBORDER is in physical pixels; dividing by DpiScaleX gives
@@ -88,7 +88,7 @@ namespace ClubMaintenance {
         catch {
         }
         // If the metric call fails, padded stays 0 and only the resize border is added.
-        aRoot.Margin = new Thickness(b.Left + padded, b.Top + padded, b.Right + padded, b.Bottom + padded);
+        aRoot.Margin = new Thickness(resizeBorder.Left + padded, resizeBorder.Top + padded, resizeBorder.Right + padded, resizeBorder.Bottom + padded);
       }
 
       private static void ApplyFrame(Window aWindow) {
@@ -103,8 +103,8 @@ namespace ClubMaintenance {
           DwmSetWindowAttribute(handle, DWMWA_WINDOW_CORNER_PREFERENCE, ref pref, sizeof(int));
           // Extending the frame one pixel into the client area keeps the DWM shadow on the
           // borderless window.
-          MARGINS m = new MARGINS { Bottom = 1 };
-          DwmExtendFrameIntoClientArea(handle, ref m);
+          MARGINS margins = new MARGINS { Bottom = 1 };
+          DwmExtendFrameIntoClientArea(handle, ref margins);
           // Without a BorderStrong brush the border color is left unchanged.
           if (aWindow.TryFindResource("BorderStrong") is SolidColorBrush border) {
             // The value is in 0x00BBGGRR order with alpha dropped; R=0x12, G=0x34, B=0x56 gives
