@@ -33,9 +33,9 @@ namespace Drabezo.TorveNo.Logon.Customs
                     {
                         // Small QR at y=100, then the big one at 100+128+72 = 300, with a 72-unit
                         // gap between them.
-                        e.Graphics.DrawImage(qr, new Rectangle(20, (int)Math.Round((double)y), 128, 128));
+                        e.Graphics.DrawImage(qr, new Rectangle(20, (int)Math.Round(y), 128, 128));
                         y += (128 + 72);
-                        e.Graphics.DrawImage(qr, new Rectangle(20, (int)Math.Round((double)y), 256, 256));
+                        e.Graphics.DrawImage(qr, new Rectangle(20, (int)Math.Round(y), 256, 256));
                     }
                 };
                 doc.Print();
