@@ -129,16 +129,16 @@ namespace Drabezo.TorveNo.Logon.ViewModels
             {
                 XmlDocument settingsXmlDocument = new XmlDocument();
 
-                var updated = string.Empty;
+                var loadedText = string.Empty;
                 if (File.Exists(KeyFile))
                 {
                     try
                     {
                         // A file that fails to decrypt or parse leaves the document empty. The
                         // node lookup below then throws, and the method returns false.
-                        updated = ClubUtilities.DecryptData(File.ReadAllText(KeyFile));
+                        loadedText = ClubUtilities.DecryptData(File.ReadAllText(KeyFile));
 
-                        settingsXmlDocument.LoadXml(updated);
+                        settingsXmlDocument.LoadXml(loadedText);
                     }
                     catch (Exception)
                     {
@@ -156,7 +156,7 @@ namespace Drabezo.TorveNo.Logon.ViewModels
                 else
                 {
                     // Settings file is missing
-                    updated = "<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n" +
+                    loadedText = "<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n" +
 "<configuration>\r\n" +
 "<applicationSettings>\r\n" +
 "<Drabezo.TorveNo.Logon>\r\n"+
@@ -176,7 +176,7 @@ namespace Drabezo.TorveNo.Logon.ViewModels
 " </applicationSettings>\r\n" +
 "</configuration>";
 
-                    settingsXmlDocument.LoadXml(updated);
+                    settingsXmlDocument.LoadXml(loadedText);
                 }
 
                 // The key is placed straight into the XPath, so a key containing a single quote
@@ -200,8 +200,8 @@ namespace Drabezo.TorveNo.Logon.ViewModels
                     }
 
                     // The file is written only when the text differs from what was read. For a
-                    // legacy config "updated" is empty, so that case always writes.
-                    if ((updated??"") != (settingsXmlDocument.OuterXml ?? "")) {
+                    // legacy config "loadedText" is empty, so that case always writes.
+                    if ((loadedText??"") != (settingsXmlDocument.OuterXml ?? "")) {
 
                         File.WriteAllText(KeyFileTarget, ClubUtilities.EncryptData(settingsXmlDocument.OuterXml));
                     }
