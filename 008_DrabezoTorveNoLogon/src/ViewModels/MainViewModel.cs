@@ -126,7 +126,7 @@ namespace Drabezo.TorveNo.Logon.ViewModels
             {
                 return openClubLogonCommand ??
                           (openClubLogonCommand = new CommandHandler(param => {
-                              CurrentPage = new ConnectPage(param == null ? null : param as ServerCredentialModel, MainWindow, true);
+                              CurrentPage = new ConnectPage(param as ServerCredentialModel, MainWindow, true);
                           }, true));
             }
         }
@@ -138,7 +138,7 @@ namespace Drabezo.TorveNo.Logon.ViewModels
             {
                 return splashCommand ??
                           (splashCommand = new CommandHandler(param => {
-                              CurrentPage = new SplashPage(param != null ? param as ServerCredentialModel : null, MainWindow, false);
+                              CurrentPage = new SplashPage(param as ServerCredentialModel, MainWindow, false);
                           }, true));
             }
         }
