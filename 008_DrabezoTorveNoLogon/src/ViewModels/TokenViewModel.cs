@@ -123,11 +123,11 @@ namespace Drabezo.TorveNo.Logon.ViewModels
                     DateFormatString = "dd/MM/yyyy"
                 };
 
-                var lSerialised = JsonConvert.DeserializeObject<ServerCredentialModel>(content, lSettings);
-                UserId = lSerialised.UserName;
-                Password = lSerialised.Password;
-                Catalog = lSerialised.Catalog;
-                Server = lSerialised.Server;
+                var lCredentials = JsonConvert.DeserializeObject<ServerCredentialModel>(content, lSettings);
+                UserId = lCredentials.UserName;
+                Password = lCredentials.Password;
+                Catalog = lCredentials.Catalog;
+                Server = lCredentials.Server;
                 UserId = ClubUtilities.DecryptData(UserId);
                 Password = ClubUtilities.DecryptData(Password);
                 ServerCredentialModel lParameters = new ServerCredentialModel
