@@ -552,7 +552,7 @@ namespace Drabezo.TorveNo.Logon.ViewModels
         {
             if (mTimer > 0)
             {
-                ButtonConnectText = $"{mUIReconnecting} ({mTimer.ToString()})";
+                ButtonConnectText = $"{mUIReconnecting} ({mTimer})";
             }
             else
             {
@@ -613,12 +613,12 @@ namespace Drabezo.TorveNo.Logon.ViewModels
                 // Spaces are removed and the text upper-cased before matching, so "error: 40" and
                 // "Error:40" both count as the server being unreachable; any other message shows
                 // only its last line.
-                if (e.Error.Message.ToString().Replace(" ","").ToUpper().Contains("ERROR:40")|| e.Error.Message.ToString().Replace(" ", "").ToUpper().Contains("ERROR:26")|| e.Error.Message.ToString().Replace(" ", "").ToUpper().Contains("EXTERNE VERBIND"))
+                if (e.Error.Message.Replace(" ","").ToUpper().Contains("ERROR:40")|| e.Error.Message.Replace(" ", "").ToUpper().Contains("ERROR:26")|| e.Error.Message.Replace(" ", "").ToUpper().Contains("EXTERNE VERBIND"))
                 {
                     mUIStart = mUINotConnection;
 
                 }else
-                    mUIStart = e.Error.Message.ToString().Split('\n').ToList().Last();
+                    mUIStart = e.Error.Message.Split('\n').ToList().Last();
 
                 // start reconnecting
                 Timer1.Start();
