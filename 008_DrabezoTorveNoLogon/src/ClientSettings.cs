@@ -32,7 +32,6 @@ namespace Drabezo.TorveNo.Logon
         }
         public string INIRead(string INIPath, string SectionName, string KeyName, string DefaultValue)
         {
-            string functionReturnValue = null;
             int intCharCount = 0;
             string lpReturnedString = new string(' ', 1024);
 
@@ -44,16 +43,15 @@ namespace Drabezo.TorveNo.Logon
             {
                 // Only the copied characters are kept; the rest of the buffer is padding spaces
                 // that must not leak into the value.
-                functionReturnValue = lpReturnedString.Substring(0, intCharCount);
+                return lpReturnedString.Substring(0, intCharCount);
             }
             else
             {
                 // A zero count means the key is missing, empty, or the default was empty, so every
                 // caller gets "" and never null; callers rely on this when they call ToLower or
                 // Trim on the result.
-                functionReturnValue = "";
+                return "";
             }
-            return functionReturnValue;
         }
 
         public string INIRead(string INIPath, string SectionName, string KeyName)
