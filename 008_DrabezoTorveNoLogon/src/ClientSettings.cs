@@ -79,17 +79,14 @@ namespace Drabezo.TorveNo.Logon
         }
         public void INIDelete(string INIPath, string SectionName, string KeyName)
         {
-            string sNull = null;
             // Passing a null value makes the Win32 call delete the key instead of writing an empty
             // string.
-            WritePrivateProfileString(SectionName, KeyName, sNull, INIPath);
+            WritePrivateProfileString(SectionName, KeyName, null, INIPath);
         }
         public void INIDelete(string INIPath, string SectionName)
         {
-            string sUll = null;
-            string sNull = null;
             // A null key together with a null value removes the whole section with all its keys.
-            WritePrivateProfileString(SectionName, sUll, sNull, INIPath);
+            WritePrivateProfileString(SectionName, null, null, INIPath);
         }
 
         /// <summary>
