@@ -100,7 +100,7 @@ namespace Drabezo.TorveNo.Logon
             if (LicenseManager.UsageMode == LicenseUsageMode.Designtime)
                 return false;
 
-            var retVal = new bool();
+            var retVal = false;
 
             if (!File.Exists(mIniFile))
             {
