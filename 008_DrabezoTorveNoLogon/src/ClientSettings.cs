@@ -1811,11 +1811,11 @@ namespace Drabezo.TorveNo.Logon
         {
             get
             {
-                var lhs = INIRead(mIniFile, "Gui", "memberformwidth");
+                var raw = INIRead(mIniFile, "Gui", "memberformwidth");
 
                 int intH;
-                if (int.TryParse(lhs, out intH))
-                    return Convert.ToInt32(lhs);
+                if (int.TryParse(raw, out intH))
+                    return Convert.ToInt32(raw);
                 return 0;
             }
             set
@@ -1827,11 +1827,11 @@ namespace Drabezo.TorveNo.Logon
         {
             get
             {
-                var lhs = INIRead(mIniFile, "Gui", "memberformheight");
+                var raw = INIRead(mIniFile, "Gui", "memberformheight");
 
                 int intH;
-                if (int.TryParse(lhs, out intH))
-                    return Convert.ToInt32(lhs);
+                if (int.TryParse(raw, out intH))
+                    return Convert.ToInt32(raw);
                 return 0;
             }
             set
