@@ -18,7 +18,7 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int? SelectLastId(SqlConnection aConnection)
 		{
-			SqlConnection connection = (SqlConnection) aConnection;
+			SqlConnection connection = aConnection;
 			string sql = DLApps.SelectLastIdSql;
 			var result = connection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);;
 			
