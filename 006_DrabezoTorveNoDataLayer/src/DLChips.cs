@@ -24,7 +24,7 @@ namespace Drabezo.TorveNo.DataLayer
 		{
 			// A null id is rejected here, before any query is sent.
 			if (mifare_id == null) { throw new System.ArgumentNullException("mifare_id"); }
-			SqlConnection connection = (SqlConnection) aConnection;
+			SqlConnection connection = aConnection;
 			string sql = DLChips.GetSequenceNoByMifareIdSql;
 			AdapterParameters adapterParameters;
 			
@@ -45,7 +45,7 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static string GetMifareBySeqNo(SqlConnection aConnection, int sequence_no)
 		{
-			SqlConnection connection = (SqlConnection) aConnection;
+			SqlConnection connection = aConnection;
 			string sql = DLChips.GetMifareBySeqNoSql;
 			AdapterParameters adapterParameters;
 			
@@ -67,7 +67,7 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int? SelectMaxSequenceNo(SqlConnection aConnection)
 		{
-			SqlConnection connection = (SqlConnection) aConnection;
+			SqlConnection connection = aConnection;
 			string sql = DLChips.SelectMaxSequenceNoSql;
 			var result = connection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);;
 			
