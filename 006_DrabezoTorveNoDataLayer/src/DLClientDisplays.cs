@@ -23,7 +23,7 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static byte[] SelectImage(SqlConnection aConnection, int display_id)
 		{
-			SqlConnection connection = (SqlConnection) aConnection;
+			SqlConnection connection = aConnection;
 			string sql = DLClientDisplays.SelectImageSql;
 			AdapterParameters adapterParameters;
 			
@@ -47,7 +47,7 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int? SelectLastId(SqlConnection aConnection)
 		{
-			SqlConnection connection = (SqlConnection) aConnection;
+			SqlConnection connection = aConnection;
 			string sql = DLClientDisplays.SelectLastIdSql;
 			var result = connection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);;
 			
@@ -65,7 +65,7 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int UpdateBackGround(SqlConnection aConnection, byte[] background, string picture_hash, int display_id)
 		{
-			SqlConnection connection = (SqlConnection) aConnection;
+			SqlConnection connection = aConnection;
 			string sql = DLClientDisplays.UpdateBackGroundSql;
 			AdapterParameters adapterParameters;
 			
