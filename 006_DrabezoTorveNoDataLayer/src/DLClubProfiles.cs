@@ -29,7 +29,7 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int CleanNotExistingCompanyProfiles(SqlConnection aConnection)
 		{
-			SqlConnection connection = (SqlConnection) aConnection;
+			SqlConnection connection = aConnection;
 			string sql = DLClubProfiles.CleanNotExistingCompanyProfilesSql;
 			int result = connection.Execute(sql, null, default(IDbTransaction), default(int?), CommandType.Text);;
 			return result;
@@ -41,7 +41,7 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static byte[] SelectLogo(SqlConnection aConnection, int owner_id)
 		{
-			SqlConnection connection = (SqlConnection) aConnection;
+			SqlConnection connection = aConnection;
 			string sql = DLClubProfiles.SelectLogoSql;
 			AdapterParameters adapterParameters;
 			
@@ -63,7 +63,7 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int UpdateLogo(SqlConnection aConnection, byte[] logo, string picture_hash, int owner)
 		{
-			SqlConnection connection = (SqlConnection) aConnection;
+			SqlConnection connection = aConnection;
 			string sql = DLClubProfiles.UpdateLogoSql;
 			AdapterParameters adapterParameters;
 			
@@ -80,7 +80,7 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int UpdateLogoNonTransparent(SqlConnection aConnection, byte[] logo_non_trans, int owner)
 		{
-			SqlConnection connection = (SqlConnection) aConnection;
+			SqlConnection connection = aConnection;
 			string sql = DLClubProfiles.UpdateLogoNonTransparentSql;
 			AdapterParameters adapterParameters;
 			
