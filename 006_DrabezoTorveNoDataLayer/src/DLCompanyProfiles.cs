@@ -21,7 +21,7 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static object SelectPicture(SqlConnection aConnection, int company_id)
 		{
-			SqlConnection connection = (SqlConnection) aConnection;
+			SqlConnection connection = aConnection;
 			string sql = DLCompanyProfiles.SelectPictureSql;
 			AdapterParameters adapterParameters;
 			
@@ -44,7 +44,7 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static object UpdatePicture(SqlConnection aConnection, byte[] signature, string signature_hash, int company_id)
 		{
-			SqlConnection connection = (SqlConnection) aConnection;
+			SqlConnection connection = aConnection;
 			string sql = DLCompanyProfiles.UpdatePictureSql;
 			AdapterParameters adapterParameters;
 			
