@@ -31,7 +31,7 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static decimal? GetDatabaseSize(SqlConnection aConnection)
 		{
-			SqlConnection connection = (SqlConnection) aConnection;
+			SqlConnection connection = aConnection;
 			string sql = DLDatabase.GetDatabaseSizeSql;
 			var result = connection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);;
 			
@@ -45,7 +45,7 @@ namespace Drabezo.TorveNo.DataLayer
 
 		public static DateTime? SelectCreatedDate(SqlConnection aConnection)
 		{
-			SqlConnection connection = (SqlConnection) aConnection;
+			SqlConnection connection = aConnection;
 			string sql = DLDatabase.SelectCreatedDateSql;
 			var result = connection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);;
 			
@@ -63,7 +63,7 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static long? SelectMaxSize(SqlConnection aConnection)
 		{
-			SqlConnection connection = (SqlConnection) aConnection;
+			SqlConnection connection = aConnection;
 			string sql = DLDatabase.SelectMaxSizeSql;
 			var result = connection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);;
 			
