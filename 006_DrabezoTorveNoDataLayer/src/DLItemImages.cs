@@ -20,7 +20,7 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int DeleteByTypeId(SqlConnection aConnection, int item_type, int item_id)
 		{
-			SqlConnection connection = (SqlConnection) aConnection;
+			SqlConnection connection = aConnection;
 			string sql = DLItemImages.DeleteByTypeIdSql;
 			AdapterParameters adapterParameters;
 			
