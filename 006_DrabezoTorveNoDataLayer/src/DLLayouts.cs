@@ -16,7 +16,7 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int DeleteLayoutById(SqlConnection aConnection, int layout_id)
 		{
-			SqlConnection connection = (SqlConnection) aConnection;
+			SqlConnection connection = aConnection;
 			string sql = DLLayouts.DeleteLayoutByIdSql;
 			AdapterParameters adapterParameters;
 			
