@@ -17,7 +17,7 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int DeleteByMemberId(SqlConnection aConnection, int? member_id)
 		{
-			SqlConnection connection = (SqlConnection) aConnection;
+			SqlConnection connection = aConnection;
 			string sql = DLLogins.DeleteByMemberIdSql;
 			AdapterParameters adapterParameters;
 			
