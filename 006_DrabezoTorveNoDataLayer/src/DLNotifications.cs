@@ -62,7 +62,7 @@ namespace Drabezo.TorveNo.DataLayer
 
 		public static int DeleteById(SqlConnection aConnection, int id)
 		{
-			SqlConnection connection = (SqlConnection) aConnection;
+			SqlConnection connection = aConnection;
 			string sql = DLNotifications.DeleteByIdSql;
 			AdapterParameters adapterParameters;
 			
@@ -78,7 +78,7 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int UpdateAllEmployee(SqlConnection aConnection, bool read_status, int? emp_id)
 		{
-			SqlConnection connection = (SqlConnection) aConnection;
+			SqlConnection connection = aConnection;
 			string sql = DLNotifications.UpdateAllEmployeeSql;
 			AdapterParameters adapterParameters;
 			
@@ -94,7 +94,7 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int UpdateAllMember(SqlConnection aConnection, bool read_status, int? member_id)
 		{
-			SqlConnection connection = (SqlConnection) aConnection;
+			SqlConnection connection = aConnection;
 			string sql = DLNotifications.UpdateAllMemberSql;
 			AdapterParameters adapterParameters;
 			
@@ -110,7 +110,7 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int UpdateReadStatus(SqlConnection aConnection, bool read_status, int notification_id)
 		{
-			SqlConnection connection = (SqlConnection) aConnection;
+			SqlConnection connection = aConnection;
 			string sql = DLNotifications.UpdateReadStatusSql;
 			AdapterParameters adapterParameters;
 			
