@@ -28,7 +28,7 @@ namespace Drabezo.TorveNo.DataLayer
 		public static int DeleteParameter(SqlConnection aConnection, string name, int owner_id)
 		{
 			if (name == null) { throw new System.ArgumentNullException("name"); }
-			SqlConnection connection = (SqlConnection) aConnection;
+			SqlConnection connection = aConnection;
 			string sql = DLParameters.DeleteParameterSql;
 			AdapterParameters adapterParameters;
 			
@@ -41,7 +41,7 @@ namespace Drabezo.TorveNo.DataLayer
 
 		public static DateTime? SelectDBDate(SqlConnection aConnection)
 		{
-			SqlConnection connection = (SqlConnection) aConnection;
+			SqlConnection connection = aConnection;
 			string sql = DLParameters.SelectDBDateSql;
 			var result = connection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);;
 			
@@ -59,7 +59,7 @@ namespace Drabezo.TorveNo.DataLayer
 		public static int UpdateLogging(SqlConnection aConnection, bool logging, string name, int owner_id)
 		{
 			if (name == null) { throw new System.ArgumentNullException("name"); }
-			SqlConnection connection = (SqlConnection) aConnection;
+			SqlConnection connection = aConnection;
 			string sql = DLParameters.UpdateLoggingSql;
 			AdapterParameters adapterParameters;
 			
