@@ -22,7 +22,7 @@ namespace Drabezo.TorveNo.DataLayer
 
 		public static int DeleteQRCode(SqlConnection aConnection, int type, int id)
 		{
-			SqlConnection connection = (SqlConnection) aConnection;
+			SqlConnection connection = aConnection;
 			string sql = DLQrCodes.DeleteQRCodeSql;
 			AdapterParameters adapterParameters;
 			
@@ -39,7 +39,7 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static object SelectLastId(SqlConnection aConnection, int type, int id)
 		{
-			SqlConnection connection = (SqlConnection) aConnection;
+			SqlConnection connection = aConnection;
 			string sql = DLQrCodes.SelectLastIdSql;
 			AdapterParameters adapterParameters;
 			
@@ -62,7 +62,7 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int UpdateUsedOn(SqlConnection aConnection, DateTime? used_on, int qr_id)
 		{
-			SqlConnection connection = (SqlConnection) aConnection;
+			SqlConnection connection = aConnection;
 			string sql = DLQrCodes.UpdateUsedOnSql;
 			AdapterParameters adapterParameters;
 			
