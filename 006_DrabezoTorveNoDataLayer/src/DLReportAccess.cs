@@ -16,7 +16,7 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int DeleteByEmpId(SqlConnection aConnection, int emp_id)
 		{
-			SqlConnection connection = (SqlConnection) aConnection;
+			SqlConnection connection = aConnection;
 			string sql = DLReportAccess.DeleteByEmpIdSql;
 			AdapterParameters adapterParameters;
 			
