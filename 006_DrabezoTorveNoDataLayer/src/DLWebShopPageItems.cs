@@ -17,7 +17,7 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int DeleteByPageId(SqlConnection aConnection, int page_id)
 		{
-			SqlConnection connection = (SqlConnection) aConnection;
+			SqlConnection connection = aConnection;
 			string sql = DLWebShopPageItems.DeleteByPageIdSql;
 			AdapterParameters adapterParameters;
 			
