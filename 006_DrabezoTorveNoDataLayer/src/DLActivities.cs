@@ -43,8 +43,7 @@ namespace Drabezo.TorveNo.DataLayer
             string SqlCmd = "DELETE FROM [Planner].[STSET] WHERE program_id = @id";
             AdapterParameters parms = new();
             parms.Add("@id", SqlDbType.Int, 4, id);
-            int _rows = aConnection.Execute(SqlCmd, parms);
-            return _rows;
+            return aConnection.Execute(SqlCmd, parms);
         }
 
         /// <summary>
@@ -85,8 +84,7 @@ namespace Drabezo.TorveNo.DataLayer
             parms.Add("@picture", SqlDbType.VarBinary, int.MaxValue, picture)
                 .Add("@picture_hash", SqlDbType.NVarChar, 50, picture_hash)
                 .Add("@id", SqlDbType.Int, 4, id);
-            int _rows = aConnection.Execute(SqlCmd, parms);
-            return _rows;
+            return aConnection.Execute(SqlCmd, parms);
         }
         #endregion
     }
