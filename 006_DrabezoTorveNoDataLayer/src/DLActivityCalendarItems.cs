@@ -28,8 +28,7 @@ namespace Drabezo.TorveNo.DataLayer
             AdapterParameters parms = new();
             parms.Add("@Original_set_id", SqlDbType.NVarChar, 50, Original_set_id)
                 .Add("@Original_cal_id", SqlDbType.Int, 4, Original_cal_id);
-            int _rows = aConnection.Execute(SqlCmd, parms);
-            return _rows;
+            return aConnection.Execute(SqlCmd, parms);
         }
 
         /// <summary>
@@ -47,8 +46,7 @@ namespace Drabezo.TorveNo.DataLayer
             AdapterParameters parms = new();
             parms.Add("@set_id", SqlDbType.NVarChar, 50, set_id)
                 .Add("@cal_id", SqlDbType.Int, 4, cal_id);
-            int _rows = aConnection.Execute(SqlCmd, parms);
-            return _rows;
+            return aConnection.Execute(SqlCmd, parms);
         }
 
         #endregion
