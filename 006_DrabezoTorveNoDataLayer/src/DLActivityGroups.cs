@@ -44,8 +44,7 @@ namespace Drabezo.TorveNo.DataLayer
             // The Image type with the largest size lets a picture of any length be sent.
             parms.Add("@picture", SqlDbType.Image, 2147483647, picture)
                 .Add("@id", SqlDbType.Int, 4, id);
-            int _rows = aConnection.Execute(SqlCmd, parms);
-            return _rows;
+            return aConnection.Execute(SqlCmd, parms);
         }
         #endregion
     }
