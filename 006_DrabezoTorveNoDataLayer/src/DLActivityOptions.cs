@@ -27,8 +27,7 @@ namespace Drabezo.TorveNo.DataLayer
             string SqlCmd = "DELETE FROM [Planner].[STSETOPTION] WHERE set_id = @set_id";
             AdapterParameters parms = new();
             parms.Add("@set_id", SqlDbType.NVarChar, 50, set_id);
-            int _rows = aConnection.Execute(SqlCmd, parms);
-            return _rows;
+            return aConnection.Execute(SqlCmd, parms);
         }
         #endregion
     }
