@@ -75,8 +75,7 @@ namespace Drabezo.TorveNo.DataLayer
 			adapterParameters = adapterParameters.Add("@background", SqlDbType.VarBinary, int.MaxValue, background, 0, 0);
 			adapterParameters = adapterParameters.Add("@picture_hash", SqlDbType.NVarChar, 50, picture_hash, 0, 0);
 			adapterParameters = adapterParameters.Add("@display_id", SqlDbType.Int, 4, display_id, 0, 0);
-			int result = connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
-			return result;
+			return connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 		}
 	}
 }
