@@ -31,8 +31,7 @@ namespace Drabezo.TorveNo.DataLayer
 		{
 			SqlConnection connection = aConnection;
 			string sql = DLClubProfiles.CleanNotExistingCompanyProfilesSql;
-			int result = connection.Execute(sql, null, default(IDbTransaction), default(int?), CommandType.Text);;
-			return result;
+			return connection.Execute(sql, null, default(IDbTransaction), default(int?), CommandType.Text);
 		}
 
 		/// <summary>
@@ -71,8 +70,7 @@ namespace Drabezo.TorveNo.DataLayer
 			adapterParameters = adapterParameters.Add("@logo", SqlDbType.VarBinary, int.MaxValue, logo, 0, 0);
 			adapterParameters = adapterParameters.Add("@picture_hash", SqlDbType.NVarChar, 50, picture_hash, 0, 0);
 			adapterParameters = adapterParameters.Add("@owner", SqlDbType.Int, 4, owner, 0, 0);
-			int result = connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
-			return result;
+			return connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 		}
 
 		/// <summary>
@@ -87,8 +85,7 @@ namespace Drabezo.TorveNo.DataLayer
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@logo_non_trans", SqlDbType.VarBinary, int.MaxValue, logo_non_trans, 0, 0);
 			adapterParameters = adapterParameters.Add("@owner", SqlDbType.Int, 4, owner, 0, 0);
-			int result = connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
-			return result;
+			return connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 		}
 	}
 }
