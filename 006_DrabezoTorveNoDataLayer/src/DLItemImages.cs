@@ -27,8 +27,7 @@ namespace Drabezo.TorveNo.DataLayer
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@item_type", SqlDbType.Int, 4, item_type, 0, 0);
 			adapterParameters = adapterParameters.Add("@item_id", SqlDbType.Int, 4, item_id, 0, 0);
-			int result = connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
-			return result;
+			return connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 		}
 	}
 }
