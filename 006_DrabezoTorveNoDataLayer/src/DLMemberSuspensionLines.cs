@@ -38,8 +38,7 @@ namespace Drabezo.TorveNo.DataLayer
                 .Add("@new_prorata", SqlDbType.Money, 8, new_prorata)
                 .Add("@new_options_amount", SqlDbType.Money, 8, new_options_amount);
             // Dapper opens a closed connection for this call and closes it again afterwards.
-            int _rows = aConnection.Execute(SqlCmd, parms);
-            return _rows;
+            return aConnection.Execute(SqlCmd, parms);
         }
         #endregion
     }
