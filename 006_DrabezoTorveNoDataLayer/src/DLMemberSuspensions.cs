@@ -42,8 +42,7 @@ namespace Drabezo.TorveNo.DataLayer
             string SqlCmd = "DELETE FROM Member.STMEMBERSUSPEND WHERE (suspend_sequence = @suspend_sequence ) ";
             AdapterParameters parms = new();
             parms.Add("@suspend_sequence", SqlDbType.Int, 4, suspend_sequence);
-            int _rows = aConnection.Execute(SqlCmd, parms);
-            return _rows;
+            return aConnection.Execute(SqlCmd, parms);
         }
 
         /// <summary>
@@ -103,8 +102,7 @@ namespace Drabezo.TorveNo.DataLayer
                 .Add("@suspend_to", SqlDbType.DateTime, 8, suspend_to)
                 .Add("@suspend_note", SqlDbType.NVarChar, 255, suspend_note)
                 .Add("@suspend_sequence", SqlDbType.Int, 4, suspend_sequence);
-            int _rows = aConnection.Execute(SqlCmd, parms);
-            return _rows;
+            return aConnection.Execute(SqlCmd, parms);
         }
 
         #endregion
