@@ -30,14 +30,12 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int CountUnreadMember(SqlConnection aConnection, int aMemberId)
 		{
-			var result = aConnection.ExecuteScalar<int>("SELECT        COUNT(*) AS Expr1\r\nFROM            General.STNOTIFICATION\r\nWHERE        (member_id = @member_id) AND (read_status = 0)", new{member_id=aMemberId}, default(IDbTransaction), default(int?), default(CommandType?));
-			return result;
+			return aConnection.ExecuteScalar<int>("SELECT        COUNT(*) AS Expr1\r\nFROM            General.STNOTIFICATION\r\nWHERE        (member_id = @member_id) AND (read_status = 0)", new{member_id=aMemberId}, default(IDbTransaction), default(int?), default(CommandType?));
 		}
 
 		public static int CountUnreadEmployee(SqlConnection aConnection, int aEmployeeId)
 		{
-			var result = aConnection.ExecuteScalar<int>("SELECT COUNT(*) FROM General.STNOTIFICATION where emp_id = @emp_id and read_status = 0", new{emp_id=aEmployeeId}, default(IDbTransaction), default(int?), default(CommandType?));
-			return result;
+			return aConnection.ExecuteScalar<int>("SELECT COUNT(*) FROM General.STNOTIFICATION where emp_id = @emp_id and read_status = 0", new{emp_id=aEmployeeId}, default(IDbTransaction), default(int?), default(CommandType?));
 		}
 
 		/// <summary>
@@ -46,8 +44,7 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int CountMessageContent(SqlConnection aConnection, int aMemberId, string aMessage)
 		{
-			var result = aConnection.ExecuteScalar<int>("SELECT COUNT(*) FROM General.STNOTIFICATION where member_id = @member_id and notification_message = @message", new{member_id=aMemberId, message=Message(aMessage)}, default(IDbTransaction), default(int?), default(CommandType?));
-			return result;
+			return aConnection.ExecuteScalar<int>("SELECT COUNT(*) FROM General.STNOTIFICATION where member_id = @member_id and notification_message = @message", new{member_id=aMemberId, message=Message(aMessage)}, default(IDbTransaction), default(int?), default(CommandType?));
 		}
 
 		/// <summary>
@@ -56,8 +53,7 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int CountMessageSince(SqlConnection aConnection, DateTime aSince, string aMessage, int aMemberId)
 		{
-			var result = aConnection.ExecuteScalar<int>("SELECT        COUNT(*) AS Expr1\r\nFROM         General.STNOTIFICATION\r\nWHERE        (created_on > @date) AND (notification_message = @message) AND (member_id = @memberId)", new{date=aSince, message=Message(aMessage), memberId=aMemberId}, default(IDbTransaction), default(int?), default(CommandType?));
-			return result;
+			return aConnection.ExecuteScalar<int>("SELECT        COUNT(*) AS Expr1\r\nFROM         General.STNOTIFICATION\r\nWHERE        (created_on > @date) AND (notification_message = @message) AND (member_id = @memberId)", new{date=aSince, message=Message(aMessage), memberId=aMemberId}, default(IDbTransaction), default(int?), default(CommandType?));
 		}
 
 		public static int DeleteById(SqlConnection aConnection, int id)
@@ -68,8 +64,7 @@ namespace Drabezo.TorveNo.DataLayer
 			
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@id", SqlDbType.Int, 4, id, 0, 0);
-			int result = connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
-			return result;
+			return connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 		}
 
 		/// <summary>
@@ -85,8 +80,7 @@ namespace Drabezo.TorveNo.DataLayer
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@read_status", SqlDbType.Bit, 1, read_status, 0, 0);
 			adapterParameters = adapterParameters.Add("@emp_id", SqlDbType.Int, 4, emp_id, 0, 0);
-			int result = connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
-			return result;
+			return connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 		}
 
 		/// <summary>
@@ -101,8 +95,7 @@ namespace Drabezo.TorveNo.DataLayer
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@read_status", SqlDbType.Bit, 1, read_status, 0, 0);
 			adapterParameters = adapterParameters.Add("@member_id", SqlDbType.Int, 4, member_id, 0, 0);
-			int result = connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
-			return result;
+			return connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 		}
 
 		/// <summary>
@@ -117,8 +110,7 @@ namespace Drabezo.TorveNo.DataLayer
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@read_status", SqlDbType.Bit, 1, read_status, 0, 0);
 			adapterParameters = adapterParameters.Add("@notification_id", SqlDbType.Int, 4, notification_id, 0, 0);
-			int result = connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
-			return result;
+			return connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 		}
 	}
 }
