@@ -35,8 +35,7 @@ namespace Drabezo.TorveNo.DataLayer
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@name", SqlDbType.NVarChar, 50, name, 0, 0);
 			adapterParameters = adapterParameters.Add("@owner_id", SqlDbType.Int, 4, owner_id, 0, 0);
-			int result = connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
-			return result;
+			return connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 		}
 
 		public static DateTime? SelectDBDate(SqlConnection aConnection)
@@ -67,8 +66,7 @@ namespace Drabezo.TorveNo.DataLayer
 			adapterParameters = adapterParameters.Add("@logging", SqlDbType.Bit, 1, logging, 0, 0);
 			adapterParameters = adapterParameters.Add("@name", SqlDbType.NVarChar, 50, name, 0, 0);
 			adapterParameters = adapterParameters.Add("@owner_id", SqlDbType.Int, 4, owner_id, 0, 0);
-			int result = connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
-			return result;
+			return connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 		}
 	}
 }
