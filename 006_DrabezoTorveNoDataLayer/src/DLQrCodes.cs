@@ -29,8 +29,7 @@ namespace Drabezo.TorveNo.DataLayer
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@type", SqlDbType.Int, 4, type, 0, 0);
 			adapterParameters = adapterParameters.Add("@id", SqlDbType.Int, 4, id, 0, 0);
-			int result = connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
-			return result;
+			return connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 		}
 
 		/// <summary>
@@ -69,8 +68,7 @@ namespace Drabezo.TorveNo.DataLayer
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@used_on", SqlDbType.DateTime, 8, used_on, 0, 0);
 			adapterParameters = adapterParameters.Add("@qr_id", SqlDbType.Int, 4, qr_id, 0, 0);
-			int result = connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
-			return result;
+			return connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 		}
 	}
 }
