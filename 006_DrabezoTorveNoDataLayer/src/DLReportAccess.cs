@@ -22,8 +22,7 @@ namespace Drabezo.TorveNo.DataLayer
 			
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@emp_id", SqlDbType.Int, 4, emp_id, 0, 0);
-			int result = connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
-			return result;
+			return connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 		}
 	}
 }
