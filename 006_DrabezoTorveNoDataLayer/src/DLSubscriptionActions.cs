@@ -24,8 +24,7 @@ namespace Drabezo.TorveNo.DataLayer
             AdapterParameters parms = new();
             parms.Add("@Original_sub_id", SqlDbType.Int, 4, Original_sub_id)
                 .Add("@Original_owner_id", SqlDbType.Int, 4, Original_owner_id);
-            int _rows = aConnection.Execute(SqlCmd, parms);
-            return _rows;
+            return aConnection.Execute(SqlCmd, parms);
         }
         #endregion
     }
