@@ -30,8 +30,7 @@ namespace Drabezo.TorveNo.DataLayer
                 .Add("@new_value", SqlDbType.NVarChar, 1000, new_value)
                 .Add("@owner_id", SqlDbType.Int, 4, owner_id)
                 .Add("@logged_on", SqlDbType.DateTime, 8, logged_on);
-            int _rows = aConnection.Execute(SqlCmd, parms);
-            return _rows;
+            return aConnection.Execute(SqlCmd, parms);
         }
         #endregion
     }
