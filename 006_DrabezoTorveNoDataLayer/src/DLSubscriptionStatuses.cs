@@ -48,8 +48,7 @@ namespace Drabezo.TorveNo.DataLayer
             string SqlCmd = "DELETE FROM [member].[stsubstatus] WHERE status_id = @status_id";
             AdapterParameters parms = new();
             parms.Add("@status_id", SqlDbType.Int, 4, status_id);
-            int _rows = aConnection.Execute(SqlCmd, parms);
-            return _rows;
+            return aConnection.Execute(SqlCmd, parms);
         }
 
         /// <summary>
@@ -60,8 +59,7 @@ namespace Drabezo.TorveNo.DataLayer
             string SqlCmd = "DELETE FROM [member].[stsubstatus] WHERE sub_id = @sub_id";
             AdapterParameters parms = new();
             parms.Add("@sub_id", SqlDbType.Int, 4, sub_id);
-            int _rows = aConnection.Execute(SqlCmd, parms);
-            return _rows;
+            return aConnection.Execute(SqlCmd, parms);
         }
         #endregion
     }
