@@ -68,8 +68,7 @@ namespace Drabezo.TorveNo.DataLayer
             string SqlCmd = "DELETE FROM Member.STSUB WHERE sub_id = @sub_id";
             AdapterParameters parms = new();
             parms.Add("@sub_id", SqlDbType.Int, 4, sub_id);
-            int _rows = aConnection.Execute(SqlCmd, parms);
-            return _rows;
+            return aConnection.Execute(SqlCmd, parms);
         }
 
         /// <summary>
