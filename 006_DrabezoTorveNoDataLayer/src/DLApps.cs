@@ -18,9 +18,8 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int? SelectLastId(SqlConnection aConnection)
 		{
-			SqlConnection connection = aConnection;
 			string sql = DLApps.SelectLastIdSql;
-			var result = connection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);;
+			var result = aConnection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);;
 			
 			if (result != null && !(result is DBNull))
 			{
