@@ -24,13 +24,12 @@ namespace Drabezo.TorveNo.DataLayer
 		{
 			// A null id is rejected here, before any query is sent.
 			if (mifare_id == null) { throw new System.ArgumentNullException("mifare_id"); }
-			SqlConnection connection = aConnection;
 			string sql = DLChips.GetSequenceNoByMifareIdSql;
 			AdapterParameters adapterParameters;
 			
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@mifare_id", SqlDbType.NVarChar, 50, mifare_id, 0, 0);
-			var result = connection.ExecuteScalar(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
+			var result = aConnection.ExecuteScalar(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
 			
 			if (result != null && !(result is DBNull))
 			{
@@ -45,13 +44,12 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static string GetMifareBySeqNo(SqlConnection aConnection, int sequence_no)
 		{
-			SqlConnection connection = aConnection;
 			string sql = DLChips.GetMifareBySeqNoSql;
 			AdapterParameters adapterParameters;
 			
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@sequence_no", SqlDbType.Int, 4, sequence_no, 0, 0);
-			var result = connection.ExecuteScalar(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
+			var result = aConnection.ExecuteScalar(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
 			
 			if (result != null && !(result is DBNull))
 			{
@@ -67,9 +65,8 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int? SelectMaxSequenceNo(SqlConnection aConnection)
 		{
-			SqlConnection connection = aConnection;
 			string sql = DLChips.SelectMaxSequenceNoSql;
-			var result = connection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);;
+			var result = aConnection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);;
 			
 			if (result != null && !(result is DBNull))
 			{
