@@ -23,7 +23,6 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static byte[] SelectImage(SqlConnection aConnection, int display_id)
 		{
-			SqlConnection connection = aConnection;
 			string sql = DLClientDisplays.SelectImageSql;
 			AdapterParameters adapterParameters;
 			
@@ -31,7 +30,7 @@ namespace Drabezo.TorveNo.DataLayer
 			// The Add result is reassigned on every call, so each added parameter is kept only
 			// through the returned instance.
 			adapterParameters = adapterParameters.Add("@display_id", SqlDbType.Int, 4, display_id, 0, 0);
-			var result = connection.ExecuteScalar(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
+			var result = aConnection.ExecuteScalar(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
 			
 			if (result != null && !(result is DBNull))
 			{
@@ -47,9 +46,8 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int? SelectLastId(SqlConnection aConnection)
 		{
-			SqlConnection connection = aConnection;
 			string sql = DLClientDisplays.SelectLastIdSql;
-			var result = connection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);;
+			var result = aConnection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);;
 			
 			if (result != null && !(result is DBNull))
 			{
@@ -65,7 +63,6 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int UpdateBackGround(SqlConnection aConnection, byte[] background, string picture_hash, int display_id)
 		{
-			SqlConnection connection = aConnection;
 			string sql = DLClientDisplays.UpdateBackGroundSql;
 			AdapterParameters adapterParameters;
 			
@@ -75,7 +72,7 @@ namespace Drabezo.TorveNo.DataLayer
 			adapterParameters = adapterParameters.Add("@background", SqlDbType.VarBinary, int.MaxValue, background, 0, 0);
 			adapterParameters = adapterParameters.Add("@picture_hash", SqlDbType.NVarChar, 50, picture_hash, 0, 0);
 			adapterParameters = adapterParameters.Add("@display_id", SqlDbType.Int, 4, display_id, 0, 0);
-			return connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
+			return aConnection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 		}
 	}
 }
