@@ -29,9 +29,8 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int CleanNotExistingCompanyProfiles(SqlConnection aConnection)
 		{
-			SqlConnection connection = aConnection;
 			string sql = DLClubProfiles.CleanNotExistingCompanyProfilesSql;
-			return connection.Execute(sql, null, default(IDbTransaction), default(int?), CommandType.Text);
+			return aConnection.Execute(sql, null, default(IDbTransaction), default(int?), CommandType.Text);
 		}
 
 		/// <summary>
@@ -40,13 +39,12 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static byte[] SelectLogo(SqlConnection aConnection, int owner_id)
 		{
-			SqlConnection connection = aConnection;
 			string sql = DLClubProfiles.SelectLogoSql;
 			AdapterParameters adapterParameters;
 			
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@owner_id", SqlDbType.Int, 4, owner_id, 0, 0);
-			var result = connection.ExecuteScalar(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
+			var result = aConnection.ExecuteScalar(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
 			
 			if (result != null && !(result is DBNull))
 			{
@@ -62,7 +60,6 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int UpdateLogo(SqlConnection aConnection, byte[] logo, string picture_hash, int owner)
 		{
-			SqlConnection connection = aConnection;
 			string sql = DLClubProfiles.UpdateLogoSql;
 			AdapterParameters adapterParameters;
 			
@@ -70,7 +67,7 @@ namespace Drabezo.TorveNo.DataLayer
 			adapterParameters = adapterParameters.Add("@logo", SqlDbType.VarBinary, int.MaxValue, logo, 0, 0);
 			adapterParameters = adapterParameters.Add("@picture_hash", SqlDbType.NVarChar, 50, picture_hash, 0, 0);
 			adapterParameters = adapterParameters.Add("@owner", SqlDbType.Int, 4, owner, 0, 0);
-			return connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
+			return aConnection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 		}
 
 		/// <summary>
@@ -78,14 +75,13 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int UpdateLogoNonTransparent(SqlConnection aConnection, byte[] logo_non_trans, int owner)
 		{
-			SqlConnection connection = aConnection;
 			string sql = DLClubProfiles.UpdateLogoNonTransparentSql;
 			AdapterParameters adapterParameters;
 			
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@logo_non_trans", SqlDbType.VarBinary, int.MaxValue, logo_non_trans, 0, 0);
 			adapterParameters = adapterParameters.Add("@owner", SqlDbType.Int, 4, owner, 0, 0);
-			return connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
+			return aConnection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 		}
 	}
 }
