@@ -21,13 +21,12 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static object SelectPicture(SqlConnection aConnection, int company_id)
 		{
-			SqlConnection connection = aConnection;
 			string sql = DLCompanyProfiles.SelectPictureSql;
 			AdapterParameters adapterParameters;
 			
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@company_id", SqlDbType.Int, 4, company_id, 0, 0);
-			var result = connection.ExecuteScalar(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
+			var result = aConnection.ExecuteScalar(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
 			
 			if (result != null && !(result is DBNull))
 			{
@@ -44,7 +43,6 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static object UpdatePicture(SqlConnection aConnection, byte[] signature, string signature_hash, int company_id)
 		{
-			SqlConnection connection = aConnection;
 			string sql = DLCompanyProfiles.UpdatePictureSql;
 			AdapterParameters adapterParameters;
 			
@@ -53,7 +51,7 @@ namespace Drabezo.TorveNo.DataLayer
 			adapterParameters = adapterParameters.Add("@signature", SqlDbType.VarBinary, int.MaxValue, signature, 0, 0);
 			adapterParameters = adapterParameters.Add("@signature_hash", SqlDbType.NVarChar, 50, signature_hash, 0, 0);
 			adapterParameters = adapterParameters.Add("@company_id", SqlDbType.Int, 4, company_id, 0, 0);
-			var result = connection.ExecuteScalar(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
+			var result = aConnection.ExecuteScalar(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
 			
 			if (result != null && !(result is DBNull))
 			{
