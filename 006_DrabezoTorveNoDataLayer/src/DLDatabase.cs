@@ -31,9 +31,8 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static decimal? GetDatabaseSize(SqlConnection aConnection)
 		{
-			SqlConnection connection = aConnection;
 			string sql = DLDatabase.GetDatabaseSizeSql;
-			var result = connection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);;
+			var result = aConnection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);;
 			
 			if (result != null && !(result is DBNull))
 			{
@@ -45,9 +44,8 @@ namespace Drabezo.TorveNo.DataLayer
 
 		public static DateTime? SelectCreatedDate(SqlConnection aConnection)
 		{
-			SqlConnection connection = aConnection;
 			string sql = DLDatabase.SelectCreatedDateSql;
-			var result = connection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);;
+			var result = aConnection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);;
 			
 			if (result != null && !(result is DBNull))
 			{
@@ -63,9 +61,8 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static long? SelectMaxSize(SqlConnection aConnection)
 		{
-			SqlConnection connection = aConnection;
 			string sql = DLDatabase.SelectMaxSizeSql;
-			var result = connection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);;
+			var result = aConnection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);;
 			
 			if (result != null && !(result is DBNull))
 			{
