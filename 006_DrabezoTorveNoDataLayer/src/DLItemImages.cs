@@ -20,14 +20,13 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int DeleteByTypeId(SqlConnection aConnection, int item_type, int item_id)
 		{
-			SqlConnection connection = aConnection;
 			string sql = DLItemImages.DeleteByTypeIdSql;
 			AdapterParameters adapterParameters;
 			
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@item_type", SqlDbType.Int, 4, item_type, 0, 0);
 			adapterParameters = adapterParameters.Add("@item_id", SqlDbType.Int, 4, item_id, 0, 0);
-			return connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
+			return aConnection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 		}
 	}
 }
