@@ -16,13 +16,12 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int DeleteLayoutById(SqlConnection aConnection, int layout_id)
 		{
-			SqlConnection connection = aConnection;
 			string sql = DLLayouts.DeleteLayoutByIdSql;
 			AdapterParameters adapterParameters;
 			
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@layout_id", SqlDbType.Int, 4, layout_id, 0, 0);
-			return connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
+			return aConnection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 		}
 	}
 }
