@@ -17,13 +17,12 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int DeleteByMemberId(SqlConnection aConnection, int? member_id)
 		{
-			SqlConnection connection = aConnection;
 			string sql = DLLogins.DeleteByMemberIdSql;
 			AdapterParameters adapterParameters;
 			
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@member_id", SqlDbType.Int, 4, member_id, 0, 0);
-			return connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
+			return aConnection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 		}
 	}
 }
