@@ -58,13 +58,12 @@ namespace Drabezo.TorveNo.DataLayer
 
 		public static int DeleteById(SqlConnection aConnection, int id)
 		{
-			SqlConnection connection = aConnection;
 			string sql = DLNotifications.DeleteByIdSql;
 			AdapterParameters adapterParameters;
 			
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@id", SqlDbType.Int, 4, id, 0, 0);
-			return connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
+			return aConnection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 		}
 
 		/// <summary>
@@ -73,14 +72,13 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int UpdateAllEmployee(SqlConnection aConnection, bool read_status, int? emp_id)
 		{
-			SqlConnection connection = aConnection;
 			string sql = DLNotifications.UpdateAllEmployeeSql;
 			AdapterParameters adapterParameters;
 			
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@read_status", SqlDbType.Bit, 1, read_status, 0, 0);
 			adapterParameters = adapterParameters.Add("@emp_id", SqlDbType.Int, 4, emp_id, 0, 0);
-			return connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
+			return aConnection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 		}
 
 		/// <summary>
@@ -88,14 +86,13 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int UpdateAllMember(SqlConnection aConnection, bool read_status, int? member_id)
 		{
-			SqlConnection connection = aConnection;
 			string sql = DLNotifications.UpdateAllMemberSql;
 			AdapterParameters adapterParameters;
 			
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@read_status", SqlDbType.Bit, 1, read_status, 0, 0);
 			adapterParameters = adapterParameters.Add("@member_id", SqlDbType.Int, 4, member_id, 0, 0);
-			return connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
+			return aConnection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 		}
 
 		/// <summary>
@@ -103,14 +100,13 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int UpdateReadStatus(SqlConnection aConnection, bool read_status, int notification_id)
 		{
-			SqlConnection connection = aConnection;
 			string sql = DLNotifications.UpdateReadStatusSql;
 			AdapterParameters adapterParameters;
 			
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@read_status", SqlDbType.Bit, 1, read_status, 0, 0);
 			adapterParameters = adapterParameters.Add("@notification_id", SqlDbType.Int, 4, notification_id, 0, 0);
-			return connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
+			return aConnection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 		}
 	}
 }
