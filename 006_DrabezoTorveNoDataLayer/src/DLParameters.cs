@@ -28,21 +28,19 @@ namespace Drabezo.TorveNo.DataLayer
 		public static int DeleteParameter(SqlConnection aConnection, string name, int owner_id)
 		{
 			if (name == null) { throw new System.ArgumentNullException("name"); }
-			SqlConnection connection = aConnection;
 			string sql = DLParameters.DeleteParameterSql;
 			AdapterParameters adapterParameters;
 			
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@name", SqlDbType.NVarChar, 50, name, 0, 0);
 			adapterParameters = adapterParameters.Add("@owner_id", SqlDbType.Int, 4, owner_id, 0, 0);
-			return connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
+			return aConnection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 		}
 
 		public static DateTime? SelectDBDate(SqlConnection aConnection)
 		{
-			SqlConnection connection = aConnection;
 			string sql = DLParameters.SelectDBDateSql;
-			var result = connection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);;
+			var result = aConnection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);;
 			
 			if (result != null && !(result is DBNull))
 			{
@@ -58,7 +56,6 @@ namespace Drabezo.TorveNo.DataLayer
 		public static int UpdateLogging(SqlConnection aConnection, bool logging, string name, int owner_id)
 		{
 			if (name == null) { throw new System.ArgumentNullException("name"); }
-			SqlConnection connection = aConnection;
 			string sql = DLParameters.UpdateLoggingSql;
 			AdapterParameters adapterParameters;
 			
@@ -66,7 +63,7 @@ namespace Drabezo.TorveNo.DataLayer
 			adapterParameters = adapterParameters.Add("@logging", SqlDbType.Bit, 1, logging, 0, 0);
 			adapterParameters = adapterParameters.Add("@name", SqlDbType.NVarChar, 50, name, 0, 0);
 			adapterParameters = adapterParameters.Add("@owner_id", SqlDbType.Int, 4, owner_id, 0, 0);
-			return connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
+			return aConnection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 		}
 	}
 }
