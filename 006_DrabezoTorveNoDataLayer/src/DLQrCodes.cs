@@ -22,14 +22,13 @@ namespace Drabezo.TorveNo.DataLayer
 
 		public static int DeleteQRCode(SqlConnection aConnection, int type, int id)
 		{
-			SqlConnection connection = aConnection;
 			string sql = DLQrCodes.DeleteQRCodeSql;
 			AdapterParameters adapterParameters;
 			
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@type", SqlDbType.Int, 4, type, 0, 0);
 			adapterParameters = adapterParameters.Add("@id", SqlDbType.Int, 4, id, 0, 0);
-			return connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
+			return aConnection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 		}
 
 		/// <summary>
@@ -38,14 +37,13 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static object SelectLastId(SqlConnection aConnection, int type, int id)
 		{
-			SqlConnection connection = aConnection;
 			string sql = DLQrCodes.SelectLastIdSql;
 			AdapterParameters adapterParameters;
 			
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@type", SqlDbType.Int, 4, type, 0, 0);
 			adapterParameters = adapterParameters.Add("@id", SqlDbType.Int, 4, id, 0, 0);
-			var result = connection.ExecuteScalar(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
+			var result = aConnection.ExecuteScalar(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
 			
 			if (result != null && !(result is DBNull))
 			{
@@ -61,14 +59,13 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int UpdateUsedOn(SqlConnection aConnection, DateTime? used_on, int qr_id)
 		{
-			SqlConnection connection = aConnection;
 			string sql = DLQrCodes.UpdateUsedOnSql;
 			AdapterParameters adapterParameters;
 			
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@used_on", SqlDbType.DateTime, 8, used_on, 0, 0);
 			adapterParameters = adapterParameters.Add("@qr_id", SqlDbType.Int, 4, qr_id, 0, 0);
-			return connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
+			return aConnection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 		}
 	}
 }
