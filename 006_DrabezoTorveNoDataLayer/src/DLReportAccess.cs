@@ -16,13 +16,12 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int DeleteByEmpId(SqlConnection aConnection, int emp_id)
 		{
-			SqlConnection connection = aConnection;
 			string sql = DLReportAccess.DeleteByEmpIdSql;
 			AdapterParameters adapterParameters;
 			
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@emp_id", SqlDbType.Int, 4, emp_id, 0, 0);
-			return connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
+			return aConnection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 		}
 	}
 }
