@@ -17,13 +17,12 @@ namespace Drabezo.TorveNo.DataLayer
 		/// </summary>
 		public static int DeleteByPageId(SqlConnection aConnection, int page_id)
 		{
-			SqlConnection connection = aConnection;
 			string sql = DLWebShopPageItems.DeleteByPageIdSql;
 			AdapterParameters adapterParameters;
 			
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@page_id", SqlDbType.Int, 4, page_id, 0, 0);
-			return connection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
+			return aConnection.Execute(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 		}
 	}
 }
