@@ -19,7 +19,7 @@ namespace Drabezo.TorveNo.DataLayer
 		public static int? SelectLastId(SqlConnection aConnection)
 		{
 			string sql = DLApps.SelectLastIdSql;
-			var result = aConnection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);;
+			var result = aConnection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);
 			
 			if (result != null && !(result is DBNull))
 			{
