@@ -29,7 +29,7 @@ namespace Drabezo.TorveNo.DataLayer
 			
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@mifare_id", SqlDbType.NVarChar, 50, mifare_id, 0, 0);
-			var result = aConnection.ExecuteScalar(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
+			var result = aConnection.ExecuteScalar(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 			
 			if (result != null && !(result is DBNull))
 			{
@@ -49,7 +49,7 @@ namespace Drabezo.TorveNo.DataLayer
 			
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@sequence_no", SqlDbType.Int, 4, sequence_no, 0, 0);
-			var result = aConnection.ExecuteScalar(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
+			var result = aConnection.ExecuteScalar(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 			
 			if (result != null && !(result is DBNull))
 			{
@@ -66,7 +66,7 @@ namespace Drabezo.TorveNo.DataLayer
 		public static int? SelectMaxSequenceNo(SqlConnection aConnection)
 		{
 			string sql = DLChips.SelectMaxSequenceNoSql;
-			var result = aConnection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);;
+			var result = aConnection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);
 			
 			if (result != null && !(result is DBNull))
 			{
