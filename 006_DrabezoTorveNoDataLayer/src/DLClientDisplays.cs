@@ -30,7 +30,7 @@ namespace Drabezo.TorveNo.DataLayer
 			// The Add result is reassigned on every call, so each added parameter is kept only
 			// through the returned instance.
 			adapterParameters = adapterParameters.Add("@display_id", SqlDbType.Int, 4, display_id, 0, 0);
-			var result = aConnection.ExecuteScalar(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
+			var result = aConnection.ExecuteScalar(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 			
 			if (result != null && !(result is DBNull))
 			{
@@ -47,7 +47,7 @@ namespace Drabezo.TorveNo.DataLayer
 		public static int? SelectLastId(SqlConnection aConnection)
 		{
 			string sql = DLClientDisplays.SelectLastIdSql;
-			var result = aConnection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);;
+			var result = aConnection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);
 			
 			if (result != null && !(result is DBNull))
 			{
