@@ -44,7 +44,7 @@ namespace Drabezo.TorveNo.DataLayer
 			
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@owner_id", SqlDbType.Int, 4, owner_id, 0, 0);
-			var result = aConnection.ExecuteScalar(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
+			var result = aConnection.ExecuteScalar(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 			
 			if (result != null && !(result is DBNull))
 			{
