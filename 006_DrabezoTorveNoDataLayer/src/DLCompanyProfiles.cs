@@ -26,7 +26,7 @@ namespace Drabezo.TorveNo.DataLayer
 			
 			adapterParameters = new AdapterParameters();
 			adapterParameters = adapterParameters.Add("@company_id", SqlDbType.Int, 4, company_id, 0, 0);
-			var result = aConnection.ExecuteScalar(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
+			var result = aConnection.ExecuteScalar(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 			
 			if (result != null && !(result is DBNull))
 			{
@@ -51,7 +51,7 @@ namespace Drabezo.TorveNo.DataLayer
 			adapterParameters = adapterParameters.Add("@signature", SqlDbType.VarBinary, int.MaxValue, signature, 0, 0);
 			adapterParameters = adapterParameters.Add("@signature_hash", SqlDbType.NVarChar, 50, signature_hash, 0, 0);
 			adapterParameters = adapterParameters.Add("@company_id", SqlDbType.Int, 4, company_id, 0, 0);
-			var result = aConnection.ExecuteScalar(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);;
+			var result = aConnection.ExecuteScalar(sql, adapterParameters, default(IDbTransaction), default(int?), CommandType.Text);
 			
 			if (result != null && !(result is DBNull))
 			{
