@@ -32,7 +32,7 @@ namespace Drabezo.TorveNo.DataLayer
 		public static decimal? GetDatabaseSize(SqlConnection aConnection)
 		{
 			string sql = DLDatabase.GetDatabaseSizeSql;
-			var result = aConnection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);;
+			var result = aConnection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);
 			
 			if (result != null && !(result is DBNull))
 			{
@@ -45,7 +45,7 @@ namespace Drabezo.TorveNo.DataLayer
 		public static DateTime? SelectCreatedDate(SqlConnection aConnection)
 		{
 			string sql = DLDatabase.SelectCreatedDateSql;
-			var result = aConnection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);;
+			var result = aConnection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);
 			
 			if (result != null && !(result is DBNull))
 			{
@@ -62,7 +62,7 @@ namespace Drabezo.TorveNo.DataLayer
 		public static long? SelectMaxSize(SqlConnection aConnection)
 		{
 			string sql = DLDatabase.SelectMaxSizeSql;
-			var result = aConnection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);;
+			var result = aConnection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);
 			
 			if (result != null && !(result is DBNull))
 			{
