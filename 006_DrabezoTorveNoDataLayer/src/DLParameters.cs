@@ -40,7 +40,7 @@ namespace Drabezo.TorveNo.DataLayer
 		public static DateTime? SelectDBDate(SqlConnection aConnection)
 		{
 			string sql = DLParameters.SelectDBDateSql;
-			var result = aConnection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);;
+			var result = aConnection.ExecuteScalar(sql, null, default(IDbTransaction), default(int?), CommandType.Text);
 			
 			if (result != null && !(result is DBNull))
 			{
