@@ -919,7 +919,7 @@ namespace Drabezo.TorveNo.DataLayer.DLMemberTableAdapters {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Data.Design.TypedDataSetGenerator", "17.0.0.0")]
         public virtual int InsertItem(int member_id, decimal amount, global::System.DateTime created_on, int? credit_sequence_no, int pay_id, int pos_point_id, int item_id, string item_name, int quantity, string note, string created_by, bool revenue, string p12, int revenue_id, decimal vat, string extra_info, int owner_id, string p17, string p18, string p19, string p20, decimal amount1, string p22, string p23, int set_sequence_no, int cal_id, int? web_order_id, int? coupon_id, string p28, string p29, int bill_id, string p31, string p32, string p33, string p34, string set_id) {
-            // A booking paid at the bar: the line of the first commit's insert, carrying the booking in set_sequence_no.
+            // A booking paid at the bar: the full line insert, carrying the booking in set_sequence_no.
             return this.InsertItem(member_id, amount, created_on, credit_sequence_no, pay_id, pos_point_id, item_id, item_name, quantity, note, created_by, revenue, null, revenue_id, vat, extra_info, owner_id, null, null, null, null, amount1, null, null, set_sequence_no, cal_id, web_order_id, coupon_id, null, null, bill_id, null, null, null, null, set_id, null, null, null, null);
         }
 
