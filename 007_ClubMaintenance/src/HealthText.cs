@@ -158,15 +158,15 @@ namespace ClubMaintenance {
             case "codabox": {
                 // With a date the count and date are shown; without one, only the count. Any
                 // server detail follows after " - ", with its markers translated.
-                string vDate = c.When.HasValue ? T.Get("msgCodaboxOk", vCount, Date(c.When)) : T.Get("msgCodaboxCount", vCount);
-                return vDate + (string.IsNullOrEmpty(c.Detail) ? string.Empty : " - " + T.Get("msgCheck", Markers(c.Detail)));
+                string vStatus = c.When.HasValue ? T.Get("msgCodaboxOk", vCount, Date(c.When)) : T.Get("msgCodaboxCount", vCount);
+                return vStatus + (string.IsNullOrEmpty(c.Detail) ? string.Empty : " - " + T.Get("msgCheck", Markers(c.Detail)));
             }
             case "ponto_noaccounts":
                 return T.Get("msgPontoNoAccounts", vCount);
             case "ponto": {
                 // Ponto always uses the dated text; a missing When shows as "-" in the date slot.
-                string vDate = T.Get("msgPontoOk", vCount, Date(c.When));
-                return vDate + (string.IsNullOrEmpty(c.Detail) ? string.Empty : " - " + T.Get("msgCheck", Markers(c.Detail)));
+                string vStatus = T.Get("msgPontoOk", vCount, Date(c.When));
+                return vStatus + (string.IsNullOrEmpty(c.Detail) ? string.Empty : " - " + T.Get("msgCheck", Markers(c.Detail)));
             }
             case "ponto_none":
                 return T.Get("msgNotUsed");
