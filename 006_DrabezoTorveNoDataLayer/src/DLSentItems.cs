@@ -35,7 +35,7 @@ public static class DLSentItems
         {
             return null;
         }
-        return ((object)(aValue));
+        return aValue;
     }
 
     public static int? SelectLastMsgId(SqlConnection aConnection, string recepient_address)
