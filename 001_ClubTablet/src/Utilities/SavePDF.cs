@@ -859,8 +859,7 @@ namespace ClubTablet.Utilities
 
                 // The cut is made at the first occurrence of " " plus the moved words, so an
                 // identical earlier phrase in source would be cut there instead.
-                var result = source.Remove(source.IndexOf(" " + resultstring));
-                return result;
+                return source.Remove(source.IndexOf(" " + resultstring));
             }
             return source;
 
