@@ -130,8 +130,7 @@ namespace ClubTablet.Utilities
         {
             // Calls the public OpenIBAN web service synchronously, so this blocks on network I/O.
             var client = new OpenIbanClient("https://openiban.com");
-            var barResult = client.Validate(ibancode);
-            return barResult;
+            return client.Validate(ibancode);
         }
     }
 }
