@@ -46,8 +46,7 @@ namespace Club_Kiosk.Services
                     AttachReader(readerName);
                 }
 
-                bool connected = _cards.Count > 0;
-                return connected;
+                return _cards.Count > 0;
             }
             catch (Exception)
             {
