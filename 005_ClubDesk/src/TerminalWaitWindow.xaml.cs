@@ -117,7 +117,7 @@ namespace Club_Desk
                 Order order; ReturnModel ret;
                 try
                 {
-                    order = _cu.OrderFactory.Add(_memberId, (int)(_cu.CurrentClub?.Id ?? 0),
+                    order = _cu.OrderFactory.Add(_memberId, _cu.CurrentClub?.Id ?? 0,
                         string.Empty, "TERMINAL", "", "");
                     order.AddOrderItem(Order.OrderItemType.POSITEM, 0, 1, _amount, "Terminal");
                     order.Amount = _amount;
