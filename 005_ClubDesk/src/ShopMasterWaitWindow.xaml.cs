@@ -97,7 +97,7 @@ namespace Club_Desk
             {
                 try
                 {
-                    int clubId = (int)(_cu.CurrentClub?.Id ?? 0);
+                    int clubId = _cu.CurrentClub?.Id ?? 0;
                     // The transaction is recorded as in processing before the debit starts, so
                     // every attempt has a record. Each Send or retry creates a new transaction.
                     int transId = _cu.TransactionFactory.CreateInProcessing(
