@@ -352,14 +352,14 @@ namespace Club_Desk
                     // The unit price is net of VAT and spread over the quantity, so 3 units at a
                     // net of 90.00 give 30.00 each. A zero quantity would divide by zero, so the
                     // whole net amount becomes the unit price instead.
-                    decimal unitNet = line.Qty != 0 ? (gross - vat) / (decimal)line.Qty : gross - vat;
+                    decimal unitNet = line.Qty != 0 ? (gross - vat) / line.Qty : gross - vat;
                     string text = line.Name ?? string.Empty;
                     if (!string.IsNullOrEmpty(line.SetId) || line.CalId > 0)
                     {
                         string setText = Activity.InvoiceTextForSet(cu, line.SetId, line.CalId);
                         if (setText.Length > 0) text = setText;
                     }
-                    invoice.InsertLine(unitNet, vatPct, (decimal)line.Qty, text, "", 0, "");
+                    invoice.InsertLine(unitNet, vatPct, line.Qty, text, "", 0, "");
                 }
                 // Reloads the bill by id, so amount and payments come from what was stored rather
                 // than from the cart.
