@@ -84,7 +84,7 @@ namespace ClubTablet.ViewModels
         {
             try
             {
-                System.Windows.Size pngsize = new System.Windows.Size((double)surface.ActualWidth, (double)surface.ActualHeight);
+                System.Windows.Size pngsize = new System.Windows.Size(surface.ActualWidth, surface.ActualHeight);
                 // ActualWidth/ActualHeight are 0 until the canvas has been laid out; a zero size
                 // makes RenderTargetBitmap throw, which lands in the catch below and leaves
                 // SignatureImg unchanged.
