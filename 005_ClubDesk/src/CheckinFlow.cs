@@ -61,26 +61,26 @@ namespace Club_Desk
                     {
                         // When the constructor throws for an id, the member is skipped before
                         // being added to the party ids.
-                        var g2 = new Member(cu, ch, false, 0);
+                        var guest = new Member(cu, ch, false, 0);
                         partyIds.Add(ch);
                         if (useLinked)
                         {
                             // Their cards are offered on the host's row instead.
-                            linked.Add(g2);
+                            linked.Add(guest);
                             continue;
                         }
                         // Already in the building (earlier checkin today): skip
                         // and count.
-                        if (present.Contains(ch) || g2.IsCheckedIn)
+                        if (present.Contains(ch) || guest.IsCheckedIn)
                         {
                             guestsInside++;
                             continue;
                         }
                         var gp = new CheckinPersonVm
                         {
-                            Member = g2, Name = g2.FullName, Num = "#" + g2.MemberId,
+                            Member = guest, Name = guest.FullName, Num = "#" + guest.MemberId,
                             IsGuest = true,
-                            Options = Options(cu, g2, host, true)
+                            Options = Options(cu, guest, host, true)
                         };
                         persons.Add(gp);
                     }
