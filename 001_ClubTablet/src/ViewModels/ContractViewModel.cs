@@ -665,9 +665,9 @@ namespace ClubTablet.ViewModels
 
                 PngBitmapEncoder pngImage = new PngBitmapEncoder();
                 pngImage.Frames.Add(BitmapFrame.Create(bmp));
-                MemoryStream ms2 = new MemoryStream();
-                pngImage.Save(ms2);
-                using (Bitmap streamBitmap = new Bitmap(ms2))
+                MemoryStream pngStream = new MemoryStream();
+                pngImage.Save(pngStream);
+                using (Bitmap streamBitmap = new Bitmap(pngStream))
                 {
                     SignatureImg = new Bitmap(streamBitmap);
                 }
@@ -676,7 +676,7 @@ namespace ClubTablet.ViewModels
                     // The canvas image always goes to the first signature of the contract.
                     currentcontract.signatures[0].bitmap = SignatureImg;
                 }
-                ms2.Dispose();
+                pngStream.Dispose();
             }
             catch (Exception e)
             {
