@@ -139,28 +139,28 @@ namespace ClubTablet.Utilities
         public static System.Windows.Media.Color ForeGroundColor
         {
             // Converts the System.Drawing colour from settings to a WPF colour, keeping alpha.
-            get { System.Drawing.Color temp = ClubTablet.Properties.Settings.Default.ForeGroundColor;
-                return System.Windows.Media.Color.FromArgb(temp.A, temp.R, temp.G, temp.B);
+            get { System.Drawing.Color drawingColor = ClubTablet.Properties.Settings.Default.ForeGroundColor;
+                return System.Windows.Media.Color.FromArgb(drawingColor.A, drawingColor.R, drawingColor.G, drawingColor.B);
             }
         }
         public static System.Windows.Media.Color ForeGround2Color
         {
             get
             {
-                System.Drawing.Color temp = ClubTablet.Properties.Settings.Default.ForeGround2Color;
-                return System.Windows.Media.Color.FromArgb(temp.A, temp.R, temp.G, temp.B);
+                System.Drawing.Color drawingColor = ClubTablet.Properties.Settings.Default.ForeGround2Color;
+                return System.Windows.Media.Color.FromArgb(drawingColor.A, drawingColor.R, drawingColor.G, drawingColor.B);
             }
         }
         public static System.Windows.Media.Color HighlightColorColor { get {
-                System.Drawing.Color temp = ClubTablet.Properties.Settings.Default.HighLightColor;
-                return System.Windows.Media.Color.FromArgb(temp.A, temp.R, temp.G, temp.B);
+                System.Drawing.Color drawingColor = ClubTablet.Properties.Settings.Default.HighLightColor;
+                return System.Windows.Media.Color.FromArgb(drawingColor.A, drawingColor.R, drawingColor.G, drawingColor.B);
             } }
         public static System.Windows.Media.Color BackGroundColor
         {
             get
             {
-                System.Drawing.Color temp = ClubTablet.Properties.Settings.Default.BackGroundColor;
-                return System.Windows.Media.Color.FromArgb(temp.A, temp.R, temp.G, temp.B);
+                System.Drawing.Color drawingColor = ClubTablet.Properties.Settings.Default.BackGroundColor;
+                return System.Windows.Media.Color.FromArgb(drawingColor.A, drawingColor.R, drawingColor.G, drawingColor.B);
             }
         }
         /// <summary>
