@@ -117,7 +117,7 @@ namespace ClubTablet.Utilities
                 foreach (Bookmark bookmark in document.Bookmarks)
                 {
                     string textToInsert = "";
-                    DateTime temp;
+                    DateTime date;
                     bookmarksNavigator.MoveToBookmark(bookmark.Name);
                     #region fillings
 
@@ -142,8 +142,8 @@ namespace ClubTablet.Utilities
                             // This needs a latest subscription with an EndDate; a null
                             // subscription or a null EndDate throws here. The same applies to
                             // EXPIRATIONDATE through GetSub.
-                            temp = GetLatestSub(mem).EndDate.Value;
-                            textToInsert = temp.ToShortDateString();
+                            date = GetLatestSub(mem).EndDate.Value;
+                            textToInsert = date.ToShortDateString();
                             break;
                         case "ADDRESSOPDRACHTGEVER":
                             textToInsert = mem.AddressLine;
@@ -239,10 +239,10 @@ namespace ClubTablet.Utilities
                             textToInsert = GlobalValues.currentClub.CreditorId;
                             break;
                         case "DATE14DAYS":
-                            temp = DateTime.Now;
-                            temp = temp.Date;
-                            temp = temp.AddDays(14d);
-                            textToInsert = temp.ToShortDateString();
+                            date = DateTime.Now;
+                            date = date.Date;
+                            date = date.AddDays(14d);
+                            textToInsert = date.ToShortDateString();
                             break;
                         case "MEDEDELING":
                             string memberexport = mem.MemberId.ToString();
@@ -277,8 +277,8 @@ namespace ClubTablet.Utilities
                             textToInsert = mem.Firstname;
                             break;
                         case "MEMBERBIRTHDATE":
-                            temp = mem.BirthDate;
-                            textToInsert = temp.ToString("dd/MM/yyyy");
+                            date = mem.BirthDate;
+                            textToInsert = date.ToString("dd/MM/yyyy");
                             break;
                         case "CITYBEGUNSTIGDE":
                             // Address words that overflow 26 characters are moved in front of the
@@ -296,23 +296,23 @@ namespace ClubTablet.Utilities
                             textToInsert = mem.FullName;
                             break;
                         case "EXPIRATIONDATE":
-                            temp = GetSub(mem).EndDate.Value;
-                            textToInsert = temp.ToShortDateString();
+                            date = GetSub(mem).EndDate.Value;
+                            textToInsert = date.ToShortDateString();
                             break;
                         case "ENDSTUDENTYEAR":
                             // The student year is taken to start in September. In month 9 or later
                             // of year Y, the end year is Y+1; before September, it is Y.
                             if (DateTime.Now.Month >= 9)
                             {
-                                temp = DateTime.Now;
-                                temp = temp.AddYears(1);
-                                string nextyear2 = temp.ToString("yyyy");
+                                date = DateTime.Now;
+                                date = date.AddYears(1);
+                                string nextyear2 = date.ToString("yyyy");
                                 textToInsert = nextyear2;
                             }
                             else
                             {
-                                temp = DateTime.Now;
-                                string currentyear2 = temp.ToString("yyyy");
+                                date = DateTime.Now;
+                                string currentyear2 = date.ToString("yyyy");
                                 textToInsert = currentyear2;
                             }
                             break;
@@ -361,8 +361,8 @@ namespace ClubTablet.Utilities
                             // Despite the field name, this prints the end date computed by the
                             // current subscription from subbegin and the member's owner id, as
                             // dd/MM/yyyy.
-                            temp = CleanDateTime(Views.MemberChoice.GlobalValues.currentsub.CalculateEndDate(Views.MemberChoice.GlobalValues.subbegin, Views.MemberChoice.GlobalValues.CurrentMember.OwnerId));
-                            textToInsert = temp.ToString("dd/MM/yyyy");
+                            date = CleanDateTime(Views.MemberChoice.GlobalValues.currentsub.CalculateEndDate(Views.MemberChoice.GlobalValues.subbegin, Views.MemberChoice.GlobalValues.CurrentMember.OwnerId));
+                            textToInsert = date.ToString("dd/MM/yyyy");
                             break;
                         case "ABOENTRYFEE":
                             amount = Views.MemberChoice.GlobalValues.entryfee;
@@ -375,8 +375,8 @@ namespace ClubTablet.Utilities
                                 textToInsert = "";
                             break;
                         case "DATENOW":
-                            temp = DateTime.Now;
-                            textToInsert = temp.ToShortDateString();
+                            date = DateTime.Now;
+                            textToInsert = date.ToShortDateString();
                             break;
                         case "CLUBZIP":
                             textToInsert = GlobalValues.currentClub.Zip;
@@ -460,27 +460,27 @@ namespace ClubTablet.Utilities
                                 // unchanged.
                                 if (Views.MemberChoice.GlobalValues.PromoPeriod == TimeSpan.Zero)
                                 {
-                                    temp = Views.MemberChoice.GlobalValues.subbegin.Add(Views.MemberChoice.GlobalValues.PromoPeriod);
-                                    textToInsert = temp.ToShortDateString();
+                                    date = Views.MemberChoice.GlobalValues.subbegin.Add(Views.MemberChoice.GlobalValues.PromoPeriod);
+                                    textToInsert = date.ToShortDateString();
                                 }
                                 else
                                 {
-                                    temp = Views.MemberChoice.GlobalValues.subbegin.AddMonths(1);
-                                    textToInsert = temp.ToShortDateString();
+                                    date = Views.MemberChoice.GlobalValues.subbegin.AddMonths(1);
+                                    textToInsert = date.ToShortDateString();
                                 }
                             }
                             else
                             {
                                 if (Views.MemberChoice.GlobalValues.PromoPeriod == TimeSpan.Zero)
                                 {
-                                    temp = Views.MemberChoice.GlobalValues.subbegin.AddDays(1.0);
-                                    textToInsert = temp.ToShortDateString();
+                                    date = Views.MemberChoice.GlobalValues.subbegin.AddDays(1.0);
+                                    textToInsert = date.ToShortDateString();
                                 }
                                 else
                                 {
-                                    temp = Views.MemberChoice.GlobalValues.subbegin.AddMonths(1);
-                                    temp = temp.AddDays(1.0);
-                                    textToInsert = temp.ToShortDateString();
+                                    date = Views.MemberChoice.GlobalValues.subbegin.AddMonths(1);
+                                    date = date.AddDays(1.0);
+                                    textToInsert = date.ToShortDateString();
                                 }
                             }
                             break;
@@ -591,9 +591,9 @@ namespace ClubTablet.Utilities
                             }
                             else
                             {
-                                temp = DateTime.Now;
-                                temp = temp.AddYears(-1);
-                                string pastyear2 = temp.ToString("yyyy");
+                                date = DateTime.Now;
+                                date = date.AddYears(-1);
+                                string pastyear2 = date.ToString("yyyy");
                                 textToInsert = pastyear2;
                             }
                             break;
@@ -645,8 +645,8 @@ namespace ClubTablet.Utilities
                             }
                             else
                             {
-                                temp = latestSub.EndDate.Value;
-                                text = temp.ToShortDateString();
+                                date = latestSub.EndDate.Value;
+                                text = date.ToShortDateString();
                             }
                             textToInsert = text ?? "";
                             break;
