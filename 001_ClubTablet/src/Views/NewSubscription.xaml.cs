@@ -33,7 +33,7 @@ namespace ClubTablet.Views
         /// Border of the last tapped subscription tile, kept so its highlight can be reset when
         /// another tile is tapped.
         /// </summary>
-        private Border previouseItem = null;
+        private Border previousItem = null;
 
         public NewSubscription()
         {
@@ -110,15 +110,15 @@ namespace ClubTablet.Views
 
                 // Restore the default brush on the previous tile first, so only one tile is
                 // highlighted.
-                if (previouseItem != null)
+                if (previousItem != null)
                 {
-                    previouseItem.BorderBrush = (System.Windows.Media.Brush)System.Windows.Application.Current.Resources["BorderBrush"];
+                    previousItem.BorderBrush = (System.Windows.Media.Brush)System.Windows.Application.Current.Resources["BorderBrush"];
                 }
 
                 Border item = sender as Border;
                 if (item != null)
                 {
-                    previouseItem = item;
+                    previousItem = item;
                     item.BorderBrush = (System.Windows.Media.Brush)System.Windows.Application.Current.Resources["EnterKeyBackGround"];
                     // The template Border's DataContext is the bound item. An item that is not a
                     // Subscription gives null.
