@@ -35,13 +35,13 @@ namespace Club_Desk
             // id's + afgeboekte bedragen van de gebruikte cadeaubonnen.
             var couponAmts = new List<KeyValuePair<int, decimal>>();
             decimal terminalPaid = 0;        // reeds via het commerciële toestel ingezameld
-            Bill bbill = null;
+            Bill bill = null;
             bool paysBooked = false, saleBooked = false;
-            int ppoints = cu.CurrentClub?.Id ?? 0;
-            var puser = cu.CurrentEmployee?.FullName ?? string.Empty;
+            int clubId = cu.CurrentClub?.Id ?? 0;
+            var emp = cu.CurrentEmployee?.FullName ?? string.Empty;
             try
             {
-                if (ppoints <= 0) { Failed?.Invoke(T.Get("msgNoClubLoaded")); return; }
+                if (clubId <= 0) { Failed?.Invoke(T.Get("msgNoClubLoaded")); return; }
                 int memberId = _member?.MemberId ?? _defaultMemberId;
                 if (request != null && IsWalkInSale && request.MemberId > 0) memberId = request.MemberId;   // factuur-eigenaar, niet "Anonymous"
                 decimal total = Total;
@@ -128,7 +128,7 @@ namespace Club_Desk
                     catch (Exception dex) { DebugLog.Warn("cadeaubon " + sc.CouponId + " afboeken mislukt: " + dex.Message, "Sell"); }
                     // Every voucher already deducted in this loop is restored before the sale is
                     // abandoned; couponAmts holds exactly those.
-                    if (!deducted) { RefundCoupons(cu, couponAmts, puser); Failed?.Invoke(T.Get("msgGiftVoucherInsufficientSaleCancelled", sc.Label, "","")); return; }
+                    if (!deducted) { RefundCoupons(cu, couponAmts, emp); Failed?.Invoke(T.Get("msgGiftVoucherInsufficientSaleCancelled", sc.Label, "","")); return; }
                     couponAmts.Add(new KeyValuePair<int, decimal>(sc.CouponId, sc.Amount));
                 }
 
@@ -157,12 +157,12 @@ namespace Club_Desk
                     // manual refund.
                     if (!ok)
                     {
-                        RefundCoupons(cu, couponAmts, puser);
+                        RefundCoupons(cu, couponAmts, emp);
                         if (terminalPaid > 0)
                         {
                             // Niets geboekt, maar wél al op het commerciële toestel geïnd: dát moet
                             // toch sporen — handmatig terugbetalen.
-                            try { _member?.AddHistoryLog(puser, "Club Desk - BAR",
+                            try { _member?.AddHistoryLog(emp, "Club Desk - BAR",
                                 "Gesplitste betaling gestopt bij " + p.Item1.Name + " NADAT " + Currency.Fmt(terminalPaid)
                                 + " op het toestel geïnd was. Niets geboekt — bedrag handmatig terugbetalen.", "NEE"); }
                             catch { }
@@ -241,63 +241,63 @@ namespace Club_Desk
                     // unparsable parameter leaves the limit at 0.
                     if (_member.Credit - total < -1 * limit) { Failed?.Invoke(T.Get("msgInsufficientClubCredit", Currency.Fmt(_member.Credit), "","")); return; }
 
-                    bbill = cu.BillFactory.AddNewBill(total, memberId, _posPointId, ppoints, puser);
+                    bill = cu.BillFactory.AddNewBill(total, memberId, _posPointId, clubId, emp);
                     // The credit bill gets a single line for the whole amount with pay id 0; each
                     // cart line is then charged to credit separately.
-                    bbill.InsertItem(bbill.Amount, puser, 0, DateTime.Today, null, string.Empty, ppoints, null);
+                    bill.InsertItem(bill.Amount, emp, 0, DateTime.Today, null, string.Empty, clubId, null);
                     foreach (var l in lines)
                     {
-                        var itemR = l.BilledItem ?? l.Product?.Item;
-                        int hId = _member.SubstractCredit(l.LineTotal, l.Name, puser, _posPointId, ppoints, null);
-                        _member.SetCreditBill(hId, bbill.Id, DateTime.Today);
+                        var item = l.BilledItem ?? l.Product?.Item;
+                        int creditSequenceNo = _member.SubstractCredit(l.LineTotal, l.Name, emp, _posPointId, clubId, null);
+                        _member.SetCreditBill(creditSequenceNo, bill.Id, DateTime.Today);
                         // From the first credit deduction on, the bill must not be rolled back
                         // automatically.
                         paysBooked = true;
-                        cu.PaymentFactory.SellPosItem(memberId, l.LineTotal, hId, null, _posPointId,
-                            itemR?.Id ?? 0, l.Name, l.Qty, itemR?.Revenue ?? true, itemR?.RevenueId ?? 0, l.VatPercent,
-                            ppoints, puser, bbill.Id, null, null, "", l.ModifierText,
+                        cu.PaymentFactory.SellPosItem(memberId, l.LineTotal, creditSequenceNo, null, _posPointId,
+                            item?.Id ?? 0, l.Name, l.Qty, item?.Revenue ?? true, item?.RevenueId ?? 0, l.VatPercent,
+                            clubId, emp, bill.Id, null, null, "", l.ModifierText,
                             null, null, null, null, null, null, l.DiscountPercent > 0 ? l.DiscountPercent : (decimal?)null);
-                        ApplyStockAndPoints(cu, itemR, l, puser, ppoints, true);
+                        ApplyStockAndPoints(cu, item, l, emp, clubId, true);
                     }
                 }
                 else
                 {
-                    bbill = cu.BillFactory.AddNewBill(total, memberId, _posPointId, ppoints, puser);
+                    bill = cu.BillFactory.AddNewBill(total, memberId, _posPointId, clubId, emp);
                     int firstLinePayId = 0;
                     foreach (var c in coupons)   // cadeaubon(nen)
-                    { bbill.InsertItem(c.Amount, puser, cadPayId, DateTime.Today, null, "Cadeaubon " + c.Label, ppoints, c.CouponId); firstLinePayId++; }
+                    { bill.InsertItem(c.Amount, emp, cadPayId, DateTime.Today, null, "Cadeaubon " + c.Label, clubId, c.CouponId); firstLinePayId++; }
                     foreach (var p in parts)     // betalingsmiddelen (cash / bancontact / …)
-                    { bbill.InsertItem(p.Item2, puser, p.Item1.PayId, DateTime.Today, null, string.Empty, ppoints, null); firstLinePayId++; }
+                    { bill.InsertItem(p.Item2, emp, p.Item1.PayId, DateTime.Today, null, string.Empty, clubId, null); firstLinePayId++; }
                     // With no voucher or split line, one payment line with the chosen tender is
                     // written. When nothing applies at all, a zero line is still written on the
                     // voucher tender.
                     if (first != null && firstLinePayId == 0)   // nog geen betalingsregel → 1 lijn met de gekozen wijze
-                    { bbill.InsertItem(lineAmount, puser, first.PayId, DateTime.Today, null, string.Empty, ppoints, null); firstLinePayId++; }
-                    if (firstLinePayId == 0) bbill.InsertItem(0, puser, cadPayId, DateTime.Today, null, string.Empty, ppoints, null);
+                    { bill.InsertItem(lineAmount, emp, first.PayId, DateTime.Today, null, string.Empty, clubId, null); firstLinePayId++; }
+                    if (firstLinePayId == 0) bill.InsertItem(0, emp, cadPayId, DateTime.Today, null, string.Empty, clubId, null);
                     foreach (var l in lines)
                     {
                         // Subscription payments keep the voucher id of each drawn part, so they
                         // use the 3-tuple draw.
-                        if (l.PaySequenceNo > 0) { BookSubscriptionPayment(cu, l, draw(l.LineTotal), ppoints, puser, bbill.Id, ref paysBooked); continue; }
+                        if (l.PaySequenceNo > 0) { BookSubscriptionPayment(cu, l, draw(l.LineTotal), clubId, emp, bill.Id, ref paysBooked); continue; }
                         var parts2 = draw2(l.LineTotal);
-                        if (l.IsCoupon) { couponQrUrls.Add(BookCouponSale(cu, l, payIdOf(parts2), ppoints, puser, bbill.Id, memberId)); paysBooked = true; continue; }
-                        if (l.IsCreditTopUp) { BookCreditTopUp(cu, l, payIdOf(parts2), ppoints, puser, bbill.Id); paysBooked = true; continue; }
-                        if (l.CalId > 0) { BookActivityPayment(cu, l, payIdOf(parts2), puser, bbill.Id); paysBooked = true; continue; }
+                        if (l.IsCoupon) { couponQrUrls.Add(BookCouponSale(cu, l, payIdOf(parts2), clubId, emp, bill.Id, memberId)); paysBooked = true; continue; }
+                        if (l.IsCreditTopUp) { BookCreditTopUp(cu, l, payIdOf(parts2), clubId, emp, bill.Id); paysBooked = true; continue; }
+                        if (l.CalId > 0) { BookActivityPayment(cu, l, payIdOf(parts2), emp, bill.Id); paysBooked = true; continue; }
                         if (l.IsPaidReservation) continue;
-                        var itemR = l.BilledItem ?? l.Product?.Item;
+                        var item = l.BilledItem ?? l.Product?.Item;
                         int bigIdx = 0;
                         // Quantity goes only on the largest part's row, so stock and quantity
                         // count once while the amount is spread over several pay ids.
                         for (int i = 1; i < parts2.Count; i++) if (parts2[i].Item2 > parts2[bigIdx].Item2) bigIdx = i;
                         for (int i = 0; i < parts2.Count; i++)
                         {
-                            bool revenue = CountsAsRevenue(cu, itemR, parts2[i].Item1);
+                            bool revenue = CountsAsRevenue(cu, item, parts2[i].Item1);
                             cu.PaymentFactory.SellPosItem(memberId, parts2[i].Item2, null, parts2[i].Item1, _posPointId,
-                                itemR?.Id ?? 0, l.Name, i == bigIdx ? l.Qty : 0, revenue, itemR?.RevenueId ?? 0, l.VatPercent,
-                                ppoints, puser, bbill.Id, null, null, "", l.ModifierText,
+                                item?.Id ?? 0, l.Name, i == bigIdx ? l.Qty : 0, revenue, item?.RevenueId ?? 0, l.VatPercent,
+                                clubId, emp, bill.Id, null, null, "", l.ModifierText,
                                 null, null, null, null, null, null, l.DiscountPercent > 0 ? l.DiscountPercent : (decimal?)null);
                         }
-                        ApplyStockAndPoints(cu, itemR, l, puser, ppoints, false);
+                        ApplyStockAndPoints(cu, item, l, emp, clubId, false);
                     }
                 }
                 // After this point a failure must never roll back the bill; the catch treats it as
@@ -316,9 +316,9 @@ namespace Club_Desk
                 {
                     // Invoice failure is captured and reported after the success memo instead of
                     // throwing into the sale rollback.
-                    try { invoiceBooked = CreateSaleInvoice(cu, bbill, lines, request, puser);
-                        InvoiceDetails.ApplyDeskStatus(cu, invoiceBooked, puser); }
-                    catch (Exception ix) { invoiceError = ix.Message; DebugLog.Warn("factuur bij bon " + bbill.Id + " mislukt: " + ix.Message, "Sell"); }
+                    try { invoiceBooked = CreateSaleInvoice(cu, bill, lines, request, emp);
+                        InvoiceDetails.ApplyDeskStatus(cu, invoiceBooked, emp); }
+                    catch (Exception ix) { invoiceError = ix.Message; DebugLog.Warn("factuur bij bon " + bill.Id + " mislukt: " + ix.Message, "Sell"); }
                 }
 
                 // QR-tickets: begunstigde is het lid van de bon, anders het standaardlid.
@@ -330,13 +330,13 @@ namespace Club_Desk
                 var ticketRequests = new List<KeyValuePair<Drabezo.TorveNo.BusinessLayer.PosItem, int>>();
                 foreach (var l in lines)
                 {
-                    var itemR = l.BilledItem ?? l.Product?.Item;
-                    if (itemR != null && itemR.PrintQRCode)
-                        ticketRequests.Add(new KeyValuePair<Drabezo.TorveNo.BusinessLayer.PosItem, int>(itemR, l.Qty));
+                    var item = l.BilledItem ?? l.Product?.Item;
+                    if (item != null && item.PrintQRCode)
+                        ticketRequests.Add(new KeyValuePair<Drabezo.TorveNo.BusinessLayer.PosItem, int>(item, l.Qty));
                 }
                 // When QR tickets go on the receipt they are built here; otherwise they are
                 // printed on the ticket printer after the receipt.
-                var qrCards = ticketRequests.Count > 0 && preferPrinter ? QrTickets.Build(cu, qmember, puser, ticketRequests) : null;
+                var qrCards = ticketRequests.Count > 0 && preferPrinter ? QrTickets.Build(cu, qmember, emp, ticketRequests) : null;
                 if (couponQrUrls.Count > 0 && cu.GetParameterValue("print_ticket_qr_code_coupon", 0) != "0")
                 {
                     foreach (var url in couponQrUrls)
@@ -357,7 +357,7 @@ namespace Club_Desk
                 try { if (parts.Any(p => p.Item1.OpensDrawer)) { CashDrawer.Open(); drawerOpened = true; } }
                 catch (Exception dx) { DebugLog.Warn("lade openen mislukt: " + dx.Message, "Sell"); }
                 PrintSaleReceipt(cu, receiptTender, lines, total, qrCards, coupons, couponTender,
-                                 parts.Select(p => Tuple.Create(p.Item1.Name, p.Item2)).ToList(), bbill?.Id ?? 0);
+                                 parts.Select(p => Tuple.Create(p.Item1.Name, p.Item2)).ToList(), bill?.Id ?? 0);
 
                 // De cadeaubon-PDF's, na het POS-ticket, per PDF.
                 foreach (var pdf in _pendingVoucherPdfs)
@@ -366,14 +366,14 @@ namespace Club_Desk
                 // Cleared after printing so a later pay does not print these PDFs again.
                 _pendingVoucherPdfs.Clear();
 
-                if (invoiceBooked != null) PrintSaleInvoice(cu, invoiceBooked, puser);
+                if (invoiceBooked != null) PrintSaleInvoice(cu, invoiceBooked, emp);
 
                 // QR-tickets niet op het kassaticket → hier rechtstreeks op de ticketprinter.
                 if (ticketRequests.Count > 0 && !preferPrinter)
                 {
                     try
                     {
-                        var loose = QrTickets.Build(cu, qmember, puser, ticketRequests);
+                        var loose = QrTickets.Build(cu, qmember, emp, ticketRequests);
                         if (loose.Count > 0)
                         {
                             string tp = ((Application.Current as App)?.ClientSettings?.BarTicketPrinter) ?? string.Empty;
@@ -393,7 +393,7 @@ namespace Club_Desk
                 if (invoiceBooked != null) memo += " · factuur " + invoiceBooked.Id;
                 PayUiOnly(memo);
                 // De factuur kon niet geboekt worden: de verkoop staat wél al op de rekening.
-                if (invoiceError != null) Failed?.Invoke(T.Get("msgSaleBookedInvoiceFailed", bbill.Id.ToString(), invoiceError, ""));
+                if (invoiceError != null) Failed?.Invoke(T.Get("msgSaleBookedInvoiceFailed", bill.Id.ToString(), invoiceError, ""));
             }
             catch (Exception ex)
             {
@@ -402,27 +402,27 @@ namespace Club_Desk
                 bool rolledBack = false;
                 // Automatic rollback only when nothing was booked yet: neither bill lines nor
                 // credit or payment records.
-                if (bbill != null && !saleBooked && !paysBooked)
+                if (bill != null && !saleBooked && !paysBooked)
                 {
-                    try { cu.PaymentFactory.DeleteByBillId(bbill.Id); bbill.SetRevenue(false, "Afrekenen mislukt"); rolledBack = true; }
-                    catch (Exception rbx) { DebugLog.Warn("rollback bon " + bbill.Id + " mislukt: " + rbx.Message, "Sell"); }
+                    try { cu.PaymentFactory.DeleteByBillId(bill.Id); bill.SetRevenue(false, "Afrekenen mislukt"); rolledBack = true; }
+                    catch (Exception rbx) { DebugLog.Warn("rollback bon " + bill.Id + " mislukt: " + rbx.Message, "Sell"); }
                 }
                 // Vouchers are restored only when the bill was removed or no bill existed. With
                 // booked lines the deductions stay, because the booked sale uses them.
-                if (rolledBack || (!saleBooked && !paysBooked && bbill == null)) RefundCoupons(cu, couponAmts, puser);
+                if (rolledBack || (!saleBooked && !paysBooked && bill == null)) RefundCoupons(cu, couponAmts, emp);
                 string refundMsg = couponAmts.Count > 0 ? " NA afboeking van cadeaubon(nen) " + string.Join(", ", couponAmts.Select(b => b.Key.ToString())) + " (" + Currency.Fmt(couponAmts.Sum(b => b.Value)) + ")" : string.Empty;
                 if (rolledBack)
                 {
                     // De bon is teruggedraaid — maar het bedrag kan al op het commerciële toestel geïnd zijn.
                     if (terminalPaid > 0)
                     {
-                        try { _member?.AddHistoryLog(puser, "Club Desk - BAR",
-                            "Verkoop teruggedraaid (bon " + bbill.Id + ") NADAT " + Currency.Fmt(terminalPaid)
+                        try { _member?.AddHistoryLog(emp, "Club Desk - BAR",
+                            "Verkoop teruggedraaid (bon " + bill.Id + ") NADAT " + Currency.Fmt(terminalPaid)
                             + " op het toestel geïnd was: " + ex.Message + ". Bedrag handmatig terugbetalen.", "NEE"); }
                         catch { }
-                        Failed?.Invoke(T.Get("msgCheckoutFailedRolledBackCollected", refundMsg, bbill.Id.ToString(), Currency.Fmt(terminalPaid), ex.Message));
+                        Failed?.Invoke(T.Get("msgCheckoutFailedRolledBackCollected", refundMsg, bill.Id.ToString(), Currency.Fmt(terminalPaid), ex.Message));
                     }
-                    else Failed?.Invoke(T.Get("msgCheckoutFailedRolledBack", refundMsg, bbill.Id.ToString(), ex.Message));
+                    else Failed?.Invoke(T.Get("msgCheckoutFailedRolledBack", refundMsg, bill.Id.ToString(), ex.Message));
                     return;
                 }
                 // Booking finished; only printing or reporting failed, so the cart is reset to
@@ -431,24 +431,24 @@ namespace Club_Desk
                 {
                     // De verkoop is volledig geboekt; alleen de afwerking mislukte.
                     ResetAfterSale();
-                    Failed?.Invoke(T.Get("msgSaleBookedFinaliseFailed", bbill.Id.ToString(), refundMsg, ex.Message));
+                    Failed?.Invoke(T.Get("msgSaleBookedFinaliseFailed", bill.Id.ToString(), refundMsg, ex.Message));
                     return;
                 }
                 // Partly booked: rolling back could lose records, so the member history asks for a
                 // manual check and warns against paying again.
-                if (bbill != null)
+                if (bill != null)
                 {
                     // Het afrekenen mislukte NADAT er al geboekt was: niet terugdraaien, wel melden.
-                    try { _member?.AddHistoryLog(puser, "Club Desk - BAR",
-                            "Verkoop mislukt op bon " + bbill.Id + " nadat er al geboekt was: " + ex.Message
+                    try { _member?.AddHistoryLog(emp, "Club Desk - BAR",
+                            "Verkoop mislukt op bon " + bill.Id + " nadat er al geboekt was: " + ex.Message
                             + (terminalPaid > 0 ? " " + Currency.Fmt(terminalPaid) + " was al geïnd op het toestel." : string.Empty)
                             + ". Rekening handmatig nakijken — NIET opnieuw afrekenen.",
                             ""); }
                     catch { }
                     if (terminalPaid > 0)
-                        Failed?.Invoke(T.Get("msgCheckoutFailedOnBillCollected", refundMsg, bbill.Id.ToString(), Currency.Fmt(terminalPaid), ex.Message));
+                        Failed?.Invoke(T.Get("msgCheckoutFailedOnBillCollected", refundMsg, bill.Id.ToString(), Currency.Fmt(terminalPaid), ex.Message));
                     else
-                        Failed?.Invoke(T.Get("msgCheckoutFailedOnBill", refundMsg, bbill.Id.ToString(), ex.Message));
+                        Failed?.Invoke(T.Get("msgCheckoutFailedOnBill", refundMsg, bill.Id.ToString(), ex.Message));
                     return;
                 }
                 // Failure before the bill existed, after terminal collection: the money is on the
@@ -457,7 +457,7 @@ namespace Club_Desk
                 {
                     // Niets geboekt, maar het toestel heeft al geïnd: niet opnieuw innen.
                     DebugLog.Warn("afrekenen mislukt NA inning van " + Currency.Fmt(terminalPaid) + " op het toestel, niets geboekt", "Sell");
-                    try { _member?.AddHistoryLog(puser, "Club Desk - BAR",
+                    try { _member?.AddHistoryLog(emp, "Club Desk - BAR",
                             "Verkoop mislukt NADAT " + Currency.Fmt(terminalPaid) + " op het toestel geïnd was, niets geboekt: " + ex.Message
                             + ". Niet opnieuw via het toestel innen.", "NEE"); }
                     catch { }
