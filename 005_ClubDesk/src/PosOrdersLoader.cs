@@ -20,8 +20,8 @@ namespace Club_Desk
             if (cu == null) return outOrders;
 
             int ownerId = cu.CurrentClub?.Id ?? 0;
-            var bls = new Orders(cu, ownerId, hours, "TABLEBOOKER");
-            foreach (var o in bls.Items)
+            var orders = new Orders(cu, ownerId, hours, "TABLEBOOKER");
+            foreach (var o in orders.Items)
             {
                 var m = new OrderModel
                 {
