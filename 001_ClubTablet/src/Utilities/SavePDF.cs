@@ -254,13 +254,13 @@ namespace ClubTablet.Utilities
                             // The checksum is the remainder of MemberId modulo 97, recovered from
                             // the fractional part of MemberId / 97. For example, 1234 / 97 =
                             // 12.7216..., and 0.7216 * 97 rounds to 70 = 1234 mod 97.
-                            decimal orn = (decimal)mem.MemberId / 97;
+                            decimal quotient = (decimal)mem.MemberId / 97;
                             // The quotient is formatted and parsed with the invariant culture, so
                             // the decimal separator is always '.'.
-                            string[] daw = orn.ToString(CultureInfo.InvariantCulture).Split(char.Parse("."));
-                            if (daw.Length >= 2)
+                            string[] quotientParts = quotient.ToString(CultureInfo.InvariantCulture).Split(char.Parse("."));
+                            if (quotientParts.Length >= 2)
                             {
-                                checksum = Convert.ToInt32(double.Parse("0." + daw[1], CultureInfo.InvariantCulture) * 97.0);
+                                checksum = Convert.ToInt32(double.Parse("0." + quotientParts[1], CultureInfo.InvariantCulture) * 97.0);
                             }
 
                             // Left-pads the id with zeros to ten digits so the 3/4/3 grouping
@@ -604,10 +604,10 @@ namespace ClubTablet.Utilities
 
 
 
-                            // Same modulo-97 derivation as MEDEDELING, reusing the orn variable.
+                            // Same modulo-97 derivation as MEDEDELING, reusing the quotient variable.
                             // The same invariant-culture formatting applies.
-                            orn = (decimal)mem.MemberId / 97;
-                            string[] divide = orn.ToString(CultureInfo.InvariantCulture).Split(char.Parse("."));
+                            quotient = (decimal)mem.MemberId / 97;
+                            string[] divide = quotient.ToString(CultureInfo.InvariantCulture).Split(char.Parse("."));
                             if (divide.Length >= 2)
                             {
                                 checksum2 = Convert.ToInt32(double.Parse("0." + divide[1], CultureInfo.InvariantCulture) * 97.0);
