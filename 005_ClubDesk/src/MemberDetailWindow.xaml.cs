@@ -2391,7 +2391,7 @@ namespace Club_Desk
         private static SubStatusVm BuildSubStatus(MemberSubStatusResult s)
         {
             string key = "Good";
-            if (s.SubscriptionType == 2)
+            if (s.SubscriptionType == (int)SubType.VisitsLimited)
             {
                 // Subscription type 2 counts turns: 0 or fewer shows as bad, 1 to 3 as a warning.
                 if (s.TurnsLeft <= 0)      key = "Bad";
