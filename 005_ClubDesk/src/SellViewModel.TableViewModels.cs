@@ -271,7 +271,7 @@ namespace Club_Desk {
         public string Label => string.IsNullOrWhiteSpace(CustomLabel) ? "T" + N : CustomLabel;
 
         /// <summary>Unlabelled items of layout type 0 show no text.</summary>
-        public string TileLabel => string.IsNullOrWhiteSpace(CustomLabel) && LayoutType == 0 ? string.Empty : Label;
+        public string TileLabel => string.IsNullOrWhiteSpace(CustomLabel) && LayoutType == PosTableLayout.LayoutShapeNone ? string.Empty : Label;
         public bool IsCompact => H < 70;
 
         /// <summary>
