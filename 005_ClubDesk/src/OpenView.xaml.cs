@@ -508,7 +508,7 @@ namespace Club_Desk
 			string name = (((BaseEntity)tv.Table).Description ?? string.Empty).Trim();
 			// Only a free table asks for a name, and it asks when the name is empty or the layout
 			// type is 0. Cancelling the dialog leaves the pick active.
-			if (!tv.Occ && (name.Length == 0 || tv.LayoutType == 0))
+			if (!tv.Occ && (name.Length == 0 || tv.LayoutType == PosTableLayout.LayoutShapeNone))
 			{
 				var dlg = new TextInputWindow(T.Get("LBLNAME"), name, null, "\uEAC6", true, null, null)
 				{ Owner = Window.GetWindow(this) };
