@@ -584,7 +584,7 @@ namespace Club_Desk
             if (t == null || !t.IsTable) return;
             // Type 0 makes the picture replace the type drawing; clearing the picture keeps the
             // type as it is.
-            if (aBytes != null) t.LayoutType = 0;
+            if (aBytes != null) t.LayoutType = PosTableLayout.LayoutShapeNone;
             t.PictureBytes = aBytes;
             MarkCurrentType();
         }
