@@ -143,7 +143,7 @@ namespace Club_Desk
                     _sending = false;
 
                     // Only return code -1 counts as rejected.
-                    bool failed = ret != null && (int)ret.ReturnCode == -1;
+                    bool failed = ret != null && ret.ReturnCode == ReturnCodes.Error;
                     // The window closed while sending; the amount may still be on the terminal, so
                     // this is only logged.
                     if (_closed)
