@@ -304,13 +304,13 @@ namespace ClubTablet.Utilities
             {
                 if (IsConnected())
                 {
-                    int? aMemberId2;
+                    int? memberId;
                     // The member is saved before the subscription page, when no subscription is chosen yet.
-                    var aMemberId = ClubTablet.Views.MemberChoice.GlobalValues.CurrentSubs?.FirstOrDefault()?.HasPayPeriod == false;
+                    var firstSubHasNoPayPeriod = ClubTablet.Views.MemberChoice.GlobalValues.CurrentSubs?.FirstOrDefault()?.HasPayPeriod == false;
 
-                    aMemberId2 = null;
+                    memberId = null;
 
-                    var resultModel = user.MemberFactory.AddMember(ref aMemberId2, null, firstname, lastname, streetaddress, zip, city, birthdate, Validate.GetInternationalNumber(landline), Validate.GetInternationalNumber(mobile), email, country, language.ToString(), gendertype, createdby, ownerid, new string[] { }, null, null, null, nationalid, countryisocode, aMemberId, Picture, false);
+                    var resultModel = user.MemberFactory.AddMember(ref memberId, null, firstname, lastname, streetaddress, zip, city, birthdate, Validate.GetInternationalNumber(landline), Validate.GetInternationalNumber(mobile), email, country, language.ToString(), gendertype, createdby, ownerid, new string[] { }, null, null, null, nationalid, countryisocode, firstSubHasNoPayPeriod, Picture, false);
 
                     if(resultModel.ReturnCode == ReturnCodes.Ok)
                     {
@@ -322,7 +322,7 @@ namespace ClubTablet.Utilities
                             var resultiban = Validate.ParseIBAN(accountnbr);
                             if (resultiban.IsValid && resultiban.BankData.TryGetValue("bic", out var bic))
                             {
-                                memberret.UpdateSepa(aMemberId2.ToString(), Validate.GetInternationalNumberNoSpaces(accountnbr) + "", bic + "", false, DateTime.Now, true, GlobalValues.CreatedBy);
+                                memberret.UpdateSepa(memberId.ToString(), Validate.GetInternationalNumberNoSpaces(accountnbr) + "", bic + "", false, DateTime.Now, true, GlobalValues.CreatedBy);
                             }
                         }
 
@@ -343,11 +343,11 @@ namespace ClubTablet.Utilities
             {
                 if (IsConnected())
                 {
-                    int? aMemberId2;
+                    int? memberId;
 
-                    aMemberId2 = null;
+                    memberId = null;
 
-                    var resultModel = user.MemberFactory.AddMember(ref aMemberId2, null, firstname, lastname, streetaddress, zip, city, birthdate, Validate.GetInternationalNumber(landline), Validate.GetInternationalNumber(mobile), email, country, language.ToString(), gendertype, createdby, ownerid, new string[] { }, null, null, null, nationalid, countryisocode, true, Picture, false);
+                    var resultModel = user.MemberFactory.AddMember(ref memberId, null, firstname, lastname, streetaddress, zip, city, birthdate, Validate.GetInternationalNumber(landline), Validate.GetInternationalNumber(mobile), email, country, language.ToString(), gendertype, createdby, ownerid, new string[] { }, null, null, null, nationalid, countryisocode, true, Picture, false);
 
                     if (resultModel.ReturnCode == ReturnCodes.Ok)
                     {
@@ -364,7 +364,7 @@ namespace ClubTablet.Utilities
                                 var resultiban = Validate.ParseIBAN(accountnbr);
                                 if (resultiban.IsValid && resultiban.BankData.TryGetValue("bic", out var bic))
                                 {
-                                    memberret.UpdateSepa(aMemberId2.ToString(), Validate.GetInternationalNumberNoSpaces(accountnbr) + "", bic + "", false, DateTime.Now, true, createdby);
+                                    memberret.UpdateSepa(memberId.ToString(), Validate.GetInternationalNumberNoSpaces(accountnbr) + "", bic + "", false, DateTime.Now, true, createdby);
                                 }
                             }
                         }catch{ }
