@@ -134,7 +134,7 @@ namespace TorveNo.Tests
             Assert.True(lSub.get_HasClubAccessSales(GlobalValues.currentClub.Id) && lSub.get_Amount(false) > 0);
             SubscriptionOption lOption = Assert.Single(lSub.GetOptions(), o => o.OptionId == lOptionId);
 
-            // SubscriptionConfirmationViewModel.ft, promo month paid by direct debit.
+            // SubscriptionConfirmationViewModel.RecordConfirmedSubscriptions, promo month paid by direct debit.
             DateTime lBegin = DateTime.Today;
             var lValues = lMember.Subscriptions.AddSubscription(lSub.Id, Owner, 0, new MemberOptions(0), 0, lBegin, lBegin.AddMonths(1).AddDays(-1),
                 "Promo", "", (int)PayMethod.Dom, CreatedBy, false, null);

@@ -462,11 +462,11 @@ namespace ClubTablet.ViewModels
             try
             {
                 if (CurrentMainViewModel == null) { return; }
-                // ft runs through the dispatcher before navigating, so it must finish building
+                // RecordConfirmedSubscriptions runs through the dispatcher before navigating, so it must finish building
                 // GlobalValues.Pictures and GlobalValues.Contracts before the checks below read
-                // them. An early return from ft leaves both lists empty, and the Payment page is
+                // them. An early return from RecordConfirmedSubscriptions leaves both lists empty, and the Payment page is
                 // then the target.
-                Application.Current.Dispatcher.Invoke(ft);
+                Application.Current.Dispatcher.Invoke(RecordConfirmedSubscriptions);
 
                 if (GlobalValues.Pictures.Where(t => !t.succeeded && !t.refused).Any())
                 {
@@ -503,13 +503,13 @@ namespace ClubTablet.ViewModels
         /// lists. Each new contract replaces GlobalValues.Contracts with a one-item list, so only
         /// the last subscription that produced contract HTML is offered for signing.
         /// </summary>
-        private void ft()
+        private void RecordConfirmedSubscriptions()
         {
             string subcontract = null;
             GlobalValues.Contracts = new List<RequiredContracts>();
             GlobalValues.Pictures.Clear();
             // askiban starts true and only AskIBAN sets it false, so the IBAN check runs at most
-            // once per prompt cycle. AskIBAN calls btnNext_Click again, which re-enters ft past
+            // once per prompt cycle. AskIBAN calls btnNext_Click again, which re-enters RecordConfirmedSubscriptions past
             // this block even when the entered IBAN failed validation. In that case only the "IBAN
             // controleren." block message records the failure.
             if (askiban)
@@ -1421,7 +1421,7 @@ namespace ClubTablet.ViewModels
 
                 ClubTablet.Views.MemberChoice.GlobalValues.CurrentMember.Note += "Gratis Maand Promo bij aanbrengen Nieuw Lid";
                 ClubTablet.Views.MemberChoice.GlobalValues.CurrentMember.Update("Kiosk");
-                // The flag is cleared so a second pass through ft does not grant another free
+                // The flag is cleared so a second pass through RecordConfirmedSubscriptions does not grant another free
                 // month.
                 ClubTablet.Views.MemberChoice.GlobalValues.AddFreeMonth = false;
             }
@@ -1566,7 +1566,7 @@ namespace ClubTablet.ViewModels
                 }
 
                 // subbegin follows StartDate on every refresh, so a later ResetInfo undoes the
-                // one-month shift that ft applies.
+                // one-month shift that RecordConfirmedSubscriptions applies.
                 GlobalValues.subbegin = StartDate.Value;
 
                 lblStopDateContent = GlobalValues.subend.ToShortDateString();
@@ -1724,7 +1724,7 @@ namespace ClubTablet.ViewModels
                     }
                 }
 
-                // TotalKorting is published for ft, where the two-year pay-now branch subtracts it
+                // TotalKorting is published for RecordConfirmedSubscriptions, where the two-year pay-now branch subtracts it
                 // from the option amounts.
                 GlobalValues.TotalKorting = totalkorting;
 
@@ -1911,7 +1911,7 @@ namespace ClubTablet.ViewModels
                 }
                 GlobalValues.overrideextrakost = 0;
                 // A free entry fee is exclusive of the free-month promo; PromoPeriod zero skips
-                // the promo subscription in ft.
+                // the promo subscription in RecordConfirmedSubscriptions.
                 GlobalValues.PromoPeriod = TimeSpan.Zero;
                 GlobalValues.currentpromo = "";
 
