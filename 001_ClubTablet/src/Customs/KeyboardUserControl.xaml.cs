@@ -278,7 +278,7 @@ namespace ClubTablet.Customs
                 {
                     for (int col = 0; col < keyRows[row].Length; col++)
                     {
-                        var button = CreateStyledButton1(keyRows[row][col], Button_Click);
+                        var button = CreateAlphabeticKeyButton(keyRows[row][col], Button_Click);
                         Grid.SetRow(button, row);
                         Grid.SetColumn(button, col);
                         AlphabeticKeyboard.Children.Add(button);
@@ -289,7 +289,7 @@ namespace ClubTablet.Customs
                 var secondToLastRow = new string[] { "W", "X", "C", "V", "B", "N" };
                 for (int col = 0; col < secondToLastRow.Length; col++)
                 {
-                    var button = CreateStyledButton1(secondToLastRow[col], Button_Click);
+                    var button = CreateAlphabeticKeyButton(secondToLastRow[col], Button_Click);
                     Grid.SetRow(button, 3);
                     // Shifted one column right, so the six keys occupy columns 1 to 6 and leave
                     // column 0 empty.
@@ -299,7 +299,7 @@ namespace ClubTablet.Customs
 
 
                 // Clear button at the end of the second-to-last row
-                var clearButton = CreateStyledButton1("⌫", ClearButton_Click);
+                var clearButton = CreateAlphabeticKeyButton("⌫", ClearButton_Click);
                 Grid.SetRow(clearButton, 3);
                 // Columns 7 and 8; column 9 of this row stays empty.
                 Grid.SetColumn(clearButton, 7);
@@ -307,7 +307,7 @@ namespace ClubTablet.Customs
                 AlphabeticKeyboard.Children.Add(clearButton);
 
                 // Last row with space, enter
-                var spaceButton = CreateStyledButton1("Space", SpaceButton_Click);
+                var spaceButton = CreateAlphabeticKeyButton("Space", SpaceButton_Click);
                 Grid.SetRow(spaceButton, 4);
                 Grid.SetColumn(spaceButton, 0);
                 if (ShowEnterButton == false)
@@ -369,7 +369,7 @@ namespace ClubTablet.Customs
             }
         }
 
-        private Button CreateStyledButton1(string content, RoutedEventHandler clickHandler)
+        private Button CreateAlphabeticKeyButton(string content, RoutedEventHandler clickHandler)
         {
             var button = new Button
             {
