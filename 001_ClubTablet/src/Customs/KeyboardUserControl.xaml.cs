@@ -106,7 +106,7 @@ namespace ClubTablet.Customs
 
         #region Constructor
         /// <summary>
-        /// Order matters: the enter buttons must exist before KeyboardType and SetKeybordLayout
+        /// Order matters: the enter buttons must exist before KeyboardType and SetKeyboardLayout
         /// touch them, and InitializeComponent must run first so the named grids are not null.
         /// </summary>
         public KeyBoardUserControl()
@@ -131,7 +131,7 @@ namespace ClubTablet.Customs
             // The setter toggles visibility of the two grids, so this also hides the numeric pad
             // at start.
             KeyboardType = KeyboardType.Alphabet; // Default keyboard
-            SetKeybordLayout();
+            SetKeyboardLayout();
         }
 
         /// <summary>
@@ -231,7 +231,7 @@ namespace ClubTablet.Customs
         /// Both layouts are built once, up front, and toggled by visibility rather than rebuilt
         /// when switching.
         /// </summary>
-        private void SetKeybordLayout()
+        private void SetKeyboardLayout()
         {
             try
             {
