@@ -193,7 +193,7 @@ namespace ClubTablet.ViewModels
                 HandleGeneralError(ex, "ClearButton_Click");
             }
         }
-        private void CancellButton_Click()
+        private void CancelButton_Click()
         {
             Close();
         }
@@ -225,7 +225,7 @@ namespace ClubTablet.ViewModels
         {
             get
             {
-                return _CancelCommand ?? (_CancelCommand = new CommandHandler(param => { CancellButton_Click(); return; }, true));
+                return _CancelCommand ?? (_CancelCommand = new CommandHandler(param => { CancelButton_Click(); return; }, true));
             }
         }
         #endregion
