@@ -517,7 +517,7 @@ namespace ClubTablet.ViewModels
                 IsBackButtonEnabled = false;
                 var iban = GlobalValues.CurrentMember.IBAN;
 
-                if (string.IsNullOrEmpty(iban) || (!string.IsNullOrEmpty(iban) && !Validate.ValidateBankAccount(iban.ToString())))
+                if (string.IsNullOrEmpty(iban) || (!string.IsNullOrEmpty(iban) && !Validate.ValidateBankAccount(iban)))
                 {
                     if (string.IsNullOrEmpty(iban))
                     {
