@@ -267,8 +267,8 @@ namespace ClubTablet.Utilities
         /// <summary>
         /// Adds Extra_Instap_Discount only when currentsub.HasMandatoryCost1 is true.
         /// </summary>
-        public decimal extradiscount { get { return Convert.ToDecimal(ClubTablet.Properties.Settings.Default.Extra_Discount) + extrainstapdiscount; } }
-        public decimal extrainstapdiscount { get { return !currentsub.HasMandatoryCost1? 0 : Convert.ToDecimal(ClubTablet.Properties.Settings.Default.Extra_Instap_Discount); } }
+        public decimal extradiscount { get { return ClubTablet.Properties.Settings.Default.Extra_Discount + extrainstapdiscount; } }
+        public decimal extrainstapdiscount { get { return !currentsub.HasMandatoryCost1? 0 : ClubTablet.Properties.Settings.Default.Extra_Instap_Discount; } }
         public string _currentpromo = ClubTablet.Properties.Settings.Default.CurrentPromo_Name;
         public static string overridecreatedby = null;
         /// <summary>
