@@ -490,7 +490,7 @@ namespace Club_Desk
         {
             try
             {
-                if ((int)aMember.VisitsLimited != -1 && !string.IsNullOrWhiteSpace(aMember.CheckInMessage))
+                if (aMember.VisitsLimited != TurnCardType.None && !string.IsNullOrWhiteSpace(aMember.CheckInMessage))
                     return aMember.CheckInMessage.Trim();
             }
             catch { }
