@@ -627,7 +627,7 @@ public class PaymentViewModel : Base.BaseViewModel
                 }
 
                 // A status still Open after the loop means a timeout, or missing status data.
-                if ((int)vCurrentStatus == ((int)TorveNoUtility.TransactionStatus.Open))
+                if (vCurrentStatus == TorveNoUtility.TransactionStatus.Open)
                 {
                     //Timeout
                     Application.Current.Dispatcher.Invoke(() =>
@@ -649,7 +649,7 @@ public class PaymentViewModel : Base.BaseViewModel
                 // Open (timeout) and Reject clear taskfinished so Next runs the whole flow again.
                 // The subsadded and blockadded flags keep the second run from creating the
                 // subscriptions or block a second time.
-                if ((int)vCurrentStatus == ((int)TorveNoUtility.TransactionStatus.Open) || (int)vCurrentStatus == ((int)TorveNoUtility.TransactionStatus.Reject))
+                if (vCurrentStatus == TorveNoUtility.TransactionStatus.Open || vCurrentStatus == TorveNoUtility.TransactionStatus.Reject)
                 {
                     //retry payment
                     taskfinished = false;
