@@ -73,7 +73,7 @@ namespace ClubTablet.ViewModels
                 for (int i = 0; i <= 10; i++)
                 {
                     var date = DateTime.Now.AddDays(i * 7);
-                    allowedweeks.Add(date.AddDays(-(int)date.DayOfWeek + 5).Date);
+                    allowedweeks.Add(date.AddDays(-(int)date.DayOfWeek + (int)DayOfWeek.Friday).Date);
                 }
                 var minintervalvacation = allowedweeks.First();
                 var maxintervalvacation = allowedweeks.Last();
