@@ -1567,7 +1567,7 @@ namespace Club_Desk
         /// </summary>
         public void ReloadDesk()
         {
-            if (_screens[5] is DeskView desk) desk.ReloadFromScan();
+            if (_screens[DeskScreenIndex] is DeskView desk) desk.ReloadFromScan();
         }
 
         private void BtnTheme_Click(object sender, RoutedEventArgs e)
