@@ -1049,10 +1049,10 @@ namespace Club_Desk
         private void AddPrinterRow(string printer, string station)
         {
             bool ip = IpTicketPrinter.IsIp(printer);
-            bool a4 = false, star = false;
+            bool is58mm = false, star = false;
             // StripPrefix returns the address and sets the width and protocol flags from the
             // stored value.
-            string ipAddress = ip ? IpTicketPrinter.StripPrefix(printer, out a4, out star) : string.Empty;
+            string ipAddress = ip ? IpTicketPrinter.StripPrefix(printer, out is58mm, out star) : string.Empty;
             var h = new PrinterRowVm
             {
                 PrinterOptions = PrinterOptionsWithIp(ip ? null : printer),
@@ -1062,9 +1062,9 @@ namespace Club_Desk
             };
             if (ip)
             {
-                // The a4 flag from StripPrefix selects 58 mm and its absence 80 mm, as the code
+                // The is58mm flag from StripPrefix selects 58 mm and its absence 80 mm, as the code
                 // maps it.
-                h.IpWidth = a4 ? "58 mm" : "80 mm";
+                h.IpWidth = is58mm ? "58 mm" : "80 mm";
                 h.IpProtocol = star ? "Star (TSP100/TSP650)" : "ESC/POS";
             }
             Printers.Add(h);
