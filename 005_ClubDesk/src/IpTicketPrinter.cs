@@ -86,9 +86,9 @@ namespace Club_Desk
             host = string.Empty;
             port = DefaultPort;
 
-            string s = StripPrefix(printerName, out bool star58, out isStar);
+            string s = StripPrefix(printerName, out bool is58mm, out isStar);
             // dots is set even when parsing fails, so callers always get a usable width.
-            dots = star58 ? Dots58 : Dots80;
+            dots = is58mm ? Dots58 : Dots80;
             if (s.Length == 0)
             {
                 return false;
