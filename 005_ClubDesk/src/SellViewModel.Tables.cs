@@ -55,15 +55,14 @@ namespace Club_Desk
             if (cu == null || SafeParam(cu, "print_ticket_qr_code") != "1")
                 return null;
             try {
-                int hours = 60;
-                // Despite its name, this holds minutes; zero, negative or non-numeric values keep
-                // the default of 60.
-                if (int.TryParse(SafeParam(cu, "print_ticket_qr_code_minutes"), out int m) && m > 0) hours = m;
+                int minutes = 60;
+                // Zero, negative or non-numeric values keep the default of 60.
+                if (int.TryParse(SafeParam(cu, "print_ticket_qr_code_minutes"), out int m) && m > 0) minutes = m;
                 // The timestamps are built as yyyyMMddHHmm digits and parsed into doubles, which
                 // hold 12 digits exactly; "F0" prints them back without decimals or exponent. The
                 // check value is their sum mod 97, so it lies between 0 and 96.
                 double a = double.Parse(DateTime.Now.ToString("yyyyMMddHHmm"));
-                double b = double.Parse(DateTime.Now.AddMinutes(hours).ToString("yyyyMMddHHmm"));
+                double b = double.Parse(DateTime.Now.AddMinutes(minutes).ToString("yyyyMMddHHmm"));
                 double s = (a + b) % 97;
                 return ClubUtilities.GetQrImageRaw("#" + a.ToString("F0") + "-" + b.ToString("F0") + "-" + s.ToString("F0") + "#");
             } catch (Exception ex) {
