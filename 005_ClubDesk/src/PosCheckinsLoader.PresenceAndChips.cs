@@ -714,9 +714,9 @@ namespace Club_Desk
 
             // Only guests on this member's chips, the member excluded, each once; the first one
             // valid for the action wins.
-            var members = LoadMemberChips(cu, memberId).Select(c => c.ChildMemberId)
+            var childIds = LoadMemberChips(cu, memberId).Select(c => c.ChildMemberId)
                 .Where(id => id > 0 && id != memberId).Distinct();
-            foreach (var childId in members)
+            foreach (var childId in childIds)
             {
                 try
                 {
