@@ -520,8 +520,7 @@ namespace ClubTablet.Utilities
         {
             STTRANSACTIONTableAdapter myTableAdapter =
                 new STTRANSACTIONTableAdapter(user.ConnectionString);
-            var test = myTableAdapter.GetDataByMemberId(member.MemberId);
-            return test.LastOrDefault();
+            return myTableAdapter.GetDataByMemberId(member.MemberId).LastOrDefault();
         }
 
         public static IReadOnlyList<STMEMBERRow> Members()
