@@ -582,10 +582,10 @@ namespace ClubTablet.Utilities
             EmployeeTasks mytasks = new EmployeeTasks(user, 1, owner);
 
             mytasks.AddTask(task, createdby, type); // custom task for pos
-            var rtn = mytasks.GetData.Where(t => t.subject == task && t.created_on.Date == DateTime.Now.Date).FirstOrDefault();
-            var epitaks = new EmployeeTask(user, rtn)
+            var taskRow = mytasks.GetData.Where(t => t.subject == task && t.created_on.Date == DateTime.Now.Date).FirstOrDefault();
+            var employeeTask = new EmployeeTask(user, taskRow)
             { MemberId = member.MemberId }; ;
-            epitaks.Update("");
+            employeeTask.Update("");
         }
     }
 
