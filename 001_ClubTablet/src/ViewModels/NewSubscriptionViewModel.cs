@@ -678,12 +678,12 @@ namespace ClubTablet.ViewModels
                 // again.
                 MyDialogViewModel.LastPromptvalue -= AddSelectedClubs;
 
-                var allofa = TorveNoUtility.GetClubs().Where(t => t.Description != GlobalValues.currentClub.Description).ToList();
-                if (allofa != null && allofa.Any() && !string.IsNullOrEmpty(selectedclubs))
+                var otherClubs = TorveNoUtility.GetClubs().Where(t => t.Description != GlobalValues.currentClub.Description).ToList();
+                if (otherClubs != null && otherClubs.Any() && !string.IsNullOrEmpty(selectedclubs))
                 {
                     // A club counts as chosen when its description occurs anywhere in the returned
                     // string. A description that is part of another club's name also matches.
-                    var chosenclubs = allofa.Where(t => selectedclubs.Contains(t.Description)).ToList();
+                    var chosenclubs = otherClubs.Where(t => selectedclubs.Contains(t.Description)).ToList();
                     Application.Current.Dispatcher.Invoke(delegate
                     {
                         MemberChoice.GlobalValues.otherselectedclubs = chosenclubs;
