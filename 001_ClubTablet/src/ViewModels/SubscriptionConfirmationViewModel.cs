@@ -541,7 +541,7 @@ namespace ClubTablet.ViewModels
             Loading = true;
             IsBackButtonEnabled = true;
             bool createddom = false;
-            decimal entryfeetE = 0;
+            decimal entryFeeTotal = 0;
 
             // Option 1 on the first current option takes the promo route only. Because this is an
             // else-if chain, the general promo branch below is skipped whenever option 1 is
@@ -1352,7 +1352,7 @@ namespace ClubTablet.ViewModels
 
                 // This repeats the fee computed above, so the note shows the same amount that was
                 // recorded.
-                entryfeetE = entryfeetE + (GlobalValues.overrideextrakost ?? instap.get_Amount(false) - GlobalValues.extrainstapdiscount);
+                entryFeeTotal = entryFeeTotal + (GlobalValues.overrideextrakost ?? instap.get_Amount(false) - GlobalValues.extrainstapdiscount);
                 paynowabo.Add(values.IdCreated);
             }
 
@@ -1362,7 +1362,7 @@ namespace ClubTablet.ViewModels
             // days gives "01/03/… tot 31/03/…".
             if (GlobalValues.AddNote)
             {
-                GlobalValues.CurrentMember.Note = GlobalValues.CurrentMember.Note + (string.IsNullOrWhiteSpace(GlobalValues.CurrentMember.Note) ? "" : Environment.NewLine) + (entryfeetE > 0 ? string.Format("{0:dd/MM/yyyy HH:mm} {1} = €{2:0.00}", DateTime.Now, Translate.TranslateCodeBehind("EntryFee", GlobalValues.GlobalLanguage), entryfeetE) + Environment.NewLine : "") + string.Format("{0:dd/MM/yyyy HH:mm} {1} van {2:dd/MM/yyyy} {3} {4:dd/MM/yyyy}", DateTime.Now, GlobalValues.currentpromo, GlobalValues.subbegin, Translate.TranslateCodeBehind("tot", GlobalValues.GlobalLanguage), GlobalValues.subbegin.Add(GlobalValues.PromoPeriod).AddDays(-1)) + Environment.NewLine + string.Format("{0:dd/MM/yyyy HH:mm} {1}: {2:dd/MM/yyyy}", DateTime.Now, Translate.TranslateCodeBehind("ContractEnd", GlobalValues.GlobalLanguage), GlobalValues.subend);
+                GlobalValues.CurrentMember.Note = GlobalValues.CurrentMember.Note + (string.IsNullOrWhiteSpace(GlobalValues.CurrentMember.Note) ? "" : Environment.NewLine) + (entryFeeTotal > 0 ? string.Format("{0:dd/MM/yyyy HH:mm} {1} = €{2:0.00}", DateTime.Now, Translate.TranslateCodeBehind("EntryFee", GlobalValues.GlobalLanguage), entryFeeTotal) + Environment.NewLine : "") + string.Format("{0:dd/MM/yyyy HH:mm} {1} van {2:dd/MM/yyyy} {3} {4:dd/MM/yyyy}", DateTime.Now, GlobalValues.currentpromo, GlobalValues.subbegin, Translate.TranslateCodeBehind("tot", GlobalValues.GlobalLanguage), GlobalValues.subbegin.Add(GlobalValues.PromoPeriod).AddDays(-1)) + Environment.NewLine + string.Format("{0:dd/MM/yyyy HH:mm} {1}: {2:dd/MM/yyyy}", DateTime.Now, Translate.TranslateCodeBehind("ContractEnd", GlobalValues.GlobalLanguage), GlobalValues.subend);
                 GlobalValues.CurrentMember.Info2 = GlobalValues.CreatedBy;
                 GlobalValues.CurrentMember.Update(GlobalValues.CreatedBy);
             }
