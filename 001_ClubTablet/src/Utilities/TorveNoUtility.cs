@@ -516,7 +516,7 @@ namespace ClubTablet.Utilities
             return myTableAdapter.Update(myRow) == 1;
         }
 
-        public static STTRANSACTIONRow GetPayementStatus(Member member)
+        public static STTRANSACTIONRow GetPaymentStatus(Member member)
         {
             STTRANSACTIONTableAdapter myTableAdapter =
                 new STTRANSACTIONTableAdapter(user.ConnectionString);

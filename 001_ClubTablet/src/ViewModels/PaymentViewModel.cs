@@ -593,7 +593,7 @@ public class PaymentViewModel : Base.BaseViewModel
                 // 2-second sleep below, that is about 45 status reads.
                 while (vStarted > DateTime.Now.AddSeconds(-90) && !taskfinished)
                 {
-                    STTRANSACTIONRow vPaymentStatus = TorveNoUtility.GetPayementStatus(GlobalValues.CurrentMember);
+                    STTRANSACTIONRow vPaymentStatus = TorveNoUtility.GetPaymentStatus(GlobalValues.CurrentMember);
                     // A missing status row or a null amount leaves vCurrentStatus at Open. The
                     // code after the loop then treats this like a timeout: it shows the timeout
                     // message and allows a retry.
