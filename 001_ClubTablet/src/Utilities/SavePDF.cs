@@ -673,7 +673,7 @@ namespace ClubTablet.Utilities
                 document.Close();
                
              
-                CompressPDFV2(tmpfile, savepath);
+                CompressPDF(tmpfile, savepath);
 
             }
             catch
@@ -690,7 +690,7 @@ namespace ClubTablet.Utilities
         /// embedded and subset, images resampled bicubically to 144 dpi. If Ghostscript fails or is
         /// not installed, it falls back to Spire.PDF compression.
         /// </summary>
-        public static void CompressPDFV2(string inputFile, string outputFile)
+        public static void CompressPDF(string inputFile, string outputFile)
         {
             try
             {
