@@ -1391,13 +1391,13 @@ namespace Club_Desk
             if (_row != null && _row.MemberId > 0)
                 memberBirth = PosCheckinsLoader.BirthDateForAction(_cu, aAction, _row.MemberId);
 
-            string verr = aAction.GetDeskRefusalKey(_row?.MemberId ?? 0, memberBirth, _cu.Now);
-            if (verr != null)
+            string refusalKey = aAction.GetDeskRefusalKey(_row?.MemberId ?? 0, memberBirth, _cu.Now);
+            if (refusalKey != null)
             {
                 // The max-uses message takes the use count as its argument; every other refusal
                 // key takes the promo code.
-                aMessage = verr == "msgPromocodeMaxUses"
-                    ? T.Get(verr, aAction.UseCount) : T.Get(verr, promocode);
+                aMessage = refusalKey == "msgPromocodeMaxUses"
+                    ? T.Get(refusalKey, aAction.UseCount) : T.Get(refusalKey, promocode);
                 return CodeResult.Rejected;
             }
 
