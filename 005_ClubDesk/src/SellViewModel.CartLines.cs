@@ -40,9 +40,9 @@ namespace Club_Desk
             catch { hasInfos = false; }
             if (hasInfos)
             {
-                var chosed = RequestInfos?.Invoke(leaf, leaf.ShortDescription);
-                if (chosed == null) return false;
-                infos = chosed;
+                var chosenInfos = RequestInfos?.Invoke(leaf, leaf.ShortDescription);
+                if (chosenInfos == null) return false;
+                infos = chosenInfos;
             }
 
             decimal basePrice;
