@@ -152,7 +152,7 @@ namespace Club_Desk
                     // Only a real reading updates _lastStatus, so one failed Get does not clear
                     // the state Pending depends on.
                     if (!notFound && status != int.MinValue) _lastStatus = status;
-                    if (status == 2)
+                    if (status == (int)Transaction.TransactionStatus.OK)
                     {
                         _timer.Stop();
                         Brand = brand;
@@ -166,7 +166,7 @@ namespace Club_Desk
                         }
                         Finish(true);
                     }
-                    else if (status == -1)
+                    else if (status == (int)Transaction.TransactionStatus.Reject)
                     {
                         _timer.Stop();
                         // A refusal after Cancel is what the operator asked for, so the window
@@ -177,7 +177,7 @@ namespace Club_Desk
                     else
                     {
                         // Still open — re-send the UDP nudge on every poll while the transaction has not been picked up by the terminal.
-                        if (!notFound && status == 0) UdpTerminalSignal.SendBanksysDebit();
+                        if (!notFound && status == (int)Transaction.TransactionStatus.Open) UdpTerminalSignal.SendBanksysDebit();
                         // _polls also counts ticks whose Get failed or returned not-found, so the
                         // time-out cannot be put off forever.
                         if (_polls >= MaxPolls)
@@ -213,7 +213,7 @@ namespace Club_Desk
         private void Cancel_Click(object sender, RoutedEventArgs e) => RequestCancel();
 
         /// <summary>True while the terminal is processing the payment (last polled status 1) and the window is still polling.</summary>
-        private bool Pending => !_closed && _timer.IsEnabled && _lastStatus == 1;
+        private bool Pending => !_closed && _timer.IsEnabled && _lastStatus == (int)Transaction.TransactionStatus.InProcessing;
 
         /// <summary>Cancel: while the terminal is processing, the first cancel only shows a notice and the window waits for the terminal's answer.
         /// Otherwise the open transaction is cancelled; if the terminal had approved it meanwhile, the payment is booked after all.</summary>
@@ -239,8 +239,8 @@ namespace Club_Desk
                 try { var t = _cu.TransactionFactory.Get(_transId); status = t.Status; brand = t.Brand; } catch { }
                 // The terminal began processing before the cancel arrived. Waiting resumes with
                 // the cancel already counted as the first one.
-                if (status == 1 && !_cancelRequested) { _lastStatus = status; _cancelRequested = true; SetStatus(StillProcessingText()); _timer.Start(); return; }
-                if (status == 2)
+                if (status == (int)Transaction.TransactionStatus.InProcessing && !_cancelRequested) { _lastStatus = status; _cancelRequested = true; SetStatus(StillProcessingText()); _timer.Start(); return; }
+                if (status == (int)Transaction.TransactionStatus.OK)
                 {
                     Brand = brand;
                     DebugLog.Warn($"trans {_transId} · goedgekeurd net voor het annuleren, wordt geboekt", "Terminal");
