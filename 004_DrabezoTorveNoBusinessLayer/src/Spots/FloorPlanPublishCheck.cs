@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace Drabezo.TorveNo.BusinessLayer.Spots
 {
-    /// <summary>Resultaat van een pre-publish-check op een spot-set (issue #47).</summary>
+    /// <summary>Resultaat van een pre-publish-check op een spot-set.</summary>
     public class FloorPlanPublishCheck
     {
         /// <summary>Aantal actieve spots in de set.</summary>
@@ -15,7 +15,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Spots
         public List<string> Overbooked { get; set; } = new List<string>();
     }
 
-    /// <summary>Resultaat van een publicatie (par-7.0.90-B47-2).</summary>
+    /// <summary>Resultaat van een publicatie.</summary>
     public class FloorPlanPublishResult
     {
         /// <summary>True als de principal tot spot-inrichting is omgeschakeld.</summary>
@@ -30,14 +30,14 @@ namespace Drabezo.TorveNo.BusinessLayer.Spots
         public SpotMigrationResult Migration { get; set; }
     }
 
-    /// <summary>Resultaat van de reservering-migratie bij het flippen naar spot-inrichting (issue #45).</summary>
+    /// <summary>Resultaat van de reservering-migratie bij het flippen naar spot-inrichting.</summary>
     public class SpotMigrationResult
     {
         /// <summary>Aantal SpotCalendarItems in de versie.</summary>
         public int CalendarItems { get; set; }
         /// <summary>Reserveringen waarvan de aang. stoel bestaat: stoel + spot behouden, positie opnieuw.</summary>
         public int Kept { get; set; }
-        /// <summary>Reserveringen waarvan de stoelnummer-lookup faalde (#61): stoelnummer-morph aangepast.</summary>
+        /// <summary>Reserveringen waarvan de stoelnummer-lookup faalde: stoelnummer-morph aangepast.</summary>
         public int Renumbered { get; set; }
         /// <summary>Reserveringen zonder stoelnummer (niet in oude plan): nieuwe spot-stoel geclaimd.</summary>
         public int Reassigned { get; set; }

@@ -7,7 +7,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Spots
 {
     /// <summary>
     /// Verrijkt (spot-)reserveringen in API-lijsten met het standplaatsnummer —
-    /// "de stoel die een reservering aanbiedt is weer een spot" (par-7.0.90-C19-7).
+    /// "de stoel die een reservering aanbiedt is weer een spot".
     ///
     /// Datagedreven: ongeacht clubconfiguratie (spots op, standplaatsen uit).
     /// Fail-safe: draait 'ie niet, dan blijft SpotNumber null en toont de client
