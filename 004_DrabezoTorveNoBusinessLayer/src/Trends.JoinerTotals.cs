@@ -214,12 +214,12 @@ namespace Drabezo.TorveNo.BusinessLayer
             // Only the newest snapshot per owner in the range is summed, because retention figures
             // are point-in-time counts and adding several days would count members repeatedly.
             var latestSnaps = LatestSnapshotPerOwner(_data.Where(x => x.created_on >= fromDate && x.created_on <= toDate));
-            var r1 = latestSnaps.Sum(x => (x.Isretention_low_riskNull() ? 0 : x.retention_low_risk));
-            var r2 = latestSnaps.Sum(x => (x.Isretention_medium_riskNull() ? 0 : x.retention_medium_risk));
-            var r3 = latestSnaps.Sum(x => (x.Isretention_high_riskNull() ? 0 : x.retention_high_risk));
-            var r4 = latestSnaps.Sum(x => (x.Isretention_sleepingNull() ? 0 : x.retention_sleeping));
-            var r5 = latestSnaps.Sum(x => (x.IssuspendedNull() ? 0 : x.suspended));
-            var r6 = latestSnaps.Sum(x => (x.Isretention_visitorNull() ? 0 : x.retention_visitor));
+            var lLowRisk = latestSnaps.Sum(x => (x.Isretention_low_riskNull() ? 0 : x.retention_low_risk));
+            var lMediumRisk = latestSnaps.Sum(x => (x.Isretention_medium_riskNull() ? 0 : x.retention_medium_risk));
+            var lHighRisk = latestSnaps.Sum(x => (x.Isretention_high_riskNull() ? 0 : x.retention_high_risk));
+            var lSleeping = latestSnaps.Sum(x => (x.Isretention_sleepingNull() ? 0 : x.retention_sleeping));
+            var lSuspended = latestSnaps.Sum(x => (x.IssuspendedNull() ? 0 : x.suspended));
+            var lVisitor = latestSnaps.Sum(x => (x.Isretention_visitorNull() ? 0 : x.retention_visitor));
 
             if (toDate.Date >= this.ConnectedUser.Today)
             {
@@ -233,7 +233,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     // Once live counts are used, snapshot sums are discarded entirely, so a status
                     // with no members in the live result reports zero rather than its snapshot
                     // value.
-                    r1 = 0; r2 = 0; r3 = 0; r4 = 0; r5 = 0; r6 = 0;
+                    lLowRisk = 0; lMediumRisk = 0; lHighRisk = 0; lSleeping = 0; lSuspended = 0; lVisitor = 0;
 
                     {
                         using (var conn = this.ConnectedUser.GetConnection())
@@ -252,12 +252,12 @@ namespace Drabezo.TorveNo.BusinessLayer
                                         // null status, is counted by the query but dropped here.
                                         switch (rdr.GetInt32(0))
                                         {
-                                            case 1: r1 = cnt; break;
-                                            case 2: r2 = cnt; break;
-                                            case 3: r3 = cnt; break;
-                                            case 4: r4 = cnt; break;
-                                            case -1: r5 = cnt; break;
-                                            case 5: r6 = cnt; break;
+                                            case 1: lLowRisk = cnt; break;
+                                            case 2: lMediumRisk = cnt; break;
+                                            case 3: lHighRisk = cnt; break;
+                                            case 4: lSleeping = cnt; break;
+                                            case -1: lSuspended = cnt; break;
+                                            case 5: lVisitor = cnt; break;
                                         }
                                     }
                                 }
@@ -267,12 +267,12 @@ namespace Drabezo.TorveNo.BusinessLayer
                 }
             }
 
-            oCS.Add(new Tuple<string, int, int>(Translate("lblLowrisk"), r1, 1));
-            oCS.Add(new Tuple<string, int, int>(Translate("lblMediumrisk"), r2, 2));
-            oCS.Add(new Tuple<string, int, int>(Translate("lblhighrisk"), r3, 3));
-            oCS.Add(new Tuple<string, int, int>(Translate("lblSleeping"), r4, 4));
-            oCS.Add(new Tuple<string, int, int>(Translate("lblsuspended"), r5, -1));
-            oCS.Add(new Tuple<string, int, int>(Translate("lblvisitor"), r6, 5));
+            oCS.Add(new Tuple<string, int, int>(Translate("lblLowrisk"), lLowRisk, 1));
+            oCS.Add(new Tuple<string, int, int>(Translate("lblMediumrisk"), lMediumRisk, 2));
+            oCS.Add(new Tuple<string, int, int>(Translate("lblhighrisk"), lHighRisk, 3));
+            oCS.Add(new Tuple<string, int, int>(Translate("lblSleeping"), lSleeping, 4));
+            oCS.Add(new Tuple<string, int, int>(Translate("lblsuspended"), lSuspended, -1));
+            oCS.Add(new Tuple<string, int, int>(Translate("lblvisitor"), lVisitor, 5));
             return oCS;
         }
     }
