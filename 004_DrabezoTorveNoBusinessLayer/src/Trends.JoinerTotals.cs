@@ -252,12 +252,12 @@ namespace Drabezo.TorveNo.BusinessLayer
                                         // null status, is counted by the query but dropped here.
                                         switch (rdr.GetInt32(0))
                                         {
-                                            case 1: lLowRisk = cnt; break;
-                                            case 2: lMediumRisk = cnt; break;
-                                            case 3: lHighRisk = cnt; break;
-                                            case 4: lSleeping = cnt; break;
-                                            case -1: lSuspended = cnt; break;
-                                            case 5: lVisitor = cnt; break;
+                                            case (int)RetentionStatusType.LowRisk: lLowRisk = cnt; break;
+                                            case (int)RetentionStatusType.MediumRisk: lMediumRisk = cnt; break;
+                                            case (int)RetentionStatusType.HighRisk: lHighRisk = cnt; break;
+                                            case (int)RetentionStatusType.Sleeping: lSleeping = cnt; break;
+                                            case (int)RetentionStatusType.Suspended: lSuspended = cnt; break;
+                                            case (int)RetentionStatusType.Visitor: lVisitor = cnt; break;
                                         }
                                     }
                                 }
