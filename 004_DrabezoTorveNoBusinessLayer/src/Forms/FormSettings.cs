@@ -112,7 +112,7 @@ public class FormSettings
 	public FormSettings Sanitized()
 	{
 		// Redirect is trimmed and capped at 1000 characters before the URL check.
-		string tRedirect = dei(Redirect, 1000);
+		string tRedirect = TrimOrNull(Redirect, 1000);
 		if (tRedirect != null)
 		{
 			Uri tUri;
@@ -140,10 +140,10 @@ public class FormSettings
 			CloseAt = CloseAt,
 			Limit = Limit == null || Limit < 1 ? null : (int?)Math.Min(Limit.Value, 1000000),
 			LinkExpiryDays = LinkExpiryDays == null || LinkExpiryDays < 1 || LinkExpiryDays > 365 ? null : LinkExpiryDays,
-			ClosedTitle = dei(ClosedTitle, 200),
-			ClosedText = dei(ClosedText, 2000),
+			ClosedTitle = TrimOrNull(ClosedTitle, 200),
+			ClosedText = TrimOrNull(ClosedText, 2000),
 			Redirect = tRedirect,
-			DuplicateKey = dei(DuplicateKey, 40),
+			DuplicateKey = TrimOrNull(DuplicateKey, 40),
 			Audiences = tAudiences,
 			Anonymity = tAnonymity,
 			RetentionMonths = RetentionMonths != null && RetentionChoices.Contains(RetentionMonths.Value) ? RetentionMonths : null,
@@ -151,22 +151,22 @@ public class FormSettings
 			MembersOnly = !tAudiences.Contains("public"),
 			Action = Action == "lead" || Action == "member" ? Action : null,
 			NotifyTo = CleanAddresses(NotifyTo),
-			NotifySubject = dei(NotifySubject, 200),
+			NotifySubject = TrimOrNull(NotifySubject, 200),
 			Confirm = Confirm,
-			ConfirmSubject = dei(ConfirmSubject, 200),
-			ConfirmText = dei(ConfirmText, 4000),
+			ConfirmSubject = TrimOrNull(ConfirmSubject, 200),
+			ConfirmText = TrimOrNull(ConfirmText, 4000),
 			ConfirmI18n = (ConfirmI18n ?? new Dictionary<string, FormMailText>())
 				.Where(p => p.Value != null && (p.Key == "nl" || p.Key == "fr" || p.Key == "en" || p.Key == "de")
-					&& (dei(p.Value.Subject, 200) != null || dei(p.Value.Text, 4000) != null))
-				.ToDictionary(p => p.Key, p => new FormMailText { Subject = dei(p.Value.Subject, 200), Text = dei(p.Value.Text, 4000) }),
+					&& (TrimOrNull(p.Value.Subject, 200) != null || TrimOrNull(p.Value.Text, 4000) != null))
+				.ToDictionary(p => p.Key, p => new FormMailText { Subject = TrimOrNull(p.Value.Subject, 200), Text = TrimOrNull(p.Value.Text, 4000) }),
 			Alerts = (Alerts ?? new List<FormAlert>()).Where(a => a != null && !string.IsNullOrWhiteSpace(a.Key) && CleanAddresses(a.To) != null)
 				.Take(10).Select(a => new FormAlert
 				{
-					Key = dei(a.Key, 40),
-					Op = dei(a.Op, 20) ?? "is",
-					Value = dei(a.Value, 200),
+					Key = TrimOrNull(a.Key, 40),
+					Op = TrimOrNull(a.Op, 20) ?? "is",
+					Value = TrimOrNull(a.Value, 200),
 					To = CleanAddresses(a.To),
-					Subject = dei(a.Subject, 200)
+					Subject = TrimOrNull(a.Subject, 200)
 				}).ToList()
 		};
 	}
@@ -197,7 +197,7 @@ public class FormSettings
 		return null;
 	}
 
-	internal static string dei(string aText, int aMax)
+	internal static string TrimOrNull(string aText, int aMax)
 	{
 		// Whitespace-only text becomes null; other text is trimmed, then cut to aMax characters.
 		if (string.IsNullOrWhiteSpace(aText)) { return null; }
