@@ -565,18 +565,18 @@ namespace Drabezo.TorveNo.BusinessLayer
                 // Left column as inner table for tighter control
                 var leftInfo = new iTextSharp.text.pdf.PdfPTable(2) { WidthPercentage = 100 };
                 leftInfo.SetWidths(new float[] { 40f, 60f });
-                leftInfo.AddCell(ddc("Customer ID:", labelFont));
-                leftInfo.AddCell(ddc(customerId, valueFont));
-                leftInfo.AddCell(ddc("Customer:", labelFont));
-                leftInfo.AddCell(ddc(customerName, valueFont));
-                leftInfo.AddCell(ddc("Address:", labelFont));
-                leftInfo.AddCell(ddc(customerAddress, valueFont));
+                leftInfo.AddCell(InfoCell("Customer ID:", labelFont));
+                leftInfo.AddCell(InfoCell(customerId, valueFont));
+                leftInfo.AddCell(InfoCell("Customer:", labelFont));
+                leftInfo.AddCell(InfoCell(customerName, valueFont));
+                leftInfo.AddCell(InfoCell("Address:", labelFont));
+                leftInfo.AddCell(InfoCell(customerAddress, valueFont));
 
                 // Right column as inner table
                 var rightInfo = new iTextSharp.text.pdf.PdfPTable(1) { WidthPercentage = 100 };
-                rightInfo.AddCell(ddc("Order ID: " + orderId, valueFont, iTextSharp.text.Element.ALIGN_RIGHT));
-                rightInfo.AddCell(ddc("Date: " + orderDate, valueFont, iTextSharp.text.Element.ALIGN_RIGHT));
-                rightInfo.AddCell(ddc("Status: " + orderStatus, valueFont, iTextSharp.text.Element.ALIGN_RIGHT));
+                rightInfo.AddCell(InfoCell("Order ID: " + orderId, valueFont, iTextSharp.text.Element.ALIGN_RIGHT));
+                rightInfo.AddCell(InfoCell("Date: " + orderDate, valueFont, iTextSharp.text.Element.ALIGN_RIGHT));
+                rightInfo.AddCell(InfoCell("Status: " + orderStatus, valueFont, iTextSharp.text.Element.ALIGN_RIGHT));
 
                 var leftCell = new iTextSharp.text.pdf.PdfPCell(leftInfo) { Border = 0 };
                 var rightCell = new iTextSharp.text.pdf.PdfPCell(rightInfo) { Border = 0, HorizontalAlignment = iTextSharp.text.Element.ALIGN_RIGHT };
@@ -973,7 +973,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         /// A borderless cell with 3 points of padding, used for the label and value pairs in the
         /// order info block.
         /// </summary>
-        internal static iTextSharp.text.pdf.PdfPCell ddc(string text, iTextSharp.text.Font font, int align = iTextSharp.text.Element.ALIGN_LEFT) =>
+        internal static iTextSharp.text.pdf.PdfPCell InfoCell(string text, iTextSharp.text.Font font, int align = iTextSharp.text.Element.ALIGN_LEFT) =>
                    new iTextSharp.text.pdf.PdfPCell(new iTextSharp.text.Phrase(text, font))
                    {
                        Border = 0,
