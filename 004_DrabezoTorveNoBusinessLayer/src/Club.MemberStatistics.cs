@@ -617,8 +617,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
                     // The table is returned as an indented JSON string wrapped as { data: [...] },
                     // not as the row dictionaries the other rating methods return.
-                    var jsonResult = JsonConvert.SerializeObject(new { data = dt }, Formatting.Indented);
-                    return jsonResult;
+                    return JsonConvert.SerializeObject(new { data = dt }, Formatting.Indented);
                 }
 
             }
