@@ -22,8 +22,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         /// </returns>
         public static dynamic GetExpandoObject(string propertyName, dynamic propertyValue)
         {
-            var result = bindExpandoPropertyByType(new ExpandoObject(), propertyName, propertyValue);
-            return result;
+            return bindExpandoPropertyByType(new ExpandoObject(), propertyName, propertyValue);
         }
 
         /// <summary>
