@@ -93,8 +93,7 @@ namespace Drabezo.TorveNo.BusinessLayer.General.Mail
             using (var daSentItems = TableAdapters.SENTITEMSOVERVIEWTableAdapter)
             {
                 // A null count from the adapter becomes 0.
-                int result = Convert.ToInt32(daSentItems.CountByDates(aFromDate, aToDate, aOwnerId).GetValueOrDefault());
-                return result;
+                return Convert.ToInt32(daSentItems.CountByDates(aFromDate, aToDate, aOwnerId).GetValueOrDefault());
             }
         }
 
