@@ -80,8 +80,7 @@ namespace Drabezo.TorveNo.BusinessLayer.General.Mail
         {
             using (var daSentItems = TableAdapters.SentItemsTableAdapter)
             {
-                var dtSentItems = daSentItems.GetDataByDates(aFromDate, aToDate, aOwnerId);
-                return dtSentItems;
+                return daSentItems.GetDataByDates(aFromDate, aToDate, aOwnerId);
             }
         }
 
