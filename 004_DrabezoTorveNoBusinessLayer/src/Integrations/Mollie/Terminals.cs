@@ -90,8 +90,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Integrations.Mollie
             var resultTerm = await term.GetTerminalListAsync();
             // The client result is round-tripped through JSON to map it onto the local
             // MollieTerminals model.
-            var mollieTerminals = JsonConvert.DeserializeObject<MollieTerminals>(JsonConvert.SerializeObject(resultTerm));
-            return mollieTerminals;
+            return JsonConvert.DeserializeObject<MollieTerminals>(JsonConvert.SerializeObject(resultTerm));
         }
 
         /// <summary>
