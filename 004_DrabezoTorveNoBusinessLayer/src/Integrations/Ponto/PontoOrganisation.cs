@@ -151,8 +151,7 @@ public class PontoOrganisation : BusinessObject
     // Every call fetches a token and calls the Ponto Connect API, so it is asynchronous and may
     // fail on network or authorisation errors.
     Token lConnectToken = await ConnectedUser.PontoFactory.GetPontoToken(OrganisationId);
-    IbanityCollection<AccountResponse> lAccounts = await ConnectedUser.PontoFactory.IbanityService.PontoConnect.Accounts.List(lConnectToken);
-    return lAccounts;
+    return await ConnectedUser.PontoFactory.IbanityService.PontoConnect.Accounts.List(lConnectToken);
   }
 
 }
