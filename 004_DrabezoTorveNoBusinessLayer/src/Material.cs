@@ -184,8 +184,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             {
                 using (SqlConnection sqlConnection = ConnectedUser.GetConnection())
                 {
-                    byte[] bytes = DLMaterials.SelectPicture(sqlConnection, Id);
-                    return bytes;
+                    return DLMaterials.SelectPicture(sqlConnection, Id);
                 }
             }
         }
