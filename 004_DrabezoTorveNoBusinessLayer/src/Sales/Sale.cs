@@ -1855,8 +1855,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
             http.AddHeader(URLHeaders);
 
             var httpResponseMessage = await http.Post(model, url);
-            string responseString = await httpResponseMessage.Content.ReadAsStringAsync();
-            return responseString;
+            return await httpResponseMessage.Content.ReadAsStringAsync();
         }
 
         /// <summary>
