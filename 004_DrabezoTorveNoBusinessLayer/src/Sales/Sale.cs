@@ -474,8 +474,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
             {
                 using (var lTableAdapter = this.TableAdapters.SentItemsTableAdapter)
                 {
-                    var lCount = lTableAdapter.CountBySaleId(Id);
-                    return lCount;
+                    return lTableAdapter.CountBySaleId(Id);
                 }
             }
         }
