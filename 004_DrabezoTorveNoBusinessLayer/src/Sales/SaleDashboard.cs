@@ -568,8 +568,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Sales
         {
             get
             {
-                Club MyClub = this.ConnectedUser.Clubs.FindByClubId(this.OwnerId);
-                return MyClub;
+                return this.ConnectedUser.Clubs.FindByClubId(this.OwnerId);
             }
         }
 
