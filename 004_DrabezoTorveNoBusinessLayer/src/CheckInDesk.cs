@@ -421,7 +421,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                         {
                             // A subscription of type 2 is skipped when it has no visits left,
                             // whether the count is null or 0.
-                            if (!((lRow.sub_type == 2) && (lRow.Ismax_visits_leftNull() || (lRow.max_visits_left == 0))))
+                            if (!((lRow.sub_type == (int)SubType.VisitsLimited) && (lRow.Ismax_visits_leftNull() || (lRow.max_visits_left == 0))))
                             {
                                 // The method returns as soon as a second counting subscription is
                                 // found.
