@@ -388,7 +388,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                                                 // Example: rows for id 7 starting 1 Mar and 1 Apr,
                                                 // both in the future, keep 1 Mar. Rows that pass
                                                 // this test are listed even when they auto-extend.
-                                                if (subBegin.sub_begin > DateTime.Today && subBegin.sub_type != 3 && !actSubs.Contains(subBegin.sub_id))
+                                                if (subBegin.sub_begin > DateTime.Today && subBegin.sub_type != (int)SubType.Cost && !actSubs.Contains(subBegin.sub_id))
                                                 {
                                                         // The dictionary keeps only the smallest start date
                                                         // per id, so the order of the rows does not matter.
@@ -478,7 +478,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
 
                                                 // Subscription:
-                                                if (row.sub_type == 1)
+                                                if (row.sub_type == (int)SubType.Subscription)
                                                 {
                                                         string sSubDescrNew = _Membersub.Subscription.CommercialDescription(LanguageId);
                                                         MemberSubStatusResult msgSubscription = new MemberSubStatusResult() {
@@ -545,7 +545,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                                                                 }
                                                         }
                                                 }
-                                                else if (row.sub_type == 2)//turncard
+                                                else if (row.sub_type == (int)SubType.VisitsLimited)//turncard
                                                 {
                                                         string sSubDescrNew = _Membersub.Subscription.CommercialDescription(LanguageId);
                                                         string sStats = string.Empty;
@@ -606,7 +606,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
                                                 foreach (DLMember.STMEMBERPAYRow row in MemberInfo3)
                                                 {
-                                                        if (row.sub_type == 3) // Cost
+                                                        if (row.sub_type == (int)SubType.Cost) // Cost
                                                         {
                                                                 MemberSubscription _Membersub = new MemberSubscription(ConnectedUser,
                                                                     row, this);
@@ -769,7 +769,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                                         {
                                                 foreach (DLMember.STMEMBERPAYRow row in MemberInfo)
                                                 {
-                                                        if (row.sub_begin > DateTime.Today && row.sub_type != 3)  // Cost
+                                                        if (row.sub_begin > DateTime.Today && row.sub_type != (int)SubType.Cost)  // Cost
                                                         {
                                                                 if (!dtNextSubBegin.HasValue)
                                                                 {
@@ -787,7 +787,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                                         foreach (DLMember.STMEMBERPAYRow row in MemberInfo)
                                         {
                                                 sMessage = GetSubscription(row.sub_id).CommercialDescription(LanguageId) + ": ";
-                                                if (row.sub_type == 1)
+                                                if (row.sub_type == (int)SubType.Subscription)
                                                 {// Subscription:
 
                                                         if (row.Issub_endNull())
@@ -846,7 +846,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                                                         }
                                                 }
                                                 else
-                                                    if (row.sub_type == 2) //turncard
+                                                    if (row.sub_type == (int)SubType.VisitsLimited) //turncard
                                                 {
                                                         TurnCardType turnCardType = GetSubscription(row.sub_id).TurncardType;
                                                         bool isCredits = GetSubscription(row.sub_id).TurncardType == TurnCardType.Credits;
@@ -897,7 +897,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
                                                 foreach (DLMember.STMEMBERPAYRow row in MemberInfo3)
                                                 {
-                                                        if (row.sub_type == 3) // Cost
+                                                        if (row.sub_type == (int)SubType.Cost) // Cost
                                                         {
                                                                 sMessage = GetSubscription(row.sub_id).CommercialDescription(LanguageId) + ": ";
                                                                 // Costs without an end date are skipped here, while
