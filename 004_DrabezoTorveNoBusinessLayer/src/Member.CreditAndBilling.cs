@@ -170,7 +170,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     DLMember.STMEMBERPAYRow lFuture = null;
                     foreach (DLMember.STMEMBERPAYRow lRow in dataLayer.STMEMBERPAY.Rows)
                     {
-                        if (lRow.sub_type == 3)
+                        if (lRow.sub_type == (int)SubType.Cost)
                         {
                             continue;
                         }
@@ -204,9 +204,9 @@ namespace Drabezo.TorveNo.BusinessLayer
                 return true;
             }
             // POS (sub_type = 1) wint.
-            if (aRow.sub_type != aBest.sub_type && (aRow.sub_type == 1 || aBest.sub_type == 1))
+            if (aRow.sub_type != aBest.sub_type && (aRow.sub_type == (int)SubType.Subscription || aBest.sub_type == (int)SubType.Subscription))
             {
-                return aRow.sub_type == 1;
+                return aRow.sub_type == (int)SubType.Subscription;
             }
             return aRow.sub_begin < aBest.sub_begin;
         }
