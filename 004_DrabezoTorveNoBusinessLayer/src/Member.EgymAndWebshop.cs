@@ -94,7 +94,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
             foreach (DLMember.STMEMBERPAYRow r in lSubscriptions.Select("", "sub_type"))
             {
-                if (r.sub_type == 1)
+                if (r.sub_type == (int)SubType.Subscription)
                 {
                     string lEndDate = "";
                     if (!r.Issub_endNull())
