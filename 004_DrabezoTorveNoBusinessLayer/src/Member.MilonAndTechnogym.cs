@@ -317,7 +317,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 // date wins over any earlier type 2 value.
                 foreach (DLMember.STMEMBERPAYRow lPay in lSubscriptions.Select("", "sub_type"))
                 {
-                    if (lPay.sub_type == 1)
+                    if (lPay.sub_type == (int)SubType.Subscription)
                     {
                         // A type 1 row without sub_end ends the loop with whatever lValidTill
                         // already holds, possibly empty. An empty value becomes 2099-12-31 in the
@@ -331,7 +331,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                             lValidTill = lPay.sub_begin.AddYears(10).ToString("yyyy-MM-dd");
                         break;
                     }
-                    if (lPay.sub_type == 2 && lPay.Issub_endNull())
+                    if (lPay.sub_type == (int)SubType.VisitsLimited && lPay.Issub_endNull())
                     {
                         lValidTill = "2099-12-31";
                     }
