@@ -34,7 +34,7 @@ namespace Drabezo.TorveNo.BusinessLayer
             for (var i = 0; i <= mMemberPay.Rows.Count - 1; i++)
             {
                 row = (STMEMBERPAYRow)mMemberPay.Rows[i];
-                if (row.sub_type == 1)
+                if (row.sub_type == (int)SubType.Subscription)
                 {
                     // Try to keep one in...
                     if (mMemberPay.Rows.Count - rowsRemoved == 1)
@@ -130,7 +130,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
         private bool IsPeriodCreditsLine(STMEMBERPAYRow aRow)
         {
-            if (aRow.sub_type == 1)
+            if (aRow.sub_type == (int)SubType.Subscription)
             {
                 var subscription = GetSubscription(aRow.sub_id);
                 // An unknown sub_id gives false rather than an exception.
@@ -156,7 +156,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     // total 7.
                     if (sTMEMBERPAYRow.sub_id == subid || GetSubscription(subid).TurncardType == TurnCardType.Credits)
                     {
-                        if (sTMEMBERPAYRow.sub_type == 2 && !sTMEMBERPAYRow.Ismax_visits_leftNull())
+                        if (sTMEMBERPAYRow.sub_type == (int)SubType.VisitsLimited && !sTMEMBERPAYRow.Ismax_visits_leftNull())
                         {
                             num += sTMEMBERPAYRow.max_visits_left;
                         }
