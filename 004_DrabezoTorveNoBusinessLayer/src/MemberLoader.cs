@@ -219,7 +219,7 @@ public class MemberLoader : BusinessObject, IDisposable
     {
         foreach (DLMember.STMEMBERPAYRow s09 in Dataset().STMEMBERPAY)
         {
-            if (s09.member_id == aCheckInMemberId && s09.sub_type != 3 && (s09.sub_begin.Date <= aDate &&
+            if (s09.member_id == aCheckInMemberId && s09.sub_type != (int)SubType.Cost && (s09.sub_begin.Date <= aDate &&
                                                                            (s09.Issub_endNull() ||
                                                                             s09.sub_end.Date >=
                                                                             aDate)))
@@ -234,7 +234,7 @@ public class MemberLoader : BusinessObject, IDisposable
     {
         foreach (DLMember.STMEMBERPAYRow s09 in Dataset().STMEMBERPAY)
         {
-            if (s09.member_id == aCheckInMemberId && s09.sub_type != 3)
+            if (s09.member_id == aCheckInMemberId && s09.sub_type != (int)SubType.Cost)
                 aTable.ImportRow(s09);
         }
 
@@ -249,7 +249,7 @@ public class MemberLoader : BusinessObject, IDisposable
     {
         foreach (DLMember.STMEMBERPAYRow s09 in Dataset().STMEMBERPAY)
         {
-            if (s09.member_id == aCheckInMemberId && s09.sub_type == 3 && (s09.sub_begin.Date <= aDate &&
+            if (s09.member_id == aCheckInMemberId && s09.sub_type == (int)SubType.Cost && (s09.sub_begin.Date <= aDate &&
                                                                            (s09.Issub_endNull() ||
                                                                             s09.sub_end.Date >=
                                                                             aDate)))
