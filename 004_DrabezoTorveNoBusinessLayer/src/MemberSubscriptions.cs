@@ -249,7 +249,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     continue;
                 }
                 // Subscription type only blocks other subscription-type lines.
-                if (lSubscription.SubscriptionType == SubType.Subscription && row.sub_type != 1)
+                if (lSubscription.SubscriptionType == SubType.Subscription && row.sub_type != (int)SubType.Subscription)
                 {
                     continue;
                 }
@@ -377,7 +377,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                         {
                             // A line of the same subscription blocks only when the existing line
                             // is of type 1.
-                            if (lSubscription.SubscriptionType == SubType.Subscription && lExisting.sub_type == 1 && lSubscription.Id == lExisting.sub_id)
+                            if (lSubscription.SubscriptionType == SubType.Subscription && lExisting.sub_type == (int)SubType.Subscription && lSubscription.Id == lExisting.sub_id)
                             {
                                 return new ReturnModel(Translate("msgActiveSubFound", aLanguageId, lSubscription.Description, "", "", ""), ReturnCodes.Error);
                             }
@@ -662,7 +662,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                 foreach (STMEMBERPAYRow lExisting in lRows)
                 {
                     bool lOwnSubscription = lSubscription.SubscriptionType == SubType.Subscription
-                        && lExisting.sub_type == 1 && lSubscription.Id == lExisting.sub_id;
+                        && lExisting.sub_type == (int)SubType.Subscription && lSubscription.Id == lExisting.sub_id;
                     bool lSameTypeLine = lBlockExtraWebshopLine && lExisting.sub_type == (int)lSubscription.SubscriptionType;
                     if (!(lOwnSubscription || lSameTypeLine))
                     {
