@@ -600,7 +600,7 @@ namespace Drabezo.TorveNo.BusinessLayer
 
                 DateTime lDay = StartTime.Date;
                 foreach (DLMember.STMEMBERPAYRow lRow in Member.Subscriptions.GetData
-                    .Where(row => row.sub_type == 2 &&
+                    .Where(row => row.sub_type == (int)SubType.VisitsLimited &&
                           !row.Ismax_visits_leftNull() && row.max_visits_left > 0 &&
                           row.sub_begin.Date <= lDay && (row.Issub_endNull() || row.sub_end.Date >= lDay))
                     .OrderBy(row => Member.Subscriptions.IsBlockedByRemainder(row))
