@@ -217,13 +217,13 @@ public class MemberLoader : BusinessObject, IDisposable
     public DLMember.STMEMBERPAYDataTable GetActiveSubscriptions(ref DLMember.STMEMBERPAYDataTable aTable,
         DateTime aDate, int aCheckInMemberId)
     {
-        foreach (DLMember.STMEMBERPAYRow s09 in Dataset().STMEMBERPAY)
+        foreach (DLMember.STMEMBERPAYRow lRow in Dataset().STMEMBERPAY)
         {
-            if (s09.member_id == aCheckInMemberId && s09.sub_type != (int)SubType.Cost && (s09.sub_begin.Date <= aDate &&
-                                                                           (s09.Issub_endNull() ||
-                                                                            s09.sub_end.Date >=
+            if (lRow.member_id == aCheckInMemberId && lRow.sub_type != (int)SubType.Cost && (lRow.sub_begin.Date <= aDate &&
+                                                                           (lRow.Issub_endNull() ||
+                                                                            lRow.sub_end.Date >=
                                                                             aDate)))
-                aTable.ImportRow(s09);
+                aTable.ImportRow(lRow);
         }
 
         return aTable;
@@ -232,10 +232,10 @@ public class MemberLoader : BusinessObject, IDisposable
     public DLMember.STMEMBERPAYDataTable GetAllSubscriptions(ref DLMember.STMEMBERPAYDataTable aTable,
         int aCheckInMemberId)
     {
-        foreach (DLMember.STMEMBERPAYRow s09 in Dataset().STMEMBERPAY)
+        foreach (DLMember.STMEMBERPAYRow lRow in Dataset().STMEMBERPAY)
         {
-            if (s09.member_id == aCheckInMemberId && s09.sub_type != (int)SubType.Cost)
-                aTable.ImportRow(s09);
+            if (lRow.member_id == aCheckInMemberId && lRow.sub_type != (int)SubType.Cost)
+                aTable.ImportRow(lRow);
         }
 
         return aTable;
@@ -247,13 +247,13 @@ public class MemberLoader : BusinessObject, IDisposable
     public DLMember.STMEMBERPAYDataTable GetActiveCosts(ref DLMember.STMEMBERPAYDataTable aTable, DateTime aDate,
         int aCheckInMemberId)
     {
-        foreach (DLMember.STMEMBERPAYRow s09 in Dataset().STMEMBERPAY)
+        foreach (DLMember.STMEMBERPAYRow lRow in Dataset().STMEMBERPAY)
         {
-            if (s09.member_id == aCheckInMemberId && s09.sub_type == (int)SubType.Cost && (s09.sub_begin.Date <= aDate &&
-                                                                           (s09.Issub_endNull() ||
-                                                                            s09.sub_end.Date >=
+            if (lRow.member_id == aCheckInMemberId && lRow.sub_type == (int)SubType.Cost && (lRow.sub_begin.Date <= aDate &&
+                                                                           (lRow.Issub_endNull() ||
+                                                                            lRow.sub_end.Date >=
                                                                             aDate)))
-                aTable.ImportRow(s09);
+                aTable.ImportRow(lRow);
         }
 
         return aTable;
@@ -265,10 +265,10 @@ public class MemberLoader : BusinessObject, IDisposable
     /// </summary>
     public DLMember.STMEMBERSUSPENDDataTable GetActiveSuspensions(ref DLMember.STMEMBERSUSPENDDataTable aTable)
     {
-        foreach (DLMember.STMEMBERSUSPENDRow s09 in Dataset().STMEMBERSUSPEND)
+        foreach (DLMember.STMEMBERSUSPENDRow lRow in Dataset().STMEMBERSUSPEND)
         {
-            if (s09.suspend_from.Date <= DateTime.Today && s09.suspend_to.Date >= DateTime.Today)
-                aTable.ImportRow(s09);
+            if (lRow.suspend_from.Date <= DateTime.Today && lRow.suspend_to.Date >= DateTime.Today)
+                aTable.ImportRow(lRow);
         }
 
         return aTable;
@@ -280,11 +280,11 @@ public class MemberLoader : BusinessObject, IDisposable
     public decimal GetSumAmountBySub(int aSubId, int aCheckInMemberId)
     {
         decimal aSum = 0;
-        foreach (DLMember.STMEMBERPAYRow s09 in Dataset().STMEMBERPAY)
+        foreach (DLMember.STMEMBERPAYRow lRow in Dataset().STMEMBERPAY)
         {
-            if (s09.member_id == aCheckInMemberId && s09.sub_id == aSubId && (s09.sub_begin.Date <= ConnectedUser.Today && (s09.Issub_endNull() || s09.sub_end.Date >= ConnectedUser.Today)))
+            if (lRow.member_id == aCheckInMemberId && lRow.sub_id == aSubId && (lRow.sub_begin.Date <= ConnectedUser.Today && (lRow.Issub_endNull() || lRow.sub_end.Date >= ConnectedUser.Today)))
             {
-                var sub = new MemberSubscription(ConnectedUser, s09);
+                var sub = new MemberSubscription(ConnectedUser, lRow);
                 aSum += sub.TotalAmount;
             }
         }
@@ -295,11 +295,11 @@ public class MemberLoader : BusinessObject, IDisposable
     public decimal GetSumRemainderBySubId(int aSubId, int aCheckInMemberId)
     {
         decimal aSumRemainder = 0;
-        foreach (DLMember.STMEMBERPAYRow s09 in Dataset().STMEMBERPAY)
+        foreach (DLMember.STMEMBERPAYRow lRow in Dataset().STMEMBERPAY)
         {
-            if (s09.member_id == aCheckInMemberId && s09.sub_id == aSubId && (s09.sub_begin.Date <= ConnectedUser.Today && (s09.Issub_endNull() || s09.sub_end.Date >= ConnectedUser.Today)))
+            if (lRow.member_id == aCheckInMemberId && lRow.sub_id == aSubId && (lRow.sub_begin.Date <= ConnectedUser.Today && (lRow.Issub_endNull() || lRow.sub_end.Date >= ConnectedUser.Today)))
             {
-                var sub = new MemberSubscription(ConnectedUser, s09);
+                var sub = new MemberSubscription(ConnectedUser, lRow);
                 aSumRemainder += sub.Remainder;
             }
         }
@@ -309,9 +309,9 @@ public class MemberLoader : BusinessObject, IDisposable
     
     public bool HasActiveSubscription(int aSubId, int aCheckInMemberId)
     {
-        foreach (DLMember.STMEMBERPAYRow s09 in Dataset().STMEMBERPAY)
+        foreach (DLMember.STMEMBERPAYRow lRow in Dataset().STMEMBERPAY)
         {
-            if (s09.member_id == aCheckInMemberId && s09.sub_id == aSubId && (s09.sub_begin.Date <= ConnectedUser.Today && (s09.Issub_endNull() || s09.sub_end.Date >= ConnectedUser.Today)))
+            if (lRow.member_id == aCheckInMemberId && lRow.sub_id == aSubId && (lRow.sub_begin.Date <= ConnectedUser.Today && (lRow.Issub_endNull() || lRow.sub_end.Date >= ConnectedUser.Today)))
                 return true;
         }
 
@@ -324,14 +324,14 @@ public class MemberLoader : BusinessObject, IDisposable
     /// </summary>
     public bool HasActiveSubscriptionInGrace(int aSubId, int aGraceDays, int aCheckInMemberId)
     {
-        foreach (DLMember.STMEMBERPAYRow s09 in Dataset().STMEMBERPAY)
+        foreach (DLMember.STMEMBERPAYRow lRow in Dataset().STMEMBERPAY)
         {
-            if (s09.member_id == aCheckInMemberId && s09.sub_id == aSubId && (s09.sub_begin.Date <= ConnectedUser.Today && (s09.Issub_endNull() || s09.sub_end.Date >= ConnectedUser.Today)))
+            if (lRow.member_id == aCheckInMemberId && lRow.sub_id == aSubId && (lRow.sub_begin.Date <= ConnectedUser.Today && (lRow.Issub_endNull() || lRow.sub_end.Date >= ConnectedUser.Today)))
             {
-                if (s09.Issub_endNull())
+                if (lRow.Issub_endNull())
                     return false;
                 // The end date keeps its time of day, so the day count can be fractional.
-                return (s09.sub_end.Subtract(DateTime.Today)).TotalDays <= aGraceDays;
+                return (lRow.sub_end.Subtract(DateTime.Today)).TotalDays <= aGraceDays;
             }
         }
 
@@ -343,9 +343,9 @@ public class MemberLoader : BusinessObject, IDisposable
     /// </summary>
     public bool CheckWasSubscriptionEverAssigned(int aSubId, int aCheckInMemberId)
     {
-        foreach (DLMember.STMEMBERPAYRow s09 in Dataset().STMEMBERPAY)
+        foreach (DLMember.STMEMBERPAYRow lRow in Dataset().STMEMBERPAY)
         {
-            if (s09.member_id == aCheckInMemberId && s09.sub_id == aSubId)
+            if (lRow.member_id == aCheckInMemberId && lRow.sub_id == aSubId)
                 return true;
         }
         return false;
