@@ -279,32 +279,32 @@ public class MemberLoader : BusinessObject, IDisposable
     /// </summary>
     public decimal GetSumAmountBySub(int aSubId, int aCheckInMemberId)
     {
-        decimal aSum = 0;
+        decimal lSum = 0;
         foreach (DLMember.STMEMBERPAYRow lRow in Dataset().STMEMBERPAY)
         {
             if (lRow.member_id == aCheckInMemberId && lRow.sub_id == aSubId && (lRow.sub_begin.Date <= ConnectedUser.Today && (lRow.Issub_endNull() || lRow.sub_end.Date >= ConnectedUser.Today)))
             {
                 var sub = new MemberSubscription(ConnectedUser, lRow);
-                aSum += sub.TotalAmount;
+                lSum += sub.TotalAmount;
             }
         }
 
-        return aSum;
+        return lSum;
     }
 
     public decimal GetSumRemainderBySubId(int aSubId, int aCheckInMemberId)
     {
-        decimal aSumRemainder = 0;
+        decimal lSumRemainder = 0;
         foreach (DLMember.STMEMBERPAYRow lRow in Dataset().STMEMBERPAY)
         {
             if (lRow.member_id == aCheckInMemberId && lRow.sub_id == aSubId && (lRow.sub_begin.Date <= ConnectedUser.Today && (lRow.Issub_endNull() || lRow.sub_end.Date >= ConnectedUser.Today)))
             {
                 var sub = new MemberSubscription(ConnectedUser, lRow);
-                aSumRemainder += sub.Remainder;
+                lSumRemainder += sub.Remainder;
             }
         }
 
-        return aSumRemainder;
+        return lSumRemainder;
     }
     
     public bool HasActiveSubscription(int aSubId, int aCheckInMemberId)
