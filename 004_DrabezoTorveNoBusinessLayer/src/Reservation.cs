@@ -3268,9 +3268,9 @@ WHERE member_id = @member", lConnection))
                     lRsaCryptoServiceProvider.FromXmlString("<RSAKeyValue>YOUR_RSA_KEY_XML</RSAKeyValue>");
                     byte[] lRsaEncryptedValue = lRsaCryptoServiceProvider.Encrypt(System.Text.Encoding.UTF8.GetBytes(lLinkData), false);
 
-                    string lTmp = ConnectedUser.GetBaseUrlCore(CalendarGroup.OwnerId, true);
+                    string lBaseUrl = ConnectedUser.GetBaseUrlCore(CalendarGroup.OwnerId, true);
                     // Avoids a double slash when the base URL already ends in one.
-                    lReservationLink = Convert.ToString(lTmp[lTmp.Length - 1]) == "/"
+                    lReservationLink = Convert.ToString(lBaseUrl[lBaseUrl.Length - 1]) == "/"
                                            ? ConnectedUser.GetBaseUrlCore(CalendarGroup.OwnerId, true) +
                                              "client/member/reservation/confirm?id=" +
                                              ClubUtilities.EncodeURL(lRsaEncryptedValue)
