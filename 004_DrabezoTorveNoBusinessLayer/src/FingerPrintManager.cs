@@ -52,11 +52,11 @@ namespace Drabezo.TorveNo.BusinessLayer
                             mFingerEmpPrints = lTa.GetData();
                             using (STMEMBERFINGERPRINTTableAdapter lTaMem = TableAdapters.MemberFingerPrintTableAdapter)
                             {
-                                Nullable<int> lTemp = lTaMem.SelectMaxSequenceNo();
+                                Nullable<int> lMaxSequenceNo = lTaMem.SelectMaxSequenceNo();
                                 // A null maximum means there are no member prints yet, and the
                                 // counter then stays at its old value.
-                                if (lTemp != null)
-                                    mMaxFingerPrintSequenceNo = (int)lTemp;
+                                if (lMaxSequenceNo != null)
+                                    mMaxFingerPrintSequenceNo = (int)lMaxSequenceNo;
                             }
                         }
                     }
