@@ -210,8 +210,8 @@ namespace Drabezo.TorveNo.BusinessLayer
         public PosTable(ConnectedUser aConnectedUser, string aName, int aRoomId, int aWidth, int aHeight, int aX, int aY, bool aActive = true, int aColor = 0, byte[] aPicture = null)
         {
             this.ConnectedUser = aConnectedUser;
-            var tmp = new Drabezo.TorveNo.DataLayer.DLPos.STPOSTABLEDataTable();
-            this.mData = tmp.NewSTPOSTABLERow();
+            var lTable = new Drabezo.TorveNo.DataLayer.DLPos.STPOSTABLEDataTable();
+            this.mData = lTable.NewSTPOSTABLERow();
             this.mData.table_name = aName;
             this.mData.pos_x = aX;
             this.mData.pos_y = aY;
@@ -232,12 +232,12 @@ namespace Drabezo.TorveNo.BusinessLayer
             this.ConnectedUser = aConnectedUser;
             using (var ta = this.TableAdapters.PosTableTableAdapter)
             {
-                var tmp = ta.GetDataById(aTableId);
-                if (tmp.Rows.Count == 0)
+                var lTable = ta.GetDataById(aTableId);
+                if (lTable.Rows.Count == 0)
                 {
                     throw new BLException(ReturnCodes.PosTableNotFound);
                 }
-                this.mData = (DLPos.STPOSTABLERow)tmp.Rows[0];
+                this.mData = (DLPos.STPOSTABLERow)lTable.Rows[0];
             }
         }
 
