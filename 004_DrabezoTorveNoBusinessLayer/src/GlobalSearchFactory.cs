@@ -308,8 +308,8 @@ namespace Drabezo.TorveNo.BusinessLayer
                     // Falls back to the id label if a row's member is absent from the pool.
                     string name = nameById.TryGetValue(memberId, out var found) ? found : ("ID " + memberId);
                     string msg = dr["checkin_message"] == DBNull.Value ? "" : dr["checkin_message"].ToString().Trim();
-                    string when2 = when.ToString("dd-MM-yyyy HH:mm");
-                    string subtitle = msg.Length > 0 ? (msg + " · " + when2) : when2;
+                    string whenText = when.ToString("dd-MM-yyyy HH:mm");
+                    string subtitle = msg.Length > 0 ? (msg + " · " + whenText) : whenText;
                     results.Add(new SearchResultItem
                     {
                         Type = "checkins",
