@@ -363,11 +363,11 @@ namespace Drabezo.TorveNo.BusinessLayer
 
         public List<MemberSubscription> UnpaidWebshopSubscriptions(DateTime? aUntilDate = null, bool aHonourShownToggle = true)
         {
-            var tmp = new List<MemberSubscription>();
+            var lResult = new List<MemberSubscription>();
 
             if (Subscriptions.Items.Count == 0)
             {
-                return tmp;
+                return lResult;
             }
 
             var lOptionsCache = new Dictionary<int, (bool evaluate, int daysAhead, bool stockAware, int stockAwareDaysAhead)>();
@@ -410,12 +410,12 @@ namespace Drabezo.TorveNo.BusinessLayer
 
                     if (r.Subscription.HasPayPeriod ? (r.BeginDate.Date <= DateTime.Today.AddDays(lOptions.daysAhead) || (r.Reference.Length > 0 && r.BeginDate <= DateTime.Today.AddDays(lOptions.daysAhead))) : (!lOptions.stockAware || r.BeginDate.Date <= DateTime.Today.AddDays(lOptions.stockAwareDaysAhead)))
                     {
-                        tmp.Add(r);
+                        lResult.Add(r);
                     }
                 }
             }
 
-            return tmp;
+            return lResult;
         }
 
         /// <summary>
