@@ -23,7 +23,7 @@ namespace Drabezo.TorveNo.BusinessLayer.API.Models
             EmployeeId = lMemberTest.EmployeeId;
             ExerciseId = lMemberTest.ExerciseId;
             VO2Max = lMemberTest.VO2Max;
-            Speed = (decimal)lMemberTest.Speed;
+            Speed = lMemberTest.Speed;
             Fat = lMemberTest.Fat;
             VisceralFat = lMemberTest.VisceralFat;
             Fluid = lMemberTest.Fluid;
