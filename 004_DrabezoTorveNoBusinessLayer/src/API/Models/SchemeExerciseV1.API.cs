@@ -280,7 +280,7 @@ namespace Drabezo.TorveNo.BusinessLayer.API.Models
                     {
                         // Muscle descriptions are taken from the row as they are, without
                         // translation, unlike materials and groups.
-                        foreach (DLFitness.STMUSCLERow muscle in ((DataTable)_connectUser.Muscles.GetData(false)).Rows)
+                        foreach (DLFitness.STMUSCLERow muscle in _connectUser.Muscles.GetData(false).Rows)
                         {
                             if ((e.Exercise.Muscles.FindBymuscle_idexercise_id(muscle.muscle_id, e.Exercise.Id)) != null)
                             {
@@ -479,7 +479,7 @@ namespace Drabezo.TorveNo.BusinessLayer.API.Models
                     }
                     if (e.Exercise.Muscles != null && e.Exercise.Muscles.Count() > 0)
                     {
-                        foreach (DLFitness.STMUSCLERow muscle in ((DataTable)_connectUser.Muscles.GetData(false)).Rows)
+                        foreach (DLFitness.STMUSCLERow muscle in _connectUser.Muscles.GetData(false).Rows)
                         {
                             if ((e.Exercise.Muscles.FindBymuscle_idexercise_id(muscle.muscle_id, e.Exercise.Id)) != null)
                             {
