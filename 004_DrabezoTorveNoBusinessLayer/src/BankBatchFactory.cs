@@ -242,7 +242,7 @@ namespace Drabezo.TorveNo.BusinessLayer {
                 filter = string.Format("({0}) OR (batch_id = {1})", filter, probe);
             }
             using (var ad = TableAdapters.BankBatchTableAdapter) {
-                foreach (DLMember.STBANKBATCHRow r in ((DataTable)ad.GetData())
+                foreach (DLMember.STBANKBATCHRow r in ad.GetData()
                          .Select(filter).Cast<DLMember.STBANKBATCHRow>()) {
                     // The limit is checked before adding, so at most aLimit hits are returned and
                     // a limit of zero or less gives none.
