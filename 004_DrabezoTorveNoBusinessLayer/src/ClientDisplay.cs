@@ -104,7 +104,7 @@ public class ClientDisplay : BaseImageEntity, IImageEntity
     /// <summary>
     /// The credit pos article number.
     /// </summary>
-    public int CheckInCreditPosArticle => mRow.Ischeckin_credit_amountNull() ? 0 : (int)mRow.checkin_credit_amount;
+    public int CheckInCreditPosArticle => mRow.Ischeckin_credit_amountNull() ? 0 : mRow.checkin_credit_amount;
 
     /// <summary>
     /// Defines if this object is in use.
