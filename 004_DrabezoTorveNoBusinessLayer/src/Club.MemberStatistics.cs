@@ -300,10 +300,10 @@ namespace Drabezo.TorveNo.BusinessLayer
                     {
                         try
                         {
-                            // The cast throws when the adapter returns null. The inner catch then
-                            // skips that subscription.
-                            int countMale = (int)oDA.CountActiveMembersBySubId(aMale, this.Id, oSub.Id);
-                            int countFemale = (int)oDA.CountActiveMembersBySubId(!aMale, this.Id, oSub.Id);
+                            // A count that fails throws, and the inner catch then skips that
+                            // subscription.
+                            int countMale = oDA.CountActiveMembersBySubId(aMale, this.Id, oSub.Id);
+                            int countFemale = oDA.CountActiveMembersBySubId(!aMale, this.Id, oSub.Id);
 
                             if(countMale > 0 || countFemale > 0)
                             {
