@@ -79,7 +79,7 @@ namespace Drabezo.TorveNo.BusinessLayer
         // Update never saves it and Items never contains it.
         STDBPROFILEDataTable dtClone = null;
         dtClone = (STDBPROFILEDataTable)this._data.Copy();
-        var dr = (STDBPROFILERow)dtClone.NewSTDBPROFILERow();
+        var dr = dtClone.NewSTDBPROFILERow();
         dr.owner = 0;
         dr.name = "Multi-Club";
         dr.address = "";
