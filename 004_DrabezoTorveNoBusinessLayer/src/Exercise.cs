@@ -267,7 +267,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     using (var connection = ConnectedUser.GetConnection())
                     {
                         // The id is read back on a separate connection after the insert.
-                        mId = (int)DLExercises.SelectLastId(connection).Value;
+                        mId = DLExercises.SelectLastId(connection).Value;
                     }
                     mRow.exercise_id = mId;
                 }
