@@ -91,7 +91,7 @@ namespace Drabezo.TorveNo.BusinessLayer.General.Mail
                     lTableAdapter.Insert(aFrom, aBody, aSubject, Now, false, aFullname, false, aOwnerId, aMemberId, aEmpId, aSaleId);
                     // The new id is read back as the highest message id for this sender after the
                     // insert. Clients are signalled before the item is loaded.
-                    messageId = (int)lTableAdapter.SelectMaxMessageId(aFrom);
+                    messageId = lTableAdapter.SelectMaxMessageId(aFrom);
                 }
 
                 ConnectedUser.SignalClients("INBOX", aOwnerId, messageId, "", "");
