@@ -224,7 +224,7 @@ namespace Drabezo.TorveNo.BusinessLayer.General.Mail
                     using (var adapter = TableAdapters.SentItemsTableAdapter)
                     {
                         // Loaded only once; a null result is cached too.
-                        mAttachment = (byte[])adapter.GetAttachment(Id);
+                        mAttachment = adapter.GetAttachment(Id);
                         mAttachmentLoaded = true;
                     }
                 }
