@@ -40,7 +40,7 @@ namespace Drabezo.TorveNo.BusinessLayer.Integrations.SMS
             };
          }
 
-         return (MessageResponse)Tools.ConvertToObject<MessageResponse>(lJson);
+         return Tools.ConvertToObject<MessageResponse>(lJson);
 
       }
 
