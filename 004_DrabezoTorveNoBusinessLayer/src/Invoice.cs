@@ -3455,7 +3455,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                         PaddingRight = 0,
                         HorizontalAlignment = Element.ALIGN_RIGHT
                     });
-                    string lUnitPrice = !lLine.IsEmptyRow ? ConnectedUser.RoundMoney((decimal)lLine.UnitPriceExVat).ToString() : " ";
+                    string lUnitPrice = !lLine.IsEmptyRow ? ConnectedUser.RoundMoney(lLine.UnitPriceExVat).ToString() : " ";
                     itemsTable.AddCell(new PdfPCell(new Phrase(lUnitPrice, lFontValue))
                     {
                         Border = PdfPCell.BOTTOM_BORDER,
@@ -3495,7 +3495,7 @@ namespace Drabezo.TorveNo.BusinessLayer
                     }
                     if (hasReduction)
                     {
-                        string lReduction = !lLine.IsEmptyRow ? ConnectedUser.RoundMoney((decimal)lLine.ReductionPerc).ToString() : " ";
+                        string lReduction = !lLine.IsEmptyRow ? ConnectedUser.RoundMoney(lLine.ReductionPerc).ToString() : " ";
                         itemsTable.AddCell(new PdfPCell(new Phrase(lReduction, lFontValue))
                         {
                             Border = PdfPCell.BOTTOM_BORDER,
